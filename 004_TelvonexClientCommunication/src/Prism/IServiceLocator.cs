@@ -1,0 +1,7 @@
+namespace Telvonex.ClientCommunication.Prism
+{
+    public interface IServiceLocator
+    {
+        TInterface Get<TInterface>();
+    }
+}

@@ -1,0 +1,15 @@
+using System.Net;
+
+namespace Telvonex.Net
+{
+    /// <summary>
+    /// Passes lookups straight to Dns so HostNameResolver can depend on IDnsWrapper.
+    /// </summary>
+    internal class DnsWrapper : IDnsWrapper
+    {
+        public IPHostEntry GetHostEntry(string address)
+        {
+            return Dns.GetHostEntry(address);
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace Telvonex.Net.Ssdp.Private.Client.Presence
+{
+	/// <summary>
+	/// Immutable record of one notification and its UTC time.
+	/// </summary>
+	internal class PolicyEvent
+	{
+		public PolicyEvent(PolicyEventType policyEventType, DateTime occuredAt)
+		{
+			this.OccuredAt = occuredAt;
+			this.Type = policyEventType;
+		}
+
+		public DateTime OccuredAt { get; private set; }
+
+		public PolicyEventType Type { get; private set; }
+	}
+}

@@ -1,0 +1,9 @@
+namespace Telvonex.Onvif.Devices {
+    /// <summary>
+    /// The relay contact state while the output is inactive.
+    /// </summary>
+    public enum RelayIdleState {
+        Open,
+        Closed
+    }
+}

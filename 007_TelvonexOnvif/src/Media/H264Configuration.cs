@@ -1,0 +1,32 @@
+using CA.Core.Text;
+using System.Collections.Generic;
+
+namespace Telvonex.Onvif.Media
+{
+    /// <summary>
+    /// H264 settings of a video encoder configuration: group of video length and profile.
+    /// </summary>
+    public class H264Configuration
+    {
+        public H264Configuration(int govLength, H264Profile profile)
+        {
+            GovLength = govLength;
+            Profile = profile;
+        }
+
+        public int GovLength { get; }
+
+        public H264Profile Profile { get; }
+
+        /// <summary>
+        /// Builds named value text for logs; used by the owning encoder configuration's detailed
+        /// text.
+        /// </summary>
+        public string GetDetailedText()
+        {
+            return Format.NamedValues(new Dictionary<string, object>{
+                {nameof(GovLength), GovLength},
+                {nameof(Profile), Profile}});
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System.Runtime.Serialization;
+using System.Collections.Generic;
+using System;
+
+namespace ExternalApi.AcsApi.Services.OnScreenControls.Dtos
+{
+    /// <summary>
+    /// A shape made of points, stored as (x, y) pairs of doubles.
+    /// </summary>
+    [DataContract]
+    public class ShapeParameterDto : ParameterBaseDto
+    {
+        public ShapeParameterDto(
+            string parameterName,
+            string niceName,
+            string defaultValue,
+            string jsonKey,
+            string jsonValue,
+            JsonVariableFormatDto jsonVariableFormat,
+            ShapeTypeDto shapeTypeDto,
+            IList<Tuple<double,double>> coordinates )
+            : base(ParameterTypeDto.Shape, parameterName, niceName, defaultValue, jsonKey, jsonValue, jsonVariableFormat)
+        {
+            ShapeTypeDto = shapeTypeDto;
+            // The list is kept by reference and is not checked for null or for a minimum point
+            // count.
+            Coordinates = coordinates;
+        }
+
+        [DataMember]
+        public ShapeTypeDto ShapeTypeDto { get; }
+
+        [DataMember]
+        public IList<Tuple<double, double>> Coordinates { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ExternalApi.AcsApi.VideoSourceHandling.Cameras.Dtos
+{
+    public class VideoStitchingTransformDto
+    {
+        public byte[] RawTransformTable { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace ExternalApi.AcsApi.VideoSourceHandling.RecordingSnapshots.Dtos
+{
+    public class ResolutionDto
+    {
+        public ResolutionDto(int width, int height)
+        {
+            Width = width;
+            Height = height;
+        }
+
+        public int Width { get; }
+        public int Height { get; }
+    }
+}

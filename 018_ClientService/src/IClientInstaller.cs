@@ -1,0 +1,7 @@
+namespace ClientService
+{
+    public interface IClientInstaller
+    {
+        int Run(string filePath, string arguments, bool isMsi);
+    }
+}

@@ -1,0 +1,11 @@
+namespace ClientService.Private
+{
+    public static class Build
+    {
+#if DEBUG
+        public static readonly bool IsDebug = true;
+#else
+        public static readonly bool IsDebug = false;
+#endif
+    }
+}

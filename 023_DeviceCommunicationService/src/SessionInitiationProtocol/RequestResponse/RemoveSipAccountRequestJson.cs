@@ -1,0 +1,5 @@
+using System.Text.Json.Serialization;
+
+namespace DeviceCommunication.Service.SessionInitiationProtocol.RequestResponse
+{
+}

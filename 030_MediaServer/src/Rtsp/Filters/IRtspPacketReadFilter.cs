@@ -1,0 +1,7 @@
+namespace MediaServer.Rtsp.Filters
+{
+    public interface IRtspPacketReadFilter
+    {
+        RtspPacket Read();
+    }
+}

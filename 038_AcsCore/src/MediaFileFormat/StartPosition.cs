@@ -1,0 +1,22 @@
+namespace AcsCore.MediaFileFormat
+{
+    using System;
+
+    /// <summary>
+    /// Defines what start position <see cref="Index.IIndexFormatParser.Seek"/> will use.
+    /// </summary>
+    public enum StartPosition
+    {
+        /// <summary>
+        /// The start time of the recording stream is the first time where the start time is 
+        /// before or equal to the specified search time.
+        /// </summary>
+        BeforeOrAtStartTime,
+
+        /// <summary>
+        /// The start time of the recording stream is the first time where the start time is 
+        /// after to the specified search time.
+        /// </summary>
+        AfterStartTime
+    }
+}

@@ -1,0 +1,15 @@
+namespace Acs.WellKnownObjects.RemoteFacades.Admin
+{
+	using System.Collections.Generic;
+	using System.ServiceModel;
+
+	using RemoteApi.Common;
+
+	/// <summary>
+	/// Returns a map of string pairs, one for each database backed up.
+	/// </summary>
+	public interface IDatabaseBackupFacade
+	{
+		IDictionary<string, string> BackupDatabases();
+	}
+}

@@ -1,0 +1,29 @@
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+using RemoteApi.Common.AdvancedConfiguration.Dtos;
+using RemoteApi.Common.ServerManagement;
+
+namespace RemoteApi.Common.AdvancedConfiguration
+{
+    /// <summary>
+    /// Interface for advanced server settings
+    /// </summary>
+    [ServiceContract]
+    public interface IAdvancedServerSettingsFacade
+    {
+        /// <summary>
+        /// Saves all the advanced server settings in the AdvancedServerSettingsDto parameter.
+        /// </summary>
+        /// <param name="advancedServerSettingsDto">Instance of AdvancedServerSettingsDto</param>
+        /// <param name="ct">Cancellationtoken</param>
+        Task SetAdvancedServerSettingsAsync(AdvancedServerSettingsDto advancedServerSettingsDto, CancellationToken ct);
+
+        /// <summary>
+        /// Fetches advanced server settings.
+        /// </summary>
+        /// <param name="serverId">Instance of ServerIdDto, containing the server ID for the server in quesion.</param>
+        /// <param name="ct">Cancellationtoken</param>
+        Task<AdvancedServerSettingsDto> GetAdvancedServerSettingsAsync(ServerIdDto serverId, CancellationToken ct);
+    }
+}

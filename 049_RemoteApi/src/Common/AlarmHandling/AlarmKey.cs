@@ -1,0 +1,78 @@
+namespace RemoteApi.Common.AlarmHandling
+{
+	using System.Runtime.Serialization;
+
+	/// <summary>
+	/// Members carry no explicit values, so only adding members at the end keeps the numbers
+	/// stable; the names travel on the wire.
+	/// </summary>
+	[DataContract]
+	public enum AlarmKey
+	{
+		/// <summary>
+		/// "Name"
+		/// </summary>
+		[EnumMember]
+		Name,
+
+		/// <summary>
+		/// "IOPortName"
+		/// </summary>
+		[EnumMember]
+		IOPortName,
+
+		/// <summary>
+		/// "DiskPath"
+		/// </summary>
+		[EnumMember]
+		DiskPath,
+
+		/// <summary>
+		/// "MailRecipient"
+		/// </summary>
+		[EnumMember]
+		MailRecipient,
+
+		/// <summary>
+		/// "RuleName"
+		/// </summary>
+		[EnumMember]
+		RuleName,
+
+		/// <summary>
+		/// "Action"
+		/// </summary>
+		[EnumMember]
+		Action,
+
+		/// <summary>
+		/// "Trigger"
+		/// </summary>
+		[EnumMember]
+		Trigger,
+
+		/// <summary>
+		/// "RecordingExportDirectory"
+		/// </summary>
+		[EnumMember]
+		RecordingExportDirectory,
+
+		/// <summary>
+		/// "DeviceAddress"
+		/// </summary>
+		[EnumMember]
+		DeviceAddress,
+
+		/// <summary>
+		/// "Database"
+		/// </summary>
+		[EnumMember]
+		Database,
+
+		/// <summary>
+		/// "DeviceSerialNumber"
+		/// </summary>
+		[EnumMember]
+		DeviceSerialNumber,
+	}
+}

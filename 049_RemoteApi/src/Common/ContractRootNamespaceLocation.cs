@@ -1,0 +1,14 @@
+#region Import Directives
+#endregion
+
+
+namespace RemoteApi.Common
+{
+    public abstract class ContractRootNamespaceLocation
+    {
+        /// <summary>
+        /// There are no members. The protected constructor allows only derived types.
+        /// </summary>
+        protected ContractRootNamespaceLocation() {}
+    }
+}

@@ -1,0 +1,26 @@
+#region Import Directives
+using System.Runtime.Serialization;
+#endregion
+
+namespace RemoteApi.Common
+{
+    [DataContract]
+    public class EntityDto: Dto
+    {
+        /// <summary>
+        /// Id and Version are fixed at construction, unlike DBDto, where both are nullable and
+        /// settable.
+        /// </summary>
+        public EntityDto(int id, int version)
+        {
+            Id = id;
+            Version = version;
+        }
+
+        [DataMember]
+        public int Id { get; }
+
+        [DataMember]
+        public int Version { get; }
+    }
+}

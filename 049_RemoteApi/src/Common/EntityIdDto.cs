@@ -1,0 +1,21 @@
+#region Import Directives
+using System.Runtime.Serialization;
+#endregion
+
+namespace RemoteApi.Common
+{
+    [DataContract]
+    public class EntityIdDto : Dto
+    {
+        /// <summary>
+        /// The server id comes from Dto.ServerGuid at construction.
+        /// </summary>
+        public EntityIdDto(int id)
+        {
+            Id = id;
+        }
+
+        [DataMember]
+        public int Id { get; private set; }
+    }
+}

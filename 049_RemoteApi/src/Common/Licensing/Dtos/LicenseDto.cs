@@ -1,0 +1,23 @@
+namespace RemoteApi.Common.Licensing.Dtos
+{
+	using System.Runtime.Serialization;
+
+	[DataContract]
+	public class LicenseDto : Dto
+	{
+		public LicenseDto(string licenseKey, ContentDto content)
+		{
+			LicenseKey = licenseKey;
+			Content = content;
+		}
+
+		/// <summary>
+		/// Get-only properties cannot be filled in by the data contract serializer when it reads.
+		/// </summary>
+		[DataMember]
+		public string LicenseKey { get; }
+
+		[DataMember]
+		public ContentDto Content { get; }
+	}
+}

@@ -1,0 +1,23 @@
+namespace RemoteApi.Common.Licensing.SystemDescription
+{
+	using System;
+	using System.Runtime.Serialization;
+	using System.Xml.Serialization;
+	using RemoteApi.Common;
+
+	/// <summary>
+	/// Latest is null when no description has been recorded yet.
+	/// </summary>
+	[DataContract]
+	public class LastSystemDescriptionResultDto : Dto
+	{
+		[DataMember]
+		public DateTime? Latest { get; set; }
+
+		[DataMember]
+		public bool Success { get; set; }
+	
+		public LastSystemDescriptionResultDto()
+		{ }
+	}
+}

@@ -1,0 +1,211 @@
+namespace RemoteApi.Common.LogHandling.Dtos
+{
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// Members are sent by name over the wire, so renaming one breaks clients and servers that
+    /// still use the old name. No values are given, so each member's number is its position: Name
+    /// is 0, Sid is 1. Add new members only at the end, because inserting or reordering renumbers
+    /// every later member.
+    /// </summary>
+    [DataContract]
+    public enum LogKey
+    {
+        [EnumMember]
+        Name,
+
+        [EnumMember]
+        Sid,
+        
+        [EnumMember]
+        UserName,
+        
+        [EnumMember]
+        ScheduleName,
+        
+        [EnumMember]
+        RuleName,
+        
+        [EnumMember]
+        ComputerName,
+        
+        [EnumMember]
+        ViewName,
+        
+        [EnumMember]
+        IOPortName,
+        
+        [EnumMember]
+        DateTime,
+        
+        [EnumMember]
+        Number,
+        
+        [EnumMember]
+        DeviceAddress,
+        
+        [EnumMember]
+        DeviceMacAddress,
+        
+        [EnumMember]
+        IOActiveName,
+        
+        [EnumMember]
+        IOInactiveName,
+        
+        [EnumMember]
+        ManagedUserName,
+        
+        /// <summary>
+        /// SearchIntervalStart and SearchIntervalEnd form a pair, like ExportIntervalStart and
+        /// ExportIntervalEnd below. Keep each pair together when editing.
+        /// </summary>
+        [EnumMember]
+        SearchIntervalStart,
+
+        [EnumMember]
+        SearchIntervalEnd,
+        
+        [EnumMember]
+        WindowsUser,
+        
+        [EnumMember]
+        TriggerType,
+        
+        [EnumMember]
+        ActionType,
+        
+        [EnumMember]
+        DiskPath,
+        
+        [EnumMember]
+        Address,
+        
+        [EnumMember]
+        PresetName,
+        
+        [EnumMember]
+        SystemEvent,
+        
+        [EnumMember]
+        LicenseModeName,
+        
+        [EnumMember]
+        LicensedOption,
+        
+        [EnumMember]
+        LicenseType,
+        
+        [EnumMember]
+        AlarmTitle,
+        
+        [EnumMember]
+        SystemAlarmType,
+        
+        [EnumMember]
+        MailRecipient,
+        
+        [EnumMember]
+        SmtpHost,
+        
+        [EnumMember]
+        NextSmtpHost,
+        
+        [EnumMember]
+        BookmarkName,
+        
+        [EnumMember]
+        FirmwareVersion,
+        
+        [EnumMember]
+        RecordingExportDirectory,
+        
+        [EnumMember]
+        RecordingsCount,
+        
+        [EnumMember]
+        StaticIPAddress,
+        
+        [EnumMember]
+        RecordingStartTime,
+        
+        [EnumMember]
+        RecordingStopTime,
+        
+        [EnumMember]
+        DaysToKeepLogs,
+        
+        /// <summary>
+        /// DeviceNewAddress and NewDeviceAddress are distinct members with distinct numbers. Do not
+        /// merge them.
+        /// </summary>
+        [EnumMember]
+        DeviceNewAddress,
+        
+        [EnumMember]
+        SequenceId,
+        
+        [EnumMember]
+        ApplicationName,
+        
+        [EnumMember]
+        ExportIntervalStart,
+
+        [EnumMember]
+        ExportIntervalEnd,
+        
+        [EnumMember]
+        ButtonText,
+        
+        [EnumMember]
+        ButtonState,
+        
+        [EnumMember]
+        ButtonId,
+        
+        [EnumMember]
+        MapId,
+        
+        [EnumMember]
+        RecordingDirectoryPath,
+        
+        [EnumMember]
+        DeviceUserName,
+        
+        [EnumMember]
+        DeviceTagName,
+        
+        /// <summary>
+        /// Pairs with DeviceTagName to record a tag's old and new name.
+        /// </summary>
+        [EnumMember]
+        DeviceTagOldName,
+        
+        [EnumMember]
+        HttpActionResult,
+        
+        [EnumMember]
+        ActionDescription,
+        
+        [EnumMember]
+        DeviceCertificateHash,
+        
+        [EnumMember]
+        DatabaseTransactions,
+        
+        [EnumMember]
+        NewDeviceAddress,
+
+        [EnumMember]
+        NewDeviceSerialNumber,
+
+        [EnumMember]
+        DoorName,
+
+        [EnumMember]
+        AccessPointInName,
+
+        [EnumMember]
+        AccessPointOutName,
+    }
+}

@@ -1,0 +1,36 @@
+namespace RemoteApi.Common.LogHandling
+{
+    using System;
+    using System.Collections.Generic;
+    using System.ServiceModel;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using RemoteApi.Common.AlarmHandling;
+    using RemoteApi.Common.LogHandling.Dtos;
+    using RemoteApi.Common.ServerManagement;
+
+    /// <summary>
+    /// Log entry addition and search. Search results are pushed through remote result callbacks
+    /// rather than returned.
+    /// </summary>
+    [ServiceContract]
+    [Acm]
+    public interface ILogFacade
+    {
+        /// <summary>
+        /// This operation takes no cancellation token.
+        /// </summary>
+        Task AddUserTriggedEntriesAsync(ServerIdDto serverId, IList<AddLogObjectDto> entries);
+
+        /// <summary>
+        /// Searches one server. Log entries and alarms found in the interval go to separate result
+        /// channels.
+        /// </summary>
+        Task SearchLogsFromServerAsync(ServerIdDto serverId, DateTime startTime, DateTime endTime, IRemoteResults<IList<LogObjectDto>> logRemoteResults, IRemoteResults<IList<AlarmDto>> alarmRemoteResults, CancellationToken ct);
+        
+        /// <summary>
+        /// The same search without a server id.
+        /// </summary>
+        Task SearchAsync(DateTime startTime, DateTime endTime, IRemoteResults<IList<LogObjectDto>> logRemoteResults, IRemoteResults<IList<AlarmDto>> alarmRemoteResults, CancellationToken ct);
+    }
+}

@@ -1,0 +1,27 @@
+namespace RemoteApi.Common.LongRunning
+{
+	using System.Runtime.Serialization;
+
+	/// <summary>
+	/// Identifies who started a job by account name, domain and Windows SID.
+	/// </summary>
+	[DataContract]
+	public class JobOwnerDto
+	{
+		public JobOwnerDto(string name, string domain, string sid)
+		{
+			this.Name = name;
+			this.Domain = domain;
+			this.Sid = sid;
+		}
+
+		[DataMember]
+		public string Name { get; private set; }
+
+		[DataMember]
+		public string Domain { get; private set; }
+
+		[DataMember]
+		public string Sid { get; private set; }
+	}
+}

@@ -1,0 +1,29 @@
+namespace RemoteApi.Common.MyTelvonex
+{
+	using Telvonex.Remoting.Wcf.Verifier;
+	using RemoteApi.Common;
+	using RemoteApi.Common.MyTelvonex;
+	using RemoteApi.Common.MyTelvonex.Dtos;
+	using RemoteApi.Common.ServerManagement;
+	using System.CodeDom.Compiler;
+	using System.Diagnostics.CodeAnalysis;
+	using System.ServiceModel;
+	using System.Threading.Tasks;
+
+	[ServiceContract()]
+	[Acm]
+	public interface IMyTelvonexFacade
+	{
+		Task<MyTelvonexAccountDto> GetMyTelvonexAccountAsync(ServerIdDto serverId, System.Threading.CancellationToken ct);
+		/// <summary>
+		/// Takes no server id, unlike the other members here. The target must be carried inside the
+		/// DTO.
+		/// </summary>
+		Task SetMyTelvonexAccountAsync(MyTelvonexAccountDto myTelvonexAccountDto, System.Threading.CancellationToken ct);
+		Task<MyTelvonexUserDto> GetMyTelvonexUserAsync(ServerIdDto serverId, System.Threading.CancellationToken ct);
+		/// <summary>
+		/// Lets a caller check whether an account exists before calling GetMyTelvonexAccountAsync.
+		/// </summary>
+		Task<bool> HasMyTelvonexAccountAsync(ServerIdDto serverId, System.Threading.CancellationToken ct);
+	}
+}

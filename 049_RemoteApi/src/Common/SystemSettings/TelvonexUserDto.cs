@@ -1,0 +1,25 @@
+using System.Runtime.Serialization;
+using RemoteApi.Common;
+
+namespace RemoteApi.Common.SystemSettings
+{
+    [DataContract]
+    public class TelvonexUserDto : Dto
+    {
+        /// <summary>
+        /// Reports only whether a password exists, so the password itself is not part of this
+        /// contract.
+        /// </summary>
+        public TelvonexUserDto(string userName, bool hasPassword)
+        {
+            UserName = userName;
+            HasPassword = hasPassword;
+        }
+
+        [DataMember]
+        public string UserName { get; private set; }
+
+        [DataMember] 
+        public bool HasPassword { get; private set; }
+    }
+}

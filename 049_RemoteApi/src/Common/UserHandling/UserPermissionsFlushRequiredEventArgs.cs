@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Common.UserHandling
+{
+    /// <summary>
+    /// Server event telling clients to drop cached user permissions; it carries no data.
+    /// </summary>
+    [DataContract]
+    public class UserPermissionsFlushRequiredEventArgs : ServerEventArgs
+    {
+        public UserPermissionsFlushRequiredEventArgs() : base() { }
+    }
+}

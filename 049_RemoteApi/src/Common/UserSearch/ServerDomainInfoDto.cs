@@ -1,0 +1,19 @@
+#region Import Directives
+using System.Runtime.Serialization;
+#endregion
+namespace RemoteApi.Common.UserSearch
+{
+    [DataContract]
+    public class ServerDomainInfoDto : Dto
+    {
+        /// <summary>
+        /// ServerId comes from Dto.ServerGuid. The domain name is stored unchecked.
+        /// </summary>
+        public ServerDomainInfoDto(string domainName)
+        {
+            DomainName = domainName;
+        }
+        [DataMember]
+        public string DomainName { get; private set; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace RemoteApi.Common.UserSearch
+{
+    /// <summary>
+    /// Search function (user and group) supports search in Local SAM or Active Directory
+    /// </summary>
+    public enum ServerSearchTypeDto
+    {
+        /// <summary>
+        /// No explicit values are given, so ActiveDirectory is 0 and is the default of this enum.
+        /// </summary>
+        ActiveDirectory,
+        LocalSam
+    }
+}

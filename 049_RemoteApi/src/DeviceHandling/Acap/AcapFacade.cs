@@ -1,0 +1,44 @@
+namespace RemoteApi.DeviceHandling.Acap
+{
+	using Telvonex.Remoting.Wcf.Verifier;
+	using RemoteApi.Common;
+	using RemoteApi.DeviceHandling.Acap;
+	using System.CodeDom.Compiler;
+	using System.Collections.Generic;
+	using System.Diagnostics.CodeAnalysis;
+	using System.ServiceModel;
+	using System.Threading.Tasks;
+
+	[ServiceContract()]
+	[Acm]
+	public interface IAcapFacade
+	{
+		/// <summary>
+		/// Takes a whole device list, so one call returns one handle covering the install on every
+		/// listed device rather than one handle per device.
+		/// </summary>
+		Task<AcapInstallJobHandleDto> CreateInstallJobAsync(IList<IdDto> deviceList, string applicationName, System.Threading.CancellationToken ct);
+		Task<IList<AcapCapabilityDto>> GetApplicationCapabilityAsync(IList<IdDto> deviceList, System.Threading.CancellationToken ct);
+		Task<IList<ListApplicationsDto>> ListApplicationsAsync(IList<IdDto> deviceList, System.Threading.CancellationToken ct);
+	}
+
+	/// <summary>
+	/// Sent by member name, so renaming a member breaks peers built from the older contract even
+	/// when its number stays the same.
+	/// </summary>
+	[System.Runtime.Serialization.DataContractAttribute()]
+	public enum ResultCode
+	{
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Ok = 0,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CommunicationError = 1,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		InvalidCredentials = 2,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		DeviceError = 3,
+	}
+}

@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+
+namespace RemoteApi.DeviceHandling.Certificate
+{
+    /// <summary>
+    /// CA certificates are the ones that GetCommonCAForDevicesAsync and CACertificateId refer to.
+    /// </summary>
+    [DataContract]
+    public enum CertificateTypeDto
+    {
+        [EnumMember]
+        CA,
+
+        [EnumMember]
+        Device
+    }
+}

@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.DeviceHandling.Certificate.Https
+{
+    /// <summary>
+    /// Canceled is its own outcome, apart from Failed.
+    /// </summary>
+    [DataContract]
+    public enum UpdateCertificateResultEnumDto
+    {
+        [EnumMember]
+        Ok,
+
+        [EnumMember]
+        Failed,
+
+        [EnumMember]
+        Canceled
+    }
+}

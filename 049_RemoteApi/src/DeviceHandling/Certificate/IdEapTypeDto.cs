@@ -1,0 +1,21 @@
+using System.Runtime.Serialization;
+
+
+namespace RemoteApi.DeviceHandling.Certificate
+{
+    /// <summary>
+    /// Tells which value the device sends as its EAP identity; UserDefined uses UserDefinedIdEap.
+    /// </summary>
+    [DataContract]
+    public enum IdEapTypeDto
+    {
+        [EnumMember]
+        FullyQualifiedDomainName,
+
+        [EnumMember]
+        MacAddress,
+
+        [EnumMember]
+        UserDefined
+    }
+}

@@ -1,0 +1,21 @@
+using System.Runtime.Serialization;
+
+
+namespace RemoteApi.DeviceHandling.Certificate
+{
+    /// <summary>
+    /// Tells the caller whether a certificate import succeeded or why it failed.
+    /// </summary>
+    [DataContract]
+    public enum ImportResultDto
+    {
+        [EnumMember]
+        Ok,
+
+        [EnumMember]
+        InvalidPassword,
+        
+        [EnumMember]
+        FormatError
+    }
+}

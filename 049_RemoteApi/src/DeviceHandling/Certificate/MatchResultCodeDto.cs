@@ -1,0 +1,27 @@
+using System.Runtime.Serialization;
+
+
+namespace RemoteApi.DeviceHandling.Certificate
+{
+    /// <summary>
+    /// Sent back in MatchResultDto as the overall outcome of a match call.
+    /// </summary>
+    [DataContract]
+    public enum MatchResultCodeDto
+    {
+        [EnumMember]
+        Ok,
+
+        [EnumMember]
+        PartialMatch,
+
+        [EnumMember]
+        NoMatchSingle,
+
+        [EnumMember]
+        NoMatchMultiple,
+
+        [EnumMember]
+        Error
+    }
+}

@@ -1,0 +1,37 @@
+namespace RemoteApi.DeviceHandling.Certificates
+{
+    using System.Collections.Generic;
+    using System.Runtime.Serialization;
+    using RemoteApi.Common;
+
+    /// <summary>
+    /// Data Transfer Object for device certificates
+    /// </summary>
+    public class DeviceCertificateMappingDto : Dto
+    {
+        /// <summary>
+        /// Initialize <see cref="DeviceCertificateMappingDto"/> with a device id and collection of certificate ids
+        /// </summary>
+        public DeviceCertificateMappingDto(int deviceId, IEnumerable<int> certificateIds)
+        {
+            // There is no DataContract on this class, so the DataMember marks depend on how the
+            // base Dto is serialized.
+            DeviceId = deviceId;
+            // The sequence is stored unevaluated; a lazy query would be run again each time it is
+            // enumerated or serialized.
+            CertificateIds = certificateIds;
+        }
+
+        /// <summary>
+        /// Device id associated with the collection of certificates
+        /// </summary>
+        [DataMember]
+        public int DeviceId { get; }
+
+        /// <summary>
+        /// Collection of certificate ids
+        /// </summary>
+        [DataMember]
+        public IEnumerable<int> CertificateIds { get; }
+    }
+}

@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.DeviceHandling.Certificates
+{
+    /// <summary>
+    /// Serialized by member name, so renaming a member breaks clients that share this contract.
+    /// </summary>
+    [DataContract]
+    public enum EapIdentityTypeDto
+    {
+        [EnumMember]
+        DeviceMacAddress = 0,
+
+        [EnumMember]
+        DeviceHostName = 1,
+
+        [EnumMember]
+        Custom = 2,
+    }
+}

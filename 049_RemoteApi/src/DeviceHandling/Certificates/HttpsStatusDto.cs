@@ -1,0 +1,30 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.DeviceHandling.Certificates
+{
+    /// <summary>
+    /// Same member set and numbering as Dot1XStatusDto; the two enums are distinct types and do not
+    /// convert implicitly.
+    /// </summary>
+    [DataContract]
+    public enum HttpsStatusDto
+    {
+        [EnumMember]
+        Disabled = 0,
+
+        [EnumMember]
+        Enabled = 1,
+
+        [EnumMember]
+        UnsupportedFirmware = 2,
+
+        [EnumMember]
+        MissingCertificate = 3,
+
+        [EnumMember]
+        UnsupportedDevice = 4,
+
+        [EnumMember]
+        MultipleCertificates = 5
+    }
+}

@@ -1,0 +1,19 @@
+using RemoteApi.Common;
+using System.Collections.Generic;
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace RemoteApi.DeviceHandling.CollectData
+{
+    /// <summary>
+    /// The single operation carries OperationContract, so it is the only member exposed over WCF.
+    /// </summary>
+    [Acm]
+    [ServiceContract]
+    public interface ICollectDataFacade
+    {
+        [OperationContract]
+        Task<IReadOnlyList<CollectDataJobHandleDto>> CreateCollectDataJobAsync(IReadOnlyList<IdDto> devices, string collectPath, CancellationToken ct);
+    }
+}

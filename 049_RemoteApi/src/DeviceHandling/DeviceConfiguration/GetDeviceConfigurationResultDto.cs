@@ -1,0 +1,32 @@
+using System.Runtime.Serialization;
+
+using RemoteApi.Common;
+
+namespace RemoteApi.DeviceHandling.DeviceConfiguration
+{
+    [DataContract]
+    public class GetDeviceConfigurationResultDto
+    {
+        public GetDeviceConfigurationResultDto(IdDto device, GetDeviceConfigurationResultCodeDto resultCode, DeviceConfigurationDto configuration)
+        {
+            Device = device;
+            ResultCode = resultCode;
+            Configuration = configuration;
+        }
+
+        [DataMember]
+        public IdDto Device { get; private set; }
+
+        [DataMember]
+        public GetDeviceConfigurationResultCodeDto ResultCode { get; private set; }
+
+        /// <summary>
+        /// This is computed and not a data member, so the receiving side derives it again from
+        /// ResultCode; any code other than Success counts as an error.
+        /// </summary>
+        public bool HasError => ResultCode != GetDeviceConfigurationResultCodeDto.Success;
+
+        [DataMember]
+        public DeviceConfigurationDto Configuration { get; private set; }
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using System.Runtime.Serialization;
+using RemoteApi.DeviceHandling.Acap;
+
+namespace RemoteApi.DeviceHandling.DeviceConfiguration.MotionDetection
+{
+   [DataContract]
+    public class AcapVmdDto
+    {
+        public AcapVmdDto(SupportedAcapDto vmdVersion, string configuration)
+        {
+            VmdVersion = vmdVersion;
+            // Configuration is kept as an opaque string; this type neither parses nor validates
+            // it.
+            Configuration = configuration;
+        }
+
+        [DataMember]
+        public SupportedAcapDto VmdVersion { get; }
+
+        [DataMember]
+        public String Configuration { get; private set; }
+    }
+}

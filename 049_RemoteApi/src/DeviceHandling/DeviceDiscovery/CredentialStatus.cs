@@ -1,0 +1,27 @@
+namespace RemoteApi.DeviceHandling.DeviceDiscovery
+{
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// The verify credentials status.
+    /// </summary>
+    [DataContract]
+    public enum CredentialStatus
+    {
+        /// <summary>Unknown credentials status</summary>
+        [EnumMember]
+        Unknown,
+
+        /// <summary>Invalid credentials</summary>
+        [EnumMember]
+        Invalid,
+
+        /// <summary>Digest not supported</summary>
+        [EnumMember]
+        DigestNotSupported,
+
+        /// <summary>Valid credentials</summary>
+        [EnumMember]
+        Valid,
+    }
+}

@@ -1,0 +1,34 @@
+using System.Runtime.Serialization;
+using RemoteApi.Common;
+
+namespace RemoteApi.DeviceHandling.Devices;
+
+/// <summary>
+/// Result of adding an auxiliary device, adding the auxiliary entity and its name.
+/// </summary>
+[DataContract]
+public class AddAuxDeviceResultDto(
+    DeviceOperationResult result,
+    EntityDto device,
+    EntityDto auxDevice,
+    ContactInfoDto contactInfoDto,
+    string name,
+    ApiModeDto apiMode,
+    string macAddress,
+    string model,
+    string manufacturer,
+    bool hasDefaultPassword)
+    : AddDeviceResultDto(result, device, contactInfoDto, apiMode, macAddress, model, manufacturer, hasDefaultPassword)
+{
+    /// <summary>
+    /// Get-only auto-properties have a backing field the DataContract serializer can still set on
+    /// read.
+    /// </summary>
+    [DataMember]
+    public EntityDto AuxDevice { get; } = auxDevice;
+    /// <summary>
+    /// Shadows nothing in the base; Name is only sent with this result type.
+    /// </summary>
+    [DataMember]
+    public string Name { get; } = name;
+}

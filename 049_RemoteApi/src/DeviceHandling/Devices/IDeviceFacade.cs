@@ -1,0 +1,309 @@
+namespace RemoteApi.DeviceHandling.Devices
+{
+    using System.Collections.Generic;
+    using System.Runtime.Serialization;
+    using System.ServiceModel;
+    using System.Threading.Tasks;
+    using RemoteApi.Common;
+    using RemoteApi.Common.ServerManagement;
+    using RemoteApi.DeviceHandling.Devices.Obsolete;
+
+    /// <summary>
+    /// Summary description for DeviceApi
+    /// </summary>
+    [Acm]
+    [ServiceContract]
+    public interface IDeviceFacade
+    {
+        /// <summary>
+        /// Adds a list of devices with the specified uri.
+        /// </summary>
+        /// <param name="addDeviceRequestDtos">The add device request dtos.</param>
+        /// <param name="ct">The cancellation token.</param>
+        /// <returns>An add result containing status information of the added devices.</returns>
+        Task<IEnumerable<AddDeviceResultDto>> AddDevicesAsync(IEnumerable<AddDeviceRequestDto> addDeviceRequestDtos, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// Removes a list of devices, cameras and servers given their IDs
+        /// </summary>
+        /// <param name="deviceIds">the device IDs of the devices to remove</param>
+        /// <param name="ct">The cancellation token.</param>
+        /// <returns>an array of RemoveDeviceResults</returns>
+        Task<IEnumerable<RemoveDeviceResultDto>> RemoveDevicesAsync(IEnumerable<IdDto> deviceIds, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// Get all manageable devices on all servers.
+        /// </summary>
+        /// <returns>A list containing the manageable devices.</returns>
+        Task<IEnumerable<ManageableDeviceDto>> GetAllManageableDevicesAllServersAsync();
+
+        /// <summary>
+        /// Get all manageable devices on the specified Image Server.
+        /// </summary>
+        /// <param name="serverId">The specified Image Server.</param>
+        /// <returns>A list containing the manageable devices.</returns>
+        Task<IEnumerable<ManageableDeviceDto>> GetAllManageableDevicesAsync(ServerIdDto serverId);
+
+        /// <summary>
+        /// Gets configurable devices with the specified device ids
+        /// </summary>
+        /// <param name="deviceIds">The device ids</param>
+        /// <param name="ct">The cancellation token.</param>
+        /// <returns>the devices with the specified device ids</returns>
+        Task<IEnumerable<ConfigurableDeviceDto>> GetDevicesAsync(IEnumerable<IdDto> deviceIds, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// Gets a list of all auxiliary aux control I/O devices on the given server.
+        /// </summary>
+        /// <param name="serverId">The Image Server to list I/O devices from.</param>
+        /// <param name="ct">The cancellation token.</param>
+        /// <returns>A list of auxiliary I/O devices.</returns>
+        Task<IReadOnlyList<AuxDeviceDto>> GetAllAuxDevicesAsync(ServerIdDto serverId, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// Get all auxiliary audio devices.
+        /// </summary>
+        /// <param name="serverId">The Image Server to list audio devices from.</param>
+        /// <returns>A list containing the audio devices.</returns>
+        Task<IEnumerable<AudioDeviceResultDto>> GetAllAuxAudioDevicesAsync(ServerIdDto serverId);
+
+        /// <summary>
+        /// Gets the number of devices in the system on one server.
+        /// </summary>
+        /// <param name="serverId">The Image Server to list devices from.</param>
+        /// <returns>The number of devices.</returns>
+        Task<int> GetNumberOfDevicesAsync(ServerIdDto serverId);
+
+        /// <summary>
+        /// Gets the number of devices from all the servers.
+        /// </summary>
+        /// <returns>The number of devices from all the servers.</returns>
+        Task<IEnumerable<int>> GetNumberOfAllDevicesAsync();
+
+        /// <summary>
+        /// Adds a list of auxiliary devices to remote system.
+        /// </summary>
+        /// <param name="addDeviceRequestDtos">The add device request dtos.</param>
+        /// <param name="ct">The cancellation token.</param>
+        /// <returns>An task containing an add result object for each entry in <paramref name="addDeviceRequestDtos"/>, in the same order as the request.</returns>
+        Task<IReadOnlyList<AddAuxDeviceResultDto>> AddAuxDevicesAsync(IEnumerable<AddAuxDeviceRequestDto> addDeviceRequestDtos, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// Edit a list of devices.
+        /// </summary>
+        /// <param name="editDeviceRequestDtos">The edit device request dtos.</param>
+        /// <param name="ct">The cancellation token.</param>
+        /// <returns>List of results for each request item.</returns>
+        Task<IEnumerable<EditDeviceResultDto>> EditDevicesAsync(IEnumerable<EditDeviceRequestDto> editDeviceRequestDtos, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// Edits the auxiliary devices.
+        /// </summary>
+        /// <param name="editAuxDeviceRequestDtos">The edit aux device request dtos.</param>
+        /// <param name="ct">The cancellation token.</param>
+        /// <returns>List of results for each request item.</returns>
+        Task<IEnumerable<EditAuxDeviceResultDto>> EditAuxDevicesAsync(IEnumerable<EditAuxDeviceRequestDto> editAuxDeviceRequestDtos, System.Threading.CancellationToken ct);
+    }
+
+    /// <summary>
+    /// Or "online" or "offline" as per old client
+    /// </summary>
+    [DataContract]
+    public enum MaintenanceStatus
+    {
+        /// <summary>
+        /// Device not in maintenance mode.
+        /// </summary>
+        [EnumMember]
+        Inactive,
+
+        /// <summary>
+        /// Device is in maintenance mode.
+        /// </summary>
+        [EnumMember]
+        Active
+    }
+
+    /// <summary>
+    /// The device network status results.
+    /// </summary>
+    [DataContract]
+    public enum NetworkStatus
+    {
+        /// <summary>
+        /// Ok
+        /// </summary>
+        [EnumMember]
+        Ok,
+
+        /// <summary>
+        /// Credentials mismatch
+        /// </summary>
+        [EnumMember]
+        CredentialsMismatch,
+
+        /// <summary>
+        /// Not accessible
+        /// </summary>
+        [EnumMember]
+        NotAccessible,
+
+        /// <summary>
+        /// Http failed
+        /// </summary>
+        [EnumMember]
+        HttpFailed,
+
+        /// <summary>
+        /// No Contact with server.
+        /// </summary>
+        [EnumMember]
+        NoContactWithServer,
+
+        /// <summary>
+        /// Certificate error
+        /// </summary>
+        [EnumMember]
+        CertificateError,
+
+        /// <summary>
+        /// Https required but not enabled on device.
+        /// </summary>
+        [EnumMember]
+        MissingHttps,
+
+        /// <summary>
+        /// Digest authentication error.
+        /// </summary>
+        [EnumMember]
+        DigestError
+    }
+
+    /// <summary>
+    /// The product type
+    /// </summary>
+    [DataContract]
+    public enum ProductType
+    {
+        /// <summary>
+        /// Unknown product type
+        /// </summary>
+        [EnumMember]
+        Unknown,
+
+        /// <summary>
+        /// Network Camera
+        /// </summary>
+        [EnumMember]
+        NetworkCamera,
+
+        /// <summary>
+        /// PTZNetworkCamera
+        /// </summary>
+        [EnumMember]
+        PtzNetworkCamera,
+
+        /// <summary>
+        /// PTZNetworkDomeCamera
+        /// </summary>
+        [EnumMember]
+        PtzNetworkDomeCamera,
+
+        /// <summary>
+        /// NetworkDomeCamera
+        /// </summary>
+        [EnumMember]
+        NetworkDomeCamera,
+
+        /// <summary>
+        /// NetworkVideoEncoder
+        /// </summary>
+        [EnumMember]
+        NetworkVideoEncoder,
+
+        /// <summary>
+        /// NetworkVideoRecorder
+        /// </summary>
+        [EnumMember]
+        NetworkVideoRecorder,
+
+        /// <summary>
+        /// NetworkIOAudioModule
+        /// </summary>
+        [EnumMember]
+        NetworkIOAudioModule,
+
+        /// <summary>
+        /// ThermalNetworkCamera
+        /// </summary>
+        [EnumMember]
+        ThermalNetworkCamera,
+
+        /// <summary>
+        /// NetworkVideoDecoder
+        /// </summary>
+        [EnumMember]
+        NetworkVideoDecoder,
+
+        /// <summary>
+        /// NetworkDoorController
+        /// </summary>
+        [EnumMember]
+        NetworkDoorController,
+
+        /// <summary>
+        /// NetworkVideoDoorStation
+        /// </summary>
+        [EnumMember]
+        NetworkVideoDoorStation,
+
+        /// <summary>
+        /// NetworkSpeaker
+        /// </summary>
+        [EnumMember]
+        NetworkSpeaker,
+
+        /// <summary>
+        /// ONVIF NetworkCamera
+        /// </summary>
+        [EnumMember]
+        OnvifNetworkCamera,
+
+        /// <summary>
+        /// TemperatureAlarmCamera
+        /// </summary>
+        [EnumMember]
+        TemperatureAlarmCamera,
+
+        /// <summary>
+        /// NetworkIOModule
+        /// </summary>
+        [EnumMember]
+        NetworkIOModule
+    }
+
+    /// <summary>
+    /// Device security modes
+    /// </summary>
+    [DataContract]
+    public enum RequiredSecurityMode
+    {
+        /// <summary>
+        /// No security
+        /// </summary>
+        [EnumMember]
+        None,
+
+        /// <summary>
+        /// Devices using HTTP digest security
+        /// </summary>
+        [EnumMember]
+        HttpDigest,
+
+        /// <summary>
+        /// Devices using HTTPS basic security
+        /// </summary>
+        [EnumMember]
+        HttpsBasic,
+    }
+}

@@ -1,0 +1,23 @@
+namespace RemoteApi.DeviceHandling.Firmware.Dtos
+{
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// The check for updates interval.
+    /// </summary>
+    [DataContract]
+    public enum CheckForUpdatesIntervalDto
+    {
+        /// <summary>
+        /// Do not check for firmware updates.
+        /// </summary>
+        [EnumMember]
+        Never,
+
+        /// <summary>
+        /// Check for firmware updates on client program startup.
+        /// </summary>
+        [EnumMember]
+        ClientStartup,
+    }
+}

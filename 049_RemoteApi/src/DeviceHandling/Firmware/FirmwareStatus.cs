@@ -1,0 +1,16 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.DeviceHandling.Firmware
+{
+    [DataContract]
+    public enum FirmwareStatus
+    {
+        /// <summary>
+        /// Downloadable is 0 and so the default when a status is not set.
+        /// </summary>
+        [EnumMember] Downloadable,
+        [EnumMember] Downloading,
+        [EnumMember] Available,
+        [EnumMember] Importable
+    }
+}

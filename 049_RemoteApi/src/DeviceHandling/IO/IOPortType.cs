@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.DeviceHandling.IO
+{
+    /// <summary>
+    /// Unknown is the first value, so it is the default.
+    /// </summary>
+    [DataContract]
+    public enum IOPortType
+    {
+        [EnumMember]
+        Unknown,
+
+        [EnumMember]
+        Input,
+
+        [EnumMember]
+        Output
+    }
+}

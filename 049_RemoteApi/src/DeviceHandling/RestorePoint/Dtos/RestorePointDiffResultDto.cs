@@ -1,0 +1,43 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.DeviceHandling.RestorePoint.Dtos
+{
+    /// <summary>
+    /// Result of comparing a device against a restore point; only Ok means the comparison
+    /// completed.
+    /// </summary>
+    [DataContract]
+    public enum RestorePointDiffResultCodeDto
+    {
+        [EnumMember]
+        Ok,
+        [EnumMember]
+        CommunicationError,
+        [EnumMember]
+        InvalidCredentials,
+        [EnumMember]
+        Error
+    }
+
+    /// <summary>
+    /// Kind of device setting a restore point item holds.
+    /// </summary>
+    [DataContract]
+    public enum RestorePointItemTypeDto
+    {
+        [EnumMember]
+        Parameter,
+        [EnumMember]
+        ActionRule,
+        [EnumMember]
+        StreamProfile,
+        [EnumMember]
+        PrivacyMask,
+        [EnumMember]
+        PrivacyMaskPtz,
+        [EnumMember]
+        Vmd1,
+        [EnumMember]
+        Vmd2
+    }
+}

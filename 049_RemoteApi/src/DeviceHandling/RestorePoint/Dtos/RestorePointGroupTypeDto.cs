@@ -1,0 +1,16 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.DeviceHandling.RestorePoint.Dtos
+{
+    /// <summary>
+    /// How a restore point group was created.
+    /// </summary>
+    [DataContract]
+    public enum RestorePointGroupTypeDto
+    {
+        [EnumMember]
+        Manual,
+        [EnumMember]
+        Automatic,
+    }
+}

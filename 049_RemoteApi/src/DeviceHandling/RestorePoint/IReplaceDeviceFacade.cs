@@ -1,0 +1,28 @@
+namespace RemoteApi.DeviceHandling.RestorePoint
+{
+    using System.Collections.Generic;
+    using System.ServiceModel;
+    using System.Threading.Tasks;
+    using RemoteApi.Common;
+    using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+
+    /// <summary>
+    /// Replace device facade
+    /// </summary>
+    [Acm]
+    [ServiceContract]
+    public interface IReplaceDeviceFacade
+    {
+        /// <summary>
+        /// Starts the replace device job.
+        /// </summary>
+        /// <param name="newDeviceId">The new device id.</param>
+        /// <param name="restorePointId">The replacement source to use. Either a restore point id or a device id. If this parameter is null
+        /// the latest restore point will be used</param>
+        /// <param name="typesToRestore">The types to restore.</param>
+        /// <param name="itemsToRestore">The items to restore.</param>
+        /// <param name="ct">The cancellation token.</param>
+        /// <returns>An asynchronous task.</returns>
+        Task StartReplaceDeviceJobAsync(IdDto newDeviceId, RestorePointIdDto restorePointId, IList<RestorePointItemTypeDto> typesToRestore, IList<RestorePointItemIdDto> itemsToRestore, System.Threading.CancellationToken ct);
+    }
+}

@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.DeviceHandling.UpgradeFirmware
+{
+    /// <summary>
+    /// Where firmware for an upgrade is taken from.
+    /// </summary>
+    [DataContract]
+    public enum FirmwareSource
+    {
+        [EnumMember]
+        Internet,
+
+        [EnumMember]
+        Local,
+
+        [EnumMember]
+        Server,
+    }
+}

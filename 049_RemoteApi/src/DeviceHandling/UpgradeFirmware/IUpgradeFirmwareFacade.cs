@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+using RemoteApi.Common;
+
+namespace RemoteApi.DeviceHandling.UpgradeFirmware
+{
+    /// <summary>
+    /// Firmware upgrades run as a job; the returned handle is used to follow it.
+    /// </summary>
+    [ServiceContract]
+    [Acm]
+    public interface IUpgradeFirmwareFacade
+    {
+        /// <summary>
+        /// Upgrades a device to a specific firmware/apk version
+        /// </summary>
+        /// <param name="upgrades">List of upgrade instructions</param>
+        /// <param name="ct">Cancellation token</param>
+        Task<UpgradeJobHandleDto> CreateUpgradeJobAsync(IEnumerable<UpgradeDto> upgrades, CancellationToken ct);
+    }
+}

@@ -1,0 +1,49 @@
+using System.Runtime.Serialization;
+using RemoteApi.Common;
+using RemoteApi.DeviceHandling.Firmware.Dtos;
+
+namespace RemoteApi.DeviceHandling.UpgradeFirmware;
+
+/// <summary>
+/// Planned or running firmware upgrade for one device.
+/// </summary>
+[DataContract]
+public class UpgradeDto : Dto
+{
+    public UpgradeDto(
+        Guid serverId,
+        int deviceId,
+        int? firmwareId,
+        string firmwareVersion,
+        bool isLatestVersion,
+        string path,
+        Uri url,
+        FirmwareStatusDto statusDto,
+        FirmwareSource source
+    ) : base(serverId)
+    {
+        DeviceId = deviceId;
+        FirmwareId = firmwareId;
+        FirmwareVersion = firmwareVersion;
+        IsLatestVersion = isLatestVersion;
+        Path = path;
+        StatusDto = statusDto;
+        Url = url;
+        Source = source;
+    }
+
+    [DataMember] public int DeviceId { get; private set; }
+    /// <summary>
+    /// Null means no firmware record id is set.
+    /// </summary>
+    [DataMember] public int? FirmwareId { get; private set; }
+    [DataMember] public string FirmwareVersion { get; private set; }
+    [DataMember] public bool IsLatestVersion { get; private set; }
+    [DataMember] public string Path { get; private set; }
+    [DataMember] public FirmwareStatusDto StatusDto { get; private set; }
+    [DataMember] public FirmwareSource Source { get; private set; }
+    /// <summary>
+    /// Url has no DataMember, so it is not serialized and arrives null on the receiving side.
+    /// </summary>
+    public Uri Url { get; private set; }
+}

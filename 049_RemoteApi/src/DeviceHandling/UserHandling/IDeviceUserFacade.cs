@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using System.ServiceModel;
+using System.Threading.Tasks;
+using RemoteApi.Common;
+
+namespace RemoteApi.DeviceHandling.UserHandling
+{
+    [ServiceContract]
+    [Acm]
+    public interface IDeviceUserFacade
+    {
+        /// <summary>
+        /// Returns users per device for the given device ids.
+        /// </summary>
+        Task<IList<DeviceUsersDto>> GetUsersAsync(IEnumerable<IdDto> deviceIds);
+
+        /// <summary>
+        /// Starts a job and returns when it is started, not when users are added.
+        /// </summary>
+        Task StartAddUserJobAsync(IEnumerable<IdDto> deviceIds, UserDto user);
+
+        Task StartRemoveUserJobAsync(IEnumerable<IdDto> deviceIds, string userName);
+
+
+        /// <summary>
+        /// Only acts on devices that still use an insecure default password; the job can be
+        /// cancelled through ct.
+        /// </summary>
+        Task StartSetPasswordJobOnInsecureDevicesAsync(IEnumerable<IdDto> deviceIds, string password, System.Threading.CancellationToken ct);
+    }
+}

@@ -1,0 +1,23 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.DeviceHandling.UserHandling
+{
+    /// <summary>
+    /// Role given to a device user; None means no role.
+    /// </summary>
+    [DataContract]
+    public enum UserRole
+    {
+        [EnumMember]
+        None,
+
+        [EnumMember]
+        Administrator,
+
+        [EnumMember]
+        Operator,
+
+        [EnumMember]
+        Viewer
+    }
+}

@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.DeviceFeatureControl
+{
+    /// <summary>
+    /// Tells the receiver what to do with a feature response.
+    /// </summary>
+    [DataContract]
+    public enum ResponseVmsHintDto
+    {
+        [EnumMember]
+        Display = 0,
+        [EnumMember]
+        Store = 1,
+        [EnumMember]
+        Unknown = 2
+    }
+}

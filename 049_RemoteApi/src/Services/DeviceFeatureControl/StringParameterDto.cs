@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.DeviceFeatureControl
+{
+    /// <summary>
+    /// A parameter whose value is free text.
+    /// </summary>
+    [DataContract]
+    public class StringParameterDto : ParameterBaseDto
+    {
+        [DataMember]
+        public string SelectedValue { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace RemoteApi.Services.InstallationVerifier
+{
+    /// <summary>
+    /// Carries no message or inner exception; callers can only act on its type.
+    /// </summary>
+    [Serializable]
+    public class ConcurrentJobException : Exception
+    {
+        public ConcurrentJobException()
+        {
+        }
+    }
+}

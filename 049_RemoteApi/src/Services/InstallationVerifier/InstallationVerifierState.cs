@@ -1,0 +1,23 @@
+namespace RemoteApi.Services.InstallationVerifier
+{
+    /// <summary>
+    /// Not a DataContract; values default to 0 upward in declaration order, so reordering changes
+    /// numbers.
+    /// </summary>
+    public enum InstallationVerifierState
+    {
+        Ready,
+        Preparing,
+        Running,
+        Deploying,
+        Canceling,
+        Canceled,
+        Passed,
+        NotPassed,
+        Failed,
+        Cleaning,
+        Report,
+        Unknown,
+        Pending
+    }
+}

@@ -1,0 +1,35 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.InstallationVerifier
+{
+    /// <summary>
+    /// Explicit numbers keep the wire values stable regardless of member order.
+    /// </summary>
+    [DataContract]
+    public enum InstallationVerifierStepTypeId
+    {
+        [EnumMember]
+        Unknown = 0,
+
+        [EnumMember]
+        Normal = 1,
+
+        [EnumMember]
+        Night = 2,
+
+        [EnumMember]
+        Stress = 3,
+
+        [EnumMember]
+        Prepare = 4,
+
+        [EnumMember]
+        Deploy = 5,
+
+        [EnumMember]
+        CleanUp = 6,
+
+        [EnumMember]
+        Report = 7
+    }
+}

@@ -1,0 +1,22 @@
+using RemoteApi.Common.ServerManagement;
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace RemoteApi.Services.OnScreenControl
+{
+    /// <summary>
+    /// No member carries OperationContract; GetOnScreenControls is also synchronous, unlike its
+    /// sibling.
+    /// </summary>
+    [ServiceContract]
+    public interface IOnScreenControlsFacade
+    {
+        /// <summary>
+        /// locale selects the language of the returned control texts.
+        /// </summary>
+        FeatureGroupDto GetOnScreenControls(ServerIdDto serverId, int deviceId, string locale);
+
+        Task<OnScreenControlResponseDto> TriggerOnScreenControlAsync(ServerIdDto serverId, int deviceId, FeatureDto triggeredFeature, CancellationToken ct);
+    }
+}

@@ -1,0 +1,17 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.OnScreenControl
+{
+    /// <summary>
+    /// Serialized by name; Integer is the zero default.
+    /// </summary>
+    [DataContract]
+    public enum UnitTypeDto
+    {
+        [EnumMember]
+        Integer = 0,
+
+        [EnumMember]
+        Fraction = 1
+    }
+}

@@ -1,0 +1,16 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.ProgramUpgradeCheck
+{
+    /// <summary>
+    /// Members are serialized by name, so renaming one breaks existing clients.
+    /// </summary>
+    [DataContract]
+    public enum CheckForUpgradeIntervalDto
+    {
+        [EnumMember]
+        Never,
+        [EnumMember]
+        ClientStartup
+    }
+}

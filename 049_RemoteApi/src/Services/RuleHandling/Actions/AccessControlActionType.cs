@@ -1,0 +1,16 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.RuleHandling.Actions
+{
+    /// <summary>
+    /// Door action performed by an access control rule action.
+    /// </summary>
+    [DataContract]
+    public enum AccessControlActionType
+    {
+        [EnumMember] Undefined,
+        [EnumMember] Unlock,
+        [EnumMember] Lock,
+        [EnumMember] GrantAccess
+    }
+}

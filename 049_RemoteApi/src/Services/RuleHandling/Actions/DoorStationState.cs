@@ -1,0 +1,16 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.RuleHandling.Actions
+{
+    /// <summary>
+    /// Door station state used by a rule action.
+    /// </summary>
+    [DataContract]
+    public enum DoorStationState
+    {
+        [EnumMember] Undefined,
+        [EnumMember] Calling,
+        [EnumMember] Idle,
+        [EnumMember] Active
+    }
+}

@@ -1,0 +1,67 @@
+using RemoteApi.Common;
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.RuleHandling.Actions
+{
+    /// <summary>
+    /// Dto object for LiveView action
+    /// </summary>
+    [DataContract]
+    public class LiveViewActionDto: ActionDto
+    {
+        /// <summary>
+        /// The camera id of the device that should be shown.
+        /// </summary>
+        [DataMember]
+        public int? CameraId { get; set; }
+
+        /// <summary>
+        /// The view id of the should be shown.
+        /// </summary>
+        [DataMember]
+        public int? ViewId { get; set; }
+
+        /// <summary>
+        /// The camera should be brought to the front regardless of being hidden before or not.
+        /// </summary>
+        [DataMember]
+        public bool BringToFront { get; set; }
+
+        /// <summary>
+        /// The ptz preset that should be shown / activated
+        /// </summary>
+        [DataMember]
+        public string PtzPreset { get; set; }
+
+        /// <summary>
+        /// Creates an instance of <see cref="LiveViewActionDto"/>
+        /// </summary>
+        /// <param name="id">Id of the action. Null if not yet added to the database.</param>
+        /// <param name="version">Version of the action. Null if not yet added to the database.</param>
+        public LiveViewActionDto(int? id, int? version) : base(id, version, ActionType.LiveView)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Event arguments to hold information about change live view call counter.
+    /// </summary>
+    [DataContract]
+    public class LiveViewRemoteEventArgs: ServerEventArgs
+    {
+        /// <summary>
+        /// Live view call dto.
+        /// </summary>
+        [DataMember]
+        public LiveViewActionDto LiveViewAction { get; set; }
+
+        /// <summary> Creates an instance of the LiveViewEventArgs class.</summary>
+        /// <param name="liveViewAction">The action that triggered a live view on the client.</param>
+        public LiveViewRemoteEventArgs(LiveViewActionDto liveViewAction)
+        {
+            // The whole action is passed on, so the client gets the camera, view, front-raising
+            // and preset choices in one object.
+            LiveViewAction = liveViewAction;
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace RemoteApi.Services.RuleHandling
+{
+    using System.Runtime.Serialization;
+
+    using RemoteApi.Common;
+
+    public class DeviceTriggerCapabilitiesDto
+    {
+        /// <summary>
+        /// CanTriggerOnDeviceEvents reads false when unset.
+        /// </summary>
+        [DataMember]
+        public IdDto DeviceId { get; set; }
+
+        [DataMember]
+        public bool CanTriggerOnDeviceEvents { get; set; }
+    }
+}

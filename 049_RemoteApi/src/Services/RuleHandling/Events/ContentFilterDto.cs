@@ -1,0 +1,35 @@
+using System.Runtime.Serialization;
+using RemoteApi.Common;
+using RemoteApi.Services.DeviceReporting;
+
+namespace RemoteApi.Services.RuleHandling.Events
+{
+    /// <summary>
+    /// Represents a filter on event content
+    /// </summary>
+    [DataContract]
+    public class ContentFilterDto : Dto
+    {
+        /// <summary>
+        /// Creates a new instance of the <see cref="ContentFilterDto"/> type
+        /// </summary>
+        public ContentFilterDto()
+		{
+		}
+
+        /// <summary>
+        /// Represents the name of the filtered item
+        /// </summary>
+        [DataMember]
+        public string Name { get; set; }
+
+        /// <summary>
+        /// The constructor assigns nothing, so Name and Value start null and IsState starts false.
+        /// </summary>
+        [DataMember]
+        public string Value { get; set; }
+
+		[DataMember]
+		public bool IsState { get; set; }
+	}
+}

@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.RuleHandling.Events
+{
+    /// <summary>
+    /// Value type of a simple event item.
+    /// </summary>
+    [DataContract]
+    public enum DtoSimpleItemType
+    {
+        [EnumMember]
+        Integer,
+        [EnumMember]
+        String,
+        [EnumMember]
+        Boolean,
+    }
+}

@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+using RemoteApi.Common;
+using RemoteApi.Common.ServerManagement;
+using RemoteApi.DeviceHandling.Devices;
+using RemoteApi.Services.RuleHandling.Actions;
+using RemoteApi.Services.RuleHandling.Events;
+using RemoteApi.Video.Recording;
+
+namespace RemoteApi.Services.RuleHandling
+{
+    /// <summary>
+    /// Rule and recording settings for one server; update and remove calls return the resulting
+    /// lists.
+    /// </summary>
+    [ServiceContract]
+    public interface IRuleFacade
+    {
+        Task<IList<CameraRecordingSettingsDto>> GetAllCameraRecordingSettingsAsync(ServerIdDto serverId, CancellationToken ct);
+        Task<IList<RuleDto>> GetRulesAsync(ServerIdDto serverId, CancellationToken ct);
+        /// <summary>
+        /// Returns the rules as stored after the update.
+        /// </summary>
+        Task<IList<RuleDto>> UpdateRulesAsync(ServerIdDto serverId, IEnumerable<RuleDto> rules, CancellationToken ct);
+        Task<IList<CameraRecordingSettingsDto>> UpdateCameraRecordingSettingsRulesAsync(ServerIdDto serverId, IList<RuleDto> rules, CancellationToken ct);
+        /// <summary>
+        /// Rules are removed by id; the remaining rules are returned.
+        /// </summary>
+        Task<IList<RuleDto>> RemoveRulesAsync(ServerIdDto serverId, IEnumerable<int> ruleIds, CancellationToken ct);
+        Task<IList<EventDescriptionDto>> GetEventDescriptionsAsync(ServerIdDto serverId, MinimalDeviceDto minimalDevice);
+        /// <summary>
+        /// Matching metadata events are pushed through remotePartialResult until the call is
+        /// cancelled.
+        /// </summary>
+        Task SubscribeToMetadataTopicAsync(ServerIdDto serverId, MinimalDeviceDto deviceDto, EventDescriptionDto eventDescriptionDto, IList<ContentFilterDto> filter, IRemoteResults<MetadataEventDto> remotePartialResult, CancellationToken ct);
+        /// <summary>
+        /// Sends a test notification and returns the response without saving the action.
+        /// </summary>
+        Task<HttpNotificationResponseDto> TestHttpNotificationAsync(ServerIdDto serverId, HttpNotificationActionDto notificationDto, CancellationToken ct);
+    }
+}

@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.RuleHandling.Schedule
+{
+    /// <summary>
+    /// How a schedule repeats; Undefined is the default.
+    /// </summary>
+    [DataContract]
+    public enum RecurrenceTypeDto
+    {
+        [EnumMember]
+        Undefined,
+        [EnumMember]
+        Daily,
+        [EnumMember]
+        Weekly
+    }
+}

@@ -1,0 +1,22 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.RuleHandling
+{
+    /// <summary>
+    /// Unknown is the default value zero.
+    /// </summary>
+    [DataContract]
+    public enum ScheduleTypeDto
+    {
+        [EnumMember]
+        Unknown,
+        [EnumMember]
+        Never,
+        [EnumMember]
+        Always,
+        [EnumMember]
+        Custom,
+        [EnumMember]
+        ServerInternal
+    }
+}

@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.RuleHandling
+{
+    /// <summary>
+    /// Outcome of a test request such as an HTTP notification.
+    /// </summary>
+    [DataContract]
+    public enum StatusCodeType
+    {
+        [EnumMember]
+        Success,
+        [EnumMember]
+        ProtocolError,
+        [EnumMember]
+        ConnectionFailure,
+        [EnumMember]
+        UnknownError
+    }
+}

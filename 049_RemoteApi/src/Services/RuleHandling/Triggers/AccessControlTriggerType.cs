@@ -1,0 +1,17 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.RuleHandling.Triggers
+{
+    /// <summary>
+    /// Access control event that can trigger a rule.
+    /// </summary>
+    [DataContract]
+    public enum AccessControlTriggerType
+    {
+        [EnumMember] Undefined,
+        [EnumMember] DoorAccessed,
+        [EnumMember] DoorForcedOpen,
+        [EnumMember] DoorOpenTooLong,
+        [EnumMember] AccessDenied
+    }
+}

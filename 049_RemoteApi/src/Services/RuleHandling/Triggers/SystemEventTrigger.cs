@@ -1,0 +1,26 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.RuleHandling.Triggers
+{
+    /// <summary>
+    /// Server or recording condition that can trigger a rule; Combined groups several of them.
+    /// </summary>
+    [DataContract]
+    public enum SystemEventTrigger
+    {
+        [EnumMember]
+        Undefined,
+        [EnumMember]
+        NoContact,
+        [EnumMember]
+        DiskFull,
+        [EnumMember]
+        DiskAccessDenied,
+        [EnumMember]
+        RecordingVideoError,
+        [EnumMember]
+        RecordingAudioError,
+        [EnumMember]
+        Combined
+    }
+}

@@ -1,0 +1,17 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Services.SoftwareUpgradeCheck
+{
+    /// <summary>
+    /// Only two options; Never is the zero default.
+    /// </summary>
+    [DataContract]
+    public enum CheckForUpgradeIntervalDto
+    {
+        [EnumMember]
+        Never = 0,
+
+        [EnumMember]
+        ClientStartup = 1,
+    }
+}

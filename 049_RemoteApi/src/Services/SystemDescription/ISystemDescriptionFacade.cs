@@ -1,0 +1,17 @@
+using RemoteApi.Common.ServerManagement;
+using System.Collections.Generic;
+using System.ServiceModel;
+using System.Threading.Tasks;
+
+
+namespace RemoteApi.Services.SystemDescription
+{
+    /// <summary>
+    /// Takes a collection of server ids despite the singular parameter name.
+    /// </summary>
+    [ServiceContract]
+    public interface ISystemDescriptionFacade
+    {
+        Task<IEnumerable<ItemDescriptionDto>> GetAllItemDescriptionDtosAsync(IEnumerable<ServerIdDto> serverId);
+    }
+}

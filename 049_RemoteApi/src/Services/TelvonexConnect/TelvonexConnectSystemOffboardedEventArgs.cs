@@ -1,0 +1,21 @@
+using System.Runtime.Serialization;
+using RemoteApi.Common;
+
+namespace RemoteApi.Services.TelvonexConnect
+{
+    /// <summary>
+    /// Event payload raised when a system is offboarded; it carries the full outcome, including
+    /// partial failures.
+    /// </summary>
+    [DataContract]
+    public class TelvonexConnectSystemOffboardedEventArgs : ServerEventArgs
+    {
+        public TelvonexConnectSystemOffboardedEventArgs(SystemOffboardingResultDto systemOffboardingResult)
+        {
+            SystemOffboardingResult = systemOffboardingResult;
+        }
+
+        [DataMember]
+        public SystemOffboardingResultDto SystemOffboardingResult { get; private set; }
+    }
+}

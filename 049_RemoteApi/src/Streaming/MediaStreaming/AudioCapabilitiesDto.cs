@@ -1,0 +1,23 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Streaming.MediaStreaming
+{
+    /// <summary>
+    /// Unlike its neighbours this class has no [DataContract], so the serializer ignores the
+    /// [DataMember] attributes here.
+    /// </summary>
+    public class AudioCapabilitiesDto
+    {
+        public AudioCapabilitiesDto(bool hasCameraMicrophone, bool hasCameraSpeaker)
+        {
+            HasCameraMicrophone = hasCameraMicrophone;
+            HasCameraSpeaker = hasCameraSpeaker;
+        }
+
+        [DataMember]
+        public bool HasCameraMicrophone { get; private set; }
+
+        [DataMember]
+        public bool HasCameraSpeaker { get; set; }
+    }
+}

@@ -1,0 +1,23 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Streaming.MediaStreaming
+{
+    /// <summary>
+    /// Undefined is the zero default for an unset encoding.
+    /// </summary>
+    [DataContract]
+    public enum AudioEncodingDto
+    {
+        [EnumMember]
+        Undefined = 0,
+
+        [EnumMember]
+        G711 = 1,
+
+        [EnumMember]
+        G726 = 2,
+
+        [EnumMember]
+        Aac = 3
+    }
+}

@@ -1,0 +1,16 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Streaming.MediaStreaming
+{
+    /// <summary>
+    /// KnownType lets the serializer send and rebuild both subclasses where the abstract type is
+    /// declared.
+    /// </summary>
+    [DataContract]
+    [KnownType(typeof(NumericImageResolutionDto))]
+    [KnownType(typeof(TextImageResolutionDto))]
+    public abstract class ImageResolutionDto
+    {
+        public abstract bool IsIdentical(ImageResolutionDto other);
+    }
+}

@@ -1,0 +1,161 @@
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Runtime.Serialization;
+using Telvonex.Core.Logging;
+using RemoteApi.Common;
+
+namespace RemoteApi.Streaming.MediaStreaming
+{
+    /// <summary>
+    /// Media configuration of one camera, with encoder capabilities keyed by encoder token.
+    /// </summary>
+    [DataContract]
+    public class MediaProfileConfigurationsDto : Dto
+    {
+        public MediaProfileConfigurationsDto(int cameraId,
+            string cameraName, 
+            string deviceModel,
+            int? microphoneDeviceId, 
+            int? speakerDeviceId, 
+            IDictionary<string,VideoEncoderCapabilitiesDto> videoCapabilities,
+            AudioCapabilitiesDto audioCapabilities,
+            CameraMediaProfileDto highCameraMediaProfileDto,
+            CameraMediaProfileDto mediumCameraMediaProfileDto,
+            CameraMediaProfileDto lowCameraMediaProfileDto,
+            bool liveViewAudio,
+            bool recordAudio,
+            VideoAnalyticsDto videoAnalytics)
+        {
+            // Runs before the fields are set, so the stored profiles always name a token present
+            // in videoCapabilities, unless a profile, its token or videoCapabilities is null.
+            EnsureVideoEncoderTokenExists(videoCapabilities, ref highCameraMediaProfileDto, ref mediumCameraMediaProfileDto, ref lowCameraMediaProfileDto);
+
+
+            CameraId = cameraId;
+            CameraName = cameraName;
+            DeviceModel = deviceModel;
+            MicrophoneDeviceId = microphoneDeviceId;
+            SpeakerDeviceId = speakerDeviceId;
+            VideoCapabilities = videoCapabilities;
+            AudioCapabilities = audioCapabilities;
+            HighCameraMediaProfileDto = highCameraMediaProfileDto;
+            MediumCameraMediaProfileDto = mediumCameraMediaProfileDto;
+            LowCameraMediaProfileDto = lowCameraMediaProfileDto;
+            LiveViewAudio = liveViewAudio;
+            RecordAudio = recordAudio;
+            VideoAnalytics = videoAnalytics;
+
+        }
+
+        [DataMember]
+        public int CameraId { get; }
+
+        [DataMember]
+        public string CameraName { get;}
+        
+        [DataMember]
+        public string DeviceModel { get; }
+
+        [DataMember]
+        public int? MicrophoneDeviceId { get; }
+
+        [DataMember]
+        public int? SpeakerDeviceId { get; }
+        [DataMember]
+        public IDictionary<string,VideoEncoderCapabilitiesDto> VideoCapabilities { get; }
+
+        [DataMember]
+        public AudioCapabilitiesDto AudioCapabilities { get; }
+
+        [DataMember]
+        public CameraMediaProfileDto HighCameraMediaProfileDto { get; }
+
+        [DataMember]
+        public CameraMediaProfileDto MediumCameraMediaProfileDto { get; }
+
+
+        [DataMember]
+        public CameraMediaProfileDto LowCameraMediaProfileDto { get; }
+
+        [DataMember]
+        public bool LiveViewAudio { get; }
+
+        [DataMember]
+        public bool RecordAudio { get; }
+
+        [DataMember]
+        public VideoAnalyticsDto VideoAnalytics { get; }
+
+        
+        /// <summary>
+        /// Checks the high, medium and low profiles one by one; any of them may be swapped for a
+        /// changed copy.
+        /// </summary>
+        private static void EnsureVideoEncoderTokenExists(IDictionary<string,VideoEncoderCapabilitiesDto> videoCapabilities,
+            ref CameraMediaProfileDto highCameraMediaProfileDto, 
+            ref CameraMediaProfileDto mediumCameraMediaProfileDto,
+            ref CameraMediaProfileDto lowCameraMediaProfileDto)
+        {
+            EnsureVideoEncoderTokenExists(ref highCameraMediaProfileDto,videoCapabilities);
+            EnsureVideoEncoderTokenExists(ref mediumCameraMediaProfileDto,videoCapabilities);
+            EnsureVideoEncoderTokenExists(ref lowCameraMediaProfileDto,videoCapabilities);
+        }
+
+        /// <summary>
+        /// A profile whose token is not a key of videoCapabilities gets a copy with the first key
+        /// put in, which is logged with its capabilities. A null profile, token or capability map
+        /// leaves it as it is.
+        /// </summary>
+        private static void EnsureVideoEncoderTokenExists(ref CameraMediaProfileDto cameraMediaProfileDto, IDictionary<string, VideoEncoderCapabilitiesDto> videoCapabilities)
+        {
+            if (cameraMediaProfileDto?.VideoEncoderToken != null && videoCapabilities != null && !videoCapabilities.Keys.Contains(cameraMediaProfileDto.VideoEncoderToken))
+            {
+                Log.Warn(
+                    "'{0}' is not among the video encoder instance IDs from the camera capabilities: {1}",
+                    cameraMediaProfileDto.VideoEncoderToken, string.Join(", ", videoCapabilities.Keys));
+                // First() throws when videoCapabilities is empty; which key comes first is up to
+                // the dictionary's enumeration order.
+                var validVideoEncoderToken = videoCapabilities.Keys.First();
+                cameraMediaProfileDto = cameraMediaProfileDto.With(videoEncoderToken: validVideoEncoderToken);
+                // Relies on VideoProfile being set, since GetMediaProfileText reads it without a
+                // null check.
+                Log.Debug(GetMediaProfileText(cameraMediaProfileDto) + System.Environment.NewLine + GetCapabilitiesText(videoCapabilities,validVideoEncoderToken));
+            }
+        }
+
+        /// <summary>
+        /// Builds a debug text for one encoder; videoEncoderToken must be a key, or the indexer
+        /// throws.
+        /// </summary>
+        private static string GetCapabilitiesText(IDictionary<string,VideoEncoderCapabilitiesDto> videoCapabilities, string videoEncoderToken)
+        {
+            var text = string.Format(CultureInfo.InvariantCulture,
+                "Video capabilities:" + System.Environment.NewLine + "Name: {0}",
+                videoCapabilities[videoEncoderToken].VideoEncoderName);
+
+            foreach (var encodingDto in videoCapabilities[videoEncoderToken].VideoEncodingCapabilities.Keys)
+            {
+                text += System.Environment.NewLine;
+                // Encoding and Capabilities parts share a line with no separator.
+                text += string.Format(CultureInfo.InvariantCulture, "Encoding: {0}", encodingDto);
+                text += string.Format(CultureInfo.InvariantCulture, "Capabilities: {0}",
+                    videoCapabilities[videoEncoderToken].VideoEncodingCapabilities[encodingDto]);
+
+            }
+
+            return text;
+        }
+
+        private static string GetMediaProfileText(CameraMediaProfileDto cameraMediaProfileDto)
+        {
+            var template = "Media profile:" + System.Environment.NewLine + "Compression {0}" + System.Environment.NewLine +
+                           "Encoding {1}" + System.Environment.NewLine + "FrameRate {2}" + System.Environment.NewLine + "Resolution {3}";
+            return string.Format(CultureInfo.InvariantCulture,template,
+                cameraMediaProfileDto.VideoProfile.Compression,
+                cameraMediaProfileDto.VideoProfile.Encoding,
+                cameraMediaProfileDto.VideoProfile.FrameRate,
+                cameraMediaProfileDto.VideoProfile.Resolution);
+        }
+    }
+}

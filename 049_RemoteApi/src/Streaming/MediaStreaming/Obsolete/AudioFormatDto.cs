@@ -1,0 +1,26 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Streaming.MediaStreaming.Obsolete
+{
+    /// <summary>
+    /// Audio format; None and Unknown come before the real codecs.
+    /// </summary>
+    [DataContract]
+    public enum AudioFormatDto
+    {
+        [EnumMember]
+        None,
+        
+        [EnumMember]
+        Unknown,
+        
+        [EnumMember]
+        G711,
+        
+        [EnumMember]
+        G726,
+        
+        [EnumMember]
+        Aac,
+    }
+}

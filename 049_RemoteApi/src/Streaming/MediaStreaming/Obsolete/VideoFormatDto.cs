@@ -1,0 +1,27 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Streaming.MediaStreaming.Obsolete
+{
+    /// <summary>
+    /// Video format; None and Unknown come before the real codecs.
+    /// </summary>
+    [DataContract]
+    public enum VideoFormatDto
+    {
+        [EnumMember]
+        None,
+        
+        [EnumMember]
+        Unknown,
+
+        [EnumMember]
+        Mjpeg,
+
+        [EnumMember]
+        Mpeg4,
+
+        [EnumMember]
+        H264,
+    }
+}

@@ -1,0 +1,23 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Streaming.MediaStreaming
+{
+    /// <summary>
+    /// Stream quality level; Undefined is the default.
+    /// </summary>
+    [DataContract]
+    public enum QualityLevel
+    {
+        [EnumMember]
+        Undefined,
+
+        [EnumMember]
+        High,
+
+        [EnumMember]
+        Medium,
+
+        [EnumMember]
+        Low
+    }
+}

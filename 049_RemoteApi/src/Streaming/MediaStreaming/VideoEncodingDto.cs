@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Streaming.MediaStreaming
+{
+    /// <summary>
+    /// Video codec of a stream; Mjpeg is the default value zero.
+    /// </summary>
+    [DataContract]
+    public enum VideoEncodingDto
+    {
+        [EnumMember]
+        Mjpeg,
+
+        [EnumMember]
+        Mpeg4,
+
+        [EnumMember]
+        H264
+    }
+}

@@ -1,0 +1,13 @@
+namespace RemoteApi.Video.CameraCore.Dtos
+{
+    /// <summary>
+    /// Not a DataContract, so it serializes as a plain enum.
+    /// </summary>
+    public enum RemoveCameraResultCodeDto
+    {
+        Ok,
+        AlreadyRemovedError,
+        AlreadyInMaintenance,
+        UnspecifiedError
+    }
+}

@@ -1,0 +1,48 @@
+using System.Runtime.Serialization;
+using RemoteApi.Common;
+using RemoteApi.DeviceHandling.Devices;
+
+namespace RemoteApi.Video.CameraInstallation {
+
+    /// <summary>
+    /// Result of trying to add one camera, with the address and names used.
+    /// </summary>
+    [DataContract]
+    public class AddCameraResultDto : Dto {
+
+        public AddCameraResultDto(
+            string address,
+            string name,
+            string hostName,
+            string macAddress,
+            DeviceOperationResult result) {
+
+            Address = address;
+            Name = name;
+            HostName = hostName;
+            MacAddress = macAddress;
+            Result = result;
+            // Repeats the assignment made above with the same value, so it has no effect.
+            MacAddress = macAddress;
+        }
+
+        [DataMember]
+        public string Address { get; private set; }
+
+
+        [DataMember]
+        public string Name { get; private set; }
+
+
+        [DataMember]
+        public string HostName { get; private set; }
+
+
+        [DataMember]
+        public string MacAddress { get; private set; }
+
+
+        [DataMember]
+        public DeviceOperationResult Result { get; private set; }
+    }
+}

@@ -1,0 +1,40 @@
+using System.Runtime.Serialization;
+using RemoteApi.Common;
+
+namespace RemoteApi.Video.CameraInstallation {
+    /// <summary>
+    /// One flag per install step that failed; all start false, so an object with no flag set
+    /// reports no failure.
+    /// </summary>
+    [DataContract]
+    public class InstallationErrorCodesDto {
+
+        [DataMember]
+    	public bool Canceled { get; set; } = false;
+
+        [DataMember]
+    	public bool CameraNotAdded { get; set; } = false;
+
+        [DataMember]
+    	public bool CameraNotConnectedToDrive { get; set; } = false;
+
+        [DataMember]
+    	public bool VmdInstallationFailed { get; set; } = false;
+
+        [DataMember]
+    	public bool GettingVmdConfigurationFailed { get; set; } = false;
+
+        [DataMember]
+    	public bool MotionDetectionConfigurationFailed { get; set; } = false;
+
+        [DataMember]
+    	public bool CaptureFrequencyConfigurationFailed { get; set; } = false;
+
+        [DataMember]
+    	public bool FailedToSetCameraPassword { get; set; } = false;
+
+        [DataMember]
+    	public bool MetadataInstallationFailed { get; set; } = false;
+
+    }
+}

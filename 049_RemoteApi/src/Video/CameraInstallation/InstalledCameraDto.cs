@@ -1,0 +1,27 @@
+using System;
+using System.Runtime.Serialization;
+using RemoteApi.Common;
+
+namespace RemoteApi.Video.CameraInstallation {
+
+	/// <summary>
+	/// Identifies a camera that was installed on the given server.
+	/// </summary>
+	[DataContract]
+	public class InstalledCameraDto : Dto {
+
+		public InstalledCameraDto(Guid serverId, int cameraId, string cameraName) : base(serverId) {
+			CameraId = cameraId;
+			CameraName = cameraName;
+		}
+
+		/// <summary>
+		/// Get-only members can only be set in the constructor.
+		/// </summary>
+		[DataMember]
+		public int CameraId { get; }
+
+        [DataMember]
+		public string CameraName { get; }
+    }
+}

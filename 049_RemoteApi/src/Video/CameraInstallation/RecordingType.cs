@@ -1,0 +1,24 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.CameraInstallation
+{
+    /// <summary>
+    /// Recording set up during camera installation; Unknown differs from None, which means no
+    /// recording.
+    /// </summary>
+    [DataContract]
+    public enum RecordingType
+    {
+        [EnumMember]
+        Unknown,
+
+        [EnumMember]
+        MotionDetection,
+
+        [EnumMember]
+        Continuous,
+
+        [EnumMember]
+        None
+    }
+}

@@ -1,0 +1,24 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.CameraInstallation
+{
+    /// <summary>
+    /// Camera mounting orientation; NotApplicable is the default. The same list exists for cameras
+    /// and must stay in the same order.
+    /// </summary>
+    [DataContract]
+    public enum TiltOrientationType
+    {
+        [EnumMember]
+        NotApplicable,
+
+        [EnumMember]
+        Ceiling,
+
+        [EnumMember]
+        Desk,
+
+        [EnumMember]
+        Wall,
+    }
+}

@@ -1,0 +1,158 @@
+using System;
+using System.Runtime.Serialization;
+using RemoteApi.Common;
+using RemoteApi.DeviceHandling.AssignIp;
+
+namespace RemoteApi.Video.Cameras {
+
+    /// <summary>
+    /// Editable camera configuration stored in the database; every member has a public setter, so
+    /// the object can be filled in piece by piece.
+    /// </summary>
+    [DataContract]
+    public class CameraConfigDto : DBDto {
+
+        public CameraConfigDto(
+            Guid serverId,
+            int? id,
+            int? version,
+
+            int deviceId,
+
+            string name,
+            string model,
+            string address,
+            string hostName,
+            int port,
+
+            string userName,
+            string password,
+            bool isPasswordChanged,
+
+            bool invalidCredentials,
+            bool obsoleteFirmwareVersion,
+
+            VideoViewDto videoView,
+            int videoSourceCount,
+
+            string macAddress,
+            bool isEnabled,
+
+            string interfaceId,
+            NetworkSettingsDto networkSettings) : base(serverId, id, version) {
+
+            // Assignment order mirrors the parameter grouping and has no effect on the result.
+            DeviceId = deviceId;
+
+            Name = name;
+            Model = model;
+            Address = address;
+            HostName = hostName;
+            Port = port;
+
+            UserName = userName;
+            Password = password;
+            IsPasswordChanged = isPasswordChanged;
+
+            InvalidCredentials = invalidCredentials;
+            ObsoleteFirmwareVersion = obsoleteFirmwareVersion;
+
+            VideoView = videoView;
+            VideoSourceCount = videoSourceCount;
+
+            MacAddress = macAddress;
+            IsEnabled = isEnabled;
+
+            InterfaceId = interfaceId;
+            NetworkSettings = networkSettings;
+        }
+
+        /// <summary>
+        /// Defaults for a new, unsaved camera: no server, id or version, port 80, one video source,
+        /// enabled, and empty strings rather than null for the text fields.
+        /// </summary>
+        public CameraConfigDto() : this(
+            Guid.Empty,
+            null,
+            null,
+            0,
+            String.Empty,
+            String.Empty,
+            String.Empty,
+            null,
+            80,
+            String.Empty,
+            String.Empty,
+            false,
+            false,
+            false,
+            null,
+            1,
+            String.Empty,
+            true,
+            null,
+            null) {}
+
+        [DataMember]
+        public int DeviceId { get; set; }
+
+        [DataMember]
+        public string Name {get; set;}
+
+        [DataMember]
+        public string Model {get; set;}
+
+        [DataMember]
+		public string Address {get; set;}
+
+        [DataMember]
+		public string HostName {get; set;}
+
+        [DataMember]
+		public int Port {get; set;}
+
+
+        [DataMember]
+		public string UserName {get; set;}
+
+        /// <summary>
+        /// Carried as plain text in the contract; IsPasswordChanged tells the receiver whether this
+        /// value is meant to replace the stored one.
+        /// </summary>
+        [DataMember]
+		public string Password {get; set;}
+
+        [DataMember]
+		public bool IsPasswordChanged {get; set;}
+
+
+        [DataMember]
+		public bool InvalidCredentials {get; set;}
+        
+        [DataMember]
+		public bool ObsoleteFirmwareVersion {get; set;}
+
+
+        [DataMember]
+		public VideoViewDto VideoView {get; set;}
+
+        /// <summary>
+        /// Defaults to 1, which matches a camera with a single video source.
+        /// </summary>
+        [DataMember]
+		public int VideoSourceCount {get; set;}
+
+
+        [DataMember]
+		public string MacAddress {get; set;}
+
+        [DataMember]
+		public bool IsEnabled {get; set;}
+
+        [DataMember]
+		public string InterfaceId {get; set;}
+
+        [DataMember]
+		public NetworkSettingsDto NetworkSettings {get; set;}
+    }
+}

@@ -1,0 +1,72 @@
+using System;
+using System.Runtime.Serialization;
+using RemoteApi.Common;
+
+namespace RemoteApi.Video.Cameras
+{
+    /// <summary>
+    ///     Holds the information needed to communicate which camera to edit.
+    /// </summary>
+    [DataContract]
+    public class EditCameraDto : Dto
+    {
+        public EditCameraDto(Guid serverId, int entityId, int entityVersion, int deviceId, string macAddress, string address, int port,
+                             VideoViewDto videoView, string name, bool isEnabled, string userName, string password, bool isPasswordEdited, string interfaceId)
+            : base(serverId)
+        {
+            EntityId = entityId;
+            EntityVersion = entityVersion;
+            DeviceId = deviceId;
+            MacAddress = macAddress;
+            Address = address;
+            Port = port;
+            VideoView = videoView;
+            Name = name;
+            IsEnabled = isEnabled;
+            UserName = userName;
+            Password = password;
+            IsPasswordEdited = isPasswordEdited;   
+            InterfaceId = interfaceId;
+        }
+
+        [DataMember]
+        public int EntityId { get; private set; }
+
+        [DataMember]
+        public int EntityVersion { get; private set; }
+
+        [DataMember]
+        public int DeviceId { get; private set; }
+
+        [DataMember]
+        public string MacAddress { get; private set; }
+
+        [DataMember]
+        public string Address { get; private set; }
+
+        [DataMember]
+        public int Port { get; private set; }
+
+        [DataMember]
+        public VideoViewDto VideoView { get; private set; }
+
+        [DataMember]
+        public string Name { get; private set; }
+        
+        [DataMember]
+        public bool IsEnabled { get; private set; }
+        
+        [DataMember]
+        public string UserName { get; private set; }
+
+        [DataMember]
+        public string Password { get; private set; }
+
+        [DataMember]
+        public bool IsPasswordEdited { get; private set; }
+
+        [DataMember]
+        public string InterfaceId { get; private set;  }
+
+    }
+}

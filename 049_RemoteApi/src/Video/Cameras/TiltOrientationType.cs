@@ -1,0 +1,23 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.Cameras
+{
+    /// <summary>
+    /// Mounting orientation for cameras; keep it in the same order as the installation list.
+    /// </summary>
+    [DataContract]
+    public enum TiltOrientationType
+    {
+        [EnumMember]
+        NotApplicable,
+
+        [EnumMember]
+        Ceiling,
+
+        [EnumMember]
+        Desk,
+
+        [EnumMember]
+        Wall,
+    }
+}

@@ -1,0 +1,46 @@
+namespace RemoteApi.Video.ImageConfiguration
+{
+    using RemoteApi.Common;
+    using System.Runtime.Serialization;
+    
+    /// <summary>
+    /// Null means the setting is unknown or not supported, and it is not to be changed.
+    /// </summary>
+    [DataContract]
+    public class ImageSettingsDto : Dto
+    {
+        [DataMember]
+        public int? Brightness { get; set; }
+
+        [DataMember]
+        public int? ColorLevel { get; set; }
+
+        [DataMember]
+        public int? Contrast { get; set; }
+
+        [DataMember]
+        public int? DynamicContrastLevel { get; set; }
+
+        /// <summary>
+        /// ImageRotation and WhiteBalance hold one of the Value strings from the matching
+        /// SelectableStringCapabilityDto, not its NiceValue.
+        /// </summary>
+        [DataMember]
+        public string ImageRotation { get; set; }
+
+        [DataMember]
+        public bool? IsBacklightCompensationEnabled { get; set; }
+
+        [DataMember]
+        public bool? IsDynamicContrastEnabled { get; set; }
+
+        [DataMember]
+        public bool? IsMirrorImageEnabled { get; set; }
+
+        [DataMember]
+        public int? Sharpness { get; set; }
+
+        [DataMember]
+        public string WhiteBalance { get; set; }
+    }
+}

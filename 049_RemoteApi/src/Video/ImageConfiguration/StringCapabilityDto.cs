@@ -1,0 +1,15 @@
+namespace RemoteApi.Video.ImageConfiguration
+{
+    using RemoteApi.Common;
+    using System.Runtime.Serialization;
+    
+    /// <summary>
+    /// Limits the length of a free-text setting.
+    /// </summary>
+    [DataContract]
+    public class StringCapabilityDto : ImageCapabilityDto
+    {
+        [DataMember]
+        public int MaxLength { get; set; }
+    }
+}

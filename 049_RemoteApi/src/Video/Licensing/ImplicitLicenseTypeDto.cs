@@ -1,0 +1,17 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.Licensing
+{
+    /// <summary>
+    /// Explicit values keep the wire and integer meaning fixed if members are reordered.
+    /// </summary>
+    [DataContract]
+    public enum ImplicitLicenseTypeDto
+    {
+        [EnumMember]
+        NvrHardwareLicense = 0,
+
+        [EnumMember]
+        DeveloperLicense = 1
+    }
+}

@@ -1,0 +1,39 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.Licensing
+{
+    /// <summary>
+    /// Success is 0, so an unset outcome reads as success. Add new outcomes at the end to keep
+    /// existing integer values.
+    /// </summary>
+    [DataContract]
+    public enum KeyLicenseOperationOutcomeDto
+    {
+        [EnumMember]
+        Success = 0,
+
+        [EnumMember]
+        AlreadyRegisteredMaxTimesError,
+
+        [EnumMember]
+        InvalidLicenseError,
+
+        [EnumMember]
+        UnknownError,
+
+        [EnumMember]
+        DuplicateLicenseError,
+
+        [EnumMember]
+        InvalidLicenseModeError,
+
+        [EnumMember]
+        WebServerError,
+
+        [EnumMember]
+        UserPrivilegesError,
+
+        [EnumMember]
+        Canceled
+    }
+}

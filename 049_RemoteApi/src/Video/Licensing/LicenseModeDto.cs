@@ -1,0 +1,23 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.Licensing
+{
+    /// <summary>
+    /// NotSelected is 0 and is the default for a new status.
+    /// </summary>
+    [DataContract]
+    public enum LicenseModeDto
+    {
+        [EnumMember]
+        NotSelected = 0,
+
+        [EnumMember]
+        One,
+
+        [EnumMember]
+        Demo,
+
+        [EnumMember]
+        Licensed
+    }
+}

@@ -1,0 +1,23 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.Licensing
+{
+    /// <summary>
+    /// Adding a member here also needs a case in GetLicenseType, or it will throw.
+    /// </summary>
+    [DataContract]
+    public enum LicenseTypeDto
+    {
+        [EnumMember]
+        Base = 0,
+
+        [EnumMember]
+        Upgrade,
+
+        [EnumMember]
+        Support,
+
+        [EnumMember]
+        Unknown
+    }
+}

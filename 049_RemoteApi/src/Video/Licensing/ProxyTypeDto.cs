@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.Licensing
+{
+    /// <summary>
+    /// None is first, so it is the default for a new configuration.
+    /// </summary>
+    [DataContract]
+    public enum ProxyTypeDto
+    {
+        [EnumMember]
+        None,
+
+        [EnumMember]
+        Manual,
+
+        [EnumMember]
+        Automatic
+    }
+}

@@ -1,0 +1,17 @@
+using System.Threading;
+using System.Threading.Tasks;
+using RemoteApi.Common.ServerManagement;
+using RemoteApi.DeviceHandling.DeviceDiscovery;
+using System.ServiceModel;
+
+namespace RemoteApi.Video.LiveSnapshot
+{
+    /// <summary>
+    /// No member carries OperationContract; the snapshot returns as raw image bytes.
+    /// </summary>
+    [ServiceContract]
+    public interface IDiscoveryCameraSnapshotFacade
+    {
+        Task<byte[]> GetSnapshotAsync(ServerIdDto serverIdDto, DiscoveredCameraDto camera, CancellationToken ct);
+    }
+}

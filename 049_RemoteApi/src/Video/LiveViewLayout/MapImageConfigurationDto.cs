@@ -1,0 +1,42 @@
+using System;
+using System.Runtime.Serialization;
+using RemoteApi.Common;
+
+namespace RemoteApi.Video.LiveViewLayout
+{
+    /// <summary>
+    ///     DTO which represents the metadata of the map image: the name of the thumbnail file and the id of the corresponding
+    ///     data content
+    /// </summary>
+    [DataContract]
+    public class MapImageConfigurationDto : Dto
+    {
+        #region Constructors
+
+        public MapImageConfigurationDto(Guid serverId, Guid dataContentId, string fileName)
+            : base(serverId)
+        {
+            DataContentId = dataContentId;
+            FileName = fileName;
+        }
+
+        /// <summary>
+        /// 
+        /// </summary>
+        private MapImageConfigurationDto()
+        {}
+
+        #endregion
+
+        #region Properties
+
+        [DataMember]
+        public Guid DataContentId { get; set; }
+
+
+        [DataMember]
+        public string FileName { get; set; }
+
+        #endregion
+    }
+}

@@ -1,0 +1,32 @@
+using System.Runtime.Serialization;
+using RemoteApi.Common;
+
+namespace RemoteApi.Video.LiveViewLayout
+{
+    /// <summary>
+    /// 
+    /// </summary>
+    [DataContract]
+    public class ViewEventArgs : ServerEventArgs
+    {
+        [DataMember]
+        private readonly EventActionType actionType;
+
+        /// <summary>
+        /// 
+        /// </summary>
+        /// <param name="actionType"></param>
+        public ViewEventArgs(EventActionType actionType)
+        {
+            this.actionType = actionType;
+        }
+
+        /// <summary>
+        /// 
+        /// </summary>
+        public EventActionType ActionType
+        {
+            get { return actionType; }
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System.Runtime.Serialization;
+using System;
+
+
+namespace RemoteApi.Video.LiveViewLayout
+{
+    /// <summary>
+    /// 
+    /// </summary>
+    [DataContract]
+    public class ViewRootDto : FolderViewFrameDto
+    {
+        #region Constructors
+
+        public ViewRootDto(string name) : base(name)
+        {}
+
+        public ViewRootDto(int? id, int? version, string name) : base(id, version, name)
+        {}
+
+        private ViewRootDto() 
+        {}
+
+        #endregion
+
+        #region Public Methods
+
+        /// <summary>
+        /// 
+        /// </summary>
+        /// <returns></returns>
+        public override object Clone()
+        {
+            ViewRootDto clonedViewRootDto = new ViewRootDto(new Nullable<int>(this.Id.Value), new Nullable<int>(this.Version.Value), this.Name);
+            CopyLayoutItems(clonedViewRootDto);
+            clonedViewRootDto.IsPrivate = IsPrivate;
+            return clonedViewRootDto;
+        }   
+        #endregion
+    }
+}

@@ -1,0 +1,31 @@
+namespace RemoteApi.Video.Metadata
+{
+  using System;
+  using System.Runtime.Serialization;
+  using Common;
+
+  [DataContract]
+  public class SearchIntervalDto : Dto
+  {
+    /// <summary>
+    /// No ordering between the three times is enforced.
+    /// </summary>
+    public SearchIntervalDto( DateTime startTime, 
+                              DateTime endTime,
+                              DateTime currentTime )
+    {
+      StartTime = startTime;
+      EndTime = endTime;
+      CurrentTime = currentTime;
+    }
+
+    [ DataMember ]
+    public DateTime StartTime { get; private set; }
+
+    [ DataMember ]
+    public DateTime EndTime { get; private set; }
+
+    [ DataMember ]
+    public DateTime CurrentTime { get; private set; }
+  }
+}

@@ -1,0 +1,16 @@
+using RemoteApi.Common;
+using System.ServiceModel;
+using System.Threading.Tasks;
+
+namespace RemoteApi.Video.MotionDetection.AcapVmd
+{
+    /// <summary>
+    /// Returns whether installation succeeded; takes no cancellation token.
+    /// </summary>
+    [ServiceContract]
+    public interface IAcapVmdInstallationFacade
+    {
+        [OperationContract]
+        Task<bool> InstallHighestSupportedVmdAsync(IdDto cameraIdDto);
+    }
+}

@@ -1,0 +1,17 @@
+using System.ServiceModel;
+using System.Threading.Tasks;
+using RemoteApi.Common.ServerManagement;
+
+namespace RemoteApi.Video.MotionDetection
+{
+  /// <remarks>For internal use only.</remarks>
+  [ServiceContract]
+  public interface IVmdVersionFacade
+  {
+    /// <remarks>For internal use only.</remarks>
+    Task<VmdVersionConfigurationDto> GetConfigurationAsync(ServerIdDto serverIdDto, int? cameraId);
+
+    /// <remarks>For internal use only.</remarks>
+    Task SetConfigurationAsync(ServerIdDto serverIdDto, int? cameraId, VmdVersionConfigurationDto vmdVersionConfigurationDto);
+  }
+}

@@ -1,0 +1,23 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.MotionDetection
+{
+    /// <summary>
+    /// Member names differ from their values: Vmd4 is 3, not 4.
+    /// </summary>
+    [DataContract]
+    public enum MotionDetectionVersionDto
+    {
+        [EnumMember]
+        None = 0,
+
+        [EnumMember]
+        Legacy = 1,
+
+        [EnumMember]
+        Vmd2 = 2,
+
+        [EnumMember]
+        Vmd4 = 3
+    }
+}

@@ -1,0 +1,15 @@
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+using RemoteApi.Streaming.MediaStreaming;
+
+namespace RemoteApi.Video.Playback
+{
+  /// <remarks>For internal use only.</remarks>
+  [ServiceContract]
+  public interface IPlaybackFacade
+  {
+    /// <remarks>For internal use only.</remarks>
+    Task<PreparedStreamResultDto> PreparePlaybackStreamAsync(PlaybackStreamRequestDto requestDto, CancellationToken ct);
+  }
+}

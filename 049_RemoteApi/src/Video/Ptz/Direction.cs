@@ -1,0 +1,24 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.Ptz
+{
+  /// <remarks>For internal use only.</remarks>
+  [DataContract]
+  public enum Direction
+  {
+    /// <summary>
+    /// Pan and tilt directions passed to IPtzFacade.MoveAsync.
+    /// </summary>
+    [EnumMember]
+    Left,
+
+    [EnumMember]
+    Right,
+
+    [EnumMember]
+    Up,
+
+    [EnumMember]
+    Down
+  }
+}

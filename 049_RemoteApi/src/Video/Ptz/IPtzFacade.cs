@@ -1,0 +1,61 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+using RemoteApi.Common;
+
+// ReSharper disable CheckNamespace
+
+namespace RemoteApi.Video.Ptz
+{
+  /// <remarks>For internal use only.</remarks>
+  [ServiceContract]
+  public interface IPtzFacade
+  {
+    /// <remarks>For internal use only.</remarks>
+    Task MoveAsync(IdDto cameraId, Direction direction, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task ZoomAsync(IdDto cameraId, int steps, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task CenterAsync(IdDto cameraId, Point point, int imageWidth, int imageHeight, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task ZoomToAreaAsync(IdDto cameraId, Point centerPoint, int zoomFactor, int imageWidth, int imageHeight, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task ContinuousPanAndTiltAsync(IdDto cameraId, int panSpeed, int tiltSpeed, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task ContinuousTraverseAsync(IdDto cameraId, int traverseSpeed, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task ContinuousZoomAsync(IdDto cameraId, int speed, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task ContinuousFocusAsync(IdDto cameraId, int speed, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task GotoPresetAsync(IdDto cameraId, string presetName, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task RefreshPresetsAsync(IdDto cameraId, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task<IEnumerable<PtzPresetDto>> ListPresetsAsync(IdDto cameraId, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task<IEnumerable<PtzPresetDto>> AddPresetAsync(IdDto cameraId, string presetName, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task<IEnumerable<PtzPresetDto>> RemovePresetsAsync(IdDto cameraId, IEnumerable<string> presetNames, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task FocusAsync(IdDto cameraId, int steps, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task AutofocusAsync(IdDto cameraId, OnOff onOff, CancellationToken ct);
+  }
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using System.ServiceModel;
+using System.Threading.Tasks;
+using RemoteApi.Common.ServerManagement;
+
+namespace RemoteApi.Video.Recording
+{
+  /// <summary>
+  /// Starts or stops manual recording for several cameras in one call, given by database id, with
+  /// no cancellation token.
+  /// </summary>
+  [ServiceContract]
+  public interface IManualRecorderFacade
+  {
+    /// <remarks>For internal use only.</remarks>
+    Task StartMultipleAsync(ServerIdDto serverIdDto, IList<int> cameraDatabaseIdList);
+
+    /// <remarks>For internal use only.</remarks>
+    Task StopMultipleAsync(ServerIdDto serverIdDto, IList<int> cameraDatabaseIdList);
+  }
+}

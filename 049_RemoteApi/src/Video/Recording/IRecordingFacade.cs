@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+using RemoteApi.Common;
+using RemoteApi.Common.ServerManagement;
+
+namespace RemoteApi.Video.Recording
+{
+  /// <remarks>For internal use only.</remarks>
+  [ServiceContract]
+  public interface IRecordingFacade
+  {
+    /// <remarks>For internal use only.</remarks>
+    Task SearchRecordingsAsync(IReadOnlyList<RecordingSearchCriteriaDto> recordingSearchCriterias, IRemoteResults<RecordingSearchResultDto> recordingPartialResult, CancellationToken ct);
+    
+    /// <remarks>For internal use only.</remarks>
+    Task<IEnumerable<RecordingDto>> GetRecordingsAsync(ServerIdDto serverIdDto, IList<int> sequenceIds);
+  }
+}

@@ -1,0 +1,18 @@
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+using RemoteApi.Common.ServerManagement;
+
+namespace RemoteApi.Video.Recording
+{
+  /// <remarks>For internal use only.</remarks>
+  [ServiceContract]
+  public interface IScheduledExportFacade
+  {
+    /// <remarks>For internal use only.</remarks>
+    Task<ScheduledExportConfigurationDto> GetScheduledExportConfigurationAsync(ServerIdDto serverId, CancellationToken ct);
+
+    /// <remarks>For internal use only.</remarks>
+    Task<ScheduledExportConfigurationResultDto> UpdateScheduledExportConfigurationAsync(ServerIdDto serverId, ScheduledExportConfigurationDto scheduleDto, CancellationToken ct);
+  }
+}

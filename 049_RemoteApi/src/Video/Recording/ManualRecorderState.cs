@@ -1,0 +1,21 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.Recording
+{
+  /// <remarks>For internal use only.</remarks>
+  [DataContract]
+  public enum ManualRecorderState
+  {
+    /// <summary>
+    /// Unlike RecordingState, this enum has no StopPending member.
+    /// </summary>
+    [EnumMember]
+    Stopped,
+
+    [EnumMember]
+    StartPending,
+
+    [EnumMember]
+    Started,
+  }
+}

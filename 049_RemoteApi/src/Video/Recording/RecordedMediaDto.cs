@@ -1,0 +1,45 @@
+namespace RemoteApi.Video.Recording
+{
+    using System;
+    using System.Runtime.Serialization;
+
+    using RemoteApi.Common;
+
+    using RemoteApi.Streaming.MediaStreaming;
+
+    [DataContract]
+    public class RecordedMediaDto : Dto
+    {
+        /// <summary>
+        /// Nothing here checks for null or that Start precedes End. Times, quality level and either
+        /// track may each be missing, and readers must allow for that.
+        /// </summary>
+        public RecordedMediaDto(IdDto cameraId, DateTime? start, DateTime? end, QualityLevel? qualityLevel, VideoTrackDto videoTrack, AudioTrackDto audioTrack)
+        {
+            this.CameraId = cameraId;
+            this.Start = start;
+            this.End = end;
+            this.QualityLevel = qualityLevel;
+            this.VideoTrack = videoTrack;
+            this.AudioTrack = audioTrack;
+        }
+
+        [DataMember]
+        public IdDto CameraId { get; }
+
+        [DataMember]
+        public DateTime? Start { get; }
+
+        [DataMember]
+        public DateTime? End { get; }
+
+        [DataMember]
+        public QualityLevel? QualityLevel { get; }
+
+        [DataMember]
+        public VideoTrackDto VideoTrack { get; }
+
+        [DataMember]
+        public AudioTrackDto AudioTrack { get; }
+    }
+}

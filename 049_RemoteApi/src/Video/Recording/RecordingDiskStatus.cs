@@ -1,0 +1,20 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.Recording
+{
+  /// <remarks>For internal use only.</remarks>
+  [DataContract]
+  public enum RecordingDiskStatus
+  {
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] Ok = 0,
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] Unavailable = 1,
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] NoPermissions = 1 << 1,
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] InsufficientCapacity = 3,
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] InsufficientFreeSpace = 4
+  }
+}

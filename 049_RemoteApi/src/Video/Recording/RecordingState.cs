@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.Recording
+{
+  /// <remarks>For internal use only.</remarks>
+  [DataContract]
+  public enum RecordingState
+  {
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] Stopped,
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] StartPending,
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] Started,
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] StopPending
+  }
+}

@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.Recording
+{
+  /// <remarks>For internal use only.</remarks>
+  [DataContract]
+  public enum ScheduledExportConfigurationResult
+  {
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] Success,
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] InvalidPath,
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] UnauthorizedAccess,
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] NoRecordingCapability,
+  }
+}

@@ -1,0 +1,16 @@
+using System.Runtime.Serialization;
+
+namespace RemoteApi.Video.Recording
+{
+  /// <remarks>For internal use only.</remarks>
+  [DataContract]
+  public enum SearchStoppedStatus
+  {
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] Completed,
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] Canceled,
+    /// <remarks>For internal use only.</remarks>
+    [EnumMember] ResultLimitReached
+  }
+}

@@ -1,0 +1,23 @@
+namespace RemoteApi.Video.Recording
+{
+    using System.Runtime.Serialization;
+
+    using RemoteApi.Common;
+
+    using RemoteApi.Streaming.MediaStreaming;
+
+    /// <summary>
+    /// Holds the video encoding of a recorded track, and it is set only through the constructor.
+    /// </summary>
+    [DataContract]
+    public class VideoTrackDto : Dto
+    {
+        public VideoTrackDto(VideoEncodingDto encoding)
+        {
+            this.Encoding = encoding;
+        }
+
+        [DataMember]
+        public VideoEncodingDto Encoding { get; }
+    }
+}

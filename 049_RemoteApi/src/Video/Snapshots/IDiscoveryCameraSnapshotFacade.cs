@@ -1,0 +1,20 @@
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+using RemoteApi.Common.ServerManagement;
+using RemoteApi.DeviceHandling.DeviceDiscovery;
+
+namespace RemoteApi.Video.Snapshots;
+
+/// <summary>
+/// WCF contract for fetching a still image from a camera found by discovery, not a configured
+/// device.
+/// </summary>
+[ServiceContract]
+public interface IDiscoveryCameraSnapshotFacade
+{
+    /// <summary>
+    /// Returns the raw image bytes; the token allows the caller to cancel a slow fetch.
+    /// </summary>
+    Task<byte[]> GetSnapshotAsync(ServerIdDto serverIdDto, DiscoveredCameraDto camera, CancellationToken ct);
+}

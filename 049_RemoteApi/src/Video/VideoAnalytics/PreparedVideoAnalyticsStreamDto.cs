@@ -1,0 +1,30 @@
+using System;
+using System.Runtime.Serialization;
+
+using RemoteApi.Streaming.MediaStreaming;
+
+
+namespace RemoteApi.Video.VideoAnalytics
+{
+    /// <summary>
+    /// Getter-only properties have no setter, so a DataContractSerializer cannot fill them back in
+    /// when reading; they carry values only when this object is written out.
+    /// </summary>
+    [DataContract]
+
+    public class PreparedVideoAnalyticsStreamDto
+    {
+        public PreparedVideoAnalyticsStreamDto(Guid connectionId, EncryptionKeyDto encryptionKey)
+        {
+            ConnectionId = connectionId;
+            // Stored as given; null is not rejected.
+            EncryptionKey = encryptionKey;
+        }
+
+        [DataMember]
+        public Guid ConnectionId { get; }
+
+        [DataMember]
+        public EncryptionKeyDto EncryptionKey { get; }
+    }
+}

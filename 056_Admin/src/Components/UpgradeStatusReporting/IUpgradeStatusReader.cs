@@ -1,0 +1,7 @@
+namespace Admin.Components.UpgradeStatusReporting
+{
+    public interface IUpgradeStatusReader
+    {
+        UpgradeStatus GetUpgradeStatus();
+    }
+}

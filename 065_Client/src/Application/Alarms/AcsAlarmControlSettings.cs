@@ -1,0 +1,14 @@
+using Client.Application.Alarms.Private.UI;
+
+namespace Client.Application.Alarms
+{
+    /// <summary>
+    /// Alarm settings with both procedures and recordings always enabled.
+    /// </summary>
+    public class AcsAlarmControlSettings : IAlarmControlSettings
+    {
+        public bool IsAlarmProcedureSupported => true;
+
+        public bool IsAlarmRecordingSupported => true;
+    }
+}

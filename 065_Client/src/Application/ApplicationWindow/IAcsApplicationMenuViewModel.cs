@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using System.Windows;
+using Telvonex.Composite;
+using Telvonex.UI.Mvvm;
+using Client.Application.Workspace.Private.Adapters.WpfToolkit;
+using Client.Common;
+using Client.Common.UI;
+using Client.Common.UI.Commands;
+
+namespace Client.Application.ApplicationWindow
+{
+    using Private.Menus;
+    using System.Diagnostics.CodeAnalysis;
+
+    /// <summary>
+    /// Application menu view model with workspace entries and an open state.
+    /// </summary>
+    public interface IAcsApplicationMenuViewModel : IMenuViewModelBase
+    {
+        IEnumerable<IWorkspaceMenuItemViewModel> WorkspaceMenuItems { get; }
+
+        /// <summary>
+        /// Settable so the view and the view model can both open or close the menu.
+        /// </summary>
+        bool IsOpen { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Client.Application.BodyWornSettingsExport
+{
+    public partial class UserControl : System.Windows.Controls.UserControl
+    {
+    }
+}

@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using Client.Application.Hotkey.Settings;
+
+namespace Client.Application.DeepLinks.Private;
+
+// This class registers the hotkeys that can be triggered through the client's deep link service.
+internal static class DeepLinkHotkeyWhitelist
+{
+    /// <summary>
+    /// Hotkeys listed in this set are the ones the deep link service can trigger, so adding or
+    /// removing a HotkeyName here widens or narrows what a link can do. The set includes
+    /// device-changing actions such as factory reset, firmware upgrade, password and user changes,
+    /// as well as call handling and recording toggles. Being a HashSet, lookups take constant time,
+    /// and a name listed twice is stored once. The order of the entries has no effect.
+    /// </summary>
+    public static HashSet<HotkeyName> HotkeyWhitelist = new()
+    {
+        HotkeyName.OpenViews,
+        HotkeyName.OpenLogs,
+        HotkeyName.OpenConfiguration,
+        HotkeyName.OpenHotkey,
+        HotkeyName.CloseTab,
+        HotkeyName.NavigateLeftTab,
+        HotkeyName.NavigateRightTab,
+        HotkeyName.SwitchWindowFocus,
+        HotkeyName.SwitchNavigationMode,
+        HotkeyName.NavigateToNextCameraOrView,
+        HotkeyName.NavigateToPreviousCameraOrView,
+        HotkeyName.InformationOverlayToggle,
+        HotkeyName.TakeSnapshot,
+        HotkeyName.SequenceStartStop,
+        HotkeyName.SequenceNext,
+        HotkeyName.SequencePrevious,
+        HotkeyName.JoystickMovementToggle,
+        HotkeyName.PtzRestoreZoom,
+        HotkeyName.PtzZoomIn,
+        HotkeyName.PtzZoomOut,
+        HotkeyName.PtzPanLeft,
+        HotkeyName.PtzPanRight,
+        HotkeyName.PtzTiltUp,
+        HotkeyName.PtzTiltDown,
+        HotkeyName.ToggleMute,
+        HotkeyName.DeviceAssigIPAddresses,
+        HotkeyName.DeviceRestoreToFactorySettings,
+        HotkeyName.DeviceConfigure,
+        HotkeyName.DeviceCreateConfigurationFile,
+        HotkeyName.DeviceSetPassword,
+        HotkeyName.DeviceAddUser,
+        HotkeyName.DeviceRemoveUser,
+        HotkeyName.DeviceListUsers,
+        HotkeyName.DeviceUpgradeFirmware,
+        HotkeyName.DeviceRestart,
+        HotkeyName.DeviceInstallDeviceApplication,
+        HotkeyName.DeviceCollectData,
+        HotkeyName.DeviceReload,
+        HotkeyName.DeviceTag,
+        HotkeyName.FullScreenToggle,
+        HotkeyName.PlayPauseStream,
+        HotkeyName.ToggleInstantReplayMode,
+        HotkeyName.TogglePlaybackMode,
+        HotkeyName.TimelineZoomIn,
+        HotkeyName.TimelineZoomOut,
+        HotkeyName.StepForward,
+        HotkeyName.StepBackward,
+        HotkeyName.NextEvent,
+        HotkeyName.PreviousEvent,
+        HotkeyName.AnswerCall,
+        HotkeyName.IgnoreCall,
+        HotkeyName.TerminateCall,
+        HotkeyName.EndAllCalls,
+        HotkeyName.StartOrStopSpeaking,
+        HotkeyName.PushToTalk,
+        HotkeyName.ToggleTimelineMarkers,
+        HotkeyName.AddBookmark,
+        HotkeyName.GotoNextBookmark,
+        HotkeyName.GotoPreviousBookmark,
+        HotkeyName.RefreshTimeline,
+        HotkeyName.GotoNowInTimeline,
+        HotkeyName.PlaybackSpeedUp,
+        HotkeyName.PlaybackSpeedDown,
+        HotkeyName.ToggleActionTab,
+        HotkeyName.SplitNext,
+        HotkeyName.SplitPrevious,
+        HotkeyName.ToggleSingleSplitView,
+        HotkeyName.ToggleManualRecording,
+        HotkeyName.AddToExportList,
+        HotkeyName.ShowBrowserDeveloperOptions,
+        HotkeyName.InformationDebugOverlayToggle,
+        HotkeyName.FocusFar,
+        HotkeyName.FocusNear,
+        HotkeyName.AutoFocus,
+        HotkeyName.SwitchJoystickMode,
+    };
+
+}

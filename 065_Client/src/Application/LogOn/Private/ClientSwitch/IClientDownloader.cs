@@ -1,0 +1,11 @@
+using Telvonex.Remoting.Client;
+
+namespace Client.Application.LogOn.Private.ClientSwitch;
+
+/// <summary>
+/// The flag picks the older switch download path.
+/// </summary>
+public interface IClientDownloader
+{
+    Task<DownloadClientResult> DownloadMsiClientAsync(RemoteUri serverUri, bool useOldClientSwitch, CancellationToken ct);
+}

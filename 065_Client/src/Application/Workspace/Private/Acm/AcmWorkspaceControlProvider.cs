@@ -1,0 +1,25 @@
+using Client.Management.WorkspaceCameraManagement;
+using Client.Logs.WorkspaceLog;
+using Client.Configuration.Workspace;
+
+using JetBrains.Annotations;
+
+namespace Client.Application.Workspace.Private.Acm
+{
+    /// <summary>
+    /// Maps this edition's three workspace view model types to their controls. Live view and
+    /// recordings are not registered here.
+    /// </summary>
+    public class AcmWorkspaceControlProvider : WorkspaceControlProvider
+    {
+        public AcmWorkspaceControlProvider(
+            ILogControl logControl,
+            ICameraManagementControl cameraManagementControl,
+            IConfigurationControl configurationControl)
+        {
+            AddControl(typeof(LogControlViewModel), logControl);
+            AddControl(typeof(CameraManagementControlViewModel), cameraManagementControl);
+            AddControl(typeof(ConfigurationControlViewModel), configurationControl);
+        }
+    }
+}

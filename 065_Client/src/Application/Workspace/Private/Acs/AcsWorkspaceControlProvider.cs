@@ -1,0 +1,31 @@
+using Client.Configuration.Workspace;
+using Client.LiveView.WorkspaceLiveView;
+using Client.Logs.WorkspaceLog;
+using Client.Management.WorkspaceCameraManagement;
+using Client.Recording.WorkspaceRecordings;
+
+using JetBrains.Annotations;
+
+namespace Client.Application.Workspace.Private.Acs
+{
+    /// <summary>
+    /// Maps each workspace view model type of this edition to its control. All five workspaces are
+    /// registered, in the same order as in AcsWorkspaceProvider.
+    /// </summary>
+    public class AcsWorkspaceControlProvider : WorkspaceControlProvider
+    {
+        public AcsWorkspaceControlProvider(
+            ILiveViewControl liveViewControl,
+            IRecordingsControl recordingsControl,
+            ICameraManagementControl cameraManagementControl,
+            ILogControl logControl,
+            IConfigurationControl configurationControl)
+        {
+            AddControl(typeof(LiveViewControlViewModel), liveViewControl);
+            AddControl(typeof(RecordingsControlViewModel), recordingsControl);
+            AddControl(typeof(CameraManagementControlViewModel), cameraManagementControl);
+            AddControl(typeof(LogControlViewModel), logControl);
+            AddControl(typeof(ConfigurationControlViewModel), configurationControl);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Client
+{
+    public static class Build
+    {
+        public static readonly bool IsDebug =
+#if DEBUG
+            true;
+#else
+            false;
+#endif
+    }
+}

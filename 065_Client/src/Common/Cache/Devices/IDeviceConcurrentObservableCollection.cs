@@ -1,0 +1,23 @@
+using System;
+using Telvonex.UI.Mvvm.ConcurrentCollection;
+using Client.Common.UI;
+
+namespace Client.Common.Cache.Devices
+{
+    /// <summary>
+    /// Devices shown as view models.
+    /// </summary>
+    public interface IDeviceConcurrentObservableCollection : IConcurrentObservableCollection<DeviceViewModel>
+    {
+        /// <summary>
+        /// The user permissions a device needs in order to be listed.
+        /// </summary>
+        Func<WindowsClientApi.Common.UserHandling.PrincipalIdentity.TotalUserPermissionsDto, bool> CheckPermissions { get; set; }
+
+        /// <summary>
+        /// Call Unsubscribe when done, or the collection keeps receiving cache events.
+        /// </summary>
+        void Subscribe();
+        void Unsubscribe();
+    }
+}

@@ -1,0 +1,15 @@
+using WindowsClientApi.VideoSourceHandling.Cameras;
+
+namespace Client.Common.Cameras.Data
+{
+    public static class CameraModelExtensions
+    {
+        /// <summary>
+        /// Throws ArgumentNullException when the camera has no Id.
+        /// </summary>
+        public static CameraIdDto ToCameraIdDto(this CameraModel cameraModel)
+        {
+            return DtoDOConverter.ConvertToCameraIdDto(cameraModel);
+        }
+    }
+}

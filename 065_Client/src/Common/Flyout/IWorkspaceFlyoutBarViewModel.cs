@@ -1,0 +1,50 @@
+using Telvonex.UI.Mvvm;
+using System.Windows.Input;
+using Telvonex.UI.Mvvm.Wpf;
+using System.ComponentModel;
+
+namespace Client.Common.Flyout
+{
+    /// <summary>
+    /// Bar of workspace flyouts where one item can be selected and one pinned; the two may differ.
+    /// </summary>
+    public interface IWorkspaceFlyoutBarViewModel
+    {
+        SelectableCollection<IFlyoutItemViewModel> WorkspaceFlyouts { get; }
+
+        IFlyoutItemViewModel SelectedFlyoutItem { get; }
+
+        IFlyoutItemViewModel PinnedFlyoutItem { get; }
+
+        ICommand PinFlyoutCommand { get; }
+
+        ICommand CloseFlyoutCommand { get; }
+    }
+
+    /// <summary>
+    /// Flyout entry shown in the bar; Width and IsResizingToLeft are settable so a resize can
+    /// update them.
+    /// </summary>
+    public interface IFlyoutItemViewModel : ISelectable, IViewModelBase, INotifyPropertyChanged
+    {
+        string Name { get; }
+
+        string TelemetryName { get; }
+
+        double Width { get; set; }
+
+        IViewModelBase FlyoutContentViewModel { get; }
+
+        bool IsPinned { get; set; }
+
+        string Tooltip { get; set; }
+
+        ICommand ResizeCommand { get; }
+
+        /// <summary>
+        /// Tells which edge a resize drags from, which decides whether width grows to the left or
+        /// right.
+        /// </summary>
+        bool IsResizingToLeft { get; set; }
+    }
+}

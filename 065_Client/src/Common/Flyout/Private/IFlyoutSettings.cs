@@ -1,0 +1,14 @@
+namespace Client.Common.Flyout.Private
+{
+    using Configuration.Application.Settings;
+
+    /// <summary>
+    /// Stored flyout state: which flyout is pinned and how wide each flyout is.
+    /// </summary>
+    public interface IFlyoutSettings
+    {
+        FlyoutSettingsDictionary PinnedFlyouts { get; set; }
+
+        FlyoutWidthSettingsDictionary FlyoutWidths { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Client.Common.NotificationArea
+{
+    /// <summary>
+    /// Priorities of notification area messages.
+    /// </summary>
+    public enum MessagePriority
+    {
+        Alert,
+        Setup,
+        Message
+    }
+}

@@ -1,0 +1,45 @@
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Linq;
+using Telvonex.Core.Logging;
+
+namespace Client.Common.OS;
+
+public static class ClientProcess
+{
+    public static bool TryGetExecutingProcessPath(out string path)
+    {
+        // Null or empty when the host cannot report the executable path.
+        path = Environment.ProcessPath;
+        return !string.IsNullOrEmpty(path);
+    }
+
+    public static bool TryStartClient()
+    {
+        var appPath = TryGetExecutingProcessPath(out var path);
+        if (appPath)
+        {
+            try
+            {
+                Log.Info("Starting client");
+
+                var commandLineArgs = Environment.GetCommandLineArgs();
+                // Skips element 0, which is the executable path itself. The rest are joined with
+                // single spaces.
+                var arguments = string.Join(" ", commandLineArgs.Skip(1));
+                Process.Start(path, arguments);
+                return true;
+            }
+            catch (Win32Exception ex)
+            {
+                Log.Error($"Failed to start client, which is probably due to too long arguments list or access problems: {ex}");
+            }
+        }
+        else
+        {
+            Log.Error("Failed to start client, since no path to .exe was found");
+        }
+
+        return false;
+    }
+}

@@ -1,0 +1,14 @@
+namespace Client.Common.SecureRemoteAccessV2
+{
+    /// <summary>
+    /// Data usage and its limit, both in megabytes.
+    /// </summary>
+    public class SecureRemoteAccessV2DataUsage
+    {
+        public int UsageInMegaBytes { get; set; }
+
+        public int LimitInMegaBytes { get; set; }
+
+        public bool LimitReached { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+namespace Client.Common.UI.Controls.LiveView {
+    using System.Windows;
+    using System.Windows.Controls;
+    using Telvonex.DependencyInjection;
+    using Telvonex.Device.Firmware;
+    using Telvonex.UI.Controls.Decorators.RightClickMenu;
+    using Telvonex.UI.Interactivity;
+    using RemoteApi.DeviceHandling.Video.Streaming;
+
+    /// <summary>
+    /// Zero is Undefined, so a default value never implies a preference.
+    /// </summary>
+    public enum OptimizationPreference {
+        Undefined = 0,
+        Bandwidth = 1,
+        Quality = 2,
+    }
+}

@@ -1,0 +1,23 @@
+using System.Runtime.CompilerServices;
+using System.Windows;
+using System.Windows.Controls;
+using Telvonex.Core;
+using CA.Core.Tree;
+using CA.Core.Tree.Contracts;
+using Client.Common.UI.Controls.TreeView.DataVirtualization;
+using Client.Helpers;
+using Client.Properties;
+using NoWinAPI = Client.Helpers.NoWinAPI;
+
+namespace Client.Common.UI.Controls.TreeView
+{
+    // How the selected items was selected
+    public enum MultiSelectTreeViewSelectionAction
+    {
+        //The selection is done by the user
+        User,
+
+        // The selection is done by internal filtering.
+        Filtering
+    }
+}

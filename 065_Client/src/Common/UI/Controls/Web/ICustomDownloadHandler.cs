@@ -1,0 +1,29 @@
+using System.Windows;
+using Telvonex.Certificates.Code;
+using Telvonex.Core;
+using Telvonex.Core.Threading;
+using Client.Common.Cache;
+using Client.Common.Cache.Permission;
+using Client.Common.Communication.AcsPartnerConnection;
+using Client.Common.Configuration;
+using Client.Common.Logging.Configuration;
+using Client.Common.UI.Dialogs;
+using Client.Common.UI.UIHelpers;
+using Client.Controls.Dialogs;
+using Client.Properties;
+using JetBrains.Annotations;
+using Microsoft.Web.WebView2.Core;
+using Microsoft.Web.WebView2.Wpf;
+using WindowsClientApi.DeviceHandling.Certificates;
+using WindowsClientApi.DeviceHandling.Devices;
+
+namespace Client.Common.UI.Controls.Web
+{
+    /// <summary>
+    /// Receives WebView2 download-starting events for the browser.
+    /// </summary>
+    public interface ICustomDownloadHandler
+    {
+        void HandleDownloadStarting(object sender, CoreWebView2DownloadStartingEventArgs args);
+    }
+}

@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Windows;
+using Telvonex.Core;
+using Telvonex.Core.Threading;
+using Telvonex.UI.Text;
+using Client.Common.Cache.Navigation;
+using Client.Common.Cache.Views;
+using Client.Common.Cameras.Data;
+using Client.Common.Device.Cache;
+using Client.Common.Logging.Configuration;
+using Client.Common.UI.UIHelpers;
+using Client.Common.Views.NavigationViews.Protobuf;
+using Client.Common.Views.ViewModelsInfo.Camera;
+using Client.Common.Views.ViewModelsInfo.Device;
+using Client.Controls.Execute;
+using Client.ExecutableCode.Settings.Custom.Code.Compilation.Data;
+using Client.Models.VideoWall;
+using Client.Tabs;
+using Client.Views;
+using Client.Views.Connections;
+using Client.Views.Map;
+using Client.Views.Tab;
+using Client.Views.Tab.Navigation;
+using Client.Views.VideoProcessing.FisheyeDewarping;
+using Client.Views.VideoWall;
+using Client.VolatiledActions;
+using JetBrains.Annotations;
+using Newtonsoft.Json;
+using CollectionExtensions = Telvonex.Core.Extensions.CollectionExtensions;
+
+namespace Client.Common.UI.DragAndDrop.Private
+{
+    /// <summary>
+    /// Runs one drag operation using data already packed into the DataObject.
+    /// </summary>
+    internal interface IDragOperation
+    {
+        void Execute(DependencyObject source, DataObject data, DragDropEffects allowedEffects);
+    }
+}

@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using Telvonex.Core.Graphics;
+using Client.Common.Cameras.Data;
+using Client.Permission.Data;
+using Client.Resources.Localization;
+using Client.ViewModels;
+using Client.ViewModels.Actions;
+using WindowsClientApi.Common;
+using WindowsClientApi.Services.Camera;
+using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.VideoSourceHandling.MotionDetection;
+
+namespace Client.Configuration.Cameras.MotionDetection
+{
+    public interface IMotionDetectionVersionChecker
+    {
+        /// <summary>
+        /// Each camera is paired with its own configuration page DTO, which may be null for any
+        /// entry; the quality level selects the video quality used.
+        /// </summary>
+        Task<bool> OpenMotionDetectionConfigurationDialogAsync(IWindowWrapper owner, IReadOnlyList<(CameraModel cameraModel, IMotionDetectionConfigurationPageDto? motionDetectionConfigurationPageDto)> cameraAndMotionConfigurationPages, QualityLevel qualityLevel, CancellationToken ct = default);
+        /// <summary>
+        /// Overload without a quality level, for callers that have no level to choose.
+        /// </summary>
+        Task<bool> OpenMotionDetectionConfigurationDialogAsync(IWindowWrapper owner, IReadOnlyList<(CameraModel cameraModel, IMotionDetectionConfigurationPageDto? motionDetectionConfigurationPageDto)> cameraAndMotionConfigurationPages, CancellationToken ct = default);
+    }
+}

@@ -1,0 +1,16 @@
+namespace Client.Configuration.Cameras.SetupWizard.Private
+{
+    using System.Collections.Generic;
+    using RemoteApi.Video.Recording;
+
+    /// <summary>
+    /// Assigns each selected camera to a drive, taking already installed cameras into account.
+    /// </summary>
+    public interface IDiskSpaceAllocator
+    {
+        IDictionary<IDriveViewModel, IList<DiscoveredCamera>> GetDiskAllocation(
+            IEnumerable<IDriveViewModel> drives,
+            IEnumerable<DiscoveredCamera> cameras,
+            IEnumerable<CameraRecordingStorageInfoDto> installedCameras);
+    }
+}

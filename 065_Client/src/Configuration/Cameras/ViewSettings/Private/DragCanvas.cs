@@ -1,0 +1,89 @@
+using Client.LiveView.Views.UI;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Threading;
+
+namespace Client.Configuration.Cameras.ViewSettings.Private
+{
+  /// <summary>
+  /// Canvas whose list box items can be dragged with the left mouse button, storing positions
+  /// relative to the canvas size.
+  /// </summary>
+  public class DragCanvas : MapCanvas
+  {
+    private Point itemOffset;
+
+    /// <summary>
+    /// Relative positions map to new pixel positions after any resize, so arrange must run again.
+    /// </summary>
+    protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
+    {
+      this.InvalidateArrange();
+    }
+
+    /// <summary>
+    /// Drag handlers are attached when an item container joins the canvas and detached when it
+    /// leaves, so removed items hold no handler.
+    /// </summary>
+    protected override void OnVisualChildrenChanged(DependencyObject visualAdded, DependencyObject visualRemoved)
+    {
+      base.OnVisualChildrenChanged(visualAdded, visualRemoved);
+      if (visualAdded is ListBoxItem listBoxItem1)
+      {
+        listBoxItem1.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(this.OnChildPreviewMouseLeftButtonDown);
+        listBoxItem1.MouseMove += new MouseEventHandler(this.OnChildMouseMove);
+        listBoxItem1.MouseLeftButtonUp += new MouseButtonEventHandler(this.OnChildMouseLeftButtonUp);
+      }
+      if (!(visualRemoved is ListBoxItem listBoxItem2))
+        return;
+      listBoxItem2.PreviewMouseLeftButtonDown -= new MouseButtonEventHandler(this.OnChildPreviewMouseLeftButtonDown);
+      listBoxItem2.MouseMove -= new MouseEventHandler(this.OnChildMouseMove);
+      listBoxItem2.MouseLeftButtonUp -= new MouseButtonEventHandler(this.OnChildMouseLeftButtonUp);
+    }
+
+    private void OnChildPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+    {
+      FrameworkElement item = (FrameworkElement) sender;
+      // The offset keeps the item's alignment point at the same distance from the cursor while
+      // dragging, so the item does not jump to the cursor on the first move.
+      Point alignmentPoint = MapCanvas.GetAlignmentPoint((DependencyObject) item);
+      Point position = e.GetPosition((IInputElement) item);
+      this.itemOffset = new Point(alignmentPoint.X - position.X, alignmentPoint.Y - position.Y);
+      // Capture is taken in a later dispatcher pass, so the current press finishes routing first.
+      this.Dispatcher.BeginInvoke(DispatcherPriority.Send, (System.Delegate) new System.Action(() => item.CaptureMouse()));
+    }
+
+    private void OnChildMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+    {
+      FrameworkElement frameworkElement = (FrameworkElement) sender;
+      if (!frameworkElement.IsMouseCaptured)
+        return;
+      frameworkElement.ReleaseMouseCapture();
+    }
+
+    /// <summary>
+    /// Moves only the captured item, so hovering without a press changes nothing.
+    /// </summary>
+    private void OnChildMouseMove(object sender, MouseEventArgs e)
+    {
+      FrameworkElement frameworkElement = (FrameworkElement) sender;
+      if (!frameworkElement.IsMouseCaptured)
+        return;
+      this.UpdateCanvasPosition(frameworkElement, e.GetPosition((IInputElement) this));
+    }
+
+    private void UpdateCanvasPosition(FrameworkElement element, Point point)
+    {
+      Point point1 = new Point(point.X, point.Y);
+      point1.Offset(this.itemOffset.X, this.itemOffset.Y);
+      // Canvas-relative position: a point at 300,150 on a 600 by 300 canvas gives 0.5, 0.5.
+      Point relativeCanvasPosition = new Point(point1.X / this.ActualWidth, point1.Y / this.ActualHeight);
+      // Clamping to 0..1 keeps a dragged item on the map even if the cursor leaves the canvas.
+      relativeCanvasPosition.X = System.Math.Max(0.0, System.Math.Min(1.0, relativeCanvasPosition.X));
+      relativeCanvasPosition.Y = System.Math.Max(0.0, System.Math.Min(1.0, relativeCanvasPosition.Y));
+      MapCanvas.SetCanvasPosition(element, relativeCanvasPosition);
+      this.InvalidateArrange();
+    }
+  }
+}

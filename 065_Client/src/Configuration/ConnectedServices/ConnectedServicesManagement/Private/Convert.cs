@@ -1,0 +1,25 @@
+using System;
+using WindowsClientApi.Common.SiteRegistration.Dtos;
+
+namespace Client.Configuration.ConnectedServices.ConnectedServicesManagement.Private
+{
+  internal static class Convert
+  {
+    /// <summary>
+    /// Maps the registration DTO to the view status. Temporary counts as Offboarded and Permanent
+    /// as Onboarded. Any other value throws.
+    /// </summary>
+    public static RegistrationStatus ToRegistrationStatus(RegistrationStatusDto registrationStatusDto)
+    {
+      switch (registrationStatusDto)
+      {
+        case RegistrationStatusDto.Temporary:
+          return RegistrationStatus.Offboarded;
+        case RegistrationStatusDto.Permanent:
+          return RegistrationStatus.Onboarded;
+        default:
+          throw new ArgumentOutOfRangeException(nameof(registrationStatusDto), registrationStatusDto, null);
+      }
+    }
+  }
+}

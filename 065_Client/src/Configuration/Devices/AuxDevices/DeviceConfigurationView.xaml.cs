@@ -1,0 +1,53 @@
+using System.Windows;
+using System.Windows.Controls;
+using Telvonex.UI.Mvvm;
+using Client.Common;
+using Client.Common.UI.Controls;
+using Client.Common.UI.Controls.Buttons;
+using Client.Configuration.Application.Settings.DialogConfiguration;
+using Client.Configuration.GridViewHelpers;
+
+namespace Client.Configuration.Devices.AuxDevices
+{
+    /// <summary>
+    /// Interaction logic for DeviceConfigurationView.xaml
+    /// </summary>
+    public partial class DeviceConfigurationView : UserControl
+    {
+        /// <summary>
+        /// The settings are acquired once per type and shared by every instance of this view.
+        /// </summary>
+        public static IDialogSettings Settings { get; } =
+            DialogSettingsFactory.Acquire<DeviceConfigurationView>(GetColumnSettings);
+
+        public DeviceConfigurationView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// nameof keeps each column key in step with a rename of the ConfigurationDeviceModel
+        /// property. The registration covers five columns, each with its default width.
+        /// </summary>
+        private static DialogSettings GetColumnSettings()
+        {
+            var result = new DialogSettings();
+            result.Register(nameof(ConfigurationDeviceModel.Address),
+                DefaultColumnWidths.DeviceAddress,
+                true);
+            result.Register(nameof(ConfigurationDeviceModel.Model),
+                DefaultColumnWidths.DeviceModel,
+                true);
+            result.Register(nameof(ConfigurationDeviceModel.MacAddress),
+                DefaultColumnWidths.DeviceMacAddress,
+                true);
+            result.Register(nameof(ConfigurationDeviceModel.Name),
+                DefaultColumnWidths.DeviceName,
+                true);
+            result.Register(nameof(ConfigurationDeviceModel.ServerName),
+                DefaultColumnWidths.ServerName,
+                true);
+            return result;
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace Client.Configuration.LicenseNew.Private
+{
+	public partial class ForceOfflineControl : UserControl
+	{
+		/// <summary>
+		/// Only loads the XAML; this control has no code-behind logic.
+		/// </summary>
+		public ForceOfflineControl()
+		{
+			this.InitializeComponent();
+		}
+	}
+}

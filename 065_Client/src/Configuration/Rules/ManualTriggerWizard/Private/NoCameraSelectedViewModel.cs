@@ -1,0 +1,13 @@
+namespace Client.Configuration.Rules.ManualTriggerWizard.Private
+{
+    /// <summary>
+    /// List entry standing for an empty camera selection; adds no state.
+    /// </summary>
+    internal class NoCameraSelectedViewModel : CameraViewModel
+    {
+        public NoCameraSelectedViewModel(int id, string name)
+            : base(id, name, false)
+        {
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using Telvonex.UI.Mvvm.Mvvm;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.DeviceEvent
+{
+	public partial class DeviceEventTriggerView : UserControl
+	{
+		/// <summary>
+		/// Code-behind only loads the XAML; the advanced filter and activity controls are declared
+		/// there.
+		/// </summary>
+		public DeviceEventTriggerView()
+		{
+			InitializeComponent();
+		}
+	}
+}

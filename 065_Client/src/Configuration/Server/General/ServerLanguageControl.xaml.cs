@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace Client.Configuration.Server.General;
+
+public partial class ServerLanguageControl : UserControl
+{
+    /// <summary>
+    /// Only loads the XAML layout; this code-behind holds no logic.
+    /// </summary>
+    public ServerLanguageControl() { InitializeComponent(); }
+}

@@ -1,0 +1,8 @@
+namespace Client.Configuration.Server.UserPermission.Data;
+
+public enum IdentityType
+{
+    Unknown,
+    User,
+    Group,
+}

@@ -1,0 +1,6 @@
+namespace Client.Configuration.Server.UserPermission.EventArgsTypes;
+
+public enum IdentityUpdateType
+{
+    Remove, Add, Update,
+}

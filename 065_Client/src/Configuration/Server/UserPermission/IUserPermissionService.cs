@@ -1,0 +1,13 @@
+namespace Client.Configuration.Server.UserPermission
+{
+    using System.Threading.Tasks;
+    using Telvonex.ClientCommunication.Servers;
+
+    /// <summary>
+    /// Checks whether the current user may manage the system on a server.
+    /// </summary>
+    public interface IUserPermissionService
+    {
+        Task<bool> CanManageSystemAsync(ServerId serverId);
+    }
+}

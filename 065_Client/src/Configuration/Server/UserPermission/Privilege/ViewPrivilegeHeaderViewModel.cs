@@ -1,0 +1,15 @@
+using Telvonex.Core.Contracts;
+using Telvonex.Core.Resources;
+using RemoteApi.Common.UserHandling;
+
+namespace Client.Configuration.Server.UserPermission.Privilege
+{
+    /// <summary>
+    /// Marks the header row of the view privilege tree; it carries no privileges DTO, so name and
+    /// rights fall back to the base defaults.
+    /// </summary>
+    public class ViewPrivilegeHeaderViewModel : ViewPrivilegeViewModelBase
+    {
+        public override bool IsHeader => true;
+    }
+}

@@ -1,0 +1,28 @@
+using Telvonex.UI.Mvvm;
+using Client.Properties;
+using Client.Themes.Svg;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+
+namespace Client.Configuration.Tab.ConfigurationItems
+{
+  /// <summary>
+  /// Base for settings pages in the switch group. They are shown only to users who may manage the
+  /// system.
+  /// </summary>
+  public abstract class SwitchConfigurationItemBase : StandardConfigurationItemBase
+  {
+    protected SwitchConfigurationItemBase(IViewService viewService)
+      : base(viewService)
+    {
+    }
+
+    public override string Group => Resources.Configuration_Group_Switch;
+
+    public override string IconTemplateKey => DeviceIconKeys.NetworkSwitch;
+
+    public override bool HasAccess(TotalUserPermissionsDto permissions)
+    {
+      return permissions.CanManageSystem;
+    }
+  }
+}

@@ -1,0 +1,12 @@
+using Telvonex.UI.Mvvm;
+
+namespace Client.Discovery.Private.Status
+{
+    /// <summary>
+    /// Status for a device with nothing to report, so the description is empty.
+    /// </summary>
+    public class OkStatus : ViewModelBase, IStatusViewModel
+    {
+        public string Description { get { return string.Empty; } }
+    }
+}

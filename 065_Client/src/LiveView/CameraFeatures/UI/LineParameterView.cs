@@ -1,0 +1,18 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Client.LiveView.CameraFeatures.UI
+{
+    /// <summary>
+    /// Templated control; its look comes from the default style keyed by this type.
+    /// </summary>
+    public class LineParameterView : Control
+    {
+        static LineParameterView()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(
+                typeof(LineParameterView),
+                new FrameworkPropertyMetadata(typeof(LineParameterView)));
+        }
+    }
+}

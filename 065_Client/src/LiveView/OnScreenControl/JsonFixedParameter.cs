@@ -1,0 +1,11 @@
+namespace Client.LiveView.OnScreenControl
+{
+    using Newtonsoft.Json;
+
+    /// <summary>
+    /// Empty parameter type for on-screen PTZ controls.
+    /// </summary>
+    public class JsonFixedParameter : ParameterBase
+    {
+    }
+}

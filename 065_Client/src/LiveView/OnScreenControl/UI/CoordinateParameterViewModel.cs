@@ -1,0 +1,14 @@
+namespace Client.LiveView.OnScreenControl.UI
+{
+    /// <summary>
+    /// Next stays disabled, because nothing in this class ever sets CanNavigateToNext to true.
+    /// </summary>
+    public class CoordinateParameterViewModel : OnScreenControlParameterViewModelBase
+    {
+        public CoordinateParameterViewModel(ParameterBase parameter)
+        {
+            Parameter = parameter;
+            CanNavigateToNext = false;
+        }
+    }
+}

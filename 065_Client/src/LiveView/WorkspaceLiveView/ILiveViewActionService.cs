@@ -1,0 +1,17 @@
+using System.Diagnostics.CodeAnalysis;
+using Client.Common.Authorization.Navigation.Commands;
+using Client.Management.PrivacyMask;
+using RemoteApi;
+using RemoteApi.Services.RuleHandling.Actions;
+using IAnnouncePublicAddressService = Client.UI.Announcement.PublicAddress.IAnnouncePublicAddressService;
+
+namespace Client.LiveView.WorkspaceLiveView
+{
+    /// <summary>
+    /// Carries out a live view action that arrives as a remote DTO.
+    /// </summary>
+    public interface ILiveViewActionService
+    {
+        void Execute(LiveViewActionDto liveViewAction);
+    }
+}

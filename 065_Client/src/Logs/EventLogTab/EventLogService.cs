@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using Telvonex.ClientCommunication.Prism;
+using Telvonex.ClientCommunication.Servers;
+using Telvonex.Core.Contracts;
+using Telvonex.Core.DependencyInjection;
+using Telvonex.Core.Logging;
+using CA.Core.FeatureToggling;
+using CA.Core.Remoting;
+using Client.Common.UI.Controls.DateTimePicker;
+using Client.Logs.Private;
+using Client.Logs.WorkspaceLog;
+using RemoteApi.Common;
+using RemoteApi.Common.LogHandling;
+using RemoteApi.Common.LogHandling.Dtos;
+
+namespace Client.Logs.EventLogTab
+{
+    /// <summary>
+    /// Holds the newest live general (non-audit) log entries, newest first, and the result of the
+    /// latest time-range search, notifying listeners as live entries are added or dropped.
+    /// </summary>
+    [SingleInstance]
+    public class EventLogService : IEventLogService
+    {
+        /// <summary>
+        /// Cap on the live list; once an insert pushes the count past this, the oldest entries are
+        /// dropped until it is back at this size.
+        /// </summary>
+        private const int MaxLogEntries = 1000;
+
+        private readonly IEventMessenger eventMessenger;
+        private readonly IDevelopmentFeatures developmentFeatures;
+        private readonly ILogFacade logFacade;
+        private readonly IServerInformationService serverInformationService;
+
+        /// <summary>
+        /// Newest entry is at index 0, so the oldest is always at the end.
+        /// </summary>
+        private readonly IList<LogModel> liveEventLogs;
+        /// <summary>
+        /// Replaced as a whole by each successful search, so earlier callers keep the list they
+        /// were given.
+        /// </summary>
+        private IList<LogModel> searchEventLogs;
+
+        public EventLogService(
+            IEventMessenger eventMessenger,
+            IDevelopmentFeatures developmentFeatures,
+            ILogFacade logFacade,
+            IServerInformationService serverInformationService)
+        {
+            this.eventMessenger = eventMessenger;
+            this.developmentFeatures = developmentFeatures;
+            this.logFacade = logFacade;
+            this.serverInformationService = serverInformationService;
+
+            liveEventLogs = new List<LogModel>();
+            searchEventLogs = new List<LogModel>();
+        }
+
+        public event EventHandler<LogEventArgs> EventLogAdded;
+        public event EventHandler<LogEventArgs> EventLogRemoved;
+
+        public IList<LogModel> GetLiveEventLogList()
+        {
+            // Returns the live list itself, which keeps changing as entries arrive and are
+            // dropped.
+            return liveEventLogs;
+        }
+
+        public async Task SearchAsync(DateTimeInterval searchInterval, CancellationToken ct)
+        {
+
+            // An empty or reversed interval is rejected before any server is contacted.
+            Parameter.Requires(
+                searchInterval.StartDateTime < searchInterval.EndDateTime);
+
+            // Using List instead of ConcurrentBag because of order guarantees
+            var logs = new List<LogObjectDto>();
+
+            try
+            {
+                if (developmentFeatures.SystemServer)
+                {
+                    // Use the method for One server when feature SystemServer is on
+                    // since we only have one server connection.
+                    var remoteResult = new RemoteResults<IList<LogObjectDto>>(logObjects =>
+                    {
+                        // Result callbacks from one or several servers may run concurrently, so
+                        // every append to the shared list is locked.
+                        lock (logs)
+                        {
+                            logs.AddRange(logObjects);
+                        }
+                    });
+                    await logFacade.SearchLogsAsync(searchInterval.StartDateTime, searchInterval.EndDateTime, remoteResult, ct);
+                }
+                else
+                {
+                    // Get all servers information
+                    var serverIds = serverInformationService.GetAllServerIds();
+
+                    // Using task for each server and call SearchLogsFromServerAsync method
+                    var searchTasks = new List<Task>();
+                    // With no server ids, no task is started and the search ends with an empty
+                    // result list.
+                    foreach (var serverId in serverIds)
+                    {
+                        var remoteResult =
+                            new RemoteResults<IList<LogObjectDto>>(logObjects =>
+                            {
+                                lock (logs)
+                                {
+                                    logs.AddRange(logObjects);
+                                }
+                            });
+
+                        // All server searches run at once; WhenAll below fails if any of them
+                        // fails, and searchEventLogs is then left as before.
+                        var task = logFacade.SearchLogsFromServerAsync(serverId, searchInterval.StartDateTime, searchInterval.EndDateTime, remoteResult, ct);
+
+                        // Add non-blocking task in the list
+                        searchTasks.Add(task);
+                    }
+
+                    // Wait until all searchTasks are done.
+                    await Task.WhenAll(searchTasks);
+                }
+
+                // Audit entries come back from the same search and are left out here.
+                searchEventLogs = logs
+                    .Where(l => !l.IsAuditLogType)
+                    .Select(DtoModelConverter.ConvertToLogModel)
+                    .ToList();
+
+                Log.Info("Log search complete");
+            }
+            catch (CommunicationException ex)
+            {
+                Log.Warn("Log search failed {0}", ex.InnerException);
+                // Communication failures are wrapped so callers handle a single search exception
+                // type; cancellation is rethrown unchanged.
+                throw new LogSearchException("Log search failed", ex);
+            }
+            catch (OperationCanceledException)
+            {
+                Log.Info("Log search canceled");
+                throw;
+            }
+        }
+        public IList<LogModel> GetSearchEventLogList()
+        {
+            return searchEventLogs;
+        }
+
+        public void Start()
+        {
+            // Subscribe and unsubscribe are under the same toggle, so Start and Stop stay paired.
+            if (developmentFeatures.NewClientStructure)
+            {
+                eventMessenger.Subscribe<LogEntryDtoEventArgs>(LogEntryEvent);
+            }
+        }
+
+        public void Stop()
+        {
+            if (developmentFeatures.NewClientStructure)
+            {
+                eventMessenger.Unsubscribe<LogEntryDtoEventArgs>(LogEntryEvent);
+            }
+        }
+
+        private void LogEntryEvent(LogEntryDtoEventArgs e)
+        {
+            // Audit entries are left out; an entry with no LogEntry passes this check and is
+            // converted below.
+            if (e.LogEntry?.IsAuditLogType ?? false)
+            {
+                return;
+            }
+            
+            if (Application.Current == null)
+            {
+                // App is shutting down, ignore new messages
+                return;
+            }
+            
+            Log.Info("Received event log event.");
+
+            // Entries without a server id are dropped before they are converted or added.
+            if (e.ServerId == Guid.Empty)
+            {
+                Log.Info("No server id on event log event.");
+                return;
+            }
+
+            var newLog = DtoModelConverter.ConvertToLogModel(e.LogEntry);
+
+            liveEventLogs.Insert(0, newLog);
+
+            // Listeners see the addition first, so for a moment there may be MaxLogEntries + 1
+            // entries, e.g. 1001 before the 1001st is removed.
+            EventLogAdded?.Invoke(this, new LogEventArgs(newLog));
+            while (liveEventLogs.Count > MaxLogEntries)
+            {
+                Log.Debug("Removing oldest event log entry.");
+                // The last element is the oldest because new entries are inserted at index 0.
+                var removedLog = liveEventLogs.ElementAt(liveEventLogs.Count - 1);
+                liveEventLogs.Remove(removedLog);
+                Log.Info("Removed oldest event log entry");
+                EventLogRemoved?.Invoke(this, new LogEventArgs(removedLog));
+            }
+        }
+    }
+}

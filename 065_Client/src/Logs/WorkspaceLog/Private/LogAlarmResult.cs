@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using RemoteApi.Common.AlarmHandling;
+using RemoteApi.Common.LogHandling.Dtos;
+
+namespace Client.Logs.WorkspaceLog.Private
+{
+    /// <summary>
+    /// Holds the logs and alarms gathered by one search session; the lists are stored as given, not
+    /// copied.
+    /// </summary>
+    public class LogAlarmResult
+    {
+        public LogAlarmResult(IList<LogObjectDto> logs, IList<AlarmDto> alarms)
+        {
+            Logs = logs;
+            Alarms = alarms;
+        }
+
+        public IList<LogObjectDto> Logs {get ; private set; }
+
+        public IList<AlarmDto> Alarms {get; private set; }
+    }
+}

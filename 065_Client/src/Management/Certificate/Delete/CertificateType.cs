@@ -1,0 +1,12 @@
+namespace Client.Management.Certificate.Delete
+{
+    //this should be kept in sync with the coresponding enum in remote api
+    public enum CertificateType
+    {
+        Client = 0,
+        Server = 1,
+        Unknown = 2,
+        CA = 3,
+        UnknownCA = 4
+    }
+}

@@ -1,0 +1,28 @@
+namespace Client.Management.Certificates.Install;
+
+using System.IO;
+using System.Security.Cryptography.X509Certificates;
+using Telvonex.Core.Extensions;
+using Client.Resources;
+
+/// <summary>
+/// Service for installing certificates on server
+/// </summary>
+public interface IPreInstallService
+{
+    /// <summary>
+    /// Obtains information about a certificate from the content of a file.
+    /// </summary>
+    /// <param name="certificateRawData">Raw bytes containing the certificate.</param>
+    /// <param name="password">Optional password.</param>
+    /// <returns>Result depending on certificate type, status and localization text. Includes a byte[] with the contents of the file.</returns>
+    PreInstallCertificateViewModel GetPreInstallInfoCA(byte[] certificateRawData, string password = "");
+
+    /// <summary>
+    /// Obtains information about a certificate from file.
+    /// </summary>
+    /// <param name="filePath">Path to file containing the certificate.</param>
+    /// <param name="password">Optional password.</param>
+    /// <returns>Result depending on certificate type, status and localization text. Includes a byte[] with the contents of the file.</returns>
+    PreInstallCertificateViewModel GetPreInstallInfoCA(string filePath, string password = "");
+}

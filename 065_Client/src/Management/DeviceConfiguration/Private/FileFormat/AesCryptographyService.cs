@@ -1,0 +1,75 @@
+using System.IO;
+using System.Security.Cryptography;
+
+namespace Client.Management.DeviceConfiguration.Private.FileFormat
+{
+    public class AesCryptographyService
+    {
+        private const int Iterations = 10000;
+        private readonly byte[] salt = new byte[] { 0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08 };
+
+        public byte[] EncryptBytes(byte[] data, byte[] key, byte[] iv)
+        {
+            using (var aes = Aes.Create())
+            {
+                aes.KeySize = 128;
+                aes.BlockSize = 128;
+                aes.Padding = PaddingMode.Zeros;
+                aes.Key = key;
+                aes.IV = iv;
+
+                using (var encryptor = aes.CreateEncryptor(aes.Key, aes.IV))
+                {
+                    return PerformCryptography(data, encryptor);
+                }
+            }
+        }
+
+        public byte[] DecryptBytes(byte[] data, byte[] key, byte[] iv)
+        {
+            using (var aes = Aes.Create())
+            {
+                aes.KeySize = 128;
+                aes.BlockSize = 128;
+                aes.Padding = PaddingMode.Zeros;
+                aes.Key = key;
+                aes.IV = iv;
+
+                using (var decryptor = aes.CreateDecryptor(aes.Key, aes.IV))
+                {
+                    return PerformCryptography(data, decryptor);
+                }
+            }
+        }
+
+        public byte[] DeriveKeyFromPassword(string password)
+        {
+            var pbkdf2 = new Rfc2898DeriveBytes(password, salt, Iterations);
+            return pbkdf2.GetBytes(16);
+        }
+
+        public byte[] GenerateInitializationVector()
+        {
+            using (var rijndaelManaged = new RijndaelManaged())
+            {
+                rijndaelManaged.GenerateIV();
+                return rijndaelManaged.IV;
+            }
+        }
+
+        // Private
+
+        private byte[] PerformCryptography(byte[] data, ICryptoTransform cryptoTransform)
+        {
+            using (var ms = new MemoryStream())
+            {
+                using (var cryptoStream = new CryptoStream(ms, cryptoTransform, CryptoStreamMode.Write))
+                {
+                    cryptoStream.Write(data, 0, data.Length);
+                    cryptoStream.FlushFinalBlock();
+                    return ms.ToArray();
+                }
+            }
+        }
+    }
+}

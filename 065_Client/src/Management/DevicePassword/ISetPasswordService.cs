@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using RemoteApi.Common;
+
+namespace Client.Management.DevicePassword
+{
+    /// <summary>
+    /// Sets the same user name and password on every listed device.
+    /// </summary>
+    public interface ISetPasswordService
+    {
+        /// <summary>
+        /// The token can cancel the call before every device has been updated.
+        /// </summary>
+        Task SetPasswordAsync(IList<IdDto> deviceIds, string userName, string password,
+            CancellationToken ct);
+    }
+}

@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using System.Security;
+using System.Text;
+using Telvonex.Core.Logging;
+using static Telvonex.Core.Logging.Private.DummyParameter;
+
+namespace Client.Management.ExportImport.Internal.Import
+{
+    /// <summary>
+    /// Reads a whole export file into memory without throwing for the listed failures.
+    /// </summary>
+    internal class FileReader : IFileReader
+    {
+        /// <summary>
+        /// Returns null when the file cannot be read; the listed exceptions are logged at info
+        /// level, any other exception propagates.
+        /// </summary>
+        public byte[] TryReadFile(string fileName)
+        {
+            byte[] fileData = null;
+            try
+            {
+                fileData = File.ReadAllBytes(fileName);
+            }
+            catch (ArgumentNullException ex) { Log.Info(ex, _); }
+            catch (EncoderFallbackException ex) { Log.Info(ex, _); }
+            catch (DirectoryNotFoundException ex) { Log.Info(ex, _); }
+            catch (IOException ex) { Log.Info(ex, _); }
+            catch (UnauthorizedAccessException ex) { Log.Info(ex, _); }
+            catch (SecurityException ex) { Log.Info(ex, _); }
+            return fileData;
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using System.Threading.Tasks;
+using System.Threading;
+using Telvonex.UI.Mvvm;
+using Client.DialogService;
+using Client.DialogService.EventService;
+using System.Collections.Generic;
+using Telvonex.Services.Protected;
+
+namespace Client.Management.RestorePoint.Private
+{
+    /// <summary>
+    /// Restores devices with one request per device.
+    /// </summary>
+    interface IRestoreDeviceService
+    {
+        Task RestoreDeviceAsync(IList<RestoreDeviceDto> restoreDeviceRequestDtos, CancellationToken ct);
+    }
+}

@@ -1,0 +1,11 @@
+namespace Client.Recording.WorkspaceRecordings.Playback.Process
+{
+    /// <summary>
+    /// Whether the playback clock is running or held.
+    /// </summary>
+    public enum PlaybackClockState
+    {
+        Started,
+        Paused
+    }
+}

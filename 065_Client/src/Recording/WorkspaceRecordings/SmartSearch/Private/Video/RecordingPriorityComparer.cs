@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using Client.Configuration.Scheduling.Export.Data;
+using RemoteApi.Services.RuleHandling;
+
+namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
+{
+	/// <summary>
+	/// Compares recordings based on rule type priority.
+	/// <seealso cref="Priority"/>
+	/// </summary>
+	public class RecordingPriorityComparer : IComparer<RecordingViewModel>
+	{
+		/// <summary>
+		/// Lower index means higher priority; a rule type missing from the list gets index -1 and
+		/// ranks above all.
+		/// </summary>
+		private static readonly IList<RuleType> Priority = new List<RuleType>
+		{
+			RuleType.AlwaysRecord, 
+			RuleType.RecordWhenMotionInOtherDevice, 
+			RuleType.OnMotionRecord, 
+			RuleType.OnAnyEventRecord, 
+			RuleType.None
+		};
+
+		public int Compare(RecordingViewModel x, RecordingViewModel y)
+		{
+			RuleType xRuleType = x.RuleInfo == null ? RuleType.None : x.RuleInfo.RuleType;
+			RuleType yRuleType = y.RuleInfo == null ? RuleType.None : y.RuleInfo.RuleType;
+
+			int priority = Priority.IndexOf(xRuleType) - Priority.IndexOf(yRuleType);
+			// Among equal priorities the recording that ends later sorts first. Returning 0 for
+			// equal priority and end time makes SortedSet treat the two as duplicates and drop the
+			// second.
+			if (priority == 0 && x.EndTime > y.EndTime)
+			{
+				return -1;
+			}
+			if (priority == 0 && x.EndTime < y.EndTime)
+			{
+				return 1;
+			}
+
+			return priority;
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using Telvonex.DependencyInjection;
+using Telvonex.Themes;
+using Telvonex.Themes.ThemeImage;
+
+namespace Client.Themes
+{
+    public class AcsBookmarkMarkExperimentalExtension : ThemeImageExtension
+    {
+        /// <summary>
+        /// File name the theme service resolves against the active theme; renaming it requires
+        /// renaming the image in every theme folder.
+        /// </summary>
+        public static readonly string ImageFileName = "AcsBookmarkMarkExperimental.png";
+
+        public AcsBookmarkMarkExperimentalExtension()
+            : base(
+                ServiceResolver.Resolve<IThemeService>(),
+            ServiceResolver.Resolve<IThemeImageCache>(),
+                ImageFileName,
+                "Client")
+        { }
+    }
+}

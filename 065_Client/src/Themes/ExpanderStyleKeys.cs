@@ -1,0 +1,21 @@
+#region Telvonex Using Directives
+
+using System.Resources;
+using Telvonex.Common.Licensing;
+
+#endregion
+
+namespace Client.Themes
+{
+  /// <summary>
+  /// Static class that holds string keys which is used by XAML for loading
+  /// the expander style identified.
+  /// </summary>
+  public static class ExpanderStyleKeys
+  {
+    /// <summary>
+    /// Style for an expander that looks like a group box
+    /// </summary>
+    public static string ExpanderAsGroupBoxStyle { get { return "ExpanderAsGroupBoxStyle"; } }
+  }
+}

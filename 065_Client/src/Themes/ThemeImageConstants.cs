@@ -1,0 +1,113 @@
+using System.Diagnostics.CodeAnalysis;
+using System.Windows.Media;
+
+using Telvonex.Themes.ThemeImage;
+
+namespace Client.Themes
+{
+    /// <summary>
+    /// Constant hold for theme images
+    /// </summary>
+    public class ThemeImageConstants : IThemeImageConstants
+    {
+        /// <summary>
+        /// The key frame image.
+        /// </summary>
+        public ImageSource KeyFrameImage
+        {
+            get
+            {
+                return KeyFrameIcon;
+            }
+        }
+
+        /// <summary>
+        /// The selected key frame image.
+        /// </summary>
+        public ImageSource SelectedKeyFrameImage
+        {
+            get
+            {
+                return SelectedKeyFrameIcon;
+            }
+        }
+
+        /// <summary>
+        /// Returns the shared search-result image from the static accessor below.
+        /// </summary>
+        public ImageSource SearchResultImage
+        {
+            get { return SearchResult; }
+        }
+
+        /// <summary>
+        /// Gets the bookmark mark
+        /// </summary>
+        public static ImageSource AcsBookmarkMark
+        {
+            get
+            {
+                // Each image is looked up by file name in the theme image cache; the name must
+                // match the one used by the matching markup extension.
+                return ThemeImageCache.GetImage("AcsBookmarkMark.png");
+            }
+        }
+
+        /// <summary>
+        /// Gets the key frame icon image.
+        /// </summary>
+        public static ImageSource KeyFrameIcon
+        {
+            get
+            {
+                return ThemeImageCache.GetImage("KeyFrameIcon.png");
+            }
+        }
+
+        /// <summary>
+        /// Gets Log on background image.
+        /// </summary>
+        public static ImageSource LogOnBackground
+        {
+            get
+            {
+                return ThemeImageCache.GetImage("LogOnBackground.png");
+            }
+        }
+
+        /// <summary>
+        /// Search result background
+        /// </summary>
+        public static ImageSource SearchResult
+        {
+            get
+            {
+                return ThemeImageCache.GetImage("SearchResult.png");
+            }
+        }
+
+        /// <summary>
+        /// Gets the selected key frame icon.
+        /// </summary>
+        public static ImageSource SelectedKeyFrameIcon
+        {
+            get
+            {
+                return ThemeImageCache.GetImage("SelectedKeyFrameIcon.png");
+            }
+        }
+
+        /// <summary>
+        /// Gets the settings icon.
+        /// </summary>
+        public static ImageSource Settings
+        {
+            get
+            {
+                // This is the only image here that is an .ico file rather than a .png.
+                return ThemeImageCache.GetImage("Settings.ico");
+            }
+        }
+
+    }
+}

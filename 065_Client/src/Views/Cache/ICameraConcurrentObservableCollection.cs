@@ -1,0 +1,21 @@
+using System;
+
+using Telvonex.UI.Mvvm.ConcurrentObservableCollection;
+
+using Client.Common.UI;
+
+using RemoteApi.Common.UserHandling.PrincipalIdentity;
+
+namespace Client.Views.Cache
+{
+    public interface ICameraConcurrentObservableCollection :
+        IConcurrentObservableCollection<CameraViewModel>
+    {
+        /// <summary>
+        /// Predicate over the user's total permissions; its use is left to the implementation.
+        /// </summary>
+        Func<TotalUserPermissionsDto, Boolean> CheckPermissions { get; set; }
+        void Subscribe();
+        void Unsubscribe();
+    }
+}

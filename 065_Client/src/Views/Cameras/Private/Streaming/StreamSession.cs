@@ -1,0 +1,34 @@
+using Telvonex.MediaEngine.Streaming.Data;
+using Client.Common.Cameras.Data;
+using RemoteApi.Streaming.MediaStreaming;
+
+namespace Client.Views.Cameras.Private.Streaming
+{
+    /// <summary>
+    /// A session object used for performance optimization to eliminate redundant stream updates.
+    /// </summary>
+    internal class StreamSession
+    {
+        /// <summary>
+        /// Holds the settings last applied to a stream so that an update with identical values can
+        /// be skipped.
+        /// </summary>
+        public StreamSession(CameraModel camera, FillMode fillMode, RemoteApi.Streaming.MediaStreaming.QualityLevel qualityLevel, bool useDewarp, bool renderAudio)
+        {
+            this.Camera = camera;
+            this.FillMode = fillMode;
+            this.QualityLevel = qualityLevel;
+            this.UseDewarp = useDewarp;
+            this.RenderAudio = renderAudio;
+        }
+
+        public bool RenderAudio { get; set; }
+        public CameraModel Camera { get; set; }
+
+        public FillMode FillMode { get; set; }
+
+        public RemoteApi.Streaming.MediaStreaming.QualityLevel QualityLevel { get; set; }
+
+        public bool UseDewarp { get; set; }
+    }
+}

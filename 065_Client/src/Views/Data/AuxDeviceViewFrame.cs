@@ -1,0 +1,102 @@
+using System.Xml.Serialization;
+using Telvonex.ClientCommunication.Servers;
+using Telvonex.Core.Logging;
+using Client.Common;
+using Client.Common.Cache.Devices;
+using Client.Management.Common.Devices;
+using Telvonex.ClientCommunication.Prism;
+
+namespace Client.Views.Data
+{
+    /// <summary>
+    /// Represents a loaded auxilliary device view.
+    /// </summary>
+    public class AuxDeviceViewFrame : ViewFrame
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="AuxDeviceViewFrame"/> class.
+        /// </summary>
+        public AuxDeviceViewFrame()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="AuxDeviceViewFrame"/> class.
+        /// </summary>
+        /// <param name="id">The primary key.</param>
+        /// <param name="version">The version.</param>
+        /// <param name="serverId">The server id.</param>
+        public AuxDeviceViewFrame(int? id, int? version, ServerId serverId)
+            : base(id, version, serverId)
+        {
+        }
+
+        /// <summary>
+        /// Gets or sets the device.
+        /// </summary>
+        public DeviceModel Device
+        {
+            get
+            {
+                // Stored through the base Get/Set so changes go through the shared property store.
+                return this.Get<DeviceModel>(nameof(this.Device));
+            }
+
+            set
+            {
+                this.Set(value, nameof(this.Device));
+            }
+        }
+
+        /// <inheritdoc/>
+        public override ViewFrame CreateInstanceForClone()
+        {
+            // The clone keeps the id, version and server id; DeepCopy fills in the rest.
+            return new AuxDeviceViewFrame(this.Id, this.Version, this.ServerId);
+        }
+        
+        /// <summary>
+        /// Copies the data to its clone.
+        /// </summary>
+        /// <param name="clone">The cloned object.</param>
+        public override void DeepCopy(ViewFrame clone)
+        {
+            var cloned = (AuxDeviceViewFrame)clone;
+            // The device reference is shared with the clone, not copied.
+            cloned.Device = this.Device;
+        }
+
+        /// <inheritdoc/>
+        internal override void Connect(ViewFrameList viewFrameList)
+        {
+        }
+
+        /// <inheritdoc/>
+        protected override bool UpdateObject(DatabaseModel model, object parameter)
+        {
+            var auxDevice = (AuxDeviceViewFrame)model;
+
+            // Base fields are updated first; the device is then resolved separately.
+            var result = base.UpdateObject(auxDevice, parameter);
+
+            if (auxDevice.Device != null)
+            {
+                DeviceId deviceId = new DeviceId(auxDevice.Device.Id, auxDevice.Device.ServerId);
+                var deviceService = ServiceLocator.Get<IDeviceCacheService>();
+                // The cached device is preferred so the frame shares the client's current device
+                // instance, matched by id and server.
+                var cachedDevice = deviceService.FindById(deviceId);
+
+                // If the device is not in the cache, the existing device is kept and the incoming
+                // one is ignored.
+                this.Device = cachedDevice ?? this.Device;
+            }
+            else
+            {
+                Log.Info("Updating AuxDeviceViewFrame, device == null");
+            }
+
+            return result;
+        }
+    }
+}

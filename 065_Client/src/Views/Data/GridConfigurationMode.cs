@@ -1,0 +1,14 @@
+namespace Client.Views.Data;
+
+/// <summary>
+/// Layout of cells in a grid view.
+/// </summary>
+public enum GridConfigurationMode
+{
+    Standard,
+    Wide,
+    Corridor,
+    Panorama,
+    Current,
+    Dynamic
+}

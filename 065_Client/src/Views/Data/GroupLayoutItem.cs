@@ -1,0 +1,15 @@
+using Telvonex.ClientCommunication.Servers;
+
+namespace Client.Views.Data
+{
+    /// <summary>
+    /// DeepCopy is empty because this type adds no state beyond the base LayoutItem copy.
+    /// </summary>
+    public class GroupLayoutItem : LayoutItem
+    {
+        public GroupLayoutItem(int? id, int? version, ServerId serverId) : base(id, version, serverId) { }
+        public GroupLayoutItem(ViewFrame viewFrame) : base(viewFrame) { }
+        public override LayoutItem CreateInstanceForClone() => new GroupLayoutItem(Id, Version, ServerId);
+        public override void DeepCopy(LayoutItem clone) { }
+    }
+}

@@ -1,0 +1,59 @@
+using Telvonex.ClientCommunication.Servers;
+using Client.Resources.Localization;
+
+namespace Client.Views.Data;
+
+public class ViewGroupLayoutItem : LayoutItem
+{
+    #region Constructor
+
+    public ViewGroupLayoutItem(int? id, int? version, ServerId serverId)
+        : base(id, version, serverId)
+    {
+    }
+
+    /// <summary>
+    /// ServerId comes from viewFrame, so viewFrame must not be null.
+    /// </summary>
+    public ViewGroupLayoutItem(ViewFrame viewFrame, int viewIndex) : base(viewFrame.ServerId, viewFrame)
+    {
+        LayoutIndex = viewIndex;
+    }
+
+    private ViewGroupLayoutItem(int? id, int? version, ServerId serverId, ViewFrame viewFrame, int viewIndex)
+        : base(id, version, serverId)
+    {
+        ViewFrame = viewFrame;
+        LayoutIndex = viewIndex;
+    }
+    #endregion
+
+    #region Public Methods
+
+    public override LayoutItem CreateInstanceForClone() => new ViewGroupLayoutItem(Id, Version, ServerId);
+
+    /// <summary>
+    /// Nothing beyond Id, Version and ServerId reaches the clone.
+    /// </summary>
+    public override void DeepCopy(LayoutItem clone)
+    {
+    }
+
+    /// <summary>
+    /// Returns the view frame if it is a folder, otherwise the parent if that is a folder. Returns
+    /// null if neither is.
+    /// </summary>
+    public FolderViewFrame FolderViewFrame
+    {
+        get
+        {
+            FolderViewFrame result = ViewFrame as FolderViewFrame;
+            FolderViewFrame folder = Parent as FolderViewFrame;
+            if (result == null)
+                result = folder;
+            return result;
+        }
+    }
+
+    #endregion
+}

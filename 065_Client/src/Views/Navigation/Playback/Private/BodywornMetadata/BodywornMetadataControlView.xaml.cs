@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Client.Views.Navigation.Playback.Private.BodywornMetadata
+{
+    public partial class BodywornMetadataControlView : UserControl
+    {
+        public BodywornMetadataControlView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using Client.Views.OnScreenControl.Parameters;
+
+namespace Client.Views.OnScreenControl.UI.Parameters
+{
+    public class LineParameterViewModel : OnScreenControlParameterViewModelBase
+    {
+        public LineParameterViewModel(ParameterBase parameter)
+        {
+            Parameter = parameter;
+            // Nothing in this class ever sets it true.
+            CanNavigateToNext = false;
+        }
+    }
+}

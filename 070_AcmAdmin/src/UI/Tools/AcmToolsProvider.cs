@@ -1,0 +1,15 @@
+using System.Diagnostics.CodeAnalysis;
+using CA.Core.Text;
+
+namespace AcmAdmin.UI.Tools
+{
+    using Admin.UI.Tools;
+
+    public class AcmToolsProvider : IToolsProvider
+    {
+        /// <summary>
+        /// Yields "AdmSystemReport.exe".
+        /// </summary>
+        public string SystemReportToolName => Txt.I($"{"AdmSystemReport"}.exe");
+    }
+}

@@ -1,0 +1,13 @@
+namespace DatabaseManagement.Telemetry
+{
+    /// <summary>
+    /// Accepts telemetry events and discards them; nothing is recorded.
+    /// </summary>
+    internal class Telemetry : ITelemetry
+    {
+        public void Event(string category, string eventName, params (TelemetryProperty Property, string PropertyValue)[] properties)
+        {
+            
+        }
+    }
+}

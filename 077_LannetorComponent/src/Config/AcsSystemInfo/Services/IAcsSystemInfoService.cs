@@ -1,0 +1,7 @@
+namespace Lannetor.Component.Config.AcsSystemInfo.Services
+{
+    public interface IAcsSystemInfoService
+    {
+        Task<string> GetServerIdAsync(CancellationToken ct);
+    }
+}

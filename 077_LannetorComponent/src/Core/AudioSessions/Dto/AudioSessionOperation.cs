@@ -1,0 +1,8 @@
+namespace Lannetor.Component.Core.AudioSessions.Dto;
+
+public enum AudioSessionOperation
+{
+    Add,
+    Update,
+    Remove
+}

@@ -1,0 +1,13 @@
+namespace Lannetor.Component.Shared.Enum;
+
+/// <summary>
+/// Status values a device can report.
+/// </summary>
+public enum DeviceStatus
+{
+    Online,
+    Offline,
+    Playing,
+    Unmanaged,
+    Error
+}

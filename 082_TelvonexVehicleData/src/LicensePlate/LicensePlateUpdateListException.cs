@@ -1,0 +1,10 @@
+namespace Telvonex.Vehicle.Data.LicensePlate;
+
+using System;
+
+internal class LicensePlateUpdateListException : Exception
+{
+    public LicensePlateUpdateListException(string message) : base(message)
+    {
+    }
+}

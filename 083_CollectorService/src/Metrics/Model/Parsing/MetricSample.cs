@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+
+namespace CollectorService.Metrics.Model.Parsing;
+
+/// <summary>
+/// Represents a collector metric sample value with their labels
+/// </summary>
+public sealed class MetricSample : IEquatable<MetricSample>
+{
+    /// <summary>
+    /// Create an instance of a MetricSample
+    /// </summary>
+    /// <param name="labels">The labels of the sample</param>
+    /// <param name="value">The value of the sample</param>
+    public MetricSample(Dictionary<string, string> labels, double value)
+    {
+        Labels = labels;
+        Value = value;
+    }
+
+    /// <summary>
+    /// The labels of the sample
+    /// </summary>
+    public Dictionary<string, string> Labels { get; init; }
+
+    /// <summary>
+    /// The value of the sample
+    /// </summary>
+    public double Value { get; init; }
+
+    /// <summary>
+    /// Two samples are equal when their values are equal and every label of this one exists with
+    /// the same value in the other.
+    /// </summary>
+    public override bool Equals(object? obj)
+    {
+        return Equals(obj as MetricSample);
+    }
+
+    public bool Equals(MetricSample? other)
+    {
+        if (other == null)
+        {
+            return false;
+        }
+
+        if (ReferenceEquals(this, other))
+        {
+            return true;
+        }
+
+        // Compares labels one way only, so a sample whose labels are a subset of the other's
+        // counts as equal even though the hash codes differ. double.Equals treats NaN as equal to
+        // NaN.
+        return Value.Equals(other.Value) && Labels.All(kvp => other.Labels.TryGetValue(kvp.Key, out var value2) && kvp.Value == value2);
+    }
+
+    public override int GetHashCode()
+    {
+        int hash = 17;
+        // Labels are sorted by key so the hash does not depend on dictionary order; string hashes
+        // are randomised per process, so the value must not be stored.
+        foreach (var kvp in Labels.OrderBy(kvp => kvp.Key))
+        {
+            hash = hash * 31 + kvp.Key.GetHashCode();
+            hash = hash * 31 + kvp.Value.GetHashCode();
+        }
+        hash = hash * 31 + Value.GetHashCode();
+        return hash;
+    }
+
+    /// <inheritdoc />
+    public override string ToString()
+    {
+        StringBuilder stringBuilder = new StringBuilder();
+        foreach (var label in Labels)
+        {
+            // Prints each label as "key:value" with a tab between them, then the value, for
+            // example "le:0.5\t3".
+            stringBuilder.Append(label.Key + ":" + label.Value + "\t");
+        }
+        stringBuilder.AppendLine(Value.ToString(CultureInfo.InvariantCulture));
+        return stringBuilder.ToString();
+    }
+}

@@ -1,0 +1,20 @@
+using Telvonex.Core.Text;
+
+namespace DbConsole.CommandLine.Arguments
+{
+    internal static class ArgumentExtensions
+    {
+        /// <summary>
+        /// Returns null for unset arguments so they can be filtered out of summaries.
+        /// </summary>
+        public static string NameAndValueOrDefault(this IArgument argument, string name)
+        {
+            return argument.HasValue ? Txt.I($"{name}: {argument}") : null;
+        }
+
+        public static string ValueOrDefault(this IArgument argument)
+        {
+            return argument.HasValue ? argument.ToString() : null;
+        }
+    }
+}

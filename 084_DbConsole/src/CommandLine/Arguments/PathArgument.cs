@@ -1,0 +1,22 @@
+using DbConsole.CommandLine.Path;
+
+namespace DbConsole.CommandLine.Arguments
+{
+    /// <summary>
+    /// Single path argument; the path type is built through its static Create method.
+    /// </summary>
+    internal class PathArgument<TFileSystemPath> : Argument<TFileSystemPath> where TFileSystemPath : IFileSystemPath<TFileSystemPath>
+    {
+        /// <summary>
+        /// Keeps the wrapper providers needed to create path values from text.
+        /// </summary>
+        private IFileSystemInfoWrapperProviders fileSystemInfoWrapperProviders;
+
+        public PathArgument(IFileSystemInfoWrapperProviders fileSystemInfoWrapperProviders)
+        {
+            this.fileSystemInfoWrapperProviders = fileSystemInfoWrapperProviders;
+        }
+        public static PathArgument<TFileSystemPath> Optional(IFileSystemInfoWrapperProviders fileSystemInfoWrapperProviders) => new PathArgument<TFileSystemPath>(fileSystemInfoWrapperProviders) { IsOptional = true };
+        public static PathArgument<TFileSystemPath> Mandatory(IFileSystemInfoWrapperProviders fileSystemInfoWrapperProviders) => new PathArgument<TFileSystemPath>(fileSystemInfoWrapperProviders) { IsOptional = false };
+    }
+}

@@ -1,0 +1,10 @@
+namespace DbConsole.CommandLine
+{
+    /// <summary>
+    /// Throws CommandLineException when options are inconsistent.
+    /// </summary>
+    internal interface IParametersValidator
+    {
+        void Validate(Parameters parameters);
+    }
+}

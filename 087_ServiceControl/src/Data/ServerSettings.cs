@@ -1,0 +1,23 @@
+namespace ServiceControl.Data
+{
+    /// <summary>
+    /// Plain data holder for the values shown and edited in the settings view; BackupCount stays
+    /// null when no value was set.
+    /// </summary>
+    public class ServerSettings
+    {
+        public string ServerFriendlyName { get; set; }
+
+        public int ServerPort { get; set; }
+
+        public int ReverseProxyPort { get; set; }
+
+        public int ReverseProxyPortInternal { get; set; }
+
+        public string BackupDir { get; set; }
+
+        public int? BackupCount { get; set; }
+
+        public bool IsFirewallConfigured { get; set; }
+    }
+}

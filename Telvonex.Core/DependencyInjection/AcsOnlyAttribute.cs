@@ -1,0 +1,10 @@
+using System;
+
+namespace Telvonex.Core.DependencyInjection
+{
+    /// <summary>The class is registered only when the program runs as the ACS product.</summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, Inherited = false)]
+    public sealed class AcsOnlyAttribute : Attribute
+    {
+    }
+}

@@ -157,7 +157,7 @@ namespace Telvonex.BRIVIDOR.RecordingEngineAMP.Storage
             {
                 // Every connect failure is reported as NasAuthentication, whatever the underlying
                 // Win32 cause. The mapped message carries the detail.
-                throw new ErrorException(new Error(ErrorCode.NasAuthentication, errorMessage));    
+                throw new ErrorException(new RecordingEngineAMP.Error(ErrorCode.NasAuthentication, errorMessage));    
             }
 
             this.remoteUnc = remoteUnc;

@@ -169,13 +169,13 @@ public class DatabaseMaintenanceOperations
             case MaintenanceResult.BackupFileCreationFailed:
                 Log.Warn("Database backup file could not be created for '{0}'.", maintenanceInfo.DatabaseFilePath);
                 break;
-            case MaintenanceResult.MaintenanceFailed:
+            case MaintenanceResult.MaintenanceJobFailed:
                 Log.Warn("Database maintenance job failed for '{0}'.", maintenanceInfo.DatabaseFilePath);
                 break;
             case MaintenanceResult.Success:
                 Log.Info("Database maintenance performed successfully for '{0}'.", maintenanceInfo.DatabaseFilePath);
                 break;
-            case MaintenanceResult.DefaultBackupFolderUsedSuccessfully:
+            case MaintenanceResult.SuccessByUsingDefaultBackupFolder:
                 Log.Info("Database maintenance performed successfully using the default backup folder for '{0}'.", maintenanceInfo.DatabaseFilePath);
                 break;
             default:

@@ -4,14 +4,14 @@ namespace DatabaseMaintenance
 	{
 		public static bool IsSuccess(this MaintenanceResult result)
 		{
-			// Both plain success and success after a retry count as success.
-			return result is MaintenanceResult.Success or MaintenanceResult.SuccessAfterRetry;
+			// Both plain success and success with the default backup folder count as success.
+			return result is MaintenanceResult.Success or MaintenanceResult.SuccessByUsingDefaultBackupFolder;
 		}
 
 		public static bool IsFailureBeforeShutdown(this MaintenanceResult result)
 		{
-			// These results are the failures listed as happening before shutdown.
-			return result is MaintenanceResult.WorkerUnavailable or MaintenanceResult.ServerUnavailable or MaintenanceResult.DatabaseShutdownFailed or MaintenanceResult.ConstraintFixingFailed;
+			// These failures come before any job, compression or rebuild touches the database.
+			return result is MaintenanceResult.BackupFolderCreationFailed or MaintenanceResult.DatabaseAccessFailed or MaintenanceResult.BackupFileCreationFailed;
 		}
 
 		public static bool MayHaveReplacedDatabase(this MaintenanceResult result)

@@ -1,12 +1,13 @@
 namespace SetupDatabaseMaintenance
 {
+    using System.Collections.Generic;
+    using System.IO;
     using System.Threading.Tasks;
     using Telvonex.Core.Logging;
     using Telvonex.Core.Threading;
+    using Telvonex.DependencyInjection;
     using DatabaseMaintenance;
-    using DatabaseMaintenance.Database;
     using DatabaseMaintenance.Exceptions;
-    using DatabaseMaintenance.IO;
 
     /// <summary>
     /// Implements database maintenance installation actions.
@@ -19,18 +20,19 @@ namespace SetupDatabaseMaintenance
         /// </summary>
         internal static async Task<int> RunMaintenanceAsync(string defaultDatabasePath, string databaseMaintainerDataDirectory)
         {
-            var databaseTools = new DatabaseTools();
-            IFileUtils fileUtils = new FileUtils();
-            var constraintViolations = new ConstraintViolations();
-            var maintenanceParameters = new MaintenanceParameters(defaultDatabasePath, databaseMaintainerDataDirectory);
+            var containerBuilder = new ContainerBuilder();
+            containerBuilder.RegisterAllTypesInAssemblies("DatabaseMaintenance");
+            using var container = containerBuilder.Build();
+            var maintenance = container.Resolve<IMaintenance>();
+            // The maintenance takes the folder of the databases and maintains each one found there.
+            var maintenanceParameters = new MaintenanceParameters(Path.GetDirectoryName(defaultDatabasePath), databaseMaintainerDataDirectory, MaintenanceCaller.AcsSetup);
 
-            var maintenance = new Maintenance(databaseTools, constraintViolations, fileUtils, maintenanceParameters);
-
+            IReadOnlyList<MaintenanceInfo> maintenanceInfos;
             try
             {
-                // Probes the database before any maintenance step; a missing database is not an
+                // Probes the databases before any maintenance step; a missing database is not an
                 // installation failure, but one that exists and cannot be opened is.
-                maintenance.GetMaintenanceInformation();
+                maintenanceInfos = await maintenance.GetMaintenanceInfosAsync(maintenanceParameters);
             }
             catch (DatabaseNotFoundException)
             {
@@ -46,17 +48,19 @@ namespace SetupDatabaseMaintenance
             // A null handler means progress reports are dropped; this helper has no UI to show
             // them.
             var progress = new Progress<MaintenanceProgress>(null);
+            foreach (var maintenanceInfo in maintenanceInfos)
+            {
             // The awaited result, not an exception, tells which step failed; the steps run as
-            // access mode, validation, compression, rebuild.
-            MaintenanceResult task = await maintenance.PerformMaintenanceAsync(progress, MaintenanceCaller.ExternalScripting);
+            // backup, maintenance jobs, validation, compression, rebuild.
+            MaintenanceResult task = await maintenance.PerformMaintenanceAsync(maintenanceInfo, progress);
 
             switch (task)
             {
                 // The database can still be found missing here, after the probe passed, and is
                 // treated like the earlier not-found case.
-                case MaintenanceResult.NoDatabase:
+                case MaintenanceResult.DatabaseNotFound:
                     Log.Info("Database was not found.");
-                    return 0;
+                    continue;
 
                 case MaintenanceResult.SetDatabaseAccessModeFailed:
                     Log.Error("Database maintenance step SetDatabaseAccessMode failed.");
@@ -73,9 +77,17 @@ namespace SetupDatabaseMaintenance
                     Log.Error("Database maintenance step Rebuild failed.");
                     return 1;
 
+                case MaintenanceResult.BackupFolderCreationFailed:
+                case MaintenanceResult.BackupFileCreationFailed:
+                case MaintenanceResult.DatabaseAccessFailed:
+                case MaintenanceResult.MaintenanceJobFailed:
+                    Log.Error("Database maintenance step {0} failed.", task);
+                    return 1;
+
                 case MaintenanceResult.Success:
+                case MaintenanceResult.SuccessByUsingDefaultBackupFolder:
                     Log.Info("Database maintenance performed successfully.");
-                    return 0;
+                    continue;
 
                 // A result value added without a case here still fails the install, and the assert
                 // flags it during development.
@@ -84,6 +96,9 @@ namespace SetupDatabaseMaintenance
                     Telvonex.Core.Contracts.Asserter.Fail("Unknown state {0}", task);
                     return 1;
             }
+            }
+
+            return 0;
         }
     }
 }

@@ -83,7 +83,7 @@ internal class BackupService : IBackupService {
         console.WriteLineAndLog(Txt.I($"Backing up cluster to '{filePath}' ..."));
         BackupClusterResult backupResult = await databaseBackupService.BackupClusterAsync(connectionInfo, filePath);
         console.WriteLineAndLog(backupResult.Success
-            ? Txt.I($"Cluster backup completed ({backupResult.ClusterInfo.Roles.Count} roles, " +
+            ? Txt.I($"Cluster backup completed ({backupResult.ClusterInfo.Roles.Count} roles, ",
                     $"{backupResult.ClusterInfo.Tablespaces.Count} tablespaces). ",
                     $"File size {backupResult.FileSize} bytes. ",
                     $"Elapsed {backupResult.Elapsed}.")

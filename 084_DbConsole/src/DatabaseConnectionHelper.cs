@@ -35,7 +35,7 @@ internal class DatabaseConnectionHelper : IDatabaseConnectionHelper {
                 ? parameters.Host
                 : postgreSqlInfo?.Configuration.Host,
             Port = parameters.Port.HasValue
-                ? parameters.Port
+                ? (int)parameters.Port.Value
                 : postgreSqlInfo?.Configuration.Port ?? -1,
             Username = parameters.Username.HasValue
                 ? parameters.Username.Value.Secret
@@ -65,7 +65,7 @@ internal class DatabaseConnectionHelper : IDatabaseConnectionHelper {
         }
 
         console.WriteLine(
-            Txt.I($"Connecting to {connectionInfo.Host}:{connectionInfo.Port} " +
+            Txt.I($"Connecting to {connectionInfo.Host}:{connectionInfo.Port} ",
                   $"with user '{connectionInfo.Username}' ..."));
 
         // Any non-fatal connection error is rethrown with the messages of all its inner exceptions

@@ -196,8 +196,8 @@ namespace DbConsole
 
             await Telemetry.EventAsync(
                 category: "Application",
-                action: "ValidatedParameters",
-                customDimensions: new Dictionary<string, string>
+                eventName: "ValidatedParameters",
+                properties: new Dictionary<string, string>
                 {
                     { nameof(Parameters), parametersJson }
                 });

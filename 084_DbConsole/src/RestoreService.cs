@@ -40,12 +40,12 @@ namespace DbConsole
             // Backup files take precedence: when both are given, AllFromArchive is never read.
             // Otherwise AllFromArchive.Value is assumed to be set, and anything that is not a
             // directory is opened as a zip archive.
-            if (parameters.Restore.BackupFiles != null || parameters.Restore.AllFromArchive.Value.IsDirectory)
+            if (parameters.Restore.BackupFiles.HasValue || parameters.Restore.AllFromArchive.Value.IsDirectory)
             {
                 // Restore backup files
                 string[] clusterBackupFiles;
                 string[] databaseBackupFiles;
-                if (parameters.Restore.BackupFiles != null)
+                if (parameters.Restore.BackupFiles.HasValue)
                 {
                     // Individual backup files
                     clusterBackupFiles = parameters.Restore.BackupFiles.Value
@@ -60,8 +60,8 @@ namespace DbConsole
                 else
                 {
                     // Directory
-                    clusterBackupFiles = directoryWrapper.EnumerateFiles(parameters.Restore.AllFromArchive.Value.FullName, "*.dbcbackup", recursive: true).ToArray();
-                    databaseBackupFiles = directoryWrapper.EnumerateFiles(parameters.Restore.AllFromArchive.Value.FullName, "*.dbbackup", recursive: true).ToArray();
+                    clusterBackupFiles = directoryWrapper.EnumerateFiles(parameters.Restore.AllFromArchive.Value.FullName, "*.dbcbackup", allDirectories: true).ToArray();
+                    databaseBackupFiles = directoryWrapper.EnumerateFiles(parameters.Restore.AllFromArchive.Value.FullName, "*.dbbackup", allDirectories: true).ToArray();
                 }
                 // At most one cluster backup is allowed, because a cluster restore applies to the
                 // whole target. Database backups have no such limit.
@@ -264,7 +264,7 @@ namespace DbConsole
 
             console.WriteLine();
             console.WriteLine(
-                parameters.Restore.BackupFiles != null
+                parameters.Restore.BackupFiles.HasValue
                     ? "The following backup files were specified:"
                     : "The following backup files were found in archive:");
             foreach (string backupFile in backupFiles)
@@ -283,7 +283,7 @@ namespace DbConsole
             console.WriteLine("Make sure to only use backup files from trusted sources, as restoring malicious backup files may compromise your system security.");
             console.WriteLine();
             // The default is 'n', so the restore only goes ahead on an explicit 'y'.
-            char answer = console.ReadOption("Continue and restore the listed backups?", 'y', 'n', defaultOption: 'n');
+            char answer = console.ReadOption("Continue and restore the listed backups?", ['y', 'n'], defaultOption: 'n');
             if (answer == 'n')
             {
                 throw new OperationFailedException("Aborted based on user input");

@@ -35,6 +35,12 @@ namespace Telvonex.Core.Contracts
                 throw new ArgumentNullException(parameterName);
         }
 
+        public static void RequiresNotNull<T>(T value, string parameterName)
+        {
+            if (value == null)
+                throw new ArgumentNullException(parameterName);
+        }
+
         public static void RequiresNotNull<T>(T value, Expression<Func<T>> parameter)
         {
             if (value == null)

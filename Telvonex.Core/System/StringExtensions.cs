@@ -26,6 +26,12 @@ namespace System
             return ComparerFor(comparisonType).GetHashCode(text);
         }
 
+        /// <summary>IndexOf(char) with a comparison (ordinal or culture, case-sensitive or not).</summary>
+        public static int IndexOf(this string text, char value, StringComparison comparisonType)
+        {
+            return text.IndexOf(value.ToString(), comparisonType);
+        }
+
         public static string Replace(this string text, string oldValue, string newValue, StringComparison comparisonType)
         {
             var builder = new Text.StringBuilder();

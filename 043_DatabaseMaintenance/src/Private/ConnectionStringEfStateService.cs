@@ -18,7 +18,7 @@ namespace DatabaseMaintenance.Private
 			this.connectionString = connectionString;
 		}
 
-		protected override Task<T?> ExecuteScalarAsync<T>(FormattableString sql)
+		protected override Task<T> ExecuteScalarAsync<T>(FormattableString sql)
 		{
 			return databaseService.ExecuteScalarAsync<T>(connectionString, sql);
 		}

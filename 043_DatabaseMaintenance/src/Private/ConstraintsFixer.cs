@@ -1,6 +1,5 @@
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
-using DatabaseMaintenance.Properties;
 using FirebirdSql.Data.FirebirdClient;
 using System;
 using System.Data.SqlTypes;

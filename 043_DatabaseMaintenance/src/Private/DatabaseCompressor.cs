@@ -99,7 +99,7 @@ internal class DatabaseCompressor : IDatabaseCompressor
         Log.Info("Setting Database mode to " + accessModeReadOnly);
         // The same step pair is reported for both directions so progress shows which way the mode
         // changed.
-        var step = (accessModeReadOnly) ? MaintenanceProgressStep.ChangingToReadOnly : MaintenanceProgressStep.ChangingToReadWrite;
+        var step = (accessModeReadOnly) ? MaintenanceProgressStep.SettingReadOnly : MaintenanceProgressStep.SettingReadWrite;
         partialResult.Report(step, ToFileName(connectionString));
 
         FbConfiguration firebirdConfig = new FbConfiguration(connectionString);

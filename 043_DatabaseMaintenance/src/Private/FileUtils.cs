@@ -9,9 +9,9 @@ using Telvonex.Core.Threading;
 namespace DatabaseMaintenance.Private
 {
     /// <summary>
-    /// Implements IFileUtils with the File API; callers use it through the interface.
+    /// Implements IFileSystemUtils with the File API; callers use it through the interface.
     /// </summary>
-    internal class FileUtils : IFileUtils
+    internal class FileUtils : IFileSystemUtils
     {
         public async Task<bool> TryDeleteFileAsync(string filePath, int attempts, TimeSpan delay)
         {
@@ -119,14 +119,29 @@ namespace DatabaseMaintenance.Private
             return true;
         }
 
-        public async Task BackupFileAsync(string sourceFilePath, string destinationFilePath)
+        public async Task<bool> BackupFileAsync(string sourceFilePath, string destinationFilePath)
         {
             // No point in attempting to backup if the file does not exist
             Asserter.Requires(File.Exists(sourceFilePath), "Database file does not exist!");
 
             Log.Info($"Creating backup file {sourceFilePath}");
-            // The copy is blocking I/O, so it runs on a LongRunningTask to keep the caller free.
-            await LongRunningTask.Run(() => this.CopyFile(sourceFilePath, destinationFilePath));
+            try
+            {
+                // The copy is blocking I/O, so it runs on a LongRunningTask to keep the caller free.
+                await LongRunningTask.Run(() => this.CopyFile(sourceFilePath, destinationFilePath));
+                return true;
+            }
+            catch (Exception ex) when (ex.IsNotFatal())
+            {
+                Log.Warn($"Backup file {destinationFilePath} could not be created: {ex.Message}");
+                return false;
+            }
+        }
+
+        public bool EnsureFolderExists(string folderPath)
+        {
+            Directory.CreateDirectory(folderPath);
+            return Directory.Exists(folderPath);
         }
 
         public async Task<bool> WaitForFileHandleAsync(string filePath, TimeSpan timeout)

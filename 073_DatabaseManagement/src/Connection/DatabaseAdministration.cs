@@ -1,22 +1,24 @@
 using System.Data.Common;
 using DatabaseManagement.Connection.Models;
 using DatabaseManagement.Exceptions;
+using DatabaseManagement.Connection;
 using Npgsql;
 
-namespace DatabaseManagement.Connection;
+namespace DatabaseManagement.Administration;
 
 /// <summary>
-/// Opens superuser sessions against the local server; every database error is converted by
+/// Opens superuser sessions; the connection information comes per database name from the
+/// provider it is made with (the local cluster by default). Every database error is converted by
 /// DbExceptionConverter before it leaves this class.
 /// </summary>
 public class DatabaseAdministration : IDatabaseAdministration
 {
-    private readonly IConnectionInfoProvider connectionInfoProvider;
+    private readonly Func<string, IDatabaseConnectionInfo> databaseConnectionInfoProvider;
     private readonly IDatabaseAdministrationSessionProvider sessionProvider;
 
-    public DatabaseAdministration(IConnectionInfoProvider connectionInfoProvider, IDatabaseAdministrationSessionProvider sessionProvider)
+    public DatabaseAdministration(Func<string, IDatabaseConnectionInfo> databaseConnectionInfoProvider, IDatabaseAdministrationSessionProvider sessionProvider)
     {
-        this.connectionInfoProvider = connectionInfoProvider;
+        this.databaseConnectionInfoProvider = databaseConnectionInfoProvider;
         this.sessionProvider = sessionProvider;
     }
 
@@ -24,13 +26,13 @@ public class DatabaseAdministration : IDatabaseAdministration
     /// The connection is disposed when scope completes, so the session must not be kept after the
     /// returned task finishes.
     /// </summary>
-    public async Task ConnectionAsync(Func<IDatabaseAdministrationSession, Task> scope, CancellationToken ct, string database = "template1")
+    public async Task ConnectionAsync(Func<IDatabaseAdministrationSession, Task> scope, CancellationToken ct = default, string database = "template1")
     {
         // To connect to an existing database, you must specify it in the connection string. A database always exists, even if it's just an unused one like the typically always present 'template1'.
 
         await WithExceptionHandlingAsync(async () =>
         {
-            using var connection = new NpgsqlConnection(CreateConnectionString(connectionInfoProvider.Get(), database));
+            using var connection = new NpgsqlConnection(CreateConnectionString(database));
 
             await connection.OpenAsync(ct); // <-- Here the IDatabaseAdministrationSession gets bound 1:1 with a database specified here.
 
@@ -38,11 +40,11 @@ public class DatabaseAdministration : IDatabaseAdministration
         });
     }
         
-    public async Task<T> ConnectionAsync<T>(Func<IDatabaseAdministrationSession, Task<T>> scope, CancellationToken ct, string database = "template1")
+    public async Task<T> ConnectionAsync<T>(Func<IDatabaseAdministrationSession, Task<T>> scope, CancellationToken ct = default, string database = "template1")
     {
         return await WithExceptionHandlingAsync(async () =>
         {
-            using var connection = new NpgsqlConnection(CreateConnectionString(connectionInfoProvider.Get(), database));
+            using var connection = new NpgsqlConnection(CreateConnectionString(database));
 
             await connection.OpenAsync(ct);
 
@@ -53,11 +55,11 @@ public class DatabaseAdministration : IDatabaseAdministration
     /// <summary>
     /// Scope runs inside a single transaction via WithTransactionAsync.
     /// </summary>
-    public async Task TransactionalConnectionAsync(Func<IDatabaseAdministrationSession, Task> scope, CancellationToken ct, string database = "template1")
+    public async Task TransactionalConnectionAsync(Func<IDatabaseAdministrationSession, Task> scope, CancellationToken ct = default, string database = "template1")
     {
         await WithExceptionHandlingAsync(async () =>
         {
-            using var connection = new NpgsqlConnection(CreateConnectionString(connectionInfoProvider.Get(), database));
+            using var connection = new NpgsqlConnection(CreateConnectionString(database));
 
             await connection.OpenAsync(ct);
 
@@ -68,11 +70,11 @@ public class DatabaseAdministration : IDatabaseAdministration
         });
     }
 
-    public async Task<T> TransactionalConnectionAsync<T>(Func<IDatabaseAdministrationSession, Task<T>> scope, CancellationToken ct, string database = "template1")
+    public async Task<T> TransactionalConnectionAsync<T>(Func<IDatabaseAdministrationSession, Task<T>> scope, CancellationToken ct = default, string database = "template1")
     {
         return await WithExceptionHandlingAsync(async () =>
         {
-            using var connection = new NpgsqlConnection(CreateConnectionString(connectionInfoProvider.Get(), database));
+            using var connection = new NpgsqlConnection(CreateConnectionString(database));
 
             await connection.OpenAsync(ct);
 
@@ -87,11 +89,11 @@ public class DatabaseAdministration : IDatabaseAdministration
     /// Terminates every other backend connected to the given database, for example before it is
     /// dropped or renamed.
     /// </summary>
-    public async Task KillAllConnectionsAsync(string database, CancellationToken ct)
+    public async Task KillAllConnectionsAsync(string database, CancellationToken ct = default)
     {
         await WithExceptionHandlingAsync(async () =>
         {
-            using (var connection = new NpgsqlConnection(CreateConnectionString(connectionInfoProvider.Get(), database)))
+            using (var connection = new NpgsqlConnection(CreateConnectionString(database)))
             {
                 // Clearing the pool first discards idle pooled connections, which would otherwise
                 // count as sessions on the database.
@@ -138,19 +140,23 @@ public class DatabaseAdministration : IDatabaseAdministration
         }
     }
 
-    /// <summary>
-    /// Always authenticates as the superuser from the connection info; the database name selects
-    /// which database the session is bound to.
-    /// </summary>
-    private static string CreateConnectionString(ConnectionInfo connectionInfo, string database)
+    public async Task<T> ConnectionAsync<T>(ICustomDatabaseConnectionInfo connectionInfo, Func<IDatabaseAdministrationSession, Task<T>> scope, CancellationToken ct = default)
     {
-        return new NpgsqlConnectionStringBuilder
+        return await WithExceptionHandlingAsync(async () =>
         {
-            Host = connectionInfo.Host,
-            Port = connectionInfo.Port,
-            Username = connectionInfo.Superuser.Username,
-            Password = connectionInfo.Superuser.Password,
-            Database = database
-        }.ConnectionString;
+            using var connection = new NpgsqlConnection(connectionInfo.GetConnectionString());
+
+            await connection.OpenAsync(ct);
+
+            return await scope(sessionProvider.Create(connection));
+        });
+    }
+
+    /// <summary>
+    /// The database name selects which database the session is bound to.
+    /// </summary>
+    private string CreateConnectionString(string database)
+    {
+        return databaseConnectionInfoProvider(database).CopyForDatabase(database).GetConnectionString();
     }
 }

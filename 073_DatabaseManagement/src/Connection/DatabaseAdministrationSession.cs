@@ -182,6 +182,31 @@ internal sealed class DatabaseAdministrationSession : IDatabaseAdministrationSes
     }
 
 
+    public async Task<IList<string>> GetAllSuperusersAsync(CancellationToken ct)
+    {
+        return (await ExecuteQueryAsync("SELECT rolname FROM pg_roles WHERE rolsuper"))
+                        .Select(x => (string)x.rolname)
+                        .ToList();
+    }
+
+    public async Task<string> GetDataDirectorySettingAsync(CancellationToken ct)
+    {
+        return await ExecuteScalarAsync<string>("SELECT current_setting('data_directory')", ct);
+    }
+
+    public async Task<string> GetLogDirectorySettingAsync(CancellationToken ct)
+    {
+        return await ExecuteScalarAsync<string>("SELECT current_setting('log_directory')", ct);
+    }
+
+    /// <summary>
+    /// pg_settings gives log_rotation_size in kB.
+    /// </summary>
+    public async Task<long> GetLogRotationSizeSettingInBytesAsync(CancellationToken ct)
+    {
+        return await ExecuteScalarAsync<long>("SELECT setting::bigint * 1024 FROM pg_settings WHERE name = 'log_rotation_size'", ct);
+    }
+
     private async Task<T> ExecuteScalarAsync<T>(string sql, CancellationToken ct, params (string, object)[] parameters)
     {
         return await connection.ExecuteScalarAsync<T>(transaction, sql, ct, parameters);

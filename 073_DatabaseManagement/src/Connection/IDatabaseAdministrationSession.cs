@@ -11,17 +11,17 @@ namespace DatabaseManagement.Connection;
 /// </summary>
 public interface IDatabaseAdministrationSession
 {
-    Task<bool> UserExistsAsync(string user, CancellationToken ct);
-    Task CreateUserAsync(string user, string password, CancellationToken ct);
-    Task DropUserAsync(string user, CancellationToken ct);
-    Task DropOwnedByUserAsync(string user, CancellationToken ct);
+    Task<bool> UserExistsAsync(string user, CancellationToken ct = default);
+    Task CreateUserAsync(string user, string password, CancellationToken ct = default);
+    Task DropUserAsync(string user, CancellationToken ct = default);
+    Task DropOwnedByUserAsync(string user, CancellationToken ct = default);
 
     /// <summary>
     /// Lists databases for the root user whose names match searchPattern.
     /// </summary>
-    Task<IList<string>> GetDatabasesAsync(string rootUser, string searchPattern, CancellationToken ct);
-    Task<IList<string>> GetAllConnectableDatabasesAsync(CancellationToken ct);
-    Task<IList<string>> GetTablespacesAsync(string rootUser, string searchPattern, CancellationToken ct);
+    Task<IList<string>> GetDatabasesAsync(string rootUser, string searchPattern, CancellationToken ct = default);
+    Task<IList<string>> GetAllConnectableDatabasesAsync(CancellationToken ct = default);
+    Task<IList<string>> GetTablespacesAsync(string rootUser, string searchPattern, CancellationToken ct = default);
 
     /// <summary>
     /// Creates a database owned by user, placed in tablespace when given, otherwise in the server
@@ -31,20 +31,29 @@ public interface IDatabaseAdministrationSession
     /// <summary>
     /// Drops the public schema of the database this session is connected to.
     /// </summary>
-    Task DropPublicSchemaAsync(CancellationToken ct);
-    Task<bool> DatabaseExistsAsync(string name, CancellationToken ct);
-    Task RenameDatabaseAsync(string name, string newName, CancellationToken ct);
-    Task SetDatabaseTablespaceAsync(string name, string tablespace, CancellationToken ct);
-    Task DropDatabaseAsync(string name, CancellationToken ct);
+    Task DropPublicSchemaAsync(CancellationToken ct = default);
+    Task<bool> DatabaseExistsAsync(string name, CancellationToken ct = default);
+    Task RenameDatabaseAsync(string name, string newName, CancellationToken ct = default);
+    Task SetDatabaseTablespaceAsync(string name, string tablespace, CancellationToken ct = default);
+    Task DropDatabaseAsync(string name, CancellationToken ct = default);
 
     /// <summary>
     /// The directory at path must already exist on the server host, and the server must be able to
     /// write to it.
     /// </summary>
-    Task CreateTablespaceAsync(string name, string user, DirectoryInfo path, CancellationToken ct);
-    Task<bool> TablespaceExistsAsync(string name, CancellationToken ct);
-    Task<string> GetClusterDefaultTablespaceAsync(CancellationToken ct);
-    Task<string> GetTablespaceLocationAsync(string name, CancellationToken ct);
-    Task RenameTablespaceAsync(string name, string newName, CancellationToken ct);
-    Task DropTablespaceAsync(string name, CancellationToken ct);
+    Task CreateTablespaceAsync(string name, string user, DirectoryInfo path, CancellationToken ct = default);
+    Task<bool> TablespaceExistsAsync(string name, CancellationToken ct = default);
+    Task<string> GetClusterDefaultTablespaceAsync(CancellationToken ct = default);
+    Task<string> GetTablespaceLocationAsync(string name, CancellationToken ct = default);
+    Task RenameTablespaceAsync(string name, string newName, CancellationToken ct = default);
+    Task DropTablespaceAsync(string name, CancellationToken ct = default);
+
+    Task<IList<string>> GetAllSuperusersAsync(CancellationToken ct = default);
+
+    /// <summary>
+    /// Server settings: data_directory, log_directory, and log_rotation_size in bytes.
+    /// </summary>
+    Task<string> GetDataDirectorySettingAsync(CancellationToken ct = default);
+    Task<string> GetLogDirectorySettingAsync(CancellationToken ct = default);
+    Task<long> GetLogRotationSizeSettingInBytesAsync(CancellationToken ct = default);
 }

@@ -5,7 +5,7 @@ namespace DatabaseManagement.Telemetry
     /// </summary>
     internal class Telemetry : ITelemetry
     {
-        public void Event(string category, string eventName, params (TelemetryProperty Property, string PropertyValue)[] properties)
+        public void Event(string category, string eventName, params (TelemetryProperty Property, string Value)[] properties)
         {
             
         }

@@ -28,10 +28,10 @@ internal class Usage : IUsage
                                                                      "|NOTE! Make sure to specify a secure location for the output. It may contain sensitive information.") },
         { "exclude-schema-pattern", (Syntax("exclude-schema-pattern", "<PATTERN> [..]"), "Optional. A pattern that will be used to exclude schemas from the backup. Multiple patterns allowed.") },
         { "exclude-table-pattern", (Syntax("exclude-table-pattern", "<PATTERN> [..]"), "Optional. A pattern that will be used to exclude tables from the backup. Multiple patterns allowed.") },
-        { "backup-file", (Syntax("backup-file", "<FILE_PATH> [..]"), Txt.I($"Path to a cluster backup file ({".dbcbackup"}) and/or database backup files ({".dbbackup"}) to restore. Multiple files allowed. Absolute or relative path (relative to current directory). Cannot be combined with {Syntax("all-from-archive")}." +
-                                                                    "|NOTE! Only use backup files from trusted sources, as restoring malicious backup files may compromise your system security.")) },
-        { "all-from-archive", (Syntax("all-from-archive", "<FILE_OR_FOLDER_PATH>"), Txt.I($"Path to system backup zip file or a folder containing backup files to restore. All backup files found will be restored. Cannot be combined with {Syntax("backup-file")}." +
-                                                                                   "|NOTE! Only use backup files from trusted sources, as restoring malicious backup files may compromise your system security.")) },
+        { "backup-file", (Syntax("backup-file", "<FILE_PATH> [..]"), Txt.I($"Path to a cluster backup file ({".dbcbackup"}) and/or database backup files ({".dbbackup"}) to restore. Multiple files allowed. Absolute or relative path (relative to current directory). Cannot be combined with {Syntax("all-from-archive")}.",
+                                                                    $"|NOTE! Only use backup files from trusted sources, as restoring malicious backup files may compromise your system security.")) },
+        { "all-from-archive", (Syntax("all-from-archive", "<FILE_OR_FOLDER_PATH>"), Txt.I($"Path to system backup zip file or a folder containing backup files to restore. All backup files found will be restored. Cannot be combined with {Syntax("backup-file")}.",
+                                                                                   $"|NOTE! Only use backup files from trusted sources, as restoring malicious backup files may compromise your system security.")) },
         { "allow-database-overwrite", (Syntax("allow-database-overwrite"), "Optional. Will overwrite existing databases (by deleting before restoring).") },
         { "allow-tablespace-reuse", (Syntax("allow-tablespace-reuse"), "Optional. Will re-use existing tablespaces unmodified (the operation will not fail when a tablespace already exist).") },
         { "allow-tablespace-fallback", (Syntax("allow-tablespace-fallback"), "Optional. Allow creation of tablespaces using different locations compared to what was used when being backed up. Will happen in case the targeted tablespace location cannot be used.") }
@@ -85,7 +85,7 @@ internal class Usage : IUsage
     private static (string syntax, string description)[] GetOptionsUsage(Parameters parameters)
     {
         // Options are listed in the usage order from their Option attribute.
-        var optionNames = ParametersAnalyzer.ExtractOptions(parameters).OrderBy(option => option.index).Select(option => option.name).ToArray();
+        var optionNames = ParametersAnalyzer.ExtractOptions(parameters).OrderBy(option => option.usageOrder).Select(option => option.name).ToArray();
 
         if (optionNames.Any(optionName => !OptionsUsage.ContainsKey(optionName)))
         {

@@ -84,7 +84,7 @@ namespace DbConsole.Telemetering
         /// <summary>
         /// Sends an exception, if telemetry is set up, and flushes the telemetry.
         /// </summary>
-        public static async Task ExceptionAsync(string category, Exception exception, bool isFatal, CancellationToken ct = default)
+        public static async Task ExceptionAsync(string category, Exception exception, bool isFatal = false, CancellationToken ct = default)
         {
             await (telemetryInstance?.ExceptionAsync(category, exception, isFatal, ct) ?? Task.CompletedTask);
             await (telemetryInstance?.FlushAsync(ct) ?? Task.CompletedTask);

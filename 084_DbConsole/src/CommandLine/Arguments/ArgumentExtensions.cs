@@ -7,7 +7,7 @@ namespace DbConsole.CommandLine.Arguments
         /// <summary>
         /// Returns null for unset arguments so they can be filtered out of summaries.
         /// </summary>
-        public static string NameAndValueOrDefault(this IArgument argument, string name)
+        public static string NameAndValueOrDefault(this IArgument argument, [System.Runtime.CompilerServices.CallerArgumentExpression(nameof(argument))] string name = null)
         {
             return argument.HasValue ? Txt.I($"{name}: {argument}") : null;
         }

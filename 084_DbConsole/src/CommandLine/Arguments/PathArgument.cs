@@ -16,6 +16,17 @@ namespace DbConsole.CommandLine.Arguments
         {
             this.fileSystemInfoWrapperProviders = fileSystemInfoWrapperProviders;
         }
+        public override bool TrySet(string value)
+        {
+            // Empty text is rejected, as for plain text arguments.
+            if (string.IsNullOrEmpty(value))
+            {
+                return false;
+            }
+            Value = TFileSystemPath.Create(fileSystemInfoWrapperProviders, value);
+            return true;
+        }
+
         public static PathArgument<TFileSystemPath> Optional(IFileSystemInfoWrapperProviders fileSystemInfoWrapperProviders) => new PathArgument<TFileSystemPath>(fileSystemInfoWrapperProviders) { IsOptional = true };
         public static PathArgument<TFileSystemPath> Mandatory(IFileSystemInfoWrapperProviders fileSystemInfoWrapperProviders) => new PathArgument<TFileSystemPath>(fileSystemInfoWrapperProviders) { IsOptional = false };
     }

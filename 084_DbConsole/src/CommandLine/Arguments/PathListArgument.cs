@@ -17,6 +17,8 @@ namespace DbConsole.CommandLine.Arguments
         {
             this.fileSystemInfoWrapperProviders = fileSystemInfoWrapperProviders;
         }
+        protected override TFileSystemPath CreateValue(string value) => TFileSystemPath.Create(fileSystemInfoWrapperProviders, value);
+
         public static PathListArgument<TFileSystemPath> Optional(IFileSystemInfoWrapperProviders fileSystemInfoWrapperProviders) => new PathListArgument<TFileSystemPath>(fileSystemInfoWrapperProviders) { IsOptional = true };
         public static PathListArgument<TFileSystemPath> Mandatory(IFileSystemInfoWrapperProviders fileSystemInfoWrapperProviders) => new PathListArgument<TFileSystemPath>(fileSystemInfoWrapperProviders) { IsOptional = false };
     }

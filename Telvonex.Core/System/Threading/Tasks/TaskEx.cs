@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Threading.Tasks;
 
-namespace Telvonex.Core.Threading
+namespace System.Threading.Tasks
 {
     /// <summary>Task helpers kept from the .NET 4.0 era (same behaviour as Task.Run/Task.WhenAll).</summary>
     public static class TaskEx

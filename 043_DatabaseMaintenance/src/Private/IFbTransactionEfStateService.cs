@@ -1,0 +1,9 @@
+namespace DatabaseMaintenance.Private
+{
+	/// <summary>
+	/// Migration state read inside an open transaction.
+	/// </summary>
+	internal interface IFbTransactionEfStateService : IEfStateService
+	{
+	}
+}

@@ -1,0 +1,6 @@
+namespace DatabaseManagement.Backup.Results;
+
+public class BackupClusterResult : BackupResult
+{
+    public ClusterInfo ClusterInfo { get; set; } = new();
+}

@@ -1,0 +1,5 @@
+namespace DatabaseManagement.Backup.Results;
+
+public class BackupDatabaseResult : BackupResult
+{
+}

@@ -1,0 +1,6 @@
+namespace DatabaseManagement.Tools;
+
+internal interface IInitDb
+{
+    Task ExecuteAsync(InitDbArguments initDbArguments, CancellationToken ct);
+}

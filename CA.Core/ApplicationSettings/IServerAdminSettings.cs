@@ -1,0 +1,27 @@
+using System;
+using System.Collections.Generic;
+
+namespace CA.Core.ApplicationSettings
+{
+    /// <summary>Server settings the administrator sets, read from the registry.</summary>
+    public interface IServerAdminSettings
+    {
+        bool? GetAllowUnsupportedThirdPartyDevices();
+        int? GetBackupCount();
+        string GetBackupDirectory();
+        bool? GetIsFirewallConfigured();
+        int? GetNumberOfParallelUpgradeJobs();
+        bool? GetProxyBypassLocals();
+        string GetProxyExceptions();
+        string GetProxyHost();
+        int? GetProxyPort();
+        int? GetProxyType();
+        int? GetReverseProxyPort();
+        int? GetReverseProxyPortInternal();
+        string GetServerFriendlyName();
+        bool? GetUseMetadataExchange();
+        bool? GetUseSsl();
+        bool? GetUseWebServices();
+        int? GetWebServicePort();
+    }
+}

@@ -1,0 +1,15 @@
+using System.IO;
+
+namespace CA.Core.IO
+{
+    /// <summary>Helpers for folders and file paths.</summary>
+    public static class PathUtilities
+    {
+        /// <summary>Creates the folder (with its parents) when it does not exist yet.</summary>
+        public static void CreateDirectoryIfMissing(DirectoryInfo directory)
+        {
+            if (!directory.Exists)
+                directory.Create();
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Linq;
+using Telvonex.Core.Logging;
+
+namespace CA.Core.Telemetering
+{
+    /// <summary>
+    /// Usage and error events of the product. Nothing leaves this machine: events are written to the debug log,
+    /// and only while telemetry is enabled.
+    /// </summary>
+    public static class Telemetry
+    {
+        private static readonly ILog TelemetryLog = Log.Create("Telemetry");
+
+        public static bool IsEnabled { get; set; } = true;
+
+        public static void Event(TelemetryCategory category, string name, TelemetryProperties properties = null, bool flush = false)
+        {
+            if (!IsEnabled)
+                return;
+
+            TelemetryLog.Debug("Event {0}.{1}{2}", category, name, Format(properties));
+        }
+
+        public static void Exception(TelemetryCategory category, Exception exception, TelemetryProperties properties = null)
+        {
+            if (!IsEnabled)
+                return;
+
+            TelemetryLog.Debug("Exception {0}: {1}{2}", category, exception?.GetType().FullName, Format(properties));
+        }
+
+        public static void FatalException(TelemetryCategory category, Exception exception, TelemetryProperties properties = null, bool flush = true)
+        {
+            if (!IsEnabled)
+                return;
+
+            TelemetryLog.Debug("Fatal exception {0}: {1}{2}", category, exception?.GetType().FullName, Format(properties));
+        }
+
+        private static string Format(TelemetryProperties properties)
+        {
+            if (properties == null || properties.Count == 0)
+                return string.Empty;
+
+            return " " + string.Join(", ", properties.Select(p => p.Key + "=" + p.Value));
+        }
+    }
+}

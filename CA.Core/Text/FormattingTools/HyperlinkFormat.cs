@@ -1,0 +1,28 @@
+using System.Globalization;
+
+namespace CA.Core.Text.FormattingTools
+{
+    /// <summary>The address a link to a device's web page opens, per kind of device.</summary>
+    public static class HyperlinkFormat
+    {
+        public static string VapixLinkAddress(string address, int port, bool isHttps)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "{0}://{1}:{2}/", isHttps ? "https" : "http", address, port);
+        }
+
+        public static string OnvifLinkAddress(string address, int port)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "http://{0}:{1}/", address, port);
+        }
+
+        public static string MediaUriDeviceLinkAddress(string address, int port)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "http://{0}:{1}/", address, port);
+        }
+
+        public static string GenericDeviceLinkAddress(string address)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "http://{0}/", address);
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+
+namespace System.Linq
+{
+    public static class EnumerableCompatibilityExtensions
+    {
+        /// <summary>Distinct with the equality given as a function (no hash: each element is compared with those kept).</summary>
+        public static IEnumerable<T> Distinct<T>(this IEnumerable<T> source, Func<T, T, bool> equals)
+        {
+            var kept = new List<T>();
+            foreach (var item in source)
+            {
+                if (!kept.Any(k => equals(k, item)))
+                {
+                    kept.Add(item);
+                    yield return item;
+                }
+            }
+        }
+
+        /// <summary>True for a null or empty sequence.</summary>
+        public static bool IsEmpty<T>(this IEnumerable<T> source)
+        {
+            return source == null || !source.Any();
+        }
+
+        /// <summary>Each element converted, as an array.</summary>
+        public static TOut[] Convert<TIn, TOut>(this IEnumerable<TIn> source, Func<TIn, TOut> converter)
+        {
+            return source.Select(converter).ToArray();
+        }
+    }
+}

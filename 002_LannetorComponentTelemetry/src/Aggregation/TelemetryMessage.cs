@@ -27,14 +27,33 @@ public enum TelemetryMessageType
 
     NotificationWebSocket,
 
-    DismissedMessages
+    DismissedMessages,
+
+    // Further message types the component's callers aggregate.
+    AlarmLogging,
+    AuditLogging,
+    CacheHit,
+    DuplexAudioStart,
+    Error,
+    EventLogging,
+    EventPluginParsedCount,
+    MessageDismiss,
+    NotificationWebSocketError,
+    PagingStart,
+    PlayAnnouncement,
+    StopAnnouncement,
+    StreamingProfileAudioReceived,
+    StremingProfilesPagingStart,
+    WebPageFeaturePluginParsedCount,
 }
 
 public enum TelemetryAggregationInterval
 {
     Hourly,
     Daily,
-    Weekly
+    Weekly,
+    Now,
+    OnDemand,
 }
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Security.Cryptography.X509Certificates;
 using Lannetor.Component.Core.Settings.Services;
 using Lannetor.Component.Shared;
 using Lannetor.Component.Shared.Exceptions;
-using Telvonex.Core.Quality;
 using Microsoft.Win32;
 
 namespace Lannetor.Component.Config;

@@ -69,8 +69,13 @@ public static class ComponentConfiguration
     /// </summary>
     public static string GetExternalApiKey()
     {
-        using var registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Telvonex Communications\PribeVo Server\Protected\");
-        var key = registryKey?.GetValue("ExternalApiKey")?.ToString();
+        // Off Windows there is no registry: the key is handed over in ACS_EXTERNAL_API_KEY.
+        var key = System.Environment.GetEnvironmentVariable("ACS_EXTERNAL_API_KEY");
+        if (key == null && OperatingSystem.IsWindows())
+        {
+            using var registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Telvonex Communications\PribeVo Server\Protected\");
+            key = registryKey?.GetValue("ExternalApiKey")?.ToString();
+        }
         if (key == null) throw new System.ArgumentException("Could not find ACS api key during startup");
         return key;
     }

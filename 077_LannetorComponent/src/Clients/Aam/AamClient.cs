@@ -16,6 +16,11 @@ public sealed class AamClient : BaseClient, IAamClient
 
     private const int DefaultBufferSize = 4096;
 
+    public AamClient(HttpClient client, ILogger<AamClient> logger) : base(client)
+    {
+        this.logger = logger;
+    }
+
     private string WebSocketBaseUri => $"wss://{client.BaseAddress!.Host}:{client.BaseAddress.Port}{client.BaseAddress.AbsolutePath}";
 
     public async Task<HttpResponseMessage> SendRequestAsync(string endpoint, string authHeader, CancellationToken ct, Stream body)

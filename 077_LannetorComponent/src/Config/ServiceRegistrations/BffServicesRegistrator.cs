@@ -23,7 +23,6 @@ public static class BffServicesRegistrator
         // them into the singletons above, or they would be held past their scope.
         services.AddScoped<ISettingsNotificationService, SettingsNotificationService>();
         services.AddScoped<ITargetOptionsService, TargetOptionsService>();
-        services.AddScoped<IBffZoneService, BffZoneService>();
         services.AddScoped<IBffDeviceService, BffDeviceService>();
         services.AddScoped<IBffAamConnectionService, BffAamConnectionService>();
         services.AddScoped<IAnnouncementsService, AnnouncementsService>();

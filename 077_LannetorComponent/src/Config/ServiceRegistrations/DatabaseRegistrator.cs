@@ -32,13 +32,17 @@ public static class DatabaseRegistrator
         // or the key folder makes previously protected data unreadable. The DPAPI key wrapping and
         // the backslash path both assume Windows. The lifetime is ten calendar years from now, so
         // leap days are counted, instead of the 90-day default.
-        services.AddDataProtection()
+        var dataProtection = services.AddDataProtection()
             .SetApplicationName("TELVONEX Audio Manager Pro")
             .PersistKeysToFileSystem(
                 new DirectoryInfo(ComponentConfiguration.ComponentDataPath +  "\\Keys")
             )
-            .SetDefaultKeyLifetime(DateTime.UtcNow.AddYears(10) - DateTime.UtcNow)
-            .ProtectKeysWithDpapi(allowedByCaller: true);
+            .SetDefaultKeyLifetime(DateTime.UtcNow.AddYears(10) - DateTime.UtcNow);
+        // DPAPI exists on Windows only; elsewhere the key ring stays unwrapped, as ASP.NET keeps it.
+        if (OperatingSystem.IsWindows())
+        {
+            dataProtection.ProtectKeysWithDpapi(protectToLocalMachine: true);
+        }
     }
     
     /// <summary>

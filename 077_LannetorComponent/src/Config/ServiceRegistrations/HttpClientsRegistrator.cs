@@ -3,6 +3,7 @@ using Lannetor.Component.Clients.Aam;
 using Lannetor.Component.Config.AcsSystemInfo.Clients;
 using Lannetor.Component.Config.Extensions.DependencyInjection;
 using Lannetor.Component.Config.Telemetry.Clients;
+using Lannetor.Component.Telemetry.Clients;
 using Lannetor.Component.Core.Destination;
 using Lannetor.Component.Core.Settings.Dto;
 using Lannetor.Component.Core.Settings.Services;

@@ -4,6 +4,8 @@ using Lannetor.Component.Core.LicensingStatus.Models;
 using Lannetor.Component.Core.Metrics.Services;
 using Lannetor.Component.Core.ServerInfo.Dto;
 using Lannetor.Component.Core.ServerInfo.Services;
+using Lannetor.Component.Core.ServerInfo.Exceptions;
+using Lannetor.Component.Shared.Exceptions;
 using MassTransit;
 using static Microsoft.Extensions.Logging.LogLevel;
 namespace Lannetor.Component.Core.AamConnection;
@@ -128,7 +130,7 @@ public class AamConnectionListener(IServiceProvider serviceProvider, IBus bus,
             {
                 // Setting service availability
                 var serverInfoService = scope.ServiceProvider.GetRequiredService<IServerInfoService>();
-                var serverInfo = await serverInfoService.GetRequiredServerInfo(ct);
+                var serverInfo = await serverInfoService.GetAamServerInfoAsync(ct);
 
                 // The order sets the priority. An unlicensed server reports Unlicensed even if its
                 // versions are also unsupported.
@@ -164,7 +166,7 @@ public class AamConnectionListener(IServiceProvider serviceProvider, IBus bus,
                     logger.Log(Information, ex, "API Access is disabled, unable to access Aam API");
                     await PublishConnectionStatus(AamConnectionStatus.AamApiNotEnabled, ct);
                 }
-                else if (exceptionType == typeof(UntrustedCertificateException))
+                else if (exceptionType == typeof(SslException))
                 {
                     logger.Log(Information, ex, "The AAM server does not have a trusted certificate");
                     await PublishConnectionStatus(AamConnectionStatus.UntrustedCertificate, ct);

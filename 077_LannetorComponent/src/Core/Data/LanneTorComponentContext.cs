@@ -3,6 +3,7 @@ using Lannetor.Component.Core.Data.AudioSessions.Entities;
 using Lannetor.Component.Core.Data.Settings.Entities;
 using Lannetor.Component.Core.Data.UserPermissions.Entities;
 using Lannetor.Component.Core.Data.WebPages.Entities;
+using Lannetor.Component.Core.Shortcuts.Entities;
 using Lannetor.Component.Shared;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.Extensions.Logging;
@@ -20,6 +21,7 @@ public class LanneTorComponentContext : DbContext
     public DbSet<LegacyWebPage> WebPage { get; set; }
     public DbSet<LegacyUserPermission> UserPermission { get; set; }
     public DbSet<LegacyAudioSession> AudioSessions { get; set; }
+    public DbSet<BaseShortcut> Shortcuts { get; set; }
 
     protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
     {

@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using Lannetor.Component.Core.Cache.Dto;
-using Lannetor.Component.Core.Cache.Service;
 using Lannetor.Component.Core.Device.Dto;
 using Lannetor.Component.Core.Device.Exceptions;
 using Lannetor.Component.Core.Target.Dto;

@@ -3,6 +3,9 @@ using Lannetor.Component.BFF.Aam.Target.Models;
 using Lannetor.Component.Core.Shared;
 using Lannetor.Component.Core.Shared.Utils;
 using Lannetor.Component.Core.WebPages.Dto;
+using AddWebPageRequest = Lannetor.Component.Core.WebPages.Dto.AddWebPageRequest;
+using RemoveWebPageRequest = Lannetor.Component.Core.WebPages.Dto.RemoveWebPageRequest;
+using UpdateWebPageRequest = Lannetor.Component.Core.WebPages.Dto.UpdateWebPageRequest;
 using Lannetor.Component.Core.Zone.Dto;
 using Lannetor.Component.Shared;
 

@@ -1,3 +1,4 @@
+using Lannetor.Component.Telemetry.Clients;
 using Lannetor.Component.Bus.Messages;
 using Lannetor.Component.Bus.Messages.Actions;
 using Lannetor.Component.Config.Telemetry.Clients;

@@ -9,5 +9,7 @@ public enum DeviceStatus
     Offline,
     Playing,
     Unmanaged,
-    Error
+    Error,
+    Unknown,
+    Unprovisioned
 }

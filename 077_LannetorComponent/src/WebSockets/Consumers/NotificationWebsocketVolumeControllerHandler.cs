@@ -1,5 +1,5 @@
 using Lannetor.Component.Core.VolumeControllers.Dto;
-using Lannetor.Component.NotificationWebSocket.Model.JsonRpc;
+using NotificationWebSocket.Model.JsonRpc;
 using Lannetor.Component.WebSockets.Consumers.Dto;
 using MassTransit;
 using Microsoft.Extensions.Logging;

@@ -60,7 +60,7 @@ namespace Lannetor.Component.BFF.DismissedMessages.Controllers
 
 
                 await _dismissedMessageService.AddDismissedMessageAsync(messageId, parsedUserId, ct);
-                _telemetryService.AggregateMessage(new TelemetryMessage(TelemetryMessageType.MessageDismiss, TelemetryAggregationInterval.DAILY, [
+                _telemetryService.AggregateMessage(new TelemetryMessage(TelemetryMessageType.MessageDismiss, TelemetryAggregationInterval.Daily, [
                     new CountAggregation($"{messageId} dismissed.", 1),
                 ]));
                 return Ok();

@@ -76,16 +76,16 @@ public class MuteVolumeControllerConsumer : IConsumer<MuteVolumeControllerMessag
         switch(state)
         {
             case "Mute":
-                await _alarmLoggingService.SendAlarmLogAsync("CouldNotMuteVolumeControllerFromActionRule", cancellationToken: ct);
+                await _alarmLoggingService.SendAlarmLogAsync("CouldNotMuteVolumeControllerFromActionRule", ct: ct);
                 break;
             case "Unmute":
-                await _alarmLoggingService.SendAlarmLogAsync("CouldNotUnmuteVolumeControllerFromActionRule", cancellationToken: ct);
+                await _alarmLoggingService.SendAlarmLogAsync("CouldNotUnmuteVolumeControllerFromActionRule", ct: ct);
                 break;
             case "Toggle":
-                await _alarmLoggingService.SendAlarmLogAsync("CouldNotToggleMuteOnVolumeControllerFromActionRule", cancellationToken: ct);
+                await _alarmLoggingService.SendAlarmLogAsync("CouldNotToggleMuteOnVolumeControllerFromActionRule", ct: ct);
                 break;
             default:
-                await _alarmLoggingService.SendAlarmLogAsync("CouldNotMuteUnmuteOrToggleVolumeControllerFromActionRule", cancellationToken: ct);
+                await _alarmLoggingService.SendAlarmLogAsync("CouldNotMuteUnmuteOrToggleVolumeControllerFromActionRule", ct: ct);
                 break;
         }
     }

@@ -65,7 +65,7 @@ namespace Lannetor.Component.Bus.Consumers.AcsActions
                 // This alarm key is shared with SetVolumeControllerConsumer, so offset and set
                 // failures read alike in the alarm log. If sending it throws, the telemetry below
                 // is skipped.
-                await _alarmLoggingService.SendAlarmLogAsync("CouldNotUpdateVolumeOnVolumeControllerFromActionRule", cancellationToken: context.CancellationToken);
+                await _alarmLoggingService.SendAlarmLogAsync("CouldNotUpdateVolumeOnVolumeControllerFromActionRule", ct: context.CancellationToken);
                 _telemetryService.SendException(TelemetryCategory.Bus, ex);
             }
         }

@@ -165,13 +165,13 @@ namespace Lannetor.Component.Bus.Consumers.AcsActions
             switch(origin)
             {
                 case AcsOrigin.MapView:
-                    await _alarmLoggingService.SendAlarmLogAsync("CouldNotPlayAudioFileFromMap", cancellationToken: ct);
+                    await _alarmLoggingService.SendAlarmLogAsync("CouldNotPlayAudioFileFromMap", ct: ct);
                     break;
                 case AcsOrigin.RuleEngine:
-                    await _alarmLoggingService.SendAlarmLogAsync("CouldNotPlayAudioFileFromActionRule", cancellationToken: ct);
+                    await _alarmLoggingService.SendAlarmLogAsync("CouldNotPlayAudioFileFromActionRule", ct: ct);
                     break;
                 default:
-                    await _alarmLoggingService.SendAlarmLogAsync("CouldNotPlayAudioFile", cancellationToken: ct);
+                    await _alarmLoggingService.SendAlarmLogAsync("CouldNotPlayAudioFile", ct: ct);
                     break;
             }
         }

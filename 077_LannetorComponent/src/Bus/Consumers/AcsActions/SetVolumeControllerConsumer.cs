@@ -74,7 +74,7 @@ namespace Lannetor.Component.Bus.Consumers.AcsActions
                 _logger.LogError(ex, "Could not set volume controller to desired value. {message}", context.Message.ToString());
                 // Shares its key with OffsetVolumeControllerConsumer. If sending throws, telemetry
                 // is skipped and the exception leaves Consume.
-                await _alarmLoggingService.SendAlarmLogAsync("CouldNotUpdateVolumeOnVolumeControllerFromActionRule", cancellationToken: context.CancellationToken);
+                await _alarmLoggingService.SendAlarmLogAsync("CouldNotUpdateVolumeOnVolumeControllerFromActionRule", ct: context.CancellationToken);
                 _telemetryService.SendException(TelemetryCategory.Bus, ex);
             }
         }

@@ -11,5 +11,6 @@ public enum ConnectionStatus
     UnsupportedAcsVersion = 3,
     UnsupportedAamVersion = 4,
     UntrustedCertificate = 5,
-    AamApiNotEnabled = 6
+    AamApiNotEnabled = 6,
+    Unlicensed = 7
 }

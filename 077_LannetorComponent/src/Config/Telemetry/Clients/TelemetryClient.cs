@@ -1,3 +1,4 @@
+using Lannetor.Component.Telemetry.Clients;
 using Lannetor.Component.Clients;
 using Lannetor.Component.Clients.Acs;
 using Lannetor.Component.Shared.Exceptions;

@@ -1,3 +1,4 @@
+using Lannetor.Component.Telemetry.Clients;
 using Lannetor.Component.Config.AcsSystemInfo.Services;
 using Lannetor.Component.Config.Telemetry.Clients;
 using Lannetor.Component.Shared;

@@ -102,7 +102,7 @@ public class TargetConnectionTriggerConsumer(IAcsTriggersService acsTriggersServ
     {
         if (statusBefore is DeviceStatus.Offline or DeviceStatus.Unknown or DeviceStatus.Unprovisioned)
         {
-            if (statusAfter is DeviceStatus.Ok or DeviceStatus.Playing)
+            if (statusAfter is DeviceStatus.Online or DeviceStatus.Playing)
             {
                 return true;
             }
@@ -115,7 +115,7 @@ public class TargetConnectionTriggerConsumer(IAcsTriggersService acsTriggersServ
     /// </summary>
     private static bool CountsAsOffline(DeviceStatus statusBefore, DeviceStatus statusAfter)
     {
-        if (statusBefore is DeviceStatus.Ok or DeviceStatus.Playing)
+        if (statusBefore is DeviceStatus.Online or DeviceStatus.Playing)
         {
             if (statusAfter is DeviceStatus.Offline or DeviceStatus.Unknown or DeviceStatus.Unprovisioned)
             {

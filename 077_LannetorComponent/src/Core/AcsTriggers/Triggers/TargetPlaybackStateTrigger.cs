@@ -61,8 +61,8 @@ public static class TargetPlaybackStateTrigger
     /// </summary>
     public static AcsTriggerDto GetTargetStateTrigger(List<AcsTriggerParameterOptionDto> targetOptions) {
         return new AcsTriggerDto {
-            ComponentId = AppIdentifiers.ComponentId,
-            GroupId = AppIdentifiers.AcsGroupId,
+            ComponentId = Lannetor.Component.Shared.Constants.ComponentId,
+            GroupId = TriggerConstants.TriggerGroupId,
             TriggerId = TargetPlaybackStateTriggerId,
             Names = new LanguageContainer("PlaybackStatusChanged").ToDictionary(),
             Parameters = [

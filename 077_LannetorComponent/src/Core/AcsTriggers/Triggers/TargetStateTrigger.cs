@@ -53,8 +53,8 @@ public static class TargetStateTrigger
     /// </summary>
     public static AcsTriggerDto GetTargetStateTrigger(List<AcsTriggerParameterOptionDto> targetOptions) {
         return new AcsTriggerDto {
-            ComponentId = AppIdentifiers.ComponentId,
-            GroupId = AppIdentifiers.AcsGroupId,
+            ComponentId = Lannetor.Component.Shared.Constants.ComponentId,
+            GroupId = TriggerConstants.TriggerGroupId,
             TriggerId = TargetStateTriggerId,
             Names = new LanguageContainer("TargetEnabledOrDisabled").ToDictionary(),
             Parameters = [

@@ -2,7 +2,6 @@ using Lannetor.Component.Core.AcsTriggers.Dto;
 using Lannetor.Component.Core.AcsTriggers.Dto.Extensions;
 using Lannetor.Component.Core.AcsTriggers.Enums;
 using Lannetor.Component.Core.AcsTriggers.Exceptions;
-using Lannetor.Component.Core.AmsControllers.Dtos;
 using Lannetor.Component.Core.Cache.Dto;
 using Lannetor.Component.Core.Shared;
 using System.Collections.Generic;
@@ -55,8 +54,8 @@ public static class VolumeChangeTrigger
         // target-first order in the other triggers.
         return new AcsTriggerDto
         {
-            ComponentId = AppIdentifiers.ComponentId,
-            GroupId = AppIdentifiers.AcsGroupId,
+            ComponentId = Lannetor.Component.Shared.Constants.ComponentId,
+            GroupId = TriggerConstants.TriggerGroupId,
             TriggerId = VolumeChangeTriggerId,
             Names = new LanguageContainer("VolumeControllerVolumeChanged").ToDictionary(),
             Parameters = [

@@ -149,6 +149,13 @@ public class AudioFilesService(
     /// <summary>
     /// Clears the cache, removing all audio files.
     /// </summary>
+    public bool TryGetAudioFile(string audioFileId, out AudioFileDto? audioFile)
+    {
+        var found = cache.TryGet(audioFileId, out var cached);
+        audioFile = found ? cached : null;
+        return found;
+    }
+
     public void ClearCache()
     {
         cache.Clear();

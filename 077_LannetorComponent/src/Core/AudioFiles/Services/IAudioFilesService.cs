@@ -24,5 +24,10 @@ public interface IAudioFilesService
     /// </summary>
     List<AudioFileDto> GetAnnouncementsWithPathAndLength();
 
+    /// <summary>
+    /// Looks an audio file up in the cache by id.
+    /// </summary>
+    bool TryGetAudioFile(string audioFileId, out AudioFileDto? audioFile);
+
     void ClearCache();
 }

@@ -3,7 +3,6 @@ using System.Net.WebSockets;
 using System.Net.Security;
 using Lannetor.Component.Clients.Aam;
 using Lannetor.Component.Clients.Aam.Enums;
-using Lannetor.Component.Configuration;
 using Microsoft.Extensions.Logging;
 using Lannetor.Component.Core.AudioSessions.Dto;
 using Lannetor.Component.Core.AudioSessions.Dto.AudioSessions;

@@ -286,7 +286,7 @@ public class AudioSessionsService : IAudioSessionsService
         _logger.LogWarning("Could not find cached AudioSession with ID: {ID}.", audioSessionId);
 
         // Each miss adds 1 to a daily additive counter named GetTargetIdsFromCacheFailed.
-        _telemetryService.AggregateMessage(new TelemetryMessage(TelemetryMessageType.CacheHit, TelemetryAggregationInterval.Day,
+        _telemetryService.AggregateMessage(new TelemetryMessage(TelemetryMessageType.CacheHit, TelemetryAggregationInterval.Daily,
         [
             new AdditiveAggregation(nameof(GetTargetIds) + "FromCacheFailed", 1)
         ]));

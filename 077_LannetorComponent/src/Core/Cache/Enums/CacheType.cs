@@ -17,5 +17,11 @@ public enum CacheType
     VolumeController,
 
     [Description("Resource.Value.AudioSession")]
-    AudioSession
+    AudioSession,
+
+    [Description("Resource.Value.Device")]
+    Device,
+
+    [Description("Resource.Value.TargetDevices")]
+    TargetDevices,
 }

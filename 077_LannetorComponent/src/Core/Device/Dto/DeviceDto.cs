@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using Lannetor.Component.Controller.Dto.Enum;
 using Lannetor.Component.Core.Cache.Dto;
 using Lannetor.Component.Core.Target.Dto;
 using Lannetor.Component.Core.Zone.Dto;

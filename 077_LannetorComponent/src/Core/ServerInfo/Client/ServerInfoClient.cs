@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using Lannetor.Component.Clients;
+using Lannetor.Component.Shared;
 using Lannetor.Component.Clients.Aam;
 using Lannetor.Component.Clients.Exceptions;
 using Lannetor.Component.Core.ServerInfo.Dto;
@@ -31,7 +32,7 @@ public class ServerInfoClient : IServerInfoClient
     {
         try
         {
-            var response = await _client.SendRequestAsync(HttpMethod.Get, AamEndpoint.ServerInfoEndpoint, ct);
+            var response = await _client.SendRequestAsync(HttpMethod.Get, AamApi.ServerInfoEndpoint, ct);
             // The error body is inspected first to raise a specific exception. If nothing matches,
             // EnsureSuccessStatusCode throws, and that exception is wrapped as a
             // ServerInfoException below.
@@ -77,7 +78,7 @@ public class ServerInfoClient : IServerInfoClient
     {
         try
         {
-            var response = await _client.TrySendRequestAsync(HttpMethod.Get, AamEndpoint.ServerInfoEndpoint, ct);
+            var response = await _client.TrySendRequestAsync(HttpMethod.Get, AamApi.ServerInfoEndpoint, ct);
             if (response == null)
                 return null;
 

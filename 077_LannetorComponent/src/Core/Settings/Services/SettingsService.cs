@@ -1,3 +1,4 @@
+using Lannetor.Component.Properties.Translations;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Security;
@@ -94,8 +95,8 @@ public class SettingsService : ISettingsService
                 await _aamConnectionListener.RestartConnectionListenerAsync();
                 await _auditLoggingService.SendAuditLogAsync(
                     userToken,
-                    AuditLogEvent.UpdatedConnectionSettingsToTelvonexAudioManagerPro,
-                    cancellationToken: ct);
+                    nameof(Localization.UpdatedConnectionSettingsToTelvonexAudioManagerPro),
+                    ct: ct);
             }
             else
             {

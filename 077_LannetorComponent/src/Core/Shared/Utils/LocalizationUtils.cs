@@ -59,7 +59,7 @@ public static class LocalizationUtils
     /// </summary>
     /// <param name="zone">Zone to get label for</param>
     /// <returns>Label for the zone</returns>
-    public static LanguageContainer LocalizedOrDefaultZoneName(ZoneTreeNode zone)
+    public static LanguageContainer LocalizedOrDefaultZoneName(this ZoneTreeNode zone)
     {
         // The free paging zone is matched by this fixed id before the parent check, so it never
         // gets the root "AllZones" label.

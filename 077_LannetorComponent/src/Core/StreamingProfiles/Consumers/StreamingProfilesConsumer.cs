@@ -2,6 +2,7 @@ using Lannetor.Component.Bus.Messages.Targets.Devices;
 using Lannetor.Component.Core.AamConnection;
 using Lannetor.Component.Core.Cache;
 using Lannetor.Component.Core.Cache.Messages;
+using Lannetor.Component.Core.Cache.Enums;
 using Lannetor.Component.Core.StreamingProfiles.Dto;
 using Lannetor.Component.Core.StreamingProfiles.Dto.Extensions;
 using Lannetor.Component.Core.StreamingProfiles.Services;

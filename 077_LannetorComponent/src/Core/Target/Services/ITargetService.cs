@@ -1,10 +1,11 @@
 using Lannetor.Component.Core.Target.Dto;
 using Lannetor.Component.Core.Zone.Dto;
+
+namespace Lannetor.Component.Core.Target.Services;
+
 using Site = Lannetor.Component.Core.Site.Dto.SiteDto;
 using Device = Lannetor.Component.Core.Device.Dto.DeviceDto;
 using Destination = Lannetor.Component.Core.Destination.Dto.DestinationDto;
-
-namespace Lannetor.Component.Core.Target.Services;
 
 /// <summary>
 /// Contract for the target cache that zone, device, destination and site lookups are served from.

@@ -1,6 +1,9 @@
 using Lannetor.Component.Clients.Acs;
 using Lannetor.Component.Core.Shared.Dto;
 using Lannetor.Component.Core.WebPages.Dto;
+using AddWebPageRequest = Lannetor.Component.Core.WebPages.Dto.AddWebPageRequest;
+using RemoveWebPageRequest = Lannetor.Component.Core.WebPages.Dto.RemoveWebPageRequest;
+using UpdateWebPageRequest = Lannetor.Component.Core.WebPages.Dto.UpdateWebPageRequest;
 using Lannetor.Component.Core.WebPages.Dto.WebPageResponse;
 using Lannetor.Component.Core.WebPages.Exceptions;
 using Lannetor.Component.Telemetry;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Lannetor.Component.Core.AamConnection.Consumers;
 using Lannetor.Component.Core.Cache.Enums;
 using Lannetor.Component.Core.Cache.Messages;
 using Lannetor.Component.Core.WebPages.Services;

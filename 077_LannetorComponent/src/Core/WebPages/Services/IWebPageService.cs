@@ -1,4 +1,3 @@
-using Lannetor.Component.Core.Data.Models;
 using Lannetor.Component.Core.Data.WebPages.Entities;
 using Lannetor.Component.Core.WebPages.Dto.AddWebPageRequest;
 using Lannetor.Component.Core.WebPages.Dto.UpdateWebPageRequest;

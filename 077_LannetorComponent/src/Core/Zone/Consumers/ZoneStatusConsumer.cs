@@ -1,7 +1,6 @@
 using Lannetor.Component.BFF.Aam.Target.Models;
 using Lannetor.Component.Bus.Messages.Targets.Devices;
 using Lannetor.Component.Bus.Messages.Targets.Zones;
-using Lannetor.Component.Core.Common.Services;
 using Lannetor.Component.Core.Device;
 using Lannetor.Component.Core.Device.Dto;
 using Lannetor.Component.Core.Zone.Dto;

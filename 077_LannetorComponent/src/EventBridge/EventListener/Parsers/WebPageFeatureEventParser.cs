@@ -74,17 +74,17 @@ public class WebPageFeatureEventParser : IWebPageFeatureEventParser
 
     private static PlayAnnouncementEvent ParseWebPageFeature(JsonObject parameters, string? userToken)
     {
-        var playAnnouncementEvent = new PlayAnnouncementEvent();
         // Only the first property is used: its key becomes the target and its value the audio
         // file. For example, {"Speaker1":"chime.mp3"} gives Target "Speaker1" and AudioFile
         // "chime.mp3". An empty object makes First throw InvalidOperationException, which the
         // caller's filter does not catch.
         var firstItem = parameters.First();
-        playAnnouncementEvent.AudioFile = firstItem.Value?.ToString() ?? "";
-        firstItem = parameters.First();
-        playAnnouncementEvent.Target = firstItem.Key;
-        playAnnouncementEvent.UserToken = userToken ?? "";
-        playAnnouncementEvent.Origin = AcsOrigin.MapView;
-        return playAnnouncementEvent;
+        return new PlayAnnouncementEvent
+        {
+            AudioFile = firstItem.Value?.ToString() ?? "",
+            Target = firstItem.Key,
+            UserToken = userToken ?? "",
+            Origin = AcsOrigin.MapView,
+        };
     }
 }

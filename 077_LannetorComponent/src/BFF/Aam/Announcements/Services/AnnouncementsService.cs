@@ -60,7 +60,7 @@ public class AnnouncementsService : IAnnouncementsService
             // whatever the number of files.
             var session = await _audioSessionsService.PlayAudioFilesAsync(announcement.FileIds, announcement.Targets, announcement.Prio, announcement.Repeat, ct);
             _audioSessionsService.AddSession(session);
-            _telemetryService.AggregateMessage(new TelemetryMessage(TelemetryMessageType.PlayAnnouncement, TelemetryAggregationInterval.Hour,
+            _telemetryService.AggregateMessage(new TelemetryMessage(TelemetryMessageType.PlayAnnouncement, TelemetryAggregationInterval.Hourly,
                 new List<ITelemetryAggregation>() { new CountAggregation("NumberOfAnnouncementsPlayed", 1) }));
             return session.Id;
         }
@@ -75,7 +75,7 @@ public class AnnouncementsService : IAnnouncementsService
         try
         {
             var deletedSessionId = await _audioSessionsService.DeleteSessionAsync(sessionId, ct, true);
-            _telemetryService.AggregateMessage(new TelemetryMessage(TelemetryMessageType.StopAnnouncement, TelemetryAggregationInterval.Hour,
+            _telemetryService.AggregateMessage(new TelemetryMessage(TelemetryMessageType.StopAnnouncement, TelemetryAggregationInterval.Hourly,
                 new List<ITelemetryAggregation>() { new CountAggregation("NumberOfAnnouncementsStopped", 1) }));
             return deletedSessionId;
         }

@@ -1,3 +1,4 @@
+using Lannetor.Component.Clients.Aam.Dto;
 using System.Net;
 using System.Text.Json.Serialization;
 

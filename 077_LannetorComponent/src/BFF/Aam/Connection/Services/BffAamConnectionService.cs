@@ -1,3 +1,4 @@
+using Lannetor.Component.Clients.Aam.Dto;
 using Lannetor.Component.BFF.Aam.Connection.Exceptions;
 using Lannetor.Component.BFF.Aam.Connection.Models;
 using Lannetor.Component.BFF.Aam.Settings.Models;
@@ -83,7 +84,7 @@ public class BffAamConnectionService : IBffAamConnectionService
                 Username = settings.Username,
                 Password = settings.Password,
                 CertificateThumbprint = settings.CertificateThumbprint
-            }, cancellationToken: ct, useNewConnection: true);
+            }, cancellationToken: ct, verbose: true);
             return response;
         }
         catch (CoreException e)
@@ -105,7 +106,7 @@ public class BffAamConnectionService : IBffAamConnectionService
             Username = settings.Username,
             Password = settings.Password,
             CertificateThumbprint = settings.CertificateThumbprint
-        }, cancellationToken: ct, useNewConnection: true);
+        }, cancellationToken: ct, verbose: true);
         return response;
     }
 

@@ -1,3 +1,4 @@
+using Lannetor.Component.BFF.Aam.Settings.Models;
 using Lannetor.Component.BFF.Aam.Settings.Consumers.Messages;
 using Lannetor.Component.BFF.Aam.Settings.Dto;
 using Lannetor.Component.BFF.WS;
@@ -25,7 +26,7 @@ public class BonjourService : IBonjourService
 
     private bool running;
 
-    internal IServiceDiscovery? ServiceDiscovery;
+    internal ServiceDiscovery? ServiceDiscovery;
 
     public BonjourService(IBus bus, IWebSocketSubscriber subscriber, ITelemetryService telemetryService, ILogger<BonjourService> logger)
     {

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Localization;
 using Microsoft.Extensions.Logging;
 using Lannetor.Component.BFF.Aam.Shortcut.Exceptions;
 using Lannetor.Component.BFF.Aam.Shortcut.Models;
-using Lannetor.Component.BFF.Shared.Controllers;
 using Lannetor.Component.BFF.Shared.Exceptions;
 using Lannetor.Component.BFF.Shared.Models;
 using Lannetor.Component.Config.Api.Attributes;
@@ -16,6 +15,8 @@ using Lannetor.Component.BFF.Aam.Shortcut.Services;
 using Lannetor.Component.Telemetry;
 
 namespace Lannetor.Component.BFF.Aam.Shortcut.Controllers;
+
+using FeatureFlags = Lannetor.Component.Shared.FeatureFlag.FeatureFlags;
 
 [ApiController]
 [Route("api/aam/[controller]")]

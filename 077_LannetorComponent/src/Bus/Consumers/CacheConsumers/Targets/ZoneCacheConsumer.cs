@@ -1,5 +1,4 @@
 using Lannetor.Component.Bus.Consumers.CacheConsumers.Extensions;
-using Lannetor.Component.Bus.Consumers.Extensions;
 using Lannetor.Component.Bus.Messages.Targets.Extensions;
 using Lannetor.Component.Bus.Messages.Targets.Zones;
 using Lannetor.Component.Bus.Messages.Targets;

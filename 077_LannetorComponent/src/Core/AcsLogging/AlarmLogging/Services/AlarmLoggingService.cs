@@ -1,3 +1,4 @@
+using Lannetor.Component.Core.AcsLogging.Shared;
 using Lannetor.Component.Core.AcsLogging.AlarmLogging.Clients;
 using Lannetor.Component.Core.AcsLogging.AlarmLogging.Dto;
 using Lannetor.Component.Core.Language.Services;
@@ -29,10 +30,10 @@ public class AlarmLoggingService(IAlarmLoggingClient client, ILanguageService la
             // Telemetry
             telemetryService.AggregateMessage(new TelemetryMessage(
                 type: TelemetryMessageType.AlarmLogging, 
-                aggregationInterval: TelemetryAggregationInterval.Day, 
-                aggregations: [
+                aggregationInterval: TelemetryAggregationInterval.Daily, 
+                telemetryAggregations: [
                     new CountAggregation(
-                        name: telemetryMessage ?? resourceKey,
+                        message: telemetryMessage ?? resourceKey,
                         count: 1)
                 ]));
 

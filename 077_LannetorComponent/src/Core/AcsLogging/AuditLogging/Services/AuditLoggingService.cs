@@ -29,10 +29,10 @@ public class AuditLoggingService(IAuditLoggingClient client, ILanguageService la
             // Telemetry
             telemetryService.AggregateMessage(new TelemetryMessage(
                 type: TelemetryMessageType.AuditLogging, 
-                aggregationInterval: TelemetryAggregationInterval.Day, 
-                aggregations: [
+                aggregationInterval: TelemetryAggregationInterval.Daily, 
+                telemetryAggregations: [
                     new CountAggregation(
-                        name: LocalizationUtils.GetStringInEnglishOrDefault(telemetryMessage ?? resourceKey), 
+                        message: LocalizationUtils.GetStringInEnglishOrDefault(telemetryMessage ?? resourceKey), 
                         count: 1)
                 ]));
 

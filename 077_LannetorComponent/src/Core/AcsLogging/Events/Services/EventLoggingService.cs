@@ -35,10 +35,10 @@ public class EventLoggingService(
             // Telemetry
             telemetryService.AggregateMessage(new TelemetryMessage(
                 type: TelemetryMessageType.EventLogging, 
-                aggregationInterval: TelemetryAggregationInterval.Day, 
-                aggregations: [
+                aggregationInterval: TelemetryAggregationInterval.Daily, 
+                telemetryAggregations: [
                     new CountAggregation(
-                        name: LocalizationUtils.GetStringInEnglishOrDefault(telemetryMessage ?? resourceKey), 
+                        message: LocalizationUtils.GetStringInEnglishOrDefault(telemetryMessage ?? resourceKey), 
                         count: 1)
                 ]));
 

@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using Lannetor.Component.Core.AudioSessions.Dto.Ducking;
 using Lannetor.Component.Core.Cache.Dto;
 
 namespace Lannetor.Component.Core.AudioSessions.Dto.AudioSessions;

@@ -33,7 +33,7 @@ public class DatabaseConnectionService: IDatabaseConnectionService
         databaseName ??= await _databaseConnectionClient.CreateDatabaseAsync();
         // Host, port and credentials come from the same connection data response; only the
         // database name may come from the create call.
-        Shared.ComponentConfiguration.DatabaseConnectionSettings = new DatabaseConnectionSettings()
+        Lannetor.Component.Shared.ComponentConfiguration.DatabaseConnectionSettings = new DatabaseConnectionSettings()
         {
             Host = component.Host,
             Port = component.Port,
@@ -48,7 +48,7 @@ public class DatabaseConnectionService: IDatabaseConnectionService
     {
         // Reads the settings stored by SetConnectionStringAsync, so that method must complete
         // first.
-        await using var conn = new NpgsqlConnection(Shared.ComponentConfiguration.DatabaseConnectionSettings.ToConnectionString());
+        await using var conn = new NpgsqlConnection(Lannetor.Component.Shared.ComponentConfiguration.DatabaseConnectionSettings.ToConnectionString());
         await conn.OpenAsync();
         // Create schema if it doesn't exist; no-op if it exists
         var cmd = new NpgsqlCommand { Connection = conn, CommandText = "CREATE SCHEMA IF NOT EXISTS public;" };

@@ -36,7 +36,7 @@ public class MigrationService(
         }
 
         logger.LogInformation("Migrating {AppName} database to PostgreSQL.",
-            ComponentConfiguration.ApplicationName);
+            Constants.ApplicationName);
         // Opened only after the directory check, so a component that has already migrated never
         // touches the old store.
         await using var oldDatabaseContext = new LanneTorComponentContext();
@@ -116,13 +116,13 @@ public class MigrationService(
 
             // Removal
             logger.LogInformation("Removing old {AppName} database.",
-                ComponentConfiguration.ApplicationName);
+                Constants.ApplicationName);
             // The old store is deleted before the commit. If the commit then fails, the rollback
             // leaves no data on either side, because deletion is not covered by the transaction.
             await RemoveOldDatabaseAsync(oldDatabaseContext);
 
             logger.LogInformation("Done migrating {AppName} database to PostgreSQL.",
-                ComponentConfiguration.ApplicationName);
+                Constants.ApplicationName);
             await newDatabaseContext.Database.CommitTransactionAsync();
         }
         catch (Exception e)

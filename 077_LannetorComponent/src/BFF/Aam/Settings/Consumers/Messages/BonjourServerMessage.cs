@@ -1,3 +1,4 @@
+using Lannetor.Component.BFF.Aam.Settings.Models;
 using Lannetor.Component.BFF.Aam.Settings.Dto;
 
 namespace Lannetor.Component.BFF.Aam.Settings.Consumers.Messages;

@@ -1,6 +1,5 @@
 using Telvonex.Acs.ServiceApi.AsyncApi.Annotations;
 using Telvonex.Acs.ServiceApi.AsyncApi.MessageHeader;
-using Telvonex.General.Shared.File;
 using System.Text.Json.Serialization;
 
 namespace Lannetor.Component.Core.Data.Database.Nats.UserManagement;

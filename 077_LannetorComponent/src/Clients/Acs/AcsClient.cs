@@ -1,0 +1,5 @@
+namespace Lannetor.Component.Clients.Acs;
+
+public sealed class AcsClient(HttpClient client) : BaseClient(client), IAcsClient
+{
+}

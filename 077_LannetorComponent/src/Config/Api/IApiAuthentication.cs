@@ -1,0 +1,6 @@
+namespace Lannetor.Component.Config.Api;
+
+public interface IApiAuthentication
+{
+    bool IsValidApiKey(string apiKey);
+}

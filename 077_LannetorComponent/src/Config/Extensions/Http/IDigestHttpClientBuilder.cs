@@ -1,0 +1,7 @@
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Lannetor.Component.Config.Extensions.Http;
+
+public interface IDigestHttpClientBuilder : IHttpClientBuilder
+{
+}

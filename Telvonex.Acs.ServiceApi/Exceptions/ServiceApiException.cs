@@ -1,0 +1,12 @@
+using System;
+
+namespace Telvonex.Acs.ServiceApi.Exceptions
+{
+    public class ServiceApiException : Exception
+    {
+        public ServiceApiException(string message, Exception innerException = null)
+            : base(message, innerException)
+        {
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Telvonex.Acs.ServiceApi.Services.AcsServer.ComponentTrigger.Common.V1.Models
+{
+    public enum TriggerParameterTypeV1
+    {
+        Integer,
+        Enumeration,
+    }
+}

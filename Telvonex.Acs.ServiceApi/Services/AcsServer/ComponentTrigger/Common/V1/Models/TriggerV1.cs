@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+
+namespace Telvonex.Acs.ServiceApi.Services.AcsServer.ComponentTrigger.Common.V1.Models
+{
+    public class TriggerV1
+    {
+        public string ComponentId { get; set; }
+
+        public string GroupId { get; set; }
+
+        public string TriggerId { get; set; }
+
+        public IReadOnlyDictionary<string, string> Names { get; set; } = new Dictionary<string, string>();
+
+        public IReadOnlyList<TriggerParameterV1> Parameters { get; set; } = new List<TriggerParameterV1>();
+    }
+}

@@ -1,0 +1,13 @@
+using Telvonex.Acs.ServiceApi.Services.AcsServer.ComponentTrigger.Common.V1.Models;
+
+namespace Telvonex.Acs.ServiceApi.Services.AcsServer.ComponentTrigger.UnregisterTrigger.V1.Models
+{
+    public class UnregisterTriggerRequestV1
+    {
+        public string ComponentId { get; set; }
+
+        public string GroupId { get; set; }
+
+        public string TriggerId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using Telvonex.Acs.ServiceApi.Services.AcsServer.ComponentTrigger.Common.V1.Models;
+using Telvonex.Acs.ServiceApi.Services.Common.Models.ReplyStatus.V1;
+
+namespace Telvonex.Acs.ServiceApi.Services.AcsServer.ComponentTrigger.UnregisterTrigger.V1.Models
+{
+    public class UnregisterTriggerResponseV1
+    {
+        public ReplyStatusV1 ReplyStatus { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using Telvonex.Acs.ServiceApi.Services.AcsServer.ComponentTrigger.Common.V1.Models;
+
+namespace Telvonex.Acs.ServiceApi.Services.AcsServer.ComponentTrigger.UpdateTrigger.V1.Models
+{
+    public class UpdateTriggerRequestV1
+    {
+        public string ComponentId { get; set; }
+
+        public string GroupId { get; set; }
+
+        public string TriggerId { get; set; }
+
+        public IReadOnlyDictionary<string, string> Names { get; set; } = new Dictionary<string, string>();
+
+        public IReadOnlyList<TriggerParameterV1> Parameters { get; set; } = new List<TriggerParameterV1>();
+    }
+}

@@ -72,7 +72,7 @@ namespace Telvonex.DependencyInjection
 
         public void RegisterAsSingleInstance<T>(T instance)
         {
-            registrations.Add(() => builder.RegisterInstance((object)instance).As(typeof(T)).ExternallyOwned());
+            registrations.Add(() => builder.RegisterInstance((object)instance).As(typeof(T)).As(ServiceInterfaces(instance.GetType()).ToArray()).ExternallyOwned());
         }
 
         /// <summary>The provider is asked each time T is resolved.</summary>

@@ -1,9 +1,10 @@
 using Telvonex.Acs.ServiceApi.AsyncApi.Client;
+using Telvonex.Acs.ServiceApi.AsyncApi.Channel;
+using Telvonex.Acs.ServiceApi.AsyncApi.Client.RequestHandling;
 using Telvonex.Core.Logging;
 using Telvonex.DependencyInjection;
 using Telvonex.MediaStreaming;
 using CA.Core.ApplicationSettings;
-using CA.Core.OS.WMI;
 using Server.VideoSourceHandling.Recording;
 using System;
 using System.Net.Http;

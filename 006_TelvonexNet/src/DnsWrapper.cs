@@ -9,7 +9,7 @@ namespace Telvonex.Net
     {
         public IPHostEntry GetHostEntry(string address)
         {
-            return Dns.GetHostEntry(address);
+            return System.Net.Dns.GetHostEntry(address);
         }
     }
 }

@@ -309,11 +309,12 @@ namespace Telvonex.Net
                 throw new FormatException("Invalid mask number (0-32): " + address + "/" + subnetMask);
             }
 
-            var a = BitConverter.ToUInt32(baseAddress.GetAddressBytes(), 0);
+            // The masks apply to the address as a number in host order (first octet highest).
+            var a = (uint)IPAddress.NetworkToHostOrder(BitConverter.ToInt32(baseAddress.GetAddressBytes(), 0));
             // C# masks shift counts to five bits, so a shift by 32 leaves the value unchanged. The
             // two checks below set the 0 and 32 cases explicitly.
-            var m = uint.MaxValue >> (32 - bits);
-            var invm = uint.MaxValue << bits;
+            var m = uint.MaxValue << (32 - bits);
+            var invm = uint.MaxValue >> bits;
 
             if (bits == 0)
             {
@@ -325,8 +326,8 @@ namespace Telvonex.Net
                 invm = 0;
             }
 
-            First = new IPAddress(a & m);
-            Last = new IPAddress(a | invm);
+            First = new IPAddress((uint)IPAddress.HostToNetworkOrder((int)(a & m)));
+            Last = new IPAddress((uint)IPAddress.HostToNetworkOrder((int)(a | invm)));
         }
 
         private void ParseTwoRange(string firstInRange, string lastInRange)

@@ -19,7 +19,7 @@ namespace UpgradeChecker
     using CA.Core.Security.Cryptography;
     using CA.Core.ServerProcess;
     using FirebirdSql.Data.FirebirdClient;
-    using Acs.WellKnownObjects.RemoteFacades.Admin;
+    using WindowsClientApi.Common.IpcRemoteFacades.DatabaseBackup;
 
     using Telvonex.Core.Logging;
     using Telvonex.Log4NetLogger;
@@ -30,7 +30,7 @@ namespace UpgradeChecker
     using Server.Common.TimeHandling.Private;
     using Server.Video.LicenseHandling.KeyLicensing;
     using ServiceController = System.ServiceProcess.ServiceController;
-    using WellKnownObjects.IpcInterfaceHelpers.Acs;
+    using WindowsClientApi.Common.IpcRemoteFacades.Acs;
 
     /// <summary>
     /// Checks if an ACS-upgrade is valid
@@ -73,7 +73,7 @@ namespace UpgradeChecker
             SettingsService.Register<IProductInformation>(productInformation);
             SettingsService.Register<ILocations>(locations);
             SettingsService.Register<IServerDefaultValues>(new AcsServerDefaultValues(locations));
-            SettingsService.Register<WellKnownObjects.IpcInterfaceHelpers.Acs.IAcsServerIpcInterfaces>(new AcsServerIpcInterfaces());
+            SettingsService.Register<WindowsClientApi.Common.IpcRemoteFacades.Acs.IAcsServerIpcInterfaces>(new AcsServerIpcInterfaces());
         }
 
         /// <summary>

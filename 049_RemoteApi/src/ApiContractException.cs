@@ -1,4 +1,4 @@
-namespace RemoteApi
+namespace WindowsClientApi
 {
     using System;
     using System.Runtime.Serialization;

@@ -36,7 +36,7 @@ namespace FensaRia
 	using Client.Properties;
 	using CA.Core.ApplicationSettings;
 	using Client.Management.Common.AggregatedCache;
-	using WellKnownObjects;
+	using WindowsClientApi.Common.Versions;
 	using Telvonex.ClientCommunication;
 	using CA.Core.Diagnostics;
 	using CA.Core.Threading;

@@ -11,17 +11,9 @@ namespace CA.Core.ApplicationSettings
         string GetBackupDirectory();
         bool? GetIsFirewallConfigured();
         int? GetNumberOfParallelUpgradeJobs();
-        bool? GetProxyBypassLocals();
-        string GetProxyExceptions();
-        string GetProxyHost();
-        int? GetProxyPort();
-        int? GetProxyType();
+        int? GetPortNumberBase();
         int? GetReverseProxyPort();
         int? GetReverseProxyPortInternal();
         string GetServerFriendlyName();
-        bool? GetUseMetadataExchange();
-        bool? GetUseSsl();
-        bool? GetUseWebServices();
-        int? GetWebServicePort();
     }
 }

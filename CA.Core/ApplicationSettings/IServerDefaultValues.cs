@@ -7,13 +7,9 @@ namespace CA.Core.ApplicationSettings
     public interface IServerDefaultValues
     {
         int DefaultBackupCount { get; }
+        string DefaultMainDatabasePath { get; }
         string DefaultDatabaseBackupDir { get; }
         string DefaultFriendlyName { get; }
-        bool DefaultProxyBypass { get; }
-        string DefaultProxyExceptions { get; }
-        string DefaultProxyHost { get; }
-        int DefaultProxyPort { get; }
-        int DefaultProxyType { get; }
         int DefaultRemotingBasePort { get; }
         int DefaultRemotingPortOffset { get; }
         int DefaultRemotingTcpPortOffset { get; }
@@ -21,11 +17,7 @@ namespace CA.Core.ApplicationSettings
         int DefaultReverseProxyPort { get; }
         int DefaultReverseProxyPortInternal { get; }
         bool DefaultUseBonjourDiscovery { get; }
-        bool DefaultUseMetadataExchange { get; }
-        bool DefaultUseSsl { get; }
-        bool DefaultUseWebServices { get; }
         bool DefaultUseWebServicesDiscovery { get; }
-        int DefaultWebServicePort { get; }
         int FirmwareUpgradeBatchSize { get; }
         bool IsFirewallConfigured { get; }
         int MaxBackupCount { get; }

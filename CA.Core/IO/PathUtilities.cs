@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 
 namespace CA.Core.IO
@@ -10,6 +11,12 @@ namespace CA.Core.IO
         {
             if (!directory.Exists)
                 directory.Create();
+        }
+
+        /// <summary>The current Windows user's local application data folder.</summary>
+        public static string GetCurrentUserApplicationDataLocalSettings()
+        {
+            return Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
         }
     }
 }

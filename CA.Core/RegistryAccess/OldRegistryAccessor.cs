@@ -14,13 +14,13 @@ namespace CA.Core.RegistryAccess
     {
         private RegistryKey key;
 
-        public OldRegistryAccessor(RegistryKey key, bool isLocalMachine)
+        public OldRegistryAccessor(RegistryKey key, bool loadRedistributionKeys)
         {
             this.key = key;
-            IsLocalMachine = isLocalMachine;
+            LoadRedistributionKeys = loadRedistributionKeys;
         }
 
-        public bool IsLocalMachine { get; }
+        public bool LoadRedistributionKeys { get; }
 
         public string GetString(string name)
         {

@@ -55,5 +55,33 @@ namespace CA.Core.ServerProcess
                 return false;
             }
         }
+
+        /// <summary>
+        /// Kills the process the service runs in (its ProcessId from WMI) and waits for it to end; false when
+        /// the process can't be found (e.g. where WMI is not available) or doesn't end within the stop timeout.
+        /// </summary>
+        public static bool KillService(ServiceController service)
+        {
+            var processIds = new CA.Core.OS.ManagementObjectQuery<uint>("Win32_Service", "ProcessId").TryGet($"Name = '{service.ServiceName}'");
+            if (processIds == null || processIds.Count == 0 || processIds[0] == 0)
+            {
+                Log.Warn("No process found for service {0}", service.ServiceName);
+                return false;
+            }
+
+            try
+            {
+                using (var process = System.Diagnostics.Process.GetProcessById((int)processIds[0]))
+                {
+                    process.Kill();
+                    return process.WaitForExit((int)StopTimeout.TotalMilliseconds);
+                }
+            }
+            catch (Exception e) when (e is ArgumentException or InvalidOperationException or Win32Exception)
+            {
+                Log.Warn("Killing service {0} failed: {1}", service.ServiceName, e.Message);
+                return false;
+            }
+        }
     }
 }

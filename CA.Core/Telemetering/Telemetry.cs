@@ -6,13 +6,27 @@ namespace CA.Core.Telemetering
 {
     /// <summary>
     /// Usage and error events of the product. Nothing leaves this machine: events are written to the debug log,
-    /// and only while telemetry is enabled.
+    /// and only while telemetry is enabled. The program resolves one instance early; it takes the user's consent
+    /// from the registry.
     /// </summary>
-    public static class Telemetry
+    public class Telemetry
     {
         private static readonly ILog TelemetryLog = Log.Create("Telemetry");
 
+        public Telemetry(ITelemetryRegistryIO telemetryRegistryIO)
+        {
+            IsEnabled = telemetryRegistryIO.GetTelemetryEnabled();
+        }
+
         public static bool IsEnabled { get; set; } = true;
+
+        public static void PageView(string pageName, object source = null, object type = null, string action = null, object extraValue = null)
+        {
+            if (!IsEnabled)
+                return;
+
+            TelemetryLog.Debug("Page view {0} ({1}, {2}, {3}, {4})", pageName, source, type, action, extraValue);
+        }
 
         public static void Event(TelemetryCategory category, string name, TelemetryProperties properties = null, bool flush = false)
         {

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.Runtime.CompilerServices;
+using Telvonex.Core.Logging.Loggers;
 using Telvonex.Core.Logging.Private;
 
 namespace Telvonex.Core.Logging
@@ -42,14 +43,25 @@ namespace Telvonex.Core.Logging
             return new NamedLog(name);
         }
 
-        public static void Context(Action action)
+        /// <summary>Runs the action with the calling member's name on the log context (StackedLogContext).</summary>
+        public static void Context(Action action, [CallerMemberName] string context = "")
         {
-            action();
+            using (StackedLogContext.Push(context))
+            {
+                action();
+            }
         }
 
-        public static T Context<T>(Func<T> function)
+        /// <summary>
+        /// Runs the function with the calling member's name on the log context (StackedLogContext); for an
+        /// asynchronous function the context stays with the whole asynchronous flow.
+        /// </summary>
+        public static T Context<T>(Func<T> function, [CallerMemberName] string context = "")
         {
-            return function();
+            using (StackedLogContext.Push(context))
+            {
+                return function();
+            }
         }
 
         public static void Trace(string format, params object[] args) => Write(DefaultLoggerName, LogLevel.Trace, format, args);
@@ -62,22 +74,26 @@ namespace Telvonex.Core.Logging
         public static void Debug(object value) => Write(DefaultLoggerName, LogLevel.Debug, value);
 
         public static void Info(string format, params object[] args) => Write(DefaultLoggerName, LogLevel.Info, format, args);
+        public static void Info(Func<string> message) => Write(DefaultLoggerName, LogLevel.Info, message);
         public static void Info(object value) => Write(DefaultLoggerName, LogLevel.Info, value);
         public static void Info(Exception exception, string message) => WriteLine(DefaultLoggerName, LogLevel.Info, message, exception);
         public static void Info(string message, string memberName, string sourceFilePath, int sourceLineNumber) => WriteLine(DefaultLoggerName, LogLevel.Info, WithCaller(message, memberName, sourceFilePath, sourceLineNumber), null);
         public static void InfoFormat(string format, params object[] args) => Write(DefaultLoggerName, LogLevel.Info, format, args);
 
         public static void Warn(string format, params object[] args) => Write(DefaultLoggerName, LogLevel.Warn, format, args);
+        public static void Warn(Func<string> message) => Write(DefaultLoggerName, LogLevel.Warn, message);
         public static void Warn(object value) => Write(DefaultLoggerName, LogLevel.Warn, value);
         public static void Warn(Exception exception, string message) => WriteLine(DefaultLoggerName, LogLevel.Warn, message, exception);
         public static void Warn(string message, string memberName, string sourceFilePath, int sourceLineNumber) => WriteLine(DefaultLoggerName, LogLevel.Warn, WithCaller(message, memberName, sourceFilePath, sourceLineNumber), null);
 
         public static void Error(string format, params object[] args) => Write(DefaultLoggerName, LogLevel.Error, format, args);
+        public static void Error(Func<string> message) => Write(DefaultLoggerName, LogLevel.Error, message);
         public static void Error(object value) => Write(DefaultLoggerName, LogLevel.Error, value);
         public static void Error(Exception exception, string message) => WriteLine(DefaultLoggerName, LogLevel.Error, message, exception);
         public static void Error(string message, string memberName, string sourceFilePath, int sourceLineNumber) => WriteLine(DefaultLoggerName, LogLevel.Error, WithCaller(message, memberName, sourceFilePath, sourceLineNumber), null);
 
         public static void Fatal(string format, params object[] args) => Write(DefaultLoggerName, LogLevel.Fatal, format, args);
+        public static void Fatal(Func<string> message) => Write(DefaultLoggerName, LogLevel.Fatal, message);
         public static void Fatal(object value) => Write(DefaultLoggerName, LogLevel.Fatal, value);
         public static void Fatal(Exception exception, string message) => WriteLine(DefaultLoggerName, LogLevel.Fatal, message, exception);
 

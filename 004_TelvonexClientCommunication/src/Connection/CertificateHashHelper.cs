@@ -17,11 +17,15 @@ public static class CertificateHashHelper
         Parameter.RequiresNotNull(endPoint);
 
         string hash;
-        System.Security.Cryptography.HashAlgorithmName hashAlgorithmName = System.Security.Cryptography.HashAlgorithmName.SHA256;
 
         try
         {
-            hash = certificate.GetCertHashString(hashAlgorithmName);
+            // The SHA-256 of the certificate's DER data, as GetCertHashString(SHA256) gives it; computed
+            // here because Mono does not support GetCertHashString with a hash algorithm.
+            using (var sha256 = System.Security.Cryptography.SHA256.Create())
+            {
+                hash = BitConverter.ToString(sha256.ComputeHash(certificate.GetRawCertData())).Replace("-", string.Empty);
+            }
 
             if (String.IsNullOrEmpty(hash))
             {

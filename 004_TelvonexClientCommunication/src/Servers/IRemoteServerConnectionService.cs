@@ -7,7 +7,6 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using WindowsClientApi.Common;
-using WindowsClientApi.Common.Data.DataContract;
 
 namespace Telvonex.ClientCommunication.Servers
 {

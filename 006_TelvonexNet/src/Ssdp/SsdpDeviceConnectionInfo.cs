@@ -11,7 +11,7 @@ namespace Telvonex.Net.Ssdp
     public class SsdpDeviceConnectionInfo
     {
         private readonly IPAddressHelper ipAddressHelper;
-        public SsdpDeviceConnectionInfo(IPEndPoint ipAddress, IPEndPoint localReceivingIPAddress, IPAddress subnetMask, Uri xmlDescriptionLocation, bool isExternalLocation, bool isDescriptionDownloadSuccessful)
+        public SsdpDeviceConnectionInfo(IPEndPoint ipAddress, IPEndPoint localReceivingIPAddress, IPAddress subnetMask, Uri xmlDescriptionLocation, bool isExternalLocation = false, bool isDescriptionDownloadSuccessful = false)
         {
             RemoteIPAddress = ipAddress;
             LocalReceivingIPAddress = localReceivingIPAddress;

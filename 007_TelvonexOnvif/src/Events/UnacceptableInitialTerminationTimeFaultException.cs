@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using System.ServiceModel;
 using Telvonex.Onvif.Api;
+using DateTime = System.DateTime;
 namespace Telvonex.Onvif.Events
 {
     /// <summary>

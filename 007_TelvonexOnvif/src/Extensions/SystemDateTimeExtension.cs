@@ -1,6 +1,7 @@
 using System;
 using Telvonex.Core.Contracts;
 using Telvonex.Onvif.Api;
+using DateTime = System.DateTime;
 namespace Telvonex.Onvif.Extensions
 {
     /// <summary>

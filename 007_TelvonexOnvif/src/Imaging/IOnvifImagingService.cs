@@ -1,6 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Onvif.Api;
+using Telvonex.Onvif.Api.ImagingServices;
 
 namespace Telvonex.Onvif.Imaging {
     /// <summary>

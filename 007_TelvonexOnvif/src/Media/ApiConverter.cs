@@ -10,9 +10,9 @@ using static Telvonex.Core.Text.Txt;
 
 namespace Telvonex.Onvif.Media
 {
-    internal class ApiConverter
+    internal static class ApiConverter
     {
-        public static OnvifProfile ToProfile(Api.Profile profile)
+        public static OnvifProfile ToProfile(this Api.Profile profile)
         {
             // A missing profile or token makes the whole response unusable, so it is rejected
             // instead of being skipped.
@@ -224,12 +224,12 @@ namespace Telvonex.Onvif.Media
             throw Asserter.FailException("Unsupported H.264 profile: {0}", source);
         }
 
-        public static AudioSourceId ToAudioSource(Api.AudioSource source)
+        public static AudioSourceId ToAudioSource(this Api.AudioSource source)
         {
             return new AudioSourceId(source.token);
         }
 
-        public static Onvif.Media.AudioSourceConfiguration ToAudioSourceConfiguration(Api.AudioSourceConfiguration source)
+        public static Onvif.Media.AudioSourceConfiguration ToAudioSourceConfiguration(this Api.AudioSourceConfiguration source)
         {
             // A configuration without its own token is treated as absent; one with a token but no
             // source token is a malformed response.
@@ -250,12 +250,12 @@ namespace Telvonex.Onvif.Media
                 source.UseCount, ToAudioEncoding(source.Encoding));
         }
 
-        public static VideoSourceId ToVideoSource(Api.VideoSource source)
+        public static VideoSourceId ToVideoSource(this Api.VideoSource source)
         {
             return new VideoSourceId(source.token);
         }
 
-        public static Onvif.Media.VideoSourceConfiguration ToVideoSourceConfiguration(Api.VideoSourceConfiguration source)
+        public static Onvif.Media.VideoSourceConfiguration ToVideoSourceConfiguration(this Api.VideoSourceConfiguration source)
         {
             // Same rule as for audio sources: no token means absent, token without source token is
             // rejected.
@@ -428,7 +428,7 @@ namespace Telvonex.Onvif.Media
             }
         }
 
-        public static Onvif.Media.VideoSourceConfigurationOptions ToVideoSourceConfigurationOptions(Api.VideoSourceConfigurationOptions source)
+        public static Onvif.Media.VideoSourceConfigurationOptions ToVideoSourceConfigurationOptions(this Api.VideoSourceConfigurationOptions source)
         {
             if (source == null)
                 throw new OnvifResponseException("Invalid video source options response received.");
@@ -584,7 +584,7 @@ namespace Telvonex.Onvif.Media
             return EnsureZeroDegreeIncluded(capabilities);
         }
 
-        public static Onvif.Media.VideoEncoderOptions ToVideoEncoderOptions(VideoEncoderConfigurationOptions source)
+        public static Onvif.Media.VideoEncoderOptions ToVideoEncoderOptions(this VideoEncoderConfigurationOptions source)
         {
             if (source == null)
                 throw new OnvifResponseException("Invalid video encoder options response received.");
@@ -598,7 +598,7 @@ namespace Telvonex.Onvif.Media
         /// <summary>
         /// Unlike the audio overload, a missing token is rejected here.
         /// </summary>
-        public static Onvif.Media.VideoEncoderConfigurationInfo ToInfo(Api.VideoEncoderConfiguration configuration)
+        public static Onvif.Media.VideoEncoderConfigurationInfo ToInfo(this Api.VideoEncoderConfiguration configuration)
         {
             if (configuration.token == null)
                 throw new OnvifResponseException("Missing token.");
@@ -607,7 +607,7 @@ namespace Telvonex.Onvif.Media
             return new Onvif.Media.VideoEncoderConfigurationInfo(id, info, configuration.UseCount);
         }
 
-        public static Onvif.Media.AudioEncoderConfigurationInfo ToInfo(Api.AudioEncoderConfiguration configuration)
+        public static Onvif.Media.AudioEncoderConfigurationInfo ToInfo(this Api.AudioEncoderConfiguration configuration)
         {
             return new Onvif.Media.AudioEncoderConfigurationInfo(new AudioEncoderConfigurationId(configuration.token),
                 configuration.UseCount, ToAudioEncoding(configuration.Encoding));
@@ -643,7 +643,7 @@ namespace Telvonex.Onvif.Media
             }
         }
 
-        public static Onvif.Media.VideoEncoderConfiguration ToVideoEncoderConfiguration(Api.VideoEncoderConfiguration configuration)
+        public static Onvif.Media.VideoEncoderConfiguration ToVideoEncoderConfiguration(this Api.VideoEncoderConfiguration configuration)
         {
             if (configuration == null)
                 return null;
@@ -662,7 +662,7 @@ namespace Telvonex.Onvif.Media
                 configuration.SessionTimeout, configuration.Any, configuration.AnyAttr);
         }
 
-        public static Api.VideoEncoderConfiguration ToApiVideoEncoderConfiguration(VideoEncoderConfigurationId id,
+        public static Api.VideoEncoderConfiguration ToApiVideoEncoderConfiguration(this VideoEncoderConfigurationId id,
             Onvif.Media.VideoEncoderConfiguration configuration)
         {
             var apiVideoEncoderConfig = new Api.VideoEncoderConfiguration
@@ -683,7 +683,7 @@ namespace Telvonex.Onvif.Media
             return apiVideoEncoderConfig;
         }
 
-        public static Api.VideoSourceConfiguration ToApiVideoSourceConfiguration(VideoSourceConfigurationId id, Onvif.Media.VideoSourceConfiguration configuration)
+        public static Api.VideoSourceConfiguration ToApiVideoSourceConfiguration(this VideoSourceConfigurationId id, Onvif.Media.VideoSourceConfiguration configuration)
         {
             var apiVideoSourceConfig = new Api.VideoSourceConfiguration
             {
@@ -745,16 +745,16 @@ namespace Telvonex.Onvif.Media
                 return null;
         }
 
-        public static Onvif.Media.IntRange ToIntRange(Api.IntRange source)
+        public static Onvif.IntRange ToIntRange(Api.IntRange source)
         {
-            return source == null ? null : new Onvif.Media.IntRange(source.Min, source.Max);
+            return source == null ? null : new Onvif.IntRange(source.Min, source.Max);
         }
 
         /// <summary>
         /// A missing response or an unspecified maximum gives null, meaning no known limit, not
         /// zero.
         /// </summary>
-        public static Onvif.Media.ServiceCapabilities ToServiceCapabilities(Capabilities4 response)
+        public static Onvif.Media.ServiceCapabilities ToServiceCapabilities(this Capabilities4 response)
         {
             int? maximumNumberOfProfiles = null;
             var profileCapabilities = response?.ProfileCapabilities;
@@ -765,7 +765,7 @@ namespace Telvonex.Onvif.Media
             return new Onvif.Media.ServiceCapabilities(maximumNumberOfProfiles);
         }
 
-        public static Onvif.Media.AudioOutputId ToAudioOutputId(AudioOutput output)
+        public static Onvif.Media.AudioOutputId ToAudioOutputId(this AudioOutput output)
         {
             return new Onvif.Media.AudioOutputId(output.token);
         }

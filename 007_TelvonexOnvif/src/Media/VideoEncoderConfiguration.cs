@@ -1,6 +1,7 @@
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Text;
 using CA.Core.Text;
+using Txt = Telvonex.Core.Text.Txt;
 using System.Collections.Generic;
 using System.Xml;
 

@@ -3,7 +3,7 @@ namespace AcmConfig.RegistryAccess
     using System;
     using CA.Core.ApplicationSettings;
     using CA.Core.RegistryAccess;
-    using RemoteApi.Common.RegistryAccess.Acm;
+    using WindowsClientApi.Common.RegistryAccess.Acm;
 
     /// <summary>
     /// Server-side language settings: only an installed language exists at machine level, and there

@@ -2,7 +2,7 @@ namespace AcmConfig.RegistryAccess
 {
     using CA.Core.ApplicationSettings;
     using CA.Core.RegistryAccess;
-    using RemoteApi.Common.RegistryAccess.Acm;
+    using WindowsClientApi.Common.RegistryAccess.Acm;
 
     /// <summary>
     /// Client language: the per-user value is the user's choice and the machine-wide value is the

@@ -4,7 +4,7 @@ namespace AcmConfig.RegistryAccess
     using CA.Core.Environments;
     using CA.Core.RegistryAccess;
     using Microsoft.Win32;
-    using RemoteApi.Common.RegistryAccess.Acm;
+    using WindowsClientApi.Common.RegistryAccess.Acm;
 
     /// <summary>
     /// Client proxy settings, stored per user in the 64-bit view of the current user hive.

@@ -3,7 +3,7 @@ namespace AcmConfig.RegistryAccess
     using CA.Core.ApplicationSettings;
     using CA.Core.RegistryAccess;
     using Microsoft.Win32;
-    using RemoteApi.Common.RegistryAccess.Acm;
+    using WindowsClientApi.Common.RegistryAccess.Acm;
     using System;
 
     /// <summary>

@@ -1,7 +1,7 @@
-namespace RemoteApi.AccessControl
+namespace WindowsClientApi.AccessControl
 {
     using System.Runtime.Serialization;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     ///     DTO object for an access control door.

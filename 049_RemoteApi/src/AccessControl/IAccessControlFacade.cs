@@ -1,10 +1,10 @@
-namespace RemoteApi.AccessControl
+namespace WindowsClientApi.AccessControl
 {
     using System.Collections.Generic;
     using System.ServiceModel;
     using System.Threading;
     using System.Threading.Tasks;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common.ServerManagement;
 
     [ServiceContract]
     public interface IAccessControlFacade

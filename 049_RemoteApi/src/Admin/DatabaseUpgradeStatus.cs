@@ -1,4 +1,4 @@
-namespace RemoteApi.Admin
+namespace WindowsClientApi.Admin
 {
     using System;
 
@@ -21,7 +21,12 @@ namespace RemoteApi.Admin
         /// <summary>
         /// Upgrading
         /// </summary>
-        Upgrading
+        Upgrading,
+
+        /// <summary>
+        /// The database could not be initialised
+        /// </summary>
+        DatabaseInitialisationFailed
     }
 
     /// <summary>

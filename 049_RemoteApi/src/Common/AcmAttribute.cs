@@ -2,7 +2,7 @@
 using System;
 #endregion
 
-namespace RemoteApi.Common
+namespace WindowsClientApi.Common
 {
     /// <summary>
     /// A marker with no members. It may be applied more than once to a class or interface.

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 using System.Xml.Serialization;
 #endregion
 
-namespace RemoteApi.Common
+namespace WindowsClientApi.Common
 {
     /// <summary>
     /// Container class that keeps track of any changes on values

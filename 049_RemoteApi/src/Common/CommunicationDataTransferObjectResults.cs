@@ -2,7 +2,7 @@
 using System.Runtime.Serialization;
 #endregion
 
-namespace RemoteApi.Common
+namespace WindowsClientApi.Common
 {
     /// <summary>
     /// The result classes here do not derive from Dto, so they carry no ServerId.

@@ -1,4 +1,4 @@
-namespace RemoteApi.Common
+namespace WindowsClientApi.Common
 {
     using System.Threading;
     using System.Threading.Tasks;

@@ -2,7 +2,7 @@
 #endregion
 
 
-namespace RemoteApi.Common
+namespace WindowsClientApi.Common
 {
     public abstract class ContractRootNamespaceLocation
     {

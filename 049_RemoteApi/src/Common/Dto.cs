@@ -7,7 +7,7 @@ using System.Runtime.Serialization;
 using System.Text;
 #endregion
 
-namespace RemoteApi.Common
+namespace WindowsClientApi.Common
 {
     /// <summary>
     /// Base class for all Data Transfer Objects as serializable classes

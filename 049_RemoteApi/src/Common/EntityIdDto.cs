@@ -2,7 +2,7 @@
 using System.Runtime.Serialization;
 #endregion
 
-namespace RemoteApi.Common
+namespace WindowsClientApi.Common
 {
     [DataContract]
     public class EntityIdDto : Dto

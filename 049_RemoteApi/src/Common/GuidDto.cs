@@ -3,7 +3,7 @@ using System;
 using System.Runtime.Serialization;
 #endregion
 
-namespace RemoteApi.Common
+namespace WindowsClientApi.Common
 {
     [DataContract]
     public class GuidDto : Dto

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 
 #endregion
 
-namespace RemoteApi.Common
+namespace WindowsClientApi.Common
 {
     /// <summary>
     /// Used by the server to signal that an operation was not possible.

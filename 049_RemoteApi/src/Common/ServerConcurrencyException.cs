@@ -6,7 +6,7 @@ using System.ServiceModel;
 
 #endregion
 
-namespace RemoteApi.Common
+namespace WindowsClientApi.Common
 {
     /// <summary>
     /// Used by the server to signal that there occurred a concurrency conflict

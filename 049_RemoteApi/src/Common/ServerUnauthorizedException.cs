@@ -3,7 +3,7 @@ using System;
 using System.ServiceModel;
 #endregion
 
-namespace RemoteApi.Common
+namespace WindowsClientApi.Common
 {
     /// <summary>
     /// Thrown if, for example, a user tries to connect to a server he has no valid access to.

@@ -1,6 +1,6 @@
 using System;
 
-namespace WellKnownObjects
+namespace WindowsClientApi.Common.Versions
 {
     /// <summary>
     /// This interface identify a well known object that will provide the version

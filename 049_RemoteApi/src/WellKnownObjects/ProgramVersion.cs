@@ -6,7 +6,7 @@ using System.Reflection;
 
 #endregion
 
-namespace WellKnownObjects
+namespace WindowsClientApi.Common.Versions
 {
   /// <summary>
   ///   Provides versioning of both the file

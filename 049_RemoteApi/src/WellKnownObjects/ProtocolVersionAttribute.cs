@@ -4,7 +4,7 @@ using System;
 
 #endregion
 
-namespace WellKnownObjects
+namespace WindowsClientApi.Common.Versions
 {
   /// <summary>
   ///   A custom attribute for providing explicit but

@@ -24,7 +24,7 @@ namespace AcsConfig.ApplicationSettings
 
         private readonly string dataRuntimePath;
         private readonly string versionedClient;
-        private readonly string pathToAcsSystemReportFromRuntime = Path.Join("..", "src", "AcsSystemReport", "bin", "Debug");
+        private readonly string pathToAcsSystemReportFromRuntime = Path.Combine("..", "src", "AcsSystemReport", "bin", "Debug");
 
         public AcsDebugLocations(IProductInformation productInformation,
             IDynamicPaths dynamicPaths,

@@ -38,6 +38,8 @@ namespace AcsConfig.ApplicationSettings
         }
 
         public bool SystemServer { get; private set; }
+        public bool CACertificatePinning => DevelopmentFeatures.CACertificatePinning;
+        public bool RouteViaApiGateway => DevelopmentFeatures.RouteViaApiGateway;
         public bool CertificateManagement { get; private set; }
         public bool FeatureDescription { get; private set; }
         public bool NewClientStructure { get; private set; }

@@ -116,6 +116,12 @@ namespace AcsConfig.ApplicationSettings
             get { return this.GetLogsFolderPathForProduct(TelvonexProductType.Server); }
         }
 
+        public string ServerDebugLogFolderPathCurrentVersion => this.ServerLogsFolderPathCurrentVersion;
+
+        public string ClientDebugLogFolderPathCurrentVersion => this.ClientLogsFolderPathCurrentVersion;
+
+        public string InstallationDebugLogFolderPathCurrentVersion => this.InstallationLogFolderPathCurrentVersion;
+
         public virtual string ClientLogsFolderPathCurrentVersion
         {
             get { return this.GetLogsFolderPathForProduct(TelvonexProductType.Client); }

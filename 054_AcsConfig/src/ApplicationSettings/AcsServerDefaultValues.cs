@@ -18,7 +18,7 @@ namespace AcsConfig.ApplicationSettings
             // The other ports are found by adding the offsets to this base: the old TCP port
             // offset (2) gives 29202, and the remoting offset (4) gives 29204.
             this.DefaultRemotingBasePort = 29200;
-            this.DefaultOldTcpPortOffset = 2;
+            this.DefaultRemotingTcpPortOffset = 2;
             this.DefaultRemotingPortOffset = 4;
             // The default backup count of 14 must stay within the range MinBackupCount (1) to
             // MaxBackupCount (30).
@@ -75,7 +75,9 @@ namespace AcsConfig.ApplicationSettings
 
         public int DefaultRemotingBasePort { get; }
 
-        public int DefaultOldTcpPortOffset { get; }
+        public int DefaultRemotingTcpPortOffset { get; }
+
+        public string SsdpServerSearchTarget => "urn:telvonex-com:service:AcsServerDiscovery:1";
 
         public int DefaultRemotingPortOffset { get; }
 

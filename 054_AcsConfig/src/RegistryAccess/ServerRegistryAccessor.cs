@@ -2,6 +2,7 @@ using CA.Core.ApplicationSettings;
 using CA.Core.RegistryAccess;
 using CA.Core.RegistryAccess.Configuration;
 using Microsoft.Win32;
+using ServerValueNames = WindowsClientApi.Common.RegistryAccess.Acs.AcsServerRegistryKeys;
 
 namespace AcsConfig.RegistryAccess
 {
@@ -28,8 +29,8 @@ namespace AcsConfig.RegistryAccess
 
             // The view is pinned to 64-bit here, while GetLocalMachineRoot picks the view from the
             // OS bitness, so the two routes can address different views of the registry.
-            registryAccessor = new RegistryAccessor(RegistryHive.LocalMachine, RegistryView.Registry64, AcsServerRegistryKeys.ServerRegistryRootPath);
-            schannelRegistryAccessor = new RegistryAccessor(RegistryHive.LocalMachine, RegistryView.Registry64, SchannelRegistryKeys.SchannelRegistryRootPath);
+            registryAccessor = new CA.Core.RegistryAccess.RegistryAccessor(RegistryHive.LocalMachine, RegistryView.Registry64, AcsServerRegistryKeys.ServerRegistryRootPath);
+            schannelRegistryAccessor = new CA.Core.RegistryAccess.RegistryAccessor(RegistryHive.LocalMachine, RegistryView.Registry64, SchannelRegistryKeys.SchannelRegistryRootPath);
         }
 
         //********************************************************
@@ -287,6 +288,67 @@ namespace AcsConfig.RegistryAccess
         public bool? GetIsInVehicleSolution()
         {
             return registryAccessor.GetBoolean(AcsServerRegistryKeys.IsInVehicleSolutionKey);
+        }
+
+        // Proxy and web-service values written by 059_AcsAdminConsole (value names of the server root).
+        public void SetProxyType(int proxyType)
+        {
+            using OldRegistryAccessor registry = GetLocalMachineRoot();
+            registry.Set(ServerValueNames.ProxyTypeKey, proxyType);
+        }
+
+        public void SetProxyHost(string proxyHost)
+        {
+            using OldRegistryAccessor registry = GetLocalMachineRoot();
+            registry.Set(ServerValueNames.ProxyHostKey, proxyHost);
+        }
+
+        public void SetProxyPort(int proxyPort)
+        {
+            using OldRegistryAccessor registry = GetLocalMachineRoot();
+            registry.Set(ServerValueNames.ProxyPortKey, proxyPort);
+        }
+
+        public void SetProxyExceptions(string proxyExceptions)
+        {
+            using OldRegistryAccessor registry = GetLocalMachineRoot();
+            registry.Set(ServerValueNames.ProxyExceptionKey, proxyExceptions);
+        }
+
+        public void SetProxyBypassLocals(bool proxyBypassLocals)
+        {
+            using OldRegistryAccessor registry = GetLocalMachineRoot();
+            registry.Set(ServerValueNames.ProxyBypassLocalsKey, proxyBypassLocals);
+        }
+
+        public void SetUseWebServices(bool useWebServices)
+        {
+            using OldRegistryAccessor registry = GetLocalMachineRoot();
+            registry.Set(ServerValueNames.UseWebServicesKey, useWebServices);
+        }
+
+        public void SetUseSsl(bool useSsl)
+        {
+            using OldRegistryAccessor registry = GetLocalMachineRoot();
+            registry.Set(ServerValueNames.UseSslKey, useSsl);
+        }
+
+        public void SetUseMetadataExchange(bool useMetadataExchange)
+        {
+            using OldRegistryAccessor registry = GetLocalMachineRoot();
+            registry.Set(ServerValueNames.UseMetadataExchangeKey, useMetadataExchange);
+        }
+
+        public void SetWebServicePort(int webServicePort)
+        {
+            using OldRegistryAccessor registry = GetLocalMachineRoot();
+            registry.Set(ServerValueNames.WebServicePortKey, webServicePort);
+        }
+
+        public void SetRtspOverHttpPort(int rtspOverHttpPort)
+        {
+            using OldRegistryAccessor registry = GetLocalMachineRoot();
+            registry.Set(ServerValueNames.RtspOverHttpPortKey, rtspOverHttpPort);
         }
 
         /// <summary>

@@ -9,7 +9,7 @@ internal static class Converter
     {
         if (isRoutedViaApiGateway)
         {
-            return CommunicationType.ApiGateway;
+            return CommunicationType.TcpViaApiGateway;
         }
 
         switch (protocolType)

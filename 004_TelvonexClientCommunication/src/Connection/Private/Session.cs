@@ -74,7 +74,7 @@ class Session : ISession
 
     public int Port { get; }
 
-    public IReadOnlyList<(CommunicationType CommunicationType, int Port)> FailedConnectionAttempts { get; }
+    public IReadOnlyList<(CommunicationType, int)> FailedConnectionAttempts { get; }
 
     public RemoteUri RemoteUri { get; }
     static readonly TimeSpan RemoteAccessLingerTime = TimeSpan.FromSeconds(5);

@@ -116,7 +116,7 @@ namespace Telvonex.ClientCommunication.Connection.Private
 
             try
             {
-                if (DevelopmentFeatures.EnableKerberos && !serverContactData.IsRemoteAccessV2Server && !IPAddress.IsLoopback(serverContactData.IPAddress))
+                if (CA.Core.FeatureToggling.DevelopmentFeatures.EnableKerberos && !serverContactData.IsRemoteAccessV2Server && !IPAddress.IsLoopback(serverContactData.IPAddress))
                 {
                     await servicePrincipalNameService.RegisterServicePrincipalNameAsync(serverContactData.Address, serverContactData.Port ?? deprecatedHttpPort);
                 }

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using RemoteApi.Common.ServerManagement.Dtos;
+using WindowsClientApi.Common.ServerManagement.Dtos;
 
 namespace Telvonex.ClientCommunication.Servers.SystemServer
 {

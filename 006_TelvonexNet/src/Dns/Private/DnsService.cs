@@ -15,12 +15,12 @@ namespace Telvonex.Net.Dns.Private
     /// </summary>
     internal class DnsService : IDnsService
     {
-        private readonly IDnsWrapper dnsWrapper;
+        private readonly CA.Core.Net.IDnsWrapper dnsWrapper;
         private readonly IReverseDnsLookup reverseDnsLookup;
         private readonly IDnsLookup dnsLookup;
         private readonly IPingService pingService;
 
-        public DnsService(IDnsWrapper dnsWrapper, IReverseDnsLookup reverseDnsLookup, IDnsLookup dnsLookup, IPingService pingService)
+        public DnsService(CA.Core.Net.IDnsWrapper dnsWrapper, IReverseDnsLookup reverseDnsLookup, IDnsLookup dnsLookup, IPingService pingService)
         {
             this.dnsWrapper = dnsWrapper;
             this.reverseDnsLookup = reverseDnsLookup;

@@ -34,7 +34,7 @@ namespace Telvonex.Onvif.Api.EventServices {
             "est", Name="InvalidProducerPropertiesExpressionFault", Namespace="http://docs.oasis-open.org/wsn/b-2")]
         [System.ServiceModel.FaultContractAttribute(typeof(Telvonex.Onvif.Api.EventServices.InvalidMessageContentExpressionFaultType), Action="http://www.onvif.org/ver10/events/wsdl/EventPortType/CreatePullPointSubscriptionRequ" +
             "est", Name="InvalidMessageContentExpressionFault", Namespace="http://docs.oasis-open.org/wsn/b-2")]
-        [System.ServiceModel.FaultContractAttribute(typeof(Telvonex.Onvif.Api.EventServices.UnacceptableInitialTerminationTimeFaultType), Action="http://www.onvif.org/ver10/events/wsdl/EventPortType/CreatePullPointSubscriptionRequ" +
+        [System.ServiceModel.FaultContractAttribute(typeof(Telvonex.Onvif.Api.UnacceptableInitialTerminationTimeFaultType), Action="http://www.onvif.org/ver10/events/wsdl/EventPortType/CreatePullPointSubscriptionRequ" +
             "est", Name="UnacceptableInitialTerminationTimeFault", Namespace="http://docs.oasis-open.org/wsn/b-2")]
         [System.ServiceModel.FaultContractAttribute(typeof(Telvonex.Onvif.Api.EventServices.UnrecognizedPolicyRequestFaultType), Action="http://www.onvif.org/ver10/events/wsdl/EventPortType/CreatePullPointSubscriptionRequ" +
             "est", Name="UnrecognizedPolicyRequestFault", Namespace="http://docs.oasis-open.org/wsn/b-2")]

@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Linq;
 using System.Xml;
 using System.Xml.XPath;
-using static Telvonex.Onvif.Events.EventConstants;
+using static Telvonex.Onvif.Events.Private.EventConstants;
 
 namespace Telvonex.Onvif.Events.Private
 {

@@ -5,6 +5,7 @@ using System.Xml;
  using Telvonex.Core.Contracts;
  using Telvonex.Core.Logging;
  using Telvonex.Onvif.Api;
+ using DateTime = System.DateTime;
  using Telvonex.Onvif.Api.EventServices;
 
 namespace Telvonex.Onvif.Events.Private

@@ -12,6 +12,8 @@ namespace Telvonex.Onvif.Ptz.Private
     using System.Threading;
     using System.Threading.Tasks;
     using WindowsClientApi.VideoSourceHandling.Ptz;
+    using ActionNotSupportedException = Telvonex.Onvif.ActionNotSupportedException;
+    using ApiConverter = Telvonex.Onvif.Ptz.ApiConverter;
 
     /// <summary>
     /// Issues PTZ calls through the shared ONVIF call wrapper, resolving the device's PTZ service

@@ -1,10 +1,10 @@
-namespace RemoteApi.Common.AdvancedConfiguration
+namespace WindowsClientApi.Common.AdvancedConfiguration
 {
     using System.ServiceModel;
     using System.Threading;
     using System.Threading.Tasks;
-    using RemoteApi.Common.AdvancedConfiguration.Dtos;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common.AdvancedConfiguration.Dtos;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// Provides services for advanced service configuration

@@ -4,11 +4,11 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-using RemoteApi.Services.RuleHandling.Triggers;
+using WindowsClientApi.Services.RuleHandling.Triggers;
 
 #endregion
 
-namespace RemoteApi.Common.AlarmHandling
+namespace WindowsClientApi.Common.AlarmHandling
 {
     /// <summary>
     /// Defines an alarm over the wire

@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.AlarmHandling
+namespace WindowsClientApi.Common.AlarmHandling
 {
 	using System.Runtime.Serialization;
 
@@ -74,5 +74,21 @@ namespace RemoteApi.Common.AlarmHandling
 		/// </summary>
 		[EnumMember]
 		DeviceSerialNumber,
+		[EnumMember]
+		CameraId,
+		[EnumMember]
+		ExceptionMessage,
+		[EnumMember]
+		ExtendedMessage,
+		[EnumMember]
+		FaultMessage,
+		[EnumMember]
+		Message,
+		[EnumMember]
+		StorageMessage,
+		[EnumMember]
+		UdiString,
+		[EnumMember]
+		WindowsFirewall,
 	}
 }

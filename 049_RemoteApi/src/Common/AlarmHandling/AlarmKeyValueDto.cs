@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 
 #endregion
 
-namespace RemoteApi.Common.AlarmHandling
+namespace WindowsClientApi.Common.AlarmHandling
 {
     /// <summary>
     /// Defines a generic key/value pair associated with an alarm.

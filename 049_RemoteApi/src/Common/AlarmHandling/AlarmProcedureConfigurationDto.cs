@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.AlarmHandling
+namespace WindowsClientApi.Common.AlarmHandling
 {
     [DataContract]
     public class AlarmProcedureConfigurationDto : DBDto

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.AlarmHandling
+namespace WindowsClientApi.Common.AlarmHandling
 {
     /// <summary>
     /// Only fileName is a data member here, and its wire name is the field name.

@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.AlarmHandling
+namespace WindowsClientApi.Common.AlarmHandling
 {
     using System.Runtime.Serialization;
 
@@ -87,6 +87,73 @@ namespace RemoteApi.Common.AlarmHandling
         UnexpectedServerShutdown,
 
         [EnumMember]
-        MediaProfilesMissing
+        MediaProfilesMissing,
+
+        // Written from the callers that name them; numbered after ServerStatusDown (25) so no two
+        // members share a value.
+        [EnumMember]
+        CameraTampering = 26,
+        [EnumMember]
+        CameraTamperingExtended,
+        [EnumMember]
+        ConnectToFirewall,
+        [EnumMember]
+        DatabaseJobStatus,
+        [EnumMember]
+        DeviceStatus,
+        [EnumMember]
+        Fault,
+        [EnumMember]
+        Incompatible,
+        [EnumMember]
+        IncompatibleDevice,
+        [EnumMember]
+        IncompatibleFirmware,
+        [EnumMember]
+        LegacyRule,
+        [EnumMember]
+        LegacyRuleAlarm,
+        [EnumMember]
+        LicenseGuard,
+        [EnumMember]
+        LicenseSurveillanceGuard,
+        [EnumMember]
+        LiveViewStatus,
+        [EnumMember]
+        MaintenanceWarning,
+        [EnumMember]
+        Manual,
+        [EnumMember]
+        Message,
+        [EnumMember]
+        MotionDetection,
+        [EnumMember]
+        None,
+        [EnumMember]
+        ObjectDetection,
+        [EnumMember]
+        Rule,
+        [EnumMember]
+        ServerError,
+        [EnumMember]
+        Standard,
+        [EnumMember]
+        Storage,
+        [EnumMember]
+        StorageStatus,
+        [EnumMember]
+        SystemFault,
+        [EnumMember]
+        Tampering,
+        [EnumMember]
+        TelvonexStorageFault,
+        [EnumMember]
+        VmdWarning,
+        [EnumMember]
+        WatchRecording,
+        [EnumMember]
+        WatchedCameraRecording,
+        [EnumMember]
+        WindowsFirewall,
     }
 }

@@ -1,10 +1,10 @@
-namespace RemoteApi.Common.AlarmHandling
+namespace WindowsClientApi.Common.AlarmHandling
 {
     using System.Collections.Generic;
     using System.ServiceModel;
     using System.Threading;
     using System.Threading.Tasks;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// Alarm reading, acknowledgement, notification settings and procedures. Every operation takes

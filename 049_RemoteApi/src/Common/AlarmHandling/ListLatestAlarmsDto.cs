@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.AlarmHandling
+namespace WindowsClientApi.Common.AlarmHandling
 {
     using System;
     using System.Runtime.Serialization;

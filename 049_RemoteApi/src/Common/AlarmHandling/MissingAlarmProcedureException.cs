@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 
 #endregion
 
-namespace RemoteApi.Common.AlarmHandling
+namespace WindowsClientApi.Common.AlarmHandling
 {
     /// <summary>
     /// Thrown when any exception is thrown running procedure installed in response to a triggered alarm.

@@ -2,11 +2,11 @@
 
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common.Mail;
+using WindowsClientApi.Common.Mail;
 
 #endregion
 
-namespace RemoteApi.Common.AlarmHandling
+namespace WindowsClientApi.Common.AlarmHandling
 {
     /// <summary>
     ///     Defines an alarm over the wire

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
-using RemoteApi.Common.RemoteEvents;
+using WindowsClientApi.Common.RemoteEvents;
 
-namespace RemoteApi.Common.ClientRemoteFacades
+namespace WindowsClientApi.Common.ClientRemoteFacades
 {
 
     /// <summary>

@@ -1,9 +1,9 @@
-namespace RemoteApi.Common.DatabaseHandling
+namespace WindowsClientApi.Common.DatabaseHandling
 {
     using System.ServiceModel;
     using System.Threading;
     using System.Threading.Tasks;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// Provides services for performing database maintenance operations towards the Management Server

@@ -1,10 +1,10 @@
-namespace RemoteApi.Common.FileStreaming
+namespace WindowsClientApi.Common.FileStreaming
 {
     using System;
     using System.ServiceModel;
     using System.Threading;
     using System.Threading.Tasks;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// Block-wise transfer. The key from StartUploadAsync names the session in later calls for the

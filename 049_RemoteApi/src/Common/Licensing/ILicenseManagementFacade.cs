@@ -1,11 +1,11 @@
-namespace RemoteApi.Common.Licensing
+namespace WindowsClientApi.Common.Licensing
 {
     using System;
     using System.ServiceModel;
     using System.Threading;
     using System.Threading.Tasks;
-    using RemoteApi.Common.Licensing.Dtos;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common.Licensing.Dtos;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// Licence queries and imports, each addressed to one server.

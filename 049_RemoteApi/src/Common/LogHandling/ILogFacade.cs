@@ -1,13 +1,13 @@
-namespace RemoteApi.Common.LogHandling
+namespace WindowsClientApi.Common.LogHandling
 {
     using System;
     using System.Collections.Generic;
     using System.ServiceModel;
     using System.Threading;
     using System.Threading.Tasks;
-    using RemoteApi.Common.AlarmHandling;
-    using RemoteApi.Common.LogHandling.Dtos;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common.AlarmHandling;
+    using WindowsClientApi.Common.LogHandling.Dtos;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// Log entry addition and search. Search results are pushed through remote result callbacks

@@ -1,9 +1,9 @@
-namespace RemoteApi.Common.LogHandling
+namespace WindowsClientApi.Common.LogHandling
 {
     using System.ServiceModel;
     using System.Threading.Tasks;
-    using RemoteApi.Common.LogHandling.Dtos;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common.LogHandling.Dtos;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// Neither operation takes a cancellation token.

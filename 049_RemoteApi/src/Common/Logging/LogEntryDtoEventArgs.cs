@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.Logging
+namespace WindowsClientApi.Common.Logging
 {
     [DataContract]
     public class LogEntryDtoEventArgs : ServerEventArgs

@@ -1,7 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.Logging
+namespace WindowsClientApi.Common.Logging
 {
     /// <summary>
     /// Members are serialized by name, so renaming one breaks peers that use the old name.

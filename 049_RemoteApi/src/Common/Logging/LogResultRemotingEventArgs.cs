@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
 
-namespace RemoteApi.Common.Logging
+namespace WindowsClientApi.Common.Logging
 {
     [DataContract]
     public class LogResultRemotingEventArgs : ServerEventArgs

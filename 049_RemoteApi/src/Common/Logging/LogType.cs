@@ -1,7 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.Logging
+namespace WindowsClientApi.Common.Logging
 {
     /// <summary>
     /// VideoOs logging types, defining various actions and occurences.

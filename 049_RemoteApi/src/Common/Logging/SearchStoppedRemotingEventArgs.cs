@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.Logging
+namespace WindowsClientApi.Common.Logging
 {
     [DataContract]
     public class SearchStoppedRemotingEventArgs : ServerEventArgs

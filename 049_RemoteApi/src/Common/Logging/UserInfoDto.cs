@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.Logging
+namespace WindowsClientApi.Common.Logging
 {
     /// <summary>
     /// Plain class with no contract attributes; its properties are not validated.

@@ -1,11 +1,11 @@
-namespace RemoteApi.Common.LongRunning
+namespace WindowsClientApi.Common.LongRunning
 {
 	using System.Collections.Generic;
 	using System.Runtime.Serialization;
 
-	using RemoteApi.DeviceHandling.Acap;
-	using RemoteApi.DeviceHandling.Firmware.Dtos;
-	using RemoteApi.DeviceHandling.UpgradeFirmware;
+	using WindowsClientApi.DeviceHandling.Acap;
+	using WindowsClientApi.DeviceHandling.Firmware.Dtos;
+	using WindowsClientApi.DeviceHandling.UpgradeFirmware;
 
 	/// <summary>
 	/// Results holds untyped objects, so every concrete type that can appear in it must be listed

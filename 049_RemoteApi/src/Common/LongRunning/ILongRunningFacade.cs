@@ -1,9 +1,9 @@
-namespace RemoteApi.Common.LongRunning
+namespace WindowsClientApi.Common.LongRunning
 {
 	using Telvonex.Remoting.Wcf.Verifier;
-	using RemoteApi.Common;
-	using RemoteApi.Common.LongRunning;
-	using RemoteApi.Common.ServerManagement;
+	using WindowsClientApi.Common;
+	using WindowsClientApi.Common.LongRunning;
+	using WindowsClientApi.Common.ServerManagement;
 	using System;
 	using System.CodeDom.Compiler;
 	using System.Collections.Generic;
@@ -208,6 +208,11 @@ namespace RemoteApi.Common.LongRunning
 		/// </summary>
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		NoContactWithServer = 8,
+		/// <summary>
+		/// The job's state is not known (yet); counted as running.
+		/// </summary>
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Unknown = 9,
 	}
 
 	/// <summary>

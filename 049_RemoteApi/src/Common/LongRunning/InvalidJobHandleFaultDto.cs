@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.LongRunning
+namespace WindowsClientApi.Common.LongRunning
 {
     /// <summary>
     /// Fault detail naming the job handle that was not recognised.

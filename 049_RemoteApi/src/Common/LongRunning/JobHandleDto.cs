@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.LongRunning
+namespace WindowsClientApi.Common.LongRunning
 {
 	using System.Runtime.Serialization;
 
@@ -7,7 +7,7 @@ namespace RemoteApi.Common.LongRunning
 	/// </summary>
 	[DataContract]
 	[KnownType(typeof(ClientJobHandleDto))]
-	[KnownType(typeof(RemoteApi.DeviceHandling.UpgradeFirmware.UpgradeJobHandleDto))]
+	[KnownType(typeof(WindowsClientApi.DeviceHandling.UpgradeFirmware.UpgradeJobHandleDto))]
 	public class JobHandleDto : Dto
 	{
 		[DataMember]

@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.LongRunning
+namespace WindowsClientApi.Common.LongRunning
 {
 	using System.Collections.Generic;
 	using System.Runtime.Serialization;

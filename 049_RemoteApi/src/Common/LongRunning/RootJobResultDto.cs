@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.LongRunning
+namespace WindowsClientApi.Common.LongRunning
 {
 	using System;
 	using System.Collections.Generic;

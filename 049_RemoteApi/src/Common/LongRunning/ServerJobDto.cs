@@ -1,12 +1,12 @@
-namespace RemoteApi.Common.LongRunning
+namespace WindowsClientApi.Common.LongRunning
 {
 	using System;
 
 	using System.Runtime.Serialization;
 
-	using RemoteApi.DeviceHandling.Acap;
-	using RemoteApi.DeviceHandling.Firmware.Dtos;
-	using RemoteApi.DeviceHandling.UpgradeFirmware;
+	using WindowsClientApi.DeviceHandling.Acap;
+	using WindowsClientApi.DeviceHandling.Firmware.Dtos;
+	using WindowsClientApi.DeviceHandling.UpgradeFirmware;
 
 	/// <summary>
 	/// Argument, PipeInput and Result are typed as object, so every concrete type they may hold

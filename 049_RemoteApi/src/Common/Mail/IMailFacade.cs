@@ -1,8 +1,8 @@
-namespace RemoteApi.Common.Mail
+namespace WindowsClientApi.Common.Mail
 {
 	using Telvonex.Remoting.Wcf.Verifier;
-	using RemoteApi.Common.Mail;
-	using RemoteApi.Common.ServerManagement;
+	using WindowsClientApi.Common.Mail;
+	using WindowsClientApi.Common.ServerManagement;
 	using System.CodeDom.Compiler;
 	using System.Collections.Generic;
 	using System.Diagnostics.CodeAnalysis;

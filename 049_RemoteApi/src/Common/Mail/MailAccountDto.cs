@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.Mail
+namespace WindowsClientApi.Common.Mail
 {
 	using System.Runtime.Serialization;
 

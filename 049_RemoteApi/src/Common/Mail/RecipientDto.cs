@@ -1,8 +1,7 @@
-namespace RemoteApi.Common.Mail
+namespace WindowsClientApi.Common.Mail
 {
 	using System.Runtime.Serialization;
 
-	using Telvonex.Core.Common;
 
 	/// <summary>
 	/// Id and version are nullable, so a recipient can be sent before it is stored.

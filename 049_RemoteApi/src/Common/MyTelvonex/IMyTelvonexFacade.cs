@@ -1,10 +1,10 @@
-namespace RemoteApi.Common.MyTelvonex
+namespace WindowsClientApi.Common.MyTelvonex
 {
 	using Telvonex.Remoting.Wcf.Verifier;
-	using RemoteApi.Common;
-	using RemoteApi.Common.MyTelvonex;
-	using RemoteApi.Common.MyTelvonex.Dtos;
-	using RemoteApi.Common.ServerManagement;
+	using WindowsClientApi.Common;
+	using WindowsClientApi.Common.MyTelvonex;
+	using WindowsClientApi.Common.MyTelvonex.Dtos;
+	using WindowsClientApi.Common.ServerManagement;
 	using System.CodeDom.Compiler;
 	using System.Diagnostics.CodeAnalysis;
 	using System.ServiceModel;

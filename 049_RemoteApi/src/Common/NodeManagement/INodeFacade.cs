@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common.NodeManagement.Dtos;
+using WindowsClientApi.Common.NodeManagement.Dtos;
 
-namespace RemoteApi.Common.NodeManagement
+namespace WindowsClientApi.Common.NodeManagement
 {
     /// <summary>
     /// Every operation takes a CancellationToken, unlike INodeProxyFacade, which returns

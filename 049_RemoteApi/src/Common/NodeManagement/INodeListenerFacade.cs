@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using RemoteApi.Common.NodeManagement.Dtos;
+using WindowsClientApi.Common.NodeManagement.Dtos;
 
-namespace RemoteApi.Common.NodeManagement
+namespace WindowsClientApi.Common.NodeManagement
 {
     public interface INodeListenerFacade
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 
-namespace RemoteApi.Common.NodeManagement
+namespace WindowsClientApi.Common.NodeManagement
 {
     public interface INodeMonitorFacade
     {

@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.NodeManagement
+namespace WindowsClientApi.Common.NodeManagement
 {
     public interface INodeNotificationsFacade
     {

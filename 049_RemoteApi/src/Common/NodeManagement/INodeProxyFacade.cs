@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.ServiceModel;
-using RemoteApi.Common.NodeManagement.Dtos;
-using RemoteApi.Common.RemoteAsync;
+using WindowsClientApi.Common.NodeManagement.Dtos;
+using WindowsClientApi.Common.RemoteAsync;
 
-namespace RemoteApi.Common.NodeManagement
+namespace WindowsClientApi.Common.NodeManagement
 {
     /// <summary>
     ///     Facade for accessing server/node related services.

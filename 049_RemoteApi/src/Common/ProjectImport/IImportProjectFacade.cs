@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.ProjectImport
+namespace WindowsClientApi.Common.ProjectImport
 {
     using Common.ServerManagement;
 

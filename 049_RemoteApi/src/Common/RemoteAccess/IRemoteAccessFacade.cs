@@ -1,10 +1,10 @@
-namespace RemoteApi.Common.RemoteAccess
+namespace WindowsClientApi.Common.RemoteAccess
 {
     using System.ServiceModel;
     using System.Threading;
     using System.Threading.Tasks;
-    using RemoteApi.Common.RemoteAccess.Dtos;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common.RemoteAccess.Dtos;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// Provides services for handling remote access

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.RemoteAsync
+namespace WindowsClientApi.Common.RemoteAsync
 {
     /// <summary>
     /// Is the basis for all events which cancels asynchronous tasks.

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.RemoteAsync
+namespace WindowsClientApi.Common.RemoteAsync
 {
     /// <summary>
     /// Is a event returned from the client to the server which contains a partial result for an ongoing asynchronous task.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.RemoteAsync
+namespace WindowsClientApi.Common.RemoteAsync
 {
     /// <summary>
     /// Event returned from the client to the server as a result of a asynchronous task.

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.RemoteAsync
+namespace WindowsClientApi.Common.RemoteAsync
 {
     /// <summary>
     /// Describes a asynchronous task to the server.

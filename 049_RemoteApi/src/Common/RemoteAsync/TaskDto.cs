@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.RemoteAsync
+namespace WindowsClientApi.Common.RemoteAsync
 {
     /// <summary>
     /// Common base class for all asynchronous tasks.

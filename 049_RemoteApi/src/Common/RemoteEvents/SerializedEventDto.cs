@@ -1,7 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.RemoteEvents
+namespace WindowsClientApi.Common.RemoteEvents
 {
     /// <summary>
     /// One chunk of a serialized event; a receiver joins Data across chunks until IsLastChunk is

@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.Remoting
+namespace WindowsClientApi.Common.Remoting
 {
 	using System.Runtime.Serialization;
 
@@ -15,8 +15,24 @@ namespace RemoteApi.Common.Remoting
 			this.MachineWindowsUser = machineWindowsUser;
 		}
 
+		public ClientInformationDto(string machineName, string machineWindowsUser, string machineWindowsUserSid, string preferredLanguage)
+			: this(machineName, machineWindowsUser)
+		{
+			this.MachineWindowsUserSid = machineWindowsUserSid;
+			this.PreferredLanguage = preferredLanguage;
+		}
+
 		[DataMember]
 		public string MachineWindowsUser { get; private set; }
+
+		[DataMember]
+		public string MachineWindowsUserSid { get; private set; }
+
+		/// <summary>
+		/// Language tag the user prefers (e.g. "en-US"), or null.
+		/// </summary>
+		[DataMember]
+		public string PreferredLanguage { get; private set; }
 
 		[DataMember]
 		public string MachineName { get; private set; }

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.ServiceModel;
-using RemoteApi.Common.RemoteEvents;
+using WindowsClientApi.Common.RemoteEvents;
 
-namespace RemoteApi.Common.Remoting
+namespace WindowsClientApi.Common.Remoting
 {
     /// <summary>
     /// Interface for the client event service.

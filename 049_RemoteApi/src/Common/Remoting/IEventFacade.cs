@@ -1,8 +1,8 @@
-namespace RemoteApi.Common.Remoting
+namespace WindowsClientApi.Common.Remoting
 {
 	using Telvonex.Remoting.Common;
 	using Telvonex.Remoting.Wcf.Verifier;
-	using RemoteApi.Common.Remoting;
+	using WindowsClientApi.Common.Remoting;
 	using System;
 	using System.CodeDom.Compiler;
 	using System.Diagnostics.CodeAnalysis;
@@ -11,7 +11,7 @@ namespace RemoteApi.Common.Remoting
 
 	[ServiceContract()]
 	[Acm]
-	public interface IEventFacade
+	public interface IEventSubscriptionFacade
 	{
 		/// <summary>
 		/// Events are delivered through the IRemoteResults callback object rather than returned.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
-using RemoteApi.Common.RemoteEvents;
+using WindowsClientApi.Common.RemoteEvents;
 
-namespace RemoteApi.Common.Remoting
+namespace WindowsClientApi.Common.Remoting
 {
     /// <summary>
     /// Long polling: the client waits up to the given duration for server events; a session is

@@ -1,7 +1,7 @@
 using System.ServiceModel;
-using RemoteApi.Common.ClientRemoteFacades;
+using WindowsClientApi.Common.ClientRemoteFacades;
 
-namespace RemoteApi.Common.Remoting
+namespace WindowsClientApi.Common.Remoting
 {
     /// <summary>
     /// The callback contract lets the server call IServerEventPublisherFacade on the client through

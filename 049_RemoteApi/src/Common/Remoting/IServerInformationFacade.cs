@@ -1,7 +1,7 @@
-namespace RemoteApi.Common.Remoting
+namespace WindowsClientApi.Common.Remoting
 {
 	using Telvonex.Remoting.Wcf.Verifier;
-	using RemoteApi.Common.Remoting;
+	using WindowsClientApi.Common.Remoting;
 	using System;
 	using System.CodeDom.Compiler;
 	using System.Diagnostics.CodeAnalysis;

@@ -1,8 +1,8 @@
-namespace RemoteApi.Common.Remoting
+namespace WindowsClientApi.Common.Remoting
 {
 	using Telvonex.Remoting.Wcf.Verifier;
-	using RemoteApi.Common.Remoting;
-	using RemoteApi.Common.ServerManagement;
+	using WindowsClientApi.Common.Remoting;
+	using WindowsClientApi.Common.ServerManagement;
 	using System;
 	using System.CodeDom.Compiler;
 	using System.Diagnostics.CodeAnalysis;
@@ -37,5 +37,17 @@ namespace RemoteApi.Common.Remoting
 
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		SingleChannelTcpDuplex = 1,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Unknown = 2,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Http = 3,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Tcp = 4,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		TcpViaApiGateway = 5,
 	}
 }

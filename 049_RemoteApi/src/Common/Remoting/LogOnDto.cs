@@ -1,5 +1,6 @@
-namespace RemoteApi.Common.Remoting
+namespace WindowsClientApi.Common.Remoting
 {
+	using System;
 	using System.Runtime.Serialization;
 
 	[DataContract]
@@ -34,5 +35,11 @@ namespace RemoteApi.Common.Remoting
 		/// </summary>
 		[DataMember]
 		public string ServerFriendlyName { get; private set; }
+
+		/// <summary>
+		/// The server's UTC time when the log-on was made; DateTime.MinValue when the server did not set it.
+		/// </summary>
+		[DataMember]
+		public DateTime ServerUtcTime { get; set; }
 	}
 }

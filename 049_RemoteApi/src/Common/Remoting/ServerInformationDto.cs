@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.Remoting
+namespace WindowsClientApi.Common.Remoting
 {
 	using System;
 	using System.Runtime.Serialization;

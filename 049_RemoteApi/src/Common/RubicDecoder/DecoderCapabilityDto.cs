@@ -1,6 +1,6 @@
-namespace RemoteApi.Common.RubicDecoder
+namespace WindowsClientApi.Common.RubicDecoder
 {
-    using RemoteApi.Streaming.MediaStreaming;
+    using WindowsClientApi.Streaming.MediaStreaming;
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 

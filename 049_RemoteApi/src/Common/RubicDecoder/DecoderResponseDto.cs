@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.RubicDecoder
+namespace WindowsClientApi.Common.RubicDecoder
 {
     using System.Collections.Generic;
     using System.Runtime.Serialization;

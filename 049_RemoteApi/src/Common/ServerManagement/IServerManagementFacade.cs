@@ -1,9 +1,9 @@
-namespace RemoteApi.Common.ServerManagement
+namespace WindowsClientApi.Common.ServerManagement
 {
 	using Telvonex.Remoting.Wcf.Verifier;
-	using RemoteApi.Common;
-	using RemoteApi.Common.ServerManagement;
-	using RemoteApi.Common.ServerManagement.Dtos;
+	using WindowsClientApi.Common;
+	using WindowsClientApi.Common.ServerManagement;
+	using WindowsClientApi.Common.ServerManagement.Dtos;
 	using System.CodeDom.Compiler;
 	using System.Collections.Generic;
 	using System.Diagnostics.CodeAnalysis;
@@ -37,7 +37,7 @@ namespace RemoteApi.Common.ServerManagement
 	}
 }
 
-namespace RemoteApi.Common.ServerManagement.Dtos
+namespace WindowsClientApi.Common.ServerManagement.Dtos
 {
 	/// <summary>
 	/// Ok (0) is also what an unset field deserializes to, so a missing result reads as success.
@@ -112,6 +112,12 @@ namespace RemoteApi.Common.ServerManagement.Dtos
 
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		SystemServer = 2,
+
+		/// <summary>
+		/// The server the client talks to for the whole system.
+		/// </summary>
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Communication = 3,
 	}
 
 	/// <summary>
@@ -152,5 +158,17 @@ namespace RemoteApi.Common.ServerManagement.Dtos
 
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		Disconnected = 10,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Connected = 11,
+
+		/// <summary>
+		/// The server has started its client caches; set once, never reset.
+		/// </summary>
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Started = 12,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Faulted = 13,
 	}
 }

@@ -1,9 +1,9 @@
-namespace RemoteApi.Common.ServerManagement
+namespace WindowsClientApi.Common.ServerManagement
 {
 	using Telvonex.Remoting.Wcf.Verifier;
-	using RemoteApi.Common;
-	using RemoteApi.Common.ServerManagement;
-	using RemoteApi.Common.ServerManagement.Dtos;
+	using WindowsClientApi.Common;
+	using WindowsClientApi.Common.ServerManagement;
+	using WindowsClientApi.Common.ServerManagement.Dtos;
 	using System.CodeDom.Compiler;
 	using System.Diagnostics.CodeAnalysis;
 	using System.ServiceModel;

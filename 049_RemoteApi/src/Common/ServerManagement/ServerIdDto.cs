@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 
 #endregion
 
-namespace RemoteApi.Common.ServerManagement
+namespace WindowsClientApi.Common.ServerManagement
 {
     /// <summary>
     /// Identity is the server id alone. Two instances with the same id are equal and hash alike, so

@@ -1,6 +1,6 @@
 using System.ServiceModel;
 
-namespace RemoteApi.Common.SystemSettings
+namespace WindowsClientApi.Common.SystemSettings
 {
     [Acm]
     [ServiceContract]

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Common.SystemSettings
+namespace WindowsClientApi.Common.SystemSettings
 {
     [DataContract]
     public class TelvonexUserDto : Dto

@@ -1,10 +1,10 @@
-namespace RemoteApi.Common.UserHandling
+namespace WindowsClientApi.Common.UserHandling
 {
 	using Telvonex.Remoting.Wcf.Verifier;
-	using RemoteApi.Common;
-	using RemoteApi.Common.ServerManagement;
-	using RemoteApi.Common.UserHandling;
-	using RemoteApi.Common.UserHandling.PrincipalIdentity;
+	using WindowsClientApi.Common;
+	using WindowsClientApi.Common.ServerManagement;
+	using WindowsClientApi.Common.UserHandling;
+	using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 	using System;
 	using System.CodeDom.Compiler;
 	using System.Collections.Generic;

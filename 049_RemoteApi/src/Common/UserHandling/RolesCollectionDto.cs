@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.UserHandling
+namespace WindowsClientApi.Common.UserHandling
 {
     /// <summary>
     /// Ordered roles whose Index must equal their list position; only Add keeps that true.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.UserHandling
+namespace WindowsClientApi.Common.UserHandling
 {
     /// <summary>
     /// Authorization rule for a single user; IdentityDetails reports the full name.

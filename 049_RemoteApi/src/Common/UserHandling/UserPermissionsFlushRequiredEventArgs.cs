@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.UserHandling
+namespace WindowsClientApi.Common.UserHandling
 {
     /// <summary>
     /// Server event telling clients to drop cached user permissions; it carries no data.

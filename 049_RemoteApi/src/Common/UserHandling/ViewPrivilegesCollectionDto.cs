@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.UserHandling
+namespace WindowsClientApi.Common.UserHandling
 {
     using System;
     using System.Collections.Generic;

@@ -1,8 +1,8 @@
-namespace RemoteApi.Common.UserSearch
+namespace WindowsClientApi.Common.UserSearch
 {
 	using Telvonex.Remoting.Wcf.Verifier;
-	using RemoteApi.Common.ServerManagement;
-	using RemoteApi.Common.UserSearch;
+	using WindowsClientApi.Common.ServerManagement;
+	using WindowsClientApi.Common.UserSearch;
 	using System.CodeDom.Compiler;
 	using System.Collections.Generic;
 	using System.Diagnostics.CodeAnalysis;

@@ -1,7 +1,7 @@
 #region Import Directives
 using System.Runtime.Serialization;
 #endregion
-namespace RemoteApi.Common.UserSearch
+namespace WindowsClientApi.Common.UserSearch
 {
     [DataContract]
     public class IdentityItemDto : Dto

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 #endregion
-namespace RemoteApi.Common.UserSearch
+namespace WindowsClientApi.Common.UserSearch
 {
     [DataContract]
     public class SearchCriteriaDto : Dto

@@ -3,7 +3,7 @@ using System;
 using System.Runtime.Serialization;
 #endregion
 
-namespace RemoteApi.Common.UserSearch
+namespace WindowsClientApi.Common.UserSearch
 {
     /// <summary>
     /// Derives from Exception. It can be rebuilt from SerializationInfo through the protected

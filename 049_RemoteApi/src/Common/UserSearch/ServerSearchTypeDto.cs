@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.UserSearch
+namespace WindowsClientApi.Common.UserSearch
 {
     /// <summary>
     /// Search function (user and group) supports search in Local SAM or Active Directory

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.Versions
+namespace WindowsClientApi.Common.Versions
 {
     /// <summary>
     /// Product and protocol versions, kept apart so protocol compatibility can be checked apart

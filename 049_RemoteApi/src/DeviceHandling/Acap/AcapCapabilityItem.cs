@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.Acap
+namespace WindowsClientApi.DeviceHandling.Acap
 {
     /// <summary>
     /// Describes the Acap capability of a device.

@@ -1,7 +1,7 @@
-namespace RemoteApi.DeviceHandling.Acap
+namespace WindowsClientApi.DeviceHandling.Acap
 {
     using System.Runtime.Serialization;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Data used to describe a deployed device software package

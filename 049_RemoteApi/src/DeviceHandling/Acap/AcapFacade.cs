@@ -1,8 +1,8 @@
-namespace RemoteApi.DeviceHandling.Acap
+namespace WindowsClientApi.DeviceHandling.Acap
 {
 	using Telvonex.Remoting.Wcf.Verifier;
-	using RemoteApi.Common;
-	using RemoteApi.DeviceHandling.Acap;
+	using WindowsClientApi.Common;
+	using WindowsClientApi.DeviceHandling.Acap;
 	using System.CodeDom.Compiler;
 	using System.Collections.Generic;
 	using System.Diagnostics.CodeAnalysis;

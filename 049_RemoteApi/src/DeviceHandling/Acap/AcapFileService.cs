@@ -1,11 +1,11 @@
-namespace RemoteApi.DeviceHandling.Acap
+namespace WindowsClientApi.DeviceHandling.Acap
 {
     using System.Collections.Generic;
     using System.ServiceModel;
     using System.Threading;
     using System.Threading.Tasks;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Device Architecture

@@ -2,10 +2,10 @@ using System;
 using Telvonex.Core.Contracts;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.Acap
+namespace WindowsClientApi.DeviceHandling.Acap
 {
     [DataContract]
-    public class AcapFileVersionDto : RemoteApi.Common.Dto
+    public class AcapFileVersionDto : WindowsClientApi.Common.Dto
     {
         public AcapFileVersionDto(int deviceId, Version version)
         {

@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.Serialization;
 
-using RemoteApi.Common.LongRunning;
+using WindowsClientApi.Common.LongRunning;
 
-namespace RemoteApi.DeviceHandling.Acap
+namespace WindowsClientApi.DeviceHandling.Acap
 {
     /// <summary>
     /// Handle to follow the Acap install job.

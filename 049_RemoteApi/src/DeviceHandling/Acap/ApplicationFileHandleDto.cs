@@ -1,7 +1,7 @@
 using System;
 
 
-namespace RemoteApi.DeviceHandling.Acap
+namespace WindowsClientApi.DeviceHandling.Acap
 {
     /// <summary>
     /// None of these enums carries DataContract or EnumMember attributes, so on the wire their

@@ -1,9 +1,9 @@
-namespace RemoteApi.DeviceHandling.Acap
+namespace WindowsClientApi.DeviceHandling.Acap
 {
     using System;
     using System.Collections.Generic;
     using System.Runtime.Serialization;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Data Transfer Object describing an Acap data handle (File handle).

@@ -1,8 +1,8 @@
-namespace RemoteApi.DeviceHandling.Acap
+namespace WindowsClientApi.DeviceHandling.Acap
 {
     using System.Collections.Generic;
     using System.Runtime.Serialization;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Describes deployed device software per device

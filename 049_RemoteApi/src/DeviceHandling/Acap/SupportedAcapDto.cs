@@ -1,4 +1,4 @@
-namespace RemoteApi.DeviceHandling.Acap
+namespace WindowsClientApi.DeviceHandling.Acap
 {
     using System.Runtime.Serialization;
 

@@ -1,9 +1,9 @@
-namespace RemoteApi.DeviceHandling.AssignIp
+namespace WindowsClientApi.DeviceHandling.AssignIp
 {
 	using Telvonex.Remoting.Wcf.Verifier;
-	using RemoteApi.Common;
-	using RemoteApi.Common.ServerManagement;
-	using RemoteApi.DeviceHandling.AssignIp;
+	using WindowsClientApi.Common;
+	using WindowsClientApi.Common.ServerManagement;
+	using WindowsClientApi.DeviceHandling.AssignIp;
 	using System.CodeDom.Compiler;
 	using System.Collections.Generic;
 	using System.Diagnostics.CodeAnalysis;

@@ -1,8 +1,8 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.Runtime.Serialization;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 
-namespace RemoteApi.DeviceHandling.AssignIp
+namespace WindowsClientApi.DeviceHandling.AssignIp
 {
     /// <summary>
     /// Assign IP settings dto class

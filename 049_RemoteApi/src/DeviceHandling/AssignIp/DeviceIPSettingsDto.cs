@@ -1,7 +1,7 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.AssignIp
+namespace WindowsClientApi.DeviceHandling.AssignIp
 {
     /// <summary>
     /// Device IP settings dto class

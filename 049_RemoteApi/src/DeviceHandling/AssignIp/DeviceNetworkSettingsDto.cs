@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.AssignIp
+namespace WindowsClientApi.DeviceHandling.AssignIp
 {
     /// <summary>Device network settings dto class</summary>
     [DataContract]

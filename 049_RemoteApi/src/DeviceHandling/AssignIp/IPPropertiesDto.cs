@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.AssignIp
+namespace WindowsClientApi.DeviceHandling.AssignIp
 {
     /// <summary>
     /// Contains information about the IP settings on the device.

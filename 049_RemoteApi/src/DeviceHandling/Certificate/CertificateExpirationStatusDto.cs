@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
 
 
-namespace RemoteApi.DeviceHandling.Certificate
+namespace WindowsClientApi.DeviceHandling.Certificate
 {
     /// <summary>
     /// The status is set by whoever builds the DTO; this enum does not set the date cut-offs.

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
 
 
-namespace RemoteApi.DeviceHandling.Certificate
+namespace WindowsClientApi.DeviceHandling.Certificate
 {
     /// <summary>
     /// Wraps one certificate id so that calls take typed ids, not bare integers.

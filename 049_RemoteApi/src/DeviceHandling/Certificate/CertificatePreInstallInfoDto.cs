@@ -1,10 +1,10 @@
-namespace RemoteApi.DeviceHandling.Certificate
+namespace WindowsClientApi.DeviceHandling.Certificate
 {
     using System;
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     public class CertificatePreInstallInfoDto : Dto
     {

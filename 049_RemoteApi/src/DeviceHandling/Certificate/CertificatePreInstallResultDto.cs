@@ -1,4 +1,4 @@
-namespace RemoteApi.DeviceHandling.Certificate
+namespace WindowsClientApi.DeviceHandling.Certificate
 {
     using System.Runtime.Serialization;
 

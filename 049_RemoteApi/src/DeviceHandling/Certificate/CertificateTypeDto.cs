@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
 
 
-namespace RemoteApi.DeviceHandling.Certificate
+namespace WindowsClientApi.DeviceHandling.Certificate
 {
     /// <summary>
     /// CA certificates are the ones that GetCommonCAForDevicesAsync and CACertificateId refer to.

@@ -1,8 +1,8 @@
-namespace RemoteApi.DeviceHandling.Certificate
+namespace WindowsClientApi.DeviceHandling.Certificate
 {
     using System.Runtime.Serialization;
     using System.ServiceModel;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Interface responsible for certificate management 

@@ -3,11 +3,11 @@ using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
 
 
-namespace RemoteApi.DeviceHandling.Certificate
+namespace WindowsClientApi.DeviceHandling.Certificate
 {
     /// <summary>
     /// The calls of this contract are grouped by step: import, list, match, install, delete, then

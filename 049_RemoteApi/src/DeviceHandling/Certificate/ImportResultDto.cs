@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
 
 
-namespace RemoteApi.DeviceHandling.Certificate
+namespace WindowsClientApi.DeviceHandling.Certificate
 {
     /// <summary>
     /// Tells the caller whether a certificate import succeeded or why it failed.

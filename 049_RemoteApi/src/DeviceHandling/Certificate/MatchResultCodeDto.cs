@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
 
 
-namespace RemoteApi.DeviceHandling.Certificate
+namespace WindowsClientApi.DeviceHandling.Certificate
 {
     /// <summary>
     /// Sent back in MatchResultDto as the overall outcome of a match call.

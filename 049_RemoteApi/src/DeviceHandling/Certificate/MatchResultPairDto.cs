@@ -1,10 +1,10 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 
-namespace RemoteApi.DeviceHandling.Certificate
+namespace WindowsClientApi.DeviceHandling.Certificate
 {
     /// <summary>
     /// Pairs one certificate with the id of one device it was matched to.

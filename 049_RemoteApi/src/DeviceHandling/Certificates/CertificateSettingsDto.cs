@@ -1,4 +1,4 @@
-namespace RemoteApi.DeviceHandling.Certificates
+namespace WindowsClientApi.DeviceHandling.Certificates
 {
     using System.Runtime.Serialization;
 

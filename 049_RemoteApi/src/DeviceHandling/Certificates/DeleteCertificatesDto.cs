@@ -1,6 +1,6 @@
-namespace RemoteApi.DeviceHandling.Certificates
+namespace WindowsClientApi.DeviceHandling.Certificates
 {
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
     using System;
     using System.Collections.Generic;
     using System.Runtime.Serialization;

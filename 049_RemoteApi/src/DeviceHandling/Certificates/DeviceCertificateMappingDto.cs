@@ -1,8 +1,8 @@
-namespace RemoteApi.DeviceHandling.Certificates
+namespace WindowsClientApi.DeviceHandling.Certificates
 {
     using System.Collections.Generic;
     using System.Runtime.Serialization;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Data Transfer Object for device certificates

@@ -1,9 +1,9 @@
-namespace RemoteApi.DeviceHandling.Certificates
+namespace WindowsClientApi.DeviceHandling.Certificates
 {
     using System;
     using System.Collections.Generic;
     using System.Runtime.Serialization;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Data Transfer Object for installed certificates for CameraAdmin.

@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.Certificates
+namespace WindowsClientApi.DeviceHandling.Certificates
 {
     [DataContract]
-    public class EnableDot1XRequestDto : RemoteApi.Common.Dto
+    public class EnableDot1XRequestDto : WindowsClientApi.Common.Dto
     {
         /// <summary>
         /// Devices holds the ids of the devices to act on, and certificateCAId selects the

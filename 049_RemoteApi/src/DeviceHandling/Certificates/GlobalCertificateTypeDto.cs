@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.Certificates
+namespace WindowsClientApi.DeviceHandling.Certificates
 {
     /// <summary>
     /// Serialized by name; a value outside these members fails deserialization on the receiving

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.Certificates
+namespace WindowsClientApi.DeviceHandling.Certificates
 {
     /// <summary>
     /// Immutable after construction; all values are set only through the constructor.

@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common.LongRunning;
+using WindowsClientApi.Common.LongRunning;
 
-namespace RemoteApi.DeviceHandling.CollectData
+namespace WindowsClientApi.DeviceHandling.CollectData
 {
     [DataContract]
     public class CollectDataJobHandleDto : JobHandleDto

@@ -1,4 +1,4 @@
-namespace RemoteApi.DeviceHandling.CollectData
+namespace WindowsClientApi.DeviceHandling.CollectData
 {
     public class CollectDataResultDto
     {

@@ -1,10 +1,10 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace RemoteApi.DeviceHandling.CollectData
+namespace WindowsClientApi.DeviceHandling.CollectData
 {
     /// <summary>
     /// The single operation carries OperationContract, so it is the only member exposed over WCF.

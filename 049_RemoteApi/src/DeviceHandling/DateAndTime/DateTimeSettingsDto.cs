@@ -1,9 +1,9 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DateAndTime
+namespace WindowsClientApi.DeviceHandling.DateAndTime
 {
     /// <summary>
     /// Data transfer object class that describes the date and time settings for multiple devices.

@@ -1,10 +1,10 @@
-namespace RemoteApi.DeviceHandling.DateAndTime
+namespace WindowsClientApi.DeviceHandling.DateAndTime
 {
     using System.Runtime.Serialization;
     using System.ServiceModel;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// Interface handling date and time device configuration on server.

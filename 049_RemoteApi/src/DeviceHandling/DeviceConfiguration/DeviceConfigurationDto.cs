@@ -1,12 +1,12 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-using RemoteApi.DeviceHandling.DeviceConfiguration.ActionRules;
-using RemoteApi.DeviceHandling.DeviceConfiguration.MotionDetection;
-using RemoteApi.DeviceHandling.DeviceConfiguration.Parameters;
-using RemoteApi.DeviceHandling.DeviceConfiguration.StreamProfiles;
+using WindowsClientApi.DeviceHandling.DeviceConfiguration.ActionRules;
+using WindowsClientApi.DeviceHandling.DeviceConfiguration.MotionDetection;
+using WindowsClientApi.DeviceHandling.DeviceConfiguration.Parameters;
+using WindowsClientApi.DeviceHandling.DeviceConfiguration.StreamProfiles;
 
-namespace RemoteApi.DeviceHandling.DeviceConfiguration
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration
 {
     [DataContract]
     public class DeviceConfigurationDto

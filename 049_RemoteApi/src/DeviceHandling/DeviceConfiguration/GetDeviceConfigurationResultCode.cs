@@ -1,4 +1,4 @@
-namespace RemoteApi.DeviceHandling.DeviceConfiguration
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration
 {
     /// <summary>
     ///     Response codes from GetDeviceConfiguration.

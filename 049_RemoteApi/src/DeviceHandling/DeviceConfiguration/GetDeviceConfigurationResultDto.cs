@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.DeviceConfiguration
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration
 {
     [DataContract]
     public class GetDeviceConfigurationResultDto
@@ -22,9 +22,9 @@ namespace RemoteApi.DeviceHandling.DeviceConfiguration
 
         /// <summary>
         /// This is computed and not a data member, so the receiving side derives it again from
-        /// ResultCode; any code other than Success counts as an error.
+        /// ResultCode; any code other than Ok counts as an error.
         /// </summary>
-        public bool HasError => ResultCode != GetDeviceConfigurationResultCodeDto.Success;
+        public bool HasError => ResultCode != GetDeviceConfigurationResultCodeDto.Ok;
 
         [DataMember]
         public DeviceConfigurationDto Configuration { get; private set; }

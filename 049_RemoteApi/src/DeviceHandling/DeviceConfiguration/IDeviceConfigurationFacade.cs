@@ -1,9 +1,9 @@
-namespace RemoteApi.DeviceHandling.DeviceConfiguration
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration
 {
     using System.Collections.Generic;
     using System.ServiceModel;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Used for reading and setting device configurations.

@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.DeviceCredentials
+namespace WindowsClientApi.DeviceHandling.DeviceCredentials
 {
     /// <summary>
     /// Contains the minimum needed information to connect to a device.

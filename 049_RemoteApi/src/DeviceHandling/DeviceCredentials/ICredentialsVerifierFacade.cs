@@ -1,10 +1,10 @@
-namespace RemoteApi.DeviceHandling.DeviceCredentials
+namespace WindowsClientApi.DeviceHandling.DeviceCredentials
 {
     using System.Collections.Generic;
     using System.ServiceModel;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
     /// <summary>
     /// Interface for device verifying records

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceCredentials
+namespace WindowsClientApi.DeviceHandling.DeviceCredentials
 {
     /// <summary>
     /// Dto containing information about a device that has been verified either as a managed or unmanaged device.

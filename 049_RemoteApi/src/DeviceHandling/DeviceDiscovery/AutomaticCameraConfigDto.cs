@@ -1,11 +1,11 @@
 #region Import Directives
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 #endregion
 
-namespace RemoteApi.DeviceHandling.DeviceDiscovery
+namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 {
     /// <summary>
     /// The outer data class that contains the discovered cameras to be auto imported as well as

@@ -1,4 +1,4 @@
-namespace RemoteApi.DeviceHandling.DeviceDiscovery
+namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 {
     using System.Runtime.Serialization;
 

@@ -1,10 +1,10 @@
 #region Import Directives
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 #endregion
 
-namespace RemoteApi.DeviceHandling.DeviceDiscovery
+namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 {
     [DataContract]
     public class DeviceConnectionInfoDto : Dto

@@ -1,10 +1,10 @@
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.DeviceCredentials;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.DeviceHandling.Devices;
 
-namespace RemoteApi.DeviceHandling.DeviceDiscovery {
+namespace WindowsClientApi.DeviceHandling.DeviceDiscovery {
 
 	/// <summary>
 	/// Asks the server to check connectivity to a device. DiscoveryId ties the request back to the

@@ -1,12 +1,12 @@
 #region Import Directives
 
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using ApiMode = RemoteApi.DeviceHandling.Devices.ApiModeDto;
+using WindowsClientApi.Common;
+using ApiMode = WindowsClientApi.DeviceHandling.Devices.ApiModeDto;
 
 #endregion
 
-namespace RemoteApi.DeviceHandling.DeviceDiscovery
+namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 {
     /// <summary>
     /// Data transfer class for discovery of devices.

@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 #pragma warning disable 1591
 
-namespace RemoteApi.DeviceHandling.DeviceDiscovery
+namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 {
     [DataContract]
     public class DiscoveredDeviceResultDto

@@ -3,7 +3,7 @@ using System.Runtime.Serialization;
 
 #endregion
 
-namespace RemoteApi.DeviceHandling.DeviceDiscovery
+namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 {
     /// <summary>
     /// Describes DeviceStatus from DeviceDiscovery.

@@ -1,9 +1,9 @@
 #region Import Directives
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 #endregion
 
-namespace RemoteApi.DeviceHandling.DeviceDiscovery
+namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 {
     [DataContract]
     public class HttpSearchParametersDto : Dto

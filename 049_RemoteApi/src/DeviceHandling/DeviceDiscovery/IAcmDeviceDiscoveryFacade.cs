@@ -1,9 +1,9 @@
-namespace RemoteApi.DeviceHandling.DeviceDiscovery
+namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 {
     using System.ServiceModel;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// Interface responsible for device discovery over ACM

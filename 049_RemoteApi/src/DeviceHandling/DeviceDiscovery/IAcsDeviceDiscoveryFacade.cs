@@ -1,11 +1,11 @@
-namespace RemoteApi.DeviceHandling.DeviceDiscovery
+namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 {
     using System.Collections.Generic;
     using System.ServiceModel;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
-    using RemoteApi.Common.ServerManagement;
-    using RemoteApi.DeviceHandling.DeviceCredentials;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Common.ServerManagement;
+    using WindowsClientApi.DeviceHandling.DeviceCredentials;
 
     /// <summary>
     /// Interface responsible for device discovery

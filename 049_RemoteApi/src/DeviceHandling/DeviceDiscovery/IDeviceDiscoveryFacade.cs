@@ -1,13 +1,13 @@
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 
 
-namespace RemoteApi.DeviceHandling.DeviceDiscovery
+namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 {
     /// <summary>
     /// No member carries OperationContract, so WCF exposes no operations from this contract as

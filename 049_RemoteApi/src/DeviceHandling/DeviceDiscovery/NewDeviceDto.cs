@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
 
-namespace RemoteApi.DeviceHandling.DeviceDiscovery
+namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 {
     [DataContract]
     #pragma warning disable 1591

@@ -1,9 +1,9 @@
 #region Import Directives
 using System.Runtime.Serialization;
-using RemoteApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
 #endregion
 
-namespace RemoteApi.DeviceHandling.DeviceDiscovery
+namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 {
     /// <summary>
     /// A data transfer object class for discovery for a single camera.

@@ -1,7 +1,7 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceTags
+namespace WindowsClientApi.DeviceHandling.DeviceTags
 {
     /// <summary>
     /// Tag change package. Changes about which tag was changed and the kind of change made to it.

@@ -1,9 +1,9 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceTags
+namespace WindowsClientApi.DeviceHandling.DeviceTags
 {
     /// <summary>
     /// Data transfer object describing tags that have been applied to devices.

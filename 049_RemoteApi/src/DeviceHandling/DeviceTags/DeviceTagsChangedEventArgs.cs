@@ -1,8 +1,8 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceTags
+namespace WindowsClientApi.DeviceHandling.DeviceTags
 {
     /// <summary>
     /// Event arguments for tag change events

@@ -1,10 +1,10 @@
-namespace RemoteApi.DeviceHandling.DeviceTags
+namespace WindowsClientApi.DeviceHandling.DeviceTags
 {
     using System.Collections.Generic;
     using System.ServiceModel;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// Interface handling device tags on server.

@@ -1,9 +1,9 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceTags
+namespace WindowsClientApi.DeviceHandling.DeviceTags
 {
     /// <summary>
     /// Data transfer object describing a tag removal for a number of devices.

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.Devices;
+namespace WindowsClientApi.DeviceHandling.Devices;
 
 /// <summary>
 /// Contains info about device being added.

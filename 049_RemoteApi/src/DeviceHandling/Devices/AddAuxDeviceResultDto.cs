@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.Devices;
+namespace WindowsClientApi.DeviceHandling.Devices;
 
 /// <summary>
 /// Result of adding an auxiliary device, adding the auxiliary entity and its name.

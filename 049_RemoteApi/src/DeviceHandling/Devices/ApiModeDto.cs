@@ -1,4 +1,4 @@
-namespace RemoteApi.DeviceHandling.Devices
+namespace WindowsClientApi.DeviceHandling.Devices
 {
     using System.Runtime.Serialization;
 

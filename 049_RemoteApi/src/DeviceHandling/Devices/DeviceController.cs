@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
-using RemoteApi.ConfigurationManagement.Sites;
-using RemoteApi.DeviceHandling.Devices.Obsolete;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices.Obsolete;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
-namespace RemoteApi.DeviceHandling.Devices {
+namespace WindowsClientApi.DeviceHandling.Devices {
 
     /// <summary>
     /// Sent from client to server to add a device. The server id is passed to the base constructor

@@ -1,4 +1,4 @@
-namespace RemoteApi.DeviceHandling.Devices
+namespace WindowsClientApi.DeviceHandling.Devices
 {
     using System.Diagnostics.CodeAnalysis;
     using System.Runtime.Serialization;

@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.Devices
+namespace WindowsClientApi.DeviceHandling.Devices
 {
     [DataContract]
     public class DeviceToInstallDto : Dto

@@ -1,12 +1,12 @@
-namespace RemoteApi.DeviceHandling.Devices
+namespace WindowsClientApi.DeviceHandling.Devices
 {
     using System.Collections.Generic;
     using System.Runtime.Serialization;
     using System.ServiceModel;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
-    using RemoteApi.Common.ServerManagement;
-    using RemoteApi.DeviceHandling.Devices.Obsolete;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Common.ServerManagement;
+    using WindowsClientApi.DeviceHandling.Devices.Obsolete;
 
     /// <summary>
     /// Summary description for DeviceApi

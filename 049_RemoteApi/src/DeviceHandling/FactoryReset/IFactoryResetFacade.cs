@@ -1,8 +1,8 @@
-namespace RemoteApi.DeviceHandling.FactoryReset
+namespace WindowsClientApi.DeviceHandling.FactoryReset
 {
     using System.Collections.Generic;
     using System.ServiceModel;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Factory reset

@@ -1,4 +1,4 @@
-namespace RemoteApi.DeviceHandling.Firmware
+namespace WindowsClientApi.DeviceHandling.Firmware
 {
     public enum CheckForUpdatesInterval
     {

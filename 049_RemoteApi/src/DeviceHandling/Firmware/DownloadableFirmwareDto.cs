@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.Firmware
+namespace WindowsClientApi.DeviceHandling.Firmware
 {
     [DataContract]
     public class DownloadableFirmwareDto : Dto

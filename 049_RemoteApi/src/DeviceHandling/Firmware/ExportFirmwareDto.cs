@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.Firmware
+namespace WindowsClientApi.DeviceHandling.Firmware
 {
     [DataContract]
     public class ExportFirmwareDto 

@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.Common.SystemSettings;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.SystemSettings;
 
-namespace RemoteApi.DeviceHandling.Firmware
+namespace WindowsClientApi.DeviceHandling.Firmware
 {
     [DataContract]
     public class FirmwareSettingsDto : Dto

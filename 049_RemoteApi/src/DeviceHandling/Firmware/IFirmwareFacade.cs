@@ -1,13 +1,13 @@
-namespace RemoteApi.DeviceHandling.Firmware
+namespace WindowsClientApi.DeviceHandling.Firmware
 {
     using System;
     using System.Collections.Generic;
     using System.ServiceModel;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
-    using RemoteApi.Common.LongRunning;
-    using RemoteApi.Common.ServerManagement;
-    using RemoteApi.DeviceHandling.Firmware.Dtos;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Common.LongRunning;
+    using WindowsClientApi.Common.ServerManagement;
+    using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
     /// <summary>
     /// Firmware handling API.

@@ -1,10 +1,10 @@
-namespace RemoteApi.DeviceHandling.Firmware
+namespace WindowsClientApi.DeviceHandling.Firmware
 {
     using System.ServiceModel;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
-    using RemoteApi.Common.ServerManagement;
-    using RemoteApi.DeviceHandling.Firmware.Dtos;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Common.ServerManagement;
+    using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
     /// <summary>
     /// Firmware settings (status in Firmware view and synchronization states)

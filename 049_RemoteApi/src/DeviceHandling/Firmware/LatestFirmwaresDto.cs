@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.Firmware
+namespace WindowsClientApi.DeviceHandling.Firmware
 {
     [DataContract]
     public class LatestFirmwaresDto : Dto

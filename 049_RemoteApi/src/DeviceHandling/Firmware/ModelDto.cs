@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
 
-namespace RemoteApi.DeviceHandling.Firmware;
+namespace WindowsClientApi.DeviceHandling.Firmware;
 
 /// <summary>
 /// Device model name with its product type.

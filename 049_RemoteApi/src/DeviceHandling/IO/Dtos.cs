@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
-namespace RemoteApi.DeviceHandling.IO;
+namespace WindowsClientApi.DeviceHandling.IO;
 
 /// <summary>
 /// I/O port with state, display names and user privileges.

@@ -1,10 +1,10 @@
-namespace RemoteApi.DeviceHandling.IO
+namespace WindowsClientApi.DeviceHandling.IO
 {
     using System.Collections.Generic;
     using System.ServiceModel;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// Handles I/O port requests from clients.

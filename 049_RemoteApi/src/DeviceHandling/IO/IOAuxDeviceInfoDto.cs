@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.IO;
+namespace WindowsClientApi.DeviceHandling.IO;
 
 /// <summary>
 /// Name of an auxiliary I/O device.

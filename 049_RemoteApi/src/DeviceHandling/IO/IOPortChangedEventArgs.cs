@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.IO;
+namespace WindowsClientApi.DeviceHandling.IO;
 
 /// <summary>
 /// Event for a change to one I/O object.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.IO
+namespace WindowsClientApi.DeviceHandling.IO
 {
     /// <summary>
     /// Unknown is the first value, so it is the default.

@@ -1,4 +1,4 @@
-namespace RemoteApi.DeviceHandling.IO;
+namespace WindowsClientApi.DeviceHandling.IO;
 
 public static class IOPortTypeDescription
 {

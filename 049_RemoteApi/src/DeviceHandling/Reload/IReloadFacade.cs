@@ -1,9 +1,9 @@
-namespace RemoteApi.DeviceHandling.Reload
+namespace WindowsClientApi.DeviceHandling.Reload
 {
     using System.Collections.Generic;
     using System.ServiceModel;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Reload API

@@ -1,8 +1,8 @@
-namespace RemoteApi.DeviceHandling.Restart
+namespace WindowsClientApi.DeviceHandling.Restart
 {
     using System.Collections.Generic;
     using System.ServiceModel;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Restart device method.

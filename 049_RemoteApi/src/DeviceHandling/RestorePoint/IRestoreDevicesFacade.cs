@@ -1,10 +1,10 @@
-namespace RemoteApi.DeviceHandling.RestorePoint
+namespace WindowsClientApi.DeviceHandling.RestorePoint
 {
     using System.Collections.Generic;
     using System.ServiceModel;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
-    using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
     /// <summary>
     /// Handles restoring devices to the latest restore point.

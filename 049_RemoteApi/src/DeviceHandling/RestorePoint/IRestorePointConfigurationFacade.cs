@@ -1,10 +1,10 @@
-namespace RemoteApi.DeviceHandling.RestorePoint
+namespace WindowsClientApi.DeviceHandling.RestorePoint
 {
     using System.ServiceModel;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
-    using RemoteApi.Common.ServerManagement;
-    using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Common.ServerManagement;
+    using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
     /// <summary>
     /// Restore points configuration

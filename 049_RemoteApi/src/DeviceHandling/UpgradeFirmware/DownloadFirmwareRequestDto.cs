@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.UpgradeFirmware;
+namespace WindowsClientApi.DeviceHandling.UpgradeFirmware;
 
 /// <summary>
 /// Request to download a firmware version from a URL; ServerId uses the base default.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.UpgradeFirmware
+namespace WindowsClientApi.DeviceHandling.UpgradeFirmware
 {
     /// <summary>
     /// Where firmware for an upgrade is taken from.

@@ -2,9 +2,9 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.UpgradeFirmware
+namespace WindowsClientApi.DeviceHandling.UpgradeFirmware
 {
     /// <summary>
     /// Firmware upgrades run as a job; the returned handle is used to follow it.

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.UpgradeFirmware;
+namespace WindowsClientApi.DeviceHandling.UpgradeFirmware;
 
 /// <summary>
 /// Result of importing a firmware file, returning a handle to it.

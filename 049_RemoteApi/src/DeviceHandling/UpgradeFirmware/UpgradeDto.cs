@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Firmware.Dtos;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
-namespace RemoteApi.DeviceHandling.UpgradeFirmware;
+namespace WindowsClientApi.DeviceHandling.UpgradeFirmware;
 
 /// <summary>
 /// Planned or running firmware upgrade for one device.

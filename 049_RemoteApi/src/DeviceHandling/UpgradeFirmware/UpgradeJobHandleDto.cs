@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common.LongRunning;
+using WindowsClientApi.Common.LongRunning;
 
-namespace RemoteApi.DeviceHandling.UpgradeFirmware;
+namespace WindowsClientApi.DeviceHandling.UpgradeFirmware;
 
 /// <summary>
 /// Job handle for an upgrade, with separate client handles for import and download.

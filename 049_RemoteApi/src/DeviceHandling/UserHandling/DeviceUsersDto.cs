@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
 
-namespace RemoteApi.DeviceHandling.UserHandling
+namespace WindowsClientApi.DeviceHandling.UserHandling
 {
     /// <summary>Data transfer object class describing users that exist on a device.</summary>
     [DataContract]

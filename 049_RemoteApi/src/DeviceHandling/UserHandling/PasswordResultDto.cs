@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.UserHandling
+namespace WindowsClientApi.DeviceHandling.UserHandling
 {
     /// <summary>Data transfer object describing the result of trying to set the root password</summary>
     [DataContract]

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.UserHandling
+namespace WindowsClientApi.DeviceHandling.UserHandling
 {
     /// <summary>Data transfer object describing root password changes</summary>
     [DataContract]

@@ -1,8 +1,8 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.UserHandling
+namespace WindowsClientApi.DeviceHandling.UserHandling
 {
     /// <summary>Data transfer object class containing information about an user that exist on a device.</summary>
     [DataContract]

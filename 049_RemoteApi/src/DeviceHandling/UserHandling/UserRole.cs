@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.UserHandling
+namespace WindowsClientApi.DeviceHandling.UserHandling
 {
     /// <summary>
     /// Role given to a device user; None means no role.

@@ -3,10 +3,10 @@ using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Collections.Generic;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
 
-namespace RemoteApi.Services.DeviceFeatureControl
+namespace WindowsClientApi.Services.DeviceFeatureControl
 {
     /// <summary>
     /// A device feature that can be listed and then sent back to be triggered.

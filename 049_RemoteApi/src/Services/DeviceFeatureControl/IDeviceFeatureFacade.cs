@@ -1,10 +1,10 @@
 using System.Threading;
 using System.Threading.Tasks;
 using System.ServiceModel;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
 
-namespace RemoteApi.Services.DeviceFeatureControl
+namespace WindowsClientApi.Services.DeviceFeatureControl
 {
     /// <summary>
     /// Lists and triggers features on a camera.

@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Services.DeviceFeatureControl
+namespace WindowsClientApi.Services.DeviceFeatureControl
 {
     /// <summary>
     /// Only subtypes listed as KnownType can be deserialized where this base type is declared.

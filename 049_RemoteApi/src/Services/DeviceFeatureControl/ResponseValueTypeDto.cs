@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.DeviceFeatureControl
+namespace WindowsClientApi.Services.DeviceFeatureControl
 {
     /// <summary>
     /// Serialized by member name; the numbers matter only for integer casts.

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.DeviceFeatureControl
+namespace WindowsClientApi.Services.DeviceFeatureControl
 {
     /// <summary>
     /// A parameter that describes a shape on the image as points.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.DeviceFeatureControl
+namespace WindowsClientApi.Services.DeviceFeatureControl
 {
     /// <summary>
     /// A parameter whose value is free text.

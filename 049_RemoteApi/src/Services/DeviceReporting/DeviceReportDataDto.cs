@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
 
-namespace RemoteApi.Services.DeviceReporting
+namespace WindowsClientApi.Services.DeviceReporting
 {
     /// <summary>
     /// Holds information about the result of a Prepare Report request.

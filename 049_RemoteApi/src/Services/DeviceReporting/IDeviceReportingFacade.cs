@@ -3,9 +3,9 @@ using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Services.DeviceReporting
+namespace WindowsClientApi.Services.DeviceReporting
 {
     /// <summary>
     /// Builds device reports on demand for a chosen set of devices.

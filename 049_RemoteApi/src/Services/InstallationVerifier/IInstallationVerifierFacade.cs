@@ -1,9 +1,9 @@
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace RemoteApi.Services.InstallationVerifier
+namespace WindowsClientApi.Services.InstallationVerifier
 {
     /// <summary>
     /// No member carries OperationContract, so nothing here is exposed over WCF as written.

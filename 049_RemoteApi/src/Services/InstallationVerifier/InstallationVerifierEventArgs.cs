@@ -4,9 +4,9 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Services.InstallationVerifier
+namespace WindowsClientApi.Services.InstallationVerifier
 {
     [DataContract]
     public class InstallationVerifierEventArgs : ServerEventArgs

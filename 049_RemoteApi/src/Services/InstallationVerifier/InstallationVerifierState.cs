@@ -1,4 +1,4 @@
-namespace RemoteApi.Services.InstallationVerifier
+namespace WindowsClientApi.Services.InstallationVerifier
 {
     /// <summary>
     /// Not a DataContract; values default to 0 upward in declaration order, so reordering changes

@@ -1,4 +1,4 @@
-namespace RemoteApi.Services.InstallationVerifier
+namespace WindowsClientApi.Services.InstallationVerifier
 {
     /// <summary>
     /// Implicit numbering from 0 in declaration order; inserting a member shifts later values.

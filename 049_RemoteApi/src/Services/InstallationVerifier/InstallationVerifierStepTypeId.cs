@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.InstallationVerifier
+namespace WindowsClientApi.Services.InstallationVerifier
 {
     /// <summary>
     /// Explicit numbers keep the wire values stable regardless of member order.

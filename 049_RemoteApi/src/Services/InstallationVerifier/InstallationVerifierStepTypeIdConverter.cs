@@ -1,6 +1,6 @@
 using System;
 
-namespace RemoteApi.Services.InstallationVerifier
+namespace WindowsClientApi.Services.InstallationVerifier
 {
     /// <summary>
     /// Turns a step type, plus the name for Test steps, into one step id.

@@ -1,6 +1,6 @@
 using System;
 
-namespace RemoteApi.Services.InstallationVerifier
+namespace WindowsClientApi.Services.InstallationVerifier
 {
     /// <summary>
     /// Carries no message or inner exception; callers can only act on its type.

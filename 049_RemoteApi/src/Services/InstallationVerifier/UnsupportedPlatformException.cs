@@ -1,6 +1,6 @@
 using System;
 
-namespace RemoteApi.Services.InstallationVerifier
+namespace WindowsClientApi.Services.InstallationVerifier
 {
     public class UnsupportedPlatformException:Exception
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace RemoteApi.Services.NorraRia
+namespace WindowsClientApi.Services.NorraRia
 {
     public class DeploymentAgentDtoException : Exception
     {

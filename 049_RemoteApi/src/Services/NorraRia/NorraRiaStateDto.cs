@@ -1,8 +1,9 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
+using WindowsClientApi.Services.TelvonexConnect;
 
-namespace RemoteApi.Services.NorraRia
+namespace WindowsClientApi.Services.NorraRia
 {
     [DataContract]
     public class NorraRiaStateDto : Dto

@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Services.NorraRia
+namespace WindowsClientApi.Services.NorraRia
 {
     [DataContract]
     public class NorraRiaSystemAddedEventArgs : ServerEventArgs

@@ -1,6 +1,6 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Services.NorraRia
+namespace WindowsClientApi.Services.NorraRia
 {
     [System.Runtime.Serialization.DataContract]
     public class NorraRiaSystemRemovedEventArgs : ServerEventArgs

@@ -1,5 +1,5 @@
 using System.Runtime.Serialization;
-namespace RemoteApi.Services.NorraRia
+namespace WindowsClientApi.Services.NorraRia
 {
     [DataContract]
     public class SystemRemovedResultDto

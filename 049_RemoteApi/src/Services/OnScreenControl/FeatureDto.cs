@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Services.OnScreenControl
+namespace WindowsClientApi.Services.OnScreenControl
 {
     [DataContract]
     public class FeatureDto : Dto

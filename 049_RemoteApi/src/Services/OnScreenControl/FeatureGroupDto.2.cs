@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.OnScreenControl
+namespace WindowsClientApi.Services.OnScreenControl
 {
     /// <summary>
     /// Contains sub features in Features; deserialized instances may carry Features as null.

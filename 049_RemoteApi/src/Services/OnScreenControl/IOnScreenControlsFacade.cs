@@ -1,9 +1,9 @@
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace RemoteApi.Services.OnScreenControl
+namespace WindowsClientApi.Services.OnScreenControl
 {
     /// <summary>
     /// No member carries OperationContract; GetOnScreenControls is also synchronous, unlike its

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.OnScreenControl
+namespace WindowsClientApi.Services.OnScreenControl
 {
     /// <summary>
     /// Serialized by name; Coordinate is the zero default.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.OnScreenControl
+namespace WindowsClientApi.Services.OnScreenControl
 {
     /// <summary>
     /// Serialized by name; Integer is the zero default.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.ProgramUpgradeCheck
+namespace WindowsClientApi.Services.ProgramUpgradeCheck
 {
     /// <summary>
     /// Members are serialized by name, so renaming one breaks existing clients.

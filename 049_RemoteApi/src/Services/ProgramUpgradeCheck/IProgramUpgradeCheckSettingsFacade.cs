@@ -1,9 +1,9 @@
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 
-namespace RemoteApi.Services.ProgramUpgradeCheck
+namespace WindowsClientApi.Services.ProgramUpgradeCheck
 {
     /// <summary>
     /// None of these methods carries an OperationContract attribute here, so WCF does not expose

@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Services.ProgramUpgradeCheck
+namespace WindowsClientApi.Services.ProgramUpgradeCheck
 {
     /// <summary>
     /// LatestUpdate has only a private setter, so after construction it can be changed only by

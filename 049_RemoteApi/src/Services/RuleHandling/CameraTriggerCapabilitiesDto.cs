@@ -1,9 +1,9 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.Video.Cameras;
 
-namespace RemoteApi.Services.RuleHandling
+namespace WindowsClientApi.Services.RuleHandling
 {
     /// <summary>
     /// Specifies data for a camera trigger with motion detection capabilities

@@ -1,8 +1,8 @@
-namespace RemoteApi.Services.RuleHandling
+namespace WindowsClientApi.Services.RuleHandling
 {
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     public class DeviceTriggerCapabilitiesDto
     {

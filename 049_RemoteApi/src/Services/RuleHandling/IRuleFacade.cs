@@ -2,14 +2,14 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.Services.RuleHandling.Actions;
-using RemoteApi.Services.RuleHandling.Events;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.Services.RuleHandling.Actions;
+using WindowsClientApi.Services.RuleHandling.Events;
+using WindowsClientApi.Video.Recording;
 
-namespace RemoteApi.Services.RuleHandling
+namespace WindowsClientApi.Services.RuleHandling
 {
     /// <summary>
     /// Rule and recording settings for one server; update and remove calls return the resulting

@@ -2,10 +2,10 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Services.RuleHandling.Schedule;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Services.RuleHandling.Schedule;
 
-namespace RemoteApi.Services.RuleHandling
+namespace WindowsClientApi.Services.RuleHandling
 {
     /// <summary>
     /// Schedules for one server; update and remove return the full resulting list.

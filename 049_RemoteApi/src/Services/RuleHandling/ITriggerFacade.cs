@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.ServiceModel;
-using RemoteApi.Services.RuleHandling.Triggers;
+using WindowsClientApi.Services.RuleHandling.Triggers;
  
-namespace RemoteApi.Services.RuleHandling
+namespace WindowsClientApi.Services.RuleHandling
 {
     /// <summary>
     /// WCF service contract for trigger management; each trigger DTO crosses the wire, so subtypes

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.Services.RuleHandling.Actions;
-using RemoteApi.Services.RuleHandling.Schedule;
-using RemoteApi.Services.RuleHandling.Triggers;
+using WindowsClientApi.Common;
+using WindowsClientApi.Services.RuleHandling.Actions;
+using WindowsClientApi.Services.RuleHandling.Schedule;
+using WindowsClientApi.Services.RuleHandling.Triggers;
 
-namespace RemoteApi.Services.RuleHandling
+namespace WindowsClientApi.Services.RuleHandling
 {
     /// <summary>
     /// Specifies data for a rule

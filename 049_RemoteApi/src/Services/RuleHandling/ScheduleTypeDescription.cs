@@ -1,6 +1,6 @@
 using System;
 
-namespace RemoteApi.Services.RuleHandling
+namespace WindowsClientApi.Services.RuleHandling
 {
     public static class ScheduleTypeDescription
     {

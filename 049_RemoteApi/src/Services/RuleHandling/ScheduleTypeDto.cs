@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling
+namespace WindowsClientApi.Services.RuleHandling
 {
     /// <summary>
     /// Unknown is the default value zero.

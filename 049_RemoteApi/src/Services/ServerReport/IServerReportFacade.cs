@@ -2,11 +2,11 @@ using System;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
-using RemoteApi.Common.LongRunning;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.LongRunning;
+using WindowsClientApi.Common.ServerManagement;
 
-namespace RemoteApi.Services.ServerReport
+namespace WindowsClientApi.Services.ServerReport
 {
     /// <summary>
     /// Server reports; the full report runs as a long job.

@@ -1,10 +1,10 @@
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.ServiceCenter
+namespace WindowsClientApi.Services.ServiceCenter
 {
 
     /// <summary>

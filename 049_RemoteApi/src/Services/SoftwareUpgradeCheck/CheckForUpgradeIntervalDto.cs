@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.SoftwareUpgradeCheck
+namespace WindowsClientApi.Services.SoftwareUpgradeCheck
 {
     /// <summary>
     /// Only two options; Never is the zero default.

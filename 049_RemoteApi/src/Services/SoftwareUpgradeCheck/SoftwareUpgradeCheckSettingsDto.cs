@@ -1,9 +1,9 @@
-namespace RemoteApi.Services.SoftwareUpgradeCheck
+namespace WindowsClientApi.Services.SoftwareUpgradeCheck
 {
     using System;
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     [DataContract]
     public class SoftwareUpgradeCheckSettingsDto : Dto

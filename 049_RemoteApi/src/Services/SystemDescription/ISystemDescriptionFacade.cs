@@ -1,10 +1,10 @@
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading.Tasks;
 
 
-namespace RemoteApi.Services.SystemDescription
+namespace WindowsClientApi.Services.SystemDescription
 {
     /// <summary>
     /// Takes a collection of server ids despite the singular parameter name.

@@ -1,8 +1,8 @@
-namespace RemoteApi.Services.SystemDescription
+namespace WindowsClientApi.Services.SystemDescription
 {
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     [DataContract]
     public class ItemDescriptionDto : Dto

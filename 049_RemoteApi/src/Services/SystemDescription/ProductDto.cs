@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.SystemDescription
+namespace WindowsClientApi.Services.SystemDescription
 {
     /// <summary>
     /// Serialized by name; Server is the zero default.

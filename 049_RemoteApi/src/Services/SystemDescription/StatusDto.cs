@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.SystemDescription
+namespace WindowsClientApi.Services.SystemDescription
 {
     /// <summary>
     /// Connected takes the implicit value 1.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.TelvonexConnect
+namespace WindowsClientApi.Services.TelvonexConnect
 {
     /// <summary>
     /// Serialized by name; renaming a member breaks peers sharing this contract.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.TelvonexConnect
+namespace WindowsClientApi.Services.TelvonexConnect
 {
     [DataContract]
     public class SystemOffboardingResultDto

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Services.TelvonexConnect
+namespace WindowsClientApi.Services.TelvonexConnect
 {
     /// <summary>
     /// Event payload raised when a system is offboarded; it carries the full outcome, including

@@ -1,9 +1,9 @@
-namespace RemoteApi.Streaming.Export
+namespace WindowsClientApi.Streaming.Export
 {
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
-    using RemoteApi.Common.LongRunning;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Common.LongRunning;
 
     [DataContract]
     public class ExportJobDataDto : Dto

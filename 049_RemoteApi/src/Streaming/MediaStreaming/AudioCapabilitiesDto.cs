@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Streaming.MediaStreaming
+namespace WindowsClientApi.Streaming.MediaStreaming
 {
     /// <summary>
     /// Unlike its neighbours this class has no [DataContract], so the serializer ignores the

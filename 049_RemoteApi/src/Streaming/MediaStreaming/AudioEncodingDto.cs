@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Streaming.MediaStreaming
+namespace WindowsClientApi.Streaming.MediaStreaming
 {
     /// <summary>
     /// Undefined is the zero default for an unset encoding.

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
 using Telvonex.Core;
 
-namespace RemoteApi.Streaming.MediaStreaming
+namespace WindowsClientApi.Streaming.MediaStreaming
 {
     [DataContract]
     public class CameraMediaProfileDto

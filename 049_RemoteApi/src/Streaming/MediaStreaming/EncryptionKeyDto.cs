@@ -1,4 +1,4 @@
-namespace RemoteApi.Streaming.MediaStreaming
+namespace WindowsClientApi.Streaming.MediaStreaming
 {
     using System.Runtime.Serialization;
 

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Streaming.MediaStreaming
+namespace WindowsClientApi.Streaming.MediaStreaming
 {
     /// <summary>
     /// KnownType lets the serializer send and rebuild both subclasses where the abstract type is

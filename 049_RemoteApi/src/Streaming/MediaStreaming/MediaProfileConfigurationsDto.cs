@@ -3,9 +3,9 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
 using Telvonex.Core.Logging;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Streaming.MediaStreaming
+namespace WindowsClientApi.Streaming.MediaStreaming
 {
     /// <summary>
     /// Media configuration of one camera, with encoder capabilities keyed by encoder token.

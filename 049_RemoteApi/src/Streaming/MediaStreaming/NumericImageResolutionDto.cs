@@ -1,7 +1,7 @@
 using System.Globalization;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Streaming.MediaStreaming
+namespace WindowsClientApi.Streaming.MediaStreaming
 {
     [DataContract]
     public class NumericImageResolutionDto : ImageResolutionDto

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Streaming.MediaStreaming
+namespace WindowsClientApi.Streaming.MediaStreaming
 {
     /// <summary>
     /// Holds information about the result of a Prepare Stream request.

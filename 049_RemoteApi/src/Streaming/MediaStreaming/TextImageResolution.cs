@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Streaming.MediaStreaming
+namespace WindowsClientApi.Streaming.MediaStreaming
 {
     /// <summary>
     /// Image resolution for text overlay, from smallest to largest.

@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.Bookmarks {
+namespace WindowsClientApi.Video.Bookmarks {
 
     /// <summary>
     /// Bookmark returned from an add request, with a flag for whether it was stored.

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.Bookmarks
+namespace WindowsClientApi.Video.Bookmarks
 {
     /// <summary>
     /// One batch of bookmark search results, tagged with the search session it belongs to.

@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.Bookmarks
+namespace WindowsClientApi.Video.Bookmarks
 {
     /// <summary>
     /// Marks the end of a bookmark search session; isCompleted tells a finished search from one

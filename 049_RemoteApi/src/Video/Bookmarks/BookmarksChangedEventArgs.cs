@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.Bookmarks
+namespace WindowsClientApi.Video.Bookmarks
 {
     /// <summary>
     /// Server event carrying bookmark changes: whole bookmarks to add or update, and only ids for

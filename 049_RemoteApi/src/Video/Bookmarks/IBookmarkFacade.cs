@@ -3,10 +3,10 @@ using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
 
-namespace RemoteApi.Video.Bookmarks
+namespace WindowsClientApi.Video.Bookmarks
 {
     /// <summary>
     /// Bookmarks are stored per server.

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.Bookmarks
+namespace WindowsClientApi.Video.Bookmarks
 {
     /// <summary>
     /// Result of a bookmark update: the bookmark, plus whether it was actually changed.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.ButtonHandling
+namespace WindowsClientApi.Video.ButtonHandling
 {
     /// <summary>
     /// Binding change; Unknown is zero.

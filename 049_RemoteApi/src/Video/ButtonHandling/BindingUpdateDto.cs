@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.ButtonHandling {
+namespace WindowsClientApi.Video.ButtonHandling {
 
     /// <summary>
     /// Pairs one binding with the action to apply to it.

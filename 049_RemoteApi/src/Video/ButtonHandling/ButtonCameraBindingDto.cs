@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.ButtonHandling {
+namespace WindowsClientApi.Video.ButtonHandling {
 
     /// <summary>
     /// Button placed on a camera view; Order is its position among that camera's buttons.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.ButtonHandling
+namespace WindowsClientApi.Video.ButtonHandling
 {
     /// <summary>
     /// Configuration change reported for a button; Unknown is zero.

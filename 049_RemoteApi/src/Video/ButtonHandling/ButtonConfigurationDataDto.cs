@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
 using System.Collections.Generic;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.ButtonHandling {
+namespace WindowsClientApi.Video.ButtonHandling {
 
 	/// <summary>
 	/// Complete button setup: the buttons with their camera and map bindings.

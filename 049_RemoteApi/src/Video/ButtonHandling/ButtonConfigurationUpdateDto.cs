@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.ButtonHandling {
+namespace WindowsClientApi.Video.ButtonHandling {
     /// <summary>
     /// A change to one button; the id is passed separately from Button, so it stays usable when
     /// Button is null.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.ButtonHandling {
+namespace WindowsClientApi.Video.ButtonHandling {
     /// <summary>
     /// Replaces the button bindings on one map.
     /// </summary>

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.ButtonHandling
+namespace WindowsClientApi.Video.ButtonHandling
 {
     /// <summary>
     /// Button state; Unknown is zero, so an unset value is not a real state.

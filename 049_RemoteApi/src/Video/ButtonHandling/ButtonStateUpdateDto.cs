@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.ButtonHandling {
+namespace WindowsClientApi.Video.ButtonHandling {
 
     /// <summary>
     /// Reports a button's new state and the time the change occurred.

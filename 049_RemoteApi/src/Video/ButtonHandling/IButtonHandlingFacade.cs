@@ -1,10 +1,10 @@
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
 
-namespace RemoteApi.Video.ButtonHandling
+namespace WindowsClientApi.Video.ButtonHandling
 {
     /// <summary>
     /// Button data, state and change subscriptions per server.

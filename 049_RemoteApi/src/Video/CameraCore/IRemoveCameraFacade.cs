@@ -1,10 +1,10 @@
-using RemoteApi.Common;
-using RemoteApi.Video.CameraCore.Dtos;
+using WindowsClientApi.Common;
+using WindowsClientApi.Video.CameraCore.Dtos;
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading.Tasks;
 
-namespace RemoteApi.Video.CameraCore
+namespace WindowsClientApi.Video.CameraCore
 {
     [ServiceContract]
     public interface IRemoveCameraFacade

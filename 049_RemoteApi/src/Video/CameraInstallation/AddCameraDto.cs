@@ -1,10 +1,10 @@
 using Telvonex.Core.Contracts;
 
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
 
-namespace RemoteApi.Video.CameraInstallation {
+namespace WindowsClientApi.Video.CameraInstallation {
 	/// <summary>
 	/// Request to add one camera.
 	/// </summary>

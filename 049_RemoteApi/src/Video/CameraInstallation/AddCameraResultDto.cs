@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
 
-namespace RemoteApi.Video.CameraInstallation {
+namespace WindowsClientApi.Video.CameraInstallation {
 
     /// <summary>
     /// Result of trying to add one camera, with the address and names used.

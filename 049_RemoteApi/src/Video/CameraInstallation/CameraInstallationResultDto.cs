@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.CameraInstallation {
+namespace WindowsClientApi.Video.CameraInstallation {
 
     /// <summary>
     /// Combines the add-camera result with flags for the install steps that failed.

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
 
-namespace RemoteApi.Video.CameraInstallation {
+namespace WindowsClientApi.Video.CameraInstallation {
 
     /// <summary>
     /// Full install request: the camera, its drive, the servers involved and how long recordings

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.CameraInstallation
+namespace WindowsClientApi.Video.CameraInstallation
 {
     /// <summary>
     /// Installs cameras across all servers in the system at once.

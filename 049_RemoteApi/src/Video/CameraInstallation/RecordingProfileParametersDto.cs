@@ -1,11 +1,11 @@
-namespace RemoteApi.Video.CameraInstallation
+namespace WindowsClientApi.Video.CameraInstallation
 {
     using System;
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
-    using RemoteApi.Streaming.MediaStreaming;
+    using WindowsClientApi.Streaming.MediaStreaming;
 
     [DataContract]
     public class RecordingProfileParametersDto : Dto

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.CameraInstallation
+namespace WindowsClientApi.Video.CameraInstallation
 {
     /// <summary>
     /// Recording set up during camera installation; Unknown differs from None, which means no

@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
 
-namespace RemoteApi.Video.CameraInstallation {
+namespace WindowsClientApi.Video.CameraInstallation {
 
 	/// <summary>
 	/// Request to set the tilt orientation of a discovered device, using the supplied connection

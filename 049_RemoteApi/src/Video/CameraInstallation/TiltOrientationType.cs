@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.CameraInstallation
+namespace WindowsClientApi.Video.CameraInstallation
 {
     /// <summary>
     /// Camera mounting orientation; NotApplicable is the default. The same list exists for cameras

@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
-namespace RemoteApi.Video.CameraInstallation {
+namespace WindowsClientApi.Video.CameraInstallation {
 
     /// <summary>
     /// Device found during discovery that supports a tilt orientation, with its password

@@ -1,8 +1,8 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.Cameras
+namespace WindowsClientApi.Video.Cameras
 {
     /// <summary>
     /// Request to add one camera by address and credentials to the server given by serverId.

@@ -1,9 +1,9 @@
 using Telvonex.Core.Contracts;
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.Cameras {
+namespace WindowsClientApi.Video.Cameras {
 	/// <summary>
 	/// Camera feature flags plus lens and tilt data sent to clients; every member is set once by
 	/// the constructor and read-only for callers except SupportsImageConfiguration.

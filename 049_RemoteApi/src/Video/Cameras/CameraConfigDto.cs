@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.AssignIp;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.AssignIp;
 
-namespace RemoteApi.Video.Cameras {
+namespace WindowsClientApi.Video.Cameras {
 
     /// <summary>
     /// Editable camera configuration stored in the database; every member has a public setter, so

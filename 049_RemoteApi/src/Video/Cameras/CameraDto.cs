@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
-using RemoteApi.DeviceHandling.Devices.Obsolete;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.DeviceHandling.Devices.Obsolete;
+using WindowsClientApi.Video.Recording;
 
-namespace RemoteApi.Video.Cameras {
+namespace WindowsClientApi.Video.Cameras {
 
     /// <summary>
     /// Full camera description for clients, combining device, view, capabilities, the user's

@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
 
-namespace RemoteApi.Video.Cameras {
+namespace WindowsClientApi.Video.Cameras {
 
     /// <summary>
     /// Raised when a camera's network status changes; the camera is named only by its database id.

@@ -1,10 +1,10 @@
 using Telvonex.Core.Contracts;
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
 
-namespace RemoteApi.Video.Cameras{
+namespace WindowsClientApi.Video.Cameras{
     /// <summary>
     /// Outcome of a device operation on a camera, with the resulting configuration when there is
     /// one.

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.Cameras
+namespace WindowsClientApi.Video.Cameras
 {
     /// <summary>
     ///     Result dto for changing the name of a camera.

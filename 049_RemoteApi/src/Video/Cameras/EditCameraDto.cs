@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.Cameras
+namespace WindowsClientApi.Video.Cameras
 {
     /// <summary>
     ///     Holds the information needed to communicate which camera to edit.

@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Streaming.MediaStreaming;
 
-namespace RemoteApi.Video.Cameras
+namespace WindowsClientApi.Video.Cameras
 {
     /// <summary>
     /// Camera info, renaming and access checks.

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.Cameras {
+namespace WindowsClientApi.Video.Cameras {
 
     /// <summary>
     /// Camera reduced to its id and optional name, with no version.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.Cameras
+namespace WindowsClientApi.Video.Cameras
 {
     /// <summary>
     /// Mounting orientation for cameras; keep it in the same order as the installation list.

@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.Cameras
+namespace WindowsClientApi.Video.Cameras
 {
     using System.Runtime.Serialization;
 

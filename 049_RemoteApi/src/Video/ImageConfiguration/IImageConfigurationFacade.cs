@@ -1,9 +1,9 @@
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.ImageConfiguration
+namespace WindowsClientApi.Video.ImageConfiguration
 {
     /// <summary>
     /// Reads and writes a camera's image settings.

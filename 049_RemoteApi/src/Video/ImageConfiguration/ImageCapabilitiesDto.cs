@@ -1,6 +1,6 @@
-namespace RemoteApi.Video.ImageConfiguration
+namespace WindowsClientApi.Video.ImageConfiguration
 {
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
     using System.Runtime.Serialization;
     
     /// <summary>

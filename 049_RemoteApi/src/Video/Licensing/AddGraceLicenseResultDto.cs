@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.Licensing
+namespace WindowsClientApi.Video.Licensing
 {
     /// <summary>
     /// Outcome of adding a grace license, together with the server id reported for it, which is a

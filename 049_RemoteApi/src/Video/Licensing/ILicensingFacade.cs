@@ -1,10 +1,10 @@
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 using System;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace RemoteApi.Video.Licensing
+namespace WindowsClientApi.Video.Licensing
 {
     /// <summary>
     /// Licensing operations for one server. Every call except AddLicenseAsync accepts a

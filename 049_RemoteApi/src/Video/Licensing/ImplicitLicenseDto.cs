@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.Licensing
+namespace WindowsClientApi.Video.Licensing
 {
     /// <summary>
     /// License that needs no key. ImplicitLicenseType says what kind of license it is.

@@ -1,6 +1,6 @@
 using System;
 
-namespace RemoteApi.Video.Licensing
+namespace WindowsClientApi.Video.Licensing
 {
     /// <summary>
     /// Maps license types to display names.

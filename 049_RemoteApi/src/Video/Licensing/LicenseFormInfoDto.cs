@@ -1,7 +1,7 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.Licensing
+namespace WindowsClientApi.Video.Licensing
 {
     /// <summary>
     /// Registration form data sent with a license. The private fields, not the properties, carry

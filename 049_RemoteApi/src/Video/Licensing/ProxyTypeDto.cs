@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.Licensing
+namespace WindowsClientApi.Video.Licensing
 {
     /// <summary>
     /// None is first, so it is the default for a new configuration.

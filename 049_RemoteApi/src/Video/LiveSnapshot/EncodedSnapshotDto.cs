@@ -1,8 +1,8 @@
-namespace RemoteApi.Video.LiveSnapshot
+namespace WindowsClientApi.Video.LiveSnapshot
 {
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// <see cref="MediaFrameDto"/>.Data is encoded (AAC, etc)

@@ -1,10 +1,10 @@
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 using System.ServiceModel;
 
-namespace RemoteApi.Video.LiveSnapshot
+namespace WindowsClientApi.Video.LiveSnapshot
 {
     /// <summary>
     /// No member carries OperationContract; the snapshot returns as raw image bytes.

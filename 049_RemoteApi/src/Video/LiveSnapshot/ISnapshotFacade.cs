@@ -1,10 +1,10 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using System.Threading;
 
-namespace RemoteApi.Video.LiveSnapshot
+namespace WindowsClientApi.Video.LiveSnapshot
 {
     /// <summary>
     /// No member carries OperationContract; the Try prefix marks that results may omit ids.

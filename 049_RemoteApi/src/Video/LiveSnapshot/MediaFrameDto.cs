@@ -1,9 +1,9 @@
-namespace RemoteApi.Video.LiveSnapshot
+namespace WindowsClientApi.Video.LiveSnapshot
 {
     using System;
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
     
     
     /// <summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.LiveViewLayout
+namespace WindowsClientApi.Video.LiveViewLayout
 {
     /// <summary>
     /// Folder frame that groups views; Clone copies its layout items and privacy flag.

@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.LiveViewLayout
+namespace WindowsClientApi.Video.LiveViewLayout
 {
     using System.Runtime.Serialization;
 

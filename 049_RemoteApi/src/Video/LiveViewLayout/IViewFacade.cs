@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
-using CommonServerManagement = RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common;
+using CommonServerManagement = WindowsClientApi.Common.ServerManagement;
 
-namespace RemoteApi.Video.LiveViewLayout
+namespace WindowsClientApi.Video.LiveViewLayout
 {
   /// <remarks>For internal use only.</remarks>
   [ServiceContract]

@@ -1,11 +1,11 @@
 using System;
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
 
 
-namespace RemoteApi.Video.LiveViewLayout
+namespace WindowsClientApi.Video.LiveViewLayout
 {
     /// <summary>
     /// A Data Transfer Object containing information about a Label signal element.

@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 
 
 
-namespace RemoteApi.Video.LiveViewLayout
+namespace WindowsClientApi.Video.LiveViewLayout
 {
     /// <summary>
     /// A Data Transfer Object containing general information about a LabelViewFrame, which is a frame containing text.

@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 
 
 
-namespace RemoteApi.Video.LiveViewLayout
+namespace WindowsClientApi.Video.LiveViewLayout
 {
     /// <summary>
     /// Representing the position of an icon name

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.LiveViewLayout
+namespace WindowsClientApi.Video.LiveViewLayout
 {
     /// <summary>
     /// 

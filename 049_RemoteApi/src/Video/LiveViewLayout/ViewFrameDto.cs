@@ -1,8 +1,8 @@
 using System.Diagnostics;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.LiveViewLayout
+namespace WindowsClientApi.Video.LiveViewLayout
 {
     /// <summary>
     /// 
@@ -57,6 +57,18 @@ namespace RemoteApi.Video.LiveViewLayout
         #endregion
 
         #region Properties
+
+        /// <summary>
+        /// Whether the current user may see the frame.
+        /// </summary>
+        [DataMember]
+        public bool HasAccess { get; set; }
+
+        /// <summary>
+        /// Whether the current user may change the frame.
+        /// </summary>
+        [DataMember]
+        public bool HasEditAccess { get; set; }
 
         /// <summary>
         /// Name of the view

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.LiveViewLayout
+namespace WindowsClientApi.Video.LiveViewLayout
 {
     public class ViewGroupLayoutItemDtoComparer : System.Collections.Generic.IComparer<ViewGroupLayoutItemDto>
     {

@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Runtime.Serialization;
 using System.Text;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.LiveViewLayout
+namespace WindowsClientApi.Video.LiveViewLayout
 {
     /// <summary>
     /// 

@@ -2,7 +2,7 @@ using System.Runtime.Serialization;
 using System;
 
 
-namespace RemoteApi.Video.LiveViewLayout
+namespace WindowsClientApi.Video.LiveViewLayout
 {
     /// <summary>
     /// 

@@ -1,11 +1,11 @@
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Streaming.MediaStreaming;
 
-namespace RemoteApi.Video.LiveViewStreaming
+namespace WindowsClientApi.Video.LiveViewStreaming
 {
   /// <remarks>For internal use only.</remarks>
   [ServiceContract]

@@ -1,6 +1,6 @@
-namespace RemoteApi.Video.LiveViewStreaming
+namespace WindowsClientApi.Video.LiveViewStreaming
 {
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
     using System.Runtime.Serialization;
 
     /// <summary>

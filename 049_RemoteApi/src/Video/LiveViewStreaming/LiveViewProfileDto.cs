@@ -1,7 +1,7 @@
-namespace RemoteApi.Video.LiveViewStreaming
+namespace WindowsClientApi.Video.LiveViewStreaming
 {
-    using RemoteApi.Common;
-    using RemoteApi.Streaming.MediaStreaming;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Streaming.MediaStreaming;
     using System.Runtime.Serialization;
 
     /// <summary>

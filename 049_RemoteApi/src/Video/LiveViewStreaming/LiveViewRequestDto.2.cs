@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Streaming.MediaStreaming;
 
-namespace RemoteApi.Video.LiveViewStreaming
+namespace WindowsClientApi.Video.LiveViewStreaming
 {
   /// <remarks>For internal use only.</remarks>
   /// <summary>

@@ -1,6 +1,6 @@
-namespace RemoteApi.Video.LiveViewStreaming
+namespace WindowsClientApi.Video.LiveViewStreaming
 {
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;

@@ -1,6 +1,6 @@
-namespace RemoteApi.Video.LiveViewStreaming
+namespace WindowsClientApi.Video.LiveViewStreaming
 {
-    using RemoteApi.Streaming.MediaStreaming;
+    using WindowsClientApi.Streaming.MediaStreaming;
     using System.Runtime.Serialization;
 
     /// <summary>

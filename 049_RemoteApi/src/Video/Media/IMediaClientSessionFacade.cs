@@ -1,10 +1,10 @@
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Streaming.MediaStreaming;
 using System.ServiceModel;
 
-namespace RemoteApi.Video.Media
+namespace WindowsClientApi.Video.Media
 {
     /// <summary>
     /// No member carries OperationContract, so nothing here is exposed over WCF as written.

@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.Metadata
+namespace WindowsClientApi.Video.Metadata
 {
   using System.Runtime.Serialization;
   using Common;

@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.Metadata
+namespace WindowsClientApi.VideoSourceHandling.Metadata
 {
   using System;
   using System.Runtime.Serialization;

@@ -1,8 +1,8 @@
 using System.ServiceModel;
 using System.Threading.Tasks;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 
-namespace RemoteApi.Video.MotionDetection
+namespace WindowsClientApi.Video.MotionDetection
 {
   /// <remarks>For internal use only.</remarks>
   [ServiceContract]

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.MotionDetection
+namespace WindowsClientApi.Video.MotionDetection
 {
     /// <summary>
     /// Member names differ from their values: Vmd4 is 3, not 4.

@@ -1,8 +1,8 @@
-namespace RemoteApi.Video.MotionDetection
+namespace WindowsClientApi.Video.MotionDetection
 {
     using System.Runtime.Serialization;
 
-    using RemoteApi.Video.MotionDetection.AcapVmd;
+    using WindowsClientApi.Video.MotionDetection.AcapVmd;
 
     public class VmdConfigurationDto
     {

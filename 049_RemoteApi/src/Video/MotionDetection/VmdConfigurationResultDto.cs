@@ -1,8 +1,8 @@
-namespace RemoteApi.Video.MotionDetection
+namespace WindowsClientApi.Video.MotionDetection
 {
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     [DataContract]
     public class VmdConfigurationResultDto : Dto

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.MotionDetection
+namespace WindowsClientApi.Video.MotionDetection
 {
     /// <summary>
     /// Unknown is the zero default, so an unset result reads as Unknown.

@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.MotionDetection
+namespace WindowsClientApi.Video.MotionDetection
 {
     using System.Runtime.Serialization;
 

@@ -1,9 +1,9 @@
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
-namespace RemoteApi.Video.Playback
+namespace WindowsClientApi.Video.Playback
 {
   /// <remarks>For internal use only.</remarks>
   [ServiceContract]

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.Ptz
+namespace WindowsClientApi.Video.Ptz
 {
   /// <remarks>For internal use only.</remarks>
   [DataContract]

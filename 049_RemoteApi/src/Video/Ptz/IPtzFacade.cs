@@ -3,11 +3,11 @@ using System.Drawing;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
 // ReSharper disable CheckNamespace
 
-namespace RemoteApi.Video.Ptz
+namespace WindowsClientApi.Video.Ptz
 {
   /// <remarks>For internal use only.</remarks>
   [ServiceContract]

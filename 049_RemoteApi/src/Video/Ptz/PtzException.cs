@@ -1,6 +1,6 @@
-namespace RemoteApi.Video.Ptz
+namespace WindowsClientApi.VideoSourceHandling.Ptz
 {
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
     using System;
     using System.Runtime.Serialization;
 

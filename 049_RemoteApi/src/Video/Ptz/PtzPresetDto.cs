@@ -1,6 +1,6 @@
-namespace RemoteApi.Video.Ptz
+namespace WindowsClientApi.Video.Ptz
 {
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
     using System.Runtime.Serialization;
     
     /// <summary>

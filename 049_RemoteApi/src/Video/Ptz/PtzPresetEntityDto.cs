@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.Ptz
+namespace WindowsClientApi.Video.Ptz
 {
     using System.Runtime.Serialization;
 

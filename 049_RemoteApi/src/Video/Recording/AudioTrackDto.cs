@@ -1,9 +1,9 @@
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
    using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
-    using RemoteApi.Streaming.MediaStreaming;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Streaming.MediaStreaming;
 
     /// <summary>
     /// Holds the audio encoding of a recorded track, and it is set only through the constructor.

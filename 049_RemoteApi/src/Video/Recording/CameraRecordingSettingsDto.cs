@@ -1,7 +1,7 @@
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
-    using RemoteApi.Common;
-    using RemoteApi.Services.RuleHandling;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Services.RuleHandling;
     using System.Runtime.Serialization;
     
     /// <summary>

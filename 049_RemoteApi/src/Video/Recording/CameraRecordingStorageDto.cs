@@ -1,7 +1,7 @@
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
-    using RemoteApi.Common;
-    using RemoteApi.Video.Cameras;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Video.Cameras;
     using System;
     using System.Runtime.Serialization;
 

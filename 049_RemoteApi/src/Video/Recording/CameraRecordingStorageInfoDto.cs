@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
   using System;
   using System.Runtime.Serialization;

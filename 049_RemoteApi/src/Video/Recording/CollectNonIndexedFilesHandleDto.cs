@@ -1,9 +1,9 @@
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
     using System;
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common.LongRunning;
+    using WindowsClientApi.Common.LongRunning;
 
     [DataContract]
     public class CollectNonIndexedFilesHandleDto : JobHandleDto

@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
     /// <summary>
     /// Has information about a disk which can store recordings.

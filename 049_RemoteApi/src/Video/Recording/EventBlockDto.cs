@@ -1,11 +1,11 @@
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
     using System;
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
-    using RemoteApi.Services.RuleHandling;
+    using WindowsClientApi.Services.RuleHandling;
 
     /// <summary>
     /// One block of events for a camera and rule type. Start and End are nullable, and unlike

@@ -1,9 +1,9 @@
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
     [ServiceContract]
     public interface IExportFacade

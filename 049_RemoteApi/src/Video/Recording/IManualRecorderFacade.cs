@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
   /// <summary>
   /// Starts or stops manual recording for several cameras in one call, given by database id, with

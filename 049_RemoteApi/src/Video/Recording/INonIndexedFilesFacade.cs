@@ -1,8 +1,8 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.ServiceModel;
 using System.Threading.Tasks;
 
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
     /// <summary>
     /// The operation takes no cancellation token.

@@ -3,10 +3,10 @@ using System.Diagnostics.CodeAnalysis;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
 
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
   /// <summary>
   /// Service contract for recording storage settings. Only the operations that take a

@@ -1,12 +1,12 @@
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
-    using RemoteApi.Common;
-    using RemoteApi.Video.Cameras;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Video.Cameras;
     using System;
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    using RuleDto = RemoteApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto;
+    using RuleDto = WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto;
 
     /// <summary>
     /// Persisted configuration for a recurring export of recordings to a directory, run on the

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
   /// <remarks>For internal use only.</remarks>
   [DataContract]

@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
     using System;
     using System.Collections.Generic;
@@ -7,7 +7,7 @@ namespace RemoteApi.Video.Recording
 
     using Telvonex.Core.Contracts;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     [DataContract]
     public class SearchCriteriaDto

@@ -1,10 +1,10 @@
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
-    using RemoteApi.DeviceHandling.Devices;
+    using WindowsClientApi.DeviceHandling.Devices;
 
     [DataContract]
     public class StorageCameraDto : DBDto

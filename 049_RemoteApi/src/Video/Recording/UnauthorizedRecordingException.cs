@@ -1,6 +1,6 @@
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
     using System;
     using System.Reflection;
     using System.Runtime.Serialization;

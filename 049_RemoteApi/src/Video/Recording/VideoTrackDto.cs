@@ -1,10 +1,10 @@
-namespace RemoteApi.Video.Recording
+namespace WindowsClientApi.Video.Recording
 {
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
-    using RemoteApi.Streaming.MediaStreaming;
+    using WindowsClientApi.Streaming.MediaStreaming;
 
     /// <summary>
     /// Holds the video encoding of a recorded track, and it is set only through the constructor.

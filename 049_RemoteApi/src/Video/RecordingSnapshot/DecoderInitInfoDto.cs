@@ -1,9 +1,9 @@
-namespace RemoteApi.Video.RecordingSnapshot
+namespace WindowsClientApi.Video.RecordingSnapshot
 {
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
     
     /// <summary>
     /// There is no constructor and every member has a public setter, so any of them may arrive

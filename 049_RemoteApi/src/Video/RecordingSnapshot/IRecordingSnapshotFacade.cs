@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
 
-namespace RemoteApi.Video.RecordingSnapshot
+namespace WindowsClientApi.Video.RecordingSnapshot
 {
     /// <summary>
     /// No member carries OperationContract, so nothing here is exposed over WCF as written.

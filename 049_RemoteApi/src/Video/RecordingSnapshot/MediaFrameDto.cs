@@ -1,9 +1,9 @@
-namespace RemoteApi.Video.RecordingSnapshot
+namespace WindowsClientApi.Video.RecordingSnapshot
 {
     using System;
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
     
     
     /// <summary>

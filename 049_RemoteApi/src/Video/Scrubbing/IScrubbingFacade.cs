@@ -1,9 +1,9 @@
 using System;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 
-namespace RemoteApi.Video.Scrubbing
+namespace WindowsClientApi.Video.Scrubbing
 {
   /// <remarks>For internal use only.</remarks>
   [ServiceContract]

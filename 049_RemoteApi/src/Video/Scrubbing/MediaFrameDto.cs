@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.Scrubbing
+namespace WindowsClientApi.Video.Scrubbing
 {
   using System;
   using System.Runtime.Serialization;

@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.Snapshots
+namespace WindowsClientApi.Video.Snapshots
 {
   using System;
   using System.Runtime.Serialization;

@@ -1,10 +1,10 @@
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
-namespace RemoteApi.Video.Snapshots;
+namespace WindowsClientApi.Video.Snapshots;
 
 /// <summary>
 /// WCF contract for fetching a still image from a camera found by discovery, not a configured

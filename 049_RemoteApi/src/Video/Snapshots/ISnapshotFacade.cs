@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
 // Supress "Missing XML comment for publicly visible type or member "Snapshot..."" constantly
 #pragma warning disable 1591
-namespace RemoteApi.Video.Snapshots
+namespace WindowsClientApi.Video.Snapshots
 {
   [ServiceContract]
   public interface ISnapshotFacade

@@ -1,7 +1,7 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.Snapshots
+namespace WindowsClientApi.Video.Snapshots
 {
     [DataContract]
     public class SnapshotDto : Dto

@@ -1,9 +1,9 @@
 using System.Collections.ObjectModel;
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.Timeline
+namespace WindowsClientApi.Video.Timeline
 {
     /// <summary>
     /// Events recorded for one camera within a timeline page.

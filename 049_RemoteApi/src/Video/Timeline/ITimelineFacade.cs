@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.ServiceModel;
 using System.Threading;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.Timeline
+namespace WindowsClientApi.Video.Timeline
 {
     /// <summary>
     /// Reads camera events within a time span.

@@ -2,9 +2,9 @@ using System;
 using System.Collections.ObjectModel;
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Video.Timeline
+namespace WindowsClientApi.Video.Timeline
 {
     /// <summary>
     /// One page of timeline results, grouped per camera.

@@ -1,10 +1,10 @@
 using System;
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
-using RemoteApi.Services.RuleHandling;
+using WindowsClientApi.Common;
+using WindowsClientApi.Services.RuleHandling;
 
-namespace RemoteApi.Video.Timeline
+namespace WindowsClientApi.Video.Timeline
 {
     /// <summary>
     /// A single event on the timeline.

@@ -1,11 +1,11 @@
 using System;
 using System.ServiceModel;
 using System.Threading.Tasks;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
 
 
-namespace RemoteApi.Video.VideoAnalytics
+namespace WindowsClientApi.Video.VideoAnalytics
 {
     /// <summary>
     /// Unlike the certificate contracts, this one has no Acm attribute.

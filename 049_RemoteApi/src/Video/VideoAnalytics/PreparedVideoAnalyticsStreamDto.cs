@@ -1,10 +1,10 @@
 using System;
 using System.Runtime.Serialization;
 
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 
-namespace RemoteApi.Video.VideoAnalytics
+namespace WindowsClientApi.Video.VideoAnalytics
 {
     /// <summary>
     /// Getter-only properties have no setter, so a DataContractSerializer cannot fill them back in

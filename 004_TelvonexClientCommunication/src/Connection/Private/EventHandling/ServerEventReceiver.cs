@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Connection.Private.EventHandling;
 using Telvonex.Core.Logging;
-using Telvonex.Core.Remoting;
 using Telvonex.Core.Threading;
 using Telvonex.Remoting.Common;
 using CA.Core.Remoting;

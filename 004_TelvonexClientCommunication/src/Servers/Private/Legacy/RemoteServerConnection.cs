@@ -3,6 +3,7 @@ using Telvonex.ClientCommunication.Connection.Exceptions;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.DependencyInjection;
 using Telvonex.Remoting.Common;
 using CA.Core.Telemetering;

@@ -1,8 +1,8 @@
 using Telvonex.ClientCommunication.Servers.SystemServer;
 using Telvonex.Core.Logging;
 using CA.Core;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement.Dtos;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement.Dtos;
 using System;
 using System.Collections.Generic;
 

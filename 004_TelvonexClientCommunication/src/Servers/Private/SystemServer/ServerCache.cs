@@ -8,11 +8,10 @@ using Telvonex.ClientCommunication.Servers.SystemServer;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
-using Telvonex.UI.Utility;
 using CA.Core.Remoting;
 using CA.Core.Text;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Common.ServerManagement.Dtos;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement.Dtos;
 
 
 namespace Telvonex.ClientCommunication.Servers.Private.SystemServer
@@ -261,7 +260,7 @@ namespace Telvonex.ClientCommunication.Servers.Private.SystemServer
 				{
 					// Anything cached but absent from the fresh list is gone on the server. The id
 					// list is materialised under the lock because Keys is a live view.
-					serversToRemove = this.servers.Keys.Except(listServerDtos.Select(s => s.ServerIdDto.ServerId)).ToList();
+					serversToRemove = this.servers.Keys.Except(listServerDtos.Select(s => (ServerId)s.ServerIdDto.ServerId)).ToList();
 
 					Log.Debug("Removing {0} servers from cache. Ids: {1}", serversToRemove.Count, Format.List(serversToRemove));
 				}
@@ -303,7 +302,7 @@ namespace Telvonex.ClientCommunication.Servers.Private.SystemServer
 
 		private void InternalAddServers(IReadOnlyList<ListServerDto> listServerDtos)
 		{
-			var allServersIds = listServerDtos.Select(listDto => listDto.ServerIdDto.ServerId).ToList();
+			var allServersIds = listServerDtos.Select(listDto => (ServerId)listDto.ServerIdDto.ServerId).ToList();
 
 			IReadOnlyList<ListServerDto> faultedNewServers;
 			IReadOnlyList<ServerId> serverIdsToAdd;
@@ -322,7 +321,7 @@ namespace Telvonex.ClientCommunication.Servers.Private.SystemServer
 				// Only Connected servers are announced through the public Adding/Added events; the
 				// others are still stored and get a status event afterwards.
 				faultedNewServers = listServerDtos.Where(server => server.ServerStatusDto != ServerStatusDto.Connected).ToList();
-				serverIdsToAdd = listServerDtos.Except(faultedNewServers).Select(server => server.ServerIdDto.ServerId).ToList();
+				serverIdsToAdd = listServerDtos.Except(faultedNewServers).Select(server => (ServerId)server.ServerIdDto.ServerId).ToList();
 
 				this.OnServersAdding(serverIdsToAdd);
 
@@ -412,7 +411,7 @@ namespace Telvonex.ClientCommunication.Servers.Private.SystemServer
 		{
 			Log.Info("Communication server has removed a server: {0}", e.ServerIdDto.ServerId);
 
-			this.InternalRemoveServers(new[] { e.ServerIdDto.ServerId });
+			this.InternalRemoveServers(new[] { (ServerId)e.ServerIdDto.ServerId });
 		}
 
 		private void HandleServerStatusChanged(ServerStatusChangedEventArgsDto e)
@@ -442,7 +441,7 @@ namespace Telvonex.ClientCommunication.Servers.Private.SystemServer
 			// The status is updated after the announcement so Adding/Added handlers still see the
 			// previous status.
 			cachedServer.UpdateStatus(e.NewServerStatusDto);
-			this.OnServerStatusesChangedInternal(new[] { e.ServerIdDto.ServerId });
+			this.OnServerStatusesChangedInternal(new[] { (ServerId)e.ServerIdDto.ServerId });
 		}
 
 		private void HandleServerAddressChanged(ServerAddressChangedEventArgsDto e)
@@ -464,7 +463,7 @@ namespace Telvonex.ClientCommunication.Servers.Private.SystemServer
 			// Notifications for servers not yet cached are dropped; the next rebuild picks them
 			// up.
 			cachedServer.UpdateUri(e.Uri);
-			this.OnServerAddressesChangedInternal(new[] { e.ServerIdDto.ServerId });
+			this.OnServerAddressesChangedInternal(new[] { (ServerId)e.ServerIdDto.ServerId });
 		}
 
 		private void RaiseEvent<T>(EventHandler<T> eventHandler, T eventArgs) where T : EventArgs

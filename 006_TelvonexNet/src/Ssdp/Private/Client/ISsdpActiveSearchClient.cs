@@ -6,7 +6,7 @@ namespace Telvonex.Net.Ssdp.Private.Client
 {
     interface ISsdpActiveSearchClient : IDisposable
     {
-        event EventHandler<Common.SsdpDeviceNotifyEventArgs> DeviceFound;
+        event EventHandler<SsdpDeviceNotifyEventArgs> DeviceFound;
 
         /// <summary>
         /// Sends searches and raises DeviceFound for each reply until cancelled.

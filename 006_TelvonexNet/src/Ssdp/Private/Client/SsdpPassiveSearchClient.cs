@@ -95,7 +95,7 @@ namespace Telvonex.Net.Ssdp.Private.Client
             }
         }
 
-        private void NetworkChanged()
+        private void NetworkChanged(bool isAddressChanged)
         {
             // Runs under the same lock as Dispose, so clients are not swapped while being torn
             // down.

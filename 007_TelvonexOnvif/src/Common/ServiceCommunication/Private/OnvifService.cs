@@ -393,6 +393,9 @@ namespace Telvonex.Onvif.Common.ServiceCommunication.Private
 
 
             channelFactory.Credentials.HttpDigest.ClientCredential = credentials;
+            // Mono's HTTP transport takes the Digest user from the UserName credential instead.
+            channelFactory.Credentials.UserName.UserName = credentials.UserName;
+            channelFactory.Credentials.UserName.Password = credentials.Password;
             // SupportInteractive is set to false so no credential prompt can appear in a
             // background process.
             channelFactory.Credentials.SupportInteractive = false;

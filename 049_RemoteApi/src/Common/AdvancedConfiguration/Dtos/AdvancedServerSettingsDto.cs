@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.AdvancedConfiguration.Dtos
+namespace WindowsClientApi.Common.AdvancedConfiguration.Dtos
 {
     /// <summary>
     /// Dto class containing advanced server settings

@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.AdvancedConfiguration.Dtos
+namespace WindowsClientApi.Common.AdvancedConfiguration.Dtos
 {
     using System;
     using System.Runtime.Serialization;

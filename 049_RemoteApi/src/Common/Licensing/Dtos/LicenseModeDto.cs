@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.Licensing.Dtos
+namespace WindowsClientApi.Common.Licensing.Dtos
 {
     /// <summary>
     /// Values are implicit: Unregistered is 0 and so the default.

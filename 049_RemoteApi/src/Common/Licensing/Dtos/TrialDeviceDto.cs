@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.Licensing.Dtos
+namespace WindowsClientApi.Common.Licensing.Dtos
 {
 	using System;
 	using System.Collections.Generic;

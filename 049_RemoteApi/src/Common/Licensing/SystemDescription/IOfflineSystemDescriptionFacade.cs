@@ -1,9 +1,9 @@
-namespace RemoteApi.Common.Licensing.SystemDescription
+namespace WindowsClientApi.Common.Licensing.SystemDescription
 {
     using System.ServiceModel;
     using System.Threading;
     using System.Threading.Tasks;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// Produces a server's system description as a string for offline handling.

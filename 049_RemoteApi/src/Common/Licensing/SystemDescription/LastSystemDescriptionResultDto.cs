@@ -1,9 +1,9 @@
-namespace RemoteApi.Common.Licensing.SystemDescription
+namespace WindowsClientApi.Common.Licensing.SystemDescription
 {
 	using System;
 	using System.Runtime.Serialization;
 	using System.Xml.Serialization;
-	using RemoteApi.Common;
+	using WindowsClientApi.Common;
 
 	/// <summary>
 	/// Latest is null when no description has been recorded yet.

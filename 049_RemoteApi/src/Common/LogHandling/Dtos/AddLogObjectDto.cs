@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 
 #endregion
 
-namespace RemoteApi.Common.LogHandling.Dtos
+namespace WindowsClientApi.Common.LogHandling.Dtos
 {
     [DataContract]
     public class AddLogObjectDto : Dto

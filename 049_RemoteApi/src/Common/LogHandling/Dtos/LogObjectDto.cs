@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 
 #endregion
 
-namespace RemoteApi.Common.LogHandling.Dtos
+namespace WindowsClientApi.Common.LogHandling.Dtos
 {
     /// <summary>
     /// The data members are the private fields, so logKey and logValue are the wire names, not Key

@@ -3,11 +3,11 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
 
 #endregion
 
-namespace RemoteApi.Common.LogHandling.Dtos
+namespace WindowsClientApi.Common.LogHandling.Dtos
 {
     [DataContract]
     public class LogEntryDtoEventArgs : ServerEventArgs

@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.LogHandling.Dtos
+namespace WindowsClientApi.Common.LogHandling.Dtos
 {
     using System.Collections.Generic;
     using System.Runtime.Serialization;

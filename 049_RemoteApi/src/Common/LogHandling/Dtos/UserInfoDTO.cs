@@ -3,7 +3,7 @@
 
 #endregion
 
-namespace RemoteApi.Common.LogHandling.Dtos
+namespace WindowsClientApi.Common.LogHandling.Dtos
 {
     /// <summary>
     /// Has no DataContract attribute, so DataContractSerializer would send all public read-write

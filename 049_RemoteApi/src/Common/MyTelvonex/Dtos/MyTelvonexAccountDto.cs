@@ -1,8 +1,8 @@
-namespace RemoteApi.Common.MyTelvonex.Dtos
+namespace WindowsClientApi.Common.MyTelvonex.Dtos
 {
 	using System.Runtime.Serialization;
 
-	using RemoteApi.Common.ServerManagement;
+	using WindowsClientApi.Common.ServerManagement;
 
 	[DataContract]
 	public class MyTelvonexAccountDto : Dto

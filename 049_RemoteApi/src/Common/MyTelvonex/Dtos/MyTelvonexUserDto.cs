@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.MyTelvonex.Dtos
+namespace WindowsClientApi.Common.MyTelvonex.Dtos
 {
 	using System.Runtime.Serialization;
 

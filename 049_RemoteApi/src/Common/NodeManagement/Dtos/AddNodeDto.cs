@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.NodeManagement.Dtos
+namespace WindowsClientApi.Common.NodeManagement.Dtos
 {
     [DataContract]
     public class AddNodeDto

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.NodeManagement.Dtos
+namespace WindowsClientApi.Common.NodeManagement.Dtos
 {
     /// <summary>
     /// Value type for node identity: two instances with the same Guid are equal and hash alike, so

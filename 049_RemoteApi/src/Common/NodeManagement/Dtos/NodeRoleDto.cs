@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.NodeManagement.Dtos
+namespace WindowsClientApi.Common.NodeManagement.Dtos
 {
     public enum NodeRoleDto
     {

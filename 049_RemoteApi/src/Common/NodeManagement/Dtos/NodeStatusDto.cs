@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.NodeManagement.Dtos
+namespace WindowsClientApi.Common.NodeManagement.Dtos
 {
     /// <summary>
     ///     Indicates the connectivity state with a node.

@@ -4,7 +4,7 @@ using System.Globalization;
 
 #endregion
 
-namespace RemoteApi.Common.RegistryAccess.Acm
+namespace WindowsClientApi.Common.RegistryAccess.Acm
 {
     public static class AcmServerRegistryKeys
     {
@@ -31,10 +31,16 @@ namespace RemoteApi.Common.RegistryAccess.Acm
         public static readonly string ProxyPortKey = "ProxyPort";
         public static readonly string ProxyExceptionKey = "ProxyException";
         public static readonly string ProxyBypassLocalsKey = "ProxyBypassLocals";
+        public static readonly string ProxyUsernameKey = "ProxyUsername";
+        public static readonly string ProxyPasswordKey = "ProxyPassword";
         public static readonly string BackupCountKey = "BackupCount";
         public static readonly string BackupDirKey = "BackupDir";
         public static readonly string DailyDatabaseJobsHour = "DailyDatabaseJobsHour";
         public static readonly string DailyDatabaseJobsMinute = "DailyDatabaseJobsMinute";
+        public static readonly string DailyDeviceJobsHour = "DailyDeviceJobsHour";
+        public static readonly string DailyDeviceJobsMinute = "DailyDeviceJobsMinute";
+        public static readonly string NumberOfParallelUpgradeJobsKey = "ParallelUpgradeJobs";
+        public static readonly string Telemetry = "Telemetry";
         public static readonly string UseWebServicesKey = "UseWebServices";
         public static readonly string UseSslKey = "UseSsl";
         public static readonly string UseMetadataExchangeKey = "UseMetadataExchange";

@@ -5,7 +5,7 @@ using System.Globalization;
 
 #endregion
 
-namespace RemoteApi.Common.RegistryAccess.Acm
+namespace WindowsClientApi.Common.RegistryAccess.Acm
 {
     public static class FensaRiaRegistryKeys
     {
@@ -39,6 +39,8 @@ namespace RemoteApi.Common.RegistryAccess.Acm
         public static readonly string ProxyPortKey = "ProxyPort";
         public static readonly string ProxyBypassLocalsKey = "ProxyBypassLocals";
         public static readonly string ProxyExceptionKey = "ProxyException";
+        public static readonly string ProxyUsernameKey = "ProxyUsername";
+        public static readonly string ProxyPasswordKey = "ProxyPassword";
         public static readonly string LanguageKey = "Language";
     }
 }

@@ -5,7 +5,7 @@ using System.Globalization;
 
 #endregion
 
-namespace RemoteApi.Common.RegistryAccess.Acs
+namespace WindowsClientApi.Common.RegistryAccess.Acs
 {
     public static class AcsClientRegistryKeys
     {
@@ -47,5 +47,6 @@ namespace RemoteApi.Common.RegistryAccess.Acs
         public static readonly string ProxyPortKey = "ProxyPort";
         public static readonly string ProxyBypassLocalsKey = "ProxyBypassLocals";
         public static readonly string ProxyExceptionKey = "ProxyException";
+        public static readonly string RmrRootKey = "RmrRoot";
     }
 }

@@ -5,7 +5,7 @@ using System.Security.AccessControl;
 
 #endregion
 
-namespace RemoteApi.Common.RegistryAccess.Acs
+namespace WindowsClientApi.Common.RegistryAccess.Acs
 {
     public static class AcsServerRegistryKeys
     {

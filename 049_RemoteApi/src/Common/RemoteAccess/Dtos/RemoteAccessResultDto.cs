@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.RemoteAccess.Dtos
+namespace WindowsClientApi.Common.RemoteAccess.Dtos
 {
     /// <summary>
     /// Result of a remote access operation.

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Telvonex.Core.Contracts;
 
-namespace RemoteApi.Common.ServerManagement.Dtos
+namespace WindowsClientApi.Common.ServerManagement.Dtos
 {
     [DataContract]
     public class AddServerRequestDto

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.ServerManagement.Dtos
+namespace WindowsClientApi.Common.ServerManagement.Dtos
 {
     [DataContract]
     public class AddServerResponseDto

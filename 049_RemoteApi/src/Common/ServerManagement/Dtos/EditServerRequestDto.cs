@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
 using Telvonex.Core.Contracts;
 
-namespace RemoteApi.Common.ServerManagement.Dtos
+namespace WindowsClientApi.Common.ServerManagement.Dtos
 {
     [DataContract]
     public class EditServerRequestDto

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.ServerManagement.Dtos
+namespace WindowsClientApi.Common.ServerManagement.Dtos
 {
     [DataContract]
     public class ListServerDto

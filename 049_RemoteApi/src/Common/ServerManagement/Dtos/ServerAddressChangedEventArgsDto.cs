@@ -2,7 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.ServerManagement.Dtos
+namespace WindowsClientApi.Common.ServerManagement.Dtos
 {
     [DataContract]
     [SuppressMessage("Microsoft.Naming", "CA1710:IdentifiersShouldHaveCorrectSuffix", Justification = "This is both an event and a dto (serializable).")]

@@ -1,4 +1,4 @@
-namespace RemoteApi.Common.SolmeBex.Dtos
+namespace WindowsClientApi.Common.SolmeBex.Dtos
 {
     /// <summary>
     /// Result of verify & clean up of the SolmeBex account.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.UserHandling.PrincipalIdentity
+namespace WindowsClientApi.Common.UserHandling.PrincipalIdentity
 {
     /// <summary>
     /// Signed-in identity with its combined permissions and the trusted user and group rules that

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.UserHandling.PrincipalIdentity
+namespace WindowsClientApi.Common.UserHandling.PrincipalIdentity
 {
     /// <summary>
     /// Combined camera rights of a signed-in identity; each flag is a final yes or no.

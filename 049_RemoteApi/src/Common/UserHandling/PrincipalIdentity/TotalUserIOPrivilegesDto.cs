@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.UserHandling.PrincipalIdentity
+namespace WindowsClientApi.Common.UserHandling.PrincipalIdentity
 {
     /// <summary>
     /// Combined I/O port read and write rights of a signed-in identity.

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.UserHandling.PrincipalIdentity
+namespace WindowsClientApi.Common.UserHandling.PrincipalIdentity
 {
     /// <summary>
     /// Combined global permissions of an identity; equality compares all twelve flags.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Common.UserHandling.PrincipalIdentity
+namespace WindowsClientApi.Common.UserHandling.PrincipalIdentity
 {
     /// <summary>
     /// Trusted rule matched for an identity; read-only once built.

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
 
 
-namespace RemoteApi.DeviceHandling.Certificate.Https
+namespace WindowsClientApi.DeviceHandling.Certificate.Https
 {
     /// <summary>
     /// Carries a device HTTPS certificate as raw bytes.

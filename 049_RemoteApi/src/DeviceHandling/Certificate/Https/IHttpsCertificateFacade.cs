@@ -2,10 +2,10 @@ using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
 
-namespace RemoteApi.DeviceHandling.Certificate.Https
+namespace WindowsClientApi.DeviceHandling.Certificate.Https
 {
     /// <summary>
     /// Unlike the 802.1X contract, these calls name a device by IdDto and take no server id.

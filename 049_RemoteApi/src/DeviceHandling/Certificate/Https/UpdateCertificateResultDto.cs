@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
 
-namespace RemoteApi.DeviceHandling.Certificate.Https
+namespace WindowsClientApi.DeviceHandling.Certificate.Https
 {
     /// <summary>
     /// Gives the outcome of one certificate update together with the device it was for.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.Certificate.Https
+namespace WindowsClientApi.DeviceHandling.Certificate.Https
 {
     /// <summary>
     /// Canceled is its own outcome, apart from Failed.

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.Certificates.Https
+namespace WindowsClientApi.DeviceHandling.Certificates.Https
 {
     /// <summary>
     /// Wraps the raw bytes of a device HTTPS certificate.

@@ -1,9 +1,9 @@
 using System.Threading;
 using System.Threading.Tasks;
 using System.ServiceModel;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.Certificates.Https
+namespace WindowsClientApi.DeviceHandling.Certificates.Https
 {
     /// <summary>
     /// Manages HTTPS certificates presented by devices.

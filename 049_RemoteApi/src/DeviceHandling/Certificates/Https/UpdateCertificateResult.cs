@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.Certificates.Https
+namespace WindowsClientApi.DeviceHandling.Certificates.Https
 {
     [DataContract]
     public enum UpdateCertificateResultEnumDto

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceConfiguration.ActionRules
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.ActionRules
 {
     [DataContract]
     public class ActionDto

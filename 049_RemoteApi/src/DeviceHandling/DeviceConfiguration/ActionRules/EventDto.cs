@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceConfiguration.ActionRules
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.ActionRules
 {
     [DataContract]
     public class EventDto

@@ -1,4 +1,4 @@
-namespace RemoteApi.DeviceHandling.DeviceConfiguration.ActionRules
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.ActionRules
 {
     using System.Runtime.Serialization;
 

@@ -1,8 +1,8 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.DeviceHandling.Acap;
+using WindowsClientApi.DeviceHandling.Acap;
 
-namespace RemoteApi.DeviceHandling.DeviceConfiguration.MotionDetection
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.MotionDetection
 {
    [DataContract]
     public class AcapVmdDto

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceConfiguration.MotionDetection
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.MotionDetection
 {
     [DataContract]
     public class Vmd1WindowDto

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceConfiguration.MotionDetection
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.MotionDetection
 {
     [DataContract]
     public class Vmd2Dto

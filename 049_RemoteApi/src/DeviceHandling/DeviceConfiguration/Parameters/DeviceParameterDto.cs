@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
 
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.DeviceConfiguration.Parameters
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.Parameters
 {
     [DataContract]
     public class DeviceParameterDto : Dto

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceConfiguration.Parameters
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.Parameters
 {
     [DataContract]
     public class EnumParameterDto : ParameterDefinitionDto

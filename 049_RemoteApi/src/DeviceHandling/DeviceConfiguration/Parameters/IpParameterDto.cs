@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceConfiguration.Parameters
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.Parameters
 {
     [DataContract]
     public class IpParameterDto : StringParameterDto

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceConfiguration.Parameters
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.Parameters
 {
     /// <summary>
     /// The KnownType list lets the data contract serializer send and receive the listed subclasses

@@ -1,4 +1,4 @@
-namespace RemoteApi.DeviceHandling.DeviceConfiguration.Parameters
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.Parameters
 {
     using System.Runtime.Serialization;
 

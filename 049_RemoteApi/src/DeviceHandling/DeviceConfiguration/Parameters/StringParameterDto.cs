@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceConfiguration.Parameters;
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.Parameters;
 
 /// <summary>
 /// String-valued parameter; the KnownType list lets the DataContract serializer accept these

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceConfiguration.Parameters;
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.Parameters;
 
 /// <summary>
 /// Parameter that serves as a wrapper for any unknown type.

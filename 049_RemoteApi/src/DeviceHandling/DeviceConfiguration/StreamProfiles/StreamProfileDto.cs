@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.DeviceConfiguration.StreamProfiles
+namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.StreamProfiles
 {
     [DataContract]
     public class StreamProfileDto

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.AssignIp;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.AssignIp;
+using WindowsClientApi.Video.Cameras;
 
-namespace RemoteApi.DeviceHandling.Devices.Obsolete {
+namespace WindowsClientApi.DeviceHandling.Devices.Obsolete {
     /// <summary>
     /// Legacy device record kept in the Obsolete namespace; every property below is a DataMember,
     /// so renaming or removing one changes the wire contract for existing clients.

@@ -1,4 +1,4 @@
-namespace RemoteApi.DeviceHandling.Firmware.Dtos
+namespace WindowsClientApi.DeviceHandling.Firmware.Dtos
 {
     using System.Runtime.Serialization;
 

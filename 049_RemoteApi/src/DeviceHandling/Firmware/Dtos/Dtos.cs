@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.Common.MyTelvonex.Dtos;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.MyTelvonex.Dtos;
 
-namespace RemoteApi.DeviceHandling.Firmware.Dtos;
+namespace WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
 /// <summary>
 /// Firmware that can be downloaded for a model.

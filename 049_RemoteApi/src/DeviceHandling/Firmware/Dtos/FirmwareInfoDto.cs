@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.Firmware.Dtos
+namespace WindowsClientApi.DeviceHandling.Firmware.Dtos
 {
     /// <summary>
     /// Equality is decided by Equals below; the database id and version from the base type play no

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.RestorePoint.Dtos;
+namespace WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 /// <summary>
 /// Request to create restore points for a group; ServerId comes from the base default constructor.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.RestorePoint.Dtos
+namespace WindowsClientApi.DeviceHandling.RestorePoint.Dtos
 {
     /// <summary>
     /// Result of comparing a device against a restore point; only Ok means the comparison

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.RestorePoint.Dtos;
+namespace WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 /// <summary>
 /// One device's restore point inside a group.

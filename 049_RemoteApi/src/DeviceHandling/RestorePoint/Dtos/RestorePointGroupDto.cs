@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.DeviceHandling.RestorePoint.Dtos;
+namespace WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 /// <summary>
 /// A set of restore points taken together with one description and timestamp.

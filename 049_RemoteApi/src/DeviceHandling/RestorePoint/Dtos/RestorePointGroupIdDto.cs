@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.RestorePoint.Dtos;
+namespace WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 /// <summary>
 /// Identifier of a restore point group; equality needs both Id and ServerId to match.

@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.DeviceHandling.RestorePoint.Dtos;
+namespace WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 /// <summary>
 /// Item identifier; has no equality override, so comparison is by reference.

@@ -1,7 +1,7 @@
-using RemoteApi.AccessControl;
+using WindowsClientApi.AccessControl;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling.Actions
+namespace WindowsClientApi.Services.RuleHandling.Actions
 {
     /// <summary>
     /// Dto class for actions related to access control.

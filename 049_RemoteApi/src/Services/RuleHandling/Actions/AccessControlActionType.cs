@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling.Actions
+namespace WindowsClientApi.Services.RuleHandling.Actions
 {
     /// <summary>
     /// Door action performed by an access control rule action.

@@ -1,7 +1,7 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling.Actions
+namespace WindowsClientApi.Services.RuleHandling.Actions
 {
     /// <summary>Transfer object for actions that are used within rules</summary>
     [KnownType(typeof(AlarmActionDto))]

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling.Actions
+namespace WindowsClientApi.Services.RuleHandling.Actions
 {
     /// <summary>
     /// Kind of action a rule runs; Undefined is the default value zero.

@@ -1,6 +1,6 @@
 using System;
 
-namespace RemoteApi.Services.RuleHandling.Actions
+namespace WindowsClientApi.Services.RuleHandling.Actions
 {
     /// <summary>
     /// Can transefer a <c>ActionType</c> to a <c>string</c>

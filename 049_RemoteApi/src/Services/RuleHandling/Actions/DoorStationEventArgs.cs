@@ -1,7 +1,7 @@
-using RemoteApi.AccessControl;
-using RemoteApi.Common;
+using WindowsClientApi.AccessControl;
+using WindowsClientApi.Common;
 using System.Runtime.Serialization;
-namespace RemoteApi.Services.RuleHandling.Actions
+namespace WindowsClientApi.Services.RuleHandling.Actions
 {
     /// <summary>
     /// Minimal product of a door station, for the client to be able to start live view behind a doorbell.

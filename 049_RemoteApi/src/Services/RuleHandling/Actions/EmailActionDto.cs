@@ -1,10 +1,10 @@
 using System;
-using RemoteApi.Common;
-using RemoteApi.Common.Mail;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.Mail;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 
-namespace RemoteApi.Services.RuleHandling.Actions
+namespace WindowsClientApi.Services.RuleHandling.Actions
 {
     /// <summary>
     /// Dto object for Email action

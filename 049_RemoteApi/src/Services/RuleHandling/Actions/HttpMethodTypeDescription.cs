@@ -1,6 +1,6 @@
 using System;
 
-namespace RemoteApi.Services.RuleHandling.Actions
+namespace WindowsClientApi.Services.RuleHandling.Actions
 {
     /// <summary>
     /// Can transefer a <c>HttpMethodType</c> to a <c>string</c>

@@ -1,8 +1,8 @@
-using RemoteApi.DeviceHandling.IO;
+using WindowsClientApi.DeviceHandling.IO;
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling.Actions
+namespace WindowsClientApi.Services.RuleHandling.Actions
 {
     /// <summary>Dto object for IO action</summary>
     [DataContract]

@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.Services.DeviceReporting;
+using WindowsClientApi.Common;
+using WindowsClientApi.Services.DeviceReporting;
 
-namespace RemoteApi.Services.RuleHandling.Events
+namespace WindowsClientApi.Services.RuleHandling.Events
 {
     /// <summary>
     /// Represents properties of an event

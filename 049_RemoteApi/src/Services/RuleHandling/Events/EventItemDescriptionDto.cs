@@ -1,9 +1,9 @@
-namespace RemoteApi.Services.RuleHandling.Events
+namespace WindowsClientApi.Services.RuleHandling.Events
 {
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// A description of an event item.

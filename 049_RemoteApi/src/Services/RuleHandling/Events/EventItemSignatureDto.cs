@@ -1,4 +1,4 @@
-namespace RemoteApi.Services.RuleHandling.Events
+namespace WindowsClientApi.Services.RuleHandling.Events
 {
     using System.Runtime.Serialization;
 

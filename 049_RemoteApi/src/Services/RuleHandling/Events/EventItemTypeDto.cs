@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling.Events
+namespace WindowsClientApi.Services.RuleHandling.Events
 {
     /// <summary>
     /// Serialized by name; Integer is the zero default.

@@ -1,8 +1,8 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.Services.DeviceReporting;
+using WindowsClientApi.Common;
+using WindowsClientApi.Services.DeviceReporting;
 
-namespace RemoteApi.Services.RuleHandling.Events
+namespace WindowsClientApi.Services.RuleHandling.Events
 {
     /// <summary>
     /// Represents a legal value of a req

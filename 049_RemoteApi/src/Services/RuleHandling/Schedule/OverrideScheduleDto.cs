@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Services.RuleHandling.Schedule
+namespace WindowsClientApi.Services.RuleHandling.Schedule
 {
     /// <summary>
     /// A schedule configuration used to override the parent schedule at <see cref="ActiveDate"/>

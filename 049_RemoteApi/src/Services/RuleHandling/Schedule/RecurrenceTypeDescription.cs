@@ -1,6 +1,6 @@
 using System;
 
-namespace RemoteApi.Services.RuleHandling.Schedule
+namespace WindowsClientApi.Services.RuleHandling.Schedule
 {
     public static class RecurrenceTypeDescription
     {

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling.Schedule
+namespace WindowsClientApi.Services.RuleHandling.Schedule
 {
     [DataContract]
     public class TimeslotDailyDto : TimeslotDto

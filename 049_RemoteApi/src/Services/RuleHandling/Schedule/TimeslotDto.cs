@@ -1,7 +1,7 @@
 using System.Runtime.Serialization;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
-namespace RemoteApi.Services.RuleHandling.Schedule
+namespace WindowsClientApi.Services.RuleHandling.Schedule
 {
     /// <summary>
     /// Lets the serializer accept these subclasses where TimeslotDto is declared. A new subclass

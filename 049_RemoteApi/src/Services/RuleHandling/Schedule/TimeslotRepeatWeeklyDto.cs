@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling.Schedule
+namespace WindowsClientApi.Services.RuleHandling.Schedule
 {
     [DataContract]
     public sealed class TimeslotRepeatWeeklyDto : TimeslotDto

@@ -1,8 +1,8 @@
-using RemoteApi.AccessControl;
-using RemoteApi.Video;
+using WindowsClientApi.AccessControl;
+using WindowsClientApi.Video;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling.Triggers
+namespace WindowsClientApi.Services.RuleHandling.Triggers
 {
     /// <summary>
     /// Specifies data for an access control trigger

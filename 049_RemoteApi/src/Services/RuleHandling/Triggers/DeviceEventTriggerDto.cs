@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Services.RuleHandling.Events;
+using WindowsClientApi.Services.RuleHandling.Events;
 
-namespace RemoteApi.Services.RuleHandling.Triggers
+namespace WindowsClientApi.Services.RuleHandling.Triggers
 {
     /// <summary>
     /// Specifies data for a device event trigger

@@ -1,4 +1,4 @@
-namespace RemoteApi.Services.RuleHandling.Triggers
+namespace WindowsClientApi.Services.RuleHandling.Triggers
 {
     using System;
     using System.Runtime.Serialization;

@@ -1,8 +1,8 @@
-using RemoteApi.DeviceHandling.IO;
+using WindowsClientApi.DeviceHandling.IO;
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling.Triggers
+namespace WindowsClientApi.Services.RuleHandling.Triggers
 {
     /// <summary>Transfer Object keeping information about an IO trigger </summary>
     [DataContract]

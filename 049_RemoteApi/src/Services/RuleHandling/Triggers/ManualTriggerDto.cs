@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using RemoteApi.Video.ButtonHandling;
+using WindowsClientApi.Video.ButtonHandling;
 
-namespace RemoteApi.Services.RuleHandling.Triggers
+namespace WindowsClientApi.Services.RuleHandling.Triggers
 {
     /// <summary>
     /// Specifies data for a manual trigger

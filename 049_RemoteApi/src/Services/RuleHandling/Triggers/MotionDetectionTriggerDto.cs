@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling.Triggers
+namespace WindowsClientApi.Services.RuleHandling.Triggers
 {
     /// <summary>Transfer Object keeping information about a Motion Detection trigger </summary>
     [DataContract]

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling.Triggers
+namespace WindowsClientApi.Services.RuleHandling.Triggers
 {
     /// <summary>
     /// Server or recording condition that can trigger a rule; Combined groups several of them.
@@ -21,6 +21,12 @@ namespace RemoteApi.Services.RuleHandling.Triggers
         [EnumMember]
         RecordingAudioError,
         [EnumMember]
-        Combined
+        Combined,
+        [EnumMember]
+        CombinedError,
+        [EnumMember]
+        NetworkError,
+        [EnumMember]
+        RecordingError,
     }
 }

@@ -1,8 +1,8 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling.Triggers
+namespace WindowsClientApi.Services.RuleHandling.Triggers
 {
     /// <summary>
     /// Transfer object keeping basic information about triggers.

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Services.RuleHandling.Triggers
+namespace WindowsClientApi.Services.RuleHandling.Triggers
 {
     /// <summary>
     /// Event source that starts a rule; Undefined is the default value zero, and members must not
@@ -32,6 +32,8 @@ namespace RemoteApi.Services.RuleHandling.Triggers
         [EnumMember]
         ManualTrigger,
         [EnumMember]
-        AccessControlTrigger
+        AccessControlTrigger,
+        [EnumMember]
+        HttpsTrigger
     }
 }

@@ -1,6 +1,6 @@
 using System;
 
-namespace RemoteApi.Services.RuleHandling.Triggers
+namespace WindowsClientApi.Services.RuleHandling.Triggers
 {
     /// <summary>
     /// Can transefer a <c>TriggerType</c> to a <c>string</c>

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Streaming.MediaStreaming.Obsolete
+namespace WindowsClientApi.Streaming.MediaStreaming.Obsolete
 {
     /// <summary>
     /// Audio format; None and Unknown come before the real codecs.

@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.Serialization;
-using RemoteApi.Common;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Common;
+using WindowsClientApi.Video.Cameras;
 
-namespace RemoteApi.Streaming.MediaStreaming.Obsolete
+namespace WindowsClientApi.Streaming.MediaStreaming.Obsolete
 {
     /// <summary>
     /// Holds information about live view profile for a specific camera

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Streaming.MediaStreaming.Obsolete
+namespace WindowsClientApi.Streaming.MediaStreaming.Obsolete
 {
     /// <summary>
     /// Video format; None and Unknown come before the real codecs.

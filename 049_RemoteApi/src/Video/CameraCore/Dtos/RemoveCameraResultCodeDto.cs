@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.CameraCore.Dtos
+namespace WindowsClientApi.Video.CameraCore.Dtos
 {
     /// <summary>
     /// Not a DataContract, so it serializes as a plain enum.

@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.MotionDetection.AcapVmd
+namespace WindowsClientApi.VideoSourceHandling.MotionDetection.AcapVmd
 {
     using System;
 

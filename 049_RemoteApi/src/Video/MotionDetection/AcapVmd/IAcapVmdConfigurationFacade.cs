@@ -1,10 +1,10 @@
-using RemoteApi.Common;
-using RemoteApi.Services.RuleHandling.Events;
+using WindowsClientApi.Common;
+using WindowsClientApi.Services.RuleHandling.Events;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace RemoteApi.Video.MotionDetection.AcapVmd
+namespace WindowsClientApi.Video.MotionDetection.AcapVmd
 {
     /// <summary>
     /// Each operation carries OperationContract and is exposed over WCF.

@@ -1,8 +1,8 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.ServiceModel;
 using System.Threading.Tasks;
 
-namespace RemoteApi.Video.MotionDetection.AcapVmd
+namespace WindowsClientApi.Video.MotionDetection.AcapVmd
 {
     /// <summary>
     /// Returns whether installation succeeded; takes no cancellation token.

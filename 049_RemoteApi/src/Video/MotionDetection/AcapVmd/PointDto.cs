@@ -1,8 +1,8 @@
-namespace RemoteApi.Video.MotionDetection.AcapVmd
+namespace WindowsClientApi.Video.MotionDetection.AcapVmd
 {
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     [DataContract]
     public class PointDto : Dto

@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.MotionDetection.AcapVmd
+namespace WindowsClientApi.VideoSourceHandling.MotionDetection.AcapVmd
 {
     /// <summary>
     /// A separate subtype lets callers catch Vmd2 failures apart from other ACAP VMD errors.

@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.MotionDetection.AcapVmd
+namespace WindowsClientApi.Video.MotionDetection.AcapVmd
 {
     using System.Diagnostics.CodeAnalysis;
     using System.Runtime.Serialization;

@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.MotionDetection.AcapVmd
+namespace WindowsClientApi.Video.MotionDetection.AcapVmd
 {
     using System.Collections.Generic;
     using System.Runtime.Serialization;

@@ -1,10 +1,10 @@
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 using System;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace RemoteApi.Video.MotionDetection.LegacyVmd
+namespace WindowsClientApi.Video.MotionDetection.LegacyVmd
 {
     /// <summary>
     /// No member carries OperationContract, so nothing here is exposed over WCF as written.

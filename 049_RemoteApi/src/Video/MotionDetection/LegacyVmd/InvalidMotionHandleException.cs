@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.MotionDetection.LegacyVmd
+namespace WindowsClientApi.Video.MotionDetection.LegacyVmd
 {
     using System;
     using System.Runtime.Serialization;

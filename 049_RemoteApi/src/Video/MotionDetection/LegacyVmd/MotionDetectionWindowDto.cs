@@ -1,8 +1,8 @@
-namespace RemoteApi.Video.MotionDetection.LegacyVmd
+namespace WindowsClientApi.Video.MotionDetection.LegacyVmd
 {
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     [DataContract]
     public class MotionDetectionWindowDto : Dto

@@ -1,9 +1,9 @@
-namespace RemoteApi.Video.MotionDetection.LegacyVmd
+namespace WindowsClientApi.Video.MotionDetection.LegacyVmd
 {
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     [DataContract]
     public class Vmd1ConfigurationDto : Dto

@@ -2,9 +2,9 @@ using System;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 
-namespace RemoteApi.Video.MotionDetection.Vmd1
+namespace WindowsClientApi.Video.MotionDetection.Vmd1
 {
   /// <remarks>For internal use only.</remarks>
   [ServiceContract]

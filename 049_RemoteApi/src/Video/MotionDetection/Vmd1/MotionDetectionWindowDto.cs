@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.MotionDetection.Vmd1
+namespace WindowsClientApi.Video.MotionDetection.Vmd1
 {
   using System.Runtime.Serialization;
   using Common;

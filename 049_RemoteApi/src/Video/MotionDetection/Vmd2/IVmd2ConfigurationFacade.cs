@@ -1,11 +1,11 @@
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Services.RuleHandling.Events;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Services.RuleHandling.Events;
 
-namespace RemoteApi.Video.MotionDetection.Vmd2
+namespace WindowsClientApi.Video.MotionDetection.Vmd2
 {
   /// <remarks>For internal use only.</remarks>
   [ServiceContract]

@@ -1,4 +1,4 @@
-namespace RemoteApi.Video.MotionDetection.Vmd2
+namespace WindowsClientApi.Video.MotionDetection.Vmd2
 {
   using System.Runtime.Serialization;
   using Common;

@@ -1,6 +1,6 @@
 using System.Runtime.Serialization;
 
-namespace RemoteApi.Video.MotionDetection.Vmd2
+namespace WindowsClientApi.Video.MotionDetection.Vmd2
 {
   /// <remarks>For internal use only.</remarks>
   [DataContract]

@@ -1,6 +1,6 @@
-namespace WellKnownObjects.IpcInterfaceHelpers.Acm
+namespace WindowsClientApi.Common.IpcRemoteFacades.Acm
 {
-  public class AcmAdminIpcInterfaces : Admin.IAdminIpcInterfaces
+  public class AcmAdminIpcInterfaces : WellKnownObjects.IpcInterfaceHelpers.Admin.IAdminIpcInterfaces
   {
     /// <summary>
     /// The ACM admin pair reverses the ACS one: here the port is the identifier and the interface

@@ -1,4 +1,4 @@
-namespace WellKnownObjects.IpcInterfaceHelpers.Acm
+namespace WindowsClientApi.Common.IpcRemoteFacades.Acm
 {
     /// <summary>
     /// This interface wrap a well known object communcation channel that contain an ACM Server IPC communication pipe.

@@ -1,6 +1,6 @@
-namespace WellKnownObjects.IpcInterfaceHelpers.Acs
+namespace WindowsClientApi.Common.IpcRemoteFacades.Acs
 {
-  public class AcsAdminIpcInterfaces : Admin.IAdminIpcInterfaces
+  public class AcsAdminIpcInterfaces : WellKnownObjects.IpcInterfaceHelpers.Admin.IAdminIpcInterfaces
   {
     public static readonly string DefaultPortName = "ACSAdmin";
     /// <summary>

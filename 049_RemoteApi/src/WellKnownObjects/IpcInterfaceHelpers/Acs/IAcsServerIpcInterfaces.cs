@@ -1,4 +1,4 @@
-namespace WellKnownObjects.IpcInterfaceHelpers.Acs
+namespace WindowsClientApi.Common.IpcRemoteFacades.Acs
 {
     /// <summary>
     /// This interface wrap a well known object communcation channel that contain an ACS Server IPC communication pipe.

@@ -1,5 +1,3 @@
-using ManagementClientHelpers;
-using VideoOS.Remoting;
 
 namespace WellKnownObjects.IpcRemoteFacades.Status
 {

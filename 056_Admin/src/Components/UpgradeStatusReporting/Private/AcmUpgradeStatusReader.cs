@@ -1,6 +1,6 @@
 using Telvonex.Core.Logging;
 using CA.Core.RegistryAccess;
-using RemoteApi.Common.RegistryAccess.Acm;
+using WindowsClientApi.Common.RegistryAccess.Acm;
 
 namespace Admin.Components.UpgradeStatusReporting.Private
 {

@@ -1,6 +1,6 @@
 using Telvonex.Core.Logging;
 using CA.Core.RegistryAccess;
-using RemoteApi.Common.RegistryAccess.Acs;
+using WindowsClientApi.Common.RegistryAccess.Acs;
 
 namespace Admin.Components.UpgradeStatusReporting.Private
 {

@@ -40,7 +40,7 @@ namespace Telvonex.DeviceDiscovery.Private.Protocol.Bonjour
         {
             this.networkInterface = networkInterface;
             // The Id join keeps only the given interface; if none matches, no interface is used.
-            multicastService = new MulticastService(filterInterface: networkInterfacesToFilter =>
+            multicastService = new MulticastService(filter: networkInterfacesToFilter =>
                 networkInterfacesToFilter.Join(
                     new List<NetworkInterface> { networkInterface },
                     interfaceToFilter => interfaceToFilter.Id,

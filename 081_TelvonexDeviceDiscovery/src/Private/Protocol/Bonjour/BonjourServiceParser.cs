@@ -45,7 +45,7 @@ namespace Telvonex.DeviceDiscovery.Private.Protocol.Bonjour
             // One device is produced per A record, so a host announcing several IPv4 addresses
             // yields several entries sharing the same discovery id and MAC.
             return aRecords.Select(aRecord => new DiscoveredDevice(
-                ApiMode.VAPIX1,
+                ApiMode.Vapix,
                 new DiscoveryId(mac),
                 mac,
                 aRecord.Address,
@@ -87,7 +87,7 @@ namespace Telvonex.DeviceDiscovery.Private.Protocol.Bonjour
             var manufacturer = ParseManufacturer(modelName);
 
             return aRecords.Select(aRecord => new DiscoveredDevice(
-                ApiMode.VAPIX1,
+                ApiMode.Vapix,
                 new DiscoveryId(mac),
                 mac,
                 aRecord.Address,
@@ -127,7 +127,7 @@ namespace Telvonex.DeviceDiscovery.Private.Protocol.Bonjour
             var manufacturer = ParseManufacturer(modelName);
 
             return aRecords.Select(aRecord => new DiscoveredDevice(
-                ApiMode.VAPIX1,
+                ApiMode.Vapix,
                 new DiscoveryId(mac),
                 mac,
                 aRecord.Address,
@@ -160,7 +160,7 @@ namespace Telvonex.DeviceDiscovery.Private.Protocol.Bonjour
             var manufacturer = ParseManufacturer(modelName);
 
             return aRecords.Select(aRecord => new DiscoveredDevice(
-                ApiMode.VAPIX1,
+                ApiMode.Vapix,
                 new DiscoveryId(mac),
                 mac,
                 aRecord.Address,
@@ -206,7 +206,7 @@ namespace Telvonex.DeviceDiscovery.Private.Protocol.Bonjour
             var modelName = txtRecord.Strings.FirstOrDefault(s => s.StartsWith("devname=", StringComparison.OrdinalIgnoreCase))?.Substring(8).Trim();
 
             return aRecords.Select(aRecord => new DiscoveredDevice(
-                ApiMode.VAPIX1,
+                ApiMode.Vapix,
                 new DiscoveryId(mac),
                 mac,
                 aRecord.Address,
@@ -247,7 +247,7 @@ namespace Telvonex.DeviceDiscovery.Private.Protocol.Bonjour
             var modelName = txtRecord.Strings.FirstOrDefault(s => s.StartsWith("devname=", StringComparison.OrdinalIgnoreCase))?.Substring(8).Trim();
 
             return aRecords.Select(aRecord => new DiscoveredDevice(
-                ApiMode.VAPIX1,
+                ApiMode.Vapix,
                 new DiscoveryId(mac),
                 mac,
                 aRecord.Address,

@@ -178,7 +178,7 @@ namespace Telvonex.DeviceDiscovery.Private.Protocol.WsDiscovery
                 return new List<DiscoveredDevice>();
             }
 
-            var messages = endpoints.Select(uri => new DiscoveredDevice(ApiMode.OnvifCore,
+            var messages = endpoints.Select(uri => new DiscoveredDevice(ApiMode.Onvif,
                                                                                   new DiscoveryId(uuid),
                                                                                   null,
                                                                                   IPAddress.Parse(uri.Host),

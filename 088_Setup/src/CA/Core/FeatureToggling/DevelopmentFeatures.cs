@@ -20,6 +20,12 @@ namespace CA.Core.FeatureToggling
         public static bool DiscoverTelvonexOnvifCameras => DevelopmentFeaturesHelper.Get();
 
         /// <summary>
+        /// Gets a value indicating whether the client and server run in system server mode.
+        /// </summary>
+        [DevelopmentFeature("Run in system server mode", TelvonexProductType.Client, TelvonexProductType.Server)]
+        public static bool IsSystemServer => DevelopmentFeaturesHelper.Get();
+
+        /// <summary>
         /// Gets a value indicating whether this system should prevent multiple instances of the client.
         /// </summary>
         [DevelopmentFeature("Force only one instance of the client per user", true, TelvonexProductType.Client)]

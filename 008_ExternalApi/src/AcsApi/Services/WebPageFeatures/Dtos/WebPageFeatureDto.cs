@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Telvonex.Core.Ensuring;
 using Newtonsoft.Json;
 
 namespace ExternalApi.AcsApi.Services.WebPageFeatures.Dtos

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Telvonex.Core.Ensuring;
 
 namespace ExternalApi.AcsApi.Services.WebPageFeatures.Dtos
 {

@@ -1,4 +1,3 @@
-using Telvonex.Core.Ensuring;
 
 namespace ExternalApi.AcsApi.Services.WebPageFeatures.Dtos
 {

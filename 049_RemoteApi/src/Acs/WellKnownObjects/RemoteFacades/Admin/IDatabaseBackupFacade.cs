@@ -1,9 +1,9 @@
-namespace Acs.WellKnownObjects.RemoteFacades.Admin
+namespace WindowsClientApi.Common.IpcRemoteFacades.DatabaseBackup
 {
 	using System.Collections.Generic;
 	using System.ServiceModel;
 
-	using RemoteApi.Common;
+	using WindowsClientApi.Common;
 
 	/// <summary>
 	/// Returns a map of string pairs, one for each database backed up.

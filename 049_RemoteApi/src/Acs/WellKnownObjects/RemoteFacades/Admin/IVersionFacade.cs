@@ -1,12 +1,12 @@
-namespace Acs.WellKnownObjects.RemoteFacades.Admin
+namespace WindowsClientApi.Common.Versions
 {
     using System;
     using System.ServiceModel;
     using System.Threading;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
-    using RemoteApi.Common.Versions;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Common.Versions;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// The members are properties, and each getter is exposed as its own operation.

@@ -47,6 +47,8 @@ namespace CA.Core.RegistryAccess.Configuration
     public static readonly string ServerLanguageKey = "ServerLanguage";
     public static readonly string RebootRequiredKey = "RebootRequired";
     public static readonly string IsFirewallConfiguredKey = "IsFirewallConfigured";
+    public static readonly string IsResetCertificateAuthorityRequested = "IsResetCertificateAuthorityRequested";
+    public static readonly string IsInVehicleSolutionKey = "IsInVehicleSolution";
 
     public static readonly string CaCertificateId = "CaCertificateId";
     /// <summary>

@@ -48,7 +48,7 @@ namespace CA.Core.Telemetering.Private
             // Hardware hashes are stored as numbered values, so each one is added under its own
             // value name, such as "Telemetry.HardwareHash.0".
             return otherValues
-                .Concat(GetHardwareHashes(registryAccessor).Select(y => (y.valueName, (object)y.value)))
+                .Concat(GetHardwareHashes(registryAccessor).Select(y => (Key: y.valueName, Value: (object)y.value)))
                 .Where(x => x.Value != null)
                 .ToDictionary(x => x.Key, x => x.Value);
         }

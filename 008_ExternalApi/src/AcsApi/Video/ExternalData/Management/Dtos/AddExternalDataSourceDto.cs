@@ -37,6 +37,6 @@ namespace ExternalApi.AcsApi.Video.ExternalData.Management.Dtos
             Telvonex.Core.With<string> id = And._) =>
                 new ExternalDataSourceIdDto(id: id.Or(Id));
 
-        public override string ToString() => Txt.I(t: $@"{Id}");
+        public override string ToString() => Txt.I($@"{Id}");
     }
 }

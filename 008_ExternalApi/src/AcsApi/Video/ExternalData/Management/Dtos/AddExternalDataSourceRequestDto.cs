@@ -36,6 +36,6 @@ namespace ExternalApi.AcsApi.Video.ExternalData.Management.Dtos
                 name: name.Or(Name),
                 pluginId: pluginId.Or(PluginId));
 
-        public override string ToString() => Txt.I(t: $@"{nameof(Key)}: {Key}, {nameof(Name)}: {Name}, {nameof(PluginId)}: {PluginId}");
+        public override string ToString() => Txt.I($@"{nameof(Key)}: {Key}, {nameof(Name)}: {Name}, {nameof(PluginId)}: {PluginId}");
     }
 }

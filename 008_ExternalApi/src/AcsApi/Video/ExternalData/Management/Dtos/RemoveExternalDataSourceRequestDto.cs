@@ -20,6 +20,6 @@ namespace ExternalApi.AcsApi.Video.ExternalData.Management.Dtos
             Telvonex.Core.With<ExternalDataSourceIdDto> sourceId = And._) =>
                 new RemoveExternalDataSourceRequestDto(sourceId: sourceId.Or(SourceId));
 
-        public override string ToString() => Txt.I(t: $@"{nameof(SourceId)}: {SourceId}");
+        public override string ToString() => Txt.I($@"{nameof(SourceId)}: {SourceId}");
     }
 }

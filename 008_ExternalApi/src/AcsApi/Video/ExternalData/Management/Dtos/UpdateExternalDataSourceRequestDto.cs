@@ -37,6 +37,6 @@ namespace ExternalApi.AcsApi.Video.ExternalData.Management.Dtos
         /// <summary>
         /// Formatted through Txt.I, so the text does not depend on the current culture.
         /// </summary>
-        public override string ToString() => Txt.I(t: $@"{nameof(SourceId)}: {SourceId}, {nameof(Key)}: {Key}, {nameof(Name)}: {Name}");
+        public override string ToString() => Txt.I($@"{nameof(SourceId)}: {SourceId}, {nameof(Key)}: {Key}, {nameof(Name)}: {Name}");
     }
 }

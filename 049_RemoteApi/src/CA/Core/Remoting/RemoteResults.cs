@@ -1,0 +1,34 @@
+namespace CA.Core.Remoting
+{
+    using System;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using WindowsClientApi.Common;
+
+    /// <summary>
+    /// Result receiver that hands every posted item to an action, on the posting thread.
+    /// (Built in WindowsClientApi: it implements the contracts' IRemoteResults, which CA.Core cannot see.)
+    /// </summary>
+    public class RemoteResults<T> : IRemoteResults<T>
+    {
+        private readonly Action<T> onResult;
+
+        public RemoteResults(Action<T> onResult)
+        {
+            this.onResult = onResult ?? throw new ArgumentNullException(nameof(onResult));
+        }
+
+        public void Post(T result)
+        {
+            onResult(result);
+        }
+
+        /// <summary>
+        /// Items are handled as they are posted, so every posted item is handled already.
+        /// </summary>
+        public Task WhenPostedAsync(CancellationToken ct = default)
+        {
+            return ct.IsCancellationRequested ? Task.FromCanceled(ct) : Task.CompletedTask;
+        }
+    }
+}

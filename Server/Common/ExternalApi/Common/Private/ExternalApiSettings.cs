@@ -1,0 +1,6 @@
+namespace Server.Common.ExternalApi.Common.Private
+{
+    public sealed class ExternalApiSettings : IExternalApiSettings
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Server.VideoSourceHandling.Recording
+{
+    public sealed class RecordingRelatedConfiguration : IRecordingStorageDefaultSettings
+    {
+    }
+}

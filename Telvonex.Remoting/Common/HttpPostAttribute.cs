@@ -1,0 +1,12 @@
+using System;
+
+namespace Telvonex.Remoting.Common
+{
+    /// <summary>
+    /// Marks a contract method that may be called with HTTP POST.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
+    public sealed class HttpPostAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace Telvonex.Vapix
+{
+    /// <summary>
+    /// HTTP authentication scheme used towards a device.
+    /// </summary>
+    public enum VapixSecurityMode
+    {
+        Basic,
+        Digest,
+    }
+}

@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Security.Cryptography.X509Certificates;
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+using AcsServerHost;
+using CA.Core.ApplicationSettings;
+using CA.Core.FeatureToggling;
+using CA.Core.FileSystem;
+using CA.Core.Net;
+using Moq;
+using Telvonex.ClientCommunication.Connection;
+using Telvonex.ClientCommunication.Connection.Exceptions;
+using Telvonex.ClientCommunication.Connection.Private;
+using Telvonex.ClientCommunication.Connection.Private.CertificateValidation;
+using Telvonex.ClientCommunication.Connection.Private.EventHandling;
+using Telvonex.ClientCommunication.Prism;
+using Telvonex.ClientCommunication.Servers;
+using Telvonex.Remoting.Client;
+using Telvonex.Remoting.Common;
+using WindowsClientApi.Common.Remoting;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement.Dtos;
+using WindowsClientApi.Common.Versions;
+using Xunit;
+
+namespace Telvonex.ClientCommunication.Tests
+{
+    /// <summary>
+    /// The client's log-on (SessionInitializerService) and session against the ACS server stand-in on 127.0.0.1.
+    /// </summary>
+    public sealed class SessionInitializerServiceTests : IDisposable
+    {
+        private const string User = "operator";
+        private const string Password = "secret";
+
+        private readonly RemotingClient remotingClient = new RemotingClient(new ClientExceptionWhitelist());
+        private readonly IDevelopmentFeatures developmentFeatures = Mock.Of<IDevelopmentFeatures>();
+        private readonly CertificatePinningService pinning = new CertificatePinningService(Mock.Of<IServerNameLookupService>());
+        private readonly RecordingEventMessenger messenger = new RecordingEventMessenger();
+        private AcsServer server;
+
+        public SessionInitializerServiceTests()
+        {
+            server = StartServer("server-a.pfx", 0);
+        }
+
+        [Fact]
+        public async Task LogOnPinsCertificateDeliversServerEventsAndLogsOffAtEnd()
+        {
+            var session = await CreateService().ConnectAsync(ContactData(Password), ServerId.Empty, CancellationToken.None);
+
+            Assert.Equal((ServerId)server.ServerId, session.ServerId);
+            Assert.Equal("ACS test server", session.ServerName);
+            Assert.Equal(SessionFacade.AccountSid, session.UserSid);
+            Assert.Equal(1, server.Sessions.Count);
+            Assert.True(pinning.TryGet(new DnsEndPoint("127.0.0.1", server.Port), out var pinnedHash));
+            Assert.Equal(Sha256(LoadCertificate("server-a.pfx")), pinnedHash);
+
+            var connection = new Mock<IRemoteServerConnection>();
+            connection.SetupGet(c => c.RemoteUri).Returns(session.RemoteUri);
+            var connections = new Mock<IRemoteServerConnectionService>();
+            connections.Setup(c => c.TryGetRemoteServerConnection(session.ServerId)).Returns(connection.Object);
+            remotingClient.AddResolver(new Servers.Private.ServerIdResolver(() => connections.Object));
+
+            using (var sessionCts = new CancellationTokenSource())
+            {
+                var running = session.RunSessionAsync(new CancellationTokenSource(), sessionCts.Token);
+                await WaitUntilAsync(() => server.Events.SubscriberCount == 1);
+                server.Events.Publish(new ServerStatusChangedEventArgsDto(new ServerIdDto(server.ServerId), ServerStatusDto.Ok, ServerStatusDto.NoContact));
+
+                Assert.True(messenger.Published.TryTake(out var published, 10000));
+                var statusChanged = Assert.IsType<ServerStatusChangedEventArgsDto>(published);
+                Assert.Equal(ServerStatusDto.Ok, statusChanged.NewServerStatusDto);
+
+                sessionCts.Cancel();
+                await Assert.ThrowsAnyAsync<OperationCanceledException>(() => running);
+            }
+
+            await WaitUntilAsync(() => server.Sessions.Count == 0);
+        }
+
+        [Fact]
+        public async Task WrongPasswordIsRefused()
+        {
+            await Assert.ThrowsAsync<CredentialsMismatchException>(
+                () => CreateService().ConnectAsync(ContactData("wrong"), ServerId.Empty, CancellationToken.None));
+
+            Assert.Equal(0, server.Sessions.Count);
+        }
+
+        [Fact]
+        public async Task PinnedCertificateIsAcceptedAndChangedOneRefused()
+        {
+            var port = server.Port;
+            var endPoint = new DnsEndPoint("127.0.0.1", port);
+            pinning.AddOrReplace(endPoint, Sha256(LoadCertificate("server-a.pfx")));
+            var validator = new PinnedCertificateValidator(pinning, developmentFeatures, Mock.Of<IServerNameLookupService>()).GetValidator();
+            var uri = new RemoteUri(new Uri($"net.tcp://127.0.0.1:{port}/"), new NetworkCredential(User, Password), validator);
+            var versionFacade = (IVersionFacade)remotingClient.CreateProxy(typeof(IVersionFacade));
+
+            Assert.Equal(new ProtocolVersion().Version, remotingClient.Call(() => versionFacade.ProtocolVersion, uri, CancellationToken.None));
+
+            server.Dispose();
+            server = StartServer("server-b.pfx", port);
+            var ex = Assert.Throws<CommunicationException>(() => remotingClient.Call(() => versionFacade.ProtocolVersion, uri, CancellationToken.None));
+            var refusal = Assert.IsType<CertificateFirstTrustException>(ex.InnerException);
+            Assert.Equal(Sha256(LoadCertificate("server-b.pfx")), refusal.CertificateValidationDetails.Sha256Hash);
+        }
+
+        public void Dispose() => server.Dispose();
+
+        private SessionInitializerService CreateService()
+        {
+            var sessionFacade = Facade<ISessionFacade>();
+            var serverDefaults = new Mock<IServerDefaultValues>();
+            serverDefaults.SetupGet(d => d.DefaultRemotingBasePort).Returns(55756);
+            serverDefaults.SetupGet(d => d.DefaultRemotingTcpPortOffset).Returns(2);
+            serverDefaults.SetupGet(d => d.ReverseProxyPortFallbackOffset).Returns(3);
+            var fileVersion = new Mock<IFileVersionInfo>();
+            fileVersion.Setup(f => f.ToFileVersion()).Returns(new Version(0, 0, 0));
+            var fileVersionUtilities = new Mock<IFileVersionUtilities>();
+
+            fileVersionUtilities.Setup(f => f.GetInfoForEntryAssembly()).Returns(fileVersion.Object);
+
+            return new SessionInitializerService(
+                sessionFacade,
+                Facade<IVersionFacade>(),
+                Facade<IServerInformationFacade>(),
+                new TestClientInformation(),
+                new SessionProvider(sessionFacade, new ServerEventReceiver(Facade<IEventSubscriptionFacade>()), remotingClient, () => new ServerEventMessenger(messenger)),
+                fileVersionUtilities.Object,
+                new ProtocolVersion(),
+                remotingClient,
+                serverDefaults.Object,
+                new CertificateValidatorCreator(
+                    () => new LocalHostValidator(pinning, developmentFeatures),
+                    () => new IgnoreCertificateValidator(),
+                    protocol => new PinnedCertificateValidator(pinning, developmentFeatures, Mock.Of<IServerNameLookupService>())),
+                new ServicePrincipalNameService(new ServicePrincipalNamesWrapper(), Mock.Of<IDnsWrapper>()),
+                developmentFeatures);
+        }
+
+        private ServerContactData ContactData(string password) =>
+            new ServerContactData(IPAddress.Loopback, "127.0.0.1", server.Port, new NetworkCredential(User, password));
+
+        private T Facade<T>() => (T)remotingClient.CreateProxy(typeof(T));
+
+        private static AcsServer StartServer(string certificateFile, int port)
+        {
+            var started = new AcsServer(new IPEndPoint(IPAddress.Loopback, port), LoadCertificate(certificateFile), "ACS test server", Guid.NewGuid(), new NetworkCredential(User, Password));
+            started.Start();
+            return started;
+        }
+
+        private static X509Certificate2 LoadCertificate(string file) =>
+            new X509Certificate2(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Certificates", file), "test");
+
+        private static string Sha256(X509Certificate certificate) => CertificateHashHelper.GetCertificateHashOrDefault(certificate, new DnsEndPoint("127.0.0.1", 0));
+
+        private static async Task WaitUntilAsync(Func<bool> condition)
+        {
+            for (var i = 0; i < 200 && !condition(); i++)
+            {
+                await Task.Delay(50);
+            }
+
+            Assert.True(condition());
+        }
+
+        /// <summary>
+        /// ClientInformationService reads the Windows user's SID, which Mono does not implement.
+        /// </summary>
+        private sealed class TestClientInformation : IClientInformationService
+        {
+            public ClientInformationDto GetClientInformation() => new ClientInformationDto(Environment.MachineName, Environment.UserName);
+        }
+
+        /// <summary>
+        /// The subscriber: records every event published to it.
+        /// </summary>
+        private sealed class RecordingEventMessenger : IEventMessenger
+        {
+            public BlockingCollection<object> Published { get; } = new BlockingCollection<object>();
+
+            public void Publish<TEventMessage>(TEventMessage eventMessage) => Published.Add(eventMessage);
+
+            public void Subscribe<TEventMessage>(Action<TEventMessage> eventHandler) => throw new NotSupportedException();
+
+            public void Subscribe<TEventMessage>(Action<TEventMessage> eventHandler, Predicate<TEventMessage> filter) => throw new NotSupportedException();
+
+            public void SubscribeOnUIThread<TEventMessage>(Action<TEventMessage> eventHandler) => throw new NotSupportedException();
+
+            public void SubscribeOnUIThread<TEventMessage>(Action<TEventMessage> eventHandler, Predicate<TEventMessage> filter) => throw new NotSupportedException();
+
+            public void Unsubscribe<TEventMessage>(Action<TEventMessage> eventHandler) => throw new NotSupportedException();
+        }
+    }
+}

@@ -12,6 +12,11 @@ namespace MediaServer
         private static readonly object SyncRoot = new object();
         private static int increment = 0;
 
+        public static int Generate(int minRandomPart, int maxRandomPart)
+        {
+            return Generate(minRandomPart, maxRandomPart, 0);
+        }
+
         public static int Generate(int minRandomPart, int maxRandomPart, int incrementPositions)
         {
             lock (SyncRoot)

@@ -119,11 +119,13 @@ namespace CA.Core.RegistryAccess
 
             var name = key.Name;
             var separator = name.IndexOf('\\');
-            using (var baseKey = RegistryKey.OpenBaseKey(HiveOf(name.Substring(0, separator)), key.View))
+            var view = key.View;
+            // Closed before the path is opened again: Mono's registry drops the path's handler with the last
+            // key closed, and a key opened before that would be left on a dropped handler.
+            key.Dispose();
+            using (var baseKey = RegistryKey.OpenBaseKey(HiveOf(name.Substring(0, separator)), view))
             {
-                var writable = baseKey.OpenSubKey(name.Substring(separator + 1), true);
-                key.Dispose();
-                key = writable;
+                key = baseKey.OpenSubKey(name.Substring(separator + 1), true);
             }
 
             return key;

@@ -52,7 +52,7 @@ namespace MediaServer.RtpH265
                 // The NAL type and the layer/TID fields are taken from the original header by
                 // BitManipulator. Bit numbering follows that helper.
                 var type = (byte)BitManipulator.GetBits(headerByte, 1, 6);
-                var lI = (byte)BitManipulator.GetBits(headerByte, 13, 3);
+                var lI = (byte)BitManipulator.GetBits(h265Frame[1], 5, 3);
 
                 // The first byte carries type 49 shifted above the F bit, which leaves F and the
                 // high layer bit zero.

@@ -45,7 +45,7 @@ namespace CalriRix
     [TypeLibType(TypeLibTypeFlags.FCanCreate)]
     [ClassInterface(ClassInterfaceType.None)]
     [ComSourceInterfaces("CalriRix._ITelvonexFileAuthenticatorEvents\0\0")]
-    public class TelvonexFileAuthenticatorClass : ITelvonexFileAuthenticator, TelvonexFileAuthenticator, _ITelvonexFileAuthenticatorEvents_Event
+    public partial class TelvonexFileAuthenticatorClass : ITelvonexFileAuthenticator, TelvonexFileAuthenticator, _ITelvonexFileAuthenticatorEvents_Event
     {
         /// <summary>
         /// These calls go straight to the COM object. Each DispId here must equal the DispId of the
@@ -72,7 +72,7 @@ namespace CalriRix
     [Guid("FFBCF410-CF16-4391-AB6C-B5613061EDA8")]
     [TypeLibType(TypeLibTypeFlags.FCanCreate)]
     [ClassInterface(ClassInterfaceType.None)]
-    public class LanreRenClass : ILanreRen, LanreRen
+    public partial class LanreRenClass : ILanreRen, LanreRen
     {
         /// <summary>
         /// DispIds must stay identical to those declared on ILanreRen.

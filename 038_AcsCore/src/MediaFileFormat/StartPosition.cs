@@ -17,6 +17,12 @@ namespace AcsCore.MediaFileFormat
         /// The start time of the recording stream is the first time where the start time is 
         /// after to the specified search time.
         /// </summary>
-        AfterStartTime
+        AfterStartTime,
+
+        /// <summary>
+        /// The index parser's name for BeforeOrAtStartTime: it goes back to the sync point at or
+        /// before the start time.
+        /// </summary>
+        Exact = BeforeOrAtStartTime
     }
 }

@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.MediaStreaming;
+using Telvonex.MediaStreaming.MediaExceptions;
 
 namespace AcsCore.MediaStreaming
 {

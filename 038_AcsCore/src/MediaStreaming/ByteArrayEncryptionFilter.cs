@@ -85,7 +85,7 @@ namespace AcsCore.MediaStreaming
                         }
                         catch (System.Exception ex) when (ex.IsNotFatal())
                         {
-                            throw new MediaExceptions.GeneralMediaException("Could not write data to stream.", ex);
+                            throw new Telvonex.MediaStreaming.MediaExceptions.GeneralMediaException("Could not write data to stream.", ex);
                         }
                     }));
         }

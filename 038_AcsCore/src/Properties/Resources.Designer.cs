@@ -98,5 +98,30 @@ namespace AcsCore.Properties
                 return ResourceManager.GetString("StreamAlarmType_Write", resourceCulture);
             }
         }
+    
+
+        internal static string StreamingAlarmBufferType_Audio
+        {
+            get
+            {
+                return ResourceManager.GetString("StreamingAlarmBufferType_Audio", resourceCulture);
+            }
+        }
+
+        internal static string StreamingAlarmBufferType_Metadata
+        {
+            get
+            {
+                return ResourceManager.GetString("StreamingAlarmBufferType_Metadata", resourceCulture);
+            }
+        }
+
+        internal static string StreamingAlarmBufferType_Unknown
+        {
+            get
+            {
+                return ResourceManager.GetString("StreamingAlarmBufferType_Unknown", resourceCulture);
+            }
+        }
     }
 }

@@ -271,7 +271,7 @@ namespace AcsCore.Export.Asf
 
             // The frame rate attribute is left out when no attribute can be made from the frame
             // rate.
-            var frameRateAttribute = AsfFrameRateUtility.GetFrameRateAttribute(this.videoInformation.FrameRate);
+            var frameRateAttribute = AcsCore.AsfExport.AsfFrameRateUtility.GetFrameRateAttribute(this.videoInformation.FrameRate);
             if (frameRateAttribute != null)
             {
                 // Only set attribute if we have a valid value.

@@ -1,5 +1,4 @@
 using Telvonex.Core.Contracts;
-using Telvonex.Core.Contracts.Exceptions;
 using Telvonex.Core.Logging;
 using Telvonex.MediaStreaming;
 using Telvonex.MediaStreaming.MediaExceptions;

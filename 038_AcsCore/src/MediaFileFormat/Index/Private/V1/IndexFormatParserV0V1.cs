@@ -139,9 +139,8 @@ namespace AcsCore.MediaFileFormat.Index.Private.V1
       lastKnownGopPosition.Clear();
       IndexFrameHeader seekTime = null;
       bool seekNextGOP = false;
-      // Despite the name, this is true whenever audio is among the requested formats. In that case
-      // only audio sync points can become the seek target.
-      bool isAudioOnly = formatsToInclude.Contains(MajorFormat.Audio);
+      // Only when no video is requested can audio sync points alone become the seek target.
+      bool isAudioOnly = !formatsToInclude.Contains(MajorFormat.Video);
 
       try
       {

@@ -1,0 +1,8 @@
+namespace MediaServer.Rtsp
+{
+    public enum ResourceStreamType
+    {
+        Video,
+        Audio,
+    }
+}

@@ -1,0 +1,6 @@
+namespace Telvonex.MediaStreaming
+{
+    public interface IMediaFrameWriteFilter : IWriteFilter<MediaFrame>
+    {
+    }
+}

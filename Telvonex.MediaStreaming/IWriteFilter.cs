@@ -1,0 +1,20 @@
+namespace Telvonex.MediaStreaming
+{
+    /// <summary>
+    /// A filter that items are pushed into. Start before the first Write, Stop after the last.
+    /// </summary>
+    public interface IWriteFilter
+    {
+        void Start();
+
+        void Stop();
+    }
+
+    /// <summary>
+    /// A filter that items of type <typeparamref name="T"/> are pushed into.
+    /// </summary>
+    public interface IWriteFilter<in T> : IWriteFilter
+    {
+        void Write(T mediaItem);
+    }
+}

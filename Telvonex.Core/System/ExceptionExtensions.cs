@@ -20,5 +20,11 @@ namespace System
         {
             return !exception.IsFatal();
         }
+
+        /// <summary>Throws the exception again with its original stack trace.</summary>
+        public static void Rethrow(this Exception exception)
+        {
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(exception).Throw();
+        }
     }
 }

@@ -61,7 +61,7 @@ public class CameraService : ICameraService
                 var remotePath = StringConstants.GetCameraListFacadePath;
                 var jsonResult = await httpClientFactory.PostAsync(remotePath, stringContent, ct);
 
-                var camerasFromAcs = StringExtensions.FromJson<Model.Cameras>(jsonResult,
+                var camerasFromAcs = Common.StringExtensions.FromJson<Model.Cameras>(jsonResult,
                     (s, e) =>
                     {
                         logger.LogError($"GetAcsCamerasAsync-{s}");

@@ -9,6 +9,9 @@ namespace Telvonex.Vehicle.Data.Common;
 /// </summary>
 internal static class StringConstants
 {
+    public const string AdminRole = "Admin";
+    public const string OperatorRole = "Operator";
+    public const string ViewerRole = "Viewer";
     public const string RegistryBaseAddress = @"Software\Telvonex Communications\TELVONEX Camera Station Server";
     /// <summary>
     /// Re-evaluated on every access, so each use of a path below reads the data path file again;

@@ -3,6 +3,8 @@ using Telvonex.Vehicle.Data.ComponentConfiguration.Model;
 using Telvonex.Vehicle.Data.Common;
 using Microsoft.Win32;
 using System.Configuration;
+using Configuration = Telvonex.Vehicle.Data.ComponentConfiguration.Model.Configuration;
+using ConfigurationManager = System.Configuration.ConfigurationManager;
 
 namespace Telvonex.Vehicle.Data.ComponentConfiguration;
 

@@ -75,7 +75,7 @@ public class AcapService : IAcapService, ICache
         // lookup returns null.
         return acapApplication switch
         {
-            AcapApplication.LicensePlateDetection => StringConstants.LicensePlateAcapName,
+            AcapApplication.LicensePlate => StringConstants.LicensePlateAcapName,
             _ => string.Empty
         };
     }

@@ -14,6 +14,8 @@ using Telvonex.Vehicle.Data.View.Model;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 
+using SearchOption = Telvonex.Vehicle.Data.ExternalData.Model.SearchOption;
+
 namespace Telvonex.Vehicle.Data.ExternalData
 {
     public class ExternalDataService : IExternalDataService

@@ -96,6 +96,7 @@ public class LicensePlateDeviceService : ILicensePlateDeviceService
         return new DeviceLicensePlates
         {
             DeviceId = deviceId,
+            DeviceName = dbDevice?.DeviceName ?? string.Empty,
             AllowListName = licensePlateListNames.AllowListName,
             BlockListName = licensePlateListNames.BlockListName,
             CustomListName = licensePlateListNames.CustomListName,
@@ -107,16 +108,18 @@ public class LicensePlateDeviceService : ILicensePlateDeviceService
 
     public async Task<ResponseModel<DeviceLicensePlates>> UpdateLicensePlateListsAndNamesAsync(DeviceLicensePlates deviceLicensePlates, CancellationToken ct)
     {
-        var devicesLicensePlates = new DevicesLicensePlates();
-        // A single device is wrapped in the multi-device request shape; the third value is always
-        // an empty string.
-        devicesLicensePlates.Devices = ImmutableList.Create(new DeviceModel(deviceLicensePlates.DeviceId, deviceLicensePlates.DeviceName, string.Empty));
-        devicesLicensePlates.AllowListName = deviceLicensePlates.AllowListName;
-        devicesLicensePlates.BlockListName = deviceLicensePlates.BlockListName;
-        devicesLicensePlates.CustomListName = deviceLicensePlates.CustomListName;
-        devicesLicensePlates.AllowList = deviceLicensePlates.AllowList;
-        devicesLicensePlates.BlockList = deviceLicensePlates.BlockList;
-        devicesLicensePlates.CustomList = deviceLicensePlates.CustomList;
+        var devicesLicensePlates = new DevicesLicensePlates
+        {
+            // A single device is wrapped in the multi-device request shape; the third value is always
+            // an empty string.
+            Devices = ImmutableList.Create(new DeviceModel(deviceLicensePlates.DeviceId, deviceLicensePlates.DeviceName, string.Empty)),
+            AllowListName = deviceLicensePlates.AllowListName,
+            BlockListName = deviceLicensePlates.BlockListName,
+            CustomListName = deviceLicensePlates.CustomListName,
+            AllowList = deviceLicensePlates.AllowList,
+            BlockList = deviceLicensePlates.BlockList,
+            CustomList = deviceLicensePlates.CustomList
+        };
         // The cameras are sent the update before the database is touched, so a camera can hold the
         // new lists even when the database step below exits early.
         var responses = await licensePlateListService.UpdateLicensePlateListsAndNamesOnDevicesAsync(devicesLicensePlates, ct);

@@ -1,5 +1,6 @@
 using CollectorService.Metrics.Model.Aggregation;
 using CollectorService.Telemetry.Model;
+using NatsAdmin.Telemetry;
 
 namespace CollectorService.Telemetry;
 

@@ -1,5 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
+using JetBrains.Annotations;
 using CollectorService.Telemetry.Model;
 
 namespace CollectorService.Telemetry;

@@ -7,6 +7,7 @@ using Telvonex.Telemetry;
 using CollectorService.AppConfiguration.Model;
 using CollectorService.Metrics.Model.Aggregation;
 using CollectorService.Telemetry.Model;
+using NatsAdmin.Telemetry;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 

@@ -20,7 +20,7 @@ internal sealed class AsyncLock
         lockUnlockerTask = Task.FromResult((IDisposable)new UnlockOnDispose(this));
     }
 
-    public IDisposable Lock(CancellationToken ct)
+    public IDisposable Lock(CancellationToken ct = default)
     {
         // If ct is cancelled this throws and the lock is not taken.
         lockSemaphore.Wait(ct);

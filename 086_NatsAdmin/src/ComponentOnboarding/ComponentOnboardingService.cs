@@ -143,7 +143,7 @@ internal class ComponentOnboardingService : IComponentOnboardingService, ILongRu
 
             // The broker is reloaded so that the new permissions take effect before the sync
             // subscription begins.
-            await natsUserConfigurationService.SetUserConfigurationAndReloadAsync(userConfiguration, ct, reloadBroker: true);
+            await natsUserConfigurationService.SetUserConfigurationAndReloadAsync(userConfiguration, ct, useSignalFallback: true);
             logger.LogDebug("Finished default component onboarding");
         }
         catch (Exception ex)

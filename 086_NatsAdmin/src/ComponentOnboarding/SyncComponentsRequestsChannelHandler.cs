@@ -1,6 +1,8 @@
 using System.Diagnostics.CodeAnalysis;
 using Telvonex.Acs.ServiceApi.AsyncApi.Channel;
 using Telvonex.Acs.ServiceApi.AsyncApi.Client;
+using Telvonex.Acs.ServiceApi.AsyncApi.Client.RequestHandling;
+using Telvonex.Acs.ServiceApi.AsyncApi.Subscription;
 using Telvonex.Acs.ServiceApi.Services.Common.Models.ReplyStatus.V1;
 using Telvonex.Acs.ServiceApi.Services.NatsAdmin.SyncComponentsRequest.V1;
 using Telvonex.Acs.ServiceApi.Services.NatsAdmin.SyncComponentsRequest.V1.Models;

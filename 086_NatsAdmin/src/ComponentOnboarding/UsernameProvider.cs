@@ -1,3 +1,5 @@
+using NatsAdmin.Common;
+
 namespace NatsAdmin.ComponentOnboarding;
 
 internal static class UsernameProvider

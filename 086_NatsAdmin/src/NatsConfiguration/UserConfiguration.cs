@@ -3,6 +3,8 @@ using Microsoft.Extensions.Logging;
 using NatsAdmin.Common.Serialization;
 using NatsAdmin.NatsConfiguration.Model;
 using NatsAdmin.NatsConfiguration.UserConfigurationFile.Model;
+using User = NatsAdmin.NatsConfiguration.Model.User;
+using Permissions = NatsAdmin.NatsConfiguration.Model.Permissions;
 
 namespace NatsAdmin.NatsConfiguration;
 
@@ -199,7 +201,7 @@ internal class UserConfiguration : IUserConfiguration
 
     private static UserConfigurationRoot GenerateEmptyUserConfiguration()
     {
-        // The empty fallback has no system account.
+        // The empty fallback names the components account as system account (the root's default).
         return new UserConfigurationRoot(new Accounts(new Account([])));
     }
 }

@@ -27,7 +27,7 @@ internal class UserConfigurationFactory : IUserConfigurationFactory
 
         // The file path is resolved relative to the component data path, stepping up one directory
         // into the broker's folder. The backslash separator ties it to Windows paths.
-        var userConfigurationFilePath = Path.Join(acsEnvironment.Value.AcsComponentDataPath, @"..\Contoso NATS Broker\user.conf");
+        var userConfigurationFilePath = Path.Join(acsEnvironment.Value.AcsComponentDataPath, @"..\TELVONEX NATS Broker\user.conf");
         // The serializer is created right away and passed to Lazy as an already built value, so
         // Lazy does not defer its creation.
         serializer = new Lazy<ISerializer<UserConfigurationRoot>>(

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Diagnostics;
 using System.ServiceProcess;
+using TimeoutException = System.TimeoutException;
 
 namespace NatsAdmin.OS;
 

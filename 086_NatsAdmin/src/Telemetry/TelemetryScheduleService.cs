@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using NatsAdmin.AppConfiguration.Model;
+using CollectorService.Common;
 using NatsAdmin.Common;
 using NatsAdmin.Telemetry.Model;
 

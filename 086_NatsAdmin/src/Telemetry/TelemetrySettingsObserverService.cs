@@ -1,5 +1,6 @@
 using System.Text.Json;
 using Microsoft.Extensions.Logging;
+using CollectorService.Common;
 using NatsAdmin.Common;
 using NatsAdmin.Common.RetryHandling;
 using NatsAdmin.Communication.AcsCommunication;

@@ -2,7 +2,6 @@ using Telvonex.Vehicle.Data.ComponentConfiguration.Model;
 using Telvonex.Vehicle.Data.Common;
 using Telvonex.Vehicle.Data.EventSubscription;
 using Telvonex.Vehicle.Data.ExternalData;
-using Telvonex.Vehicle.Data.Service.Events.Model;
 using Telvonex.Vehicle.Data.Telemetry;
 using Telvonex.Vehicle.Data.Telemetry.Model;
 using Microsoft.Extensions.Hosting;

@@ -12,8 +12,6 @@ using Telvonex.Vehicle.Data.Service.Model;
 using Telvonex.Vehicle.Data.Communication;
 using Telvonex.Vehicle.Data.ExternalData;
 using Telvonex.Vehicle.Data.ComponentConfiguration.Model;
-using Telvonex.Vehicle.Data.Service.Models;
-using Telvonex.Vehicle.Data.Service.Utils;
 using Telvonex.Vehicle.Data.Common.DataValidation;
 using Telvonex.Vehicle.Data.ExternalData.Model;
 using System.Globalization;
@@ -107,7 +105,7 @@ namespace Telvonex.Vehicle.Data.Service.LicensePlate
             }
             // Runs after the lost events are posted and before caching, so latest events cover
             // every validated event, lost or not.
-            latestEventsService.UpdateLatestEvents(validatedEvents);
+            latestEventsService.UpdateLatestEvents(validatedEvents.ToList());
             // Caching runs after the lost handling, so an update arriving in the same batch as a
             // lost event for that car is cached again.
             CachePreviousEvents(carEvents);

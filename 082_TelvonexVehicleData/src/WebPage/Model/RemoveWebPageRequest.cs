@@ -1,5 +1,4 @@
 using Telvonex.Vehicle.Data.Common.Model;
-using Telvonex.Vehicle.Data.WebPage.Response;
 using Newtonsoft.Json; 
 
 

@@ -25,6 +25,13 @@ public class NatsBrokerCrashDetectionService : LongRunningServiceBase, INatsBrok
     private readonly ManualResetEventSlim resetEventForDetectingBrokerCrash = new(false);
     internal TimeSpan DebounceDelayAfterTriggeredCrashDetection { get; set; } = TimeSpan.FromMinutes(1);
 
+    public NatsBrokerCrashDetectionService(ILogger<NatsBrokerCrashDetectionService> logger, IBrokerCrashDetector brokerCrashDetector, ITelemetryService telemetryService)
+    {
+        this.logger = logger;
+        this.brokerCrashDetector = brokerCrashDetector;
+        this.telemetryService = telemetryService;
+    }
+
     /// <summary>
     /// Only signals the loop and ignores the event's content. Repeated signals before the next
     /// reset merge into one scan.

@@ -193,8 +193,8 @@ namespace NatsAdmin.NatsBroker.Monitoring
 						nameof(TelemetryCategory.NatsBrokerThroughput),
 						nameof(TelemetryEventLabel.AverageSentAndReceivedMessagesAndBytes),
 						averageSendAndReceiveMessagesAndBytesProperties.ToRawTelemetryProperties(),
-						sendIfComponent: false,
-						sendIfWorkstation: false));
+						limitBypass: false,
+						feedbackBypass: false));
 			}
 
 			// The heartbeat is sent only while the broker service is starting or running,
@@ -214,8 +214,8 @@ namespace NatsAdmin.NatsBroker.Monitoring
 						nameof(TelemetryCategory.ComponentHeartbeat),
 						nameof(TelemetryEventLabel.NatsBrokerHeartbeat),
 						heartbeatProperties.ToRawTelemetryProperties(),
-						sendIfComponent: false,
-						sendIfWorkstation: false));
+						limitBypass: false,
+						feedbackBypass: false));
 			}
 
 			return events;

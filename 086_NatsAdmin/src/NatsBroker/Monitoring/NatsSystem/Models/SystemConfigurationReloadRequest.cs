@@ -1,3 +1,4 @@
+using Telvonex.Acs.ServiceApi.AsyncApi.Annotations;
 using Telvonex.Acs.ServiceApi.AsyncApi.MessageHeader;
 
 namespace NatsAdmin.NatsBroker.Monitoring.NatsSystem.Models;

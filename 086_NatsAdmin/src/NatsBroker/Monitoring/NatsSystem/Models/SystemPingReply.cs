@@ -1,4 +1,5 @@
 using System.Text.Json.Serialization;
+using Telvonex.Acs.ServiceApi.AsyncApi.Annotations;
 using Telvonex.Acs.ServiceApi.AsyncApi.MessageHeader;
 
 namespace NatsAdmin.NatsBroker.Monitoring.NatsSystem.Models;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
-using Telvonex.Acs.ServiceApi.AsyncApi.MessageHeader;
 
 namespace Telvonex.Acs.ServiceApi.Services.NatsAdmin.SyncComponentsRequest.V1.Models
 {

@@ -1,0 +1,5 @@
+namespace Telvonex.Vehicle.Data.DataAccess.Repositories;
+
+public interface ILicensePlateRepository : IRepository<Model.LicensePlateEntity>
+{
+}

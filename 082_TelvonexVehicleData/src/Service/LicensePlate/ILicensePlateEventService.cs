@@ -1,0 +1,5 @@
+namespace Telvonex.Vehicle.Data.Service.LicensePlate;
+
+public interface ILicensePlateEventService : IEventService
+{
+}

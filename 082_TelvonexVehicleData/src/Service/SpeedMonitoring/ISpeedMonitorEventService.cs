@@ -1,0 +1,5 @@
+namespace Telvonex.Vehicle.Data.Service.SpeedMonitoring;
+
+public interface ISpeedMonitorEventService : IEventService
+{
+}

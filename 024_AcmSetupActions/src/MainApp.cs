@@ -1,6 +1,5 @@
 using System;
 using Telvonex.Core.Logging;
-using Telvonex.Core.Logging.Configuration;
 using Telvonex.Log4NetLogger;
 using AcmConfig.ApplicationSettings;
 using CA.Core.ApplicationSettings;

@@ -73,14 +73,14 @@ namespace SetupActions
         /// access returns a new key.
         /// </summary>
         static RegistryKey UserAutoRunKey =>
-            Registry.CurrentUser.CreateSubKey(@"SOFTWARE").CreateSubKey(@"Microsoft").CreateSubKey(@"Windows").CreateSubKey(@"CurrentVersion").CreateSubKey(@"Run");
+            Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE").CreateSubKey(@"Microsoft").CreateSubKey(@"Windows").CreateSubKey(@"CurrentVersion").CreateSubKey(@"Run");
 
         /// <summary>
         /// Machine scope writes under HKEY_LOCAL_MACHINE, so the setup must run elevated or
         /// CreateSubKey throws.
         /// </summary>
         static RegistryKey MachineAutoRunKey =>
-            Registry.LocalMachine.CreateSubKey(@"SOFTWARE").CreateSubKey(@"Microsoft").CreateSubKey(@"Windows").CreateSubKey(@"CurrentVersion").CreateSubKey(@"Run");
+            Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE").CreateSubKey(@"Microsoft").CreateSubKey(@"Windows").CreateSubKey(@"CurrentVersion").CreateSubKey(@"Run");
 
         private static readonly String UserScope = "USER";
         private static readonly String MachineScope = "MACHINE";

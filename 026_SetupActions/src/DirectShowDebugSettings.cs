@@ -84,7 +84,7 @@ namespace SetupActions
                 {
                     // Opens for writing even for reads, so reading also needs write access to
                     // HKLM.
-                    return Registry.LocalMachine.OpenSubKey(SrcFilterKey, true);
+                    return Microsoft.Win32.Registry.LocalMachine.OpenSubKey(SrcFilterKey, true);
                 }
                 catch (System.Security.SecurityException ex)
                 {

@@ -64,7 +64,7 @@ namespace SetupActions
             var dynamicPaths = new SetupActionsDynamicPaths();
             // Uses the full process command line, including the executable path, not the args
             // passed to Main.
-            DevelopmentFeaturesConfiguration.Apply(System.Environment.GetCommandLineArgs(), productInfo.ProductType);
+            DevelopmentFeaturesConfiguration.Apply(System.Environment.GetCommandLineArgs(), productInfo.TelvonexProductType);
             var locations = new AcsLocations(productInfo, dynamicPaths);
             SettingsService.Register<IProductInformation>(productInfo);
             SettingsService.Register<ILocations>(locations);

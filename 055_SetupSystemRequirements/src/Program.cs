@@ -29,7 +29,7 @@ namespace SetupSystemRequirements
             SettingsService.Init();
 
 			var productInfo = new AcsProductInformation(TelvonexProductType.CameraStation);
-			ILocations locations = new AcsLocations(productInfo);
+			ILocations locations = new AcsLocations(productInfo, new DynamicPaths());
 
             SettingsService.Register<IProductInformation>(productInfo);
 			SettingsService.Register<ILocations>(locations);

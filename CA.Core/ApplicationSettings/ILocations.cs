@@ -7,6 +7,7 @@ namespace CA.Core.ApplicationSettings
         string ClientDialogSettingsFilePathCurrentVersion { get; }
         string ClientSettingsFilePathCurrentVersion { get; }
         string ClientSettingsFolderPathCurrentVersion { get; }
+        string DatabaseConnectionInfoFilePath { get; }
         string DatabaseMaintainerLogDirectory { get; }
         string FirmwareFilesFolderPath { get; }
         string HotkeySettingsFilePath { get; }

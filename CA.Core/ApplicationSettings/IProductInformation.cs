@@ -7,6 +7,16 @@ namespace CA.Core.ApplicationSettings
 
         string ProductName { get; }
 
+        /// <summary>
+        /// The product name as shown to the user (service control tray, messages).
+        /// </summary>
+        string ProductUIName { get; }
+
+        /// <summary>
+        /// The full product title as shown to the user (window and tray titles).
+        /// </summary>
+        string ProductUIFullName { get; }
+
         string ProductVersion { get; }
 
         string Copyright { get; }

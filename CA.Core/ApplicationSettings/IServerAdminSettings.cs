@@ -8,6 +8,7 @@ namespace CA.Core.ApplicationSettings
     {
         bool? GetAllowUnsupportedThirdPartyDevices();
         int? GetBackupCount();
+        string GetCaCertificateId();
         string GetBackupDirectory();
         bool? GetIsFirewallConfigured();
         int? GetNumberOfParallelUpgradeJobs();

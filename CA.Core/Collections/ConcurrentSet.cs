@@ -13,6 +13,8 @@ namespace CA.Core.Collections
 
         public bool Add(T item) => items.TryAdd(item, 0);
 
+        public bool TryAdd(T item) => items.TryAdd(item, 0);
+
         public bool Remove(T item) => items.TryRemove(item, out _);
 
         public bool Contains(T item) => items.ContainsKey(item);

@@ -8,5 +8,8 @@ namespace CA.Core.DeploymentAgent
     {
         public static string DeploymentAgentSourceDirectory =>
             Path.Combine(TelvonexEnvironment.CommonApplicationDataPath, TelvonexEnvironment.CompanyName, "DeploymentAgent");
+
+        /// <summary>One folder per installed bundle.</summary>
+        public static string BundlesSourceDirectory => Path.Combine(DeploymentAgentSourceDirectory, "bundles");
     }
 }

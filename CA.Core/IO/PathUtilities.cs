@@ -18,5 +18,29 @@ namespace CA.Core.IO
         {
             return Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
         }
+
+        /// <summary>The current user's Documents folder.</summary>
+        public static string GetMyDocumentsPath()
+        {
+            return Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+        }
+
+        /// <summary>
+        /// The folder of the given file when that folder exists, otherwise the Documents folder (file dialogs start there).
+        /// </summary>
+        public static string GetSafePath(string filePath)
+        {
+            var directory = string.IsNullOrEmpty(filePath) ? null : Path.GetDirectoryName(filePath);
+            return !string.IsNullOrEmpty(directory) && Directory.Exists(directory) ? directory : GetMyDocumentsPath();
+        }
+
+        /// <summary>
+        /// baseName_yyyyMMdd_HHmmss plus the extension, in local time or UTC.
+        /// </summary>
+        public static string GetTimestampedFileName(string baseName, string extension, bool useUniversalTime)
+        {
+            var now = useUniversalTime ? DateTime.UtcNow : DateTime.Now;
+            return baseName + "_" + now.ToString("yyyyMMdd_HHmmss", System.Globalization.CultureInfo.InvariantCulture) + extension;
+        }
     }
 }

@@ -27,6 +27,10 @@ namespace AcmConfig.ApplicationSettings
 
         public bool NewClientStructure { get; private set; }
 
+        public bool CACertificatePinning => DevelopmentFeatures.CACertificatePinning;
+
+        public bool RouteViaApiGateway => DevelopmentFeatures.RouteViaApiGateway;
+
         public AcmDevelopmentFeatures()
         {
             // Defaults are set first; each profile below then overrides all flags except

@@ -1,6 +1,4 @@
-using Telvonex.Core.Networking;
 using CA.Core.ApplicationSettings;
-using CA.Core.Networking;
 using CA.Core.Reflection;
 
 namespace AcmConfig.ApplicationSettings

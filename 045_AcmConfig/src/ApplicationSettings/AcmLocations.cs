@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net.Sockets;
-using CA.Core.Assembly;
 using CA.Core.ApplicationSettings;
 using CA.Core.Environments;
 using CA.Core.IO;
@@ -151,5 +150,17 @@ namespace AcmConfig.ApplicationSettings
             var relativeFilePath = StringFormat.CurrentCulture("{0}.xml", id);
             return Path.Combine(UserDialogSettingsFolderPathCurrentVersion, relativeFilePath);
         }
+
+        public string ClientLogsFolderPathCurrentVersion => throw new NotSupportedException("Application doesn't support client logs.");
+        public string ComponentInstalledFolderPath => throw new NotSupportedException("Application doesn't support components.");
+        public string InstallationLogFolderPathCurrentVersion => throw new NotSupportedException("Application doesn't support installation logs.");
+        public string Log4NetConfigPath => throw new NotSupportedException("Application doesn't support a log4net configuration path.");
+        public string PostgreSqlDataPath => throw new NotSupportedException("Application doesn't support PostgreSQL.");
+        public string PostgreSqlInstallationPath => throw new NotSupportedException("Application doesn't support PostgreSQL.");
+        public string ServerDatabasesFilePath => throw new NotSupportedException("Application doesn't support a databases file.");
+        public string ServerLogsFolderPathCurrentVersion => throw new NotSupportedException("Application doesn't support server logs.");
+        public string DatabaseConnectionInfoFilePath => throw new NotSupportedException("Application doesn't support a database connection info file.");
+        public string ServiceControlLogsFolderPathCurrentVersion => throw new NotSupportedException("Application doesn't support service control.");
+        public string SystemReportFilesPath => throw new NotSupportedException("Application doesn't support system report files.");
     }
 }

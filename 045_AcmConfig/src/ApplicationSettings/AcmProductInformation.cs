@@ -31,11 +31,13 @@ namespace AcmConfig.ApplicationSettings
         public string CompanyName => "Telvonex Communications";
         public string ProductName { get; }
         public string ProductFullName { get; }
+        public string ProductUIName => ProductName;
+        public string ProductUIFullName => ProductFullName;
         public string ProductVersion { get; }
         public string FileVersion { get; }
         public int FileMajorVersion { get; }
         public string Copyright { get; }
-        public TelvonexProduct TelvonexProduct => TelvonexProduct.Acm;
+        public CA.Core.TelvonexProduct TelvonexProduct => CA.Core.TelvonexProduct.Acm;
         public CA.Core.TelvonexProductType TelvonexProductType { get; }
 
         private static FileVersionInfo ExecutingFileVersionInfo()

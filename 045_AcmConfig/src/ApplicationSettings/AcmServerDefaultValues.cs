@@ -171,5 +171,12 @@ namespace AcmConfig.ApplicationSettings
         public bool UseMpeg4ForOnvifDevices { get; }
         public string DefaultReportPrefix { get; }
         public int DefaultRemotingTcpPortOffset { get; }
+
+        public int DefaultRemotingPortOffset => throw new NotSupportedException("Application doesn't support a reverse proxy");
+        public int DefaultReverseProxyPort => throw new NotSupportedException("Application doesn't support a reverse proxy");
+        public int DefaultReverseProxyPortInternal => throw new NotSupportedException("Application doesn't support a reverse proxy");
+        public int ReverseProxyPortFallbackOffset => throw new NotSupportedException("Application doesn't support a reverse proxy");
+        public int ReverseProxyPortInternalOffset => throw new NotSupportedException("Application doesn't support a reverse proxy");
+        public bool IsFirewallConfigured => throw new NotSupportedException("Application doesn't configure the firewall");
     }
 }

@@ -1,6 +1,5 @@
 using Telvonex.Core.DependencyInjection;
 using CA.Core.ApplicationSettings;
-using CA.Core.Serialization;
 
 namespace AcmConfig.ApplicationSettings
 {

@@ -152,7 +152,7 @@ namespace AcmConfig.RegistryAccess
         /// </summary>
         private static OldRegistryAccessor GetCurrentUserRoot()
         {
-            string[] registryKeys = FensaRiaRegistryKeys.GetCurrentUserRegistryPathSegments(TelvonexEnvironment.CompanyName, TelvonexEnvironment.ProductName);
+            var registryKeys = FensaRiaRegistryKeys.GetCurrentUserRegistryPathSegments(TelvonexEnvironment.CompanyName, TelvonexEnvironment.ProductName);
             RegistryKey registryKey = RegistryHelper.CreateRegistryKey(RegistryHive.CurrentUser, RegistryView.Registry64, registryKeys);
             return new OldRegistryAccessor(registryKey, false);
         }

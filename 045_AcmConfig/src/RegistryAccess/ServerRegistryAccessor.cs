@@ -1,5 +1,4 @@
 using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Networking;
 using CA.Core.ApplicationSettings;
 using CA.Core.Certificates;
 using CA.Core.RegistryAccess;
@@ -125,6 +124,14 @@ namespace AcmConfig.RegistryAccess
             using (var key = GetLocalMachineRoot())
             {
                 key.Set(AcmServerRegistryKeys.ServerFriendlyNameKey, serverFriendlyName);
+            }
+        }
+
+        public string GetCaCertificateId()
+        {
+            using (var key = GetLocalMachineRoot())
+            {
+                return key.GetString(CA.Core.RegistryAccess.Configuration.AcsServerRegistryKeys.CaCertificateId);
             }
         }
 
@@ -546,6 +553,21 @@ namespace AcmConfig.RegistryAccess
 
             // A stored 0 gives TimeSpan.Zero, not null.
             return TimeSpan.FromSeconds(value.Value);
+        }
+
+        public bool? GetIsFirewallConfigured()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int? GetReverseProxyPort()
+        {
+            throw new NotSupportedException();
+        }
+
+        public int? GetReverseProxyPortInternal()
+        {
+            throw new NotSupportedException();
         }
     }
 }

@@ -9,5 +9,10 @@ namespace AcmConfig.RegistryUpgrade
         public int ServerVersion => 4;
 
         public int ClientCurrentUserVersion => 3;
+
+        /// <summary>
+        /// No client local-machine scripts exist, so the store stays at the first version.
+        /// </summary>
+        public int ClientLocalMachineVersion => 1;
     }
 }

@@ -84,6 +84,9 @@ namespace AcsConfig.ApplicationSettings
             get { return Path.Combine(this.GetDataPathForProduct(TelvonexProductType.Server), ConfigurationFolder); }
         }
 
+        /// <summary>The folder of the database connection info file: the server's configuration folder.</summary>
+        public string DatabaseConnectionInfoFilePath => this.ServerConfigurationFolderPath;
+
         public virtual string PostgreSqlDataPath
         {
             get { return Path.Combine(this.CoreProductDataPath, "PostgreSQL"); }

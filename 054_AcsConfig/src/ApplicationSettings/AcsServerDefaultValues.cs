@@ -40,6 +40,7 @@ namespace AcsConfig.ApplicationSettings
             this.DefaultMainDatabasePath = Path.Combine(locations.ServerDatabasesFilePath, "ACS.FDB");
             this.DefaultLogDatabasePath = Path.Combine(locations.ServerDatabasesFilePath, "ACS_LOGS.FDB");
             this.DefaultRecordingDatabasePath = Path.Combine(locations.ServerDatabasesFilePath, "ACS_RECORDINGS.FDB");
+            this.DefaultLicenseDatabasePath = Path.Combine(locations.ServerDatabasesFilePath, "LICENSE.FDB");
             this.PublicPrerecordedVideosDirectory = Path.Combine(locations.UnversionedServerApplicationPath, "PrerecordedVideos");
             this.DatabaseServerType = 1;
             this.DatabaseMaxPoolSize = 200;
@@ -97,6 +98,8 @@ namespace AcsConfig.ApplicationSettings
         public string DefaultLogDatabasePath { get; }
 
         public string DefaultRecordingDatabasePath { get; }
+
+        public string DefaultLicenseDatabasePath { get; }
 
         public int DatabaseServerType { get; }
 

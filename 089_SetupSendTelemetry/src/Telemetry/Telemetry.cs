@@ -18,6 +18,8 @@ namespace Setup.SendTelemetry.Telemetry
         public Telemetry(ITelemetryContext telemetryContext)
         {
             telemetryInstance = new TelemetryInstance(telemetryContext);
+            // Built only once the user's consent (IsTelemetryAllowed) is checked, so it sends from the start.
+            telemetryInstance.Enable();
         }
 
         private static bool IsInitialized => telemetryInstance != null;

@@ -201,7 +201,7 @@ internal class ComponentSetupActions : IComponentSetupActions
         {
             await this.databaseAdministration.ConnectionAsync(
                           session => session.DropOwnedByUserAsync(user),
-                          connectableDatabase);
+                          database: connectableDatabase);
         }
 
         await this.databaseAdministration.ConnectionAsync(session => session.DropUserAsync(user));

@@ -1,7 +1,5 @@
 using System;
 
-using Telvonex.Core.Ioc;
-
 using Setup.CustomActions.PostgreSql;
 using Setup.CustomActions.Util.Wrappers;
 

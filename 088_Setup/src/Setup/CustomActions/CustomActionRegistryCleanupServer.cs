@@ -1,7 +1,5 @@
 using System;
 
-using Telvonex.Core.Ioc;
-
 using Setup.CustomActions.RegistryCleanup;
 
 using WixToolset.Dtf.WindowsInstaller;

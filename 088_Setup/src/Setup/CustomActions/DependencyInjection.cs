@@ -9,7 +9,8 @@ namespace Setup.CustomActions
     public class DependencyInjection
     {
         private static readonly object Lock = new object();
-        private static readonly string[] UsedAssemblyNames = {"Setup.CustomActions", "DatabaseManagement"};
+        // CA.Core and AcsConfig hold the registry, telemetry and password services the actions resolve.
+        private static readonly string[] UsedAssemblyNames = {"Setup.CustomActions", "DatabaseManagement", "CA.Core", "AcsConfig"};
        
         private static DependencyInjection singleInstance;
         private readonly IContainer container;

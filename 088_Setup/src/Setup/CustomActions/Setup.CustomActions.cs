@@ -371,7 +371,7 @@ namespace Setup.CustomActions
                                                   currentVersionString,
                                                   installerType,
                                                   isUpgradeFlag,
-                                                  installLanguage: selectedLanguages,
+                                                  selectedLanguage: selectedLanguages,
                                                   installFolder,
                                                   installDesktopShortcut,
                                                   addFirewallRule,

@@ -40,7 +40,7 @@ namespace Setup.CustomActions.Util
                 directorySecurity.AddAccessRule(fileSystemAccessRule);
             }
 
-            Directory.SetAccessControl(directoryInfo.FullName, directorySecurity);
+            new DirectoryInfo(directoryInfo.FullName).SetAccessControl(directorySecurity);
         }
 
         /// <summary>

@@ -20,11 +20,7 @@ namespace Setup.CustomActions.Util.Wrappers
 
         public void Delete() => fileInfo.Delete();
 
-        /// <summary>
-        /// Goes through the static File API with the full path rather than through the wrapped
-        /// FileInfo instance.
-        /// </summary>
         public void SetAccessControl(FileSecurity fileSecurity) =>
-            System.IO.File.SetAccessControl(fileInfo.FullName, fileSecurity);
+            fileInfo.SetAccessControl(fileSecurity);
     }
 }

@@ -1,0 +1,9 @@
+using WixToolset.Dtf.WindowsInstaller;
+
+namespace Setup.CustomActions.PostgreSql
+{
+    internal interface IPostgreSqlStop
+    {
+        ActionResult Stop();
+    }
+}

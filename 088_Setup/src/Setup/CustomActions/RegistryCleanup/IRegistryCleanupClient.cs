@@ -1,0 +1,9 @@
+using WixToolset.Dtf.WindowsInstaller;
+
+namespace Setup.CustomActions.RegistryCleanup
+{
+    internal interface IRegistryCleanupClient
+    {
+        ActionResult Cleanup();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Setup.CustomActions.Util.Wrappers
+{
+    internal interface IDirectoryInfoWrapper
+    {
+        string FullName { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Setup.SendTelemetry.Telemetry;
+
+internal enum TelemetryCategory
+{
+    Installation,
+}

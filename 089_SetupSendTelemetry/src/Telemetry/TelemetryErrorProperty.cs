@@ -1,0 +1,9 @@
+namespace Setup.SendTelemetry.Telemetry;
+
+internal enum TelemetryErrorProperty
+{
+    Action,
+    StartDateTime,
+    EndDateTime,
+    ComputerName,
+}

@@ -1,0 +1,8 @@
+namespace Setup.SendTelemetry.Telemetry;
+
+internal enum TelemetryResultType
+{
+    Completed,
+    Aborted,
+    Unknown,
+}

@@ -1,0 +1,6 @@
+namespace Setup.SendTelemetry.Wrappers;
+
+internal interface IFileWrapper
+{
+    bool Exists(string path);
+}

@@ -1,0 +1,9 @@
+using System.IO;
+
+namespace CA.Core.FileSystem.Private
+{
+    internal class FileWrapper : IFileWrapper
+    {
+        public bool Exists(string path) => File.Exists(path);
+    }
+}

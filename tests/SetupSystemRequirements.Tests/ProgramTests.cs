@@ -1,0 +1,61 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+namespace SetupSystemRequirements.Tests
+{
+    /// <summary>Runs the program's Main as the installer does: one check per call, the answer is the exit code.</summary>
+    public class ProgramTests
+    {
+        /// <summary>
+        /// Starts the program as the installer does (the product information comes from the entry assembly), under
+        /// Mono where the tests run on Mono; the exit code as the installer reads it (-1 as 255 on Unix).
+        /// </summary>
+        private static int RunMain(params string[] args)
+        {
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SetupSystemRequirements.exe");
+            var onMono = Type.GetType("Mono.Runtime") != null;
+            var startInfo = new ProcessStartInfo(onMono ? "mono" : exe, (onMono ? "\"" + exe + "\" " : string.Empty) + string.Join(" ", args))
+            {
+                UseShellExecute = false,
+                RedirectStandardError = true,
+            };
+            using (var process = Process.Start(startInfo))
+            {
+                LastError = process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                return onMono ? (sbyte)process.ExitCode : process.ExitCode;
+            }
+        }
+
+        private static string LastError { get; set; }
+
+        [Fact]
+        public void WindowsMediaFormat_WithoutWmvcore_AnswersByBitness()
+        {
+            Assert.False(File.Exists(Environment.SystemDirectory + @"\wmvcore.dll"));
+
+            Assert.Equal(Environment.Is64BitOperatingSystem ? -1 : -2, RunMain("WindowsMediaFormat"));
+        }
+
+        [Fact]
+        public void IsConnectedToDomain_OnAMachineOutsideADomain_Answers0()
+        {
+            Assert.Equal(0, RunMain("IsConnectedToDomain"));
+        }
+
+        [Fact]
+        public void GraphicDriverDate_NeedsAValue_ElseMinusOne()
+        {
+            Assert.Equal(-1, RunMain("GraphicDriverDate"));
+        }
+
+        [Fact]
+        public void GraphicDriverDate_WithAValue_IsAcceptedButChecksNothing()
+        {
+            Assert.NotEqual(0, RunMain("GraphicDriverDate=2020-01-01"));
+            Assert.Contains("Specified argument is not supported.", LastError);
+        }
+    }
+}

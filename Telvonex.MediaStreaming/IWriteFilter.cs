@@ -1,9 +1,10 @@
 namespace Telvonex.MediaStreaming
 {
     /// <summary>
-    /// A filter that items are pushed into. Start before the first Write, Stop after the last.
+    /// A filter that items are pushed into. Start before the first Write, Stop after the last. A chain link like
+    /// any other (030's splitter starts its outputs as base filters).
     /// </summary>
-    public interface IWriteFilter
+    public interface IWriteFilter : IBaseFilter
     {
         void Start();
 

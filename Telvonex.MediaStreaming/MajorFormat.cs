@@ -24,6 +24,8 @@ namespace Telvonex.MediaStreaming
         EndOfMediaStream = EndOfStream,
         [Description("Time sync")] TimeSync = 8,
         [Description("Bson")] Bson = 9,
+        // The stream's own media type frames (Bson) as filter chains route them (030's splitter feeds them to its header parser).
+        Generic = Bson,
         [Description("Overlay data")] OverlayData = 10,
         [Description("Event")] Event = 11,
         [Description("Generic event")] GenericEvent = 32,

@@ -40,7 +40,7 @@ namespace UpgradeChecker
         /// <summary>
         /// The server default values
         /// </summary>
-        private static IServerDefaultValues serverDefaultValues;
+        private static AcsServerDefaultValues serverDefaultValues;
 
         /// <summary>
         /// The time service
@@ -68,7 +68,7 @@ namespace UpgradeChecker
             SettingsService.Init();
 
             var productInformation = new AcsProductInformation();
-            var locations = new AcsLocations(productInformation);
+            var locations = AcsLocationsSelector.GetAcsLocationsType(productInformation);
 
             SettingsService.Register<IProductInformation>(productInformation);
             SettingsService.Register<ILocations>(locations);
@@ -87,7 +87,7 @@ namespace UpgradeChecker
 
             RegistryHelper.Initialize(true);
 
-            serverDefaultValues = SettingsService.Get<IServerDefaultValues>();
+            serverDefaultValues = (AcsServerDefaultValues)SettingsService.Get<IServerDefaultValues>();
 
             // Logging needs ILocations from the settings registered above, so it can only start
             // after RegisterSettings.

@@ -5,7 +5,6 @@ namespace Telvonex.Dewarp
     using System.Windows;
 
     using Telvonex.Core.Contracts;
-    using Telvonex.Core.Contracts.Lambdas;
     using Telvonex.Core.Logging;
 
     /// <summary>

@@ -81,7 +81,9 @@ namespace RecordingToAsfConverter
     {
       // The cast fails if no class is registered under this CLSID. The resulting exception reaches
       // the catch in Main, so no argument gets converted.
-      var lanreRen = (LanreRen)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("FFBCF410-CF16-4391-AB6C-B5613061EDA8")));
+      // No COM activation here: the managed stand-in of stubs/LanreRen stands for the class of this CLSID
+      // (FFBCF410-CF16-4391-AB6C-B5613061EDA8).
+      var lanreRen = (LanreRen)new LanreRenStandIn();
       if (!lanreRen.CheckRecordingCapability())
       {
         // This function will check COM component can be accessed and this system can support wmv decoder.

@@ -51,6 +51,6 @@ public readonly struct Theme
 	{
 		// The null checks are needed for default(Theme), which bypasses the constructor's argument
 		// checks.
-		return ((this.Name != null ? string.GetHashCode(this.Name, StringComparison.Ordinal) : 0) * 397) ^ (this.Uri != null ? this.Uri.GetHashCode() : 0);
+		return ((this.Name != null ? StringComparer.Ordinal.GetHashCode(this.Name) : 0) * 397) ^ (this.Uri != null ? this.Uri.GetHashCode() : 0);
 	}
 }

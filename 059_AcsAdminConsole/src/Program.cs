@@ -204,11 +204,12 @@ namespace AcsAdminConsole
 			SettingsService.Init();
 
 			var serverProductInformation = new AcsProductInformation(TelvonexProductType.ACS);
-			ILocations serverLocations   = new AcsLocations(serverProductInformation);
+			ILocations serverLocations   = AcsLocationsSelector.GetAcsLocationsType(serverProductInformation);
 
 			SettingsService.Register<IProductInformation>(serverProductInformation);
-			SettingsService.Register<IServerAdminSettings>(new ServerRegistryAccessor(isApplication: true));
+			SettingsService.Register<IServerAdminSettings>(new ServerRegistryAccessor(serverProductInformation, true));
 			SettingsService.Register(serverLocations);
+			SettingsService.Register<WindowsClientApi.Common.IpcRemoteFacades.Acs.IAcsServerIpcInterfaces>(new WindowsClientApi.Common.IpcRemoteFacades.Acs.AcsServerIpcInterfaces());
 		}
 
 		/// <summary>
@@ -255,6 +256,21 @@ namespace AcsAdminConsole
 			{
 				Usage();
 				return ReturnOk;
+			}
+
+			if (commandLineOptions.IsDefined(ShortBackupCommand) || commandLineOptions.IsDefined(LongBackupCommand))
+			{
+				showHelp = false;
+
+				try
+				{
+					IpcOperations.Backup();
+				}
+				catch (System.Runtime.Remoting.RemotingException e)
+				{
+					ErrorMessage("Backup failed. Could not contact ACS server. " + e.Message);
+					return ReturnError;
+				}
 			}
 
 			// The value is "path|arguments" and must split into exactly two parts, so the
@@ -367,7 +383,7 @@ namespace AcsAdminConsole
 				showHelp = false;
                 
 
-				if (!serviceSettingsService.SetProxyType(Telvonex.Net.ProxyType.Disable))
+				if (!serviceSettingsService.SetProxyType(Telvonex.Net.ProxyType.None))
 				{
 					ErrorMessage("Could not disable Proxy.");
 					return ReturnError;

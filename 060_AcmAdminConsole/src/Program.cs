@@ -191,7 +191,7 @@ namespace AcmAdminConsole
             ILocations locations = new AcmLocations(productInformation);
 
             SettingsService.Register<IProductInformation>(productInformation);
-            SettingsService.Register<IServerAdminSettings>(new ServerRegistryAccessor(isUseNewWinRegLocation: true));
+            SettingsService.Register<IServerAdminSettings>(new ServerRegistryAccessor(true));
             SettingsService.Register<IAcmServerIpcInterfaces>(new AcmServerIpcInterfaces());
             SettingsService.Register(locations);
         }
@@ -212,7 +212,7 @@ namespace AcmAdminConsole
                 .Activate();
             ExceptionHandler.ActivateExceptionListeners();
 
-            RegistryHelper.Initialize(isUseNewWinRegLocation: true);
+            RegistryHelper.Initialize(true);
             // The registry accessor must exist before any Operations call, or
             // ConsoleRegistry.Server is null.
             ConsoleRegistry.Initialize();
@@ -365,7 +365,7 @@ namespace AcmAdminConsole
             if (line.IsDefined(DisableProxyCommand))
             {
                 performUsage = false;
-                Operations.SetProxyType(Telvonex.Net.ProxyType.Disable);
+                Operations.SetProxyType(Telvonex.Net.ProxyType.None);
             }
 
             if (line.IsDefined(ManualProxyCommand))
@@ -377,7 +377,7 @@ namespace AcmAdminConsole
             if (line.IsDefined(InternetOptionProxyCommand))
             {
                 performUsage = false;
-                Operations.SetProxyType(Telvonex.Net.ProxyType.UseInternetOption);
+                Operations.SetProxyType(Telvonex.Net.ProxyType.IE);
             }
 
             if (line.IsDefined(ProxyAddressCommand))

@@ -4,6 +4,7 @@ using System.ServiceModel;
 using System.ServiceProcess;
 using Castle.Windsor.Configuration.Interpreters;
 using Telvonex.Core.Logging;
+using Telvonex.Core.DependencyInjection;
 using Telvonex.DependencyInjection;
 using AcmConfig.ApplicationSettings;
 using AcmConfig.RegistryAccess;
@@ -18,7 +19,7 @@ using Server.Common.IpcChannel;
 using Server.Common.DatabaseHandling.Upgrading;
 using Server.Services.ServerReport;
 using Server.Services.ServerReport.Private;
-using IpcInterfaceHelpers = WellKnownObjects.IpcInterfaceHelpers.Acm.AcmServerIpcInterfaces;
+using IpcInterfaceHelpers = WindowsClientApi.Common.IpcRemoteFacades.Acm.AcmServerIpcInterfaces;
 
 
 namespace AcmService
@@ -38,9 +39,9 @@ namespace AcmService
                                                                 "Telvonex.Vapix",
                                                                 "Telvonex.Web",
                                                                 "Telvonex.Onvif",
-                                                                "AcmConfig",
+                                                                "AdmConfig",
                                                                 "Server",
-                                                                "RemoteApi",
+                                                                "WindowsClientApi",
                                                                 "AcmService",
                                                                 "Telvonex.PrirorioApi"
                                                           };
@@ -54,7 +55,7 @@ namespace AcmService
             builder.AddIsExcluded(t => t.HasAttribute(typeof(    AcsOnlyAttribute)));
             // Service contracts from the RemoteApi.Common assembly are skipped unless they carry
             // AcmAttribute. Contracts from other assemblies are not affected.
-            builder.AddIsExcluded(t => t.HasAttribute(typeof(ServiceContractAttribute)) && !t.HasAttribute(typeof(RemoteApi.Common.AcmAttribute)) && t.Assembly == typeof(RemoteApi.Common.AcmAttribute).Assembly);
+            builder.AddIsExcluded(t => t.HasAttribute(typeof(ServiceContractAttribute)) && !t.HasAttribute(typeof(WindowsClientApi.Common.AcmAttribute)) && t.Assembly == typeof(WindowsClientApi.Common.AcmAttribute).Assembly);
 
             builder.RegisterAllTypesInAssemblies(UsedAssemblyNames);
             builder.Register<AcmUpgradeStatusWriterService>();
@@ -125,8 +126,9 @@ namespace AcmService
             XmlInterpreter kernelConfigInterpreter = KernelConfigHandling.GetParsedKernelConfig(options, databaseConfiguration.GetMainDatabaseConfiguration());
 
             // Interactive sessions run the server as a console program. Otherwise it is run as a
-            // Windows service, and ServiceBase.Run blocks until the service stops.
-            if(Environment.UserInteractive)
+            // Windows service, and ServiceBase.Run blocks until the service stops. startAsConsoleApp
+            // asks for the console program where no session counts as interactive (Mono).
+            if(Environment.UserInteractive || options.IsDefined("startAsConsoleApp"))
             {
                 ServerController.StartAsExecutable(kernelConfigInterpreter, args);
             }

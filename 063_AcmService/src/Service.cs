@@ -5,6 +5,7 @@ using System.Reflection;
 using System.ServiceProcess;
 using Castle.Windsor.Configuration.Interpreters;
 using Server.Common;
+using Server.Common.CastleHandling;
 using Telvonex.Core.Logging;
 using System.Configuration.Install;
 using AcmConfig.ApplicationSettings;

@@ -14,7 +14,7 @@ public static class SnapshotHelper
     {
         switch (fillMode)
         {
-            case FillMode.Normal:
+            case FillMode.None:
                 image.Stretch = System.Windows.Media.Stretch.Uniform;
                 // Uniform with these caps lets the image shrink to fit but never grow past the
                 // video size.
@@ -22,14 +22,14 @@ public static class SnapshotHelper
                 image.MaxWidth = videoSize.Width;
                 break;
 
-            case FillMode.Fill:
+            case FillMode.Uniform:
                 image.MaxHeight = double.PositiveInfinity;
                 image.MaxWidth = double.PositiveInfinity;
                 image.Stretch = System.Windows.Media.Stretch.Uniform;
                 image.StretchDirection = StretchDirection.Both;
                 break;
 
-            case FillMode.Zoom:
+            case FillMode.UniformToFill:
                 image.MaxHeight = double.PositiveInfinity;
                 image.MaxWidth = double.PositiveInfinity;
                 image.StretchDirection = StretchDirection.Both;

@@ -992,7 +992,7 @@ namespace WellaVan
             get { return _isTargetConnected; }
         }
 
-        public override event WelvonixDevice.OnConnectionLostEventHandler OnConnectionLost;
+        public override event OnConnectionLostEventHandler OnConnectionLost;
 
         public override void Write(List<byte> Data)
         {

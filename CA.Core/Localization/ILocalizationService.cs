@@ -1,5 +1,7 @@
 namespace CA.Core.Localization
 {
+    using System.Globalization;
+
     /// <summary>
     /// The language of the server programs (service control, admin tools).
     /// </summary>
@@ -14,5 +16,16 @@ namespace CA.Core.Localization
         /// The server language as a culture name, e.g. "en-US".
         /// </summary>
         string GetServerLanguageCodeSetting();
+
+        /// <summary>
+        /// Client programs: sets Cultures.UICulture and the current thread's UI culture to the user's chosen
+        /// language, else the language the client was installed with, else the Windows UI language; returns it.
+        /// </summary>
+        CultureInfo InitializeLanguageSettings();
+
+        /// <summary>
+        /// The language InitializeLanguageSettings activated, as a culture name.
+        /// </summary>
+        string ActivatedLanguageCode { get; }
     }
 }

@@ -23,7 +23,7 @@ namespace CA.Core.ServerProcess
                 _ = service.Status;
                 return service;
             }
-            catch (Exception e) when (e is InvalidOperationException or Win32Exception or PlatformNotSupportedException)
+            catch (Exception e) when (e is InvalidOperationException or Win32Exception or PlatformNotSupportedException or NotImplementedException)
             {
                 Log.Debug("Service {0} not found: {1}", serviceName, e.Message);
                 service?.Dispose();

@@ -14,6 +14,8 @@ namespace AcsConfig.Tests
         {
             public string CompanyName { get; } = "Vanta Systems Test " + Guid.NewGuid().ToString("N");
             public string ProductName => "VANTA Camera Station Pro";
+            public string ProductUIName => ProductName;
+            public string ProductUIFullName => ProductName;
             public string ProductVersion => "1.0.0";
             public string Copyright => "";
             public TelvonexProduct TelvonexProduct => TelvonexProduct.Telvonex1;

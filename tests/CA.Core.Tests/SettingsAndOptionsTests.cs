@@ -10,6 +10,8 @@ namespace CA.Core.Tests
         {
             public string CompanyName => "Telvonex";
             public string ProductName => "Test";
+            public string ProductUIName => ProductName;
+            public string ProductUIFullName => ProductName;
             public string ProductVersion => "1.0";
             public string Copyright => string.Empty;
             public TelvonexProduct TelvonexProduct => TelvonexProduct.Acs;

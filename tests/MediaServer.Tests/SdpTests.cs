@@ -11,6 +11,7 @@ namespace MediaServer.Tests
     /// <summary>
     /// The SDP the server answers DESCRIBE with, built from the stream's media type frame.
     /// </summary>
+    [Collection(nameof(ServiceResolver))]
     public class SdpTests
     {
         internal static readonly byte[] Sps = { 0x67, 0x4D, 0x40, 0x1F, 0x96, 0x54 };

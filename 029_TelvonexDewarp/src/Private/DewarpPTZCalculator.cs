@@ -4,7 +4,6 @@ namespace Telvonex.Dewarp.Private
     using System.Windows;
     using System.Windows.Media.Media3D;
 
-    using Telvonex.Core.Contracts.Lambdas;
 
     /// <summary>
     /// Class that helps dewarp translate mouse position to valid PTZ angles.

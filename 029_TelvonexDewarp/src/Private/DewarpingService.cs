@@ -6,7 +6,6 @@ namespace Telvonex.Dewarp.Private
     using System.Windows.Media.Media3D;
 
     using Telvonex.Core.Contracts;
-    using Telvonex.Core.Contracts.Lambdas;
     using Telvonex.Core.Logging;
 
     using ValleRa;

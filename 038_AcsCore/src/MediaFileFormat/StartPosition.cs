@@ -23,6 +23,12 @@ namespace AcsCore.MediaFileFormat
         /// The index parser's name for BeforeOrAtStartTime: it goes back to the sync point at or
         /// before the start time.
         /// </summary>
-        Exact = BeforeOrAtStartTime
+        Exact = BeforeOrAtStartTime,
+
+        /// <summary>
+        /// The playback's name for BeforeOrAtStartTime: reading begins on the sync point that covers the
+        /// start time.
+        /// </summary>
+        OnFirstSync = BeforeOrAtStartTime
     }
 }

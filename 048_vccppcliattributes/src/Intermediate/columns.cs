@@ -36,7 +36,7 @@ namespace MediaEngine_Intermediate_DirectShow
     /// Wraps a native dewarp PTZ control pointer that this bridge never owns or frees. The pointer
     /// stays valid only while the graph manager that handed it out is alive.
     /// </summary>
-    public unsafe class DewarpPtzControlProxyBridge
+    public unsafe partial class DewarpPtzControlProxyBridge
     {
         /// <summary>
         /// Read-only after construction, so every call goes to the same native object. No null
@@ -143,7 +143,7 @@ namespace MediaEngine_Intermediate_DirectShow
     /// Wraps a native redaction control pointer that this bridge does not own. Bounding boxes are
     /// addressed by the integer id that CreateBoundingBox returns.
     /// </summary>
-    public unsafe class RedactionControlProxyBridge
+    public unsafe partial class RedactionControlProxyBridge
     {
         private readonly RedactionControlProxy* m_pRedactionControl;
 
@@ -250,7 +250,7 @@ namespace MediaEngine_Intermediate_DirectShow
     /// the native object leaks unless Dispose is called. Every method reads m_pGraphManager with no
     /// null check, so calls after Dispose pass null to native code.
     /// </summary>
-    public unsafe class DirectShowBridge : IDisposable
+    public unsafe partial class DirectShowBridge : IDisposable
     {
         private DirectShowGraphManager* m_pGraphManager;
         private GraphEventDelegate m_internalGraphEventCallback;
@@ -788,7 +788,7 @@ namespace MediaEngine_Intermediate_DisplayAdapterInformation
     /// Owns a native D3DInformationProvider of 40 bytes. Allocation and destroy sizes must stay the
     /// same.
     /// </summary>
-    public unsafe class DisplayAdapterInformationProvider : IDisposable
+    public unsafe partial class DisplayAdapterInformationProvider : IDisposable
     {
         object syncRoot;
         private D3DInformationProvider* m_provider;
@@ -999,7 +999,7 @@ namespace MediaEngine_Intermediate_WindowHandling
 
 namespace MediaEngine_Intermediate_Utility
 {
-    public unsafe class Win32Utility
+    public unsafe partial class Win32Utility
     {
         [return: MarshalAs(UnmanagedType.U1)]
         public static bool IsWindowVisible(System.IntPtr hwnd)

@@ -13,7 +13,7 @@ namespace AcsAdminConsole.RegistryAccess
         /// </summary>
         public static void Initialize()
         {
-            Server = new ServerRegistryAccessor(isApplication : true);
+            Server = new ServerRegistryAccessor(CA.Core.ApplicationSettings.SettingsService.Get<CA.Core.ApplicationSettings.IProductInformation>(), true);
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace AcmAdminConsole.RegistryAccess
         public static void Initialize()
         {
             // This must run before any Operations setter; Server stays null until then.
-            Server = new ServerRegistryAccessor(isUseNewWinRegLocation: true);
+            Server = new ServerRegistryAccessor(true);
         }
     }
 }

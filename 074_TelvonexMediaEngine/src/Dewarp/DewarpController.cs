@@ -264,10 +264,10 @@ namespace Telvonex.MediaEngine.Dewarp
                     var orientation = this.dewarpPtzControl.GetTiltOrientation();
                     switch (orientation)
                     {
-                        case TiltOrientation.Rear:
+                        case TiltOrientation.Ceiling:
                             this.dewarpPtzControl.Tilt = -22.0;
                             break;
-                        case TiltOrientation.Front:
+                        case TiltOrientation.Desk:
                             this.dewarpPtzControl.Tilt = 22.0;
                             break;
                         case TiltOrientation.Wall:
@@ -403,13 +403,13 @@ namespace Telvonex.MediaEngine.Dewarp
                 // can be scaled into degrees.
                 switch (this.dewarpPtzControl.GetTiltOrientation())
                 {
-                    case TiltOrientation.Rear:
+                    case TiltOrientation.Ceiling:
                         this.dewarpPtzControl.MapPoint(0.0, 0.0, out minimumAzimuth, out dummy);
                         this.dewarpPtzControl.MapPoint(1.0, 0.0, out maximumAzimuth, out dummy);
                         this.dewarpPtzControl.MapPoint(0.5, 0.0, out dummy, out minimumPolar);
                         this.dewarpPtzControl.MapPoint(0.5, 1.0, out dummy, out maximumPolar);
                         break;
-                    case TiltOrientation.Front:
+                    case TiltOrientation.Desk:
                         this.dewarpPtzControl.MapPoint(0.0, 1.0, out minimumAzimuth, out dummy);
                         this.dewarpPtzControl.MapPoint(1.0, 1.0, out maximumAzimuth, out dummy);
                         this.dewarpPtzControl.MapPoint(0.5, 0.0, out dummy, out minimumPolar);

@@ -31,7 +31,7 @@ namespace Server.Common.CastleHandling
         private static IpcChannelHost ipcChannelHost;
 
         /// <summary>The addresses of the open WCF services; empty while the server is stopped.</summary>
-        public static string[] ServiceAddresses
+        private static string[] ServiceAddresses
         {
             get
             {

@@ -1,4 +1,7 @@
 using System;
+using Server.Common.DatabaseHandling;
+using Server.Common.IpcChannel;
+using Server.Common.IpcChannel.Private;
 using Telvonex.Core.Logging;
 using Telvonex.DependencyInjection;
 
@@ -9,6 +12,7 @@ namespace Server.Common.Private
         private readonly IContainer container;
         private readonly object startLock = new object();
         private bool started;
+        private IpcChannelHost ipcChannelHost;
 
         public ServerController(IContainer container)
         {
@@ -23,6 +27,10 @@ namespace Server.Common.Private
                 var eventId = publisher.NewEvent("Starting server components");
                 try
                 {
+                    // The IPC channel of the admin programs on this machine (backup, status): ipc://<port name>/backup.
+                    var ipcInterfaces = new WindowsClientApi.Common.IpcRemoteFacades.Acs.AcsServerIpcInterfaces();
+                    this.ipcChannelHost = new IpcChannelHost(new IpcChannelConfiguration(ipcInterfaces.PortName), new DatabaseBackupFacadeConfiguration(WindowsClientApi.Common.IpcRemoteFacades.Acs.AcsServerIpcInterfaces.BackupInterfaceName));
+                    this.ipcChannelHost.Open();
                     this.started = true;
                     publisher.EventStatus(eventId, EventStatus.OK);
                     Log.Info("Server started");
@@ -46,6 +54,7 @@ namespace Server.Common.Private
                 }
 
                 this.started = false;
+                this.ipcChannelHost.Close();
                 this.container.Dispose();
                 Log.Info("Server stopped");
             }

@@ -1,8 +1,7 @@
+using Telvonex.Core.Exceptions;
 using Telvonex.Core.Logging;
-using Telvonex.Dave;
 using Telvonex.DependencyInjection;
 using Telvonex.MediaStreaming;
-using Telvonex.Rtsp.Media;
 using AcsCore.MediaFileFormat;
 using MediaServer.MediaStreaming.Filters;
 using Server.Common;
@@ -475,7 +474,7 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
         {
             // Audio end of media is sent only when audio was requested and an audio encoding was
             // found in the headers.
-            mediaFrameOutput.Write(new EndOfMedia(sendVideoEoM: true, sendAudioEoM: mediaFileReader.IsAudioRequested && audioEncoding != 0));
+            mediaFrameOutput.Write(new EndOfMedia(video: true, audio: mediaFileReader.IsAudioRequested && audioEncoding != 0));
         }
 
         private void FilterThreadErrorOccurred(object sender, EventArgs e)

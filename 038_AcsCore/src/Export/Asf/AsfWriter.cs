@@ -93,7 +93,8 @@ namespace AcsCore.Export.Asf
             // leaves the writer Started and Stop will release it.
             this.state = State.Started;
 
-            this.lanreRen = new LanreRenClass();
+            // The COM class can't be activated here (no COM): the managed stand-in of stubs/LanreRen writes the file.
+            this.lanreRen = new LanreRenStandIn();
             if (!this.lanreRen.CheckRecordingCapability())
             {
                 throw new InvalidOperationException("Windows Media Format Runtime is not available.");
@@ -149,7 +150,10 @@ namespace AcsCore.Export.Asf
                 log.Warn("Error when finalizing file. {0}", ex);
             }
 
-            Marshal.FinalReleaseComObject(this.lanreRen);
+            if (Marshal.IsComObject(this.lanreRen))
+            {
+                Marshal.FinalReleaseComObject(this.lanreRen);
+            }
         }
 
         /// <summary>

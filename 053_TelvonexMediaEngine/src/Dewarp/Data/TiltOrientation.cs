@@ -8,6 +8,7 @@ namespace Telvonex.MediaEngine.Dewarp.Data
         NotApplicable,
         Ceiling,
         Desk,
-        Wall
+        Wall,
+        SceneRelative
     }
 }

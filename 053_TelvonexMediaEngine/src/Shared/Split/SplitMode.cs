@@ -7,6 +7,8 @@ namespace Telvonex.MediaEngine.Shared.Split
     {
         Disabled,
         Left,
-        Right
+        Right,
+        Horizontal,
+        Vertical
     }
 }

@@ -25,6 +25,7 @@ namespace Telvonex.MediaEngine.Streaming.Data
         /// Graph is at this point shutting down and ready to start accepting commands to handle a new stream of media.
         /// </summary>
         Closed = 254,
+        Unavailable = 253,
 
         /// <summary>
         /// Graph is resolving media in preparation for playing media.

@@ -137,6 +137,8 @@ namespace Telvonex.MediaEngine.Streaming.Private
         /// wrapped in one. On success the item is disposed, so the IAsyncResult must not be used
         /// afterwards.
         /// </summary>
+        public static void EndWorkItem(IAsyncResult ar) => EndWorkItem<object>(ar);
+
         public static T EndWorkItem<T>(IAsyncResult ar)
         {
             if (!(ar is WorkItem someWorkItem))

@@ -177,7 +177,7 @@ namespace Telvonex.MediaEngine.Streaming.Private
             {
                 // Applied asynchronously. The getter keeps returning the cached rate until the
                 // next property refresh.
-                this.directShowDispatcher.EnqueueWorkItem(() => (Boolean?)this.directShowBridge?.SetPlaybackRate(value),
+                this.directShowDispatcher.EnqueueWorkItem(() => (Int32?)this.directShowBridge?.SetPlaybackRate(value),
                     description: "PlaybackRate");
             }
         }

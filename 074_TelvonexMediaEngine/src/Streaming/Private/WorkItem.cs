@@ -6,7 +6,7 @@ namespace Telvonex.MediaEngine.Streaming.Private
     /// <summary>
     /// Tracks one queued unit of work and its completion for the IAsyncResult pattern.
     /// </summary>
-    internal class WorkItem : IAsyncResult, IDisposable
+    internal partial class WorkItem : IAsyncResult, IDisposable
     {
         private readonly ManualResetEvent waitHandle;
 

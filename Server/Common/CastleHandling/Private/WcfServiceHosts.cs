@@ -25,8 +25,6 @@ namespace Server.Common.CastleHandling.Private
             this.baseAddress = baseAddress;
         }
 
-        public int Port => baseAddress.Port;
-
         public string[] Addresses => hosts.SelectMany(h => h.Description.Endpoints).Select(e => e.Address.Uri.ToString()).ToArray();
 
         public void Open()

@@ -1,0 +1,7 @@
+namespace Server.Common.Transactions
+{
+    public interface ILegacyDatabase
+    {
+        ILegacyReadSession BeginReadSession();
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.ComponentModel;
+
+namespace Telvonex.UI.Mvvm.ConcurrentCollection
+{
+    /// <summary>
+    /// A list views bind to that any thread may change: changes are made under a lock and
+    /// reported on the UI thread.
+    /// </summary>
+    public interface IConcurrentObservableCollection<T> : IList<T>, IReadOnlyList<T>, INotifyCollectionChanged, INotifyPropertyChanged
+    {
+        new int Count { get; }
+
+        new T this[int index] { get; set; }
+
+        void AddRange(IEnumerable<T> items);
+
+        void InsertRange(int index, IEnumerable<T> items);
+
+        void RemoveRange(int index, int count);
+
+        int RemoveAll(Predicate<T> match);
+
+        /// <summary>
+        /// Replaces the whole content in one change.
+        /// </summary>
+        void Replace(IEnumerable<T> items);
+
+        void Move(int oldIndex, int newIndex);
+
+        void Sort(Comparison<T> comparison);
+
+        void ForEach(Action<T> action);
+
+        T[] ToArray();
+
+        /// <summary>
+        /// Tells the views to read the whole list again.
+        /// </summary>
+        void Refresh();
+    }
+}

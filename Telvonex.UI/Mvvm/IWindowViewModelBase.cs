@@ -1,0 +1,7 @@
+namespace Telvonex.UI.Mvvm
+{
+    public interface IWindowViewModelBase : IViewModelBase
+    {
+        void Close(bool? dialogResult = null);
+    }
+}

@@ -6,15 +6,12 @@ using System.Runtime.CompilerServices;
 using System.Security.Permissions;
 using System.Windows;
 using AcsConfig;
-using AcsConfig.HID;
-using AcsConfig.MediaConfig;
 using AcsServiceControl.UI;
 using AcsServiceControl.Properties;
 using Telvonex.Core.Logging;
 using Telvonex.DependencyInjection;
 using CA.Core;
 using CA.Core.Diagnostics;
-using CA.Core.Lifecycle;
 using CA.Core.Net;
 using CA.Core.Telemetering;
 using CA.Core.Text;
@@ -26,7 +23,6 @@ using ServiceControl.Help;
 using ServiceControl.Process;
 using ILog = log4net.ILog;
 using Telvonex.UI.UIDispatcher;
-using ServiceControl.Telemetry;
 using ServiceControl.UI.ErrorMessageBox;
 using ServiceControl.UI.Status;
 
@@ -134,7 +130,7 @@ namespace AcsServiceControl
             }
             catch (InvalidOperationException)
             {
-                MessageBox.Show(Properties.Resources.StartupError_AlreadyRunning_Pro, applicationContainer.Resolve<IServiceControlConfiguration>().ApplicationTitle, MessageBoxButton.OK, MessageBoxImage.Warning);
+                MessageBox.Show(AcsServiceControl.Properties.Resources.StartupError_AlreadyRunning_Pro, applicationContainer.Resolve<IServiceControlConfiguration>().ApplicationTitle, MessageBoxButton.OK, MessageBoxImage.Warning);
                 // Shutdown only queues the exit, so the code below still runs and must cope with a
                 // null icon.
                 Shutdown();

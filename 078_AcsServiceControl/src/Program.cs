@@ -20,19 +20,15 @@ using CA.Core.FeatureToggling;
 using CA.Core.Localization;
 using CA.Core.Net;
 using CA.Core.RegistryAccess;
-using CA.Core.StateManagement;
 using CA.Core.Environments;
 using log4net;
 using ServiceControl;
 using ServiceControl.UI;
-using ServiceControl.UI.OutOfBandUpdater;
 using ServiceControl.UI.Status;
 using ILog = log4net.ILog;
 using Log = Telvonex.Core.Logging.Log;
-using ServiceControl.Attributes;
 using ServiceControl.Help;
 using ServiceControl.Process;
-using ServiceControl.Telemetry;
 
 namespace AcsServiceControl
 {
@@ -106,7 +102,7 @@ namespace AcsServiceControl
             SettingsService.Init();
             IProductInformation productInformation = new AcsProductInformation(TelvonexProductType.ACAS);
             IDatabaseInformation databaseInformation = new AcsDatabaseInformation();
-            ILocations acsLocations = AcsLocationsSelector.GetAcsLocationsType(productInformation, Build.IsDebug);
+            ILocations acsLocations = AcsConfig.ApplicationSettings.AcsLocationsSelector.GetAcsLocationsType(productInformation);
 
             SettingsService.Register(productInformation);
             SettingsService.Register(acsLocations);

@@ -18,6 +18,7 @@ namespace AcsSystemReport.Application
     using CA.Core.Threading;
     using SystemReport;
     using SystemReport.Private.UI;
+    using IThemeService = Telvonex.Themes.IThemeService;
 
     /// <summary>
     /// Interaction logic for App.xaml.
@@ -61,6 +62,9 @@ namespace AcsSystemReport.Application
             applicationBuilder.RegisterAllTypesInAssemblyOf<SoftwareVersion>();
             applicationBuilder.RegisterAllTypesInAssemblyOf<AcsProductInformation>();
             applicationBuilder.RegisterAllTypesInAssemblyOf<Product.AcsDatabasePathInformation>();
+            // The database cluster plug-in dumps through DatabaseManagement (its backup service, with this program's
+            // PostgreSqlLocationProvider).
+            applicationBuilder.RegisterAllTypesInAssemblyOf<DatabaseManagement.Backup.IDatabaseBackupService>();
         }
 
         private static void InitTheme(IContainer container)

@@ -24,11 +24,16 @@ namespace AcsSystemReport.Product
     /// </remarks>
     public class AcsDatabasePathInformation : DatabasePathInformation
     {
+        public AcsDatabasePathInformation(CA.Core.ApplicationSettings.ILocations locations)
+            : base(locations)
+        {
+        }
+
         /// <summary>
         /// Gets the name of the application server directory.
         /// </summary>
         /// <returns>The name of the application server directory.</returns>
-        protected override string ApplicationServerDirectoryName
+        protected string ApplicationServerDirectoryName
         {
             // Folder name only, not a path; a renamed server install folder has to be changed
             // here.

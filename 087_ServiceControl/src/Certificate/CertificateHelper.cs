@@ -65,7 +65,7 @@ namespace ServiceControl.Certificate
             {
                 if (rsa.TryExportPkcs8PrivateKeyPem(buffer, out int written))
                 {
-                    return new string(buffer.Slice(0, written));
+                    return new string(buffer.Slice(0, written).ToArray());
                 }
 
                 buffer = new char[buffer.Length * 2];

@@ -30,9 +30,9 @@ namespace ServiceControl.Database
         public async Task<IReadOnlyList<MaintenanceInfo>> GetMaintenanceInfosAsync()
         {
             var parameters = new MaintenanceParameters(
-              databaseProductionFilePath: locations.ServerDatabasesFilePath,
-              logFileDirectory: locations.ServerLogsFolderPathCurrentVersion,
-              maintenanceCaller: MaintenanceCaller.ServiceControl);
+              databasePath: locations.ServerDatabasesFilePath,
+              logDirectory: locations.ServerLogsFolderPathCurrentVersion,
+              callerOrigin: MaintenanceCaller.AcsServiceControl);
 
             return await this.maintenance.GetMaintenanceInfosAsync(parameters);
         }

@@ -4,8 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
 using Telvonex.Core.Logging;
-using Telvonex.Core.Validation;
-using Telvonex.UI.Events;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.UIDispatcher;
 using ServiceControl.Configuration;

@@ -5,7 +5,6 @@ using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using ServiceControl.Certificate;
-using ServiceControl.Certificate.Validators;
 using ServiceControl.UI.Commands;
 using ServiceControl.UI.ValidationRules;
 
@@ -38,7 +37,7 @@ namespace ServiceControl.UI.Certificate
 
             // Starts the file dialogs from the directory that GetSafePath returns for an empty
             // path, until a file has been picked.
-            LastUsedDirPath = CA.Core.FileSystem.PathUtilities.GetSafePath("");
+            LastUsedDirPath = PathUtilities.GetSafePath("");
 
             // Every path gets the same not-empty rule, so whichever input mode is hidden may still
             // show a validation tooltip.
@@ -225,7 +224,7 @@ namespace ServiceControl.UI.Certificate
             var newCertificateResult = GetNewCertificateFromFile(out var certificates);
             // Called before the result is checked, so GetLeafCertificate must accept the null
             // collection that a failed read leaves.
-            var certificate = certificates.GetLeafCertificate();
+            var certificate = CertificateHelper.GetLeafCertificate(certificates);
             if (newCertificateResult != CertificateOperationResult.Success || certificate == default)
             {
                 ShowPreviewErrorDialog(newCertificateResult);
@@ -302,7 +301,7 @@ namespace ServiceControl.UI.Certificate
             }
 
             // Remembers the directory of the chosen file for the next browse.
-            LastUsedDirPath = CA.Core.FileSystem.PathUtilities.GetSafePath(dialogSettings.FileName);
+            LastUsedDirPath = PathUtilities.GetSafePath(dialogSettings.FileName);
 
             return dialogSettings.FileName;
         }

@@ -30,7 +30,7 @@ namespace ServiceControl.UI.Commands
             // command can interleave before the status settles.
             using (await ServiceCommandsLock.BeginAsync())
             {
-                if (await ServiceCommands.StartAsync() == CommandExecutionResult.Success)
+                if (await ServiceCommands.StartAsync() == ServiceCommandResult.Success)
                 {
                     // Returning here skips the error box; only a non-success result reaches the
                     // dispatch below, after the lock is released.

@@ -30,7 +30,7 @@ namespace ServiceControl.UI.Commands
             // from acting on a half-stopped service.
             using (await ServiceCommandsLock.BeginAsync())
             {
-                if (await ServiceCommands.StopAsync() == CommandExecutionResult.Success)
+                if (await ServiceCommands.StopAsync() == ServiceCommandResult.Success)
                 {
                     await acsServiceStatus.WaitForStatusAsync(ServiceControllerStatus.Stopped);
                     return;

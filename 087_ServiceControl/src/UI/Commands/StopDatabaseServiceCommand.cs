@@ -52,7 +52,7 @@ namespace ServiceControl.UI.Commands
             // commands cannot run in between.
             using (await ServiceCommandsLock.BeginAsync())
             {
-                if (await databaseServiceCommands.StopAsync() == CommandExecutionResult.Success)
+                if (await databaseServiceCommands.StopAsync() == ServiceCommandResult.Success)
                 {
                     await databaseServiceStatus.WaitForStatusAsync(ServiceControllerStatus.Stopped);
                     return;

@@ -139,7 +139,7 @@ namespace ServiceControl.UI.DatabaseMaintenance
                 maintenanceResult = await databaseMaintenanceService.MaintainDatabaseAsync(maintenanceInfo, maintenanceProgress);
 
                 if (maintenanceResult != MaintenanceResult.Success &&
-                    maintenanceResult != MaintenanceResult.SuccessUsingDefaultBackupFolder)
+                    maintenanceResult != MaintenanceResult.SuccessByUsingDefaultBackupFolder)
                 {
                     break;
                 }
@@ -151,7 +151,7 @@ namespace ServiceControl.UI.DatabaseMaintenance
             {
                 AppendToOutput(Resources.DatabaseMaintainer_MaintenanceCompletedSuccessfully);
             }
-            else if (maintenanceResult == MaintenanceResult.SuccessUsingDefaultBackupFolder)
+            else if (maintenanceResult == MaintenanceResult.SuccessByUsingDefaultBackupFolder)
             {
                 AppendToOutput(Resources.DatabaseMaintainer_MaintenanceCompletedSuccessfullyUsingDefaultBackupFolder);
             }
@@ -262,7 +262,7 @@ namespace ServiceControl.UI.DatabaseMaintenance
             dispatcherService.DispatchOnUIThread(
                 () =>
                 {
-                    var progressText = MessageConverter.DatabaseMaintenanceStatusToMessage(progress.MaintenanceProgressStep, progress.Output);
+                    var progressText = MessageConverter.DatabaseMaintenanceStatusToMessage(progress.Step, progress.Output);
                     if (string.IsNullOrEmpty(progressText))
                     {
                         return;

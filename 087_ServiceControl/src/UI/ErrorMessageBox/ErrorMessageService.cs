@@ -9,6 +9,7 @@ namespace ServiceControl.UI.ErrorMessageBox
     using ServiceControl.Properties;
     using ServiceControl.Components.StatusReceiving;
     using WindowsClientApi.Common;
+    using CA.Core.ServiceControlCommunication.Messages;
 
     /// <summary>
     /// One instance serves the whole application, so dialogs share the same configuration and

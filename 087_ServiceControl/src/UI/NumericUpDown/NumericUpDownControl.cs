@@ -2,7 +2,6 @@ namespace ServiceControl.UI.NumericUpDown
 {
     using Telvonex.UI.Controls.Binding;
     using Telvonex.UI.Controls.Numeric;
-    using Telvonex.UI.Helpers;
     using Telvonex.UI.Mvvm;
     using System;
     using System.Collections;

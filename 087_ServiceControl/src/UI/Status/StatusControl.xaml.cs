@@ -13,13 +13,13 @@ namespace ServiceControl.UI.Status
         {
             InitializeComponent();
 
-            StartAcsServiceShieldButton.Content = Resources.StatusControl_Start;
-            StopAcsServiceShieldButton.Content = Resources.StatusControl_Stop;
-            RestartAcsServiceShieldButton.Content = Resources.StatusControl_Restart;
+            StartAcsServiceShieldButton.Content = Properties.Resources.StatusControl_Start;
+            StopAcsServiceShieldButton.Content = Properties.Resources.StatusControl_Stop;
+            RestartAcsServiceShieldButton.Content = Properties.Resources.StatusControl_Restart;
 
-            StartDatabaseShieldButton.Content = Resources.StatusControl_Start;
-            StopDatabaseShieldButton.Content = Resources.StatusControl_Stop;
-            RestartDatabaseShieldButton.Content = Resources.StatusControl_Restart;
+            StartDatabaseShieldButton.Content = Properties.Resources.StatusControl_Start;
+            StopDatabaseShieldButton.Content = Properties.Resources.StatusControl_Stop;
+            RestartDatabaseShieldButton.Content = Properties.Resources.StatusControl_Restart;
         }
     }
 }

@@ -6,7 +6,6 @@ namespace ServiceControl.UI.Tools
     using System.Threading;
     using System.Windows.Input;
     using Telvonex.Core.Logging;
-    using Telvonex.Core.Logging.Extensions;
     using Telvonex.Core.Text;
     using Telvonex.Core.Threading.CrashOnFaulted;
     using Telvonex.UI.Modules.Uac;

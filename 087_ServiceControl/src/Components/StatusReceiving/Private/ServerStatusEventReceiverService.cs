@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using CA.Core.ApplicationSettings;
 using CA.Core.Extensions;
 using CA.Core.ServiceControlCommunication;
@@ -156,7 +157,7 @@ namespace ServiceControl.Components.StatusReceiving.Private
                 sender: this,
                 e: new ServerCertificateValidationEventArgs(
                     certificateSubjectName: serverCertificateValidationEvent.CertificateSubjectName,
-                    currentCertificateValidityPeriod: TimeSpan.FromSeconds(serverCertificateValidationEvent.ExpiresInSeconds),
+                    expiresIn: TimeSpan.FromSeconds(serverCertificateValidationEvent.ExpiresInSeconds),
                     serverCertificateValidityState: serverCertificateValidationEvent.ServerCertificateValidityState)
             );
         }

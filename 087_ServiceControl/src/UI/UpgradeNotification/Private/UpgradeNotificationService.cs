@@ -10,6 +10,7 @@ namespace ServiceControl.UI.UpgradeNotification.Private
     using ServiceControl.Process;
     using ServiceControl.Properties;
     using WindowsClientApi.Common;
+    using CA.Core.ServiceControlCommunication.Messages;
 
     /// <summary>
     /// One instance watches the service status and owns the single popup and its view model.
@@ -57,7 +58,7 @@ namespace ServiceControl.UI.UpgradeNotification.Private
                 }
                 else
                 {
-                    notificationWindowViewModel.CloseCommand.Execute(null);
+                    notificationWindowViewModel.Close();
                 }
             }
         }

@@ -178,7 +178,7 @@ namespace ServiceControl.UI.UpgradeProgress.Private
                             return Properties.Resources.UpgradeStatus_PreparingUpgrade;
                         }
 
-                        return ResourcesExtension.FormatUI(Properties.Resources.UpgradeStatus_UpgradeStatus, upgradeStatus.FromVersion, upgradeStatus.ToVersion);
+                        return ResourceStringExtensions.FormatUI(Properties.Resources.UpgradeStatus_UpgradeStatus, upgradeStatus.FromVersion, upgradeStatus.ToVersion);
                     }
 
                     return GetOperationText(upgradeStatus);
@@ -187,7 +187,7 @@ namespace ServiceControl.UI.UpgradeProgress.Private
                 case UpgradeMode.DatabaseUpgradeUnsupported:
                     if (upgradeStatus.IsEntityFramework != true)
                     {
-                        return ResourcesExtension.FormatUI(Properties.Resources.UpgradeStatus_UnsupportedUpgradeWithVersions, upgradeStatus.FromVersion, upgradeStatus.TargetVersion);
+                        return ResourceStringExtensions.FormatUI(Properties.Resources.UpgradeStatus_UnsupportedUpgradeWithVersions, upgradeStatus.FromVersion, upgradeStatus.TargetVersion);
                     }
 
                     return upgradeStatus.IsMigrationDowngrade != true ? Properties.Resources.UpgradeStatus_UnsupportedUpgrade : Properties.Resources.UpgradeStatus_UnsupportedDowngrade;
@@ -201,7 +201,7 @@ namespace ServiceControl.UI.UpgradeProgress.Private
         {
             // A step with a named operation shows the operation and target table. Otherwise it
             // shows the migration counter, for example 3 of 12.
-            return upgradeStatus.Operation.HasValue ? ResourcesExtension.FormatUI(GetOperationTextFormat(upgradeStatus.Operation.Value), upgradeStatus.TargetTable) : ResourcesExtension.FormatUI(Properties.Resources.UpgradeStatus_MigrationStatus, upgradeStatus.MigrationCurrent, upgradeStatus.MigrationTotal);
+            return upgradeStatus.Operation.HasValue ? ResourceStringExtensions.FormatUI(GetOperationTextFormat(upgradeStatus.Operation.Value), upgradeStatus.TargetTable) : ResourceStringExtensions.FormatUI(Properties.Resources.UpgradeStatus_MigrationStatus, upgradeStatus.MigrationCurrent, upgradeStatus.MigrationTotal);
         }
 
         private static string GetOperationTextFormat(UpgradeOperation operation)

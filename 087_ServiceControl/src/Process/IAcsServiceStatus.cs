@@ -1,0 +1,9 @@
+namespace ServiceControl.Process
+{
+    /// <summary>
+    /// Status of the product's own service (AcsServiceStatus).
+    /// </summary>
+    public interface IAcsServiceStatus : IServiceStatus
+    {
+    }
+}

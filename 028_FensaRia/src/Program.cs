@@ -28,6 +28,7 @@ using Client.Application.ApplicationShutdown;
 using Client.Application.ApplicationWindow;
 using Client.Application.Help;
 using Client.Application.LogOn;
+using Client.Application.LogOn.Services;
 using Client.Application.SingleInstance;
 using Client.Application.Settings;
 using Client.Common;
@@ -147,7 +148,7 @@ namespace FensaRia
                         app.ApplicationService = container.Resolve<IApplicationService>();
 
                         Log.Info("Install Exception handler");
-                        ExceptionHandler.InstallExceptionHandler();
+                        container.Resolve<Client.Application.ApplicationWindow.ExceptionHandler>().InstallExceptionHandler();
 
                         using (new WpfBindingErrorTraceListener())
                         {
@@ -261,6 +262,7 @@ namespace FensaRia
             builder.RegisterAsSingleInstance<ClientLanguageRegistryAccessor>();
 
             builder.Register<AcmCacheInitializer>();
+            builder.Register<AcmPostLogOnService>();
             builder.Register<AcmHelpSettings>();
             builder.Register<UserPermissionCache>();
             builder.Register<SerializerConfiguration>();

@@ -116,7 +116,7 @@ namespace FensaRia
 				Log.Info("Resolve application service");
 				app.ApplicationService = container.Resolve<IApplicationService>();
 				Log.Info("Install Exception handler");
-				ExceptionHandler.InstallExceptionHandler();
+				container.Resolve<Client.Application.ApplicationWindow.ExceptionHandler>().InstallExceptionHandler();
 				using (new WpfBindingErrorTraceListener())
 				{
 					Log.Info("Closing splash");

@@ -23,6 +23,7 @@ namespace Client.DeviceWeb
     using WindowsClientApi.DeviceHandling.DeviceDiscovery;
     using WindowsClientApi.DeviceHandling.Devices;
     using WindowsClientApi.DeviceHandling.Reload;
+    using AcsCore.ProxyEndpointListener;
 
     /// <summary>
     /// A tab that shows a device's own web page through a local proxy endpoint, opened either by

@@ -6,12 +6,12 @@ using Telvonex.Core.Contracts;
 using Telvonex.Net;
 using Client.Discovery.Private;
 using CA.Core.Extensions;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.DeviceHandling.DeviceCredentials;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.Video.CameraInstallation;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Discovery
 {

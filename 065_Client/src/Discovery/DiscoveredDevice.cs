@@ -6,9 +6,9 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Net;
 using CA.Core.Text;
 using Client.Discovery.Private;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
-using RemoteApi.Video.CameraInstallation;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.Video.CameraInstallation;
 using Txt = CA.Core.Text.Txt;
 
 namespace Client.Discovery

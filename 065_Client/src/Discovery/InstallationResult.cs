@@ -1,6 +1,7 @@
 using System.Collections.Generic;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 using Client.Discovery.Private;
+using Client.Configuration.Discovery.Private;
 
 namespace Client.Discovery
 {

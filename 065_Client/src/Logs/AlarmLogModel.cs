@@ -11,10 +11,11 @@ using Client.Application.SystemAlarms;
 using Client.Common;
 using Client.Logs.WorkspaceLog.Private;
 using Client.Recording.Recordings;
-using RemoteApi.Common.AlarmHandling;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.AlarmHandling;
+using WindowsClientApi.Common.LogHandling.Dtos;
 using Client.Properties;
 using Client.Logs.DataStorage;
+using Client.Application.Alarms.Private.Data;
 
 namespace Client.Logs
 {

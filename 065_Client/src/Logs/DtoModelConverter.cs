@@ -17,6 +17,7 @@ using Client.Logs.Private;
 using WindowsClientApi.Common.AlarmHandling;
 
 using WindowsClientApi.Common.LogHandling.Dtos;
+using Client.Application.Alarms.Private.Data;
 
 
 

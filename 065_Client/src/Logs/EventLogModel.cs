@@ -6,7 +6,7 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.Logs.WorkspaceLog.Private;
 using Client.Properties;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Logs
 {

@@ -5,7 +5,7 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.Logs.WorkspaceLog.Private;
 using Client.UI.Controls.Adorner;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Logs
 {

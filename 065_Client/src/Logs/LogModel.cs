@@ -9,7 +9,7 @@ using Client.Common.RenderWindow;
 using Client.Logs.WorkspaceLog;
 using Client.Logs.WorkspaceLog.Private;
 using Client.Recording.Recordings;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LogHandling.Dtos;
 using static Client.Logs.WorkspaceLog.Private.LogTranslator;
 
 namespace Client.Logs

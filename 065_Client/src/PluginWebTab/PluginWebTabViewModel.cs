@@ -12,6 +12,7 @@ using Client.Common.Web;
 using Client.Tabs;
 using Client.Tabs.Settings;
 using Client.Themes.Svg;
+using WebPagesEventArgs = Client.Common.Cache.ComponentWebPages.WebPagesEventArgs;
 
 namespace Client.PluginWebTab;
 

@@ -8,7 +8,7 @@ using Client.Common.Cameras.Data;
 using Client.Common.Snapshots;
 using Client.Common.UI;
 using Client.Recording.Export;
-using RemoteApi.Video.RecordingSnapshot;
+using WindowsClientApi.Video.RecordingSnapshot;
 
 namespace Client.SmartSearch
 {

@@ -32,9 +32,9 @@ using Client.Views.Navigation.Basic;
 using Client.Views.Navigation.Hotkey;
 using Client.Views.Navigation.Playback;
 using Client.Views.Navigation.Tree;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Video.Bookmarks;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.SmartSearch
 {

@@ -11,6 +11,7 @@ using Client.Common.UI.DragAndDrop;
 using Client.Common.UI.UIHelpers;
 using Client.Tabs.Monitor;
 using System.Windows.Threading;
+using Client.Application.ViewNavigation.Private;
 
 namespace Client.Tabs;
 

@@ -1,6 +1,6 @@
 using System;
 using Client.Views.Data;
-using WindowsClientApi.Services.Views.Layout;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views
 {

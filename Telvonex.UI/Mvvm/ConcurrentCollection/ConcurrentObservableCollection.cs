@@ -201,6 +201,20 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
             this.RaiseReset();
         }
 
+        public void Replace(T oldItem, T newItem)
+        {
+            int index;
+            lock (this.SyncRoot)
+            {
+                index = this.items.IndexOf(oldItem);
+            }
+
+            if (index >= 0)
+            {
+                this[index] = newItem;
+            }
+        }
+
         public void Replace(IEnumerable<T> items)
         {
             var replacement = items.ToList();

@@ -28,6 +28,11 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
         /// </summary>
         void Replace(IEnumerable<T> items);
 
+        /// <summary>
+        /// Puts newItem in oldItem's place; nothing changes when oldItem is not held.
+        /// </summary>
+        void Replace(T oldItem, T newItem);
+
         void Move(int oldIndex, int newIndex);
 
         void Sort(Comparison<T> comparison);

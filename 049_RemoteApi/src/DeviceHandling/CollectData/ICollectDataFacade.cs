@@ -15,5 +15,12 @@ namespace WindowsClientApi.DeviceHandling.CollectData
     {
         [OperationContract]
         Task<IReadOnlyList<CollectDataJobHandleDto>> CreateCollectDataJobAsync(IReadOnlyList<IdDto> devices, string collectPath, CancellationToken ct);
+
+        /// <summary>
+        /// Starts a job that collects the request's data from the devices; the client task with the given id
+        /// receives what is collected.
+        /// </summary>
+        [OperationContract]
+        Task StartCollectDataJobAsync(IReadOnlyList<IdDto> devices, System.Guid clientTaskId, CollectDataRequestDto request, CancellationToken ct);
     }
 }

@@ -40,6 +40,27 @@ namespace WindowsClientApi.Video.Recording
         [DataMember]
         public bool IsFailoverRecordingEnabled { get; set; }
 
+        [DataMember]
+        public int CameraId { get; set; }
+
+        [DataMember]
+        public int? StorageId { get; set; }
+
+        [DataMember]
+        public bool IsFallbackRecordingEnabled { get; set; }
+
+        [DataMember]
+        public bool IsDownloadEdgeStorageRecordingEnabled { get; set; }
+
+        [DataMember]
+        public bool IsPlaybackEdgeStorageRecordingEnabled { get; set; }
+
+        [DataMember]
+        public int? EdgeStorageDownloadScheduleId { get; set; }
+
+        [DataMember]
+        public bool IsStorageTelvonexRecorder { get; set; }
+
         public CameraRecordingStorageDto(int? id, int? version) : base(id, version)
         {
         }

@@ -9,7 +9,7 @@ using Telvonex.ClientCommunication.Servers;
 using Client.Application.Alarms.Private.Data;
 using Client.Common;
 using Client.Recording.Recordings;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
 
 #endregion
 

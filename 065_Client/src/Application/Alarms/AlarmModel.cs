@@ -6,7 +6,8 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.Common;
 using Client.Recording.Recordings;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
+using Client.Application.Alarms.Private.Data;
 
 namespace Client.Application.Alarms
 {

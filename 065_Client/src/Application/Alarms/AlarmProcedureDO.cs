@@ -3,7 +3,6 @@
 using System.Windows;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common;
-using Client.Common.Procedures.Data;
 
 #endregion
 

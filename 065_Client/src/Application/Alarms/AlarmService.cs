@@ -7,10 +7,10 @@ using Telvonex.ClientCommunication.Connection;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.ClientCommunication.Servers;
-using ApiAlarmService = RemoteApi.Common.AlarmHandling.IAlarmFacade;
-using ApiAlarmsChangedEventArgs = RemoteApi.Common.AlarmHandling.AlarmsChangedEventArgs;
+using ApiAlarmService = WindowsClientApi.Common.AlarmHandling.IAlarmFacade;
+using ApiAlarmsChangedEventArgs = WindowsClientApi.Common.AlarmHandling.AlarmsChangedEventArgs;
 using Client.Application.Alarms.Private.Communication;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
 using System.Collections.Generic;
 
 namespace Client.Application.Alarms

@@ -4,7 +4,7 @@ using Telvonex.DependencyInjection;
 using CA.Core.ApplicationSettings;
 using Client.Logs;
 using Client.Properties;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
 
 namespace Client.Application.Alarms
 {

@@ -6,7 +6,8 @@ namespace Client.Application.Alarms
     using System.Linq;
     using CA.Core.LogTranslation;
     using Client.Properties;
-    using RemoteApi.Common.AlarmHandling;
+    using WindowsClientApi.Common.AlarmHandling;
+    using Client.Application.Alarms.Private.Data;
 
     /// <summary>
     /// Builds display strings from alarm models, DTOs and log entries; a null model or a missing

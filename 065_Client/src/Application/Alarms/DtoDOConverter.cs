@@ -6,7 +6,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Telvonex.ClientCommunication.Servers;
 using Client.Application.Alarms.Private.Data;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
 
 #endregion
 

@@ -1,9 +1,7 @@
 using Telvonex.UI.Mvvm;
 using Client.Application.ApplicationWindow.Private.Acm;
 using Client.Application.Workspace.Permission;
-using Client.Common.UI.EventCommands;
-using Client.Configuration.ClientUpgrade;
-using RemoteApi.SecurityAdmin.DTOs;
+using WindowsClientApi.SecurityAdmin.DTOs;
 
 namespace Client.Application.ApplicationWindow
 {

@@ -1,13 +1,7 @@
 namespace Client.Application.ApplicationWindow
 {
     using Telvonex.UI.Components.ContentManagement;
-    using Client.Application.MainWindow.Private;
-    using Client.Application.MainWindow.Private.Views;
-    using Client.Application.MainWindow;
-    using Client.Application.TaskPanel.Private;
     using Client.Common.RenderWindow;
-    using Client.Common.Telemetry;
-    using Client.Common.UI.Contracts;
     using System.Windows;
 
     public partial class AcsMainWindow : MediaChromeWindow

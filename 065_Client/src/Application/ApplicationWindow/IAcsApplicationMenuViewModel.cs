@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Windows;
 using Telvonex.Composite;
 using Telvonex.UI.Mvvm;
-using Client.Application.Workspace.Private.Adapters.WpfToolkit;
 using Client.Common;
 using Client.Common.UI;
-using Client.Common.UI.Commands;
 
 namespace Client.Application.ApplicationWindow
 {

@@ -1,7 +1,7 @@
 using Telvonex.UI.Mvvm;
 using Client.Application.ApplicationWindow.Private.Acm;
 using Client.Application.Workspace.Permission;
-using RemoteApi.SecurityAdmin.DTOs;
+using WindowsClientApi.SecurityAdmin.DTOs;
 
 namespace Client.Application.ApplicationWindow
 {

@@ -1,6 +1,6 @@
 namespace Client.Application.BodyWornSettingsExport
 {
-    public class BodyWornSettingsExportView : UserControl
+    public partial class BodyWornSettingsExportView : UserControl
     {
         /// <summary>
         /// Markup lives in the XAML partial loaded by InitializeComponent.

@@ -1,6 +1,6 @@
 namespace Client.Application.ConnectionFileSettingsExport
 {
-    public class ConnectionFileSettingsExportView : UserControl
+    public partial class ConnectionFileSettingsExportView : UserControl
     {
         /// <summary>
         /// InitializeComponent builds the markup-defined content and must run first.

@@ -13,7 +13,6 @@ using Client.Common;
 using Client.Common.Cache.Cameras;
 using Client.Common.Cache.Views;
 using Client.Common.Cameras.Data;
-using Client.Common.Controls.Private;
 using Client.Common.UI.Controls.TimeLine.Private;
 using Client.Management.Common.Devices;
 using Client.Recordings.Data.Private;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.ClientCommunication.Prism;
-using Client.Common.UI.UIHelpers.ListViewOrder;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 
 namespace Client.Application.Jobs

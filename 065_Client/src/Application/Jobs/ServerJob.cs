@@ -4,6 +4,7 @@ using Client.Properties;
 using WindowsClientApi.Common.Jobs;
 using System;
 using System.Collections.Generic;
+using WindowsClientApi.Common.LongRunning;
 
 namespace Client.Application.Jobs
 {

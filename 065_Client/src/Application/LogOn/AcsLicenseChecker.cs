@@ -13,7 +13,7 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Controls.Window;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.UIDispatcher;
-using RemoteApi.Video.Licensing;
+using WindowsClientApi.Video.Licensing;
 using Client.Common.Cache;
 
 namespace Client.Application.LogOn

@@ -6,6 +6,7 @@ namespace Client.Application.LogOn
   using CA.Core.ApplicationSettings;
   using Client.Common.RenderWindow;
   using Client.Common.UI.UIHelpers;
+  using Telvonex.Net;
 
   public partial class ProxyDialog : ChromeWindow
   {

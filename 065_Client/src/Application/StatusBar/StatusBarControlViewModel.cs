@@ -11,8 +11,8 @@ using Client.Application.LogOn.Commands;
 using Client.Application.LogOn.Services;
 using Client.Application.Tasks;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-using RemoteApi.Common.LongRunning;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common.LongRunning;
+using WindowsClientApi.DeviceHandling.Devices;
 using System.Collections.Specialized;
 using Client.Properties;
 

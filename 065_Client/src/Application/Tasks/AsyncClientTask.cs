@@ -7,7 +7,7 @@ using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.Common.LongRunning;
+using WindowsClientApi.Common.LongRunning;
 
 namespace Client.Application.Tasks
 {

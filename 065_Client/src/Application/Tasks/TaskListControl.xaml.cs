@@ -9,12 +9,7 @@ namespace Client.Application.Tasks
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.Core.Contracts;
 
-    using Client.Common.UI.UIHelpers.ListViewOrder;
     using Client.Configuration.Application.Settings.DialogConfiguration;
-    using Client.Configuration.Application.Settings.DialogConfiguration.ColumnPickerList;
-    using Client.Configuration.Application.Settings.DialogConfiguration.DetailsViews;
-    using Client.Configuration.Application.Settings.DialogConfiguration.ListView;
-    using Client.Model.Infrastructure.Storage;
 
     using WindowsClientApi.Common.LongRunning;
 

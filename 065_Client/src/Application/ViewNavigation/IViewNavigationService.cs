@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Telvonex.UI.Mvvm;
 using Client.Application.Workspace;
 using Client.Common.Cameras.Data;
-using Client.LiveView.Navigation.UI;
 using Client.LiveView.Views.Data;
 using Client.LiveView.WorkspaceLiveView.ViewRoot;
 

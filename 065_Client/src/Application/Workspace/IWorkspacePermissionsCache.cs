@@ -1,6 +1,6 @@
 using System;
 using Telvonex.Firmware.Core;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 namespace Client.Application.Workspace
 {

@@ -17,9 +17,9 @@ namespace Client.Common.Cameras
     using Client.Common.Cache;
     using Client.Common.Cameras.Data;
     using Client.Common.Cameras.Process;
-    using RemoteApi.Common;
-    using RemoteApi.Video.Cameras;
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Video.Cameras;
+    using WindowsClientApi.Video.Recording;
     using CA.Core.FeatureToggling;
     using CA.Core.Localization;
 

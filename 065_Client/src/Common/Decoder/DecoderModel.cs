@@ -2,6 +2,7 @@ using Telvonex.UI.Mvvm;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.Decoder;
 using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.Common.RubicDecoder;
 
 namespace Client.Common.Decoder
 {

@@ -3,12 +3,8 @@ using Telvonex.Core.Diagnostics;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.Component;
 using Client.Common.DeviceBrowser.Private.UI;
-using Client.Interfaces;
 using Client.Management.DeviceManagement.List.DeviceList;
-using Client.Management.LocalSettings;
 using Client.Properties;
-using Client.UIInfrastructure.Events.BusyHandling;
-using Client.ViewServices;
 using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Common.DeviceBrowser

@@ -8,7 +8,7 @@ namespace Client.Common.Firmware
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.Core.Contracts;
 
-    using RemoteApi.DeviceHandling.Firmware.Dtos;
+    using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
     /// <summary>
     /// Keeps one firmware ID per server for the same model and version package;

@@ -1,5 +1,5 @@
 namespace Client.Common.Firmware {
-    using RemoteApi.DeviceHandling.Firmware.Dtos;
+    using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
     /// <summary>Service for controlling state of firmware uptodate notifications</summary>
     public interface IEnableAutomaticNotificationService {

@@ -5,9 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
-using Client.Management.LocalSettings;
-using Client.Management.ServerManagement.Firmware;
-using Client.UIInfrastructure.Events.BusyHandling;
 using WindowsClientApi.Common;
 
 namespace Client.Common.Firmware

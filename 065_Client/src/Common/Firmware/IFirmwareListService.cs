@@ -4,9 +4,9 @@ namespace Client.Common.Firmware {
     using System.Threading.Tasks;
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.UI.Mvvm;
-    using RemoteApi.Common;
-    using RemoteApi.DeviceHandling.Firmware;
-    using RemoteApi.DeviceHandling.Firmware.Dtos;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.DeviceHandling.Firmware;
+    using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
     /// <summary>
     /// Responsible for all calls to TELVONEX web site (MyTelvonex) in the context of latest firmware list.

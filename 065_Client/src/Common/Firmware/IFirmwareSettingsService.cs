@@ -2,8 +2,8 @@ namespace Client.Common.Firmware {
     using System.Threading;
     using System.Threading.Tasks;
     using Telvonex.UI.Mvvm;
-    using RemoteApi.Common.MyTelvonex.Dtos;
-    using RemoteApi.DeviceHandling.Firmware.Dtos;
+    using WindowsClientApi.Common.MyTelvonex.Dtos;
+    using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
     /// <summary>
     /// Responsible for all communication with the server

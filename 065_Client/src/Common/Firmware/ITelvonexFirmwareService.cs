@@ -6,9 +6,9 @@ namespace Client.Common.Firmware {
     using System.Threading;
     using Telvonex.Core.Threading;
     using Telvonex.UI.Mvvm;
-    using RemoteApi.Common.MyTelvonex.Dtos;
-    using RemoteApi.DeviceHandling.Firmware;
-    using RemoteApi.DeviceHandling.Firmware.Dtos;
+    using WindowsClientApi.Common.MyTelvonex.Dtos;
+    using WindowsClientApi.DeviceHandling.Firmware;
+    using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
     /// <summary>
     /// Responsible for all calls to Telvonex web site (MyTelvonex) in the context of firmware handling.

@@ -4,7 +4,7 @@ namespace Client.Common.Firmware {
     using System.Threading;
     using System.Threading.Tasks;
     using Telvonex.ClientCommunication.Servers;
-    using RemoteApi.Common.MyTelvonex.Dtos;
+    using WindowsClientApi.Common.MyTelvonex.Dtos;
 
     /// <summary>
     /// Responsible for updating the firmware lists on all servers.

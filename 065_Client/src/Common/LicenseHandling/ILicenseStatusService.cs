@@ -2,7 +2,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core;
-using Client.Services;
 using WindowsClientApi.Common;
 using WindowsClientApi.Configuration.Registry;
 

@@ -12,8 +12,9 @@ using Client.Common.UI;
 using Client.Common.UI.Controls.LiveView;
 using Client.Common.UI.Controls.Streaming;
 using Client.LiveView.Settings;
-using RemoteApi.Streaming.MediaStreaming;
-using RemoteApi.Web;
+using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Web;
+using Client.Views.Settings;
 
 namespace Client.Common.MediaStreaming
 {

@@ -1,6 +1,7 @@
 using System;
 
 using CA.Core.ApplicationSettings;
+using CA.Core;
 
 namespace Client.Common.Settings
 {

@@ -10,8 +10,8 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Modules.Progress;
 using Telvonex.UI.Mvvm;
-using RemoteApi.Common;
-using RemoteApi.Common.RemoteAsync;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.RemoteAsync;
 
 namespace Client.Common.TaskProgress
 {

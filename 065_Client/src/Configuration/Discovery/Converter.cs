@@ -1,3 +1,4 @@
+using WindowsClientApi.Video.CameraInstallation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +11,7 @@ using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Services.StorageManagement.StorageIdentification;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.CameraInstallation;
+using WindowsClientApi.Video.CameraInstallation;
 using ApiMode = Telvonex.Net.ApiMode;
 
 namespace Client.Configuration.Discovery;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Client.Configuration.Discovery.Private;
 using WindowsClientApi.DeviceHandling.Devices;
-using WindowsClientApi.VideoSourceHandling.CameraInstallation;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Discovery;
 

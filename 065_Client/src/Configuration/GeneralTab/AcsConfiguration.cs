@@ -24,14 +24,14 @@ using Client.Configuration.Devices.AddEditDevices.Devices;
 using Client.Configuration.Devices.AddEditDevices.Discovery;
 using Client.Configuration.Workspace;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.Common.Cameras;
-using RemoteApi.Common.Mail;
-using RemoteApi.Common.UserHandling;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.Cameras;
+using WindowsClientApi.Common.Mail;
+using WindowsClientApi.Common.UserHandling;
 
-using RemoteApi.Diagnostics.SystemCheck;
+using WindowsClientApi.Diagnostics.SystemCheck;
 
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Video.Cameras;
 
 namespace Client.Configuration.GeneralTab
 {
@@ -131,7 +131,7 @@ namespace Client.Configuration.GeneralTab
         private static IServerSelectionControlViewModel CreateServerSelectionViewModel(
             ServerId selectedServerId,
             bool isDisplayingText,
-            Func<RemoteApi.Common.UserHandling.PrincipalIdentity.TotalUserPermissionsDto, bool> hasPermission,
+            Func<WindowsClientApi.Common.UserHandling.PrincipalIdentity.TotalUserPermissionsDto, bool> hasPermission,
             bool hideInSystemServerMode)
         {
             var parameters = new ServerSelectionControlParameters(

@@ -1,3 +1,4 @@
+using Client.Configuration.Tab;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,8 +13,8 @@ using Client.Configuration.MyTelvonex.RemoteAccess;
 using Client.Configuration.MyTelvonex.UpgradeFirmware;
 using Client.Configuration.Workspace;
 using Client.Properties;
-using RemoteApi.Common.MyTelvonex.Dtos;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.MyTelvonex.Dtos;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 namespace Client.Configuration.MyTelvonex
 {

@@ -10,7 +10,7 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.Configuration.Cameras.Record.UI.Configuration;
 using Client.Configuration.Rules.Scheduling.UI;
-using RemoteApi.Streaming;
+using WindowsClientApi.Streaming;
 
 namespace Client.Configuration.Rules {
 	/// <summary>

@@ -8,7 +8,7 @@ using System.Linq;
 using System.Windows;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
-using RemoteApi.Streaming;
+using WindowsClientApi.Streaming;
 
 namespace Client.Configuration.Rules
 {

@@ -20,7 +20,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.Configuration.Rules
 {
@@ -216,7 +216,7 @@ namespace Client.Configuration.Rules
 			{
 				var actions = Setting.Actions;
 				var recordAction = actions?.FirstOrDefault() as RecordActionModel;
-				RemoteApi.Streaming.MediaStreaming.QualityLevel? value = profile.QualityLevel;
+				WindowsClientApi.Streaming.MediaStreaming.QualityLevel? value = profile.QualityLevel;
 				// If no profile matches, the combo box selection stays as it was.
 				if (value == recordAction?.QualityLevel)
 				{

@@ -42,7 +42,9 @@ using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Servers.Live.Records;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.Cameras;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
 using Newtonsoft.Json;
 
 /// <summary>

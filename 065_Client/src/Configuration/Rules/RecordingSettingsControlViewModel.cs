@@ -1,3 +1,5 @@
+using Client.Configuration.Schedules;
+using WindowsClientApi.Video.MotionDetection;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -35,9 +37,11 @@ using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
-using WindowsClientApi.VideoSourceHandling.MotionDetection.LegacyVmd;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.MotionDetection;
+using WindowsClientApi.Video.MotionDetection.LegacyVmd;
 
 namespace Client.Configuration.Rules
 {

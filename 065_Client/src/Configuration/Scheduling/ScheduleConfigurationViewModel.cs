@@ -1,3 +1,4 @@
+using Client.Configuration.Schedules;
 namespace Client.Configuration.Scheduling
 {
     using System;

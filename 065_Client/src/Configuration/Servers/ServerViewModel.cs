@@ -4,8 +4,8 @@ namespace Client.Configuration.Servers
 
     using Telvonex.UI.Mvvm;
 
-    using RemoteApi.Common.NodeManagement;
-    using RemoteApi.Common.NodeManagement.Dtos;
+    using WindowsClientApi.Common.NodeManagement;
+    using WindowsClientApi.Common.NodeManagement.Dtos;
 
     /// <summary>
     /// This is an immutable snapshot of one server node, built from either a listing entry or an

@@ -1,3 +1,4 @@
+using Client.Configuration.Tab;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +11,7 @@ using Client.Application.ApplicationWindow;
 using Client.Application.Workspace;
 using Client.Common.Flyout;
 using CA.Core.Telemetring;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 namespace Client.Configuration.Workspace
 {

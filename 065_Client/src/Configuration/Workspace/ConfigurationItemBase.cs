@@ -1,5 +1,6 @@
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using System.Windows;
+using Client.Configuration.Tab;
 
 namespace Client.Configuration.Workspace
 {

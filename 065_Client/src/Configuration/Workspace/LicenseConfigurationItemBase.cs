@@ -1,7 +1,7 @@
 using Telvonex.Core.Logging;
 using Client.Properties;
 using Client.Themes.Svg;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using System;
 using System.Windows;
 

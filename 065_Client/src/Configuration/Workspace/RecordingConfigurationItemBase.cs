@@ -1,6 +1,6 @@
 using Client.Properties;
 using Client.Themes.Svg;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using System.Windows;
 
 namespace Client.Configuration.Workspace

@@ -2,7 +2,7 @@ namespace Client.Configuration.Workspace
 {
     using Client.Properties;
     using Client.Themes.Svg;
-    using RemoteApi.Common.UserHandling.PrincipalIdentity;
+    using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
     /// <summary>
     /// Base for every configuration item in the switch group; each one gets the network switch

@@ -20,7 +20,8 @@ namespace Client.Discovery.Private
     using Client.Discovery.Private.AddDevices;
     using Client.Discovery.Private.AddDevices.Wizard;
     using Client.Properties;
-    using RemoteApi.Common.UserHandling.PrincipalIdentity;
+    using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+    using Client.Configuration.Discovery.Private.AddDevices;
 
     /// <summary>
     /// Single page instance shared across visits; the discovery service keeps its device list
@@ -361,7 +362,7 @@ namespace Client.Discovery.Private
             {
                 return result.DeviceResults?
                            .FirstOrDefault(d => d.MacAddress == device.MacAddress)
-                           ?.Result == RemoteApi.DeviceHandling.Devices.DeviceOperationResult.DeviceAdded;
+                           ?.Result == WindowsClientApi.DeviceHandling.Devices.DeviceOperationResult.DeviceAdded;
             }
 
             if (result.CamerasSuccessfullyAdded <= 0)

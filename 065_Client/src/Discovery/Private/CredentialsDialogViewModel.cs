@@ -1,5 +1,6 @@
 namespace Client.Discovery.Private
 {
+    using JetBrains.Annotations;
     using System.Threading.Tasks;
     using Annotations;
     using Telvonex.ClientCommunication.Prism;
@@ -11,6 +12,7 @@ namespace Client.Discovery.Private
     using Client.Common.UI.ValidationRules;
     using Client.Discovery.Private.AddDevices.ErrorHandling;
     using Client.Properties;
+    using Client.Configuration.Discovery.Private;
 
     /// <summary>
     /// View model for the login dialog; OK completes only after the verification result arrives as

@@ -4,7 +4,7 @@ namespace Client.Discovery.Private
     using System.Threading.Tasks;
     using Telvonex.Core.Logging;
     using Telvonex.UI.Mvvm;
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
     /// <summary>
     /// Sends login checks to the discovery backend and opens the login dialog for a device.

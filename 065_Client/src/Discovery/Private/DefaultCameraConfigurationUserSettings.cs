@@ -6,7 +6,7 @@ namespace Client.Discovery.Private
     using CA.Core.FeatureToggling;
     using Client.Common.Settings;
     using Client.Common.Settings.Xml;
-    using RemoteApi.Video.CameraInstallation;
+    using WindowsClientApi.Video.CameraInstallation;
 
     /// <summary>
     /// UserSettings for global default settings when adding new devices. 

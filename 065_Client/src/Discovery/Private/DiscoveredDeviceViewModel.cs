@@ -16,8 +16,9 @@ namespace Client.Discovery.Private
     using Client.Properties;
     using Client.Themes.Svg;
     using Model.UI;
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
-    using RemoteApi.DeviceHandling.Devices;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.DeviceHandling.Devices;
+    using IStatusViewModel = Client.Configuration.Discovery.IStatusViewModel;
 
     /// <summary>
     /// The DiscoveredDeviceViewModel class.

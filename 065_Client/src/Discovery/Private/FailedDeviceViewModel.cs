@@ -3,7 +3,8 @@ namespace Client.Discovery.Private
     using Telvonex.UI.Mvvm;
     using Client.Discovery.Private.AddDevices.Wizard.Result;
     using Client.Properties;
-    using RemoteApi.DeviceHandling.Devices;
+    using WindowsClientApi.DeviceHandling.Devices;
+    using Client.Configuration.Discovery.Private.AddDevices.Wizard.Result;
 
     /// <summary>
     /// One row in the failed-installation list, giving a single reason for the failure.

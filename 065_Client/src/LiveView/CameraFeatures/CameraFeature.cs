@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using RemoteApi.Services.DeviceFeatureControl;
+using WindowsClientApi.Services.DeviceFeatureControl;
 
 namespace Client.LiveView.CameraFeatures
 {

@@ -12,8 +12,8 @@ using Client.Configuration.Server.UserPermission;
 using Client.LiveView.CameraFeatures.Private;
 using Client.LiveView.CameraFeatures.UI;
 using Client.LiveView.Views.UI;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Services.DeviceFeatureControl;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Services.DeviceFeatureControl;
 
 namespace Client.LiveView.CameraFeatures
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RemoteApi.Services.DeviceFeatureControl;
+using WindowsClientApi.Services.DeviceFeatureControl;
 
 namespace Client.LiveView.CameraFeatures
 {

@@ -9,7 +9,7 @@ using Client.Common.Cameras.Data;
 using Client.Configuration.Server.UserPermission;
 using Client.LiveView.CameraFeatures.UI;
 using Client.LiveView.Views.UI;
-using RemoteApi.Services.DeviceFeatureControl;
+using WindowsClientApi.Services.DeviceFeatureControl;
 using Client.Views.Cameras;
 using Telvonex.UI;
 
@@ -247,7 +247,7 @@ namespace Client.LiveView.CameraFeatures
             try
             {
                 var featureDto = DtoDoConverter.ConvertToFeatureDto(feature);
-                var responseDto = await deviceFeatureFacade.TriggerDeviceFeatureAsync((RemoteApi.Common.ServerManagement.ServerIdDto)camera.ServerId, camera.Id.Value, featureDto, System.Threading.CancellationToken.None);
+                var responseDto = await deviceFeatureFacade.TriggerDeviceFeatureAsync((WindowsClientApi.Common.ServerManagement.ServerIdDto)camera.ServerId, camera.Id.Value, featureDto, System.Threading.CancellationToken.None);
                 // Only plain string replies without a VMS hint reach the overlay; other replies
                 // are dropped without notice.
                 if (responseDto.IsResponse && responseDto.VmsHint == ResponseVmsHintDto.None && responseDto.Type == ResponseValueTypeDto.String)

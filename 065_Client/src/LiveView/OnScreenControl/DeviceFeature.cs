@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Client.LiveView.OnScreenControl.UI;
-using RemoteApi.Services.OnScreenControl;
+using WindowsClientApi.Services.OnScreenControl;
 
 namespace Client.LiveView.OnScreenControl
 {

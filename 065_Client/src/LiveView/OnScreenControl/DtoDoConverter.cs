@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RemoteApi.Services.OnScreenControl;
+using WindowsClientApi.Services.OnScreenControl;
 
 namespace Client.LiveView.OnScreenControl
 {

@@ -15,9 +15,9 @@ using Client.LiveView.Views.Data;
 using Client.LiveView.Views.MapItems;
 using Client.LiveView.Views.UI;
 using Client.Management.Common.Devices;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.Services.OnScreenControl;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.Services.OnScreenControl;
 
 namespace Client.LiveView.OnScreenControl
 {

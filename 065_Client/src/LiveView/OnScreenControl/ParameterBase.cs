@@ -1,4 +1,5 @@
-using RemoteApi.Services.OnScreenControl;
+using WindowsClientApi.Services.OnScreenControl;
+using Client.Views.OnScreenControl;
 
 namespace Client.LiveView.OnScreenControl
 {

@@ -5,6 +5,7 @@ using Telvonex.DependencyInjection;
 using Telvonex.MediaEngine.Streaming;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
+using Client.LiveView.Ptz.Private;
 
 namespace Client.LiveView.Ptz
 {

@@ -12,8 +12,8 @@ namespace Client.LiveView.Ptz
     using Telvonex.MediaEngine.UI;
     using Client.Common.Cameras.Data;
     using Client.LiveView.Ptz.Private;
-    using RemoteApi.Video.Ptz;
-    using Direction = RemoteApi.Video.Ptz.Direction;
+    using WindowsClientApi.Video.Ptz;
+    using Direction = WindowsClientApi.Video.Ptz.Direction;
 
     /// <summary>
     /// The panel that will be used for CONTACT_CAMERA and PTZ, mechanical or dewarped emulated.

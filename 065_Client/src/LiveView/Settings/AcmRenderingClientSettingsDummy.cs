@@ -2,6 +2,8 @@ using System.ComponentModel;
 using Telvonex.Core.DependencyInjection;
 using CA.Core.FeatureToggling;
 using Client.Common.RenderWindow;
+using Client.Common.UI.Controls.LiveView;
+using Telvonex.MediaEngine.Streaming.Data;
 
 namespace Client.LiveView.Settings
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Xml.Serialization;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.LiveView.Settings
 {

@@ -9,7 +9,8 @@ using Client.Common.Settings;
 using Client.Common.Settings.Xml;
 using Client.LiveView.Views.Data;
 using CA.Core.FeatureToggling;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
+using Client.Views.Settings;
 
 namespace Client.LiveView.Settings
 {

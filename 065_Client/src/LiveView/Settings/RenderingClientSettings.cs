@@ -9,6 +9,8 @@ using Client.Common.EventDispatcher;
 using Client.LiveView.OverlayControls.InformationOverlay.InternalEvents;
 using Client.Common.Settings;
 using AcsCore.Events;
+using Client.Views.Settings;
+using Telvonex.MediaEngine.Streaming.Data;
 
 namespace Client.LiveView.Settings
 {

@@ -1,8 +1,8 @@
 using System.Diagnostics.CodeAnalysis;
 using Client.Common.Authorization.Navigation.Commands;
 using Client.Management.PrivacyMask;
-using RemoteApi;
-using RemoteApi.Services.RuleHandling.Actions;
+using WindowsClientApi;
+using WindowsClientApi.Services.RuleHandling.Actions;
 using IAnnouncePublicAddressService = Client.UI.Announcement.PublicAddress.IAnnouncePublicAddressService;
 
 namespace Client.LiveView.WorkspaceLiveView

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.LiveView.Views.Data;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.LiveView.WorkspaceLiveView
 {

@@ -14,6 +14,7 @@ using Client.LiveView.Views;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
 using Client.LiveView.Views.UI;
+using Client.Views.Cameras;
 
 namespace Client.LiveView.WorkspaceLiveView
 {

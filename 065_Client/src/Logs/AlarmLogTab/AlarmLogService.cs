@@ -15,10 +15,10 @@ using Client.Logs.Private;
 using Client.Logs.WorkspaceLog;
 using CA.Core.FeatureToggling;
 using CA.Core.Remoting;
-using RemoteApi.Common;
-using RemoteApi.Common.AlarmHandling;
-using RemoteApi.Common.LogHandling;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.AlarmHandling;
+using WindowsClientApi.Common.LogHandling;
+using WindowsClientApi.Common.ServerManagement;
 
 namespace Client.Logs.AlarmLogTab
 {

@@ -15,9 +15,9 @@ using CA.Core.Remoting;
 using Client.Common.UI.Controls.DateTimePicker;
 using Client.Logs.Private;
 using Client.Logs.WorkspaceLog;
-using RemoteApi.Common;
-using RemoteApi.Common.LogHandling;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.LogHandling;
+using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Logs.AuditLogTab
 {

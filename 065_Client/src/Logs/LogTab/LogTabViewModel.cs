@@ -22,7 +22,7 @@ using Client.Properties;
 using Client.Tabs;
 using Client.Tabs.Settings;
 using Client.Themes.Svg;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
 
 namespace Client.Logs.LogTab
 {

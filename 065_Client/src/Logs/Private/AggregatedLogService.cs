@@ -17,11 +17,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
-using RemoteApi.Common;
-using RemoteApi.Common.AlarmHandling;
-using RemoteApi.Common.LogHandling;
-using RemoteApi.Common.LogHandling.Dtos;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.AlarmHandling;
+using WindowsClientApi.Common.LogHandling;
+using WindowsClientApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.ServerManagement;
 
 /// <summary>
 /// A service used by the log viewer.

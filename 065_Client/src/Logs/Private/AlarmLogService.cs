@@ -20,10 +20,10 @@ namespace Client.Logs.Private
     using CA.Core.FeatureToggling;
     using CA.Core.Remoting;
 
-    using RemoteApi.Common;
-    using RemoteApi.Common.AlarmHandling;
-    using RemoteApi.Common.LogHandling;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Common.AlarmHandling;
+    using WindowsClientApi.Common.LogHandling;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// One shared instance holds the live alarm list for all servers.

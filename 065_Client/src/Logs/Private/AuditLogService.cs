@@ -13,9 +13,9 @@ namespace Client.Logs.Private
 
     using Client.Common.UI.Controls.DateTimePicker;
 
-    using RemoteApi.Common.LogHandling;
-    using RemoteApi.Common.LogHandling.Dtos;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common.LogHandling;
+    using WindowsClientApi.Common.LogHandling.Dtos;
+    using WindowsClientApi.Common.ServerManagement;
 
     using CA.Asynchronous;
     using CA.Core.FeatureToggling;

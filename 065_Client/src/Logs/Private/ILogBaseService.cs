@@ -5,7 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Client.Common.UI.Controls.DateTimePicker;
 using Client.Logs.Service;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Logs.Private
 {

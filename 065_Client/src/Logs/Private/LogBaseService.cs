@@ -12,7 +12,7 @@ using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LogHandling.Dtos;
 
 /// <summary>
 /// Holds a newest-first live list, capped at MaxLogEntries, and a search result list, each under

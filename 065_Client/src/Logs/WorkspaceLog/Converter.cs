@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Telvonex.UI.Mvvm;
 using Client.Application.Alarms;
 using Client.Logs;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
 
 namespace Client.Logs.WorkspaceLog
 {

@@ -1,8 +1,8 @@
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using RemoteApi.Common.LogHandling;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LogHandling;
+using WindowsClientApi.Common.LogHandling.Dtos;
 using Telvonex.Core.Contracts;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Controls.Progress;

@@ -1,13 +1,14 @@
 using System.Collections.Generic;
 using Telvonex.Core.Contracts;
-using RemoteApi.Common.AlarmHandling;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.AlarmHandling;
+using WindowsClientApi.Common.LogHandling.Dtos;
 using Client.Application.Alarms;
 using Client.Common;
 using Client.Logs.WorkspaceLog.Private;
 using Client.Recording.Recordings;
 using System.Linq;
 using System.Collections.ObjectModel;
+using Client.Application.Alarms.Private.Data;
 
 namespace Client.Logs.WorkspaceLog
 {

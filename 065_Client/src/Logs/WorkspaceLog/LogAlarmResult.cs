@@ -1,8 +1,8 @@
 namespace Client.Logs.WorkspaceLog
 {
     using System.Collections.Generic;
-    using RemoteApi.Common.AlarmHandling;
-    using RemoteApi.Common.LogHandling.Dtos;
+    using WindowsClientApi.Common.AlarmHandling;
+    using WindowsClientApi.Common.LogHandling.Dtos;
 
     /// <summary>
     /// Pairs log entries with alarms; the lists are kept as passed in.

@@ -6,7 +6,7 @@ namespace Client.Logs.WorkspaceLog
     using System.Globalization;
     using Client.Logs.WorkspaceLog.Private;
     using Telvonex.UI.Mvvm;
-    using RemoteApi.Common.LogHandling.Dtos;
+    using WindowsClientApi.Common.LogHandling.Dtos;
 
     [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Is what it is.")]
     public class LogModel : Notifier, IFilterable

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Telvonex.ClientCommunication.Prism;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LogHandling.Dtos;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.ClientCommunication.Servers;

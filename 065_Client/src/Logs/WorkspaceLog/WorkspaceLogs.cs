@@ -10,10 +10,10 @@ using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Client.Logs.WorkspaceLog.Private;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using Client.Application.Alarms;
-using RemoteApi.Common.AlarmHandling;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.AlarmHandling;
+using WindowsClientApi.Common.LogHandling.Dtos;
 using Telvonex.Core.Contracts;
 
 namespace Client.Logs.WorkspaceLog

@@ -10,9 +10,9 @@ using Client.Management.Common.InvalidDevices;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Acap;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Acap;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Management.Acap
 {

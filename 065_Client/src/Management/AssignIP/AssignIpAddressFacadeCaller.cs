@@ -3,7 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.ClientCommunication.Servers;
-using RemoteApi.DeviceHandling.AssignIp;
+using WindowsClientApi.DeviceHandling.AssignIp;
 
 
 namespace Client.Management.AssignIP

@@ -35,7 +35,11 @@ namespace Client.Management.CameraManagementTab
             get { return TabIdentifier.Management; }
         }
 
-        public override string HelpIdentifier
+        public override string TelemetryName => Client.Common.Telemetering.UserInteractionTelemetryResources.Management;
+
+        public override string AutomationId => "device_management";
+
+        public override string HelpTopic
         {
             get
             {

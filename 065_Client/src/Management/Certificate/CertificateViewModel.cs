@@ -6,7 +6,7 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Themes;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate
 {

@@ -2,7 +2,7 @@ namespace Client.Management.Certificate
 {
     using System;
     using System.ComponentModel;
-    using RemoteApi.DeviceHandling.Certificate;
+    using WindowsClientApi.DeviceHandling.Certificate;
 
     /// <summary>
     /// Each conversion maps members one to one by name, so a member added to a Dto enum throws

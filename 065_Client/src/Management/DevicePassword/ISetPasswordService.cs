@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
 namespace Client.Management.DevicePassword
 {

@@ -4,8 +4,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using Client.Common;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.UserHandling;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.UserHandling;
 
 namespace Client.Management.DevicePassword
 {

@@ -2,9 +2,8 @@ namespace Client.Management.Firmware {
     using System.Collections.Generic;
     using System.Threading.Tasks;
     using Telvonex.UI.Mvvm;
-    using RemoteApi;
-    using RemoteApi.DeviceHandling.Devices;
-    using RemoteApi.DeviceHandling.Devices.Metadata.Dtos;
+    using WindowsClientApi;
+    using WindowsClientApi.DeviceHandling.Devices;
 
     /// <summary>
     /// Responsible for upgrading firmware on devices.

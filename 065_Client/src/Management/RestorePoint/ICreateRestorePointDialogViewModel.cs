@@ -1,5 +1,3 @@
-using Client.UI.Localization;
-using Client.UI.Localization.Server;
 using Telvonex.UI.Mvvm;
 
 namespace Client.Management.RestorePoint

@@ -1,6 +1,6 @@
 using System;
 using Telvonex.UI.Mvvm;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 using Client.Properties;
 
 namespace Client.Management.RestorePoint

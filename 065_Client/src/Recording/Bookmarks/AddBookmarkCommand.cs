@@ -12,7 +12,7 @@ using Client.Common.Settings;
 using Client.Properties;
 using Client.Recording.WorkspaceRecordings;
 using Client.Recording.WorkspaceRecordings.Playback;
-using RemoteApi.Video.Bookmarks;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Recording.Bookmarks
 {

@@ -1,5 +1,5 @@
 using System;
-using RemoteApi.Video.Bookmarks;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Recording.Bookmarks
 {

@@ -3,7 +3,7 @@ using System.Windows;
 
 using Telvonex.ClientCommunication.Servers;
 
-using RemoteApi.Video.Bookmarks;
+using WindowsClientApi.Video.Bookmarks;
 
 
 

@@ -8,7 +8,7 @@ using Client.Recording.FrameGrabber;
 
 using JetBrains.Annotations;
 
-using RemoteApi.Video.Bookmarks;
+using WindowsClientApi.Video.Bookmarks;
 
 
 

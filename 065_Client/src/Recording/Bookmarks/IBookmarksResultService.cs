@@ -2,7 +2,7 @@ using System;
 
 using JetBrains.Annotations;
 
-using RemoteApi.Video.Bookmarks;
+using WindowsClientApi.Video.Bookmarks;
 
 
 

@@ -6,8 +6,8 @@ using Telvonex.UI.Mvvm;
 
 using JetBrains.Annotations;
 
-using RemoteApi.Common;
-using RemoteApi.Video.Bookmarks;
+using WindowsClientApi.Common;
+using WindowsClientApi.Video.Bookmarks;
 
 
 

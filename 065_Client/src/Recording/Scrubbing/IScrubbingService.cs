@@ -6,6 +6,7 @@ using Client.Common.Cameras.Data;
 using Client.Configuration.Scheduling.Export.Data;
 
 using JetBrains.Annotations;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 
 
 

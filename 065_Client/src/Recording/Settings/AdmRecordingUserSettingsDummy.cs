@@ -12,6 +12,7 @@ namespace Client.Recording.Settings
 	using Telvonex.Core.DependencyInjection;
 
 	using CA.Core.FeatureToggling;
+	using Client.Common.UI.Controls.TimeLine.TimelineFilter;
 
 	/// <summary>
 	/// The recording user settings for ADM.

@@ -7,6 +7,7 @@ using Client.Common.Settings.Xml;
 using Client.Common.UI.Controls.TimeLine;
 
 using JetBrains.Annotations;
+using Client.Common.UI.Controls.TimeLine.TimelineFilter;
 
 
 

@@ -14,6 +14,7 @@ namespace Client.Recording.Settings
 
 	using Telvonex.Core.DependencyInjection;
     using CA.Core.IO;
+    using Client.Common.UI.Controls.TimeLine.TimelineFilter;
 
     /// <summary>
 	/// Contains all user settings

@@ -19,7 +19,7 @@ using Client.Recording.WorkspaceRecordings.Searcher;
 using Client.Recording.WorkspaceRecordings.SmartSearch;
 using Client.Recording.WorkspaceRecordings.Timeline;
 using Client.Properties;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Video.Recording;
 
 #endregion
 

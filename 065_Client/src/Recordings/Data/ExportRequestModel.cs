@@ -15,10 +15,13 @@ using Client.Properties;
 using Client.Recordings.Data.Private;
 using Client.Recordings.VideoRedaction;
 using Client.Views.Tab.Playback.Settings;
-using Shared.VideoProcessing.Transcoding;
+using AcsCore.Transcoding;
 using WindowsClientApi.Services.EventCategories;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
+using AcsCore.Transcoding;
 
 namespace Client.Recordings.Data
 {

@@ -6,7 +6,9 @@ using Telvonex.ClientCommunication.Servers;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.TimeLine;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Recordings.Data
 {

@@ -16,11 +16,14 @@ namespace Client.Recordings.Export
     using Client.Themes;
     using Client.Views.Tab.Playback.Settings;
 
-    using Shared.VideoProcessing.Export;
+    using AcsCore.Export;
     using Shared.VideoProcessing.Export.MetadataJson;
 
-    using WindowsClientApi.VideoSourceHandling.Events;
-    using WindowsClientApi.VideoSourceHandling.Recording;
+    using WindowsClientApi.Video.Recording;
+    using WindowsClientApi.Video.Cameras;
+    using WindowsClientApi.Video.Bookmarks;
+    using AcsCore.Export;
+    using Telvonex.MediaStreaming;
 
     /// <summary>
     /// Maps recordings, events and timeline icons between view models, export request DTOs and the

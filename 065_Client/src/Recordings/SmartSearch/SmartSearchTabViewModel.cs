@@ -44,9 +44,10 @@ using Telvonex.Core.Threading.CrashOnFaulted;
 using CA.Core.Telemetering;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.ServerManagement;
-using WindowsClientApi.VideoSourceHandling.Bookmarks;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 using ICameraNavigationGroupPlugin = Client.Views.Tab.Navigation.ICameraNavigationGroupPlugin;
 using IViewModelService = Client.Views.Tab.IViewModelService;
 

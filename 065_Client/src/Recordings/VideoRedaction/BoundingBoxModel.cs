@@ -9,7 +9,10 @@ using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.UI;
 using Client.Recordings.VideoRedaction.Private.Data;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
+using Telvonex.MediaEngine.Redaction.Data;
 
 namespace Client.Recordings.VideoRedaction;
 

@@ -14,7 +14,9 @@ namespace Client.Recordings.VideoRedaction
     using Client.Common.Telemetering;
     using Client.Properties;
     using WindowsClientApi.Recording.Metadata;
-    using WindowsClientApi.VideoSourceHandling.Recording;
+    using WindowsClientApi.Video.Recording;
+    using WindowsClientApi.Video.Cameras;
+    using WindowsClientApi.Video.Bookmarks;
 
     /// <summary>
     /// Keeps the configuration, box and keyframe models in step with the redaction controller. The

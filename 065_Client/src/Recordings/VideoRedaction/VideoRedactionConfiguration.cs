@@ -6,7 +6,10 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
+using Telvonex.MediaEngine.Redaction.Data;
 
 namespace Client.Recordings.VideoRedaction
 {

@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using WindowsClientApi.VideoSourceHandling.Recording;
-using Shared.VideoProcessing.FrameProcessing;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
+using AcsCore.FrameProcessing;
 using FrameProcessing = Shared.VideoProcessing.FrameProcessing;
+using Telvonex.MediaEngine.Redaction.Data;
 
 namespace Client.Recordings.VideoRedaction
 {

@@ -11,6 +11,7 @@ using Client.Tabs.Settings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Telvonex.Core.DependencyInjection;
 
 namespace Client.Tabs.Main
 {

@@ -9,7 +9,7 @@ using Client.Common.Cache;
 using Client.Common.Cameras.Data;
 using Client.Common.UI;
 using Client.Configuration.Server.UserPermission;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 namespace Client.Views.Cache
 {
@@ -245,7 +245,7 @@ namespace Client.Views.Cache
 
         private static bool IsEnabled(CameraModel c)
         {
-            return c.Device.NetworkStatus == RemoteApi.DeviceHandling.Devices.NetworkStatus.Ok && c.IsEnabled;
+            return c.Device.NetworkStatus == WindowsClientApi.DeviceHandling.Devices.NetworkStatus.Ok && c.IsEnabled;
         }
 
         #region Cache Event Handlers

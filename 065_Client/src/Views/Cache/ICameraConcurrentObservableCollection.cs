@@ -4,7 +4,7 @@ using Telvonex.UI.Mvvm.ConcurrentObservableCollection;
 
 using Client.Common.UI;
 
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 namespace Client.Views.Cache
 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using Client.LiveView.CameraFeatures;
 using Client.LiveView.Views.UI;
 using Client.Common.UI;
+using MenuItemViewModel = Client.Common.UI.MenuItemViewModel;
 
 namespace Client.Views.Cameras
 {

@@ -11,9 +11,10 @@ using Client.Common.UI;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
 using Client.Views.Cameras.Private.Modules;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 using StreamState = Client.Common.UI.Controls.Streaming.StreamState;
+using MenuItemViewModel = Client.Common.UI.MenuItemViewModel;
 
 namespace Client.Views.Cameras
 {

@@ -44,6 +44,7 @@ using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Actions;
 using WindowsClientApi.Services.Views;
 using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Video.LiveViewLayout;
 #endregion
 
 /// <summary>

@@ -12,7 +12,7 @@ using Client.Common.UI;
 using Client.LiveView.Views.Data;
 using Client.Properties;
 using Client.Tabs;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Views.Navigation
 {

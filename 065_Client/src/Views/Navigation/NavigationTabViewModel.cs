@@ -31,6 +31,7 @@ using Client.Views.Navigation.Playback;
 using Client.Views.Navigation.Private;
 using Client.Views.Navigation.Tree;
 using Client.Properties;
+using Client.Common.Cache.Views;
 
 namespace Client.Views.Navigation
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Client.Views.OnScreenControl.Parameters;
+using Client.Views.OnScreenControl;
 using WindowsClientApi.Services.OnScreenControl;
 
 namespace Client.Views.OnScreenControl

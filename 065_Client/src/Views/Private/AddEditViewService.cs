@@ -28,10 +28,13 @@ using Client.Views.Add.Sequence;
 using Client.Views.Data;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.Views;
-using WindowsClientApi.VideoSourceHandling.Cameras;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
 using CA.Core.Configuration;
 using CA.Core.Properties;
 using Resources = Client.Properties.Resources;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Private
 {

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using Telvonex.Core.DependencyInjection;
 using CA.Core.FeatureToggling;
 using Client.Common.RenderWindow;
+using Telvonex.MediaEngine.Streaming.Data;
 
 namespace Client.Views.Settings
 {

@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using Client.Common.RenderWindow;
+using Telvonex.MediaEngine.Streaming.Data;
 
 namespace Client.Views.Settings
 {

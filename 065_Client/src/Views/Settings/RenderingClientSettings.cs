@@ -6,6 +6,7 @@ using Client.Application.Hotkey;
 using Client.Application.Hotkey.Settings;
 using Client.Common.RenderWindow;
 using Client.Common.Settings;
+using Telvonex.MediaEngine.Streaming.Data;
 
 namespace Client.Views.Settings
 {

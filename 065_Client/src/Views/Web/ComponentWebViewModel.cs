@@ -9,6 +9,7 @@ using Client.Common.Cache.ComponentWebPages.Control;
 using Client.Common.UI.Controls.Web;
 using Client.Common.WebProxy;
 using CA.Core.WebProxy.ProxyEndpointListener;
+using AcsCore.ProxyEndpointListener;
 
 namespace Client.Views.Web
 {

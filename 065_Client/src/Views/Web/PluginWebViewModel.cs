@@ -9,6 +9,7 @@ using Client.Views.Data;
 using System;
 using System.Runtime.CompilerServices;
 using CA.Core.WebProxy.ProxyEndpointListener;
+using AcsCore.ProxyEndpointListener;
 
 namespace Client.Views.Web;
 

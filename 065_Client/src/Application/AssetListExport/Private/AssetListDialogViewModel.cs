@@ -1,6 +1,5 @@
 using Telvonex.UI.Mvvm;
 
-using Client.Views.IntercomStatistics;
 
 using System;
 using System.Windows.Input;

@@ -1,5 +1,6 @@
 namespace Client.Application.AssetListExport.Private
 {
+    using JetBrains.Annotations;
     using Telvonex.ClientCommunication.Servers;
     using Client.Application.AssetListExport.Private.Json;
     using Client.Application.LogOn.Services;

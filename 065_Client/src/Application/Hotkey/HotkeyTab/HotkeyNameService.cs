@@ -3,8 +3,6 @@ using Client.Common;
 using Client.Common.Cache.Cameras;
 using Client.Common.Cache.Views;
 using Client.Common.Cameras.Data;
-using Client.Common.Controls.SplitView;
-using Client.Common.Playback;
 using Client.Views.Data;
 using System;
 using Telvonex.ClientCommunication.Servers;

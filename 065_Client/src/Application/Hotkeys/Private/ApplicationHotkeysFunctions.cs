@@ -11,7 +11,7 @@ using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;
 using Client.Common.Flyout;
 using Client.Common.UI.Controls.CameraList;
-using Client.LiveView.FullScreen;
+using Client.Tabs.FullScreen;
 using Client.LiveView.Settings;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;

@@ -5,8 +5,6 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Prism;
 using Client.Application.ApplicationWindow;
 using Client.Common.Cameras.Data;
-using Client.Common.Monitor.Data;
-using Client.Common.Workspaces.Views;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
 using Client.LiveView.WorkspaceLiveView;

@@ -13,6 +13,7 @@ namespace Client.Application.Hotkeys.Private
     using Client.LiveView.Views.Process;
     using Client.LiveView.WorkspaceLiveView;
     using Client.Recording.WorkspaceRecordings;
+    using Client.Common;
 
     /// <summary>
     /// A single shared instance, so all keypad backlight state is driven from one place.

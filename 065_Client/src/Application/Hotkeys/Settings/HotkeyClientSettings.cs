@@ -5,7 +5,6 @@ using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using CA.Core.FeatureToggling;
 using Client.Common.Settings;
-using Client.Domain.Hotkeys;
 
 namespace Client.Application.Hotkeys.Settings
 {

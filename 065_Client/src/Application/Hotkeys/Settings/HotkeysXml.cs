@@ -1,6 +1,6 @@
 using System.Reflection;
 using System.Xml.Serialization;
-using Client.Domain.Hotkeys;
+using Client.Configuration.Application.Settings.Acs;
 
 namespace Client.Application.Hotkeys.Settings
 {

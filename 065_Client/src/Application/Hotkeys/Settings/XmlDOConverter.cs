@@ -3,8 +3,8 @@ using System.Linq;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Client.Common.Cameras.Data;
-using Client.Domain.Hotkeys;
 using Client.LiveView.Views.Data;
+using Client.Configuration.Application.Settings.Acs;
 
 namespace Client.Application.Hotkeys.Settings
 {

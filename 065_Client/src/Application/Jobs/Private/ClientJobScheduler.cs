@@ -13,6 +13,7 @@ using WindowsClientApi.Common.Jobs;
 using WindowsClientApi.Common.ServerManagement;
 using Telvonex.Core.DependencyInjection;
 using System.Windows.Input;
+using WindowsClientApi.Common.LongRunning;
 
 // ReSharper disable PossibleInvalidOperationException
 

@@ -20,7 +20,9 @@ using System.Windows;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.Jobs;
 using WindowsClientApi.Services.Components;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 using Telvonex.UI.Telemetry;
 
 namespace Client.Application.Jobs.Private

@@ -5,6 +5,7 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using CA.Core.Common;
 using Client.Application.LogOn.CertificateValidation.Private;
+using Client.Common;
 
 namespace Client.Application.LogOn.CertificateValidation
 {

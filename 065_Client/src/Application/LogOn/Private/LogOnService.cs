@@ -35,12 +35,14 @@ using Client.Application.LogOn.Services;
 using Client.Application.ServerDiscovery;
 using Client.Common.RemoteAccessV2;
 using Client.Common.RemoteAccessV2.Proxy;
-using Client.Common.RemoteAccessV2.SignIn;
+using Client.Common.SecureRemoteAccessV2.SignIn;
 using Client.Common.Settings;
 using Client.DeviceWeb;
 using Client.Properties;
 using JetBrains.Annotations;
 using WindowsClientApi.Common.Remoting;
+using Client.Common.SecureRemoteAccessV2.Private;
+using Client.Common.SecureRemoteAccessV2.Proxy.Private;
 using CommunicationException = System.ServiceModel.CommunicationException;
 
 namespace Client.Application.LogOn.Private;

@@ -14,11 +14,11 @@ using Telvonex.UI.Telemetry;
 using Client.Application.LogOn.Private.NewConnection;
 using Client.Application.LogOn.Services;
 using Client.Common.Certificates;
-using Client.Common.RemoteAccessV2.Proxy;
 using Client.Common.Telemetering;
 using Client.Configuration.Application.ServerLists;
 using Client.Configuration.Application.Settings.Servers;
 using Client.Properties;
+using Client.Common.SecureRemoteAccessV2.Proxy.Private;
 using Application = System.Windows.Application;
 
 namespace Client.Application.LogOn.Private

@@ -8,8 +8,8 @@ namespace Client.Application.LogOn.Services
     using CA.Core.FeatureToggling;
     using Client.Application.ApplicationWindow;
     using Client.Configuration.Devices.AddEditDevices.Commands;
-    using RemoteApi.Common.ServerManagement;
-    using RemoteApi.DeviceHandling.Devices;
+    using WindowsClientApi.Common.ServerManagement;
+    using WindowsClientApi.DeviceHandling.Devices;
 
     /// <summary>
     /// After logon, offers the device search wizard for each newly added server that has no

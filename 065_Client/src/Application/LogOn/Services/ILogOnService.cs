@@ -2,8 +2,6 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Threading;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
-using Client.Common.LogOff;
-using Client.Managers.LogOn.UI;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;

@@ -11,6 +11,7 @@ using Telvonex.Net;
 using Telvonex.Net.NicMonitor;
 using CA.Core.ApplicationSettings;
 using Makaretu.Dns;
+using Client.Views.Cameras;
 
 internal class MdnsReceiver
     : IMdnsReceiver

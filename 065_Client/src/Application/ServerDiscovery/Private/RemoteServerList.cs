@@ -10,6 +10,7 @@ using Client.Configuration.Application.Settings.Servers;
 using WindowsClientApi.Common.Versions;
 using CA.Core.FeatureToggling;
 using Telvonex.Net.Dns;
+using Client.Common.SecureRemoteAccessV2.Private;
 
 namespace Client.Application.ServerDiscovery.Private;
 

@@ -3,12 +3,14 @@ using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
 using Client.Application.RemoteAccessV2;
 using Client.Common.RemoteAccessV2;
-using Client.Common.RemoteAccessV2.SignIn;
+using Client.Common.SecureRemoteAccessV2.SignIn;
 using Client.Properties;
 using System;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
+using Client.Common.SecureRemoteAccessV2;
+using Client.Common.SecureRemoteAccessV2.SignIn.Private;
 
 namespace Client.Application.StatusBar.Private;
 

@@ -14,6 +14,7 @@ using Client.LiveView.Views.Process;
 using Client.LiveView.WorkspaceLiveView;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Properties;
+using Client.Views.Data;
 
 namespace Client.Application.ViewNavigation.Commands
 {

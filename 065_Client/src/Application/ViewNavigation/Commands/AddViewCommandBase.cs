@@ -13,7 +13,7 @@ namespace Client.Application.ViewNavigation.Commands
     using Client.LiveView.Views.Process;
     using Client.LiveView.WorkspaceLiveView;
 
-    using RemoteApi.Video.LiveViewLayout;
+    using WindowsClientApi.Video.LiveViewLayout;
 
     /// <summary>
     /// Shared base for commands that add a view frame under the current folder and then open it.

@@ -16,6 +16,7 @@ namespace Client.Application.ViewNavigation.Commands
     using Client.LiveView.WorkspaceLiveView;
 
     using Properties;
+    using Client.Views.Navigation;
 
     /// <summary>
     /// Renames a camera through a dialog and sends the change under a progress dialog.

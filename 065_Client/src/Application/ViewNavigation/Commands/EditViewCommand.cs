@@ -24,7 +24,8 @@ namespace Client.Application.ViewNavigation.Commands
     using Client.LiveView.WorkspaceLiveView;
     using Client.Properties;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
+    using Client.Views.Navigation;
     using CommonResources = Client.Properties.Resources;
     using ViewFrame = LiveView.Views.Data.ViewFrame;
 

@@ -11,15 +11,16 @@ using Client.Common.RubicDecoder;
 using Client.Common.UI;
 using Client.Common.UI.Controls.CustomToolTip;
 using Client.Configuration.Server.UserPermission;
-using Client.LiveView.FullScreen;
+using Client.Tabs.FullScreen;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
 using Client.Properties;
 using Client.Application.ViewNavigation.Commands;
 using Client.Themes;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 using Telvonex.UI.Mvvm;
 using Screen = Client.Common.UI.Screen;
+using MenuItemViewModel = Client.LiveView.Views.UI.MenuItemViewModel;
 
 namespace Client.Application.ViewNavigation.Private
 {

@@ -11,7 +11,7 @@ namespace Client.Application.ViewNavigation.Private {
     using System.Windows.Shapes;
     using Telvonex.UI.Mvvm;
     using Client.Configuration.Server.UserPermission;
-    using Client.LiveView.FullScreen;
+    using Client.Tabs.FullScreen;
     using Client.LiveView.Views.UI;
     using Client.LiveView.WorkspaceLiveView.Monitor;
     using Prism = Telvonex.ClientCommunication.Prism;

@@ -17,15 +17,17 @@ using Client.Application.Workspace;
 using Client.Common.Cache;
 using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;
-using Client.LiveView.FullScreen;
+using Client.Tabs.FullScreen;
 using Client.LiveView.Settings;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
 using Client.LiveView.WorkspaceLiveView;
 using Client.LiveView.WorkspaceLiveView.Navigation;
 using Client.LiveView.WorkspaceLiveView.ViewRoot;
-using RemoteApi.Services.RuleHandling.Actions;
+using WindowsClientApi.Services.RuleHandling.Actions;
 using Telvonex.Core.Contracts;
+using Client.Common;
+using Client.Views.Settings;
 
 namespace Client.Application.ViewNavigation.Private
 {

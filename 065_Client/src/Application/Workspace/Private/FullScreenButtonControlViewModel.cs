@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
-using Client.LiveView.FullScreen;
+using Client.Tabs.FullScreen;
 using Client.Themes.Svg;
 using FullscreenButtons = Client.Properties.Resources;
 

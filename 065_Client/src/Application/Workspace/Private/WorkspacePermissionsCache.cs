@@ -9,7 +9,7 @@ namespace Client.Application.Workspace.Private
     using Client.Common.Cache;
     using Client.Configuration.Server.UserPermission;
 
-    using RemoteApi.Common.UserHandling.PrincipalIdentity;
+    using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
     /// <summary>
     /// Single instance that tracks the user's permissions on the selected server (Current) and

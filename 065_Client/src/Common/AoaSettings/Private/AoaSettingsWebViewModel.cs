@@ -11,7 +11,6 @@ using CA.Core.WebProxy.ProxyEndpointListener;
 using Client.Application.Hotkey;
 using Client.Common.UI.Controls.Web.LocalStorage;
 using Client.Common.UI.Controls.Web;
-using Client.Common.UI.Mvvm.WindowsClient;
 using Client.Common.WebProxy;
 using Client.DeviceWeb;
 using JetBrains.Annotations;

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.ClientCommunication.Servers;
-using RemoteApi.Common;
-using RemoteApi.Common.Logging;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.Logging;
 
 namespace Client.Common.AuditLogging.Private
 {

@@ -18,7 +18,9 @@ using Client.Views.Tab.Playback;
 using Client.Views.Tab.Playback.Settings;
 using WindowsClientApi.Services.EventCategories;
 using WindowsClientApi.VideoSourceHandling.Bodyworn;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 using Fonts = Telvonex.UI.Components.Fonts;
 
 namespace Client.Common.Cache.BodyWornMetadata

@@ -19,8 +19,9 @@ using Client.Common.UI.Controls.TimeLine;
 using Client.Common.UI.UIHelpers;
 using Client.Themes;
 using Client.Views.Tab.Playback;
-using WindowsClientApi.VideoSourceHandling.Bookmarks;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Common.Cache.Bookmark;
 

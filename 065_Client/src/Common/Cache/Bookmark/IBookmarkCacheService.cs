@@ -1,7 +1,6 @@
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.Cameras.Data;
-using Client.Common.Events;
 using System;
 using System.Collections.Generic;
 using WindowsClientApi.Common.CommonInterfaces;

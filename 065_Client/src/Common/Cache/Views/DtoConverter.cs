@@ -6,12 +6,7 @@ using Client.Views.Data;
 using Client.Views.Map;
 using System.Linq;
 using WindowsClientApi.Common;
-using WindowsClientApi.Services.Views.DynamicView.Incoming;
-using WindowsClientApi.Services.Views.Layout;
-using WindowsClientApi.Services.Views.SecondaryView.Incoming;
-using WindowsClientApi.Services.Views.View.Incoming;
-using WindowsClientApi.Services.Views.ViewFrame;
-using WindowsClientApi.Services.Views.ViewFrame.Incoming;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Common.Cache.Views;
 

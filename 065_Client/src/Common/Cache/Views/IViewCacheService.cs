@@ -1,7 +1,7 @@
 using Telvonex.ClientCommunication.Servers;
 using Client.Common.Cache.Views.Private;
 using System.Collections.Generic;
-using WindowsClientApi.Services.Views.ViewFrame;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Common.Cache.Views
 {

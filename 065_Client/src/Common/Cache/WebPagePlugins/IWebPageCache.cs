@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common.Cache.WebPagePlugins.Data;
+using Client.Common.Cache.ComponentWebPages;
 
 namespace Client.Common.Cache.WebPagePlugins
 {

@@ -1,6 +1,7 @@
 using System.Threading.Tasks;
 using Telvonex.Core.Logging.Extensions;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Video.Cameras;
+using Client.Views.Navigation;
 
 namespace Client.Common.Cameras.Communication
 {

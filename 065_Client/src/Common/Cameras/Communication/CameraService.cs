@@ -4,8 +4,8 @@ using Telvonex.ClientCommunication.Connection;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
-using RemoteApi.Video.Recording;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
 
 namespace Client.Common.Cameras.Communication
 {

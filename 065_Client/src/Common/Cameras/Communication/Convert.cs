@@ -1,5 +1,5 @@
 using System;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Video.Cameras;
 
 namespace Client.Common.Cameras.Communication
 {

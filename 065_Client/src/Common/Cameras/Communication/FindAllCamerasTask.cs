@@ -5,7 +5,7 @@ using Telvonex.ClientCommunication.Connection;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Video.Cameras;
 
 namespace Client.Common.Cameras.Communication
 {

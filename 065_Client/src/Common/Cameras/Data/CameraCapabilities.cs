@@ -1,7 +1,9 @@
 using Telvonex.UI.Mvvm;
 using System;
 using System.Collections.Generic;
-using WindowsClientApi.VideoSourceHandling.Cameras;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Common.Cameras.Data
 {

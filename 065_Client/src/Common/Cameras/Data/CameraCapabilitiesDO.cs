@@ -1,8 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
-using RemoteApi.Streaming.MediaStreaming.Obsolete;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Streaming.MediaStreaming.Obsolete;
+using WindowsClientApi.Video.Cameras;
 
 
 namespace Client.Common.Cameras.Data

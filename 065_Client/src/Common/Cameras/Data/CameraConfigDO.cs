@@ -6,6 +6,7 @@ using Telvonex.ClientCommunication.Servers;
 using Client.Common.Network;
 using Client.Configuration.Cameras;
 using Client.Management.AssignIP.Data;
+using Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.Apply.ConfigurationModels;
 
 namespace Client.Common.Cameras.Data
 {

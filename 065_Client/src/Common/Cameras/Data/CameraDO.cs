@@ -9,8 +9,8 @@ using Client.Configuration.Cameras.Record.Data;
 using Client.Configuration.Server.UserPermission.Data;
 using Client.Management.Common.Devices;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Client.Common.Cameras.Data

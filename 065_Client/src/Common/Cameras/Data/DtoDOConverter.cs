@@ -12,7 +12,9 @@ using CA.Core;
 using WindowsClientApi.DeviceHandling.AssignIp;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.DeviceHandling.Devices.Obsolete;
-using WindowsClientApi.VideoSourceHandling.Cameras;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Common.Cameras.Data
 {

@@ -28,8 +28,9 @@ using Client.Views.Settings;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.Decoder;
 using WindowsClientApi.DeviceHandling.Devices;
-using WindowsClientApi.Services.Views.Layout;
+using WindowsClientApi.Video.LiveViewLayout;
 using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Common.RubicDecoder;
 using Resources = Client.Properties.Resources;
 
 namespace Client.Common.Decoder.Private;

@@ -20,8 +20,8 @@ namespace Client.Common.Firmware.Private
     using Client.Common.NotificationArea;
     using Client.Properties;
 
-    using RemoteApi.Common.MyTelvonex.Dtos;
-    using RemoteApi.DeviceHandling.Firmware.Dtos;
+    using WindowsClientApi.Common.MyTelvonex.Dtos;
+    using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
     /// <summary>
     /// Single instance, so the SelectedServerChanged subscription in Initialize happens once;

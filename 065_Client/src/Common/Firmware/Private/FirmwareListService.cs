@@ -12,10 +12,10 @@ using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cache;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.DeviceHandling.Firmware;
-using RemoteApi.DeviceHandling.Firmware.Dtos;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.DeviceHandling.Firmware;
+using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
 namespace Client.Common.Firmware.Private
 {

@@ -9,10 +9,10 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cache;
 using Client.Configuration.Application.MyTelvonex;
-using RemoteApi.DeviceHandling.Firmware;
-using RemoteApi.DeviceHandling.Firmware.Dtos;
-using RemoteApi.Common.MyTelvonex;
-using RemoteApi.Common.MyTelvonex.Dtos;
+using WindowsClientApi.DeviceHandling.Firmware;
+using WindowsClientApi.DeviceHandling.Firmware.Dtos;
+using WindowsClientApi.Common.MyTelvonex;
+using WindowsClientApi.Common.MyTelvonex.Dtos;
 
 namespace Client.Common.Firmware.Private
 {

@@ -1,4 +1,4 @@
-using RemoteApi.Common.SystemSettings;
+using WindowsClientApi.Common.SystemSettings;
 
 namespace Client.Common.Firmware.Private
 {

@@ -15,9 +15,9 @@ namespace Client.Common.Firmware.Private {
     using Telvonex.UI.Controls.Progress;
     using Telvonex.UI.Mvvm;
     using Telvonex.Web;
-    using RemoteApi.Common.MyTelvonex.Dtos;
-    using RemoteApi.DeviceHandling.Firmware;
-    using RemoteApi.DeviceHandling.Firmware.Dtos;
+    using WindowsClientApi.Common.MyTelvonex.Dtos;
+    using WindowsClientApi.DeviceHandling.Firmware;
+    using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
     /// <summary>
     /// Takes care of retrieving firmware from the TELVONEX webs site (MyTelvonex) and also retrieving firmware lists from the TELVONEX webs site (MyTelvonex)

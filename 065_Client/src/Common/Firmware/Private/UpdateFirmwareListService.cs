@@ -3,9 +3,9 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Web.Firmware;
 using Client.Common.Cache;
-using RemoteApi.DeviceHandling.Firmware;
-using RemoteApi.DeviceHandling.Firmware.Dtos;
-using RemoteApi.Common.MyTelvonex.Dtos;
+using WindowsClientApi.DeviceHandling.Firmware;
+using WindowsClientApi.DeviceHandling.Firmware.Dtos;
+using WindowsClientApi.Common.MyTelvonex.Dtos;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -73,7 +73,7 @@ namespace Client.Common.Firmware.Private
             if (isOnline) await this.RetrieveFirmwareListAsync(myTelvonexAccount, ct);
 
             await this.firmwareFacade.UpdateFirmwareListAsync(
-                       serverIds.Select(serverId => new RemoteApi.Common.ServerManagement.ServerIdDto(serverId)).ToList(),
+                       serverIds.Select(serverId => new WindowsClientApi.Common.ServerManagement.ServerIdDto(serverId)).ToList(),
                        ToDtoList(CachedFirmwares),
                        checkTime,
                        isOnline,
@@ -89,7 +89,7 @@ namespace Client.Common.Firmware.Private
             else if (!this.CacheTime.HasValue) return;
 
             await this.firmwareFacade.UpdateFirmwareListAsync(
-                       serverIds.Select(serverId => new RemoteApi.Common.ServerManagement.ServerIdDto(serverId)).ToList(),
+                       serverIds.Select(serverId => new WindowsClientApi.Common.ServerManagement.ServerIdDto(serverId)).ToList(),
                        ToDtoList(CachedFirmwares),
                        this.CacheTime.Value,
                        isOnline,

@@ -1,6 +1,7 @@
 namespace Client.Common.Flyout.Private
 {
     using Configuration.Application.Settings;
+    using Client.Configuration.Application.Settings;
 
     /// <summary>
     /// Stored flyout state: which flyout is pinned and how wide each flyout is.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Core.DependencyInjection;
+using Client.Common.Snapshots.Private.FrameTransform;
 
 namespace Client.Common.FrameDecoding.Private
 {

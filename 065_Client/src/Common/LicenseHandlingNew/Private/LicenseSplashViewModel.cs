@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
+using Client.Common.LicenseHandling;
 
 namespace Client.Common.LicenseHandlingNew.Private
 {

@@ -8,7 +8,6 @@ using Client.Application.LogOn;
 using Client.Application.LogOn.Commands;
 using Client.Common.Logging;
 using Client.Configuration.Application.Settings.Servers;
-using Client.MainComponents.ServerComponent.ServerComponentHeader;
 using Client.Properties;
 
 namespace Client.Common.Reconnection.Private;

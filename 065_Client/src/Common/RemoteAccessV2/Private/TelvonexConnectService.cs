@@ -13,6 +13,7 @@ using CA.Core.Telemetering;
 
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
+using Client.Common.SecureRemoteAccessV2.Private;
 
 using Log = Telvonex.Core.Logging.Log;
 

@@ -17,7 +17,7 @@ namespace Client.Common.Snapshots.Private
 
     using Client.Properties;
 
-    using RemoteApi.Common.LogHandling.Dtos;
+    using WindowsClientApi.Common.LogHandling.Dtos;
 
     using AuditLogService = Client.Common.AuditLogging.IAuditLogService;
 

@@ -42,8 +42,8 @@ namespace Client.Common.UI.Controls
     using Client.LiveView.Settings;
     using Client.LiveView.Views.UI;
     using Client.Properties;
-    using RemoteApi.Streaming.MediaStreaming;
-    using RemoteApi.DeviceHandling.Devices;
+    using WindowsClientApi.Streaming.MediaStreaming;
+    using WindowsClientApi.DeviceHandling.Devices;
     using RenderMode = Telvonex.MediaEngine.Streaming.Data.RenderMode;
 
     /// <summary>
@@ -1690,11 +1690,11 @@ namespace Client.Common.UI.Controls
         {
             switch (qualityLevel)
             {
-                case global::RemoteApi.Streaming.MediaStreaming.QualityLevel.HighQuality:
+                case global::WindowsClientApi.Streaming.MediaStreaming.QualityLevel.HighQuality:
                     return RequestedQualityLevel.High;
-                case global::RemoteApi.Streaming.MediaStreaming.QualityLevel.MediumQuality:
+                case global::WindowsClientApi.Streaming.MediaStreaming.QualityLevel.MediumQuality:
                     return RequestedQualityLevel.Medium;
-                case global::RemoteApi.Streaming.MediaStreaming.QualityLevel.LowQuality:
+                case global::WindowsClientApi.Streaming.MediaStreaming.QualityLevel.LowQuality:
                     return RequestedQualityLevel.Low;
                 default:
                     // Unknown and any other level are rejected, so callers must resolve

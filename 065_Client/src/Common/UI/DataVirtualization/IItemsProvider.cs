@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Core.Threading;
-using Client.Common.Trash.CleanupObjectsAuxiliaryClasses;
 
 namespace Client.Common.UI.DataVirtualization
 {

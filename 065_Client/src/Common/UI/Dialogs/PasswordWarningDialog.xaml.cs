@@ -15,8 +15,8 @@ using Client.Common.RenderWindow;
 using Client.Common.UI.UIHelpers;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.UserHandling;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.UserHandling;
 
 namespace Client.Common.UI.Dialogs
 {

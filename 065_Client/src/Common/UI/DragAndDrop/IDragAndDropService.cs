@@ -3,18 +3,12 @@ using System.Windows;
 using Telvonex.UI.Text;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.DragAndDrop.Private;
-using Client.Controls.Execute;
-using Client.ExecutableCode.Settings.Custom.Code.Compilation.Data;
-using Client.Models.VideoWall;
 using Client.Properties;
 using Client.Tabs;
 using Client.Views;
-using Client.Views.Connections;
 using Client.Views.Map;
 using Client.Views.Tab;
 using Client.Views.Tab.Navigation;
-using Client.Views.VideoProcessing.FisheyeDewarping;
-using Client.Views.VideoWall;
 using JetBrains.Annotations;
 
 namespace Client.Common.UI.DragAndDrop

@@ -1,6 +1,6 @@
 using System.Windows.Media;
 using Telvonex.Themes.ThemeImage;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Common.UI.UIHelpers
 {

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Telvonex.Core.Threading;
 using Telvonex.UI.Mvvm;
-using Client.Common.UI.Components.Wizard.Private;
 using Client.Common.UI.Wizard;
 
 namespace Client.Common.UI.Wizard

@@ -22,6 +22,8 @@ using CA.Core.WebProxy.TcpConnection;
 using Client.Common.Services;
 using Client.Properties;
 using WindowsClientApi.Services.WebProxy;
+using AcsCore.ProxyEndpointListener;
+using AcsCore.TcpConnection;
 
 namespace Client.Common.WebProxy.Private
 {

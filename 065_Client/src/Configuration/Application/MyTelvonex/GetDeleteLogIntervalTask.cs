@@ -1,7 +1,7 @@
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.Common.Logging;
+using WindowsClientApi.Common.Logging;
 
 namespace Client.Configuration.Application.MyTelvonex
 {

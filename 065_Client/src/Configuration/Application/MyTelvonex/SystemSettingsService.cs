@@ -1,8 +1,8 @@
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
-using RemoteApi.Common.Mail;
-using RemoteApi.Common.SystemSettings;
-using RemoteApi.Common.Logging;
+using WindowsClientApi.Common.Mail;
+using WindowsClientApi.Common.SystemSettings;
+using WindowsClientApi.Common.Logging;
 using Client.Configuration.Application.MyTelvonex.Private;
 using Client.Configuration.Application.Smtp;
 

@@ -1,5 +1,5 @@
 using Telvonex.ClientCommunication.Connection;
-using RemoteApi.Common.SystemSettings;
+using WindowsClientApi.Common.SystemSettings;
 
 namespace Client.Configuration.Application.MyTelvonex
 {

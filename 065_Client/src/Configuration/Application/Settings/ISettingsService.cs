@@ -1,3 +1,4 @@
+using Client.Common.Settings;
 namespace Client.Configuration.Application.Settings
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using WindowsClientApi.Common.Mail;
 using System.Collections.Generic;
 using Telvonex.ClientCommunication.Servers;
 using WindowsClientApi.Common;

@@ -1,4 +1,4 @@
-using RemoteApi.Common.Mail;
+using WindowsClientApi.Common.Mail;
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.UI.Modules.Progress;

@@ -1,7 +1,7 @@
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.Common.Mail;
+using WindowsClientApi.Common.Mail;
 
 namespace Client.Configuration.Application.Smtp
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.Common.Mail;
+using WindowsClientApi.Common.Mail;
 
 namespace Client.Configuration.Application.Smtp
 {

@@ -30,7 +30,9 @@ using System.Windows.Input;
 using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.VideoSourceHandling.Bodyworn;
-using WindowsClientApi.VideoSourceHandling.Cameras;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Cameras.CameraConfiguration;
 

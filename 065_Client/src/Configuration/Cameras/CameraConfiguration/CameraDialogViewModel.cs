@@ -38,13 +38,13 @@ namespace Client.Configuration.Cameras.CameraConfiguration
 
         private readonly IDevelopmentFeatures developmentFeatures;
 
-        public CameraDialogViewModel(IEnumerable<WindowsClientApi.VideoSourceHandling.Cameras.CameraConfigDto> cameras, IReadOnlyList<VideoView> videoViews)
+        public CameraDialogViewModel(IEnumerable<WindowsClientApi.Video.Cameras.CameraConfigDto> cameras, IReadOnlyList<VideoView> videoViews)
             : this(cameras, videoViews, ServiceLocator.Get<IViewService>(), ServiceLocator.Get<ICameraCacheService>(), ServiceLocator.Get<IDevelopmentFeatures>())
         {
         }
 
         public CameraDialogViewModel(
-            IEnumerable<WindowsClientApi.VideoSourceHandling.Cameras.CameraConfigDto> cameras,
+            IEnumerable<WindowsClientApi.Video.Cameras.CameraConfigDto> cameras,
             IReadOnlyList<VideoView> videoViews,
             IViewService viewService,
             ICameraCacheService cameraCacheService,
@@ -146,7 +146,7 @@ namespace Client.Configuration.Cameras.CameraConfiguration
         public bool ShouldShowVideoViews
             => this.Cameras.Count() == 1 && this.VideoViews != null && (this.VideoViews.Count > 1 || this.SelectedVideoViewInvalid());
 
-        internal IEnumerable<WindowsClientApi.VideoSourceHandling.Cameras.CameraConfigDto> Cameras { get; }
+        internal IEnumerable<WindowsClientApi.Video.Cameras.CameraConfigDto> Cameras { get; }
 
         internal bool HasPendingChanges { get; private set; }
 
@@ -414,7 +414,7 @@ namespace Client.Configuration.Cameras.CameraConfiguration
         /// Returns null when the camera has no channel or its channel is not among VideoViews. This
         /// makes ShouldShowVideoViews show the list and the NotNullValidator ask for a choice.
         /// </summary>
-        private VideoView TryGetSelectedVideoView(WindowsClientApi.VideoSourceHandling.Cameras.VideoViewDto videoViewDto)
+        private VideoView TryGetSelectedVideoView(WindowsClientApi.Video.Cameras.VideoViewDto videoViewDto)
         {
             if (videoViewDto == null)
             {

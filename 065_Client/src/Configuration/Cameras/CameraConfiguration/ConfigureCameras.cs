@@ -16,10 +16,10 @@ namespace Client.Configuration.Cameras.CameraConfiguration
 
     using Client.Properties;
 
-    using RemoteApi.Common;
-    using RemoteApi.DeviceHandling.Devices;
-    using RemoteApi.Services.RuleHandling;
-    using RemoteApi.Video.Cameras;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.DeviceHandling.Devices;
+    using WindowsClientApi.Services.RuleHandling;
+    using WindowsClientApi.Video.Cameras;
 
     #endregion
 

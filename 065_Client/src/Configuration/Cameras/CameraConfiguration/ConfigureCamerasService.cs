@@ -1,3 +1,4 @@
+using WindowsClientApi.Video.CameraCore;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,10 +17,12 @@ using WindowsClientApi.Common;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Services.RuleHandling;
-using WindowsClientApi.VideoSourceHandling.CameraCore;
-using WindowsClientApi.VideoSourceHandling.CameraCore.Devices;
-using WindowsClientApi.VideoSourceHandling.CameraCore.Dtos;
-using WindowsClientApi.VideoSourceHandling.Cameras;
+using WindowsClientApi.Video.CameraCore;
+using WindowsClientApi.Video.CameraCore.Devices;
+using WindowsClientApi.Video.CameraCore.Dtos;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Cameras.CameraConfiguration
 {

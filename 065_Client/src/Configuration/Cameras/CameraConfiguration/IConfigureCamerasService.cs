@@ -5,7 +5,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using WindowsClientApi.Services.RuleHandling;
-using WindowsClientApi.VideoSourceHandling.Cameras;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Cameras.CameraConfiguration
 {

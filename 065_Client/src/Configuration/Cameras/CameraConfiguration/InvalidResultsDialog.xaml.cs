@@ -17,7 +17,9 @@ using Client.Common.UI.UIHelpers;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 
 using WindowsClientApi.DeviceHandling.Devices;
-using WindowsClientApi.VideoSourceHandling.Cameras;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Cameras.CameraConfiguration;
 

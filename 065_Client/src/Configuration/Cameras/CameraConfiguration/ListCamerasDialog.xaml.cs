@@ -1,3 +1,4 @@
+using Client.Common;
 #region
 
 using System;
@@ -310,7 +311,7 @@ namespace Client.Configuration.Cameras.CameraConfiguration
             var removeCameras = new ConfigureCameras();
             // Only cameras with no maintenance status are deleted. Any others in the selection are
             // silently left out, although CanExecute already blocks such selections.
-            IList<CameraDO> selectedCameras = SelectedCameras.Where(c => c.Device.MaintenanceStatus == RemoteApi.DeviceHandling.Devices.MaintenanceStatus.None).ToList();
+            IList<CameraDO> selectedCameras = SelectedCameras.Where(c => c.Device.MaintenanceStatus == WindowsClientApi.DeviceHandling.Devices.MaintenanceStatus.None).ToList();
 
             string msg = Resources.ListCamerasDialog_Delete_Confirm +
                          Environment.NewLine + Resources.DoProceed;
@@ -330,7 +331,7 @@ namespace Client.Configuration.Cameras.CameraConfiguration
         {
             // Edit and Remove are enabled only when something is selected and no selected camera
             // is in any maintenance state.
-            e.CanExecute = SelectedCameras.Any() && SelectedCameras.All(c => c.Device.MaintenanceStatus == RemoteApi.DeviceHandling.Devices.MaintenanceStatus.None);
+            e.CanExecute = SelectedCameras.Any() && SelectedCameras.All(c => c.Device.MaintenanceStatus == WindowsClientApi.DeviceHandling.Devices.MaintenanceStatus.None);
             e.Handled = true;
         }
         
@@ -366,11 +367,11 @@ namespace Client.Configuration.Cameras.CameraConfiguration
             var editCameras = new ConfigureCameras();
             // Converted before the maintenance check, so the conversion always runs even when the
             // edit is then refused.
-            IList<RemoteApi.Video.Cameras.CameraConfigDto> selectedCameras = DtoDOConverter.ConvertToCameraDtoList(SelectedCameras.ToList());
+            IList<WindowsClientApi.Video.Cameras.CameraConfigDto> selectedCameras = DtoDOConverter.ConvertToCameraDtoList(SelectedCameras.ToList());
 
             // Edits are refused outright if any selected camera is under maintenance. The user
             // only sees an information message and nothing is sent.
-            if (SelectedCameras.Any(camera => camera.Device.MaintenanceStatus == RemoteApi.DeviceHandling.Devices.MaintenanceStatus.InMaintenance))
+            if (SelectedCameras.Any(camera => camera.Device.MaintenanceStatus == WindowsClientApi.DeviceHandling.Devices.MaintenanceStatus.InMaintenance))
             {
                 viewService.ShowMessageBox(this, Resources.Camera_EditMainenanceWarning, Title, MessageBoxButton.OK, MessageBoxImage.Information);
                 return;
@@ -383,8 +384,8 @@ namespace Client.Configuration.Cameras.CameraConfiguration
                 // Only cameras the server rejected come back. They are offered for correction and
                 // retried through the same EditAsync. A password warning is then shown for the
                 // final results.
-                IList<RemoteApi.Video.Cameras.CameraResultDto> invalidCameras = await editCameras.EditAsync(this, ServerSelectionViewModel.SelectedServerId, dialog.Cameras.ToList());
-                IList<RemoteApi.Video.Cameras.CameraResultDto> results = InvalidResultsDialog.ShowInvalid(this, ServerSelectionViewModel.SelectedServerId, invalidCameras, editCameras.EditAsync);
+                IList<WindowsClientApi.Video.Cameras.CameraResultDto> invalidCameras = await editCameras.EditAsync(this, ServerSelectionViewModel.SelectedServerId, dialog.Cameras.ToList());
+                IList<WindowsClientApi.Video.Cameras.CameraResultDto> results = InvalidResultsDialog.ShowInvalid(this, ServerSelectionViewModel.SelectedServerId, invalidCameras, editCameras.EditAsync);
                 AcsConfiguration.ShowPasswordWarningDialog(this, ServerSelectionViewModel.SelectedServerId, results, viewService);
             }
         }

@@ -4,7 +4,7 @@ namespace Client.Configuration.Cameras.MediaProfiles
     using System.Threading.Tasks;
     using System.Threading;
     using Telvonex.ClientCommunication.Servers;
-    using RemoteApi.Streaming.MediaStreaming;
+    using WindowsClientApi.Streaming.MediaStreaming;
 
     /// <summary>
     /// Public read-only access to the media profiles of the given cameras.

@@ -1,9 +1,10 @@
+using WindowsClientApi.Video.MotionDetection;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Client.Common;
 using Client.Common.Cameras.Data;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Cameras.MotionDetection
 {

@@ -10,7 +10,7 @@ using Client.ViewModels.Actions;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.Camera;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Cameras.MotionDetection
 {

@@ -3,7 +3,7 @@ namespace Client.Configuration.Cameras.MotionDetection
     using System.Threading.Tasks;
     using System.Windows;
     using Telvonex.ClientCommunication.Servers;
-    using RemoteApi.Video.MotionDetection;
+    using WindowsClientApi.Video.MotionDetection;
 
     /// <summary>
     /// Gets the motion detection version for a camera, which decides whether the VMD1 or VMD2 path

@@ -1,9 +1,10 @@
+using WindowsClientApi.Video.Ptz;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using WindowsClientApi.VideoSourceHandling.DigitalPtz;
+using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.VideoSourceHandling.Ptz;
 
 namespace Client.Configuration.Cameras.PtzSettings

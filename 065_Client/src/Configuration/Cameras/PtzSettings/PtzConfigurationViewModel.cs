@@ -1,3 +1,4 @@
+using WindowsClientApi.Video.Ptz;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Windows;
@@ -33,7 +34,7 @@ using Client.ViewModels;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.DigitalPtz;
+using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.VideoSourceHandling.Onvif;
 using WindowsClientApi.VideoSourceHandling.Ptz;
 

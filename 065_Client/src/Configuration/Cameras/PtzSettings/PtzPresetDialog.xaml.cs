@@ -76,22 +76,22 @@ namespace Client.Configuration.Cameras.PtzSettings
 
         private void MechanicalPtzControl_MoveLeft(object sender, EventArgs e)
         {
-            this.Move(RemoteApi.Video.Ptz.Direction.Left);
+            this.Move(WindowsClientApi.Video.Ptz.Direction.Left);
         }
 
         private void MechanicalPtzControl_MoveUp(object sender, EventArgs e)
         {
-            this.Move(RemoteApi.Video.Ptz.Direction.Up);
+            this.Move(WindowsClientApi.Video.Ptz.Direction.Up);
         }
 
         private void MechanicalPtzControl_MoveRight(object sender, EventArgs e)
         {
-            this.Move(RemoteApi.Video.Ptz.Direction.Right);
+            this.Move(WindowsClientApi.Video.Ptz.Direction.Right);
         }
 
         private void MechanicalPtzControl_MoveDown(object sender, EventArgs e)
         {
-            this.Move(RemoteApi.Video.Ptz.Direction.Down);
+            this.Move(WindowsClientApi.Video.Ptz.Direction.Down);
         }
 
         private void Zoom(int steps)
@@ -99,7 +99,7 @@ namespace Client.Configuration.Cameras.PtzSettings
             this.ptzCommandService.Zoom(this.Camera, steps);
         }
 
-        private void Move(RemoteApi.Video.Ptz.Direction direction)
+        private void Move(WindowsClientApi.Video.Ptz.Direction direction)
         {
             this.ptzCommandService.Move(this.Camera, direction);
         }

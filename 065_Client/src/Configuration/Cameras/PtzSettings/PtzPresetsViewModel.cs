@@ -1,3 +1,4 @@
+using WindowsClientApi.Video.Ptz;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Globalization;
@@ -18,7 +19,7 @@ using Client.Configuration.Tab;
 using Client.Configuration.Tab.ConfigurationItems;
 using Client.Properties;
 using WindowsClientApi.VideoSourceHandling.Ptz;
-using WindowsClientApi.VideoSourceHandling.DigitalPtz;
+using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;

@@ -1,3 +1,4 @@
+using WindowsClientApi.Video.Ptz;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +16,7 @@ using Client.Common.Cameras.Data;
 using Client.Common.Telemetering;
 using Client.Properties;
 using WindowsClientApi.Common;
-using WindowsClientApi.VideoSourceHandling.DigitalPtz;
+using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.VideoSourceHandling.Ptz;
 
 namespace Client.Configuration.Cameras.PtzSettings

@@ -13,8 +13,10 @@ using Client.Recordings.Export;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.Schedules.Dtos;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 using ServerId = Telvonex.ClientCommunication.Servers.ServerId;
 using TimeSlotTypeDto = WindowsClientApi.Services.Schedules.Dtos.TimeSlotTypeDto;
 
@@ -234,7 +236,7 @@ namespace Client.Configuration.Cameras.Record
             }
             else
             {
-                scheduledExportDto.SelectedCameras = new System.Collections.Generic.List<WindowsClientApi.VideoSourceHandling.Cameras.MinimalCameraDto>();
+                scheduledExportDto.SelectedCameras = new System.Collections.Generic.List<WindowsClientApi.Video.Cameras.MinimalCameraDto>();
             }
 
             scheduledExportDto.Id = scheduledExportDO.Id;

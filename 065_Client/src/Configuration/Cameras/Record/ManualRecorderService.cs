@@ -9,7 +9,9 @@ using Client.Common.Cache.Cameras;
 using Client.Common.Cameras;
 using Client.Common.Cameras.Data;
 using WindowsClientApi.Common.ServerManagement;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Configuration.Cameras.Record
 {

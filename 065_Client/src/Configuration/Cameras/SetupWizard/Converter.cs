@@ -1,3 +1,7 @@
+using Client.Configuration.Discovery;
+using Client.Configuration.Discovery.Private;
+using Client.Discovery;
+using InstallationResult = Client.Discovery.InstallationResult;
 namespace Client.Configuration.Cameras.SetupWizard
 {
     using System;
@@ -7,12 +11,12 @@ namespace Client.Configuration.Cameras.SetupWizard
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.Core.Contracts;
     using Telvonex.Net;
-    using RemoteApi.Common.ServerManagement;
-    using RemoteApi.DeviceHandling.DeviceCredentials;
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
-    using RemoteApi.DeviceHandling.Devices;
-    using RemoteApi.Video.CameraInstallation;
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Common.ServerManagement;
+    using WindowsClientApi.DeviceHandling.DeviceCredentials;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.DeviceHandling.Devices;
+    using WindowsClientApi.Video.CameraInstallation;
+    using WindowsClientApi.Video.Recording;
     using Client.Configuration.Cameras.SetupWizard.Private;
 
     /// <summary> 

@@ -1,3 +1,5 @@
+using Client.Configuration.Devices.AddEditDevices.Wizard;
+using Client.Discovery;
 namespace Client.Configuration.Cameras.SetupWizard
 {
     using System;
@@ -7,8 +9,8 @@ namespace Client.Configuration.Cameras.SetupWizard
     using Telvonex.Net;
     using Telvonex.UI.Mvvm;
     using CA.Core.Text;
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
-    using RemoteApi.Video.CameraInstallation;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.Video.CameraInstallation;
     using Client.Configuration.Cameras.SetupWizard.Private;
 
     public class DiscoveredCamera : Notifier

@@ -2,8 +2,8 @@ namespace Client.Configuration.Cameras.SetupWizard {
     using System;
     using System.Collections.Generic;
     using Client.Common.Cameras;
-    using CameraInstallation = RemoteApi.Video.CameraInstallation;
-    using CameraInstallationRecordingType = RemoteApi.Video.CameraInstallation.RecordingType;
+    using CameraInstallation = WindowsClientApi.Video.CameraInstallation;
+    using CameraInstallationRecordingType = WindowsClientApi.Video.CameraInstallation.RecordingType;
     using Import = Client.Configuration.Cameras.SetupWizard.Private.Configure.Import;
 
     /// <summary>

@@ -1,9 +1,12 @@
+using Client.Configuration.Discovery;
+using Client.Discovery;
+using InstallationResult = Client.Discovery.InstallationResult;
 using System.Collections.Generic;
 using System.Linq;
 using Telvonex.ClientCommunication.Servers;
 using Client.Configuration.Cameras.SetupWizard.Private;
-using RemoteApi.Video.CameraInstallation;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Configuration.Cameras.SetupWizard
 {

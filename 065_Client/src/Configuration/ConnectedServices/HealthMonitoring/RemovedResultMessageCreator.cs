@@ -1,3 +1,4 @@
+using WindowsClientApi.Services.NorraRia;
 using CA.Core.ApplicationSettings;
 using WindowsClientApi.Services.TelvonexConnect;
 using System.Collections.Generic;

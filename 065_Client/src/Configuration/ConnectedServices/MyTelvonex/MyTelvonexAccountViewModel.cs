@@ -1,3 +1,4 @@
+using Client.Configuration.SystemTab;
 using System;
 using System.Linq.Expressions;
 using System.ServiceModel;

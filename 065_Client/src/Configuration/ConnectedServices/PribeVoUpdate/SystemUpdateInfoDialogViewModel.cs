@@ -1,3 +1,4 @@
+using Client.Configuration.ConnectedServices.HealthMonitoring;
 using System;
 using System.Windows.Input;
 using CA.Core;

@@ -1,3 +1,4 @@
+using Telvonex.Core.DependencyInjection;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,5 @@
+using Client.Configuration.Tab;
+using Telvonex.Core.DependencyInjection;
 using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
@@ -23,9 +25,9 @@ using CA.Core.OS;
 using Client.Properties;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
-using RemoteApi.Common.LogHandling.Dtos;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
-using RemoteApi.Services.Timestamps;
+using WindowsClientApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Services.Timestamps;
 
 namespace Client.Configuration.ConnectedServices.SystemDescriptionExport
 {

@@ -24,9 +24,9 @@ namespace Client.Configuration.Devices.AddEditDevices
 
     using Properties;
 
-    using RemoteApi.Common;
-    using RemoteApi.Common.ServerManagement;
-    using RemoteApi.DeviceHandling.Devices;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Common.ServerManagement;
+    using WindowsClientApi.DeviceHandling.Devices;
 
     /// <summary>
     /// Provides a view model for <see cref="AuxDeviceListDialog"/>.

@@ -12,7 +12,7 @@ using Telvonex.UI.Mvvm;
 using CA.Core.Text.FormattingTools;
 using Client.Configuration.Devices.AddEditDevices.Commands;
 using Client.Properties;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 namespace Client.Configuration.Devices.AddEditDevices
 {

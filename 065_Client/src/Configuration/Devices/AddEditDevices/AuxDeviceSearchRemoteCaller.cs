@@ -6,9 +6,9 @@ using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Extensions;
 using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.ClientCommunication.Servers;
-using RemoteApi.Common.RemoteAsync;
-using RemoteApi.DeviceHandling.DeviceCredentials;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.Common.RemoteAsync;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 namespace Client.Configuration.Devices.AddEditDevices
 {

@@ -5,8 +5,8 @@ using Telvonex.Themes.ThemeImage;
 using Telvonex.UI.Mvvm;
 using Client.Common.Network;
 using CA.Core.Text.FormattingTools;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.DeviceHandling.Devices.Obsolete;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices.Obsolete;
 
 
 

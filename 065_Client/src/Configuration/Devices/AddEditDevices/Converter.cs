@@ -1,6 +1,6 @@
 namespace Client.Configuration.Devices.AddEditDevices
 {
-    using RemoteApi.DeviceHandling.Devices;
+    using WindowsClientApi.DeviceHandling.Devices;
 
     /// <summary>
     /// The converter.

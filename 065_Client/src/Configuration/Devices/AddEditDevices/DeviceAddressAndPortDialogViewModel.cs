@@ -10,7 +10,7 @@ namespace Client.Configuration.Devices.AddEditDevices
     using Telvonex.UI.Mvvm;
 
     using global::Client.Configuration.Devices.AddEditDevices.Validators;
-    using RemoteApi.DeviceHandling.Devices.Obsolete;
+    using WindowsClientApi.DeviceHandling.Devices.Obsolete;
 
     /// <summary>
     /// This class is used by the <see cref="DeviceAddressAndPortDialog"/> as dialog view model.

@@ -14,7 +14,7 @@ namespace Client.Configuration.Devices.AddEditDevices
     using Client.Configuration.Devices.AddEditDevices.Validators;
     using Client.Properties;
 
-    using RemoteApi.DeviceHandling.Devices.Obsolete;
+    using WindowsClientApi.DeviceHandling.Devices.Obsolete;
 
     /// <summary>
     /// This class is used by the <see cref="DeviceDialog"/> as dialog view model.

@@ -6,7 +6,7 @@ namespace Client.Configuration.Devices.AddEditDevices
     using Client.Configuration.Application.Settings.DialogConfiguration;
     using Client.Configuration.Devices.AddEditDevices.Validators;
 
-    using RemoteApi.DeviceHandling.Devices.Obsolete;
+    using WindowsClientApi.DeviceHandling.Devices.Obsolete;
 
     /// <summary>
     /// Interaction logic for DeviceSearchResultUserControl.xaml

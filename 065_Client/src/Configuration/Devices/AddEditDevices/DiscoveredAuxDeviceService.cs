@@ -5,7 +5,7 @@ namespace Client.Configuration.Devices.AddEditDevices
     using System.Collections.Generic;
     using System.Linq;
 
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
     /// <summary>
     /// The discovered auxiliary device service.

@@ -3,8 +3,8 @@ using Telvonex.Net.Vapix;
 using Telvonex.UI.Mvvm;
 using Client.Common;
 using Client.Common.Network;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.Devices;
 using System.Linq.Expressions;
 
 namespace Client.Configuration.Devices.AddEditDevices

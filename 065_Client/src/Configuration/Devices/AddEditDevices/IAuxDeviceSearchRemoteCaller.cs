@@ -4,9 +4,9 @@ namespace Client.Configuration.Devices.AddEditDevices
     using System.Threading.Tasks;
     using Telvonex.ClientCommunication.RemoteAsync;
     using Telvonex.ClientCommunication.Servers;
-    using RemoteApi.Common;
-    using RemoteApi.DeviceHandling.DeviceCredentials;
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.DeviceHandling.DeviceCredentials;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
     /// <summary>
     /// Interface responsible to call remote methods on a server for discovery/verification of auxiliary devices.

@@ -9,8 +9,8 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using CA.Core.Remoting;
-using RemoteApi.DeviceHandling.DeviceCredentials;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 namespace Client.Configuration.Devices.AddEditDevices
 {

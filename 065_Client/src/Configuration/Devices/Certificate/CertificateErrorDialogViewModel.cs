@@ -19,8 +19,8 @@ namespace Client.Configuration.Devices.Certificate
     using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Event;
     using Client.Properties;
 
-    using RemoteApi.DeviceHandling.Certificate;
-    using RemoteApi.DeviceHandling.DeviceCredentials;
+    using WindowsClientApi.DeviceHandling.Certificate;
+    using WindowsClientApi.DeviceHandling.DeviceCredentials;
 
     using Log = Telvonex.Core.Logging.Log;
 

@@ -3,7 +3,7 @@ namespace Client.Configuration.Devices.Certificate
     using System.Security.Cryptography.X509Certificates;
     using System.Threading.Tasks;
     using Telvonex.UI.Mvvm;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Interface for handling certificates

@@ -1,7 +1,7 @@
 namespace Client.Configuration.Devices.Certificate
 {
-    using global::RemoteApi.Common;
-    using global::RemoteApi.DeviceHandling.Certificate;
+    using global::WindowsClientApi.Common;
+    using global::WindowsClientApi.DeviceHandling.Certificate;
 
     using global::Telvonex.Core.Contracts;
 

@@ -1,3 +1,4 @@
+using Client.Configuration.Cameras.SetupWizard.Private;
 using System.Diagnostics.CodeAnalysis;
 using Client.Common.RenderWindow;
 using Client.Common.UI.ValidationRules;

@@ -1,7 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using WindowsClientApi.DeviceHandling.DeviceDiscovery;
-using WindowsClientApi.VideoSourceHandling.CameraInstallation;
+using WindowsClientApi.Video.CameraInstallation;
 using Telvonex.UI.Mvvm;
 
 namespace Client.Configuration.Discovery.Private

@@ -1,3 +1,4 @@
+using Client.Configuration.License;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,7 +11,7 @@ using Telvonex.UI.Mvvm;
 using Client.Common.LicenseHandling;
 using Client.Configuration.GeneralTab.LicenseHandling.UI;
 using Client.Properties;
-using RemoteApi.Common.Licensing.SystemDescription;
+using WindowsClientApi.Common.Licensing.SystemDescription;
 
 namespace Client.Configuration.GeneralTab.LicenseHandling
 {

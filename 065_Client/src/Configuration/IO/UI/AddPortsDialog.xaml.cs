@@ -1,3 +1,4 @@
+using Client.Configuration.Devices.IO;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Threading.CrashOnFaulted;

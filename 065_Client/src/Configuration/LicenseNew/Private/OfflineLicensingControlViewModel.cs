@@ -1,3 +1,4 @@
+using WindowsClientApi.Services.SystemDescription;
 using System;
 using System.IO;
 using System.Text;

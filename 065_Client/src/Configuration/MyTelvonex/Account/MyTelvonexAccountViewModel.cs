@@ -17,10 +17,10 @@ namespace Client.Configuration.MyTelvonex.Account
     using Client.Common.UI.ValidationRules;
     using Client.Configuration.SystemTab;
     using Client.Properties;
-    using RemoteApi.Common.MyTelvonex;
-    using RemoteApi.Common.MyTelvonex.Dtos;
-    using RemoteApi.Common.RemoteAccess;
-    using RemoteApi.Common.UserHandling.PrincipalIdentity;
+    using WindowsClientApi.Common.MyTelvonex;
+    using WindowsClientApi.Common.MyTelvonex.Dtos;
+    using WindowsClientApi.Common.RemoteAccess;
+    using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
     using Telvonex.UI.UIDispatcher;
 
     /// <summary>

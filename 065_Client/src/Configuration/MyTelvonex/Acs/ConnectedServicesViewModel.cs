@@ -1,3 +1,5 @@
+using Client.Configuration.Tab;
+using Telvonex.Core.DependencyInjection;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core;
 using Telvonex.Core.Threading;
@@ -11,8 +13,8 @@ using Client.Configuration.Workspace;
 using System;
 using System.Collections.Generic;
 using CA.Core.FeatureToggling;
-using RemoteApi.Common.MyTelvonex.Dtos;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.MyTelvonex.Dtos;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 namespace Client.Configuration.MyTelvonex.Acs
 {	

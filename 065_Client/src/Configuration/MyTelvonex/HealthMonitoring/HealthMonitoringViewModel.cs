@@ -1,3 +1,5 @@
+using Client.Configuration.Tab;
+using Telvonex.Core.DependencyInjection;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -12,8 +14,8 @@ using Client.Common.UI.Controls.ServerSelection;
 using Client.Configuration.Workspace;
 using Client.Properties;
 using CA.Core.FeatureToggling;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
-using RemoteApi.Services.TelvonexConnect;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Services.TelvonexConnect;
 using static Telvonex.Core.Contracts.Asserter;
 
 namespace Client.Configuration.MyTelvonex.HealthMonitoring

@@ -1,4 +1,4 @@
-using RemoteApi.Services.ProgramUpgradeCheck;
+using WindowsClientApi.Services.ProgramUpgradeCheck;
 
 namespace Client.Configuration.MyTelvonex.ProgramUpgradeCheck
 {

@@ -1,3 +1,5 @@
+using Client.Configuration.Tab;
+using Telvonex.Core.DependencyInjection;
 using System;
 using System.Collections.Generic;
 using CA.Core.FeatureToggling;
@@ -6,8 +8,8 @@ using Client.Configuration.MyTelvonex.Account;
 using Client.Configuration.Workspace;
 using Client.Properties;
 using Telvonex.Core.Threading;
-using RemoteApi.Common.MyTelvonex.Dtos;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.MyTelvonex.Dtos;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 namespace Client.Configuration.MyTelvonex.RemoteAccess
 {

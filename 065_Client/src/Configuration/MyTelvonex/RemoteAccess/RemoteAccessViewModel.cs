@@ -11,9 +11,9 @@ namespace Client.Configuration.MyTelvonex.RemoteAccess
     using Telvonex.Core.Logging;
     using Telvonex.UI.Controls.Progress;
     using Telvonex.UI.Mvvm;
-    using RemoteApi.Common.RemoteAccess;
-    using RemoteApi.Common.RemoteAccess.Dtos;
-    using RemoteApi.Common.UserHandling.PrincipalIdentity;
+    using WindowsClientApi.Common.RemoteAccess;
+    using WindowsClientApi.Common.RemoteAccess.Dtos;
+    using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
     /// <summary>
     /// Settings page that turns secure remote access on or off for one server at a time; nothing is
@@ -27,7 +27,7 @@ namespace Client.Configuration.MyTelvonex.RemoteAccess
         private readonly IViewService viewService;
         private readonly IServerInformationService serverInformationService;
         private readonly IRemoteAccessFacade remoteAccessFacade;
-        private readonly RemoteApi.Common.MyTelvonex.IMyTelvonexFacade myTelvonexFacade;
+        private readonly WindowsClientApi.Common.MyTelvonex.IMyTelvonexFacade myTelvonexFacade;
 
         private ServerId serverId = ServerId.Empty;
         /// <summary>
@@ -41,7 +41,7 @@ namespace Client.Configuration.MyTelvonex.RemoteAccess
             IViewService viewService,
             IServerInformationService serverInformationService,
             IRemoteAccessFacade remoteAccessFacade,
-            RemoteApi.Common.MyTelvonex.IMyTelvonexFacade myTelvonexFacade)
+            WindowsClientApi.Common.MyTelvonex.IMyTelvonexFacade myTelvonexFacade)
         {
             this.progressService = progressService;
             this.viewService = viewService;
@@ -134,7 +134,7 @@ namespace Client.Configuration.MyTelvonex.RemoteAccess
             Update();
         }
 
-        public void UpdateMyTelvonexAccount(RemoteApi.Common.MyTelvonex.Dtos.MyTelvonexAccountDto dto)
+        public void UpdateMyTelvonexAccount(WindowsClientApi.Common.MyTelvonex.Dtos.MyTelvonexAccountDto dto)
         {
             IsMyTelvonexAccountExisting = dto != null;
         }

@@ -1,3 +1,4 @@
+using Client.Configuration.Tab;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,8 +9,8 @@ using Client.Common.UI.Controls.ServerSelection;
 using Client.Configuration.MyTelvonex.Account;
 using Client.Configuration.Workspace;
 using Client.Properties;
-using RemoteApi.Common.MyTelvonex.Dtos;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.MyTelvonex.Dtos;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 namespace Client.Configuration.MyTelvonex.UpgradeFirmware
 {

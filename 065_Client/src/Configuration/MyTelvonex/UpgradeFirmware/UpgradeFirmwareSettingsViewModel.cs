@@ -14,10 +14,10 @@ using Telvonex.Core;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Telvonex.Web;
-using RemoteApi.Common.MyTelvonex.Dtos;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
-using RemoteApi.DeviceHandling.Firmware;
-using RemoteApi.DeviceHandling.Firmware.Dtos;
+using WindowsClientApi.Common.MyTelvonex.Dtos;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.DeviceHandling.Firmware;
+using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 using RelayCommandAsync = Telvonex.UI.Mvvm.RelayCommandAsync;
 
 namespace Client.Configuration.MyTelvonex.UpgradeFirmware

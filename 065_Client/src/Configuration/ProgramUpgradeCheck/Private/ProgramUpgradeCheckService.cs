@@ -11,7 +11,7 @@ using Client.Common.Cache;
 using Client.Common.NotificationArea;
 using Client.Configuration.Server.UserPermission;
 using Client.Properties;
-using RemoteApi.Services.ProgramUpgradeCheck;
+using WindowsClientApi.Services.ProgramUpgradeCheck;
 using System;
 using System.Diagnostics;
 using System.Globalization;

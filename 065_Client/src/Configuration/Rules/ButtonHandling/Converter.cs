@@ -1,10 +1,11 @@
+using WindowsClientApi.Video.ButtonHandling;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Contracts;
 using Client.Configuration.Rules.RuleHandling.Data;
-using WindowsClientApi.VideoSourceHandling.ButtonHandling;
+using WindowsClientApi.Video.ButtonHandling;
 
 namespace Client.Configuration.Rules.ButtonHandling;
 

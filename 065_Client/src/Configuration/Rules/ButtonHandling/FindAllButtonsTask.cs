@@ -7,8 +7,8 @@ using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.UI.Modules.Progress;
 using Telvonex.Core.Logging;
 
-using RemoteApi.Common.RemoteAsync;
-using RemoteApi.Video.ButtonHandling;
+using WindowsClientApi.Common.RemoteAsync;
+using WindowsClientApi.Video.ButtonHandling;
 
 
 namespace Client.Configuration.Rules.ButtonHandling

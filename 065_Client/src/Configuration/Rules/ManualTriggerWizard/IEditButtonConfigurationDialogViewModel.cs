@@ -1,3 +1,4 @@
+using Client.Configuration.Rules.RuleHandling.Data;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Telvonex.ClientCommunication.Servers;

@@ -7,8 +7,10 @@ using Client.Configuration.Rules.RuleHandling.Data;
 using JetBrains.Annotations;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Actions;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Configuration.Rules.RuleHandling
 {

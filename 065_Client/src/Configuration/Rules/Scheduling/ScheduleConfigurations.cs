@@ -9,9 +9,9 @@ using Telvonex.UI.Controls.Progress;
 using Client.Configuration.Rules.RuleHandling.Data;
 using Client.Configuration.Rules.RuleHandling.Data.Schedules;
 using Client.Properties;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Services.RuleHandling;
-using RemoteApi.Services.RuleHandling.Schedule;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Services.RuleHandling;
+using WindowsClientApi.Services.RuleHandling.Schedule;
 
 namespace Client.Configuration.Rules.Scheduling
 {

@@ -1,3 +1,4 @@
+using Client.Configuration.Schedules;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,5 @@
+using WindowsClientApi.DeviceHandling.DeviceConfiguration.ActionRules;
+using WindowsClientApi.Services.RuleHandling.Schedule;
 using System;
 using System.Collections.Generic;
 using System.Linq;

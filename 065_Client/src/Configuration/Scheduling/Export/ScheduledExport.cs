@@ -13,7 +13,9 @@ namespace Client.Configuration.Scheduling.Export
     using Client.Configuration.Cameras.Record;
     using Client.Configuration.Cameras.Record.Data;
     using Client.Properties;
-    using WindowsClientApi.VideoSourceHandling.Recording;
+    using WindowsClientApi.Video.Recording;
+    using WindowsClientApi.Video.Cameras;
+    using WindowsClientApi.Video.Bookmarks;
     using Servers = Telvonex.ClientCommunication.Servers;
 
     /// <summary>

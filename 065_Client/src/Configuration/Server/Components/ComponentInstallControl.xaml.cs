@@ -1,3 +1,4 @@
+using System.Windows;
 namespace Client.Configuration.Server.Components;
 
 public partial class ComponentInstallControl

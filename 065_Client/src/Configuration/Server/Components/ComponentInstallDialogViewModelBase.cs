@@ -1,3 +1,5 @@
+using System.Windows.Input;
+using Telvonex.ClientCommunication.Servers;
 using System.Globalization;
 
 using Telvonex.UI.Mvvm;

@@ -1,3 +1,5 @@
+using System.Windows.Input;
+using Client.Application.InstallationVerifier.Private;
 using System.ServiceModel;
 
 using Telvonex.ClientCommunication.Servers;

@@ -1,3 +1,4 @@
+using Telvonex.Core.DependencyInjection;
 namespace Client.Configuration.Server.IOSettings
 {
     using System;

@@ -4,7 +4,9 @@ using System.Threading.Tasks;
 using Telvonex.Core.Logging;
 using Telvonex.ClientCommunication.Servers;
 using WindowsClientApi.Common;
-using WindowsClientApi.VideoSourceHandling.Cameras;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
 using WindowsClientApi.VideoSourceHandling.ImageHealth;
 
 namespace Client.Configuration.Server.ImageHealth;

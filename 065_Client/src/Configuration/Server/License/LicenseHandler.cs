@@ -14,7 +14,7 @@ using Client.Configuration.Server.License.Data.Event;
 using Client.Configuration.Server.License.UI;
 using Client.Configuration.Server.UserPermission;
 using Client.Properties;
-using RemoteApi.Video.Licensing;
+using WindowsClientApi.Video.Licensing;
 
 namespace Client.Configuration.Server.License
 {

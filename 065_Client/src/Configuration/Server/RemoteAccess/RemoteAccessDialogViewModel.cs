@@ -14,11 +14,11 @@ using Client.Common.UI.Controls.SecurePassword;
 using Client.Common.UI.Controls.ServerSelection;
 using Client.Common.UI.ValidationRules;
 using Client.Configuration.Application.MyTelvonex;
-using RemoteApi.Common.MyTelvonex;
-using RemoteApi.Common.MyTelvonex.Dtos;
-using RemoteApi.Common.RemoteAccess;
-using RemoteApi.Common.RemoteAccess.Dtos;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.MyTelvonex;
+using WindowsClientApi.Common.MyTelvonex.Dtos;
+using WindowsClientApi.Common.RemoteAccess;
+using WindowsClientApi.Common.RemoteAccess.Dtos;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 namespace Client.Configuration.Server.RemoteAccess
 {

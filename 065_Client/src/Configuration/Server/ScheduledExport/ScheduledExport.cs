@@ -13,7 +13,9 @@ using Client.Configuration.Cameras.Record;
 using Client.Configuration.Cameras.Record.Data;
 using Client.Properties;
 using WindowsClientApi.Common.ServerManagement;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Configuration.Server.ScheduledExport;
 

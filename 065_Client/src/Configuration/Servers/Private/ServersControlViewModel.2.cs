@@ -13,8 +13,8 @@ namespace Client.Configuration.Servers.Private
 
     using Client.Common.UI;
 
-    using RemoteApi.Common.NodeManagement;
-    using RemoteApi.Common.NodeManagement.Dtos;
+    using WindowsClientApi.Common.NodeManagement;
+    using WindowsClientApi.Common.NodeManagement.Dtos;
     using Telvonex.ClientCommunication.RemoteAsync;
     using Telvonex.ClientCommunication.Servers;
 

@@ -1,3 +1,5 @@
+using Client.Configuration.ConnectedServices.SoftwareUpgradeCheck;
+using Client.Configuration.ConnectedServices.SoftwareUpgradeCheck.Private;
 using System;
 using System.Diagnostics;
 using System.Globalization;
@@ -19,7 +21,7 @@ using Client.Common.Cache;
 using Client.Common.NotificationArea;
 using Client.Configuration.Server.UserPermission;
 using Client.Properties;
-using RemoteApi.Services.SoftwareUpgradeCheck;
+using WindowsClientApi.Services.SoftwareUpgradeCheck;
 
 namespace Client.Configuration.SoftwareUpgradeCheck.Private
 {

@@ -1,3 +1,4 @@
+using WindowsClientApi.Services.NorraRia;
 namespace Client.Configuration.SolmeBex.HealthMonitoring
 {
     using System.Collections.Generic;
@@ -5,7 +6,7 @@ namespace Client.Configuration.SolmeBex.HealthMonitoring
     using System.Linq;
     using CA.Core.ApplicationSettings;
     using Client.Properties;
-    using RemoteApi.Services.TelvonexConnect;
+    using WindowsClientApi.Services.TelvonexConnect;
 
     internal class RemovedResultMessageCreator
     {

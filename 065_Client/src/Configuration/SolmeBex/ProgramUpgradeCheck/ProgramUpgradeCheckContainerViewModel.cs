@@ -1,3 +1,6 @@
+using Client.Configuration.SolmeBex.SoftwareUpgradeCheck;
+using Client.Configuration.Tab;
+using Telvonex.Core.DependencyInjection;
 using System.Threading;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core;
@@ -9,8 +12,8 @@ using CA.Core.FeatureToggling;
 using Client.Common.UI.Controls.ServerSelection;
 using Client.Configuration.Workspace;
 using Client.Properties;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
-using RemoteApi.Services.ProgramUpgradeCheck;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Services.ProgramUpgradeCheck;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,6 @@
 namespace Client.Configuration.SolmeBex.SoftwareUpgradeCheck
 {
-    using RemoteApi.Services.SoftwareUpgradeCheck;
+    using WindowsClientApi.Services.SoftwareUpgradeCheck;
 
     /// <summary>
     /// Pairs a display name with the interval value sent to the server; the settings list binds to

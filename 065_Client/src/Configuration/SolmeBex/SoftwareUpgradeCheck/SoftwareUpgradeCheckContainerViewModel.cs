@@ -1,3 +1,6 @@
+using Client.Configuration.ConnectedServices.SoftwareUpgradeCheck;
+using Client.Configuration.Tab;
+using Telvonex.Core.DependencyInjection;
 namespace Client.Configuration.SolmeBex.SoftwareUpgradeCheck
 {
     using System;
@@ -16,8 +19,8 @@ namespace Client.Configuration.SolmeBex.SoftwareUpgradeCheck
     using Client.Configuration.SoftwareUpgradeCheck;
     using Client.Configuration.Workspace;
     using Client.Properties;
-    using RemoteApi.Common.UserHandling.PrincipalIdentity;
-    using RemoteApi.Services.SoftwareUpgradeCheck;
+    using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+    using WindowsClientApi.Services.SoftwareUpgradeCheck;
     using global::System.Windows;
 
     [AcsOnly]

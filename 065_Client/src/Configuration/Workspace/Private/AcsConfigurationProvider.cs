@@ -1,3 +1,4 @@
+using Client.Configuration.Tab;
 using System.Collections.ObjectModel;
 using CA.Core.FeatureToggling;
 using Client.Configuration.GeneralTab;

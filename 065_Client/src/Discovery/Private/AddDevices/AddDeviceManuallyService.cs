@@ -8,7 +8,8 @@ using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using CA.Core.Net;
 using Client.Discovery.Private.AddDevices.ErrorHandling;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
+using Client.Configuration.Discovery.Private;
 
 namespace Client.Discovery.Private.AddDevices
 {

@@ -15,7 +15,9 @@ using CA.Core.Text;
 using Client.Common.Cameras;
 using Client.Common.Core;
 using Client.Discovery.Private.AddDevices.ErrorHandling;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
+using Client.Configuration.Discovery.Private;
+using Client.Configuration.Discovery.Private.AddDevices;
 
 namespace Client.Discovery.Private.AddDevices
 {

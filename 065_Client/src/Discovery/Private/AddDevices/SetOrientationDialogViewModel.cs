@@ -8,7 +8,7 @@ using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Client.Discovery.Private.AddDevices.ErrorHandling;
 using Client.Properties;
-using RemoteApi.Video.CameraInstallation;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Discovery.Private.AddDevices
 {

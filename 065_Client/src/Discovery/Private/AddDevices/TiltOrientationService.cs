@@ -4,8 +4,8 @@ using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
-using RemoteApi.DeviceHandling.DeviceCredentials;
-using RemoteApi.Video.CameraInstallation;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Discovery.Private.AddDevices
 {

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
+using IStatusViewModel = Client.Configuration.Discovery.IStatusViewModel;
 
 namespace Client.Discovery.Private.Status
 {

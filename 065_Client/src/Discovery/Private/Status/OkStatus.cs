@@ -1,4 +1,5 @@
 using Telvonex.UI.Mvvm;
+using IStatusViewModel = Client.Configuration.Discovery.IStatusViewModel;
 
 namespace Client.Discovery.Private.Status
 {

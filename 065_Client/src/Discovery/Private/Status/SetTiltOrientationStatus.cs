@@ -1,5 +1,6 @@
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
+using IStatusViewModel = Client.Configuration.Discovery.IStatusViewModel;
 
 namespace Client.Discovery.Private.Status
 {

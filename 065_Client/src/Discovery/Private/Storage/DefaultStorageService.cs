@@ -1,7 +1,8 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Video.Recording;
+using Client.Configuration.Discovery;
 
 namespace Client.Discovery.Private.Storage
 {

@@ -2,12 +2,12 @@ using System;
 using System.Linq;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Video.Recording;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using CA.Core.FeatureToggling;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 
 namespace Client.Discovery.Private.Storage
 {

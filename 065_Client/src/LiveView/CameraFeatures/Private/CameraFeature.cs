@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Telvonex.UI.Mvvm;
-using RemoteApi.Services.DeviceFeatureControl;
+using WindowsClientApi.Services.DeviceFeatureControl;
 
 namespace Client.LiveView.CameraFeatures.Private
 {

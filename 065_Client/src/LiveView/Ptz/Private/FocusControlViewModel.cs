@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
+using Client.Views.Cameras;
 
 namespace Client.LiveView.Ptz.Private
 {
@@ -47,7 +48,7 @@ namespace Client.LiveView.Ptz.Private
     private void SetAutofocus(object parameter)
     {
       // This command only ever turns autofocus on; the parameter is ignored.
-      this.ptzCommandService.Autofocus(this.Camera, RemoteApi.Video.Ptz.OnOff.On);
+      this.ptzCommandService.Autofocus(this.Camera, WindowsClientApi.Video.Ptz.OnOff.On);
     }
   }
 }

@@ -9,8 +9,8 @@ using Telvonex.Core.Logging;
 using Client.Common;
 using Client.LiveView.Ptz.Private.Commands;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.Video.Ptz;
+using WindowsClientApi.Common;
+using WindowsClientApi.Video.Ptz;
 
 namespace Client.LiveView.Ptz.Private
 {

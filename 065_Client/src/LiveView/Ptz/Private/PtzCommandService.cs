@@ -11,7 +11,7 @@ namespace Client.LiveView.Ptz.Private
   using Client.Common.Cache;
   using Client.Common.Cameras.Data;
   using Client.Common.Cameras.Process;
-  using RemoteApi.Video.Ptz;
+  using WindowsClientApi.Video.Ptz;
 
   /// <summary>
   /// One controller per camera is kept here, so all commands for a camera share one queue.

@@ -7,7 +7,7 @@ namespace Client.LiveView.Ptz.Private
     using Client.LiveView.Ptz.Private.Tasks;
     using Telvonex.ClientCommunication.Connection;
 
-    using RemoteApi.Video.Ptz;
+    using WindowsClientApi.Video.Ptz;
 
     /// <summary>
     /// Represents the remote Ptz service.

@@ -3,8 +3,8 @@ using Telvonex.ClientCommunication.Connection;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.Core.Logging;
 using Client.LiveView.Views.Private.Communication;
-using RemoteApi.Common;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi.Common;
+using WindowsClientApi.Video.LiveViewLayout;
 
 
 namespace Client.LiveView.Views.Communication

@@ -13,6 +13,7 @@ using Client.Common.Cache;
 using System.Linq;
 using Client.Recording.Settings;
 using Client.Common.Cache.Cameras;
+using Client.Views.Settings;
 
 /// <summary>
 /// Specialized ViewFrame for Cameras.
@@ -242,11 +243,11 @@ public class CameraViewFrame : ViewFrame
 
             switch (this.Camera.Capabilities.TiltOrientation)
             {
-                case RemoteApi.Video.Cameras.TiltOrientationType.Upright:
+                case WindowsClientApi.Video.Cameras.TiltOrientationType.Upright:
                     return TiltOrientation.Upright;
-                case RemoteApi.Video.Cameras.TiltOrientationType.DeskBottomUpsideDown:
+                case WindowsClientApi.Video.Cameras.TiltOrientationType.DeskBottomUpsideDown:
                     return TiltOrientation.BottomUpsideDown;
-                case RemoteApi.Video.Cameras.TiltOrientationType.DeskDown:
+                case WindowsClientApi.Video.Cameras.TiltOrientationType.DeskDown:
                     return TiltOrientation.DeskDown;
                 default:
                     return TiltOrientation.TopUpsideDown;

@@ -13,7 +13,8 @@ namespace Client.LiveView.Views.Data
     using Client.Common.Cameras.Data;
     using Client.Common.Cameras.Process;
     using Client.Configuration.Application.Settings.Acs;
-    using RemoteApi.Video.Cameras;
+    using WindowsClientApi.Video.Cameras;
+    using Telvonex.MediaEngine.Dewarp.Data;
 
     /// <summary>
     /// The camera view frame DO.

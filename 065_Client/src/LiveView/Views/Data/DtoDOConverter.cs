@@ -9,7 +9,7 @@ using Client.Common.Cache.Cameras;
 using Client.Common.Cache.Devices;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Management.Common.Devices;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi.Video.LiveViewLayout;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;

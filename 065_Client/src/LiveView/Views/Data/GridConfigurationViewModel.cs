@@ -6,6 +6,7 @@ namespace Client.LiveView.Views.Data
 
     using Telvonex.Core.Logging;
     using Telvonex.UI.Mvvm;
+    using Client.Views.Data;
 
     /// <summary>
     /// View model for selecting a Grid configuration.

@@ -1,5 +1,5 @@
 using System.Diagnostics;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common;
 

@@ -8,6 +8,7 @@ using Client.Views.Add.Grid.Private;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Client.Common;
 
 namespace Client.LiveView.Views.Data
 {

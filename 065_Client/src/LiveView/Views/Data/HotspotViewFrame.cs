@@ -4,6 +4,7 @@ namespace Client.LiveView.Views.Data
     using Client.Common.Database.Data;
     using Client.Common.Database.Types;
     using Client.Common.DatabaseCache.ReferenceType;
+    using Client.Common;
 
     /// <summary>
     /// View frame containing a single view in "hotspotted" mode.

@@ -13,7 +13,7 @@ namespace Client.LiveView.Views.Data
     using Client.Common.Cameras.Data;
     using Client.Common.Database.Types;
 
-    using RemoteApi.Streaming.MediaStreaming;
+    using WindowsClientApi.Streaming.MediaStreaming;
 
     /// <summary>
     /// One view's relative position in a <see cref="ContainerViewFrame"/>.

@@ -5,7 +5,7 @@ namespace Client.LiveView.Views.Data
     using System.Collections.Generic;
     using Telvonex.UI.Mvvm.ConcurrentObservableCollection;
     using Client.LiveView.Views.Data.Private;
-    using RemoteApi.Video;
+    using WindowsClientApi.Video;
 
     /// <summary>
     /// This class manages the layout collection 'items' and is an ObservableCollection

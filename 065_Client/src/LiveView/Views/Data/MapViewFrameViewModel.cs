@@ -15,6 +15,7 @@ using Telvonex.UI.Mvvm;
 using Client.LiveView.OnScreenControl.UI;
 using Client.LiveView.Settings;
 using Client.LiveView.Views.UI;
+using Client.Views.Settings;
 
 /// <summary>
 /// Map frame view model: loads the map image and one button item per configured map button, then

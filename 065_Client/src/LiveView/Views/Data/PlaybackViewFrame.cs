@@ -7,7 +7,8 @@ namespace Client.LiveView.Views.Data
     using Client.Configuration.Scheduling.Export.Data;
     using Client.Recording.Settings;
     using Client.Recording.WorkspaceRecordings.Playback.Process;
-    using RemoteApi.Video.Cameras;
+    using WindowsClientApi.Video.Cameras;
+    using Client.Configuration.Cameras.ScheduledExport.Data;
 
     /// <summary>
     /// Data object that holds information about a playback view frame.

@@ -5,7 +5,7 @@ using Client.Configuration.Application.Settings.Acs;
 using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Recording.StreamBuffer;
 using Client.Recording.WorkspaceRecordings.Playback.Process;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Video.Cameras;
 
 namespace Client.LiveView.Views.Data
 {

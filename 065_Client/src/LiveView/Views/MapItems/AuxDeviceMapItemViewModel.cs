@@ -9,9 +9,10 @@ using Client.LiveView.Views.Private.UI;
 using Client.LiveView.Views.UI;
 using Client.Management.Common.Devices;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 using System;
 using System.Linq;
+using Client.Views.Settings;
 
 namespace Client.LiveView.Views.MapItems
 {

@@ -11,10 +11,11 @@ using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Private.UI;
 using Client.LiveView.Views.UI;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 using System;
 using System.Globalization;
 using System.Linq;
+using Client.Views.Settings;
 
 namespace Client.LiveView.Views.MapItems
 {

@@ -4,6 +4,7 @@ using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Private.UI;
 using Client.LiveView.Views.UI;
 using System;
+using Client.Views.Settings;
 
 namespace Client.LiveView.Views.MapItems
 {

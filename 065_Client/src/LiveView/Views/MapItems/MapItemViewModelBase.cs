@@ -10,6 +10,7 @@ using System.Windows;
 using System.Windows.Input;
 using Client.LiveView.OnScreenControl;
 using System.Collections.Generic;
+using Client.Views.Settings;
 
 namespace Client.LiveView.Views.MapItems
 {

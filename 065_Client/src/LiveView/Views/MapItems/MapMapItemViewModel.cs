@@ -9,6 +9,7 @@ using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 using Client.LiveView.OnScreenControl;
 using System.Diagnostics.CodeAnalysis;
+using Client.Views.Settings;
 
 namespace Client.LiveView.Views.MapItems
 {

@@ -8,8 +8,8 @@ using Telvonex.Core.Contracts;
 using Telvonex.UI.Controls.Progress;
 using Client.Common.FileTransferring;
 using Client.LiveView.Views.Data;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.LiveView.Views.Private
 {

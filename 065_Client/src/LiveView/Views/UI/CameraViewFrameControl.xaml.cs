@@ -22,7 +22,7 @@ using Client.Configuration.Cameras.MediaProfiles;
 using Client.LiveView.Ptz;
 using Client.LiveView.Ptz.ClientPtz.Mechanical;
 using Client.LiveView.Views.Data;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.LiveView.Views.UI
 {

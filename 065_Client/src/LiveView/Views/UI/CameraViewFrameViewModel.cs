@@ -21,6 +21,8 @@ using Telvonex.UI.UIDispatcher;
 using Client.Common.UI.Controls;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Private.UI;
+using Client.Views.Cameras;
+using ILiveViewUserSettings = Client.Views.Settings.ILiveViewUserSettings;
 
 namespace Client.LiveView.Views.UI
 {

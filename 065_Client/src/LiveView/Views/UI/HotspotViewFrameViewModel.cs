@@ -6,6 +6,7 @@ namespace Client.LiveView.Views.UI
     using Client.LiveView.Settings;
     using Client.LiveView.Views.Data;
     using Client.LiveView.Views.Private.UI;
+    using Client.Views.Settings;
 
     /// <summary>
     /// Used to track sub hotspot changes.

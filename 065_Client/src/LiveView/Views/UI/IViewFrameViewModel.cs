@@ -35,10 +35,10 @@ using Client.Management.EventRecorder.Flyout.BasicSearchFilter.ErrorMessage;
 using Client.Management.EventRecorder.Flyout.BasicSearchFilter.ExternalEvent;
 using Client.Management.EventRecorder.Flyout.BasicSearchFilter.Source;
 using Client.Resources.LiveView;
-using RemoteApi;
-using RemoteApi.Common;
-using RemoteApi.Streaming.MediaStreaming;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi;
+using WindowsClientApi.Common;
+using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Video.LiveViewLayout;
 using ViewFrame = Client.LiveView.Views.Data.ViewFrame;
 
 namespace Client.LiveView.Views.UI

@@ -5,7 +5,7 @@ namespace Client.LiveView.Views.UI
   using System.Linq;
   using System.Windows;
   using System.Windows.Input;
-  using RemoteApi.Streaming.MediaStreaming;
+  using WindowsClientApi.Streaming.MediaStreaming;
 
   using Telvonex.ClientCommunication.Prism;
   using Telvonex.Core.Contracts;
@@ -17,6 +17,7 @@ namespace Client.LiveView.Views.UI
   using Client.LiveView.Views.Private.UI;
   using Client.LiveView.Views.Private.UI.Sequence;
   using Client.LiveView.Settings;
+  using Client.Views.Settings;
 
   /// <summary>
   /// View model for one frame of a live-view layout; forms a tree through ParentViewModel and

@@ -2,7 +2,7 @@ namespace Client.LiveView.WorkspaceLiveView.DoorStation
 {
     using System;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Identifies the door station by its camera id.

@@ -2,7 +2,7 @@ namespace Client.LiveView.WorkspaceLiveView.DoorStation
 {
     using System;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Identifies the device and the view frame that started the speak; ViewFrameId is null when no

@@ -1,4 +1,4 @@
-namespace Client.LiveView.WorkspaceLiveView.Monitor
+namespace Client.Common.UI
 {
   using Telvonex.Core.Contracts;
 

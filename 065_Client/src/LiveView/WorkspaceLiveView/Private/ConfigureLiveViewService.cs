@@ -15,7 +15,7 @@ using Client.Configuration.Cameras.MediaProfiles;
 using Client.Configuration.Cameras.Record;
 using Client.Configuration.Cameras.Record.Data;
 using Client.Properties;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.LiveView.WorkspaceLiveView.Private
 {

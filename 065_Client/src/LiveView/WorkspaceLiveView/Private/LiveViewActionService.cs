@@ -11,7 +11,7 @@ using Client.Application.ViewNavigation;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
 using Client.LiveView.Views.UI;
-using RemoteApi.Services.RuleHandling.Actions;
+using WindowsClientApi.Services.RuleHandling.Actions;
 
 
 namespace Client.LiveView.WorkspaceLiveView.Private

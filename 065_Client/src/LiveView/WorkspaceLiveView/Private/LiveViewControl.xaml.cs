@@ -12,13 +12,14 @@ using Telvonex.UI.Behaviors;
 using Client.Common.UI.Controls;
 using Client.Configuration.Cameras.Record;
 using Client.LiveView.WorkspaceLiveView.Monitor;
-using RemoteApi.Services.RuleHandling.Actions;
+using WindowsClientApi.Services.RuleHandling.Actions;
 using Client.LiveView.FullScreen;
 using Client.Application.Workspace;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
 using System.Windows.Controls;
 using System.Diagnostics.CodeAnalysis;
+using Client.Tabs.FullScreen;
 
 namespace Client.LiveView.WorkspaceLiveView.Private
 {
@@ -267,9 +268,9 @@ namespace Client.LiveView.WorkspaceLiveView.Private
 
             // Replay needs at least one of continuous, manual or motion recording to be in the
             // Recording state.
-            if (cameraModel.RecordingStates.ContinuousRecordingState != RemoteApi.Video.Recording.RecordingState.Recording &&
-                cameraModel.RecordingStates.ManualRecordingState != RemoteApi.Video.Recording.RecordingState.Recording &&
-                cameraModel.RecordingStates.MotionRecordingState != RemoteApi.Video.Recording.RecordingState.Recording)
+            if (cameraModel.RecordingStates.ContinuousRecordingState != WindowsClientApi.Video.Recording.RecordingState.Recording &&
+                cameraModel.RecordingStates.ManualRecordingState != WindowsClientApi.Video.Recording.RecordingState.Recording &&
+                cameraModel.RecordingStates.MotionRecordingState != WindowsClientApi.Video.Recording.RecordingState.Recording)
             {
                 return false;
             }

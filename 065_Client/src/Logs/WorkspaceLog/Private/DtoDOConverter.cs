@@ -3,10 +3,10 @@ using System.Collections.ObjectModel;
 using Client.Application.Alarms;
 using Client.Application.Alarms.Private.Data;
 using Client.Recording.Recordings;
-using RemoteApi.Common;
-using RemoteApi.Common.Dtos;
-using RemoteApi.Common.LogHandling.Dtos;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.Dtos;
+using WindowsClientApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.AlarmHandling;
 
 namespace Client.Logs.WorkspaceLog.Private
 {

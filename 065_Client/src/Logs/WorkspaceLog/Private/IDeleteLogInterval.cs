@@ -1,6 +1,6 @@
 using System.Windows;
 using Telvonex.ClientCommunication.Servers;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Logs.WorkspaceLog.Private
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using RemoteApi.Common.AlarmHandling;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.AlarmHandling;
+using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Logs.WorkspaceLog.Private
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
-using RemoteApi.Common.Dtos;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.Dtos;
+using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Logs.WorkspaceLog.Private
 {

@@ -9,7 +9,7 @@ using System.Threading;
 using System.Collections.Generic;
 using Client.Common;
 using System.IO;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
 
 namespace Client.Logs.WorkspaceLog.Private
 {

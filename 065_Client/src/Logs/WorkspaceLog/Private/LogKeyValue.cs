@@ -1,5 +1,5 @@
 using Telvonex.UI.Mvvm;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Logs.WorkspaceLog.Private
 {

@@ -1,7 +1,7 @@
 namespace Client.Logs.WorkspaceLog.Private
 {
     using System.Windows;
-    using RemoteApi.Common.LogHandling.Dtos;
+    using WindowsClientApi.Common.LogHandling.Dtos;
 
     /// <summary>
     /// Data Object containing a property name and its string value.

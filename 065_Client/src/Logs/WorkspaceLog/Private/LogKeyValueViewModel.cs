@@ -2,7 +2,7 @@ namespace Client.Logs.WorkspaceLog.Private
 {
     using Telvonex.UI.Mvvm;
     using CA.Core.LogTranslation;
-    using RemoteApi.Common.LogHandling.Dtos;
+    using WindowsClientApi.Common.LogHandling.Dtos;
 
     /// <summary>
     /// Each property goes through the Notifier Get/Set store, so bindings are told when Key or

@@ -8,9 +8,9 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Client.Common.UI.Controls.DateTimePicker;
-using RemoteApi.Common.LogHandling;
-using RemoteApi.Common.LogHandling.Dtos;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.LogHandling;
+using WindowsClientApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.ServerManagement;
 
 namespace Client.Logs.WorkspaceLog.Private
 {

@@ -7,7 +7,7 @@ namespace Client.Logs.WorkspaceLog.Private
     using Client.Logs;
     using Client.Logs.WorkspaceLog;
     using Client.Properties;
-    using RemoteApi.Common.LogHandling.Dtos;
+    using WindowsClientApi.Common.LogHandling.Dtos;
 
     /// <summary>
     /// Builds the user-facing text and the error-or-info category for log entries. Every lookup of

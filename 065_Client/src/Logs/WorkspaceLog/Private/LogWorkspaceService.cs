@@ -16,11 +16,11 @@ using Client.Common.ClientCommunication;
 using Client.Common.UI.Controls.DateTimePicker;
 using Client.Logs.Private;
 using JetBrains.Annotations;
-using RemoteApi.Common;
-using RemoteApi.Common.AlarmHandling;
-using RemoteApi.Common.LogHandling;
-using RemoteApi.Common.LogHandling.Dtos;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.AlarmHandling;
+using WindowsClientApi.Common.LogHandling;
+using WindowsClientApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.ServerManagement;
 
 namespace Client.Logs.WorkspaceLog.Private
 {

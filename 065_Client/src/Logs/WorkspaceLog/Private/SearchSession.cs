@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
-using RemoteApi.Common.LogHandling;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LogHandling;
+using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Logs.WorkspaceLog.Private
 {
-	using AlarmDto = RemoteApi.Common.AlarmHandling.AlarmDto;
+	using AlarmDto = WindowsClientApi.Common.AlarmHandling.AlarmDto;
 
 	/// <summary>
 	/// Gathers streamed results for one session id on one server and completes the shared task when

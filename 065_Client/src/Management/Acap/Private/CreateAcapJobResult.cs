@@ -1,5 +1,5 @@
 using Telvonex.ClientCommunication.Servers;
-using RemoteApi.DeviceHandling.Acap;
+using WindowsClientApi.DeviceHandling.Acap;
 
 namespace Client.Management.Acap.Private
 {

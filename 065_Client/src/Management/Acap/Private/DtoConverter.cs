@@ -1,7 +1,7 @@
 using CA.Core.Acap;
-using RemoteApi.DeviceHandling.Acap;
-using ApplicationArchitectureDto = RemoteApi.DeviceHandling.Acap.ApplicationArchitectureDto;
-using ApplicationTypeDto = RemoteApi.DeviceHandling.Acap.ApplicationTypeDto;
+using WindowsClientApi.DeviceHandling.Acap;
+using ApplicationArchitectureDto = WindowsClientApi.DeviceHandling.Acap.ApplicationArchitectureDto;
+using ApplicationTypeDto = WindowsClientApi.DeviceHandling.Acap.ApplicationTypeDto;
 
 namespace Client.Management.Acap.Private
 {

@@ -9,9 +9,9 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Client.Application.Tasks;
 using Client.Management.Acap.Private.UI;
-using RemoteApi.Common;
-using RemoteApi.Common.LongRunning;
-using RemoteApi.DeviceHandling.Acap;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.LongRunning;
+using WindowsClientApi.DeviceHandling.Acap;
 using Telvonex.UI.Modules.Progress;
 using System;
 

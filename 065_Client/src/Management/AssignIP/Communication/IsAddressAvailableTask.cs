@@ -2,7 +2,7 @@ using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.DeviceHandling.AssignIp;
+using WindowsClientApi.DeviceHandling.AssignIp;
 
 namespace Client.Management.AssignIP.Communication
 {

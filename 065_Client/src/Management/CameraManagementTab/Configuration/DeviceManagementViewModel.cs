@@ -1,3 +1,4 @@
+using Telvonex.Core.DependencyInjection;
 using Client.Configuration.Workspace;
 using Client.Management.CameraManagementTab.Flyout;
 using Client.Management.WorkspaceCameraManagement;

@@ -1,13 +1,9 @@
 using System;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.Profiling;
 using Telvonex.UI.Mvvm;
-using Client.ClientManagement;
 using Client.Common;
-using Client.Common.Controls.Toolbar;
 using Client.Common.Flyout;
 using Client.Management.CameraManagementTab.Flyout;
-using Client.UI.Localization;
 using Client.Views.Navigation.Hotkey;
 
 namespace Client.Management.CameraManagementTab.Hotkey

@@ -6,7 +6,7 @@ using Client.Management.Common.InvalidDevices;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;

@@ -15,7 +15,7 @@ using Client.Management.Settings;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate.Commands
 {

@@ -8,7 +8,7 @@ using Client.Management.Settings;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 using Telvonex.UI.Mvvm;
 using CA.Core.IO;
 using Client.Management.Common.InvalidDevices;

@@ -4,7 +4,7 @@ using System.Windows.Media;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using Client.Themes;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 using CertificateExpirationStatus = Client.Management.Certificate.Delete.CertificateExpirationStatus;
 
 namespace Client.Management.Certificate.Delete

@@ -8,7 +8,7 @@ using System.Windows.Input;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate.Delete
 {

@@ -1,7 +1,7 @@
 using System;
 using Telvonex.UI.Mvvm;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate.Dot1XSettings
 {

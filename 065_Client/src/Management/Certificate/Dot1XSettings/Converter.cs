@@ -1,5 +1,5 @@
 using System;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate.Dot1XSettings
 {

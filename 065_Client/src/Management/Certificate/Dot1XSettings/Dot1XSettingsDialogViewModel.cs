@@ -13,7 +13,7 @@ using Client.Common.UI.ValidationRules;
 using Client.Management.Certificate.Delete;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate.Dot1XSettings
 {

@@ -11,9 +11,9 @@ using Client.Configuration.Devices.AddEditDevices;
 using Client.Management.Certificate.Https.Commands;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using CA.Core.Text;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Certificate.Https;
-using RemoteApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Certificate.Https;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
 
 namespace Client.Management.Certificate.Https
 {

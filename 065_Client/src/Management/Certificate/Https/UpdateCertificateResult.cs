@@ -1,6 +1,6 @@
 using Telvonex.Core.Contracts;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Certificate.Https;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Certificate.Https;
 
 namespace Client.Management.Certificate.Https
 {

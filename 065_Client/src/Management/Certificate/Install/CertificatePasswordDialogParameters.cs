@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate.Install
 {

@@ -6,8 +6,8 @@ using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Properties;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate.Install
 {

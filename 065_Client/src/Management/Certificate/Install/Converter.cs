@@ -1,5 +1,5 @@
 using Telvonex.Core.Contracts;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate.Install
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate.Install
 {

@@ -1,5 +1,5 @@
 using Telvonex.UI.Mvvm;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate.Inventory
 {

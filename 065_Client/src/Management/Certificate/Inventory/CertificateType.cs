@@ -1,6 +1,6 @@
 using System.Security.Cryptography.X509Certificates;
 using Telvonex.UI.Mvvm;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate.Inventory
 {

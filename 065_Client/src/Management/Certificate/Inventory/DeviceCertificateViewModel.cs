@@ -8,7 +8,7 @@ using Telvonex.UI.Mvvm;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Themes;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate.Inventory
 {

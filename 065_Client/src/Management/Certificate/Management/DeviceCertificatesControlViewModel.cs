@@ -1,5 +1,4 @@
 extern alias Core;
-extern alias TLib;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -20,8 +19,8 @@ using Client.Management.Certificate.Management.Install;
 using Client.Management.Settings;
 using Client.Properties;
 using Core::CA.Core.IO;
-using RemoteApi.DeviceHandling.Certificate;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Devices;
 using RelayCommandAsync = Telvonex.UI.Mvvm.RelayCommandAsync;
 using RelayCommand = Telvonex.UI.Mvvm.RelayCommand;
 using IViewService = Telvonex.UI.Mvvm.IViewService;

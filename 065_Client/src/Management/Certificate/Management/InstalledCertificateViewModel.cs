@@ -1,5 +1,4 @@
 extern alias Core;
-extern alias TLib;
 using System;
 using System.Windows.Media;
 using Telvonex.ClientCommunication.Servers;
@@ -7,7 +6,7 @@ using Telvonex.UI.Mvvm;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Themes;
 using Core::CA.Core.IO;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate.Management
 {

@@ -11,9 +11,9 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.UIDispatcher;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.DeviceHandling.Certificate;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.DeviceHandling.Certificate;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Management.Certificate.Management
 {

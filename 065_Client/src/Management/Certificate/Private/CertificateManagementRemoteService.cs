@@ -14,8 +14,8 @@ using Client.Management.Certificate.Install;
 using Client.Management.Certificate.Inventory;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Properties;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.DeviceHandling.Certificate;
 
 namespace Client.Management.Certificate.Private
 {

@@ -6,7 +6,7 @@ namespace Client.Management.Certificates.Commands
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.UI.Mvvm;
     using GlobalSettings.CA;
-    using RemoteApi.DeviceHandling.Certificates;
+    using WindowsClientApi.DeviceHandling.Certificates;
 
     /// <summary>
     /// Fetches the server's security settings and opens the CA settings dialog with them.

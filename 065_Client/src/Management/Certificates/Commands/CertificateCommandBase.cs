@@ -7,7 +7,6 @@ using Client.Application.Settings;
 using Client.Management.Common.InvalidDevices;
 using Client.Management.DeviceManagement.List.DeviceList;
 using Client.Management.DeviceManagement.List.DeviceList.Commands;
-using Client.Management.Utility.Brands;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.Certificates;
 

@@ -9,7 +9,6 @@ using Client.Management.Certificates.Delete;
 using Client.Management.Common.InvalidDevices;
 using Client.Management.DeviceManagement.List.DeviceList;
 using Client.Management.DeviceManagement.List.DeviceList.Commands;
-using Client.Module.Common;
 using Client.Properties;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;

@@ -11,7 +11,6 @@ using Client.Common.Telemetering;
 using Client.Management.Common.InvalidDevices;
 using Client.Management.DeviceManagement.List.DeviceList;
 using Client.Management.DeviceManagement.List.DeviceList.Commands;
-using Client.Management.Utility.Brands;
 using Client.Properties;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Services.Certificates;

@@ -15,7 +15,7 @@ namespace Client.Management.Certificates.Commands
     using CA.Core.Certificates;
     using CA.Core.FeatureToggling;
     using CA.Core.IO;
-    using RemoteApi.DeviceHandling.Certificates;
+    using WindowsClientApi.DeviceHandling.Certificates;
     using Properties;
 
     /// <summary>

@@ -14,7 +14,6 @@ using Client.Management.Common.InvalidDevices;
 using Client.Management.DeviceManagement.List.DeviceList;
 using Client.Management.DeviceManagement.List.DeviceList.Commands;
 using Client.Management.Settings;
-using Client.Module.Common;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
 using WindowsClientApi.DeviceHandling.Certificates;

@@ -6,7 +6,7 @@ namespace Client.Management.Certificates.Commands
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.UI.Mvvm;
     using GlobalSettings.Dot1X;
-    using RemoteApi.DeviceHandling.Certificates;
+    using WindowsClientApi.DeviceHandling.Certificates;
 
     /// <summary>
     /// Fetches the server's 802.1X settings and opens the settings dialog with them.

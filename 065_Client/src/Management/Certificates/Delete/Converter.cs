@@ -2,7 +2,7 @@ namespace Client.Management.Certificates.Delete
 {
     using Telvonex.Core.Contracts;
 
-    using RemoteApi.DeviceHandling.Certificates;
+    using WindowsClientApi.DeviceHandling.Certificates;
 
     public static class Converter
     {

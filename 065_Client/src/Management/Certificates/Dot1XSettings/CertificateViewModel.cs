@@ -11,7 +11,7 @@ namespace Client.Management.Certificates.Dot1XSettings
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.UI.Mvvm;
 
-    using RemoteApi.DeviceHandling.Certificates;
+    using WindowsClientApi.DeviceHandling.Certificates;
 
     /// <summary>
     /// One certificate row that may stand for the same certificate on several servers, holding one

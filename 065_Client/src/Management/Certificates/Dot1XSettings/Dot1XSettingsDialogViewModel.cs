@@ -10,7 +10,7 @@ using Telvonex.UI.Mvvm;
 using Client.Common.UI.ValidationRules;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Certificates;
+using WindowsClientApi.DeviceHandling.Certificates;
 
 namespace Client.Management.Certificates.Dot1XSettings
 {

@@ -14,7 +14,7 @@ namespace Client.Management.Certificates.Https
     using Client.Configuration.Devices.AddEditDevices;
     using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 
-    using RemoteApi.DeviceHandling.DeviceCredentials;
+    using WindowsClientApi.DeviceHandling.DeviceCredentials;
 
     /// <summary>
     /// Dialog for a device whose HTTPS certificate is untrusted or missing. The user can trust the
@@ -32,7 +32,7 @@ namespace Client.Management.Certificates.Https
 
         private readonly ICommand openCameraWebPageCommand;
 
-        private readonly RemoteApi.DeviceHandling.Certificates.Https.IHttpsCertificateFacade certificateFacade;
+        private readonly WindowsClientApi.DeviceHandling.Certificates.Https.IHttpsCertificateFacade certificateFacade;
 
         private readonly IProgressService progressService;
 
@@ -43,7 +43,7 @@ namespace Client.Management.Certificates.Https
         private readonly DeviceViewModel device;
 
         public CertificateErrorDialogViewModel(
-            RemoteApi.DeviceHandling.Certificates.Https.IHttpsCertificateFacade certificateFacade,
+            WindowsClientApi.DeviceHandling.Certificates.Https.IHttpsCertificateFacade certificateFacade,
             IProgressService progressService,
             ICredentialsVerifierFacade credentialsVerifierFacade,
             IViewService viewService,

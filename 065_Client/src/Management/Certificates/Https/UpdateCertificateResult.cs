@@ -2,8 +2,8 @@ namespace Client.Management.Certificates.Https
 {
     using Telvonex.Core.Contracts;
 
-    using RemoteApi.Common;
-    using RemoteApi.DeviceHandling.Certificates.Https;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.DeviceHandling.Certificates.Https;
 
     /// <summary>
     /// Client-side form of a certificate update outcome, tied to the device it applies to.

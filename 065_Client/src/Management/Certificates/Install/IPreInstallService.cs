@@ -3,7 +3,6 @@ namespace Client.Management.Certificates.Install;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
 using Telvonex.Core.Extensions;
-using Client.Resources;
 
 /// <summary>
 /// Service for installing certificates on server

@@ -11,7 +11,7 @@ using WindowsClientApi.DeviceHandling.Certificates;
 
 namespace Client.Management.Certificates.Private
 {
-    public class CertificateAuthorityService : ICertificateAuthorityService
+    internal class CertificateAuthorityService : ICertificateAuthorityService
     {
         private readonly ICertificateViewHelper certificateViewHelper;
         private readonly ICertificateSettingsFacade certificateSettingsFacade;

@@ -3,7 +3,7 @@ using Client.Common;
 using Client.Common.Network;
 using Client.Common.UI.Controls.NaturalSorting;
 using Client.Management.AssignIP.Data;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 using Telvonex.ClientCommunication.Servers;
 using CA.Core;
 using System.Windows;

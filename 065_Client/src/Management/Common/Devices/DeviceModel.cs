@@ -1,3 +1,4 @@
+using WindowsClientApi.Common.RubicDecoder;
 using System.ComponentModel;
 using System.Globalization;
 using System.Windows.Media;

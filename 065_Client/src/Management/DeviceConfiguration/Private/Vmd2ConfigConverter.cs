@@ -10,7 +10,7 @@ namespace Client.Management.DeviceConfiguration.Private
 
     using Client.Management.DeviceConfiguration.Private.FileFormat.VmdWindows;
 
-    using RemoteApi.DeviceHandling.DeviceConfiguration.MotionDetection;
+    using WindowsClientApi.DeviceHandling.DeviceConfiguration.MotionDetection;
 
     /// <summary>
     /// Converts motion detection settings between the DTO and client forms, reading window names

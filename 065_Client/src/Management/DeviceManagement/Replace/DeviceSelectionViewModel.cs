@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using WindowsClientApi.DeviceHandling.RestorePoint;
 using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.Devices;
 
@@ -23,11 +24,11 @@ namespace Client.Management.DeviceManagement.Replace
   {
     private readonly IReplaceDeviceFacade replaceDeviceFacade;
     private readonly ICameraCacheService cameraCacheService;
-    private readonly Func<ManageableDeviceDto, IReadOnlyList<Common.Cameras.Data.CameraModel>, DeviceSelectionDeviceViewModel> deviceProvider;
+    private readonly Func<ManageableDeviceDto, IReadOnlyList<Client.Common.Cameras.Data.CameraModel>, DeviceSelectionDeviceViewModel> deviceProvider;
 
     public DeviceSelectionViewModel(IReplaceDeviceFacade replaceDeviceFacade,
       ICameraCacheService cameraCacheService,
-      Func<ManageableDeviceDto, IReadOnlyList<Common.Cameras.Data.CameraModel>, DeviceSelectionDeviceViewModel> deviceProvider)
+      Func<ManageableDeviceDto, IReadOnlyList<Client.Common.Cameras.Data.CameraModel>, DeviceSelectionDeviceViewModel> deviceProvider)
     {
       this.replaceDeviceFacade = replaceDeviceFacade;
       this.cameraCacheService = cameraCacheService;

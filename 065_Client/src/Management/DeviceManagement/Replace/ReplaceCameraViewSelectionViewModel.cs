@@ -1,3 +1,4 @@
+using Client.Application.LogOn;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;

@@ -7,6 +7,7 @@ using Client.Common.Snapshots;
 using Client.Common.UI.Wizard;
 using Client.Management.DeviceManagement.List.DeviceList;
 using Client.Properties;
+using WindowsClientApi.DeviceHandling.RestorePoint;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.DeviceHandling.Devices;
 

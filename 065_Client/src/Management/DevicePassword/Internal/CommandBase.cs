@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using Telvonex.Core.Contracts.Parameter;
+using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using WindowsClientApi.Common;
 

@@ -1,8 +1,9 @@
+using WindowsClientApi.Video.Ptz;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Telvonex.Core.Contracts.Parameter;
+using Telvonex.Core.Contracts;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Telvonex.Core.Contracts.Parameter;
+using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using WindowsClientApi.DeviceHandling.UserHandling;
 

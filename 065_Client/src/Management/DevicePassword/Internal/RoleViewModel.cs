@@ -1,4 +1,4 @@
-using Telvonex.Core.Contracts.Parameter;
+using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using WindowsClientApi.DeviceHandling.UserHandling;
 

@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.IO;
 using System.Resources;
 using System.Text;
 using Client.Properties;

@@ -18,10 +18,10 @@ using Client.Management.Common.InvalidDevices;
 using Client.Management.Settings;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.Common.Extensions;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.Services.DeviceReporting;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.Extensions;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.Services.DeviceReporting;
 
 #endregion
 

@@ -1,5 +1,5 @@
 using Telvonex.Core.Contracts;
-using RemoteApi.Services.DeviceReporting;
+using WindowsClientApi.Services.DeviceReporting;
 
 namespace Client.Management.DeviceReporting.Private
 {

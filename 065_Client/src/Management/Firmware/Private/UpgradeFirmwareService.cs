@@ -16,16 +16,16 @@ using Client.Management.Firmware.Private.UI;
 using Client.Management.Firmware.Private.Upgrade;
 using Client.Properties;
 
-using RemoteApi.Common.MyTelvonex.Dtos;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.DeviceHandling.UpgradeFirmware;
-using RemoteApi.DeviceHandling.Firmware;
-using RemoteApi.DeviceHandling.Firmware.Dtos;
+using WindowsClientApi.Common.MyTelvonex.Dtos;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.UpgradeFirmware;
+using WindowsClientApi.DeviceHandling.Firmware;
+using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
 using Telvonex.Core.Threading;
 
 using Telvonex.Firmware;
-using RemoteApi.Common.LongRunning;
+using WindowsClientApi.Common.LongRunning;
 
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ namespace Client.Management.Restart.Private
 {
     using System.Collections.Generic;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Interface for RestartService.

@@ -4,8 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.Core.Contracts;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Restart;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Restart;
 
 namespace Client.Management.Restart.Private
 {

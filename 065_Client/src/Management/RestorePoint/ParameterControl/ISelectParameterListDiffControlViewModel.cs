@@ -3,13 +3,8 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 using Client.Common.Extensions;
-using Client.Common.Services.Parameters.Compare;
-using Client.DialogService.EventService;
-using Client.ErrorMessage;
-using Client.UI.Util;
-using RemoteApi;
-using RemoteApi.Common.ParameterHandling.Dtos;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 namespace Client.Management.RestorePoint.ParameterControl
 {

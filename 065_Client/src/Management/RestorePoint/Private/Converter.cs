@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using Client.Management.RestorePoint.RestoreWizard;

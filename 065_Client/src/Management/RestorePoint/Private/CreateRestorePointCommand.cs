@@ -12,7 +12,7 @@ using Client.Management.Common.InvalidDevices;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands;
 using Client.Properties;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System;
 using System.Threading.Tasks;
 using Telvonex.UI.Mvvm.DisplayOptions;

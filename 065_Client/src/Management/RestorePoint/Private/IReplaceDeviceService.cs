@@ -1,12 +1,9 @@
-using Telvonex.Services.Protected;
-using Client.DialogService;
-using Client.DialogService.EventService;
-using RemoteApi.DeviceHandling.RestorePoint;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.DeviceHandling.RestorePoint;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 using System.Threading.Tasks;
 using Telvonex.UI.Mvvm;
 using System.Threading;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.Collections.Generic;
 
 namespace Client.Management.RestorePoint.Private

@@ -1,11 +1,8 @@
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 using System.Threading.Tasks;
 using System.Threading;
 using Telvonex.UI.Mvvm;
-using Client.DialogService;
-using Client.DialogService.EventService;
 using System.Collections.Generic;
-using Telvonex.Services.Protected;
 
 namespace Client.Management.RestorePoint.Private
 {

@@ -1,8 +1,8 @@
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
-using RemoteApi;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 namespace Client.Management.RestorePoint.Private
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Client.Management.RestorePoint.RestoreWizard;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 namespace Client.Management.RestorePoint.Private
 {

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Telvonex.Security.Authorization;
-using Telvonex.Services.Protected;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.RestorePoint;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.RestorePoint;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 namespace Client.Management.RestorePoint.Private
 {

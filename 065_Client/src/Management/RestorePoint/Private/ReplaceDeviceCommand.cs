@@ -12,9 +12,9 @@ using Client.Common.Reconnection;
 using Client.Management.RestorePoint.ReplaceWizard;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 namespace Client.Management.RestorePoint.Private
 {

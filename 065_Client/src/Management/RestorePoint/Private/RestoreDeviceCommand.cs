@@ -14,8 +14,8 @@ namespace Client.Management.RestorePoint.Private
     using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
     using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands;
     using Properties;
-    using RemoteApi.Common;
-    using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
     /// <summary>
     /// Command that lets the operator pick restore points for the selected devices through a wizard

@@ -4,8 +4,8 @@ namespace Client.Management.RestorePoint.Private
     using System.Threading;
     using System.Threading.Tasks;
     using Telvonex.Core.Contracts;
-    using RemoteApi.DeviceHandling.RestorePoint;
-    using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+    using WindowsClientApi.DeviceHandling.RestorePoint;
+    using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
     internal class RestoreDeviceService : IRestoreDeviceService
     {

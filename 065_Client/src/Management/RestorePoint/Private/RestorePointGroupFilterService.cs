@@ -4,7 +4,7 @@ using System.Linq;
 using Telvonex.Core.Contracts;
 using Client.Management.RestorePoint.RestoreWizard;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 namespace Client.Management.RestorePoint.Private
 {

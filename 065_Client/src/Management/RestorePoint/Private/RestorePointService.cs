@@ -7,9 +7,9 @@ using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.RestorePoint;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.RestorePoint;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 namespace Client.Management.RestorePoint.Private
 {

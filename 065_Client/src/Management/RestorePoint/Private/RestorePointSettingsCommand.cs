@@ -10,7 +10,7 @@ namespace Client.Management.RestorePoint.Private
     using Telvonex.Core.Logging;
     using Telvonex.UI.Mvvm;
 
-    using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+    using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
     using Client.Properties;
 
     /// <summary>

@@ -8,7 +8,7 @@ namespace Client.Management.RestorePoint.Private
     using Telvonex.UI.Mvvm;
     using Telvonex.UI.Mvvm.Validation;
 
-    using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+    using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
     using Client.Properties;
 

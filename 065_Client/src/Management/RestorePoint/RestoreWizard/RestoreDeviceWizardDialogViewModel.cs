@@ -1,6 +1,6 @@
 namespace Client.Management.RestorePoint.RestoreWizard
 {
-    using RemoteApi;
+    using WindowsClientApi;
     using Telvonex.UI.Mvvm;
     using Client.Management.RestorePoint.RestoreWizard.Summary;
     using Client.Management.RestorePoint.RestoreWizard.SelectTime;

@@ -6,9 +6,9 @@ using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using Client.Common.Network;
 using Client.Common.UI.UIHelpers;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 namespace Client.Management.RestorePoint.RestoreWizard
 {

@@ -5,8 +5,8 @@ namespace Client.Management.RestorePoint.RestoreWizard
     using System.Globalization;
     using System.Linq;
     using Telvonex.UI.Mvvm;
-    using RemoteApi.Common;
-    using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
     /// <summary>
     /// Restore point group view model

@@ -1,7 +1,7 @@
 namespace Client.Management.RestorePoint.RestoreWizard
 {
     using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-    using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+    using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
     /// <summary>
     /// This pairs one device with one stored configuration, and records the first group in which

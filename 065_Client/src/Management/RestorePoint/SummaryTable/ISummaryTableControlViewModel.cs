@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 
 

@@ -4,7 +4,7 @@ using System.Linq;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using Client.Properties;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 namespace Client.Management.RestorePoint.SummaryTable
 {

@@ -1,4 +1,3 @@
-using Client.Application.CsvFile;
 using Client.Management.DeviceManagement.List.DeviceList;
 using System.Collections.Generic;
 

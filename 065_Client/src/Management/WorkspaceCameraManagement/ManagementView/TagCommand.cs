@@ -13,8 +13,8 @@ using Client.Management.Common.InvalidDevices;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Management.WorkspaceCameraManagement.ManagementView.Tags;
 using Client.Properties;
-using RemoteApi.DeviceHandling.DeviceTags;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.DeviceTags;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView
 {

@@ -1,8 +1,8 @@
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-using RemoteApi.DeviceHandling.DeviceTags;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.DeviceTags;
+using WindowsClientApi.DeviceHandling.Devices;
 using System;
 using System.Collections.Generic;
 using System.Linq;

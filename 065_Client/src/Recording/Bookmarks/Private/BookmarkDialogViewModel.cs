@@ -10,7 +10,7 @@ using Client.Common.Snapshots;
 using Client.Configuration.Cameras.CameraConfiguration.Validators;
 using Client.Properties;
 using Client.Recording.FrameGrabber;
-using RemoteApi.Video.RecordingSnapshot;
+using WindowsClientApi.Video.RecordingSnapshot;
 
 namespace Client.Recording.Bookmarks.Private
 {

@@ -8,7 +8,7 @@ using System.Windows.Media.Imaging;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
 using Client.Common.Snapshots;
-using RemoteApi.Video.RecordingSnapshot;
+using WindowsClientApi.Video.RecordingSnapshot;
 
 namespace Client.Recording.Bookmarks.Private
 {

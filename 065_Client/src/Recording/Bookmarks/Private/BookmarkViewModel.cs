@@ -13,7 +13,7 @@ using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;
 using Client.Common.Cache;
 using Client.Recording.FrameGrabber;
-using RemoteApi.Video.Bookmarks;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Recording.Bookmarks.Private
 {

@@ -6,9 +6,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.Core.Logging;
-using RemoteApi.Common;
-using RemoteApi.Common.RemoteAsync;
-using RemoteApi.Video.Bookmarks;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.RemoteAsync;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Recording.Bookmarks.Private
 {

@@ -2,7 +2,7 @@ using System;
 using Telvonex.Core.DependencyInjection;
 using Client.Recording.WorkspaceRecordings.RecordingSearchControl;
 using Client.Recording.WorkspaceRecordings.Scheduling;
-using RemoteApi.Video.Bookmarks;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Recording.Bookmarks.Private
 {

@@ -22,9 +22,9 @@ using Client.Common.Cache;
 using Client.Configuration.Server.UserPermission;
 using Client.Properties;
 using Client.Recording.FrameGrabber;
-using RemoteApi.Common;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Video.Bookmarks;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Recording.Bookmarks.Private
 {

@@ -13,7 +13,7 @@ namespace Client.Recording.Bookmarks.Private
 
     using Client.Recording.FrameGrabber;
 
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Video.Recording;
 
     #endregion
 

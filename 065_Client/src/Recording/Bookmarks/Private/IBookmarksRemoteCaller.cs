@@ -3,8 +3,8 @@ namespace Client.Recording.Bookmarks.Private
     using System.Collections.Generic;
     using System.Threading;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
-    using RemoteApi.Video.Bookmarks;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Video.Bookmarks;
 
     /// <summary>
     /// Interface for BookmarksRemoteCaller

@@ -8,10 +8,10 @@ namespace Client.Recording.Bookmarks.Private
 
     using Client.Configuration.Cameras.ScheduledExport.Data;
 
-    using RemoteApi.Services.RuleHandling;
-    using RemoteApi.Streaming.MediaStreaming.Obsolete;
-    using RemoteApi.Video.Cameras;
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Services.RuleHandling;
+    using WindowsClientApi.Streaming.MediaStreaming.Obsolete;
+    using WindowsClientApi.Video.Cameras;
+    using WindowsClientApi.Video.Recording;
 
     #endregion
 

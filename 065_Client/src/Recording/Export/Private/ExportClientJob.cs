@@ -30,9 +30,9 @@ namespace Client.Recording.Export.Private
 	using Client.Properties;
 	using Client.Recording.Settings;
 
-	using RemoteApi.Common.LongRunning;
-	using RemoteApi.Streaming.MediaStreaming;
-	using RemoteApi.Video.Recording;
+	using WindowsClientApi.Common.LongRunning;
+	using WindowsClientApi.Streaming.MediaStreaming;
+	using WindowsClientApi.Video.Recording;
 
 	using ServerId = Telvonex.ClientCommunication.Servers.ServerId;
 
@@ -406,12 +406,12 @@ namespace Client.Recording.Export.Private
 			var newEntry = new AddLogObject
 			{
 				TimeStamp = now,
-				LogType = RemoteApi.Common.LogHandling.Dtos.LogType.ExportVideoCamera,
+				LogType = WindowsClientApi.Common.LogHandling.Dtos.LogType.ExportVideoCamera,
 				Args = new object[]
 						{
-								RemoteApi.Common.LogHandling.Dtos.LogKey.CameraName, recording.RecordingModel.Camera.Name,
-								RemoteApi.Common.LogHandling.Dtos.LogKey.ExportVirtualCameraTimeStart, recording.Start.ToUniversalTime().ToString(CultureInfo.InvariantCulture),
-								RemoteApi.Common.LogHandling.Dtos.LogKey.ExportVirtualCameraTimeEnd, recording.End.ToUniversalTime().ToString(CultureInfo.InvariantCulture)
+								WindowsClientApi.Common.LogHandling.Dtos.LogKey.CameraName, recording.RecordingModel.Camera.Name,
+								WindowsClientApi.Common.LogHandling.Dtos.LogKey.ExportVirtualCameraTimeStart, recording.Start.ToUniversalTime().ToString(CultureInfo.InvariantCulture),
+								WindowsClientApi.Common.LogHandling.Dtos.LogKey.ExportVirtualCameraTimeEnd, recording.End.ToUniversalTime().ToString(CultureInfo.InvariantCulture)
 						},
 				LoggedObjectId = default
 			};
@@ -497,7 +497,7 @@ namespace Client.Recording.Export.Private
 					handle,
 					new ClientPlaceholderResultDto
 					{
-						Results = results.Select(r => new RemoteApi.Streaming.Export.ExportJobDataDto(r)).Cast<object>().ToList()
+						Results = results.Select(r => new WindowsClientApi.Streaming.Export.ExportJobDataDto(r)).Cast<object>().ToList()
 					},
 					CancellationToken.None);
 			}

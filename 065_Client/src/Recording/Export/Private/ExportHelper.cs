@@ -3,7 +3,7 @@ using Telvonex.Core.Contracts;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.TimeLine;
 using CA.Core.Text;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Video.Cameras;
 
 namespace Client.Recording.Export.Private
 {

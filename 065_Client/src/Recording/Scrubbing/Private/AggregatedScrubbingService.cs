@@ -13,8 +13,8 @@ namespace Client.Recording.Scrubbing.Private
     using Client.Common.Cameras.Data;
     using Client.Common.Snapshots;
     using Client.Common.UI.Controls.TimeLine;
-    using RemoteApi.Common;
-    using RemoteApi.Video.RecordingSnapshot;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Video.RecordingSnapshot;
 
     /// <summary>
     /// One instance serves every tab; per-tab state is kept in the dictionary keyed by tab id,

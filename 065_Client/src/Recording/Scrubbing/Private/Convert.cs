@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RemoteApi.Video.Scrubbing;
+using WindowsClientApi.Video.Scrubbing;
 
 namespace Client.Recording.Scrubbing.Private
 {

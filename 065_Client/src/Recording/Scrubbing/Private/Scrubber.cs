@@ -8,7 +8,7 @@ namespace Client.Recording.Scrubbing.Private
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;
     using Client.Common.Snapshots;
-    using RemoteApi.Video.RecordingSnapshot;
+    using WindowsClientApi.Video.RecordingSnapshot;
 
     /// <summary>
     /// Serves one camera on one server. Overlapping requests are coalesced: only the latest

@@ -15,6 +15,8 @@ namespace Client.Recording.Scrubbing.Private
     using Client.Common.Snapshots;
     using Client.Common.UI.Controls.TimeLine;
     using Client.Configuration.Scheduling.Export.Data;
+    using Client.Common.Snapshots.Private.FrameTransform;
+    using CameraRecordingsDO = Client.Configuration.Cameras.ScheduledExport.Data.CameraRecordingsDO;
 
     [SingleInstance]
     public class ScrubbingService : IScrubbingService

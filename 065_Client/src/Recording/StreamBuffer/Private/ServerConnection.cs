@@ -11,8 +11,8 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Telvonex.MediaStreaming;
-using RemoteApi.Streaming.MediaStreaming;
-using RemoteApi.Video.Playback;
+using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Video.Playback;
 
 namespace Client.Recording.StreamBuffer.Private
 {

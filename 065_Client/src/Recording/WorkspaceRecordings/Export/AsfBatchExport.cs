@@ -29,7 +29,7 @@ using Client.Configuration.Rules.RuleHandling.Data;
 using Client.Configuration.Scheduling.Export.Data;
 using Client.Recording.Export;
 using Client.Recording.WorkspaceRecordings.Export.Private;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Video.Cameras;
 
 namespace Client.Recording.WorkspaceRecordings.Export
 {
@@ -579,15 +579,15 @@ namespace Client.Recording.WorkspaceRecordings.Export
 
               switch (ruleInfo.RuleType)
               {
-                  case RemoteApi.Services.RuleHandling.RuleType.Customizable:
+                  case WindowsClientApi.Services.RuleHandling.RuleType.Customizable:
                       return "ACS_Customizable";
-                  case RemoteApi.Services.RuleHandling.RuleType.MotionDetection:
+                  case WindowsClientApi.Services.RuleHandling.RuleType.MotionDetection:
                       return "ACS_Motion";
-                  case RemoteApi.Services.RuleHandling.RuleType.Manual:
+                  case WindowsClientApi.Services.RuleHandling.RuleType.Manual:
                       return "ACS_Manual";
-                  case RemoteApi.Services.RuleHandling.RuleType.Continuous:
+                  case WindowsClientApi.Services.RuleHandling.RuleType.Continuous:
                       return "ACS_Continuous";
-                  case RemoteApi.Services.RuleHandling.RuleType.Failover:
+                  case WindowsClientApi.Services.RuleHandling.RuleType.Failover:
                       return "ACS_Failover";
                   default:
                       return string.Empty;

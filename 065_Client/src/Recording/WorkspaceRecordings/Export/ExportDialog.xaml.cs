@@ -39,7 +39,7 @@ using Client.Properties;
 using Client.Recording.Export;
 using Client.Recording.Settings;
 using Client.Recording.WorkspaceRecordings.Export.Private;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LogHandling.Dtos;
 
 // ReSharper disable ImplicitlyCapturedClosure
 namespace Client.Recording.WorkspaceRecordings.Export

@@ -5,7 +5,7 @@ using Client.Common.AuditLogging;
 using Client.Configuration.Scheduling.Export.Data;
 using Client.Recording.WorkspaceRecordings.Playback.Private;
 using Client.Recording.WorkspaceRecordings.Playback.Process;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Recording.WorkspaceRecordings.Playback
 {

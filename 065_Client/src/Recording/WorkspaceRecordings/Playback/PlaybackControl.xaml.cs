@@ -39,9 +39,11 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 	using Client.Recording.WorkspaceRecordings.Searcher;
 	using Client.Recording.WorkspaceRecordings.Timeline;
 
-	using RemoteApi.Video.Cameras;
+	using WindowsClientApi.Video.Cameras;
 
 	using Timer = System.Timers.Timer;
+	using CameraRecordingsDO = Client.Configuration.Cameras.ScheduledExport.Data.CameraRecordingsDO;
+	using DateTimeIntervalDO = Client.Configuration.Cameras.ScheduledExport.Data.DateTimeIntervalDO;
 
 	/// <summary>
 	/// Interaction logic for PlaybackControl.xaml

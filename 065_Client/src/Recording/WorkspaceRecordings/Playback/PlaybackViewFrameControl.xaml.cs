@@ -45,6 +45,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
     using Client.Common.UI.Controls;
     using Client.LiveView.Views.Data;
     using Client.Recording.WorkspaceRecordings.Playback.Process;
+    using Client.Recording.StreamBuffer;
 
     /// <summary>
     /// Control for displaying a video frame with playback video.

@@ -21,6 +21,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Media3D;
+using Client.Views.Settings;
 
 namespace Client.Recording.WorkspaceRecordings.Playback
 {
@@ -569,15 +570,15 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 			base.ViewPageViewModel.ToggleSplitViewSingleView();
 		}
 
-		private static TiltOrientation ConvertTiltOrientation(RemoteApi.Video.Cameras.TiltOrientationType tiltOrientation)
+		private static TiltOrientation ConvertTiltOrientation(WindowsClientApi.Video.Cameras.TiltOrientationType tiltOrientation)
 		{
 			switch (tiltOrientation)
 			{
-			case RemoteApi.Video.Cameras.TiltOrientationType.Logo:
+			case WindowsClientApi.Video.Cameras.TiltOrientationType.Logo:
 				return TiltOrientation.Logo;
-			case RemoteApi.Video.Cameras.TiltOrientationType.Connectors:
+			case WindowsClientApi.Video.Cameras.TiltOrientationType.Connectors:
 				return TiltOrientation.Connectors;
-			case RemoteApi.Video.Cameras.TiltOrientationType.Rear:
+			case WindowsClientApi.Video.Cameras.TiltOrientationType.Rear:
 				return TiltOrientation.Rear;
 			default:
 				return TiltOrientation.None;

@@ -1,7 +1,7 @@
 namespace Client.Recording.WorkspaceRecordings.Private
 {
     using Configuration.Rules.RuleHandling.Data;
-    using RemoteApi.Services.RuleHandling;
+    using WindowsClientApi.Services.RuleHandling;
 
     public static class RecordingPriority
     {

@@ -20,8 +20,8 @@ using Client.Recording.WorkspaceRecordings.Searcher;
 using Client.Recording.WorkspaceRecordings.SearchPanel;
 using Client.Recording.WorkspaceRecordings.SmartSearch;
 using Client.Recording.WorkspaceRecordings.Timeline;
-using RemoteApi.Common;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common;
+using WindowsClientApi.Video.Recording;
 using System;
 using System.Globalization;
 using System.Linq;
@@ -31,6 +31,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Collections.Generic;
+using Client.Tabs.FullScreen;
 
 namespace Client.Recording.WorkspaceRecordings.Private
 {

@@ -1,9 +1,9 @@
 using Telvonex.Core.Logging;
 using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.ClientCommunication.Servers;
-using RemoteApi.Common;
-using RemoteApi.Common.RemoteAsync;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.RemoteAsync;
+using WindowsClientApi.Video.Recording;
 using System.Collections.Generic;
 using System.Linq;
 using Client.Recording.WorkspaceRecordings.Searcher.Private;

@@ -16,8 +16,8 @@ using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;
 using Client.Configuration.Server.UserPermission;
 using Client.Recording.WorkspaceRecordings.Searcher.Private;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Recording.WorkspaceRecordings.Searcher
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Recording.WorkspaceRecordings.Searcher
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RemoteApi.Video.Metadata;
+using WindowsClientApi.Video.Metadata;
 
 namespace Client.Recording.WorkspaceRecordings.SmartSearch
 {

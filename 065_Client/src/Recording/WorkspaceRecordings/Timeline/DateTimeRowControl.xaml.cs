@@ -16,6 +16,8 @@ using Client.Configuration.Scheduling.Export.Data;
 using Client.Recording.Scrubbing;
 using Client.Recording.WorkspaceRecordings.Playback;
 using Client.Recording.WorkspaceRecordings.Timeline.Private;
+using CameraRecordingsDO = Client.Configuration.Cameras.ScheduledExport.Data.CameraRecordingsDO;
+using DateTimeIntervalDO = Client.Configuration.Cameras.ScheduledExport.Data.DateTimeIntervalDO;
 
 namespace Client.Recording.WorkspaceRecordings.Timeline
 {

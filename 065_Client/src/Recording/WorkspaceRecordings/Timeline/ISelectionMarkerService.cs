@@ -1,6 +1,7 @@
 using System;
 
 using Client.Configuration.Scheduling.Export.Data;
+using DateTimeIntervalDO = Client.Configuration.Cameras.ScheduledExport.Data.DateTimeIntervalDO;
 
 namespace Client.Recording.WorkspaceRecordings.Timeline
 {

@@ -28,6 +28,8 @@ using Client.Recording.Shared.Private;
 using Client.Recording.WorkspaceRecordings.Export;
 using Client.Recording.WorkspaceRecordings.Timeline.Private;
 using JetBrains.Annotations;
+using CameraRecordingsDO = Client.Configuration.Cameras.ScheduledExport.Data.CameraRecordingsDO;
+using DateTimeIntervalDO = Client.Configuration.Cameras.ScheduledExport.Data.DateTimeIntervalDO;
 
 namespace Client.Recording.WorkspaceRecordings.Timeline
 {

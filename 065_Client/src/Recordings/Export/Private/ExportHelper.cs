@@ -19,13 +19,16 @@ using Client.Recordings.Export.Data;
 using Client.Recordings.SmartSearch;
 using Client.Recordings.VideoRedaction;
 using Newtonsoft.Json;
-using Shared.VideoProcessing.Export;
-using Shared.VideoProcessing.Export.Asf;
+using AcsCore.Export;
+using AcsCore.Export.Asf;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.VideoSourceHandling;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 using RecordingEventType = Client.Common.UI.Controls.TimeLine.EventType;
+using AcsCore.Export;
 
 namespace Client.Recordings.Export.Private
 {

@@ -35,14 +35,17 @@ using ICSharpCode.SharpZipLib.Core;
 
 using Newtonsoft.Json;
 
-using Shared.VideoProcessing.Export;
-using Shared.VideoProcessing.Transcoding;
+using AcsCore.Export;
+using AcsCore.Transcoding;
 
 using WindowsClientApi.Common.Jobs;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 using CA.Core.Properties;
+using Client.Management.ExportImport.Internal.Export;
 
 
 using static Telvonex.Core.Text.Txt;

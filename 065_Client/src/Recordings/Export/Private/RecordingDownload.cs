@@ -11,11 +11,14 @@ using Client.Views.Tab.Playback.Settings;
 
 using CA.Core.Security.Cryptography;
 
-using Shared.VideoProcessing.Export;
-using Shared.VideoProcessing.MediaStreaming;
-using Shared.VideoProcessing.Transcoding;
+using AcsCore.Export;
+using AcsCore.MediaStreaming;
+using AcsCore.Transcoding;
 
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
+using AcsCore.Export;
 
 namespace Client.Recordings.Export.Private
 {

@@ -17,6 +17,7 @@ using Client.Common.Snapshots;
 using Client.Common.UI.Controls.TimeLine;
 using WindowsClientApi.VideoSourceHandling.RecordingSnapshot;
 using CommunicationException = System.ServiceModel.CommunicationException;
+using WindowsClientApi.Video.RecordingSnapshot;
 
 namespace Client.Recordings.Scrubbing.Private {
     /// <summary>

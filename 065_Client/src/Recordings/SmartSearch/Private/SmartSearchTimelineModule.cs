@@ -14,6 +14,7 @@ using Client.Common.UI;
 using Client.Common.UI.Controls.TimeLine;
 using Client.Properties;
 using Client.Recordings.Data;
+using Client.Common;
 
 namespace Client.Recordings.SmartSearch.Private;
 

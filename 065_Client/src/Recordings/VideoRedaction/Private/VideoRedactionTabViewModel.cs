@@ -22,7 +22,9 @@ using Client.Themes;
 using Client.Themes.StyleKeys;
 using Client.Themes.Svg;
 using Client.Views.Data;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 using Telvonex.UI.UIDispatcher;
 
 namespace Client.Recordings.VideoRedaction.Private;

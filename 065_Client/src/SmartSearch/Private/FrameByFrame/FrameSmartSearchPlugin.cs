@@ -7,8 +7,8 @@ using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Client.Common.UI.Controls.TimeLine;
 using CA.Core.Remoting;
-using RemoteApi.Streaming.MediaStreaming;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.SmartSearch.Private.FrameByFrame
 {
@@ -176,9 +176,9 @@ namespace Client.SmartSearch.Private.FrameByFrame
 
             // The search is always scoped to the single configured camera. Both ServerId and Id
             // must have values.
-            var cameras = new List<RemoteApi.Common.IdDto>
+            var cameras = new List<WindowsClientApi.Common.IdDto>
                 {
-                    new RemoteApi.Common.IdDto(configuration.Camera.ServerId.Value, configuration.Camera.Id.Value)
+                    new WindowsClientApi.Common.IdDto(configuration.Camera.ServerId.Value, configuration.Camera.Id.Value)
                 };
 
             try
@@ -222,9 +222,9 @@ namespace Client.SmartSearch.Private.FrameByFrame
                 }
             });
 
-            var cameras = new List<RemoteApi.Common.IdDto>
+            var cameras = new List<WindowsClientApi.Common.IdDto>
                 {
-                    new RemoteApi.Common.IdDto(configuration.Camera.ServerId.Value, configuration.Camera.Id.Value)
+                    new WindowsClientApi.Common.IdDto(configuration.Camera.ServerId.Value, configuration.Camera.Id.Value)
                 };
 
             try

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Telvonex.Core.Threading;
 using Client.Common.UI.Controls.TimeLine;
 using Client.SmartSearch.FrameByFrame;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.SmartSearch.Private.FrameByFrame
 {

@@ -8,12 +8,12 @@ using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Client.Common.Snapshots;
 using Client.Common.UI.Controls.TimeLine;
-using RemoteApi.Video.RecordingSnapshot;
+using WindowsClientApi.Video.RecordingSnapshot;
 
 using SDateTime = System.DateTime;
 using STimeSpan = System.TimeSpan;
 
-using RequestedSnapshotQualityLvlDto = RemoteApi.Video.RecordingSnapshot.SnapshotQualityRequestDto;
+using RequestedSnapshotQualityLvlDto = WindowsClientApi.Video.RecordingSnapshot.SnapshotQualityRequestDto;
 
 namespace Client.SmartSearch.Private.FrameByFrame
 {
@@ -49,7 +49,7 @@ namespace Client.SmartSearch.Private.FrameByFrame
         }
 
         public async Task SearchAsync(
-            EventModel e, RemoteApi.Streaming.MediaStreaming.QualityLevel quality, SmartSearchConfiguration configuration, CancellationToken ct)
+            EventModel e, WindowsClientApi.Streaming.MediaStreaming.QualityLevel quality, SmartSearchConfiguration configuration, CancellationToken ct)
         {
             IList<System.Windows.Point> candidatePoints = MotionDetectionHelper.CreateSamplePoints(configuration);
             Bitmap savedSample = null;
@@ -122,7 +122,7 @@ namespace Client.SmartSearch.Private.FrameByFrame
         }
 
         private Task<SnapshotBitmap> GetSnapshotAsync(
-            EventModel e, RemoteApi.Streaming.MediaStreaming.QualityLevel quality, SDateTime pos)
+            EventModel e, WindowsClientApi.Streaming.MediaStreaming.QualityLevel quality, SDateTime pos)
         {
             try
             {
@@ -140,17 +140,17 @@ namespace Client.SmartSearch.Private.FrameByFrame
         }
 
         private static RequestedSnapshotQualityLvlDto ConvertToRequestedQualityLevel(
-            RemoteApi.Streaming.MediaStreaming.QualityLevel qualityLevel)
+            WindowsClientApi.Streaming.MediaStreaming.QualityLevel qualityLevel)
         {
             // Each stream quality maps to a snapshot quality. Any unlisted value throws.
             switch (qualityLevel)
             {
-                case RemoteApi.Streaming.MediaStreaming.QualityLevel.Medium:
+                case WindowsClientApi.Streaming.MediaStreaming.QualityLevel.Medium:
                     return RequestedSnapshotQualityLvlDto.Low;
-                case RemoteApi.Streaming.MediaStreaming.QualityLevel.High:
+                case WindowsClientApi.Streaming.MediaStreaming.QualityLevel.High:
                     return RequestedSnapshotQualityLvlDto.Medium;
-                case RemoteApi.Streaming.MediaStreaming.QualityLevel.Low:
-                case RemoteApi.Streaming.MediaStreaming.QualityLevel.LowUnused:
+                case WindowsClientApi.Streaming.MediaStreaming.QualityLevel.Low:
+                case WindowsClientApi.Streaming.MediaStreaming.QualityLevel.LowUnused:
                     return RequestedSnapshotQualityLvlDto.Max;
                 default:
                     throw Telvonex.Core.Contracts.Asserter.FailException();

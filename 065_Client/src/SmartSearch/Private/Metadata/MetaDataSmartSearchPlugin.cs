@@ -6,8 +6,8 @@ using Telvonex.Core;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using CA.Core.Remoting;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Video.Metadata;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Video.Metadata;
 
 namespace Client.SmartSearch.Private.Metadata
 {

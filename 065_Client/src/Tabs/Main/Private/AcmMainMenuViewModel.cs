@@ -8,6 +8,7 @@ using Client.Properties;
 using CA.Core.FeatureToggling;
 using Telvonex.UI.Mvvm;
 using System.Windows.Input;
+using Telvonex.Core.DependencyInjection;
 
 namespace Client.Tabs.Main.Private
 {

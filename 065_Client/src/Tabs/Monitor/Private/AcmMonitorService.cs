@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Threading;
 using CA.Core.FeatureToggling;
@@ -18,6 +19,8 @@ namespace Client.Tabs.Monitor.Private
         /// add to a shared list.
         /// </summary>
         public IReadOnlyList<TabWindowModel> Monitors => new List<TabWindowModel>();
+
+        public IReadOnlyList<Window> Windows => new List<Window>();
 
         public void ShowDropAreas()
         {

@@ -11,6 +11,8 @@ namespace Client.Tabs.Monitor.Private
     using Client.Application.Hotkey.Settings;
     using Client.Common.UI.UIHelpers;
     using Client.LiveView.WorkspaceLiveView.Monitor;
+    using IMonitorService = Client.Tabs.Monitor.IMonitorService;
+    using IScreenService = Client.Tabs.Monitor.IScreenService;
     using Client.Tabs.Monitor.Private.UI;
 
     using JetBrains.Annotations;

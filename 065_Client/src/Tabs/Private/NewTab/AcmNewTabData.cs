@@ -7,6 +7,7 @@ using Client.Application.Hotkey.Settings;
 using Client.Common.UI;
 using Client.Properties;
 using Client.Themes.Svg;
+using Telvonex.Core.DependencyInjection;
 using MenuItemViewModel = Client.Common.UI.MenuItemViewModel;
 
 namespace Client.Tabs.Private.NewTab

@@ -3,6 +3,7 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
+using Client.Tabs.Private.CachedTabControls;
 
 namespace Client.Tabs.Private.Themes
 {

@@ -8,6 +8,7 @@ using Client.Views.Tab.Navigation;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using WebPagesEventArgs = Client.Common.Cache.ComponentWebPages.WebPagesEventArgs;
 
 namespace Client.Views.Add.Private;
 

@@ -4,7 +4,7 @@ using Telvonex.MediaStreaming.MediaExceptions;
 using Telvonex.MediaStreaming.ServerClientConnection;
 using CA.Core.Security.Cryptography;
 using Client.Common.MediaStreaming;
-using Shared.VideoProcessing.MediaStreaming;
+using AcsCore.MediaStreaming;
 using System;
 using System.IO;
 using System.Net.Http;

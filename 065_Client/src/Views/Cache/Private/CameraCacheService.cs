@@ -16,9 +16,9 @@ namespace Client.Views.Cache.Private
     using Client.LiveView.Views.Process;
     using CA.Core.FeatureToggling;
     using CA.Core.Localization;
-    using RemoteApi.Common.ServerManagement;
-    using RemoteApi.Video.Cameras;
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Common.ServerManagement;
+    using WindowsClientApi.Video.Cameras;
+    using WindowsClientApi.Video.Recording;
 
     [SingleInstance]
     internal class CameraCacheService : ICameraCacheService

@@ -6,7 +6,7 @@ using Client.Common.UI;
 using Client.Common.Cameras.Data;
 using Client.Common.Cache;
 using Client.Configuration.Server.UserPermission;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using Telvonex.Core.Logging;
 
 namespace Client.Views.Cache.Private

@@ -14,8 +14,8 @@ using Client.Common;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
 using Client.Properties;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Cache.Private
 {

@@ -4,7 +4,7 @@ namespace Client.Views.Cameras.Private
     using System.Windows;
     using System.Windows.Data;
 
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Video.Recording;
 
     /// <summary>
     /// Converts a RecordingState value to a Visibility value.

@@ -13,7 +13,9 @@ using Client.Management.Common;
 using Client.Views.Data;
 using Client.Views.OnScreenControl;
 using WindowsClientApi.DeviceHandling.Devices;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Views.Map.Cameras;
 

@@ -3,7 +3,7 @@ using Client.Management.Common;
 using Client.Themes.Svg;
 using Client.Views.Data;
 using WindowsClientApi.Common;
-using WindowsClientApi.Services.Views.Layout;
+using WindowsClientApi.Video.LiveViewLayout;
 using Resources = Client.Properties.Resources;
 
 namespace Client.Views.Map.Status

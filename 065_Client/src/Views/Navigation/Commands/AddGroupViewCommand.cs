@@ -13,6 +13,7 @@ using Client.Configuration.Cameras.ViewSettings;
 using Client.Views.Data;
 using WindowsClientApi.Services.Views;
 using Client.Common;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Navigation.Commands
 {

@@ -12,6 +12,7 @@ using Client.Properties;
 using Client.Views.Data;
 using WindowsClientApi.Services.Views;
 using Client.Common;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Navigation.Commands
 {

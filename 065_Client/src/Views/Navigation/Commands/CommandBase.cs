@@ -8,6 +8,7 @@ using Client.Common.Cache.Cameras;
 using Client.Common.Cache.Views;
 using Client.Views.Data;
 using WindowsClientApi.Services.Views;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Navigation.Commands
 {

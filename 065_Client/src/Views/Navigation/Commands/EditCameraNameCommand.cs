@@ -17,6 +17,7 @@ using Client.Properties;
 using Client.Tabs;
 using Client.Views.Data;
 using WindowsClientApi.Services.Views;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Navigation.Commands {
     /// <summary>

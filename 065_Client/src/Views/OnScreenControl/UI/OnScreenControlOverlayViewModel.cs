@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentObservableCollection;
 using Client.Common.UI;
+using Client.LiveView.Views.UI;
 
 
 namespace Client.Views.OnScreenControl.UI

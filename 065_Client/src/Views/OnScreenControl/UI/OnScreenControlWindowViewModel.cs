@@ -14,6 +14,7 @@ using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.MediaEngine;
 using Telvonex.MediaEngine.Streaming;
 using System.Windows.Input;
+using Client.LiveView.Views.UI;
 
 namespace Client.Views.OnScreenControl.UI;
 

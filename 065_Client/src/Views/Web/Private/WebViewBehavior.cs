@@ -8,6 +8,7 @@ using CefSharp.Wpf;
 namespace Client.Views.Web.Private
 {
   using System.Windows.Input;
+  using Client.Common.UI.Controls.Web.Private.Handlers;
 
   /// <summary>
   /// Creates a browser inside the panel once it is loaded in a window and hands it to the

@@ -2,7 +2,7 @@ using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
 
 namespace Client.Application.Alarms.Private.Communication
 {

@@ -6,7 +6,7 @@ using Telvonex.ClientCommunication.Connection;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Modules.Progress;
 using Client.Common.FileTransferring;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
 
 namespace Client.Application.Alarms.Private.Communication
 {

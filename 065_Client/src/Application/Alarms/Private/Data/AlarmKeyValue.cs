@@ -1,6 +1,6 @@
 using Telvonex.ClientCommunication.Servers;
 using Client.Common;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
 using System;
 
 namespace Client.Application.Alarms.Private.Data

@@ -3,7 +3,7 @@
 using System;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
 
 #endregion
 

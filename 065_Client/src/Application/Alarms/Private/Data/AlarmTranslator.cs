@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using Client.Common;
-using RemoteApi.Common.AlarmHandling;
+using WindowsClientApi.Common.AlarmHandling;
 
 namespace Client.Application.Alarms.Private.Data 
 {

@@ -1,6 +1,6 @@
 namespace Client.Application.Alarms.Private.Process
 {
-    using RemoteApi.Common.AlarmHandling;
+    using WindowsClientApi.Common.AlarmHandling;
 
     /// <summary>
     /// Implementations are handed one alarm at a time; how the user is told is left to them.

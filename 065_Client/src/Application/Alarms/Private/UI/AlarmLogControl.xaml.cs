@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
-using Client.Common.UI.Controls.Buttons;
-using Client.Common.UI.UIHelpers.ListViewOrder;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 
 namespace Client.Application.Alarms.Private.UI

@@ -16,6 +16,7 @@ using Client.Management.RestorePoint;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Properties;
 using JetBrains.Annotations;
+using Client.Management.DeviceManagement.List.DeviceList.Commands;
 
 namespace Client.Application.ApplicationWindow.Private.Acm
 {

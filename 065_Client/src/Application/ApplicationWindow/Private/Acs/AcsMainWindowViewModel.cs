@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
-using Client.LiveView.FullScreen;
+using Client.Tabs.FullScreen;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.UI.Mvvm;
 using Telvonex.Themes;

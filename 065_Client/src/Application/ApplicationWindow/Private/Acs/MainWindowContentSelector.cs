@@ -7,6 +7,7 @@ using CA.Core.FeatureToggling;
 using Client.Application.LogOn;
 using Client.Application.Workspace;
 using Client.Common.Cache.Cameras;
+using Client.Common.Cache.Views;
 
 namespace Client.Application.ApplicationWindow.Private.Acs
 {

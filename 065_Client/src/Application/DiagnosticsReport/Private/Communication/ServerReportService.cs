@@ -12,8 +12,8 @@ using Telvonex.UI.Mvvm.WPF;
 using Client.Common.FileTransferring;
 using Client.Properties;
 
-using RemoteApi.FileTransfer;
-using RemoteApi.Services.ServerReport;
+using WindowsClientApi.FileTransfer;
+using WindowsClientApi.Services.ServerReport;
 
 namespace Client.Application.DiagnosticsReport.Private.Communication
 {

@@ -19,10 +19,10 @@ namespace Client.Application.DiagnosticsReport.Private.Process
     using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
     using Client.Properties;
 
-    using RemoteApi.DeviceHandling.Devices;
-    using RemoteApi.Services.DeviceReporting;
+    using WindowsClientApi.DeviceHandling.Devices;
+    using WindowsClientApi.Services.DeviceReporting;
 
-    using InformationType = RemoteApi.Services.DeviceReporting.InformationType;
+    using InformationType = WindowsClientApi.Services.DeviceReporting.InformationType;
 
     /// <summary>
     /// The server report.

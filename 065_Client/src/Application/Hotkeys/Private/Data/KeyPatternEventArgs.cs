@@ -1,5 +1,4 @@
 using System;
-using Client.Domain.Hotkeys;
 
 namespace Client.Application.Hotkeys.Private.Data
 {

@@ -13,7 +13,6 @@ using System.Windows.Input;
 using Telvonex.ClientCommunication.Prism;
 
 using Client.Application.Hotkeys.Private.Data;
-using Client.Application.Hotkeys.Private.Serialization;
 using Client.Application.Hotkeys.Settings;
 using Client.Common.Cache;
 using Client.Common.Cameras.Data;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Client.Domain.Hotkeys;
 using Client.Properties;
 
 namespace Client.Application.Hotkeys.Private.UI

@@ -3,6 +3,7 @@ using System.Windows.Input;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using CA.Core.Common;
+using Client.Common;
 
 namespace Client.Application.LogOn.CertificateValidation.Private
 {

@@ -11,6 +11,7 @@ using CA.Core.OldClientSwitch;
 using Client.Application.LogOn.Private.UI;
 using Client.Properties;
 using WindowsClientApi.Services.ClientInstaller;
+using Telvonex.Remoting.Common;
 
 namespace Client.Application.LogOn.Private.ClientSwitch
 {

@@ -1,5 +1,6 @@
 using Telvonex.Remoting.Client;
 using System;
+using Telvonex.Remoting.Common;
 
 namespace Client.Application.LogOn.Private.ClientSwitch
 {

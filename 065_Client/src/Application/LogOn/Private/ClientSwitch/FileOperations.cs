@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using WindowsClientApi.Common.Versions;
+using CA.Core.IO;
 
 namespace Client.Application.LogOn.Private.ClientSwitch
 {

@@ -1,4 +1,5 @@
 using Telvonex.Remoting.Client;
+using Telvonex.Remoting.Common;
 
 namespace Client.Application.LogOn.Private.ClientSwitch;
 

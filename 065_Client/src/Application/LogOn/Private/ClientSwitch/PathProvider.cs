@@ -1,6 +1,7 @@
 using CA.Core.ApplicationSettings;
 using CA.Core.FileSystem;
 using System;
+using CA.Core.IO;
 
 namespace Client.Application.LogOn.Private.ClientSwitch
 {

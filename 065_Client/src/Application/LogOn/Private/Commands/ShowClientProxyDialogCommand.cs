@@ -6,6 +6,7 @@ namespace Client.Application.LogOn.Private.Commands
   using Telvonex.Core.Logging;
   using Telvonex.UI.Mvvm;
   using Client.Common;
+  using Client.Application.LogOn.Commands;
 
   /// <summary>
   /// Always executable; it opens the client proxy dialog owned by the view's owner window.

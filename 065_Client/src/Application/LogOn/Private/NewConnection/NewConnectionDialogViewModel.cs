@@ -11,12 +11,12 @@ using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
 using Client.Application.LogOn.Private.UI;
 using Client.Application.ServerDiscovery;
-using Client.Common.RemoteAccessV2.SignIn;
 using Client.Common.UI.ValidationRules;
 using Client.Configuration.Application.Settings.Servers;
 using Client.Properties;
 using CA.Core.FeatureToggling;
 using CA.Core.Properties;
+using Client.Common.SecureRemoteAccessV2.SignIn.Private;
 
 namespace Client.Application.LogOn.Private.NewConnection
 {

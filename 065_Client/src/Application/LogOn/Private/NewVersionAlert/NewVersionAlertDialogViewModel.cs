@@ -3,7 +3,6 @@ using Telvonex.UI.Mvvm;
 using CA.Core.ApplicationSettings;
 using CA.Core.OS;
 using CA.Core.Properties;
-using Client.Application.Assembly;
 
 namespace Client.Application.LogOn.Private.NewVersionAlert
 {

@@ -14,7 +14,7 @@ using Telvonex.UI.Telemetry;
 using Client.Application.ApplicationWindow;
 using Client.Application.LogOn.Services;
 using Client.Common;
-using Client.Common.RemoteAccessV2.SignIn;
+using Client.Common.SecureRemoteAccessV2.SignIn;
 using Client.Common.Telemetering;
 using Client.Configuration.Application.ServerLists;
 using Client.Management.Acap.Private;

@@ -14,7 +14,6 @@ using Telvonex.UI.Mvvm;
 using CA.Core.FeatureToggling;
 using CA.Core.Processes;
 using Client.Application.ServerDiscovery;
-using Client.Common.RemoteAccessV2.SignIn;
 using Client.Common.UI.ValidationRules;
 using Client.Configuration;
 using Client.Configuration.Application.ServerLists;
@@ -22,7 +21,8 @@ using Client.Configuration.Application.ServerLists.Commands;
 using Client.Configuration.Application.Settings.Servers;
 using Client.Application.LogOn.Private.Commands;
 using Client.Properties;
-using Client.Common.ActiveCloud.SignIn;
+using Client.Application.LogOn.Commands;
+using Client.Common.SecureRemoteAccessV2.SignIn.Private;
 
 namespace Client.Application.LogOn.Private.UI
 {

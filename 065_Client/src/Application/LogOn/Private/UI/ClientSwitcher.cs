@@ -15,6 +15,7 @@ using Client.Configuration.Application.Settings.Servers;
 using Client.Properties;
 using ClientService;
 using CA.Core.ApplicationSettings;
+using Client.Application.LogOn.Private.ClientSwitch;
 
 namespace Client.Application.LogOn.Private.UI
 {

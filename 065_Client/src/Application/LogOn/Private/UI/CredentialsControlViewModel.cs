@@ -4,7 +4,6 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.Validation;
-using Client.Application.LogOn.Private.Contracts.UI;
 using Client.Common.UI.ValidationRules;
 
 namespace Client.Application.LogOn.Private.UI

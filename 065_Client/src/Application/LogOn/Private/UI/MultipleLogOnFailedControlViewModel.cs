@@ -7,7 +7,6 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Client.Application.LogOn.Commands;
-using Client.Application.LogOn.Private.Contracts.UI;
 using Client.Properties;
 using CA.Core.Properties;
 

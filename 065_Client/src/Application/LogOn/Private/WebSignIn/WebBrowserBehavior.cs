@@ -8,6 +8,7 @@ using Telvonex.UI.Mvvm;
 using CefSharp;
 using CefSharp.Wpf;
 using Client.Views.Web;
+using Client.Common.UI.Controls.Web.Private.Handlers;
 
 namespace Client.Application.LogOn.Private.WebSignIn
 {

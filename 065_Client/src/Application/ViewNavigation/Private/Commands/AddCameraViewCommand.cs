@@ -8,7 +8,7 @@ using Client.LiveView.Views.Data;
 using Client.LiveView.WorkspaceLiveView;
 using Telvonex.UI.Mvvm;
 using Client.Properties;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Application.ViewNavigation.Private.Commands
 {

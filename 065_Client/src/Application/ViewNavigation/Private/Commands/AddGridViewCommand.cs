@@ -10,7 +10,8 @@ using Client.LiveView.Views.Process;
 using Client.LiveView.WorkspaceLiveView;
 using Telvonex.UI.Mvvm;
 using Client.Properties;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi.Video.LiveViewLayout;
+using Client.Views.Data;
 
 namespace Client.Application.ViewNavigation.Private.Commands
 {

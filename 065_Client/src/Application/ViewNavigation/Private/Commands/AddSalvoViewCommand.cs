@@ -6,18 +6,14 @@ using Telvonex.Plat.UI.ViewNavigation;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cache;
 using Client.Common.Cameras.Process;
-using Client.Common.Cameras.ViewModels.StreamSelection;
-using Client.Common.Picture.Data;
 using Client.Common.UI.Controls.ServerSelection;
-using Client.Common.UI.Interfaces;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
 using Client.LiveView.WorkspaceLiveView;
-using Client.LiveView.WorkspaceLiveView.ViewModels.ControlPanel;
 using Client.Properties;
-using RemoteApi.Video.Flushers;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi.Video.Flushers;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Application.ViewNavigation.Private.Commands
 {

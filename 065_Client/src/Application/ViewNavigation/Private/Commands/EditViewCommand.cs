@@ -12,7 +12,7 @@ using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
 using Client.LiveView.WorkspaceLiveView;
 using Client.Properties;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi.Video.LiveViewLayout;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI;
 

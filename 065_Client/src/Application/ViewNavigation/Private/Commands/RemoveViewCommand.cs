@@ -3,11 +3,10 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cache;
-using Client.Common.UI.Commands;
 using Client.LiveView.Views.Data;
 using Client.LiveView.WorkspaceLiveView;
 using Client.Properties;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi.Video.LiveViewLayout;
 using System.Text.RegularExpressions;
 using System.Windows;
 

@@ -15,7 +15,7 @@ using Client.Common.Cameras.Data;
 using Client.Common.DragAndDrop;
 using Client.Common.ThirdParty.WPFResources;
 using Client.Configuration.Server.UserPermission;
-using Client.LiveView.FullScreen;
+using Client.Tabs.FullScreen;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
 using Client.LiveView.WorkspaceLiveView.Monitor;

@@ -3,6 +3,7 @@ using Client.Logs.WorkspaceLog;
 using Client.Configuration.Workspace;
 
 using JetBrains.Annotations;
+using Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.Configure;
 
 namespace Client.Application.Workspace.Private.Acm
 {

@@ -8,6 +8,8 @@ using JetBrains.Annotations;
 
 using System;
 using System.Collections.Generic;
+using Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.Configure;
+using Telvonex.Core.DependencyInjection;
 
 namespace Client.Application.Workspace.Private.Acm
 {

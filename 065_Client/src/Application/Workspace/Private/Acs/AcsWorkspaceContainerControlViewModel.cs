@@ -13,7 +13,7 @@ using Client.Application.Workspace.AlarmsAndTasks;
 using Client.Application.Workspace.Private.Permission;
 using Client.Common.Reconnection;
 using Client.Common.UI.UIHelpers;
-using Client.LiveView.FullScreen;
+using Client.Tabs.FullScreen;
 
 namespace Client.Application.Workspace.Private.Acs
 {

@@ -5,6 +5,7 @@ using Client.Management.WorkspaceCameraManagement;
 using Client.Recording.WorkspaceRecordings;
 
 using JetBrains.Annotations;
+using Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.Configure;
 
 namespace Client.Application.Workspace.Private.Acs
 {

@@ -10,6 +10,8 @@ using JetBrains.Annotations;
 
 using System;
 using System.Collections.Generic;
+using Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.Configure;
+using Telvonex.Core.DependencyInjection;
 
 namespace Client.Application.Workspace.Private.Acs
 {

@@ -17,7 +17,7 @@ using Client.Common.Cameras.Data;
 using Client.Configuration.Server.UserPermission;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.ServerManagement;
-using WindowsClientApi.VideoSourceHandling.Bookmarks;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Common.Cache.Bookmark.Private;
 

@@ -17,10 +17,12 @@ using JetBrains.Annotations;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.StorageManagement;
 using WindowsClientApi.DeviceHandling.Devices;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.Recording;
-using WindowsClientApi.VideoSourceHandling.Cameras.Private;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 using WindowsClientApi.VideoSourceHandling.LiveViewStreaming;
+using WindowsClientApi.Video.LiveViewStreaming;
 
 namespace Client.Common.Cache.Cameras.Private;
 

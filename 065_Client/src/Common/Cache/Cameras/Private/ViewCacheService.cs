@@ -12,8 +12,9 @@ using CA.Core.FeatureToggling;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi.Common;
+using WindowsClientApi.Video.LiveViewLayout;
+using Client.Common.Cache.Views;
 
 namespace Client.Common.Cache.Cameras.Private
 {

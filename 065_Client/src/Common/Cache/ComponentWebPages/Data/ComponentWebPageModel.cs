@@ -2,6 +2,7 @@ using Telvonex.ClientCommunication.Servers;
 using Client.Common.WebProxy;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.WebPages.Dtos;
+using Client.Common.Cache.WebPagePlugins.Data;
 
 namespace Client.Common.Cache.ComponentWebPages.Data;
 

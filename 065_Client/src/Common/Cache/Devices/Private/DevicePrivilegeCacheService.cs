@@ -5,6 +5,7 @@ using Telvonex.Core.Logging.Private;
 using System.Collections.Concurrent;
 using WindowsClientApi.Common.Decoder;
 using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Common.RubicDecoder;
 
 namespace Client.Common.Cache.Devices.Private
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using WindowsClientApi.Services.Views.Consts;
-using WindowsClientApi.Services.Views.ViewFrame;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Common.Cache.Views.Private
 {

@@ -17,7 +17,7 @@ namespace Client.Common.Cache.Views.Private
     using Client.Views.Data;
     using WindowsClientApi.Common.ServerManagement;
     using WindowsClientApi.Services.Views;
-    using WindowsClientApi.Services.Views.ViewFrame;
+    using WindowsClientApi.Video.LiveViewLayout;
     using WindowsClientApi.Services.WebPages.Dtos;
 
     /// <summary>

@@ -12,8 +12,7 @@ using Client.Configuration.Cameras.ViewSettings;
 using Client.Management.Common.Devices;
 using Client.Views.Data;
 using Client.Views.Map;
-using WindowsClientApi.Services.Views.Layout;
-using WindowsClientApi.Services.Views.ViewFrame;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Common.Cache.Views.Private
 {

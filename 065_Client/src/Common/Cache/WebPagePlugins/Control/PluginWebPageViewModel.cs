@@ -15,6 +15,7 @@ namespace Client.Common.Cache.WebPagePlugins.Control
     using Client.Common.UI.Controls.Web.LocalStorage;
     using Client.Common.WebProxy;
     using Client.Tabs.Settings;
+    using Client.Common.Cache.ComponentWebPages;
 
     /// <summary>
     /// Shows one plugin web page in the browser, through a proxy endpoint for the selected server,

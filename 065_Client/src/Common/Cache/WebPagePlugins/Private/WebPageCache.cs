@@ -15,6 +15,7 @@ using Newtonsoft.Json;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.WebPages;
 using WindowsClientApi.Services.WebPages.Dtos;
+using Client.Common.Cache.ComponentWebPages;
 
 namespace Client.Common.Cache.WebPagePlugins.Private
 {

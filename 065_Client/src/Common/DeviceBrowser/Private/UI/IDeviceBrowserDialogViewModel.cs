@@ -1,5 +1,4 @@
 using Telvonex.UI.Mvvm;
-using Client.Management.LocalSettings;
 using System.Collections.ObjectModel;
 
 namespace Client.Common.DeviceBrowser.Private.UI

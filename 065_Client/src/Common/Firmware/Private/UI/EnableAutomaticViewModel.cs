@@ -7,7 +7,7 @@ namespace Client.Common.Firmware.Private.UI {
     using Client.Common.UI.Controls.SecurePassword;
     using Client.Common.UI.ValidationRules;
     using Client.Configuration.Application.MyTelvonex;
-    using RemoteApi.Common.MyTelvonex.Dtos;
+    using WindowsClientApi.Common.MyTelvonex.Dtos;
 
     internal class EnableAutomaticViewModel : DialogViewModelBase {
         private readonly ITelvonexIdentityVerifierService telvonexIdentityVerifierService;

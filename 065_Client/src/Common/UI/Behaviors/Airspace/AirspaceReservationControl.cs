@@ -12,11 +12,3 @@ internal enum AirspaceRegionKind
     Rect,
 }
 
-/// <summary>
-/// Public shape choice for a reservation. AirspaceRegionKind stays internal to this assembly.
-/// </summary>
-public enum AirspaceReservationShape
-{
-    Bounds,
-    Frame,
-}

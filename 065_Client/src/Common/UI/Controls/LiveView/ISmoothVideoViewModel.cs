@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using Telvonex.MediaEngine;
+using Client.Views.Settings;
 
 namespace Client.Common.UI.Controls.LiveView
 {

@@ -5,7 +5,7 @@ namespace Client.Common.UI.Controls.LiveView {
     using Telvonex.Device.Firmware;
     using Telvonex.UI.Controls.Decorators.RightClickMenu;
     using Telvonex.UI.Interactivity;
-    using RemoteApi.DeviceHandling.Video.Streaming;
+    using WindowsClientApi.DeviceHandling.Video.Streaming;
 
     /// <summary>
     /// Zero is Undefined, so a default value never implies a preference.

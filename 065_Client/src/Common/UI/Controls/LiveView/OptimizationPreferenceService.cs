@@ -4,6 +4,7 @@ namespace Client.Common.UI.Controls.LiveView
     using Telvonex.Core.Contracts;
     using Telvonex.Core.DependencyInjection;
     using Client.LiveView.Settings;
+    using Client.Views.Settings;
     
     /// <summary>
     /// Single instance, so every live view shares one active preference and one change event.

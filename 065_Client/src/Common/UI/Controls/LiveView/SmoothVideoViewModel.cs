@@ -15,6 +15,7 @@ namespace Client.Common.UI.Controls.LiveView
     using Telvonex.Core.Contracts;
     using Telvonex.UI.UIDispatcher;
     using System.Threading.Tasks;
+    using Client.Views.Settings;
 
     /// <summary>
     /// Double-buffered live view. One child is visible while the other opens the next stream

@@ -9,7 +9,7 @@ using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using Client.Configuration.Server.UserPermission;
-using WindowsClientApi.VideoSourceHandling.Events;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Common.UI.Controls.TimeLine
 {

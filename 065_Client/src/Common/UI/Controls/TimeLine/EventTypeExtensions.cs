@@ -1,5 +1,6 @@
 using System;
 using Client.Properties;
+using Client.Common.UI.Controls.TimeLine.TimelineFilter;
 
 namespace Client.Common.UI.Controls.TimeLine
 {

@@ -10,8 +10,9 @@ using Client.Common.UI.Utils;
 using WindowsClientApi.Services.EventCategories;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.Events;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 using EventType = WindowsClientApi.Services.EventCategories.EventType;
 
 namespace Client.Common.UI.Controls.TimeLine

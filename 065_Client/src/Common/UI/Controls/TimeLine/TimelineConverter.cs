@@ -4,8 +4,9 @@ using System.Linq;
 using Client.Common.Cameras.Data;
 using WindowsClientApi.Services.EventCategories;
 using WindowsClientApi.Services.RuleHandling;
-using WindowsClientApi.VideoSourceHandling.Events;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Common.UI.Controls.TimeLine
 {

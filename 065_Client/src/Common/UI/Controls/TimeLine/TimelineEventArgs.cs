@@ -2,18 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Client.Common.Cameras.Data;
-using Client.Common.GeneralConfiguration;
 using Client.Common.UI.Controls.Streaming.CameraStream;
 using Client.Common.UI.UIHelpers;
-using Client.Common.UI.Utils;
-using Client.Common.UI.ViewModel;
-using Client.Common.UI.ViewModel.Recording;
 using Telvonex.Core.Logging.Internal;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.Events;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Common.UI.Controls.TimeLine
 {

@@ -19,8 +19,9 @@ using Client.Common.UI.Controls.TimeLine.Private.Page;
 using Client.Views.Settings;
 using Client.Views.Tab.Playback.Settings;
 using WindowsClientApi.Common;
-using WindowsClientApi.VideoSourceHandling.Events;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 using View = WindowsClientApi.View;
 
 namespace Client.Common.UI.Controls.TimeLine

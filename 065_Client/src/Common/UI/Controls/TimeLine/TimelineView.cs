@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Telvonex.Core.Logging;
 using Client.Common.Cameras.Data;
-using Client.Common.Language.Translation;
 using Client.Common.UI.Controls.TimeLine.Private;
 using Client.Common.UI.Controls.TimeLine.Private.Page;
 using Client.Common.UI.UIHelpers;

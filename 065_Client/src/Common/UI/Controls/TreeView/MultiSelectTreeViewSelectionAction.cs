@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using Telvonex.Core;
 using CA.Core.Tree;
 using CA.Core.Tree.Contracts;
-using Client.Common.UI.Controls.TreeView.DataVirtualization;
-using Client.Helpers;
 using Client.Properties;
 using NoWinAPI = Client.Helpers.NoWinAPI;
 

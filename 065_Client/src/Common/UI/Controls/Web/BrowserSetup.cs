@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Client.Common.UI.Controls.Web.Private.Behaviors.JavascriptObjects.Common;
 
 namespace Client.Common.UI.Controls.Web
 {

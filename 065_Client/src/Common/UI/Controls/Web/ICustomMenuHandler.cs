@@ -1,6 +1,5 @@
 using Telvonex.Core;
 using Telvonex.UI.Text;
-using Client.Common.Dialog;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Security.Cryptography.X509Certificates;
 using System.Windows;
-using Client.Common.Configuration;
 using Client.Common.UI.Controls.Web.Private.Handlers;
 using Client.Common.UI.Dialogs;
 using Client.Common.UI.UIHelpers;

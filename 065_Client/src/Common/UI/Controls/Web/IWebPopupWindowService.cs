@@ -7,12 +7,9 @@ using Telvonex.Core;
 using Telvonex.UI.Text;
 using Client.Common.Cache;
 using Client.Common.Cache.Permission;
-using Client.Common.Communication.AcsPartnerConnection;
-using Client.Common.Logging.Configuration;
 using Client.Common.UI.UIHelpers;
 using Newtonsoft.Json;
 using JetBrains.Annotations;
-using Client.Helpers;
 using Client.Properties;
 
 namespace Client.Common.UI.Controls.Web

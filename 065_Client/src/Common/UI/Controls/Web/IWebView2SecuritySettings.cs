@@ -1,7 +1,6 @@
 using System.Windows;
 using Telvonex.Core;
 using Client.Common.UI.Controls.Web.Private;
-using Client.Helpers;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
 

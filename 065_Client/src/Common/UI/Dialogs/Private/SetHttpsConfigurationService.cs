@@ -14,6 +14,7 @@ using Client.Common.Telemetering;
 using Client.Configuration.Discovery;
 using Client.Management.Certificates.Inventory;
 using WindowsClientApi.DeviceHandling.Certificates;
+using Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch;
 
 namespace Client.Common.UI.Dialogs.Private
 {

@@ -1,3 +1,4 @@
+using Client.Configuration.SystemTab;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,6 +1,6 @@
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
-using RemoteApi.Common.SystemSettings;
+using WindowsClientApi.Common.SystemSettings;
 using Telvonex.UI.Modules.Progress;
 
 namespace Client.Configuration.Application.MyTelvonex.Private

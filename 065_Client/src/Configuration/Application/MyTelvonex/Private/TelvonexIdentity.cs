@@ -99,7 +99,7 @@ namespace Client.Configuration.Application.MyTelvonex.Private
 
                 var systemSettingsService = serviceBaseProvider.GetService<SystemSettingsService>(serverId);
                 // The password is sent as entered; the dialog runs the task.
-                progressDialog.AsyncTask = systemSettingsService.CreateSetTelvonexIdentityTask(new RemoteApi.Common.SystemSettings.TelvonexIdentityDto(userName, password));
+                progressDialog.AsyncTask = systemSettingsService.CreateSetTelvonexIdentityTask(new WindowsClientApi.Common.SystemSettings.TelvonexIdentityDto(userName, password));
 
                 if (progressDialog.ShowDialog() == true)
                 {

@@ -1,3 +1,4 @@
+using Client.Configuration.SystemTab;
 #region Using Directives
 
 using System;

@@ -1,3 +1,4 @@
+using Client.Common.Settings;
 using System;
 using System.Globalization;
 using System.IO;

@@ -3,7 +3,9 @@ using System.Linq;
 
 using Telvonex.Core;
 
-using WindowsClientApi.VideoSourceHandling.Cameras;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Cameras.CameraConfiguration.Private
 {

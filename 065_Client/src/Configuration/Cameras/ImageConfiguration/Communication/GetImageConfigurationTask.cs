@@ -2,9 +2,9 @@ using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.Common.RemoteAsync;
-using RemoteApi.Security;
-using RemoteApi.Video.ImageConfiguration;
+using WindowsClientApi.Common.RemoteAsync;
+using WindowsClientApi.Security;
+using WindowsClientApi.Video.ImageConfiguration;
 
 namespace Client.Configuration.Cameras.ImageConfiguration.Communication
 {

@@ -1,6 +1,6 @@
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
-using RemoteApi.Video.ImageConfiguration;
+using WindowsClientApi.Video.ImageConfiguration;
 
 
 namespace Client.Configuration.Cameras.ImageConfiguration.Communication

@@ -1,9 +1,9 @@
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.Video.ImageConfiguration;
-using RemoteApi.Common.RemoteAsync;
-using RemoteApi.Security;
+using WindowsClientApi.Video.ImageConfiguration;
+using WindowsClientApi.Common.RemoteAsync;
+using WindowsClientApi.Security;
 
 
 namespace Client.Configuration.Cameras.ImageConfiguration.Communication

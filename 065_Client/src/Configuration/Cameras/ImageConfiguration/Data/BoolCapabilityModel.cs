@@ -1,6 +1,6 @@
 namespace Client.Configuration.Cameras.ImageConfiguration.Data
 {
-  using WindowsClientApi.VideoSourceHandling.ImageConfiguration;
+  using WindowsClientApi.Video.ImageConfiguration;
 
   /// <summary>
   /// A capability whose two states are carried as the strings TrueValue and FalseValue.

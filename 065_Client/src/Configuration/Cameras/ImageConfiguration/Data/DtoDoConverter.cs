@@ -1,8 +1,9 @@
+using WindowsClientApi.Video.ImageConfiguration;
 namespace Client.Configuration.Cameras.ImageConfiguration.Data
 {
 	using System.Collections.Generic;
 	using System.Linq;
-	using WindowsClientApi.VideoSourceHandling.ImageConfiguration;
+	using WindowsClientApi.Video.ImageConfiguration;
 
 	/// <summary>
 	///   Helper class used to convert view DTOs to domain objects and vice-versa.

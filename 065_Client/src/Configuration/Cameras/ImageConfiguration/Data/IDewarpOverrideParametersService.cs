@@ -1,6 +1,8 @@
 using Client.Common.Cameras.Data;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.Cameras.DewarpOverride;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.Cameras.DewarpOverride;
 
 namespace Client.Configuration.Cameras.ImageConfiguration.Data
 {

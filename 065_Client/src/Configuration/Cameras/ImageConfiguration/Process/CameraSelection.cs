@@ -66,8 +66,8 @@ namespace Client.Configuration.Cameras.ImageConfiguration.Process
             (
                 camera => 
                     camera.IsEnabled == false ||
-                    (camera.Device.NetworkStatus == RemoteApi.DeviceHandling.Devices.NetworkStatus.Ok &&
-                     camera.Device.MaintenanceStatus == RemoteApi.DeviceHandling.Devices.MaintenanceStatus.Ok)
+                    (camera.Device.NetworkStatus == WindowsClientApi.DeviceHandling.Devices.NetworkStatus.Ok &&
+                     camera.Device.MaintenanceStatus == WindowsClientApi.DeviceHandling.Devices.MaintenanceStatus.Ok)
             ).ToList();
         }
 

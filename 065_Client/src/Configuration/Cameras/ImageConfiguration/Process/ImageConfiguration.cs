@@ -7,8 +7,8 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Controls.Progress;
 using Client.Configuration.Cameras.ImageConfiguration.Data;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.Video.ImageConfiguration;
+using WindowsClientApi.Common;
+using WindowsClientApi.Video.ImageConfiguration;
 
 namespace Client.Configuration.Cameras.ImageConfiguration.Process
 {

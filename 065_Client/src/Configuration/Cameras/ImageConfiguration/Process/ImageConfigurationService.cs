@@ -1,3 +1,4 @@
+using WindowsClientApi.Video.ImageConfiguration;
 namespace Client.Configuration.Cameras.ImageConfiguration.Process
 {
   using System;
@@ -8,7 +9,7 @@ namespace Client.Configuration.Cameras.ImageConfiguration.Process
   using Telvonex.Core.Contracts;
   using Telvonex.Core.Logging;
   using WindowsClientApi.Common;
-  using WindowsClientApi.VideoSourceHandling.ImageConfiguration;
+  using WindowsClientApi.Video.ImageConfiguration;
 
   /// <summary>
   /// Converts between facade DTOs and client models for one camera, identified by server id and

@@ -12,7 +12,7 @@ using Client.Configuration.Cameras.ImageConfiguration.Data;
 using Client.Configuration.Cameras.ImageConfiguration.Process;
 using Client.Properties;
 
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 using Telvonex.Core.Logging;
 
 namespace Client.Configuration.Cameras.ImageConfiguration.UI

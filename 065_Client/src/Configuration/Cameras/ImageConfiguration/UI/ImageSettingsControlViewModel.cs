@@ -22,7 +22,7 @@ namespace Client.Configuration.Cameras.ImageConfiguration.UI
   using Client.Configuration.Cameras.ImageConfiguration.Data;
   using Client.Configuration.Cameras.ImageConfiguration.Process;
   using Client.Properties;
-  using WindowsClientApi.VideoSourceHandling.Cameras.DewarpOverride;
+  using WindowsClientApi.Video.Cameras.DewarpOverride;
 
   public class ImageSettingsControlViewModel : ViewModelBase
   {

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using Client.Configuration.Cameras.MediaProfiles.Private.UI;
 using Client.Properties;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.Configuration.Cameras.MediaProfiles.Private
 {

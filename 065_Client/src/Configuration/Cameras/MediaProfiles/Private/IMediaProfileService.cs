@@ -5,7 +5,7 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private
     using System.Threading;
     using System.Threading.Tasks;
     using Telvonex.ClientCommunication.Servers;
-    using RemoteApi.Streaming.MediaStreaming;
+    using WindowsClientApi.Streaming.MediaStreaming;
 
     /// <summary>
     /// Reads and updates media profiles; OnMediaProfileChanged tells listeners to reload.

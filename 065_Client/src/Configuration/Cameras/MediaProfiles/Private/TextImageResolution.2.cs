@@ -1,4 +1,5 @@
 using WindowsClientApi.Streaming.MediaStreaming;
+using TextImageResolutionTypeDto = WindowsClientApi.Streaming.MediaStreaming.TextImageResolution;
 
 namespace Client.Configuration.Cameras.MediaProfiles.Private;
 

@@ -1,10 +1,11 @@
+using WindowsClientApi.Video.MotionDetection.AcapVmd;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
 using Client.Configuration.Cameras.MotionDetection.AcapVmd.Private;
 using System.Windows;
 using System.Windows.Input;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.MotionDetection.AcapVmd;
+using WindowsClientApi.Video.MotionDetection.AcapVmd;
 
 namespace Client.Configuration.Cameras.MotionDetection.AcapVmd
 {

@@ -1,3 +1,4 @@
+using WindowsClientApi.Video.MotionDetection;
 using Telvonex.UI.Mvvm;
 using System;
 using System.Threading;
@@ -6,7 +7,7 @@ using System.Windows;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.RuleHandling.Events;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Cameras.MotionDetection.AcapVmd
 {

@@ -1,3 +1,5 @@
+using Client.Configuration.Cameras.MotionDetection.Vmd1.Private;
+using MotionDetectionActivityGraph = Client.Configuration.Cameras.MotionDetection.LegacyVmd.Private.MotionDetectionActivityGraph;
 using Client.Configuration.Cameras.MotionDetection.LegacyVmd.Private;
 using System.Windows.Shapes;
 

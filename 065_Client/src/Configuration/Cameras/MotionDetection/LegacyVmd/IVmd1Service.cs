@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
 using System.Windows;
 using Telvonex.ClientCommunication.Servers;
-using WindowsClientApi.VideoSourceHandling.MotionDetection.LegacyVmd;
+using WindowsClientApi.Video.MotionDetection.LegacyVmd;
 
 namespace Client.Configuration.Cameras.MotionDetection.LegacyVmd
 {

@@ -1,3 +1,6 @@
+using Client.Configuration.Cameras.MotionDetection.Vmd1;
+using Client.Configuration.Cameras.MotionDetection.Vmd1.Private;
+using MotionDetectionActivityGraph = Client.Configuration.Cameras.MotionDetection.LegacyVmd.Private.MotionDetectionActivityGraph;
 using System;
 using System.Windows;
 using System.Windows.Input;
@@ -20,7 +23,7 @@ using Client.Properties;
 using System.Text.RegularExpressions;
 using Client.Common.Telemetering;
 using Client.Configuration.Cameras.MotionDetection.Telemetry;
-using WindowsClientApi.VideoSourceHandling.MotionDetection.LegacyVmd;
+using WindowsClientApi.Video.MotionDetection.LegacyVmd;
 using Telvonex.ClientCommunication.Prism;
 using WindowsClientApi.Streaming.MediaStreaming;
 

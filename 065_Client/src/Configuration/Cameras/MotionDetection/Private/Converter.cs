@@ -1,5 +1,5 @@
 using Telvonex.Core.Contracts;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Cameras.MotionDetection.Private;
 

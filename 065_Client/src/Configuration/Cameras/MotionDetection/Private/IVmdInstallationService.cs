@@ -1,9 +1,10 @@
+using WindowsClientApi.Video.MotionDetection;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common.Cameras.Data;
 using JetBrains.Annotations;
 using System.Threading.Tasks;
 using System.Windows;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Cameras.MotionDetection.Private
 {

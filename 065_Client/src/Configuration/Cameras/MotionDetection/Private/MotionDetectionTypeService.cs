@@ -1,9 +1,12 @@
+using WindowsClientApi.Video.MotionDetection;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Client.Common;
 using Client.Common.Cameras.Data;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Cameras.MotionDetection.Private;
 

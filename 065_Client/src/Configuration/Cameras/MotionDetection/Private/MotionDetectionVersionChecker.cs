@@ -1,3 +1,4 @@
+using WindowsClientApi.Video.MotionDetection;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -23,8 +24,8 @@ using Client.Properties;
 using WindowsClientApi;
 using WindowsClientApi.Common;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
-using WindowsClientApi.VideoSourceHandling.MotionDetection.LegacyVmd;
+using WindowsClientApi.Video.MotionDetection;
+using WindowsClientApi.Video.MotionDetection.LegacyVmd;
 using QualityLevel = WindowsClientApi.Streaming.MediaStreaming.QualityLevel;
 
 namespace Client.Configuration.Cameras.MotionDetection.Private

@@ -1,3 +1,5 @@
+using WindowsClientApi.Video.MotionDetection;
+using WindowsClientApi.Video.MotionDetection.AcapVmd;
 using System;
 using System.ServiceModel;
 using System.Threading.Tasks;
@@ -13,9 +15,9 @@ using Client.Common.Telemetering;
 using Client.Properties;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.ServerManagement;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
-using WindowsClientApi.VideoSourceHandling.MotionDetection.AcapVmd;
-using WindowsClientApi.VideoSourceHandling.MotionDetection.LegacyVmd;
+using WindowsClientApi.Video.MotionDetection;
+using WindowsClientApi.Video.MotionDetection.AcapVmd;
+using WindowsClientApi.Video.MotionDetection.LegacyVmd;
 
 namespace Client.Configuration.Cameras.MotionDetection.Private
 {

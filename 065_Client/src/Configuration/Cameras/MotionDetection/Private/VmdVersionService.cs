@@ -7,7 +7,7 @@ using Telvonex.UI.Controls.Progress;
 
 using Client.Properties;
 
-using RemoteApi.Video.MotionDetection;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Cameras.MotionDetection.Private
 {

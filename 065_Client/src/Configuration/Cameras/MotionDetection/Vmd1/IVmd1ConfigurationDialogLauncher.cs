@@ -3,8 +3,8 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1
     using System.Windows;
     using Telvonex.ClientCommunication.Servers;
     using Client.Common.Cameras.Data;
-    using RemoteApi.Video.MotionDetection;
-    using RemoteApi.Video.MotionDetection.Vmd1;
+    using WindowsClientApi.Video.MotionDetection;
+    using WindowsClientApi.Video.MotionDetection.Vmd1;
 
     /// <summary>
     /// Opens the VMD1 dialog with version and configuration data already loaded.

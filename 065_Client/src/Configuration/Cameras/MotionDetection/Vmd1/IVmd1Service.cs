@@ -3,8 +3,8 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1
     using System.Threading.Tasks;
     using System.Windows;
     using Telvonex.ClientCommunication.Servers;
-    using RemoteApi.Video.MotionDetection;
-    using RemoteApi.Video.MotionDetection.Vmd1;
+    using WindowsClientApi.Video.MotionDetection;
+    using WindowsClientApi.Video.MotionDetection.Vmd1;
 
     /// <summary>
     /// cameraId is nullable in both calls, so a request need not name a camera.

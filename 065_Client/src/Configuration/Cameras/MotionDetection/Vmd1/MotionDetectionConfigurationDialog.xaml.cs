@@ -15,7 +15,7 @@ using Client.Common.Cameras.Data;
 using Client.Configuration.Cameras.MotionDetection.Vmd1.Private;
 using Client.Configuration.Server.UserPermission;
 using Client.Properties;
-using RemoteApi.Video.MotionDetection;
+using WindowsClientApi.Video.MotionDetection;
 using System.Text.RegularExpressions;
 
 namespace Client.Configuration.Cameras.MotionDetection.Vmd1

@@ -1,3 +1,4 @@
+using Client.Configuration.Cameras.MotionDetection.Vmd1.Private;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

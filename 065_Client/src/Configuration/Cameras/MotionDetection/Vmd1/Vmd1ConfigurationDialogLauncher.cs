@@ -1,8 +1,8 @@
 using System.Windows;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common.Cameras.Data;
-using RemoteApi.Video.MotionDetection;
-using RemoteApi.Video.MotionDetection.Vmd1;
+using WindowsClientApi.Video.MotionDetection;
+using WindowsClientApi.Video.MotionDetection.Vmd1;
 
 namespace Client.Configuration.Cameras.MotionDetection.Vmd1
 {

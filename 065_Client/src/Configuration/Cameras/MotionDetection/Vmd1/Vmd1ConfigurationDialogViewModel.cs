@@ -13,8 +13,8 @@ using Client.Common.Cameras.Data;
 using Client.Configuration.Cameras.MotionDetection.Vmd1.Private;
 using Client.Configuration.Server.UserPermission;
 using Client.Properties;
-using RemoteApi.Video.MotionDetection;
-using RemoteApi.Video.MotionDetection.Vmd1;
+using WindowsClientApi.Video.MotionDetection;
+using WindowsClientApi.Video.MotionDetection.Vmd1;
 
 namespace Client.Configuration.Cameras.MotionDetection.Vmd1
 {

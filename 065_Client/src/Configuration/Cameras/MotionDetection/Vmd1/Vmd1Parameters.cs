@@ -1,6 +1,6 @@
 using Client.Common.Cameras.Data;
-using RemoteApi.Video.MotionDetection;
-using RemoteApi.Video.MotionDetection.Vmd1;
+using WindowsClientApi.Video.MotionDetection;
+using WindowsClientApi.Video.MotionDetection.Vmd1;
 using Telvonex.ClientCommunication.Servers;
 
 namespace Client.Configuration.Cameras.MotionDetection.Vmd1

@@ -7,9 +7,9 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd2
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.UI.Mvvm;
     using Common.Cameras.Data;
-    using RemoteApi.Video.MotionDetection;
-    using RemoteApi.Video.MotionDetection.Vmd2;
-    using RemoteApi.Streaming.MediaStreaming;
+    using WindowsClientApi.Video.MotionDetection;
+    using WindowsClientApi.Video.MotionDetection.Vmd2;
+    using WindowsClientApi.Streaming.MediaStreaming;
 
     /// <summary>
     /// State of the VMD2 dialog: the camera, its video connection points, the polygon and whether

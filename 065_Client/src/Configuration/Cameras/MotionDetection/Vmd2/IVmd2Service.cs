@@ -8,11 +8,11 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd2
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.UI.Mvvm;
     using Common;
-    using RemoteApi.Common;
-    using RemoteApi.Services.RuleHandling.Events;
-    using RemoteApi.Video.MotionDetection;
-    using RemoteApi.Video.MotionDetection.Vmd2;
-    using RemoteApi.Streaming.MediaStreaming;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Services.RuleHandling.Events;
+    using WindowsClientApi.Video.MotionDetection;
+    using WindowsClientApi.Video.MotionDetection.Vmd2;
+    using WindowsClientApi.Streaming.MediaStreaming;
 
     /// <summary>
     /// VMD2 configuration, live motion metadata and video transformation matrix;

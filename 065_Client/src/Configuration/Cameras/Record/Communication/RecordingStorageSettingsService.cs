@@ -4,7 +4,7 @@ namespace Client.Configuration.Cameras.Record.Communication
     using Telvonex.ClientCommunication.Connection;
     using Telvonex.ClientCommunication.Prism;
 
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Video.Recording;
 
     /// <summary>
     /// Creates the tasks for recording storage disk information and settings on one server.

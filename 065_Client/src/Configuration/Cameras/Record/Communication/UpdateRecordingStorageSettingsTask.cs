@@ -6,7 +6,7 @@ namespace Client.Configuration.Cameras.Record.Communication
     using Telvonex.ClientCommunication.Connection;
     using Telvonex.UI.Modules.Progress;
 
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Video.Recording;
 
     /// <summary>
     /// Sends recording storage settings to the server; cancellation stays at the base default.

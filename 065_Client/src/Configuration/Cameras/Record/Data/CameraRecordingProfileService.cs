@@ -5,7 +5,9 @@ using Telvonex.Core.DependencyInjection;
 using CA.Core.Remoting;
 using Client.Common;
 using WindowsClientApi.Common;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Configuration.Cameras.Record.Data;
 

@@ -12,7 +12,7 @@ namespace Client.Configuration.Cameras.Record.Data {
 	using Client.Common;
 	using Client.Properties;
 
-	using RemoteApi.Video.Recording;
+	using WindowsClientApi.Video.Recording;
 	
 	#endregion
 

@@ -7,8 +7,8 @@ namespace Client.Configuration.Cameras.Record.Data
     using Telvonex.ClientCommunication.Servers;
     using Client.Common;
     using Client.Common.Cameras.Data;
-    using RemoteApi.Streaming.MediaStreaming;
-    using RemoteApi.Streaming.MediaStreaming.Obsolete;
+    using WindowsClientApi.Streaming.MediaStreaming;
+    using WindowsClientApi.Streaming.MediaStreaming.Obsolete;
 
     /// <summary>
     /// Data object containing stream configuration data

@@ -24,7 +24,9 @@ namespace Client.Configuration.Cameras.Record.UI
     using Client.Configuration.Storage.Management.Private;
     using WindowsClientApi.DeviceHandling.Devices;
     using WindowsClientApi.Services.StorageManagement;
-    using WindowsClientApi.VideoSourceHandling.Recording;
+    using WindowsClientApi.Video.Recording;
+    using WindowsClientApi.Video.Cameras;
+    using WindowsClientApi.Video.Bookmarks;
 
     public class RecordManuallyDialogViewModel : WindowViewModelBase, IRecordManuallyDialogViewModel
     {

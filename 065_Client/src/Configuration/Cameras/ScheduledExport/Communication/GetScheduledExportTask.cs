@@ -4,7 +4,7 @@ namespace Client.Configuration.Cameras.ScheduledExport.Communication
     using Telvonex.ClientCommunication.Connection;
     using Telvonex.UI.Modules.Progress;
 
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Video.Recording;
 
     /// <summary>
     /// Reads the scheduled export configuration from the server.

@@ -4,7 +4,7 @@ namespace Client.Configuration.Cameras.ScheduledExport.Communication
     using Telvonex.ClientCommunication.Connection;
     using Telvonex.ClientCommunication.Prism;
 
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Video.Recording;
 
     /// <summary>
     /// Creates the tasks that read and write the scheduled export configuration of one server.

@@ -6,7 +6,7 @@ namespace Client.Configuration.Cameras.ScheduledExport.Communication
     using Telvonex.ClientCommunication.Connection;
     using Telvonex.UI.Modules.Progress;
 
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Video.Recording;
 
     /// <summary>
     /// Writes a scheduled export configuration and keeps the server's outcome in Result.

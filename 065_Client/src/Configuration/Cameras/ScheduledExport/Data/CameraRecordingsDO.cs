@@ -6,7 +6,7 @@ using System.Windows;
 
 using Telvonex.ClientCommunication.Prism;
 
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Video.Recording;
 
 using Client.Common.Cameras.Data;
 using Client.LiveView.Views.Data;

@@ -11,9 +11,9 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.UIDispatcher;
 
-using RemoteApi.Services.RuleHandling;
-using RemoteApi.Streaming.MediaStreaming.Obsolete;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Services.RuleHandling;
+using WindowsClientApi.Streaming.MediaStreaming.Obsolete;
+using WindowsClientApi.Video.Recording;
 
 using Client.Common.Cameras.Data;
 using Client.Common.UI.UIHelpers;

@@ -1,3 +1,4 @@
+using Client.Discovery;
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {
     using Telvonex.ClientCommunication.Connection;
@@ -63,7 +64,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
         {
             Log.Info("ControlEvent - Ok clicked.");
 
-            Task<RemoteApi.Video.Recording.DiskInfoData> diskInfoTask = null;
+            Task<WindowsClientApi.Video.Recording.DiskInfoData> diskInfoTask = null;
             // The progress dialog gets this source so the user can cancel the disk check.
             CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
             diskInfoTask = this.remoteCaller.GetDiskInfoAsync(this.NetworkPath, this.serverSelectionService.SelectedServerId, cancellationTokenSource.Token);

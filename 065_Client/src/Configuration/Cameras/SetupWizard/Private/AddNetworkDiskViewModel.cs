@@ -1,3 +1,4 @@
+using Client.Discovery;
 using System;
 using System.Globalization;
 using System.IO;
@@ -9,8 +10,8 @@ using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Client.Configuration.Cameras.Record.UI.Storage;
 using Client.Properties;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Video.Recording;
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using Client.Common;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

@@ -1,9 +1,10 @@
+using Client.Discovery;
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {
     using Telvonex.ClientCommunication.RemoteAsync;
     using Telvonex.ClientCommunication.Servers;
-    using RemoteApi.Common;
-    using RemoteApi.Video.CameraInstallation;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Video.CameraInstallation;
     using System.Collections.Generic;
     using System.Threading.Tasks;
 

@@ -2,9 +2,9 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
 {
     using Telvonex.ClientCommunication.RemoteAsync;
     using Telvonex.ClientCommunication.Servers;
-    using RemoteApi.Common;
-    using RemoteApi.DeviceHandling.DeviceCredentials;
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.DeviceHandling.DeviceCredentials;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
     using System.Collections.Generic;
     using System.Threading;
     using System.Threading.Tasks;

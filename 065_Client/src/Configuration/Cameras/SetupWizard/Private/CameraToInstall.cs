@@ -1,3 +1,4 @@
+using Client.Discovery;
 using System;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private

@@ -1,3 +1,4 @@
+using Client.Configuration.Devices.AddEditDevices.Wizard;
 using System;
 using System.Globalization;
 using Client.Common.Cameras;

@@ -1,3 +1,4 @@
+using Client.Discovery;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,7 +9,7 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.Extensions;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {

@@ -1,3 +1,4 @@
+using Client.Discovery;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,8 +12,8 @@ using Telvonex.Core.Threading;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.Wizard;
 using Client.Properties;
-using RemoteApi.Video.CameraInstallation;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {

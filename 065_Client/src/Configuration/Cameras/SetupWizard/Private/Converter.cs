@@ -1,3 +1,7 @@
+using Client.Configuration.Discovery;
+using Client.Configuration.Discovery.Private;
+using Client.Discovery;
+using InstallationResult = Client.Discovery.InstallationResult;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -5,10 +9,10 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using Telvonex.Core.Contracts;
-using RemoteApi.DeviceHandling.DeviceCredentials;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
-using RemoteApi.Video.CameraInstallation;
-using DriveTypeDto = RemoteApi.Video.Recording.DriveTypeDto;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.Video.CameraInstallation;
+using DriveTypeDto = WindowsClientApi.Video.Recording.DriveTypeDto;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {
@@ -38,7 +42,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
                                          camera.InterfaceId);
         }
 
-        public static DriveInfoData Convert(RemoteApi.Video.Recording.DriveInfoDataDto driveInfoDataDto)
+        public static DriveInfoData Convert(WindowsClientApi.Video.Recording.DriveInfoDataDto driveInfoDataDto)
         {
             // Sizes travel as strings and are parsed with the invariant culture; a null,
             // non-numeric or out-of-range value throws rather than giving zero. For example
@@ -81,9 +85,9 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
         /// the parse direction, so the argument order here must follow the DTO constructor and not
         /// the other overload.
         /// </summary>
-        public static RemoteApi.Video.Recording.DriveInfoDataDto Convert(DriveInfoData driveInfoData)
+        public static WindowsClientApi.Video.Recording.DriveInfoDataDto Convert(DriveInfoData driveInfoData)
         {
-            return new RemoteApi.Video.Recording.DriveInfoDataDto(driveInfoData.RootPath,
+            return new WindowsClientApi.Video.Recording.DriveInfoDataDto(driveInfoData.RootPath,
                 driveInfoData.RecordingPath,
                 Convert(driveInfoData.DriveType),
                 driveInfoData.TotalSize.ToString(CultureInfo.InvariantCulture),
@@ -170,7 +174,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
         /// </summary>
         private static int CountSucessfullyAddedCameras(IEnumerable<CameraInstallationResultDto> cameraInstallationResultDtos)
         {
-            return cameraInstallationResultDtos.Count(c => c.AddCameraResultDto.Result == RemoteApi.DeviceHandling.Devices.DeviceOperationResult.Ok);
+            return cameraInstallationResultDtos.Count(c => c.AddCameraResultDto.Result == WindowsClientApi.DeviceHandling.Devices.DeviceOperationResult.Ok);
         }
 
         private static IEnumerable<FailedCameraViewModel> ToFailedAddedCameras(IEnumerable<CameraInstallationResultDto> cameraInstallationResultDtos)

@@ -1,8 +1,9 @@
+using Client.Configuration.Devices.AddEditDevices.Wizard;
 using System;
 using Telvonex.ClientCommunication.Servers;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
-using RemoteApi.DeviceHandling.DeviceDiscovery.AddDevicesRequest;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery.AddDevicesRequest;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {

@@ -1,3 +1,4 @@
+using Client.Discovery;
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {
     using Telvonex.UI.Mvvm;

@@ -1,10 +1,11 @@
+using Client.Discovery;
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {
     using System.Collections.Generic;
     using System.Threading.Tasks;
     using Telvonex.ClientCommunication.Servers;
-    using RemoteApi.Common;
-    using RemoteApi.Video.CameraInstallation;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Video.CameraInstallation;
 
     /// <summary>
     /// Facade to control camera installation tasks

@@ -3,9 +3,9 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
     using System.Collections.Generic;
     using System.Threading.Tasks;
     using Telvonex.ClientCommunication.Servers;
-    using RemoteApi.Common;
-    using RemoteApi.DeviceHandling.DeviceCredentials;
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.DeviceHandling.DeviceCredentials;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
     /// <summary>
     /// Interface responsible to call remote methods on a server for setup wizard.

@@ -1,3 +1,4 @@
+using Client.Configuration.Devices.AddEditDevices.Wizard;
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {
     using System;

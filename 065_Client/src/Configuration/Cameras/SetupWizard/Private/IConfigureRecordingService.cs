@@ -1,3 +1,4 @@
+using Client.Discovery;
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {
     using System;
@@ -5,7 +6,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
     using System.Threading.Tasks;
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.UI.Mvvm;
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Video.Recording;
 
     /// <summary>
     /// Recording step of the wizard: finds drives, adds network shares, spreads cameras over drives

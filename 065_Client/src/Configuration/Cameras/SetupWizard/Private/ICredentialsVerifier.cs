@@ -3,7 +3,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
     using System.Collections.Generic;
     using System.Threading.Tasks;
     using JetBrains.Annotations;
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
     /// <summary>
     /// Checks credentials for one discovered camera and returns the cameras it verified, which may

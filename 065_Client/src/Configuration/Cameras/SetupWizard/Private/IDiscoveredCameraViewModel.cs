@@ -1,3 +1,5 @@
+using Client.Configuration.Devices.AddEditDevices.Wizard;
+using Client.Configuration.Discovery;
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {
     using System;

@@ -1,7 +1,7 @@
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {
     using System.Collections.Generic;
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Video.Recording;
 
     /// <summary>
     /// Assigns each selected camera to a drive, taking already installed cameras into account.

@@ -1,10 +1,11 @@
+using Client.Discovery;
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {
     using System.Collections.Generic;
     using System.Threading;
     using System.Threading.Tasks;
     using Telvonex.ClientCommunication.Servers;
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Video.Recording;
 
     /// <summary>
     /// Interface of RecordingStorageSettingsRemoteCaller

@@ -3,7 +3,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
     using System.Threading;
     using System.Threading.Tasks;
     using Telvonex.UI.Mvvm;
-    using RemoteApi.Video.CameraInstallation;
+    using WindowsClientApi.Video.CameraInstallation;
 
     /// <summary>
     /// Sets tilt orientation by asking the user, or asynchronously with a given value.

@@ -1,3 +1,4 @@
+using Client.Configuration.Discovery;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,8 +16,8 @@ using Client.Common.Setup.Wizard;
 using Client.Common.UI.Wizard;
 using Client.Properties;
 
-using RemoteApi.Common;
-using RemoteApi.Video.CameraInstallation;
+using WindowsClientApi.Common;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {

@@ -5,7 +5,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
     using Telvonex.UI.Controls.Progress;
     using Telvonex.UI.Mvvm;
 
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
     /// <summary>
     /// Bundles the services and target server needed for manually adding devices, so they can be

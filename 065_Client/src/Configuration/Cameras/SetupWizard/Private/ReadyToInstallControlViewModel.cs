@@ -17,7 +17,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
     using Client.Common.UI.Wizard;
     using Client.Properties;
 
-    using RemoteApi.Video.CameraInstallation;
+    using WindowsClientApi.Video.CameraInstallation;
 
     /// <summary>
     ///     Wizard page view model which displays the cameras selected to be installed

@@ -1,11 +1,12 @@
+using Client.Discovery;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.ClientCommunication.Servers;
-using RemoteApi.Common.RemoteAsync;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common.RemoteAsync;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {

@@ -12,9 +12,9 @@ using Client.Common.UI.Wizard;
 using Client.Configuration.Cameras.SetupWizard.Private.AddCameras;
 using Client.Properties;
 using JetBrains.Annotations;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Video.CameraInstallation;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.Recording;
 using Task = System.Threading.Tasks.Task;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private

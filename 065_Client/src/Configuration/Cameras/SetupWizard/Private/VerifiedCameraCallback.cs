@@ -1,7 +1,7 @@
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {
     using System.Collections.Generic;
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
     /// <summary>
     /// Gets the verified cameras together with the credentials that were used.

@@ -1,3 +1,4 @@
+using Client.Configuration.Discovery;
 using Telvonex.UI.Mvvm;
 
 namespace Client.Configuration.Cameras.SetupWizard.Status

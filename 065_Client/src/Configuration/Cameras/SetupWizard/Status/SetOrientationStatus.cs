@@ -1,3 +1,4 @@
+using Client.Configuration.Discovery;
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 

@@ -1,3 +1,4 @@
+using Client.Configuration.Rules.RuleHandling.Data;
 #region
 
 namespace Client.Configuration.Cameras.ViewSettings.Private

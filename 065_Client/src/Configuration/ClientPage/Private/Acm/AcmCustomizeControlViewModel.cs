@@ -1,3 +1,4 @@
+using Telvonex.Core.DependencyInjection;
 namespace Client.Configuration.ClientPage.Private.Acm
 {
     using System.Collections.Generic;

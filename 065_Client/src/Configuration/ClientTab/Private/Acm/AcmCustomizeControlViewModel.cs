@@ -1,3 +1,5 @@
+using Client.Configuration.Tab;
+using Telvonex.Core.DependencyInjection;
 #region using
 
 using System;

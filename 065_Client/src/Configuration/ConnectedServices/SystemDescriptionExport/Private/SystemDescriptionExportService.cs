@@ -7,8 +7,8 @@ using Telvonex.Core.Logging;
 using Client.Application.LogOn;
 using Client.Application.LogOn.Services;
 using Client.Configuration.ConnectedServices.SystemDescriptionExport.Private.Json;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Services.SystemDescription;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Services.SystemDescription;
 
 namespace Client.Configuration.ConnectedServices.SystemDescriptionExport.Private
 {

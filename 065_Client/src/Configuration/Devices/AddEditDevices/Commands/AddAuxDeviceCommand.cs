@@ -1,3 +1,4 @@
+using Client.Configuration.Cameras.SetupWizard.Private;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,8 +17,8 @@ using Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch;
 using CA.Core.Text.FormattingTools;
 using Client.Properties;
 using Telvonex.Core.Logging;
-using RemoteApi.DeviceHandling.DeviceCredentials;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Configuration.Devices.AddEditDevices.Commands
 {

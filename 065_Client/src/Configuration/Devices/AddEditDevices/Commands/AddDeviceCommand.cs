@@ -1,3 +1,4 @@
+using Client.Configuration.Cameras.SetupWizard.Private;
 namespace Client.Configuration.Devices.AddEditDevices.Commands
 {
     using Telvonex.ClientCommunication.Prism;
@@ -13,9 +14,9 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
     using Client.Common.Reconnection;
     using Client.Common.UI.Converters;
     using Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch;
-    using RemoteApi.DeviceHandling.Devices;
-    using RemoteApi.DeviceHandling.Devices.Obsolete;
-    using RemoteApi.DeviceHandling.DeviceCredentials;
+    using WindowsClientApi.DeviceHandling.Devices;
+    using WindowsClientApi.DeviceHandling.Devices.Obsolete;
+    using WindowsClientApi.DeviceHandling.DeviceCredentials;
     using System;
     using System.Linq;
     using System.Runtime.CompilerServices;

@@ -16,7 +16,7 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
     using Client.Common;
     using Client.Properties;
 
-    using RemoteApi.DeviceHandling.Devices;
+    using WindowsClientApi.DeviceHandling.Devices;
 
     public class AddEditAuxDeviceCommand : AuxCommandBase
     {

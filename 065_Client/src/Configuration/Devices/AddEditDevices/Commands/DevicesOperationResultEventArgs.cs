@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Core.Contracts;
-using RemoteApi.DeviceHandling.Devices.Obsolete;
+using WindowsClientApi.DeviceHandling.Devices.Obsolete;
 
 namespace Client.Configuration.Devices.AddEditDevices.Commands
 {

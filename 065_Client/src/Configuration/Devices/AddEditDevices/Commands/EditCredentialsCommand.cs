@@ -10,10 +10,10 @@ using Telvonex.UI.Mvvm;
 using Client.Common;
 using Client.Management.Common.InvalidDevices;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices.Obsolete;
-using IDeviceFacade = RemoteApi.DeviceHandling.Devices.IDeviceFacade;
-using NetworkStatus = RemoteApi.DeviceHandling.Devices.NetworkStatus;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices.Obsolete;
+using IDeviceFacade = WindowsClientApi.DeviceHandling.Devices.IDeviceFacade;
+using NetworkStatus = WindowsClientApi.DeviceHandling.Devices.NetworkStatus;
 
 namespace Client.Configuration.Devices.AddEditDevices.Commands
 {

@@ -16,12 +16,12 @@ using Client.Management.Common.InvalidDevices;
 using Client.Management.WorkspaceCameraManagement;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.Common.Mail;
-using RemoteApi.DeviceHandling.Configuration;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.DeviceHandling.Devices.Obsolete;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.Mail;
+using WindowsClientApi.DeviceHandling.Configuration;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices.Obsolete;
+using WindowsClientApi.Video.Cameras;
 
 namespace Client.Configuration.Devices.AddEditDevices.Commands
 {

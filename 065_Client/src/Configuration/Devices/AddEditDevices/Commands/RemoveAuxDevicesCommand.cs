@@ -6,8 +6,8 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
     using Telvonex.UI.Controls.Progress;
     using Telvonex.UI.Mvvm;
     using Client.Common;
-    using RemoteApi.Common;
-    using RemoteApi.DeviceHandling.Devices;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.DeviceHandling.Devices;
     using System;
     using System.Collections.Generic;
     using System.Linq;

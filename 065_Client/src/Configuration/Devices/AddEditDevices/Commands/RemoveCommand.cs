@@ -15,8 +15,8 @@ using Client.Management.Common.InvalidDevices;
 using Client.Management.WorkspaceCameraManagement;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Configuration.Devices.AddEditDevices.Commands
 {

@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm.Messages;
 using Telvonex.ClientCommunication.Prism;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 namespace Client.Configuration.Devices.AddEditDevices.Commands
 {

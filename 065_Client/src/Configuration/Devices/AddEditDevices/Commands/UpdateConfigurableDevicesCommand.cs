@@ -5,10 +5,10 @@ using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Client.Common;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.DeviceHandling.Devices.Obsolete;
-using IDeviceFacade = RemoteApi.DeviceHandling.Devices.IDeviceFacade;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices.Obsolete;
+using IDeviceFacade = WindowsClientApi.DeviceHandling.Devices.IDeviceFacade;
 
 namespace Client.Configuration.Devices.AddEditDevices.Commands
 {

@@ -10,8 +10,8 @@ using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.Dialogs;
 using Client.Properties;
-using RemoteApi.DeviceHandling.DeviceCredentials;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 namespace Client.Configuration.Devices.AddEditDevices.Commands
 {

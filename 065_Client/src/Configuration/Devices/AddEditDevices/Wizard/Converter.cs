@@ -1,7 +1,7 @@
 using Telvonex.Core.Contracts;
 using Telvonex.Net;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.DeviceHandling.UserHandling;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.UserHandling;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,28 +39,28 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard
 
                     return new AddDeviceRequestDto(
                         (Guid)device.ServerId,
-                        new RemoteApi.Common.ContactInfoDto(ipOrHostName, device.Port, device.UserName, device.Password, device.InterfaceId),
+                        new WindowsClientApi.Common.ContactInfoDto(ipOrHostName, device.Port, device.UserName, device.Password, device.InterfaceId),
                         ToApiModeDto(device.ApiMode),
                         device.MacAddress,
                         device.RequiredSecurityMode);
                 }).ToList();
         }
         
-        public static RemoteApi.DeviceHandling.DeviceDiscovery.VerifyDeviceRequestDto ToVerifyDeviceRequestDto(DiscoveredDevice device, string userName, string password, bool useDigest)
+        public static WindowsClientApi.DeviceHandling.DeviceDiscovery.VerifyDeviceRequestDto ToVerifyDeviceRequestDto(DiscoveredDevice device, string userName, string password, bool useDigest)
         {
-            return new RemoteApi.DeviceHandling.DeviceDiscovery.VerifyDeviceRequestDto(
+            return new WindowsClientApi.DeviceHandling.DeviceDiscovery.VerifyDeviceRequestDto(
                 (Guid)device.ServerId,
                 ToConnectionInfoDto(device, userName, password, useDigest),
                 device.DiscoveryId);
         }
 
-        public static RemoteApi.DeviceHandling.DeviceCredentials.ConnectionInfoDto ToConnectionInfoDto(DiscoveredDevice device, string userName, string password, bool useDigest)
+        public static WindowsClientApi.DeviceHandling.DeviceCredentials.ConnectionInfoDto ToConnectionInfoDto(DiscoveredDevice device, string userName, string password, bool useDigest)
         {
             Parameter.RequiresNotNull(device);
             Parameter.RequiresNotNull(userName);
             Parameter.RequiresNotNull(password);
             
-            return new RemoteApi.DeviceHandling.DeviceCredentials.ConnectionInfoDto(
+            return new WindowsClientApi.DeviceHandling.DeviceCredentials.ConnectionInfoDto(
                 (Guid)device.ServerId,
                 device.DeviceIdentifier,
                 string.IsNullOrWhiteSpace(device.HostName) ? device.IpAddress : device.HostName,

@@ -1,3 +1,4 @@
+using Client.Configuration.Cameras.SetupWizard.Private;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.Wizard;

@@ -1,8 +1,8 @@
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Contracts;
 using Telvonex.Net;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.Devices;
 using System;
 
 namespace Client.Configuration.Devices.AddEditDevices.Wizard

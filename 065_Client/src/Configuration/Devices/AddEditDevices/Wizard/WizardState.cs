@@ -1,5 +1,5 @@
 using Telvonex.ClientCommunication.Servers;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 using System.Collections.Generic;
 
 namespace Client.Configuration.Devices.AddEditDevices.Wizard

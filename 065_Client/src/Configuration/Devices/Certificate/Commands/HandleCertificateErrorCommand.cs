@@ -15,8 +15,8 @@ namespace Client.Configuration.Devices.Certificate.Commands
     using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
     using Client.Properties;
     using Telvonex.ClientCommunication.Prism;
-    using RemoteApi.Common;
-    using RemoteApi.DeviceHandling.Devices;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.DeviceHandling.Devices;
 
     /// <summary>
     /// Command behind a device's certificate error: loads the registered certificate and, unless
@@ -24,7 +24,7 @@ namespace Client.Configuration.Devices.Certificate.Commands
     /// </summary>
     public class HandleCertificateErrorCommand : CommandBase
     {
-        private readonly RemoteApi.DeviceHandling.Certificate.ICertificateFacade certificateFacade;
+        private readonly WindowsClientApi.DeviceHandling.Certificate.ICertificateFacade certificateFacade;
         private readonly IProgressService progressService;
         private readonly Func<DeviceViewModel, ICertificateErrorDialogViewModel> certificateErrorViewModelProvider;
         private readonly bool isMissingHttps;
@@ -38,7 +38,7 @@ namespace Client.Configuration.Devices.Certificate.Commands
             bool isMissingHttps = false)
             : this(
             owner,
-            ServiceLocator.Get<RemoteApi.DeviceHandling.Certificate.ICertificateFacade>(),
+            ServiceLocator.Get<WindowsClientApi.DeviceHandling.Certificate.ICertificateFacade>(),
             ServiceLocator.Get<IProgressService>(),
             ServiceLocator.Get<Func<DeviceViewModel, ICertificateErrorDialogViewModel>>(),
             ServiceLocator.Get<IViewService>(), 
@@ -48,7 +48,7 @@ namespace Client.Configuration.Devices.Certificate.Commands
 
         internal HandleCertificateErrorCommand(
             ViewModelBase owner,
-            RemoteApi.DeviceHandling.Certificate.ICertificateFacade certificateFacade,
+            WindowsClientApi.DeviceHandling.Certificate.ICertificateFacade certificateFacade,
             IProgressService progressService,
             Func<DeviceViewModel, ICertificateErrorDialogViewModel> certificateErrorViewModelProvider,
             IViewService viewService,

@@ -1,6 +1,6 @@
 namespace Client.Configuration.Devices.Certificate.Private
 {
-    using global::RemoteApi.Common;
+    using global::WindowsClientApi.Common;
 
     /// <summary>
     /// Carries the device id used when creating a certificate.

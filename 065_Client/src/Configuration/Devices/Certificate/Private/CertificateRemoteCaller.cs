@@ -7,8 +7,8 @@ using Telvonex.UI.Modules.Progress;
 using Telvonex.UI.Mvvm;
 using Client.Common.TaskProgress;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Certificate;
 #pragma warning disable SA1649 // File name must match first type name
 
 namespace Client.Configuration.Devices.Certificate.Private

@@ -7,8 +7,8 @@ using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Modules.Progress;
 using Telvonex.UI.Mvvm;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
 
 namespace Client.Configuration.Devices.Certificate.Private
 {

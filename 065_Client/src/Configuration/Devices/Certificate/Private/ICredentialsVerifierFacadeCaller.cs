@@ -2,7 +2,7 @@ namespace Client.Configuration.Devices.Certificate.Private
 {
     using System.Threading.Tasks;
     using Telvonex.UI.Mvvm;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Interface for CredentialsVerifierFacadeCaller

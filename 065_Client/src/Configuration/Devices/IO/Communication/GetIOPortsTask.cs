@@ -3,8 +3,8 @@ using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.DeviceHandling.IO;
-using RemoteApi.Common.RemoteAsync;
+using WindowsClientApi.DeviceHandling.IO;
+using WindowsClientApi.Common.RemoteAsync;
 
 
 namespace Client.Configuration.Devices.IO.Communication

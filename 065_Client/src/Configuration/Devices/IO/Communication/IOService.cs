@@ -9,7 +9,7 @@ namespace Client.Configuration.Devices.IO.Communication
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.Core.Logging;
 
-    using RemoteApi.DeviceHandling.IO;
+    using WindowsClientApi.DeviceHandling.IO;
 
     /// <summary>
     /// Creates the I/O port tasks for one server and relays that server's flush and port-state

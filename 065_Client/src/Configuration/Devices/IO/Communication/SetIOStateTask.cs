@@ -6,7 +6,7 @@ namespace Client.Configuration.Devices.IO.Communication
     using Telvonex.ClientCommunication.Connection;
     using Telvonex.UI.Modules.Progress;
 
-    using RemoteApi.DeviceHandling.IO;
+    using WindowsClientApi.DeviceHandling.IO;
 
 
     /// <summary>

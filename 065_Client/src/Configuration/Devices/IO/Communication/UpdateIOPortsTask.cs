@@ -7,7 +7,7 @@ namespace Client.Configuration.Devices.IO.Communication
     using Telvonex.ClientCommunication.Connection;
     using Telvonex.UI.Modules.Progress;
 
-    using RemoteApi.DeviceHandling.IO;
+    using WindowsClientApi.DeviceHandling.IO;
 
     /// <summary>
     /// Sends changed port definitions to the server and keeps the full port list it returns.

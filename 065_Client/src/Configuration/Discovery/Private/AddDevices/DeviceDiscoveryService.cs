@@ -1,3 +1,4 @@
+using Client.Application.Hyperlink.Private;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,7 +10,7 @@ using Telvonex.UI.Telemetry;
 using Client.Common.Telemetering;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.DeviceDiscovery;
-using WindowsClientApi.VideoSourceHandling.CameraInstallation;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Discovery.Private.AddDevices;
 

@@ -1,3 +1,4 @@
+using WindowsClientApi.Video.CameraInstallation;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -5,7 +6,7 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using WindowsClientApi.DeviceHandling.DeviceDiscovery;
-using WindowsClientApi.VideoSourceHandling.CameraInstallation;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Discovery.Private.AddDevices;
 

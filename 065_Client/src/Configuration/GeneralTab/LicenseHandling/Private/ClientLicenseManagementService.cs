@@ -1,3 +1,4 @@
+using Client.Configuration.License;
 namespace Client.Configuration.GeneralTab.LicenseHandling.Private
 {
     using System;
@@ -10,7 +11,7 @@ namespace Client.Configuration.GeneralTab.LicenseHandling.Private
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
 
-    using RemoteApi.Common.Licensing;
+    using WindowsClientApi.Common.Licensing;
 
     /// <summary>
     /// One instance is shared, so the service keeps no per-call state beyond the facade.

@@ -10,9 +10,9 @@ using Telvonex.ClientCommunication.Servers;
 using CA.Core;
 using Client.Common.Cache;
 using Client.Common.LicenseHandling;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 using ICameraCache = Client.Common.Cameras.Process.ICameraCache;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 
 namespace Client.Configuration.GeneralTab.LicenseHandling.Private
 {

@@ -1,8 +1,9 @@
+using Client.Configuration.License;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.UIDispatcher;
 using Telvonex.UI.Mvvm;
 using Client.Common.LicenseHandling;
-using RemoteApi.Common.Licensing.SystemDescription;
+using WindowsClientApi.Common.Licensing.SystemDescription;
 
 namespace Client.Configuration.GeneralTab.LicenseHandling.UI
 {

@@ -1,3 +1,4 @@
+using Client.Configuration.License;
 namespace Client.Configuration.GeneralTab.LicenseHandling.UI
 {
     using System;
@@ -12,8 +13,8 @@ namespace Client.Configuration.GeneralTab.LicenseHandling.UI
     using CA.Core.IO;
     using Client.Common.LicenseHandling;
     using Client.Properties;
-    using RemoteApi.Common.Licensing.SystemDescription;
-    using RemoteApi.Common.ServerManagement;
+    using WindowsClientApi.Common.Licensing.SystemDescription;
+    using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
     /// Offline licensing flow for one server: save its system description to a file, load a licence

@@ -1,3 +1,4 @@
+using Client.Configuration.License;
 namespace Client.Configuration.GeneralTab.LicenseHandling.UI
 {
     using System;

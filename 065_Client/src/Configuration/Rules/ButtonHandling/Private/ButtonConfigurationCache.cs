@@ -1,3 +1,4 @@
+using WindowsClientApi.Video.ButtonHandling;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Client.Common.Cache;
@@ -8,7 +9,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using WindowsClientApi.Common.ServerManagement;
-using WindowsClientApi.VideoSourceHandling.ButtonHandling;
+using WindowsClientApi.Video.ButtonHandling;
 
 namespace Client.Configuration.Rules.ButtonHandling.Private
 {

@@ -1,7 +1,7 @@
 using System;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.ClientCommunication.Prism;
-using WindowsClientApi.VideoSourceHandling.ButtonHandling;
+using WindowsClientApi.Video.ButtonHandling;
 using Telvonex.Core.Logging;
 using Telvonex.ClientCommunication.Servers;
 

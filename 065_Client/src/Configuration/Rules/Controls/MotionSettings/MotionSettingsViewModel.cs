@@ -19,8 +19,10 @@ using Client.Configuration.Rules.Controls.StreamProfile;
 using Client.Properties;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.MotionDetection;
 using CanBeNull = JetBrains.Annotations.CanBeNullAttribute;
 using Resources = Client.Properties.Resources;
 

@@ -15,7 +15,7 @@ using Client.Common.Telemetering;
 using Client.Configuration.Cameras.MotionDetection;
 using Client.Configuration.Cameras.Record.Data;
 using Client.Properties;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Rules.Controls.ObjectDetectionSettings
 {

@@ -14,6 +14,7 @@ using Client.Configuration.Schedules;
 using Client.Configuration.Schedules.Models;
 using Client.Configuration.Schedules.UI;
 using Client.Configuration.Schedules.UI.ScheduleDetails;
+using ScheduleDetailViewModel = Client.Configuration.Schedules.UI.ScheduleDetails.ScheduleDetailViewModel;
 using Client.Configuration.Rules.Scheduling.UI;
 using Client.Properties;
 using JetBrains.Annotations;

@@ -1,3 +1,5 @@
+using Client.Configuration.Rules.RuleHandling.Data;
+using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Data;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,3 +1,4 @@
+using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Data;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -1,3 +1,4 @@
+using Client.Configuration.Rules.RuleHandling.Data;
 #nullable enable
 
 using System;

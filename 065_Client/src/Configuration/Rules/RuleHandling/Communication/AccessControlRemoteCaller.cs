@@ -9,7 +9,7 @@ namespace Client.Configuration.Rules.RuleHandling.Communication
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.Core.Logging;
 
-    using RemoteApi.AccessControl;
+    using WindowsClientApi.AccessControl;
 
     /// <summary>
     /// Wraps the access control facade so that callers see a single exception type for any

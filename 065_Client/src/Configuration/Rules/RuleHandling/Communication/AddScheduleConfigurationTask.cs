@@ -6,8 +6,8 @@ namespace Client.Configuration.Rules.RuleHandling.Communication
     using Telvonex.ClientCommunication.Connection;
     using Telvonex.UI.Modules.Progress;
 
-    using RemoteApi.Services.RuleHandling;
-    using RemoteApi.Services.RuleHandling.Schedule;
+    using WindowsClientApi.Services.RuleHandling;
+    using WindowsClientApi.Services.RuleHandling.Schedule;
 
 	/// <summary>
 	/// Adds one schedule on the server and keeps the stored schedule the server returns.

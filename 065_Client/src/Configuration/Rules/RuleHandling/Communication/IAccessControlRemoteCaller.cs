@@ -3,7 +3,7 @@ namespace Client.Configuration.Rules.RuleHandling.Communication
     using System.Collections.Generic;
     using System.Threading.Tasks;
     using Telvonex.ClientCommunication.Servers;
-    using RemoteApi.AccessControl;
+    using WindowsClientApi.AccessControl;
 
     /// <summary>
     /// Interface for AccessControlRemoteCaller

@@ -5,9 +5,9 @@ namespace Client.Configuration.Rules.RuleHandling.Communication
     using Telvonex.ClientCommunication.Prism;
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.Core.Logging;
-    using RemoteApi.Common;
-    using RemoteApi.Services.RuleHandling;
-    using RemoteApi.Services.RuleHandling.Schedule;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Services.RuleHandling;
+    using WindowsClientApi.Services.RuleHandling.Schedule;
     using System;
     using System.Collections.Generic;
 

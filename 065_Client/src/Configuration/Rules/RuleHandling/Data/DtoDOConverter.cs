@@ -20,28 +20,28 @@ namespace Client.Configuration.Rules.RuleHandling.Data
     using Client.Configuration.Rules.RuleHandling.Data.Triggers;
     using Client.Properties;
 
-    using RemoteApi.Services.RuleHandling;
-    using RemoteApi.Services.RuleHandling.Actions;
-    using RemoteApi.Services.RuleHandling.Events;
-    using RemoteApi.Services.RuleHandling.Schedule;
-    using RemoteApi.Services.RuleHandling.Triggers;
+    using WindowsClientApi.Services.RuleHandling;
+    using WindowsClientApi.Services.RuleHandling.Actions;
+    using WindowsClientApi.Services.RuleHandling.Events;
+    using WindowsClientApi.Services.RuleHandling.Schedule;
+    using WindowsClientApi.Services.RuleHandling.Triggers;
 
     using ActionDO = Client.Configuration.Rules.RuleHandling.Data.Actions.ActionDO;
-    using ActionDto = RemoteApi.Services.RuleHandling.Actions.ActionDto;
-    using ActionTypeDto = RemoteApi.Services.RuleHandling.Actions.ActionType;
+    using ActionDto = WindowsClientApi.Services.RuleHandling.Actions.ActionDto;
+    using ActionTypeDto = WindowsClientApi.Services.RuleHandling.Actions.ActionType;
     using ContentFilterDO = Client.Configuration.Rules.RuleHandling.Data.Events.ContentFilterDO;
-    using ContentFilterDto = RemoteApi.Services.RuleHandling.Events.ContentFilterDto;
+    using ContentFilterDto = WindowsClientApi.Services.RuleHandling.Events.ContentFilterDto;
     using IOActionDO = Client.Configuration.Rules.RuleHandling.Data.Actions.IOActionDO;
     using IOTriggerDO = Client.Configuration.Rules.RuleHandling.Data.Triggers.IOTriggerDO;
-    using ScheduleTypeDto = RemoteApi.Services.RuleHandling.ScheduleTypeDto;
+    using ScheduleTypeDto = WindowsClientApi.Services.RuleHandling.ScheduleTypeDto;
     using TimeslotDailyDO = Client.Configuration.Rules.RuleHandling.Data.Schedules.TimeslotDailyDO;
-    using TimeslotDailyDto = RemoteApi.Services.RuleHandling.Schedule.TimeslotDailyDto;
+    using TimeslotDailyDto = WindowsClientApi.Services.RuleHandling.Schedule.TimeslotDailyDto;
     using TimeslotDO = Schedules.TimeslotDO;
     using TimeslotRepeatWeeklyDO = Schedules.TimeslotRepeatWeeklyDO;
-    using TimeslotRepeatWeeklyDto = RemoteApi.Services.RuleHandling.Schedule.TimeslotRepeatWeeklyDto;
+    using TimeslotRepeatWeeklyDto = WindowsClientApi.Services.RuleHandling.Schedule.TimeslotRepeatWeeklyDto;
     using TriggerDO = Triggers.TriggerDO;
-    using TriggerDto = RemoteApi.Services.RuleHandling.Triggers.TriggerDto;
-    using TriggerTypeDto = RemoteApi.Services.RuleHandling.Triggers.TriggerType;
+    using TriggerDto = WindowsClientApi.Services.RuleHandling.Triggers.TriggerDto;
+    using TriggerTypeDto = WindowsClientApi.Services.RuleHandling.Triggers.TriggerType;
 
     /// <summary>
     /// Help class used to convert between the DTO and DO classes used by the client.
@@ -51,13 +51,13 @@ namespace Client.Configuration.Rules.RuleHandling.Data
         #region Methods
 
         /// <summary>
-        /// Converts the DO <paramref name="rule"/> to a <see cref="RemoteApi.Services.RuleHandling.RuleDto"/>.
+        /// Converts the DO <paramref name="rule"/> to a <see cref="WindowsClientApi.Services.RuleHandling.RuleDto"/>.
         /// </summary>
         /// <param name="rule">
         /// The <see cref="RuleDO"/> to convert.
         /// </param>
         /// <returns>
-        /// Returns a <see cref="RemoteApi.Services.RuleHandling.RuleDto"/> from the provided <paramref name="rule"/> object
+        /// Returns a <see cref="WindowsClientApi.Services.RuleHandling.RuleDto"/> from the provided <paramref name="rule"/> object
         /// or null if the provided <paramref name="rule"/> object is null.
         /// </returns>
         internal static RuleDto ConvertToRuleDto(RuleDO rule)
@@ -100,13 +100,13 @@ namespace Client.Configuration.Rules.RuleHandling.Data
         }
 
         /// <summary>
-        /// Converts a list of <see cref="RuleDO"/>s to a list of <see cref="RemoteApi.Services.RuleHandling.RuleDto"/> objects.
+        /// Converts a list of <see cref="RuleDO"/>s to a list of <see cref="WindowsClientApi.Services.RuleHandling.RuleDto"/> objects.
         /// </summary>
         /// <param name="rules">
         /// A list of <see cref="RuleDO"/>s to convert or null if the method should return null.
         /// </param>
         /// <returns>
-        /// Returns a list of <see cref="RemoteApi.Services.RuleHandling.RuleDto"/> objects from the provided <paramref name="rules"/>
+        /// Returns a list of <see cref="WindowsClientApi.Services.RuleHandling.RuleDto"/> objects from the provided <paramref name="rules"/>
         /// or null if the provided <paramref name="rules"/> objects is null.
         /// </returns>
         internal static IList<RuleDto> ConvertToRuleDtoList(IEnumerable<RuleDO> rules)
@@ -122,10 +122,10 @@ namespace Client.Configuration.Rules.RuleHandling.Data
         }
 
         /// <summary>
-        /// Converts a <see cref="RemoteApi.Services.RuleHandling.RuleDto"/> into a <see cref="RuleDO"/>.
+        /// Converts a <see cref="WindowsClientApi.Services.RuleHandling.RuleDto"/> into a <see cref="RuleDO"/>.
         /// </summary>
         /// <param name="rule">
-        /// The <see cref="RemoteApi.Services.RuleHandling.RuleDto"/> to convert.
+        /// The <see cref="WindowsClientApi.Services.RuleHandling.RuleDto"/> to convert.
         /// </param>
         /// <returns>
         /// Returns a <see cref="RuleDO"/> from the provided <paramref name="rule"/> object
@@ -187,11 +187,11 @@ namespace Client.Configuration.Rules.RuleHandling.Data
         }
 
         /// <summary>
-        /// Converts a <see cref="RemoteApi.Services.RuleHandling.RuleDto"/> into a <see cref="RuleDO"/>
+        /// Converts a <see cref="WindowsClientApi.Services.RuleHandling.RuleDto"/> into a <see cref="RuleDO"/>
         /// and refreshes missing data in the DO.
         /// </summary>
         /// <param name="rule">
-        /// The <see cref="RemoteApi.Services.RuleHandling.RuleDto"/> to convert.
+        /// The <see cref="WindowsClientApi.Services.RuleHandling.RuleDto"/> to convert.
         /// </param>
         /// <returns>
         /// Returns a <see cref="RuleDO"/> from the provided <paramref name="rule"/> object
@@ -284,7 +284,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data
         /// Converts the DTO <paramref name="rule"/> to a <see cref="RuleInfoViewModel"/>.
         /// </summary>
         /// <param name="rule">
-        /// The <see cref="RemoteApi.Services.RuleHandling.RuleInfoDto"/> to convert.
+        /// The <see cref="WindowsClientApi.Services.RuleHandling.RuleInfoDto"/> to convert.
         /// </param>
         /// <returns>
         /// Returns a <see cref="RuleInfoViewModel"/> from the provided
@@ -301,13 +301,13 @@ namespace Client.Configuration.Rules.RuleHandling.Data
         }
 
         /// <summary>
-        /// Converts the provided <paramref name="contentFilterDO"/> to a <see cref="RemoteApi.Services.RuleHandling.Events.ContentFilterDto"/> instance.
+        /// Converts the provided <paramref name="contentFilterDO"/> to a <see cref="WindowsClientApi.Services.RuleHandling.Events.ContentFilterDto"/> instance.
         /// </summary>
         /// <param name="contentFilterDO">
-        /// Object to convert into a <see cref="RemoteApi.Services.RuleHandling.Events.ContentFilterDto"/> object. Must not be null.
+        /// Object to convert into a <see cref="WindowsClientApi.Services.RuleHandling.Events.ContentFilterDto"/> object. Must not be null.
         /// </param>
         /// <returns>
-        /// A <see cref="RemoteApi.Services.RuleHandling.Events.ContentFilterDto"/> object that was created from the <paramref name="contentFilterDO"/>.
+        /// A <see cref="WindowsClientApi.Services.RuleHandling.Events.ContentFilterDto"/> object that was created from the <paramref name="contentFilterDO"/>.
         /// </returns>
         internal static ContentFilterDto ConvertToContentFilterDto(ContentFilterDO contentFilterDO)
         {
@@ -322,13 +322,13 @@ namespace Client.Configuration.Rules.RuleHandling.Data
         }
 
         /// <summary>
-        /// Converts the provided <paramref name="contentFilterDOList"/> to a list of <see cref="RemoteApi.Services.RuleHandling.Events.ContentFilterDto"/> objects.
+        /// Converts the provided <paramref name="contentFilterDOList"/> to a list of <see cref="WindowsClientApi.Services.RuleHandling.Events.ContentFilterDto"/> objects.
         /// </summary>
         /// <param name="contentFilterDOList">
-        /// The list of objects to convert into <see cref="RemoteApi.Services.RuleHandling.Events.ContentFilterDto"/> objects. Must not be null.
+        /// The list of objects to convert into <see cref="WindowsClientApi.Services.RuleHandling.Events.ContentFilterDto"/> objects. Must not be null.
         /// </param>
         /// <returns>
-        /// Returns a list of <see cref="RemoteApi.Services.RuleHandling.Events.ContentFilterDto"/> objects that has been created from the <paramref name="contentFilterDOList"/>.
+        /// Returns a list of <see cref="WindowsClientApi.Services.RuleHandling.Events.ContentFilterDto"/> objects that has been created from the <paramref name="contentFilterDOList"/>.
         /// </returns>
         internal static IList<ContentFilterDto> ConvertToContentFilterDtoList(IList<ContentFilterDO> contentFilterDOList)
         {

@@ -15,7 +15,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data
     using Client.Configuration.Rules.RuleHandling.Data.Schedules;
     using Client.Configuration.Rules.RuleHandling.Data.Triggers;
 
-    using RemoteApi.Services.RuleHandling;
+    using WindowsClientApi.Services.RuleHandling;
 
     /// <summary>
     /// A rule joins triggers and actions under one schedule; a new rule starts always active,

@@ -1,3 +1,4 @@
+using WindowsClientApi.AccessControl;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;

@@ -2,7 +2,9 @@ using Client.Common.Cameras.Data;
 using Client.Configuration.Cameras.Record.Data;
 using Client.Configuration.Rules.RuleHandling.Data;
 using JetBrains.Annotations;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Configuration.Rules.RuleHandling.Private
 {

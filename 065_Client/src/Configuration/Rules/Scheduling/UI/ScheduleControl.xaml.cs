@@ -16,6 +16,7 @@ using Client.Configuration.Schedules;
 using Client.Configuration.Schedules.Models;
 using Client.Configuration.Schedules.UI;
 using Client.Configuration.Schedules.UI.ScheduleDetails;
+using ScheduleDetailViewModel = Client.Configuration.Schedules.UI.ScheduleDetails.ScheduleDetailViewModel;
 using Client.Common.UI.ValidationRules;
 using System.Windows.Data;
 using System.ComponentModel;

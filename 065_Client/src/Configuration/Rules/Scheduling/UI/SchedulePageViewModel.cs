@@ -19,6 +19,7 @@ using Client.Configuration.Schedules;
 using Client.Configuration.Schedules.Models;
 using Client.Configuration.Schedules.UI;
 using Client.Configuration.Schedules.UI.ScheduleDetails;
+using ScheduleDetailViewModel = Client.Configuration.Schedules.UI.ScheduleDetails.ScheduleDetailViewModel;
 
 /// <summary>
 /// Keeps the Always, Never and Custom radio state and the custom selection in step with

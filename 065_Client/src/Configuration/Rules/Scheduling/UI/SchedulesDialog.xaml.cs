@@ -20,7 +20,7 @@ namespace Client.Configuration.Rules.Scheduling.UI
     using Client.Configuration.Rules.RuleHandling.Data;
     using Client.Configuration.Rules.RuleHandling.Data.Schedules;
     using Client.Properties;
-    using RemoteApi.Services.RuleHandling;
+    using WindowsClientApi.Services.RuleHandling;
 
     /// <summary>
     /// Interaction logic for SchedulesDialog.xaml.

@@ -13,11 +13,14 @@ using Client.Common.Cameras.Data;
 using Client.Common.UI.UIHelpers;
 using Client.Configuration.Rules.RuleHandling.Data;
 using Client.Properties;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 using WindowsClientApi.Services.RuleHandling;
 using System.Text;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 
 namespace Client.Configuration.Scheduling.Export.Data
 {

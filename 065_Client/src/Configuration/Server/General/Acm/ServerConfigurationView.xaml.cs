@@ -8,7 +8,7 @@ using Client.Common.UI;
 using Client.Common.UI.Navigation;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Client.Properties;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 
 namespace Client.Configuration.Server.General.Acm
 {

@@ -1,3 +1,5 @@
+using Client.Configuration.Tab;
+using Telvonex.Core.DependencyInjection;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -19,11 +21,11 @@ using Client.Common.UI.Controls.ServerSelection;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Client.Configuration.Workspace;
 using Client.Properties;
-using RemoteApi.Common.LogHandling;
-using RemoteApi.Common.LogHandling.Dtos;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
-using DeviceHandling = RemoteApi.DeviceHandling;
+using WindowsClientApi.Common.LogHandling;
+using WindowsClientApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+using DeviceHandling = WindowsClientApi.DeviceHandling;
 
 namespace Client.Configuration.Server.General.Acm
 {

@@ -2,7 +2,7 @@ using System;
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.Video.Licensing;
+using WindowsClientApi.Video.Licensing;
 
 namespace Client.Configuration.Server.License.Communication
 {

@@ -3,7 +3,7 @@ using Telvonex.ClientCommunication.Connection;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
-using RemoteApi.Video.Licensing;
+using WindowsClientApi.Video.Licensing;
 using System;
 
 namespace Client.Configuration.Server.License.Communication

@@ -1,7 +1,7 @@
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.Video.Licensing;
+using WindowsClientApi.Video.Licensing;
 
 namespace Client.Configuration.Server.License.Communication
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RemoteApi.Video.Licensing;
+using WindowsClientApi.Video.Licensing;
 using CA.Core.CA.License;
 
 using Client.Properties;
@@ -104,7 +104,7 @@ namespace Client.Configuration.Server.License.Data
         /// any other subtype throws instead of being dropped, so a new server license type shows up
         /// at once.
         /// </summary>
-        public static LicenseBaseDO ConvertToDO(RemoteApi.Video.Licensing.LicenseBaseDto licenseDto)
+        public static LicenseBaseDO ConvertToDO(WindowsClientApi.Video.Licensing.LicenseBaseDto licenseDto)
         {
             if (licenseDto == null)
             {
@@ -128,7 +128,7 @@ namespace Client.Configuration.Server.License.Data
         /// Turns a key license into its display object, converting the UTC grace expiry and the
         /// license timestamp to the client's local time.
         /// </summary>
-        public static KeyLicenseDO ConvertToDO(RemoteApi.Video.Licensing.KeyLicenseDto licenseDto)
+        public static KeyLicenseDO ConvertToDO(WindowsClientApi.Video.Licensing.KeyLicenseDto licenseDto)
         {
             if (licenseDto == null)
             {
@@ -163,7 +163,7 @@ namespace Client.Configuration.Server.License.Data
         /// Implicit licenses carry no key, so their display text comes from their implicit type,
         /// and IsImplicitLicense marks them for the UI.
         /// </summary>
-        public static ImplicitLicenseDO ConvertToDO(RemoteApi.Video.Licensing.ImplicitLicenseDto licenseDto)
+        public static ImplicitLicenseDO ConvertToDO(WindowsClientApi.Video.Licensing.ImplicitLicenseDto licenseDto)
         {
             if (licenseDto == null)
             {

@@ -1,6 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
-using RemoteApi.Video.Licensing;
+using WindowsClientApi.Video.Licensing;
 
 
 namespace Client.Configuration.Server.License.Data

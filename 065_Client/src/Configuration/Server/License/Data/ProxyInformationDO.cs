@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using RemoteApi.Video.Licensing;
+using WindowsClientApi.Video.Licensing;
 
 namespace Client.Configuration.Server.License.Data
 {

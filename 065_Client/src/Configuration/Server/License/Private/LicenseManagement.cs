@@ -6,7 +6,7 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Controls.Progress;
-using RemoteApi.Video.Licensing;
+using WindowsClientApi.Video.Licensing;
 using Client.Properties;
 
 namespace Client.Configuration.Server.License.Private

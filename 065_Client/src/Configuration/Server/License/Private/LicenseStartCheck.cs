@@ -19,7 +19,7 @@ namespace Client.Configuration.Server.License.Private
     using Client.Configuration.Server.License.UI;
     using Client.Configuration.Server.UserPermission;
     using Client.Properties;
-    using RemoteApi.Video.Licensing;
+    using WindowsClientApi.Video.Licensing;
 
     /// <summary>
     /// Sign-in licence gate. ShowLicenseWindowAsync runs the prompts and may change

@@ -16,7 +16,7 @@ namespace Client.Configuration.Server.License.UI
   using Client.Configuration.Server.License.Data.Mapping;
   using Client.Properties;
 
-  using RemoteApi.Video.Licensing;
+  using WindowsClientApi.Video.Licensing;
 
   /// <summary>
   /// Interaction logic for LicenseSelectionDialog.xaml.

@@ -3,7 +3,7 @@ namespace Client.Configuration.Server.License.UI
     using System;
     using System.Windows.Data;
     using Telvonex.Core.Logging;
-    using RemoteApi.Video.Licensing;
+    using WindowsClientApi.Video.Licensing;
 
     /// <summary>
     /// class to convert and combine the the license type and key to string

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
-using RemoteApi.Video.Licensing;
+using WindowsClientApi.Video.Licensing;
 
 namespace Client.Configuration.Server.License.UI
 {

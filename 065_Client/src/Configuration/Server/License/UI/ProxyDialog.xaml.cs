@@ -11,7 +11,7 @@ namespace Client.Configuration.Server.License.UI
     using Client.Common.UI.UIHelpers;
     using Client.Configuration.Server.License.Data;
 
-    using RemoteApi.Video.Licensing;
+    using WindowsClientApi.Video.Licensing;
 
     /// <summary>
     ///     Interface logic for ProxyDialog.xaml.

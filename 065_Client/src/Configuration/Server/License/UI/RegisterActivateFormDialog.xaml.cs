@@ -17,7 +17,7 @@ namespace Client.Configuration.Server.License.UI
     using Client.Configuration.Server.UserPermission;
     using Client.Properties;
 
-    using RemoteApi.Video.Licensing;
+    using WindowsClientApi.Video.Licensing;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

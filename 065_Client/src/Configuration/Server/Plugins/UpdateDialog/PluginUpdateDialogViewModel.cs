@@ -10,13 +10,13 @@ namespace Client.Configuration.Server.Plugins.UpdateDialog {
   public class PluginUpdateDialogViewModel : DialogViewModelBase {
     #region Private Fields
 
-    private readonly Application.Settings.IGeneralUserSettings generalUserSettings;
+    private readonly Client.Application.Settings.IGeneralUserSettings generalUserSettings;
     private readonly IViewService viewService;
     private readonly IPluginFileSignature pluginFileSignature;
     #endregion
 
     #region Constructor
-    public PluginUpdateDialogViewModel(Application.Settings.IGeneralUserSettings generalUserSettings, IViewService viewService,
+    public PluginUpdateDialogViewModel(Client.Application.Settings.IGeneralUserSettings generalUserSettings, IViewService viewService,
                                       IPluginFileSignature pluginFileSignature) {
       this.generalUserSettings = generalUserSettings;
       this.viewService = viewService;

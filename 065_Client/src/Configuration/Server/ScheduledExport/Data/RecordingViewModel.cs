@@ -1,3 +1,4 @@
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
@@ -15,7 +16,9 @@ using System.Text;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using WindowsClientApi.Services.RuleHandling;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Configuration.Server.ScheduledExport.Data
 {

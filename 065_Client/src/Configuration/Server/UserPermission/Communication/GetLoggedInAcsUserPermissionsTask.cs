@@ -1,8 +1,8 @@
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.Common.UserHandling;
-using RemoteApi.Video.Licensing;
+using WindowsClientApi.Common.UserHandling;
+using WindowsClientApi.Video.Licensing;
 
 namespace Client.Configuration.Server.UserPermission.Communication
 {

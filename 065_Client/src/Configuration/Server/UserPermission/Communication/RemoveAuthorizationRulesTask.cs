@@ -4,7 +4,7 @@ using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.Common.UserHandling;
+using WindowsClientApi.Common.UserHandling;
 
 namespace Client.Configuration.Server.UserPermission.Communication
 {

@@ -1,7 +1,7 @@
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.Common.UserHandling;
+using WindowsClientApi.Common.UserHandling;
 
 namespace Client.Configuration.Server.UserPermission.Communication
 {

@@ -5,8 +5,8 @@ using Telvonex.ClientCommunication.Connection;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
-using RemoteApi.Common;
-using RemoteApi.Common.UserHandling;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.UserHandling;
 
 namespace Client.Configuration.Server.UserPermission.Communication
 {

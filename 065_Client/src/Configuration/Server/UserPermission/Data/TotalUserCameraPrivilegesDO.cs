@@ -2,7 +2,7 @@ namespace Client.Configuration.Server.UserPermission.Data
 {
     using System;
     using System.Windows;
-    using RemoteApi.Permissions.Dtos.Operations;
+    using WindowsClientApi.Permissions.Dtos.Operations;
 
     /// <summary>
     /// Data related to user CameraPrivileges.

@@ -9,10 +9,10 @@ namespace Client.Configuration.Server.UserPermission.Private
   using Telvonex.Core.Contracts;
   using Telvonex.Core.Logging;
 
-  using RemoteApi.Video.Licensing;
+  using WindowsClientApi.Video.Licensing;
 
-  using ILicensingFacade = RemoteApi.Video.Licensing.ILicensingFacade;
-  using IUserFacade = RemoteApi.Common.UserHandling.IUserFacade;
+  using ILicensingFacade = WindowsClientApi.Video.Licensing.ILicensingFacade;
+  using IUserFacade = WindowsClientApi.Common.UserHandling.IUserFacade;
 
   /// <summary>
   /// Cache containing permissions for the logged in ACS user.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
-using RemoteApi.Common.UserHandling;
+using WindowsClientApi.Common.UserHandling;
 
 namespace Client.Configuration.Server.UserPermission.Privilege
 {

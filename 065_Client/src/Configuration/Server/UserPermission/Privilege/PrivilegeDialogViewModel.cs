@@ -9,7 +9,7 @@ using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.Validation;
 using Client.Common.UI.ValidationRules;
 using Client.Properties;
-using RemoteApi.Common.UserHandling;
+using WindowsClientApi.Common.UserHandling;
 
 namespace Client.Configuration.Server.UserPermission.Privilege
 {

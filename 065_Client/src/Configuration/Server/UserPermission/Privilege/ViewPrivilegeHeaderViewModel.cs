@@ -1,6 +1,6 @@
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Resources;
-using RemoteApi.Common.UserHandling;
+using WindowsClientApi.Common.UserHandling;
 
 namespace Client.Configuration.Server.UserPermission.Privilege
 {

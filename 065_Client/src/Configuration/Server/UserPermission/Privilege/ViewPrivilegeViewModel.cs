@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Core.Contracts;
 using Client.Common.UI;
-using RemoteApi.Common.UserHandling;
+using WindowsClientApi.Common.UserHandling;
 
 namespace Client.Configuration.Server.UserPermission.Privilege
 {

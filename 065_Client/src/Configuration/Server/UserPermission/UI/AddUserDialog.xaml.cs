@@ -20,8 +20,8 @@ using Client.Common.UI.Controls;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Client.Configuration.Server.UserPermission.Data;
 using CA.Core.Text.FormattingTools;
-using RemoteApi.Common.UserHandling;
-using RemoteApi.Common.UserSearch;
+using WindowsClientApi.Common.UserHandling;
+using WindowsClientApi.Common.UserSearch;
 
 namespace Client.Configuration.Server.UserPermission.UI
 {

@@ -19,7 +19,7 @@ using Client.Common.UI.UIHelpers;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Client.Configuration.Server.UserPermission.Data;
 
-using RemoteApi.Common.UserHandling;
+using WindowsClientApi.Common.UserHandling;
 
 namespace Client.Configuration.Server.UserPermission.UI
 {

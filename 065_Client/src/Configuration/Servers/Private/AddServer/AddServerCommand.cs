@@ -16,8 +16,8 @@ namespace Client.Configuration.Servers.Private.AddServer
     using Client.Configuration.Servers.Private.AddServer.UI;
     using Client.Properties;
 
-    using RemoteApi.Common.NodeManagement;
-    using RemoteApi.Common.NodeManagement.Dtos;
+    using WindowsClientApi.Common.NodeManagement;
+    using WindowsClientApi.Common.NodeManagement.Dtos;
 
     internal class AddServerCommand : IAddServerCommand        
     {

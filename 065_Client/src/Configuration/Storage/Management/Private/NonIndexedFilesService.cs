@@ -2,7 +2,9 @@ using System.ServiceModel;
 using System.Threading.Tasks;
 using Telvonex.Core.Logging;
 using WindowsClientApi.Common;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Configuration.Storage.Management.Private
 {

@@ -1,3 +1,4 @@
+using WindowsClientApi.Video.Recording;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Controls.Progress;

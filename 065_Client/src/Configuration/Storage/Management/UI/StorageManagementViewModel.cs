@@ -1,3 +1,4 @@
+using WindowsClientApi.Video.Recording;
 using System;
 using System.Collections.Generic;
 using System.Linq;

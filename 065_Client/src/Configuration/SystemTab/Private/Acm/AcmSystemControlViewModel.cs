@@ -1,3 +1,5 @@
+using Client.Configuration.Tab;
+using Telvonex.Core.DependencyInjection;
 namespace Client.Configuration.SystemTab.Private.Acm
 {
     using System.Collections.Generic;
@@ -17,7 +19,7 @@ namespace Client.Configuration.SystemTab.Private.Acm
 
     using Properties;
 
-    using RemoteApi.Common.UserHandling.PrincipalIdentity;
+    using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
     /// <summary>
     /// Shown only when the system server development feature is on and the user can manage the

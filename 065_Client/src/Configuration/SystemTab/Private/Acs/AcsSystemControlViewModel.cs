@@ -1,3 +1,5 @@
+using Client.Configuration.Tab;
+using Telvonex.Core.DependencyInjection;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
@@ -9,7 +11,7 @@ using Client.Configuration.SystemTab.Private.LogSettings;
 using Client.Configuration.SystemTab.Private.MyTelvonex;
 using Client.Properties;
 using Client.Themes.Svg;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 namespace Client.Configuration.SystemTab.Private.Acs
 {

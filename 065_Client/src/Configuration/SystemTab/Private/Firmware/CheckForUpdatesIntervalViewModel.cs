@@ -1,4 +1,4 @@
-using RemoteApi.DeviceHandling.Firmware.Dtos;
+using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
 namespace Client.Configuration.SystemTab.Private.Firmware
 {

@@ -11,9 +11,9 @@ using Telvonex.UI.Mvvm;
 using CA.Core.ApplicationSettings;
 using Client.Common.Firmware;
 using Client.Properties;
-using RemoteApi.Common.MyTelvonex.Dtos;
-using RemoteApi.DeviceHandling.Firmware;
-using RemoteApi.DeviceHandling.Firmware.Dtos;
+using WindowsClientApi.Common.MyTelvonex.Dtos;
+using WindowsClientApi.DeviceHandling.Firmware;
+using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 using Resources = Client.Properties.Resources;
 
 namespace Client.Configuration.SystemTab.Private.Firmware

@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
@@ -8,8 +9,8 @@ using Telvonex.UI.Controls.Numeric;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.Validation;
 using Client.Properties;
-using RemoteApi.Common.LogHandling;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LogHandling;
+using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Configuration.SystemTab.Private.LogSettings
 {

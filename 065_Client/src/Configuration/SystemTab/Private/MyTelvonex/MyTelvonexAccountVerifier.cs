@@ -7,8 +7,8 @@ using Telvonex.Web.OAuth;
 using Telvonex.Web.Unil;
 using Telvonex.Core.Contracts;
 using CA.Core.ApplicationSettings;
-using RemoteApi.Common.MyTelvonex;
-using RemoteApi.Common.RemoteAccess;
+using WindowsClientApi.Common.MyTelvonex;
+using WindowsClientApi.Common.RemoteAccess;
 
 namespace Client.Configuration.SystemTab.Private.MyTelvonex
 {

@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -14,8 +15,8 @@ using Client.Common.UI.Controls.SecurePassword;
 using Client.Common.UI.ValidationRules;
 using Client.Properties;
 using Telvonex.UI.Controls.Progress;
-using RemoteApi.Common.MyTelvonex;
-using RemoteApi.Common.MyTelvonex.Dtos;
+using WindowsClientApi.Common.MyTelvonex;
+using WindowsClientApi.Common.MyTelvonex.Dtos;
 using MessageBoxImage = System.Windows.MessageBoxImage;
 using MessageBoxResult = System.Windows.MessageBoxResult;
 using MessageBoxButton = System.Windows.MessageBoxButton;

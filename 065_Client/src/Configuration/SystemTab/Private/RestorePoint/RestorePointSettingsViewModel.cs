@@ -8,9 +8,9 @@ using Telvonex.UI.Controls.Numeric;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.Validation;
 using Client.Properties;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.DeviceHandling.RestorePoint;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.DeviceHandling.RestorePoint;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 using Log = Telvonex.Core.Logging.Log;
 
 namespace Client.Configuration.SystemTab.Private.RestorePoint

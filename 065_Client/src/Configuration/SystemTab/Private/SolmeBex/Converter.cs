@@ -1,6 +1,6 @@
 using Telvonex.Core.Contracts;
 using CA.Core.Text;
-using RemoteApi.Common.SolmeBex.Dtos;
+using WindowsClientApi.Common.SolmeBex.Dtos;
 
 namespace Client.Configuration.SystemTab.Private.SolmeBex
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.Core.Logging;
 using Client.Properties;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 namespace Client.Discovery.Private.AddDevices.ErrorHandling
 {

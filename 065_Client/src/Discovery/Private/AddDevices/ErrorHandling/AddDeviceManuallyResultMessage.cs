@@ -1,4 +1,4 @@
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 namespace Client.Discovery.Private.AddDevices.ErrorHandling
 {

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 namespace Client.Discovery.Private.AddDevices.ErrorHandling
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Telvonex.ClientCommunication.Prism;
 using Client.Properties;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 namespace Client.Discovery.Private.AddDevices.ErrorHandling
 {

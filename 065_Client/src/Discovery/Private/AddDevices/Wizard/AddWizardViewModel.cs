@@ -9,8 +9,9 @@ using Client.Discovery.Private.AddDevices.Wizard.Install;
 using Client.Discovery.Private.AddDevices.Wizard.Password;
 using Client.Discovery.Private.AddDevices.Wizard.Result;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 using Client.Discovery.Private.AddDevices.Wizard.Method;
+using Client.Configuration.Discovery.Private.AddDevices.Wizard.Method;
 
 namespace Client.Discovery.Private.AddDevices.Wizard
 {

@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using Client.Properties;
 using Newtonsoft.Json;
-using RemoteApi.Streaming.MediaStreaming;
-using RemoteApi.Video.CameraInstallation;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.Cameras;
 
 namespace Client.Discovery.Private.AddDevices.Wizard
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common.LicenseHandling;
-using RemoteApi.Services.RuleHandling.Schedule;
+using WindowsClientApi.Services.RuleHandling.Schedule;
 
 namespace Client.Discovery.Private.AddDevices.Wizard
 {

@@ -1,6 +1,6 @@
 using System.Windows;
-using RemoteApi.Common;
-using RemoteApi.Video.Ptz;
+using WindowsClientApi.Common;
+using WindowsClientApi.Video.Ptz;
 
 namespace Client.LiveView.Ptz.Private.Commands
 {

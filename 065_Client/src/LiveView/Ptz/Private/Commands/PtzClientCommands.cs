@@ -4,8 +4,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using Telvonex.Core.Logging;
-using RemoteApi.Common;
-using RemoteApi.Video.Ptz;
+using WindowsClientApi.Common;
+using WindowsClientApi.Video.Ptz;
 
 namespace Client.LiveView.Ptz.Private.Commands
 {

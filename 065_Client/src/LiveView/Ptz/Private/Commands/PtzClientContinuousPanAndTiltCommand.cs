@@ -4,8 +4,8 @@ namespace Client.LiveView.Ptz.Private.Commands
     using System.Globalization;
     using System.Threading.Tasks;
     using System.Threading;
-    using RemoteApi.Common;
-    using RemoteApi.Video.Ptz;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Video.Ptz;
 
     /// <summary>
     /// Continuous pan and tilt at fixed speeds, sent as one call so both axes start together.

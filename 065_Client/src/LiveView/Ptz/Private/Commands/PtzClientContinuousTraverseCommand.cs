@@ -4,8 +4,8 @@ namespace Client.LiveView.Ptz.Private.Commands
     using System.Globalization;
     using System.Threading.Tasks;
     using System.Threading;
-    using RemoteApi.Common;
-    using RemoteApi.Video.Ptz;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Video.Ptz;
 
     /// <summary>
     /// Continuous traverse of one camera at a single fixed speed.

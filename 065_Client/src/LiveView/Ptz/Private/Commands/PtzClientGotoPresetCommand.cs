@@ -4,8 +4,8 @@ namespace Client.LiveView.Ptz.Private.Commands
     using System.Globalization;
     using System.Threading.Tasks;
     using System.Threading;
-    using RemoteApi.Common;
-    using RemoteApi.Video.Ptz;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Video.Ptz;
 
     /// <summary>
     /// Go to a saved position; the name is kept only for logging, the token is what is sent.

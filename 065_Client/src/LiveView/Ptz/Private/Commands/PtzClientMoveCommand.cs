@@ -4,8 +4,8 @@ namespace Client.LiveView.Ptz.Private.Commands
     using System.Globalization;
     using System.Threading.Tasks;
     using System.Threading;
-    using RemoteApi.Common;
-    using RemoteApi.Video.Ptz;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Video.Ptz;
 
     /// <summary>
     /// One step of movement in a fixed direction.

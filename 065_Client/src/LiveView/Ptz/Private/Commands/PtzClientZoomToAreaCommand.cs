@@ -5,8 +5,8 @@ namespace Client.LiveView.Ptz.Private.Commands
     using System.Threading.Tasks;
     using System.Windows;
     using System.Threading;
-    using RemoteApi.Common;
-    using RemoteApi.Video.Ptz;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Video.Ptz;
 
     /// <summary>
     /// Zoom to an area picked on the image, given its center, a zoom factor and the image size in

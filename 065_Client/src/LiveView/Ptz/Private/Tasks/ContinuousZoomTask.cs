@@ -4,7 +4,7 @@ namespace Client.LiveView.Ptz.Private.Tasks
     using Telvonex.ClientCommunication;
     using Telvonex.ClientCommunication.Connection;
     using Telvonex.UI.Modules.Progress;
-    using RemoteApi.Video.Ptz;
+    using WindowsClientApi.Video.Ptz;
 
     /// <summary>
     /// Enclosing class for continuous zoom task.

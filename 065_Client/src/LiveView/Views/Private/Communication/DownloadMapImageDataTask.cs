@@ -8,7 +8,7 @@ namespace Client.LiveView.Views.Private.Communication
 
     using Client.Common.FileTransferring;
 
-    using RemoteApi.Video.LiveViewLayout;
+    using WindowsClientApi.Video.LiveViewLayout;
 
     /// <summary>
     /// Task enabling an async call to the server for downloading the image linked to a map.

@@ -2,7 +2,7 @@ namespace Client.LiveView.Views.Private.Communication
 {
     using Telvonex.Core.Logging;
     using Telvonex.ClientCommunication.Connection;
-    using RemoteApi.Video.LiveViewLayout;
+    using WindowsClientApi.Video.LiveViewLayout;
     using Telvonex.UI.Modules.Progress;
 
     /// <summary>

@@ -4,8 +4,8 @@ using System.Windows;
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Client.Common.FileTransferring;
-using RemoteApi.Video;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi.Video;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.LiveView.Views.Private.Communication
 {

@@ -14,8 +14,9 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using CA.Core.FeatureToggling;
 using ClientService.Prism;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Video.LiveViewLayout;
+using Client.Common;
 
 namespace Client.LiveView.Views.Private.Process
 {
@@ -30,7 +31,7 @@ namespace Client.LiveView.Views.Private.Process
 
         private readonly ICameraCache cameraCache;
         private readonly ServerId serverId;
-        private readonly RemoteApi.Video.LiveViewLayout.IViewFacade viewFacade;
+        private readonly WindowsClientApi.Video.LiveViewLayout.IViewFacade viewFacade;
         private readonly IEventMessenger eventMessenger;
         private readonly IDevelopmentFeatures developmentFeatures;
         private readonly ICacheService cacheService;
@@ -42,7 +43,7 @@ namespace Client.LiveView.Views.Private.Process
         private bool shouldStartUpdating;
         private bool shouldUpdateAll;
 
-        public ViewCache(ICacheService cacheService, ICameraCache cameraCache, IServerInformationService serverInformationService, ServerId serverId, RemoteApi.Video.LiveViewLayout.IViewFacade viewFacade, IEventMessenger eventMessenger, IDevelopmentFeatures developmentFeatures)
+        public ViewCache(ICacheService cacheService, ICameraCache cameraCache, IServerInformationService serverInformationService, ServerId serverId, WindowsClientApi.Video.LiveViewLayout.IViewFacade viewFacade, IEventMessenger eventMessenger, IDevelopmentFeatures developmentFeatures)
         {
             this.RootViewFrame = new RootViewFrame(null, null, serverId);
             this.ViewFrameList = new ViewFrameList();

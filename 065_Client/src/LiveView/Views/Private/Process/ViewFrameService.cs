@@ -18,7 +18,7 @@ using Client.LiveView.Views.Private.Data;
 using Client.LiveView.Views.Process;
 using Client.LiveView.WorkspaceLiveView;
 using Client.Properties;
-using RemoteApi.Video.LiveViewLayout;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.LiveView.Views.Private.Process
 {

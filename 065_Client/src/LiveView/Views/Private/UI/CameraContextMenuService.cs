@@ -22,8 +22,11 @@ namespace Client.LiveView.Views.Private.UI
     using Client.LiveView.Views.UI;
     using Client.LiveView.WorkspaceLiveView.Monitor;
     using Client.Properties;
-    using RemoteApi.DeviceHandling.Devices;
-    using RemoteApi.Streaming.MediaStreaming;
+    using WindowsClientApi.DeviceHandling.Devices;
+    using WindowsClientApi.Streaming.MediaStreaming;
+    using Client.Tabs.FullScreen;
+    using MenuItemViewModel = Client.LiveView.Views.UI.MenuItemViewModel;
+    using Client.Views.Settings;
 
     /// <summary>
     /// Builds the context menu for one camera tile and rebuilds it whenever the camera or the

@@ -6,6 +6,7 @@ namespace Client.LiveView.Views.Private.UI
     using Client.LiveView.Views.Data;
     using Client.LiveView.Views.UI;
     using System.Linq.Expressions;
+    using Client.Views.Settings;
 
     public class GridViewFrameViewModel : ViewFrameViewModel
     {

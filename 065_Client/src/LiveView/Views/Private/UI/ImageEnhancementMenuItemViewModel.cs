@@ -1,6 +1,7 @@
 using Telvonex.UI.Mvvm;
 using Client.LiveView.Views.UI;
 using Client.LiveView.WorkspaceLiveView.ImageEnhancement;
+using Client.LiveView.WorkspaceLiveView.Private.ImageEnhancement;
 
 namespace Client.LiveView.Views.Private.UI
 {

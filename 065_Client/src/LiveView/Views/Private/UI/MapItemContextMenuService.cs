@@ -15,6 +15,8 @@ using Client.LiveView.WorkspaceLiveView.Monitor;
 using Client.Properties;
 using Telvonex.UI;
 using Telvonex.UI.UIDispatcher;
+using Client.Tabs.FullScreen;
+using MenuItemViewModel = Client.LiveView.Views.UI.MenuItemViewModel;
 
 namespace Client.LiveView.Views.Private.UI
 {

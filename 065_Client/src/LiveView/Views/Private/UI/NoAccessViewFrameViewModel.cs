@@ -1,6 +1,7 @@
 using Client.LiveView.Settings;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
+using Client.Views.Settings;
 
 namespace Client.LiveView.Views.Private.UI
 {

@@ -5,6 +5,7 @@ using System.Windows;
 using Client.LiveView.Ptz;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
+using Client.Views.Cameras;
 
 namespace Client.LiveView.Views.Private.UI
 {

@@ -1,5 +1,6 @@
 using Client.Common.UI;
 using Client.LiveView.Views.UI;
+using Client.LiveView.WorkspaceLiveView.Monitor;
 
 namespace Client.LiveView.Views.Private.UI
 {

@@ -19,12 +19,14 @@ using Client.Common.Cache.Devices;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Configuration.Rules.ButtonHandling;
 using Client.Common.Cameras.Data;
-using RemoteApi.Streaming.Playback;
+using WindowsClientApi.Streaming.Playback;
 using Client.Common.UI.Controls;
 using Client.Common.UI.Controls.CustomToolTip;
 using Client.Common.UI.Customization;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.ClientCommunication.Prism;
+using Client.Views.Cameras;
+using ILiveViewUserSettings = Client.Views.Settings.ILiveViewUserSettings;
 
 namespace Client.LiveView.Views.Private.UI
 {

@@ -1,7 +1,7 @@
 using System;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
-using RemoteApi.Video;
+using WindowsClientApi.Video;
 using Client.LiveView.Views.UI;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;

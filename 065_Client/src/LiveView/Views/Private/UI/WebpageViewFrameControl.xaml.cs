@@ -11,6 +11,7 @@ using Client.Views.Web;
 using CefSharp;
 using CefSharp.Wpf;
 using Telvonex.DependencyInjection;
+using Client.Common.UI.Controls.Web.Private.Handlers;
 
 namespace Client.LiveView.Views.Private.UI
 {

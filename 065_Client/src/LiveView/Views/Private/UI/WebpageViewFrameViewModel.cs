@@ -4,6 +4,7 @@ using Telvonex.UI.Mvvm;
 using Client.LiveView.Settings;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
+using Client.Views.Settings;
 
 namespace Client.LiveView.Views.Private.UI
 {

@@ -8,8 +8,9 @@ namespace Client.LiveView.WorkspaceLiveView.DoorStation.Private
     using Telvonex.Core.Logging;
     using Telvonex.ClientCommunication.Prism;
 
-    using RemoteApi.Common;
-    using RemoteApi.Services.RuleHandling.Actions;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Services.RuleHandling.Actions;
+    using Client.Views.Cameras.DoorStation;
 
     [SingleInstance]
     public class DoorStationNotificationService : IDoorStationNotificationService

@@ -16,7 +16,7 @@ namespace Client.LiveView.WorkspaceLiveView.DoorStation.Private
     using Client.LiveView.AudioTransmit;
     using Client.LiveView.Views.Process;
 
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// A single instance holds the per-device speak state, so Stop, IsSpeaking and the navigation

@@ -6,6 +6,7 @@ using Client.Application.Workspace;
 using Client.Common.UI;
 using Client.Configuration.ViewsPages.Data;
 using Client.LiveView.Views.Data;
+using Client.LiveView.WorkspaceLiveView.Monitor;
 
 namespace Client.LiveView.WorkspaceLiveView.Private.Monitor
 {

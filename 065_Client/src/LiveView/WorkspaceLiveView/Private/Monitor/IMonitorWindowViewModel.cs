@@ -7,6 +7,7 @@ using Client.Configuration;
 using Client.Configuration.ViewsPages;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
+using Client.LiveView.WorkspaceLiveView.Monitor;
 
 namespace Client.LiveView.WorkspaceLiveView.Private.Monitor
 {

@@ -4,6 +4,7 @@ using Client.Common.UI;
 using Client.LiveView.Settings;
 using Client.LiveView.Views.Data;
 using Client.LiveView.WorkspaceLiveView.Monitor;
+using ILiveViewUserSettings = Client.Views.Settings.ILiveViewUserSettings;
 
 namespace Client.LiveView.WorkspaceLiveView.Private.Monitor
 {

@@ -16,6 +16,7 @@ using Client.Common.UI;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
 using Client.LiveView.Views.UI;
+using Client.LiveView.WorkspaceLiveView.Monitor;
 
 namespace Client.LiveView.WorkspaceLiveView.Private.Monitor
 {

@@ -1,6 +1,6 @@
 using Telvonex.ClientCommunication.Servers;
 using Client.LiveView.Views.Data;
-using RemoteApi.Video.Camera;
+using WindowsClientApi.Video.Camera;
 
 namespace Client.LiveView.WorkspaceLiveView.Private.Navigation
 {

@@ -2,7 +2,7 @@ using System;
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.UI.Modules.Progress;
-using RemoteApi.Common.Logging;
+using WindowsClientApi.Common.Logging;
 
 namespace Client.Logs.WorkspaceLog.Private.Communication
 {

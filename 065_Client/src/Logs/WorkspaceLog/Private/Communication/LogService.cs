@@ -6,7 +6,7 @@ using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 
-using RemoteApi.Common.Logging;
+using WindowsClientApi.Common.Logging;
 
 namespace Client.Logs.WorkspaceLog.Private.Communication
 {

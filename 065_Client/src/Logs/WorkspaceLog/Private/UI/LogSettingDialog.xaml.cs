@@ -4,7 +4,7 @@ using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common.RenderWindow;
 using Client.Common.UI.UIHelpers;
-using RemoteApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Logs.WorkspaceLog.Private.UI
 {

@@ -1,3 +1,4 @@
+using Client.Common.Flyout.Private;
 using System;
 using System.Linq;
 using System.Windows.Input;

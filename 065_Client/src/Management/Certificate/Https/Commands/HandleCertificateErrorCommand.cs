@@ -8,8 +8,8 @@ using Telvonex.UI.Mvvm;
 using Client.Configuration.Devices.AddEditDevices.Commands;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Certificate.Https;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Certificate.Https;
 
 namespace Client.Management.Certificate.Https.Commands
 {
@@ -59,7 +59,7 @@ namespace Client.Management.Certificate.Https.Commands
         public override bool CanExecute(object parameter)
         {
             DeviceViewModel deviceViewModel = (DeviceViewModel)parameter;
-            return deviceViewModel != null && deviceViewModel.NetworkStatus != RemoteApi.DeviceHandling.Devices.NetworkStatus.TelvonexDeviceSSLCertificateCorrupt;
+            return deviceViewModel != null && deviceViewModel.NetworkStatus != WindowsClientApi.DeviceHandling.Devices.NetworkStatus.TelvonexDeviceSSLCertificateCorrupt;
         }
 
         public override void Execute(object parameter)

@@ -1,4 +1,4 @@
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
 namespace Client.Management.Certificate.Https.Private
 {

@@ -6,8 +6,8 @@ namespace Client.Management.Certificate.Management.Import
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.UI.Controls.Progress;
     using Telvonex.UI.Mvvm;
-    using RemoteApi.Common.ServerManagement;
-    using RemoteApi.DeviceHandling.Certificate;
+    using WindowsClientApi.Common.ServerManagement;
+    using WindowsClientApi.DeviceHandling.Certificate;
 
     /// <summary>
     /// Sends password-protected device certificate files to the selected server and reports the

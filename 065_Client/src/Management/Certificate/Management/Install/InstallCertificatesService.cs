@@ -7,8 +7,8 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.DeviceHandling.Certificate;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.DeviceHandling.Certificate;
 using Client.Properties;
 
 namespace Client.Management.Certificate.Management.Install

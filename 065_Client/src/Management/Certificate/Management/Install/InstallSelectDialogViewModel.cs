@@ -8,8 +8,8 @@ namespace Client.Management.Certificate.Management.Install
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.UI.Controls.Progress;
     using Telvonex.UI.Mvvm;
-    using RemoteApi.Common.ServerManagement;
-    using RemoteApi.DeviceHandling.Certificate;
+    using WindowsClientApi.Common.ServerManagement;
+    using WindowsClientApi.DeviceHandling.Certificate;
 
     /// <summary>
     /// Lets the user tick devices and installs every given certificate on every ticked device of

@@ -12,7 +12,7 @@ namespace Client.Management.Certificates.GlobalSettings.CA
     using Client.Common.UI.Dialogs;
     using Client.Common.UI.ValidationRules;
     using Install;
-    using RemoteApi.DeviceHandling.Certificates;
+    using WindowsClientApi.DeviceHandling.Certificates;
     using Settings;
     using Properties;
 

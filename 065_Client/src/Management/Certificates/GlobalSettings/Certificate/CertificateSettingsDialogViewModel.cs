@@ -8,7 +8,7 @@ namespace Client.Management.Certificates.GlobalSettings.Certificate
     using Client.Common.UI.UIHelpers;
     using Telvonex.UI.Controls.Numeric;
 
-    using RemoteApi.DeviceHandling.Certificates;
+    using WindowsClientApi.DeviceHandling.Certificates;
 
     using static Client.Properties.Resources;
 

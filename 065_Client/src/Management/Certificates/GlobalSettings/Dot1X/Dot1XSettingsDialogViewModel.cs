@@ -11,7 +11,7 @@ namespace Client.Management.Certificates.GlobalSettings.Dot1X
     using Client.Common.UI.ValidationRules;
     using Client.Management.Certificates.Install;
     using Client.Management.Settings;
-    using RemoteApi.DeviceHandling.Certificates;
+    using WindowsClientApi.DeviceHandling.Certificates;
 
     using global::CA.Core.IO;
     using System.IO;

@@ -13,8 +13,8 @@ namespace Client.Management.Certificates.Https.Commands
     using Client.Configuration.Devices.AddEditDevices.Commands;
     using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 
-    using RemoteApi.Common;
-    using RemoteApi.DeviceHandling.Certificates.Https;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.DeviceHandling.Certificates.Https;
 
     using RelayCommand = Telvonex.UI.Mvvm.RelayCommand;
 
@@ -66,7 +66,7 @@ namespace Client.Management.Certificates.Https.Commands
         {
             DeviceViewModel device = (DeviceViewModel)parameter;
 
-            return device != null && device.NetworkStatus != RemoteApi.DeviceHandling.Devices.NetworkStatus.Unsupported;
+            return device != null && device.NetworkStatus != WindowsClientApi.DeviceHandling.Devices.NetworkStatus.Unsupported;
         }
 
         public override void Execute(object parameter)

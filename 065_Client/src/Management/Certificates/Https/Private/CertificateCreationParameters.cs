@@ -1,6 +1,6 @@
 namespace Client.Management.Certificates.Https.Private
 {
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Certificate creation parameters

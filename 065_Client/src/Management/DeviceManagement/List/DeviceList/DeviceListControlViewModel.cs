@@ -46,7 +46,7 @@ namespace Client.Management.DeviceManagement.List.DeviceList
         private readonly ICommandManagerService commandManagerService;
         private readonly ICameraManagementHotkeyService cameraManagementHotkeyService;
         private readonly IDispatcherService dispatcherService;
-        private readonly Configuration.Tab.IConfigurationFilterService configurationFilterService;
+        private readonly Client.Configuration.Tab.IConfigurationFilterService configurationFilterService;
 
         private string selectedGroupName;
 
@@ -54,7 +54,7 @@ namespace Client.Management.DeviceManagement.List.DeviceList
         /// Sets up column flags, progress state and event handlers, then applies the first filter
         /// and builds the commands.
         /// </summary>
-        public DeviceListControlViewModel(bool isCameraNamesColumnVisible, bool isManufacturerColumnVisible, bool isHttpsColumnVisible, bool isDotxColumnVisible, DeviceListCommandsProxy deviceListCommandsProxy, IDeviceCache deviceCache, IDeviceListCommandProvider commandProvider, ICommandManagerService commandManagerService, ICameraManagementHotkeyService cameraManagementHotkeyService, IDispatcherService dispatcherService, Configuration.Tab.IConfigurationFilterService configurationFilterService)
+        public DeviceListControlViewModel(bool isCameraNamesColumnVisible, bool isManufacturerColumnVisible, bool isHttpsColumnVisible, bool isDotxColumnVisible, DeviceListCommandsProxy deviceListCommandsProxy, IDeviceCache deviceCache, IDeviceListCommandProvider commandProvider, ICommandManagerService commandManagerService, ICameraManagementHotkeyService cameraManagementHotkeyService, IDispatcherService dispatcherService, Client.Configuration.Tab.IConfigurationFilterService configurationFilterService)
         {
             Parameter.RequiresNotNull(deviceListCommandsProxy);
             Parameter.RequiresNotNull(deviceCache);
@@ -94,7 +94,7 @@ namespace Client.Management.DeviceManagement.List.DeviceList
         /// <summary>
         /// Resolves every service from ServiceLocator and creates a new DeviceListCommandsProxy.
         /// </summary>
-        public DeviceListControlViewModel(bool isCameraNamesColumnVisible, bool isManufacturerColumnVisible, bool isHttpsColumnVisible, bool isDotxColumnVisible) : this(isCameraNamesColumnVisible, isManufacturerColumnVisible, isHttpsColumnVisible, isDotxColumnVisible, new DeviceListCommandsProxy(), ServiceLocator.Get<IDeviceCache>(), ServiceLocator.Get<IDeviceListCommandProvider>(), ServiceLocator.Get<ICommandManagerService>(), ServiceLocator.Get<ICameraManagementHotkeyService>(), ServiceLocator.Get<IDispatcherService>(), ServiceLocator.Get<Configuration.Tab.IConfigurationFilterService>()) { }
+        public DeviceListControlViewModel(bool isCameraNamesColumnVisible, bool isManufacturerColumnVisible, bool isHttpsColumnVisible, bool isDotxColumnVisible) : this(isCameraNamesColumnVisible, isManufacturerColumnVisible, isHttpsColumnVisible, isDotxColumnVisible, new DeviceListCommandsProxy(), ServiceLocator.Get<IDeviceCache>(), ServiceLocator.Get<IDeviceListCommandProvider>(), ServiceLocator.Get<ICommandManagerService>(), ServiceLocator.Get<ICameraManagementHotkeyService>(), ServiceLocator.Get<IDispatcherService>(), ServiceLocator.Get<Client.Configuration.Tab.IConfigurationFilterService>()) { }
 
         public ICommand ReplaceDeviceCommand { get; private set; }
         public ICommand IPSettingsCommand { get; private set; }

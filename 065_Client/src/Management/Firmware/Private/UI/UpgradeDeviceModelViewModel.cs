@@ -6,7 +6,7 @@ using Telvonex.UI.Mvvm;
 using CA.Core;
 using Client.Common.Firmware;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Management.Firmware.Private.UI
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Core.Contracts;
 using Client.Common.Firmware;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Management.Firmware.Private.UI
 {

@@ -10,9 +10,9 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Client.Common.Firmware;
-using RemoteApi.Common.LongRunning;
-using RemoteApi.Common.MyTelvonex.Dtos;
-using RemoteApi.DeviceHandling.UpgradeFirmware;
+using WindowsClientApi.Common.LongRunning;
+using WindowsClientApi.Common.MyTelvonex.Dtos;
+using WindowsClientApi.DeviceHandling.UpgradeFirmware;
 using CA.Core.IO;
 
 namespace Client.Management.Firmware.Private.Upgrade

@@ -7,8 +7,8 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Modules.Progress;
 using Client.Application.Tasks;
-using RemoteApi.Common.LongRunning;
-using RemoteApi.DeviceHandling.Firmware;
+using WindowsClientApi.Common.LongRunning;
+using WindowsClientApi.DeviceHandling.Firmware;
 
 namespace Client.Management.Firmware.Private.Upgrade
 {

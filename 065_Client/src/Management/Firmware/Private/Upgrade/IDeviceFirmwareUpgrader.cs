@@ -1,5 +1,5 @@
 using Client.Common.Firmware;
-using RemoteApi.Common.MyTelvonex.Dtos;
+using WindowsClientApi.Common.MyTelvonex.Dtos;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;

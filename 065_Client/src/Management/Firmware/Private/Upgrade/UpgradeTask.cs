@@ -11,8 +11,8 @@ using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Telvonex.UI.Modules.Progress;
 using Client.Application.Tasks;
-using RemoteApi.Common.LongRunning;
-using RemoteApi.DeviceHandling.UpgradeFirmware;
+using WindowsClientApi.Common.LongRunning;
+using WindowsClientApi.DeviceHandling.UpgradeFirmware;
 
 namespace Client.Management.Firmware.Private.Upgrade
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Threading;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Threading;
-using RemoteApi.DeviceHandling.UpgradeFirmware;
+using WindowsClientApi.DeviceHandling.UpgradeFirmware;
 
 namespace Client.Management.Firmware.Private.Upgrade
 {
@@ -15,7 +15,7 @@ namespace Client.Management.Firmware.Private.Upgrade
         /// <summary>
         /// Arguments are stored as given; nothing here checks them for null.
         /// </summary>
-        public UpgradeTaskParameters(ServerId serverId, IList<UpgradeDto> upgrades, ManualResetEvent waitEvent, IProgress<int> downloadProgress)
+        public UpgradeTaskParameters(ServerId serverId, IList<UpgradeDto> upgrades, ManualResetEvent waitEvent, Telvonex.Core.Threading.IProgress<int> downloadProgress)
         {
             this.WaitEvent = waitEvent;
             this.Upgrades = upgrades;
@@ -29,6 +29,6 @@ namespace Client.Management.Firmware.Private.Upgrade
 
         public ManualResetEvent WaitEvent { get; private set; }
 
-        public IProgress<int> DownloadProgress { get; private set; }
+        public Telvonex.Core.Threading.IProgress<int> DownloadProgress { get; private set; }
     }
 }

@@ -7,7 +7,7 @@ using Telvonex.UI.Mvvm;
 
 using Client.Common.UI.Wizard;
 
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 
 
 

@@ -12,8 +12,8 @@ using Client.Common.UI.UIHelpers;
 using Client.Common.UI.Wizard;
 using Client.Management.RestorePoint.Private;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 using IViewModelBase = Telvonex.UI.Mvvm.IViewModelBase;
 
 namespace Client.Management.RestorePoint.ReplaceWizard.SelectDevices
@@ -216,7 +216,7 @@ namespace Client.Management.RestorePoint.ReplaceWizard.SelectDevices
                         // Any exception from the fetch below is reported with this message through
                         // the progress model.
                         model.AddErrorMessage<Exception>(Resources.ReplaceDevice_FailedToRetrieveLatestRestorePoint);
-                        var id = new RemoteApi.Common.IdDto(selectedDevice.ServerId, selectedDevice.Id.Value);
+                        var id = new WindowsClientApi.Common.IdDto(selectedDevice.ServerId, selectedDevice.Id.Value);
                         var lastrestorePointOrNull = await restorePointService.GetLatestRestorePointAsync(id, ct);
                         // A device without a saved restore point cannot be a source, so the
                         // previous selection is kept. The progress view is hidden first so the

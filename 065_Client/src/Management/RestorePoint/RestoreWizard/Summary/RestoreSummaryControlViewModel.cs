@@ -6,7 +6,7 @@ namespace Client.Management.RestorePoint.RestoreWizard.Summary
     using Client.Management.RestorePoint.SummaryTable;
     using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
     using Client.Properties;
-    using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+    using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
     using System;
     using System.Collections.ObjectModel;
     using System.Globalization;

@@ -4,7 +4,7 @@ namespace Client.Management.RestorePoint.RestoreWizard.TimeWarning
     using System.Windows;
     using Telvonex.Core.Contracts;
     using Client.Properties;
-    using RemoteApi;
+    using WindowsClientApi;
     using Telvonex.Core.Threading;
     using Client.Common.UI.Wizard;
     using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;

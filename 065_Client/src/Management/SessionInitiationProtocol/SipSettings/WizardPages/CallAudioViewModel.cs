@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.Wizard;
-using Client.Management.SessionInitiationProtocol.Common.Validation;
 using Client.Management.SessionInitiationProtocol.ParameterInputGuiTypes;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.DeviceConfiguration.SessionInitiationProtocol;

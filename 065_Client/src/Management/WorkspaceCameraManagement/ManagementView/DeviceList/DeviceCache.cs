@@ -13,9 +13,9 @@ using Telvonex.Core.DependencyInjection;
 using Telvonex.ClientCommunication.Servers;
 using CA.Core.Localization;
 using Client.Management.Common.AggregatedCache;
-using RemoteApi.Common;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
 {

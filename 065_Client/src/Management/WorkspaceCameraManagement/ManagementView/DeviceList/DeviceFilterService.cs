@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Core.DependencyInjection;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
 {

@@ -1,3 +1,4 @@
+using Client.Management.RestorePoint.Private;
 using System;
 using System.Windows.Input;
 

@@ -11,7 +11,7 @@ using Telvonex.Core.Contracts;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.UIDispatcher;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using Client.Application.Hotkey.Settings;
 using Client.Management.CameraManagementTab.Hotkey;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands;

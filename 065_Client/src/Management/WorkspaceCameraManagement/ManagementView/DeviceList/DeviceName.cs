@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 
 using Telvonex.Core.Logging;
 

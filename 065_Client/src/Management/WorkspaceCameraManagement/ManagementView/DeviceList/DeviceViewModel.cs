@@ -11,9 +11,9 @@ using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Stat
 using Client.Properties;
 using Client.Themes.Svg;
 using CA.Core.Text.FormattingTools;
-using RemoteApi.DeviceHandling.Certificates;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.Common;
+using WindowsClientApi.DeviceHandling.Certificates;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
 {

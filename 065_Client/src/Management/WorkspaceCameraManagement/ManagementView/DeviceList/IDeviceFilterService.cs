@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
 {

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Threading;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
 // ReSharper disable once CheckNamespace
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList

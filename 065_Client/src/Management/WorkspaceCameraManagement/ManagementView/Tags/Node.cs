@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Telvonex.UI.Mvvm;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.DeviceTags;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.DeviceTags;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags
 {

@@ -17,7 +17,7 @@ using Client.Common.RenderWindow;
 using Client.Management.WorkspaceCameraManagement.ManagementView.Tags.Commands;
 using Client.Management.WorkspaceCameraManagement.ManagementView.Tags.Validators;
 using Client.Properties;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags
 {

@@ -16,10 +16,10 @@ using Telvonex.UI.UIDispatcher;
 using CA.Core.Collections;
 using Client.Management.Common.AggregatedCache;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
-using RemoteApi.DeviceHandling.DeviceTags;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.DeviceHandling.DeviceTags;
+using WindowsClientApi.DeviceHandling.Devices;
 using Telvonex.Core.DependencyInjection;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags

@@ -13,7 +13,7 @@ using Telvonex.UI.Mvvm.Validation;
 using Client.Common.UI.Controls.NaturalSorting;
 using Client.Management.WorkspaceCameraManagement.ManagementView.Tags.Validators;
 using Client.Properties;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags
 {

@@ -11,8 +11,8 @@ using Telvonex.UI;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.Commands;
 using Client.Common.Flyout;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.DeviceTags;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.DeviceTags;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags
 {

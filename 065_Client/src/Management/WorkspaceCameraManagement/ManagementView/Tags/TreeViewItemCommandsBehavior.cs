@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using System.Windows.Interactivity;
+using Microsoft.Xaml.Behaviors;
 using Client.Common.UI.UIHelpers;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags

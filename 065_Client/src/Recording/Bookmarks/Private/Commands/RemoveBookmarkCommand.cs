@@ -8,8 +8,8 @@ using Client.Application.ApplicationWindow;
 using Client.Common;
 using Client.Common.Lync;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.Video.Bookmarks;
+using WindowsClientApi.Common;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Recording.Bookmarks.Private.Commands
 {

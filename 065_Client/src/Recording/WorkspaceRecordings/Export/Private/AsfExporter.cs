@@ -12,7 +12,7 @@ using Telvonex.UI.UIDispatcher;
 using CA.Core.OS;
 using Client.Common.Cache;
 using Client.Common.Cameras.Process;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Video.Cameras;
 using CalriRix;
 using Client.Recording.StreamBuffer;
 

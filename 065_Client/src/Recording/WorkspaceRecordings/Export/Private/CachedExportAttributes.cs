@@ -1,5 +1,5 @@
 using Telvonex.Core.Logging;
-using RemoteApi.Video.Cameras;
+using WindowsClientApi.Video.Cameras;
 
 namespace Client.Recording.WorkspaceRecordings.Export.Private
 {

@@ -9,6 +9,8 @@ using Client.Common;
 using Client.Configuration.Scheduling.Export.Data;
 using Client.LiveView.Views.Data;
 using Client.Recording.WorkspaceRecordings.Playback.Process.Private;
+using Client.Recording.StreamBuffer;
+using CameraRecordingsDO = Client.Configuration.Cameras.ScheduledExport.Data.CameraRecordingsDO;
 
 namespace Client.Recording.WorkspaceRecordings.Playback.Process
 {

@@ -4,8 +4,8 @@ namespace Client.Recording.WorkspaceRecordings.Searcher.Private
     using System.Threading;
     using System.Threading.Tasks;
     using Telvonex.ClientCommunication.Servers;
-    using RemoteApi.Common;
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Video.Recording;
 
     /// <summary>
     /// Interface for RecordingRemoteCaller

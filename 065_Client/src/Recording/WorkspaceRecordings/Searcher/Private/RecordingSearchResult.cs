@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Recording.WorkspaceRecordings.Searcher.Private
 {

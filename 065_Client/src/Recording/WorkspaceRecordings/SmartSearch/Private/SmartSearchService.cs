@@ -152,7 +152,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private
             var cache = cacheService.GetCache<Common.Cameras.Process.ICameraCache>(config.ServerId);
             var camId = new Common.CameraId(config.CameraId, config.ServerId);
             var camModel = cache.FindById(camId);
-            auditLogService.PostAuditLog(config.ServerId, DateTime.UtcNow, null, RemoteApi.Common.LogHandling.Dtos.LogType.ExportRecordingsFromCameras, RemoteApi.Common.LogHandling.Dtos.LogKey.Camera, camModel.Name);
+            auditLogService.PostAuditLog(config.ServerId, DateTime.UtcNow, null, WindowsClientApi.Common.LogHandling.Dtos.LogType.ExportRecordingsFromCameras, WindowsClientApi.Common.LogHandling.Dtos.LogKey.Camera, camModel.Name);
         }
 
     }

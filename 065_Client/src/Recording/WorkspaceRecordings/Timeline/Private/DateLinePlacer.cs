@@ -8,6 +8,7 @@ namespace Client.Recording.WorkspaceRecordings.Timeline.Private
     using System.Windows.Shapes;
 
     using Client.Configuration.Scheduling.Export.Data;
+    using DateTimeIntervalDO = Client.Configuration.Cameras.ScheduledExport.Data.DateTimeIntervalDO;
 
     /// <summary>
     ///     Places vertical date lines and corresponding labels on a canvas.

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
 using Client.Configuration.Scheduling.Export.Data;
+using CameraRecordingsDO = Client.Configuration.Cameras.ScheduledExport.Data.CameraRecordingsDO;
 
 namespace Client.Recording.WorkspaceRecordings.Timeline.Private
 {

@@ -5,6 +5,7 @@ using Client.Common;
 using Client.Configuration.Scheduling.Export.Data;
 using Client.Recording.WorkspaceRecordings.Private;
 using Client.Recording.WorkspaceRecordings.Searcher;
+using DateTimeIntervalDO = Client.Configuration.Cameras.ScheduledExport.Data.DateTimeIntervalDO;
 
 namespace Client.Recording.WorkspaceRecordings.Timeline.Private
 {

@@ -12,7 +12,7 @@ using Client.Common.UI.Controls.Streaming.CameraStream.Override;
 using Client.Properties;
 using Client.Recordings.Data;
 
-using Shared.VideoProcessing.Export;
+using AcsCore.Export;
 
 using Telvonex.MediaEngine.Streaming;
 namespace Client.Recordings.Export.Private.Behaviors;

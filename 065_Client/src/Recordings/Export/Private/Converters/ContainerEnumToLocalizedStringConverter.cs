@@ -1,4 +1,4 @@
-using Shared.VideoProcessing.Export;
+using AcsCore.Export;
 using System.Globalization;
 using System.Windows.Data;
 

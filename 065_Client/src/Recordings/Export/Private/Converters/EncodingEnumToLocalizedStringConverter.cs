@@ -3,7 +3,7 @@ using System.Windows.Data;
 
 using Client.Properties;
 
-using Shared.VideoProcessing.Transcoding;
+using AcsCore.Transcoding;
 
 namespace Client.Recordings.Export.Private.Converters
 {

@@ -17,6 +17,7 @@ namespace Client.Recordings.ExternalData.Private.Image
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.Core.Logging;
     using CA.Core.Remoting;
+    using Client.Common;
 
     internal class ExternalDataImageBatchService : IExternalDataImageBatchService
     {

@@ -12,8 +12,9 @@ using Client.Common.UI.Controls.TimeLine;
 using WindowsClientApi.Common;
 using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.VideoSourceHandling;
-using WindowsClientApi.VideoSourceHandling.Events;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Recordings.SmartSearch.Private.FrameByFrame
 {

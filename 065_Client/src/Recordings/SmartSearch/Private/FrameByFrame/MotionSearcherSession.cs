@@ -9,7 +9,10 @@ using Client.Common.Snapshots;
 using Client.Common.UI.Controls.TimeLine;
 using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.VideoSourceHandling.RecordingSnapshot;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
+using WindowsClientApi.Video.RecordingSnapshot;
 
 namespace Client.Recordings.SmartSearch.Private.FrameByFrame
 {

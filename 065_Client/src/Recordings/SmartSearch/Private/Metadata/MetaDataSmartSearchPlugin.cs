@@ -8,6 +8,7 @@ using Telvonex.Core.Threading;
 using CA.Core.Remoting;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.VideoSourceHandling.Metadata;
+using WindowsClientApi.Video.Metadata;
 
 namespace Client.Recordings.SmartSearch.Private.Metadata
 {

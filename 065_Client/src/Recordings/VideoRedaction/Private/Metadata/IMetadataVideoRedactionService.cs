@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Telvonex.Core.Threading;
 using WindowsClientApi.Common;
 using WindowsClientApi.VideoSourceHandling.Metadata;
+using WindowsClientApi.Video.Metadata;
 
 namespace Client.Recordings.VideoRedaction.Private.Metadata
 {

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using WindowsClientApi.Common;
 using WindowsClientApi.VideoSourceHandling.Metadata;
 using EventArgs = System.EventArgs;
+using WindowsClientApi.Video.Metadata;
 
 namespace Client.Recordings.VideoRedaction.Private.Metadata
 {

@@ -2,11 +2,14 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Recordings.VideoRedaction.Private.Toolbar;
 
 using Resources = Properties.Resources;
+using Telvonex.MediaEngine.Redaction.Data;
 
 /// <summary>
 /// Turns a MaskingEffect into its localized display name.

@@ -19,7 +19,10 @@ using Client.Recordings.Scrubbing;
 using Client.Recordings.VideoRedaction.Private.Metadata;
 using WindowsClientApi.Common;
 using WindowsClientApi.VideoSourceHandling.Metadata;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
+using Telvonex.MediaEngine.Redaction.Data;
 
 namespace Client.Recordings.VideoRedaction.Private.Toolbar
 {

@@ -6,6 +6,7 @@ using Client.Application.Hotkey;
 using Client.Application.Hotkey.Settings;
 using Client.Common.RenderWindow;
 using Client.Common.UI;
+using Client.Tabs.FullScreen;
 
 namespace Client.Tabs.Main.FullScreen.Private
 {

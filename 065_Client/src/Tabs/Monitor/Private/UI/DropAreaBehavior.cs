@@ -6,7 +6,6 @@ using Telvonex.DependencyInjection;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.DragAndDrop;
 using Client.Common.UI.UIHelpers;
-using Client.Tabs.Monitor.TabsView.TabGroupControl;
 using Client.Views;
 using Client.Views.Data;
 using Client.Views.Map;

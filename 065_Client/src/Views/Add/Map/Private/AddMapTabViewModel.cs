@@ -55,7 +55,7 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.Views;
-using WindowsClientApi.Services.Views.ViewFrame;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Add.Map.Private {
 	internal class AddMapTabViewModel : NavigationTabViewModelBase, IAddMapTabViewModel {

@@ -17,6 +17,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Data;
 using Client.Core;
+using Client.LiveView.Ptz.Private;
 
 namespace Client.Views.Add.Sequence.Private
 {

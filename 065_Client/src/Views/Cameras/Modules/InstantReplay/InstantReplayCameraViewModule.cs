@@ -20,6 +20,7 @@ using Client.Views.Data;
 using Client.Views.Settings;
 using Client.Views.Tab.Playback;
 using Client.Views.Tab.Playback.Settings;
+using Client.Views.Tab.Playback.Bookmark;
 
 namespace Client.Views.Cameras.Modules.InstantReplay {
     /// <summary>

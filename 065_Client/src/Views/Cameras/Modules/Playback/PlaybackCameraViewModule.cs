@@ -25,10 +25,13 @@ using System.Threading.Tasks;
 using System.Windows.Controls;
 using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
-using EventArgs = Telvonex.Core.Threading.EventArgs;
+using EventArgs = System.EventArgs;
+using WindowsClientApi.Streaming.MediaStreaming;
 using static Client.Common.UI.UIHelpers.DateTimeExtensions;
 
 namespace Client.Views.Cameras.Modules.Playback;
+
+using ViewFramePlayState = Client.Common.UI.Controls.Streaming.CameraStream.ViewFramePlayState;
 
 internal class PlaybackCameraViewModule : CameraStreamModuleBase, ICameraViewModule
 {

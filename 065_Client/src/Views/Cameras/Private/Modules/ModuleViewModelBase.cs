@@ -8,7 +8,7 @@ using Client.Common.UI.Customization;
 using Client.Common.UI.Extensions;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 using Client.Common.UI.Attributes;
 using Telvonex.Core.Logging.Private;
 using RelayCommand = Telvonex.UI.Mvvm.RelayCommand;
@@ -33,7 +33,7 @@ using Client.LiveView.Views.UI.ToolbarService.Commands;
 using Client.PlayBackView.ExportRecordings;
 using System.Threading;
 using Client.ClientService;
-using RemoteApi.Events;
+using WindowsClientApi.Events;
 using Telvonex.MediaEngine.UI.Transforms;
 using Client.Common.UI.Controls.ZoomManager;
 using System.Runtime.InteropServices;
@@ -41,6 +41,7 @@ using Telvonex.UI.Application;
 using Client.UI.Forensic.Playback;
 using Client.Common.UI.Helpers;
 using Client.PlayBackView.ExportRecordings.Services.Export;
+using MenuItemViewModel = Client.Common.UI.MenuItemViewModel;
 
 namespace Client.Views.Cameras.Private.Modules
 {

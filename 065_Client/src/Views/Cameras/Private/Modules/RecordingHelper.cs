@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Core.Contracts;
 using Client.Common.UI.Controls.TimeLine;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.Views.Cameras.Private.Modules
 {

@@ -17,6 +17,7 @@ using Client.Common.Snapshots;
 using Client.Common.UI;
 using Client.Common.UI.Customization;
 using Client.Recording.Scrubbing;
+using Client.Common.Snapshots.Private;
 
 namespace Client.Views.Cameras.Private.Snapshot
 {

@@ -804,7 +804,7 @@ namespace Client.Views.Cameras.Private.Streaming
             {
                 displayMessage = Resources.CameraVideoControl_MissingServer;
             }
-            else if (session.RecordingModel == null && camera.Device.NetworkStatus == RemoteApi.DeviceHandling.Devices.NetworkStatus.Network_Disconnected)
+            else if (session.RecordingModel == null && camera.Device.NetworkStatus == WindowsClientApi.DeviceHandling.Devices.NetworkStatus.Network_Disconnected)
             {
                 displayMessage = Resources.CameraVideoControl_Disconnected;
             }
@@ -1152,11 +1152,11 @@ namespace Client.Views.Cameras.Private.Streaming
                 session.Camera?.Name,
                 session.Camera?.Device?.Address);
 
-            if (videoView?.StreamController == null && newMaintenanceStatus == RemoteApi.DeviceHandling.Devices.MaintenanceStatus.OK)
+            if (videoView?.StreamController == null && newMaintenanceStatus == WindowsClientApi.DeviceHandling.Devices.MaintenanceStatus.OK)
             {
                 TryReconnect(this, EventArgs.Empty);
             }
-            else if (videoView?.StreamController != null && newMaintenanceStatus == RemoteApi.DeviceHandling.Devices.MaintenanceStatus.Maintenance)
+            else if (videoView?.StreamController != null && newMaintenanceStatus == WindowsClientApi.DeviceHandling.Devices.MaintenanceStatus.Maintenance)
             {
                 MessageChanged?.Invoke(this,
                                        new MessageEventArgs(

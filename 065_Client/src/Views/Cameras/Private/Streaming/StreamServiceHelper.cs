@@ -5,7 +5,7 @@ using Telvonex.MediaEngine.Dewarp.Data;
 using Telvonex.MediaEngine.Stitching;
 using Telvonex.MediaEngine.Streaming;
 using Client.Common.Cameras.Data;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 
 namespace Client.Views.Cameras.Private.Streaming {
@@ -20,13 +20,13 @@ namespace Client.Views.Cameras.Private.Streaming {
 				// Orientations not listed below keep the ceiling-mounted default.
 				var tiltOrientation = TiltOrientation.CeilingMounted;
 				switch (session.Camera.Capabilities.TiltOrientation) {
-					case RemoteApi.Video.Cameras.TiltOrientationType.Wall:
+					case WindowsClientApi.Video.Cameras.TiltOrientationType.Wall:
 						tiltOrientation = TiltOrientation.WallMounted;
 						break;
-					case RemoteApi.Video.Cameras.TiltOrientationType.TableTop:
+					case WindowsClientApi.Video.Cameras.TiltOrientationType.TableTop:
 						tiltOrientation = TiltOrientation.TableTop;
 						break;
-					case RemoteApi.Video.Cameras.TiltOrientationType.Default:
+					case WindowsClientApi.Video.Cameras.TiltOrientationType.Default:
 						tiltOrientation = TiltOrientation.CeilingMounted;
 						break;
 				}
@@ -85,7 +85,7 @@ namespace Client.Views.Cameras.Private.Streaming {
 				Log.Info("Camera disabled, unable to stream video: {0}-{1}", camera.Name, camera.Device.Address);
 				return Client.Properties.Resources.CameraVideoControl_Disabled;
 			}
-			if (camera.Device.MaintenanceStatus == RemoteApi.DeviceHandling.Devices.MaintenanceStatus.Maintenance) {
+			if (camera.Device.MaintenanceStatus == WindowsClientApi.DeviceHandling.Devices.MaintenanceStatus.Maintenance) {
 				Log.Info("Camera is in maintenance, unable to stream video: {0}-{1}", camera.Name, camera.Device.Address);
 				return Client.Properties.Resources.CameraVideoControl_Maintenance;
 			}
@@ -98,15 +98,15 @@ namespace Client.Views.Cameras.Private.Streaming {
 			// The three authentication statuses share one message. Statuses not listed here count
 			// as viewable.
 			switch (camera.Device.NetworkStatus) {
-				case RemoteApi.DeviceHandling.Devices.NetworkStatus.InvalidPasswordProtection:
-				case RemoteApi.DeviceHandling.Devices.NetworkStatus.OfflineAuthenticationFailed:
-				case RemoteApi.DeviceHandling.Devices.NetworkStatus.AuthFailed:
+				case WindowsClientApi.DeviceHandling.Devices.NetworkStatus.InvalidPasswordProtection:
+				case WindowsClientApi.DeviceHandling.Devices.NetworkStatus.OfflineAuthenticationFailed:
+				case WindowsClientApi.DeviceHandling.Devices.NetworkStatus.AuthFailed:
 					Log.Info("Authentication failed, unable to stream video: {0}-{1}", camera.Name, camera.Device.Address);
 					return Client.Properties.Resources.CameraVideoControl_AuthenticationFailed;
-				case RemoteApi.DeviceHandling.Devices.NetworkStatus.OfflineNoAccess:
+				case WindowsClientApi.DeviceHandling.Devices.NetworkStatus.OfflineNoAccess:
 					Log.Info("Cannot reach camera, unable to stream video: {0}-{1}", camera.Name, camera.Device.Address);
 					return Client.Properties.Resources.CameraVideoControl_Disconnected;
-				case RemoteApi.DeviceHandling.Devices.NetworkStatus.NoConnection:
+				case WindowsClientApi.DeviceHandling.Devices.NetworkStatus.NoConnection:
 					Log.Info("Cannot reach server, unable to stream video: {0}-{1}", camera.Name, camera.Device.Address);
 					return Client.Properties.Resources.CameraVideoControl_MissingServer;
 				default:
@@ -120,11 +120,11 @@ namespace Client.Views.Cameras.Private.Streaming {
 		/// </summary>
 		public static bool IsValidNetworkStatus(CameraModel camera) {
 			var result = camera.Device.NetworkStatus;
-			if (result == RemoteApi.DeviceHandling.Devices.NetworkStatus.OfflineAuthenticationFailed
-				|| result == RemoteApi.DeviceHandling.Devices.NetworkStatus.OfflineNoAccess
-				|| result == RemoteApi.DeviceHandling.Devices.NetworkStatus.NoConnection
-				|| result == RemoteApi.DeviceHandling.Devices.NetworkStatus.InvalidPasswordProtection
-				|| result == RemoteApi.DeviceHandling.Devices.NetworkStatus.AuthFailed) {
+			if (result == WindowsClientApi.DeviceHandling.Devices.NetworkStatus.OfflineAuthenticationFailed
+				|| result == WindowsClientApi.DeviceHandling.Devices.NetworkStatus.OfflineNoAccess
+				|| result == WindowsClientApi.DeviceHandling.Devices.NetworkStatus.NoConnection
+				|| result == WindowsClientApi.DeviceHandling.Devices.NetworkStatus.InvalidPasswordProtection
+				|| result == WindowsClientApi.DeviceHandling.Devices.NetworkStatus.AuthFailed) {
 				return false;
 			}
 			return true;

@@ -1,6 +1,6 @@
 using Telvonex.MediaEngine.Streaming.Data;
 using Client.Common.Cameras.Data;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.Views.Cameras.Private.Streaming
 {
@@ -13,7 +13,7 @@ namespace Client.Views.Cameras.Private.Streaming
         /// Holds the settings last applied to a stream so that an update with identical values can
         /// be skipped.
         /// </summary>
-        public StreamSession(CameraModel camera, FillMode fillMode, RemoteApi.Streaming.MediaStreaming.QualityLevel qualityLevel, bool useDewarp, bool renderAudio)
+        public StreamSession(CameraModel camera, FillMode fillMode, WindowsClientApi.Streaming.MediaStreaming.QualityLevel qualityLevel, bool useDewarp, bool renderAudio)
         {
             this.Camera = camera;
             this.FillMode = fillMode;
@@ -27,7 +27,7 @@ namespace Client.Views.Cameras.Private.Streaming
 
         public FillMode FillMode { get; set; }
 
-        public RemoteApi.Streaming.MediaStreaming.QualityLevel QualityLevel { get; set; }
+        public WindowsClientApi.Streaming.MediaStreaming.QualityLevel QualityLevel { get; set; }
 
         public bool UseDewarp { get; set; }
     }

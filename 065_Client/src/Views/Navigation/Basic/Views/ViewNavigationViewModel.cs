@@ -19,7 +19,7 @@ using Telvonex.UI.UIDispatcher;
 using WindowsClientApi.Services.Views;
 using EditViewCommand = Client.Views.Navigation.Commands.EditViewCommand;
 using System.Collections.Specialized;
-using WindowsClientApi.Services.Views.Layout;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Navigation.Basic.Views
 {

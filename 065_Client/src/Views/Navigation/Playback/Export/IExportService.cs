@@ -4,6 +4,7 @@ namespace Client.Views.Navigation.Playback.Export
     using System.Collections.Generic;
     using System.Threading;
     using System.Threading.Tasks;
+    using Client.Recording.Export;
 
     /// <summary>
     /// Exports recordings with an optional digital signature string.

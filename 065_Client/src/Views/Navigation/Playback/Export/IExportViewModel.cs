@@ -6,6 +6,7 @@ namespace Client.Views.Navigation.Playback.Export
     using Telvonex.UI.Mvvm;
     using Telvonex.UI.Mvvm.ConcurrentObservableCollection;
     using Client.Common.UI.Controls.TimeLine;
+    using Client.Recording.Export;
 
     /// <summary>
     /// The export dialog's model, which tracks the recordings chosen for export.

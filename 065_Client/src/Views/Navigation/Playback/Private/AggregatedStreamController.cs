@@ -14,7 +14,7 @@ using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
 using Client.Common.Extensions.System.Threading;
 using Client.Common.UI.Controls.TimeLine;
-using EventArgs = Telvonex.Core.Threading.EventArgs;
+using EventArgs = System.EventArgs;
 
 namespace Client.Views.Navigation.Playback.Private
 {

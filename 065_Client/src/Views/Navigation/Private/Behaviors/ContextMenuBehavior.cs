@@ -24,6 +24,7 @@ namespace Client.Views.Navigation.Private.Behaviors
 	using Client.Views.Map.AuxDevices;
 	using Client.Views.Map.Cameras;
 	using Client.Views.Map.Label;
+	using Client.LiveView.WorkspaceLiveView.Monitor;
 
 	/// <summary>
 	/// A behavior used to control the short cut context menu for layout viewing tabs.

@@ -1,5 +1,5 @@
 using System;
-using Client.Views.OnScreenControl.Parameters;
+using Client.Views.OnScreenControl;
 
 namespace Client.Views.OnScreenControl.UI.Parameters
 {

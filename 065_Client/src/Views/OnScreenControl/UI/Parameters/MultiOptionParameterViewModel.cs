@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Client.Views.OnScreenControl.Parameters;
+using Client.Views.OnScreenControl;
 
 namespace Client.Views.OnScreenControl.UI.Parameters
 {

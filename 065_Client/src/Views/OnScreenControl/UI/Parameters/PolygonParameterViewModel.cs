@@ -1,4 +1,4 @@
-using Client.Views.OnScreenControl.Parameters;
+using Client.Views.OnScreenControl;
 
 namespace Client.Views.OnScreenControl.UI.Parameters
 {

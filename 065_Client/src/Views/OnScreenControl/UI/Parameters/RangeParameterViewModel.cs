@@ -1,7 +1,7 @@
 using System.Globalization;
 using Telvonex.UI.Mvvm.Validation;
 using Client.Properties;
-using Client.Views.OnScreenControl.Parameters;
+using Client.Views.OnScreenControl;
 
 namespace Client.Views.OnScreenControl.UI.Parameters
 {

@@ -1,5 +1,5 @@
 using Client.Common.UI.ValidationRules;
-using Client.Views.OnScreenControl.Parameters;
+using Client.Views.OnScreenControl;
 
 namespace Client.Views.OnScreenControl.UI.Parameters
 {

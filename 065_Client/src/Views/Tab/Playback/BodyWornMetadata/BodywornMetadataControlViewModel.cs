@@ -28,8 +28,9 @@ using Client.Views.Tab.Playback.Event;
 using Client.Views.Tab.Playback.Event.Private;
 using Client.Views.Tab.Playback.Settings;
 using WindowsClientApi.VideoSourceHandling.Bodyworn;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.Events;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
 using WindowsClientApi.Common;
 
 using Telvonex.ClientCommunication.Prism;

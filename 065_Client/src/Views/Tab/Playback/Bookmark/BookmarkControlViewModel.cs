@@ -21,8 +21,9 @@ using Client.Common.UI;
 using Client.Common.UI.Controls.TimeLine;
 using Client.Properties;
 using Client.Recordings.SmartSearch;
-using WindowsClientApi.VideoSourceHandling.Bookmarks;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Views.Tab.Playback.Bookmark
 {

@@ -14,7 +14,7 @@ using Client.Common.UI.Controls.TimeLine;
 using Client.Properties;
 using Client.Views.Tab.Playback.Event.Private;
 using WindowsClientApi.Common;
-using WindowsClientApi.VideoSourceHandling.Events;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Views.Tab.Playback.Event
 {

@@ -15,7 +15,7 @@ using Client.Common.Cameras.Data;
 using Client.Common.Extensions.System.Threading;
 using Client.Common.UI.Controls.TimeLine;
 
-using EventArgs = Telvonex.Core.Threading.EventArgs;
+using EventArgs = System.EventArgs;
 
 namespace Client.Views.Tab.Playback.Private
 {

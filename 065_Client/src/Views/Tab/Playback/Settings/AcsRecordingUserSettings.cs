@@ -7,8 +7,10 @@ using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.Settings;
 using Client.Common.Settings.Xml;
 using CA.Core.FileSystem;
-using Shared.VideoProcessing.Export;
-using Shared.VideoProcessing.Transcoding;
+using AcsCore.Export;
+using AcsCore.Transcoding;
+using AcsCore.Export;
+using AcsCore.Transcoding;
 
 namespace Client.Views.Tab.Playback.Settings
 {

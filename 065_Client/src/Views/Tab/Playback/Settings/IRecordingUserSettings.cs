@@ -1,8 +1,10 @@
 using System.ComponentModel;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.Settings.Xml;
-using Shared.VideoProcessing.Export;
-using Shared.VideoProcessing.Transcoding;
+using AcsCore.Export;
+using AcsCore.Transcoding;
+using AcsCore.Export;
+using AcsCore.Transcoding;
 
 namespace Client.Views.Tab.Playback.Settings;
 

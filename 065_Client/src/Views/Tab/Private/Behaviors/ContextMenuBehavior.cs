@@ -27,6 +27,7 @@ using Client.Views.Map.Label;
 using Client.Views.Status;
 using Telvonex.UI.Mvvm;
 using WindowsClientApi.DeviceHandling.Devices;
+using Client.LiveView.WorkspaceLiveView.Monitor;
 
 namespace Client.Views.Tab.Private.Behaviors
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
-using Client.Common.Async;
 
 namespace Client.Application.ApplicationWindow.Private.Acm.AdmExtendDialog
 {

@@ -36,7 +36,7 @@ namespace Client.Application.DiagnosticsReport.Private.Process.XmlCreator
             ConfigurationSheetSection section = document.AddSection("General");
 
             section.AddSetting("Program Version", System.Windows.Forms.Application.ProductVersion);
-            section.AddSetting("Protocol Version", new WellKnownObjects.ProgramVersion().ProtocolVersion.ToString());
+            section.AddSetting("Protocol Version", new WindowsClientApi.Common.Versions.ProgramVersion().ProtocolVersion.ToString());
             section.AddSetting("Process", Environment.Is64BitProcess ? "64bit" : "32bit");
             section.AddSetting("Application Culture", CultureInfo.CurrentUICulture.ToString());
             section.AddSetting("DirectX Version", ConfigurationSheetUtilities.GetDirectXVersion());

@@ -4,7 +4,6 @@ using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using CA.Core.Properties;
 using Client.Properties;
-using Client.ViewModels.Playback;
 using WindowsClientApi.Common.Jobs;
 
 namespace Client.Application.Jobs.Private.Results.DeviceResults

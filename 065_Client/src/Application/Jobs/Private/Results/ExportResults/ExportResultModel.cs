@@ -2,7 +2,9 @@ using Telvonex.UI.Mvvm;
 using CA.Core.Properties;
 using Client.Properties;
 using System;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Application.Jobs.Private.Results.ExportResults
 {

@@ -9,7 +9,9 @@ using Client.Properties;
 using Client.ViewModels.Playback;
 using Client.Views.Tab.Playback.Settings;
 using System.Collections.Generic;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 using WindowsClientApi.Common.Jobs;
 
 namespace Client.Application.Jobs.Private.Results.ExportResults

@@ -1,4 +1,3 @@
-using Client.Configuration.Application.Settings.Sections;
 
 namespace Client.Application.LogOn.Private.Status.Events;
 

@@ -12,8 +12,8 @@ namespace Client.Application.StatusBar.Private.Legacy.Acm
     using Client.Application.LogOn.Services;
     using Client.Application.Tasks;
     using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-    using RemoteApi.Common.LongRunning;
-    using RemoteApi.DeviceHandling.Devices;
+    using WindowsClientApi.Common.LongRunning;
+    using WindowsClientApi.DeviceHandling.Devices;
 
     /// <summary>
     /// Status bar view model for legacy mode; server health comes from the server status service

@@ -13,8 +13,9 @@ namespace Client.Application.StatusBar.Private.SystemServer.Acm
     using Client.Application.Tasks;
     using Client.Configuration.Workspace;
     using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-    using RemoteApi.Common.LongRunning;
-    using RemoteApi.DeviceHandling.Devices;
+    using WindowsClientApi.Common.LongRunning;
+    using WindowsClientApi.DeviceHandling.Devices;
+    using Client.Configuration.Tab;
 
     /// <summary>
     /// Status bar view model for system server mode; every displayed property is recomputed on read

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Controls;
-using Client.Common.Models;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using System.Collections.Specialized;
 using System.Windows;

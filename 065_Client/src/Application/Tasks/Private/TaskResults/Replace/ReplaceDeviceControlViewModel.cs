@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Windows;
 using Telvonex.UI.Mvvm;
 using Client.Properties;
-using RemoteApi.Common.LongRunning;
+using WindowsClientApi.Common.LongRunning;
 
 namespace Client.Application.Tasks.Private.TaskResults.Replace
 {

@@ -3,6 +3,7 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
 using System;
 using WindowsClientApi.VideoSourceHandling.LiveViewStreaming;
+using WindowsClientApi.Video.LiveViewStreaming;
 
 namespace Client.Common.UI.Controls.LiveView.Private
 {

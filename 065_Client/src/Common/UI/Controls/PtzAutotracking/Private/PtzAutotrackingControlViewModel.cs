@@ -7,7 +7,6 @@ using Telvonex.UI.Mvvm;
 using Client.Views.Cameras.Modules.PtzAutotracking;
 using Client.Views.Data;
 using CA.Core.FeatureToggling;
-using Client.Views.Visitor;
 using WindowsClientApi.Common;
 
 namespace Client.Common.UI.Controls.PtzAutotracking.Private

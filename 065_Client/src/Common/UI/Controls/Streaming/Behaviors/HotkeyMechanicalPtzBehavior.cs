@@ -12,6 +12,7 @@ using Client.Application.Hotkey.Settings;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.Streaming.Live.MechanicalPtz;
 using Client.Common.UI.Customization;
+using Client.LiveView.Ptz.Private;
 
 namespace Client.Common.UI.Controls.Streaming.Behaviors;
 

@@ -28,13 +28,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Telvonex.UI.UIDispatcher;
-using Client.Common.Images;
-using Client.Common.Telemetering.Data;
 using Client.Common.UI;
 using Client.Common.UI.Controls.TimeLine.Private.Page;
 using Client.Common.UI.DataVirtualization;
-using Client.Common.UI.ExtensionMethods;
-using Client.Common.UI.UIHelpers.View;
 using CollectionExtensions = System.Collections.Generic.CollectionExtensions;
 using MouseButtonEventArgs = System.Windows.Input.MouseButtonEventArgs;
 

@@ -28,6 +28,7 @@ using DrawingColor = System.Drawing.Color;
 using Microsoft.Win32;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
+using Client.Common.UI.Controls.Web.Private.Behaviors.JavascriptObjects.Common;
 
 namespace Client.Common.UI.Controls.Web.Private
 {

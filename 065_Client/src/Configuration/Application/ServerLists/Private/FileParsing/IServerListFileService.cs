@@ -1,3 +1,4 @@
+using Client.Configuration.Application.Settings.Servers;
 namespace Client.Configuration.Application.ServerLists.Private.FileParsing
 {
     internal interface IServerListFileService

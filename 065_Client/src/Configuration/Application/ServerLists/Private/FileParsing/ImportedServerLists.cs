@@ -1,3 +1,4 @@
+using Client.Configuration.Application.Settings.Servers;
 using Client.Application.Settings.CertificatePinning;
 
 namespace Client.Configuration.Application.ServerLists.Private.FileParsing;

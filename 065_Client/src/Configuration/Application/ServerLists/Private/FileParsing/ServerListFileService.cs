@@ -1,3 +1,4 @@
+using Client.Configuration.Application.Settings.Servers;
 using System.Net;
 using System.Xml.Serialization;
 using Telvonex.Core.Contracts;

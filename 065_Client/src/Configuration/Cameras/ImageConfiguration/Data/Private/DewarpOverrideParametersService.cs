@@ -11,8 +11,10 @@ namespace Client.Configuration.Cameras.ImageConfiguration.Data.Private
 
 	using Client.Properties;
 
-	using WindowsClientApi.VideoSourceHandling.Cameras;
-	using WindowsClientApi.VideoSourceHandling.Cameras.DewarpOverride;
+	using WindowsClientApi.Video.Cameras;
+	using WindowsClientApi.Video.Recording;
+	using WindowsClientApi.Video.CameraInstallation;
+	using WindowsClientApi.Video.Cameras.DewarpOverride;
 
 	/// <summary>
 	///   Service that manipulate and validate camera override parameters.

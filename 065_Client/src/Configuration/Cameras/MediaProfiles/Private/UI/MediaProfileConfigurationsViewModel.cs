@@ -2,7 +2,7 @@ using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.NaturalSorting;
 using Client.Management.Common.Devices;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Configuration.Cameras.MediaProfiles.Private.UI
 {

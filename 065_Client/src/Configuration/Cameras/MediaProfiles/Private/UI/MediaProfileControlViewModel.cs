@@ -14,8 +14,10 @@ using Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationView;
 using Client.Properties;
 using WindowsClientApi.Common;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Configuration.Cameras.MediaProfiles.Private.UI
 {

@@ -1,6 +1,6 @@
 using System.Globalization;
 using Client.Properties;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.Configuration.Cameras.MediaProfiles.Private.UI
 {

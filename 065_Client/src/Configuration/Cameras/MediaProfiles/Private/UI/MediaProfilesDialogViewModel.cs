@@ -1,3 +1,4 @@
+using Client.Common;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,8 +17,8 @@ using Client.Common.Cameras.Process;
 using Client.Common.UI.Controls.ServerSelection;
 using Client.Properties;
 using CA.Core;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.Streaming.MediaStreaming;
 using System.Windows.Threading;
 
 namespace Client.Configuration.Cameras.MediaProfiles.Private.UI

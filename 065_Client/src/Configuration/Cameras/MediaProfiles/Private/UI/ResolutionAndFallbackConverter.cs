@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Windows.Data;
 using Telvonex.Core.Contracts;
 using Client.Properties;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.Configuration.Cameras.MediaProfiles.Private.UI
 {

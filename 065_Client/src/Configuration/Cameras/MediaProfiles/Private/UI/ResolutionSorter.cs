@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.Configuration.Cameras.MediaProfiles.Private.UI
 {

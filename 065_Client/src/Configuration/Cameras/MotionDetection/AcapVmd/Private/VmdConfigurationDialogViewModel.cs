@@ -1,3 +1,6 @@
+using Client.Configuration.Cameras.MotionDetection.Vmd2.Private;
+using WindowsClientApi.Video.MotionDetection;
+using WindowsClientApi.Video.MotionDetection.AcapVmd;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -26,8 +29,8 @@ using Client.Common.UI.Controls.Streaming.Live;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.RuleHandling.Events;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
-using WindowsClientApi.VideoSourceHandling.MotionDetection.AcapVmd;
+using WindowsClientApi.Video.MotionDetection;
+using WindowsClientApi.Video.MotionDetection.AcapVmd;
 
 namespace Client.Configuration.Cameras.MotionDetection.AcapVmd.Private
 {

@@ -1,3 +1,6 @@
+using WindowsClientApi.Video.LiveViewStreaming;
+using WindowsClientApi.Video.MotionDetection;
+using WindowsClientApi.Video.MotionDetection.AcapVmd;
 namespace Client.Configuration.Cameras.MotionDetection.AcapVmd.Private
 {
     using System;
@@ -25,8 +28,8 @@ namespace Client.Configuration.Cameras.MotionDetection.AcapVmd.Private
     using WindowsClientApi.Services.RuleHandling.Events;
     using WindowsClientApi.Streaming.MediaStreaming;
     using WindowsClientApi.VideoSourceHandling.LiveViewStreaming;
-    using WindowsClientApi.VideoSourceHandling.MotionDetection;
-    using WindowsClientApi.VideoSourceHandling.MotionDetection.AcapVmd;
+    using WindowsClientApi.Video.MotionDetection;
+    using WindowsClientApi.Video.MotionDetection.AcapVmd;
 
     /// <summary>
     /// Runs the motion detection facade calls for one camera through the progress service, with a

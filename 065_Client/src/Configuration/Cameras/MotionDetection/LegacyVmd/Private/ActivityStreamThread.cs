@@ -10,7 +10,7 @@ using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using WindowsClientApi.Common.ServerManagement;
-using WindowsClientApi.VideoSourceHandling.MotionDetection.LegacyVmd;
+using WindowsClientApi.Video.MotionDetection.LegacyVmd;
 
 namespace Client.Configuration.Cameras.MotionDetection.LegacyVmd.Private
 {

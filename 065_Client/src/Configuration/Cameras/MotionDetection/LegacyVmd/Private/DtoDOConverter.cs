@@ -1,5 +1,7 @@
+using Client.Configuration.Cameras.MotionDetection.Vmd1;
+using Client.Configuration.Cameras.MotionDetection.Vmd1.Private;
 using System;
-using WindowsClientApi.VideoSourceHandling.MotionDetection.LegacyVmd;
+using WindowsClientApi.Video.MotionDetection.LegacyVmd;
 
 namespace Client.Configuration.Cameras.MotionDetection.LegacyVmd.Private
 {

@@ -1,3 +1,4 @@
+using Client.Configuration.Cameras.MotionDetection.Vmd1.Private;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;

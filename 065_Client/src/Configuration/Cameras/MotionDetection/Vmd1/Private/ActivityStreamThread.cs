@@ -11,8 +11,8 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;
     using Telvonex.Core.Threading;
-    using RemoteApi.Common.ServerManagement;
-    using RemoteApi.Video.MotionDetection.Vmd1;
+    using WindowsClientApi.Common.ServerManagement;
+    using WindowsClientApi.Video.MotionDetection.Vmd1;
 
     /// <summary>
     /// Polls the server for the live motion level of one detection area. Callers set the area and

@@ -1,7 +1,7 @@
 namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
 {
     using System;
-    using RemoteApi.Video.MotionDetection.Vmd1;
+    using WindowsClientApi.Video.MotionDetection.Vmd1;
 
     /// <summary>
     /// Converts between server windows, given as top-left corner and size in 0 to 9999 units, and

@@ -6,9 +6,9 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
     using Telvonex.Core.Contracts;
     using Telvonex.UI.Controls.Progress;
     using global::Client.Properties;
-    using RemoteApi.Common.ServerManagement;
-    using RemoteApi.Video.MotionDetection;
-    using RemoteApi.Video.MotionDetection.Vmd1;
+    using WindowsClientApi.Common.ServerManagement;
+    using WindowsClientApi.Video.MotionDetection;
+    using WindowsClientApi.Video.MotionDetection.Vmd1;
 
     /// <summary>
     /// Loads and saves the VMD1 settings of one camera, each call running behind a progress dialog

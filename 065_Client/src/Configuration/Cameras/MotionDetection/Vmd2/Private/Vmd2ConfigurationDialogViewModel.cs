@@ -16,10 +16,10 @@ using Telvonex.UI.Controls.PolygonOverlay;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
 using Client.Properties;
-using RemoteApi.Services.RuleHandling.Events;
-using RemoteApi.Streaming.MediaStreaming;
-using RemoteApi.Video.MotionDetection;
-using RemoteApi.Video.MotionDetection.Vmd2;
+using WindowsClientApi.Services.RuleHandling.Events;
+using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Video.MotionDetection;
+using WindowsClientApi.Video.MotionDetection.Vmd2;
 
 namespace Client.Configuration.Cameras.MotionDetection.Vmd2.Private
 {

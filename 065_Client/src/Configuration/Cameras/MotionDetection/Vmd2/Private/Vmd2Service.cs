@@ -7,12 +7,12 @@ using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using CA.Core.Remoting;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.Services.RuleHandling.Events;
-using RemoteApi.Streaming.MediaStreaming;
-using RemoteApi.Video.LiveViewStreaming;
-using RemoteApi.Video.MotionDetection;
-using RemoteApi.Video.MotionDetection.Vmd2;
+using WindowsClientApi.Common;
+using WindowsClientApi.Services.RuleHandling.Events;
+using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Video.LiveViewStreaming;
+using WindowsClientApi.Video.MotionDetection;
+using WindowsClientApi.Video.MotionDetection.Vmd2;
 
 namespace Client.Configuration.Cameras.MotionDetection.Vmd2.Private
 {

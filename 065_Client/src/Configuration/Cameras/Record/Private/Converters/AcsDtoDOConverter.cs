@@ -11,13 +11,13 @@ using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;
 using Client.Configuration.Cameras.Record.Data;
 using Client.Configuration.Rules.RuleHandling.Data;
-using RemoteApi.Common;
-using RemoteApi.Services.RuleHandling;
-using RemoteApi.Services.RuleHandling.Schedule;
-using RemoteApi.Streaming.MediaStreaming;
-using RemoteApi.Streaming.MediaStreaming.Obsolete;
-using RemoteApi.Video.Cameras;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common;
+using WindowsClientApi.Services.RuleHandling;
+using WindowsClientApi.Services.RuleHandling.Schedule;
+using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming.Obsolete;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Configuration.Cameras.Record.Private.Converters
 {

@@ -1,4 +1,4 @@
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Configuration.Cameras.Record.Private.Converters
 {

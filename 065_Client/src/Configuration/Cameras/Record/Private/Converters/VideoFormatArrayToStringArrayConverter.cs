@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Windows.Data;
-using RemoteApi.Streaming.MediaStreaming.Obsolete;
+using WindowsClientApi.Streaming.MediaStreaming.Obsolete;
 
 namespace Client.Configuration.Cameras.Record.Private.Converters
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Data;
-using RemoteApi.Streaming.MediaStreaming.Obsolete;
+using WindowsClientApi.Streaming.MediaStreaming.Obsolete;
 using Client.Properties;
 
 namespace Client.Configuration.Cameras.Record.Private.Converters

@@ -5,7 +5,9 @@ using System.Threading.Tasks;
 using Telvonex.Core;
 using CA.Core.Remoting;
 using Client.Common;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Configuration.Cameras.Record.Process.Storage;
 

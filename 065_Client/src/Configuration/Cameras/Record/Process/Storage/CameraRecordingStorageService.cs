@@ -1,5 +1,7 @@
 using System.Threading.Tasks;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 using Client.Configuration.Storage.Management;
 using Telvonex.ClientCommunication.Servers;
 using WindowsClientApi.Common;
@@ -12,7 +14,7 @@ using System.Threading;
 using Client.Configuration.Storage.Management.Data;
 using System.Linq;
 using WindowsClientApi.Services.StorageManagement;
-using WindowsClientApi.VideoSourceHandling.Cameras;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Cameras.Record.Process.Storage;
 

@@ -3,7 +3,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Core;
 using Client.Common;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Configuration.Cameras.Record.Process.Storage;
 

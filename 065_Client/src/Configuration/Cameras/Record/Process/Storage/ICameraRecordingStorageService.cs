@@ -6,8 +6,10 @@ using Telvonex.ClientCommunication.Servers;
 using Client.Configuration.Cameras.Record.Data;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.StorageManagement;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Configuration.Cameras.Record.Process.Storage
 {

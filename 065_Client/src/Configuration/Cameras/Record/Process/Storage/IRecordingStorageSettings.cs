@@ -4,7 +4,7 @@ namespace Client.Configuration.Cameras.Record.Process.Storage
     using System.Windows;
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.UI.Mvvm;
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Video.Recording;
 
     /// <summary>
     /// Reads and writes recording storage settings and checks network disks with given credentials.

@@ -4,8 +4,8 @@ using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Configuration.Cameras.Record.Process.Storage
 {
@@ -20,7 +20,7 @@ namespace Client.Configuration.Cameras.Record.Process.Storage
             this.progressService = progressService;
         }
 
-        public async Task<IList<RecordingDiskDto>> GetRecordingDisksAsync(RemoteApi.Common.ServerManagement.ServerIdDto serverIds, CancellationToken ct)
+        public async Task<IList<RecordingDiskDto>> GetRecordingDisksAsync(WindowsClientApi.Common.ServerManagement.ServerIdDto serverIds, CancellationToken ct)
         {
             List<RecordingDiskDto> recordingDiskDtos = await this.recordingDiskFacade.GetRecordingDisksAsync(serverIds, ct);
             return recordingDiskDtos;

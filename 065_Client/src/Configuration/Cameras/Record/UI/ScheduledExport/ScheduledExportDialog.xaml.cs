@@ -48,14 +48,14 @@ namespace Client.Configuration.Cameras.Record.UI.ScheduledExport
 			set { SetValue(ServerNameProperty, value); }
 		}
 
-		public RemoteApi.Video.Licensing.LicenseStatusDto LicenseStatus
+		public WindowsClientApi.Video.Licensing.LicenseStatusDto LicenseStatus
 		{
-			get { return (RemoteApi.Video.Licensing.LicenseStatusDto)GetValue(LicenseStatusProperty); }
+			get { return (WindowsClientApi.Video.Licensing.LicenseStatusDto)GetValue(LicenseStatusProperty); }
 			set { SetValue(LicenseStatusProperty, value); }
 		}
 
 		public static readonly DependencyProperty LicenseStatusProperty =
-				  DependencyProperty.Register("LicenseStatus", typeof(RemoteApi.Video.Licensing.LicenseStatusDto), typeof(ScheduledExportDialog));
+				  DependencyProperty.Register("LicenseStatus", typeof(WindowsClientApi.Video.Licensing.LicenseStatusDto), typeof(ScheduledExportDialog));
 
 		public static readonly DependencyProperty ScheduleTimeTextProperty =
 					  DependencyProperty.Register("scheduleTimeText", typeof(string), typeof(ScheduledExportDialog),

@@ -17,8 +17,8 @@ using Client.Configuration.Cameras.Record.Process.Storage;
 using Client.Configuration.Server.UserPermission;
 using Client.Configuration.Server.UserPermission.UI;
 using Client.Properties;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Configuration.Cameras.Record.UI.Storage
 {

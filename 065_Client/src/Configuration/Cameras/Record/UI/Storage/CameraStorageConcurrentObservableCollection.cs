@@ -16,8 +16,10 @@ using Telvonex.UI.UIDispatcher;
 using CA.Core.Remoting;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.Recording;
-using EdgeStorageStatus = WindowsClientApi.VideoSourceHandling.Recording.EdgeStorageStatus;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
+using EdgeStorageStatus = WindowsClientApi.Video.Recording.EdgeStorageStatus;
 
 namespace Client.Configuration.Cameras.Record.UI.Storage;
 

@@ -4,8 +4,8 @@ using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.Text;
 using Client.Properties;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Configuration.Cameras.Record.UI.Storage
 {

@@ -1,3 +1,4 @@
+using Client.Configuration.Storage.Management.Private;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.ServiceModel;
@@ -6,10 +7,10 @@ using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Client.Application.Tasks;
-using RemoteApi.Common;
-using RemoteApi.Common.LongRunning;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.LongRunning;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Configuration.Cameras.Record.UI.Storage
 {

@@ -21,8 +21,8 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
     using Client.Configuration.Cameras.Record.Data;
     using Client.Properties;
 
-    using RemoteApi.Common;
-    using RemoteApi.Video.Recording;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.Video.Recording;
 
     /// <summary>
     /// The Select Camera Recording Storage dialog.

@@ -1,3 +1,6 @@
+using Client.Configuration.Storage.Management.Private;
+using Client.Configuration.Tab;
+using Telvonex.Core.DependencyInjection;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core;
 using Telvonex.Core.Contracts.Parameter;
@@ -13,9 +16,9 @@ using Client.Configuration.Cameras.Record.Process.Storage;
 using Client.Configuration.Server.UserPermission;
 using Client.Configuration.Workspace;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Video.Recording;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +28,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using CA.Core.FeatureToggling;
-using RemoteApi.Common.ServerManagement;
+using WindowsClientApi.Common.ServerManagement;
 
 namespace Client.Configuration.Cameras.Record.UI.Storage
 {

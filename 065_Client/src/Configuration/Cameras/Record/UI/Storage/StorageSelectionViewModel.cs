@@ -35,7 +35,9 @@ using System.Windows;
 using System.Windows.Input;
 using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.Devices;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 using Application = System.Windows.Application;
 
 namespace Client.Configuration.Cameras.Record.UI.Storage

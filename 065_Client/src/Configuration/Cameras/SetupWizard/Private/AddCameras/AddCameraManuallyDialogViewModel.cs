@@ -11,7 +11,7 @@ using Telvonex.UI.Mvvm.Validation;
 using Client.Common.UI.ValidationRules;
 using Client.Configuration.Cameras.SetupWizard.Private.AddCameras.ErrorHandling;
 using Client.Properties;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private.AddCameras
 {

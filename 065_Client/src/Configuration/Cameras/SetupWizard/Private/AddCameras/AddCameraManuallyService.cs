@@ -3,7 +3,7 @@ using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 
 namespace Client.Configuration.Cameras.SetupWizard.Private.AddCameras

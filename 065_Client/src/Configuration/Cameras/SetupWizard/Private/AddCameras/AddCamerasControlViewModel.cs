@@ -16,7 +16,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.AddCameras
   using Telvonex.UI.Mvvm.ConcurrentObservableCollection;
   using Client.Common.UI.Wizard;
 
-  using RemoteApi.Video.CameraInstallation;
+  using WindowsClientApi.Video.CameraInstallation;
   using Client.Properties;
 
   [SuppressMessage("Microsoft.Design", "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable", Justification = "Don't dispose cancellation token sources.")]
@@ -264,7 +264,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.AddCameras
       try
       {
         // Don't add more cameras than is allowed (unless the user changes checkbox selections and gets under the limit).
-        this.videoChannelLicensesLeft = await this.cameraInstallationFacade.GetVideoChannelLicensesLeftAsync((RemoteApi.Common.ServerManagement.ServerIdDto)this.serverId);
+        this.videoChannelLicensesLeft = await this.cameraInstallationFacade.GetVideoChannelLicensesLeftAsync((WindowsClientApi.Common.ServerManagement.ServerIdDto)this.serverId);
         return true;
       }
       catch (System.ServiceModel.CommunicationException exception)

@@ -1,3 +1,4 @@
+using Client.Configuration.Discovery.Private;
 using System;
 using System.Threading.Tasks;
 using System.Windows;

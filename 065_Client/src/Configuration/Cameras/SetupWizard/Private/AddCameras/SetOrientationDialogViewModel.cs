@@ -17,7 +17,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.AddCameras
     using Client.Configuration.Cameras.SetupWizard.Private.AddCameras.ErrorHandling;
     using Client.Properties;
 
-    using RemoteApi.Video.CameraInstallation;
+    using WindowsClientApi.Video.CameraInstallation;
 
     public class SetOrientationDialogViewModel : DialogViewModelBase, ISetOrientationDialogViewModel
     {

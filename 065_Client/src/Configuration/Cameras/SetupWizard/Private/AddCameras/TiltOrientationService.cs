@@ -4,9 +4,9 @@ using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.DeviceHandling.DeviceCredentials;
-using RemoteApi.Video.CameraInstallation;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private.AddCameras
 {

@@ -1,3 +1,4 @@
+using Client.Configuration.Devices.AddEditDevices.Wizard;
 namespace Client.Configuration.Cameras.SetupWizard.Private.Configure
 {
 	using System;
@@ -9,7 +10,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure
 	using Client.Common.UI.Controls.CustomToolTip;
 	using Client.Configuration.Cameras.SetupWizard.Private.Configure.Import;
 	using Client.Properties;
-	using RemoteApi.Video.CameraInstallation;
+	using WindowsClientApi.Video.CameraInstallation;
 
 	/// <inheritdoc />
 	/// <summary>

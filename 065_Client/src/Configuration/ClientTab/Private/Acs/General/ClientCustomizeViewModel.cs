@@ -1,3 +1,6 @@
+using Client.Configuration.Tab;
+using Client.Views.Settings;
+using Telvonex.Core.DependencyInjection;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +28,7 @@ using Client.Themes;
 using CA.Core.Localization;
 using CA.Core.Telemetring;
 using CA.Core.FeatureToggling;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using Settings = Client.Properties.Settings;
 
 namespace Client.Configuration.ClientTab.Private.Acs.General

@@ -1,3 +1,6 @@
+using Client.Configuration.Tab;
+using Client.Views.Settings;
+using Telvonex.Core.DependencyInjection;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -9,7 +12,7 @@ using Client.LiveView.Settings;
 using Client.Properties;
 using Client.Recording.Settings;
 using CA.Core.FeatureToggling;
-using RemoteApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 namespace Client.Configuration.ClientTab.Private.Acs.Streaming
 {

@@ -12,7 +12,7 @@ using Telvonex.UI.Mvvm;
 using Client.Common.UI.Wizard;
 using Client.Properties;
 using JetBrains.Annotations;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceInstall
 {

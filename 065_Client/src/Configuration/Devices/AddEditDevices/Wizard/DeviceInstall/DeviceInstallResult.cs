@@ -1,6 +1,6 @@
 namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceInstall
 {
-    using RemoteApi.DeviceHandling.Devices;
+    using WindowsClientApi.DeviceHandling.Devices;
 
     using Client.Common.UI.Converters;
 

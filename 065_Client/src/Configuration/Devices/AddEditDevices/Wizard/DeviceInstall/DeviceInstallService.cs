@@ -9,8 +9,8 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceInstall
     using Telvonex.Core.Logging;
     using Telvonex.Core.Threading;
 
-    using RemoteApi.DeviceHandling.Devices;
-    using RemoteApi.DeviceHandling.UserHandling;
+    using WindowsClientApi.DeviceHandling.Devices;
+    using WindowsClientApi.DeviceHandling.UserHandling;
 
     /// <summary>
     /// Installs discovered devices in two phases: first sets a root password on devices that report

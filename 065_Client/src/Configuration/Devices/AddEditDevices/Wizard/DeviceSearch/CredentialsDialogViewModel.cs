@@ -1,3 +1,4 @@
+using Client.Configuration.Cameras.SetupWizard.Private;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Controls.Progress;
@@ -5,7 +6,7 @@ using Telvonex.UI.Mvvm;
 using Client.Application.Settings;
 using Client.Common.UI.ValidationRules;
 using Client.Properties;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

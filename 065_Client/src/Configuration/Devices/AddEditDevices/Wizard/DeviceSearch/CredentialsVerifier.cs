@@ -1,3 +1,5 @@
+using Client.Configuration.Cameras.SetupWizard.Private;
+using Client.Configuration.Devices.Certificate.Private;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -5,8 +7,8 @@ using System.Threading.Tasks;
 using Telvonex.ClientCommunication;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
-using RemoteApi.DeviceHandling.DeviceCredentials;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch
 {

@@ -1,8 +1,9 @@
+using Client.Configuration.Devices.Certificate.Private;
 using Telvonex.Core.Logging;
 using CA.Core.Remoting;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.DeviceCredentials;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;

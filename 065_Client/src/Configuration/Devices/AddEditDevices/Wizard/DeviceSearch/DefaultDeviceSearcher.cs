@@ -9,8 +9,8 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch
 
 	using CA.Core.FeatureToggling;
 	using CA.Core.Remoting;
-	using RemoteApi.Common.ServerManagement;
-	using RemoteApi.DeviceHandling.DeviceDiscovery;
+	using WindowsClientApi.Common.ServerManagement;
+	using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 	/// <summary>
 	/// Searches with the server's default discovery instead of user-given ranges.

@@ -1,3 +1,4 @@
+using Client.Configuration.Cameras.SetupWizard.Private;
 namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch
 {
     using System;

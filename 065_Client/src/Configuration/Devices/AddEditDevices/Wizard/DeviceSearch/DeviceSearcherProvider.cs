@@ -4,7 +4,7 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch
 	using Telvonex.Core.Contracts;
 
 	using CA.Core.FeatureToggling;
-	using RemoteApi.DeviceHandling.DeviceDiscovery;
+	using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 	/// <summary>
 	/// Chooses the searcher for the discovery method stored in the wizard state by the IP range

@@ -1,10 +1,11 @@
+using Client.Configuration.Discovery;
 using System;
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 using Client.Configuration.Devices.AddEditDevices.Wizard.Status;
 using Client.Properties;
 using JetBrains.Annotations;
-using RemoteApi.DeviceHandling.DeviceDiscovery;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 using Telvonex.Core.Contracts;
 
 namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch
@@ -197,7 +198,7 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch
             NotifyAllPropertiesChanged();
         }
 
-        public void UpdateCredentials(RemoteApi.DeviceHandling.DeviceCredentials.VerifiedDeviceDto verifiedDevice, string userName, string password, bool useDigest)
+        public void UpdateCredentials(WindowsClientApi.DeviceHandling.DeviceCredentials.VerifiedDeviceDto verifiedDevice, string userName, string password, bool useDigest)
         {
             // The verified result is written before IsChecked is recomputed so HasError sees the
             // new state.

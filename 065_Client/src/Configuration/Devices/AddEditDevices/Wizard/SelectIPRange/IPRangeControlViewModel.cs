@@ -10,7 +10,7 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.SelectIPRange
 	using Telvonex.Core.Threading;
 	using Telvonex.UI.Mvvm;
 
-	using RemoteApi.DeviceHandling.DeviceDiscovery;
+	using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 	using Client.Common.UI.ValidationRules;
 	using Client.Common.UI.Wizard;

@@ -1,3 +1,4 @@
+using Client.Configuration.Discovery;
 using Telvonex.UI.Mvvm;
 using JetBrains.Annotations;
 

@@ -1,3 +1,4 @@
+using WindowsClientApi.DeviceHandling.DeviceConfiguration.ActionRules;
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard
 {
     using System.Collections.Generic;
@@ -8,7 +9,7 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard
     using JetBrains.Annotations;
     using WindowsClientApi.Services.Schedules.Dtos;
     using WindowsClientApi.Services.SiteDesigner;
-    using WindowsClientApi.VideoSourceHandling.CameraInstallation;
+    using WindowsClientApi.Video.CameraInstallation;
 
     /// <summary>
     /// Data shared by the pages of the add-devices wizard. Each page reads it when shown and writes

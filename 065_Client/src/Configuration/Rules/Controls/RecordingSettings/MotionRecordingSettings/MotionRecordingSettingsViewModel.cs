@@ -21,8 +21,10 @@ using Client.Configuration.Schedules.Models;
 using Client.Properties;
 using JetBrains.Annotations;
 using WindowsClientApi.Common.ServerManagement;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Rules.Controls.RecordingSettings.MotionRecordingSettings;
 

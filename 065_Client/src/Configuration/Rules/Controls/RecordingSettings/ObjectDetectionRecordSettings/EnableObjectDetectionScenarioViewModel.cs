@@ -19,7 +19,7 @@ using Client.Configuration.Rules.RuleHandling.Services;
 using Client.Properties;
 using JetBrains.Annotations;
 using WindowsClientApi.Services.Components;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Rules.Controls.RecordingSettings.ObjectDetectionRecordSettings
 {
@@ -286,14 +286,14 @@ namespace Client.Configuration.Rules.Controls.RecordingSettings.ObjectDetectionR
             try
             {
                 var cameras = cameraRecordModels.Select(camera => camera.Camera.ToCameraIdDto()).ToList();
-                IReadOnlyList<(WindowsClientApi.VideoSourceHandling.Cameras.CameraIdDto Camera, ObjectDetectionSupportResult Result)> result = await analyticscgFacade.CanAddObjectDetectionScenarioAsync(cameras, ct);
+                IReadOnlyList<(WindowsClientApi.Video.Cameras.CameraIdDto Camera, ObjectDetectionSupportResult Result)> result = await analyticscgFacade.CanAddObjectDetectionScenarioAsync(cameras, ct);
 
                 // Cameras are matched on both camera id and server id. First throws if the result
                 // names a camera that was not asked about.
                 IncompatibilityReasons = result
                     .Where(r => r.Result != ObjectDetectionSupportResult.ScenarioSupported)
                     .Select(r => (cameraRecordModels.First(c => c.Camera.Id == r.Camera.CameraId && c.Camera.ServerId == r.Camera.ServerId), r.Result)).ToList();
-                IEnumerable<WindowsClientApi.VideoSourceHandling.Cameras.CameraIdDto> configurableCameraIdDtos = result
+                IEnumerable<WindowsClientApi.Video.Cameras.CameraIdDto> configurableCameraIdDtos = result
                     .Where(cameraResult => cameraResult.Result == ObjectDetectionSupportResult.ScenarioSupported)
                     .Select(cameraResult => cameraResult.Camera);
 

@@ -21,7 +21,7 @@ using Client.Configuration.Rules.RuleHandling.Data.EventCategories;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
 using Client.Configuration.Schedules.Models;
 using Client.Properties;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Rules.Controls.RecordingSettings.ObjectDetectionRecordSettings;
 

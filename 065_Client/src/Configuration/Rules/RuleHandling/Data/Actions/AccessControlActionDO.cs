@@ -8,7 +8,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
 
     using Client.Properties;
 
-    using RemoteApi.Services.RuleHandling.Actions;
+    using WindowsClientApi.Services.RuleHandling.Actions;
 
     public class AccessControlActionDO : ActionDO
     {

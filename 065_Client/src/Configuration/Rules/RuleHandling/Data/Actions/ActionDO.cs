@@ -7,7 +7,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
 
     using Client.Common;
 
-    using RemoteApi.Services.RuleHandling.Actions;
+    using WindowsClientApi.Services.RuleHandling.Actions;
 
     /// <summary>
     /// Base for rule actions; ActionType is a dependency property so bindings can observe it, and

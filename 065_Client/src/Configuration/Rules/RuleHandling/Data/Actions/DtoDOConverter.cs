@@ -9,11 +9,11 @@ using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;
 using Client.Common.UI.Controls;
 using Client.Configuration.Cameras.Record.Data;
-using RemoteApi.AccessControl;
-using RemoteApi.Common.AlarmHandling;
-using RemoteApi.Common.Mail;
-using RemoteApi.Services.RuleHandling.Actions;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.AccessControl;
+using WindowsClientApi.Common.AlarmHandling;
+using WindowsClientApi.Common.Mail;
+using WindowsClientApi.Services.RuleHandling.Actions;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Actions
 {

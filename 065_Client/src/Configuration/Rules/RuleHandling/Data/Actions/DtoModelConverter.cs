@@ -1,3 +1,5 @@
+using WindowsClientApi.AccessControl;
+using WindowsClientApi.Common.Mail;
 using System;
 using Client.Application.Alarms;
 using Telvonex.Core.Contracts;

@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Text;
 using System.Windows;
 using Client.Properties;
-using RemoteApi.Services.RuleHandling.Actions;
+using WindowsClientApi.Services.RuleHandling.Actions;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Actions
 {

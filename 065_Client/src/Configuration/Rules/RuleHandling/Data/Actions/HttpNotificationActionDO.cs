@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Windows;
 using Telvonex.ClientCommunication.Servers;
 using Client.Properties;
-using RemoteApi.Services.RuleHandling.Actions;
+using WindowsClientApi.Services.RuleHandling.Actions;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Actions
 {

@@ -7,8 +7,8 @@ using Telvonex.Core.Logging;
 using Telvonex.ClientCommunication.Servers;
 using Client.Configuration.Devices.IO.Data;
 using Client.Properties;
-using RemoteApi.DeviceHandling.IO;
-using RemoteApi.Services.RuleHandling.Actions;
+using WindowsClientApi.DeviceHandling.IO;
+using WindowsClientApi.Services.RuleHandling.Actions;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Actions
 {

@@ -12,7 +12,7 @@ using Client.Common.Cameras.Process;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
 using Client.Properties;
-using RemoteApi.Services.RuleHandling.Actions;
+using WindowsClientApi.Services.RuleHandling.Actions;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Actions
 {

@@ -1,7 +1,7 @@
 using System;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common;
-using RemoteApi.Common.Mail;
+using WindowsClientApi.Common.Mail;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Actions
 {

@@ -1,3 +1,4 @@
+using WindowsClientApi.Common.Mail;
 using System;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common;

@@ -6,7 +6,7 @@ using System.Windows;
 using Telvonex.ClientCommunication.Servers;
 using Client.Configuration.Cameras.Record.Data;
 using Client.Properties;
-using RemoteApi.Services.RuleHandling.Actions;
+using WindowsClientApi.Services.RuleHandling.Actions;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Actions
 {

@@ -9,8 +9,8 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Schedules
 
     using Client.Common;
 
-    using RemoteApi.Services.RuleHandling;
-    using RemoteApi.Services.RuleHandling.Schedule;
+    using WindowsClientApi.Services.RuleHandling;
+    using WindowsClientApi.Services.RuleHandling.Schedule;
 
     /// <summary>
     /// Holds the recurring timeslots and per-date overrides of a schedule; lookups on the overrides

@@ -8,7 +8,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
 
     using Client.Properties;
 
-    using RemoteApi.Services.RuleHandling.Triggers;
+    using WindowsClientApi.Services.RuleHandling.Triggers;
 
     public class AccessControlTriggerDO : TriggerDO
     {

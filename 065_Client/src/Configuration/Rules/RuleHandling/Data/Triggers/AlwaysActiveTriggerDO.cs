@@ -7,7 +7,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
 
     using Client.Properties;
 
-    using RemoteApi.Services.RuleHandling.Triggers;
+    using WindowsClientApi.Services.RuleHandling.Triggers;
 
     /// <summary>
     /// Represents the AlwaysActiveTrigger domain model on the client.

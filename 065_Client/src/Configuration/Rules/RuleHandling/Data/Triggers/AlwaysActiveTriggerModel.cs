@@ -1,3 +1,4 @@
+using Telvonex.ClientCommunication.Servers;
 namespace Client.Configuration.Rules.RuleHandling.Data.Triggers;
 
 using Properties;

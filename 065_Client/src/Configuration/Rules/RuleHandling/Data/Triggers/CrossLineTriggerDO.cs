@@ -16,11 +16,11 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
     using Client.Common.Cameras.Process;
     using Client.Properties;
 
-    using RemoteApi.Common;
-    using RemoteApi.DeviceHandling.Devices;
-    using RemoteApi.DeviceHandling.Events;
-    using RemoteApi.Services.RuleHandling.Ports;
-    using RemoteApi.Services.RuleHandling.Triggers;
+    using WindowsClientApi.Common;
+    using WindowsClientApi.DeviceHandling.Devices;
+    using WindowsClientApi.DeviceHandling.Events;
+    using WindowsClientApi.Services.RuleHandling.Ports;
+    using WindowsClientApi.Services.RuleHandling.Triggers;
 
     /// <summary>
     /// Represents the crossline trigger client domain model (DO).

@@ -17,10 +17,10 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
     using Client.Configuration.Rules.RuleHandling.Data.Events;
     using Client.Properties;
 
-    using RemoteApi.DeviceHandling.Devices;
-    using RemoteApi.DeviceHandling.Events;
-    using RemoteApi.Services.RuleHandling.Ports;
-    using RemoteApi.Services.RuleHandling.Triggers;
+    using WindowsClientApi.DeviceHandling.Devices;
+    using WindowsClientApi.DeviceHandling.Events;
+    using WindowsClientApi.Services.RuleHandling.Ports;
+    using WindowsClientApi.Services.RuleHandling.Triggers;
     using Telvonex.Core.Logging;
 
     /// <summary>

@@ -8,14 +8,14 @@ using Client.Configuration.Rules.ManualTriggerWizard;
 using Client.Configuration.Rules.RuleHandling.Data.Events;
 using Client.Configuration.Rules.RuleHandling.Data.Responses;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
-using RemoteApi.AccessControl;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.DeviceHandling.IO;
-using RemoteApi.ProgramClasses;
-using RemoteApi.Services.RuleHandling.Events;
-using RemoteApi.Services.RuleHandling.Responses;
-using RemoteApi.Services.RuleHandling.Triggers;
-using RemoteApi.Video.ButtonHandling;
+using WindowsClientApi.AccessControl;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.IO;
+using WindowsClientApi.ProgramClasses;
+using WindowsClientApi.Services.RuleHandling.Events;
+using WindowsClientApi.Services.RuleHandling.Responses;
+using WindowsClientApi.Services.RuleHandling.Triggers;
+using WindowsClientApi.Video.ButtonHandling;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
 {

@@ -1,3 +1,4 @@
+using WindowsClientApi.AccessControl;
 using System;
 using System.Linq;
 

@@ -1,7 +1,7 @@
 using System;
 using Telvonex.ClientCommunication.Servers;
 using Client.Properties;
-using RemoteApi.Services.RuleHandling.Triggers;
+using WindowsClientApi.Services.RuleHandling.Triggers;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
 {

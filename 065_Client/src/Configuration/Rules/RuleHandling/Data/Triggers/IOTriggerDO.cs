@@ -6,8 +6,8 @@ using Telvonex.Core.Logging;
 using Client.Configuration.Devices.IO.Data;
 using Client.Configuration.Devices.IO.Presentation;
 using Client.Properties;
-using RemoteApi.DeviceHandling.IO;
-using RemoteApi.Services.RuleHandling.Triggers;
+using WindowsClientApi.DeviceHandling.IO;
+using WindowsClientApi.Services.RuleHandling.Triggers;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Triggers {
 

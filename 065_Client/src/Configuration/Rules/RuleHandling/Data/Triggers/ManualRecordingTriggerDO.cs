@@ -1,5 +1,5 @@
 using Telvonex.ClientCommunication.Servers;
-using RemoteApi.Services.RuleHandling.Triggers;
+using WindowsClientApi.Services.RuleHandling.Triggers;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Triggers {
 

@@ -4,7 +4,7 @@ using System.Windows;
 using Telvonex.ClientCommunication.Servers;
 using Client.Configuration.Rules.ManualTriggerWizard;
 using Client.Configuration.Rules.ButtonHandling;
-using RemoteApi.Services.RuleHandling.Triggers;
+using WindowsClientApi.Services.RuleHandling.Triggers;
 using System.Globalization;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Triggers

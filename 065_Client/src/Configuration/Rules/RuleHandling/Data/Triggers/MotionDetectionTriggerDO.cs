@@ -6,7 +6,7 @@ using Telvonex.Core.Logging;
 using Client.Common.Cache;
 using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;
-using RemoteApi.Services.RuleHandling.Triggers;
+using WindowsClientApi.Services.RuleHandling.Triggers;
 using Client.Properties;
 using System.Globalization;
 

@@ -9,7 +9,7 @@ using Client.Common.Cache;
 using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;
 using Client.Properties;
-using RemoteApi.Services.RuleHandling.Triggers;
+using WindowsClientApi.Services.RuleHandling.Triggers;
 using System.Text;
 using System.Collections.ObjectModel;
 

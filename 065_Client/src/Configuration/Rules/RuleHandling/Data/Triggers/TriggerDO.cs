@@ -7,7 +7,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
 
     using Client.Common;
 
-    using RemoteApi.Services.RuleHandling.Triggers;
+    using WindowsClientApi.Services.RuleHandling.Triggers;
 
     /// <summary>
     /// Base for rule triggers; TriggerType is a dependency property fixed by the subclass

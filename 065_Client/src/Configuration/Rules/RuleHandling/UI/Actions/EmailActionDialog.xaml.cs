@@ -1,3 +1,4 @@
+using WindowsClientApi.Common.Mail;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
 using System;
 using System.Collections.Generic;

@@ -23,7 +23,7 @@ using Client.Common.UI.Controls;
 using Client.Common.UI.Controls.ServerSelection;
 using Client.Configuration.Cameras.CameraConfiguration;
 using Client.Configuration.GeneralTab;
-using RemoteApi.Client.Communication;
+using WindowsClientApi.Client.Communication;
 using Client.Configuration.Rules.ButtonHandling;
 using Client.Configuration.Rules.RuleHandling.Data;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
@@ -32,9 +32,9 @@ using Client.Configuration.Rules.RuleHandling.UI.Wizard;
 using Client.Configuration.Rules.Scheduling;
 using Client.Configuration.Rules.ManualTriggerWizard.Private;
 using Client.Properties;
-using RemoteApi.Services.RuleHandling;
-using RemoteApi.Services.RuleHandling.Triggers;
-using TriggerType = RemoteApi.Services.RuleHandling.Triggers.TriggerType;
+using WindowsClientApi.Services.RuleHandling;
+using WindowsClientApi.Services.RuleHandling.Triggers;
+using TriggerType = WindowsClientApi.Services.RuleHandling.Triggers.TriggerType;
 using Convert = Client.Configuration.Rules.ManualTriggerWizard.Private.Convert;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.List

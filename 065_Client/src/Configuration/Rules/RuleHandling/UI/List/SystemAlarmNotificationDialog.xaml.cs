@@ -14,8 +14,8 @@ using Telvonex.UI;
 using Client.Application.Alarms;
 using Client.Common.UI.UIHelpers;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
-using RemoteApi.Common.AlarmHandling;
-using RemoteApi.Common.Mail;
+using WindowsClientApi.Common.AlarmHandling;
+using WindowsClientApi.Common.Mail;
 using ComboBox = System.Windows.Controls.ComboBox;
 using TextBox = System.Windows.Controls.TextBox;
 

@@ -1,3 +1,4 @@
+using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.DeviceEvent;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -1,3 +1,4 @@
+using Client.Configuration.Devices.IO;
 namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
 {
     using System.Collections.Generic;

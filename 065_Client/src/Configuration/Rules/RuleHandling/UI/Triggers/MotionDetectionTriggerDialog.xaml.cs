@@ -30,7 +30,7 @@ using Client.Configuration.Server.UserPermission;
 using Client.Properties;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
 {

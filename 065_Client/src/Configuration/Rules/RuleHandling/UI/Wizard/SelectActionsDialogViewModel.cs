@@ -1,3 +1,4 @@
+using Client.Configuration.Devices.IO;
 using System;
 using System.Collections.Generic;
 using System.Linq;

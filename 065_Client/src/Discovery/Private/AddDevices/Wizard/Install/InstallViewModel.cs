@@ -11,7 +11,7 @@ using Client.Discovery.Private.AddDevices.Wizard.Install.DeviceInstallation;
 using Client.Discovery.Private.AddDevices.Wizard.Install.Quick;
 using Client.Discovery.Private.AddDevices.Wizard.Install.SiteDesigner;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Discovery.Private.AddDevices.Wizard.Install
 {

@@ -19,7 +19,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Method
             // Quick setup and design profiles only apply to cameras, so the choice is skipped when
             // there are none or every one is a view area.
             if (!wizardState.Cameras.Any() ||
-                wizardState.Cameras.All(c => c.Device.IsViewArea || c.Device.ProductType == RemoteApi.DeviceHandling.Devices.ProductType.ViewArea))
+                wizardState.Cameras.All(c => c.Device.IsViewArea || c.Device.ProductType == WindowsClientApi.DeviceHandling.Devices.ProductType.ViewArea))
             {
                 IsSkipped = true;
             }

@@ -3,13 +3,15 @@ using Telvonex.UI.Mvvm;
 using Client.Common.UI.Wizard;
 using Client.Configuration.Workspace;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.Security.Licenses.LicenseManagement;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.Security.Licenses.LicenseManagement;
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Client.Configuration.Discovery.Private;
+using Client.Configuration.Tab;
 
 namespace Client.Discovery.Private.AddDevices.Wizard.Result
 {

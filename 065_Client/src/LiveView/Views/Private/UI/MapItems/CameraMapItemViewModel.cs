@@ -4,7 +4,7 @@ using Client.Common.Cameras.Data;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.LiveView.Views.Private.UI.MapItems
 {

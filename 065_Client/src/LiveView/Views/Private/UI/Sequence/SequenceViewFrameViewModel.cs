@@ -15,6 +15,8 @@ using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
 using Client.Properties;
 using Telvonex.UI.UIDispatcher;
+using Client.Views.Cameras;
+using ILiveViewUserSettings = Client.Views.Settings.ILiveViewUserSettings;
 
 namespace Client.LiveView.Views.Private.UI.Sequence
 {

@@ -4,16 +4,9 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Telvonex.ClientCommunication.Messages.Facade.Client.ApmAdministration.SyncHelpers;
 using Client.Configuration;
-using Client.Management.Common.Acap;
-using Client.Management.Common.SystemUser;
 using CA.Core.Acap;
-using Client.Management.Acap.Common;
 using Client.Management.Common.Devices;
-using Client.Management.Services.ClientCommunication.Acap;
-using WindowsClientApi.Common.ClientCommunication.Acap;
-using WindowsClientApi.Common.SystemUser;
 using WindowsClientApi.DeviceHandling.Acap;
 
 /// <summary>

@@ -1,3 +1,4 @@
+using Telvonex.Core.DependencyInjection;
 using CA.Core.FeatureToggling;
 
 namespace Client.Management.Certificates.GlobalSettings.Private.Acm

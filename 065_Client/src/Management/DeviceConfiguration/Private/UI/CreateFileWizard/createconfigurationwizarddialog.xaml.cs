@@ -6,7 +6,7 @@ namespace Client.Management.DeviceConfiguration.Private.UI.CreateFileWizard
     /// <summary>
     /// Interaction logic for CreateConfigurationWizardDialog.xaml
     /// </summary>
-    internal partial class CreateConfigurationWizardDialog : Common.RenderWindow.ChromeWindow
+    internal partial class CreateConfigurationWizardDialog : Client.Common.RenderWindow.ChromeWindow
     {
         /// <summary>
         /// This only loads the XAML-defined window layout.

@@ -1,5 +1,7 @@
 namespace Client.Management.DeviceConfiguration.Private.UI.ParameterList;
 
+using System.Windows;
+using Client.Configuration.Application.Settings.DialogConfiguration;
 using System.Windows.Controls;
 
 ///

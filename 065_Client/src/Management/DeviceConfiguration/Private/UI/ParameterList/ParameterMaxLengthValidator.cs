@@ -1,5 +1,6 @@
 namespace Client.Management.DeviceConfiguration.Private.UI.ParameterList;
 
+using Telvonex.UI.Mvvm.Validation;
 using CA.Core.Properties;
 
 ///

@@ -1,5 +1,6 @@
 namespace Client.Management.DeviceConfiguration.Private.UI.ParameterList;
 
+using Telvonex.UI.Mvvm.Validation;
 using System.Text.RegularExpressions;
 using Client.Properties;
 

@@ -1,5 +1,6 @@
 namespace Client.Management.DeviceConfiguration.Private.UI.ParameterList;
 
+using System.Windows;
 using Telvonex.UI.Mvvm;
 using WindowsClientApi.DeviceHandling.DeviceConfiguration.Parameters;
 

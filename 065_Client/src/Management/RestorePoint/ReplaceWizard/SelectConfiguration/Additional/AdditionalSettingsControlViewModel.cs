@@ -4,9 +4,9 @@ namespace Client.Management.RestorePoint.ReplaceWizard.SelectConfiguration.Addit
     using System.Threading.Tasks;
     using Telvonex.Core.Logging;
     using Telvonex.Core.Threading;
-    using Common.UI.Wizard;
+    using Client.Common.UI.Wizard;
     using Properties;
-    using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+    using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
     /// <summary>
     /// Wizard page that decides which extra restore point item types go into the restore, based on

@@ -4,7 +4,7 @@ using System.Windows;
 using Client.Common.UI.Wizard;
 using Client.Management.RestorePoint.ParameterControl;
 using Client.Properties;
-using RemoteApi.DeviceHandling.RestorePoint.Dtos;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 
 namespace Client.Management.RestorePoint.ReplaceWizard.SelectConfiguration.Parameters
 {

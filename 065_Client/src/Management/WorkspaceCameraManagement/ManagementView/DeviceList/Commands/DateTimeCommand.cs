@@ -14,9 +14,9 @@ using Client.Management.Common;
 using Client.Management.Common.InvalidDevices;
 using Client.Management.DateTimeSettings;
 using Client.Properties;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.DeviceHandling.DateAndTime;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.DeviceHandling.DateAndTime;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands
 {

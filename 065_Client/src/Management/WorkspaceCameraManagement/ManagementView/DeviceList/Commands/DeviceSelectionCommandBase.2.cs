@@ -9,8 +9,8 @@ using Telvonex.UI.Mvvm;
 using Client.Application.Settings;
 using Client.Common.UI.Dialogs;
 using Client.Properties;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands
 {

@@ -3,7 +3,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.
     using System.Collections.Generic;
     using System.Threading;
     using System.Threading.Tasks;
-    using RemoteApi.Common;
+    using WindowsClientApi.Common;
 
     /// <summary>
     /// Interface for ReloadService.

@@ -7,9 +7,8 @@ using Client.Common;
 using Client.Management.Common.InvalidDevices;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands;
 using Client.Management.DevicePassword;
-using Client.Management.Ws.VapixWebServices.Devices;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands
 {

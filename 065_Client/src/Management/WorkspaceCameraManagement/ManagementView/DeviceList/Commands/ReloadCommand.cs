@@ -9,8 +9,8 @@ using Client.Application.Settings;
 using Client.Common;
 using Client.Management.Common.InvalidDevices;
 using Client.Properties;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.DeviceHandling.Reload;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Reload;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands
 {

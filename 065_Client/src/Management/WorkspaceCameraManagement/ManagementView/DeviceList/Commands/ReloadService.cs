@@ -4,8 +4,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.Core.Contracts;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.Reload;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.Reload;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands
 {

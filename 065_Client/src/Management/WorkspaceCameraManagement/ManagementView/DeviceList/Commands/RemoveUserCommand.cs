@@ -4,7 +4,7 @@ using Client.Application.Settings;
 using Client.Common;
 using Client.Management.Common.InvalidDevices;
 using Client.Management.DevicePassword;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -49,7 +49,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.
             }
         }
 
-        private void RemoveUser(IEnumerable<RemoteApi.DeviceHandling.Devices.ManageableDeviceDto> devices)
+        private void RemoveUser(IEnumerable<WindowsClientApi.DeviceHandling.Devices.ManageableDeviceDto> devices)
         {
             // Ids are built lazily by the delegate, so the device sequence is enumerated only when
             // the inner command asks for it.

@@ -4,7 +4,7 @@ using Client.Application.Settings;
 using Client.Common;
 using Client.Management.Common.InvalidDevices;
 using Client.Management.DevicePassword;
-using RemoteApi.Common;
+using WindowsClientApi.Common;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -49,7 +49,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.
             }
         }
 
-        private void SetPassword(IEnumerable<RemoteApi.DeviceHandling.Devices.ManageableDeviceDto> devices)
+        private void SetPassword(IEnumerable<WindowsClientApi.DeviceHandling.Devices.ManageableDeviceDto> devices)
         {
             // Ids are built lazily by the delegate; each IdDto pairs the server id with the device
             // id, and Id.Value assumes the id is set.

@@ -10,7 +10,7 @@ using Telvonex.UI.Mvvm;
 using Client.Common.Cache;
 using Client.Common.Reconnection;
 using Client.Properties;
-using RemoteApi.DeviceHandling.DeviceTags;
+using WindowsClientApi.DeviceHandling.DeviceTags;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags.Commands
 {

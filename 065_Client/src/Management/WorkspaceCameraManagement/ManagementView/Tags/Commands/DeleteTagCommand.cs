@@ -12,8 +12,8 @@ using Client.Common.Cache;
 using Client.Properties;
 using System.Globalization;
 using System.Threading.Tasks;
-using RemoteApi.Common;
-using RemoteApi.DeviceHandling.DeviceTags;
+using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.DeviceTags;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags.Commands
 {

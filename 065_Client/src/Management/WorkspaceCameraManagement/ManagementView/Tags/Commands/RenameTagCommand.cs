@@ -8,7 +8,7 @@ using Telvonex.UI.Mvvm;
 using Client.Common.Cache;
 using Client.Properties;
 using System.Threading.Tasks;
-using RemoteApi.DeviceHandling.DeviceTags;
+using WindowsClientApi.DeviceHandling.DeviceTags;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags.Commands
 {

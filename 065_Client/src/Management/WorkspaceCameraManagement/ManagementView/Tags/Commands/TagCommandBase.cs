@@ -12,7 +12,7 @@ using Client.Common;
 using Client.Common.Cache;
 using Client.Configuration.Server.UserPermission;
 using Client.Properties;
-using RemoteApi.DeviceHandling.DeviceTags;
+using WindowsClientApi.DeviceHandling.DeviceTags;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags.Commands
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using Telvonex.Core.Logging;
 using Client.Configuration.Scheduling.Export.Data;
 using Client.Recording.WorkspaceRecordings.Private;
+using CameraRecordingsDO = Client.Configuration.Cameras.ScheduledExport.Data.CameraRecordingsDO;
 
 namespace Client.Recording.WorkspaceRecordings.Playback.Process.Private
 {

@@ -9,8 +9,8 @@ using Telvonex.Core.Threading;
 
 using Client.Common;
 
-using RemoteApi.Common;
-using RemoteApi.Video.Metadata;
+using WindowsClientApi.Common;
+using WindowsClientApi.Video.Metadata;
 
 namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Metadata
 {

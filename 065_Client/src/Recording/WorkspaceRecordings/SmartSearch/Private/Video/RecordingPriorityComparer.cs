@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Client.Configuration.Scheduling.Export.Data;
-using RemoteApi.Services.RuleHandling;
+using WindowsClientApi.Services.RuleHandling;
 
 namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
 {

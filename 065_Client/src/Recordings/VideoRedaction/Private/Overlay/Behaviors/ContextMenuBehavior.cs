@@ -7,7 +7,9 @@ using System.Windows.Input;
 using Client.Common.UI.UIHelpers;
 using Client.Properties;
 using Client.Recordings.VideoRedaction.Private.Toolbar;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Recordings.VideoRedaction.Private.Overlay.Behaviors
 {

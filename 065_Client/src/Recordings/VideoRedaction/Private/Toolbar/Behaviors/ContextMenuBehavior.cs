@@ -6,7 +6,9 @@ using Telvonex.UI.Telemetry;
 using Client.Common.UI.UIHelpers;
 using JetBrains.Annotations;
 using Client.Properties;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Recordings.VideoRedaction.Private.Toolbar.Behaviors;
 

@@ -6,6 +6,7 @@ using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.Streaming.Live.MechanicalPtz;
 using WindowsClientApi.VideoSourceHandling.Ptz;
+using Client.LiveView.Ptz.Private;
 
 namespace Client.Views.Cameras.Modules.Live.Private
 {

@@ -20,10 +20,11 @@ using Client.Configuration.Cameras.ViewSettings;
 using Client.Properties;
 using Client.Views.Cameras.Modules.Live.Private.Onvif;
 using Client.Views.Data;
-using WindowsClientApi.VideoSourceHandling.DigitalPtz;
+using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.VideoSourceHandling.Onvif;
 using CA.Core.Text;
 using WindowsClientApi.DeviceHandling.Devices;
+using Client.LiveView.Ptz.Private;
 
 namespace Client.Views.Cameras.Modules.Live.Private
 {

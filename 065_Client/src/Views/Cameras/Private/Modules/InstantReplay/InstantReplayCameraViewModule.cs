@@ -20,6 +20,7 @@ using Client.Recordings.Scrubbing;
 using Client.Views.Data;
 using Client.Views.Navigation.Playback;
 using Client.Views.Settings;
+using Client.Views.Navigation.Playback.Private.Bookmark;
 
 namespace Client.Views.Cameras.Private.Modules.InstantReplay
 {

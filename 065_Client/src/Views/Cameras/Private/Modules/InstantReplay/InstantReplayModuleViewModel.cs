@@ -27,7 +27,8 @@ using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
 using Client.Views.Scrubbing;
 using CA.Core.Telemetring;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
+using ILiveViewUserSettings = Client.Views.Settings.ILiveViewUserSettings;
 
 namespace Client.Views.Cameras.Private.Modules.InstantReplay
 {

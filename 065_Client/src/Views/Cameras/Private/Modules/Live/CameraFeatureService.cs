@@ -17,7 +17,8 @@ namespace Client.Views.Cameras.Private.Modules.Live
     using Client.LiveView.CameraFeatures.UI;
     using Client.LiveView.Views.UI;
 
-    using RemoteApi.Services.DeviceFeatureControl;
+    using WindowsClientApi.Services.DeviceFeatureControl;
+    using MenuItemViewModel = Client.Common.UI.MenuItemViewModel;
 
     /// <summary>
     /// Turns a camera's feature tree into a context menu tree for one host view, keeping only

@@ -9,6 +9,7 @@ using CA.Core.Text;
 using Client.LiveView.Ptz;
 using Client.LiveView.Settings;
 using Client.LiveView.Views.Data;
+using Client.Views.Settings;
 
 namespace Client.Views.Cameras.Private.Modules.Live
 {

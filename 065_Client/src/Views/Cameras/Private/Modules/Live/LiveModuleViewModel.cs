@@ -18,11 +18,12 @@ using Client.LiveView.Settings;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
 using Client.Tabs.Monitor;
-using RemoteApi.DeviceHandling.Devices;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.Streaming.MediaStreaming;
 using Telvonex.MediaEngine.Streaming;
 using Telvonex.MediaEngine.Streaming.Data;
 using Telvonex.UI.Mvvm;
+using ILiveViewUserSettings = Client.Views.Settings.ILiveViewUserSettings;
 
 namespace Client.Views.Cameras.Private.Modules.Live
 {
@@ -237,7 +238,7 @@ namespace Client.Views.Cameras.Private.Modules.Live
                 if (CameraViewFrame?.Camera != null)
                 {
                     // The cast of ServerId to Guid assumes the camera has a server id here.
-                    SpeakerControlViewModel.CameraId = new RemoteApi.Common.IdDto((Guid)CameraViewFrame.Camera.ServerId, CameraViewFrame.Camera.Id.Value);
+                    SpeakerControlViewModel.CameraId = new WindowsClientApi.Common.IdDto((Guid)CameraViewFrame.Camera.ServerId, CameraViewFrame.Camera.Id.Value);
                     SpeakerControlViewModel.IsDoorStation = CameraViewFrame.Camera.IsDoorStation;
                     SpeakerControlViewModel.ViewFrameId = CameraViewFrame.Id;
                     UpdateSpeaker();

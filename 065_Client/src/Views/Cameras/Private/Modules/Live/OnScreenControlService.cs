@@ -15,8 +15,8 @@ using Client.Management.Common.Devices;
 using Client.Views.Map;
 using Client.Views.Map.AuxDevices;
 using Client.Views.Map.Cameras;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Services.OnScreenControl;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Services.OnScreenControl;
 using DeviceFeature = Client.LiveView.OnScreenControl.DeviceFeature;
 
 namespace Client.Views.Cameras.Private.Modules.Live
@@ -57,7 +57,7 @@ namespace Client.Views.Cameras.Private.Modules.Live
         {
             // An offline or unset device always yields an empty menu, even if items built while it
             // was online are still stored.
-            if (this.device == null || this.device.NetworkStatus != RemoteApi.DeviceHandling.Devices.NetworkStatus.Online)
+            if (this.device == null || this.device.NetworkStatus != WindowsClientApi.DeviceHandling.Devices.NetworkStatus.Online)
             {
                 return new List<MenuItemViewModel>();
             }
@@ -325,7 +325,7 @@ namespace Client.Views.Cameras.Private.Modules.Live
             if (this.device == null
                 || this.device.ServerId == Telvonex.ClientCommunication.Servers.ServerId.Empty
                 || featureRoot == null
-                || this.device.NetworkStatus != RemoteApi.DeviceHandling.Devices.NetworkStatus.Online
+                || this.device.NetworkStatus != WindowsClientApi.DeviceHandling.Devices.NetworkStatus.Online
                 || (!featureRoot.FeatureGroups?.Any() ?? true)
                 && (!featureRoot.Features?.Any() ?? true))
             {
@@ -377,7 +377,7 @@ namespace Client.Views.Cameras.Private.Modules.Live
 
                 // Checks again because the device may have gone offline while the input window was
                 // open.
-                if (this.device == null || this.device.NetworkStatus != RemoteApi.DeviceHandling.Devices.NetworkStatus.Online)
+                if (this.device == null || this.device.NetworkStatus != WindowsClientApi.DeviceHandling.Devices.NetworkStatus.Online)
                 {
                     return;
                 }

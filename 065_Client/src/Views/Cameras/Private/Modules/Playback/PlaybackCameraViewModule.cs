@@ -30,6 +30,8 @@ using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.Views.Cameras.Private.Modules.Playback
 {
+    using ViewFramePlayState = Client.Common.UI.Controls.Streaming.CameraStream.ViewFramePlayState;
+
     /// <summary>
     /// Camera tile in the playback view. It follows the shared timeline for its tab, picks the best
     /// recording for the current position and quality, and starts, stops and re-registers its

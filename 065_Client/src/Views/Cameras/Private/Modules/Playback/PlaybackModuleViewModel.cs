@@ -12,7 +12,8 @@ using Client.Common.UI.Controls.TimeLine;
 using Client.Common.UI.Customization;
 using Client.LiveView.Settings;
 using Client.Views.Navigation.Playback;
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
+using ILiveViewUserSettings = Client.Views.Settings.ILiveViewUserSettings;
 
 namespace Client.Views.Cameras.Private.Modules.Playback
 {

@@ -15,6 +15,7 @@ namespace Client.Views.Navigation.Basic.Views.Behaviors
     using Client.Common.UI.DragAndDrop;
     using Properties;
     using Telvonex.Core.Logging;
+    using Client.Application.ViewNavigation.Private;
 
     /// <inheritdoc />
     public class DropMoveBehavior : BehaviorBase<ListBox>

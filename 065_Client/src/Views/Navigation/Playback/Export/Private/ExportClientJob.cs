@@ -23,14 +23,15 @@ using CA.Core.IO;
 using CA.Core.Properties;
 using CA.Core.Security.Cryptography;
 using Client.Views.Navigation.Playback.Settings;
-using RemoteApi.Common.LogHandling.Dtos;
-using RemoteApi.Common.LongRunning;
-using RemoteApi.Streaming.Export;
-using RemoteApi.Streaming.MediaStreaming;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Common.LongRunning;
+using WindowsClientApi.Streaming.Export;
+using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Video.Recording;
 using Telvonex.MediaStreaming.DataStreaming;
 using Client.Common.MediaStreaming.DataStreaming;
 using Telvonex.MediaStreaming.ServerClientConnection;
+using Client.Recording.Export;
 
 namespace Client.Views.Navigation.Playback.Export.Private
 {

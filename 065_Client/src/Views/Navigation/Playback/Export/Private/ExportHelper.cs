@@ -3,6 +3,7 @@ using Telvonex.Core.Contracts;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.TimeLine;
 using CA.Core.Text;
+using Client.Recording.Export;
 
 namespace Client.Views.Navigation.Playback.Export.Private
 {
@@ -57,10 +58,10 @@ namespace Client.Views.Navigation.Playback.Export.Private
         {
             switch (cameraModel.Capabilities.TiltOrientation)
             {
-                case RemoteApi.Video.Cameras.TiltOrientationType.Unknown: return 0u;
-                case RemoteApi.Video.Cameras.TiltOrientationType.Straight: return 2u;
-                case RemoteApi.Video.Cameras.TiltOrientationType.Hanging: return 3u;
-                case RemoteApi.Video.Cameras.TiltOrientationType.Wall: return 1u;
+                case WindowsClientApi.Video.Cameras.TiltOrientationType.Unknown: return 0u;
+                case WindowsClientApi.Video.Cameras.TiltOrientationType.Straight: return 2u;
+                case WindowsClientApi.Video.Cameras.TiltOrientationType.Hanging: return 3u;
+                case WindowsClientApi.Video.Cameras.TiltOrientationType.Wall: return 1u;
                 default: throw Asserter.FailException(Txt.I($"Unrecognized tile orientation: {cameraModel.Capabilities.TiltOrientation}"));
             }
         }

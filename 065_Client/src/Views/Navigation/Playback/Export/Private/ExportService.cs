@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
+using Client.Recording.Export;
 
 namespace Client.Views.Navigation.Playback.Export.Private
 {

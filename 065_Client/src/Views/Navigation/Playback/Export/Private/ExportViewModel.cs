@@ -15,6 +15,7 @@ using Client.Common.UI.Controls.TimeLine;
 using Client.Properties;
 using Client.Views.Navigation.Playback.Settings;
 using CA.Core.Properties;
+using Client.Recording.Export;
 
 namespace Client.Views.Navigation.Playback.Export.Private
 {

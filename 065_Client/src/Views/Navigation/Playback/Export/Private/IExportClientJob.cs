@@ -5,6 +5,7 @@ namespace Client.Views.Navigation.Playback.Export.Private
     using System.Threading;
     using System.Threading.Tasks;
     using Telvonex.ClientCommunication.Servers;
+    using Client.Recording.Export;
 
     /// <summary>
     /// This object is used to do one export job, and should be disposed when the job is done.

@@ -13,6 +13,7 @@ using Client.Common.DragAndDrop;
 using Client.Common.UI.DragAndDrop;
 using Client.Common.UI.UIHelpers;
 using Client.Views.Data;
+using Client.Application.ViewNavigation.Private;
 
 namespace Client.Views.Navigation.Tree.Views.Behaviors
 {

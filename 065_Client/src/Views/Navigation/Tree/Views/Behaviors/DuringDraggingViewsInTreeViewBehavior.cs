@@ -16,6 +16,7 @@ using Client.Common.UI.DragAndDrop;
 using Client.Common.UI.UIHelpers;
 using Client.Configuration.Server.UserPermission;
 using Client.LiveView.Views.Data;
+using Client.Application.ViewNavigation.Private;
 
 namespace Client.Views.Navigation.Tree.Views.Behaviors
 {

@@ -17,7 +17,7 @@ using Client.Views.Data;
 using Client.Views.UI.Management;
 using Client.Views.UI.Management.Private;
 using WindowsClientApi.Services.Views;
-using WindowsClientApi.Services.Views.Layout;
+using WindowsClientApi.Video.LiveViewLayout;
 using Client.Properties;
 
 namespace Client.Views.Tab.Navigation.Private.Plugins

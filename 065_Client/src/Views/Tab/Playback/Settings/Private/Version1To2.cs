@@ -1,7 +1,7 @@
 using System;
 using System.Xml.Linq;
 using Client.Common.Settings;
-using Shared.VideoProcessing.Export;
+using AcsCore.Export;
 
 namespace Client.Views.Tab.Playback.Settings.Private
 {

@@ -35,6 +35,8 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
+using Client.Views.Cameras;
+using WindowsClientApi.Video.LiveViewStreaming;
 using BindableSize = Telvonex.UI.Mvvm.BindableTypes.Size;
 
 namespace Client.Common.UI.Controls.Streaming.CameraStream.Private;

@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using Telvonex.Core.Threading;
+using Client.Views.Cameras;
 
 namespace Client.Common.UI.Controls.Streaming.CameraStream.Private;
 

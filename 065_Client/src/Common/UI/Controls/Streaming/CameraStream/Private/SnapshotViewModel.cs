@@ -26,6 +26,8 @@ using Client.Common.Snapshots.FrameTransform;
 using Client.Common.UI.Customization;
 using Client.Common.UI.UIHelpers;
 using Client.Recordings.Scrubbing;
+using Client.Common.FrameDecoding;
+using Client.Common.Snapshots.Private;
 
 namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
 {

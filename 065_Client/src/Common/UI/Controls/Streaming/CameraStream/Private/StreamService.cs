@@ -33,6 +33,7 @@ using CA.Core.Properties;
 using CA.Core.Telemetering;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.VideoSourceHandling.LiveViewStreaming;
+using Client.Views.Cameras;
 
 namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
 {

@@ -17,7 +17,9 @@ using Client.Common.UI.Controls.Streaming.CameraStream.Properties;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.Cameras;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
 {

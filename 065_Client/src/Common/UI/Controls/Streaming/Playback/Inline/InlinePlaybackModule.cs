@@ -1,3 +1,4 @@
+using JetBrains.Annotations;
 using System.Windows;
 using Telvonex.MediaEngine.Streaming;
 using Client.Common.UI.Controls.CameraViewButtons;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using RemoteApi.Services.RuleHandling;
-using RemoteApi.Video.Timeline;
+using WindowsClientApi.Services.RuleHandling;
+using WindowsClientApi.Video.Timeline;
 
 namespace Client.Common.UI.Controls.TimeLine.Private.Page
 {

@@ -1,13 +1,9 @@
 using System.Windows;
 using Telvonex.Core;
 using Telvonex.UI.Text;
-using Client.Common.Logging.Configuration;
-using Client.Common.Logging.Configuration.Private;
 using Client.Common.UI.Controls.Web.Private.Navigation;
 using Client.Common.UI.DragAndDrop;
 using Client.Common.UI.UIHelpers;
-using Client.Helpers;
-using Client.Trace;
 using Client.Views.Tab;
 using JetBrains.Annotations;
 using Microsoft.Web.WebView2.Core;

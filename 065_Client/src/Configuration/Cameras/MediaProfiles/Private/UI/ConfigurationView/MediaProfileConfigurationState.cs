@@ -1,6 +1,6 @@
 using Telvonex.Core.Contracts;
 
-using RemoteApi.Streaming.MediaStreaming;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationView
 {

@@ -9,7 +9,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.AddCameras.ErrorHandl
 
     using Client.Properties;
 
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
     /// <summary>
     /// Handles error messages for discovery types AddManual.

@@ -2,7 +2,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.AddCameras.ErrorHandl
 {
     using Telvonex.Core.Contracts;
 
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
     /// <summary>
     /// Creates a corresponding error handler based on discovery type.

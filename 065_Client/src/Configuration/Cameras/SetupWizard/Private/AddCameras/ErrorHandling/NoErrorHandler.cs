@@ -2,7 +2,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.AddCameras.ErrorHandl
 {
     using System.Collections.Generic;
 
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
     /// <summary>
     /// Class for no error handling.

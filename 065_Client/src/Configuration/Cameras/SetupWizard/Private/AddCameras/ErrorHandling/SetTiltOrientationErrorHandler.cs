@@ -8,7 +8,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.AddCameras.ErrorHandl
 
     using Client.Properties;
 
-    using RemoteApi.DeviceHandling.DeviceDiscovery;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
     /// <summary>
     /// Error handling for set tilt orientation.

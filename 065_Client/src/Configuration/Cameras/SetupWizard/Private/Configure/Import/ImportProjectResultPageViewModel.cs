@@ -7,7 +7,7 @@ using System.Windows.Input;
 using Telvonex.Core.Extensions;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cameras;
-using RemoteApi.Video.CameraInstallation;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Import
 {
@@ -123,7 +123,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Import
             projectState.AllSiteDesignerCameras = new List<SiteDesignerCamera>();
             latestCameraMatches.Clear();
             projectState.ProjectName = string.Empty;
-            projectState.Schedules = new Dictionary<string, RemoteApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto>();
+            projectState.Schedules = new Dictionary<string, WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto>();
             return Task.CompletedTask;
         }
 

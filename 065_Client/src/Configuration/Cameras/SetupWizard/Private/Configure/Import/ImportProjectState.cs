@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using RemoteApi.Services.RuleHandling.Schedule;
+using WindowsClientApi.Services.RuleHandling.Schedule;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Import
 {

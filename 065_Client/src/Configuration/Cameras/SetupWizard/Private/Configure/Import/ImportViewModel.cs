@@ -1,7 +1,7 @@
 using Telvonex.UI.Mvvm;
 using Client.Properties;
 using Client.Themes;
-using RemoteApi.Services.RuleHandling.Schedule;
+using WindowsClientApi.Services.RuleHandling.Schedule;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

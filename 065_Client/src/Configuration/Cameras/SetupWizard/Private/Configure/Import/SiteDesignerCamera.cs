@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using RemoteApi.Streaming.MediaStreaming;
-using RemoteApi.Video.CameraInstallation;
+using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Video.CameraInstallation;
 using Client.Configuration.Cameras.SetupWizard.Private.Configure.Import.SiteDesigner;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Import

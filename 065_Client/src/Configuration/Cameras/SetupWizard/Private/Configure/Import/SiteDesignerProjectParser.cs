@@ -7,10 +7,10 @@ using System.Text;
 using System.Threading.Tasks;
 using Telvonex.Core.Logging;
 using Newtonsoft.Json;
-using RemoteApi.Services.RuleHandling;
-using RemoteApi.Services.RuleHandling.Schedule;
-using RemoteApi.Streaming.MediaStreaming;
-using RemoteApi.Video.CameraInstallation;
+using WindowsClientApi.Services.RuleHandling;
+using WindowsClientApi.Services.RuleHandling.Schedule;
+using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Video.CameraInstallation;
 using Client.Configuration.Cameras.SetupWizard.Private.Configure.Import.SiteDesigner;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Import

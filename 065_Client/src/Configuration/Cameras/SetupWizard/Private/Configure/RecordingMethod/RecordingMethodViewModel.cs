@@ -7,7 +7,7 @@ using System.Windows.Input;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Contracts.Private;
 using Telvonex.UI.Mvvm;
-using RemoteApi.Video.CameraInstallation;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.RecordingMethod
 {

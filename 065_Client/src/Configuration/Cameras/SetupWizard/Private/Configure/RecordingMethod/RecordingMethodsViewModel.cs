@@ -17,7 +17,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.RecordingMe
   using Client.Properties;
   using Client.Themes;
 
-  using RemoteApi.Video.CameraInstallation;
+  using WindowsClientApi.Video.CameraInstallation;
 
   /// <summary>
   /// Carries the target recording type and the cameras dropped onto it.

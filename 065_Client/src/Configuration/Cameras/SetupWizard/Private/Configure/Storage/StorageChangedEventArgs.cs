@@ -1,3 +1,4 @@
+using Client.Discovery;
 using System;
 using System.Collections.Generic;
 using Telvonex.UI.Mvvm;

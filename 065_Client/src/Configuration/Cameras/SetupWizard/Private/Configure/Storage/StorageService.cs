@@ -1,3 +1,4 @@
+using Client.Discovery;
 namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Storage
 {
   using System;
@@ -13,10 +14,10 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Storage
 
   using CA.Core.FeatureToggling;
 
-  using RemoteApi.Common.ServerManagement;
-  using RemoteApi.Video.Recording;
+  using WindowsClientApi.Common.ServerManagement;
+  using WindowsClientApi.Video.Recording;
 
-  using IRecordingStorageSettingsFacade = RemoteApi.Video.Recording.IRecordingStorageSettingsFacade;
+  using IRecordingStorageSettingsFacade = WindowsClientApi.Video.Recording.IRecordingStorageSettingsFacade;
 
   /// <summary>
   /// One instance is shared, so the disk list and loading flag are seen by every caller.

@@ -1,3 +1,4 @@
+using Client.Discovery;
 namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Storage
 {
   using System;
@@ -15,7 +16,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Storage
 
   using Client.Properties;
 
-  using RemoteApi.Video.Recording;
+  using WindowsClientApi.Video.Recording;
 
   /// <summary>
   /// View model for one recording disk in the storage step: lists the cameras dropped onto it and

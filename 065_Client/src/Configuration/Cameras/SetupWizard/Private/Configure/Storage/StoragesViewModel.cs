@@ -1,3 +1,4 @@
+using Client.Discovery;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -13,7 +14,7 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.UIDispatcher;
 using Client.Themes;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Storage
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Data;
-using RemoteApi.Video.CameraInstallation;
+using WindowsClientApi.Video.CameraInstallation;
 using Client.Properties;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Summary

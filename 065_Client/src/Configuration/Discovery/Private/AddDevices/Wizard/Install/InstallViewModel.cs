@@ -13,7 +13,7 @@ using Client.Configuration.Discovery.Private.AddDevices.Wizard.Install.Quick;
 using Client.Configuration.Server.ImageHealth;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.Devices;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.MotionDetection;
 using MacAddress = Shared.VideoProcessing.MacAddress;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Install
@@ -313,7 +313,7 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Install
                 // AI object detection only works with cameras, not devices.
                 var cameras = wizardState.Result?.AddedCameras?
                     .Where(c => c.Device.ApiMode == Telvonex.Net.ApiMode.All)
-                    .Select(c => new WindowsClientApi.VideoSourceHandling.Cameras.CameraIdDto(c.Device.ServerId, c.CameraIdAfterAdd!.Value))
+                    .Select(c => new WindowsClientApi.Video.Cameras.CameraIdDto(c.Device.ServerId, c.CameraIdAfterAdd!.Value))
                     .ToList();
 
                 // Returns before the status message changes, so nothing about object detection is

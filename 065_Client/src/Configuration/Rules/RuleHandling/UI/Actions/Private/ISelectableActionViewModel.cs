@@ -40,9 +40,9 @@ public interface ISelectableActionViewModel : IViewModelBase, INotifyPropertyCha
     /// </summary>
     Task InitializeAsync(AggregatedRuleModel rule, ActionModel? modelToEdit, IEnumerable<DeviceActionCapabilitiesDto> capabilities, int? defaultSelectedCameraId);
     /// <summary>
-    /// When success is false, the returned action is not to be saved.
+    /// When IsValid is false, the returned action is not to be saved.
     /// </summary>
-    Task<(bool success, ActionModel action)> TryGetAndValidateAsync(AggregatedRuleModel rule, IEnumerable<DeviceActionCapabilitiesDto> capabilities);
+    Task<(bool IsValid, ActionModel ActionModel)> TryGetAndValidateAsync(AggregatedRuleModel rule, IEnumerable<DeviceActionCapabilitiesDto> capabilities);
 
     void Refresh(AggregatedRuleModel rule, IEnumerable<DeviceActionCapabilitiesDto> capabilities);
 }

@@ -39,9 +39,9 @@ public interface ISelectableTriggerViewModel : IViewModelBase, INotifyPropertyCh
     /// </summary>
     Task InitializeAsync(AggregatedRuleModel rule, TriggerModel? modelToEdit, IEnumerable<DeviceTriggerCapabilitiesDto> deviceCapabilities, IEnumerable<CameraTriggerCapabilitiesDto> cameraCapabilities);
     /// <summary>
-    /// When success is false, the returned trigger is not to be saved.
+    /// When IsValid is false, the returned trigger is not to be saved.
     /// </summary>
-    Task<(bool success, TriggerModel trigger)> TryGetAndValidateAsync(AggregatedRuleModel rule, IEnumerable<DeviceTriggerCapabilitiesDto> deviceCapabilities, IEnumerable<CameraTriggerCapabilitiesDto> cameraCapabilities);
+    Task<(bool IsValid, TriggerModel Trigger)> TryGetAndValidateAsync(AggregatedRuleModel rule, IEnumerable<DeviceTriggerCapabilitiesDto> deviceCapabilities, IEnumerable<CameraTriggerCapabilitiesDto> cameraCapabilities);
 
     /// <summary>
     /// Unlike InitializeAsync, Refresh requires a non-null model.

@@ -8,8 +8,10 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.Quick
     using Telvonex.Core.Logging;
     using Telvonex.UI.Mvvm;
     using Client.Common.UI.Wizard;
-    using RemoteApi.Video.CameraInstallation;
+    using WindowsClientApi.Video.CameraInstallation;
     using Client.Properties;
+    using Client.Configuration.Discovery;
+    using Client.Discovery.Private.Storage;
 
 
     /// <summary>

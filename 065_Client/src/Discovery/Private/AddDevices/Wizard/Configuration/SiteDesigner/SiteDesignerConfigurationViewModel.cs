@@ -110,7 +110,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner
             this.ProjectName = wizardState.ProjectName;
             // Lists only Api2012 devices that are not view areas and not unknown I/O replacements;
             // the query is lazy and re-runs over the state's camera list on each enumeration.
-            this.Cameras = wizardState.Cameras.Where(cam => cam.Device.ApiMode == ApiMode.Api2012 && !cam.Device.IsViewArea && cam.Device.ProductType != RemoteApi.DeviceHandling.Devices.ProductType.UnknownIoReplacement);
+            this.Cameras = wizardState.Cameras.Where(cam => cam.Device.ApiMode == ApiMode.Api2012 && !cam.Device.IsViewArea && cam.Device.ProductType != WindowsClientApi.DeviceHandling.Devices.ProductType.UnknownIoReplacement);
 
             IsVmdMultiConfigurationTextShown =
                 wizardState.Cameras.GroupBy(c => c.MacAddress).Any(group => group.Count() > 1 && !group.First().HasMultipleViewAreas);

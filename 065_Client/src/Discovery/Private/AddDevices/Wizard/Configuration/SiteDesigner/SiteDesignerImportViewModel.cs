@@ -99,7 +99,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner
             cameras = wizardState.Cameras.Where(cam => 
                         cam.Device.ApiMode == Telvonex.Net.ApiMode.Telvonex && 
                         !cam.Device.IsViewArea &&
-                        cam.Device.ProductType != RemoteApi.DeviceHandling.Devices.ProductType.AudioDeviceOrChannel);
+                        cam.Device.ProductType != WindowsClientApi.DeviceHandling.Devices.ProductType.AudioDeviceOrChannel);
 
             IsLoading = false;
 

@@ -1,5 +1,5 @@
 using CA.Core.Remoting;
-using RemoteApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

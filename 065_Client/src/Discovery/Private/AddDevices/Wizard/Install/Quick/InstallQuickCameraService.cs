@@ -5,7 +5,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using ITelvonexNetApi = RemoteApi.Video.CameraInstallation.ICameraInstallationFacade;
+using ITelvonexNetApi = WindowsClientApi.Video.CameraInstallation.ICameraInstallationFacade;
+using Client.Configuration.Discovery;
+using Client.Discovery.Private.Storage;
 
 namespace Client.Discovery.Private.AddDevices.Wizard.Install.Quick
 {
@@ -17,17 +19,17 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Install.Quick
     internal class InstallQuickCameraService : IInstallQuickCameraService
     {
         private readonly IDefaultCameraConfigurationUserSettings defaultCameraConfigurationUserSettings;
-        private readonly RemoteApi.Video.Recording.ICameraRecordingStorageFacade cameraRecordingStorageFacade;
+        private readonly WindowsClientApi.Video.Recording.ICameraRecordingStorageFacade cameraRecordingStorageFacade;
         private readonly IDefaultStorageService defaultStorageService;
         private readonly ITelvonexNetApi cameraInstallationFacade;
         private readonly IStorageService storageService;
-        private readonly IList<RemoteApi.Video.CameraInstallation.CameraInstallationResultDto> installedCameras = new List<RemoteApi.Video.CameraInstallation.CameraInstallationResultDto>();
+        private readonly IList<WindowsClientApi.Video.CameraInstallation.CameraInstallationResultDto> installedCameras = new List<WindowsClientApi.Video.CameraInstallation.CameraInstallationResultDto>();
 
         private InstallationResult installationResult;
 
         private bool isInstallationComplete;
 
-        public InstallQuickCameraService(IDefaultCameraConfigurationUserSettings defaultCameraConfigurationUserSettings, RemoteApi.Video.Recording.ICameraRecordingStorageFacade cameraRecordingStorageFacade, IDefaultStorageService defaultStorageService, ITelvonexNetApi cameraInstallationFacade, IStorageService storageService)
+        public InstallQuickCameraService(IDefaultCameraConfigurationUserSettings defaultCameraConfigurationUserSettings, WindowsClientApi.Video.Recording.ICameraRecordingStorageFacade cameraRecordingStorageFacade, IDefaultStorageService defaultStorageService, ITelvonexNetApi cameraInstallationFacade, IStorageService storageService)
         {
             this.defaultCameraConfigurationUserSettings = defaultCameraConfigurationUserSettings;
             this.cameraRecordingStorageFacade = cameraRecordingStorageFacade;
@@ -44,13 +46,13 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Install.Quick
             installationResult = null;
 
             var storages = await storageService.GetDisksAsync(serverId, ct);
-            IEnumerable<RemoteApi.Video.Recording.CameraRecordingStorageInfoDto> cameraRecordingStorageInfoDtos = await cameraRecordingStorageFacade.GetCameraRecordingsStorageAsync(serverId, ct);
+            IEnumerable<WindowsClientApi.Video.Recording.CameraRecordingStorageInfoDto> cameraRecordingStorageInfoDtos = await cameraRecordingStorageFacade.GetCameraRecordingsStorageAsync(serverId, ct);
 
             // Must run before the loop, because GetDefaultStorage picks each camera's drive from
             // the disks and recording storages loaded here.
             defaultStorageService.Initialize(storages, cameraRecordingStorageInfoDtos.ToArray());
 
-            IList<RemoteApi.Video.CameraInstallation.CameraToInstallDto> camerasToInstall = new List<RemoteApi.Video.CameraInstallation.CameraToInstallDto>();
+            IList<WindowsClientApi.Video.CameraInstallation.CameraToInstallDto> camerasToInstall = new List<WindowsClientApi.Video.CameraInstallation.CameraToInstallDto>();
             foreach (var camera in cameras)
             {
                 var drive = defaultStorageService.GetDefaultStorage(camera);
@@ -58,7 +60,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Install.Quick
                 var serverSideId = camera.Device.ServerId;
                 var addDriveDto = Converter.ToCameraToInstallDto(camera, drive, defaultCameraConfigurationUserSettings.KeepForDays,
                     GetRecordingType(camera), null,
-                    new RemoteApi.Video.CameraInstallation.RecordingProfileParametersDto(serverSideId),
+                    new WindowsClientApi.Video.CameraInstallation.RecordingProfileParametersDto(serverSideId),
                     string.Empty,
                     camera.Password);
                 camerasToInstall.Add(addDriveDto);
@@ -67,11 +69,11 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Install.Quick
             // Several cameras can share a drive; each root path is sent once, and the first drive
             // seen for a path is kept.
             var drivesToInstall = camerasToInstall.Select(c => c.Drive).Distinct((left, right) => left.RootPath == right.RootPath).ToList();
-            var analyticsConfiguration = new Dictionary<string, RemoteApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto>();
+            var analyticsConfiguration = new Dictionary<string, WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto>();
             var progressCallback = new Telvonex.ClientCommunication.RemotePartialResult<double>(_ => { });
             // The final-result callback fires once per camera and fills installedCameras through
             // OnCameraInstallationCompleted.
-            var finalResultCallback = new Telvonex.ClientCommunication.RemotePartialResult<RemoteApi.Video.CameraInstallation.InstallationResultDto>(OnCameraInstallationCompleted);
+            var finalResultCallback = new Telvonex.ClientCommunication.RemotePartialResult<WindowsClientApi.Video.CameraInstallation.InstallationResultDto>(OnCameraInstallationCompleted);
 
             await cameraInstallationFacade.InstallCamerasAsync(serverId, analyticsConfiguration, drivesToInstall, camerasToInstall,
                 Resources.Views_New_GridViewFrameName, progressCallback.ToRemoteResult(), finalResultCallback.ToRemoteResultUI(), ct);
@@ -105,19 +107,19 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Install.Quick
         /// Edge recording is downgraded per camera: view areas and encoders get server recording,
         /// and limited-API devices get client recording. Any other setting is used unchanged.
         /// </summary>
-        private RemoteApi.Video.CameraInstallation.RecordingType GetRecordingType(IDiscoveredDeviceViewModel camera)
+        private WindowsClientApi.Video.CameraInstallation.RecordingType GetRecordingType(IDiscoveredDeviceViewModel camera)
         {
-            if (defaultCameraConfigurationUserSettings.RecordingType == RemoteApi.Video.CameraInstallation.RecordingType.EdgeRecording)
+            if (defaultCameraConfigurationUserSettings.RecordingType == WindowsClientApi.Video.CameraInstallation.RecordingType.EdgeRecording)
             {
                 // View area and Encoder cameras hasn't got edge recording
-                if (camera.Device.IsViewArea || camera.Device.ProductType == RemoteApi.DeviceHandling.Devices.ProductType.Encoder)
+                if (camera.Device.IsViewArea || camera.Device.ProductType == WindowsClientApi.DeviceHandling.Devices.ProductType.Encoder)
                 {
-                    return RemoteApi.Video.CameraInstallation.RecordingType.ServerRecording;
+                    return WindowsClientApi.Video.CameraInstallation.RecordingType.ServerRecording;
                 }
 
                 if (camera.Device.ApiMode == Telvonex.Net.ApiMode.Limited)
                 {
-                    return RemoteApi.Video.CameraInstallation.RecordingType.ClientRecording;
+                    return WindowsClientApi.Video.CameraInstallation.RecordingType.ClientRecording;
                 }
             }
 
@@ -128,7 +130,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Install.Quick
         /// Locks installedCameras because this callback and the polling loop both touch the shared
         /// state.
         /// </summary>
-        private void OnCameraInstallationCompleted(RemoteApi.Video.CameraInstallation.InstallationResultDto installationResultDto)
+        private void OnCameraInstallationCompleted(WindowsClientApi.Video.CameraInstallation.InstallationResultDto installationResultDto)
         {
             lock (installedCameras)
             {

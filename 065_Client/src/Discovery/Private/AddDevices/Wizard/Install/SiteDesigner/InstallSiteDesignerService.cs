@@ -8,10 +8,12 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Net;
 using Client.Common.Cameras;
 using Client.Properties;
-using RemoteApi.Common.ServerManagement;
-using RemoteApi.Video.CameraInstallation;
-using RemoteApi.Video.Recording;
+using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.Recording;
 using CA.Core.Remoting;
+using Client.Configuration.Discovery;
+using Client.Discovery.Private.Storage;
 
 namespace Client.Discovery.Private.AddDevices.Wizard.Install.SiteDesigner
 {
@@ -41,7 +43,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Install.SiteDesigner
 
         public async Task<InstallationResult> InstallCamerasAsync(ServerId serverId,
             IEnumerable<IDiscoveredDeviceViewModel> cameras,
-            IDictionary<string, RemoteApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto> schedules,
+            IDictionary<string, WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto> schedules,
             CancellationToken ct)
         {
             // The service keeps state between calls, so it is reset here; calls must not overlap.

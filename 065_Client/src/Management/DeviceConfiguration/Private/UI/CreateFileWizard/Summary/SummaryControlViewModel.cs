@@ -5,10 +5,10 @@ namespace Client.Management.DeviceConfiguration.Private.UI.CreateFileWizard.Summ
     using System.Linq;
     using System.Threading.Tasks;
     using Telvonex.Core.Threading;
-    using Common.UI.Wizard;
+    using Client.Common.UI.Wizard;
     using Management.DeviceConfiguration.Private.UI.SummaryTable;
     using Properties;
-    using Common.Telemetering;
+    using Client.Common.Telemetering;
 
     internal class SummaryControlViewModel : WizardPageViewModelBase<WizardState>, ISummaryControlViewModel
     {

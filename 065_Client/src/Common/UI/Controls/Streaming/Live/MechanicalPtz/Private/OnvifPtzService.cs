@@ -12,6 +12,7 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.Exceptions;
 using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
+using WindowsClientApi.Video.Ptz;
 using static Telvonex.Core.Contracts.Parameter;
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Text.Json;
 using Client.Common.Cache.Permission;
-using Client.Common.UI.Controls.TabControl;
 using JetBrains.Annotations;
 
 namespace Client.Common.UI.Controls.Web.Private.JavascriptObjects.Common;

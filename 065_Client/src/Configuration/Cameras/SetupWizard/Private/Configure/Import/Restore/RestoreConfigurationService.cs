@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Telvonex.Core.DependencyInjection;
-using RemoteApi.Video.CameraInstallation;
+using WindowsClientApi.Video.CameraInstallation;
 using Client.Common.Cameras;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Import.Restore

@@ -1,4 +1,4 @@
-using RemoteApi.Video.CameraInstallation;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Import.Restore
 {

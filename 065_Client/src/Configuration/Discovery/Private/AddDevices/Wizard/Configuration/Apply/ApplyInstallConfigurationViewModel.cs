@@ -1,3 +1,4 @@
+using WindowsClientApi.DeviceHandling.DeviceConfiguration.ActionRules;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,9 +31,11 @@ using WindowsClientApi.Services.SiteDesigner;
 using WindowsClientApi.Services.StorageManagement;
 using WindowsClientApi.Services.StorageManagement.StorageIdentification;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.Cameras;
+using WindowsClientApi.Video.CameraInstallation;
 using WindowsClientApi.VideoSourceHandling.ImageHealth;
-using WindowsClientApi.VideoSourceHandling.Recording;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Bookmarks;
 using WindowsClientApi.VideoSourceHandling.TimeOverlay;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.Apply

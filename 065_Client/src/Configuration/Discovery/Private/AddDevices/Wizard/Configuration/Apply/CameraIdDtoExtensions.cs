@@ -1,5 +1,7 @@
 using WindowsClientApi.Common;
-using WindowsClientApi.VideoSourceHandling.Cameras;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.Apply;
 

@@ -18,8 +18,10 @@ using Client.Configuration.Storage.Management.StorageIdentity;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Services.StorageManagement.StorageIdentification;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.Quick
 {

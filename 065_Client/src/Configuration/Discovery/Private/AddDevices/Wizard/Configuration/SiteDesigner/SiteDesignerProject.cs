@@ -1,3 +1,4 @@
+using WindowsClientApi.DeviceHandling.DeviceConfiguration.ActionRules;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
 using WindowsClientApi.Services.Schedules.Dtos;

@@ -1,3 +1,5 @@
+using Client.Configuration.Cameras.SetupWizard.Private.Configure.Import.SiteDesigner;
+using WindowsClientApi.DeviceHandling.DeviceConfiguration.ActionRules;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,3 +1,4 @@
+using WindowsClientApi.Video.CameraInstallation;
 using CA.Core.Remoting;
 using Client.Configuration.Cameras.Record.Process.Storage;
 using Client.Properties;
@@ -12,8 +13,8 @@ using Telvonex.ClientCommunication;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Services.Storages.Dtos;
 using WindowsClientApi.Services.StorageManagement.StorageIdentification;
-using WindowsClientApi.VideoSourceHandling.CameraInstallation;
-using RecordingTypeDto = WindowsClientApi.VideoSourceHandling.CameraInstallation.RecordingTypeDto;
+using WindowsClientApi.Video.CameraInstallation;
+using RecordingTypeDto = WindowsClientApi.Video.CameraInstallation.RecordingTypeDto;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Install.Quick
 {

@@ -1,3 +1,4 @@
+using WindowsClientApi.Video.CameraInstallation;
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Enumerations;
 using Telvonex.ClientCommunication.Servers;
@@ -24,13 +25,12 @@ using WindowsClientApi.Infrastructure.PackageHandling;
 using WindowsClientApi.Extensions;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Services.Views;
-using WindowsClientApi.Services.Views.Layout;
-using WindowsClientApi.Services.Views.ViewFrame;
+using WindowsClientApi.Video.LiveViewLayout;
 using WindowsClientApi.Common.FileStreaming;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Services.SiteDesigner;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.CameraInstallation;
+using WindowsClientApi.Video.CameraInstallation;
 using MediaStreaming.ZipStream;
 using WindowsClientApi;
 using Client.Common.FileTransferring;
@@ -46,17 +46,17 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Install.SiteD
         private readonly Client.Configuration.Cameras.Record.Process.Storage.IRecordingStorageService recordingStorageService;
         private readonly IPredefinedMapSetupService predefinedMapSetupService;
         private readonly IDefaultCameraConfigurationUserSettings defaultCameraConfigurationUserSettings;
-        private readonly WindowsClientApi.VideoSourceHandling.CameraInstallation.ICameraInstallationFacade cameraInstallationFacade;
+        private readonly WindowsClientApi.Video.CameraInstallation.ICameraInstallationFacade cameraInstallationFacade;
         private readonly WindowsClientApi.DeviceHandling.Devices.IDeviceFacade deviceFacade;
 
         private InstallationResult installationResult;
         private bool isInstallationComplete;
-        private readonly IList<WindowsClientApi.VideoSourceHandling.CameraInstallation.CameraInstallationResultDto> installedCameras =
-            new List<WindowsClientApi.VideoSourceHandling.CameraInstallation.CameraInstallationResultDto>();
+        private readonly IList<WindowsClientApi.Video.CameraInstallation.CameraInstallationResultDto> installedCameras =
+            new List<WindowsClientApi.Video.CameraInstallation.CameraInstallationResultDto>();
 
         public InstallSiteDesignerService(
             IDefaultCameraConfigurationUserSettings defaultCameraConfigurationUserSettings,
-            WindowsClientApi.VideoSourceHandling.CameraInstallation.ICameraInstallationFacade cameraInstallationFacade,
+            WindowsClientApi.Video.CameraInstallation.ICameraInstallationFacade cameraInstallationFacade,
             WindowsClientApi.DeviceHandling.Devices.IDeviceFacade deviceFacade,
             Client.Configuration.Cameras.Record.Process.Storage.IRecordingStorageService recordingStorageService,
             IPredefinedMapSetupService predefinedMapSetupService)

@@ -90,7 +90,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.AccessContr
             IsVisible = capabilities.Any(capability => capability.IsEntryManageDevice);
         }
 
-        public override Task<(bool valid, ActionModel action)> TryGetAndValidateAsync(AggregatedRuleModel parentRule, System.Collections.Generic.IEnumerable<DeviceActionCapabilitiesDto> capabilities)
+        public override Task<(bool IsValid, ActionModel ActionModel)> TryGetAndValidateAsync(AggregatedRuleModel parentRule, System.Collections.Generic.IEnumerable<DeviceActionCapabilitiesDto> capabilities)
         {
             // The action is returned even when validation fails; callers must check the flag.
             return Task.FromResult((Validate(), (ActionModel) AccessControlAction));

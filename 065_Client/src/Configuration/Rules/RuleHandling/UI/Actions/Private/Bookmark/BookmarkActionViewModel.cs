@@ -66,7 +66,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Bookmark
             }
         }
 
-        public override Task<(bool IsValid, ActionModel Model)> TryGetAndValidateAsync(AggregatedRuleModel parentRule, IEnumerable<WindowsClientApi.Services.RuleHandling.DeviceActionCapabilitiesDto> capabilities)
+        public override Task<(bool IsValid, ActionModel ActionModel)> TryGetAndValidateAsync(AggregatedRuleModel parentRule, IEnumerable<WindowsClientApi.Services.RuleHandling.DeviceActionCapabilitiesDto> capabilities)
         {
             // Title validation runs first; if it fails, no camera prompt is shown.
             if (!Validate())

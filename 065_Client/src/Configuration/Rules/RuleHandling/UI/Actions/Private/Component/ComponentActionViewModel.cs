@@ -91,7 +91,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Component
         /// <summary>
         /// On failure the model is still returned, unchanged, with success false.
         /// </summary>
-        public override Task<(bool success, ActionModel action)> TryGetAndValidateAsync(AggregatedRuleModel parentRule, IEnumerable<DeviceActionCapabilitiesDto> capabilities)
+        public override Task<(bool IsValid, ActionModel ActionModel)> TryGetAndValidateAsync(AggregatedRuleModel parentRule, IEnumerable<DeviceActionCapabilitiesDto> capabilities)
         {
             if (!this.Validate())
             {

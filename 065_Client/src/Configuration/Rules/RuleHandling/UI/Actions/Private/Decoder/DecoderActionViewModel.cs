@@ -14,7 +14,7 @@ using Client.Properties;
 using Client.Views.Data;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Actions;
-using WindowsClientApi.Services.Views.Layout;
+using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Decoder
 {
@@ -91,7 +91,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Decoder
         }
         
         /// <inheritdoc />
-        public override Task<(bool isValid, ActionModel actionModel)> TryGetAndValidateAsync(
+        public override Task<(bool IsValid, ActionModel ActionModel)> TryGetAndValidateAsync(
             AggregatedRuleModel rule, IEnumerable<DeviceActionCapabilitiesDto> capabilities)
         {
             if (!Validate())

@@ -174,7 +174,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Email
         public IConcurrentObservableCollection<EmailDelayTime> EmailDelayList { get; }
 
         /// <inheritdoc/>
-        public override async Task<(bool isValid, ActionModel actionModel)> TryGetAndValidateAsync(AggregatedRuleModel parentRule,
+        public override async Task<(bool IsValid, ActionModel ActionModel)> TryGetAndValidateAsync(AggregatedRuleModel parentRule,
                                                                                                     IEnumerable<DeviceActionCapabilitiesDto> capabilities)
         {
             if (!Validate())

@@ -73,7 +73,7 @@ internal class MobileAppNotificationActionViewModel : StandardSelectableActionVi
         set => Set(value);
     }
 
-    public override Task<(bool IsValid, ActionModel? Action)> TryGetAndValidateAsync(
+    public override Task<(bool IsValid, ActionModel? ActionModel)> TryGetAndValidateAsync(
         AggregatedRuleModel parentRule,
         IEnumerable<DeviceActionCapabilitiesDto> capabilities)
     {

@@ -128,7 +128,7 @@ internal class RecordActionViewModel : StandardSelectableActionViewModelBase
         set => Set(value);
     }
 
-    public override async Task<(bool IsValid, ActionModel? Action)> TryGetAndValidateAsync(
+    public override async Task<(bool IsValid, ActionModel? ActionModel)> TryGetAndValidateAsync(
         AggregatedRuleModel parentRule,
         IEnumerable<DeviceActionCapabilitiesDto> capabilities)
     {

@@ -119,7 +119,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.SirenAndLig
             IsVisible = capabilities.Any(capability => capability.IsSirenAndLight);
         }
 
-        public override Task<(bool isValid, ActionModel? action)> TryGetAndValidateAsync(AggregatedRuleModel parentRule, IEnumerable<DeviceActionCapabilitiesDto> capabilities)
+        public override Task<(bool IsValid, ActionModel? ActionModel)> TryGetAndValidateAsync(AggregatedRuleModel parentRule, IEnumerable<DeviceActionCapabilitiesDto> capabilities)
         {
             if (!Validate())
             {

@@ -81,7 +81,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.VirtualIO
             Tooltip = IsEnabled ? Properties.Resources.SelectActionsDialog_VirtualIO : Properties.Resources.SelectActionsDialog_DisableDueToMultiRuleConfiguration;
         }
 
-        public override Task<(bool isValid, ActionModel? action)> TryGetAndValidateAsync(AggregatedRuleModel parentRule, IEnumerable<DeviceActionCapabilitiesDto> capabilities)
+        public override Task<(bool IsValid, ActionModel? ActionModel)> TryGetAndValidateAsync(AggregatedRuleModel parentRule, IEnumerable<DeviceActionCapabilitiesDto> capabilities)
         {
             if (!Validate())
             {

@@ -227,7 +227,7 @@ internal class DeviceEventTriggerViewModel : StandardSelectableTriggerViewModelB
         delaySubscriptionTimer.Dispose();
     }
 
-    public override async Task<(bool isValid, TriggerModel model)> TryGetAndValidateAsync(
+    public override async Task<(bool IsValid, TriggerModel Trigger)> TryGetAndValidateAsync(
         AggregatedRuleModel parentRule,
         IEnumerable<DeviceTriggerCapabilitiesDto> deviceCapabilities,
         IEnumerable<CameraTriggerCapabilitiesDto> cameraCapabilities)

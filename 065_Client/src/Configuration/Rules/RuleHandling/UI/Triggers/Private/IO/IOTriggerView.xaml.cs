@@ -126,7 +126,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.IO
 			set => Set(value);
 		}
 
-		public override Task<(bool Valid, TriggerModel Trigger)> TryGetAndValidateAsync(
+		public override Task<(bool IsValid, TriggerModel Trigger)> TryGetAndValidateAsync(
 			AggregatedRuleModel parentRule,
 			IEnumerable<DeviceTriggerCapabilitiesDto> deviceCapabilities,
 			IEnumerable<CameraTriggerCapabilitiesDto> cameraCapabilities)

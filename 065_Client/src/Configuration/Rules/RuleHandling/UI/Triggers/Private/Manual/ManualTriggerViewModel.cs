@@ -265,7 +265,7 @@ internal class ManualTriggerViewModel: StandardSelectableTriggerViewModelBase
     #region Base override methods
 
     /// <inheritdoc />
-    public override Task<(bool IsOk, TriggerModel? Trigger)> TryGetAndValidateAsync(AggregatedRuleModel parentRule, IEnumerable<DeviceTriggerCapabilitiesDto> deviceCapabilities, IEnumerable<CameraTriggerCapabilitiesDto> cameraCapabilities)
+    public override Task<(bool IsValid, TriggerModel? Trigger)> TryGetAndValidateAsync(AggregatedRuleModel parentRule, IEnumerable<DeviceTriggerCapabilitiesDto> deviceCapabilities, IEnumerable<CameraTriggerCapabilitiesDto> cameraCapabilities)
     {
         // On failure the trigger is still returned, with IsOk false and no binding updates
         // computed.

@@ -29,7 +29,7 @@ using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Triggers;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Motion
 {

@@ -21,8 +21,10 @@ using Client.Configuration.Rules.RuleHandling.UI.Triggers;
 using Client.Properties;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Triggers;
-using WindowsClientApi.VideoSourceHandling.Cameras;
-using WindowsClientApi.VideoSourceHandling.MotionDetection;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Video.CameraInstallation;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.ObjectDetection;
 

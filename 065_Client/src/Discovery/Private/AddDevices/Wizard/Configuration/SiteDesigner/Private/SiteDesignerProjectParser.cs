@@ -10,10 +10,10 @@ using Telvonex.Core.Logging;
 using Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.Private.Data;
 using Client.Properties;
 using Newtonsoft.Json;
-using RemoteApi.Services.RuleHandling;
-using RemoteApi.Services.RuleHandling.Schedule;
-using RemoteApi.Streaming.MediaStreaming;
-using RemoteApi.Video.CameraInstallation;
+using WindowsClientApi.Services.RuleHandling;
+using WindowsClientApi.Services.RuleHandling.Schedule;
+using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Video.CameraInstallation;
 
 namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.Private
 {

@@ -10,6 +10,7 @@ using Client.Common.Cache.Permission;
 using Client.Common.UI.Controls.Web.Private.Behaviors.JavascriptObjects.Telemetering;
 using Client.Common.UI.Controls.Web.Private.Behaviors.JavascriptObjects.UsbBridge;
 using Microsoft.Web.WebView2.Core;
+using Client.Common.UI.Controls.Web.Private.JavascriptObjects.Telemetering;
 
 namespace Client.Common.UI.Controls.Web.Private.Behaviors.JavascriptObjects.Common;
 

@@ -1,5 +1,6 @@
 using System.IO.Ports;
 using System.Linq;
+using Client.Common.UI.Controls.Web.Private.JavascriptObjects.UsbBridge;
 
 namespace Client.Common.UI.Controls.Web.Private.Behaviors.JavascriptObjects.UsbBridge
 {

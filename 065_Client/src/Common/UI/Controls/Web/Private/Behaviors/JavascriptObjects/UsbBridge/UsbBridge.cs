@@ -7,6 +7,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using Client.Common.UI.Controls.Web.Private.JavascriptObjects.Telemetering;
+using Client.Common.UI.Controls.Web.Private.JavascriptObjects.UsbBridge;
+using Client.Common.UI.Controls.Web.Private.JavascriptObjects.Common;
 
 namespace Client.Common.UI.Controls.Web.Private.Behaviors.JavascriptObjects.UsbBridge
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Management;
+using Client.Common.UI.Controls.Web.Private.JavascriptObjects.UsbBridge;
 
 namespace Client.Common.UI.Controls.Web.Private.Behaviors.JavascriptObjects.UsbBridge
 {

@@ -1,3 +1,4 @@
+using WindowsClientApi.DeviceHandling.DeviceConfiguration.ActionRules;
 using WindowsClientApi.Services.Schedules.Dtos;
 using WindowsClientApi.Streaming.MediaStreaming;
 

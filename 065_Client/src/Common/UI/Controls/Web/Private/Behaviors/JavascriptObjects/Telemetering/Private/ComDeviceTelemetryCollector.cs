@@ -2,6 +2,7 @@ using Telvonex.Core.DependencyInjection;
 using Client.Common.UI.Controls.Web.Private.Behaviors.JavascriptObjects.UsbBridge;
 using System.Collections.Generic;
 using System.Linq;
+using Client.Common.UI.Controls.Web.Private.JavascriptObjects.Telemetering;
 
 namespace Client.Common.UI.Controls.Web.Private.Behaviors.JavascriptObjects.Telemetering.Private
 {

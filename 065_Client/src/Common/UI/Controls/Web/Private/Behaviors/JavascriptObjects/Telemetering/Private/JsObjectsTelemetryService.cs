@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Client.Common.UI.Controls.Web.Private.JavascriptObjects.Telemetering;
+using Client.Common.UI.Controls.Web.Private.JavascriptObjects.Telemetering.Private;
 
 namespace Client.Common.UI.Controls.Web.Private.Behaviors.JavascriptObjects.Telemetering.Private
 {

@@ -1,0 +1,10 @@
+namespace Client.Application.Workspace.Private.Permission
+{
+    /// <summary>
+    /// Decides whether the user may open one workspace.
+    /// </summary>
+    public interface IPermissionEvaluator
+    {
+        AccessResult Evaluate();
+    }
+}

@@ -1,0 +1,15 @@
+namespace Client.Common.RemoteAccess.Private
+{
+    using System;
+    using Telvonex.Web.Rmr;
+    using CA.Core.ApplicationSettings;
+    using CA.Core.RemoteAccess;
+
+    /// <summary>
+    /// What callers use of <see cref="RmrUriProvider"/>.
+    /// </summary>
+    internal interface IRmrUriProvider
+    {
+        Uri GetBaseUri();
+    }
+}

@@ -1,0 +1,11 @@
+using System.ComponentModel;
+
+namespace Client.Common.Settings
+{
+    /// <summary>
+    /// Settings kept in the client's settings file.
+    /// </summary>
+    public interface IClientSettingsBase : INotifyPropertyChanged
+    {
+    }
+}

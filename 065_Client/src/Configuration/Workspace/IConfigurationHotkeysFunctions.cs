@@ -1,0 +1,16 @@
+namespace Client.Configuration.Workspace
+{
+    using System.Collections.Generic;
+    using Telvonex.Core.DependencyInjection;
+    using Client.Application.Hotkeys;
+
+    /// <summary>
+    /// What callers use of <see cref="ConfigurationHotkeysFunctions"/>.
+    /// </summary>
+    public interface IConfigurationHotkeysFunctions
+    {
+        IList<HotkeyFunctionDO> GetHotkeyFunctions();
+
+        IList<HotkeyDO> GetDefaultHotkeys();
+    }
+}

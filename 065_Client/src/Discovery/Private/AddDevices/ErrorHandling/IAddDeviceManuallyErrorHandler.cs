@@ -1,0 +1,13 @@
+namespace Client.Discovery.Private.AddDevices.ErrorHandling
+{
+    using System.Collections.Generic;
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
+
+    /// <summary>
+    /// What callers use of <see cref="AddDeviceManuallyErrorHandler"/>.
+    /// </summary>
+    internal interface IAddDeviceManuallyErrorHandler
+    {
+        bool DisplayErrorMessage( IEnumerable<IDiscoveredDeviceViewModel> existingCameras, DiscoveredDevice discoveredDevice, DiscoveryResultTypeDto resultTypeDto);
+    }
+}

@@ -1,0 +1,13 @@
+namespace Client.Discovery.Private.AddDevices.ErrorHandling
+{
+    using WindowsClientApi.DeviceHandling.DeviceDiscovery;
+    using Client.Configuration.Discovery.Private.AddDevices.ErrorHandling;
+
+    /// <summary>
+    /// What callers use of <see cref="ErrorHandlerFactory"/>.
+    /// </summary>
+    internal interface IErrorHandlerFactory
+    {
+        IErrorHandler GetErrorHandler(DiscoveryTypeDto discoveryTypeDto);
+    }
+}

@@ -1,0 +1,16 @@
+namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// What callers use of <see cref="SiteDesignerConfigurationViewModel"/>.
+    /// </summary>
+    internal interface ISiteDesignerConfigurationViewModel
+    {
+        IEnumerable<IDiscoveredDeviceViewModel> Cameras { get; set; }
+
+        string ProjectName { get; set; }
+
+        bool IsVmdMultiConfigurationTextShown { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner
+{
+    /// <summary>
+    /// What callers use of <see cref="SiteDesignerImportViewModel"/>.
+    /// </summary>
+    internal interface ISiteDesignerImportViewModel
+    {
+
+    }
+}

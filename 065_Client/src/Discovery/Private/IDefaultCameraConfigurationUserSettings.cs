@@ -1,0 +1,17 @@
+namespace Client.Discovery.Private
+{
+    using System;
+    using WindowsClientApi.Video.CameraInstallation;
+
+    /// <summary>
+    /// What callers use of <see cref="DefaultCameraConfigurationUserSettings"/>.
+    /// </summary>
+    public interface IDefaultCameraConfigurationUserSettings
+    {
+        RecordingType RecordingType { get; set; }
+
+        TimeSpan? KeepForDays { get; set; }
+
+        string Storage { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+namespace Client.Logs.WorkspaceLog
+{
+    using System.Collections.Generic;
+    using Telvonex.Core.DependencyInjection;
+    using Client.Application.Hotkeys;
+
+    /// <summary>
+    /// What callers use of <see cref="LogHotkeysFunctions"/>.
+    /// </summary>
+    public interface ILogHotkeysFunctions
+    {
+        IList<HotkeyFunctionDO> GetHotkeyFunctions();
+
+        IList<HotkeyDO> GetDefaultHotkeys();
+    }
+}

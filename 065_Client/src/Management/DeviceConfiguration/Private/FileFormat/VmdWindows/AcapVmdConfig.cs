@@ -1,0 +1,25 @@
+namespace Client.Management.DeviceConfiguration.Private.FileFormat.VmdWindows
+{
+    using System.Collections.Generic;
+    using WindowsClientApi.DeviceHandling.Acap;
+
+    /// <summary>
+    ///     The configuration of a motion detection application as stored in a configuration file, with the
+    ///     names of its windows.
+    /// </summary>
+    internal class AcapVmdConfig
+    {
+        public AcapVmdConfig(SupportedAcapDto acap, string config, IReadOnlyList<string> names)
+        {
+            this.Acap = acap;
+            this.Config = config;
+            this.Names = names;
+        }
+
+        public SupportedAcapDto Acap { get; private set; }
+
+        public string Config { get; private set; }
+
+        public IReadOnlyList<string> Names { get; private set; }
+    }
+}

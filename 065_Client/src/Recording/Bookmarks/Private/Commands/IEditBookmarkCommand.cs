@@ -1,0 +1,16 @@
+namespace Client.Recording.Bookmarks.Private.Commands
+{
+    using System;
+
+    /// <summary>
+    /// What callers use of <see cref="EditBookmarkCommand"/>.
+    /// </summary>
+    public interface IEditBookmarkCommand
+    {
+        event EventHandler CanExecuteChanged;
+
+        void Execute(object parameter);
+
+        bool CanExecute(object parameter);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Client.Recording.WorkspaceRecordings.SmartSearch
+{
+    /// <summary>
+    /// What callers use of <see cref="EnableSmartSearchCommand"/>.
+    /// </summary>
+    public interface IEnableSmartSearchCommand
+    {
+        bool CanExecute(object parameter);
+    }
+}

@@ -1,0 +1,40 @@
+// Stand-in for TelvonexJoystickModuleLib.KEYPAD_BUTTON (COM type library): the keypad buttons the client names.
+namespace TelvonexJoystickModuleLib
+{
+    public enum KEYPAD_BUTTON
+    {
+        jsMODULE_SHIFT,
+        jsMODULE_LOGI,
+        jsMODULE_CUSTOM_5,
+        jsMODULE_CUSTOM_6,
+        jsMODULE_CUSTOM_7,
+        jsMODULE_CUSTOM_8,
+        jsMODULE_CUSTOM_9,
+        jsMODULE_CUSTOM_10,
+        jsMODULE_CUSTOM_11,
+        jsMODULE_CUSTOM_12,
+        jsMODULE_CUSTOM_13,
+        jsMODULE_CUSTOM_14,
+        jsMODULE_CUSTOM_15,
+        jsMODULE_CUSTOM_16,
+        jsMODULE_CUSTOM_17,
+        jsMODULE_CUSTOM_18,
+        jsMODULE_CUSTOM_21,
+        jsMODULE_CUSTOM_22,
+        jsMODULE_CUSTOM_23,
+        F1,
+        F2,
+        F3,
+        F4,
+        F5,
+        F10,
+        KP1,
+        INSERT,
+        DELETE,
+        HOME,
+        END,
+        PLUS,
+        MINUS,
+        PERIOD,
+    }
+}

@@ -53,6 +53,14 @@ namespace Telvonex.ClientCommunication
             });
         }
 
+        /// <summary>
+        /// Starts the worker on the thread pool and returns at once; the outcome comes through TaskCompleted.
+        /// </summary>
+        public void BeginTaskAsync()
+        {
+            RunAsync();
+        }
+
         public void Cancel()
         {
             if (IsCancelSupported)

@@ -15,10 +15,8 @@ namespace Client.DeviceWeb
     using Telvonex.Core.Logging;
     using Telvonex.Core.Threading;
     using Telvonex.Core.Threading.CrashOnFaulted;
-    using CA.Core.WebProxy.ProxyEndpointListener;
     using WindowsClientApi.Common;
     using WindowsClientApi.Common.LogHandling.Dtos;
-    using WindowsClientApi.Common.LogHandling.Dtos.ClientAuditLogDtos;
     using WindowsClientApi.Common.ServerManagement;
     using WindowsClientApi.DeviceHandling.DeviceDiscovery;
     using WindowsClientApi.DeviceHandling.Devices;

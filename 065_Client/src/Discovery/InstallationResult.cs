@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using WindowsClientApi.DeviceHandling.Devices;
 using Client.Discovery.Private;
 using Client.Configuration.Discovery.Private;
+using IFailedDeviceViewModel = Client.Discovery.Private.IFailedDeviceViewModel;
 
 namespace Client.Discovery
 {

@@ -5,7 +5,6 @@ using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
 using Client.Common.UI.Controls;
 using Client.Common.UI.UIHelpers;
-using Client.Common.UI.UIHelpers.ListViewOrder;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 
 namespace Client.LicensePlate

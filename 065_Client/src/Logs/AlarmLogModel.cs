@@ -7,14 +7,12 @@ using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.Application.Alarms;
-using Client.Application.SystemAlarms;
 using Client.Common;
 using Client.Logs.WorkspaceLog.Private;
 using Client.Recording.Recordings;
 using WindowsClientApi.Common.AlarmHandling;
 using WindowsClientApi.Common.LogHandling.Dtos;
 using Client.Properties;
-using Client.Logs.DataStorage;
 using Client.Application.Alarms.Private.Data;
 
 namespace Client.Logs

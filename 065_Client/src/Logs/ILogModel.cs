@@ -4,7 +4,6 @@ using System.ComponentModel;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.Logs.WorkspaceLog.Private;
-using Client.UI.Controls.Adorner;
 using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Logs

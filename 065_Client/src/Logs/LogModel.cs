@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
-using Client.Common.EventFilters;
 using Client.Common.RenderWindow;
 using Client.Logs.WorkspaceLog;
 using Client.Logs.WorkspaceLog.Private;

@@ -1,10 +1,7 @@
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentObservableCollection;
-using Client.Common.UI.Dialog;
-using Client.Common.UI.Tabs;
 using Client.Configuration.Scheduling.Export.Data;
 using Client.Recording.Export;
-using Client.Recording.Player;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -35,6 +35,8 @@ using Client.Views.Navigation.Tree;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Video.Bookmarks;
+using IViewCacheService = Client.Common.Cache.Views.IViewCacheService;
+using BookmarkDialogParameters = Client.Recording.Bookmarks.BookmarkDialogParameters;
 
 namespace Client.SmartSearch
 {

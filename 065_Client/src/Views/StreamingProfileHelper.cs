@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Client.Common.Cameras;
-using Client.Common.Dpi;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Views.Cameras;
 using Client.Views.Settings;

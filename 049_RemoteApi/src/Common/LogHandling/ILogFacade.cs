@@ -7,6 +7,7 @@ namespace WindowsClientApi.Common.LogHandling
     using System.Threading.Tasks;
     using WindowsClientApi.Common.AlarmHandling;
     using WindowsClientApi.Common.LogHandling.Dtos;
+    using WindowsClientApi.Common.LogHandling.Dtos.ClientAuditLogDtos;
     using WindowsClientApi.Common.ServerManagement;
 
     /// <summary>
@@ -21,6 +22,11 @@ namespace WindowsClientApi.Common.LogHandling
         /// This operation takes no cancellation token.
         /// </summary>
         Task AddUserTriggedEntriesAsync(ServerIdDto serverId, IList<AddLogObjectDto> entries);
+
+        /// <summary>
+        /// Writes what the user did in the client (playback, exports, web tabs...) to the server's audit log.
+        /// </summary>
+        Task AddClientAuditLogEntryAsync(ServerIdDto serverId, IList<AddAuditLogDto> entries);
 
         /// <summary>
         /// Searches one server. Log entries and alarms found in the interval go to separate result

@@ -103,6 +103,16 @@ namespace WindowsClientApi.DeviceHandling.Devices
         /// <param name="ct">The cancellation token.</param>
         /// <returns>List of results for each request item.</returns>
         Task<IEnumerable<EditAuxDeviceResultDto>> EditAuxDevicesAsync(IEnumerable<EditAuxDeviceRequestDto> editAuxDeviceRequestDtos, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// Gets the user names the server connects to the devices with.
+        /// </summary>
+        Task<IReadOnlyList<DeviceUsernameDto>> GetDeviceUsernamesAsync(IEnumerable<IdDto> deviceIds, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// Starts a job that changes the credentials the server connects to the devices with.
+        /// </summary>
+        Task StartEditDeviceCredentialsJobAsync(IEnumerable<EditDeviceCredentialsRequestDto> editDeviceCredentialsRequestDtos, System.Threading.CancellationToken ct);
     }
 
     /// <summary>

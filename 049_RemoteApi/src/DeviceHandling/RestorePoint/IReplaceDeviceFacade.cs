@@ -24,5 +24,15 @@ namespace WindowsClientApi.DeviceHandling.RestorePoint
         /// <param name="ct">The cancellation token.</param>
         /// <returns>An asynchronous task.</returns>
         Task StartReplaceDeviceJobAsync(IdDto newDeviceId, RestorePointIdDto restorePointId, IList<RestorePointItemTypeDto> typesToRestore, IList<RestorePointItemIdDto> itemsToRestore, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// The devices of the device's server that can replace it, the device itself included.
+        /// </summary>
+        Task<IReadOnlyList<WindowsClientApi.DeviceHandling.Devices.ManageableDeviceDto>> GetCompatibleDevicesAsync(IdDto deviceId);
+
+        /// <summary>
+        /// Puts the new cameras in the views in place of the old ones, on the server.
+        /// </summary>
+        Task ReplaceDeviceAsync(WindowsClientApi.Common.ServerManagement.ServerIdDto serverId, IReadOnlyList<ReplaceCameraViewSelectionInfoDto> cameraViews);
     }
 }

@@ -41,5 +41,17 @@ namespace WindowsClientApi.Video.Recording
 
         [DataMember]
         public AudioTrackDto AudioTrack { get; }
+
+        /// <summary>
+        /// The id of the recording this media belongs to, as the server writes it.
+        /// </summary>
+        [DataMember]
+        public string ExtendedRecordingId { get; set; }
+
+        /// <summary>
+        /// Set when the recording is not to be shown on the timeline.
+        /// </summary>
+        [DataMember]
+        public bool IsHidden { get; set; }
     }
 }

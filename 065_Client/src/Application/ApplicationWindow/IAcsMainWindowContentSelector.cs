@@ -1,7 +1,6 @@
 using Telvonex.UI.Mvvm;
 using Client.Application.ApplicationWindow.Private.Acm;
 using Client.Application.Workspace.Permission;
-using WindowsClientApi.SecurityAdmin.DTOs;
 
 namespace Client.Application.ApplicationWindow
 {

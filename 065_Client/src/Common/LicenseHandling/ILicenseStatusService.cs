@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core;
 using WindowsClientApi.Common;
-using WindowsClientApi.Configuration.Registry;
 
 namespace Client.Common.LicenseHandling
 {

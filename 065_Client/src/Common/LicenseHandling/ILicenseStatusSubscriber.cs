@@ -1,6 +1,5 @@
 using Telvonex.ClientCommunication.Servers;
 using WindowsClientApi.Common;
-using WindowsClientApi.Configuration.Registry;
 
 namespace Client.Common.LicenseHandling
 {

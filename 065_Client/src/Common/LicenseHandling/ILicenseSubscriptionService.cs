@@ -2,7 +2,6 @@ using System;
 using Telvonex.Core.Threading;
 using Telvonex.ClientCommunication.Servers;
 using WindowsClientApi.Common;
-using WindowsClientApi.Configuration.Registry;
 
 namespace Client.Common.LicenseHandling
 {

@@ -1,5 +1,4 @@
 using Telvonex.ClientCommunication.Servers;
-using WindowsClientApi.Configuration.Registry;
 
 namespace Client.Common.LicenseHandling
 {

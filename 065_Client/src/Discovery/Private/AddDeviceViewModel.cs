@@ -22,6 +22,8 @@ namespace Client.Discovery.Private
     using Client.Properties;
     using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
     using Client.Configuration.Discovery.Private.AddDevices;
+    using IAddDeviceManuallyService = Client.Discovery.Private.AddDevices.IAddDeviceManuallyService;
+    using ConfigureItemSortOrder = Client.Configuration.Tab.ConfigureItemSortOrder;
 
     /// <summary>
     /// Single page instance shared across visits; the discovery service keeps its device list

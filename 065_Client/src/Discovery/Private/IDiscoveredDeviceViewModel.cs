@@ -11,7 +11,7 @@ namespace Client.Discovery.Private
     /// <summary>
     /// What callers use of <see cref="DiscoveredDeviceViewModel"/>.
     /// </summary>
-    internal interface IDiscoveredDeviceViewModel
+    public interface IDiscoveredDeviceViewModel
     {
         DiscoveredDevice Device { get; }
 

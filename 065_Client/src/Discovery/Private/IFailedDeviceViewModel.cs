@@ -5,7 +5,7 @@ namespace Client.Discovery.Private
     /// <summary>
     /// What callers use of <see cref="FailedDeviceViewModel"/>.
     /// </summary>
-    internal interface IFailedDeviceViewModel
+    public interface IFailedDeviceViewModel
     {
         string Name { get; }
 

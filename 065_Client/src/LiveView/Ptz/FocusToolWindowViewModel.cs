@@ -1,6 +1,7 @@
 using Telvonex.Core.Mvvm.TypeHandling;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
+using Client.LiveView.Ptz.Private;
 
 namespace Client.LiveView.Ptz
 {

@@ -13,6 +13,7 @@ namespace Client.LiveView.Ptz
     using Client.Common.Cameras.Data;
     using Client.LiveView.Ptz.Private;
     using WindowsClientApi.Video.Ptz;
+    using Client.Views.Cameras.Private.Modules.Live;
     using Direction = WindowsClientApi.Video.Ptz.Direction;
 
     /// <summary>

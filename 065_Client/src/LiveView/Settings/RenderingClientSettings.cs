@@ -5,12 +5,10 @@ using Client.Application.Hotkey;
 using System.Collections.Generic;
 using System;
 using Client.Application.Hotkey.Settings;
-using Client.Common.EventDispatcher;
-using Client.LiveView.OverlayControls.InformationOverlay.InternalEvents;
 using Client.Common.Settings;
-using AcsCore.Events;
 using Client.Views.Settings;
 using Telvonex.MediaEngine.Streaming.Data;
+using RenderMode = Telvonex.MediaEngine.Streaming.Data.RenderMode;
 
 namespace Client.LiveView.Settings
 {
@@ -145,7 +143,7 @@ namespace Client.LiveView.Settings
     /// Configures the rendering setting behavior.
     /// </summary>
     [SingleInstance]
-    [CA.Core.FeatureToggling.AcsOnly]
+    [Telvonex.Core.DependencyInjection.AcsOnly]
     [XmlRoot("Rendering")]
     public class RenderingClientSettings : ClientSettingsBase, IRenderingClientSettings
     {

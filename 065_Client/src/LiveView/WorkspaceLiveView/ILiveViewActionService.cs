@@ -1,6 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using Client.Common.Authorization.Navigation.Commands;
-using Client.Management.PrivacyMask;
 using WindowsClientApi;
 using WindowsClientApi.Services.RuleHandling.Actions;
 using IAnnouncePublicAddressService = Client.UI.Announcement.PublicAddress.IAnnouncePublicAddressService;

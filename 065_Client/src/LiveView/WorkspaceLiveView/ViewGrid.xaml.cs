@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Telvonex.Core;
-using Client.LiveView.Status;
 using Client.LiveView.Views;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;

@@ -1,7 +1,6 @@
 using System.Windows;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
-using Client.Common.UI.UIHelpers.ListViewOrder;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 
 namespace Client.Logs.AlarmLogTab

@@ -2,7 +2,6 @@ namespace Client.Logs.AuditLogTab
 {
     using System.Windows;
 
-    using Client.Common.UI.UIHelpers.ListViewOrder;
     using Client.Configuration.Application.Settings.DialogConfiguration;
 
     using Telvonex.ClientCommunication.Prism;

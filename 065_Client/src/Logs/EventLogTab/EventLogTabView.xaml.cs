@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.Utils;
-using Client.Common.UI.UIHelpers.ListViewOrder;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 
 namespace Client.Logs.EventLogTab

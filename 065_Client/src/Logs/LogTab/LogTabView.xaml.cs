@@ -8,7 +8,6 @@ namespace Client.Logs.LogTab
     using Telvonex.ClientCommunication;
 
     using Client.Configuration.Application.Settings.DialogConfiguration;
-    using Client.Common.UI.UIHelpers.ListViewOrder;
 
     /// <summary>
     /// Interaction logic for LogTabView.xaml

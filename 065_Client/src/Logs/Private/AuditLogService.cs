@@ -17,7 +17,6 @@ namespace Client.Logs.Private
     using WindowsClientApi.Common.LogHandling.Dtos;
     using WindowsClientApi.Common.ServerManagement;
 
-    using CA.Asynchronous;
     using CA.Core.FeatureToggling;
     using CA.Core.Remoting;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 
-using CA.Core.LogTranslation;
 
 
 

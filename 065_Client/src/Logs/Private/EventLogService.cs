@@ -18,7 +18,6 @@ namespace Client.Logs.Private
     using Telvonex.ClientCommunication.Prism;
     using Telvonex.ClientCommunication.Servers;
 
-    using CA.Asynchronous;
     using CA.Core.FeatureToggling;
     using CA.Core.Remoting;
 

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using Client.Common.UI.Controls.DateTimePicker;
-using Client.Logs.Service;
 using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Logs.Private

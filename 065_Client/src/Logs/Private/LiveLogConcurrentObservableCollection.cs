@@ -18,13 +18,7 @@ using Client.Common;
 using Client.Common.Cache.Cameras;
 using Client.Logs.Data;
 
-using WindowsClientApi.Common.Camera.Statuses.AppLevel;
-using WindowsClientApi.Common.IO.Dtos.DeviceTyped.App;
-using WindowsClientApi.Common.License;
 using WindowsClientApi.Common.LogHandling;
-using WindowsClientApi.Common.Security.Dtos;
-using WindowsClientApi.Common.VideoAccess.Dtos;
-using WindowsClientApi.Common.WindowsServices;
 
 /// <summary>
 /// This class is a ConcurrentObservableCollection with live logs, and is connected to the generic observer a little differently compared to live logging in the Monitoring tab.

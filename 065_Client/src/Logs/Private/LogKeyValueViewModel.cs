@@ -1,4 +1,3 @@
-using CA.Core.LogTranslation;
 
 using Telvonex.UI.Mvvm;
 

@@ -11,7 +11,6 @@ using Telvonex.ClientCommunication.Servers;
 
 using Telvonex.UI.Mvvm;
 
-using CA.Core.LogTranslation;
 
 using WindowsClientApi.Common.LogHandling.Dtos;
 

@@ -1,11 +1,9 @@
 using System.Windows;
 using Telvonex;
-using Telvonex.Core.Sorting;
 using Telvonex.UI.Mvvm;
 using Client.Application.Alarms;
 using Client.Application.Workspace;
 using Client.Common.UI.Controls.DateTimePicker;
-using Client.Logs.WorkspaceLog.Flyout;
 
 namespace Client.Logs.WorkspaceLog
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using Client.Logs.Service;
 
 namespace Client.Logs.WorkspaceLog
 {

@@ -35,9 +35,9 @@ namespace Client.Management.Certificate
         Task<bool> StartDeleteCertificatesJobAsync(
             IViewModelBase viewModelHost,
             IList<DeviceViewModel> devices, 
-            IList<CertificateViewModel> certificates);
+            IList<Delete.CertificateViewModel> certificates);
         
-        Task<IReadOnlyList<CertificateViewModel>> GetCertificatesAsync(
+        Task<IReadOnlyList<Delete.CertificateViewModel>> GetCertificatesAsync(
             IViewModelBase viewModelHost,
             IList<DeviceViewModel> devices);
 

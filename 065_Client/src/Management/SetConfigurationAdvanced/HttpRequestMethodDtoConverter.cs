@@ -1,6 +1,6 @@
 using Telvonex.Core.Contracts;
 using Client.Management.SetConfigurationAdvanced.Private;
-using WindowsClientApi.DeviceHandling.SetConfigurationAdvanced;
+using WindowsClientApi.DeviceHandling.SetConfiguration;
 
 namespace Client.Management.SetConfigurationAdvanced
 {

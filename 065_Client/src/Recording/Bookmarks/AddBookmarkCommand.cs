@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Telvonex.Core.Logging;
-using Telvonex.UI.Framework;
 using Telvonex.UI.Mvvm;
 using Client.Application.ApplicationWindow;
 using Client.Common;

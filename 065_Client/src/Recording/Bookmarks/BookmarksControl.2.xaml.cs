@@ -10,8 +10,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using Telvonex.Core.Logging;
-using Telvonex.Core.Services;
-using Telvonex.UI.Framework;
 using Telvonex.UI.Mvvm;
 using Client.Common;
 using Client.Common.UI.Controls;
@@ -19,8 +17,6 @@ using Client.Properties;
 using Client.Recording.Bookmarks.Private;
 using Client.Recording.Bookmarks.Private.Commands;
 using Client.Recording.WorkspaceRecordings.Playback;
-using Client.Recording.WorkspaceRecordings.RecordingSearchControl;
-using Client.Recording.WorkspaceRecordings.Scheduling;
 
 namespace Client.Recording.Bookmarks
 {

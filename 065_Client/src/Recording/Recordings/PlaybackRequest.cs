@@ -5,7 +5,6 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
-using Client.Configuration.LiveServers.MeasurementServers;
 using JetBrains.Annotations;
 
 namespace Client.Recording.Recordings

@@ -146,7 +146,7 @@ namespace Client.Recordings.Data
         /// <value>
         /// The type of the transcoding media container format.
         /// </value>
-        public Shared.VideoProcessing.Export.MediaContainerFormat MediaContainerFormat =>  recordingUserSettings.MediaContainerFormat;
+        public AcsCore.Export.MediaContainerFormat MediaContainerFormat =>  recordingUserSettings.MediaContainerFormat;
         
         /// <summary>
         /// Gets the tooltip for the "edit notes" button.

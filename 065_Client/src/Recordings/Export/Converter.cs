@@ -17,13 +17,13 @@ namespace Client.Recordings.Export
     using Client.Views.Tab.Playback.Settings;
 
     using AcsCore.Export;
-    using Shared.VideoProcessing.Export.MetadataJson;
 
     using WindowsClientApi.Video.Recording;
     using WindowsClientApi.Video.Cameras;
     using WindowsClientApi.Video.Bookmarks;
     using AcsCore.Export;
     using Telvonex.MediaStreaming;
+    using WindowsClientApi.VideoSourceHandling.Events;
 
     /// <summary>
     /// Maps recordings, events and timeline icons between view models, export request DTOs and the

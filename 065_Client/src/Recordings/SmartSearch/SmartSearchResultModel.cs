@@ -128,7 +128,7 @@ namespace Client.Recordings.SmartSearch
                 this.snapshot = (await this.recordingSnapshotService.GetSnapshotAsync(
                     this.Camera.ServerId,
                     this.Camera.Id.Value,
-                    WindowsClientApi.VideoSourceHandling.RecordingSnapshot.SnapshotQualityRequestDto.Small,
+                    WindowsClientApi.Video.RecordingSnapshot.SnapshotQualityRequestDto.Small,
                     this.Start,
                     true,
                     true,

@@ -5,7 +5,6 @@ namespace Client.Recordings.VideoRedaction
     using System.Windows;
     using System.Windows.Media;
     using Telvonex.Core.Logging;
-    using Telvonex.Core.Modularity;
     using Telvonex.Core.Threading;
     using Telvonex.Core.Threading.CrashOnFaulted;
     using Telvonex.ClientCommunication.Servers;
@@ -17,7 +16,7 @@ namespace Client.Recordings.VideoRedaction
     using Client.Common.UI.Controls.TimeLine;
     using Client.Recordings.VideoRedaction.Private.Data.Tooltip;
     using Client.Themes;
-    using WindowsClientApi.VideoSourceHandling.RecordingSnapshot;
+    using WindowsClientApi.Video.RecordingSnapshot;
 
     /// <summary>
     /// Timeline marker for one keyframe of a masking box. Position and Size are fractions of the

@@ -13,10 +13,10 @@ namespace Client.Recordings.VideoRedaction
     using Client.Common.Cameras.Data;
     using Client.Common.Telemetering;
     using Client.Properties;
-    using WindowsClientApi.Recording.Metadata;
     using WindowsClientApi.Video.Recording;
     using WindowsClientApi.Video.Cameras;
     using WindowsClientApi.Video.Bookmarks;
+    using MaskingEffect = WindowsClientApi.Video.Recording.MaskingEffect;
 
     /// <summary>
     /// Keeps the configuration, box and keyframe models in step with the redaction controller. The

@@ -10,6 +10,7 @@ using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.Video.Bookmarks;
 using Telvonex.MediaEngine.Redaction.Data;
+using MaskingEffect = WindowsClientApi.Video.Recording.MaskingEffect;
 
 namespace Client.Recordings.VideoRedaction
 {

@@ -6,8 +6,9 @@ using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.Video.Bookmarks;
 using AcsCore.FrameProcessing;
-using FrameProcessing = Shared.VideoProcessing.FrameProcessing;
+using FrameProcessing = AcsCore.FrameProcessing;
 using Telvonex.MediaEngine.Redaction.Data;
+using MaskingEffect = WindowsClientApi.Video.Recording.MaskingEffect;
 
 namespace Client.Recordings.VideoRedaction
 {

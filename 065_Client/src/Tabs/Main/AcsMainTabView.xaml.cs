@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Telvonex.Logging;
+using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Client.Application.AlarmsAndTasks;
 using Client.Common.Reconnection;

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Input;
 using Telvonex.DependencyInjection;
-using Telvonex.Logging;
+using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Client.Application.Hotkey;
 using Client.Application.Hotkey.Settings;

@@ -3,7 +3,7 @@ using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI;
 using Client.Properties;
-using static CA.Core.Properties.ResourcesExtension;
+using static CA.Core.Properties.ResourceStringExtensions;
 
 namespace Client.Tabs.Private
 {

@@ -10,6 +10,7 @@ using Client.Common.Cameras.Data;
 using Client.Common.UI;
 using Client.Configuration.Server.UserPermission;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+using Client.Views.Cameras;
 
 namespace Client.Views.Cache
 {

@@ -6,7 +6,6 @@ using Client.Common.Cameras.Data;
 using Client.LiveView.Views.Process;
 
 namespace Client.Views.Cache {
-    using Client.Common.Operations;
 
     /// <summary>
     /// This service is used to handle a cache of all cameras that exist on the server.

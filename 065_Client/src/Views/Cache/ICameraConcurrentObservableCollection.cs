@@ -5,6 +5,7 @@ using Telvonex.UI.Mvvm.ConcurrentObservableCollection;
 using Client.Common.UI;
 
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+using Client.Views.Cameras;
 
 namespace Client.Views.Cache
 {

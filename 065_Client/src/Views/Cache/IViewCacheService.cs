@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Telvonex.ClientCommunication.Messages.Events;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common;
 using Client.Common.Cameras.Data;

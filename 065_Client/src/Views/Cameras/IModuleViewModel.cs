@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Telvonex.Core.Threading;
 using Telvonex.MediaEngine.Streaming;
 using Telvonex.MediaEngine.Streaming.Data;
-using Telvonex.MediaEngine.Streaming.Initialization;
 using Telvonex.UI.Mvvm;
 using Client.Application.Hotkey;
 using Client.Common.Cameras.Data;

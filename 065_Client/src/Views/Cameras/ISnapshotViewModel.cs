@@ -4,7 +4,6 @@ using System.Windows.Media.Imaging;
 using Telvonex.MediaEngine.Streaming;
 using Telvonex.MediaEngine.Streaming.Data;
 using Telvonex.UI.Mvvm;
-using Client.Common.Cameras.Commands;
 using Client.Common.Cameras.Data;
 using System;
 

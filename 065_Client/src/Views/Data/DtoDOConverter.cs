@@ -8,10 +8,8 @@ using Client.Common.Cache.Cameras;
 using Client.Common.Cache.Devices;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Management.Common.Devices;
-using Client.Views.Extra;
 using Client.Views.Map;
 using Telvonex.Core.Contracts;
-using Client.Views.Extensions;
 using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Data

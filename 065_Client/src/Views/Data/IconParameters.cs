@@ -1,5 +1,4 @@
 using Telvonex.UI.Mvvm;
-using CA.Core.Views;
 using Client.Views.Map;
 using System.Windows.Media;
 

@@ -1,5 +1,4 @@
 using Client.Common;
-using CA.Core.Views;
 using System.Windows.Media;
 
 namespace Client.Views.Data

@@ -1,11 +1,9 @@
 using System.Windows;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common;
-using Client.ServerConfiguration.Map;
 using Client.Themes.Svg;
 using Client.Views.Cameras;
 using Client.Views.Map;
-using WindowsClientApi.Common.Enums;
 
 namespace Client.Views.Data;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common;
-using Client.Resources.Localization;
 
 namespace Client.Views.Data;
 

@@ -1,4 +1,3 @@
-using Client.Resources.Localization;
 using System.Windows;
 
 namespace Client.Views.Data;

@@ -1,5 +1,4 @@
 using Telvonex.ClientCommunication.Servers;
-using Client.Resources.Localization;
 
 namespace Client.Views.Data;
 

@@ -1,7 +1,6 @@
 using Telvonex.ClientCommunication.Servers;
 using Client.Common;
 using Client.Common.Web;
-using Client.Resources.Localization;
 using WindowsClientApi.Common;
 
 namespace Client.Views.Data;

@@ -5,8 +5,6 @@ using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.UIDispatcher;
 using Client.Common.Cameras.Data;
-using Client.Common.Collections;
-using Client.Common.Extensions.Data;
 using Client.Common.Telemetering;
 using Client.Common.UI;
 using Client.Common.UI.Controls.Streaming;

@@ -1,7 +1,6 @@
 using System;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common;
-using Client.Common.UI.Controls.IViewContainer;
 using Client.Views.Data;
 
 namespace Client.Views.Tab

@@ -9,7 +9,6 @@ namespace Client.Views.Tab
     using Client.Common.Cache.ComponentWebPages;
     using Client.Common.Cache.ComponentWebPages.Data;
     using Client.Views.Data;
-    using WindowsClientApi.Services.WebPages.Dtos;
     using Client.Views.Tab.Navigation;
     using IWebPageCacheService = Client.Common.Cache.ComponentWebPages.IWebPageCacheService;
 

@@ -17,7 +17,6 @@ namespace Client.Views.Tab
     using Telvonex.Core.Threading.CrashOnFaulted;
     using Telvonex.MediaEngine.Streaming;
     using Telvonex.MediaEngine.Streaming.Data;
-    using Telvonex.MediaEngine.Telemetering;
     using Telvonex.UI.UIDispatcher;
 
     using Common.Cache;
@@ -34,11 +33,9 @@ namespace Client.Views.Tab
 
     using Views.Cameras;
     using Views.Data;
-    using Views.Print;
     using Views.Tab.Hotkey;
     using Views.Tab.Navigation;
     using Views.Tab.Playback;
-    using Views.Tab.Print;
 
     using MediaEngineTelemetry = Telvonex.MediaEngine.Telemetering;
 

@@ -16,7 +16,6 @@ using Client.Common;
 using Client.Common.Cache.Permission;
 using Client.Common.UI;
 using Client.Common.UI.Customization;
-using Client.Common.UI.DisposableViewModel;
 using Client.Views.Cameras;
 using Client.Views.Data;
 using Client.Views.Grid;
@@ -32,7 +31,6 @@ using Client.Common.Cameras.Data;
 using Client.Application.Settings;
 using Client.Tabs;
 using Client.Tabs.Settings;
-using Client.Views.Data.Settings;
 using Client.Views.HotSpot;
 
 namespace Client.Views.Tab

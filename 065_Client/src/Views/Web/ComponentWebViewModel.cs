@@ -8,7 +8,6 @@ using Client.Common.Cache.ComponentWebPages;
 using Client.Common.Cache.ComponentWebPages.Control;
 using Client.Common.UI.Controls.Web;
 using Client.Common.WebProxy;
-using CA.Core.WebProxy.ProxyEndpointListener;
 using AcsCore.ProxyEndpointListener;
 
 namespace Client.Views.Web

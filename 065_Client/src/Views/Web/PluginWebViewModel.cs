@@ -8,7 +8,6 @@ using Client.Common.WebProxy;
 using Client.Views.Data;
 using System;
 using System.Runtime.CompilerServices;
-using CA.Core.WebProxy.ProxyEndpointListener;
 using AcsCore.ProxyEndpointListener;
 
 namespace Client.Views.Web;

@@ -68,7 +68,7 @@ namespace Client.Views.Web
         /// Looked up by id on every access, so it yields whatever the service now holds for the
         /// last opened endpoint.
         /// </summary>
-        private CA.Core.WebProxy.ProxyEndpointListener.IProxyEndpoint Endpoint => webBrowserEndpointService.GetEndpoint(endpointId);
+        private AcsCore.ProxyEndpointListener.IProxyEndpoint Endpoint => webBrowserEndpointService.GetEndpoint(endpointId);
 
         public override void OnLoaded()
         {

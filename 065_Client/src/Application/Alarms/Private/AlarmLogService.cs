@@ -17,7 +17,7 @@ using WindowsClientApi.Common.AlarmHandling;
 namespace Client.Application.Alarms.Private
 {
     [SingleInstance]
-    public class AlarmLogService : IAlarmLogService
+    public class AlarmLogService : Alarms.IAlarmLogService
     {
         private readonly ICacheService cacheService;
         private readonly IAlarmFacade alarmFacade;

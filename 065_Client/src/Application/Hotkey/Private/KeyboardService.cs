@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using System.Windows;
 using System.Windows.Input;
 using Telvonex.Core.DependencyInjection;

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using Client.Application.Hotkeys.Private.Adapters;
 using Client.Application.Hotkeys.Private.Data;
 using Telvonex.Core.Logging;

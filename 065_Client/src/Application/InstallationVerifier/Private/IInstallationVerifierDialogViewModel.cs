@@ -25,7 +25,7 @@ namespace Client.Application.InstallationVerifier.Private
     using System.Windows;
     using System.Windows.Input;
     using WindowsClientApi.Services.InstallationVerifier;
-    using static CA.Core.Properties.ResourcesExtension;
+    using static CA.Core.Properties.ResourceStringExtensions;
     using MessageBox = System.Windows.MessageBox;
 
     /// <summary>

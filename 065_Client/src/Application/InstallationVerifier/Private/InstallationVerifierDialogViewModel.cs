@@ -23,7 +23,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using WindowsClientApi.Services.InstallationVerifier;
-using static CA.Core.Properties.ResourcesExtension;
+using static CA.Core.Properties.ResourceStringExtensions;
 using MessageBox = System.Windows.MessageBox;
 
 namespace Client.Application.InstallationVerifier.Private;

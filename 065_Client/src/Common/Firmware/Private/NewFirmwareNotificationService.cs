@@ -12,7 +12,7 @@ using Client.Properties;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using WindowsClientApi.DeviceHandling.Devices;
-using static CA.Core.Properties.ResourcesExtension;
+using static CA.Core.Properties.ResourceStringExtensions;
 
 namespace Client.Common.Firmware.Private;
 

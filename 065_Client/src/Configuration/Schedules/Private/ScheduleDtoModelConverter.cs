@@ -9,6 +9,8 @@ using Client.Configuration.Schedules.Models;
 using Client.Properties;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.Schedules.Dtos;
+using ScheduleDto = WindowsClientApi.Services.Schedules.Dtos.ScheduleDto;
+using OverrideScheduleDto = WindowsClientApi.Services.Schedules.Dtos.OverrideScheduleDto;
 
 namespace Client.Configuration.Schedules.Private
 {

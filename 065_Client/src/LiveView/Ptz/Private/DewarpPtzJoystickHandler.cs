@@ -7,6 +7,7 @@ using Telvonex.MediaEngine.Dewarp;
 
 using Client.Application.Hotkey;
 using Client.Application.Hotkeys;
+using JoystickEventArgs = Client.Application.Hotkey.JoystickEventArgs;
 
 namespace Client.LiveView.Ptz.Private
 {

@@ -8,6 +8,7 @@ namespace Client.LiveView.Ptz.Private
 {
     using Client.Application.Hotkey;
     using Client.Application.Hotkeys;
+    using JoystickEventArgs = Client.Application.Hotkey.JoystickEventArgs;
 
     /// <summary>
     /// Polls the last joystick state every 16 ms and applies it as pan and zoom. Joystick events

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Input;
 using Telvonex.Core.Contracts;
+using ZoomTranslation = Client.Views.Cameras.Private.Modules.Helpers.ZoomTranslation;
 
 namespace Client.LiveView.Ptz.Private
 {

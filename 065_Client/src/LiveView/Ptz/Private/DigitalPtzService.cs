@@ -16,6 +16,7 @@ using Client.Common.UI;
 using Client.Common.UI.Controls.Streaming;
 using Client.Common.UI.DirectX;
 using Client.LiveView.WorkspaceLiveView.Monitor;
+using ZoomTranslation = Client.Views.Cameras.Private.Modules.Helpers.ZoomTranslation;
 
 namespace Client.LiveView.Ptz.Private
 {

@@ -6,7 +6,6 @@ namespace Client.LiveView.Views.Data
     using Telvonex.ClientCommunication.Prism;
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.Core.Logging;
-    using Telvonex.Dewarp;
     using Client.Common;
     using Client.Common.Cache;
     using Client.Common.Cameras;

@@ -5,7 +5,6 @@ using System.Linq;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Client.Common;
-using Client.LiveView.Client;
 
 namespace Client.LiveView.Views.Data
 {

@@ -5,9 +5,6 @@ namespace Client.LiveView.Views.Data
 
     using Telvonex.ClientCommunication.Servers;
 
-    using Client.Common.Database.Data;
-    using Client.Common.Database.Types;
-    using Client.Common.DatabaseCache.ReferenceType;
 
     /// <summary>
     /// Base class for container view frames whose layout items can be searched recursively.

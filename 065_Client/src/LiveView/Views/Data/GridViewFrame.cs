@@ -1,9 +1,6 @@
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Client.Common.Cameras.Data;
-using Client.Common.Database.Data;
-using Client.Common.Database.Types;
-using Client.Common.DatabaseCache.ReferenceType;
 using Client.Views.Add.Grid.Private;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.ClientCommunication.Views;
 using Client.Common;
 using Client.LiveView.Views.Data;
 using System;

@@ -1,9 +1,6 @@
 namespace Client.LiveView.Views.Data
 {
     using Telvonex.ClientCommunication.Servers;
-    using Client.Common.Database.Data;
-    using Client.Common.Database.Types;
-    using Client.Common.DatabaseCache.ReferenceType;
     using Client.Common;
 
     /// <summary>

@@ -11,7 +11,6 @@ namespace Client.LiveView.Views.Data
 
     using Client.Common;
     using Client.Common.Cameras.Data;
-    using Client.Common.Database.Types;
 
     using WindowsClientApi.Streaming.MediaStreaming;
 

@@ -4,7 +4,6 @@ namespace Client.LiveView.Views.Data
     using System.Collections;
     using System.Collections.Generic;
     using Telvonex.UI.Mvvm.ConcurrentObservableCollection;
-    using Client.LiveView.Views.Data.Private;
     using WindowsClientApi.Video;
 
     /// <summary>

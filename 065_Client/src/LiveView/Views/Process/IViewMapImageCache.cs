@@ -1,9 +1,7 @@
-using Telvonex.Core.Caching;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.LiveView.Views.Data;
 using System.Threading.Tasks;
-using Telvonex.Core.Caching.DependedItems;
 
 namespace Client.LiveView.Views.Process
 {

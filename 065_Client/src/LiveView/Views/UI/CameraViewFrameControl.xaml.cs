@@ -11,16 +11,11 @@ using Telvonex.UI.Mvvm;
 using Client.Common;
 using Client.Common.Cache;
 using Client.Common.Cameras.Data;
-using Client.Common.Cameras.Data.Privileges;
 using Client.Common.Cameras.Process;
-using Client.Common.Cameras.Process.Filters;
-using Client.Common.Cameras.Process.MediaStream;
 using Client.Common.UI.Controls;
 using Client.Common.UI.Controls.Overlay;
-using Client.Common.UI.Controls.Ptz;
 using Client.Configuration.Cameras.MediaProfiles;
 using Client.LiveView.Ptz;
-using Client.LiveView.Ptz.ClientPtz.Mechanical;
 using Client.LiveView.Views.Data;
 using WindowsClientApi.DeviceHandling.Devices;
 

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.LiveView.Views.Data;
-using Client.UI.Common.Imaging;
 
 namespace Client.LiveView.Views.UI
 {

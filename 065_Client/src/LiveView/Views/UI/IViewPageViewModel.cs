@@ -1,6 +1,4 @@
 using System;
-using Telvonex.Core.Sorting;
-using Client.Configuration.ViewsPages;
 using Client.LiveView.Views.Data;
 
 namespace Client.LiveView.Views.UI

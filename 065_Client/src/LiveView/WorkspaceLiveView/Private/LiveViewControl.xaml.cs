@@ -8,7 +8,6 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Telvonex.UI;
-using Telvonex.UI.Behaviors;
 using Client.Common.UI.Controls;
 using Client.Configuration.Cameras.Record;
 using Client.LiveView.WorkspaceLiveView.Monitor;

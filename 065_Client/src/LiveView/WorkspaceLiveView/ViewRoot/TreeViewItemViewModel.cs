@@ -14,6 +14,7 @@ using Client.Common;
 using Client.Common.UI;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
+using IFilterableTreeViewItem = Client.Common.UI.IFilterableTreeViewItem;
 
 namespace Client.LiveView.WorkspaceLiveView.ViewRoot
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Client.Application.Alarms;
-using Client.Common.Utility;
 
 namespace Client.Logs.WorkspaceLog.Private
 {

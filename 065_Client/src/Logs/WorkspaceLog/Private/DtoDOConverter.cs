@@ -4,7 +4,6 @@ using Client.Application.Alarms;
 using Client.Application.Alarms.Private.Data;
 using Client.Recording.Recordings;
 using WindowsClientApi.Common;
-using WindowsClientApi.Common.Dtos;
 using WindowsClientApi.Common.LogHandling.Dtos;
 using WindowsClientApi.Common.AlarmHandling;
 

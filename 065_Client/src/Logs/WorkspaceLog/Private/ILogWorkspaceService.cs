@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using Telvonex.ClientCommunication.Servers;
 using Client.Application.Alarms;
-using Client.Application.Settings.Collections;
 using Client.Common.UI.Controls.DateTimePicker;
 using Client.Logs.Private;
 

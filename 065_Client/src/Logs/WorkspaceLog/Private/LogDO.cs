@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Windows;
-using WindowsClientApi.Common.Dtos;
 using WindowsClientApi.Common.LogHandling.Dtos;
 
 namespace Client.Logs.WorkspaceLog.Private

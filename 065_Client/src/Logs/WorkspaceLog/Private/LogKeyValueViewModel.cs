@@ -1,7 +1,6 @@
 namespace Client.Logs.WorkspaceLog.Private
 {
     using Telvonex.UI.Mvvm;
-    using CA.Core.LogTranslation;
     using WindowsClientApi.Common.LogHandling.Dtos;
 
     /// <summary>

@@ -12,7 +12,6 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.UIDispatcher;
 using CA.Core.Remoting;
 using Client.Application.Alarms;
-using Client.Common.ClientCommunication;
 using Client.Common.UI.Controls.DateTimePicker;
 using Client.Logs.Private;
 using JetBrains.Annotations;

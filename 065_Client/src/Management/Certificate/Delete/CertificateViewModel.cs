@@ -5,7 +5,7 @@ using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using Client.Themes;
 using WindowsClientApi.DeviceHandling.Certificate;
-using CertificateExpirationStatus = Client.Management.Certificate.Delete.CertificateExpirationStatus;
+using CertificateExpirationStatus = Client.Management.Certificate.CertificateExpirationStatus;
 
 namespace Client.Management.Certificate.Delete
 {

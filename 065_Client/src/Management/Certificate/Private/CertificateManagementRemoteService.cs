@@ -16,6 +16,7 @@ using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Properties;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.DeviceHandling.Certificate;
+using CertificateType = Client.Management.Certificate.Inventory.CertificateType;
 
 namespace Client.Management.Certificate.Private
 {

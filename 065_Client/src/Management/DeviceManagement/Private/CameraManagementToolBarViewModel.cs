@@ -7,10 +7,8 @@ using Telvonex.UI.Mvvm;
 using Client.Application.Hotkey;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Client.Configuration.Devices.AddEditDevices.Commands;
-using Client.Management.DeviceManagement.DiscoverDevice.FromHotkey;
 using Client.Management.DeviceManagement.Hotkey;
 using Client.Management.DeviceManagement.List.DeviceList;
-using Client.Management.DeviceManagement.ReplaceDevice.FromHotkey;
 using Client.Management.DeviceReporting;
 using Client.Management.RestorePoint;
 

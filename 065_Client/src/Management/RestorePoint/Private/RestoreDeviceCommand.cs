@@ -33,7 +33,7 @@ namespace Client.Management.RestorePoint.Private
 
         public RestoreDeviceCommand(
             IViewService viewService,
-            Application.Settings.IGeneralUserSettings generalUserSettings,
+            Client.Application.Settings.IGeneralUserSettings generalUserSettings,
             IRestorePointService restorePointService,
             IRestoreDeviceService restoreDeviceService,
             IRestorePointGroupFilterService groupFilterService,

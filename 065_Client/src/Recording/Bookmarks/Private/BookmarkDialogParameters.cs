@@ -1,7 +1,4 @@
 using System;
-using Client.Configuration.Application.Settings.Gui;
-using Client.GuiCommon.Camera;
-using Client.Recording.Bookmarks.GUI;
 using Client.Recording.WorkspaceRecordings;
 using Client.Recording.WorkspaceRecordings.Playback;
 

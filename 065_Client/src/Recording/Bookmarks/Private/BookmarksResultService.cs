@@ -1,7 +1,5 @@
 using System;
 using Telvonex.Core.DependencyInjection;
-using Client.Recording.WorkspaceRecordings.RecordingSearchControl;
-using Client.Recording.WorkspaceRecordings.Scheduling;
 using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Recording.Bookmarks.Private

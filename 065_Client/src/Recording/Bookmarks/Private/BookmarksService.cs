@@ -10,7 +10,6 @@ using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core;
 using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Disposable;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Telvonex.UI.Controls.Progress;

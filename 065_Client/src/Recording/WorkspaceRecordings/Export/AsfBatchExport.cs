@@ -30,6 +30,7 @@ using Client.Configuration.Scheduling.Export.Data;
 using Client.Recording.Export;
 using Client.Recording.WorkspaceRecordings.Export.Private;
 using WindowsClientApi.Video.Cameras;
+using DewarpAttributes = Client.Recording.WorkspaceRecordings.Export.Private.DewarpAttributes;
 
 namespace Client.Recording.WorkspaceRecordings.Export
 {

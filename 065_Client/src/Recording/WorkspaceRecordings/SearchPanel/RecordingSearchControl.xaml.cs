@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Client.Common.UserInterface.Themes;
-using Client.Localization;
 
 namespace Client.Recording.WorkspaceRecordings.SearchPanel
 {

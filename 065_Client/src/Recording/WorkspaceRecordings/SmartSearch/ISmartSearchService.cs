@@ -21,7 +21,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch
         Task SearchAsync(
             MotionSearchParameters searchParameters,
             IPartialResult<SmartSearchResult> partialResult,
-            IProgress<int> progress,
+            Telvonex.Core.Threading.IProgress<int> progress,
             CancellationToken ct);
     }
 }

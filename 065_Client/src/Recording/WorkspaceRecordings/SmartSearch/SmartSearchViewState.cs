@@ -4,7 +4,6 @@ using System.Linq;
 using Telvonex.Core.DependencyInjection;
 using Client.Configuration.Scheduling.Export.Data;
 using Client.Recording.WorkspaceRecordings.SmartSearch.Private;
-using Client.Recording.WorkspaceRecordings.Workspaces;
 
 namespace Client.Recording.WorkspaceRecordings.SmartSearch
 {

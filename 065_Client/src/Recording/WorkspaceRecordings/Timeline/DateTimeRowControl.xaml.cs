@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Shapes;
 using Telvonex.Core.Contracts;
-using Telvonex.Core.Contracts.CheckHandlers;
 using Telvonex.Core.Logging;
 using Telvonex.ClientCommunication.Prism;
 using Client.Common;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.DependencyInjection;
 
-using Client.Common.UI.UIHelpers.ListViewOrder;
 
 namespace Client.Recordings.EventSearch.Private
 {

@@ -5,7 +5,6 @@ namespace Client.Recordings.Export.Private
     using System.Windows.Controls.Primitives;
 
     using Client.Common.UI;
-    using Client.Common.UI.Controls.GridSplitt;
     using Client.Configuration.Application.Settings.DialogConfiguration;
 
     public partial class ExportTabView : UserControl

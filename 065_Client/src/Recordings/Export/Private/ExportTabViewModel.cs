@@ -59,7 +59,7 @@ using Client.Themes;
 using Client.Themes.Svg;
 using Client.Views.Data;
 using Client.Views.Tab.Playback.Settings;
-using MediaContainerFormat = Shared.VideoProcessing.Export.MediaContainerFormat;
+using MediaContainerFormat = AcsCore.Export.MediaContainerFormat;
 using CoreResources = CA.Core.Properties.ResourcesExtension;
 
 // ReSharper disable once CheckNamespace
@@ -465,12 +465,12 @@ namespace Client.Recordings.Export.Private
         /// <summary>
         /// A new collection is built on every read.
         /// </summary>
-        public ConcurrentObservableCollection<Shared.VideoProcessing.Transcoding.TranscodingVideoEncodingFormat> EncodingList =>
-            new ConcurrentObservableCollection<Shared.VideoProcessing.Transcoding.TranscodingVideoEncodingFormat>
+        public ConcurrentObservableCollection<AcsCore.Transcoding.TranscodingVideoEncodingFormat> EncodingList =>
+            new ConcurrentObservableCollection<AcsCore.Transcoding.TranscodingVideoEncodingFormat>
             {
-                Shared.VideoProcessing.Transcoding.TranscodingVideoEncodingFormat.Original,
-                Shared.VideoProcessing.Transcoding.TranscodingVideoEncodingFormat.Mpeg4,
-                Shared.VideoProcessing.Transcoding.TranscodingVideoEncodingFormat.H264
+                AcsCore.Transcoding.TranscodingVideoEncodingFormat.Original,
+                AcsCore.Transcoding.TranscodingVideoEncodingFormat.Mpeg4,
+                AcsCore.Transcoding.TranscodingVideoEncodingFormat.H264
             };
 
         /// <summary>

@@ -3,7 +3,6 @@ using System.Windows;
 using Telvonex.UI.Mvvm;
 using CA.Core.Diagnostics;
 using Client.Common.RenderWindow;
-using CA.Core.Objects;
 
 namespace Client.Recordings.ExternalData.Private
 {

@@ -1,7 +1,5 @@
 using System.Windows.Controls;
 using Client.Common.RenderWindow;
-using Client.Common.UI.Calendar.Private;
-using Client.Common.UI.DateTimePicker;
 
 namespace Client.Recordings.ExternalData.Private
 {

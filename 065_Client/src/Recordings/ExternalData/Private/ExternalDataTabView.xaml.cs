@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.DependencyInjection;
-using Client.Common.UI.UIHelpers.ListViewOrder;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Client.Properties;
 using Client.Common.UI.UIHelpers;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
-using Telvonex.UI.Mvvm.Commands;
 using Client.Common.UI;
 using Client.Common.UI.Controls.TimeLine;
 using Client.Properties;

@@ -1,5 +1,4 @@
 using Telvonex.Core.Threading;
-using WindowsClientApi.VideoSourceHandling.ExternalData;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Contracts;
 using Client.Application.Settings;
@@ -13,7 +12,6 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.UI.UIHelpers;
-using Telvonex.UI.Mvvm.Commands;
 
 namespace Client.Recordings.ExternalData.Private;
 

@@ -7,7 +7,6 @@ namespace Client.Recordings.ExternalEvents.Private
 	using Telvonex.DependencyInjection;
 	using Telvonex.Themes;
 
-	using Client.Common.UI.UIHelpers.ListViewOrder;
 
 	using Microsoft.Win32;
 

@@ -20,7 +20,7 @@ namespace Client.Recordings.ExternalEvents.Private
 	using Client.Common;
 	using Client.Properties;
 
-	using WindowsClientApi.Video.ExternalEvents;
+	using WindowsClientApi.Video.ExternalData;
 
 	internal class ExternalEventsSideBarViewModel : ViewModelBase, IExternalEventsSideBarViewModel
 	{
@@ -250,7 +250,7 @@ namespace Client.Recordings.ExternalEvents.Private
 						configuration.End,
 						configuration.SearchText));
 
-				await this.externalEventFacade.SearchAsync(criterias, batchingResults, ct);
+				await this.externalEventFacade.SearchExternalEventsAsync(criterias.ToList(), batchingResults, ct);
 				// Flushes results still held by the batcher once all servers have answered.
 				await this.addBatcher.BatchAllRemainingAsync();
 			}

@@ -1,14 +1,11 @@
 using System.Collections.Generic;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Platform.EventAggregation;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common;
 using Client.Common.UI;
 using Client.Common.UI.Controls.TimeLine;
 using Client.Properties;
 using Client.Themes;
-using Client.ViewHandling;
-using WindowsClientApi.Exceptions;
 using WindowsClientApi.Video;
 
 namespace Client.Recordings.ExternalEvents.Private

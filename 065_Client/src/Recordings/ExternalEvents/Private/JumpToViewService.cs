@@ -3,7 +3,6 @@ using Telvonex.ClientCommunication.Servers;
 using Client.Views.Data;
 using Client.Views.Status;
 using Client.Views.Tab;
-using Client.ViewSources;
 
 namespace Client.Recordings.ExternalEvents.Private
 {

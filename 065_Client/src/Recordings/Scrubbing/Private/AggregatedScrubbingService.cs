@@ -15,7 +15,6 @@ using Client.Common;
 using Client.Common.Cameras.Data;
 using Client.Common.Snapshots;
 using Client.Common.UI.Controls.TimeLine;
-using WindowsClientApi.VideoSourceHandling.RecordingSnapshot;
 using CommunicationException = System.ServiceModel.CommunicationException;
 using WindowsClientApi.Video.RecordingSnapshot;
 

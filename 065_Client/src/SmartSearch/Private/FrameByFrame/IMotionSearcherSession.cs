@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Core.Threading;
 using Client.Common.UI.Controls.TimeLine;
-using Client.SmartSearch.FrameByFrame;
 using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.SmartSearch.Private.FrameByFrame

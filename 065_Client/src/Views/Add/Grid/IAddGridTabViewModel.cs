@@ -14,7 +14,6 @@ namespace Client.Views.Add.Grid
     using Telvonex.Core.Logging;
     using Telvonex.Core.Threading;
     using Telvonex.Core.Threading.CrashOnFaulted;
-    using Telvonex.UI.Actions;
     using Telvonex.UI.Controls.Progress;
     using Telvonex.UI.Mvvm;
     using Telvonex.UI.Mvvm.ConcurrentCollection;

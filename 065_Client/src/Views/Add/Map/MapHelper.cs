@@ -5,9 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using Telvonex.Core.Settings;
-using Telvonex.UI.Exceptions;
-using Client.Common.Configurator.Model.Auxiliary;
 using Client.Common.UI.Customization;
 using Client.Configuration.Rules.ButtonHandling;
 using Client.Properties;
@@ -17,9 +14,6 @@ using Client.Views.Data;
 using Client.Views.Map;
 using Client.Views.Map.Buttons;
 using Client.Views.Tab.Navigation;
-using CA.Core.Data.Model;
-using CA.Core.Device;
-using CA.Core.Views;
 using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Views.Add.Map

@@ -3,7 +3,6 @@ namespace Client.Views.Add.Private
 {
     using System;
     using System.Collections.Generic;
-    using System.ComponentModel.Composition;
     using System.Linq;
     using System.Threading.Tasks;
     using Telvonex.UI.Mvvm;
@@ -12,7 +11,6 @@ namespace Client.Views.Add.Private
     using Client.Properties;
     using Client.Views.Data;
     using Client.Views.Tab.Navigation;
-    using WindowsClientApi.Services.WebPages.Dtos;
 
     /// <summary>
     /// Read-only navigation group that shows component web pages from the cache, grouped per server

@@ -1,7 +1,6 @@
 using Telvonex.Core.Logging;
 using Telvonex.MediaStreaming;
 using Telvonex.MediaStreaming.MediaExceptions;
-using Telvonex.MediaStreaming.ServerClientConnection;
 using CA.Core.Security.Cryptography;
 using Client.Common.MediaStreaming;
 using AcsCore.MediaStreaming;

@@ -8,6 +8,7 @@ using Client.Common.Cache;
 using Client.Configuration.Server.UserPermission;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using Telvonex.Core.Logging;
+using Client.Views.Cameras;
 
 namespace Client.Views.Cache.Private
 {

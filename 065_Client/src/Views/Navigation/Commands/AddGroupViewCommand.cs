@@ -8,7 +8,6 @@ using Telvonex.UI.Mvvm;
 using Client.Common.Cache;
 using Client.Common.Cache.Cameras;
 using Client.Common.Cache.Views;
-using Client.Common.Cache.Views.Folders;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Views.Data;
 using WindowsClientApi.Services.Views;

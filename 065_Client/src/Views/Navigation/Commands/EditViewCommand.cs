@@ -13,8 +13,6 @@ using Client.Common.Cache.Cameras;
 using Client.Common.Cache.Views;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Configuration.Server.UserPermission;
-using Client.Configuration.Views.ViewsAndSalvos;
-using Client.Configuration.Views.ViewsAndSalvos.ViewViewModels;
 using Client.Properties;
 using Client.Tabs;
 using Client.Views.Add;

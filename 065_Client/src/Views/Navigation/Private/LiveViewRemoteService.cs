@@ -12,7 +12,6 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Client.Common.FileTransferring;
-using Client.Common.FileTransferring.ServiceFileTransfer;
 using Client.Views.Data;
 using Client.Properties;
 using WindowsClientApi.Common.ServerManagement;

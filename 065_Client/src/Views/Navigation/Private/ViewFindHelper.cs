@@ -1,6 +1,5 @@
 using Client.Common;
 using Client.Views.Data;
-using Client.Views.Presentation.Models;
 using System.Linq;
 
 namespace Client.Views.Navigation.Private

@@ -7,14 +7,8 @@ namespace Client.Views.Navigation.Private
     using Telvonex.UI.Mvvm;
 
     using Client.Common.Cameras.Data;
-    using Client.Images;
-    using Client.LiveView.Salvoes.Data;
-    using Client.LiveView.Services;
     using Client.LiveView.Views.Data;
     using Client.Views.Map;
-    using Client.Views.Overlay.Controls.Presets;
-    using Client.Views.Overlay.Controls.PTZ;
-    using Client.Views.Overlay.Controls.PTZ.Patrolling.Configuration;
 
     internal static class ViewModelServiceHelper
     {

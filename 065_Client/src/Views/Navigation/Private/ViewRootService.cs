@@ -3,7 +3,6 @@ using Telvonex.Core.Logging;
 using Client.Common.Cache;
 using Client.Common.Cache.Views;
 using Client.Views.Data;
-using Client.Views.Presentation.Models;
 using System;
 using System.Linq;
 

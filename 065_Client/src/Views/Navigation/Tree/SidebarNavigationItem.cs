@@ -1,8 +1,6 @@
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.MediaEngine.ServerState.Monitoring;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
-using Client.Common.Servers.Data;
 using Client.Views.Data;
 
 namespace Client.Views.Navigation.Tree

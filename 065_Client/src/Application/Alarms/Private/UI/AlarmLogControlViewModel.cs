@@ -30,13 +30,13 @@ namespace Client.Application.Alarms.Private.UI
         private readonly IDispatcherService dispatcherService;
         private readonly IOpenTabService openTabService;
         private readonly IViewService viewService;
-        private readonly IAlarmLogService alarmLogService;
+        private readonly Alarms.IAlarmLogService alarmLogService;
         private readonly IAlarmNavigationService alarmNavigationService;
 
         public AlarmLogControlViewModel(
             IRecordingActionService recordingActionService,
             IViewService viewService,
-            IAlarmLogService alarmLogService,
+            Alarms.IAlarmLogService alarmLogService,
             IAlarmNavigationService alarmNavigationService,
             IAlarmProcedureDisplay alarmProcedureDisplay,
             IDispatcherService dispatcherService,

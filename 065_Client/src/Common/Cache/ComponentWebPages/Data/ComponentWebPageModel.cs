@@ -3,6 +3,7 @@ using Client.Common.WebProxy;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.WebPages.Dtos;
 using Client.Common.Cache.WebPagePlugins.Data;
+using PresentationPlace = WindowsClientApi.Services.WebPages.Dtos.PresentationPlace;
 
 namespace Client.Common.Cache.ComponentWebPages.Data;
 

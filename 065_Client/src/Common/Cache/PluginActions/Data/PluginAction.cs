@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Telvonex.ClientCommunication.Servers;
-using Client.Common.Cache.Data;
 using WindowsClientApi.Services.PluginActions.Dtos;
 
 namespace Client.Common.Cache.PluginActions.Data

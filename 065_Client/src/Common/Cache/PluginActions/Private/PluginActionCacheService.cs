@@ -3,7 +3,6 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using CA.Core.Localization;
-using Client.Common.Cache.Data;
 using Client.Common.Cache.PluginActions.Data;
 using Newtonsoft.Json;
 using System;

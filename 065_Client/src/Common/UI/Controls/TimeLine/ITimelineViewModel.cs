@@ -83,7 +83,7 @@ namespace Client.Common.UI.Controls.TimeLine
         void RegisterModule(ITimelineModule module);
         void UnregisterModule(ITimelineModule module);
 
-        IReadOnlyList<TimelineFilter.TimelineFilterViewModel> GetModuleFilters();
+        IReadOnlyList<TimelineFilterViewModel> GetModuleFilters();
 
         DateTime? GetDateTimePositionOfContextMenu();
 

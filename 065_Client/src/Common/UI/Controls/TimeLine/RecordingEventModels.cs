@@ -13,7 +13,6 @@ using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.Video.Bookmarks;
-using EventType = WindowsClientApi.Services.EventCategories.EventType;
 
 namespace Client.Common.UI.Controls.TimeLine
 {

@@ -1,5 +1,6 @@
 using Client.Common.Cameras.Data;
 using WindowsClientApi.Video.Cameras;
+using TiltOrientationType = WindowsClientApi.Video.Cameras.TiltOrientationType;
 using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.CameraInstallation;
 using WindowsClientApi.Video.Cameras.DewarpOverride;

@@ -12,6 +12,7 @@ using Client.Properties;
 using WindowsClientApi.DeviceHandling.Devices;
 using Client.Discovery.Private.AddDevices.Wizard.Method;
 using Client.Configuration.Discovery.Private.AddDevices.Wizard.Method;
+using IMethodViewModel = Client.Discovery.Private.AddDevices.Wizard.Method.IMethodViewModel;
 
 namespace Client.Discovery.Private.AddDevices.Wizard
 {

@@ -1,7 +1,6 @@
 using Client.Common.UI;
 using Client.Common.UI.UIHelpers;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Main;
 using System;
 using System.Windows;
 using System.Windows.Media;

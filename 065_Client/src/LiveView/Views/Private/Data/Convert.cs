@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Client.LiveView.Views.Data;
+using GridConfigurationMode = Client.Views.Data.GridConfigurationMode;
 
 namespace Client.LiveView.Views.Private.Data
 {

@@ -1,6 +1,7 @@
 using Client.LiveView.Views.Data;
 using System.Collections.Generic;
 using System.Linq;
+using GridConfigurationMode = Client.Views.Data.GridConfigurationMode;
 
 namespace Client.LiveView.Views.Private.Data
 {

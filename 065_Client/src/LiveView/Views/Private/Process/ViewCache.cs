@@ -17,6 +17,7 @@ using ClientService.Prism;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Video.LiveViewLayout;
 using Client.Common;
+using FlushPerformedEventArgs = Client.LiveView.Views.Process.FlushPerformedEventArgs;
 
 namespace Client.LiveView.Views.Private.Process
 {

@@ -19,6 +19,7 @@ using Client.LiveView.Views.Process;
 using Client.LiveView.WorkspaceLiveView;
 using Client.Properties;
 using WindowsClientApi.Video.LiveViewLayout;
+using FlushPerformedEventArgs = Client.LiveView.Views.Process.FlushPerformedEventArgs;
 
 namespace Client.LiveView.Views.Private.Process
 {

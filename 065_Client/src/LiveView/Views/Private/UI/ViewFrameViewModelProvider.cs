@@ -130,15 +130,15 @@ namespace Client.LiveView.Views.Private.UI
 			IRenderingClientSettings renderingClientSettings,
 			ILiveViewUserSettings liveViewUserSettings,
 			Func<CameraModel, Func<string>, ICameraToolTipViewModel> cameraToolTipViewModelProvider,
-		[CA.Core.Attributes.Nullable]
+		[JetBrains.Annotations.CanBeNull]
 			Func<IOldOnScreenControlService> onScreenControlServiceProvider,
-			[CA.Core.Attributes.Nullable]
+			[JetBrains.Annotations.CanBeNull]
 			Func<ICameraContextMenuService> cameraContextMenuServiceProvider,
-		[CA.Core.Attributes.Nullable]
+		[JetBrains.Annotations.CanBeNull]
 			ICustomizationClientSettings customizationClientSettings,
-		[CA.Core.Attributes.Nullable]
+		[JetBrains.Annotations.CanBeNull]
 			IHotspotService hotspotService,
-		[CA.Core.Attributes.Nullable]
+		[JetBrains.Annotations.CanBeNull]
 			IDeviceCacheService deviceCacheService)
 		{
 			this.mapItemContextMenuService = mapItemContextMenuService;

@@ -1,5 +1,4 @@
 using System.Diagnostics.CodeAnalysis;
-using Client.Common.UI.Shared;
 
 namespace Client.LiveView.WorkspaceLiveView.Private.Monitor
 {

@@ -4,7 +4,6 @@ using Telvonex.UI.Mvvm;
 using Client.Application.Settings;
 using Client.Application.Workspace;
 using Client.Common.UI;
-using Client.Configuration.ViewsPages.Data;
 using Client.LiveView.Views.Data;
 using Client.LiveView.WorkspaceLiveView.Monitor;
 

@@ -1,10 +1,8 @@
 using System;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.Sorting;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI;
 using Client.Configuration;
-using Client.Configuration.ViewsPages;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
 using Client.LiveView.WorkspaceLiveView.Monitor;

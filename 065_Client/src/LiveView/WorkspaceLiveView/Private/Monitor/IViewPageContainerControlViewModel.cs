@@ -1,6 +1,5 @@
 using System;
 using Client.LiveView.Views.UI;
-using Client.UI.Localization;
 
 namespace Client.LiveView.WorkspaceLiveView.Private.Monitor
 {

@@ -1,6 +1,5 @@
 using Telvonex.ClientCommunication.Servers;
 using Client.LiveView.Views.Data;
-using WindowsClientApi.Video.Camera;
 
 namespace Client.LiveView.WorkspaceLiveView.Private.Navigation
 {

@@ -2,7 +2,6 @@ namespace Client.Management.DeviceConfiguration.Private.FileFormat;
 
 using System.Collections.Generic;
 using Client.Management.DeviceManagement.List.DeviceList;
-using Client.Management.DeviceConfiguration.Properties;
 using WindowsClientApi.DeviceHandling.DeviceConfiguration.StreamProfiles;
 using WindowsClientApi.DeviceHandling.DeviceConfiguration.MotionDetection;
 using WindowsClientApi.DeviceHandling.DeviceConfiguration.ActionRules;

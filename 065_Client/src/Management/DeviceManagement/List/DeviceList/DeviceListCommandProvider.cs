@@ -7,6 +7,7 @@ using Client.Management.DeviceConfiguration;
 using Client.Management.DeviceManagement.List.DeviceList.Commands;
 using Client.Management.Firmware;
 using Client.Management.Restart;
+using Client.Management.SetConfiguration.Private;
 
 namespace Client.Management.DeviceManagement.List.DeviceList;
 
@@ -47,7 +48,7 @@ internal class DeviceListCommandProvider : IDeviceListCommandProvider
     private readonly Func<DeviceSelectionCommandParameters, SwitchCommunicationModeToHostnameCommand> switchCommunicationModeToHostnameProvider;
     private readonly Func<DeviceSelectionCommandParameters, ChangeConnectionInformationCommand> changeConnectionInformationProvider;
     private readonly Func<DeviceSelectionCommandParameters, ChangeConnectionCredentialsCommand> changeConnectionCredentialsProvider;
-    private readonly Func<DeviceSelectionCommandParameters, ISetConfigurationAdvancedCommand> setConfigurationAdvancedProvider;
+    private readonly Func<DeviceSelectionCommandParameters, ISetConfigurationCommand> setConfigurationAdvancedProvider;
 
     /// <summary>
     /// Code that constructs this directly must pass the factories in this parameter order, which is
@@ -76,7 +77,7 @@ internal class DeviceListCommandProvider : IDeviceListCommandProvider
         Func<DeviceSelectionCommandParameters, ReplaceDeviceCommand> replaceDeviceProvider,
         Func<DeviceSelectionCommandParameters, ChangeConnectionInformationCommand> changeConnectionInformationProvider,
         Func<DeviceSelectionCommandParameters, ChangeConnectionCredentialsCommand> changeConnectionCredentialsProvider,
-        Func<DeviceSelectionCommandParameters, ISetConfigurationAdvancedCommand> setConfigurationAdvancedProvider)
+        Func<DeviceSelectionCommandParameters, ISetConfigurationCommand> setConfigurationAdvancedProvider)
     {
         // The assignments match fields by name, so their order does not matter. Each field must
         // receive the parameter of the same name.

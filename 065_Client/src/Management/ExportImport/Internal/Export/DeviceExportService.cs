@@ -13,7 +13,6 @@ using Client.Application.Settings;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.ExportImport;
 using WindowsClientApi.DeviceHandling.ExportImport.FacadeData.Export;
-using WindowsClientApi.DeviceHandling.ExportImport.SerializationUtils;
 using WindowsClientApi.UtilityClasses.Json;
 
 namespace Client.Management.ExportImport.Internal.Export

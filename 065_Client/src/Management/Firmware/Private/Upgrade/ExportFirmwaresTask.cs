@@ -9,6 +9,7 @@ using Telvonex.UI.Modules.Progress;
 using Client.Application.Tasks;
 using WindowsClientApi.Common.LongRunning;
 using WindowsClientApi.DeviceHandling.Firmware;
+using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 
 namespace Client.Management.Firmware.Private.Upgrade
 {

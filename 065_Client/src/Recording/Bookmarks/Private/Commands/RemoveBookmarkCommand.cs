@@ -6,7 +6,6 @@ using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 using Client.Application.ApplicationWindow;
 using Client.Common;
-using Client.Common.Lync;
 using Client.Properties;
 using WindowsClientApi.Common;
 using WindowsClientApi.Video.Bookmarks;

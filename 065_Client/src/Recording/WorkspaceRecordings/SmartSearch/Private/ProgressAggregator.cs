@@ -9,7 +9,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private
     /// </summary>
     public class ProgressAggregator
     {
-        private readonly IProgress<int> totalProgress;
+        private readonly Telvonex.Core.Threading.IProgress<int> totalProgress;
         /// <summary>
         /// Starts at -1, so the first call to GetProgress gets index 0.
         /// </summary>
@@ -17,18 +17,18 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private
         private int expectedProgressCount;
         private long runningTotal;
 
-        public ProgressAggregator(IProgress<int> totalProgress, int expectedProgressCount)
+        public ProgressAggregator(Telvonex.Core.Threading.IProgress<int> totalProgress, int expectedProgressCount)
         {
             Parameter.Requires(expectedProgressCount >= 0);
             this.totalProgress = totalProgress;
             this.expectedProgressCount = expectedProgressCount;
         }
 
-        public ProgressAggregator(IProgress<int> totalProgress) : this(totalProgress, 0)
+        public ProgressAggregator(Telvonex.Core.Threading.IProgress<int> totalProgress) : this(totalProgress, 0)
         {
         }
 
-        public IProgress<int> GetProgress()
+        public Telvonex.Core.Threading.IProgress<int> GetProgress()
         {
             // Each call adds one source. If there are more sources than expected, the divisor
             // grows, which lowers the reported average.

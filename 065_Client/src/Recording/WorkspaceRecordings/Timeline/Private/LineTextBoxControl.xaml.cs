@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Telvonex.Core.Annotations;
 using Client.Recording.WorkspaceRecordings.Playback;
 
 namespace Client.Recording.WorkspaceRecordings.Timeline.Private

@@ -12,7 +12,6 @@ using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
 using Client.Recording.WorkspaceRecordings.Searcher;
 
-using Telvonex.Core.Contracts.Exceptions;
 using Telvonex.UI.Mvvm;
 
 namespace Client.Recording.WorkspaceRecordings.Timeline.Private

@@ -8,7 +8,6 @@ using Telvonex.UI.Telemetry;
 
 using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.Streaming.CameraStream;
-using Client.Common.UI.Controls.Streaming.CameraStream.Override;
 using Client.Properties;
 using Client.Recordings.Data;
 

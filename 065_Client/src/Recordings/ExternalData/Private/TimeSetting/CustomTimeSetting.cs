@@ -1,7 +1,5 @@
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
-using Telvonex.UI.Mvvm.Dialogs;
-using Telvonex.UI.Mvvm.Commands;
 using Client.Common.Telemetering;
 using Client.Properties;
 

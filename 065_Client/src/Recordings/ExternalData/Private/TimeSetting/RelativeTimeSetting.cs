@@ -1,4 +1,3 @@
-using Client.Common.Recordings;
 using System;
 
 namespace Client.Recordings.ExternalData.Private.TimeSetting;

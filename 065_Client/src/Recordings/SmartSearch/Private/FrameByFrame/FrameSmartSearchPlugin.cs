@@ -15,6 +15,7 @@ using WindowsClientApi.VideoSourceHandling;
 using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.Video.Bookmarks;
+using WindowsClientApi.VideoSourceHandling.Events;
 
 namespace Client.Recordings.SmartSearch.Private.FrameByFrame
 {

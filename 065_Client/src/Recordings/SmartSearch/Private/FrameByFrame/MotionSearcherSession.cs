@@ -8,7 +8,6 @@ using Telvonex.UI.UIDispatcher;
 using Client.Common.Snapshots;
 using Client.Common.UI.Controls.TimeLine;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.VideoSourceHandling.RecordingSnapshot;
 using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.Video.Bookmarks;

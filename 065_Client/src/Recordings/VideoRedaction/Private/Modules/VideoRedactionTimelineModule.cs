@@ -2,7 +2,6 @@ using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.UI;
 using Client.Common.UI.Controls.TimeLine;
 using Client.Recordings.SmartSearch;
-using Client.Recordings.VideoRedaction.Tools;
 using System.Collections.Generic;
 
 namespace Client.Recordings.VideoRedaction.Private.Modules

@@ -10,6 +10,7 @@ namespace Client.Recordings.VideoRedaction.Private.Toolbar;
 
 using Resources = Properties.Resources;
 using Telvonex.MediaEngine.Redaction.Data;
+using MaskingEffect = WindowsClientApi.Video.Recording.MaskingEffect;
 
 /// <summary>
 /// Turns a MaskingEffect into its localized display name.

@@ -23,6 +23,8 @@ using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.Video.Bookmarks;
 using Telvonex.MediaEngine.Redaction.Data;
+using WindowsClientApi.Video.Metadata;
+using MaskingEffect = WindowsClientApi.Video.Recording.MaskingEffect;
 
 namespace Client.Recordings.VideoRedaction.Private.Toolbar
 {

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
-using Client.Common.Database;
 using Client.Common.UI;
 using Client.Common.UI.DragAndDrop;
 using Client.Views.Data;

@@ -1,13 +1,11 @@
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.UI.Controls.Streaming.CameraStream;
 using Client.Common.UI.Controls.Streaming.Live.MechanicalPtz;
-using Client.Interfaces;
 using Client.Properties;
 using System;
 using System.Collections.Generic;
 using Telvonex.Core.Threading;
 using Telvonex.UI.Mvvm;
-using Client.Configuration.Cameras.Sequence;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Views.Cameras;
 using Client.Views.Data;
@@ -16,7 +14,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Data;
-using Client.Core;
 using Client.LiveView.Ptz.Private;
 
 namespace Client.Views.Add.Sequence.Private

@@ -7,6 +7,7 @@ using Telvonex.DependencyInjection;
 using Telvonex.UI.Mvvm;
 using Client.LiveView.Views.Data;
 using Client.LiveView.WorkspaceLiveView.Monitor;
+using Client.Common.UI;
 using Client.Properties;
 using Client.Tabs;
 

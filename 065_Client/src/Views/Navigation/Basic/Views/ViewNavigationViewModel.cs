@@ -20,6 +20,7 @@ using WindowsClientApi.Services.Views;
 using EditViewCommand = Client.Views.Navigation.Commands.EditViewCommand;
 using System.Collections.Specialized;
 using WindowsClientApi.Video.LiveViewLayout;
+using PermissionsChangedEventArgs = Client.Configuration.Server.UserPermission.PermissionsChangedEventArgs;
 
 namespace Client.Views.Navigation.Basic.Views
 {

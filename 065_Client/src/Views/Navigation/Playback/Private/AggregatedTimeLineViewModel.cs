@@ -9,7 +9,6 @@ using System.Timers;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Telvonex.Core;
-using Telvonex.Core.Extensions.System.Collections.Generic;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Telvonex.MediaEngine.Streaming;

@@ -7,7 +7,6 @@ using Telvonex.UI.Mvvm.ConcurrentObservableCollection;
 using CA.Core.IO;
 using Client.Common.Settings;
 using Client.Common.Settings.Xml;
-using Client.Common.UI.Settings;
 
 namespace Client.Views.Navigation.Playback.Settings
 {

@@ -2,7 +2,6 @@ using System.Xml.Serialization;
 using CA.Core.FeatureToggling;
 using Client.Common.Settings;
 using Telvonex.Core.DependencyInjection;
-using WindowsClientApi.Video.DeviceCommunication;
 
 namespace Client.Views.Navigation.Playback.Settings
 {

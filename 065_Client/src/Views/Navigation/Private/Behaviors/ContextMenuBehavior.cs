@@ -14,12 +14,10 @@ namespace Client.Views.Navigation.Private.Behaviors
 	using Client.Common.UI;
 	using Client.Common.UI.Controls.CustomToolTip;
 	using Client.Common.UI.UIHelpers;
-	using Client.Common.Utils;
 	using Client.Tabs;
 	using Client.Views.Data;
 	using Client.Views.Grid;
 	using Client.Views.HotSpot;
-	using Client.Views.Layouts;
 	using Client.Views.Map;
 	using Client.Views.Map.AuxDevices;
 	using Client.Views.Map.Cameras;

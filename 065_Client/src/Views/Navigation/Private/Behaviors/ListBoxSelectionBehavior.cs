@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
+using Timer = System.Timers.Timer;
 
 namespace Client.Views.Navigation.Private.Behaviors
 {

@@ -34,6 +34,7 @@ using WindowsClientApi.Video.CameraInstallation;
 using WindowsClientApi.Common;
 
 using Telvonex.ClientCommunication.Prism;
+using WindowsClientApi.VideoSourceHandling.Events;
 
 namespace Client.Views.Tab.Playback.BodyWornMetadata
 {

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
-using Client.Common.Cameras.Configuration;
 using Client.Configuration.Cameras.CameraConfiguration.Validators;
 using Client.Properties;
 

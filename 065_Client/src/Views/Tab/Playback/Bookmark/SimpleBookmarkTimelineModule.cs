@@ -6,7 +6,7 @@ using Telvonex.ClientCommunication.Servers;
 using Client.Common;
 using Client.Common.Cache.Bookmark;
 using Client.Common.Snapshots;
-using WindowsClientApi.VideoSourceHandling.RecordingSnapshot;
+using WindowsClientApi.Video.RecordingSnapshot;
 
 namespace Client.Views.Tab.Playback.Bookmark;
 

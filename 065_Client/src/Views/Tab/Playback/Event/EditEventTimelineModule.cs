@@ -15,6 +15,7 @@ using Client.Properties;
 using Client.Views.Tab.Playback.Event.Private;
 using WindowsClientApi.Common;
 using WindowsClientApi.Video.Recording;
+using WindowsClientApi.VideoSourceHandling.Events;
 
 namespace Client.Views.Tab.Playback.Event
 {

@@ -1,11 +1,9 @@
 using System;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Contracts;
-using Telvonex.Core.Contracts.Private;
 using Client.Common.AuditLogging;
 using Client.Common.Cameras.Data;
 using Client.Views.Tab.Playback.Private;
-using WindowsClientApi.Common.LogHandling.Dtos.ClientAuditLogDtos;
 
 namespace Client.Views.Tab.Playback.Private
 {

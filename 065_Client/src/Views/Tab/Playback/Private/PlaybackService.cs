@@ -7,15 +7,12 @@ namespace Client.Views.Tab.Playback.Private
     using System.Windows.Threading;
 
     using Telvonex.Core;
-    using Telvonex.Core.Assertive;
     using Telvonex.Core.Contracts;
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
     using Telvonex.Core.Threading;
     using Telvonex.Core.Threading.CrashOnFaulted;
-    using Telvonex.MediaEngine.Shared.MediaEngine;
     using Telvonex.MediaEngine.Streaming;
-    using Telvonex.MediaEngine.Streaming.Data.Events;
     using Telvonex.MediaEngine.Streaming.Events;
     using Telvonex.UI.UIDispatcher;
 
@@ -24,7 +21,6 @@ namespace Client.Views.Tab.Playback.Private
     using Client.Common.LicenseHandling;
     using Client.Common.LicenseHandlingNew;
     using Client.Common.UI.Controls.TimeLine;
-    using Client.Views.Tab.Playback.Utilities;
 
     using CA.Core.FeatureToggling;
 

@@ -1,10 +1,8 @@
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Panels;
 using Client.Common.UI.DragAndDrop;
 using Client.Common.UI.UIHelpers;
 using Client.Views.Data;
-using Client.Views.Recent;
 using Client.Views.Tab.Navigation;
 using System.Linq;
 using System.Windows;

@@ -1022,6 +1022,25 @@ internal class TimelineViewModel : ViewModelBase, ITimelineViewModel
         return true;
     }
 
+    // The Can* checks answer whether the matching GoToStartOf* call would move the position.
+    public bool CanGoToStartOfNextDurationEvent()
+        => CurrentPage?.IsInFuture == false && Pages?.GetNextDurationEventPosition(CurrentPage, CurrentPageIndex, Position).HasValue == true;
+
+    public bool CanGoToStartOfNextRecording()
+        => CurrentPage?.IsInFuture == false && Pages?.GetNextRecordingStart(CurrentPage, CurrentPageIndex, Position).HasValue == true;
+
+    public bool CanGoToStartOfNextEventOrRecording()
+        => CurrentPage?.IsInFuture == false && Pages?.GetNextEventOrRecordingPosition(CurrentPage, CurrentPageIndex, Position).HasValue == true;
+
+    public bool CanGoToStartOfPreviousDurationEvent()
+        => CurrentPage?.IsInFuture == false && Pages?.GetPreviousDurationEventStart(CurrentPage, CurrentPageIndex, Position).HasValue == true;
+
+    public bool CanGoToStartOfPreviousRecording()
+        => CurrentPage?.IsInFuture == false && Pages?.GetPreviousRecordingStart(CurrentPage, CurrentPageIndex, Position).HasValue == true;
+
+    public bool CanGoToStartOfPreviousEventOrRecording()
+        => CurrentPage?.IsInFuture == false && Pages?.GetPreviousEventOrRecordingStart(CurrentPage, CurrentPageIndex, Position).HasValue == true;
+
     public bool GoToEndOfPreviousRecording()
     {
         if (CurrentPage?.IsInFuture != false)

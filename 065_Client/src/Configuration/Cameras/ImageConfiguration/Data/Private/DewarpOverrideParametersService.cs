@@ -15,6 +15,7 @@ namespace Client.Configuration.Cameras.ImageConfiguration.Data.Private
 	using WindowsClientApi.Video.Recording;
 	using WindowsClientApi.Video.CameraInstallation;
 	using WindowsClientApi.Video.Cameras.DewarpOverride;
+	using TiltOrientationType = WindowsClientApi.Video.Cameras.TiltOrientationType;
 
 	/// <summary>
 	///   Service that manipulate and validate camera override parameters.

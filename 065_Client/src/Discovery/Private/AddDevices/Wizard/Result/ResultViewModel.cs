@@ -4,7 +4,6 @@ using Client.Common.UI.Wizard;
 using Client.Configuration.Workspace;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.Devices;
-using WindowsClientApi.Security.Licenses.LicenseManagement;
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;

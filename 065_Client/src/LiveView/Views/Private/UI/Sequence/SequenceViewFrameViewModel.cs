@@ -9,8 +9,6 @@ using System.Windows;
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 using Client.LiveView.Ptz;
-using Client.LiveView.Video.Logging;
-using Client.LiveView.ViewContainerUx;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
 using Client.Properties;
@@ -32,7 +30,7 @@ namespace Client.LiveView.Views.Private.UI.Sequence
         private IViewFrameViewModel cachedCurrentPage;
         private IViewFrameViewModel cachedNextPage;
 
-        public SequenceViewFrameViewModel(LayoutItem layoutItem, IViewFrameViewModel parentViewModel, IViewPageViewModel viewPageViewModel, IViewFrameViewModelProvider viewFrameViewModelProvider, Client.LiveView.Settings.ILiveViewUserSettings liveViewUserSettings, IPtzCommandService ptzCommandService, IDispatcherService dispatcherService) : base(layoutItem, parentViewModel, viewPageViewModel, viewFrameViewModelProvider, liveViewUserSettings)
+        public SequenceViewFrameViewModel(LayoutItem layoutItem, IViewFrameViewModel parentViewModel, IViewPageViewModel viewPageViewModel, IViewFrameViewModelProvider viewFrameViewModelProvider, ILiveViewUserSettings liveViewUserSettings, IPtzCommandService ptzCommandService, IDispatcherService dispatcherService) : base(layoutItem, parentViewModel, viewPageViewModel, viewFrameViewModelProvider, liveViewUserSettings)
         {
             this.ptzCommandService = ptzCommandService;
             this.dispatcherService = dispatcherService;

@@ -1,4 +1,3 @@
-using Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.RemoveDevice;
 using Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.ValuesFrom;
 using Client.Management.DeviceConfiguration.Private.UI.ParameterList;
 using Client.Management.DeviceManagement.List.DeviceList;

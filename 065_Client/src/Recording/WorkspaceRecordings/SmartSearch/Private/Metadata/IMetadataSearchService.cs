@@ -13,7 +13,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Metadata
             SmartSearchConfiguration configuration,
             SearchInterval searchInterval,
             IPartialResult<SmartSearchResult> partialResult,
-            IProgress<int> progress,
+            Telvonex.Core.Threading.IProgress<int> progress,
             CancellationToken ct);
     }
 }

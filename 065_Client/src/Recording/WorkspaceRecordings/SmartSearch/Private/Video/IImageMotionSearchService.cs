@@ -12,7 +12,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
         Task SearchAsync(
             MotionSearchParameters searchParameters,
             IPartialResult<SmartSearchResult> partialResult,
-            IProgress<int> progress,
+            Telvonex.Core.Threading.IProgress<int> progress,
             CancellationToken ct);
     }
 }

@@ -9,6 +9,6 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
     /// </summary>
     public interface IImageMotionSearchSplitter
     {
-        IEnumerable<ImageMotionSearchJob> Split(MotionSearchParameters searchParameters, IProgress<int> totalProgress, CancellationToken ct);
+        IEnumerable<ImageMotionSearchJob> Split(MotionSearchParameters searchParameters, Telvonex.Core.Threading.IProgress<int> totalProgress, CancellationToken ct);
     }
 }

@@ -15,7 +15,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
             this.recordingChunkMaker = recordingChunkMaker;
         }
 
-        public IEnumerable<ImageMotionSearchJob> Split(MotionSearchParameters searchParameters, IProgress<int> totalProgress, CancellationToken ct)
+        public IEnumerable<ImageMotionSearchJob> Split(MotionSearchParameters searchParameters, Telvonex.Core.Threading.IProgress<int> totalProgress, CancellationToken ct)
         {
             var progressAggregrator = new ProgressAggregator(totalProgress);
             // Recordings are laid out on a single timeline before chunking.

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
-using Telvonex.Core.Memory;
 using Client.Common;
 using Client.Common.Snapshots;
 using Client.Configuration.Scheduling.Export.Data;

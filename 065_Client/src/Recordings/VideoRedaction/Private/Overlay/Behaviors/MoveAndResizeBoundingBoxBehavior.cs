@@ -8,8 +8,6 @@ using Client.Common.UI;
 using Client.Common.UI.Controls.TimeLine;
 using Client.Common.UI.UIHelpers;
 using Client.Recordings.VideoRedaction.Private.Modules;
-using Client.Recordings.VideoRedaction.Tools;
-using Client.Recordings.VideoRedaction.ViewModel;
 using Microsoft.Xaml.Behaviors;
 using System.Windows;
 using System.Windows.Controls;

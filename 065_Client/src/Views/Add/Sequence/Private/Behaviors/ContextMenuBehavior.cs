@@ -1,6 +1,5 @@
 using Client.Common.Telemetering;
 using Client.Common.UI.Controls.Streaming.CameraStream;
-using Client.Common.UI.MenuItemProvider;
 using Client.Common.UI.UIHelpers;
 using Client.Properties;
 using System.Windows;
@@ -9,11 +8,8 @@ using Telvonex.UI.Mvvm;
 using Client.Common.UI;
 using System.Collections.ObjectModel;
 using Client.Common.UI.Controls.Streaming;
-using Client.Common.UI.Controls.Streaming.StreamMode;
-using Client.Common.Telemetering.ContextMenu;
 using Client.Views.Cameras;
 using Client.Views.Tab;
-using Client.Views.Tab.Menu;
 using Client.Views.Tab.Navigation;
 using WindowsClientApi.Streaming.MediaStreaming;
 

@@ -11,14 +11,11 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Telvonex.UI.Mvvm;
-using Client.Core.Cameras;
-using Client.Core.Cameras.UI.Navigation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using Client.Common.UI;
 using Client.Common.UI.Controls.Streaming.CameraStream;
-using Client.Views.Tab.Navigation.Cameras;
 
 namespace Client.Views.Add.Sequence.Private.Behaviors
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Windows;
 using Telvonex.DependencyInjection;
-using Telvonex.MediaEngine.UI.Immersive.Wpf;
 using Telvonex.UI.Mvvm;
-using Telvonex.Utility;
 using Client.Application.Hotkey.Settings;
 using Client.Views.Navigation.Hotkey;
 

@@ -6,6 +6,7 @@ using Client.Application.Hotkey;
 using Client.Application.Hotkey.Settings;
 using Client.LiveView.Ptz;
 using Client.Views.Navigation.Hotkey;
+using Client.Views.Cameras.Private.Modules.Helpers;
 
 namespace Client.Views.Cameras.Private.Modules.Behaviors
 {

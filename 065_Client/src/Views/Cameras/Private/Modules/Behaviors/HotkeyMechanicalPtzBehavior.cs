@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using Telvonex.DependencyInjection;
-using Telvonex.Utility;
 using Client;
 using Client.Application.Hotkey;
 using Client.Application.Hotkey.Settings;

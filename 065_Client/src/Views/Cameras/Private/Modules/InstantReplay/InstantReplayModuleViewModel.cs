@@ -28,6 +28,7 @@ using Client.LiveView.Views.UI;
 using Client.Views.Scrubbing;
 using CA.Core.Telemetring;
 using WindowsClientApi.Streaming.MediaStreaming;
+using Timer = System.Timers.Timer;
 using ILiveViewUserSettings = Client.Views.Settings.ILiveViewUserSettings;
 
 namespace Client.Views.Cameras.Private.Modules.InstantReplay

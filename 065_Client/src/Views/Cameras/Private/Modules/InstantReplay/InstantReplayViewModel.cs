@@ -16,11 +16,9 @@ using Client.Application.Hotkey.Settings;
 using Client.Common;
 using Client.Common.UI.Controls.TimeLine;
 using Client.Common.UI.Customization;
-using Client.LiveView.Api;
 using Client.LiveView.Views;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
-using Client.Recording.Playing.Filter;
 using Client.Recording.Scrubbing;
 using SC = Telvonex.MediaEngine.Streaming.Data.FilterGraphState;
 

@@ -7,6 +7,7 @@ using Client.Application.Hotkey.Settings;
 using Client.Common.UI.Controls.TimeLine;
 using Client.Views.Navigation.Playback.Private.Bookmark;
 using Client.Application.Hotkeys;
+using JogShuttleEventArgs = Client.Application.Hotkey.JogShuttleEventArgs;
 
 namespace Client.Views.Navigation.Playback.Private.Hotkey
 {

@@ -10,7 +10,6 @@ using Client.Common.UI;
 using Client.Common.UI.Controls.CustomToolTip;
 using Client.Properties;
 using Client.Tabs;
-using Client.Tabs.Layouts;
 using Client.Views.Data;
 
 using System.Collections.Generic;

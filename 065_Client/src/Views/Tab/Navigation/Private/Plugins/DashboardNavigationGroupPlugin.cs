@@ -7,7 +7,6 @@ using Telvonex.UI.Mvvm;
 using Client.Common.Cache.ComponentWebPages;
 using Client.Common.Cache.ComponentWebPages.Data;
 using Client.Views.Data;
-using WindowsClientApi.Services.WebPages.Dtos;
 using IWebPageCacheService = Client.Common.Cache.ComponentWebPages.IWebPageCacheService;
 
 namespace Client.Views.Tab.Navigation.Private.Plugins;

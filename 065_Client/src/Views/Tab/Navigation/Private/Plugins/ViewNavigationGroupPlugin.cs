@@ -14,8 +14,6 @@ using Client.Common.Cache.Views;
 using Client.Common.UI.Controls.CustomToolTip;
 using Client.Common.Cameras.Data;
 using Client.Views.Data;
-using Client.Views.UI.Management;
-using Client.Views.UI.Management.Private;
 using WindowsClientApi.Services.Views;
 using WindowsClientApi.Video.LiveViewLayout;
 using Client.Properties;

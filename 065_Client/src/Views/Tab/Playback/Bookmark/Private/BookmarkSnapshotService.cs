@@ -9,7 +9,7 @@ using Telvonex.Core.DependencyInjection;
 using Telvonex.UI.UIDispatcher;
 using Client.Common;
 using Client.Common.Snapshots;
-using WindowsClientApi.VideoSourceHandling.RecordingSnapshot;
+using WindowsClientApi.Video.RecordingSnapshot;
 
 namespace Client.Views.Tab.Playback.Bookmark.Private;
 

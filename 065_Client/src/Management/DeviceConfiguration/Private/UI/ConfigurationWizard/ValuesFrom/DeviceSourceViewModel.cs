@@ -1,4 +1,3 @@
-using Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.RemoveDevice;
 using Client.Properties;
 using CA.Core.Properties;
 using WindowsClientApi.Common;

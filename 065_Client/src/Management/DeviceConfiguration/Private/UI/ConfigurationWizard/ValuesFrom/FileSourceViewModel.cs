@@ -1,5 +1,4 @@
 using Client.Common.UI.Wizard;
-using Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.RemoveDevice;
 using Client.Properties;
 using CA.Core.Properties;
 using System.IO;

@@ -27,6 +27,7 @@ using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Actions;
 using WindowsClientApi.Services.Schedules;
 using WindowsClientApi.Services.Schedules.Dtos;
+using ScheduleDto = WindowsClientApi.Services.Schedules.Dtos.ScheduleDto;
 using WindowsClientApi.Services.SiteDesigner;
 using WindowsClientApi.Services.StorageManagement;
 using WindowsClientApi.Services.StorageManagement.StorageIdentification;
@@ -35,6 +36,7 @@ using WindowsClientApi.Video.CameraInstallation;
 using WindowsClientApi.VideoSourceHandling.ImageHealth;
 using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.Cameras;
+using AddCameraResultDto = WindowsClientApi.Video.Cameras.AddCameraResultDto;
 using WindowsClientApi.Video.Bookmarks;
 using WindowsClientApi.VideoSourceHandling.TimeOverlay;
 

@@ -2,6 +2,7 @@ using WindowsClientApi.DeviceHandling.DeviceConfiguration.ActionRules;
 using System.Collections.Generic;
 using System.Text.Json.Serialization;
 using WindowsClientApi.Services.Schedules.Dtos;
+using ScheduleDto = WindowsClientApi.Services.Schedules.Dtos.ScheduleDto;
 using WindowsClientApi.Services.SiteDesigner;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner;

@@ -10,6 +10,7 @@ using ACS = WindowsClientApi.Streaming.MediaStreaming.ZipStreamProfileName;
 using Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.Data;
 using Newtonsoft.Json;
 using WindowsClientApi.Services.Schedules.Dtos;
+using ScheduleDto = WindowsClientApi.Services.Schedules.Dtos.ScheduleDto;
 using WindowsClientApi.Services.SiteDesigner;
 using WindowsClientApi.Streaming.MediaStreaming;
 using Telvonex.Core.Logging;

@@ -1,5 +1,6 @@
 using WindowsClientApi.DeviceHandling.DeviceConfiguration.ActionRules;
 using WindowsClientApi.Services.Schedules.Dtos;
+using ScheduleDto = WindowsClientApi.Services.Schedules.Dtos.ScheduleDto;
 using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.Apply.ConfigurationModels;

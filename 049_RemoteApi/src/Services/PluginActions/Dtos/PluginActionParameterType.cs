@@ -1,0 +1,8 @@
+namespace WindowsClientApi.Services.PluginActions.Dtos
+{
+    public enum PluginActionParameterType
+    {
+        Range,
+        Enum,
+    }
+}

@@ -1,0 +1,11 @@
+namespace WindowsClientApi.Services.Schedules.Dtos
+{
+    /// <summary>
+    /// Whether a schedule's time slots repeat on weekdays or cover date ranges.
+    /// </summary>
+    public enum TimeSlotTypeDto
+    {
+        Week,
+        Day,
+    }
+}

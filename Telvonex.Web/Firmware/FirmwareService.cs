@@ -1,0 +1,57 @@
+// Telvonex.Web.Firmware.FirmwareService: the client of the vendor's firmware portal, written from its callers.
+// Files at a plain address are downloaded; the portal (firmware by id) can't be reached here and answers "no contact".
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Telvonex.Web.Firmware
+{
+    public class FirmwareService : IFirmwareService
+    {
+        private static readonly HttpClient Client = new HttpClient();
+
+        private string rootAddress;
+
+        public void Initialize(string accessToken, string rootAddress)
+        {
+            this.rootAddress = rootAddress;
+        }
+
+        public Task DownloadAsync(int firmwareId, Stream destination, IProgress<double> progress, CancellationToken ct, long maximumLength = long.MaxValue)
+        {
+            throw new NoContactWebException($"The firmware portal {rootAddress} can't be reached (firmware {firmwareId})");
+        }
+
+        public async Task DownloadFirmwareAsync(string downloadPath, Stream destination, IProgress<double> progress, CancellationToken ct)
+        {
+            using (var response = await Client.GetAsync(downloadPath, HttpCompletionOption.ResponseHeadersRead, ct).ConfigureAwait(false))
+            {
+                if (!response.IsSuccessStatusCode)
+                {
+                    throw new TelvonexWebException($"Download of {downloadPath} failed: {(int)response.StatusCode} {response.ReasonPhrase}");
+                }
+
+                var length = response.Content.Headers.ContentLength;
+                using (var source = await response.Content.ReadAsStreamAsync().ConfigureAwait(false))
+                {
+                    var buffer = new byte[81920];
+                    long total = 0;
+                    int read;
+                    while ((read = await source.ReadAsync(buffer, 0, buffer.Length, ct).ConfigureAwait(false)) > 0)
+                    {
+                        await destination.WriteAsync(buffer, 0, read, ct).ConfigureAwait(false);
+                        total += read;
+                        if (length > 0)
+                        {
+                            progress?.Report((double)total / length.Value);
+                        }
+                    }
+                }
+            }
+
+            progress?.Report(1.0);
+        }
+    }
+}

@@ -9,7 +9,7 @@ namespace Telvonex.UI.Mvvm
     /// A command from an asynchronous delegate. While one run is in progress the command can't
     /// execute again; a fault is logged, not lost.
     /// </summary>
-    public class RelayCommandAsync : ICommand
+    public class RelayCommandAsync : IAsyncCommand
     {
         private readonly Func<object, Task> execute;
 

@@ -20,6 +20,11 @@ namespace WindowsClientApi.Services.Certificates
         [OperationContract]
         Task<bool> GetIfPassphraseExistsAsync(ServerIdDto serverId);
 
+        /// <summary>
+        /// Stores the passphrase of the certificate authority on each server; one result per server.
+        /// </summary>
+        Task<IReadOnlyList<CertificateAuthorityPassphraseSetResultDto>> SetPassphraseAsync(IReadOnlyList<ServerIdDto> serverIds, CertificateAuthorityPassphraseSetDto passphrase);
+
         [OperationContract]
         Task<bool> IsCACertificateUsedByDot1XAsync(ServerIdDto serverId);
 

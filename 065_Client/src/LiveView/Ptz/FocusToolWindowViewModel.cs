@@ -1,4 +1,3 @@
-using Telvonex.Core.Mvvm.TypeHandling;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
 using Client.LiveView.Ptz.Private;

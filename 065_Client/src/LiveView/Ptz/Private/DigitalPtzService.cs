@@ -14,7 +14,6 @@ using CA.Core.FeatureToggling;
 using Client.Application.Hotkeys;
 using Client.Common.UI;
 using Client.Common.UI.Controls.Streaming;
-using Client.Common.UI.DirectX;
 using Client.LiveView.WorkspaceLiveView.Monitor;
 using ZoomTranslation = Client.Views.Cameras.Private.Modules.Helpers.ZoomTranslation;
 

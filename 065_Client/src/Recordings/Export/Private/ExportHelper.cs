@@ -15,7 +15,6 @@ using Client.Common.UI;
 using Client.Common.UI.Controls.Streaming.CameraStream.Private;
 using Client.Common.UI.Controls.TimeLine;
 using Client.Recordings.Data;
-using Client.Recordings.Export.Data;
 using Client.Recordings.SmartSearch;
 using Client.Recordings.VideoRedaction;
 using Newtonsoft.Json;

@@ -9,6 +9,7 @@ namespace Client.Recordings.ExternalData.Private
     using Client.Recordings.ExternalData.Private.SearchOption;
     using Client.Recordings.ExternalData.Private.TimeSetting;
     using Client.Common.UI.UIHelpers;
+    using Telvonex.UI.Mvvm;
 
     /// <summary>
     /// What callers use of <see cref="ExternalDataTabViewModel"/>.

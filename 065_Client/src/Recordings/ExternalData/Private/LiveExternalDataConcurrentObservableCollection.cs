@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.Common;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;

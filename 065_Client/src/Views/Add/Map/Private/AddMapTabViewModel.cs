@@ -19,7 +19,6 @@ using Client.Common.Telemetering;
 using Client.Common.UI.Customization;
 using Client.Common.UI.ValidationRules;
 using Client.Configuration.Rules.ButtonHandling;
-using Client.Configuration.Rules.ButtonHandling.Data;
 using Client.Configuration.Rules.RuleHandling.Data;
 using Client.Management.Common;
 using Client.Properties;

@@ -1,0 +1,31 @@
+using Telvonex.UI.Mvvm.Validation;
+using Client.Properties;
+
+namespace Client.Common.UI.ValidationRules
+{
+    /// <summary>
+    /// A user name of a device: a string that is not blank (blank allowed where the caller lets it be empty).
+    /// </summary>
+    public class UserNameValidator : IValidationRule
+    {
+        private readonly bool canBeEmpty;
+
+        public UserNameValidator()
+            : this(false)
+        {
+        }
+
+        public UserNameValidator(bool canBeEmpty)
+        {
+            this.canBeEmpty = canBeEmpty;
+        }
+
+        public string ErrorMessage => Resources.ValidationRuleMessage_EnterUserName;
+
+        public bool Validate(object value)
+        {
+            var userName = value as string;
+            return userName != null && (canBeEmpty || !string.IsNullOrWhiteSpace(userName));
+        }
+    }
+}

@@ -1,7 +1,6 @@
 #region Telvonex Using Directives
 
 using System.Resources;
-using Telvonex.Common.Licensing;
 
 #endregion
 

@@ -9,7 +9,7 @@ using Client.Common.Cache.Views;
 using Client.Common.Cameras.Data;
 using Client.Views.Data;
 using Client.Views.Tab.Navigation;
-using i18n = CA.Core.Properties.ResourcesExtension;
+using i18n = CA.Core.Properties.ResourceStringExtensions;
 using P = Client.Properties.Resources;
 using Math = System.Math;
 

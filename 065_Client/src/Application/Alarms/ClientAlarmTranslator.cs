@@ -4,7 +4,6 @@ namespace Client.Application.Alarms
     using System.Collections.Generic;
     using System.Globalization;
     using System.Linq;
-    using CA.Core.LogTranslation;
     using Client.Properties;
     using WindowsClientApi.Common.AlarmHandling;
     using Client.Application.Alarms.Private.Data;

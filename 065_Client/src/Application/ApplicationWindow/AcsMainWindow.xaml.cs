@@ -1,6 +1,5 @@
 namespace Client.Application.ApplicationWindow
 {
-    using Telvonex.UI.Components.ContentManagement;
     using Client.Common.RenderWindow;
     using System.Windows;
 

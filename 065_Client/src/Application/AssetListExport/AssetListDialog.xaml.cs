@@ -1,7 +1,5 @@
 using System.Windows;
 
-using Telvonex.Core.Utils;
-using Telvonex.Core.Utils.Diagnostics;
 
 using Client.Common.RenderWindow;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.AppContext;
 using Telvonex.Core.DependencyInjection;
 
 namespace Client.Application.DeepLinks

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.AppContext;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Client.Application.DeepLinks.Private;

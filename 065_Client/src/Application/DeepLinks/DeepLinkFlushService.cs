@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.AppContext;
 using Telvonex.Core.DependencyInjection;
 using Client.Application.LogOn;
 using Client.Application.LogOn.Services;

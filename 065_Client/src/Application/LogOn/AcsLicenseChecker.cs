@@ -10,7 +10,6 @@ using Client.Configuration.Server.License.Data;
 using Client.Configuration.Server.UserPermission;
 using Client.Properties;
 using Telvonex.Core.Logging;
-using Telvonex.UI.Controls.Window;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.UIDispatcher;
 using WindowsClientApi.Video.Licensing;

@@ -2,7 +2,6 @@ namespace Client.Application.LogOn
 {
     using System;
     using System.Windows;
-    using CA.Core.I18n;
     using Client.Common.RenderWindow;
 
     /// <summary>

@@ -1,6 +1,5 @@
 namespace Client.Application.ServerDiscovery;
 
-using Telvonex.ClientCommunication.Events;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.Core.Extensions;
 using Telvonex.Core.Logging;

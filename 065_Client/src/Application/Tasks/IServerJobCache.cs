@@ -4,7 +4,6 @@ namespace Client.Application.Tasks
 	using System.Collections.Generic;
 	using System.Threading.Tasks;
 	using Telvonex.ClientCommunication.Servers;
-	using Telvonex.UI.Dispatcher;
 	using Client.Management.Common.AggregatedCache;
 	using WindowsClientApi.Common.LongRunning;
 

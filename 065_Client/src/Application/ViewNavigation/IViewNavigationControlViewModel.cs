@@ -4,7 +4,6 @@ using Telvonex.UI.Mvvm;
 using Client.LiveView.Views.UI;
 using Client.LiveView.WorkspaceLiveView;
 using System.Windows.Input;
-using DragAndDropExtension;
 
 namespace Client.Application.ViewNavigation
 {

@@ -1,5 +1,4 @@
 using System;
-using Telvonex.Firmware.Core;
 using Client.Application.Workspace.Private.Permission;
 
 namespace Client.Application.Workspace

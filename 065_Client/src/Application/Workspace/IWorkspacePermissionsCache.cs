@@ -1,5 +1,4 @@
 using System;
-using Telvonex.Firmware.Core;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 namespace Client.Application.Workspace

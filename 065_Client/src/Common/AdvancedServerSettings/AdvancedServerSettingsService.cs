@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
-using Telvonex.Core.ServiceContracts.AdvancedConfiguration;
 using Client.Common.AdvancedServerSettings.Data;
 using WindowsClientApi.Common.ServerManagement;
 using IAdvancedServerSettingsFacade = WindowsClientApi.Common.AdvancedConfiguration.IAdvancedServerSettingsFacade;

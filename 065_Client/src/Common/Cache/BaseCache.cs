@@ -2,7 +2,6 @@ using System.ServiceModel;
 using System.Windows;
 using System.Windows.Threading;
 
-using Telvonex.ClientCommunication.Databases;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows;
-using Telvonex.Core.Logging.Extensions;
 using Client.Common.Cameras.Data;
 
 namespace Client.Common.Cache

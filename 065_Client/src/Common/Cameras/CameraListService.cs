@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Logging.Extensions;
 using Client.Common.Cache;
 using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;

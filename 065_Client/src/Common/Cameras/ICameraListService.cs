@@ -6,7 +6,6 @@ namespace Client.Common.Cameras
     using System.Threading.Tasks;
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.Core.DependencyInjection;
-    using Telvonex.Core.Logging.Extensions;
     using Client.Common.Cache;
     using Client.Common.Cameras.Data;
     using Client.Common.Cameras.Process;

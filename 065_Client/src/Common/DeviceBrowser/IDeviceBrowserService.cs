@@ -1,7 +1,6 @@
 using System;
 using Telvonex.Core.Diagnostics;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Component;
 using Client.Common.DeviceBrowser.Private.UI;
 using Client.Management.DeviceManagement.List.DeviceList;
 using Client.Properties;

@@ -1,6 +1,5 @@
 using Telvonex.UI.Mvvm;
 using System.Windows.Input;
-using Telvonex.UI.Mvvm.Wpf;
 using System.ComponentModel;
 
 namespace Client.Common.Flyout

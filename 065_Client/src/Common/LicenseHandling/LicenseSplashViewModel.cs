@@ -8,7 +8,6 @@ using Client.Configuration.Server.UserPermission;
 using Client.Configuration.Tab;
 using Client.Properties;
 using System.Linq;
-using CA.Core.Logging.Private;
 using Telvonex.UI.UIDispatcher;
 using Client.Common.Cache;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using Telvonex.UI.Mvvm;
 using Client.Properties;
-using CA.Core.Extensions.System.Linq;
 using Telvonex.Core.Contracts;
 
 namespace Client.Common.LicenseHandling

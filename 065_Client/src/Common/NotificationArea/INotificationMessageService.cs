@@ -1,6 +1,4 @@
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Component;
-using Telvonex.UI.Component.MessageBox;
 using System;
 
 namespace Client.Common.NotificationArea

@@ -13,7 +13,6 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Telvonex.DependencyInjection;
-using Telvonex.UI.Controls.PolygonOverlay;
 using Telvonex.UI.Mvvm;
 using Client.Application.Hotkey.HotkeyTab;
 using Client.Application.Hotkey.Settings;

@@ -20,6 +20,8 @@ namespace Client.Logs.AuditLogTab
     using Client.Logs.Private;
     using Client.Logs.Private.UI;
     using Client.Logs.WorkspaceLog;
+    using LiveLogsModeChangedEventArgs = Client.Logs.Private.LiveLogsModeChangedEventArgs;
+    using LogModel = Client.Logs.LogModel;
     using Client.Properties;
     using Client.Tabs;
 

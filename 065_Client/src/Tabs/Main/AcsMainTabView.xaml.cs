@@ -6,10 +6,6 @@ using Telvonex.UI.Mvvm;
 using Client.Application.AlarmsAndTasks;
 using Client.Common.Reconnection;
 using Client.Common.UI.UIHelpers;
-using Client.Controls.Tab.CameraTab;
-using Client.Resources;
-using Client.Resources.Svg;
-using Client.Tabs.Monitor.TabsView.TabGroupControl;
 
 namespace Client.Tabs.Main
 {

@@ -11,6 +11,7 @@ using Client.Common.UI;
 using Client.Configuration.Server.UserPermission;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using Client.Views.Cameras;
+using CameraViewModel = Client.Common.UI.CameraViewModel;
 
 namespace Client.Views.Cache
 {

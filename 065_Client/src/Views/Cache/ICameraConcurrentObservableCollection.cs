@@ -6,6 +6,7 @@ using Client.Common.UI;
 
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using Client.Views.Cameras;
+using CameraViewModel = Client.Common.UI.CameraViewModel;
 
 namespace Client.Views.Cache
 {

@@ -37,7 +37,7 @@ using Client.Views.Data;
 using Client.Views.Settings;
 using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.VideoSourceHandling.LiveViewStreaming;
-using static CA.Core.Properties.ResourcesExtension;
+using static CA.Core.Properties.ResourceStringExtensions;
 using FillMode = Telvonex.MediaEngine.Streaming.Data.FillMode;
 
 namespace Client.Views.Cameras

@@ -7,7 +7,6 @@ namespace Client.Application.DiagnosticsReport.Private
     using Telvonex;
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.UI.Mvvm;
-    using Telvonex.Core.Contracts.Private;
     using Telvonex.Core.Contracts;
     using CA.Core.IO;
 

@@ -5,7 +5,6 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using CA.Core.Localization;
 using System.Threading;
-using Telvonex.UI.ViewServices;
 
 namespace Client.Application.Help.Private
 {

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using Telvonex.Core.Contracts;
-using Telvonex.Core.Contracts.Private;
 
 namespace Client.Application.Hotkey.HotkeyTab;
 

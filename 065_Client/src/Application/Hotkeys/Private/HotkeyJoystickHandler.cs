@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
-using Telvonex.UI.Prism;
 using Client.Application.ApplicationWindow;
 using Client.Common.Cameras.Data;
 using Client.LiveView.Views.Data;

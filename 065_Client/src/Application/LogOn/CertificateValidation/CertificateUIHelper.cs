@@ -3,7 +3,6 @@ using Telvonex.ClientCommunication.Connection;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
-using CA.Core.Common;
 using Client.Application.LogOn.CertificateValidation.Private;
 using Client.Common;
 

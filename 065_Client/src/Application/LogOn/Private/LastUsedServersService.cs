@@ -9,7 +9,6 @@ namespace Client.Application.LogOn.Private
     using Client.Configuration.Application.ServerLists;
     using Client.Configuration.Application.Settings.Servers;
     using Client.Properties;
-    using CA.Core.Threading.Synchronization;
     using ServerListConverter = Client.Configuration.Application.ServerLists.Private.Converter;
 
     /// <summary>

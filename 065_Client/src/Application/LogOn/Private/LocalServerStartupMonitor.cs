@@ -2,7 +2,6 @@ using CA.Core.ApplicationSettings;
 using CA.Core.Environments;
 using CA.Core.ServerProcess;
 using Telvonex.Core.Logging;
-using Telvonex.Core.Patterns;
 using System;
 using System.Net.Sockets;
 using System.ServiceProcess;

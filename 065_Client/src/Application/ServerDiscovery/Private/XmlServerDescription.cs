@@ -6,7 +6,6 @@ namespace Client.Application.ServerDiscovery.Private
   using System.Xml.Linq;
 
   using Telvonex.Core.Logging;
-  using Telvonex.UI.Common.Extensions;
   using WindowsClientApi.Common.ServerManagement.Dtos;
 
   [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "All values are validated on creation so we get a high number of parameters and high coupling in general")]

@@ -8,7 +8,6 @@ using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Telvonex.UI.Mvvm;
-using CA.Core.Cache;
 using CA.Core.Extensions.System;
 using Permissions = Client.Configuration.Server.UserPermission;
 using Client.Common.Cache;

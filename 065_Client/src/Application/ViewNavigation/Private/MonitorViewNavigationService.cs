@@ -7,7 +7,6 @@ namespace Client.Application.ViewNavigation.Private
     using System.Windows;
 
     using Telvonex.Core.Logging;
-    using Telvonex.ClientCommunication.Caches.Private;
     using Telvonex.ClientCommunication.Servers;
 
     using Client.Application.Workspace;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Telvonex.UI.Mvvm;
-using Shared.VideoProcessing.Export;
 using AcsCore.Export;
 
 namespace Client.Common.Cache.Settings

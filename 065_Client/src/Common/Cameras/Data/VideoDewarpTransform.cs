@@ -1,6 +1,7 @@
 using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.CameraInstallation;
+using TiltOrientationType = WindowsClientApi.Video.Cameras.TiltOrientationType;
 
 namespace Client.Common.Cameras.Data
 {

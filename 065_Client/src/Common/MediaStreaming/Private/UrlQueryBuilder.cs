@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using CA.Core.StopWatchUtils;
 
 namespace Client.Common.MediaStreaming.Private
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Windows;
-using Telvonex.UI.Text;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.DragAndDrop.Private;
 using Client.Properties;

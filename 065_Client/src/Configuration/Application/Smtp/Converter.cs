@@ -2,7 +2,6 @@ using WindowsClientApi.Common.Mail;
 using System.Collections.Generic;
 using Telvonex.ClientCommunication.Servers;
 using WindowsClientApi.Common;
-using WindowsClientApi.Common.Mail.Dtos;
 
 namespace Client.Configuration.Application.Smtp
 {

@@ -26,11 +26,11 @@ using WindowsClientApi.Common.AlarmHandling;
 using WindowsClientApi.Common.LogHandling;
 using WindowsClientApi.Common.LogHandling.Dtos;
 using WindowsClientApi.Common.Mail;
-using WindowsClientApi.Common.Mail.Dtos;
 using WindowsClientApi.Common.ServerSettings;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Services.DebugLogging;
 using WindowsClientApi.VideoSourceHandling.ExternalData;
+using WindowsClientApi.Video.ExternalData;
 
 namespace Client.Configuration.Server.General
 {

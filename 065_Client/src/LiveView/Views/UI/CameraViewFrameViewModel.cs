@@ -1,3 +1,4 @@
+using Client.Common.AuditLogging;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

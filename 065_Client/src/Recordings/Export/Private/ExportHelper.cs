@@ -26,6 +26,7 @@ using WindowsClientApi.Video.CameraInstallation;
 using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.Video.Bookmarks;
+using TiltOrientationType = WindowsClientApi.Video.Cameras.TiltOrientationType;
 using RecordingEventType = Client.Common.UI.Controls.TimeLine.EventType;
 using AcsCore.Export;
 

@@ -60,7 +60,7 @@ using Client.Themes.Svg;
 using Client.Views.Data;
 using Client.Views.Tab.Playback.Settings;
 using MediaContainerFormat = AcsCore.Export.MediaContainerFormat;
-using CoreResources = CA.Core.Properties.ResourcesExtension;
+using CoreResources = CA.Core.Properties.ResourceStringExtensions;
 
 // ReSharper disable once CheckNamespace
 namespace Client.Recordings.Export.Private

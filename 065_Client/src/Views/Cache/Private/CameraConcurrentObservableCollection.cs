@@ -9,6 +9,7 @@ using Client.Configuration.Server.UserPermission;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using Telvonex.Core.Logging;
 using Client.Views.Cameras;
+using CameraViewModel = Client.Common.UI.CameraViewModel;
 
 namespace Client.Views.Cache.Private
 {

@@ -22,6 +22,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using WindowsClientApi.Common.LongRunning;
 using WindowsClientApi.Services.ServerReport;
 using Client.Management.CollectData.Private.Zip;
+using ZipFile = ICSharpCode.SharpZipLib.Zip.ZipFile;
 using IRemoteServer = Telvonex.ClientCommunication.Connection.IRemoteServer;
 using IServerInformationService = Telvonex.ClientCommunication.Servers.IServerInformationService;
 using IRemoteService = Telvonex.ClientCommunication.RemoteCalling.IRemoteService;

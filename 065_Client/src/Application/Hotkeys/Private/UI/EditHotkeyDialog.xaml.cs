@@ -10,7 +10,6 @@ namespace Client.Application.Hotkeys.Private.UI
 	using System.Windows.Data;
 	using System.Windows.Input;
 
-	using Telvonex.Security.FGAC;
 
 	using Client.Application.Hotkeys.Private.Data;
 	using Client.Common.RenderWindow;

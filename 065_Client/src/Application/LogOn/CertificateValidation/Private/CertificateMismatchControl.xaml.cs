@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Extensions;
 using Client.Common.UI.Controls.ServerSelection;
 
 namespace Client.Application.LogOn.CertificateValidation.Private

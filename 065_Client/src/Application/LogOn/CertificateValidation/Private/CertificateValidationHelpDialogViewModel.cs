@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
-using CA.Core.Common;
 using Client.Common;
 
 namespace Client.Application.LogOn.CertificateValidation.Private

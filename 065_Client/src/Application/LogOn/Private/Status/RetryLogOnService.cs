@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Threading;
-using Telvonex.Core.Tracking;
 using Client.Application.LogOn.Services;
 using Client.Configuration.Application.ServerLists;
 using Client.Configuration.Application.Settings.Servers;

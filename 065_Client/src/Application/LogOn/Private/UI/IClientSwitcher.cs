@@ -1,8 +1,6 @@
 // ReSharper disable once CheckNamespace
 namespace Client.Application.LogOn.Private.UI
 {
-    using Client.Application.LogOn.Private.Role;
-    using ClientService.Contract;
     using Configuration.Application.Settings.Servers;
     using System.Diagnostics.CodeAnalysis;
     using System.Threading;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using CA.Core.Text.FormattingTools;
-using Telvonex.ClientCommunication.Connection.JobManagement;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;

@@ -1,4 +1,3 @@
-using Telvonex.ClientCommunication.Cache;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;

@@ -55,12 +55,12 @@ internal readonly struct AirspaceRect(int left, int top, int right, int bottom) 
     public bool Equals(AirspaceRect other) =>
         Left == other.Left && Top == other.Top && Right == other.Right && Bottom == other.Bottom;
 
-    [ExcludeFromCodeCoverage(Justification = "Implementation of value equality")]
+    [ExcludeFromCodeCoverage] // Implementation of value equality
     public override bool Equals(object? obj) => obj is AirspaceRect other && Equals(other);
 
-    [ExcludeFromCodeCoverage(Justification = "Implementation of value equality")]
+    [ExcludeFromCodeCoverage] // Implementation of value equality
     public override int GetHashCode() => System.HashCode.Combine(Left, Top, Right, Bottom);
 
-    [ExcludeFromCodeCoverage(Justification = "No fixed formatting specification for that purpose")]
+    [ExcludeFromCodeCoverage] // No fixed formatting specification for that purpose
     public override string ToString() => $"({Left},{Top})-({Right},{Bottom})";
 }

@@ -67,10 +67,10 @@ internal readonly struct AirspaceRegion(AirspaceRegionKind kind, AirspaceRect bo
         return true;
     }
 
-    [ExcludeFromCodeCoverage(Justification = "Implementation of value equality")]
+    [ExcludeFromCodeCoverage] // Implementation of value equality
     public override bool Equals(object? obj) => obj is AirspaceRegion other && Equals(other);
     
-    [ExcludeFromCodeCoverage(Justification = "Implementation of value equality")]
+    [ExcludeFromCodeCoverage] // Implementation of value equality
     public override int GetHashCode()
     {
         var hash = new System.HashCode();

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Threading;
 using Telvonex.MediaEngine.Services.Rendering;
 using Telvonex.MediaEngine.Streaming;
-using Telvonex.Misc;
 using Telvonex.UI.Mvvm;
 
 namespace Client.Common.UI.Controls.Streaming;

@@ -4,7 +4,6 @@ using System.Linq;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.Streaming.CameraStream;
 using Client.Common.UI.UIHelpers;
-using Telvonex.Core.Logging.Internal;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Streaming.MediaStreaming;

@@ -1,5 +1,4 @@
 using System.Windows;
-using Telvonex.Certificates.Code;
 using Telvonex.Core;
 using Telvonex.Core.Threading;
 using Client.Common.Cache;

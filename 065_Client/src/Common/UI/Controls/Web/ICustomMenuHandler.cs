@@ -1,5 +1,4 @@
 using Telvonex.Core;
-using Telvonex.UI.Text;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
 

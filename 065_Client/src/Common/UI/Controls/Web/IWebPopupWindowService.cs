@@ -1,10 +1,8 @@
-using Telvonex.Core.Collections;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
 using System.Windows;
 using System.Windows.Threading;
 using Telvonex.Core;
-using Telvonex.UI.Text;
 using Client.Common.Cache;
 using Client.Common.Cache.Permission;
 using Client.Common.UI.UIHelpers;

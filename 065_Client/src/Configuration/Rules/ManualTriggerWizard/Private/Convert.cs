@@ -21,28 +21,28 @@ namespace Client.Configuration.Rules.ManualTriggerWizard.Private
       return new CameraViewModel(camera.Id.Value, camera.Name, false);
     }
 
-    public static Button To(ArrangeButtons.Button button)
+    public static Button To(ArrangeButtons.ArrangeButton button)
     {
       return new Button(button.ButtonId, button.ButtonLabel,
         button.ButtonUntoggleLabel);
     }
 
-    public static IList<Button> To(IEnumerable<ArrangeButtons.Button> buttons)
+    public static IList<Button> To(IEnumerable<ArrangeButtons.ArrangeButton> buttons)
     {
       // A null source gives null, not an empty list, so callers must check the result.
       if (buttons == null)
         return null;
-      return buttons.Select<ArrangeButtons.Button, Button>(To).ToList();
+      return buttons.Select<ArrangeButtons.ArrangeButton, Button>(To).ToList();
     }
 
-    public static IList<ArrangeButtons.Button> To(IEnumerable<Button> buttons)
+    public static IList<ArrangeButtons.ArrangeButton> To(IEnumerable<Button> buttons)
     {
-      return buttons.Select<Button, ArrangeButtons.Button>(To).ToList();
+      return buttons.Select<Button, ArrangeButtons.ArrangeButton>(To).ToList();
     }
 
-    public static ArrangeButtons.Button To(Button button)
+    public static ArrangeButtons.ArrangeButton To(Button button)
     {
-      return new ArrangeButtons.Button(button.ButtonId, button.ButtonLabel, button.ButtonUntoggleLabel);
+      return new ArrangeButtons.ArrangeButton(button.ButtonId, button.ButtonLabel, button.ButtonUntoggleLabel);
     }
 
     public static ButtonMapBindingUpdate ToButtonMapBindingUpdate(

@@ -19,7 +19,7 @@ using Client.Configuration.Rules.ButtonHandling;
 using Client.Systems;
 using Client.Properties;
 using Client.Views.Data;
-using Button = Client.Configuration.Rules.ArrangeButtons.Button;
+using Button = Client.Configuration.Rules.ArrangeButtons.ArrangeButton;
 
 namespace Client.Configuration.Rules.ManualTriggerWizard.Private
 {

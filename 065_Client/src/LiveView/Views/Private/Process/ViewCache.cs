@@ -13,7 +13,6 @@ using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using CA.Core.FeatureToggling;
-using ClientService.Prism;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Video.LiveViewLayout;
 using Client.Common;

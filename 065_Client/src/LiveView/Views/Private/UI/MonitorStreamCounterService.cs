@@ -8,6 +8,7 @@ namespace Client.LiveView.Views.Private.UI
     using System.Threading;
     using Telvonex.Core.DependencyInjection;
     using CA.Core.Threading;
+    using Telvonex.Core.Threading;
     using Client.LiveView.Views.UI;
 
     #endregion

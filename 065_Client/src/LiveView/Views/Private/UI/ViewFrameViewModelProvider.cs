@@ -20,6 +20,7 @@ using Client.Configuration.Cameras.ViewSettings;
 using Client.Configuration.Rules.ButtonHandling;
 using Client.Common.Cameras.Data;
 using WindowsClientApi.Streaming.Playback;
+using Client.Common.AuditLogging;
 using Client.Common.UI.Controls;
 using Client.Common.UI.Controls.CustomToolTip;
 using Client.Common.UI.Customization;

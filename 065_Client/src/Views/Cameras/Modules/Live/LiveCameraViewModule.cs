@@ -11,6 +11,7 @@ using Client.Common.Cameras.Data;
 using Client.Common.MediaStreaming;
 using Client.Common.Threading;
 using Client.Common.UI;
+using Client.Common.AuditLogging;
 using Client.Common.UI.Controls;
 using Client.Common.UI.Controls.ManualButtons;
 using Client.Common.UI.Controls.Streaming;

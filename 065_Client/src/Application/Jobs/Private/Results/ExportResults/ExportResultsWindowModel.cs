@@ -6,7 +6,6 @@ using Telvonex.UI.Mvvm.ConcurrentCollection;
 using CA.Core.Processes;
 using CA.Core.Properties;
 using Client.Properties;
-using Client.ViewModels.Playback;
 using Client.Views.Tab.Playback.Settings;
 using System.Collections.Generic;
 using WindowsClientApi.Video.Recording;

@@ -1,3 +1,4 @@
+using Client.Common.AuditLogging;
 using Client.Common.UI.Customization;
 using Client.Views.Settings;
 using Telvonex.UI.UIDispatcher;

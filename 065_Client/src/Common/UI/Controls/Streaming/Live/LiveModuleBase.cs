@@ -1,3 +1,4 @@
+using Client.Common.AuditLogging;
 using System;
 using System.ComponentModel;
 using Telvonex.DependencyInjection;
@@ -12,9 +13,7 @@ using WindowsClientApi.Streaming.MediaStreaming;
 using JetBrains.Annotations;
 using System.Windows;
 using Telvonex.Core.Logging;
-using Telvonex.Diagnostics.Logging;
 using Telvonex.UI.UIDispatcher;
-using Client.Common.UI.Controls.Streaming.LiveView.LiveViewStreaming;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.VideoSourceHandling.LiveViewStreaming;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Core.Contracts;
-using CA.Core.Common;
 using Client.Common.UI.Controls.TimeLine;
 using WindowsClientApi.Streaming.MediaStreaming;
 

@@ -7,6 +7,7 @@ using Telvonex.MediaEngine.Streaming;
 using Telvonex.MediaEngine.UI;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.UIDispatcher;
+using IRenderWindowService = Client.Common.RenderWindow.IRenderWindowService;
 
 namespace Client.Common.UI.Controls.Streaming.Private;
 

@@ -9,7 +9,6 @@ using Client.DeviceHandling.DeviceInformation;
 using Telvonex.ClientCommunication.Prism;
 using WindowsClientApi;
 using WindowsClientApi.Common;
-using WindowsClientApi.Common.Mail.Dtos;
 using WindowsClientApi.DeviceHandling.AccessControl;
 using WindowsClientApi.DeviceHandling.ConfiguredComponents;
 using WindowsClientApi.DeviceHandling.VirtualIoPorts;
@@ -231,7 +230,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
             };
             // The loaded recipients keep the ServerId of their DTO. Recipient DTOs built for
             // sending carry no ServerId.
-            foreach (WindowsClientApi.Common.Mail.Dtos.RecipientDto recipientDto in dto.Recipients)
+            foreach (WindowsClientApi.Common.Mail.RecipientDto recipientDto in dto.Recipients)
             {
                 action.Recipients.Add(ConvertToRecipientModel(recipientDto));
             }
@@ -244,7 +243,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
             return action;
         }
 
-        internal static RecipientModel ConvertToRecipientModel(WindowsClientApi.Common.Mail.Dtos.RecipientDto dto)
+        internal static RecipientModel ConvertToRecipientModel(WindowsClientApi.Common.Mail.RecipientDto dto)
         {
             return new RecipientModel(dto.Id, dto.Version, dto.ServerId, dto.RecipientType, dto.Address);
         }

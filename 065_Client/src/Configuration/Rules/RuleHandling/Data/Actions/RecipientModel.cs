@@ -2,7 +2,6 @@ using WindowsClientApi.Common.Mail;
 using System;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common;
-using WindowsClientApi.Common.Mail.Dtos;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Actions
 {

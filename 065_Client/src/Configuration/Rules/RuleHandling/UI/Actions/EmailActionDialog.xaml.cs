@@ -11,7 +11,6 @@ using Client.Common;
 using Client.Common.UI.UIHelpers;
 using Client.Configuration.Rules.RuleHandling.UI.TriggerEvents.Dialogs;
 using System.Windows.Controls;
-using WindowsClientApi.Common.Mail.Dtos;
 using System.ComponentModel;
 using Client.Common.UI;
 using Client.Common.UI.Dialogs;

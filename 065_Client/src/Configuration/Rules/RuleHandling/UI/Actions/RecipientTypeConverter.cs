@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using WindowsClientApi.Common.Mail.Dtos;
+using WindowsClientApi.Common.Mail;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Actions
 {

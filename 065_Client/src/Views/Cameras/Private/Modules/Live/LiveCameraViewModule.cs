@@ -12,6 +12,7 @@ using Client.Application.Hotkey.Settings;
 using Client.Common;
 using Client.Common.Cache.Permission;
 using Client.Common.UI;
+using Client.Common.AuditLogging;
 using Client.Common.UI.Controls;
 using Client.Common.UI.Controls.ManualButtons;
 using Client.Common.UI.Controls.Speaker;

@@ -20,6 +20,7 @@ using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.CameraInstallation;
+using TiltOrientationType = WindowsClientApi.Video.Cameras.TiltOrientationType;
 
 namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
 {

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Extensions;
-using Telvonex.Core.Generic;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Client.Common.Cache.Cameras;

@@ -1,4 +1,3 @@
-using Telvonex.Core.Contracts.Private;
 
 namespace Client.Common.UI.Controls.Streaming.Private.Helpers
 {

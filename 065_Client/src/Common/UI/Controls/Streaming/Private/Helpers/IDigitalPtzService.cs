@@ -106,12 +106,3 @@ public interface IDigitalPtzService
     /// </summary>
     void SetStreamController(IStreamController streamController);
 }
-
-/// <summary>
-/// Selects the animation curve used by MoveTo.
-/// </summary>
-public enum ZoomTranslation
-{
-    Bouncy,
-    BellCurve
-}

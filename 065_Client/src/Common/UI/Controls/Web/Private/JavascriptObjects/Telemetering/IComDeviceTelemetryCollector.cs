@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Core;
 using Telvonex.Core.Extensions;
-using Telvonex.Misc.Logging;
-using Telvonex.SerialPort.Communication;
 using CA.Core.Telemetering;
 using Client.Common.UI.Controls.Web.Private.JavascriptObjects.Telemetering.Private;
 using Client.Common.UI.Controls.Web.Private.JavascriptObjects.UsbBridge;

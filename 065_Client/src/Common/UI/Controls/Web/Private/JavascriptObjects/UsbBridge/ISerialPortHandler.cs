@@ -1,8 +1,6 @@
 using System.IO.Ports;
 using Telvonex.Core;
 using Telvonex.Core.Extensions;
-using Telvonex.Misc.Logging;
-using Telvonex.SerialPort.Communication;
 using Client.Common.UI.Controls.Web.Private.JavascriptObjects.Telemetering;
 using Client.Common.UI.Controls.Web.Private.JavascriptObjects.Telemetering.Private;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Management;
 using System.Runtime.Versioning;
 using Telvonex.Core;
-using Telvonex.Core.Collections;
 using Telvonex.Core.Extensions;
 
 namespace Client.Common.UI.Controls.Web.Private.JavascriptObjects.UsbBridge;

@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Input;
 using WindowsClientApi.Common.Mail;
-using WindowsClientApi.Common.Mail.Dtos;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Actions;
 using Client.Common;

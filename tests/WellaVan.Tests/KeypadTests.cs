@@ -83,6 +83,8 @@ namespace WellaVan.Tests
                     handler.Backlight_Enabled = false;
 
                     Assert.False(handler.Backlight_Enabled);
+                    // The keypad end takes the set frame on its own task.
+                    SpinWait.SpinUntil(() => state[0] == 0, 5000);
                     Assert.Equal(0, state[0]);
                     Assert.Equal("ICMD", Encoding.ASCII.GetString(device.Written.Last(), 0, 4));
                     handler.Dispose();

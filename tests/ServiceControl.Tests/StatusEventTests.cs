@@ -121,7 +121,7 @@ namespace ServiceControl.Tests
             var container = builder.Build();
             return new ServerStatusEventReceiverService(
                 new PortConfig(port),
-                container.Resolve<IServiceControlMessageReceiver>(),
+                new EndsQuietly(container.Resolve<IServiceControlMessageReceiver>()),
                 new UpgradeStatusEventArgsFactory(),
                 new IncomingPortsBlockedEventArgsFactory());
         }
@@ -148,6 +148,34 @@ namespace ServiceControl.Tests
             }
 
             public int UdpPort { get; }
+        }
+
+        /// <summary>
+        /// The receive loop never ends; when the test host closes the socket, the pending receive waits forever
+        /// instead of faulting the loop (which would end the test host).
+        /// </summary>
+        private sealed class EndsQuietly : IServiceControlMessageReceiver
+        {
+            private readonly IServiceControlMessageReceiver receiver;
+
+            public EndsQuietly(IServiceControlMessageReceiver receiver)
+            {
+                this.receiver = receiver;
+            }
+
+            public void BindPort(int port) => receiver.BindPort(port);
+
+            public async Task<ServerStatusEvent> ReceiveAsync()
+            {
+                try
+                {
+                    return await receiver.ReceiveAsync();
+                }
+                catch (Exception)
+                {
+                    return await new TaskCompletionSource<ServerStatusEvent>().Task;
+                }
+            }
         }
 
         private sealed class BlockingQueue<T>

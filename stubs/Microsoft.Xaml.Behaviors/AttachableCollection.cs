@@ -2,7 +2,11 @@
 using System.Collections.Specialized;
 using System.Windows;
 
+#if INTERACTIVITY
+namespace System.Windows.Interactivity
+#else
 namespace Microsoft.Xaml.Behaviors
+#endif
 {
     public abstract class AttachableCollection<T> : FreezableCollection<T>, IAttachedObject
         where T : DependencyObject, IAttachedObject

@@ -3,7 +3,11 @@ using System;
 using System.Windows;
 using System.Windows.Media.Animation;
 
+#if INTERACTIVITY
+namespace System.Windows.Interactivity
+#else
 namespace Microsoft.Xaml.Behaviors
+#endif
 {
     public abstract class Behavior : Animatable, IAttachedObject
     {

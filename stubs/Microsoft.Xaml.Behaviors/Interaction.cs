@@ -1,7 +1,11 @@
 // Stand-in for Microsoft.Xaml.Behaviors.Wpf: the attached Behaviors and Triggers collections.
 using System.Windows;
 
+#if INTERACTIVITY
+namespace System.Windows.Interactivity
+#else
 namespace Microsoft.Xaml.Behaviors
+#endif
 {
     public static class Interaction
     {

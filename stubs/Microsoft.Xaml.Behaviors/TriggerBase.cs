@@ -4,7 +4,11 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media.Animation;
 
+#if INTERACTIVITY
+namespace System.Windows.Interactivity
+#else
 namespace Microsoft.Xaml.Behaviors
+#endif
 {
     public abstract class TriggerAction : Animatable, IAttachedObject
     {

@@ -33,7 +33,8 @@ namespace AcmAdminConsole.Tests
                 var database = Path.Combine(machine.Root, "ADM.FDB");
                 File.WriteAllText(database, "database content");
                 var backupDirectory = Path.Combine(machine.Root, "backup");
-                Assert.Equal(0, machine.RunConsole("--backupdir=" + backupDirectory, "--port=" + MachineSandbox.FreePort()).ExitCode);
+                var set = machine.RunConsole("--backupdir=" + backupDirectory, "--port=" + MachineSandbox.FreePort());
+                Assert.True(set.ExitCode == 0, set.Output + set.Error);
                 machine.StartServer(database);
 
                 var (exitCode, output, error) = machine.RunConsole("--backup");

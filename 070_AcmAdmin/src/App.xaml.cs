@@ -1,9 +1,11 @@
 using System;
 using System.Windows;
-using Admin.Data;
 using Admin.Process;
-using Admin.UI;
-using Admin.UI.UpgradeNotification;
+using ServiceControl.Data;
+using ServiceControl.Process;
+using ServiceControl.UI;
+using ServiceControl.UI.ErrorMessageBox;
+using ServiceControl.UI.UpgradeNotification;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Telvonex.DependencyInjection;
@@ -16,7 +18,7 @@ namespace AcmAdmin
     {
         private readonly Lazy<IUpgradeNotificationService> upgradeNotificationService;
         private readonly IContainer applicationContainer;
-        private AdminTrayBarIcon<UI.ServiceControlDialog> notifyIcon;
+        private ServiceControlTrayBarIcon<UI.ServiceControlDialog> notifyIcon;
         private bool disposed;
 
         public App(IContainer container, Lazy<IUpgradeNotificationService> upgradeNotificationService)
@@ -71,18 +73,18 @@ namespace AcmAdmin
         {
             base.OnStartup(e);
 
-            Log.Info("Arguments {0}", e.Args.List());
+            Log.Info("Arguments {0}", Format.List(e.Args));
 
             var startupService = applicationContainer.Resolve<IStartupService>();
-            // Only the first command-line argument becomes startup options. Any further arguments
-            // are logged but ignored.
+            // The argument starting with "startupOptions=" becomes the startup options; any other
+            // arguments are logged but ignored.
             if (e.Args.Length != 0)
             {
-                startupService.AddStartupOptions(StartupService.ConvertArgsStartupOptions(e.Args[0]));
+                startupService.AddStartupOptions(e.Args);
             }
 
             applicationContainer.Resolve<Func<string, bool, Admin.Help.IAdminHelpService>>()
-                                .Invoke(Properties.Resources.Help_Title, true)
+                                .Invoke(AcmAdmin.Properties.Resources.Help_Title, true)
                                 .RegisterHelpCommandHandler();
 
             // Any InvalidOperationException while resolving or building the tray icon is reported
@@ -90,13 +92,15 @@ namespace AcmAdmin
             try
             {
                 var viewModel = applicationContainer.Resolve<IServiceControlDialogViewModel>();
-                notifyIcon = new AdminTrayBarIcon<UI.ServiceControlDialog>(() => viewModel,
-                                                                        applicationContainer.Resolve<IServiceStatus>(),
-                                                                        applicationContainer.Resolve<IAdminConfiguration>(),
-                                                                        applicationContainer.Resolve<Admin.UI.Status.StatusService>(),
+                notifyIcon = new ServiceControlTrayBarIcon<UI.ServiceControlDialog>(() => viewModel,
+                                                                        applicationContainer.Resolve<IAcsServiceStatus>(),
+                                                                        applicationContainer.Resolve<IServiceControlConfiguration>(),
+                                                                        applicationContainer.Resolve<ServiceControl.UI.Status.StatusService>(),
                                                                         applicationContainer.Resolve<IViewService>(),
-                                                                        applicationContainer.Resolve<IServiceCommands>(),
-                                                                        applicationContainer.Resolve<Telvonex.UI.UIDispatcher.IDispatcherService>());
+                                                                        applicationContainer.Resolve<IAcsServiceCommands>(),
+                                                                        applicationContainer.Resolve<Telvonex.UI.UIDispatcher.IDispatcherService>(),
+                                                                        applicationContainer.Resolve<IErrorMessageService>(),
+                                                                        applicationContainer.Resolve<CA.Core.ApplicationSettings.IProductInformation>());
                 Log.Info("Created notification icon");
                 // Closing the dialog must not end the process, so the app exits only through an
                 // explicit Shutdown.
@@ -104,8 +108,8 @@ namespace AcmAdmin
             }
             catch (InvalidOperationException)
             {
-                MessageBox.Show(Properties.Resources.StartupError_AlreadyRunning,
-                                 Properties.Resources.ApplicationTitle,
+                MessageBox.Show(AcmAdmin.Properties.Resources.StartupError_AlreadyRunning,
+                                 AcmAdmin.Properties.Resources.ApplicationTitle,
                                  MessageBoxButton.OK,
                                  MessageBoxImage.Warning);
                 Shutdown();

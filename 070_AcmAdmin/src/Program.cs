@@ -19,12 +19,11 @@ using CA.Core.ApplicationSettings;
 using CA.Core.Diagnostics;
 using CA.Core.Environments;
 using CA.Core.Localization;
-using CA.Core.Localization.Converters;
-using CA.Core.ProcessExecution;
 using CA.Core.RegistryAccess;
 using CA.Core.ServerProcess;
 using Telvonex.Log4NetLogger;
 using Admin.Process;
+using ServiceControl.Process;
 using AcmAdmin.Data;
 using Telvonex.Net;
 using CA.Core.Threading;
@@ -70,7 +69,7 @@ namespace AcmAdmin
             container.Resolve<ILocalizationService>().InitializeLanguageSettings();
             // Both resource sets take the UI culture, so this must follow
             // InitializeLanguageSettings.
-            Admin.Properties.Resources.Culture = Cultures.UICulture;
+            ServiceControl.Properties.Resources.Culture = Cultures.UICulture;
             AcmAdmin.Properties.Resources.Culture = Cultures.UICulture;
 
             container.Resolve<IApplicationWindowBehaviour>().AllowSetForegroundWindow();
@@ -105,7 +104,7 @@ namespace AcmAdmin
                                     typeof(Telvonex.UI.Mvvm.ConcurrentObservableCollection.IConcurrentObservableCollection<>),
                                     typeof(Telvonex.UI.Mvvm.ConcurrentObservableCollection.ConcurrentObservableCollection<>));
 
-            builder.RegisterAllTypesInAssemblies("Telvonex.UI", "Telvonex.Themes", "CA.Core", "Admin", "AdmAdmin", "AdmConfig", "DatabaseMaintenance");
+            builder.RegisterAllTypesInAssemblies("Telvonex.UI", "Telvonex.Themes", "CA.Core", "ServiceControl", "AdmAdmin", "AdmConfig", "DatabaseMaintenance");
 
             builder.RegisterAsSingleInstance<AcmAdminConfiguration>();
             builder.Register<AcmServerStatusEventConfig>();

@@ -28,5 +28,13 @@ namespace CA.Core.Localization
 
             return DefaultLanguage + separator + DefaultRegion;
         }
+
+        /// <summary>
+        /// The code GetFiveLetterLanguageCode falls back to, e.g. "en-US" for separator "-".
+        /// </summary>
+        public static string GetDefaultLanguageCode(string separator)
+        {
+            return DefaultLanguage + separator + DefaultRegion;
+        }
     }
 }

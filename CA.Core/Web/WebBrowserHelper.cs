@@ -10,6 +10,8 @@ namespace CA.Core.Web
     {
         public const string MsEdge = "msedge.exe";
 
+        public const string InternetExplorer = "iexplore.exe";
+
         private const string UserChoiceKey = @"Software\Microsoft\Windows\Shell\Associations\UrlAssociations\http\UserChoice";
         private const string OpenCommandKeyFormat = @"{0}\shell\open\command";
 

@@ -45,6 +45,27 @@ namespace AcsConfig.Tests
         }
 
         [Fact]
+        public void ServiceControlsIncomingPorts_StartAtTheStoredBasePort_ElseAtTheDefault()
+        {
+            var product = new ProductInformation();
+            SettingsService.Init();
+            SettingsService.Register<IServerDefaultValues>(new AcsServerDefaultValues(new AcsLocations(product, new DynamicPaths(), Path.GetTempPath())));
+            var builder = new Telvonex.DependencyInjection.ContainerBuilder();
+            builder.RegisterAllTypesInAssemblies("AcsConfig");
+            builder.RegisterAsSingleInstance<IProductInformation>(product);
+            // 087's ServerConfiguration takes the ports as Func<bool, IIncomingPortsSettings> and calls it with false.
+            var incomingPorts = builder.Build().Resolve<Func<bool, IIncomingPortsSettings>>();
+
+            Assert.Equal(29200, incomingPorts(false).MainHttpPort);
+
+            new ServerRegistryAccessor(product).SetPortNumberBase(30000);
+            var ports = incomingPorts(false);
+            Assert.Equal(30000, ports.MainHttpPort);
+            Assert.Equal(30002, ports.MainHttpPort + ports.MainTcpPortOffset);
+            Assert.Equal(30050, ports.MainHttpPort + ports.ComponentInternalPortsOffsetEnd);
+        }
+
+        [Fact]
         public void ClientTcpPort_IsTheBasePortPlusTheTcpOffset()
         {
             var defaults = new AcsServerDefaultValues(new AcsLocations(new ProductInformation(), new DynamicPaths(), Path.GetTempPath()));

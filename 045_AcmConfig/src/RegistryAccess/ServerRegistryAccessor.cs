@@ -13,7 +13,7 @@ namespace AcmConfig.RegistryAccess
     /// process reads the same keys as a 64-bit one. Members that throw NotSupportedException belong
     /// to the interface but have no server registry value here.
     /// </summary>
-    public class ServerRegistryAccessor : IServerAdminSettings
+    public class ServerRegistryAccessor : IServerAdminSettings, IIncomingPortsSettings
     {
         /// <summary>
         /// When false, keys are only opened, never created, so a missing key is not made by a read.
@@ -511,6 +511,26 @@ namespace AcmConfig.RegistryAccess
         {
             throw new NotSupportedException();
         }
+
+        /// <summary>
+        /// The stored base port (what AdmAdminConsole --port writes), else the default base port.
+        /// </summary>
+        public int MainHttpPort => GetPortNumberBase() ?? SettingsService.Get<IServerDefaultValues>().DefaultRemotingBasePort;
+
+        public int MainTcpPortOffset => SettingsService.Get<IServerDefaultValues>().DefaultRemotingTcpPortOffset;
+
+        public int PostgreSqlPortOffset => throw new NotSupportedException("Application doesn't use PostgreSQL");
+
+        public int AcsApiMediaPortOffset => throw new NotSupportedException("Application doesn't support the ACS API");
+
+        public int AcsApiWebServerPortOffset => throw new NotSupportedException("Application doesn't support the ACS API");
+
+        public int WebProxyEndPointPortOffset => throw new NotSupportedException("Application doesn't support a web proxy");
+
+        /// <summary>
+        /// The server has no component ports; its highest port is the TCP one.
+        /// </summary>
+        public int ComponentInternalPortsOffsetEnd => MainTcpPortOffset;
 
         /// <summary>
         /// In writable mode the whole root path is created when absent, so even a getter can create

@@ -11,7 +11,7 @@ namespace AcsConfig.RegistryAccess
     /// under the server root, a per-call key built from the company and product name, and a
     /// separate accessor for the Schannel TLS settings.
     /// </summary>
-    public class ServerRegistryAccessor : IServerAdminSettings
+    public class ServerRegistryAccessor : IServerAdminSettings, IIncomingPortsSettings
     {
         private readonly IProductInformation productInformation;
         private readonly bool writable;
@@ -360,6 +360,43 @@ namespace AcsConfig.RegistryAccess
             int? seconds = registryAccessor.GetInteger(valueAddress);
             return seconds.HasValue ? TimeSpan.FromSeconds(seconds.Value) : null;
         }
+
+        //********************************************************
+        // IIncomingPortsSettings Implementation: the base port and the server's ports above it
+        //********************************************************
+
+        /// <summary>
+        /// The stored base port (what AcsServiceControlConsole --port writes), else the default base port.
+        /// </summary>
+        public int MainHttpPort => GetPortNumberBase() ?? SettingsService.Get<IServerDefaultValues>().DefaultRemotingBasePort;
+
+        public int MainTcpPortOffset => SettingsService.Get<IServerDefaultValues>().DefaultRemotingTcpPortOffset;
+
+        /// <summary>
+        /// Setup installs PostgreSQL on 29210 (088 PostgreSqlInstall) beside the default base port 29200.
+        /// </summary>
+        public int PostgreSqlPortOffset => 10;
+
+        /// <summary>
+        /// No part names the ACS API media port.
+        /// </summary>
+        public int AcsApiMediaPortOffset => throw new NotSupportedException("The ACS API media port offset is not known");
+
+        /// <summary>
+        /// The External API web server (https://server:base+4/Acs/Api/, as its clients 052, 077, 082, 083, 086 reach it).
+        /// </summary>
+        public int AcsApiWebServerPortOffset => 4;
+
+        /// <summary>
+        /// The server's web proxy to the devices (082 reaches cameras through base+7).
+        /// </summary>
+        public int WebProxyEndPointPortOffset => 7;
+
+        /// <summary>
+        /// The highest offset a server port takes: the reverse proxy fallback (base+50), above the component (38),
+        /// NATS (44), metrics (45) and internal reverse proxy (48) ports.
+        /// </summary>
+        public int ComponentInternalPortsOffsetEnd => SettingsService.Get<IServerDefaultValues>().ReverseProxyPortFallbackOffset;
 
         private OldRegistryAccessor GetLocalMachineRoot()
         {

@@ -1,5 +1,6 @@
 using System.Reflection;
-using Admin.Properties;
+using ServiceControl.Process;
+using ServiceControl.Properties;
 using Telvonex.Core.Logging;
 using Microsoft.VisualBasic.ApplicationServices;
 using MessageBox = System.Windows.MessageBox;
@@ -51,7 +52,7 @@ namespace Admin.Process
             {
                 // Only TargetInvocationException is caught here; any other exception from Activate
                 // propagates.
-                Log.Warn(invocationException);
+                Telvonex.Core.Logging.Log.Warn(invocationException);
                 MessageBox.Show(Resources.SingleInstanceApplication_ErrorMessage, Resources.SingleInstanceApplication_ErrorTitle,
                     System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Hand);
             }

@@ -6,14 +6,14 @@ using CA.Core.ApplicationSettings;
 namespace AcmAdmin.Data
 {
     using Properties;
-    using Admin.Data;
+    using ServiceControl.Data;
 
     /// <summary>
     /// Together with RegisterAsSingleInstance in Program, this gives one shared configuration per
     /// container.
     /// </summary>
     [SingleInstance]
-    public class AcmAdminConfiguration : IAdminConfiguration
+    public class AcmAdminConfiguration : IServiceControlConfiguration
     {
         private readonly IProductInformation productInformation;
         private readonly IConsoleCommunication consoleConfiguration;
@@ -38,7 +38,7 @@ namespace AcmAdmin.Data
         /// Joins full name and version with one space, e.g. name "Server" and version "1.2" give
         /// "Server 1.2".
         /// </summary>
-        public string ApplicationTitle => string.Format(CultureInfo.InvariantCulture, "{0} {1}", productInformation.ProductFullName, productInformation.ProductVersion);
+        public string ApplicationTitle => string.Format(CultureInfo.InvariantCulture, "{0} {1}", productInformation.ProductUIFullName, productInformation.ProductVersion);
 
         public string BackupNote => Resources.BackupNote;
 

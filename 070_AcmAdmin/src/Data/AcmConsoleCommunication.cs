@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using CA.Core.Text;
-using Admin.Data;
+using ServiceControl.Data;
 using Telvonex.Net;
 
 namespace AcmAdmin.Data
@@ -35,7 +35,7 @@ namespace AcmAdmin.Data
         /// ProxyPort or BackupCount gives an empty value, e.g. "--proxyport=". BackupDir must not
         /// be null.
         /// </summary>
-        public string BuildConsoleParameters(ServerSettings serverSettings, WebServiceSettings webServiceSettings)
+        public string BuildConsoleParameters(ServerSettings serverSettings, bool rebootRequired)
         {
             return string.Format(CultureInfo.InvariantCulture,
                                  @"{0}={1} {2}=""{3}""  {4} {5}={6} {7}={8} {9}={10} {11}={12} {13}={14}  {15}=""{16}"" {17}={18} {19}=""{20}"" {21}={22}",
@@ -72,9 +72,9 @@ namespace AcmAdmin.Data
         {
             switch (proxyType)
             {
-                case ProxyType.NoProxy:
+                case ProxyType.None:
                     return NoProxyArg;
-                case ProxyType.InternetOption:
+                case ProxyType.IE:
                     return InternetOptionProxyArg;
                 case ProxyType.Manual:
                     return ManualProxyArg;

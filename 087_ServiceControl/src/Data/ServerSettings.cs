@@ -19,5 +19,22 @@ namespace ServiceControl.Data
         public int? BackupCount { get; set; }
 
         public bool IsFirewallConfigured { get; set; }
+
+        // The ACM server's proxy and telemetry settings (070_AcmAdmin passes them to AdmAdminConsole.exe).
+        public Telvonex.Net.ProxyType ProxyType { get; set; }
+
+        public string Proxy { get; set; }
+
+        public int? ProxyPort { get; set; }
+
+        public string ProxyUsername { get; set; }
+
+        public string ProxyPassword { get; set; }
+
+        public bool ProxyBypass { get; set; }
+
+        public string ProxyExceptions { get; set; }
+
+        public bool Telemetry { get; set; }
     }
 }

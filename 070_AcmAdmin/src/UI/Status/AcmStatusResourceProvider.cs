@@ -3,7 +3,7 @@ using System.Drawing;
 namespace AcmAdmin.UI.Status
 {
     using Properties;
-    using Admin.UI.Status;
+    using ServiceControl.UI.Status;
 
     public class AcmStatusResourceProvider : IStatusResourceProvider
     {
@@ -11,9 +11,16 @@ namespace AcmAdmin.UI.Status
 
         public Icon ServiceStartPendingIcon => Resources.ServiceStartPending;
 
+        /// <summary>
+        /// Stopping shows the stopped icon (as the older Admin status service did).
+        /// </summary>
+        public Icon ServiceStopPendingIcon => Resources.ServiceStopped;
+
         public Icon ServiceStoppedIcon => Resources.ServiceStopped;
 
-        public Icon ServiceIcon => Resources.Service;
+        public Icon ServiceNoStateIcon => Resources.Service;
+
+        public Icon ServiceControlIcon => Resources.Service;
 
         /// <summary>
         /// Returns a new two-element array on each access: the service icon and the start-pending

@@ -3,7 +3,7 @@ using CA.Core.Text;
 
 namespace AcmAdmin.UI.Tools
 {
-    using Admin.UI.Tools;
+    using ServiceControl.UI.Tools;
 
     public class AcmToolsProvider : IToolsProvider
     {

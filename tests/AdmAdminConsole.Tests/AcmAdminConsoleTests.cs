@@ -5,7 +5,7 @@ using Xunit;
 namespace AcmAdminConsole.Tests
 {
     /// <summary>
-    /// AcmAdminConsole.exe as an administrator runs it: settings written to the ACM server's registry key, a backup
+    /// AdmAdminConsole.exe as an administrator runs it: settings written to the ACM server's registry key, a backup
     /// asked of the running ACM server over its IPC channel, and the answers to wrong input.
     /// </summary>
     public class AcmAdminConsoleTests

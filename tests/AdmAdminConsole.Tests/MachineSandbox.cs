@@ -29,7 +29,7 @@ namespace AcmAdminConsole.Tests
 
         public (int ExitCode, string Output, string Error) RunConsole(params string[] args)
         {
-            var info = MonoStart("\"" + Path.Combine(BaseDirectory, "AcmAdminConsole.exe") + "\" " + string.Join(" ", args));
+            var info = MonoStart("\"" + Path.Combine(BaseDirectory, "AdmAdminConsole.exe") + "\" " + string.Join(" ", args));
             using (var process = Process.Start(info))
             {
                 var output = process.StandardOutput.ReadToEndAsync();
@@ -37,7 +37,7 @@ namespace AcmAdminConsole.Tests
                 if (!process.WaitForExit(60000))
                 {
                     process.Kill();
-                    throw new TimeoutException("AcmAdminConsole did not end");
+                    throw new TimeoutException("AdmAdminConsole did not end");
                 }
 
                 return (process.ExitCode, output.Result, error.Result);

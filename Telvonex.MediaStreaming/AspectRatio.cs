@@ -21,6 +21,11 @@ namespace Telvonex.MediaStreaming
 
         public double Value => this.Height == 0 ? 0 : (double)this.Width / this.Height;
 
+        /// <summary>
+        /// The ratio in lowest terms; an AspectRatio is kept reduced, so that is this one.
+        /// </summary>
+        public AspectRatio Abbreviate() => this;
+
         public bool Equals(AspectRatio other) => !ReferenceEquals(other, null) && this.Width == other.Width && this.Height == other.Height;
 
         public override bool Equals(object obj) => this.Equals(obj as AspectRatio);

@@ -10,7 +10,7 @@ namespace Telvonex.MediaStreaming
     /// Interrupt ends the run early through the source. Started, Stopped and ErrorOccurred are raised on the
     /// thread; Stopped follows every run, also one ended by an error.
     /// </summary>
-    public class MediaFrameFilterThread
+    public class MediaFrameFilterThread : IFilterThread
     {
         private readonly ThreadPriority priority;
         private readonly object syncRoot = new object();

@@ -10,10 +10,16 @@ namespace Telvonex.SystemReport
     /// </summary>
     public interface ISystemReportPlugin
     {
+#if NETCOREAPP
         Task AddToReportAsync(ReportParameters reportParameters, CancellationToken ct) =>
             AddToReportAsync(reportParameters.DestinationFolder, ct);
 
         Task AddToReportAsync(string destinationFolder, CancellationToken ct) =>
             AddToReportAsync(new ReportParameters(destinationFolder), ct);
+#else
+        // netstandard2.0 (the net48 client) has no default interface members: a plug-in there implements the
+        // report parameters form.
+        Task AddToReportAsync(ReportParameters reportParameters, CancellationToken ct);
+#endif
     }
 }

@@ -14,5 +14,11 @@ namespace Telvonex.SystemReport
     {
         /// <exception cref="SystemReportException">A plug-in failed or the zip file could not be written.</exception>
         Task GenerateReportAsync(string filePath, string folderName, IReadOnlyCollection<Type> filter, IResults<int> progress, CancellationToken ct);
+
+        /// <summary>
+        /// The client's pass of a server's report: the plug-ins get the server's id in their report parameters.
+        /// </summary>
+        /// <exception cref="SystemReportException">A plug-in failed or the zip file could not be written.</exception>
+        Task GenerateReportAsync(Guid serverId, string filePath, string folderName, IReadOnlyCollection<Type> filter, IResults<int> progress, CancellationToken ct);
     }
 }

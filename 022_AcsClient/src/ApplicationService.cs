@@ -1,13 +1,10 @@
-using Telvonex.Core.Configuration;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading.CrashOnFaulted;
-using Telvonex.Core.Threading.ExecuteInfallible;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Telvonex.Web.Firmware;
 using CA.Core.Diagnostics;
-using CA.Core.JobScheduling;
 using CA.Core.Lifecycle;
 using CA.Core.Logging;
 using CA.Core.Net;

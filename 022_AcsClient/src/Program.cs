@@ -362,6 +362,7 @@ internal static class Program
             "Telvonex.MediaStreaming",
             "Telvonex.Net",
             "Telvonex.Web",
+            "Telvonex.RemoteAccess",
             "Telvonex.UI",
             "Telvonex.UI.PIAIcons",
             "Telvonex.UI.Components",

@@ -17,6 +17,8 @@ namespace CA.Core.Collections
 
         public bool Remove(T item) => items.TryRemove(item, out _);
 
+        public bool TryRemove(T item) => items.TryRemove(item, out _);
+
         public bool Contains(T item) => items.ContainsKey(item);
 
         public void Clear() => items.Clear();

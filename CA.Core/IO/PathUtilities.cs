@@ -35,6 +35,32 @@ namespace CA.Core.IO
         }
 
         /// <summary>
+        /// The name with every character a file name can't hold replaced by an underscore.
+        /// </summary>
+        public static string GetSafeFileName(string name)
+        {
+            var invalid = Path.GetInvalidFileNameChars();
+            var safe = (name ?? string.Empty).ToCharArray();
+            for (var i = 0; i < safe.Length; i++)
+            {
+                if (Array.IndexOf(invalid, safe[i]) >= 0)
+                {
+                    safe[i] = '_';
+                }
+            }
+
+            return new string(safe);
+        }
+
+        /// <summary>
+        /// The time as yyyy-MM-dd HH.mm.ss, which a file name can hold (no colons).
+        /// </summary>
+        public static string GetSafeDateTimeString(DateTime dateTime)
+        {
+            return dateTime.ToString("yyyy-MM-dd HH.mm.ss", System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// baseName_yyyyMMdd_HHmmss plus the extension, in local time or UTC.
         /// </summary>
         public static string GetTimestampedFileName(string baseName, string extension, bool useUniversalTime)

@@ -6,5 +6,7 @@ namespace CA.Core.Telemetering
         /// Whether the user allows anonymous usage data to be sent.
         /// </summary>
         bool CanShareAnonymousData { get; }
+
+        event System.EventHandler<TelemetrySettingsChangedEventArgs> TelemetrySettingsChanged;
     }
 }

@@ -34,6 +34,19 @@ namespace CA.Core.Telemetring
             TelemetryLog.Debug("Event {0}.{1}{2}", category, name, values);
         }
 
+        /// <summary>
+        /// An event whose properties are named by the caller (free keys, not <see cref="TelemetryProperty"/>). The
+        /// hashing, rate limit and installation key options concern sending; nothing is sent here.
+        /// </summary>
+        public static void EventDynamicKey(TelemetryCategory category, string name, IDictionary<string, string> properties, bool isHashNeeded = true, bool rateLimit = true, bool useInstallationKey = true)
+        {
+            if (!IsEnabled)
+                return;
+
+            var values = properties == null ? string.Empty : " " + string.Join(", ", properties.Select(p => p.Key + "=" + p.Value));
+            TelemetryLog.Debug("Event {0}.{1}{2}", category, name, values);
+        }
+
         public static void FatalException(TelemetryCategory category, Exception exception)
         {
             if (!IsEnabled)

@@ -5,6 +5,14 @@ namespace CA.Core.Telemetring
     {
         General,
         ApplicationError,
-        UserInterface
+        UserInterface,
+        Client,
+        Feature,
+        Ux,
+        Sip,
+        DeviceSetConfiguration,
+        DeviceWarranty,
+        UpgradeFirmware,
+        AcpCam
     }
 }

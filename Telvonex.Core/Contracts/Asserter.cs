@@ -26,6 +26,11 @@ namespace Telvonex.Core.Contracts
             throw FailException(format, args);
         }
 
+        public static Exception FailException()
+        {
+            return FailException("Contract failed");
+        }
+
         public static Exception FailException(string format, params object[] args)
         {
             var message = Log.FormatMessage(format, args);

@@ -6,5 +6,16 @@ namespace Telvonex.Core.DependencyInjection
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, Inherited = false)]
     public sealed class SingleInstanceAttribute : Attribute
     {
+        public SingleInstanceAttribute()
+        {
+        }
+
+        /// <summary>Names the service the one instance is handed out as (the container registers it as its interfaces).</summary>
+        public SingleInstanceAttribute(Type serviceType)
+        {
+            ServiceType = serviceType;
+        }
+
+        public Type ServiceType { get; }
     }
 }

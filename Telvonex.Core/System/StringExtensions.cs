@@ -11,6 +11,11 @@ namespace System
             return text.IndexOf(value, comparisonType) >= 0;
         }
 
+        public static bool StartsWith(this string text, char value)
+        {
+            return text.Length > 0 && text[0] == value;
+        }
+
         public static bool Contains(this string text, char value)
         {
             return text.IndexOf(value) >= 0;

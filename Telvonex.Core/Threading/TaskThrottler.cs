@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Telvonex.Core.Threading
@@ -37,6 +38,15 @@ namespace Telvonex.Core.Threading
                 await taskFunction().ConfigureAwait(false);
                 return true;
             }, priority);
+        }
+
+        /// <summary>
+        /// As <see cref="Run(Func{Task}, TaskPriority)"/>; work still waiting for its turn when the token is
+        /// cancelled is not started, and the task returned is cancelled.
+        /// </summary>
+        public Task Run(Func<Task> taskFunction, CancellationToken ct)
+        {
+            return Run(() => ct.IsCancellationRequested ? Task.FromCanceled(ct) : taskFunction());
         }
 
         private void Enqueue(TaskPriority priority, Action start)

@@ -25,6 +25,11 @@ namespace Telvonex.SystemReport.Private
             this.fileSystemOperations = fileSystemOperations;
         }
 
+#if !NETCOREAPP
+        public Task AddToReportAsync(ReportParameters reportParameters, CancellationToken ct) =>
+            AddToReportAsync(reportParameters.DestinationFolder, ct);
+
+#endif
         public Task AddToReportAsync(string destinationFolder, CancellationToken ct)
         {
             var text = new StringBuilder();

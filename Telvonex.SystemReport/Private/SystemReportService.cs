@@ -23,7 +23,12 @@ namespace Telvonex.SystemReport.Private
             this.plugins = plugins;
         }
 
-        public async Task GenerateReportAsync(string filePath, string folderName, IReadOnlyCollection<Type> filter, IResults<int> progress, CancellationToken ct)
+        public Task GenerateReportAsync(string filePath, string folderName, IReadOnlyCollection<Type> filter, IResults<int> progress, CancellationToken ct)
+        {
+            return GenerateReportAsync(Guid.Empty, filePath, folderName, filter, progress, ct);
+        }
+
+        public async Task GenerateReportAsync(Guid serverId, string filePath, string folderName, IReadOnlyCollection<Type> filter, IResults<int> progress, CancellationToken ct)
         {
             var selected = plugins.Where(plugin => filter.Any(attribute => plugin.GetType().IsDefined(attribute, false))).ToList();
             var workFolder = Path.Combine(Path.GetTempPath(), "SystemReport_" + Guid.NewGuid().ToString("N"));
@@ -35,7 +40,7 @@ namespace Telvonex.SystemReport.Private
                 for (var index = 0; index < selected.Count; index++)
                 {
                     ct.ThrowIfCancellationRequested();
-                    await RunPluginAsync(selected[index], destinationFolder, ct);
+                    await RunPluginAsync(selected[index], new ReportParameters(serverId, destinationFolder), ct);
                     progress.Post((index + 1) * 100 / selected.Count);
                 }
 
@@ -49,12 +54,12 @@ namespace Telvonex.SystemReport.Private
             }
         }
 
-        private static async Task RunPluginAsync(ISystemReportPlugin plugin, string destinationFolder, CancellationToken ct)
+        private static async Task RunPluginAsync(ISystemReportPlugin plugin, ReportParameters reportParameters, CancellationToken ct)
         {
             Log.Info("System report: {0}", plugin.GetType().Name);
             try
             {
-                await plugin.AddToReportAsync(new ReportParameters(destinationFolder), ct);
+                await plugin.AddToReportAsync(reportParameters, ct);
             }
             catch (Exception exception) when (!(exception is OperationCanceledException))
             {
@@ -70,7 +75,11 @@ namespace Telvonex.SystemReport.Private
                 {
                     foreach (var file in Directory.EnumerateFiles(workFolder, "*", SearchOption.AllDirectories))
                     {
+#if NETCOREAPP
                         var entryName = Path.GetRelativePath(workFolder, file).Replace(Path.DirectorySeparatorChar, '/');
+#else
+                        var entryName = file.Substring(workFolder.TrimEnd(Path.DirectorySeparatorChar).Length + 1).Replace(Path.DirectorySeparatorChar, '/');
+#endif
                         archive.CreateEntryFromFile(file, entryName, CompressionLevel.Optimal);
                     }
                 }

@@ -26,6 +26,13 @@ namespace Telvonex.SystemReport.Utilities
         void CreateTextFile(string filePath, string contents);
 
         /// <summary>
+        /// Writes the text file; a failure is logged and reported as false.
+        /// </summary>
+        bool TryCreateTextFile(string filePath, string contents);
+
+        bool FileExists(string filePath);
+
+        /// <summary>
         /// name_yyyyMMdd_HHmmss (with milliseconds when asked, then _suffix when given) plus the extension.
         /// </summary>
         string GetTimestampedFileName(string name, DateTime timestamp, string extension, string suffix, bool includeMilliseconds);

@@ -16,9 +16,9 @@ namespace Telvonex.UI.Mvvm
             this.CloseCommand = new RelayCommand(() => this.OnCancel());
         }
 
-        public ICommand OkCommand { get; }
+        public ICommand OkCommand { get; set; }
 
-        public ICommand CancelCommand { get; }
+        public ICommand CancelCommand { get; set; }
 
         public ICommand CloseCommand { get; }
 

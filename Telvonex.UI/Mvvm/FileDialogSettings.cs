@@ -3,7 +3,7 @@ namespace Telvonex.UI.Mvvm
     /// <summary>
     /// What an open/save file dialog starts with and, after it closes, what was chosen.
     /// </summary>
-    public abstract class FileDialogSettings
+    public abstract class FileDialogSettings : IFileDialogSettings
     {
         public string Title { get; set; }
 

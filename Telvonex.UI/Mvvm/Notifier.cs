@@ -16,6 +16,12 @@ namespace Telvonex.UI.Mvvm
 
         public event PropertyChangedEventHandler PropertyChanged;
 
+        /// <summary>The name of the calling property, for the Get/Set calls that name it: Get&lt;T&gt;(PropertyName()).</summary>
+        protected static string PropertyName([CallerMemberName] string propertyName = null)
+        {
+            return propertyName;
+        }
+
         protected T Get<T>([CallerMemberName] string propertyName = null)
         {
             return this.values.TryGetValue(propertyName, out var value) && value is T typed ? typed : default(T);
@@ -66,9 +72,29 @@ namespace Telvonex.UI.Mvvm
             this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
+        protected virtual void OnPropertyChanged(PropertyChangedEventArgs e)
+        {
+            this.PropertyChanged?.Invoke(this, e);
+        }
+
         protected void OnPropertyChanged<T>(Expression<Func<T>> property)
         {
             this.OnPropertyChanged(GetPropertyName(property));
+        }
+
+        /// <summary>Every property changed (empty name).</summary>
+        protected void OnPropertiesChanged()
+        {
+            this.OnPropertyChanged(string.Empty);
+        }
+
+        /// <summary>Each named property changed.</summary>
+        protected void OnPropertiesChanged(params string[] propertyNames)
+        {
+            foreach (var propertyName in propertyNames)
+            {
+                this.OnPropertyChanged(propertyName);
+            }
         }
 
         protected static string GetPropertyName<T>(Expression<Func<T>> property)

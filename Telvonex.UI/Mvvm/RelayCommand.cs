@@ -47,6 +47,11 @@ namespace Telvonex.UI.Mvvm
         /// <summary>
         /// Lets a menu hide the item instead of greying it out.
         /// </summary>
+        /// <summary>
+        /// Raised after any relay command ran (usage telemetry).
+        /// </summary>
+        public static event EventHandler<CommandExecutedEventArgs> AnyExecuted;
+
         public bool IsHiddenOnDisabled { get; set; }
 
         public bool CanExecute(object parameter)
@@ -57,6 +62,7 @@ namespace Telvonex.UI.Mvvm
         public void Execute(object parameter)
         {
             this.execute(parameter);
+            AnyExecuted?.Invoke(this, new CommandExecutedEventArgs(this.execute.Target, this.execute.Method));
         }
 
         public void RaiseCanExecuteChanged()

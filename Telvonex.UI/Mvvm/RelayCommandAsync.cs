@@ -62,6 +62,11 @@ namespace Telvonex.UI.Mvvm
 
         public bool IsExecuting { get; private set; }
 
+        /// <summary>
+        /// Raised after any async relay command ran (usage telemetry).
+        /// </summary>
+        public static event EventHandler<CommandExecutedEventArgs> AnyExecuted;
+
         public bool IsHiddenOnDisabled { get; set; }
 
         public bool CanExecute(object parameter)
@@ -89,6 +94,7 @@ namespace Telvonex.UI.Mvvm
             try
             {
                 await this.execute(parameter);
+                AnyExecuted?.Invoke(this, new CommandExecutedEventArgs(this.execute.Target, this.execute.Method));
             }
             finally
             {

@@ -86,6 +86,12 @@ namespace Telvonex.UI.Mvvm
             return this.IsValid;
         }
 
+        /// <summary>The property's value as stored (null when never set), for callers that cast it themselves.</summary>
+        protected object Get([CallerMemberName] string propertyName = null)
+        {
+            return this.values.TryGetValue(propertyName, out var value) ? value : null;
+        }
+
         protected T Get<T>([CallerMemberName] string propertyName = null)
         {
             return this.values.TryGetValue(propertyName, out var value) && value is T typed ? typed : default(T);

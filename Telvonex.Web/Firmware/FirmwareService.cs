@@ -1,7 +1,9 @@
 // Telvonex.Web.Firmware.FirmwareService: the client of the vendor's firmware portal, written from its callers.
 // Files at a plain address are downloaded; the portal (firmware by id) can't be reached here and answers "no contact".
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -22,6 +24,11 @@ namespace Telvonex.Web.Firmware
         public Task DownloadAsync(int firmwareId, Stream destination, IProgress<double> progress, CancellationToken ct, long maximumLength = long.MaxValue)
         {
             throw new NoContactWebException($"The firmware portal {rootAddress} can't be reached (firmware {firmwareId})");
+        }
+
+        public Task<IReadOnlyList<Product>> GetAllProductsAsync(NetworkCredential credential, CancellationToken ct)
+        {
+            return Task.FromException<IReadOnlyList<Product>>(new NoContactWebException($"The firmware portal {rootAddress} can't be reached"));
         }
 
         public async Task DownloadFirmwareAsync(string downloadPath, Stream destination, IProgress<double> progress, CancellationToken ct)

@@ -1,6 +1,8 @@
 // Telvonex.Web.Firmware.IFirmwareService: the client of the vendor's firmware portal, written from its callers.
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -22,5 +24,10 @@ namespace Telvonex.Web.Firmware
         /// Writes the firmware file at the address to the stream; progress 0..1.
         /// </summary>
         Task DownloadFirmwareAsync(string downloadPath, Stream destination, IProgress<double> progress, CancellationToken ct);
+
+        /// <summary>
+        /// The portal's products and their firmware, read with the MyTelvonex account's credentials.
+        /// </summary>
+        Task<IReadOnlyList<Product>> GetAllProductsAsync(NetworkCredential credential, CancellationToken ct);
     }
 }

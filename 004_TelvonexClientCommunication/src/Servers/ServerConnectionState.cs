@@ -41,6 +41,9 @@ namespace Telvonex.ClientCommunication.Servers
         /// <summary>
         /// Connection or session is in faulted state
         /// </summary>
-        Faulted
+        Faulted,
+
+        // The name the recording method page gives the reconnecting state.
+        WaitingForReconnect = Reconnecting
     }
 }

@@ -28,6 +28,9 @@ namespace Telvonex.ClientCommunication.Servers
 
         public ServerConnectionState PreviousState { get; }
 
+        /// <summary>The state before the change (the name most listeners use).</summary>
+        public ServerConnectionState PreviousConnectionState => PreviousState;
+
         public ServerConnectionState NewConnectionState { get; }
 
         /// <summary>

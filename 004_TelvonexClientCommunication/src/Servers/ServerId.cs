@@ -26,6 +26,9 @@ namespace Telvonex.ClientCommunication.Servers
             this.value = value;
         }
 
+        /// <summary>The server's id as a Guid.</summary>
+        public Guid Value => value;
+
         public static implicit operator ServerId(Guid value) => new ServerId(value);
 
         public static implicit operator Guid(ServerId serverId) => serverId.value;

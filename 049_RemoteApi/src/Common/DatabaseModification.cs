@@ -16,5 +16,18 @@ namespace WindowsClientApi.Common
 
 		[EnumMember]
 		Updated,
+
+		// Named by the client's callers (the other generation of this enum):
+		[EnumMember]
+		Create,
+
+		[EnumMember]
+		Delete,
+
+		[EnumMember]
+		Insert,
+
+		[EnumMember]
+		Update,
 	}
 }

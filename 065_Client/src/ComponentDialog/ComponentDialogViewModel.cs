@@ -5,7 +5,6 @@ using Telvonex.Web;
 using Client.Application.Hotkey;
 using Client.Common.Cache.ComponentWebPages.Control;
 using Client.Common.Cache.ComponentWebPages.Data;
-using Client.Common.Cameras.Control;
 using Client.Common.UI.Controls.Web;
 using CA.Core.FeatureToggling;
 

@@ -1,3 +1,5 @@
+using Client.Common.Telemetering;
+using Client.Common.UI.UIHelpers.ListViewOrder;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

@@ -99,6 +99,8 @@ namespace Client.LicensePlate
 
         public override string TelemetryName => UserInteractionTelemetryResources.LicensePlate;
 
+        public override string AutomationId => "license_plate";
+
         public ICommand GoToCommand { get; }
 
         public override ViewBase NavigatedView

@@ -250,7 +250,7 @@ namespace Client.Logs
             return string.Join(";", this.LocalTimestamp, this.Category, this.Description, this.UserName, this.ComputerName, this.WindowsUser, this.ServerName);
         }
 
-        protected override bool UpdateObject(DatabaseModel model)
+        protected override bool UpdateObject(DatabaseModel model, object parameter)
         {
             // Any model that is not an AlarmLogModel, including null, is rejected with
             // ArgumentNullException.
@@ -262,7 +262,7 @@ namespace Client.Logs
 
             // Fields are copied only when the base update accepts the model; otherwise nothing
             // changes and false is returned.
-            if (base.UpdateObject(alarmLog))
+            if (base.UpdateObject(alarmLog, parameter))
             {
                 Acknowledged = alarmLog.Acknowledged;
                 // Key values and the procedure are cloned so this instance does not share mutable

@@ -12,4 +12,13 @@ public static class ResourcesExtension
     {
         return text.Replace("_", "__", StringComparison.Ordinal);
     }
+
+    /// <summary>
+    /// The format with its arguments filled in for showing in the user interface (current UI culture), as
+    /// CA.Core's ResourceStringExtensions.FormatUI does; not an extension, so it doesn't compete with that one.
+    /// </summary>
+    public static string FormatUI(string format, params object[] args)
+    {
+        return CA.Core.Properties.ResourceStringExtensions.FormatUI(format, args);
+    }
 }

@@ -5,7 +5,7 @@ namespace Client.Properties {
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "17.14.0.0")]
-    internal sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
+    public sealed partial class Settings : global::System.Configuration.ApplicationSettingsBase {
         
         private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
         
@@ -162,6 +162,87 @@ namespace Client.Properties {
             }
             set {
                 this["SecureRemoteAccessV2Account"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public global::Client.Configuration.Application.Settings.WindowConfiguration HotkeysWindowConfiguration {
+            get {
+                return ((global::Client.Configuration.Application.Settings.WindowConfiguration)(this["HotkeysWindowConfiguration"]));
+            }
+            set {
+                this["HotkeysWindowConfiguration"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("Unknown")]
+        public global::Client.Application.Workspace.WorkspaceIdentifier LastUsedWorkspace {
+            get {
+                return ((global::Client.Application.Workspace.WorkspaceIdentifier)(this["LastUsedWorkspace"]));
+            }
+            set {
+                this["LastUsedWorkspace"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public global::Client.Configuration.Application.Settings.Acs.LiveViewSettingsList LiveViewSettingsList {
+            get {
+                return ((global::Client.Configuration.Application.Settings.Acs.LiveViewSettingsList)(this["LiveViewSettingsList"]));
+            }
+            set {
+                this["LiveViewSettingsList"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool IsUsingCustomStartupWorkspace {
+            get {
+                return ((bool)(this["IsUsingCustomStartupWorkspace"]));
+            }
+            set {
+                this["IsUsingCustomStartupWorkspace"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string CustomStartupWorkspace {
+            get {
+                return ((string)(this["CustomStartupWorkspace"]));
+            }
+            set {
+                this["CustomStartupWorkspace"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool IsUsingCustomStartupServer {
+            get {
+                return ((bool)(this["IsUsingCustomStartupServer"]));
+            }
+            set {
+                this["IsUsingCustomStartupServer"] = value;
+            }
+        }
+        
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public global::Telvonex.ClientCommunication.Servers.ServerId CustomStartupServer {
+            get {
+                return ((global::Telvonex.ClientCommunication.Servers.ServerId)(this["CustomStartupServer"]));
+            }
+            set {
+                this["CustomStartupServer"] = value;
             }
         }
     }

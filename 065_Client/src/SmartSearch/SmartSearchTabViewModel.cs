@@ -27,6 +27,7 @@ using Client.Tabs.Settings;
 using Client.Themes.Svg;
 using Client.Views;
 using Client.Views.Cameras;
+using CameraViewModel = Client.Views.Cameras.CameraViewModel;
 using Client.Views.Navigation;
 using Client.Views.Navigation.Basic;
 using Client.Views.Navigation.Hotkey;
@@ -207,7 +208,11 @@ namespace Client.SmartSearch
         /// <summary>
         /// Gets the help identifier
         /// </summary>
-        public override String HelpIdentifier => "smart_search.html";
+        public override String HelpTopic => "smart_search.html";
+
+        public override String TelemetryName => Client.Common.Telemetering.UserInteractionTelemetryResources.SmartSearch;
+
+        public override String AutomationId => "smart_search";
 
         /// <summary>
         /// Gets or sets the navigated view for the tab (not null).
@@ -524,7 +529,7 @@ namespace Client.SmartSearch
         /// </summary>
         /// <param name="sender">The sender</param>
         /// <param name="e">The event args</param>
-        protected override void OnHotKeyTriggered(Object sender, HotkeyNavigateEventArgs e)
+        protected override void OnHotKeyTriggered(Object sender, Application.Hotkey.HotkeyEventArgs e)
         {
             // Hotkeys are ignored unless this tab is both active and navigated to, so a background
             // tab does not react to keys meant for another.

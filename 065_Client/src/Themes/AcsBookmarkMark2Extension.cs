@@ -12,7 +12,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "AcsBookmarkMark2.png";
 
         public AcsBookmarkMark2Extension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }

@@ -14,7 +14,7 @@ namespace Client.Themes
         /// </summary>
         public AcsBookmarkMarkRecordingExtension()
             : base(ServiceResolver.Resolve<IThemeService>(),
-               ServiceResolver.Resolve<IThemeImageCache>(),
+               ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(),
                 ImageFileName,
                 "Client")
         { }

@@ -21,7 +21,7 @@ namespace Client.Themes
         public AlarmProcedureLogIconExtension()
             : base(
                 Telvonex.DependencyInjection.ServiceResolver.Resolve<IThemeService>(),
-                Telvonex.DependencyInjection.ServiceResolver.Resolve<IThemeImageCache>(),
+                Telvonex.DependencyInjection.ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(),
                 "AlarmProcedureLogIcon.png",
                 "Client")
         {

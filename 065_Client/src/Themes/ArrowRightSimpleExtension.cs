@@ -21,7 +21,7 @@ namespace Client.Themes
         public ArrowRightSimpleExtension()
             : base(
                 Telvonex.DependencyInjection.ServiceResolver.Resolve<IThemeService>(),
-                Telvonex.DependencyInjection.ServiceResolver.Resolve<IThemeImageCache>(),
+                Telvonex.DependencyInjection.ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(),
                 "Arrow-right-simple.png",
                 "Client")
         {

@@ -26,7 +26,7 @@ namespace Client.Themes
         public AcsSmartSearchResultExtension()
             : base(
                 Telvonex.DependencyInjection.ServiceResolver.Resolve<IThemeService>(),
-                Telvonex.DependencyInjection.ServiceResolver.Resolve<IThemeImageCache>(),
+                Telvonex.DependencyInjection.ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(),
                 ImageFileName,
                 "Client")
         {

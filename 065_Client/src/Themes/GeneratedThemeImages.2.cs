@@ -21,7 +21,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="CreateTagMenuItemExtension"/> class.
         /// </summary>
         public CreateTagMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "CreateTagMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "CreateTagMenuItem.png", "Client")
         {
         }
     }
@@ -41,7 +41,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="CustomizeExtension"/> class.
         /// </summary>
         public CustomizeExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "Customize.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "Customize.png", "Client")
         {
         }
     }
@@ -61,7 +61,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="DeleteTagMenuItemExtension"/> class.
         /// </summary>
         public DeleteTagMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "DeleteTagMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "DeleteTagMenuItem.png", "Client")
         {
         }
     }
@@ -81,7 +81,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="EditExtension"/> class.
         /// </summary>
         public EditExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "Edit.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "Edit.png", "Client")
         {
         }
     }
@@ -101,7 +101,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="EditMenuItemExtension"/> class.
         /// </summary>
         public EditMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "EditMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "EditMenuItem.png", "Client")
         {
         }
     }
@@ -121,7 +121,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="EncoderNoContactWithServerExtension"/> class.
         /// </summary>
         public EncoderNoContactWithServerExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "EncoderNoContactWithServer.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "EncoderNoContactWithServer.png", "Client")
         {
         }
     }
@@ -141,7 +141,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="EncoderWhiteExtension"/> class.
         /// </summary>
         public EncoderWhiteExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "EncoderWhite.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "EncoderWhite.png", "Client")
         {
         }
     }
@@ -161,7 +161,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="EncoderWrongTimeExtension"/> class.
         /// </summary>
         public EncoderWrongTimeExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "EncoderWrongTime.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "EncoderWrongTime.png", "Client")
         {
         }
     }
@@ -181,7 +181,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="EventConfigurationExtension"/> class.
         /// </summary>
         public EventConfigurationExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "EventConfiguration.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "EventConfiguration.png", "Client")
         {
         }
     }
@@ -201,7 +201,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="EventConfigurationMenuItemExtension"/> class.
         /// </summary>
         public EventConfigurationMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "EventConfigurationMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "EventConfigurationMenuItem.png", "Client")
         {
         }
     }
@@ -221,7 +221,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="FullScreenToolBarIconSizeDownExtension"/> class.
         /// </summary>
         public FullScreenToolBarIconSizeDownExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "FullScreenToolBarIcon_SizeDown.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "FullScreenToolBarIcon_SizeDown.png", "Client")
         {
         }
     }
@@ -241,7 +241,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="FullScreenToolBarIconSizeUpExtension"/> class.
         /// </summary>
         public FullScreenToolBarIconSizeUpExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "FullScreenToolBarIcon_SizeUp.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "FullScreenToolBarIcon_SizeUp.png", "Client")
         {
         }
     }
@@ -261,7 +261,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="GenericPictureExtension"/> class.
         /// </summary>
         public GenericPictureExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "generic_picture.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "generic_picture.png", "Client")
         {
         }
     }
@@ -281,7 +281,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="HarddriveExtension"/> class.
         /// </summary>
         public HarddriveExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "Harddrive.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "Harddrive.png", "Client")
         {
         }
     }
@@ -301,7 +301,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="ImageSettingsExtension"/> class.
         /// </summary>
         public ImageSettingsExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "ImageSettings.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "ImageSettings.png", "Client")
         {
         }
     }
@@ -321,7 +321,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="InformationBlueExtension"/> class.
         /// </summary>
         public InformationBlueExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "InformationBlue.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "InformationBlue.png", "Client")
         {
         }
     }
@@ -341,7 +341,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="InputOutputSettingsMenuItemExtension"/> class.
         /// </summary>
         public InputOutputSettingsMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "InputOutputSettingsMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "InputOutputSettingsMenuItem.png", "Client")
         {
         }
     }
@@ -361,7 +361,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="InstallAcapMenuItemExtension"/> class.
         /// </summary>
         public InstallAcapMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "InstallAcapMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "InstallAcapMenuItem.png", "Client")
         {
         }
     }
@@ -381,7 +381,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="LicenseExtension"/> class.
         /// </summary>
         public LicenseExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "License.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "License.png", "Client")
         {
         }
     }
@@ -401,7 +401,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="LiveViewSettingsExtension"/> class.
         /// </summary>
         public LiveViewSettingsExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "LiveViewSettings.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "LiveViewSettings.png", "Client")
         {
         }
     }
@@ -421,7 +421,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="LiveViewSettingsMenuItemExtension"/> class.
         /// </summary>
         public LiveViewSettingsMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "LiveViewSettingsMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "LiveViewSettingsMenuItem.png", "Client")
         {
         }
     }
@@ -441,7 +441,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="LogFlyoutIconExtension"/> class.
         /// </summary>
         public LogFlyoutIconExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "LogFlyoutIcon.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "LogFlyoutIcon.png", "Client")
         {
         }
     }
@@ -461,7 +461,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="MarkInMenuItemExtension"/> class.
         /// </summary>
         public MarkInMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "MarkInMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "MarkInMenuItem.png", "Client")
         {
         }
     }
@@ -481,7 +481,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="MarkOutMenuItemExtension"/> class.
         /// </summary>
         public MarkOutMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "MarkOutMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "MarkOutMenuItem.png", "Client")
         {
         }
     }
@@ -501,7 +501,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="MenuButtonExtension"/> class.
         /// </summary>
         public MenuButtonExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "MenuButton.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "MenuButton.png", "Client")
         {
         }
     }
@@ -521,7 +521,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="OpenTagFolderExtension"/> class.
         /// </summary>
         public OpenTagFolderExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "OpenTagFolder.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "OpenTagFolder.png", "Client")
         {
         }
     }
@@ -541,7 +541,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="OpenTagFolderSelectedExtension"/> class.
         /// </summary>
         public OpenTagFolderSelectedExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "OpenTagFolderSelected.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "OpenTagFolderSelected.png", "Client")
         {
         }
     }
@@ -561,7 +561,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="OpenWarningFolderExtension"/> class.
         /// </summary>
         public OpenWarningFolderExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "OpenWarningFolder.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "OpenWarningFolder.png", "Client")
         {
         }
     }
@@ -581,7 +581,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="OpenWarningFolderMenuItemExtension"/> class.
         /// </summary>
         public OpenWarningFolderMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "OpenWarningFolderMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "OpenWarningFolderMenuItem.png", "Client")
         {
         }
     }
@@ -601,7 +601,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="OpenWarningFolderSelectedExtension"/> class.
         /// </summary>
         public OpenWarningFolderSelectedExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "OpenWarningFolderSelected.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "OpenWarningFolderSelected.png", "Client")
         {
         }
     }
@@ -621,7 +621,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="PictureExtension"/> class.
         /// </summary>
         public PictureExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "picture.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "picture.png", "Client")
         {
         }
     }
@@ -641,7 +641,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="PlayLogIconExtension"/> class.
         /// </summary>
         public PlayLogIconExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "PlayLogIcon.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "PlayLogIcon.png", "Client")
         {
         }
     }
@@ -661,7 +661,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="PtzExtension"/> class.
         /// </summary>
         public PtzExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "Ptz.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "Ptz.png", "Client")
         {
         }
     }
@@ -681,7 +681,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="RecordingSettingsExtension"/> class.
         /// </summary>
         public RecordingSettingsExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "RecordingSettings.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "RecordingSettings.png", "Client")
         {
         }
     }
@@ -701,7 +701,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="RefreshExtension"/> class.
         /// </summary>
         public RefreshExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "Refresh.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "Refresh.png", "Client")
         {
         }
     }
@@ -721,7 +721,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="RefreshMenuItemExtension"/> class.
         /// </summary>
         public RefreshMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "RefreshMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "RefreshMenuItem.png", "Client")
         {
         }
     }
@@ -741,7 +741,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="RemoveViewMenuItemExtension"/> class.
         /// </summary>
         public RemoveViewMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "RemoveViewMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "RemoveViewMenuItem.png", "Client")
         {
         }
     }
@@ -761,7 +761,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="RenameTagMenuItemExtension"/> class.
         /// </summary>
         public RenameTagMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "RenameTagMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "RenameTagMenuItem.png", "Client")
         {
         }
     }
@@ -781,7 +781,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="RestartCameraMenuItemExtension"/> class.
         /// </summary>
         public RestartCameraMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "RestartCameraMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "RestartCameraMenuItem.png", "Client")
         {
         }
     }
@@ -801,7 +801,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="RestoreCameraMenuItemExtension"/> class.
         /// </summary>
         public RestoreCameraMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "RestoreCameraMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "RestoreCameraMenuItem.png", "Client")
         {
         }
     }
@@ -821,7 +821,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="SaveLogIconExtension"/> class.
         /// </summary>
         public SaveLogIconExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "SaveLogIcon.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "SaveLogIcon.png", "Client")
         {
         }
     }
@@ -841,7 +841,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="ScheduleExtension"/> class.
         /// </summary>
         public ScheduleExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "Schedule.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "Schedule.png", "Client")
         {
         }
     }
@@ -861,7 +861,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="ScheduledExportExtension"/> class.
         /// </summary>
         public ScheduledExportExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "ScheduledExport.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "ScheduledExport.png", "Client")
         {
         }
     }
@@ -881,7 +881,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="SnapshotToolBarIconExtension"/> class.
         /// </summary>
         public SnapshotToolBarIconExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "SnapshotToolBarIcon.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "SnapshotToolBarIcon.png", "Client")
         {
         }
     }
@@ -901,7 +901,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="StopStreamingMenuItemExtension"/> class.
         /// </summary>
         public StopStreamingMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "StopStreamingMenuItem.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "StopStreamingMenuItem.png", "Client")
         {
         }
     }
@@ -921,7 +921,7 @@ namespace Client.Themes
         /// Initializes a new instance of the <see cref="TagExtension"/> class.
         /// </summary>
         public TagExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), "Tag.png", "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), "Tag.png", "Client")
         {
         }
     }

@@ -24,7 +24,7 @@ namespace Client.Themes
         /// The resolver must therefore be able to supply them before any view using this shortcut
         /// loads, including views opened in a designer.
         /// </summary>
-        public AddDevicesExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public AddDevicesExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     /// <summary>
@@ -45,7 +45,7 @@ namespace Client.Themes
         /// The final argument is the same literal in every class here. Changing it for one class
         /// alone would make that image load differently from its siblings.
         /// </summary>
-        public AddBookmarkMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public AddBookmarkMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -53,7 +53,7 @@ namespace Client.Themes
     {
         public static readonly string ImageFileName = "AddCameraViewMenuItem.png";
 
-        public AddCameraViewMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public AddCameraViewMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -65,7 +65,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "AddDeviceFromAddressMenuItem.png";
 
-        public AddDeviceFromAddressMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public AddDeviceFromAddressMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -77,7 +77,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "AddDevicesFromRangeMenuItem.png";
 
-        public AddDevicesFromRangeMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public AddDevicesFromRangeMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -89,7 +89,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "AddDevicesMenuItem.png";
 
-        public AddDevicesMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public AddDevicesMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -97,7 +97,7 @@ namespace Client.Themes
     {
         public static readonly string ImageFileName = "AddGroupMenuItem.png";
 
-        public AddGroupMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public AddGroupMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -105,7 +105,7 @@ namespace Client.Themes
     {
         public static readonly string ImageFileName = "AddMapViewMenuItem.png";
 
-        public AddMapViewMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public AddMapViewMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -113,7 +113,7 @@ namespace Client.Themes
     {
         public static readonly string ImageFileName = "AddSequenceMenuItem.png";
 
-        public AddSequenceMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public AddSequenceMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -121,7 +121,7 @@ namespace Client.Themes
     {
         public static readonly string ImageFileName = "AddSplitMenuItem.png";
 
-        public AddSplitMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public AddSplitMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -129,7 +129,7 @@ namespace Client.Themes
     {
         public static readonly string ImageFileName = "AddWebPageMenuItem.png";
 
-        public AddWebPageMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public AddWebPageMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -141,7 +141,7 @@ namespace Client.Themes
         /// The constructor takes no arguments because markup can only create these shortcuts that
         /// way. Anything beyond the file name has to come from the resolver.
         /// </summary>
-        public AlarmProcedureMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public AlarmProcedureMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -153,7 +153,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "Arrow-down-simple.png";
 
-        public ArrowDownSimpleExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public ArrowDownSimpleExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -165,7 +165,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "Arrow-left-yellow.png";
 
-        public ArrowLeftYellowExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public ArrowLeftYellowExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -177,7 +177,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "Arrow-right-yellow.png";
 
-        public ArrowRightYellowExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public ArrowRightYellowExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -188,7 +188,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "Arrow-up-simple.png";
 
-        public ArrowUpSimpleExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public ArrowUpSimpleExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -200,7 +200,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "AssignIpAddressMenuItem.png";
 
-        public AssignIpAddressMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public AssignIpAddressMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -211,7 +211,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "AssignIpAddressToolBarIcon.png";
 
-        public AssignIpAddressToolBarIconExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public AssignIpAddressToolBarIconExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -219,7 +219,7 @@ namespace Client.Themes
     {
         public static readonly string ImageFileName = "BookmarksFlyoutIcon.png";
 
-        public BookmarksFlyoutIconExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public BookmarksFlyoutIconExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -232,7 +232,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "Camera-disabled.png";
 
-        public CameraDisabledExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public CameraDisabledExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -244,7 +244,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "Camera.png";
 
-        public CameraExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public CameraExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -255,7 +255,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "CameraDisconnected.png";
 
-        public CameraDisconnectedExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public CameraDisconnectedExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -267,7 +267,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "CameraErrorMapItem.png";
 
-        public CameraErrorMapItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public CameraErrorMapItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -275,7 +275,7 @@ namespace Client.Themes
     {
         public static readonly string ImageFileName = "CameraMaintenance.png";
 
-        public CameraMaintenanceExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public CameraMaintenanceExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -286,7 +286,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "CameraMapItem.png";
 
-        public CameraMapItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public CameraMapItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -294,7 +294,7 @@ namespace Client.Themes
     {
         public static readonly string ImageFileName = "CameraSearch.png";
 
-        public CameraSearchExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public CameraSearchExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -306,7 +306,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "CameraSelected.png";
 
-        public CameraSelectedExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public CameraSelectedExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -314,7 +314,7 @@ namespace Client.Themes
     {
         public static readonly string ImageFileName = "CancelMenuItem.png";
 
-        public CancelMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public CancelMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -322,7 +322,7 @@ namespace Client.Themes
     {
         public static readonly string ImageFileName = "CheckMarkMenuItem.png";
 
-        public CheckMarkMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public CheckMarkMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -330,7 +330,7 @@ namespace Client.Themes
     {
         public static readonly string ImageFileName = "ClearMenuItem.png";
 
-        public ClearMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public ClearMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -342,7 +342,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "ClosedFolder.png";
 
-        public ClosedFolderExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public ClosedFolderExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -353,7 +353,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "ClosedFolderSelected.png";
 
-        public ClosedFolderSelectedExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public ClosedFolderSelectedExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -365,7 +365,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "ConfigurationWorkspace.png";
 
-        public ConfigurationWorkspaceExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public ConfigurationWorkspaceExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -377,7 +377,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "ConfigWorkspaceBackground.png";
 
-        public ConfigWorkspaceBackgroundExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public ConfigWorkspaceBackgroundExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -389,7 +389,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "Decoder.png";
 
-        public DecoderExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public DecoderExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -400,7 +400,7 @@ namespace Client.Themes
         /// <summary>
         /// This is the disconnected decoder picture, a separate file from "CameraDisconnected.png".
         /// </summary>
-        public DecoderDisconnectedExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public DecoderDisconnectedExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -408,7 +408,7 @@ namespace Client.Themes
     {
         public static readonly string ImageFileName = "DecoderMaintenance.png";
 
-        public DecoderMaintenanceExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public DecoderMaintenanceExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -419,7 +419,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "DecoderNoContactWithServer.png";
 
-        public DecoderNoContactWithServerExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public DecoderNoContactWithServerExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -430,7 +430,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "DecoderWhite.png";
 
-        public DecoderWhiteExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public DecoderWhiteExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -441,7 +441,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "DecoderWrongTime.png";
 
-        public DecoderWrongTimeExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public DecoderWrongTimeExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -449,7 +449,7 @@ namespace Client.Themes
     {
         public static readonly string ImageFileName = "DeleteMenuItem.png";
 
-        public DeleteMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public DeleteMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -460,7 +460,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "DeviceErrorMapItem.png";
 
-        public DeviceErrorMapItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public DeviceErrorMapItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -471,7 +471,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "DeviceMapItem.png";
 
-        public DeviceMapItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public DeviceMapItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -483,7 +483,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "EditBookmarkMenuItem.png";
 
-        public EditBookmarkMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public EditBookmarkMenuItemExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
     [SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "Same type.")]
@@ -495,7 +495,7 @@ namespace Client.Themes
         /// </summary>
         public static readonly string ImageFileName = "EmptyImage.png";
 
-        public EmptyImageExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") {}
+        public EmptyImageExtension() : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") {}
     }
 
 }

@@ -18,6 +18,6 @@ namespace Client.Themes
         /// Constructor
         /// </summary>
         public LogOnBackgroundExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(),ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") { }
+            : base(ServiceResolver.Resolve<IThemeService>(),ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") { }
     }
 }

@@ -12,7 +12,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "SearchResult2.png";
 
         public SearchResult2Extension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }

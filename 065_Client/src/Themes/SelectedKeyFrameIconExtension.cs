@@ -17,6 +17,6 @@ namespace Client.Themes
         /// Constructor
         /// </summary>
         public SelectedKeyFrameIconExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(),ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client") { }
+            : base(ServiceResolver.Resolve<IThemeService>(),ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client") { }
     }
 }

@@ -15,7 +15,7 @@ namespace Client.Themes
         public SelectedKeyFrameIconRecordingExtension()
             : base(
                 ServiceResolver.Resolve<IThemeService>(),
-                ServiceResolver.Resolve<IThemeImageCache>(),
+                ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(),
                 ImageFileName,
                 "Client")
         { 

@@ -23,6 +23,18 @@ namespace Client.Themes
             imageCache = new Dictionary<string, ImageSource>();
         }
 
+        /// <summary>
+        /// The image file of the current theme in this assembly (Themes/&lt;theme&gt;/&lt;file&gt;), through the theme image
+        /// cache the markup extensions use.
+        /// </summary>
+        public static ImageSource GetImage(string imageFileName)
+        {
+            var themeService = Telvonex.DependencyInjection.ServiceResolver.Resolve<Telvonex.Themes.IThemeService>();
+            var cache = Telvonex.DependencyInjection.ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>();
+            return cache.GetImage(new System.Uri(string.Format(System.Globalization.CultureInfo.InvariantCulture,
+                "pack://application:,,,/Client;component/Themes/{0}/{1}", themeService.CurrentTheme, imageFileName)));
+        }
+
         /// <inheritdoc />
         public ImageSource GetCachedImage(string imageKey)
         {
@@ -46,7 +58,7 @@ namespace Client.Themes
         /// </summary>
         private ImageSource GetImageSource(string imageKey)
         {
-            foreach (var mergedDictionary in Application.Current.Resources.MergedDictionaries)
+            foreach (var mergedDictionary in System.Windows.Application.Current.Resources.MergedDictionaries)
             {
                 if (TryGetImageSourceFromResourceDictionary(mergedDictionary, imageKey, out var imageSource))
                 {

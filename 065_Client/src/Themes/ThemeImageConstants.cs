@@ -54,6 +54,22 @@ namespace Client.Themes
         }
 
         /// <summary>
+        /// Gets the expired certificate image.
+        /// </summary>
+        public static ImageSource CertificateExpired
+        {
+            get { return ThemeImageCache.GetImage(CertificateExpiredExtension.ImageFileName); }
+        }
+
+        /// <summary>
+        /// Gets the warning image (a certificate about to expire).
+        /// </summary>
+        public static ImageSource Warning
+        {
+            get { return ThemeImageCache.GetImage("Warning.png"); }
+        }
+
+        /// <summary>
         /// Gets the key frame icon image.
         /// </summary>
         public static ImageSource KeyFrameIcon

@@ -21,7 +21,7 @@ namespace Client.Themes
 
         public AcsCameraExtension() : base(
             ServiceResolver.Resolve<IThemeService>(),
-            ServiceResolver.Resolve<IThemeImageCache>(),
+            ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(),
             ImageFileName,
             "Client") { }
     }
@@ -33,7 +33,7 @@ namespace Client.Themes
 
         public AcsWarningExtension() : base(
             ServiceResolver.Resolve<IThemeService>(),
-            ServiceResolver.Resolve<IThemeImageCache>(),
+            ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(),
             ImageFileName,
             "Client") { }
     }
@@ -45,7 +45,7 @@ namespace Client.Themes
 
         public AddDeviceFromAddressExtension() : base(
             ServiceResolver.Resolve<IThemeService>(),
-            ServiceResolver.Resolve<IThemeImageCache>(),
+            ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(),
             ImageFileName,
             "Client") { }
     }
@@ -57,7 +57,7 @@ namespace Client.Themes
 
         public AddDevicesFromRangeExtension() : base(
             ServiceResolver.Resolve<IThemeService>(),
-            ServiceResolver.Resolve<IThemeImageCache>(),
+            ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(),
             ImageFileName,
             "Client") { }
     }

@@ -26,7 +26,7 @@ namespace Client.Themes
         /// between them.
         /// </summary>
         public AddViewIconExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }
@@ -44,7 +44,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "CameraFeatures.png";
 
         public CameraFeaturesExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }
@@ -63,7 +63,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "DeleteViewIcon.png";
 
         public DeleteViewIconExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }
@@ -81,7 +81,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "EditViewIcon.png";
 
         public EditViewIconExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }
@@ -99,7 +99,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "ImportExport.png";
 
         public ImportExportExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }
@@ -118,7 +118,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "RemoveViewIcon.png";
 
         public RemoveViewIconExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }
@@ -136,7 +136,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "Security.png";
 
         public SecurityExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }
@@ -153,7 +153,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "TrashViewIcon.png";
 
         public TrashViewIconExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }
@@ -171,7 +171,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "NetworkSwitch.png";
 
         public NetworkSwitchExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }
@@ -188,7 +188,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "NetworkSwitchDisconnected.png";
 
         public NetworkSwitchDisconnectedExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }
@@ -205,7 +205,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "NetworkSwitchMaintenance.png";
 
         public NetworkSwitchMaintenanceExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }
@@ -222,7 +222,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "NetworkSwitchNoContactWithServer.png";
 
         public NetworkSwitchNoContactWithServerExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }
@@ -239,7 +239,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "NetworkSwitchWhite.png";
 
         public NetworkSwitchWhiteExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }
@@ -256,7 +256,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "NetworkSwitchWrongTime.png";
 
         public NetworkSwitchWrongTimeExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }

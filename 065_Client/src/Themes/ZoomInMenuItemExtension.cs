@@ -18,7 +18,7 @@ namespace Client.Themes
         public static readonly string ImageFileName = "ZoomInMenuItem.png";
 
         public ZoomInMenuItemExtension()
-            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<IThemeImageCache>(), ImageFileName, "Client")
+            : base(ServiceResolver.Resolve<IThemeService>(), ServiceResolver.Resolve<Telvonex.Themes.ThemeImage.IThemeImageCache>(), ImageFileName, "Client")
         {
         }
     }

@@ -20,6 +20,14 @@ namespace CA.Core.Text.FormattingTools
             return string.Format(CultureInfo.InvariantCulture, "http://{0}:{1}/", address, port);
         }
 
+        /// <summary>The text shown for a link to a device: the address, with the port when it is not the protocol's default.</summary>
+        public static string LinkName(string address, int port, bool isHttps)
+        {
+            return port == (isHttps ? 443 : 80)
+                ? address
+                : string.Format(CultureInfo.InvariantCulture, "{0}:{1}", address, port);
+        }
+
         public static string GenericDeviceLinkAddress(string address)
         {
             return string.Format(CultureInfo.InvariantCulture, "http://{0}/", address);

@@ -57,6 +57,25 @@ namespace Telvonex.SystemReport.Utilities.Private
             File.WriteAllText(filePath, contents, Encoding.UTF8);
         }
 
+        public bool TryCreateTextFile(string filePath, string contents)
+        {
+            try
+            {
+                CreateTextFile(filePath, contents);
+                return true;
+            }
+            catch (Exception exception) when (exception is IOException || exception is UnauthorizedAccessException)
+            {
+                Log.Warn("System report: could not write {0}: {1}", filePath, exception.Message);
+                return false;
+            }
+        }
+
+        public bool FileExists(string filePath)
+        {
+            return File.Exists(filePath);
+        }
+
         public string GetTimestampedFileName(string name, DateTime timestamp, string extension, string suffix, bool includeMilliseconds)
         {
             var format = includeMilliseconds ? "yyyyMMdd_HHmmssfff" : "yyyyMMdd_HHmmss";

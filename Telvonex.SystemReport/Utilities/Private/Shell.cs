@@ -12,7 +12,20 @@ namespace Telvonex.SystemReport.Utilities.Private
             {
                 if (process != null)
                 {
+#if NETCOREAPP
                     await process.WaitForExitAsync(ct);
+#else
+                    var exited = new TaskCompletionSource<bool>();
+                    process.EnableRaisingEvents = true;
+                    process.Exited += (s, e) => exited.TrySetResult(true);
+                    using (ct.Register(() => exited.TrySetCanceled()))
+                    {
+                        if (!process.HasExited)
+                        {
+                            await exited.Task;
+                        }
+                    }
+#endif
                 }
             }
         }

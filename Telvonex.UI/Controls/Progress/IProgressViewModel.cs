@@ -27,5 +27,8 @@ namespace Telvonex.UI.Controls.Progress
         void AddErrorMessage<TException>(string message) where TException : Exception;
 
         void Hide();
+
+        /// <summary>Shows a hidden progress dialog again (e.g. for a reload after an error message).</summary>
+        void Show();
     }
 }

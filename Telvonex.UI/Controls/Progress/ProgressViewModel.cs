@@ -41,6 +41,11 @@ namespace Telvonex.UI.Controls.Progress
             this.IsHidden = true;
         }
 
+        public void Show()
+        {
+            this.IsHidden = false;
+        }
+
         /// <summary>
         /// The message added last for the exception's type or one of its base types; null when
         /// none fits.

@@ -41,6 +41,16 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
 
         public object SyncRoot { get; } = new object();
 
+        /// <summary>
+        /// For derived collections that change several items under one lock (Items directly, then raising the change).
+        /// </summary>
+        protected System.Threading.ReaderWriterLock SyncLock { get; } = new System.Threading.ReaderWriterLock();
+
+        /// <summary>
+        /// The items themselves, for derived collections; changing them raises no change event.
+        /// </summary>
+        protected IList<T> Items => this.items;
+
         public int Count
         {
             get
@@ -332,6 +342,11 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
             this.CollectionChanged?.Invoke(this, e);
             this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(this.Count)));
             this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs("Item[]"));
+        }
+
+        protected virtual void OnPropertyChanged(PropertyChangedEventArgs e)
+        {
+            this.PropertyChanged?.Invoke(this, e);
         }
 
         private void RaiseReset()

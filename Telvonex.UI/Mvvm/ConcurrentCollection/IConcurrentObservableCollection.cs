@@ -15,6 +15,8 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
 
         new T this[int index] { get; set; }
 
+        new void Add(T item);
+
         void AddRange(IEnumerable<T> items);
 
         void InsertRange(int index, IEnumerable<T> items);

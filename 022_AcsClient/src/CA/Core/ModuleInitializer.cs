@@ -1,6 +1,5 @@
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Text;
-using Telvonex.UI.Utilities;
 using System;
 using System.Diagnostics;
 using System.IO;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
@@ -25,5 +26,14 @@ namespace WindowsClientApi.Common.AdvancedConfiguration
         /// <param name="serverId">Instance of ServerIdDto, containing the server ID for the server in quesion.</param>
         /// <param name="ct">Cancellationtoken</param>
         Task<AdvancedServerSettingsDto> GetAdvancedServerSettingsAsync(ServerIdDto serverId, CancellationToken ct);
+
+        /// <summary>
+        /// The advanced settings of a server that differ from their defaults.
+        /// </summary>
+        Task<IReadOnlyList<AdvancedServerSettingDto>> GetModifiedAdvancedServerSettingsAsync(ServerIdDto serverId, CancellationToken ct);
+
+        Task<AddAdvancedServerSettingResultDto> TryModifySettingAsync(ServerIdDto serverId, string setting, string value, CancellationToken ct);
+
+        Task ResetToDefaultAsync(ServerIdDto serverId, IEnumerable<string> settings, CancellationToken ct);
     }
 }

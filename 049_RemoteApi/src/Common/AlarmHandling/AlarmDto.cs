@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
+using WindowsClientApi.Common.LogHandling.Dtos;
 using WindowsClientApi.Services.RuleHandling.Triggers;
 
 #endregion
@@ -14,7 +15,7 @@ namespace WindowsClientApi.Common.AlarmHandling
     /// Defines an alarm over the wire
     /// </summary>
     [DataContract]
-    public class AlarmDto : DBDto
+    public class AlarmDto : LogDto
     {
         /// <summary>
         /// The data members are private fields, so the wire names are the field names, not the
@@ -111,7 +112,7 @@ namespace WindowsClientApi.Common.AlarmHandling
         /// <summary>
         /// Defines the alarm generation timestamp
         /// </summary>
-        public DateTime Timestamp
+        public override DateTime Timestamp
         {
             // DataContractSerializer sends the DateTime with its Kind, so local and UTC values
             // stay distinct; this class does not normalize them.
@@ -225,7 +226,7 @@ namespace WindowsClientApi.Common.AlarmHandling
         /// <summary>
         /// Gets or sets the description
         /// </summary>
-        public string Description
+        public override string Description
         {
             get
             {
@@ -275,6 +276,12 @@ namespace WindowsClientApi.Common.AlarmHandling
         /// <summary>
         /// Gets or sets a value indicating whether the alarm has  been acknowledged
         /// </summary>
+        /// <summary>
+        /// The database ids of the cameras the alarm names (on the alarm's server).
+        /// </summary>
+        [DataMember]
+        public IList<int> CameraIds { get; set; }
+
         public bool Acknowledged
         {
             get

@@ -90,5 +90,60 @@ namespace WindowsClientApi.Common.AlarmHandling
 		UdiString,
 		[EnumMember]
 		WindowsFirewall,
+
+		// Named by the client's callers (the other generation of this enum):
+		[EnumMember]
+		ActionName,
+
+		[EnumMember]
+		CameraName,
+
+		[EnumMember]
+		CameraNames,
+
+		[EnumMember]
+		DeviceId,
+
+		[EnumMember]
+		DeviceName,
+
+		[EnumMember]
+		DeviceType,
+
+		[EnumMember]
+		DiskId,
+
+		[EnumMember]
+		DrivePath,
+
+		[EnumMember]
+		ErrorMessage,
+
+		[EnumMember]
+		ExportPath,
+
+		[EnumMember]
+		MailSender,
+
+		[EnumMember]
+		MotionDetectionRuleName,
+
+		[EnumMember]
+		SaveLocations,
+
+		[EnumMember]
+		SensorNumber,
+
+		[EnumMember]
+		SmtpServer,
+
+		[EnumMember]
+		SqlLatency,
+
+		[EnumMember]
+		SqlRate,
+
+		[EnumMember]
+		TriggerName,
 	}
 }

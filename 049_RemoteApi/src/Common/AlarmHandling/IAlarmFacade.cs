@@ -27,6 +27,11 @@ namespace WindowsClientApi.Common.AlarmHandling
             int numberOfAlarms,
             CancellationToken ct);
 
+        /// <summary>
+        /// The server's alarms of the last seven days (for the system report).
+        /// </summary>
+        Task<IEnumerable<AlarmDto>> GetAlarmsDuringLastWeekAsync(ServerIdDto serverId, CancellationToken ct);
+
         Task<SystemAlarmNotificationDto> GetSystemAlarmNotificationAsync(ServerIdDto serverId, CancellationToken ct);
         Task SetSystemAlarmNotificationAsync(ServerIdDto serverId, SystemAlarmNotificationDto alarmNotificationDto, CancellationToken ct);
         /// <summary>
@@ -34,6 +39,10 @@ namespace WindowsClientApi.Common.AlarmHandling
         /// </summary>
         Task<System.Guid> InitiateAlarmProcedureDataDownloadAsync(IdDto alarmProcedureId, CancellationToken ct);
         Task<AlarmProcedureDto> SaveAlarmProcedureAsync(ServerIdDto serverId, AlarmProcedureConfigurationDto dto, CancellationToken ct);
+        /// <summary>
+        /// Copies the alarm procedure (for a copied rule's alarm action); returns the copy.
+        /// </summary>
+        Task<AlarmProcedureDto> CopyAlarmProcedureAsync(IdDto alarmProcedureId, CancellationToken ct);
         /// <summary>
         /// The whole alarm objects are passed, not just their identifiers.
         /// </summary>

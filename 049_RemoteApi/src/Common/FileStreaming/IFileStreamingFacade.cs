@@ -29,5 +29,15 @@ namespace WindowsClientApi.Common.FileStreaming
         Task<byte[]> DownloadBlockAsync(ServerIdDto serverId, Guid key, int blockNumber, CancellationToken ct);
 
         Task EndDownloadAsync(ServerIdDto serverId, Guid key, CancellationToken ct);
+
+        /// <summary>
+        /// The server fetches the image at the address and stores it as a file; returns the file's key.
+        /// </summary>
+        Task<Guid> FetchFromUrlAsync(ServerIdDto serverId, Uri fileUrl, ImageFormat imageFormat, CancellationToken ct);
+
+        /// <summary>
+        /// The server stores the image data (Base64) as a file; returns the file's key.
+        /// </summary>
+        Task<Guid> UploadFromImageDataAsync(ServerIdDto serverId, string imageData, ImageFormat imageFormat, CancellationToken ct);
     }
 }

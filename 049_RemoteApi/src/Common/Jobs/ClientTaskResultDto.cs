@@ -8,5 +8,12 @@ namespace WindowsClientApi.Common.Jobs
     [DataContract]
     public class ClientTaskResultDto : Dto
     {
+        /// <summary>
+        /// The part of the result that belongs to one server's job; the whole result unless a task splits it.
+        /// </summary>
+        public virtual ClientTaskResultDto FilterOnServerId(System.Guid serverId)
+        {
+            return this;
+        }
     }
 }

@@ -14,5 +14,11 @@ namespace WindowsClientApi.Common.LicensingNew
         Task<LicenseManagerUrlDto> GetLicenseManagerUrlAsync(ServerIdDto serverId, CancellationToken ct);
 
         Task<PreallocatedLicenseSummaryDto> GetPreallocatedLicenseSummaryAsync(ServerIdDto serverId, CancellationToken ct);
+
+        Task<Dtos.LicenseInformationDto> GetLicenseInformationAsync(ServerIdDto serverId, CancellationToken ct);
+
+        Task ResyncLicenseInformationAsync(ServerIdDto serverId, CancellationToken ct);
+
+        Task ImportLicenseFileAsync(ServerIdDto serverId, string licenseFileContents, CancellationToken ct);
     }
 }

@@ -38,5 +38,17 @@ namespace WindowsClientApi.Common.LogHandling
         /// The same search without a server id.
         /// </summary>
         Task SearchAsync(DateTime startTime, DateTime endTime, IRemoteResults<IList<LogObjectDto>> logRemoteResults, IRemoteResults<IList<AlarmDto>> alarmRemoteResults, CancellationToken ct);
+
+        /// <summary>
+        /// One page (of pageSize entries, the first page is 0) of the logs of the kinds asked for between the two
+        /// times whose texts contain the filter (every entry when it is empty), newest first.
+        /// </summary>
+        Task<IList<LogDto>> SearchLogsFromServerAsync(IList<ServerIdDto> serverIds, DateTime startTime, DateTime endTime, string filter, bool searchAlarms, bool searchAudits, bool searchEvents, int page, int pageSize, CancellationToken ct);
+
+        /// <summary>
+        /// The number of entries <see cref="SearchLogsFromServerAsync(IList{ServerIdDto}, DateTime, DateTime, string, bool, bool, bool, int, int, CancellationToken)"/>
+        /// finds, one count per server.
+        /// </summary>
+        Task<IList<long>> GetCountOfLogsFromServerAsync(IList<ServerIdDto> serverIds, DateTime startTime, DateTime endTime, string filter, bool searchAlarms, bool searchAudits, bool searchEvents, CancellationToken ct);
     }
 }

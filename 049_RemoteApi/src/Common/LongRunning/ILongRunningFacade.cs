@@ -213,6 +213,79 @@ namespace WindowsClientApi.Common.LongRunning
 		/// </summary>
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		Unknown = 9,
+
+		// Named by the client's callers (the other generation of this enum):
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Aborted = 10,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Aborting = 11,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Blocked = 12,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Canceling = 13,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Cancelled = 14,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Cancelling = 15,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CompleteFail = 16,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CompleteSuccess = 17,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Completing = 18,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Failed = 19,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Faulted = 20,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		FinishedWithWarning = 21,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Imported = 22,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		LostContactWithServer = 23,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Pending = 24,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Queued = 25,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Reconnecting = 26,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Running = 27,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		RunningBackgroundOnClient = 28,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Scheduled = 29,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Started = 30,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Successful = 31,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Waiting = 32,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		WaitingForUserInput = 33,
 	}
 
 	/// <summary>
@@ -282,6 +355,172 @@ namespace WindowsClientApi.Common.LongRunning
 
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		RestoreDevicesRootJob = 18,
+
+		// Named by the client's callers (the other generation of this enum):
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapInstall = 19,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AdHocDeviceCommand = 20,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AddDeviceUser = 21,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AddUser = 22,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ApplicationAction = 23,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AssignIP = 24,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AssignIp = 25,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AssignIps = 26,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AssignIpsByExternalConfiguration = 27,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AssignIpsByMacAddresses = 28,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CollectData = 29,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CollectNonIndexedFiles = 30,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ConfigureDevices = 31,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ConfigureSecureEntry = 32,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CreateAndApplyCertificatesFromRemoteCa = 33,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		DeleteCertificates = 34,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		DeviceConfiguration = 35,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		DisableDot1X = 36,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		EnableDot1X = 37,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		EnrolApplication = 38,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportFirmware = 39,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportIncidentReport = 40,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportRecordings = 41,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		FactoryDefaultByMacAddresses = 42,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		FactoryDefaultByTemporaryIp = 43,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		FactoryDefaultWithRebootRetry = 44,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		FactoryReset = 45,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		HttpsDisable = 46,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		HttpsEnable = 47,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		IdentifyByIpAddresses = 48,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		InstallCertificates = 49,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		InstallationVerifier = 50,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ManageDevices = 51,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		None = 52,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		RemoveDeviceUser = 53,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		RemoveUser = 54,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		RenewCertificates = 55,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		RenewDeviceCertificates = 56,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Restart = 57,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SearchByRange = 58,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SecMemConsole = 59,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SeoExport = 60,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SeoIncident = 61,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetDateTime = 62,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetDateTimeSettings = 63,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetDeviceUserPassword = 64,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetInitialPassword = 65,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetPassword = 66,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetSecurityLevel = 67,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SystemReport = 68,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Unknown = 69,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UpdateApplicationStatus = 70,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Upgrade = 71,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UpgradeFirmware = 72,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ValidateServiceCodes = 73,
 	}
 
 	[System.Runtime.Serialization.DataContractAttribute()]
@@ -295,6 +534,16 @@ namespace WindowsClientApi.Common.LongRunning
 
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		Canceled = 2,
+
+		// Named by the client's callers (the other generation of this enum):
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Error = 3,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Succeeded = 4,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Success = 5,
 	}
 
 	/// <summary>
@@ -582,5 +831,561 @@ namespace WindowsClientApi.Common.LongRunning
 		/// </summary>
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		JobCanceled = 50,
+
+		// Named by the client's callers (the other generation of this enum):
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapInstallApplicationNotStartingError = 81,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapInstallClientServerUploadFilesError = 82,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapInstallDifferentApplicationRunning = 83,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapInstallFileSizeLimitation = 84,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapInstallLowEmbeddedDevelopmentVersion = 85,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapInstallMaximumNumberOfApplicationsReached = 86,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapInstallPackageInvalidForTargetError = 87,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapInstallRequireRestart = 88,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapLicenseAppIdNotMatchingKey = 89,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapLicenseAppVersionNotInKeyRange = 90,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapLicenseInstallFailed = 91,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapLicenseInvalidKey = 92,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapLicenseKeyBoundToAnotherDevice = 93,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AcapLicenseUnsupportedValue = 94,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AsfWriteFailed = 95,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AssignIPDeviceIsNotInTheSameNetworkAsTheClient = 96,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AssignIPJobAssignException = 97,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AssignIPNoDeviceFound = 98,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AssignIPNoDeviceWithThatMacAddress = 99,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		AutostartNotSupportedByPackage = 100,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Canceled = 101,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CertificateInstallCertificateIsAlreadyInstalled = 102,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CertificateInstallClientCertificateAlreadyInstalled = 103,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CertificateInstallDeviceFirmwareDoesntSupport = 104,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CertificateInstallFailed = 105,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CertificateInstallFailedNotUniqueSerialNumber = 106,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CertificateInstallFailureCommunicatingWithDevice = 107,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CertificateInstallServerCertificateAlreadyInstalled = 108,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CertificateInstallWrongPassword = 109,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CertificatesGeneralHttpElementOfUnknownType = 110,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ClientResultNotSupported = 111,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CollectSystemReportDirectoryAccessError = 112,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CollectSystemReportFailed = 113,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CollectSystemReportServerError = 114,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CombinedEnableSuccess = 115,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CopyFilePlayerFailed = 116,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CouldNotConnectToDevice = 117,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CreateFolderFailed = 118,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CreateIncidentReportFailed = 119,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CreatePlayListError = 120,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		CreatePlaylistFailed = 121,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		DeleteCertificatesDeviceDoesNotSupport = 122,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		DeleteCertificatesDeviceFailed = 123,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		DeleteCertificatesDeviceKeystoreUsed = 124,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		DeleteDeviceDeleteLocalDataImpossible = 125,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		DeviceMaintenanceJobFailed = 126,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		DeviceMaintenanceJobInstallerVerificationError = 127,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		DisableDot1XDeviceFirmwareDoesNotSupport = 128,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		DisableDot1XFailure = 129,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		DownloadFailed = 130,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		EnableDot1XCaCertificateBeforeValidityPeriod = 131,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		EnableDot1XCaCertificateExpired = 132,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		EnableDot1XCaCertificatesMissing = 133,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		EnableDot1XDeviceFirmwareDoesNotSupport = 134,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		EnableDot1XFailure = 135,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		EnableDot1XNoCsCertificateInstalled = 136,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		EnableDot1XSeveralCsCertificateInstalled = 137,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		EnableDot1XSuccess = 138,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		EndOfMedia = 139,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportCommuicationError = 140,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportCommunicationFailed = 141,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportCreateAccessFolderFailed = 142,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportCreateZipFailed = 143,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportDataFolderFailed = 144,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportDirectoryNotFound = 145,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportEndOfMediaStreamingFailed = 146,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportFailed = 147,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportFailedCommunicationException = 148,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportFailedFileAccessDenied = 149,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportFailedMediaException = 150,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportFailedUnknown = 151,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportFailedWriteException = 152,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportFileDirectoryMissing = 153,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportFileNotStarted = 154,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportFilePlayerFailed = 155,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportIncidentDisabled = 156,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportIncidentReportDirectoryNotFound = 157,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportIncidentReportIOException = 158,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportIncidentReportSuccess = 159,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportIncidentReportUnauthorizedAccess = 160,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportIncidentReportUnknownError = 161,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportMediaStreamingFailed = 162,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportPlaylistFailed = 163,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportRecordingCanceled = 164,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportSnapshotCanceled = 165,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportStreamingException = 166,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportSuccess = 167,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportUnknownError = 168,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ExportWriteToFileFailed = 169,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		FailedToWriteToExportFile = 170,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		FetchAcapApplicationStateError = 171,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		FetchAcapApplicationStateFetchFailedUnauthorized = 172,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		FetchAcapApplicationStateHttpError = 173,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		FirmwareUpgradeJob_DownloadFailed = 174,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		FirmwareUpgradeJob_ImportFailed = 175,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		GenerateCsrCAvalidityShorterThanRequestValidDays = 176,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		GenerateCsrCertificateOutOfDate = 177,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		GenerateCsrCertificateProblem = 178,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		HttpsDeviceFirmwareDoesNotSupport = 179,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		HttpsDisableFailure = 180,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		HttpsEnableFailure = 181,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		HttpsEnableSuccess = 182,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		HttpsLostConnectionFailure = 183,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		HttpsNoServerCertificatesInstalled = 184,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		HttpsSeveralServerCertificatesInstalled = 185,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		IOException = 186,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ImportConfigurationFailed = 187,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ImportConfigurationIncompatibleFirmwareError = 188,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ImportConfigurationPresetUnrecognizedError = 189,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ImportDataFolderFailed = 190,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ImportJobCouldNotAccessFirmwareFileInClientError = 191,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ImportJobErrorConnectingToDevice = 192,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ImportUnrecognizedImageFileError = 193,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		IpAddressChangedAndCertificatesDeleted = 194,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		JobContentError = 195,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		LostConnectionToDevice = 196,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		MaintenanceOperationFailed = 197,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		MediaException = 198,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		NotRunningAsAdmin = 199,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		OK = 200,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Ok = 201,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		PlaylistFailed = 202,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		PresetInformationCollectorFailure = 203,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		PresetInformationCollectorIncompatibleFirmwareVersion = 204,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		PresetInformationCollectorSuccess = 205,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		PresetInformationCollectorUnknownPreset = 206,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		RecordingDownloadFailed = 207,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		RecordingManagementJobGeneralFailure = 208,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		RecordingManagementJobNoRecordingPath = 209,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		RecordingManagementJobRecordingPathNotAvailable = 210,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		RemoveDeviceUserException = 211,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		RenewCertificatesDeviceCancelled = 212,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		RenewCertificatesDeviceCommunicationError = 213,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		RenewCertificatesDeviceFailed = 214,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		RenewCertificatesDeviceOk = 215,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ReplaceDeviceWithReconnectionClosedDown = 216,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ReplaceDeviceWithReconnectionFailed = 217,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetConfigurationFromPresetDetectedClientChange = 218,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetConfigurationFromPresetFailed = 219,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetConfigurationFromPresetMaintenenceFailed = 220,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetConfigurationFromPresetSetActionRuleFailed = 221,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetConfigurationFromPresetSetCodeFailed = 222,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetConfigurationFromPresetSetParameterFailed = 223,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetConfigurationFromPresetSetPrivacyMaskFailed = 224,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetConfigurationFromPresetSetStreamProfileFailed = 225,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetConfigurationFromPresetSetUnexpectedState = 226,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetConfigurationFromPresetSetVmdWindowFailed = 227,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetConfigurationFromPreset_ParameterLockedCannotSetParameter = 228,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetConfigurationIncompatibleConfigurationValueError = 229,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetConfigurationParameterExecutionError = 230,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetDateTimeException = 231,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetDevicePasswordException = 232,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetDevicePasswordFailure = 233,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetDevicePasswordHttpCommunicationError = 234,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetDevicePasswordIncorrectPasswordInDevice = 235,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetDeviceUserException = 236,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetPasswordOrSetUser_DeviceHttpCommunicationError = 237,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetPasswordOrSetUser_GeneralFailure = 238,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetPasswordOrSetUser_IncorrectPasswordInDevice = 239,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		SetUserPasswordException = 240,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		StartApplicationFetchFailedTimeout = 241,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		StartApplicationFetchFailedUnauthorized = 242,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		StartApplicationHttpError = 243,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		StartApplicationNotInstalled = 244,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		StopApplicationFetchFailedUnauthorized = 245,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		StopApplicationHttpError = 246,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Success = 247,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		TelvonexFilePlayerNotDownloaded = 248,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		TimeSyncJobCouldNotConnectToDevice = 249,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		TimeSyncJobFailed = 250,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UnableToCopyTelvonexFilePlayer = 251,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UnableToZip = 252,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UnknownDeviceType = 253,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UnknownExportError = 254,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UpdateConfigurationFromPresetFailed = 255,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UpdateConfigurationFromPresetFailedToFindPresetForThisDevice = 256,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UpdateConfigurationFromPresetIncompatibleFirmwareVersionToIgnorePreset = 257,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UpdateConfigurationFromPresetIpAddressesInPresetHasChanged = 258,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UpdateIPAddressRangeLengthExceeded = 259,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UpdateStreamProfileJobStreamProfileConflictsWithPartialUpdate = 260,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UpgradeDeviceFirmwareFileReadError = 261,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UpgradeDeviceFirmwareHttpCommunicationError = 262,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UpgradeDeviceFirmwareIncorrectPasswordInDevice = 263,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		UpgradeDeviceFirmwareMethodThrowAnException = 264,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ZipFailed = 265,
 	}
 }

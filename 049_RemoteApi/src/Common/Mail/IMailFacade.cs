@@ -25,6 +25,10 @@ namespace WindowsClientApi.Common.Mail
 		/// Returns one result per account, so one bad account does not fail the whole test.
 		/// </summary>
 		Task<IList<MailAccountTestDto>> TestMailAccountsAsync(ServerIdDto serverId, RecipientDto recipient, string subject, string messageText, System.Threading.CancellationToken ct);
+		/// <summary>
+		/// True when the server has at least one mail account to send with.
+		/// </summary>
+		Task<bool> HasMailAccountsAsync(ServerIdDto serverId, System.Threading.CancellationToken ct = default);
 	}
 
 	/// <summary>
@@ -65,5 +69,10 @@ namespace WindowsClientApi.Common.Mail
 
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		Bcc = 2,
+
+		// The names the email action's recipient choice gives these types (not in the contract).
+		ToAndCc = To,
+		CcOnly = Cc,
+		BccOnly = Bcc,
 	}
 }

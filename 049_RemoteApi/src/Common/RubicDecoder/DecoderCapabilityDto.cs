@@ -67,5 +67,11 @@ namespace WindowsClientApi.Common.RubicDecoder
         /// </summary>
         [DataMember]
         public NumericImageResolutionDto Resolution { get; }        
+
+        /// <summary>
+        /// True for a decoder of the kind that rule decoder actions can drive.
+        /// </summary>
+        [DataMember]
+        public bool IsMuschaDevice { get; set; }
     }
 }

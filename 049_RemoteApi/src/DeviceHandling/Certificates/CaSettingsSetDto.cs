@@ -30,6 +30,13 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         public byte[] CACertificate { get; set; }
 
         /// <summary>
+        /// CA Certificate with its private key (PFX, protected with the passphrase), where CACertificate holds only the
+        /// public certificate.
+        /// </summary>
+        [DataMember]
+        public byte[] CACertificateWithPrivateKey { get; set; }
+
+        /// <summary>
         /// CA Public Certificate.
         /// </summary>
         [DataMember]

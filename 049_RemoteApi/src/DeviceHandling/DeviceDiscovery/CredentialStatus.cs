@@ -23,5 +23,8 @@ namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
         /// <summary>Valid credentials</summary>
         [EnumMember]
         Valid,
+
+        // Values the newer client pages use.
+        [EnumMember] HashNotSupported
     }
 }

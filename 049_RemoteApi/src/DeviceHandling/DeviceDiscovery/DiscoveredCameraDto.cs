@@ -168,5 +168,23 @@ namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
         /// </summary>
         [DataMember]
         public bool IsCredentialVerified { get; }
+
+        /// <summary>
+        /// The name of the camera's view area (its video source), as the setup wizard lists it.
+        /// </summary>
+        [DataMember]
+        public string ViewAreaName { get; set; }
+
+        [DataMember]
+        public string SerialNumber { get; set; }
+
+        /// <summary>
+        /// Identifies the camera and view area across searches.
+        /// </summary>
+        [DataMember]
+        public string UniqueId { get; set; }
+
+        [DataMember]
+        public int VideoSource { get; set; }
     }
 }

@@ -19,5 +19,9 @@ namespace WindowsClientApi.DeviceHandling.Devices
         /// </summary>
         [EnumMember]
         Onvif = 1,
+
+        // Values the newer client pages use.
+        Telvonex = Vapix,
+        [EnumMember] VisionCamera
     }
 }

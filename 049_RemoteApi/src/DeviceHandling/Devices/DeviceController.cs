@@ -132,6 +132,24 @@ namespace WindowsClientApi.DeviceHandling.Devices {
         public EntityDto Entity { get; }
         [DataMember]
         public ContactInfoDto ContactInfoDto { get; }
+
+        /// <summary>
+        /// The request of the newer device pages: the whole connection and the credentials, which the server changes
+        /// only when isCredentialsChanged.
+        /// </summary>
+        public EditDeviceRequestDto(Guid serverId, EntityDto entity, DeviceConnection deviceConnection, DeviceCredentialsDto deviceCredentialsDto, bool isCredentialsChanged) : base(serverId) {
+            Entity = entity;
+            DeviceConnection = deviceConnection;
+            DeviceCredentialsDto = deviceCredentialsDto;
+            IsCredentialsChanged = isCredentialsChanged;
+        }
+
+        [DataMember]
+        public DeviceConnection DeviceConnection { get; }
+        [DataMember]
+        public DeviceCredentialsDto DeviceCredentialsDto { get; }
+        [DataMember]
+        public bool IsCredentialsChanged { get; }
     }
 
     [DataContract]
@@ -275,6 +293,18 @@ namespace WindowsClientApi.DeviceHandling.Devices {
         }
 
         /// <summary>
+        /// A device with its identity, speaker support and the ids of its audio sources; HasSpeaker
+        /// is true unless speakerSupport is Unknown.
+        /// </summary>
+        public AudioDeviceDto(Guid serverId, int id, string niceName, string model, string macAddress, bool hasMicrophone, SpeakerSupportDto speakerSupport, IReadOnlyList<int?> audioSources)
+            : this(serverId, id, niceName, hasMicrophone, speakerSupport != SpeakerSupportDto.Unknown) {
+            Model = model;
+            MacAddress = macAddress;
+            SpeakerSupport = speakerSupport;
+            AudioSources = audioSources;
+        }
+
+        /// <summary>
         /// Parameterless constructor for the serializer only.
         /// </summary>
         private AudioDeviceDto() { }
@@ -287,6 +317,19 @@ namespace WindowsClientApi.DeviceHandling.Devices {
         public bool HasMicrophone { get; private set; }
         [DataMember]
         public bool HasSpeaker { get; private set; }
+        [DataMember]
+        public string Model { get; private set; }
+        [DataMember]
+        public string MacAddress { get; private set; }
+        [DataMember]
+        public SpeakerSupportDto SpeakerSupport { get; private set; }
+        [DataMember]
+        public IReadOnlyList<int?> AudioSources { get; private set; }
+        /// <summary>
+        /// The device's internal speakers with their outputs; null when it has none.
+        /// </summary>
+        [DataMember]
+        public IReadOnlyList<InternalSpeakerDeviceDto> InternalSpeakerDevices { get; set; }
     }
 
     /// <summary>
@@ -384,6 +427,57 @@ namespace WindowsClientApi.DeviceHandling.Devices {
 
         [DataMember]
         public ApiModeDto ApiMode { get; private set; }
+
+        /// <summary>How the server reaches the device (addresses, ports, protocol, mode).</summary>
+        [DataMember]
+        public DeviceConnection DeviceConnection { get; set; }
+
+        [DataMember]
+        public int HttpsPort { get; set; }
+
+        [DataMember]
+        public global::WindowsClientApi.DeviceHandling.Certificates.HttpsStatusDto HttpsStatus { get; set; }
+
+        [DataMember]
+        public global::WindowsClientApi.DeviceHandling.Certificates.Dot1XStatusDto Dot1XStatus { get; set; }
+
+        [DataMember]
+        public bool HasCertificateSupport { get; set; }
+
+        [DataMember]
+        public bool HasExpiredCertificate { get; set; }
+
+        [DataMember]
+        public bool HasCertificateAboutToExpire { get; set; }
+
+        /// <summary>The device's HTTPS certificate is trusted by hand (whitelisted), not by a CA.</summary>
+        [DataMember]
+        public bool IsManuallyTrusted { get; set; }
+
+        [DataMember]
+        public global::WindowsClientApi.DeviceHandling.DeviceWarranty.DeviceWarrantyDto DeviceWarranty { get; set; }
+
+        [DataMember]
+        public string HardwareId { get; set; }
+
+        [DataMember]
+        public string InterfaceId { get; set; }
+
+        [DataMember]
+        public bool IsCamera { get; set; }
+
+        [DataMember]
+        public bool IsFirmwareSupported { get; set; }
+
+        [DataMember]
+        public bool HasTelvonexStorage { get; set; }
+
+        /// <summary>When the device was added (UTC).</summary>
+        [DataMember]
+        public DateTime CreationTime { get; set; }
+
+        [DataMember]
+        public int? AuxDeviceVersion { get; set; }
 
     }
 

@@ -142,5 +142,15 @@ namespace WindowsClientApi.DeviceHandling.Devices
         /// </summary>
         [EnumMember]
         CompanionLine,
+
+        // Values the newer client pages use.
+        [EnumMember] Success,
+        [EnumMember] Unchanged,
+        [EnumMember] ConfigurationFailed,
+        [EnumMember] ServerNotResponding,
+        [EnumMember] DeviceExists,
+        [EnumMember] ConnectionFailed,
+        [EnumMember] Unauthenticated,
+        [EnumMember] Unauthorized
     }
 }

@@ -68,6 +68,12 @@ namespace WindowsClientApi.DeviceHandling.Devices
         Task<IEnumerable<AudioDeviceResultDto>> GetAllAuxAudioDevicesAsync(ServerIdDto serverId);
 
         /// <summary>
+        /// Every audio device of the server, cameras' own included (GetAllAuxAudioDevicesAsync gives the
+        /// aux devices only).
+        /// </summary>
+        Task<IEnumerable<AudioDeviceResultDto>> GetAllAudioDevicesAsync(ServerIdDto serverId);
+
+        /// <summary>
         /// Gets the number of devices in the system on one server.
         /// </summary>
         /// <param name="serverId">The Image Server to list devices from.</param>
@@ -131,7 +137,21 @@ namespace WindowsClientApi.DeviceHandling.Devices
         /// Device is in maintenance mode.
         /// </summary>
         [EnumMember]
-        Active
+        Active,
+
+        /// <summary>
+        /// Device is in maintenance mode for a firmware upgrade.
+        /// </summary>
+        [EnumMember]
+        Upgrade,
+
+        // Values the newer client pages use.
+        [EnumMember] Undefined,
+        [EnumMember] Ok,
+        [EnumMember] Queued,
+        InMaintenance = Active,
+        InService = Inactive,
+        UpgradingFirmware = Upgrade
     }
 
     /// <summary>
@@ -186,7 +206,35 @@ namespace WindowsClientApi.DeviceHandling.Devices
         /// Digest authentication error.
         /// </summary>
         [EnumMember]
-        DigestError
+        DigestError,
+
+        // Values the newer client pages use.
+        [EnumMember] Unknown,
+        [EnumMember] Online,
+        [EnumMember] Connected,
+        [EnumMember] NotResponding,
+        [EnumMember] Unauthorized,
+        [EnumMember] LocalNotSupported,
+        [EnumMember] NtpSyncFailed,
+
+        // Values the device management list uses (the newer generation of the status); the names of the same states
+        // above are kept as aliases.
+        [EnumMember] HttpsError,
+        [EnumMember] HttpAuthenticationRequired,
+        [EnumMember] HttpsCertificateNotTrusted,
+        [EnumMember] HttpsCertificateNameMismatch,
+        [EnumMember] HttpsCertificateAuthorityExpired,
+        [EnumMember] RequiresRootSetup,
+        [EnumMember] HostnameSetNotConnected,
+        [EnumMember] BruteForceTriggered,
+        [EnumMember] UnsupportedVideoCodec,
+        [EnumMember] UnsupportedAudioCodec,
+        [EnumMember] NoHttpNoHttpsConnection,
+        NoError = Ok,
+        Reachable = Ok,
+        NoContact = NoContactWithServer,
+        HttpError = HttpFailed,
+        DigestAuthenticationError = DigestError
     }
 
     /// <summary>
@@ -289,7 +337,32 @@ namespace WindowsClientApi.DeviceHandling.Devices
         /// NetworkIOModule
         /// </summary>
         [EnumMember]
-        NetworkIOModule
+        NetworkIOModule,
+
+        [EnumMember]
+        IntercomStatus,
+
+        [EnumMember]
+        CombinedVideoCameraDevice,
+
+        // The names the client code also gives these values (not in the contract).
+        DoorStation = NetworkVideoDoorStation,
+        Speaker = NetworkSpeaker,
+        ThermalDevice = ThermalNetworkCamera,
+
+        // Values the newer client pages use.
+        [EnumMember] CallStation,
+        [EnumMember] Cardea,
+        [EnumMember] Central,
+        [EnumMember] DigitalStargazer,
+        [EnumMember] IoModule,
+        [EnumMember] P39,
+        [EnumMember] P8817_2_LVE,
+        [EnumMember] Q61,
+        [EnumMember] TelvonexCameleon,
+        [EnumMember] TelvonexThermal,
+        [EnumMember] UnknownProductType_1025,
+        [EnumMember] V5914
     }
 
     /// <summary>

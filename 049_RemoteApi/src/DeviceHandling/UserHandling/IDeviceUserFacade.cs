@@ -27,5 +27,15 @@ namespace WindowsClientApi.DeviceHandling.UserHandling
         /// cancelled through ct.
         /// </summary>
         Task StartSetPasswordJobOnInsecureDevicesAsync(IEnumerable<IdDto> deviceIds, string password, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// The password rules of each device.
+        /// </summary>
+        Task<IReadOnlyList<DevicePasswordPolicyDto>> GetPasswordPoliciesAsync(IReadOnlyList<IdDto> deviceIds, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// Creates the administrator user on devices that have none; one result per device.
+        /// </summary>
+        Task<IReadOnlyList<OperationResultDto>> CreateRootUserAsync(IReadOnlyList<IdDto> deviceIds, string password, string userName, System.Threading.CancellationToken ct);
     }
 }

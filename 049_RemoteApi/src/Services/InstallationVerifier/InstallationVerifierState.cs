@@ -18,6 +18,13 @@ namespace WindowsClientApi.Services.InstallationVerifier
         Cleaning,
         Report,
         Unknown,
-        Pending
+        Pending,
+
+        // Named by the client's callers (the other generation of this enum):
+        Finished,
+        NotStarted,
+        Retrying,
+        Starting,
+        Suspended,
     }
 }

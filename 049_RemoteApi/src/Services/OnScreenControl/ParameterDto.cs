@@ -17,6 +17,8 @@ namespace WindowsClientApi.Services.OnScreenControl
     [KnownType(typeof(JsonContextParameterDto))]
     [KnownType(typeof(JsonFixedParameterDto))]
     [KnownType(typeof(JsonKeyOnlyParameterDto))]
+    [KnownType(typeof(JsonToggleStateParameterDto))]
+    [KnownType(typeof(JsonCoordinateParameterDto))]
     public abstract class ParameterBaseDto : Dto
     {
         [DataMember]

@@ -14,5 +14,9 @@ namespace WindowsClientApi.Services.RuleHandling
 
         [DataMember]
         public bool CanTriggerOnDeviceEvents { get; set; }
+
+        /// <summary>True for an entry manager (access control) device, whose doors can trigger rules.</summary>
+        [DataMember]
+        public bool IsEntryManageDevice { get; set; }
     }
 }

@@ -39,5 +39,21 @@ namespace WindowsClientApi.Services.RuleHandling
         /// Sends a test notification and returns the response without saving the action.
         /// </summary>
         Task<HttpNotificationResponseDto> TestHttpNotificationAsync(ServerIdDto serverId, HttpNotificationActionDto notificationDto, CancellationToken ct);
+
+        /// <summary>
+        /// Adds or updates the rules; returns the result code and the server's rules after the update (null when the
+        /// update failed).
+        /// </summary>
+        Task<(RuleUpdateResultCodeDto ResultCode, IReadOnlyList<RuleDto> Rules)> UpdateAndGetRulesAsync(ServerIdDto serverId, IList<RuleDto> rules, CancellationToken ct);
+
+        /// <summary>
+        /// Turns the rules on or off as their IsEnabled says; returns the result code and the changed rules.
+        /// </summary>
+        Task<(RuleUpdateResultCodeDto ResultCode, IReadOnlyList<RuleDto> Rules)> SetRuleEnabledStateAsync(ServerIdDto serverId, IList<RuleDto> rules, CancellationToken ct);
+
+        /// <summary>
+        /// Stores the recording settings rules of the cameras.
+        /// </summary>
+        Task UpdateRecordingSettingsRulesAsync(IList<RuleDto> rules, IReadOnlyList<WindowsClientApi.Video.Cameras.CameraIdDto> cameraIds, CancellationToken ct);
     }
 }

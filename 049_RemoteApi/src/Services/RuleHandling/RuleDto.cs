@@ -89,5 +89,21 @@ namespace WindowsClientApi.Services.RuleHandling
             triggers = new List<TriggerDto>();
             actions = new List<ActionDto>();
         }
+
+        /// <summary>
+        /// A rule of the given server (the server id comes first, as on the other server-bound DTOs).
+        /// </summary>
+        public RuleDto(Guid serverId, int? id, int? version)
+            : base(serverId, id, version)
+        {
+            triggers = new List<TriggerDto>();
+            actions = new List<ActionDto>();
+        }
+
+        /// <summary>
+        /// True: the rule's actions run only while all its triggers are active; false: while any is.
+        /// </summary>
+        [DataMember]
+        public bool RequireAllTriggers { get; set; }
     }
 }

@@ -13,6 +13,18 @@ namespace WindowsClientApi.Services.RuleHandling
         [EnumMember] PredefinedContinuousRecording = 2,
         [EnumMember] PredefinedMotionRecording = 3,
         [EnumMember] PredefinedExternalRecording = 4,
-        [EnumMember] FailoverRecording = 5
+        [EnumMember] FailoverRecording = 5,
+
+        // The names the client code also gives these values (not in the contract: a value is sent under the name above).
+        Event = Customizable,
+        Manual = PredefinedManualRecording,
+        Continuous = PredefinedContinuousRecording,
+        Motion = PredefinedMotionRecording,
+
+        // Values the newer client pages use.
+        [EnumMember] Simple,
+        MotionDetection = PredefinedMotionRecording,
+        Failover = FailoverRecording,
+        External = PredefinedExternalRecording
     }
 }

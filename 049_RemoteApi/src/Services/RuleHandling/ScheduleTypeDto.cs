@@ -17,6 +17,14 @@ namespace WindowsClientApi.Services.RuleHandling
         [EnumMember]
         Custom,
         [EnumMember]
-        ServerInternal
+        ServerInternal,
+
+        // The names the client code also gives these values (not in the contract: a value is sent under the name above).
+        CustomSchedule = Custom,
+        AlwaysActive = Always,
+        AlwaysSchedule = Always,
+
+        // Values the newer client pages use.
+        [EnumMember] Recording
     }
 }

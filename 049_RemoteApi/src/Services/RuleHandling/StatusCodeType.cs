@@ -15,6 +15,11 @@ namespace WindowsClientApi.Services.RuleHandling
         [EnumMember]
         ConnectionFailure,
         [EnumMember]
-        UnknownError
+        UnknownError,
+        [EnumMember]
+        AuthenticationError,
+
+        // The names the client code also gives these values (not in the contract: a value is sent under the name above).
+        Ok = Success
     }
 }

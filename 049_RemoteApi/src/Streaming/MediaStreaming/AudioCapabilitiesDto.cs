@@ -19,5 +19,8 @@ namespace WindowsClientApi.Streaming.MediaStreaming
 
         [DataMember]
         public bool HasCameraSpeaker { get; set; }
+
+        [DataMember]
+        public WindowsClientApi.DeviceHandling.Devices.SpeakerSupportDto SpeakerSupport { get; set; }
     }
 }

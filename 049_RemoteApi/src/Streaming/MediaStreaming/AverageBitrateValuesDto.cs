@@ -22,6 +22,12 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         public bool IsValid { get; set; }
 
         /// <summary>
+        /// The average bitrate the server calculated for the profile (kbit/s).
+        /// </summary>
+        [DataMember]
+        public int CalculatedAverageBitrate { get; set; }
+
+        /// <summary>
         /// Null when no limit is set.
         /// </summary>
         [DataMember]

@@ -18,6 +18,15 @@ namespace WindowsClientApi.Streaming.MediaStreaming
             VideoProfile = videoProfile;
         }
 
+        /// <summary>
+        /// With the stream parameters (extra RTSP/VAPIX parameters of the stream; null for none).
+        /// </summary>
+        public CameraMediaProfileDto(int mediaProfileId, int mediaProfileVersion, int cameraId, VideoProfileDto videoProfile, string videoEncoderToken, string streamParameters)
+            : this(mediaProfileId, mediaProfileVersion, cameraId, videoProfile, videoEncoderToken)
+        {
+            StreamParameters = streamParameters;
+        }
+
         [DataMember]
         public int MediaProfileId { get; private set; }
         [DataMember]
@@ -28,6 +37,9 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         public VideoProfileDto VideoProfile { get; private set; }
         [DataMember]
         public string VideoEncoderToken { get; private set; }
+
+        [DataMember]
+        public string StreamParameters { get; private set; }
 
         /// <summary>
         /// Each argument left at its default keeps the current value through Or, so

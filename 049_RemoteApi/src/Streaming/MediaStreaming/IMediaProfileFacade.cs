@@ -32,5 +32,15 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         /// Looks up profiles by camera id without naming a server.
         /// </summary>
         Task<IEnumerable<CameraMediaProfilesDto>> GetCameraMediaProfilesAsync(IEnumerable<IdDto> cameraIds, CancellationToken ct);
+
+        /// <summary>
+        /// Posts the media profile configuration of each camera to results as the servers answer.
+        /// </summary>
+        Task GetMediaProfileConfigurationsWithResultsAsync(IEnumerable<IdDto> cameraIds, Telvonex.Core.IResults<MediaProfileConfigurationsDto> results, CancellationToken ct);
+
+        /// <summary>
+        /// Updates the given media profiles on the servers of their cameras (each update names its server).
+        /// </summary>
+        Task<IEnumerable<UpdateFailedResultDto>> UpdateMediaProfilesAsync(IEnumerable<MediaProfileUpdateDto> mediaProfileUpdateDtos, bool useRpc, CancellationToken ct);
     }
 }

@@ -18,7 +18,7 @@ namespace WindowsClientApi.Streaming.MediaStreaming
             string deviceModel,
             int? microphoneDeviceId, 
             int? speakerDeviceId, 
-            IDictionary<string,VideoEncoderCapabilitiesDto> videoCapabilities,
+            VideoCapabilitiesDto videoCapabilities,
             AudioCapabilitiesDto audioCapabilities,
             CameraMediaProfileDto highCameraMediaProfileDto,
             CameraMediaProfileDto mediumCameraMediaProfileDto,
@@ -29,7 +29,7 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         {
             // Runs before the fields are set, so the stored profiles always name a token present
             // in videoCapabilities, unless a profile, its token or videoCapabilities is null.
-            EnsureVideoEncoderTokenExists(videoCapabilities, ref highCameraMediaProfileDto, ref mediumCameraMediaProfileDto, ref lowCameraMediaProfileDto);
+            EnsureVideoEncoderTokenExists(videoCapabilities?.VideoEncoderCapabilities, ref highCameraMediaProfileDto, ref mediumCameraMediaProfileDto, ref lowCameraMediaProfileDto);
 
 
             CameraId = cameraId;
@@ -63,7 +63,7 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         [DataMember]
         public int? SpeakerDeviceId { get; }
         [DataMember]
-        public IDictionary<string,VideoEncoderCapabilitiesDto> VideoCapabilities { get; }
+        public VideoCapabilitiesDto VideoCapabilities { get; }
 
         [DataMember]
         public AudioCapabilitiesDto AudioCapabilities { get; }
@@ -86,6 +86,36 @@ namespace WindowsClientApi.Streaming.MediaStreaming
 
         [DataMember]
         public VideoAnalyticsDto VideoAnalytics { get; }
+
+        /// <summary>
+        /// The audio source of the microphone device; null for the device's only or default one.
+        /// </summary>
+        [DataMember]
+        public int? MicrophoneAudioSource { get; set; }
+
+        [DataMember]
+        public SelectedInternalSpeakerDevice SelectedInternalSpeakerDevice { get; set; }
+
+        /// <summary>
+        /// The Audio Manager targets the camera's audio is sent to; null when none were set.
+        /// </summary>
+        [DataMember]
+        public IReadOnlyList<int> AamSpeakerIds { get; set; }
+
+        [DataMember]
+        public bool RecordingExternalAudioIsSupported { get; set; }
+
+        [DataMember]
+        public bool HasVideoAnalytics { get; set; }
+
+        [DataMember]
+        public bool HasPtzAutotracking { get; set; }
+
+        [DataMember]
+        public LiveViewSettingsDto LiveViewSettingsDto { get; set; }
+
+        [DataMember]
+        public FfmpegStreamingConfigurationDto FfmpegStreamingConfigurationDto { get; set; }
 
         
         /// <summary>

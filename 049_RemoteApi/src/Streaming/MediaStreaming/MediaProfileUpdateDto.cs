@@ -24,6 +24,33 @@ namespace WindowsClientApi.Streaming.MediaStreaming
             VideoAnalytics = videoAnalytics;
         }
 
+        /// <summary>
+        /// The update of the newer streaming profiles page: with the camera's server, the audio
+        /// source of the microphone, ffmpeg streaming, live view settings, the internal speaker and
+        /// the Audio Manager targets.
+        /// </summary>
+        public MediaProfileUpdateDto(System.Guid serverId,
+            IDictionary<QualityLevel, CameraMediaProfileDto> mediaProfiles,
+            int? microphoneAuxDeviceId,
+            int? microphoneAudioSourceId,
+            bool liveViewAudio,
+            bool recordAudio,
+            int? speakerDeviceId,
+            VideoAnalyticsDto videoAnalytics,
+            FfmpegStreamingConfigurationDto ffmpegStreamingConfiguration,
+            LiveViewSettingsDto liveViewSettings,
+            SelectedInternalSpeakerDevice selectedInternalSpeakerDevice,
+            IReadOnlyList<int> aamSpeakerIds)
+            : this(mediaProfiles, microphoneAuxDeviceId, liveViewAudio, recordAudio, speakerDeviceId, videoAnalytics)
+        {
+            ServerId = serverId;
+            MicrophoneAudioSourceId = microphoneAudioSourceId;
+            FfmpegStreamingConfiguration = ffmpegStreamingConfiguration;
+            LiveViewSettings = liveViewSettings;
+            SelectedInternalSpeakerDevice = selectedInternalSpeakerDevice;
+            AamSpeakerIds = aamSpeakerIds;
+        }
+
         [DataMember]
         public IDictionary<QualityLevel, CameraMediaProfileDto> MediaProfiles { get; }
 
@@ -40,6 +67,24 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         public int? SpeakerDeviceId { get; set; }
 
         [DataMember]
-        public VideoAnalyticsDto VideoAnalytics { get; }
+        public VideoAnalyticsDto VideoAnalytics { get; set; }
+
+        [DataMember]
+        public System.Guid ServerId { get; private set; }
+
+        [DataMember]
+        public int? MicrophoneAudioSourceId { get; private set; }
+
+        [DataMember]
+        public FfmpegStreamingConfigurationDto FfmpegStreamingConfiguration { get; private set; }
+
+        [DataMember]
+        public LiveViewSettingsDto LiveViewSettings { get; private set; }
+
+        [DataMember]
+        public SelectedInternalSpeakerDevice SelectedInternalSpeakerDevice { get; private set; }
+
+        [DataMember]
+        public IReadOnlyList<int> AamSpeakerIds { get; private set; }
     }
 }

@@ -18,6 +18,18 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         Medium,
 
         [EnumMember]
-        Low
+        Low,
+
+        // The older record action dialog's name for the best quality (not in the contract).
+        Full = High,
+
+        // The older clients' name for the unset level (not in the contract).
+        Unknown = Undefined,
+
+        // The recording method telemetry's name for the unset level (not in the contract).
+        None = Undefined,
+
+        // Values the newer client pages use.
+        HighQuality = High
     }
 }

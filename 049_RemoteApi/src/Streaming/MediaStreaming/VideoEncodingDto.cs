@@ -15,6 +15,17 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         Mpeg4,
 
         [EnumMember]
-        H264
+        H264,
+
+        // The names the client code also gives these values (not in the contract: a value is sent under the name above).
+        MotionJpeg = Mjpeg,
+        jpeg = Mjpeg,
+
+        // Values the newer client pages use.
+        [EnumMember] AV1,
+        Av1 = AV1,
+        Codec_H264 = H264,
+        [EnumMember] H265,
+        MJPEG = Mjpeg
     }
 }

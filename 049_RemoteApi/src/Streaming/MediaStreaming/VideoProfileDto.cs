@@ -16,6 +16,18 @@ namespace WindowsClientApi.Streaming.MediaStreaming
             Compression = compression;
         }
 
+        /// <summary>
+        /// With the Zipstream strength and profile and the removable overlay mode of the stream.
+        /// </summary>
+        public VideoProfileDto(VideoEncodingDto encoding, int frameRate, ImageResolutionDto resolution, int compression,
+            ZipStreamStrength zipStreamStrength, ZipStreamProfileName zipstreamProfileName, RemovableOverlayMode removableOverlayMode)
+            : this(encoding, frameRate, resolution, compression)
+        {
+            ZipStreamStrength = zipStreamStrength;
+            ZipstreamProfileName = zipstreamProfileName;
+            RemovableOverlayMode = removableOverlayMode;
+        }
+
         [DataMember]
         public VideoEncodingDto Encoding { get; private set; }
 
@@ -27,5 +39,14 @@ namespace WindowsClientApi.Streaming.MediaStreaming
 
         [DataMember]
         public int Compression { get; private set; }
+
+        [DataMember]
+        public ZipStreamStrength ZipStreamStrength { get; private set; }
+
+        [DataMember]
+        public ZipStreamProfileName ZipstreamProfileName { get; private set; }
+
+        [DataMember]
+        public RemovableOverlayMode RemovableOverlayMode { get; private set; }
     }
 }

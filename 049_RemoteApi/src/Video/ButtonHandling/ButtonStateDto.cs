@@ -11,6 +11,7 @@ namespace WindowsClientApi.Video.ButtonHandling
         [EnumMember]
         Unknown = 0,
         [EnumMember] Toggled,
-        [EnumMember] Untoggled
+        [EnumMember] Untoggled,
+        [EnumMember] Disabled
     }
 }

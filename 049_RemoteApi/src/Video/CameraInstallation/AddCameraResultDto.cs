@@ -44,5 +44,12 @@ namespace WindowsClientApi.Video.CameraInstallation {
 
         [DataMember]
         public DeviceOperationResult Result { get; private set; }
+
+
+        /// <summary>
+        /// The camera's serial number, when the server reports it (the setup wizard lists failed cameras by it).
+        /// </summary>
+        [DataMember]
+        public string SerialNumber { get; set; }
     }
 }

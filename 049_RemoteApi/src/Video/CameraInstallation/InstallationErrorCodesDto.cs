@@ -36,5 +36,11 @@ namespace WindowsClientApi.Video.CameraInstallation {
         [DataMember]
     	public bool MetadataInstallationFailed { get; set; } = false;
 
+        [DataMember]
+        public bool FailedToEnableMotionDetection { get; set; } = false;
+
+        [DataMember]
+        public bool FailedToEnableContinuousRecording { get; set; } = false;
+
     }
 }

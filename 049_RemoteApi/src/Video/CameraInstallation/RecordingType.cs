@@ -19,6 +19,9 @@ namespace WindowsClientApi.Video.CameraInstallation
         Continuous,
 
         [EnumMember]
-        None
+        None,
+
+        // Values the newer client pages use.
+        Motion = MotionDetection
     }
 }

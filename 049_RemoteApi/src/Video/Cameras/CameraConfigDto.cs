@@ -93,6 +93,52 @@ namespace WindowsClientApi.Video.Cameras {
             null,
             null) {}
 
+        /// <summary>
+        /// The configuration of the device-connection generation: how the device is reached and its
+        /// credentials instead of address, port, user name and password.
+        /// </summary>
+        public CameraConfigDto(
+            WindowsClientApi.DeviceHandling.Devices.DeviceConnection deviceConnection,
+            WindowsClientApi.DeviceHandling.Devices.DeviceCredentialsDto deviceCredentialsDto,
+            bool isCredentialsChanged,
+            Guid serverId,
+            int? id,
+            int? version,
+            int deviceId,
+            string name,
+            string description,
+            string model,
+            bool invalidCredentials,
+            bool obsoleteFirmwareVersion,
+            VideoViewDto videoView,
+            int videoSourceCount,
+            string macAddress,
+            bool isEnabled)
+            : this(serverId, id, version, deviceId, name, model, deviceConnection?.MainAddress, deviceConnection?.Hostname, deviceConnection?.MainPort ?? 0,
+                   deviceCredentialsDto?.Username, deviceCredentialsDto?.Password, isCredentialsChanged, invalidCredentials, obsoleteFirmwareVersion,
+                   videoView, videoSourceCount, macAddress, isEnabled, null, null)
+        {
+            DeviceConnection = deviceConnection;
+            DeviceCredentialsDto = deviceCredentialsDto;
+            IsCredentialsChanged = isCredentialsChanged;
+            Description = description;
+        }
+
+        [DataMember]
+        public WindowsClientApi.DeviceHandling.Devices.DeviceConnection DeviceConnection { get; set; }
+
+        [DataMember]
+        public WindowsClientApi.DeviceHandling.Devices.DeviceCredentialsDto DeviceCredentialsDto { get; set; }
+
+        [DataMember]
+        public bool IsCredentialsChanged { get; set; }
+
+        [DataMember]
+        public string Description { get; set; }
+
+        [DataMember]
+        public WindowsClientApi.DeviceHandling.Devices.ApiModeDto ApiModeDto { get; set; }
+
         [DataMember]
         public int DeviceId { get; set; }
 

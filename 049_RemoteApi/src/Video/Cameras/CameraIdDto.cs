@@ -21,6 +21,14 @@ namespace WindowsClientApi.Video.Cameras
         [DataMember]
         public int CameraId { get; private set; }
 
+        /// <summary>
+        /// The camera as the IdDto the facades that take any entity expect.
+        /// </summary>
+        public Common.IdDto AsIdDto()
+        {
+            return new Common.IdDto(ServerId, CameraId);
+        }
+
         public bool Equals(CameraIdDto other)
         {
             return other != null && ServerId == other.ServerId && CameraId == other.CameraId;

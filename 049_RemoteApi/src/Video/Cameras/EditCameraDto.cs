@@ -29,6 +29,21 @@ namespace WindowsClientApi.Video.Cameras
             InterfaceId = interfaceId;
         }
 
+        /// <summary>
+        /// The edit of the device-connection generation: the connection and credentials instead of
+        /// address, port, user name and password.
+        /// </summary>
+        public EditCameraDto(WindowsClientApi.DeviceHandling.Devices.DeviceConnection deviceConnection,
+                             WindowsClientApi.DeviceHandling.Devices.DeviceCredentialsDto deviceCredentials, bool isCredentialsChanged,
+                             Guid serverId, int entityId, int entityVersion, int deviceId, string macAddress, VideoViewDto videoView,
+                             string name, string description, bool isEnabled)
+            : this(serverId, entityId, entityVersion, deviceId, macAddress, deviceConnection?.MainAddress, deviceConnection?.MainPort ?? 0,
+                   videoView, name, isEnabled, deviceCredentials?.Username, deviceCredentials?.Password, isCredentialsChanged, null)
+        {
+            DeviceConnection = deviceConnection;
+            Description = description;
+        }
+
         [DataMember]
         public int EntityId { get; private set; }
 
@@ -67,6 +82,12 @@ namespace WindowsClientApi.Video.Cameras
 
         [DataMember]
         public string InterfaceId { get; private set;  }
+
+        [DataMember]
+        public WindowsClientApi.DeviceHandling.Devices.DeviceConnection DeviceConnection { get; private set; }
+
+        [DataMember]
+        public string Description { get; private set; }
 
     }
 }

@@ -56,5 +56,11 @@ namespace WindowsClientApi.Video.Cameras
 
         [DataMember]
         public DeviceOperationResult Result { get; private set; }
+
+        [DataMember]
+        public DeviceConnection DeviceConnection { get; set; }
+
+        [DataMember]
+        public string Description { get; set; }
     }
 }

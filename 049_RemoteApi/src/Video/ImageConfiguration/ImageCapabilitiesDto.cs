@@ -26,6 +26,12 @@ namespace WindowsClientApi.Video.ImageConfiguration
         public SelectableStringCapabilityDto ImageRotation { get; set; }
 
         [DataMember]
+        public StringCapabilityDto AutoRotation { get; set; }
+
+        [DataMember]
+        public BoolCapabilityDto IsAutoRotationEnabled { get; set; }
+
+        [DataMember]
         public BoolCapabilityDto IsBacklightCompensationEnabled { get; set; }
 
         /// <summary>

@@ -28,6 +28,15 @@ namespace WindowsClientApi.Video.ImageConfiguration
         [DataMember]
         public string ImageRotation { get; set; }
 
+        /// <summary>
+        /// The rotation the camera picks itself when IsAutoRotationEnabled (one of the capability's Values).
+        /// </summary>
+        [DataMember]
+        public string AutoRotation { get; set; }
+
+        [DataMember]
+        public bool? IsAutoRotationEnabled { get; set; }
+
         [DataMember]
         public bool? IsBacklightCompensationEnabled { get; set; }
 

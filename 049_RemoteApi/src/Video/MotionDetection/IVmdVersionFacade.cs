@@ -13,5 +13,10 @@ namespace WindowsClientApi.Video.MotionDetection
 
     /// <remarks>For internal use only.</remarks>
     Task SetConfigurationAsync(ServerIdDto serverIdDto, int? cameraId, VmdVersionConfigurationDto vmdVersionConfigurationDto);
-  }
+  
+    /// <summary>
+    /// The VMD version active on the camera and the highest one it supports.
+    /// </summary>
+    Task<VmdVersionResultDto> GetCurrentAndHighestSupportedVmdVersionAsync(ServerIdDto serverIdDto, int? cameraId);
+}
 }

@@ -18,6 +18,13 @@ namespace WindowsClientApi.Video.MotionDetection
         Vmd2 = 2,
 
         [EnumMember]
-        Vmd4 = 3
+        Vmd4 = 3,
+
+        // The names the client's VMD pages use for the same versions (VMD1 is the legacy one).
+        Vmd1 = Legacy,
+        V1 = Legacy,
+        V2 = Vmd2,
+        V4 = Vmd4,
+        VmdLegacy = Legacy
     }
 }

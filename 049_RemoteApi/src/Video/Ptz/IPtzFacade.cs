@@ -57,5 +57,21 @@ namespace WindowsClientApi.Video.Ptz
     
     /// <remarks>For internal use only.</remarks>
     Task AutofocusAsync(IdDto cameraId, OnOff onOff, CancellationToken ct);
+  
+    /// <summary>
+    /// The preset list; the Try methods report a PTZ failure as PtzException and a blocked move as
+    /// PtzPriorityException.
+    /// </summary>
+    Task<IEnumerable<PtzPresetDto>> TryListPresetsAsync(IdDto cameraId, CancellationToken ct);
+
+    /// <summary>
+    /// With editPreset an existing preset of that name is overwritten, otherwise PtzPresetEditException.
+    /// </summary>
+    Task<IEnumerable<PtzPresetDto>> TryAddPresetAsync(IdDto cameraId, string presetName, CancellationToken ct, bool editPreset);
+
+    Task<IEnumerable<PtzPresetDto>> TryRemovePresetsAsync(IdDto cameraId, IEnumerable<PtzPresetDto> presets, CancellationToken ct);
+
+    /// <remarks>For internal use only.</remarks>
+    Task TryGotoPresetAsync(IdDto cameraId, string presetToken, CancellationToken ct, bool waitForCompletion);
   }
 }

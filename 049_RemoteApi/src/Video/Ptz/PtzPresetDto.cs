@@ -32,5 +32,11 @@ namespace WindowsClientApi.Video.Ptz
 
         [DataMember]
         public string Data { get; private set; }
+
+        /// <summary>
+        /// The device's token for the preset (ONVIF), which goto-preset names it by.
+        /// </summary>
+        [DataMember]
+        public string Token { get; set; }
     }
 }

@@ -25,6 +25,10 @@ namespace WindowsClientApi.Video.Recording
         [DataMember]
         public bool IsCameraConfigurable { get; set; }
 
+        /// <summary>The camera's object detection recording rule, if any.</summary>
+        [DataMember]
+        public RuleDto ObjectDetection { get; set; }
+
         /// <summary>
         /// Leaves IsCameraConfigurable false, so a client reading this instance sees the camera as
         /// not configurable.

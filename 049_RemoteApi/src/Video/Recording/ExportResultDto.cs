@@ -23,5 +23,11 @@ namespace WindowsClientApi.Video.Recording
 
         [DataMember]
         public IList<ExportResultInformationDto> Results { get; set; }
+
+        /// <summary>
+        /// Where the client saved the export.
+        /// </summary>
+        [DataMember]
+        public string LocalPath { get; set; }
     }
 }

@@ -27,5 +27,24 @@ namespace WindowsClientApi.Video.Recording
         Task UpdateCameraRecordingStoragesAsync(ServerIdDto serverId, IEnumerable<CameraRecordingStorageDto> cameraRecordingStorages, CancellationToken ct);
 
         Task<FailoverStorageResultDto> GetFailoverStorageResultsAsync(IEnumerable<IdDto> cameraIds, CancellationToken ct);
+
+        /// <summary>
+        /// Posts one aggregate per camera to results as the server collects them.
+        /// </summary>
+        Task GetCameraStorageAggregatesAsync(IEnumerable<IdDto> cameraIds, Telvonex.Core.IResults<CameraRecordingStorageAggregateDto> results, CancellationToken ct);
+
+        Task<IReadOnlyList<EdgeStorageResultDto>> GetEdgeStorageResultsAsync(IEnumerable<IdDto> cameraIds, CancellationToken ct);
+
+        /// <summary>
+        /// Null when the camera records to no Telvonex recorder.
+        /// </summary>
+        Task<WindowsClientApi.Services.StorageManagement.StorageIdDto> TryGetTelvonexRecorderAsync(WindowsClientApi.Video.Cameras.CameraIdDto cameraId, CancellationToken ct);
+
+        Task<UpdateCameraRecordingStorageResultDto> UpdateCameraRecordingStoragesAsync(ServerIdDto serverId, IReadOnlyList<UpdatedCameraRecordingStorageDto> cameraRecordingStorages, CancellationToken ct);
+    
+        /// <summary>
+        /// True when every given camera records to a Telvonex recorder.
+        /// </summary>
+        Task<bool> AreAllCamerasRecordingToTelvonexRecorderAsync(IEnumerable<WindowsClientApi.Video.Cameras.CameraIdDto> cameraIds);
     }
 }

@@ -15,6 +15,21 @@ namespace WindowsClientApi.Video.Recording
     /// <remarks>For internal use only.</remarks>
     [EnumMember] InsufficientCapacity = 3,
     /// <remarks>For internal use only.</remarks>
-    [EnumMember] InsufficientFreeSpace = 4
-  }
+    [EnumMember] InsufficientFreeSpace = 4,
+
+    // Values the newer client pages use.
+    [EnumMember] AccessDenied,
+    [EnumMember] Available,
+    [EnumMember] Insufficient,
+    [EnumMember] InsufficientSpaceAvailable,
+    [EnumMember] InvalidDrive,
+    [EnumMember] MinimumFreeBelow,
+    [EnumMember] MinimumTotalBelow,
+    [EnumMember] Missing,
+    [EnumMember] NotConnected,
+    [EnumMember] Offline,
+    [EnumMember] OfflineRetrying,
+    [EnumMember] RemotelyMissing
+  
+}
 }

@@ -13,6 +13,14 @@ namespace WindowsClientApi.Video.Recording
     /// <remarks>For internal use only.</remarks>
     [EnumMember] Started,
     /// <remarks>For internal use only.</remarks>
-    [EnumMember] StopPending
-  }
+    [EnumMember] StopPending,
+
+    // Values the newer client pages use.
+    [EnumMember] Closed,
+    [EnumMember] Enabled,
+    [EnumMember] Offline,
+    [EnumMember] Open,
+    [EnumMember] Opening
+  
+}
 }

@@ -118,7 +118,7 @@ namespace Client.Application.Alarms
         /// <summary>
         /// Only an AlarmModel is accepted. Any other type, or null, throws ArgumentNullException.
         /// </summary>
-        protected override bool UpdateObject(DatabaseModel model)
+        protected override bool UpdateObject(DatabaseModel model, object parameter)
         {
             var other = model as AlarmModel;
             if (other == null)
@@ -128,7 +128,7 @@ namespace Client.Application.Alarms
 
             // Fields are copied only when the base update reports a change. Lists, procedure and
             // recordings are cloned so the two models share no mutable state.
-            if (base.UpdateObject(other))
+            if (base.UpdateObject(other, parameter))
             {
                 Acknowledged = other.Acknowledged;
                 // AlarmKeyValues and Recordings must be non-null on the source, because they are

@@ -168,7 +168,7 @@ namespace Client.Application.Alarms
                             {
                                 if (this.viewService.ShowMessageBox(this.owner, Resources.Export_ExportFinished, Resources.Export, MessageBoxButton.YesNo, MessageBoxImage.Information) == MessageBoxResult.Yes)
                                 {
-                                    Shell.Start(
+                                    Client.Common.OS.ShellProcess.Start(
                                         Path.GetDirectoryName(this.path),
                                         this.owner,
                                         Resources.FailedBrowsing,

@@ -4,7 +4,6 @@ using Client.Application.Workspace.Permission;
 
 namespace Client.Application.ApplicationWindow
 {
-    using Telvonex.Composite;
     using Client.Application.StatusBar;
     using Workspace;
     using Acm;

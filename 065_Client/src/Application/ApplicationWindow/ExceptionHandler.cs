@@ -1,12 +1,9 @@
 namespace Client.Application.ApplicationWindow
 {
-    using Telvonex.Core.Logging.Extensions;
     using Telvonex.Core.Logging;
     using Telvonex.Core.Threading.CrashOnFaulted;
-    using Telvonex.Core.Threading.Tasks.Extensions;
     using Telvonex.Core.Threading;
     using Telvonex.DependencyInjection;
-    using Telvonex.UI.PropertyAttributes.Tasks.Extensions;
     using Telvonex.UI.PropertyAttributes.Tasks;
     using CA.Core.Diagnostics;
     using CA.Core.FileSystem;

@@ -1,13 +1,10 @@
 namespace Client.Application.ApplicationWindow
 {
-    using Application.Workspace.Private.Adapters.WpfToolkit;
     using System.Collections.Generic;
-    using Telvonex.Composite;
     using Telvonex.UI.Mvvm;
     using Client.Application.ApplicationWindow.Private.Menus;
     using Client.Common.UI;
     using Common;
-    using Common.UI.Commands;
     using System.Windows.Input;
 
     /// <summary>

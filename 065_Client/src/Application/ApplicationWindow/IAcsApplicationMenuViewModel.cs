@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Windows;
-using Telvonex.Composite;
 using Telvonex.UI.Mvvm;
 using Client.Common;
 using Client.Common.UI;

@@ -25,6 +25,7 @@ using Client.Common.Telemetering;
 using Client.Properties;
 
 using Newtonsoft.Json;
+using CA.Core.IO;
 
 namespace Client.Application.AssetListExport
 {
@@ -44,12 +45,12 @@ namespace Client.Application.AssetListExport
         private readonly IAuditLogService auditLogService;
         private readonly Settings.IGeneralClientSettings generalClientSettings;
         private readonly IDispatcherService dispatcherService;
-        private readonly LogOn.Services.IServerStatusService serverStatusService;
+        private readonly LogOn.IServerStatusService serverStatusService;
 
         public AssetListExportViewModel(
             IAssetListExportService assetListService,
             IAuditLogService auditLogService,
-            LogOn.Services.IServerStatusService serverStatusService,
+            LogOn.IServerStatusService serverStatusService,
             Telvonex.UI.Mvvm.IViewService viewService,
             Settings.IGeneralClientSettings generalClientSettings,
             IDispatcherService dispatcherService)

@@ -1,6 +1,6 @@
 namespace Client.Application.BodyWornSettingsExport
 {
-    public partial class BodyWornSettingsExportView : UserControl
+    public partial class BodyWornSettingsExportView : System.Windows.Controls.UserControl
     {
         /// <summary>
         /// Markup lives in the XAML partial loaded by InitializeComponent.

@@ -16,7 +16,7 @@ using Client.Common.UI.Controls.ServerSelection;
 using Client.Common.UI.ValidationRules;
 using CA.Core.IO;
 using Client.Properties;
-using WindowsClientApi.Video.BodyWorn;
+using WindowsClientApi.VideoSourceHandling.Bodyworn;
 using Telvonex.UI.Telemetry;
 
 namespace Client.Application.BodyWornSettingsExport

@@ -1,6 +1,6 @@
 namespace Client.Application.ConnectionFileSettingsExport
 {
-    public partial class ConnectionFileSettingsExportView : UserControl
+    public partial class ConnectionFileSettingsExportView : System.Windows.Controls.UserControl
     {
         /// <summary>
         /// InitializeComponent builds the markup-defined content and must run first.

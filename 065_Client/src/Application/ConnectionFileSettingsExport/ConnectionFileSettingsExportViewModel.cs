@@ -23,6 +23,7 @@ using CA.Core.FileSystem;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using WindowsClientApi.VideoSourceHandling.Bodyworn;
+using CA.Core.IO;
 using IProgressService = Telvonex.UI.Controls.Progress.IProgressService;
 
 namespace Client.Application.ConnectionFileSettingsExport

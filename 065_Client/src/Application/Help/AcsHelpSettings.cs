@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using Telvonex.Core.DependencyInjection;
-using Telvonex.Core.Extensibility;
 using CA.Core.ApplicationSettings;
 using CA.Core.IO;
 using CA.Core.Localization;

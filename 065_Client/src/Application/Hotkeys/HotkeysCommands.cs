@@ -21,6 +21,7 @@ namespace Client.Application.Hotkeys
     using Client.Configuration.Application.Settings;
     using Client.LiveView.Views.Data;
     using Client.LiveView.Views.Process;
+    using Client.Common;
 
     /// <summary>
     /// Defines the hotkeys commands.

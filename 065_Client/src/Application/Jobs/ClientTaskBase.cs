@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
-using Client.Common.Infrastructure.EventAggregation;
 using WindowsClientApi.Common.Jobs;
 
 namespace Client.Application.Jobs

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.ClientCommunication.Prism;
 using Client.Configuration.Application.Settings.DialogConfiguration;
+using Client.Common.UI.UIHelpers.ListViewOrder;
 
 namespace Client.Application.Jobs
 {

@@ -8,6 +8,7 @@ using WindowsClientApi.Common.LongRunning;
 
 namespace Client.Application.Jobs
 {
+    using JobProgressEventArgs = WindowsClientApi.Common.Jobs.JobProgressEventArgs;
     /// <summary>
     /// One background job on one server. Identity, owner and server are fixed at construction.
     /// Status, Message, Progress and StartTime change through the Update methods.

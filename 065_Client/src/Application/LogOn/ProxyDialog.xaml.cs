@@ -79,19 +79,19 @@ namespace Client.Application.LogOn
     private void RadioButtonDirectConnection_Checked(object sender, RoutedEventArgs e)
     {
       Log.Info("ControlEvent - Radio button direct connection checked");
-      this.ProxyType = ProxyType.DirectConnection;
+      this.ProxyType = ProxyType.None;
     }
 
     private void RadioButtonIEProxy_Checked(object sender, RoutedEventArgs e)
     {
       Log.Info("ControlEvent - Radio button IE proxy checked");
-      this.ProxyType = ProxyType.InternetExplorer;
+      this.ProxyType = ProxyType.IE;
     }
 
     private void RadioButtonManualProxy_Checked(object sender, RoutedEventArgs e)
     {
       Log.Info("ControlEvent - Radio button manual proxy checked");
-      this.ProxyType = ProxyType.ManualConfiguration;
+      this.ProxyType = ProxyType.Manual;
     }
 
     /// <summary>
@@ -116,13 +116,13 @@ namespace Client.Application.LogOn
     {
       switch (this.ProxyType)
       {
-        case ProxyType.DirectConnection:
+        case ProxyType.None:
           this.RadioButtonDirectConnection.IsChecked = true;
           break;
-        case ProxyType.ManualConfiguration:
+        case ProxyType.Manual:
           this.RadioButtonManualProxy.IsChecked = true;
           break;
-        case ProxyType.InternetExplorer:
+        case ProxyType.IE:
           this.RadioButtonIEProxy.IsChecked = true;
           break;
         default:

@@ -57,12 +57,12 @@ namespace Client.Application.LogOn
 
         public bool RadioButtonIEProxy
         {
-            get => ProxyType == ProxyType.IeFallback;
+            get => ProxyType == ProxyType.IE;
             set
             {
                 if (value)
                 {
-                    ProxyType = ProxyType.IeFallback;
+                    ProxyType = ProxyType.IE;
                 }
                 NotifyAllPropertiesChanged();
             }

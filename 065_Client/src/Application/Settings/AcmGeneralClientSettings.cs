@@ -46,5 +46,14 @@ namespace Client.Application.Settings
 
         [XmlElement("SystemDescriptionPath")]
         public string SystemDescriptionPath { get; set; }
+
+        [XmlElement("LatestOpenedClientFileVersion")]
+        public string LatestOpenedClientFileVersion { get; set; }
+
+        [XmlElement("IsUsingConfigurationMenuCompactMode")]
+        public bool IsUsingConfigurationMenuCompactMode { get; set; }
+
+        [XmlElement("IsUsingLogMenuCompactMode")]
+        public bool IsUsingLogMenuCompactMode { get; set; }
     }
 }

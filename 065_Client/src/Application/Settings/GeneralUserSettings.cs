@@ -10,6 +10,7 @@ using Client.Common.Settings.Xml;
 using Client.Common.Sound;
 using CA.Core.FileSystem;
 using Telvonex.Core.DependencyInjection;
+using CA.Core.IO;
 
 /// <summary>
 /// Global general user settings.
@@ -81,6 +82,48 @@ public class GeneralUserSettings : UserSettingsBase, IGeneralUserSettings, IHotk
     public XmlGridLength BottomContentHeight
     {
         get => Get<XmlGridLength>();
+        set => Set(value);
+    }
+
+    [System.Xml.Serialization.XmlElement("HotkeysWindowConfiguration")]
+    public Client.Configuration.Application.Settings.WindowConfiguration HotkeysWindowConfiguration
+    {
+        get => Get<Client.Configuration.Application.Settings.WindowConfiguration>();
+        set => Set(value);
+    }
+
+    [System.Xml.Serialization.XmlElement("LastUsedWorkspace")]
+    public Client.Application.Workspace.WorkspaceIdentifier LastUsedWorkspace
+    {
+        get => Get<Client.Application.Workspace.WorkspaceIdentifier>();
+        set => Set(value);
+    }
+
+    [System.Xml.Serialization.XmlElement("IsAcsWorkspacePanelExpanded")]
+    public bool IsAcsWorkspacePanelExpanded
+    {
+        get => Get<bool>();
+        set => Set(value);
+    }
+
+    [System.Xml.Serialization.XmlElement("IsAdmWorkspacePanelExpanded")]
+    public bool IsAdmWorkspacePanelExpanded
+    {
+        get => Get<bool>();
+        set => Set(value);
+    }
+
+    [System.Xml.Serialization.XmlElement("IsUsingCustomStartupWorkspace")]
+    public bool IsUsingCustomStartupWorkspace
+    {
+        get => Get<bool>();
+        set => Set(value);
+    }
+
+    [System.Xml.Serialization.XmlElement("CustomStartupWorkspace")]
+    public string CustomStartupWorkspace
+    {
+        get => Get<string>();
         set => Set(value);
     }
 

@@ -25,6 +25,12 @@ namespace Client.Application.Settings
         /// Height of the bottom content area, stored as an XML-serializable grid length.
         /// </summary>
         XmlGridLength BottomContentHeight { get; set; }
+        Client.Configuration.Application.Settings.WindowConfiguration HotkeysWindowConfiguration { get; set; }
+        Client.Application.Workspace.WorkspaceIdentifier LastUsedWorkspace { get; set; }
+        bool IsAcsWorkspacePanelExpanded { get; set; }
+        bool IsAdmWorkspacePanelExpanded { get; set; }
+        bool IsUsingCustomStartupWorkspace { get; set; }
+        string CustomStartupWorkspace { get; set; }
         bool IsIncludeDbInServerReportEnabled { get; set; }
         bool IsIncludeScreenshotInServerReportEnabled { get; set; }
         bool IsOpenServerReportFolderEnabled { get; set; }

@@ -14,6 +14,7 @@ using CA.Core;
 using CA.Core.ApplicationSettings;
 using CA.Core.FileSystem;
 using Telvonex.Core.Logging;
+using CA.Core.IO;
 
 namespace Client.Application.Settings
 {

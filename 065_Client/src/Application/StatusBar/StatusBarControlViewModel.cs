@@ -65,7 +65,7 @@ namespace Client.Application.StatusBar
             get { return GetJobStatusDescription(); }
         }
 
-        public ICommand ShowServerStatusDialogCommand
+        public ICommand ShowServerStatusCommand
         {
             get { return showServerStatusDialogCommand; }
         }

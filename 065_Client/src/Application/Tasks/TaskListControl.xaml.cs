@@ -12,6 +12,7 @@ namespace Client.Application.Tasks
     using Client.Configuration.Application.Settings.DialogConfiguration;
 
     using WindowsClientApi.Common.LongRunning;
+    using Client.Common.UI.UIHelpers.ListViewOrder;
 
     /// <summary>
     /// UI to display list of tasks.

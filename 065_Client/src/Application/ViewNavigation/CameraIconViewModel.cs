@@ -86,7 +86,6 @@ namespace Client.Application.ViewNavigation
 
         public ObservableCollection<IFilterableTreeViewItem> Children => children;
 
-        IEnumerable<IFilterableTreeViewItem> IFilterableTreeViewItem.Children => children;
 
         public bool IsExpanded { get; set; }
         public bool IsExcluded { get; set; }

@@ -6,6 +6,7 @@ using System;
 #pragma warning disable 1591 // Xml Comments
 namespace Client.Application.ViewNavigation
 {
+    using IFullScreenService = Client.LiveView.FullScreen.Private.IFullScreenService;
     [SingleInstance]
     public class TreeViewControlService : ITreeViewControlService
     {

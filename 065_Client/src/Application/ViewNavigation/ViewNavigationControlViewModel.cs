@@ -21,6 +21,7 @@ using System.Windows.Input;
 
 namespace Client.Application.ViewNavigation
 {
+    using IFullScreenService = Client.LiveView.FullScreen.Private.IFullScreenService;
     /// <summary>
     /// Implements the view model of the <see cref="ViewNavigationControl"/>.
     /// </summary>

@@ -3,7 +3,6 @@ using System;
 using Client.Common.Cameras.Data;
 using System.Diagnostics.CodeAnalysis;
 using Client.Management.Common.Devices;
-using Telvonex.Web.User.Device;
 using System.Xml.Serialization;
 
 namespace Client.Common.AoaSettings;

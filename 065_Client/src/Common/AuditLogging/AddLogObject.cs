@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using WindowsClientApi.Common.LogHandling.Dtos;
-using ArgumentDto = Telvonex.ClientCommunication.Servers.Messaging.Dtos.ArgumentDto;
 
 namespace Client.Common.AuditLogging
 {

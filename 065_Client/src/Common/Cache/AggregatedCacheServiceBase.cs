@@ -1,7 +1,6 @@
 using System.Collections.Concurrent;
 
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.Configuration;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;

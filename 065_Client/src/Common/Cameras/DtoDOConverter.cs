@@ -1,27 +1,12 @@
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Contracts;
 using Client.Common.Cameras.Data;
-using Client.Common.Exceptions;
 using Client.Common.Extensions;
 using Client.Configuration.Cameras.CameraConfiguration;
-using Client.Configuration.Cameras.Settings;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Configuration.Server.UserPermission.Data;
-using Client.Configuration.VideoWalls.Data;
 using Client.Management.AssignIP.Data;
-using Client.Monitoring.Recordings.Exceptions;
-using Client.Services.ImageProcessing;
-using Client.Views.Feeds.Exceptions;
 using Client.Views.Settings.LiveViewSettings;
-using CommonUtils.Extensions;
-using CommonUtils.Serialization;
-using CommonUtils.ServicePattern;
-using CommonUtils.Tasks;
-using DeviceLibrary.Service.Discovery;
-using DeviceNetworkLibrary;
-using DeviceNetworkLibrary.Service;
-using HttpCommUtils;
-using Microsoft.Extensions.Logging;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -29,17 +14,12 @@ using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows;
-using VideoProcessingLibrary;
 using WindowsClientApi.Common;
-using WindowsClientApi.Common.Kpi;
 using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.CameraInstallation;
 using WindowsClientApi.VideoSourceHandling.Ptz;
-using Telvonex.Core.Watchdog;
-using WindowsClientApi.Common.Watchdog;
-using Client.Common.Cameras.ViewService.Models;
 
 namespace Client.Common.Cameras
 {

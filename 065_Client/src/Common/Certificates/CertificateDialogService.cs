@@ -2,7 +2,6 @@ using Telvonex.ClientCommunication.Connection;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using CA.Core.ApplicationSettings;
-using CA.Core.Wcf;
 using Client.Common.UI.Dialogs;
 using Client.Properties;
 using System.Net;

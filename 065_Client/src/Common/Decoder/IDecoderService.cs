@@ -3,22 +3,14 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.ClientCommunication.VideoStreaming.Public.Videos;
-using Telvonex.ClientCommunication.VideoStreaming.Public.Videos.Streaming;
 using Telvonex.Core;
-using Telvonex.Core.CoreTypes;
 using Telvonex.Core.Diagnostics;
-using Telvonex.UI.Component.MessageBox.Parameters;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Component;
 using Client.Properties;
 using Client.Views.Data;
 using CA.Core;
 using WindowsClientApi;
 using WindowsClientApi.Common;
-using WindowsClientApi.Common.Channels;
-using WindowsClientApi.Common.Channels.Video;
-using WindowsClientApi.View;
 
 namespace Client.Common.Decoder
 {

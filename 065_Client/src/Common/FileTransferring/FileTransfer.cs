@@ -3,6 +3,7 @@ using Telvonex.ClientCommunication.Servers;
 using CA.Core.FileSystem;
 using WindowsClientApi.Common.FileStreaming;
 using WindowsClientApi.Common.ServerManagement;
+using System.IO;
 using ByteArray = System.Byte[];
 
 namespace Client.Common.FileTransferring;

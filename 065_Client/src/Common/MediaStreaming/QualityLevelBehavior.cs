@@ -13,7 +13,6 @@ using Client.Common.UI.Controls.LiveView;
 using Client.Common.UI.Controls.Streaming;
 using Client.LiveView.Settings;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.Web;
 using Client.Views.Settings;
 
 namespace Client.Common.MediaStreaming

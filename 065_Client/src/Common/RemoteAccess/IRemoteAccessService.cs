@@ -29,6 +29,8 @@ namespace Client.Common.RemoteAccess
     /// </summary>
     internal interface IRemoteAccessService
     {
+        event EventHandler<RemoteAccessUsageEventArgs> RemoteAccessUsageUpdated;
+
         RemoteAccessUsage GetRemoteAccessUsage();
 
         Task<IReadOnlyList<RemoteAccessServer>> GetServersAsync(CancellationToken token);

@@ -28,6 +28,16 @@ namespace Client.Common.Telemetering
 {
     public static class UserInteractionTelemetry
     {
+        /// <summary>
+        /// The client's handler the program sets at start (tab names for the telemetry).
+        /// </summary>
+        public static CustomUIComponentHandler? ExternalHandler { get; set; }
+
+        /// <summary>
+        /// For a listener of the interactions; this generation sends its page views itself (Telemetry.PageView).
+        /// </summary>
+        public static event EventHandler<Telvonex.UI.Telemetry.UserInteractionEventArgs>? InteractionTriggered;
+
         private enum UIElementAction
         {
             AddedNodeIn,

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using CA.Core.WebProxy.ProxyEndpointListener;
-using AcsCore.ProxyEndpointListener;
 
 namespace Client.Common.WebProxy
 {

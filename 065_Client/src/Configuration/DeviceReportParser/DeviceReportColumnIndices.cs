@@ -19,7 +19,7 @@ namespace Client.Configuration.DeviceReportParser
             ColumnIndexTags = columnIndexTags;
         }
 
-        public static DeviceReportColumnIndices GetFromCsv(CsvData csv)
+        public static DeviceReportColumnIndices GetFromCsv(Client.Common.CsvParser.CsvData csv)
         {
             // Anything narrower than four columns or without a header row is not taken for a
             // device report.

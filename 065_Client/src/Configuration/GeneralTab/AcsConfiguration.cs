@@ -20,16 +20,12 @@ using Client.Common.UI.Controls.ServerSelection;
 using Client.Common.UI.Dialogs;
 using Client.Configuration.Application.Smtp;
 using Client.Configuration.Devices.AddEditDevices;
-using Client.Configuration.Devices.AddEditDevices.Devices;
-using Client.Configuration.Devices.AddEditDevices.Discovery;
 using Client.Configuration.Workspace;
 using Client.Properties;
 using WindowsClientApi.Common;
-using WindowsClientApi.Common.Cameras;
 using WindowsClientApi.Common.Mail;
 using WindowsClientApi.Common.UserHandling;
 
-using WindowsClientApi.Diagnostics.SystemCheck;
 
 using WindowsClientApi.Video.Cameras;
 

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using Client.Application.Hotkeys;
 using Client.Common.Cache;
 using Client.Common.Cameras.Process;
-using Client.Common.UI.OverrideFocus;
 using Client.Configuration.Cameras.ImageConfiguration;
 using Client.Configuration.Devices.AddEditDevices;
 using Client.Configuration.Server.License;

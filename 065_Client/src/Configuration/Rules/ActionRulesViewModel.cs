@@ -8,7 +8,6 @@ using Telvonex.UI.Mvvm.Validation;
 using Telvonex.UI.Telemetry;
 using Telvonex.UI.UIDispatcher;
 using CA.Core.Text;
-using CA.Core.Text.Enumerable;
 using Client.Application.Alarms;
 using Client.Common.Cache;
 using Client.Common.Cache.Cameras;
@@ -41,19 +40,13 @@ using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
-using Telvonex.UI.Mvvm.Validation.Rules;
-using Client.Configuration.Rules.ButtonHandling.UI.EditButton;
-using Client.Configuration.Rules.RuleHandling.Data.Schedulers;
 using Telvonex.Core.Diagnostics;
-using Telvonex.UI.Converters;
 
+using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Actions;
 using WindowsClientApi.Services.RuleHandling.Triggers;
 using System.Threading;
 using System.Text.RegularExpressions;
-using Client.Application.Matrixes;
-using Client.Application.RuleHandling.RuleActionData;
-using Client.Token;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using WindowsClientApi.Common.UserHandling;
@@ -612,7 +605,7 @@ namespace Client.Configuration.Rules
             // The new rule gets a name that no other rule in the list uses. It is not saved until
             // the user saves it.
             var uniqueName = Rules.Select(existingRule => existingRule.Name).GetUniqueNameWithoutParenthesis(Client.Properties.Resources.RulesListDialog_UniqueNamePrefix);
-            var newRule = new RuleModel(serverId: SelectedServerId) { Name = uniqueName, IsEnabled = true };
+            var newRule = new RuleModel(null, null, SelectedServerId) { Name = uniqueName, IsEnabled = true };
 
             // The selection is changed programmatically, with selection handling suppressed. The
             // detail view is registered directly instead of going through the deferred handler and

@@ -8,6 +8,7 @@ using Client.Common.Snapshots;
 using Client.Configuration.Cameras.MediaProfiles;
 using Client.Configuration.Rules.RuleHandling.Data;
 using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Rules
 {
@@ -46,5 +47,27 @@ namespace Client.Configuration.Rules
             get => Get<AverageBitrateValuesDto>();
             set => Set(value);
         }
+
+        /// <summary>The camera's motion detection version.</summary>
+        public MotionDetectionVersionDto MotionDetectionType
+        {
+            get => Get<MotionDetectionVersionDto>();
+            set => Set(value);
+        }
+
+        /// <summary>The name of the camera.</summary>
+        public string Name => Camera.Name;
+
+        /// <summary>The server of the camera.</summary>
+        public ServerId ServerId => Camera.ServerId;
+
+        /// <summary>The media profile each recording rule records with (from its record action's quality level).</summary>
+        public MediaProfileViewModel MotionProfile => RecordingMethodHelper.GetProfile(RecordingInformation?.MotionDetectionRecordSetting, MediaProfileContainer);
+
+        public MediaProfileViewModel ContinuousProfile => RecordingMethodHelper.GetProfile(RecordingInformation?.ContinuousRecordSetting, MediaProfileContainer);
+
+        public MediaProfileViewModel ManualProfile => RecordingMethodHelper.GetProfile(RecordingInformation?.ManualRecordSetting, MediaProfileContainer);
+
+        public MediaProfileViewModel ObjectDetectionProfile => RecordingMethodHelper.GetProfile(RecordingInformation?.ObjectDetectionRecordSetting, MediaProfileContainer);
     }
 }

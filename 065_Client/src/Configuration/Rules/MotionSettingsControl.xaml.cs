@@ -1,4 +1,3 @@
-using Client.Common.UI.Mvvm;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -40,7 +40,6 @@ using Client.Configuration.Tab.ConfigurationItems;
 using Client.Properties;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using WindowsClientApi.DeviceHandling.Devices;
-using WindowsClientApi.Servers.Live.Records;
 using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.Video.Recording;
@@ -938,7 +937,7 @@ internal class RecordingMethodViewModel : RecordingConfigurationItemBase
                     await this.ApplyUpdatesAsync(camerasWithData, rules, averageBitrateUpdates, disabledManualRecordingCameras, updateCts.Token);
                     Log.Debug("Updates applied to server");
 
-                    await this.Cameras.UpdateAsync(cameraIdsToUpdate, fullUpdate: false, updateCts.Token);
+                    await this.Cameras.UpdateAsync(cameraIdsToUpdate, false, updateCts.Token);
                     Log.Debug("Cameras reloaded from server");
                 }
 

@@ -1,4 +1,4 @@
-using Client.Configuration.Schedules;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using WindowsClientApi.Video.MotionDetection;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ namespace Client.Configuration.Servers
 {
     using System.Windows.Controls;
 
-    using Telvonex.UI.ApplicationExtensions;
 
     using Client.Common.UI;
 

@@ -1,5 +1,6 @@
 namespace Client.Discovery.Private
 {
+    using CA.Core.Properties;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -23,6 +24,8 @@ namespace Client.Discovery.Private
     using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
     using Client.Configuration.Discovery.Private.AddDevices;
     using IAddDeviceManuallyService = Client.Discovery.Private.AddDevices.IAddDeviceManuallyService;
+    using IDeviceDiscoveryService = Client.Discovery.Private.AddDevices.IDeviceDiscoveryService;
+    using IDiscoveryViewModel = Client.Configuration.Discovery.IDiscoveryViewModel;
     using ConfigureItemSortOrder = Client.Configuration.Tab.ConfigureItemSortOrder;
 
     /// <summary>

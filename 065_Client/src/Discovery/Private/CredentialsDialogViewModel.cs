@@ -2,7 +2,6 @@ namespace Client.Discovery.Private
 {
     using JetBrains.Annotations;
     using System.Threading.Tasks;
-    using Annotations;
     using Telvonex.ClientCommunication.Prism;
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;

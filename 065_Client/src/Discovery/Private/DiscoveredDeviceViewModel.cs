@@ -15,7 +15,6 @@ namespace Client.Discovery.Private
     using Client.Discovery.Private.Status;
     using Client.Properties;
     using Client.Themes.Svg;
-    using Model.UI;
     using WindowsClientApi.DeviceHandling.DeviceDiscovery;
     using WindowsClientApi.DeviceHandling.Devices;
     using IStatusViewModel = Client.Configuration.Discovery.IStatusViewModel;

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WindowsClientApi.Services.OnScreenControl;
+// the parameter kinds ParameterBase.ParameterType holds (with the JSON kinds)
+using ParameterType = Client.Views.OnScreenControl.ParameterType;
 
 namespace Client.LiveView.OnScreenControl
 {

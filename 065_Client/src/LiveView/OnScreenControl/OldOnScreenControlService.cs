@@ -18,6 +18,7 @@ using Client.Management.Common.Devices;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Services.OnScreenControl;
+using ParameterType = Client.Views.OnScreenControl.ParameterType;
 
 namespace Client.LiveView.OnScreenControl
 {

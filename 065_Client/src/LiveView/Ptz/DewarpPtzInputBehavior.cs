@@ -4,6 +4,7 @@ namespace Client.LiveView.Ptz
     using Telvonex.MediaEngine.Streaming;
     using Telvonex.UI.Mvvm;
     using Client.LiveView.Ptz.Private;
+    using Client.Views.Cameras.Private.Modules.Helpers;
 
     /// <summary>
     /// Routes mouse, touch, hotkey and joystick input on the associated element to the stream's

@@ -6,7 +6,7 @@ namespace Client.LiveView.Ptz
 
     internal class ExtendedDewarpPtzInputBehavior : DewarpPtzInputBehavior
     {
-        private IDewarpRuntimeControl dewarpController;
+        private IDewarpController dewarpController;
 
         public ExtendedDewarpPtzInputBehavior()
             : base()
@@ -60,7 +60,7 @@ namespace Client.LiveView.Ptz
                 return;
             }
 
-            this.dewarpController?.Pan(amount, false);
+            this.dewarpController?.Pan(amount);
         }
 
         private void OnTilt(double amount)
@@ -70,7 +70,7 @@ namespace Client.LiveView.Ptz
                 return;
             }
 
-            this.dewarpController?.Tilt(amount, false);
+            this.dewarpController?.Tilt(amount);
         }
 
         private void OnZoom(double amount)
@@ -80,7 +80,7 @@ namespace Client.LiveView.Ptz
                 return;
             }
 
-            this.dewarpController?.Zoom(amount, false);
+            this.dewarpController?.Zoom(amount);
         }
 
         private void OnResetZoom()

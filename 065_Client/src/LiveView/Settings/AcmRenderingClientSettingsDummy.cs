@@ -1,9 +1,14 @@
+using System;
+using System.Collections.Generic;
 using System.ComponentModel;
+using Client.Application.Hotkey.Settings;
 using Telvonex.Core.DependencyInjection;
 using CA.Core.FeatureToggling;
 using Client.Common.RenderWindow;
 using Client.Common.UI.Controls.LiveView;
 using Telvonex.MediaEngine.Streaming.Data;
+// the enum IRenderingClientSettings names (Client.Views.Settings)
+using OptimizationPreference = Client.Views.Settings.OptimizationPreference;
 
 namespace Client.LiveView.Settings
 {
@@ -100,5 +105,10 @@ namespace Client.LiveView.Settings
         /// Gets or sets a value indicating whether or not to show video from door stations in popup
         /// </summary>
         public bool ShowVideoInDoorStationPopup { get; set; }
+
+        /// <summary>
+        /// No hotkeys: the dictionary stays empty.
+        /// </summary>
+        public IDictionary<HotkeyName, Func<object, bool>> Hotkeys { get; } = new Dictionary<HotkeyName, Func<object, bool>>();
     }
 }

@@ -147,6 +147,9 @@ namespace Client.LiveView.Settings
     [XmlRoot("Rendering")]
     public class RenderingClientSettings : ClientSettingsBase, IRenderingClientSettings
     {
+        /// <summary>The name of the calling property, for the Get/Set calls that name it.</summary>
+        private static string PropertyName([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null) => propertyName;
+
         /// <summary>
         /// Initializes a new instance of the <see cref="RenderingClientSettings"/> class.
         /// </summary>

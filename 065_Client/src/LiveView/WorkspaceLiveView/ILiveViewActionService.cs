@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using WindowsClientApi;
 using WindowsClientApi.Services.RuleHandling.Actions;
-using IAnnouncePublicAddressService = Client.UI.Announcement.PublicAddress.IAnnouncePublicAddressService;
 
 namespace Client.LiveView.WorkspaceLiveView
 {

@@ -25,6 +25,9 @@ namespace Client.Logs.Private
     using WindowsClientApi.Common.LogHandling;
     using WindowsClientApi.Common.ServerManagement;
 
+    // the Logs feed interface (Client.Application.Alarms has another IAlarmLogService, for the alarm list view models)
+    using IAlarmLogService = Client.Logs.IAlarmLogService;
+
     /// <summary>
     /// One shared instance holds the live alarm list for all servers.
     /// </summary>

@@ -81,7 +81,7 @@ public class AddUserCommand : UserNameCommandBase
                 var user = new UserDto(addUserViewModel.Name, addUserViewModel.SelectedRole.Role, addUserViewModel.IsControllingPtz, false, false, addUserViewModel.Password);
                 // Devices that already have the name are skipped. Id!.Value assumes every
                 // compatible device has an Id.
-                var compatibleDeviceIds = compatibleDevices.Where(device => !UserExists(device.Users, user.Username))
+                var compatibleDeviceIds = compatibleDevices.Where(device => !UserExists(device.Users, user.UserName))
                                                            .Select(device => new IdDto(device.ServerId, device.Id!.Value));
 
                 await this.deviceUserService.AddUserAsync(Owner, compatibleDeviceIds, user);
@@ -91,13 +91,13 @@ public class AddUserCommand : UserNameCommandBase
 
     private static bool UserExists(IList<UserDto> existingUsers, string userName)
     {
-        return existingUsers.Any(user => UserNameEquals(user.Username, userName));
+        return existingUsers.Any(user => UserNameEquals(user.UserName, userName));
     }
 
     private static IEnumerable<string> GetProhibitedUserNames(IEnumerable<DeviceUsersDto> devices)
     {
         return GetDistinctUsernames(devices)
-               .Where(existingUserName => devices.All(device => device.Users.Any(user => UserNameEquals(user.Username, existingUserName))));
+               .Where(existingUserName => devices.All(device => device.Users.Any(user => UserNameEquals(user.UserName, existingUserName))));
     }
 
     private static bool UserNameEquals(string userNameX, string userNameY)

@@ -1,3 +1,4 @@
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;

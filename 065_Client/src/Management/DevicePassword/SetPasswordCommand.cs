@@ -1,3 +1,4 @@
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;

@@ -1,5 +1,6 @@
 namespace Client.Management.Settings
 {
+    using CA.Core.IO;
     using System.Xml.Serialization;
     using Telvonex.Core.DependencyInjection;
     using Client.Common.Settings;

@@ -7,7 +7,6 @@ using Telvonex.Core.DependencyInjection;
 using Client.Application.ApplicationWindow;
 using Client.Application.Hotkey.Settings;
 using Client.Application.Workspace;
-using Client.Common.Application;
 using Client.Configuration.Devices.AddEditDevices.Commands;
 using Client.Management.CameraManagementTab.Hotkey;
 using Client.Management.RestorePoint;

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Client.Application.Hotkeys;
 using Client.Application.Workspace;
-using Client.Common.Icons;
 using Client.Properties;
 
 namespace Client.Management.WorkspaceCameraManagement

@@ -9,6 +9,7 @@ namespace Client.Recording.Export
     using Telvonex.Core.Contracts;
     using CA.Core;
     using CA.Core.IO;
+    using CA.Core.FileSystem;
     using Client.Common;
     using Client.Common.Cache.Bookmark;
     using Client.Common.Cameras.Data;

@@ -23,6 +23,7 @@ namespace Client.Recordings.Export
     using WindowsClientApi.Video.Bookmarks;
     using AcsCore.Export;
     using Telvonex.MediaStreaming;
+    using static Telvonex.MediaStreaming.MetadataJson;
     using WindowsClientApi.VideoSourceHandling.Events;
 
     /// <summary>

@@ -1,3 +1,4 @@
+using CA.Core.FileSystem;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -30,7 +30,7 @@ namespace Client.Recordings.ExternalData
         /// Built from a search result, so only the data field values become filter objects.
         /// </summary>
         public ExternalDataResultModel(IThemeImageCache themeImageCache, ExternalDataSearchResultDto searchResultDto, string serverName)
-            : base(null, null, searchResultDto.ServerId, null, FilterKey, searchResultDto.OccurrenceTimeUtc, themeImageCache.GetCachedImage(StyleKeys.AcsImageKeys.SearchResult), new System.Windows.Size(12, 12), TimelineIcons.SearchIconUnicodeString)
+            : base(null, null, searchResultDto.ServerId, null, FilterKey, searchResultDto.OccurrenceTimeUtc, themeImageCache.GetCachedImage(Themes.StyleKeys.AcsImageKeys.SearchResult), new System.Windows.Size(12, 12), TimelineIcons.SearchIconUnicodeString)
         {
             ExternalDataType = new ComparableName(searchResultDto.ExternalDataType);
             OccurrenceTimeUtc = searchResultDto.OccurrenceTimeUtc;
@@ -51,7 +51,7 @@ namespace Client.Recordings.ExternalData
         /// the local occurrence time.
         /// </summary>
         public ExternalDataResultModel(ulong created, IThemeImageCache themeImageCache, ExternalDataAddedEventArgs externalDataEventArgs, string serverName)
-            : base(null, null, externalDataEventArgs.ServerId, null, FilterKey, externalDataEventArgs.OccurrenceTimeUtc, themeImageCache.GetCachedImage(StyleKeys.AcsImageKeys.SearchResult), new System.Windows.Size(12, 12), TimelineIcons.SearchIconUnicodeString)
+            : base(null, null, externalDataEventArgs.ServerId, null, FilterKey, externalDataEventArgs.OccurrenceTimeUtc, themeImageCache.GetCachedImage(Themes.StyleKeys.AcsImageKeys.SearchResult), new System.Windows.Size(12, 12), TimelineIcons.SearchIconUnicodeString)
         {
             Created = created;
             ExternalDataType = new ComparableName(externalDataEventArgs.ExternalDataType);

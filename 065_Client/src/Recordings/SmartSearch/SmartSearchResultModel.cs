@@ -35,7 +35,7 @@ namespace Client.Recordings.SmartSearch
                 new CameraId(parameters.Camera),
                 FilterKey,
                 parameters.Start,
-                themeImageCache.GetCachedImage(StyleKeys.AcsImageKeys.SearchResult),
+                themeImageCache.GetCachedImage(Themes.StyleKeys.AcsImageKeys.SearchResult),
                 new Size(12, 12),
                 TimelineIcons.SearchIconUnicodeString)
         {

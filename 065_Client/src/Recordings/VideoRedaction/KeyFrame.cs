@@ -36,7 +36,7 @@ namespace Client.Recordings.VideoRedaction
         /// <param name="position">The position.</param>
         /// <param name="boundingBoxId">The bounding box id.</param>
         public KeyFrame(IThemeImageCache themeImageCache, IRecordingSnapshotService recordingSnapshotService, CameraModel cameraModel, DateTime position, int? boundingBoxId)
-            : base(new CameraId(cameraModel), FilterKey, position, themeImageCache.GetCachedImage(StyleKeys.AcsImageKeys.KeyFrameIcon), new Size(12, 12), TimelineIcons.DiamondIconUnicodeString)
+            : base(new CameraId(cameraModel), FilterKey, position, themeImageCache.GetCachedImage(Themes.StyleKeys.AcsImageKeys.KeyFrameIcon), new Size(12, 12), TimelineIcons.DiamondIconUnicodeString)
         {
             this.recordingSnapshotService = recordingSnapshotService;
             this.Camera = cameraModel;
@@ -59,7 +59,7 @@ namespace Client.Recordings.VideoRedaction
         /// <param name="cameraId">The camera id.</param>
         /// <param name="position">The position.</param>
         public KeyFrame(IThemeImageCache themeImageCache, int? id, int? version, ServerId serverId, CameraId cameraId, DateTime position)
-            : base(id, version, serverId, cameraId, FilterKey, position, themeImageCache.GetCachedImage(StyleKeys.AcsImageKeys.KeyFrameIcon), new Size(12, 12), TimelineIcons.DiamondIconUnicodeString)
+            : base(id, version, serverId, cameraId, FilterKey, position, themeImageCache.GetCachedImage(Themes.StyleKeys.AcsImageKeys.KeyFrameIcon), new Size(12, 12), TimelineIcons.DiamondIconUnicodeString)
         {
             this.ToolTipViewType = typeof(KeyFrameToolTipView);
         }

@@ -181,7 +181,7 @@ namespace Client.Tabs.Monitor
             // Must be set before Unregister so the group is kept instead of cleared.
             isMainWindowClosing = true;
             Unregister();
-            CloseCommand.Execute(true);
+            Close(true);
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace Client.Tabs.Monitor
         private void OnIsEmpty(object sender, EventArgs eventArgs)
         {
             Unregister();
-            CloseCommand.Execute(true);
+            Close(true);
         }
 
         private void ToggleFullScreen()

@@ -23,11 +23,11 @@ namespace Client.Tabs.Private
 		private readonly Func<Common.UI.Screen, bool, Monitor.TabWindowModel> tabWindowModelProvider;
 		private readonly Func<Views.Tab.NavigationTabViewModel> navigationTabViewProvider;
 		private readonly Func<Recordings.SmartSearch.SmartSearchTabViewModel> smartSearchProvider;
-		private readonly Func<Recordings.ExternalData.IExternalDataTabViewModel> externalDataProvider;
+		private readonly Func<Recordings.ExternalData.Private.ExternalDataTabViewModel> externalDataProvider;
 		private readonly Func<Application.Hotkey.HotkeyTab.HotkeyTabViewModel> hotkeyTabViewProvider;
 		private readonly Func<DeviceWeb.DeviceWebTabViewModel> deviceWebTabViewProvider;
 		private readonly Func<Common.Cache.ComponentWebPages.Data.ComponentWebPageModel, Settings.TabInfo, ComponentWebTab.ComponentWebTabViewModel> componentWebTabProvider;
-		private readonly Func<string, WebTab.WebTabViewModel> webTabViewProvider;
+		private readonly Func<string, Client.WebTab.WebTabViewModel> webTabViewProvider;
 
 		private readonly ITabService tabService;
 		private readonly Monitor.IScreenService screenService;
@@ -43,12 +43,12 @@ namespace Client.Tabs.Private
 			Func<Logs.LogTabViewModel> logTabProvider,
 			Func<Views.Tab.NavigationTabViewModel> navigationTabViewProvider,
 			Func<Recordings.SmartSearch.SmartSearchTabViewModel> smartSearchProvider,
-			Func<Recordings.ExternalData.IExternalDataTabViewModel> externalDataProvider,
+			Func<Recordings.ExternalData.Private.ExternalDataTabViewModel> externalDataProvider,
 			Func<Common.UI.Screen, bool, Monitor.TabWindowModel> tabWindowModelProvider,
 			Func<Application.Hotkey.HotkeyTab.HotkeyTabViewModel> hotkeyTabViewProvider,
 			Func<DeviceWeb.DeviceWebTabViewModel> deviceWebTabViewProvider,
 			Func<Common.Cache.ComponentWebPages.Data.ComponentWebPageModel, Settings.TabInfo, ComponentWebTab.ComponentWebTabViewModel> componentWebTabProvider,
-			Func<string, WebTab.WebTabViewModel> webTabViewProvider,
+			Func<string, Client.WebTab.WebTabViewModel> webTabViewProvider,
 			ITabService tabService,
 			Monitor.IScreenService screenService,
 			Monitor.IMonitorService monitorService,

@@ -19,7 +19,7 @@ namespace Client.Themes.Cursors
                 return cursor;
             }
 
-            var stream = Application.GetResourceStream(new Uri("pack://application:,,,/Client;component/Themes/Cursors/grab.cur", UriKind.Absolute))?.Stream;
+            var stream = System.Windows.Application.GetResourceStream(new Uri("pack://application:,,,/Client;component/Themes/Cursors/grab.cur", UriKind.Absolute))?.Stream;
             if (stream == null)
             {
                 // A missing resource returns null and leaves the cache empty, so the next use

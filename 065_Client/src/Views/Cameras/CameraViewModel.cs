@@ -14,14 +14,12 @@ using Telvonex.MediaEngine.Streaming.Data;
 using Telvonex.UI.UIDispatcher;
 using CA.Core.FeatureToggling;
 using CA.Core.PluginDependencies;
-using CA.Core.Settings;
 using Client.Application.Hotkey;
 using Client.Application.Hotkey.Settings;
 using Client.Common;
 using Client.Common.Cameras.Data;
 using Client.Common.LicenseHandling;
 using Client.Common.LicenseHandlingNew;
-using Client.Common.SdcardControl;
 using Client.Common.Snapshots;
 using Client.Common.Telemetering;
 using Client.Common.UI;
@@ -30,7 +28,6 @@ using Client.Common.UI.Customization;
 using Client.Configuration.Cameras.MediaProfiles;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Properties;
-using Client.SessionServices.UserSettings;
 using Client.Views.Cameras.Modules.Live;
 using Client.Views.Cameras.Modules.Playback;
 using Client.Views.Data;
@@ -42,6 +39,10 @@ using FillMode = Telvonex.MediaEngine.Streaming.Data.FillMode;
 
 namespace Client.Views.Cameras
 {
+    // the play state ViewBase.PlayState has (Views/ViewFramePlayState.cs holds the same enum in Client.Views, which would
+    // hide it here)
+    using ViewFramePlayState = Client.Common.UI.Controls.Streaming.CameraStream.ViewFramePlayState;
+
     /// <summary>
     /// View model for one camera tile. Most state is forwarded to CameraStreamViewModel, and the
     /// live and playback modules are switched on it as the active module.

@@ -12,7 +12,6 @@ using Client.LiveView.Views.UI;
 using Client.Views.Cameras.Private.Modules;
 using WindowsClientApi.Streaming.MediaStreaming;
 
-using StreamState = Client.Common.UI.Controls.Streaming.StreamState;
 using MenuItemViewModel = Client.Common.UI.MenuItemViewModel;
 
 namespace Client.Views.Cameras

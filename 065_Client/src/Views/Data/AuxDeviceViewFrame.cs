@@ -5,6 +5,7 @@ using Client.Common;
 using Client.Common.Cache.Devices;
 using Client.Management.Common.Devices;
 using Telvonex.ClientCommunication.Prism;
+using Client.Themes.Svg;
 
 namespace Client.Views.Data
 {
@@ -48,6 +49,10 @@ namespace Client.Views.Data
             }
         }
 
+        public override string IconTemplateKey => Device?.IconTemplateKey ?? DeviceIconKeys.Devices;
+
+        public override string TelemetryName => "Aux device";
+
         /// <inheritdoc/>
         public override ViewFrame CreateInstanceForClone()
         {
@@ -66,8 +71,10 @@ namespace Client.Views.Data
             cloned.Device = this.Device;
         }
 
-        /// <inheritdoc/>
-        internal override void Connect(ViewFrameList viewFrameList)
+        /// <summary>
+        /// Nothing to connect: the device is resolved from the device cache.
+        /// </summary>
+        internal void Connect(ViewFrameList viewFrameList)
         {
         }
 

@@ -26,6 +26,7 @@ using Client.Common.UI;
 using Client.Common.UI.Controls.Streaming.CameraStream;
 using Client.Properties;
 using Client.Views.Cameras;
+using CameraViewModel = Client.Views.Cameras.CameraViewModel;
 using Client.Views.Data;
 using Client.Views.Grid;
 using Client.Views.Map;

@@ -9,7 +9,6 @@ namespace Client.Views.Navigation
     using Client.Common.Cameras.Data;
     using Client.Common.Snapshots;
     using Client.Common.UI.Controls.CustomToolTip;
-    using Client.Common.UI.Controls.CustomToolTip.Private;
 
     /// <summary>
     /// List entry for one camera, carrying selection state and the text used by the navigation

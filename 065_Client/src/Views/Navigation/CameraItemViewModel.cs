@@ -2,7 +2,6 @@ using System;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
 using Client.Common.Snapshots;
-using Telvonex.UI.PlatformExtensions;
 using Client.Common.UI.Controls;
 using Client.Common.UI.Controls.CustomToolTip;
 

@@ -25,6 +25,7 @@ using Client.Tabs.Settings;
 using Client.Themes.Svg;
 using Telvonex.UI.Mvvm.ConcurrentObservableCollection;
 using Client.Views.Cameras;
+using CameraViewModel = Client.Views.Cameras.CameraViewModel;
 using Client.Views.Navigation.Basic;
 using Client.Views.Navigation.Hotkey;
 using Client.Views.Navigation.Playback;
@@ -96,7 +97,11 @@ namespace Client.Views.Navigation
         /// </summary>
         public override TabIdentifier Identifier => IsPlaybackMode ?  TabIdentifier.Recordings : TabIdentifier.LiveView;
 
-        public override string HelpIdentifier => IsPlaybackMode ? "recordings_page.html" : "live_view_page.html";
+        public override string HelpTopic => IsPlaybackMode ? "recordings_page.html" : "live_view_page.html";
+
+        public override string TelemetryName => IsPlaybackMode ? Client.Common.Telemetering.UserInteractionTelemetryResources.Recordings : Client.Common.Telemetering.UserInteractionTelemetryResources.LiveView;
+
+        public override string AutomationId => IsPlaybackMode ? "recordings" : "live_view";
 
         public ConcurrentObservableCollection<CameraItemModel> Cameras { get; }
 

@@ -26,6 +26,7 @@ using Client.Common.UI;
 using Client.Tabs;
 using Client.Tabs.Settings;
 using Client.Views.Cameras;
+using CameraViewModel = Client.Views.Cameras.CameraViewModel;
 using Client.Views.Data;
 using Client.Views.Map;
 using Client.Views.Navigation.Basic;

@@ -22,6 +22,9 @@ using Client.Views.Cameras.Modules.Live;
 using Client.Views.Map;
 using Client.Views.OnScreenControl.UI;
 using Client.Views.OnScreenControl.UI.Parameters;
+// UI and UI.Parameters hold two copies of the parameter view models; the behaviors use UI.Parameters
+using RangeParameterViewModel = Client.Views.OnScreenControl.UI.Parameters.RangeParameterViewModel;
+using MultiOptionParameterViewModel = Client.Views.OnScreenControl.UI.Parameters.MultiOptionParameterViewModel;
 using CA.Core.Localization;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.OnScreenControl;

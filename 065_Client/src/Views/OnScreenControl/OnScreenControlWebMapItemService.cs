@@ -8,6 +8,9 @@ using Client.Common.UI;
 using Client.Views.Map;
 using Client.Views.OnScreenControl.UI;
 using Client.Views.OnScreenControl.UI.Parameters;
+// UI and UI.Parameters hold two copies of the parameter view models; the behaviors use UI.Parameters
+using RangeParameterViewModel = Client.Views.OnScreenControl.UI.Parameters.RangeParameterViewModel;
+using MultiOptionParameterViewModel = Client.Views.OnScreenControl.UI.Parameters.MultiOptionParameterViewModel;
 using System.Collections.Generic;
 using System.Globalization;
 

@@ -40,5 +40,9 @@ namespace Client.Views.Settings
         public uint JitterBufferDurationAudio { get; set; }
         public long HardwareDecoderPixelRateLimit { get; set; }
         public bool IsKeepingStreamsOpenOnInactiveTabs { get; set; }
+        public RenderInformationOverlayVisibility RenderInformationOverlayVisibility { get; set; }
+        public int PeriodicLiveStreamRestartInSeconds { get; set; }
+        public DataSaveMode DataSaveMode { get; set; }
+        public uint UserInteractionIdleTimeInSeconds { get; set; }
     }
 }

@@ -32,12 +32,12 @@ namespace Client.Views.Tab
     using Tabs.Settings;
 
     using Views.Cameras;
+    using CameraViewModel = Client.Views.Cameras.CameraViewModel;
     using Views.Data;
     using Views.Tab.Hotkey;
     using Views.Tab.Navigation;
     using Views.Tab.Playback;
 
-    using MediaEngineTelemetry = Telvonex.MediaEngine.Telemetering;
 
     public sealed class NavigationTabViewModel : NavigationTabViewModelBase, INavigationTabViewModel
     {

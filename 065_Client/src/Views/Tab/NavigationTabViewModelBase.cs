@@ -17,6 +17,7 @@ using Client.Common.Cache.Permission;
 using Client.Common.UI;
 using Client.Common.UI.Customization;
 using Client.Views.Cameras;
+using CameraViewModel = Client.Views.Cameras.CameraViewModel;
 using Client.Views.Data;
 using Client.Views.Grid;
 using Client.Views.Map;

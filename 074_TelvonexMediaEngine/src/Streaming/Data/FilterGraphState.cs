@@ -22,6 +22,11 @@ namespace Telvonex.MediaEngine.Streaming.Data
         Running = 2,
 
         /// <summary>
+        /// The client's name for <see cref="Running"/>.
+        /// </summary>
+        Playing = Running,
+
+        /// <summary>
         /// Graph is at this point shutting down and ready to start accepting commands to handle a new stream of media.
         /// </summary>
         Closed = 254,

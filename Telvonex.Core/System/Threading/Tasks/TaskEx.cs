@@ -11,6 +11,11 @@ namespace System.Threading.Tasks
             return Task.Run(function);
         }
 
+        public static Task<TResult> FromResult<TResult>(TResult result)
+        {
+            return Task.FromResult(result);
+        }
+
         public static Task WhenAll(IEnumerable<Task> tasks)
         {
             return Task.WhenAll(tasks);

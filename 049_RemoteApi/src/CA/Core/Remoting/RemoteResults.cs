@@ -9,7 +9,7 @@ namespace CA.Core.Remoting
     /// Result receiver that hands every posted item to an action, on the posting thread.
     /// (Built in WindowsClientApi: it implements the contracts' IRemoteResults, which CA.Core cannot see.)
     /// </summary>
-    public class RemoteResults<T> : IRemoteResults<T>
+    public class RemoteResults<T> : IRemoteResults<T>, Telvonex.Core.IResults<T>
     {
         private readonly Action<T> onResult;
 

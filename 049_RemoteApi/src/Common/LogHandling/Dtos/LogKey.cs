@@ -363,5 +363,219 @@ namespace WindowsClientApi.Common.LogHandling.Dtos
         ZipStreamStrengthFrom,
         [EnumMember]
         ZipStreamStrengthTo,
+
+        // Keys the client reads and writes that the older list lacks (added at the end, see above).
+        [EnumMember]
+        ShortName,
+
+        [EnumMember]
+        ObjectId,
+
+        [EnumMember]
+        Time,
+
+        [EnumMember]
+        Path,
+
+        [EnumMember]
+        MachineName,
+
+        [EnumMember]
+        WindowsUserName,
+
+        [EnumMember]
+        Computer,
+
+        [EnumMember]
+        View,
+
+        [EnumMember]
+        UserRole,
+
+        [EnumMember]
+        IoPortName,
+
+        [EnumMember]
+        PlaybackFromKey,
+
+        [EnumMember]
+        PlaybackToKey,
+
+        [EnumMember]
+        LicenseOwner,
+
+        [EnumMember]
+        LicenseId,
+
+        [EnumMember]
+        NewUserName,
+
+        [EnumMember]
+        FromTime,
+
+        [EnumMember]
+        ToTime,
+
+        [EnumMember]
+        Subject,
+
+        [EnumMember]
+        Recipients,
+
+        [EnumMember]
+        RetryCount,
+
+        [EnumMember]
+        ActiveState,
+
+        [EnumMember]
+        InactiveState,
+
+        [EnumMember]
+        LogRuleEventName,
+
+        [EnumMember]
+        LogAction,
+
+        [EnumMember]
+        Directory,
+
+        [EnumMember]
+        ServerName,
+
+        [EnumMember]
+        LogEventType,
+
+        [EnumMember]
+        LicenseMode,
+
+        [EnumMember]
+        LicenseModeOption,
+
+        [EnumMember]
+        AlarmDescription,
+
+        [EnumMember]
+        BookmarkDescription,
+
+        [EnumMember]
+        ExportNameKey,
+
+        [EnumMember]
+        ExportFromTime,
+
+        [EnumMember]
+        ExportToTime,
+
+        [EnumMember]
+        ExportDestinationKey,
+
+        [EnumMember]
+        Model,
+
+        [EnumMember]
+        AdvancedServiceSettings,
+
+        [EnumMember]
+        VendorName,
+
+        [EnumMember]
+        CameraAddress,
+
+        [EnumMember]
+        EditedUserName,
+
+        [EnumMember]
+        ManualButton,
+
+        [EnumMember]
+        JoystickData,
+
+        [EnumMember]
+        JoystickButtonData,
+
+        [EnumMember]
+        JoystickName,
+
+        [EnumMember]
+        RecordingDirectory,
+
+        [EnumMember]
+        TagName,
+
+        [EnumMember]
+        NewTagName,
+
+        [EnumMember]
+        RequestUrl,
+
+        [EnumMember]
+        ErrorMessage,
+
+        [EnumMember]
+        FileName,
+
+        [EnumMember]
+        NewIpAddress,
+
+        [EnumMember]
+        LogOperationCount,
+
+        [EnumMember]
+        NewVendorName,
+
+        [EnumMember]
+        NewDeviceModel,
+
+        [EnumMember]
+        FirmwareFilePath,
+
+        [EnumMember]
+        ClientComputer,
+
+        [EnumMember]
+        ExportVirtualCameraTimeStart,
+
+        [EnumMember]
+        ExportVirtualCameraTimeEnd,
+
+        [EnumMember]
+        Start,
+
+        [EnumMember]
+        Stop,
+
+        [EnumMember]
+        From,
+
+        [EnumMember]
+        To,
+
+        [EnumMember]
+        Camera,
+
+        [EnumMember]
+        Device,
+
+        [EnumMember]
+        RecordingStart,
+
+        [EnumMember]
+        RecordingEnd,
+
+        [EnumMember]
+        IsVideoRedacted,
+
+        [EnumMember]
+        GodViewExportStartTime,
+
+        [EnumMember]
+        GodViewExportEndTime,
+
+        [EnumMember]
+        IntParameter1,
+
+        [EnumMember]
+        IntParameter6
     }
 }

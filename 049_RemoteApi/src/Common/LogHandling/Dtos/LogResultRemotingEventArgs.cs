@@ -33,6 +33,25 @@ namespace WindowsClientApi.Common.LogHandling.Dtos
                 return this.logEntry;
             }
         }
+
+        [DataMember]
+        private readonly LogDto entry;
+
+        /// <summary>
+        /// A new entry of the log (audit, event or alarm).
+        /// </summary>
+        public LogEntryDtoEventArgs(LogDto entry)
+        {
+            this.entry = entry;
+        }
+
+        public LogDto Entry
+        {
+            get
+            {
+                return this.entry;
+            }
+        }
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using WindowsClientApi.Common.ServerManagement;
 
 namespace WindowsClientApi.Common.SiteRegistration.Dtos
 {
@@ -10,6 +11,12 @@ namespace WindowsClientApi.Common.SiteRegistration.Dtos
     [DataContract]
     public class SiteRegistrationInformationDto
     {
+        /// <summary>
+        /// The server whose site this is.
+        /// </summary>
+        [DataMember]
+        public ServerIdDto ServerId { get; set; }
+
         [DataMember]
         public RegistrationStatusDto RegistrationStatus { get; set; }
 

@@ -11,6 +11,13 @@ namespace WindowsClientApi.Services.RuleHandling.Actions
     [KnownType(typeof(LiveViewActionDto))]
     [KnownType(typeof(HttpNotificationActionDto))]
     [KnownType(typeof(AccessControlActionDto))]
+    [KnownType(typeof(SirenAndLightActionDto))]
+    [KnownType(typeof(VirtualIOActionDto))]
+    [KnownType(typeof(BookmarkActionDto))]
+    [KnownType(typeof(DecoderActionDto))]
+    [KnownType(typeof(TurnRulesOnOrOffActionDto))]
+    [KnownType(typeof(MobileAppNotificationActionDto))]
+    [KnownType(typeof(ConfiguredComponentActionDto))]
     [DataContract]
     public abstract class ActionDto : DBDto
     {

@@ -25,6 +25,53 @@ namespace WindowsClientApi.Services.RuleHandling.Actions
         [EnumMember]
         AccessControl,
         [EnumMember]
-        DoorStation
+        DoorStation,
+        [EnumMember]
+        SirenAndLight,
+        [EnumMember]
+        VirtualIO,
+        [EnumMember]
+        Bookmark,
+        [EnumMember]
+        Decoder,
+        [EnumMember]
+        TurnRulesOnOrOff,
+        [EnumMember]
+        MobileAppNotification,
+        [EnumMember]
+        ComponentAction,
+        [EnumMember]
+        PluginAction,
+
+        // The names the newer client code gives the same actions (not in the contract: a value is sent under the
+        // name above).
+        CreateAndShowAlarm = Alarm,
+        RaiseAlarm = Alarm,
+        SendInfoAsEmail = Email,
+        SendEmail = Email,
+        StartRecording = Record,
+        SetRecordingState = Record,
+        SetIOState = IO,
+        SetDigitalIoPortState = IO,
+        IOCommand = IO,
+        OutputAction = IO,
+        ShowLiveView = LiveView,
+        LiveViewAction = LiveView,
+        OpenLiveViewOrVideoEvent = LiveView,
+        View = LiveView,
+        MakeHttpCall = HttpNotification,
+        ExecuteAccessControlAction = AccessControl,
+        AccessControlAction = AccessControl,
+        ActivateSirenAndLightProfile = SirenAndLight,
+        SetVirtualInputPortState = VirtualIO,
+        TriggerVirtualIo = VirtualIO,
+        CreateBookmark = Bookmark,
+        SendToDecoder = Decoder,
+        TOGGLE_RULE_STATE = TurnRulesOnOrOff,
+        ToggleRule = TurnRulesOnOrOff,
+        SendMobileAppNotification = MobileAppNotification,
+        MobileNotification = MobileAppNotification,
+        ExecuteDeviceAction = ComponentAction,
+        Component = ComponentAction
     }
 }

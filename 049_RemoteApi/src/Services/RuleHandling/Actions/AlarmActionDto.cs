@@ -41,6 +41,12 @@ namespace WindowsClientApi.Services.RuleHandling.Actions
         public AlarmProcedureDto AlarmProcedure { get { return alarmProcedure; } set { alarmProcedure = value; } }
 
         /// <summary>
+        /// How long (seconds) the alarm notification is shown
+        /// </summary>
+        [DataMember]
+        public int NotificationDuration { get; set; }
+
+        /// <summary>
         /// Creates an instance of <see cref="AlarmActionDto"/>
         /// </summary>
         /// <param name="id">Id of the action. Null if not yet added to the database.</param>

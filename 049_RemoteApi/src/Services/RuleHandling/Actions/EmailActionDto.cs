@@ -44,6 +44,10 @@ namespace WindowsClientApi.Services.RuleHandling.Actions
         /// <summary> Amount of time between sending emails </summary>
         public TimeSpan TimeBetweenEmail { get { return timeBetweenEmail; } set { timeBetweenEmail = value; } }
 
+        /// <summary> True: the data of the trigger is attached to the email </summary>
+        [DataMember]
+        public bool DoAttachTriggerData { get; set; }
+
         /// <summary>
         /// Creates an instance of <see cref="EmailActionDto"/>
         /// </summary>

@@ -11,5 +11,10 @@ namespace WindowsClientApi.Services.RuleHandling.Actions
         [EnumMember] Undefined,
         [EnumMember] Get,
         [EnumMember] Post,
+        [EnumMember] Put,
+
+        // The names the client code also gives these values (not in the contract: a value is sent under the name above).
+        NotSet = Undefined,
+        Unknown = Undefined,
     }
 }

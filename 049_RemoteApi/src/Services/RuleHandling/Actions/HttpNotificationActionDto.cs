@@ -61,5 +61,11 @@ namespace WindowsClientApi.Services.RuleHandling.Actions
         /// The content-type; may or may not be required depending on the body being specified.
         /// </summary>
         [DataMember] public string ContentType { get; set; }
+
+        /// <summary>How the notification authenticates when IsAuthenticationRequired.</summary>
+        [DataMember] public HttpAuthenticationMethodDto AuthenticationMethod { get; set; }
+
+        /// <summary>True: the notification is sent on every trigger, not only on the first.</summary>
+        [DataMember] public bool IsMultiTriggeringEnabled { get; set; }
     }
 }

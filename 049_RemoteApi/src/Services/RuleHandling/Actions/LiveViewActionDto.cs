@@ -34,6 +34,30 @@ namespace WindowsClientApi.Services.RuleHandling.Actions
         public string PtzPreset { get; set; }
 
         /// <summary>
+        /// True: the camera that triggered the rule is shown instead of CameraId.
+        /// </summary>
+        [DataMember]
+        public bool UseTriggeredCamera { get; set; }
+
+        /// <summary>
+        /// The name of the ptz preset that should be activated.
+        /// </summary>
+        [DataMember]
+        public string PtzPresetName { get; set; }
+
+        /// <summary>
+        /// The token of the ptz preset that should be activated.
+        /// </summary>
+        [DataMember]
+        public string PtzPresetToken { get; set; }
+
+        /// <summary>
+        /// The view shown in the hotspot, if any.
+        /// </summary>
+        [DataMember]
+        public int? HotspotViewId { get; set; }
+
+        /// <summary>
         /// Creates an instance of <see cref="LiveViewActionDto"/>
         /// </summary>
         /// <param name="id">Id of the action. Null if not yet added to the database.</param>
@@ -63,5 +87,39 @@ namespace WindowsClientApi.Services.RuleHandling.Actions
             // and preset choices in one object.
             LiveViewAction = liveViewAction;
         }
+
+        /// <summary> Creates an instance of the LiveViewEventArgs class from the action's values.</summary>
+        public LiveViewRemoteEventArgs(int? cameraId, int? viewId, bool bringToFront, int? hotspotViewId, string actionId)
+        {
+            CameraId = cameraId;
+            ViewId = viewId;
+            BringToFront = bringToFront;
+            HotspotViewId = hotspotViewId;
+            ActionId = actionId;
+        }
+
+        /// <summary>The camera to show, if any.</summary>
+        [DataMember]
+        public int? CameraId { get; set; }
+
+        /// <summary>The view to show, if any.</summary>
+        [DataMember]
+        public int? ViewId { get; set; }
+
+        /// <summary>True: the client window is brought to the front.</summary>
+        [DataMember]
+        public bool BringToFront { get; set; }
+
+        /// <summary>The hotspot view the camera or view is shown in, if any.</summary>
+        [DataMember]
+        public int? HotspotViewId { get; set; }
+
+        /// <summary>The id of the action that triggered the live view (to release its hotspot later).</summary>
+        [DataMember]
+        public string ActionId { get; set; }
+
+        /// <summary>True: an action still running, sent again when the client reconnects.</summary>
+        [DataMember]
+        public bool IsRestoredAction { get; set; }
     }
 }

@@ -63,5 +63,25 @@ namespace WindowsClientApi.Services.RuleHandling.Actions
             PreBuffer = preBuffer;
             PostBuffer = postBuffer;
         }
+
+        /// <summary>The event category given to the recording; null: none.</summary>
+        [DataMember]
+        public string EventCategoryId { get; set; }
+
+        /// <summary>The longest the recording runs.</summary>
+        [DataMember]
+        public TimeSpan MaxDuration { get; set; }
+
+        /// <summary>True: a bookmark is added where the recording starts.</summary>
+        [DataMember]
+        public bool CreateBookmarkOnRecord { get; set; }
+
+        public RecordActionDto(int? id, int? version, int cameraId, QualityLevel qualityLevel, VideoProfileDto videoProfile, TimeSpan? preBuffer, TimeSpan postBuffer, string eventCategoryId, TimeSpan maxDuration, bool createBookmarkOnRecord)
+            : this(id, version, cameraId, qualityLevel, videoProfile, preBuffer, postBuffer)
+        {
+            EventCategoryId = eventCategoryId;
+            MaxDuration = maxDuration;
+            CreateBookmarkOnRecord = createBookmarkOnRecord;
+        }
     }
 }

@@ -17,6 +17,19 @@ namespace WindowsClientApi.Services.RuleHandling.Events
 		{
 		}
 
+        /// <summary>A filter on the event item with the given signature (its Name is the item's name).</summary>
+        public ContentFilterDto(EventItemSignatureDto propertySignature, string value, bool isState)
+        {
+            PropertySignature = propertySignature;
+            Name = propertySignature?.Name;
+            Value = value;
+            IsState = isState;
+        }
+
+        /// <summary>The event item the filter applies to.</summary>
+        [DataMember]
+        public EventItemSignatureDto PropertySignature { get; set; }
+
         /// <summary>
         /// Represents the name of the filtered item
         /// </summary>

@@ -18,6 +18,14 @@ namespace WindowsClientApi.Services.RuleHandling.Events
         StateInactive = 2,
 
         [EnumMember]
-        StartedReceiving = 3
+        StartedReceiving = 3,
+
+        // The names the client code also gives these values (not in the contract: a value is sent under the name above).
+        Active = StateActive,
+        High = StateActive,
+        Inactive = StateInactive,
+        Low = StateInactive,
+        Ready = StartedReceiving,
+        Initialized = StartedReceiving
     }
 }

@@ -12,6 +12,15 @@ namespace WindowsClientApi.Services.RuleHandling.Triggers
         [EnumMember] DoorAccessed,
         [EnumMember] DoorForcedOpen,
         [EnumMember] DoorOpenTooLong,
-        [EnumMember] AccessDenied
+        [EnumMember] AccessDenied,
+        [EnumMember] DoorIsOpened,
+        [EnumMember] DoorIsLocked,
+        [EnumMember] DoorIsUnlocked,
+
+        // The names the client code also gives these values (not in the contract: a value is sent under the name above).
+        None = Undefined,
+        Unknown = Undefined,
+        Accessed = DoorAccessed,
+        AccessPointIsAccessed = DoorAccessed
     }
 }

@@ -17,6 +17,10 @@ namespace WindowsClientApi.Services.RuleHandling.Triggers
     [KnownType(typeof(DeviceEventTriggerDto))]
     [KnownType(typeof(ManualTriggerDto))]
     [KnownType(typeof(AccessControlTriggerDto))]
+    [KnownType(typeof(LiveViewTriggerDto))]
+    [KnownType(typeof(ObjectDetectionTriggerDto))]
+    [KnownType(typeof(BodyWornActivatedLiveStreamTriggerDto))]
+    [KnownType(typeof(ComponentTriggerInstanceDto))]
     [DataContract]
     public abstract class TriggerDto : DBDto
     {

@@ -7,5 +7,8 @@ namespace WindowsClientApi.Services.Schedules.Dtos
     {
         Week,
         Day,
+
+        // Values the newer client pages use.
+        Periodic
     }
 }

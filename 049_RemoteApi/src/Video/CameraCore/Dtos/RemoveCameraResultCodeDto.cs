@@ -8,6 +8,9 @@ namespace WindowsClientApi.Video.CameraCore.Dtos
         Ok,
         AlreadyRemovedError,
         AlreadyInMaintenance,
-        UnspecifiedError
+        UnspecifiedError,
+
+        // Values the newer client pages use.
+        Pending
     }
 }

@@ -12,5 +12,17 @@ namespace WindowsClientApi.VideoSourceHandling.ExternalData.Management
     public interface IExternalDataManagementFacade
     {
         Task<IReadOnlyList<GetExternalDataSourceResponseDto>> GetExternalDataSourcesAsync(IReadOnlyList<GetExternalDataSourceRequestDto> requests, CancellationToken ct);
+
+        /// <summary>
+        /// False when the server did not add the source.
+        /// </summary>
+        Task<bool> AddExternalDataSourceAsync(AddExternalDataSourceRequestDto request, CancellationToken ct);
+
+        /// <summary>
+        /// False when the server did not change the source.
+        /// </summary>
+        Task<bool> EditExternalDataSourceAsync(EditExternalDataSourceRequestDto request, CancellationToken ct);
+
+        Task RemoveExternalDataSourcesAsync(IReadOnlyList<RemoveExternalDataSourceRequestDto> requests, CancellationToken ct);
     }
 }

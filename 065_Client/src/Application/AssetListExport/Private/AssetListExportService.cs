@@ -11,7 +11,6 @@ namespace Client.Application.AssetListExport.Private
     using Client.Common.Cache;
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;
-    using Telvonex.Core.Text.Extensions;
     using Telvonex.Core;
     using System;
     using System.Collections.Generic;
@@ -20,7 +19,6 @@ namespace Client.Application.AssetListExport.Private
     using System.Threading.Tasks;
     using WindowsClientApi.Common.ServerManagement;
     using WindowsClientApi.Services.AssetList;
-    using Telvonex.Core.Annotations;
 
     /// <summary>
     /// Builds the asset list entries: the local workstation, devices on connected servers the user

@@ -18,6 +18,7 @@ using WindowsClientApi.Common;
 using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.Video.Bookmarks;
+using WindowsClientApi.VideoSourceHandling.Events;
 
 namespace Client.Application.DeepLinks.Private;
 

@@ -10,6 +10,7 @@ using Client.Application.DiagnosticsReport.Private.UI;
 using Client.Common.OS;
 using Client.Properties;
 using Telvonex.UI.Mvvm;
+using CA.Core.IO;
 
 namespace Client.Application.DiagnosticsReport.Private
 {

@@ -5,6 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Telemetry;
+using Client.Common.Telemetering;
 
 namespace Client.Application.Hotkey.HotkeyTab
 {

@@ -13,6 +13,7 @@ using Client.Common.UI.Customization;
 using Client.Tabs.Monitor;
 
 namespace Client.Application.Hotkey.Private;
+using InputDevice = Client.Application.Hotkey.Settings.InputDevice;
 
 /// <summary>
 /// One shared instance holds the pushed-key buffer, the held key and the delay timer for every

@@ -1,4 +1,5 @@
 using TelvonexJoystickModuleLib;
+using Telvonex.Core.Logging;
 
 namespace Client.Application.Hotkey.Private;
 

@@ -4,6 +4,8 @@ using System.Windows.Interop;
 using SharpDX;
 using SharpDX.DirectInput;
 using ClientCommonSettings = Client.Common.UI.Customization.ICustomizationClientSettings;
+using Telvonex.Core.Logging;
+using System.IO;
 
 namespace Client.Application.Hotkey.Private;
 

@@ -99,5 +99,25 @@ public enum HotkeyName
 	AutoFocus = 79,
 	SwitchJoystickMode = 80,
 	OpenNewConnection = 81,
-	OpenDeviceManagement = 82
+	OpenDeviceManagement = 82,
+
+	// Named by the client's callers (the other generation of this enum):
+	DeclineCall = 83,
+	DeviceAdd = 84,
+	DeviceAddFromAddress = 85,
+	DeviceAddFromIPRange = 86,
+	DeviceCreateReport = 87,
+	DeviceCreateRestorePoint = 88,
+	DeviceEnterAddress = 89,
+	DeviceEnterCredentials = 90,
+	DeviceInstallCameraApplication = 91,
+	DeviceRemove = 92,
+	DeviceReplace = 93,
+	DeviceRestoreToPreviousTime = 94,
+	DeviceSetDateAndTime = 95,
+	MoveEventBackward = 96,
+	MoveEventForward = 97,
+	MoveRight = 98,
+	PlayPause = 99,
+	ToggleBookmark = 100,
 }

@@ -26,6 +26,7 @@ using System.Windows.Input;
 
 namespace Client.Application.Hotkeys.Private
 {
+    using IFullScreenService = Client.LiveView.FullScreen.Private.IFullScreenService;
     /// <summary>
     /// Supplies the application-wide hotkey functions and the default bindings that refer to them
     /// by FunctionId.

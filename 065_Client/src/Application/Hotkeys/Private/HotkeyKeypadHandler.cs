@@ -20,6 +20,7 @@ namespace Client.Application.Hotkeys.Private
     using Client.LiveView.WorkspaceLiveView.Monitor;
     using Client.Recording.WorkspaceRecordings;
     using Client.Recording.WorkspaceRecordings.Playback;
+    using Client.Common;
 
     /// <summary>
     /// NOTE!

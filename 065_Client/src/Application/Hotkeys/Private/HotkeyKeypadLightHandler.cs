@@ -1,5 +1,6 @@
 namespace Client.Application.Hotkeys.Private
 {
+    using FlushPerformedEventArgs = Client.LiveView.Views.Process.FlushPerformedEventArgs;
     using System;
     using System.Linq;
     using Telvonex.ClientCommunication.Prism;

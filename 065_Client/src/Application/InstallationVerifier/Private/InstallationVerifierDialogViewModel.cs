@@ -23,6 +23,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using WindowsClientApi.Services.InstallationVerifier;
+using CA.Core.IO;
 using static CA.Core.Properties.ResourceStringExtensions;
 using MessageBox = System.Windows.MessageBox;
 
@@ -36,7 +37,7 @@ internal class InstallationVerifierDialogViewModel
 	private readonly IEventMessenger eventMessenger;
 	private readonly IServerInformationService serverInformationService;
 	private readonly ICacheService cacheService;
-	private readonly UIDispatcher.IDispatcherService dispatcherService;
+	private readonly Telvonex.UI.UIDispatcher.IDispatcherService dispatcherService;
 	private readonly ServerId serverId;
 	private bool isConnectedToServer;
 	private bool isRunningTests;
@@ -50,7 +51,7 @@ internal class InstallationVerifierDialogViewModel
 		IEventMessenger eventMessenger,
 		IServerInformationService serverInformationService,
 		ICacheService cacheService,
-		UIDispatcher.IDispatcherService dispatcherService,
+		Telvonex.UI.UIDispatcher.IDispatcherService dispatcherService,
 		ServerId serverId)
 	{
 		this.viewService = viewService;

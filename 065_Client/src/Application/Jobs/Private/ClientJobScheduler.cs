@@ -19,6 +19,7 @@ using WindowsClientApi.Common.LongRunning;
 
 namespace Client.Application.Jobs.Private
 {
+    using JobProgressEventArgs = WindowsClientApi.Common.Jobs.JobProgressEventArgs;
 	/// <summary>
 	/// Keeps the job list mirrored from server events and runs each local client task once every
 	/// server it serves has supplied its parameter. Progress, results, errors and cancellations go

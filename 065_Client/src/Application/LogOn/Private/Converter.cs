@@ -37,7 +37,7 @@ namespace Client.Application.LogOn.Private
         /// <summary>
         /// Same as ToServerConnectData but with ServerId.Empty. It also requires HasCredentials.
         /// </summary>
-        internal static ServerConnectData ToServerConnectDataWithoutServerId(ServerData serverData)
+        internal static ServerConnectData ToServerConnectDataWithoutServerId(this ServerData serverData)
         {
             Parameter.RequiresNotNull(serverData, nameof(serverData));
             Parameter.Requires(serverData.HasCredentials, "ServerData must have credentials");

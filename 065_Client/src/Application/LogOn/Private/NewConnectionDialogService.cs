@@ -23,6 +23,7 @@ using Application = System.Windows.Application;
 
 namespace Client.Application.LogOn.Private
 {
+    using Settings = Client.Properties.Settings;
     /// <summary>
     /// Registered as a single instance, so one service handles every new-connection dialog.
     /// </summary>

@@ -38,9 +38,12 @@ namespace Client.Application.LogOn.Services
 
         public void StartListeningForServerEvents()
         {
-            // No matching unsubscribe exists, so the handler stays attached for as long as the
-            // event source lives.
             this.serverInformationService.ServerAdded += this.HandleServerAdded;
+        }
+
+        public void StopListeningForServerEvents()
+        {
+            this.serverInformationService.ServerAdded -= this.HandleServerAdded;
         }
 
         private void HandleServerAdded(object sender, ServersChangedEventArgs e)

@@ -12,6 +12,7 @@ using Telvonex.Net.NicMonitor;
 using CA.Core.ApplicationSettings;
 using Makaretu.Dns;
 using Client.Views.Cameras;
+using MessageEventArgs = Makaretu.Dns.MessageEventArgs;
 
 internal class MdnsReceiver
     : IMdnsReceiver

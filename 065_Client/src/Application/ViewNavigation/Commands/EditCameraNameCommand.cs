@@ -1,5 +1,6 @@
 namespace Client.Application.ViewNavigation.Commands
 {
+    using ILiveViewRemoteService = Client.LiveView.WorkspaceLiveView.ILiveViewRemoteService;
     using System;
     using System.Threading.Tasks;
     using System.Windows.Input;

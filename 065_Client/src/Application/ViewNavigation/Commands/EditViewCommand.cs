@@ -1,5 +1,7 @@
 namespace Client.Application.ViewNavigation.Commands
 {
+    using DtoDOConverter = Client.LiveView.Views.Data.DtoDOConverter;
+    using ILiveViewRemoteService = Client.LiveView.WorkspaceLiveView.ILiveViewRemoteService;
     using System;
     using System.ServiceModel;
     using System.Threading.Tasks;

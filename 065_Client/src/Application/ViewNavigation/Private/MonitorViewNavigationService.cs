@@ -1,5 +1,6 @@
 namespace Client.Application.ViewNavigation.Private
 {
+    using FlushPerformedEventArgs = Client.LiveView.Views.Process.FlushPerformedEventArgs;
     using System;
     using System.Linq;
     using System.Collections.Generic;

@@ -19,11 +19,13 @@ using Client.Application.ViewNavigation.Commands;
 using Client.Themes;
 using WindowsClientApi.DeviceHandling.Devices;
 using Telvonex.UI.Mvvm;
+using CA.Core.Properties;
 using Screen = Client.Common.UI.Screen;
 using MenuItemViewModel = Client.LiveView.Views.UI.MenuItemViewModel;
 
 namespace Client.Application.ViewNavigation.Private
 {
+    using IFullScreenService = Client.LiveView.FullScreen.Private.IFullScreenService;
 	/// <summary>
 	/// Builds the right-click menu for a view in the navigation tree or for a single camera. The
 	/// service keeps the last target in fields so the commands it hands out know what to act on.

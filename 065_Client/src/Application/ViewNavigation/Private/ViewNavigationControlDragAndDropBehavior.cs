@@ -1,4 +1,5 @@
 namespace Client.Application.ViewNavigation.Private {
+    using IFullScreenService = Client.LiveView.FullScreen.Private.IFullScreenService;
     #region Using directives
     using System;
     using System.Collections;

@@ -29,6 +29,8 @@ using Client.Views.Settings;
 
 namespace Client.Application.ViewNavigation.Private
 {
+    using IFullScreenService = Client.LiveView.FullScreen.Private.IFullScreenService;
+    using FlushPerformedEventArgs = Client.LiveView.Views.Process.FlushPerformedEventArgs;
     /// <summary>
     /// Implementation of <see cref="IViewNavigationService"/> which are available in the client MainWindow.
     /// 

@@ -7,6 +7,7 @@ using FullscreenButtons = Client.Properties.Resources;
 
 namespace Client.Application.Workspace.Private
 {
+    using IFullScreenService = Client.LiveView.FullScreen.Private.IFullScreenService;
     public class FullScreenButtonControlViewModel : ViewModelBase
     {
         private readonly IFullScreenService fullScreenService;

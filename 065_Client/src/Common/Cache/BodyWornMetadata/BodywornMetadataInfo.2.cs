@@ -1,11 +1,6 @@
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.Collections.Specialized;
-using Telvonex.Core.Extensions.CSharp;
-using Telvonex.Core.Extensions.System;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Extensions;
-using CA.Core.Extensions.System.Collections.Generic;
 using Client.Common.UI.Controls.TimeLine;
 using Client.Properties;
 using Client.Themes;

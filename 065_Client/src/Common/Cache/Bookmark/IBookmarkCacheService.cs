@@ -3,7 +3,6 @@ using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.Cameras.Data;
 using System;
 using System.Collections.Generic;
-using WindowsClientApi.Common.CommonInterfaces;
 
 namespace Client.Common.Cache.Bookmark
 {

@@ -9,7 +9,6 @@ using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Management.Common.Devices;
 using Client.Common.UI;
-using Client.Common.Util;
 using Client.Configuration.Server.UserPermission;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using Telvonex.Core.Logging;

@@ -1,6 +1,5 @@
 using Telvonex.Core.Contracts;
 using CA.Core.Views;
-using Client.Core.Security;
 using Client.Views;
 using Client.Views.Data;
 using Client.Views.Map;

@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using Telvonex.Core.Logging.Extensions;
 using WindowsClientApi.Video.Cameras;
 using Client.Views.Navigation;
 

@@ -105,7 +105,7 @@ namespace Client.Common.Cameras.Data
         /// <summary>
         /// See <see cref="VideoView"/> getter.
         /// </summary>
-        public static readonly DependencyProperty VideoViewProperty = DependencyProperty.Register("VideoView", typeof(CameraConfiguration.VideoView), typeof(CameraConfigDO));
+        public static readonly DependencyProperty VideoViewProperty = DependencyProperty.Register("VideoView", typeof(Client.Configuration.Cameras.CameraConfiguration.VideoView), typeof(CameraConfigDO));
 
         /// <summary>
         /// See <see cref="VideoSourceCount"/> getter.
@@ -387,11 +387,11 @@ namespace Client.Common.Cameras.Data
         /// <summary>
         /// Gets or sets the video view configuration for this camera.
         /// </summary>
-        public CameraConfiguration.VideoView VideoView
+        public Client.Configuration.Cameras.CameraConfiguration.VideoView VideoView
         {
             get
             {
-                return (CameraConfiguration.VideoView)this.GetValue(VideoViewProperty);
+                return (Client.Configuration.Cameras.CameraConfiguration.VideoView)this.GetValue(VideoViewProperty);
             }
 
             set

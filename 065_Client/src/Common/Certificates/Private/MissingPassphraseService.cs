@@ -2,7 +2,6 @@ using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
 using Client.Common.Certificates.Private.UI;
-using Client.Common.Certificates.Private.UI.SetPassphrase;
 using Client.Common.Telemetering;
 using System.Threading.Tasks;
 using WindowsClientApi.Services.Certificates;

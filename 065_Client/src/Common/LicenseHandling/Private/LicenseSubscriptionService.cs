@@ -11,7 +11,6 @@ using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using CA.Core.FeatureToggling;
-using EventArgs = Telvonex.Core.Threading.EventArgs;
 
 namespace Client.Common.LicenseHandling.Private
 {

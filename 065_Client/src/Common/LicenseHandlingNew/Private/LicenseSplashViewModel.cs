@@ -59,6 +59,16 @@ namespace Client.Common.LicenseHandlingNew.Private
         }
 
         /// <summary>
+        /// What the splash tells about the licences needed (the splash contract's text); this splash shows its state
+        /// flags instead, so nothing sets it here.
+        /// </summary>
+        public string LicenseNeedText
+        {
+            get => this.Get<string>();
+            set => this.Set(value);
+        }
+
+        /// <summary>
         /// The admin and non-admin variants are mutually exclusive, and both are false once the
         /// system is fully licensed.
         /// </summary>

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Telvonex.Core.DependencyInjection;
 using Client.Common.Cameras.Data;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.Streaming.Surveillance;
 using Telvonex.UI.UIDispatcher;
 using WindowsClientApi.Common;
 using IMediaProfileFacade = WindowsClientApi.Streaming.MediaStreaming.IMediaProfileFacade;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using Telvonex.Web.OAuth;
-using Telvonex.Web.Unil;
 using CA.Core.RemoteAccess.RemoteStorage;
 using Telvonex.RemoteAccess.Connection;
 using Telvonex.RemoteAccess.PeerToPeer;

@@ -6,7 +6,6 @@ namespace Client.Common.RemoteAccess.Private
     using System.Security.Cryptography.X509Certificates;
     using System.Threading.Tasks;
     using Telvonex.Web.OAuth;
-    using Telvonex.Web.Unil;
     using CA.Core.RemoteAccess.RemoteStorage;
     using Telvonex.RemoteAccess.Connection;
     using Telvonex.RemoteAccess.PeerToPeer;

@@ -2,7 +2,6 @@ namespace Client.Common.RemoteAccess.Private
 {
     using System;
 
-    using Telvonex.Web.Rmr;
 
     using CA.Core.ApplicationSettings;
     using CA.Core.RemoteAccess;

@@ -7,6 +7,7 @@ using Client.Application.Alarms;
 using Client.Common.RenderWindow;
 using Client.Logs;
 using Client.Logs.Data;
+using AlarmLogModel = Client.Logs.Data.AlarmLogModel;
 using System;
 using System.Linq;
 using System.Security;

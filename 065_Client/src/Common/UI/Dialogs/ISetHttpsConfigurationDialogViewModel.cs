@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cache.Permission;
-using Client.Common.UI.Components.Wizard.Private;
 using WindowsClientApi.DeviceHandling.Certificates;
 using WindowsClientApi.DeviceHandling.Devices;
 

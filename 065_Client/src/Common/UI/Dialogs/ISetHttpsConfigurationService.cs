@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Configuration.Discovery;
-using Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch;
 
 namespace Client.Common.UI.Dialogs
 {

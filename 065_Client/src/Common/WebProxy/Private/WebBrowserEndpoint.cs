@@ -8,7 +8,6 @@ using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core;
 using Telvonex.Core.Logging;
-using Telvonex.Core.Remoting;
 using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using CA.Core.Extensions.System;
@@ -19,11 +18,8 @@ using CA.Core.Time;
 using CA.Core.WebProxy;
 using CA.Core.WebProxy.ProxyEndpointListener;
 using CA.Core.WebProxy.TcpConnection;
-using Client.Common.Services;
 using Client.Properties;
 using WindowsClientApi.Services.WebProxy;
-using AcsCore.ProxyEndpointListener;
-using AcsCore.TcpConnection;
 
 namespace Client.Common.WebProxy.Private
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Core.DependencyInjection;
 using CA.Core.WebProxy.ProxyEndpointListener;
-using AcsCore.ProxyEndpointListener;
 
 namespace Client.Common.WebProxy.Private
 {

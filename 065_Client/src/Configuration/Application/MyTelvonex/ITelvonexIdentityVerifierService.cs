@@ -16,7 +16,7 @@ namespace Client.Configuration.Application.MyTelvonex
     /// <summary>
     /// What callers use of <see cref="TelvonexIdentityVerifierService"/>.
     /// </summary>
-    internal interface ITelvonexIdentityVerifierService
+    public interface ITelvonexIdentityVerifierService
     {
         Task<bool> ValidateAndSetAsync(IViewModelBase viewModel, ServerId serverId, string userName, string password);
 

@@ -5,7 +5,6 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows;
 using Telvonex.ClientCommunication.Prism;
-using CA.Core.Xml;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 

@@ -23,7 +23,7 @@ internal static class AcsConfiguration
 	/// </summary>
 	internal static bool AddCamerasIfMissing(Window owner, IViewService viewService)
 	{
-		ArgumentNullException.ThrowIfNull(owner, "owner");
+		if (owner == null) throw new System.ArgumentNullException(nameof(owner));
 		if (!ServiceLocator.Get<Client.Common.Cache.Cameras.ICameraCacheService>().CameraList.IsEmpty<Client.Common.Cameras.Data.CameraModel>())
 		{
 			return true;

@@ -17,7 +17,6 @@ namespace Client.Configuration.Cameras.CameraConfiguration
     using Client.Common.Cameras.Data;
     using Client.Common.Telemetering;
     using Client.Common.UI;
-    using Client.Common.UI.ControlExtensions;
     using Client.Common.UI.Controls.SecurePassword;
     using Client.Common.UI.ValidationRules;
     using Client.Configuration.Cameras.CameraConfiguration.Validators;

@@ -1,14 +1,8 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Telvonex.Core.Graphics;
 using Client.Common.Cameras.Data;
-using Client.Permission.Data;
-using Client.Resources.Localization;
-using Client.ViewModels;
-using Client.ViewModels.Actions;
 using WindowsClientApi.Common;
-using WindowsClientApi.Services.Camera;
 using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.Video.MotionDetection;
 

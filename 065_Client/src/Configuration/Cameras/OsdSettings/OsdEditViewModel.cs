@@ -4,15 +4,14 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Telvonex.Core;
 using Telvonex.Core.Logging;
 using Telvonex.UI;
-using Telvonex.UI.Errors;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Interfaces;
 using Telvonex.UI.Mvvm.Validation;
 using Telvonex.UI.Telemetry;
 using Client.Common.Cameras.Data;
@@ -20,6 +19,7 @@ using Client.Common.Telemetering;
 using Client.Common.UI;
 using Client.Common.UI.ValidationRules;
 using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.VideoSourceHandling.Onvif;
 
 namespace Client.Configuration.Cameras.OsdSettings
 {
@@ -540,6 +540,46 @@ namespace Client.Configuration.Cameras.OsdSettings
             return !colorOptions.ColorspaceRanges.Any() || colorOptions.ColorspaceRanges.Any(range => parsedColor.IsWithinRange(range));
         }
 
+        /// <summary>
+        /// Fills the Available lists and decides which editors show, from the camera's options. Without
+        /// options (a camera that reports none) every text type is offered and size and colours are typed in
+        /// freely. A text type at its limit is left out, unless it is the type of the OSD being edited.
+        /// </summary>
+        private void InitializeFromDeviceOptions()
+        {
+            var allowLegacyManualInput = deviceOptions is null;
+
+            var textTypes = deviceOptions?.SupportedTextTypes?.Count > 0
+                ? (IEnumerable<OsdTextTypeDto>)deviceOptions.SupportedTextTypes
+                : Enum.GetValues(typeof(OsdTextTypeDto)).Cast<OsdTextTypeDto>();
+            AddRange(AvailableTextTypes, textTypes.Where(textType => textType != OsdTextTypeDto.Date_and_Time
+                && (originalOsd?.TextType == textType || OsdTextTypeLimits.HasCapacity(deviceOptions, existingOsds, textType))));
+            AddRange(AvailablePositionTypes, deviceOptions?.SupportedPositionOptions);
+            AddRange(AvailableDateFormats, deviceOptions?.SupportedDateFormats);
+            AddRange(AvailableTimeFormats, deviceOptions?.SupportedTimeFormats);
+            AddRange(AvailableFontSizeOptions, deviceOptions?.FontSizeOptions);
+
+            ShowPositionTypeDropdown = AvailablePositionTypes.Count > 0;
+
+            // A size range means any size in it may be typed; without one nothing limits the typed size.
+            var fontSizeRange = deviceOptions?.FontSizeRange;
+            MinFontSize = fontSizeRange?.Min ?? 0;
+            MaxFontSize = fontSizeRange?.Max ?? int.MaxValue;
+            FontSizeToolTip = fontSizeRange is null
+                ? null
+                : string.Format(CultureInfo.CurrentCulture, "{0} - {1}", fontSizeRange.Min, fontSizeRange.Max);
+            ShowFontSizeDropdown = AvailableFontSizeOptions.Count > 0;
+            ShowFontSizeTextInput = fontSizeRange is not null || allowLegacyManualInput;
+            ShowFontSizeOption = ShowFontSizeDropdown || ShowFontSizeTextInput;
+
+            InitializeColorOption(deviceOptions?.FontColorOptions, AvailableFontColors, AvailableFontTransparencies, allowLegacyManualInput,
+                value => ShowFontColorSection = value, value => ShowFontColorDropdown = value, value => ShowFontColorTextInput = value,
+                value => ShowFontTransparencyOption = value);
+            InitializeColorOption(deviceOptions?.BackgroundColorOptions, AvailableBackgroundColors, AvailableBackgroundTransparencies, allowLegacyManualInput,
+                value => ShowBackgroundColorSection = value, value => ShowBackgroundColorDropdown = value, value => ShowBackgroundColorTextInput = value,
+                value => ShowBackgroundTransparencyOption = value);
+        }
+
         private void InitializeColorOption(
             OsdColorOptionsDto? colorOptions,
             ObservableCollection<string> availableColors,
@@ -734,7 +774,7 @@ namespace Client.Configuration.Cameras.OsdSettings
                 // that into a failed parse instead of a validation crash.
                 try
                 {
-                    var rgb = int.Parse(hexColor.AsSpan(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                    var rgb = int.Parse(hexColor.Substring(1), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
                     // Only six hex digits reach this parse, so the value fits in 24 bits and the
                     // shifts split it into 8-bit channels. Example: "#FF8000" gives r=255, g=128,
                     // b=0.
@@ -842,8 +882,8 @@ namespace Client.Configuration.Cameras.OsdSettings
 
             // Coordinates are clamped to -1..1. For example 1.5 becomes 1 and -3 becomes -1.
             // Unparseable text becomes 0.
-            xValue = Math.Clamp(xValue, -1f, 1f);
-            yValue = Math.Clamp(yValue, -1f, 1f);
+            xValue = Math.Max(-1f, Math.Min(1f, xValue));
+            yValue = Math.Max(-1f, Math.Min(1f, yValue));
             OsdX = FormatCoordinate(xValue);
             OsdY = FormatCoordinate(yValue);
         }
@@ -860,7 +900,7 @@ namespace Client.Configuration.Cameras.OsdSettings
                     fontSize = 0;
                 }
 
-                fontSize = Math.Clamp(fontSize, MinFontSize, MaxFontSize);
+                fontSize = Math.Max(MinFontSize, Math.Min(MaxFontSize, fontSize));
                 FontSize = fontSize.ToString(CultureInfo.InvariantCulture);
                 return fontSize;
             }
@@ -904,7 +944,7 @@ namespace Client.Configuration.Cameras.OsdSettings
 
                 // ConfigureAwait(true) resumes on the UI thread, which CloseEditor and the message
                 // box after this call need.
-                await onvifMediaService.CreateOSDAsync(camera, osdToCreate).ConfigureAwait(true);
+                await onvifMediaService.CreateOSDAsync(camera, osdToCreate, CancellationToken.None).ConfigureAwait(true);
                 Log.Info("Created new OSD");
                 return;
             }
@@ -932,7 +972,7 @@ namespace Client.Configuration.Cameras.OsdSettings
                 BackgroundTransparency = submittedBackgroundTransparency
             };
 
-            await onvifMediaService.SetOSDAsync(camera, osdToUpdate).ConfigureAwait(true);
+            await onvifMediaService.SetOSDAsync(camera, osdToUpdate, CancellationToken.None).ConfigureAwait(true);
             Log.Info($"Updated OSD {originalOsd!.Token}");
         }
 

@@ -383,7 +383,7 @@ public class OsdSettingsViewModel : WindowViewModelBase
         // MaxPlainTextOsds 1 with one plain overlay present still allows adding if Date has room.
         var supportsAnyTextOsd = (this.osdOptions.SupportedTextTypes?.Count > 0
                 ? (IEnumerable<OsdTextTypeDto>)this.osdOptions.SupportedTextTypes
-                : Enum.GetValues<OsdTextTypeDto>())
+                : Enum.GetValues(typeof(OsdTextTypeDto)).Cast<OsdTextTypeDto>())
             .Any(textType => textType != OsdTextTypeDto.Date_and_Time
                 && OsdTextTypeLimits.HasCapacity(this.osdOptions, this.OsdItems, textType));
 

@@ -3,7 +3,7 @@ using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 using CA.Core.Text;
 using Client.Properties;
-using PtzPresetDto = WindowsClientApi.VideoSourceHandling.Ptz.PtzPresetDto;
+using PtzPresetDto = WindowsClientApi.Video.Ptz.PtzPresetDto;
 
 namespace Client.Configuration.Cameras.PtzSettings
 {

@@ -11,7 +11,7 @@ namespace Client.Configuration.Cameras.PtzSettings
     using System.Diagnostics.CodeAnalysis;
     using System.Windows;
 
-    using IPtzCommandService = Client.LiveView.Ptz.IPtzCommandService;
+    using IPtzCommandService = Client.LiveView.Ptz.Private.IPtzCommandService;
 
     public partial class PtzPresetDialog
     {

@@ -1,8 +1,8 @@
 using Client.Common.UI.Controls;
+using Client.Common.AuditLogging;
 using Client.Common.UI.Controls.Streaming;
 using Client.Common.UI.Controls.Streaming.Live;
 using Client.Common.UI.Customization;
-using Client.Presentation;
 using Telvonex.UI.UIDispatcher;
 using System.Windows;
 using System.Windows.Controls;

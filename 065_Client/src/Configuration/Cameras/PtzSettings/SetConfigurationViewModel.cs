@@ -9,7 +9,6 @@ using System.Windows;
 using System.Windows.Input;
 using System.Xml;
 using Telvonex.Core;
-using Telvonex.Core.Attributes;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Telvonex.UI.Mvvm;
@@ -387,7 +386,7 @@ namespace Client.Configuration.Cameras.PtzSettings
             bool success;
             try
             {
-                success = await onvifPtzService.TrySetConfigurationAsync(camera, configuration, CancellationToken.None);
+                success = await onvifPtzService.TrySendConfigurationAsync(camera, new PtzConfigurationWithOptionsDto(configuration, configurationOptions), CancellationToken.None);
             }
             catch (Exception ex) when (ex.IsNotFatal())
             {
@@ -918,7 +917,7 @@ namespace Client.Configuration.Cameras.PtzSettings
             // When an earlier range exists and the box holds text that is not a finite number, the
             // user's typed text is left untouched and is not remapped. With no earlier range, the
             // field is always overwritten with the new range's bound.
-            if (fromRange != null && (!float.TryParse(displayedText, NumberStyles.Float, CultureInfo.CurrentCulture, out float current) || !float.IsFinite(current)))
+            if (fromRange != null && (!float.TryParse(displayedText, NumberStyles.Float, CultureInfo.CurrentCulture, out float current) || float.IsNaN(current) || float.IsInfinity(current)))
             {
                 return;
             }

@@ -121,7 +121,7 @@ namespace Client.Configuration.Cameras.Record
         /// </summary>
         internal static RecordingStates ConvertToRecordingStates(RecordingStatesDto dto)
         {
-            System.ArgumentNullException.ThrowIfNull(dto);
+            if (dto == null) throw new System.ArgumentNullException(nameof(dto));
             return new RecordingStates
             {
                 ManualRecordingState = dto.ManualRecordingState,
@@ -170,7 +170,7 @@ namespace Client.Configuration.Cameras.Record
         /// </summary>
         internal static ScheduledExportConfigurationDO ConvertToScheduledExportConfigurationDO(ScheduledExportConfigurationDto dto)
         {
-            System.ArgumentNullException.ThrowIfNull(dto);
+            if (dto == null) throw new System.ArgumentNullException(nameof(dto));
 
             ScheduledExportConfigurationDO scheduledExportDO = new ScheduledExportConfigurationDO
             {
@@ -224,7 +224,7 @@ namespace Client.Configuration.Cameras.Record
 
         internal static ScheduledExportConfigurationDto ConvertToScheduledExportConfigurationDto(ScheduledExportConfigurationDO scheduledExportDO)
         {
-            System.ArgumentNullException.ThrowIfNull(scheduledExportDO);
+            if (scheduledExportDO == null) throw new System.ArgumentNullException(nameof(scheduledExportDO));
             
             ScheduledExportConfigurationDto scheduledExportDto = new ScheduledExportConfigurationDto();
             

@@ -11,9 +11,9 @@ namespace Client.Configuration.Cameras.SetupWizard {
     /// </summary>
     public interface IConfigureDiscoveredCamera {
         bool IsDefaultValuesSet { get; set; }
-        DiscoveredCamera Camera { get; }
+        Private.DiscoveredCamera Camera { get; }
         string MacAddress { get; }
-        Private.DisplayAddress DisplayAddress { get; }
+        Client.Configuration.Devices.AddEditDevices.Wizard.DisplayAddress DisplayAddress { get; }
         string Manufacturer { get; }
         string Model { get; }
 

@@ -6,6 +6,7 @@ using System.Linq;
 using Telvonex.ClientCommunication.Servers;
 using Client.Configuration.Cameras.SetupWizard.Private;
 using WindowsClientApi.Video.CameraInstallation;
+using RecordingType = WindowsClientApi.Video.CameraInstallation.RecordingType;
 using WindowsClientApi.Video.Recording;
 
 namespace Client.Configuration.Cameras.SetupWizard

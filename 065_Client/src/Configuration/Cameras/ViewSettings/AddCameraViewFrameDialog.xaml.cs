@@ -2,11 +2,8 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Telvonex.UI.Telemetry;
-using Client.Application.Servers;
 using Client.Common.RenderWindow;
-using Client.Communication.Servers.Private.Song;
 using Client.Properties;
-using WindowsClientApi.Common.Servers.Public.Mediaserver.DataModel;
 
 namespace Client.Configuration.Cameras.ViewSettings
 {

@@ -12,7 +12,6 @@ namespace Client.Configuration.Cameras.ViewSettings
     using System.Windows.Input;
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;
-    using Telvonex.Core.Synchronization;
     using Telvonex.UI.Mvvm;
     using Client.Application.Settings;
     using Client.Common.Cameras.Data;

@@ -1,7 +1,5 @@
-using AppResources;
 using Telvonex;
 using Telvonex.ClientCommunication.Prism;
-using Telvonex.Firmware.Models.Device;
 using Telvonex.UI.UIDispatcher;
 using Client.Common.UI.Controls;
 using Client.LiveView.Views.Data;

@@ -39,7 +39,6 @@ using IDispatcherService = Telvonex.UI.UIDispatcher.IDispatcherService;
 using DisplayItem = Client.LiveView.Views.Data.LayoutItem;
 using MouseButtonEventArgs = System.Windows.Input.MouseButtonEventArgs;
 using Client.Configuration.Cameras.ViewSettings.Private;
-using Client.LiveView.Views.Data.PluginFrames;
 
 namespace Client.Configuration.Cameras.ViewSettings
 {

@@ -3,7 +3,6 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using CA.Core.FeatureToggling;
-using Client.Common.Resources;
 using Client.Common.Telemetering;
 using JetBrains.Annotations;
 using System;

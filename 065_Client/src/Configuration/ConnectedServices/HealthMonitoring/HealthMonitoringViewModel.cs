@@ -22,6 +22,8 @@ using Telvonex.UI.UIDispatcher;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using WindowsClientApi.Services.TelvonexConnect;
+using TelvonexConnectSystemAddedEventArgs = WindowsClientApi.Services.NorraRia.NorraRiaSystemAddedEventArgs;
+using TelvonexConnectSystemRemovedEventArgs = WindowsClientApi.Services.NorraRia.NorraRiaSystemRemovedEventArgs;
 
 namespace Client.Configuration.ConnectedServices.HealthMonitoring
 {

@@ -20,7 +20,6 @@ using Client.Common.Telemetering;
 using Client.Common.UI;
 using Client.Common.UI.Controls.SecurePassword;
 using Client.Common.UI.ValidationRules;
-using Client.Common.UI.Validators;
 using Client.Configuration.Application.MyTelvonex;
 using Client.Properties;
 using WindowsClientApi.Common.MyTelvonex;

@@ -24,10 +24,10 @@ using CA.Core.IO;
 using CA.Core.OS;
 using Client.Properties;
 using JetBrains.Annotations;
+using NotNull = JetBrains.Annotations.NotNullAttribute;
 using Newtonsoft.Json;
 using WindowsClientApi.Common.LogHandling.Dtos;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
-using WindowsClientApi.Services.Timestamps;
 
 namespace Client.Configuration.ConnectedServices.SystemDescriptionExport
 {

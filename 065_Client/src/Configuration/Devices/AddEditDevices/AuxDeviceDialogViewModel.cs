@@ -19,7 +19,6 @@ using Client.Configuration.Cameras.CameraConfiguration.Validators;
 using Client.Configuration.Devices.AddEditDevices.Validators;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.Devices;
-using WindowsClientApi.DeviceHandling.Devices.MaintenanceReason;
 
 namespace Client.Configuration.Devices.AddEditDevices
 {

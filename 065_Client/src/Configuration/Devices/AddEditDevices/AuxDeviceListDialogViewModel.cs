@@ -14,7 +14,6 @@ namespace Client.Configuration.Devices.AddEditDevices
     using Telvonex.ClientCommunication.Prism;
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.Core.Logging;
-    using Telvonex.Core.Tasks;
     using Telvonex.UI.Controls.Progress;
     using Telvonex.UI.Mvvm;
 

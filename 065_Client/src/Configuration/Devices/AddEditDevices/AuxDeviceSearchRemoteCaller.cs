@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using System.Threading.Tasks;
-using Telvonex.ClientCommunication.Extensions;
+using CA.Core.Remoting;
 using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.ClientCommunication.Servers;
 using WindowsClientApi.Common.RemoteAsync;

@@ -2,6 +2,7 @@ namespace Client.Configuration.Devices.AddEditDevices
 {
     using System.Collections.Generic;
     using System.Threading.Tasks;
+    using CA.Core.Remoting;
     using Telvonex.ClientCommunication.RemoteAsync;
     using Telvonex.ClientCommunication.Servers;
     using WindowsClientApi.Common;

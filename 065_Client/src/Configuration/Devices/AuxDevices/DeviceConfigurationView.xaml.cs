@@ -5,7 +5,6 @@ using Client.Common;
 using Client.Common.UI.Controls;
 using Client.Common.UI.Controls.Buttons;
 using Client.Configuration.Application.Settings.DialogConfiguration;
-using Client.Configuration.GridViewHelpers;
 
 namespace Client.Configuration.Devices.AuxDevices
 {

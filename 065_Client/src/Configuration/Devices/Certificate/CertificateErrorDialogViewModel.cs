@@ -16,7 +16,6 @@ namespace Client.Configuration.Devices.Certificate
 
     using Client.Configuration.Devices.AddEditDevices;
     using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-    using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Event;
     using Client.Properties;
 
     using WindowsClientApi.DeviceHandling.Certificate;

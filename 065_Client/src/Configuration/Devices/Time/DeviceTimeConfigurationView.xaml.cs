@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Client.Common.UI.Controls.CustomListView;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Client.Management.Common.Devices;
 using WindowsClientApi.DeviceHandling.DateAndTime.Ntp;

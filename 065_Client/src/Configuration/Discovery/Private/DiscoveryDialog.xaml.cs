@@ -5,7 +5,6 @@ using Client.Common.UI.ValidationRules;
 using Client.Properties;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Markup;
 using Telvonex.UI.Mvvm.Validation;
 
 namespace Client.Configuration.Discovery.Private

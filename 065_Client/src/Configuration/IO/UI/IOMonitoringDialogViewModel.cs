@@ -14,8 +14,6 @@ using Telvonex.UI.UIDispatcher;
 using Telvonex.UI.Mvvm;
 using Telvonex.ClientCommunication.Prism;
 using WindowsClientApi.DeviceHandling.IO;
-using Telvonex.ClientCommunication.Prism.EventMessengerExtensions;
-using Telvonex.UI.Mvvm.ConcurrentCollection.ConcurrentCollectionExtensions;
 using WindowsClientApi.Common;
 using Client.Configuration.IO.Data;
 

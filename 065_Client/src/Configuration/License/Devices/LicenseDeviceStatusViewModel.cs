@@ -11,7 +11,6 @@ using Client.Common.UI.Controls.NaturalSorting;
 using Client.Common.UI.Controls.ServerSelection;
 using Client.Configuration.Tab;
 using Client.Configuration.Tab.ConfigurationItems;
-using Client.Configuration.ViewModels;
 using Client.Properties;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core;

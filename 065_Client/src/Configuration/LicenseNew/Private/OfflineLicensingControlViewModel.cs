@@ -1,4 +1,3 @@
-using WindowsClientApi.Services.SystemDescription;
 using System;
 using System.IO;
 using System.Text;

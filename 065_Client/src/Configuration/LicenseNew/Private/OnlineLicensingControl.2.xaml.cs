@@ -16,7 +16,6 @@ using Client.Common.LicenseHandlingNew;
 using Client.Common.SiteRegistration;
 using Client.Common.UI.Controls.Web;
 using Client.ComponentDialog;
-using Client.Trace;
 using CA.Core.Processes;
 using WindowsClientApi.Common.LicensingNew;
 using WindowsClientApi.Common.ServerManagement;

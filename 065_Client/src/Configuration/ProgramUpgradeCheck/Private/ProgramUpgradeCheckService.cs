@@ -1,4 +1,3 @@
-using Telvonex.ClientCommunication.Proxy;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.DependencyInjection;

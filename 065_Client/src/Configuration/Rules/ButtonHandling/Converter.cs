@@ -63,7 +63,7 @@ public static class Converter
     /// <summary>
     ///     Converts a collection of <see cref="ButtonConfigurationDto" /> server DTOs to client domain objects.
     /// </summary>
-    public static IEnumerable<ButtonConfiguration> FromDto(IEnumerable<ButtonConfigurationDto> buttonConfigurationDtos)
+    public static IEnumerable<ButtonConfiguration> FromDto(this IEnumerable<ButtonConfigurationDto> buttonConfigurationDtos)
     {
         Parameter.RequiresNotNull(buttonConfigurationDtos);
         // This is deferred like the ToDto overload. A DTO without Id or Version throws only when

@@ -1,7 +1,6 @@
 namespace Client.Configuration.Rules.ManualTriggerWizard;
 
 using Client.Common.RenderWindow;
-using Client.Common.SearchableControlExtensions;
 using Client.Common.UI.Controls;
 
 /// <summary>

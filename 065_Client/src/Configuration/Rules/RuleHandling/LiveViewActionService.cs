@@ -11,8 +11,6 @@ using Client.Common.Cache.Cameras;
 using Client.Common.Cache.Views;
 using Client.Common.Cameras.Data;
 using Client.Common.Telemetering;
-using Client.Configuration.Actions;
-using Client.Platform;
 using Client.Tabs;
 using Client.Views.Data;
 using Client.Views.Tab;
@@ -208,7 +206,7 @@ public class LiveViewActionService : ILiveViewActionService
     {
         this.dispatcherService.DispatchOnUIThread(() =>
         {
-            var window = App.Current.MainWindow;
+            var window = System.Windows.Application.Current.MainWindow;
             if (window is null)
             {
                 return;

@@ -16,12 +16,9 @@ using Telvonex.UI;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Telemetry;
 using Telvonex.UI.UIDispatcher;
-using CA.Core.Common;
 using Client.Common;
 using Client.Common.Telemetering;
 using Client.Configuration.Rules.RuleHandling.Data;
-using Client.Configuration.Rules.RuleHandling.Exceptions;
-using Client.Configuration.Rules.RuleHandling.Factories;
 using Client.Properties;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Actions;
@@ -92,7 +89,7 @@ public class RuleService : IRuleService
     }
 
     /// <inheritdoc/>
-    public async Task<(RuleUpdateResultCodeDto result, IReadOnlyList<RuleModel> updatedRules)> UpdateRulesAsync(IReadOnlyList<RuleModel> rules, ServerId serverId, CancellationToken ct)
+    public async Task<(RuleUpdateResultCodeDto ResultCode, IReadOnlyList<RuleModel> UpdatedRules)> UpdateRulesAsync(IReadOnlyList<RuleModel> rules, ServerId serverId, CancellationToken ct)
     {
         Parameter.RequiresNotNull(rules);
         this.selectedServerId = serverId;
@@ -115,7 +112,7 @@ public class RuleService : IRuleService
     }
 
     /// <inheritdoc/>
-    public async Task<(RuleUpdateResultCodeDto result, IReadOnlyList<RuleModel> updatedRules)> SetRulesEnabledStateAsync(IReadOnlyList<RuleModel> rules, ServerId serverId, CancellationToken ct)
+    public async Task<(RuleUpdateResultCodeDto ResultCode, IReadOnlyList<RuleModel> UpdatedRules)> SetRulesEnabledStateAsync(IReadOnlyList<RuleModel> rules, ServerId serverId, CancellationToken ct)
     {
         Parameter.RequiresNotNull(rules);
         this.selectedServerId = serverId;
@@ -170,7 +167,7 @@ public class RuleService : IRuleService
         var rulesIdToDelete = rules.Where(x => x.Id != null).Select(x => x.Id.Value).ToList();
         var updatedRules = await this.ruleFacade.RemoveRulesAsync(serverId, rulesIdToDelete, ct);
         this.cachedRuleDtos = updatedRules.ToList();
-        return await DtoModelConverter.ConvertToRuleModelListAndRefreshAsync(updatedRules, updatedRules);
+        return await DtoModelConverter.ConvertToRuleModelListAndRefreshAsync(updatedRules.ToList(), updatedRules.ToList());
     }
 
     /// <inheritdoc/>

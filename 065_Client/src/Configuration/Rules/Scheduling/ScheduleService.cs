@@ -1,4 +1,3 @@
-using Client.Configuration.Schedules;
 using System;
 using System.Collections.Generic;
 using System.Linq;

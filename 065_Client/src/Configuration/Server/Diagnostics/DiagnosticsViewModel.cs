@@ -26,7 +26,7 @@ namespace Client.Configuration.Server.Diagnostics;
 /// Server configuration page for diagnostics. Each command writes a "ControlEvent" log line first,
 /// then hands the work to an injected service.
 /// </summary>
-public class DiagnosticsViewModel : ServerConfigurationItemBase
+internal class DiagnosticsViewModel : ServerConfigurationItemBase
 {
     private readonly IViewService viewService;
     private readonly IServerRestartFacade serverRestartFacade;

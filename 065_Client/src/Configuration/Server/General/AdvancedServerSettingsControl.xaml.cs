@@ -1,4 +1,3 @@
-using Telvonex.UI.Utility;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,6 +1,3 @@
-using Telvonex.UI.Utility;
-using Client.Configuration.Rules.Views;
-using Client.Configuration.Server.Status.BodyWorn;
 using Client.Properties;
 using System.Windows;
 using System.Windows.Controls;

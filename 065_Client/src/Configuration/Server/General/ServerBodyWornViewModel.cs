@@ -12,7 +12,6 @@ using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
-using Telvonex.UI.Threading;
 using Telvonex.UI.UIDispatcher;
 using Client.Common.Telemetering;
 using Client.Properties;

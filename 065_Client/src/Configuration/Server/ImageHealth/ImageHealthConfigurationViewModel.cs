@@ -14,7 +14,6 @@ using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
 using Client.Common;
 using Client.Common.Telemetering;
-using Client.Configuration.Server.ConfigurationItems.Common;
 using Client.Configuration.Tab;
 using Client.Configuration.Tab.ConfigurationItems;
 using Client.Management.Common.Devices;

@@ -10,7 +10,6 @@ using Telvonex.UI.Mvvm;
 using Client.Common.Cache;
 using Client.Common.UI.Controls.ServerSelection;
 using Client.Configuration.Server.License.Data;
-using Client.Configuration.Server.License.Data.Event;
 using Client.Configuration.Server.License.UI;
 using Client.Configuration.Server.UserPermission;
 using Client.Properties;

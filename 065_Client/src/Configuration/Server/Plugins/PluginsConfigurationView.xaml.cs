@@ -1,7 +1,4 @@
 using Client.Configuration.Application.Settings.DialogConfiguration;
-using Client.Configuration.ViewModel.Server;
-using Client.Configuration.ViewModel.Server.Plugins;
-using Client.Core.Integration.Models.Plugins;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -11,7 +11,6 @@ using System.Windows.Input;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core;
-using Telvonex.Core.Components;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
@@ -30,7 +29,9 @@ using Client.Configuration.Tab;
 using Client.Configuration.Tab.ConfigurationItems;
 using Client.Properties;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Common.Jobs;
 using WindowsClientApi.Services.Components;
+using WindowsClientApi.Services.Components.JobResultsDto;
 
 namespace Client.Configuration.Server.Plugins
 {
@@ -365,7 +366,7 @@ namespace Client.Configuration.Server.Plugins
             {
                 var serverId = viewModel.ServerSelectionViewModel.SelectedServerId;
                 var pluginPath = viewModel.PluginPath;
-                var uploadTask = new ClientTask<object, UploadComponentDto>(serverId, (data, ct) => UploadPluginTaskAsync(data, pluginPath, ct));
+                var uploadTask = new ClientTask<JobParameterDto, UploadComponentClientTaskResultDto>(serverId, (data, ct) => UploadPluginTaskAsync(data, pluginPath, ct));
                 clientJobScheduler.RegisterClientTask(uploadTask);
                 try
                 {
@@ -401,7 +402,7 @@ namespace Client.Configuration.Server.Plugins
             if (viewService.ShowDialog<PluginUpdateDialog>(this, viewModel) == true)
             {
                 var pluginPath = viewModel.PluginPath;
-                var uploadTask = new ClientTask<object, UploadComponentDto>(plugin.ServerId, (data, ct) => UploadPluginTaskAsync(data, pluginPath, ct));
+                var uploadTask = new ClientTask<JobParameterDto, UploadComponentClientTaskResultDto>(plugin.ServerId, (data, ct) => UploadPluginTaskAsync(data, pluginPath, ct));
                 clientJobScheduler.RegisterClientTask(uploadTask);
                 try
                 {
@@ -423,7 +424,7 @@ namespace Client.Configuration.Server.Plugins
                 }
             }
         }
-        private void UnregisterUploadTaskAndShowErrorMessageToUser(string messageBoxText, string caption, ClientTask<object, UploadComponentDto> uploadTask)
+        private void UnregisterUploadTaskAndShowErrorMessageToUser(string messageBoxText, string caption, ClientTask<JobParameterDto, UploadComponentClientTaskResultDto> uploadTask)
         {
             clientJobScheduler.UnRegisterClientTask(uploadTask);
 
@@ -433,9 +434,9 @@ namespace Client.Configuration.Server.Plugins
         /// The upload result is wrapped unchanged; whether the transfer succeeded is carried by
         /// what TryUploadFileAsync returns.
         /// </summary>
-        private async Task<UploadComponentDto> UploadPluginTaskAsync(ClientTaskData<object> data, string pluginPath, CancellationToken ct)
+        private async Task<UploadComponentClientTaskResultDto> UploadPluginTaskAsync(ClientTaskData<JobParameterDto> data, string pluginPath, CancellationToken ct)
         {
-            return new UploadComponentDto(await fileTransfer.TryUploadFileAsync(data.ServerId, pluginPath, ct));
+            return new UploadComponentClientTaskResultDto { Component = new UploadComponentDto(await fileTransfer.TryUploadFileAsync(data.ServerId, pluginPath, ct)) };
         }
         
         private async Task UninstallPluginAsync()

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.ServiceModel;
 using System.Threading.Tasks;using System.Windows;
 using System.Windows.Input;
-using Telvonex.ClientCommunication.Enums;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;

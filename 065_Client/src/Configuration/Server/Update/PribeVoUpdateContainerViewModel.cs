@@ -23,8 +23,6 @@ using CA.Core.Properties;
 using CA.Core.RegistryAccess;
 using CA.Core.Telemetering;
 using CA.Core.Telemetering.Models;
-using CA.Core.Vms;
-using CA.Core.Xml;
 using Client.Application.WhatsNew;
 using Client.Common.LicenseHandlingNew;
 using Client.Common.Telemetering;

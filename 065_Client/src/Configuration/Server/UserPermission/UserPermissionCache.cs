@@ -3,7 +3,6 @@ using System.Linq;
 using JetBrains.Annotations;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.UI.Enumeration;
 using Client.Common.Cache;
 using Client.Configuration.Server.UserPermission.Data;
 using Client.Configuration.Server.UserPermission.EventArgsTypes;
@@ -14,7 +13,7 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
-using Telvonex.Core.Contracts.Parameter;
+using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using WindowsClientApi.Common.ServerManagement;
 

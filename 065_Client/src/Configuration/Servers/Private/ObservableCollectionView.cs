@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.ComponentModel;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Windows.Data;

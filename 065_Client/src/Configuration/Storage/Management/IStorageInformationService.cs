@@ -3,7 +3,6 @@ namespace Client.Configuration.Storage.Management;
 using Client.Configuration.Storage.Management.Data;
 using WindowsClientApi.Services.StorageManagement;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.ClientCommunication.ApiAccess;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Threading;

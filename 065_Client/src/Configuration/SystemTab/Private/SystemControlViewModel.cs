@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Windows;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.Composition;
 using Telvonex.UI.Mvvm;
 using Client.Configuration.SystemTab.Private.Firmware;
 using Client.Configuration.SystemTab.Private.MyTelvonex;

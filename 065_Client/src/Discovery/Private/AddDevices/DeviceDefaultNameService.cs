@@ -1,3 +1,4 @@
+using CA.Core.Properties;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common.Cache.Cameras;
 using Client.Properties;

@@ -42,11 +42,17 @@ namespace Client.Discovery.Private.AddDevices
             IsCeilingSelected = true;
         }
 
-        [BindableProperty(NotifyState = true)]
-        public bool IsCeilingSelected { get; set; }
+        public bool IsCeilingSelected
+        {
+            get => Get<bool>();
+            set => Set(value);
+        }
 
-        [BindableProperty(NotifyState = true)]
-        public bool IsWallSelected { get; set; }
+        public bool IsWallSelected
+        {
+            get => Get<bool>();
+            set => Set(value);
+        }
 
         /// <summary>
         /// Any state where ceiling is not selected, including both flags false, is sent as wall.

@@ -2,7 +2,6 @@ namespace Client.Discovery.Private.Storage
 {
     using System.Collections.Generic;
     using WindowsClientApi.Video.Recording;
-    using Client.Configuration.Discovery;
 
     /// <summary>
     /// What callers use of <see cref="DefaultStorageService"/>.

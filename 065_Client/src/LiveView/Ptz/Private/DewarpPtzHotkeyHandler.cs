@@ -48,7 +48,7 @@ namespace Client.LiveView.Ptz.Private
         /// <summary>
         /// Specifies the controller for the dewarped feed this hotkey handler is targeted to control.
         /// </summary>
-        public IDewarpRuntimeControl DewarpController { get; set; }
+        public IDewarpController DewarpController { get; set; }
 
         public bool IsEnabled { get; set; }
 
@@ -80,32 +80,32 @@ namespace Client.LiveView.Ptz.Private
                     // Repeats every 50 ms until the same hotkey is released; the controller is
                     // read on each repeat, so replacing or clearing it mid-press takes effect at
                     // once.
-                    hotkeyContinuouService.DoWhileAsync(HotkeyName.PtzPanLeft, () => DewarpController?.Pan(-HotkeyPanTiltAmount, true), 50).FailOnFaulted();
+                    hotkeyContinuouService.DoWhileAsync(HotkeyName.PtzPanLeft, () => DewarpController?.Pan(-HotkeyPanTiltAmount), 50).FailOnFaulted();
                     e.SetHandled();
                     break;
 
                 case HotkeyName.PtzPanRight:
-                    hotkeyContinuouService.DoWhileAsync(HotkeyName.PtzPanRight, () => DewarpController?.Pan(HotkeyPanTiltAmount, true), 50).FailOnFaulted();
+                    hotkeyContinuouService.DoWhileAsync(HotkeyName.PtzPanRight, () => DewarpController?.Pan(HotkeyPanTiltAmount), 50).FailOnFaulted();
                     e.SetHandled();
                     break;
 
                 case HotkeyName.PtzTiltUp:
-                    hotkeyContinuouService.DoWhileAsync(HotkeyName.PtzTiltUp, () => DewarpController?.Tilt(HotkeyPanTiltAmount, true), 50).FailOnFaulted();
+                    hotkeyContinuouService.DoWhileAsync(HotkeyName.PtzTiltUp, () => DewarpController?.Tilt(HotkeyPanTiltAmount), 50).FailOnFaulted();
                     e.SetHandled();
                     break;
 
                 case HotkeyName.PtzTiltDown:
-                    hotkeyContinuouService.DoWhileAsync(HotkeyName.PtzTiltDown, () => DewarpController?.Tilt(-HotkeyPanTiltAmount, true), 50).FailOnFaulted();
+                    hotkeyContinuouService.DoWhileAsync(HotkeyName.PtzTiltDown, () => DewarpController?.Tilt(-HotkeyPanTiltAmount), 50).FailOnFaulted();
                     e.SetHandled();
                     break;
 
                 case HotkeyName.PtzZoomIn:
-                    hotkeyContinuouService.DoWhileAsync(HotkeyName.PtzZoomIn, () => DewarpController?.Zoom(HotkeyZoomAmount, true), 50).FailOnFaulted();
+                    hotkeyContinuouService.DoWhileAsync(HotkeyName.PtzZoomIn, () => DewarpController?.Zoom(HotkeyZoomAmount), 50).FailOnFaulted();
                     e.SetHandled();
                     break;
 
                 case HotkeyName.PtzZoomOut:
-                    hotkeyContinuouService.DoWhileAsync(HotkeyName.PtzZoomOut, () => DewarpController?.Zoom(-HotkeyZoomAmount, true), 50).FailOnFaulted();
+                    hotkeyContinuouService.DoWhileAsync(HotkeyName.PtzZoomOut, () => DewarpController?.Zoom(-HotkeyZoomAmount), 50).FailOnFaulted();
                     e.SetHandled();
                     break;
 

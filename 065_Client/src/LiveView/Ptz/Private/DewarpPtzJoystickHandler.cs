@@ -44,7 +44,7 @@ namespace Client.LiveView.Ptz.Private
         private float tiltToApply;
         private float zoomToApply;
 
-        private IDewarpRuntimeControl dewarpController;
+        private IDewarpController dewarpController;
 
         private bool isEnabled;
 
@@ -56,7 +56,7 @@ namespace Client.LiveView.Ptz.Private
         /// <summary>
         /// Specifies the controller for the dewarped feed this hotkey handler is targeted to control.
         /// </summary>
-        public IDewarpRuntimeControl DewarpController
+        public IDewarpController DewarpController
         {
             get
             {
@@ -154,20 +154,20 @@ namespace Client.LiveView.Ptz.Private
                 // drift.
                 if (Math.Abs(panToApply) > 0.01f)
                 {
-                    DewarpController?.Pan(panToApply * 4f, false);
+                    DewarpController?.Pan(panToApply * 4f);
                 }
 
                 if (Math.Abs(tiltToApply) > 0.01f)
                 {
                     // Inverted because stick Y and dewarp tilt run in opposite directions.
-                    DewarpController?.Tilt(tiltToApply * 4f * -1d, false);
+                    DewarpController?.Tilt(tiltToApply * 4f * -1d);
                 }
 
                 if (Math.Abs(zoomToApply) > 0.01f)
                 {
                     // Zoom is scaled much lower than pan and tilt; full deflection adds 0.5 per
                     // tick against 4 for pan.
-                    DewarpController?.Zoom(zoomToApply * 0.5f, false);
+                    DewarpController?.Zoom(zoomToApply * 0.5f);
                 }
             }
         }

@@ -349,7 +349,9 @@ namespace Client.LiveView.Views.Data
         /// Updates the object.
         /// </summary>
         /// <param name="model">The model.</param>
-        protected override bool UpdateObject(DatabaseModel model)
+        protected override bool UpdateObject(DatabaseModel model, object parameter) => UpdateObject(model);
+
+        protected virtual bool UpdateObject(DatabaseModel model)
         {
             // The default update clones the incoming ViewFrame so that the two models never share
             // a frame instance.
@@ -374,7 +376,7 @@ namespace Client.LiveView.Views.Data
 
             try
             {
-                retVal = base.UpdateObject(model);
+                retVal = base.UpdateObject(model, null);
             }
             catch (DatabaseObjectVersionInvalidException e)
             {

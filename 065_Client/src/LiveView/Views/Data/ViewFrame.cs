@@ -150,10 +150,12 @@ namespace Client.LiveView.Views.Data
         /// </summary>
         /// <param name="model">The model to get data from</param>
         /// <returns>True if any value has been updated</returns>
-        protected override bool UpdateObject(DatabaseModel model)
+        protected override bool UpdateObject(DatabaseModel model, object parameter) => UpdateObject(model);
+
+        protected virtual bool UpdateObject(DatabaseModel model)
         {
             var viewFrame = (ViewFrame)model;
-            var changed = base.UpdateObject(viewFrame);
+            var changed = base.UpdateObject(viewFrame, null);
 
             // These values are always copied, but only the base update decides the returned
             // changed flag.

@@ -7,6 +7,7 @@ namespace Client.Logs.WorkspaceLog.Private
     using Client.Logs;
     using Client.Logs.WorkspaceLog;
     using Client.Properties;
+    using CA.Core.Properties;
     using WindowsClientApi.Common.LogHandling.Dtos;
 
     /// <summary>

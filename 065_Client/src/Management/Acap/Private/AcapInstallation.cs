@@ -65,7 +65,7 @@ namespace Client.Management.Acap.Private
             return progressService.ShowProgressWithTelemetryAsync(owner, async (model, ct) =>
             {
                 model.Title = Resources.AcapInstallation_Title;
-                model.Message = ResourcesExtension.FormatUI(Resources.AcapInstallation_Message, applicationName);
+                model.Message = Client.Properties.ResourcesExtension.FormatUI(Resources.AcapInstallation_Message, applicationName);
 
                 var startJobTasks = new List<Task>();
 

@@ -1,3 +1,4 @@
+using Telvonex.ClientCommunication;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

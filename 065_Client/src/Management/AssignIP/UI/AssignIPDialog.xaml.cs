@@ -24,7 +24,6 @@ using Client.Common.UI.UIHelpers;
 using Client.Management.AssignIP;
 using Client.Management.AssignIP.Data;
 using Client.Management.Common.Devices;
-using Client.Management.Common.Devices.DisplayText;
 
 using Res = Client.Properties.Resources;
 

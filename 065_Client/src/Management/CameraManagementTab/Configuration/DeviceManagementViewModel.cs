@@ -1,4 +1,5 @@
 using Telvonex.Core.DependencyInjection;
+using Client.Configuration.Tab;
 using Client.Configuration.Workspace;
 using Client.Management.CameraManagementTab.Flyout;
 using Client.Management.WorkspaceCameraManagement;

@@ -1,8 +1,6 @@
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 using Client.Common.Flyout;
-using Client.Management.List;
-using Client.Management.WorkspaceDeviceManagement.UserControls.Flyout;
 
 namespace Client.Management.CameraManagementTab.Flyout
 {

@@ -12,6 +12,7 @@ using WindowsClientApi.DeviceHandling.Certificate;
 using Telvonex.UI.Mvvm;
 using CA.Core.IO;
 using Client.Management.Common.InvalidDevices;
+using CertificatePasswordDialog = Client.Management.Certificates.Install.CertificatePasswordDialog;
 
 namespace Client.Management.Certificate.Commands
 {

@@ -67,7 +67,7 @@ namespace Client.Management.Certificate.Delete
             set { Set(value); }
         }
 
-        public CertificateExpirationStatus ExpirationStatus { get { return Management.Certificate.Converter.ToCertificateExpirationStatus(dto.ExpirationStatus); } }
+        public CertificateExpirationStatus ExpirationStatus { get { return Client.Management.Certificate.Converter.ToCertificateExpirationStatus(dto.ExpirationStatus); } }
         public bool HasExpirationWarning { get { return ExpirationStatus != CertificateExpirationStatus.None; } }
 
         public ImageSource ExpirationIcon

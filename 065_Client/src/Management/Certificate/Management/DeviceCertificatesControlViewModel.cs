@@ -1,4 +1,5 @@
 extern alias Core;
+using WindowsClientApi.Common.ServerManagement;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -24,6 +25,7 @@ using WindowsClientApi.DeviceHandling.Devices;
 using RelayCommandAsync = Telvonex.UI.Mvvm.RelayCommandAsync;
 using RelayCommand = Telvonex.UI.Mvvm.RelayCommand;
 using IViewService = Telvonex.UI.Mvvm.IViewService;
+using CertificatePasswordDialog = Client.Management.Certificates.Install.CertificatePasswordDialog;
 
 namespace Client.Management.Certificate.Management
 {

@@ -9,7 +9,6 @@ namespace Client.Management.Certificates.Behaviors
     
     using Telvonex.UI.Mvvm;
 
-    using Client.Common.UI.Behaviors.ListViewSortIndicator;
 
     /// <summary>
     /// This sorts a grouped ListView by the clicked column while keeping the group sort first, and

@@ -7,7 +7,6 @@ using CA.Core.FeatureToggling;
 using CA.Core.IO;
 using CA.Core.Logging;
 using Client.Application.Settings;
-using Client.Common.InfoDialog;
 using Client.Common.Telemetering;
 using Client.Management.Certificates.Install;
 using Client.Management.Common.InvalidDevices;

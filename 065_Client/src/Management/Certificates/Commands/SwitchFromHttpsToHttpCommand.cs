@@ -7,7 +7,6 @@ namespace Client.Management.Certificates.Commands
     using System.Windows.Input;
 
     using Telvonex.ClientCommunication.Prism;
-    using Telvonex.Core.CommonExtensions;
     using Telvonex.Core.Logging;
     using Telvonex.Core.Threading;
     using Telvonex.Core.Threading.CrashOnFaulted;

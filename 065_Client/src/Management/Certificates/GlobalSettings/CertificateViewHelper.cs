@@ -1,3 +1,4 @@
+using CA.Core.IO;
 using System;
 using System.Collections.Generic;
 using System.Linq;

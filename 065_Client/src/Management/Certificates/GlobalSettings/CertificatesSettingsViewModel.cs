@@ -223,7 +223,7 @@ namespace Client.Management.Certificates.GlobalSettings
 				// reload starts.
 				this.IsEnabled = false;
 				this.viewService.ShowMessageBoxWithTelemetry(
-					Application.Current.MainWindow,
+					System.Windows.Application.Current.MainWindow,
 					Resources.CertificateManagement_CertificateView_FailedToFetchConfiguration,
 					this.Title,
 					MessageBoxButton.OK,

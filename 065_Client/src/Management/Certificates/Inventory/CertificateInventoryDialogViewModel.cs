@@ -163,8 +163,8 @@ namespace Client.Management.Certificates.Inventory
         private void SetNumberOfDevices(int count)
         {
             // Only a count of exactly 1 uses the singular text; 0 uses the plural text.
-            NumberOfDevicesString = (count == 1 ? ResourcesExtension.FormatUI(Resources.CertificateManagement_CertificateInventory_NbrDevices_Singluar, count) :
-                ResourcesExtension.FormatUI(Resources.CertificateManagement_CertificateInventory_NbrDevices_Plural, count));
+            NumberOfDevicesString = (count == 1 ? Client.Properties.ResourcesExtension.FormatUI(Resources.CertificateManagement_CertificateInventory_NbrDevices_Singluar, count) :
+                Client.Properties.ResourcesExtension.FormatUI(Resources.CertificateManagement_CertificateInventory_NbrDevices_Plural, count));
         }
 
         private readonly IViewService viewService;

@@ -40,15 +40,15 @@ namespace Client.Management.Certificates.Inventory
         {
             // Counts of 0 or 1 use the singular text here, unlike the device count in the view
             // model.
-            return installedCertificates <= 1 ? ResourcesExtension.FormatUI(Resources.CertificateManagement_CertificateInventory_GroupInstalledCount_Singluar, installedCertificates)
-                    : ResourcesExtension.FormatUI(Resources.CertificateManagement_CertificateInventory_GroupInstalledCount_Plural, installedCertificates);
+            return installedCertificates <= 1 ? Client.Properties.ResourcesExtension.FormatUI(Resources.CertificateManagement_CertificateInventory_GroupInstalledCount_Singluar, installedCertificates)
+                    : Client.Properties.ResourcesExtension.FormatUI(Resources.CertificateManagement_CertificateInventory_GroupInstalledCount_Plural, installedCertificates);
         }
 
         private static string GetDevicesWithoutCertificatesString(int devicesWithoutCertificates)
         {
             // Counts of 0 or 1 use the singular text.
-            return devicesWithoutCertificates <= 1 ? ResourcesExtension.FormatUI(Resources.CertificateManagement_CertificateInventory_GroupWithoutCertCount_Singluar, devicesWithoutCertificates)
-                    : ResourcesExtension.FormatUI(Resources.CertificateManagement_CertificateInventory_GroupWithoutCertCount_Plural, devicesWithoutCertificates);
+            return devicesWithoutCertificates <= 1 ? Client.Properties.ResourcesExtension.FormatUI(Resources.CertificateManagement_CertificateInventory_GroupWithoutCertCount_Singluar, devicesWithoutCertificates)
+                    : Client.Properties.ResourcesExtension.FormatUI(Resources.CertificateManagement_CertificateInventory_GroupWithoutCertCount_Plural, devicesWithoutCertificates);
         }
     }
 }

@@ -44,9 +44,9 @@ namespace Client.Management.Certificates.Private
         {
             // When the pass phrase is not to be remembered it is cleared before sending, which
             // mutates the caller's settings object.
-            if (!caSettings.ShouldRememberPassPhrase)
+            if (!caSettings.ShouldRememberPassphrase)
             {
-                caSettings.PassPhrase = string.Empty;
+                caSettings.Passphrase = string.Empty;
             }
             await certificateSettingsFacade.SetCASettingsAsync(serverId, caSettings);
         }
@@ -54,7 +54,7 @@ namespace Client.Management.Certificates.Private
         private async Task<CASettingsSetDto> GenerateCertificateAuthorityAsync(WizardState wizardChoices, ServerId serverId)
         {
             // Only the first CA settings entry is used; First throws if the list is empty.
-            var shouldRememberPassPhrase = wizardChoices.CASettings.First().ShouldRememberPassPhrase;
+            var shouldRememberPassPhrase = wizardChoices.CASettings.First().ShouldRememberPassphrase;
             var validDays = wizardChoices.CASettings.First().ValidDays;
             var caResult = await certificateViewHelper.TryGenerateCACertificateAsync(serverId, wizardChoices.CAPassword);
             
@@ -77,8 +77,8 @@ namespace Client.Management.Certificates.Private
                 caSettings.CACertificate = caContent;
                 caSettings.CACertificatePublic = publicCertificate;
                 caSettings.CACertificateDisplayName = caCertificate.IssuedTo;
-                caSettings.PassPhrase = caCertificate.Password;
-                caSettings.ShouldRememberPassPhrase = shouldRememberPassPhrase;
+                caSettings.Passphrase = caCertificate.Password;
+                caSettings.ShouldRememberPassphrase = shouldRememberPassPhrase;
                 caSettings.ValidDays = validDays;
 
                 return caSettings;

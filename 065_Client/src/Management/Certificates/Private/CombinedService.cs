@@ -118,7 +118,7 @@ namespace Client.Management.Certificates.Private
                     CASettingsSetDto settings = await this.certificateAuthorityService.GenerateCertificateAuthorityAsync(serverId, wizardChoices);
                     if (settings != null)
                     {
-                        passPhrase = settings.PassPhrase;
+                        passPhrase = settings.Passphrase;
                         await this.certificateAuthorityService.UpdateCertificateAuthorityOnServerAsync(serverId, settings);
                     }
 
@@ -191,12 +191,12 @@ namespace Client.Management.Certificates.Private
                 dto.CACertificateDisplayName = caDisplayName;
                 // The passphrase is stored on the server only when the first fetched CA settings
                 // ask to remember it; otherwise an empty string is stored.
-                dto.PassPhrase = wizardChoices.CASettings.First().ShouldRememberPassPhrase ? passPhrase : string.Empty;
+                dto.Passphrase = wizardChoices.CASettings.First().ShouldRememberPassphrase ? passPhrase : string.Empty;
             }
 
             // Remember-flag and validity days come from the first server's settings and apply to
             // all servers. First throws if no CA settings were fetched.
-            dto.ShouldRememberPassPhrase = wizardChoices.CASettings.First().ShouldRememberPassPhrase;
+            dto.ShouldRememberPassphrase = wizardChoices.CASettings.First().ShouldRememberPassphrase;
             dto.ValidDays = wizardChoices.CASettings.First().ValidDays;
 
             return dto;

@@ -90,7 +90,7 @@ namespace Client.Management.Certificates.Private
 					// devices are still added to the job.
 					if (caSetSettingsDto != null)
 					{
-						passPhrase = caSetSettingsDto.PassPhrase;
+						passPhrase = caSetSettingsDto.Passphrase;
 						await this.certificateAuthorityService.UpdateCertificateAuthorityOnServerAsync(serverId, caSetSettingsDto);
 					}
 
@@ -152,10 +152,10 @@ namespace Client.Management.Certificates.Private
 				caSettings.CACertificateDisplayName = name;
 				// The passphrase is stored only if remembering was chosen. Otherwise an empty
 				// string is stored and the password is supplied to the job instead.
-				caSettings.PassPhrase = wizardChoices.CASettings.First().ShouldRememberPassPhrase ? passPhrase : string.Empty;
+				caSettings.Passphrase = wizardChoices.CASettings.First().ShouldRememberPassphrase ? passPhrase : string.Empty;
 			}
 
-			caSettings.ShouldRememberPassPhrase = wizardChoices.CASettings.First().ShouldRememberPassPhrase;
+			caSettings.ShouldRememberPassphrase = wizardChoices.CASettings.First().ShouldRememberPassphrase;
 			caSettings.ValidDays = wizardChoices.CASettings.First().ValidDays;
 
 			return caSettings;

@@ -75,7 +75,7 @@ namespace Client.Management.Certificates.Private
 				// was generated and stored take part.
 				if (caSetSettingsDto != null)
 				{
-					passPhrase = caSetSettingsDto.PassPhrase;
+					passPhrase = caSetSettingsDto.Passphrase;
 					await this.certificateAuthorityService.UpdateCertificateAuthorityOnServerAsync(serverId, caSetSettingsDto);
 					validDevices.AddRange(wizardChoices.ValidDevices.Where(device => device.ServerId.Equals(serverId)));
 				}
@@ -127,10 +127,10 @@ namespace Client.Management.Certificates.Private
 				caSettings.CACertificateDisplayName = name;
 				// The passphrase is persisted only if remembering was chosen. The job still
 				// receives the password from the loaded certificate.
-				caSettings.PassPhrase = wizardChoices.CASettings.First().ShouldRememberPassPhrase ? passPhrase : string.Empty;
+				caSettings.Passphrase = wizardChoices.CASettings.First().ShouldRememberPassphrase ? passPhrase : string.Empty;
 			}
 
-			caSettings.ShouldRememberPassPhrase = wizardChoices.CASettings.First().ShouldRememberPassPhrase;
+			caSettings.ShouldRememberPassphrase = wizardChoices.CASettings.First().ShouldRememberPassphrase;
 			caSettings.ValidDays = wizardChoices.CASettings.First().ValidDays;
 
 			return caSettings;

@@ -1,5 +1,6 @@
 namespace Client.Management.DeviceManagement.List;
 
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;

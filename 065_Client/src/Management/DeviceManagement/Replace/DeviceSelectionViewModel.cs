@@ -113,13 +113,13 @@ namespace Client.Management.DeviceManagement.Replace
       // absent.
       var replacedDeviceDto = source.First(d => d.Id == oldDeviceId.Id);
       this.DeviceBeingReplaced = this.deviceProvider.Invoke(replacedDeviceDto,
-        this.cameraCacheService.FindCamerasForDevice(new Common.DeviceId(replaceWizardState.OldDevice.DeviceId.Id, new Telvonex.ClientCommunication.Servers.ServerId((Guid)replaceWizardState.OldDevice.ServerId))));
+        this.cameraCacheService.FindCamerasForDevice(new Client.Common.DeviceId(replaceWizardState.OldDevice.DeviceId.Id, new Telvonex.ClientCommunication.Servers.ServerId((Guid)replaceWizardState.OldDevice.ServerId))));
       // The old device is filtered out twice: by Id in the facade result, and again by DeviceId on
       // the built view models.
       this.Devices.AddRange(source.Where(d => d.Id != oldDeviceId.Id)
-        .Select(d => this.deviceProvider.Invoke(d, this.cameraCacheService.FindCamerasForDevice(new Common.DeviceId(d.Id, new Telvonex.ClientCommunication.Servers.ServerId(d.ServerId)))))
+        .Select(d => this.deviceProvider.Invoke(d, this.cameraCacheService.FindCamerasForDevice(new Client.Common.DeviceId(d.Id, new Telvonex.ClientCommunication.Servers.ServerId(d.ServerId)))))
         .Where(d => replaceWizardState.OldDevice.DeviceId != d.DeviceId));
-      this.ReplaceableDevices = ResourcesExtension.FormatUI(Resources.Device_Replacable_Devices, new object[] { this.Devices.Count() });
+      this.ReplaceableDevices = Client.Properties.ResourcesExtension.FormatUI(Resources.Device_Replacable_Devices, new object[] { this.Devices.Count() });
       // This is only ever set to true, never reset to false.
       if (this.Devices.IsEmpty())
         this.ShowNoCompatibleDevicesText = true;

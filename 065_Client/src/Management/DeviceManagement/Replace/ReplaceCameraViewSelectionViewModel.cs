@@ -85,8 +85,8 @@ namespace Client.Management.DeviceManagement.Replace
 
     public override Task ApplyWizardDataToPageAsync(ReplaceWizardState wizardState, WizardDirection direction)
     {
-      var oldCameras = this.cameraCacheService.FindCamerasForDevice(new Common.DeviceId(wizardState.OldDevice.DeviceId.Id, new ServerId((Guid)wizardState.OldDevice.ServerId)));
-      var newCameras = this.cameraCacheService.FindCamerasForDevice(new Common.DeviceId(wizardState.NewDevice.DeviceId.Id, new ServerId((Guid)wizardState.NewDevice.ServerId)));
+      var oldCameras = this.cameraCacheService.FindCamerasForDevice(new Client.Common.DeviceId(wizardState.OldDevice.DeviceId.Id, new ServerId((Guid)wizardState.OldDevice.ServerId)));
+      var newCameras = this.cameraCacheService.FindCamerasForDevice(new Client.Common.DeviceId(wizardState.NewDevice.DeviceId.Id, new ServerId((Guid)wizardState.NewDevice.ServerId)));
       // If the counts differ or any VideoView is missing, ErrorVideoView is recorded and the page
       // is skipped. CameraViewsToReplace is left as it was.
       if(!this.IsValidVideoView(oldCameras, newCameras))

@@ -1,3 +1,4 @@
+using Telvonex.ClientCommunication.Prism;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.Validation;

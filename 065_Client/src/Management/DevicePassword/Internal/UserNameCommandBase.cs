@@ -66,7 +66,7 @@ public abstract class UserNameCommandBase : CommandBase
     protected static IEnumerable<string> GetDistinctUsernames(IEnumerable<DeviceUsersDto> devices)
     {
         // Distinct uses default string equality, so "Admin" and "admin" stay as two entries.
-        return devices.SelectMany(device => device.Users, (_, user) => user.Username).Distinct();
+        return devices.SelectMany(device => device.Users, (_, user) => user.UserName).Distinct();
     }
 
     protected static IEnumerable<UserNameViewModel> CreateViewModels(IEnumerable<DeviceUsersDto> devices, IEnumerable<string> usernames)
@@ -81,23 +81,23 @@ public abstract class UserNameCommandBase : CommandBase
     protected static IEnumerable<IdDto> GetDevicesWithUser(IEnumerable<DeviceUsersDto> devices, string username)
     {
         // Throws if a matching device has no Id.
-        return devices.Where(device => device.Users.Any(user => user.Username == username))
+        return devices.Where(device => device.Users.Any(user => user.UserName == username))
             .Select(device => new IdDto(device.ServerId, device.Id!.Value));
     }
 
     private static bool IsUsedByDifferentOrInvalidDevices(string username, IEnumerable<DeviceUsersDto> devices)
     {
         // True when at least one device lacks this user. An empty device list gives false.
-        return !devices.All(device => device.Users.Any(user => user.Username == username));
+        return !devices.All(device => device.Users.Any(user => user.UserName == username));
     }
 
     private static bool IsUsedByServer(string username, IEnumerable<DeviceUsersDto> devices)
     {
-        return devices.Any(device => device.Users.Any(user => user.Username == username && user.IsUsedByServer));
+        return devices.Any(device => device.Users.Any(user => user.UserName == username && user.IsUsedByServer));
     }
 
     private static bool IsUsedByTelvonexRecorder(string username, IEnumerable<DeviceUsersDto> devices)
     {
-        return devices.Any(device => device.Users.Any(user => user.Username == username && user.IsUsedByTelvonexRecorder));
+        return devices.Any(device => device.Users.Any(user => user.UserName == username && user.IsUsedByTelvonexRecorder));
     }
 }

@@ -31,7 +31,7 @@ namespace Client.Management.DevicePassword.Internal
             private set => Property(() => Address, value);
         }
 
-        public string Name => user.Username;
+        public string Name => user.UserName;
 
         public string Role => GetRoleText(user.Role);
 

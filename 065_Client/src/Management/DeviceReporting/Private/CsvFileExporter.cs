@@ -53,9 +53,9 @@ internal class CsvFileExporter : ICsvFileExporter
 
         // Rows are sorted on the whole formatted line, so the first kept column mostly decides the
         // order.
-        IOrderedEnumerable<Common.UI.Controls.NaturalSorting.ComparableName> deviceReports = responses
+        IOrderedEnumerable<Client.Common.UI.Controls.NaturalSorting.ComparableName> deviceReports = responses
             .Select(response => FormatDeviceDataToCsv(filteredInformationTypes, response))
-            .Select(line => new Common.UI.Controls.NaturalSorting.ComparableName(line))
+            .Select(line => new Client.Common.UI.Controls.NaturalSorting.ComparableName(line))
             .OrderBy(line => line);
 
         // Rows are joined with no trailing newline. With no responses, the output is the header

@@ -19,7 +19,7 @@ using Client.Management.Settings;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Properties;
 using WindowsClientApi.Common;
-using WindowsClientApi.Common.Extensions;
+using Client.Common.OS;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Services.DeviceReporting;
 
@@ -187,7 +187,7 @@ namespace Client.Management.DeviceReporting.Private
 
 				if (result == MessageBoxResult.Yes)
 				{
-					Shell.Start(directory, (Window)null, Resources.FailedBrowsing, Resources.Export);
+					ShellProcess.Start(directory, (Window)null, Resources.FailedBrowsing, Resources.Export);
 				}
 			}
 			else

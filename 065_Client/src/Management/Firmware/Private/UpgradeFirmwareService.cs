@@ -7,8 +7,6 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 
-using ClientService.Firmware;
-
 using CA.Core.Remoting;
 
 using Client.Common.Firmware;

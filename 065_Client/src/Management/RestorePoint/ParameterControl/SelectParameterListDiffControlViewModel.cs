@@ -1,3 +1,4 @@
+using CA.Core.Properties;
 using System.Collections.Generic;
 using Telvonex.UI.Mvvm;
 using System.Collections.ObjectModel;

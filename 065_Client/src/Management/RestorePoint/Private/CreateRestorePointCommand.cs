@@ -15,7 +15,6 @@ using Client.Properties;
 using WindowsClientApi.Common;
 using System;
 using System.Threading.Tasks;
-using Telvonex.UI.Mvvm.DisplayOptions;
 
 namespace Client.Management.RestorePoint.Private
 {

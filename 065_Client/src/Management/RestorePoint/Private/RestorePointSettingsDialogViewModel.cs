@@ -1,5 +1,6 @@
 namespace Client.Management.RestorePoint.Private
 {
+    using CA.Core.Properties;
     using System.Globalization;
     using System.Linq.Expressions;
 

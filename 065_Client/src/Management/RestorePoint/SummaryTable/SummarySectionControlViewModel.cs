@@ -1,3 +1,4 @@
+using CA.Core.Properties;
 using System;
 using System.Collections.Generic;
 using System.Linq;

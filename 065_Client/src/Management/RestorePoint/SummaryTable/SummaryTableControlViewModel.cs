@@ -1,3 +1,4 @@
+using CA.Core.Properties;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

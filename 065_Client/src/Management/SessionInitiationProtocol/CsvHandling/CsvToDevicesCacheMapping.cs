@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Core.Logging;
-using Client.Common.DataConversion;
 using Client.Management.DeviceManagement.List.DeviceList;
 
 namespace Client.Management.SessionInitiationProtocol.CsvHandling

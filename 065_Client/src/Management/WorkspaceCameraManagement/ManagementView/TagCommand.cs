@@ -1,3 +1,4 @@
+using Telvonex.Core.Contracts;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;

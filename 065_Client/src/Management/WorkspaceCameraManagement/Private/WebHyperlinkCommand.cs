@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Telvonex.Core.Logging;
 using Client.Application.Workspace;
 using Client.Common;
-using Client.Common.Icons;
 using Client.Properties;
 
 namespace Client.Management.WorkspaceCameraManagement.Private

@@ -18,7 +18,6 @@ namespace Client.Recording.Export.Private
 	using Telvonex.MediaStreaming;
 	using Telvonex.MediaStreaming.DataStreaming;
 	using Telvonex.MediaStreaming.ServerClientConnection;
-	using Telvonex.Remoting.Proxy;
 
 	using CA.Core.ApplicationSettings;
 	using CA.Core.IO;

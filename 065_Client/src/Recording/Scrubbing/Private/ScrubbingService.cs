@@ -19,7 +19,7 @@ namespace Client.Recording.Scrubbing.Private
     using CameraRecordingsDO = Client.Configuration.Cameras.ScheduledExport.Data.CameraRecordingsDO;
 
     [SingleInstance]
-    public class ScrubbingService : IScrubbingService
+    internal class ScrubbingService : IScrubbingService
     {
         /// <summary>
         /// Factories for the two scrubber kinds; which one is used depends on the decode flag given

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using Client.Configuration.Scheduling.Export.Data;
 using CA.Core.IO;
+using CA.Core.FileSystem;
 
 namespace Client.Recording.WorkspaceRecordings.Export
 {

@@ -29,6 +29,7 @@ using Telvonex.UI.Mvvm;
 using Telvonex.UI.UIDispatcher;
 using CA.Core.ApplicationSettings;
 using CA.Core.IO;
+using CA.Core.FileSystem;
 using CA.Core.OS;
 using Client.Common.AuditLogging;
 using Client.Common.RenderWindow;

@@ -1,3 +1,4 @@
+using Client.Common.UI.UIHelpers.ListViewOrder;
 using System.Windows;
 using System.Windows.Controls;
 

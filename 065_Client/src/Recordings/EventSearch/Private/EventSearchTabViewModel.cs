@@ -65,9 +65,13 @@ namespace Client.Recordings.EventSearch.Private
 
         public override TabIdentifier Identifier => TabIdentifier.EventSearch;
 
-        public override string HelpIdentifier => "smart_search.html";
+        public string HelpIdentifier => "smart_search.html";
 
         public override string HelpTopic => "t10129947";
+
+        public override string TelemetryName => "Event search";
+
+        public override string AutomationId => "event_search";
 
         public string Name => Properties.Resources.EventSearch;
 

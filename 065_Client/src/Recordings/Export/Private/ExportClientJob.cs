@@ -1,3 +1,4 @@
+using CA.Core.FileSystem;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -10,7 +11,6 @@ using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
-using Telvonex.Core.IO;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Text;
 using Telvonex.MediaStreaming;

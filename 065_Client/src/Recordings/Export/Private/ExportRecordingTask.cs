@@ -21,7 +21,6 @@ using Client.Common;
 using Client.Common.Cache.Cameras;
 using Client.Common.Cameras.Data;
 using Client.Common.MediaStreaming;
-using Client.Recordings.Private;
 using Client.Recordings.VideoRedaction;
 using Client.Views.Tab.Playback.Settings;
 using CA.Core.ApplicationSettings;
@@ -125,13 +124,13 @@ namespace Client.Recordings.Export.Private
             // per-camera naming in ExportRecordingAsync.
             if (string.IsNullOrEmpty(nameOfExportFolder))
             {
-                this.exportFolderName = I($"Export_{CA.Core.FileSystem.PathUtilities.GetSafeDateTimeString(DateTime.Now)}");
+                this.exportFolderName = I($"Export_{CA.Core.IO.PathUtilities.GetSafeDateTimeString(DateTime.Now)}");
             }
             else
             {
-                var sourceDirectory = CA.Core.FileSystem.PathUtilities.GetSafeFileName(nameOfExportFolder);
+                var sourceDirectory = CA.Core.IO.PathUtilities.GetSafeFileName(nameOfExportFolder);
                 this.fileNamesOfExportedRecordings = sourceDirectory;
-                this.exportFolderName = I($"{sourceDirectory}_{CA.Core.FileSystem.PathUtilities.GetSafeDateTimeString(DateTime.Now)}");
+                this.exportFolderName = I($"{sourceDirectory}_{CA.Core.IO.PathUtilities.GetSafeDateTimeString(DateTime.Now)}");
             }
 
             this.isZipping = this.recordingUserSettings.ExportToZip;
@@ -449,11 +448,11 @@ namespace Client.Recordings.Export.Private
             var safeName = this.fileNamesOfExportedRecordings;
             if (string.IsNullOrEmpty(safeName))
             {
-                safeName = I($"{CA.Core.FileSystem.PathUtilities.GetSafeFileName(camera.Name)} {CA.Core.FileSystem.PathUtilities.GetSafeDateTimeString(request.Start.ToLocalTime())}");
+                safeName = I($"{CA.Core.IO.PathUtilities.GetSafeFileName(camera.Name)} {CA.Core.IO.PathUtilities.GetSafeDateTimeString(request.Start.ToLocalTime())}");
             }
             else if (!string.IsNullOrEmpty(safeName) && this.appendCameraNameAndTimeStamp)
             {
-                safeName += I($"_{CA.Core.FileSystem.PathUtilities.GetSafeFileName(camera.Name)} {CA.Core.FileSystem.PathUtilities.GetSafeDateTimeString(request.Start.ToLocalTime())}");
+                safeName += I($"_{CA.Core.IO.PathUtilities.GetSafeFileName(camera.Name)} {CA.Core.IO.PathUtilities.GetSafeDateTimeString(request.Start.ToLocalTime())}");
             }
 
             if (this.shouldAddServerName)
@@ -560,7 +559,7 @@ namespace Client.Recordings.Export.Private
         {
             var camera = this.cameraCacheService.FindCamera(new CameraId(request.CameraId, request.ServerId));
             var entityName = request.EntityName ?? camera.Name;
-            var safeName = string.Format(CultureInfo.InvariantCulture, "{0} {1}", CA.Core.FileSystem.PathUtilities.GetSafeFileName(entityName), CA.Core.FileSystem.PathUtilities.GetSafeDateTimeString(request.Start.ToLocalTime()));
+            var safeName = string.Format(CultureInfo.InvariantCulture, "{0} {1}", CA.Core.IO.PathUtilities.GetSafeFileName(entityName), CA.Core.IO.PathUtilities.GetSafeDateTimeString(request.Start.ToLocalTime()));
 
             var filePathJpg = FileUtilities.GetUniqueFileName(Path.Combine(this.exportRootPath, safeName + ".jpg"));
             var filePathTxt = Path.Combine(this.exportRootPath, Path.GetFileNameWithoutExtension(filePathJpg) + ".txt");

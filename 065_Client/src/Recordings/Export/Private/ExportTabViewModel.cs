@@ -1,3 +1,4 @@
+using CA.Core.IO;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -61,6 +62,7 @@ using Client.Views.Data;
 using Client.Views.Tab.Playback.Settings;
 using MediaContainerFormat = AcsCore.Export.MediaContainerFormat;
 using CoreResources = CA.Core.Properties.ResourceStringExtensions;
+using PasswordConfirmationValidator = Client.Management.DevicePassword.Internal.Validators.PasswordConfirmationValidator;
 
 // ReSharper disable once CheckNamespace
 namespace Client.Recordings.Export.Private

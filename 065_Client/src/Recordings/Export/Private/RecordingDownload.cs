@@ -1,10 +1,8 @@
 using System.IO;
 using Telvonex.Core.Contracts;
-using Telvonex.Core.Cryptography;
 using Telvonex.Core.Logging;
 using Telvonex.MediaStreaming;
 using Telvonex.MediaStreaming.ServerClientConnection;
-using Telvonex.Recording.Contract;
 
 using Client.Common.Cameras.Data;
 using Client.Views.Tab.Playback.Settings;

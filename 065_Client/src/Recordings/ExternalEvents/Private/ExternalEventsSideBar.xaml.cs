@@ -1,5 +1,6 @@
 namespace Client.Recordings.ExternalEvents.Private
 {
+	using Client.Common.UI.UIHelpers.ListViewOrder;
 	using System.Windows;
 	using System.Windows.Controls;
 

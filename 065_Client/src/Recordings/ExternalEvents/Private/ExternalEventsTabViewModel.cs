@@ -162,6 +162,8 @@ namespace Client.Recordings.ExternalEvents.Private
 			get { return UserInteractionTelemetryResources.ExternalEvent; }
 		}
 
+		public override string AutomationId => "external_events";
+
 		public override string HelpTopic
 		{
 			get { return "t10148979"; }

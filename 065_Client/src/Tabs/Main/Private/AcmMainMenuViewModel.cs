@@ -1,6 +1,6 @@
 using System;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.UI.Mvvm.ConcurrentObservableCollection;
+using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Application.ApplicationWindow.Acm;
 using Client.Application.Workspace.Permission;
 using Client.Common.UI;

@@ -66,7 +66,7 @@ namespace Client.Themes.StyleKeys.Styles
             // The resource is resolved once, here. The setter holds the brush object rather than
             // the key, so a later theme switch does not update it. FindResource throws when the
             // key is missing.
-            var foreground = Application.Current.FindResource(resourceKey);
+            var foreground = System.Windows.Application.Current.FindResource(resourceKey);
             var setter = new Setter(property, foreground);
             Setters.Add(setter);
         }
@@ -75,7 +75,7 @@ namespace Client.Themes.StyleKeys.Styles
         {
             var fullThemePath = string.Format(CultureInfo.InvariantCulture, ThemesDirectoryFullPathFormat, theme);
             // Assigning Source reloads the application dictionary from this pack URI.
-            Application.Current.Resources.Source = new Uri(fullThemePath);
+            System.Windows.Application.Current.Resources.Source = new Uri(fullThemePath);
 
             // FirstOrDefault yields null when no registered theme has this name.
             themeSelectorService.SelectedTheme = themeSelectorService.Themes.FirstOrDefault(t => t.Name == theme);

@@ -146,7 +146,8 @@ namespace Client.Views.Navigation.Private
 				SubscribeInternal(CurrentView);
 		}
 
-		public async Task ReplaceAsync(ReplaceData data)
+		// Navigation.ReplaceData: the one IViewModelService takes (ViewModelServiceHelper.cs holds an older one in this namespace)
+		public async Task ReplaceAsync(Navigation.ReplaceData data)
 		{
 			// The first non-null source wins; a camera or bare view frame is wrapped in a fresh
 			// layout item at index 0.

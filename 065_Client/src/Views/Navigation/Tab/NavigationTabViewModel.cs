@@ -20,6 +20,7 @@ using Client.Properties;
 using Client.Tabs.Settings;
 using Client.Themes.Svg;
 using Client.Views.Cameras;
+using CameraViewModel = Client.Views.Cameras.CameraViewModel;
 using Client.Views.Data;
 using Client.Views.Navigation.Basic;
 using Client.Views.Navigation.Hotkey;
@@ -102,6 +103,10 @@ public sealed class NavigationTabViewModel : NavigationTabViewModelBase, INaviga
     public override TabIdentifier Identifier => IsPlaybackMode ? TabIdentifier.Recordings : TabIdentifier.LiveView;
 
     public override string HelpTopic => IsPlaybackMode ? "t10129862" : "t10129705";
+
+    public override string TelemetryName => IsPlaybackMode ? Client.Common.Telemetering.UserInteractionTelemetryResources.Recordings : Client.Common.Telemetering.UserInteractionTelemetryResources.LiveView;
+
+    public override string AutomationId => IsPlaybackMode ? "recordings" : "live_view";
 
     public string Name => GetTabName();
 

@@ -28,7 +28,6 @@ using Client.Views.Map.Web;
 using Client.Views.Sequence;
 using Client.Views.Status;
 using Client.Views.Web;
-using Group = Client.Views.Data.Group;
 
 namespace Client.Views.Tab.Private;
 

@@ -292,5 +292,20 @@ namespace CA.Core.FeatureToggling
         /// </summary>
         [DevelopmentFeature("Allows multi sensor cameras to use Telvonex Object Analytics.", false, TelvonexProductType.Server)]
         public static bool AllowAoaOnMultiSensorCameras => DevelopmentFeaturesHelper.Get();
+
+        [DevelopmentFeature("Show the client's tabs instead of its workspaces", TelvonexProductType.Client)]
+        public static bool NewClientStructure => DevelopmentFeaturesHelper.Get();
+
+        [DevelopmentFeature("Use the ACS Pro user interface", TelvonexProductType.Client)]
+        public static bool ACSPUI => DevelopmentFeaturesHelper.Get();
+
+        [DevelopmentFeature("Use the update service agent", TelvonexProductType.Client)]
+        public static bool UpdateServiceAgent => DevelopmentFeaturesHelper.Get();
+
+        [DevelopmentFeature("Enable plug-ins", TelvonexProductType.Client)]
+        public static bool Plugins => DevelopmentFeaturesHelper.Get();
+
+        [DevelopmentFeature("Show the older health monitoring configuration page", TelvonexProductType.Client)]
+        public static bool OldHealthMonitoringConfigurationPage => DevelopmentFeaturesHelper.Get();
     }
 }

@@ -3,6 +3,7 @@ using System.Windows;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Client.Configuration.Application.Settings.DialogConfiguration;
+using Client.Common.UI.UIHelpers.ListViewOrder;
 
 namespace Client.Application.Alarms.Private.UI
 {

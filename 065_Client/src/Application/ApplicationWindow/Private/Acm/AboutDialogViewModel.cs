@@ -8,6 +8,7 @@ using Client.Application.ApplicationWindow.Private.Acm;
 using Client.Common;
 using Client.Properties;
 using JetBrains.Annotations;
+using CA.Core.Properties;
 using Acs = CA.Core.OS;
 
 namespace Client.Application.ApplicationWindow.Private.Acm
@@ -69,7 +70,7 @@ namespace Client.Application.ApplicationWindow.Private.Acm
             Log.Info("ControlEvent -  Open product homepage");
             // Shell.Start gets an owner window plus an error message and title, so a failure to
             // open the page can be reported against this dialog.
-            Acs.Shell.Start(ProductHomepage, View.FindOwner(), Resources.OpenProductHomepageError, Resources.About);
+            Client.Common.OS.ShellProcess.Start(ProductHomepage, View.FindOwner(), Resources.OpenProductHomepageError, Resources.About);
         }
 
         private void OpenLicenseAgreement(object parameter)
@@ -79,7 +80,7 @@ namespace Client.Application.ApplicationWindow.Private.Acm
             // the working directory; a host without an entry assembly would fail here.
             var entryPath = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
             var licenseFilePath = Path.Combine(entryPath, LicenseAgreement);
-            Acs.Shell.Start(licenseFilePath, View.FindOwner(), Resources.OpenLicenseAgreementError,
+            Client.Common.OS.ShellProcess.Start(licenseFilePath, View.FindOwner(), Resources.OpenLicenseAgreementError,
                 Resources.About);
         }
     }

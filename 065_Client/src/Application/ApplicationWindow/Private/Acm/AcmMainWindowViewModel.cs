@@ -57,8 +57,8 @@ namespace Client.Application.ApplicationWindow.Private.Acm
                 // The plain name is shown only for a valid version with no extra info; otherwise
                 // the version is appended in brackets, as in "Name [1.2.3-beta]".
                 return version.IsVersionValid && version.Info == null
-                    ? productInformation.ProductFullName
-                    : string.Format(CultureInfo.InvariantCulture, "{0} [{1}]", productInformation.ProductFullName, productInformation.ProductVersion);
+                    ? productInformation.ProductUIFullName
+                    : string.Format(CultureInfo.InvariantCulture, "{0} [{1}]", productInformation.ProductUIFullName, productInformation.ProductVersion);
             }
         }
 
@@ -74,7 +74,7 @@ namespace Client.Application.ApplicationWindow.Private.Acm
 
         public void Close()
         {
-            CloseCommand.Execute(true);
+            Close(true);
         }
 
         public void Activate()

@@ -20,6 +20,7 @@ using Client.Management.DeviceManagement.List.DeviceList.Commands;
 
 namespace Client.Application.ApplicationWindow.Private.Acm
 {
+    using IReplaceDeviceCommand = Client.Management.RestorePoint.IReplaceDeviceCommand;
     /// <summary>
     /// Builds the commands for the application menu. Each call returns a new command bound to the
     /// main window view model, so callers should create them once and keep them.
@@ -106,9 +107,8 @@ namespace Client.Application.ApplicationWindow.Private.Acm
 
         public ICommand CreateExitCommand()
         {
-            // Passes true to the main window's close command, the same argument Close on the main
-            // window view model uses.
-            return new RelayCommand(() => mainWindowViewModel.Value.CloseCommand.Execute(true));
+            // Closes the main window with true, as the main window view model's own Close does.
+            return new RelayCommand(() => mainWindowViewModel.Value.Close(true));
         }
 
         public ICommand CreateDeviceSearchCommand()
@@ -142,7 +142,7 @@ namespace Client.Application.ApplicationWindow.Private.Acm
                 Log.Info("ControlEvent - Goto online support clicked");
                 // The error message and title reuse the configuration sheet resources, so a
                 // failure to open the support page shows that text.
-                Shell.Start(
+                Client.Common.OS.ShellProcess.Start(
                     OnlineSupportHomepage,
                     MainWindow,
                     Resources.SystemReport_GetConfigurationSheet_Error_Message,
@@ -152,12 +152,12 @@ namespace Client.Application.ApplicationWindow.Private.Acm
 
         public ICommand CreateClientConfigurationSheetCommand()
         {
-            return new RelayCommand(() =>
+            return new RelayCommandAsync(async () =>
             {
                 Log.Info("ControlEvent - Client Configuration Sheet clicked");
                 // The string names the configuration sheet output; the server sheet commands use a
                 // different name, so the two do not collide.
-                createSystemReport.GetAndDisplayClientConfigurationSheet(MainWindow, "AdmClientConfigurationSheet");
+                await createSystemReport.GetAndDisplayClientConfigurationSheetAsync(MainWindow, "AdmClientConfigurationSheet");
             });
         }
 
@@ -168,7 +168,7 @@ namespace Client.Application.ApplicationWindow.Private.Acm
             return new RelayCommandAsync(async () =>
             {
                 Log.Info("ControlEvent - Server Configuration Sheet clicked");
-                await createSystemReport.GetAndDisplayServerConfigurationSheetAsync(MainWindow, "AdmServerConfigurationSheet");
+                await createSystemReport.GetAndDisplayServerConfigurationSheetAsync(MainWindow, "AdmServerConfigurationSheet", SelectedServerId);
 
             });
         }

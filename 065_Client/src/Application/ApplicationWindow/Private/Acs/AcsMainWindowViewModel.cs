@@ -14,7 +14,7 @@ namespace Client.Application.ApplicationWindow.Private.Acs
 {
     [SingleInstance]
     public class AcsMainWindowViewModel
-        : WindowViewModelBase, IAcsMainWindowViewModel, IMainWindow
+        : WindowViewModelBase, IAcsMainWindowViewModel, IMainWindowViewModel, IMainWindow
     {
         private readonly IApplicationSettingsService applicationSettingsService;
         private readonly Common.Settings.ISettingsService settingsService;
@@ -52,13 +52,13 @@ namespace Client.Application.ApplicationWindow.Private.Acs
                 var version = new SoftwareVersion(productInformation.ProductVersion);
                 if (version.IsVersionValid && version.Info == null)
                 {
-                    return productInformation.ProductFullName;
+                    return productInformation.ProductUIFullName;
                 }
                 else
                 {
                     return string.Format(
                         System.Globalization.CultureInfo.InvariantCulture,
-                        "{0} [{1}]", productInformation.ProductFullName, productInformation.ProductVersion);
+                        "{0} [{1}]", productInformation.ProductUIFullName, productInformation.ProductVersion);
                 }
             }
         }
@@ -82,7 +82,7 @@ namespace Client.Application.ApplicationWindow.Private.Acs
 
         public void Close()
         {
-            CloseCommand.Execute(true);
+            Close(true);
         }
 
         /// <summary>

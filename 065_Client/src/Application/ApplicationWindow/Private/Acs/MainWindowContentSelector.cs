@@ -15,7 +15,7 @@ namespace Client.Application.ApplicationWindow.Private.Acs
     /// Chooses the main window content: log-on with no server selected, otherwise tabs or
     /// workspaces depending on NewClientStructure.
     /// </summary>
-    public class MainWindowContentSelector : IAcsMainWindowContentSelector
+    public class MainWindowContentSelector : IAcsMainWindowContentSelector, global::Client.Application.ApplicationWindow.IMainWindowContentSelector
     {
         private readonly IMainTabViewModel mainTabViewModel;
         private readonly IViewCacheService viewCacheService;
@@ -27,6 +27,7 @@ namespace Client.Application.ApplicationWindow.Private.Acs
         /// </summary>
         private readonly Lazy<IWorkspaceContainerControlViewModel> workspaceContainerControlViewModel;
         private readonly ISelectedWorkspaceService selectedWorkspaceService;
+        private readonly IServerSelectionService serverSelectionService;
 
         public MainWindowContentSelector(
             IMainTabViewModel mainTabViewModel,
@@ -45,6 +46,7 @@ namespace Client.Application.ApplicationWindow.Private.Acs
             this.logOnControl = logOnControl;
             this.workspaceContainerControlViewModel = workspaceContainerControlViewModel;
             this.selectedWorkspaceService = selectedWorkspaceService;
+            this.serverSelectionService = serverSelectionService;
 
             serverSelectionService.SelectedServerChanged += HandleSelectedServerChanged;
             // The window starts on the log-on screen until a server is selected.
@@ -52,6 +54,16 @@ namespace Client.Application.ApplicationWindow.Private.Acs
         }
 
         public IViewModelBase InitialContent { get; private set; }
+
+        public void Start()
+        {
+            acsMainWindowViewModel.MainWindowContent = InitialContent;
+        }
+
+        public void Stop()
+        {
+            serverSelectionService.SelectedServerChanged -= HandleSelectedServerChanged;
+        }
 
         private void ShowLogOn()
         {

@@ -60,8 +60,8 @@ namespace Client.Application.DiagnosticsReport.Private.Process
             _ = HeadXmlCreator.Generate(this, this.Title, Environment.MachineName);
             // The culture is passed as its name, for example "en-US".
             _ = this.systemInformationXmlCreator.Generate(this, CultureInfo.CurrentUICulture.ToString());
-            _ = ServerListXmlCreator.Generate(this);
-            _ = ProxySettingsXmlCreator.Generate(this);
+            ServerListXmlCreator.Generate(this);
+            ProxySettingsXmlCreator.Generate(this);
             _ = this.featureToggleXmlCreator.Generate(this);
             _ = this.telemetryXmlCreator.Generate(this);
             _ = ModuleXmlCreator.Generate(this);

@@ -196,13 +196,13 @@ namespace Client.Application.DiagnosticsReport.Private.Process
         ? new[]
         {
           typeof(ClientInformationAttribute),
-          typeof(GeneralComputerInformationAttribute),
+          typeof(GeneralComputerInformation),
           typeof(ScreenshotInformationAttribute)
         }
         : new[]
         {
           typeof(ClientInformationAttribute),
-          typeof(GeneralComputerInformationAttribute)
+          typeof(GeneralComputerInformation)
         };
 
       data.ReportMessage(Resources.SystemReport_CreatingClientReport);

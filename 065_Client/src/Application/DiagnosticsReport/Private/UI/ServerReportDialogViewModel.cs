@@ -9,9 +9,11 @@ using Telvonex.UI.Mvvm.Validation;
 using CA.Core.IO;
 using Client.Common.UI.ValidationRules;
 using Client.Properties;
+using CA.Core.Properties;
 
 namespace Client.Application.DiagnosticsReport.Private.UI
 {
+    using Settings = Client.Properties.Settings;
     /// <summary>
     /// Concrete class for <see cref="IServerReportDialogViewModel"/>.
     /// </summary>

@@ -14,6 +14,7 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using CA.Core.Properties;
 using Telvonex.UI.Telemetry;
+using CA.Core.IO;
 
 namespace Client.Application.DiagnosticsReport.Private.UI
 {

@@ -11,6 +11,7 @@ using Client.Properties;
 
 namespace Client.Application.Hotkey.HotkeyTab.Behaviors
 {
+    using InputDevice = Client.Application.Hotkey.Settings.InputDevice;
     public class JogConfigurationBehavior : BehaviorBase<HotkeyTextBoxControl>
     {
         private readonly IDispatcherService dispatcherService;

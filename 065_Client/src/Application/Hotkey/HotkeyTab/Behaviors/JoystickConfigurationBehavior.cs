@@ -9,6 +9,7 @@ using Client.Properties;
 
 namespace Client.Application.Hotkey.HotkeyTab.Behaviors
 {
+    using InputDevice = Client.Application.Hotkey.Settings.InputDevice;
 	/// <summary>
 	/// Records a single joystick button as the hotkey pattern and reports conflicts with existing
 	/// hotkeys.

@@ -11,6 +11,7 @@ using Client.Properties;
 
 namespace Client.Application.Hotkey.HotkeyTab.Behaviors
 {
+    using InputDevice = Client.Application.Hotkey.Settings.InputDevice;
 	/// <summary>
 	/// Builds keyboard patterns from Ctrl combinations with optional Shift/Alt, standalone direct
 	/// keys, and key sequences.

@@ -11,6 +11,7 @@ using Client.Properties;
 
 namespace Client.Application.Hotkey.HotkeyTab.Behaviors
 {
+    using InputDevice = Client.Application.Hotkey.Settings.InputDevice;
 	/// <summary>
 	/// Records keypad key sequences as the hotkey pattern and reports conflicts with existing
 	/// hotkeys.

@@ -20,6 +20,7 @@ using Client.Common.Cameras.Process;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
 using Client.Properties;
+using Client.Common;
 
 namespace Client.Application.Hotkeys.Private.UI
 {
@@ -356,21 +357,21 @@ namespace Client.Application.Hotkeys.Private.UI
             switch (((HotkeyDO)e.NewValue).DeviceType)
             {
                 case HotkeyDeviceType.Joystick:
-                    win.Title = Resources.Hotkeys_Joystick_Add_Title;
+                    win.Title = Properties.Resources.Hotkeys_Joystick_Add_Title;
                     break;
                 case HotkeyDeviceType.Keyboard:
 
-                    win.Title = Resources.Hotkeys_Keyboard_Add_Title;
+                    win.Title = Properties.Resources.Hotkeys_Keyboard_Add_Title;
                     // Only keyboard devices route this window's PreviewKeyDown to the keyboard
                     // handler. Unloaded removes the handler for every device type; removing a
                     // delegate that was never added leaves the event unchanged.
                     win.PreviewKeyDown += win.keyboardHandler.KeyDownEventHandler;
                     break;
                 case HotkeyDeviceType.Keypad:
-                    win.Title = Resources.Hotkeys_Keypad_Add_Title;
+                    win.Title = Properties.Resources.Hotkeys_Keypad_Add_Title;
                     break;
                 case HotkeyDeviceType.JogShuttle:
-                    win.Title = Resources.Hotkeys_JogShuttle_Add_Title;
+                    win.Title = Properties.Resources.Hotkeys_JogShuttle_Add_Title;
                     break;
                 default:
                     // Any device type not listed stops the dialog from being set up.
@@ -633,7 +634,7 @@ namespace Client.Application.Hotkeys.Private.UI
             foreach (var function in functions)
             {
                 // Function kinds are matched by their localized display names from Resources.
-                if (function.FunctionName == Resources.Function_GotoPreset)
+                if (function.FunctionName == Properties.Resources.Function_GotoPreset)
                 {
                     // Add presets (strings)
                     foreach (var param in function.AvailableParameters)
@@ -641,7 +642,7 @@ namespace Client.Application.Hotkeys.Private.UI
                         functionParameters.Add(param);
                     }
                 }
-                else if (function.FunctionName == Resources.Function_GotoView)
+                else if (function.FunctionName == Properties.Resources.Function_GotoView)
                 {
                     // Add views (ViewGroupItems)
                     if (functionParameters.All(item => item.GetType() != typeof(ViewGroupItem)))
@@ -655,7 +656,7 @@ namespace Client.Application.Hotkeys.Private.UI
                         }
                     }
                 }
-                else if (function.FunctionName == Resources.Function_GotoCamera)
+                else if (function.FunctionName == Properties.Resources.Function_GotoCamera)
                 {
                     // Add camera_links (CameraModels)
                     ObservableCollection<CameraModel> cameraModels = cacheService.GetCache<ICameraCache>(currentServerId).List;
@@ -718,36 +719,36 @@ namespace Client.Application.Hotkeys.Private.UI
                 switch (hotkeyValidationResult)
                 {
                     case ValidationResult.Assigned:
-                        message = Resources.Hotkeys_Validation_Assigned;
+                        message = Properties.Resources.Hotkeys_Validation_Assigned;
                         break;
                     case ValidationResult.AssignedPart:
-                        message = Resources.Hotkeys_Validation_AssignedPart;
+                        message = Properties.Resources.Hotkeys_Validation_AssignedPart;
                         break;
                     case ValidationResult.IncompletePattern:
                                 // Device flags are tested in the same order as in Window_Loaded,
                                 // with keyboard as the fallback.
                                 if (this.IsJoystickDevice)
                                 {
-                                    message = Resources.Hotkeys_Validation_Incomplete_Joystick;
+                                    message = Properties.Resources.Hotkeys_Validation_Incomplete_Joystick;
                                 }
                                 else if (this.IsJogShuttleDevice)
                                 {
-                                    message = Resources.Hotkeys_Validation_Incomplete_JogDial;
+                                    message = Properties.Resources.Hotkeys_Validation_Incomplete_JogDial;
                                 }
                         else if (this.IsKeypadDevice)
                                 {
-                            message = Resources.Hotkeys_Validation_Incomplete_Keypad;
+                            message = Properties.Resources.Hotkeys_Validation_Incomplete_Keypad;
                                 }
                                 else
                                 {
-                            message = Resources.Hotkeys_Validation_Incomplete_Keyboard;
+                            message = Properties.Resources.Hotkeys_Validation_Incomplete_Keyboard;
                         }
                         break;
                     case ValidationResult.NoActionSelected:
-                                message = Resources.Hotkeys_Validation_NoAction;
+                                message = Properties.Resources.Hotkeys_Validation_NoAction;
                         break;
                     case ValidationResult.NoParameterSelected:
-                        message = Resources.Hotkeys_Validation_NoParameter;
+                        message = Properties.Resources.Hotkeys_Validation_NoParameter;
                         break;
                     // For joystick and jog/shuttle devices an empty pattern shows the same message
                     // as an incomplete one. Only keypad and keyboard have their own empty-pattern
@@ -755,19 +756,19 @@ namespace Client.Application.Hotkeys.Private.UI
                     case ValidationResult.NullOrEmpty:
                                     if (this.IsJoystickDevice)
                                     {
-                            message = Resources.Hotkeys_Validation_Incomplete_Joystick;
+                            message = Properties.Resources.Hotkeys_Validation_Incomplete_Joystick;
                                     }
                                     else if (this.IsJogShuttleDevice)
                                     {
-                            message = Resources.Hotkeys_Validation_Incomplete_JogDial;
+                            message = Properties.Resources.Hotkeys_Validation_Incomplete_JogDial;
                                     }
                                 else if (this.IsKeypadDevice)
                                     {
-                            message = Resources.Hotkeys_Validation_NullEmpty_Keypad;
+                            message = Properties.Resources.Hotkeys_Validation_NullEmpty_Keypad;
                                     }
                                     else
                                     {
-                            message = Resources.Hotkeys_Validation_NullEmpty_Keyboard;
+                            message = Properties.Resources.Hotkeys_Validation_NullEmpty_Keyboard;
                         }
                         break;
                     default:

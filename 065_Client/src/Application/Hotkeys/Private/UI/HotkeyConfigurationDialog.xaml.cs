@@ -1,11 +1,9 @@
 namespace Client.Application.Hotkeys.Private.UI
 {
 	#region Using Directives
-	using Telvonex.Security.FGAC;
 
 	using Client.Application.Hotkeys.Private.Data;
 	using Client.Common.RenderWindow;
-	using Client.Common.Security;
 	using Client.Common.UI.Controls;
 	using Client.Common.UI.UIHelpers;
 	using Client.Configuration.Application.Settings.DialogConfiguration;

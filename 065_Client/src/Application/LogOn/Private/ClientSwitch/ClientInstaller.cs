@@ -6,7 +6,7 @@ using System.Security.Principal;
 using System.ServiceProcess;
 using System.Text;
 using Telvonex.Core.Logging;
-using ClientService;
+using ClientService.Private;
 
 namespace Client.Application.LogOn.Private.ClientSwitch
 {

@@ -5,7 +5,6 @@ namespace Client.Application.LogOn.Private.ClientSwitch
   using System.Threading.Tasks;
 
   using Telvonex.Core.Logging;
-  using ClientService;
 
   internal class ClientSwitchExeService : IClientSwitchExeService
   {

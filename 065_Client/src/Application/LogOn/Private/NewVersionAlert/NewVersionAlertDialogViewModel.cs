@@ -92,7 +92,7 @@ namespace Client.Application.LogOn.Private.NewVersionAlert
         /// </summary>
         private void OnTelvonexDeviceManagerHyperLinkClick(object parameter)
         {
-            Shell.Start(UrlLinks.ProductHomepage, this.View.FindOwner(), Client.Properties.Resources.OpenProductHomepageError, Client.Properties.Resources.About);
+            Client.Common.OS.ShellProcess.Start(UrlLinks.ProductHomepage, this.View.FindOwner(), Client.Properties.Resources.OpenProductHomepageError, Client.Properties.Resources.About);
         }
     }
 }

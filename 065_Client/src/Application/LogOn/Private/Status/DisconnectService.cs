@@ -20,6 +20,7 @@ using Client.Management.Acap.Private;
 using Client.Properties;
 
 namespace Client.Application.LogOn.Private.Status;
+using Settings = Client.Properties.Settings;
 
 /// <summary>
 /// Disconnects servers on request and, when the MyTelvonex sign-in expires on its own, logs off

@@ -36,7 +36,7 @@ namespace Client.Application.LogOn.Private.Status
             // code, not only for success.
             serverStatusService.ReportLogOnStarted(data);
 
-            var connectData = Converter.ToServerConnectData(data);
+            var connectData = LogOn.Private.Converter.ToServerConnectData(data);
             var logOnResult = await logOnService.RetryLogOnAsync(connectData);
 
             // Update friendly name for the server

@@ -23,9 +23,12 @@ using Client.Application.LogOn.Private.Commands;
 using Client.Properties;
 using Client.Application.LogOn.Commands;
 using Client.Common.SecureRemoteAccessV2.SignIn.Private;
+using Telvonex.Core.Threading.CrashOnFaulted;
+using CA.Core.Properties;
 
 namespace Client.Application.LogOn.Private.UI
 {
+    using Settings = Client.Properties.Settings;
     public class ChooseServerControlViewModel : ViewModelBase, IChooseServerControlViewModel
     {
         private readonly IServerListService serverListService;
@@ -400,7 +403,7 @@ namespace Client.Application.LogOn.Private.UI
             Parameter.RequiresNotNull(chosenServers, nameof(chosenServers));
 
             // Reset on every call; only the Entra ID path sets Azure.
-            SelectedAuthenticationMode = ServerAuthenticationMode.Unknown;
+            SelectedAuthenticationMode = ServerAuthenticationMode.Default;
             selectedLogOnType = chosenServers.LogOnType;
             remoteAccessServerListCts = new CancellationTokenSource();
             GetRemoteServersAsync(remoteAccessServerListCts.Token).CrashOnFaulted();
@@ -539,7 +542,7 @@ namespace Client.Application.LogOn.Private.UI
 
                         // Azure credentials also fall back to the current user, so a plain log on
                         // after an Entra ID attempt does not reuse that mode.
-                        if (!serverData.HasCredentials || serverData.AuthenticationMode == ServerAuthenticationMode.Azure)
+                        if (!serverData.HasCredentials || serverData.AuthenticationMode == ServerAuthenticationMode.EntraId)
                         {
                             serverData.IsUsingCurrentUser = true;
                         }
@@ -576,11 +579,11 @@ namespace Client.Application.LogOn.Private.UI
             // false.
             foreach (var serverData in chosenServers.ServerData)
             {
-                serverData.AuthenticationMode = ServerAuthenticationMode.Azure;
+                serverData.AuthenticationMode = ServerAuthenticationMode.EntraId;
                 serverData.IsUsingCurrentUser = resolvedCurrentUser;
             }
 
-            SelectedAuthenticationMode = ServerAuthenticationMode.Azure;
+            SelectedAuthenticationMode = ServerAuthenticationMode.EntraId;
             completionSource.TrySetResult(chosenServers);
             return Task.CompletedTask;
         }
@@ -604,7 +607,7 @@ namespace Client.Application.LogOn.Private.UI
             return serverData == null
                    || serverData.IsUsingCurrentUser
                    || !serverData.HasCredentials
-                   || serverData.AuthenticationMode == ServerAuthenticationMode.Azure;
+                   || serverData.AuthenticationMode == ServerAuthenticationMode.EntraId;
         }
 
         private ChosenServers TryGetChosenServersFromView()
@@ -709,7 +712,7 @@ namespace Client.Application.LogOn.Private.UI
                 selectedLogOnType = LogOnType.LocalServer;
             }
 
-            else if (!IsLastUsedServersVisible && selectedLogOnType == LogOnType.None)
+            else if (!IsLastUsedServersVisible && selectedLogOnType == LogOnType.Unknown)
             {
                 selectedLogOnType = LogOnType.LocalServer;
             }

@@ -13,7 +13,6 @@ using Telvonex.DependencyInjection;
 using Client.Application.ApplicationWindow;
 using Client.Configuration.Application.Settings.Servers;
 using Client.Properties;
-using ClientService;
 using CA.Core.ApplicationSettings;
 using Client.Application.LogOn.Private.ClientSwitch;
 

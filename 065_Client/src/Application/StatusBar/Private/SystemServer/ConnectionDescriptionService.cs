@@ -11,6 +11,7 @@ using WindowsClientApi.Common.ServerManagement.Dtos;
 
 namespace Client.Application.StatusBar.Private.SystemServer
 {
+    using ResourcesExtension = CA.Core.Properties.ResourcesExtension;
     [SingleInstance]
     internal class ConnectionDescriptionService : IConnectionDescriptionService
     {

@@ -14,6 +14,7 @@ using WindowsClientApi.Common.LongRunning;
 
 namespace Client.Application.Tasks.Private.Converters
 {
+    using ResourcesExtension = CA.Core.Properties.ResourcesExtension;
     public static class Converter
     {
         #region INTERNAL STATIC METHODS

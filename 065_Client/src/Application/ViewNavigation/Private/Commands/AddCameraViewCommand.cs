@@ -9,6 +9,7 @@ using Client.LiveView.WorkspaceLiveView;
 using Telvonex.UI.Mvvm;
 using Client.Properties;
 using WindowsClientApi.Video.LiveViewLayout;
+using Client.Common;
 
 namespace Client.Application.ViewNavigation.Private.Commands
 {

@@ -12,6 +12,7 @@ using Telvonex.UI.Mvvm;
 using Client.Properties;
 using WindowsClientApi.Video.LiveViewLayout;
 using Client.Views.Data;
+using Client.Common;
 
 namespace Client.Application.ViewNavigation.Private.Commands
 {

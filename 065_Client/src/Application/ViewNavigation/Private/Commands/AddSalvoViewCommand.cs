@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
-using Telvonex.Plat.UI.ViewNavigation;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cache;
 using Client.Common.Cameras.Process;
@@ -12,8 +11,8 @@ using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
 using Client.LiveView.WorkspaceLiveView;
 using Client.Properties;
-using WindowsClientApi.Video.Flushers;
 using WindowsClientApi.Video.LiveViewLayout;
+using Client.Common;
 
 namespace Client.Application.ViewNavigation.Private.Commands
 {

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
-using Telvonex.Plat.UI.ViewNavigation;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cache;
 using Client.Common.Cameras.Process;
@@ -11,7 +10,6 @@ using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
 using Client.LiveView.WorkspaceLiveView;
 using Client.Properties;
-using WindowsClientApi.Video.Flushers;
 using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Application.ViewNavigation.Private.Commands

@@ -15,9 +15,12 @@ using Client.Properties;
 using WindowsClientApi.Video.LiveViewLayout;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI;
+using Client.Common;
 
 namespace Client.Application.ViewNavigation.Private.Commands
 {
+    using DtoDOConverter = Client.LiveView.Views.Data.DtoDOConverter;
+    using Settings = Client.Properties.Settings;
     /// <summary>
     /// Edits a saved live-view item of one of five kinds by opening its edit dialog on a copy and
     /// saving an accepted result to the selected server.

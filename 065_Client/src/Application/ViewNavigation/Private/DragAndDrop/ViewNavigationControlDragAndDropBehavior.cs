@@ -13,7 +13,6 @@ using Telvonex.UI.Mvvm;
 
 using Client.Common.Cameras.Data;
 using Client.Common.DragAndDrop;
-using Client.Common.ThirdParty.WPFResources;
 using Client.Configuration.Server.UserPermission;
 using Client.Tabs.FullScreen;
 using Client.LiveView.Views.Data;
@@ -22,6 +21,7 @@ using Client.LiveView.WorkspaceLiveView.Monitor;
 
 namespace Client.Application.ViewNavigation.Private.DragAndDrop
 {
+    using IFullScreenService = Client.LiveView.FullScreen.Private.IFullScreenService;
     /// <summary>
     /// Handles drag and drop functionality for ViewNavigationControl.
     /// </summary>

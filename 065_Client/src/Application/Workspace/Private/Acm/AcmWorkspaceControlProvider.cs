@@ -7,6 +7,8 @@ using Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.Confi
 
 namespace Client.Application.Workspace.Private.Acm
 {
+    using ConfigurationControlViewModel = Client.Configuration.Workspace.ConfigurationControlViewModel;
+    using IConfigurationControl = Client.Configuration.Workspace.IConfigurationControl;
     /// <summary>
     /// Maps this edition's three workspace view model types to their controls. Live view and
     /// recordings are not registered here.

@@ -13,6 +13,7 @@ using Telvonex.Core.DependencyInjection;
 
 namespace Client.Application.Workspace.Private.Acm
 {
+    using IConfigurationControlViewModel = Client.Configuration.Workspace.IConfigurationControlViewModel;
     /// <summary>
     /// Workspaces for this edition, offered in the order they are listed, with camera management
     /// first.

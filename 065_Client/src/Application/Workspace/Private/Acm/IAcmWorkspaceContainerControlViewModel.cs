@@ -1,5 +1,6 @@
 namespace Client.Application.Workspace.Private.Acm
 {
+    using IWorkspacePanelViewModel = Client.Application.Workspace.IWorkspacePanelViewModel;
     using System;
     using Client.Application.ApplicationWindow;
     using Client.Common.Reconnection;

@@ -17,6 +17,7 @@ using Client.Tabs.FullScreen;
 
 namespace Client.Application.Workspace.Private.Acs
 {
+    using IFullScreenService = Client.LiveView.FullScreen.Private.IFullScreenService;
     /// <summary>
     /// Main window view model for this edition. Besides the shared workspace container, it exposes
     /// status parts, the workspace panel and navigation trees, and collapses side areas while live

@@ -9,6 +9,8 @@ using Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.Confi
 
 namespace Client.Application.Workspace.Private.Acs
 {
+    using ConfigurationControlViewModel = Client.Configuration.Workspace.ConfigurationControlViewModel;
+    using IConfigurationControl = Client.Configuration.Workspace.IConfigurationControl;
     /// <summary>
     /// Maps each workspace view model type of this edition to its control. All five workspaces are
     /// registered, in the same order as in AcsWorkspaceProvider.

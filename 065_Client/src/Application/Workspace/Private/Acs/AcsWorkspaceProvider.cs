@@ -15,6 +15,7 @@ using Telvonex.Core.DependencyInjection;
 
 namespace Client.Application.Workspace.Private.Acs
 {
+    using IConfigurationControlViewModel = Client.Configuration.Workspace.IConfigurationControlViewModel;
     /// <summary>
     /// Workspaces for this edition, offered in the order they are listed.
     /// </summary>

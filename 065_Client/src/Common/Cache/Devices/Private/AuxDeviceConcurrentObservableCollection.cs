@@ -4,7 +4,6 @@ using System.Linq;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.UI;
 using Client.Management.Common.Devices;
-using Client.Common.Util;
 using Client.Configuration.Server.UserPermission;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using Telvonex.Core.Logging;

@@ -12,23 +12,23 @@ internal class ExternalDataImageCacheService : AggregatedCacheServiceBase, IExte
     /// <summary>
     /// The key pairs server and address, so the same Uri on two servers is cached separately.
     /// </summary>
-    private readonly Guard<LRUCache<(ServerId ServerId, Uri Uri), byte[]>> lruCache;
+    private readonly Guard<LRUCache<(ServerId ServerId, Uri ImageUri), byte[]>> lruCache;
 
     public ExternalDataImageCacheService(IServerInformationService serverInformationService,
         Func<ServerCacheInfo> cacheInfoProvider)
         : base(serverInformationService, cacheInfoProvider)
     {
-        lruCache = new Guard<LRUCache<(ServerId ServerId, Uri Uri), byte[]>>(new LRUCache<(ServerId ServerId, Uri Uri), byte[]>());
+        lruCache = new Guard<LRUCache<(ServerId ServerId, Uri ImageUri), byte[]>>(new LRUCache<(ServerId ServerId, Uri ImageUri), byte[]>());
     }
 
     /// <inheritdoc />
-    public void AddOrUpdate((ServerId ServerId, Uri Uri) key, byte[] imageData)
+    public void AddOrUpdate((ServerId ServerId, Uri ImageUri) key, byte[] imageData)
     {
         lruCache.Write(cache => cache.AddOrUpdate(key, imageData));
     }
 
     /// <inheritdoc />
-    public bool TryGetValue((ServerId ServerId, Uri Uri) key, out byte[] imageData)
+    public bool TryGetValue((ServerId ServerId, Uri ImageUri) key, out byte[] imageData)
     {
         // Write access is used because promoting a hit changes the recency order.
         imageData = lruCache.Write(cache =>

@@ -21,7 +21,7 @@ namespace Client.Common.Cache.WebPagePlugins.Control
         /// Headers are added only to requests bound for the proxy endpoint; other hosts get no
         /// authorization key.
         /// </summary>
-        public void PrepareRequest(WebRequest request)
+        public void PrepareRequest(IWebRequest request)
         {
             if (BrowserEndpointUri == null || !IsBoundForBrowserEndpoint(request))
             {
@@ -32,7 +32,7 @@ namespace Client.Common.Cache.WebPagePlugins.Control
             webProxyHeaderService.AddAuthorizationHeader(request, AuthorizationKey);
         }
 
-        private bool IsBoundForBrowserEndpoint(WebRequest request)
+        private bool IsBoundForBrowserEndpoint(IWebRequest request)
         {
             // The scheme and path are ignored; the host and port alone identify the endpoint.
             return request.Uri.Host == BrowserEndpointUri.Host && request.Uri.Port == BrowserEndpointUri.Port;

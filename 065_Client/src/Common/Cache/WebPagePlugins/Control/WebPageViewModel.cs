@@ -12,7 +12,6 @@ using System.Linq;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using Client.Common.Cache.ComponentWebPages;
-using AcsCore.ProxyEndpointListener;
 
 namespace Client.Common.Cache.WebPagePlugins.Control
 {

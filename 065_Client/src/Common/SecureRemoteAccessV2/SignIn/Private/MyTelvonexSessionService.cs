@@ -24,7 +24,7 @@ namespace Client.Common.SecureRemoteAccessV2.SignIn.Private
     {
         private readonly IViewService viewService;
         private readonly IMainWindowViewModel mainWindowViewModel;
-        private readonly IDateTimeWrapper dateTimeWrapper;
+        private readonly ITimeSource dateTimeWrapper;
         private DateTime popupTriggerTime;
         private DateTime sessionExpirationDate;
         private CancellationTokenSource cts;
@@ -32,7 +32,7 @@ namespace Client.Common.SecureRemoteAccessV2.SignIn.Private
         public MyTelvonexSessionService(
             IViewService viewService,
             IMainWindowViewModel mainWindowViewModel,
-            IDateTimeWrapper dateTimeWrapper)
+            ITimeSource dateTimeWrapper)
         {
             this.viewService = viewService;
             this.mainWindowViewModel = mainWindowViewModel;

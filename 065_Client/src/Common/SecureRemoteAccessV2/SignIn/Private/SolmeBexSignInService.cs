@@ -7,6 +7,7 @@ using Client.Common.SecureRemoteAccessV2.Private;
 using Client.Properties;
 using Newtonsoft.Json;
 using Telvonex.UI.Mvvm;
+using Telvonex.ClientCommunication.Servers;
 using static Client.Common.SecureRemoteAccessV2.Private.EncryptedStringHelper;
 
 namespace Client.Common.SecureRemoteAccessV2.SignIn.Private
@@ -15,19 +16,19 @@ namespace Client.Common.SecureRemoteAccessV2.SignIn.Private
 	/// One instance holds the current account for the whole application.
 	/// </summary>
 	[SingleInstance]
-	internal class SolmeBexSignInService : ISolmeBexSignInService
+	internal class SolmeBexSignInService : ISolmeBexSignInService, IMyTelvonexSignInService
 	{
 		private readonly IViewService viewService;
-		private readonly INorraRiaService norraRiaService;
-		private readonly Func<SolmeBexSignInViewModel> solmeBexSignInViewModelProvider;
-		private readonly Func<SolmeBexSignOutViewModel> solmeBexSignOutViewModelProvider;
+		private readonly ITelvonexConnectService norraRiaService;
+		private readonly Func<MyTelvonexSignInViewModel> solmeBexSignInViewModelProvider;
+		private readonly Func<MyTelvonexSignOutViewModel> solmeBexSignOutViewModelProvider;
 		private SecureRemoteAccessV2Account secureRemoteAccessV2Account;
 
 		public SolmeBexSignInService(
 			IViewService viewService, 
-			INorraRiaService norraRiaService, 
-			Func<SolmeBexSignInViewModel> solmeBexSignInViewModelProvider,
-			Func<SolmeBexSignOutViewModel> solmeBexSignOutViewModelProvider)
+			ITelvonexConnectService norraRiaService, 
+			Func<MyTelvonexSignInViewModel> solmeBexSignInViewModelProvider,
+			Func<MyTelvonexSignOutViewModel> solmeBexSignOutViewModelProvider)
 		{
 			this.viewService = viewService;
 			this.norraRiaService = norraRiaService;
@@ -36,6 +37,13 @@ namespace Client.Common.SecureRemoteAccessV2.SignIn.Private
 			// Restores a previous sign-in from settings; stays null when nothing valid is stored.
 			secureRemoteAccessV2Account = ReadCachedAccount();
 		}
+
+		/// <summary>
+		/// The MyTelvonex session of this sign-in ended by itself (nothing here ends it yet).
+		/// </summary>
+		public event EventHandler AutomaticallySignedOutOfMyTelvonex;
+
+		OrganizationId IMyTelvonexSignInService.SelectedOrganizationId => SelectedOrganizationId;
 
 		public bool IsSignedIn
 		{
@@ -78,7 +86,7 @@ namespace Client.Common.SecureRemoteAccessV2.SignIn.Private
 
 		public bool PromptSignOutDialog(IViewModelBase owner)
 		{
-			return viewService.ShowDialog<SolmeBexSignOutView>(owner, solmeBexSignOutViewModelProvider()) == true;
+			return viewService.ShowDialog<MyTelvonexSignOutView>(owner, solmeBexSignOutViewModelProvider()) == true;
 		}
 
 		public bool TryCacheSignIn(EncryptedString identifier, Organization selectedOrganization)

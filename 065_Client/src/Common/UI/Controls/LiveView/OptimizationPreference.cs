@@ -2,10 +2,6 @@ namespace Client.Common.UI.Controls.LiveView {
     using System.Windows;
     using System.Windows.Controls;
     using Telvonex.DependencyInjection;
-    using Telvonex.Device.Firmware;
-    using Telvonex.UI.Controls.Decorators.RightClickMenu;
-    using Telvonex.UI.Interactivity;
-    using WindowsClientApi.DeviceHandling.Video.Streaming;
 
     /// <summary>
     /// Zero is Undefined, so a default value never implies a preference.

@@ -10,6 +10,7 @@ using Telvonex.Core.Logging;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using Client.Configuration.Server.UserPermission;
 using WindowsClientApi.Video.Recording;
+using WindowsClientApi.VideoSourceHandling.Events;
 
 namespace Client.Common.UI.Controls.TimeLine
 {

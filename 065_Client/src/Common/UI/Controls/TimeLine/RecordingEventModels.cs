@@ -2,11 +2,9 @@ using System;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using Telvonex.Core.Text;
-using CA.Core.Common;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.Streaming.CameraStream.Private;
 using Client.Common.UI.UIHelpers;
-using Client.Common.UI.Utils;
 using WindowsClientApi.Services.EventCategories;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Streaming.MediaStreaming;
@@ -32,6 +30,15 @@ namespace Client.Common.UI.Controls.TimeLine
             PageStart = pageStart;
             PageEnd = pageEnd;
         }
+
+        /// <summary>
+        /// A copy from the constructor inputs; the derived models override it to copy their own parts.
+        /// </summary>
+        public virtual object Clone()
+        {
+            return new RecordingEventModelBase(Camera, Start, End, PageStart, PageEnd);
+        }
+
         public CameraModel Camera { get; }
 
         // Start should be null if the recording is out of Page range, i.e,. before PageStart

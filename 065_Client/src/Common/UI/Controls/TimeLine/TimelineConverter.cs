@@ -5,6 +5,7 @@ using Client.Common.Cameras.Data;
 using WindowsClientApi.Services.EventCategories;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Video.Recording;
+using WindowsClientApi.VideoSourceHandling.Events;
 using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.Video.Bookmarks;
 

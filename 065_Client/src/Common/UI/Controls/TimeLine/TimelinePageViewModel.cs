@@ -22,7 +22,7 @@ using WindowsClientApi.Common;
 using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.Video.Bookmarks;
-using View = WindowsClientApi.View;
+using WindowsClientApi.VideoSourceHandling.Events;
 
 namespace Client.Common.UI.Controls.TimeLine
 {

@@ -2,10 +2,7 @@ using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using Telvonex.Core;
-using CA.Core.Tree;
-using CA.Core.Tree.Contracts;
 using Client.Properties;
-using NoWinAPI = Client.Helpers.NoWinAPI;
 
 namespace Client.Common.UI.Controls.TreeView
 {

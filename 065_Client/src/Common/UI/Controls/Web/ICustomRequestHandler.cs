@@ -6,7 +6,6 @@ using Client.Common.UI.Dialogs;
 using Client.Common.UI.UIHelpers;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Web.WebView2.Wpf;
-using INoWinAPI = Client.Helpers.INoWinAPI;
 
 namespace Client.Common.UI.Controls.Web
 {

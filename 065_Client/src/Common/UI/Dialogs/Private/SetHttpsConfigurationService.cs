@@ -14,7 +14,7 @@ using Client.Common.Telemetering;
 using Client.Configuration.Discovery;
 using Client.Management.Certificates.Inventory;
 using WindowsClientApi.DeviceHandling.Certificates;
-using Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Common.UI.Dialogs.Private
 {

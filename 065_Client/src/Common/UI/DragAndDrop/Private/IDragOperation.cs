@@ -3,7 +3,6 @@ using System.Security.Cryptography;
 using System.Windows;
 using Telvonex.Core;
 using Telvonex.Core.Threading;
-using Telvonex.UI.Text;
 using Client.Common.Cache.Views;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.UIHelpers;
@@ -14,7 +13,6 @@ using Client.Views.Tab;
 using Client.Views.Tab.Navigation;
 using JetBrains.Annotations;
 using Newtonsoft.Json;
-using CollectionExtensions = Telvonex.Core.Extensions.CollectionExtensions;
 
 namespace Client.Common.UI.DragAndDrop.Private
 {

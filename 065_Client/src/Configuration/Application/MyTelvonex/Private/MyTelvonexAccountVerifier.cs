@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Telvonex.Web;
-using Telvonex.Web.Unil;
 using WindowsClientApi.Common.MyTelvonex;
 using WindowsClientApi.Common.RemoteAccess;
 

@@ -3,7 +3,6 @@ namespace Client.Configuration.Application.ServerLists.Commands
     using System;
     using System.Windows.Input;
     using Telvonex.UI.Mvvm;
-    using CA.Core.Commands;
     using Client.Configuration.Application.ServerLists.Commands;
     using Client.Configuration.Application.ServerLists.UI;
     using Telvonex.Core.Logging;

@@ -9,15 +9,11 @@ using System.Windows;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
-using Telvonex.WindowsClient.Api.Logon;
-using Telvonex.WindowsClient.Common.Utility;
 using Client.Application.ServerDiscovery;
-using Client.Common.RemoteAccessV2.SignIn;
+using Client.Common.SecureRemoteAccessV2.SignIn;
 using Client.Common.UI.ValidationRules;
-using Client.Common.WindowsClientAdapters;
 using Client.Configuration.Application.Settings.Servers;
 using Client.Properties;
-using Client.ServerProperties.Dialog.UI;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.Validation;
 

@@ -5,7 +5,6 @@ namespace Client.Configuration.Application.Settings.Acm
 
     using Telvonex.ClientCommunication.Connection;
 
-    using CA.Core.Wcf;
 
     public class WcfApplicationSettings : IWcfApplicationSettings
     {

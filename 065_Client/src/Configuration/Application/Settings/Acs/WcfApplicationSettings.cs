@@ -1,7 +1,6 @@
 using System;
 using Telvonex.ClientCommunication.Connection;
 using Client.Properties;
-using CA.Core.Wcf;
 
 namespace Client.Configuration.Application.Settings.Acs
 {

@@ -4,7 +4,6 @@ namespace Client.Configuration.Application.Settings.DialogConfiguration
     using System.Collections;
     using System.Collections.Generic;
     using Telvonex.Core.Contracts;
-    using Telvonex.Core.Contracts.Private;
 
     /// <summary>
     /// Holds a collection of ColumnSettings.

@@ -1,5 +1,6 @@
 namespace Client.Configuration.Application.Settings.DialogConfiguration
 {
+    using System.Collections.Generic;
     using System.Diagnostics.CodeAnalysis;
 
     /// <summary>
@@ -61,5 +62,14 @@ namespace Client.Configuration.Application.Settings.DialogConfiguration
         {
             Columns = new ColumnSettingsCollection<T>();
         }
+
+        // IDialogSettings, as used by DialogSettingsFactory and the views binding to it.
+        public string Name { get; set; }
+
+        object IDialogSettings.Columns => Columns;
+
+        public List<ColumnSettings> ColumnList => new List<ColumnSettings>(Columns);
+
+        public void Register(string name, double defaultWidth, bool defaultIsVisible = true) => Columns.Register(name, defaultWidth, defaultIsVisible);
     }
 }

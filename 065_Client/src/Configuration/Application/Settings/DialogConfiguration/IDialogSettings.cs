@@ -31,12 +31,6 @@ namespace Client.Configuration.Application.Settings.DialogConfiguration
         /// <param name="defaultIsVisible">The default visibility state of the column, specified by the usaer.</param>
         void Register(string name, double defaultWidth, bool defaultIsVisible = true);
 
-        /// <summary>
-        /// Remove a column that is unregistered from the view
-        /// Removes it from both the registered columns and saved column list.
-        /// </summary>
-        /// <param name="column"></param>
-        void Unregister(ColumnSettings column);
 
 
     }

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Controls.Progress;
-using Telvonex.UI.Dialogs;
 using Telvonex.UI.Telemetry;
 using Client.Common.Telemetering;
 using Client.Common.UI.Controls.ServerSelection;

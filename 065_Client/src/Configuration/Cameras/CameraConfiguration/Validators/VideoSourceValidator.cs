@@ -11,7 +11,7 @@ public class VideoSourceValidator : IValidationRule
 
     public VideoSourceValidator(Func<int> max, string errorMessage)
     {
-        ArgumentNullException.ThrowIfNull(max);
+        if (max == null) throw new System.ArgumentNullException(nameof(max));
 
         this.max = max;
         ErrorMessage = errorMessage;

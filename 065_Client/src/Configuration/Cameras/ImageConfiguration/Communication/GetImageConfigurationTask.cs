@@ -3,7 +3,6 @@ using Telvonex.ClientCommunication.Connection;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Modules.Progress;
 using WindowsClientApi.Common.RemoteAsync;
-using WindowsClientApi.Security;
 using WindowsClientApi.Video.ImageConfiguration;
 
 namespace Client.Configuration.Cameras.ImageConfiguration.Communication

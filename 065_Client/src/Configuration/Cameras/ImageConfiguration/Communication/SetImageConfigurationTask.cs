@@ -3,7 +3,6 @@ using Telvonex.ClientCommunication.Connection;
 using Telvonex.UI.Modules.Progress;
 using WindowsClientApi.Video.ImageConfiguration;
 using WindowsClientApi.Common.RemoteAsync;
-using WindowsClientApi.Security;
 
 
 namespace Client.Configuration.Cameras.ImageConfiguration.Communication

@@ -67,28 +67,18 @@ internal class MediaProfileService : IMediaProfileService
                 // a container with no profiles.
                 var emptyResponseDto = new MediaProfileConfigurationsDto(
                     cameraId.DatabaseId,
-                    videoEncoderToken: null,
-                    videoSourceToken: null,
-                    encoderWidth: null,
-                    encoderHeight: null,
-                    encoderMaxFramerate: null,
+                    cameraName: null,
+                    deviceModel: null,
+                    microphoneDeviceId: null,
+                    speakerDeviceId: null,
                     videoCapabilities: null,
                     audioCapabilities: null,
-                    HighCameraMediaProfileDto: null,
-                    MediumCameraMediaProfileDto: null,
-                    LowCameraMediaProfileDto: null,
-                    integratedSpeakerCapable: false,
-                    doesCameraSupportLiveViewSettings: false,
-                    damWarningMessageAvailable: false,
-                    videoAnalyticsProperties: null,
-                    consumedWithForeignRights: false,
-                    supportsAv1: false,
-                    ffmpegStreamingConfigurationDto: null,
-                    liveViewSettingsDto: null,
-                    supportsQuicLiveview: false,
-                    selectedSpeakerInternalDevice: null,
-                    averageBitrateValuesDto: null,
-                    supportedFramerates: null);
+                    highCameraMediaProfileDto: null,
+                    mediumCameraMediaProfileDto: null,
+                    lowCameraMediaProfileDto: null,
+                    liveViewAudio: false,
+                    recordAudio: false,
+                    videoAnalytics: null);
 
                 // The constructor takes only the database ID. The server ID is set here so the
                 // result matches the right camera across servers.

@@ -1,6 +1,6 @@
 using Telvonex.ClientCommunication.Servers;
 using Client.Common.Cameras.Data;
-using WindowsClientApi.VideoSourceHandling.MotionDetection.LegacyVmd;
+using WindowsClientApi.Video.MotionDetection.LegacyVmd;
 
 namespace Client.Configuration.Cameras.MotionDetection.LegacyVmd
 {

@@ -1,5 +1,6 @@
 using Telvonex.Core.Contracts;
 using WindowsClientApi.Video.MotionDetection;
+using VideoMotionDetectionVersionDto = WindowsClientApi.Video.MotionDetection.MotionDetectionVersionDto;
 
 namespace Client.Configuration.Cameras.MotionDetection.Private;
 

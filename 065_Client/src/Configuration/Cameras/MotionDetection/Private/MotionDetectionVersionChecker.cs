@@ -27,6 +27,7 @@ using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.Video.MotionDetection;
 using WindowsClientApi.Video.MotionDetection.LegacyVmd;
 using QualityLevel = WindowsClientApi.Streaming.MediaStreaming.QualityLevel;
+using VideoMotionDetectionVersionDto = WindowsClientApi.Video.MotionDetection.MotionDetectionVersionDto;
 
 namespace Client.Configuration.Cameras.MotionDetection.Private
 {

@@ -4,15 +4,10 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Telvonex.Core.Contracts;
-using Client.Lib;
-using Telvonex.UI.Popup;
-using Telvonex.UI.Presentation;
-using Client.Communication;
 using Client.Common.UI.Controls;
 using Client.Common.RenderWindow;
 using Client.Configuration.Cameras.MotionDetection.Vmd1.Private;
 using System.Windows.Media;
-using Telvonex.Dewarp;
 
 using BitmapSource = System.Windows.Media.Imaging.BitmapSource;
 using Color = System.Windows.Media.Color;

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Linq;
 using Client.Common;
 using Client.Common.Cameras.Data;
-using Shared.VideoProcessing.Export;
+using AcsCore.Export;
 
 namespace Client.Configuration.Cameras.Record.Data
 {

@@ -2,7 +2,6 @@ namespace Client.Configuration.Cameras.Record.UI
 {
     using System.Globalization;
     using System.Windows.Controls;
-    using CA.Core.ComponentModel;
     using CA.Core.FileSystem;
     using Telvonex.UI.Mvvm.Validation;
 

@@ -3,7 +3,6 @@ using System;
 using Telvonex.ClientCommunication.Servers;
 using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.DeviceDiscovery;
-using WindowsClientApi.DeviceHandling.DeviceDiscovery.AddDevicesRequest;
 
 namespace Client.Configuration.Cameras.SetupWizard.Private
 {

@@ -33,7 +33,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
 
         string Model { get; }
 
-        IStatusViewModel Status { get; }
+        Client.Configuration.Discovery.IStatusViewModel Status { get; }
 
         bool HasInvalidCredentials { get; }
 

@@ -16,7 +16,6 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
 
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;
-    using Telvonex.Core.Synchronization;
     using Telvonex.UI.Mvvm;
     using Client.Application.Settings;
     using Client.Common.Cameras.Data;

@@ -1,8 +1,6 @@
 using System.Windows;
 using Client.Common;
 using Client.Configuration.Cameras.ViewSettings.Private;
-using Client.Common.Properties;
-using Client.Configuration.UI.UserControls;
 
 namespace Client.Configuration.Cameras.ViewSettings.Private
 {

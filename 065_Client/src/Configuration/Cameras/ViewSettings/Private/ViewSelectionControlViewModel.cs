@@ -17,7 +17,6 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
     using Client.Common.UI.Controls.ServerSelection;
     using Client.LiveView.Views.Data;
     using Client.LiveView.Views.Process;
-    using Client.LiveView.Views.ViewNavigation;
     using Client.Management.Common.Devices;
     using static Client.Common.UI.Controls.ServerSelection.ServerSelectionControlParameters;
 

@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.Windows.Controls;
-using CA.Core.Views;
 using Telvonex.UI.Mvvm.Validation;
 using Client.Properties;
 

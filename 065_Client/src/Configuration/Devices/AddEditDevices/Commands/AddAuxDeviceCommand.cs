@@ -14,6 +14,7 @@ using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.Converters;
 using Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch;
+using ICredentialsVerifier = Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch.ICredentialsVerifier;
 using CA.Core.Text.FormattingTools;
 using Client.Properties;
 using Telvonex.Core.Logging;

@@ -10,7 +10,6 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;
     using Telvonex.UI.Controls.Progress;
-    using Telvonex.UI.Extensions;
     using Telvonex.UI.Mvvm;
 
     using Client.Common;

@@ -1,6 +1,5 @@
 using Telvonex.Core.Threading.CrashOnFaulted;
 using Client.Common.Logging;
-using Client.Management.TELVONEX_Device_Management.Credentials;
 using Client.Management.DeviceManagement.List.DeviceList;
 using WindowsClientApi.DeviceHandling.Devices;
 

@@ -3,7 +3,6 @@ using Client.Configuration.Devices.AddEditDevices.Commands;
 using WindowsClientApi.DeviceHandling.Devices;
 using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
-using Client.Management.TELVONEX_Device_Management.Credentials;
 using Client.Common.Logging;
 
 namespace Client.Configuration.Devices.AddEditDevices.Commands

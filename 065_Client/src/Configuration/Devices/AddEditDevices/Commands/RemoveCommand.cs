@@ -10,7 +10,6 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Client.Common;
-using Client.Configuration.Devices.Status;
 using Client.Management.Common.InvalidDevices;
 using Client.Management.WorkspaceCameraManagement;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;

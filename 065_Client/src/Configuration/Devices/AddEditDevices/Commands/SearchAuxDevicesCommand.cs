@@ -7,7 +7,6 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Telvonex.Core.Contracts;
-using Telvonex.UI.Mvvm.Messages;
 using Telvonex.ClientCommunication.Prism;
 using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 

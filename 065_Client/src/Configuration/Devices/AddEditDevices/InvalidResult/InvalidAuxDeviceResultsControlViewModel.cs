@@ -1,8 +1,6 @@
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.Converters;
-using Client.Common.UI.Factories;
-using Client.Configuration.Devices.Events;
 using Client.Properties;
 using System;
 using System.Collections.Generic;

@@ -10,7 +10,6 @@ namespace Client.Configuration.Devices.Certificate.Commands
     using Telvonex.UI.Mvvm;
 
     using Client.Configuration.Devices.AddEditDevices.Commands;
-    using Client.Configuration.Devices.AddEditDevices.Overview.Base;
     using Client.Configuration.Devices.Certificate.Commands;
     using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
     using Client.Properties;

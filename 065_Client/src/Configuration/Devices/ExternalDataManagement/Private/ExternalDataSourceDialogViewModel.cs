@@ -10,7 +10,6 @@ using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.Cache.Views;
-using Client.Common.Services.KnownServers;
 using Client.Common.Telemetering;
 using Client.Common.UI;
 using Client.Common.UI.Controls.ServerSelection;

@@ -1,5 +1,4 @@
 using Telvonex.UI.Mvvm;
-using Client.Configuration.Devices.ExternalDataManagement.Data;
 using System;
 
 namespace Client.Configuration.Devices.ExternalDataManagement.Private

@@ -17,7 +17,6 @@ using Telvonex.UI;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Telvonex.UI.Mvvm;
 using System.Windows.Data;
-using Client.Configuration.Alarms.UI;
 
 namespace Client.Configuration.Devices.IO.UI
 {

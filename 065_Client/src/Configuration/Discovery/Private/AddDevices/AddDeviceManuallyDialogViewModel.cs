@@ -17,7 +17,6 @@ using Telvonex.UI.Telemetry;
 
 using Client.Common.Telemetering;
 using Client.Common.UI.ValidationRules;
-using Client.Common.UI.ValidationRules.Interfaces;
 using Client.Properties;
 
 using CA.Core.Net;
@@ -25,7 +24,6 @@ using CA.Core.Properties;
 using CA.Core.Text;
 
 using WindowsClientApi.DeviceHandling.DeviceDiscovery;
-using WindowsClientApi.DeviceHandling.EntityDto;
 
 namespace Client.Configuration.Discovery.Private.AddDevices
 {

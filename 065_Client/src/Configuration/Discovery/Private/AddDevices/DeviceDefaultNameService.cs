@@ -1,11 +1,7 @@
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.Extensions.System;
-using Telvonex.Core.Language;
 using Telvonex.Core.Logging;
-using Telvonex.Core.Threading.Tasks;
 using Telvonex.Net;
 using CA.Core.Extensions.System;
-using CA.Core.Extensions.System.Collections.Generic;
 using CA.Core.Properties;
 using Client.Common.Cache.Cameras;
 using Client.Common.Cameras.Data;

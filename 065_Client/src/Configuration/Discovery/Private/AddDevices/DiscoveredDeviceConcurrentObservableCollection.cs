@@ -9,12 +9,10 @@ using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
-using CA.Core.Common;
 using CA.Core.Remoting;
 using Client.Application.Settings;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.DeviceHandling.DeviceDiscovery;
-using WindowsClientApi.Workers.EventObserver.Progress;
 
 namespace Client.Configuration.Discovery.Private.AddDevices
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Net;
 using CA.Core.Telemetering;
-using WindowsClientApi.CommunicationProxies.Cameras;
 using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 using WindowsClientApi.DeviceHandling.Devices;
 using ApiMode = Telvonex.Net.ApiMode;

@@ -11,7 +11,7 @@ using CA.Core;
 using Client.Common.Cache;
 using Client.Common.LicenseHandling;
 using WindowsClientApi.DeviceHandling.Devices;
-using ICameraCache = Client.Common.Cameras.Process.ICameraCache;
+using ICameraCache = Client.Common.ICameraCache;
 using WindowsClientApi.Common.ServerManagement;
 
 namespace Client.Configuration.GeneralTab.LicenseHandling.Private

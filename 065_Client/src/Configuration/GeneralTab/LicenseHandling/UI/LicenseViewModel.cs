@@ -6,7 +6,6 @@ namespace Client.Configuration.GeneralTab.LicenseHandling.UI
 
     using Telvonex.Core.Contracts;
     using Telvonex.UI.Mvvm;
-    using CA.Core.Extensions.System.Linq;
 
     public class LicenseViewModel : IFilterable
     {

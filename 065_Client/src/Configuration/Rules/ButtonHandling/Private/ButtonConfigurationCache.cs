@@ -285,8 +285,8 @@ namespace Client.Configuration.Rules.ButtonHandling.Private
             // Conversion runs outside the lock so readers are blocked only for the clear and the
             // refill.
             buttonConfigurations = buttonData.ButtonConfigurations.FromDto().ToList();
-            buttonCameraBindings = Converter.ConvertButtonCameraBindingsFromDto(buttonData.CameraBindings);
-            buttonMapBindings = Converter.ConvertButtonMapBindingsFromDto(buttonData.MapBindings);
+            buttonCameraBindings = Converter.ConvertButtonCameraBindingsFromDto(buttonData.CameraBindings.ToList());
+            buttonMapBindings = Converter.ConvertButtonMapBindingsFromDto(buttonData.MapBindings.ToList());
 
             lock (syncRoot)
             {

@@ -9,7 +9,6 @@ using Client.Common.Cameras.Data;
 using Client.Configuration.Cameras.Record.Data;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
 using Client.Properties;
-using Shared.VideoProcessing.VapixMediaStreaming;
 using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace Client.Configuration.Rules.Controls.AverageBitrate

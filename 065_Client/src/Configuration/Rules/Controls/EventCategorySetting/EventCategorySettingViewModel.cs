@@ -1,5 +1,4 @@
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.Enumerables;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
@@ -230,7 +229,7 @@ namespace Client.Configuration.Rules.Controls.EventCategorySetting
             // The dialog is built from the cached entry, so edits start from cached data. It does
             // nothing if that entry is gone.
             var selectedCategory = eventCategoryCacheService.EventCategories
-                                                            .FirstOrDefault(e => e.ServerId == SelectedEventCategory.ServerId && e.EventCategoryId == SelectedEventCategory.EventCategoryId);
+                                                            .FirstOrDefault(e => e.ServerId == (Guid)SelectedEventCategory.ServerId && e.EventCategoryId.ToString(CultureInfo.InvariantCulture) == SelectedEventCategory.EventCategoryId);
 
             if (selectedCategory == null)
             {
@@ -327,7 +326,7 @@ namespace Client.Configuration.Rules.Controls.EventCategorySetting
             // Id and ServerId drive re-selection. EventCategoryId is what record actions refer to.
             return new EventCategoryModel(eventCategoryDto.Id, new ServerId(eventCategoryDto.ServerId))
             {
-                EventCategoryId = eventCategoryDto.EventCategoryId,
+                EventCategoryId = eventCategoryDto.EventCategoryId.ToString(CultureInfo.InvariantCulture),
                 Name = eventCategoryDto.Name,
                 Color = eventCategoryDto.Color
             };

@@ -1,4 +1,6 @@
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System;
+using Client.Common.Cameras.Data;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;
@@ -131,7 +133,7 @@ namespace Client.Configuration.Rules.Controls.ObjectDetectionSettings
 
         private async Task<Uri> GetObjectDetectionSettingsUriAsync(CameraRecordModel camera, CancellationToken cancellationToken)
         {
-            return await analyticscgFacade.GetMotionSettingsDocumentUriAsync(camera.Camera, cancellationToken);
+            return await analyticscgFacade.GetMotionSettingsDocumentUriAsync(camera.Camera.ToCameraIdDto(), cancellationToken);
         }
 
         private async Task EditObjectDetectionSettingsAsync()

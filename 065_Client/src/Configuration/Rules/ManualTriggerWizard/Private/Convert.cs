@@ -5,7 +5,6 @@ using System.Linq;
 using Client.Common;
 using Client.Configuration.Rules.ArrangeButtons;
 using Client.Configuration.Rules.ButtonHandling;
-using Client.Configuration.Rules.Components;
 using Client.Common.Cameras.Data;
 
 namespace Client.Configuration.Rules.ManualTriggerWizard.Private

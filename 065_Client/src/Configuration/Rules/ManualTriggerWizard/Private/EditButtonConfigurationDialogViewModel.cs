@@ -7,7 +7,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.UI.ManualTrigger;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
 using Client.Common.Telemetering;

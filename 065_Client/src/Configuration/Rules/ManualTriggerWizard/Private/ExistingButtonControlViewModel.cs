@@ -140,7 +140,7 @@ namespace Client.Configuration.Rules.ManualTriggerWizard.Private
             if (!wizardState.UseExisting) 
                 return;
 
-            if (direction == WizardDirection.Next)
+            if (direction == WizardDirection.Forward)
             {
                 // CanNavigateToNext blocks Next while SelectedButton is null, which makes the
                 // null-forgiving operator hold. Going Back writes nothing.

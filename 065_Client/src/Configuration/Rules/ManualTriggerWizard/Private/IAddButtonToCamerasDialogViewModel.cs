@@ -3,6 +3,8 @@ using System.ComponentModel;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 
+using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Data;
+
 namespace Client.Configuration.Rules.ManualTriggerWizard.Private
 {
     /// <summary>

@@ -5,7 +5,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Core.Logging;
-using Telvonex.UI.ManualTrigger;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.Wizard;
 using Client.Configuration.Rules.ButtonHandling;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Data;
 
 namespace Client.Configuration.Rules.ManualTriggerWizard.Private
 {

@@ -1,3 +1,5 @@
+using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Data;
+
 namespace Client.Configuration.Rules.ManualTriggerWizard.Private
 {
     /// <summary>

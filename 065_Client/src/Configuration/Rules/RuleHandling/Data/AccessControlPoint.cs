@@ -1,6 +1,5 @@
 using WindowsClientApi.AccessControl;
 using System.Globalization;
-using WindowsClientApi.DeviceHandling.AccessControl;
 
 namespace Client.Configuration.Rules.RuleHandling.Data
 {

@@ -1,12 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
+using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.Extensions;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
+using Client.Configuration.Rules.RuleHandling.Data.Schedules;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Actions;
@@ -21,6 +24,53 @@ namespace Client.Configuration.Rules.RuleHandling.Data
     /// </summary>
     internal static class DtoModelConverter
     {
+        /// <summary>
+        /// A rule refers to its schedule by id (the rule DTO carries the schedule as a ScheduleConfigurationDto); the
+        /// schedule itself is edited and read through the schedules page (AggregatedRuleModel loads it by id).
+        /// </summary>
+        private static WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto ToRuleScheduleDto(Client.Configuration.Schedules.Models.ScheduleModel schedule)
+        {
+            if (schedule is null)
+            {
+                return null;
+            }
+
+            return new WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto(schedule.Id, schedule.Version, schedule.Name,
+                new List<WindowsClientApi.Services.RuleHandling.Schedule.TimeslotDto>(),
+                WindowsClientApi.Services.RuleHandling.Schedule.RecurrenceTypeDto.Undefined,
+                schedule.ScheduleType switch
+                {
+                    Client.Configuration.Schedules.Models.ScheduleType.Always => ScheduleTypeDto.Always,
+                    Client.Configuration.Schedules.Models.ScheduleType.Never => ScheduleTypeDto.Never,
+                    Client.Configuration.Schedules.Models.ScheduleType.ServerInternal => ScheduleTypeDto.ServerInternal,
+                    Client.Configuration.Schedules.Models.ScheduleType.Main => ScheduleTypeDto.Custom,
+                    Client.Configuration.Schedules.Models.ScheduleType.Override => ScheduleTypeDto.Custom,
+                    _ => ScheduleTypeDto.Unknown,
+                });
+        }
+
+        private static Client.Configuration.Schedules.Models.ScheduleModel ToRuleScheduleModel(WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto schedule)
+        {
+            if (schedule is null)
+            {
+                return null;
+            }
+
+            return new Client.Configuration.Schedules.Models.ScheduleModel(schedule.Id, schedule.ServerId)
+            {
+                Version = schedule.Version,
+                Name = schedule.Name,
+                ScheduleType = schedule.ScheduleType switch
+                {
+                    ScheduleTypeDto.Always => Client.Configuration.Schedules.Models.ScheduleType.Always,
+                    ScheduleTypeDto.Never => Client.Configuration.Schedules.Models.ScheduleType.Never,
+                    ScheduleTypeDto.ServerInternal => Client.Configuration.Schedules.Models.ScheduleType.ServerInternal,
+                    ScheduleTypeDto.Custom => Client.Configuration.Schedules.Models.ScheduleType.Main,
+                    _ => Client.Configuration.Schedules.Models.ScheduleType.Unknown,
+                },
+            };
+        }
+
         /// <summary>
         /// Converts a RuleModel into a RuleDto.
         /// </summary>
@@ -38,7 +88,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data
             var ruleDto = new RuleDto(rule.ServerId, rule.Id, rule.Version)
             {
                 Name = rule.Name,
-                Schedule = Schedules.Private.ScheduleDtoModelConverter.ToScheduleDto(rule.Schedule),
+                Schedule = ToRuleScheduleDto(rule.Schedule),
                 IsEnabled = rule.IsEnabled,
                 IsCustomizable = rule.IsCustomizable,
                 RequireAllTriggers = rule.RequireAllTriggers
@@ -78,7 +128,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data
             var ruleModel = new RuleModel(rule.Id, rule.Version, rule.ServerId)
             {
                 Name = rule.Name,
-                Schedule = Schedules.Private.ScheduleDtoModelConverter.ToScheduleModel(rule.Schedule),
+                Schedule = ToRuleScheduleModel(rule.Schedule),
                 IsEnabled = rule.IsEnabled,
                 IsCustomizable = rule.IsCustomizable,
                 BadConfiguration = rule.BadConfiguration,
@@ -121,7 +171,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data
             var ruleModel = new RuleModel(rule.Id, rule.Version, rule.ServerId)
             {
                 Name = rule.Name,
-                Schedule = Schedules.Private.ScheduleDtoModelConverter.ToScheduleModel(rule.Schedule),
+                Schedule = ToRuleScheduleModel(rule.Schedule),
                 IsEnabled = rule.IsEnabled,
                 IsCustomizable = rule.IsCustomizable,
                 BadConfiguration = rule.BadConfiguration,
@@ -224,6 +274,106 @@ namespace Client.Configuration.Rules.RuleHandling.Data
                 contentFilterDto.IsState);
         }
 
+        /// <summary>
+        /// Converts a schedule configuration model to its DTO; the model's schedule exceptions travel as the DTO's
+        /// override schedules. ServerId, ServerName and IsInUse are not sent.
+        /// </summary>
+        internal static WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto ConvertToDto(ScheduleConfigurationModel schedule)
+        {
+            if (schedule == null)
+            {
+                return null;
+            }
+
+            return new WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto(schedule.Id, schedule.Version, schedule.Name,
+                schedule.Timeslots.Select(ConvertToTimeslotDto).ToList(), schedule.RecurrenceType, schedule.ScheduleType)
+            {
+                OverrideSchedules = schedule.ScheduleExceptions.Select(exception =>
+                    new WindowsClientApi.Services.RuleHandling.Schedule.OverrideScheduleDto(exception.Id, exception.Version)
+                    {
+                        ActiveDate = exception.ActiveDate,
+                        Timeslots = exception.Timeslots.Select(timeslot => new WindowsClientApi.Services.RuleHandling.Schedule.TimeslotDailyDto(
+                            timeslot.Id, timeslot.Version, timeslot.Hour, timeslot.Minute, timeslot.Second,
+                            timeslot.Duration.ToString(CultureInfo.InvariantCulture))).ToList(),
+                    }).ToList(),
+            };
+        }
+
+        internal static IList<WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto> ConvertToDto(IEnumerable<ScheduleConfigurationModel> schedules)
+        {
+            return schedules.Select(ConvertToDto).ToList();
+        }
+
+        /// <summary>
+        /// Converts a schedule configuration DTO to a model; the DTO's override schedules become the model's schedule
+        /// exceptions. Durations are sent as invariant-culture strings.
+        /// </summary>
+        internal static ScheduleConfigurationModel ConvertToModel(WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto dto)
+        {
+            if (dto == null)
+            {
+                return null;
+            }
+
+            var model = new ScheduleConfigurationModel(dto.Id, dto.Version, dto.ServerId, dto.Name,
+                new ConcurrentObservableCollection<TimeslotModel>((dto.Timeslots ?? new List<WindowsClientApi.Services.RuleHandling.Schedule.TimeslotDto>()).Select(timeslot => ConvertToTimeslotModel(timeslot, dto.ServerId))),
+                dto.RecurrenceType, dto.ScheduleType)
+            {
+                IsInUse = dto.IsInUse,
+            };
+
+            foreach (var overrideSchedule in dto.OverrideSchedules ?? new List<WindowsClientApi.Services.RuleHandling.Schedule.OverrideScheduleDto>())
+            {
+                var exception = new ScheduleExceptionModel(overrideSchedule.Id, overrideSchedule.Version, dto.ServerId) { ActiveDate = overrideSchedule.ActiveDate };
+                foreach (var timeslot in overrideSchedule.Timeslots)
+                {
+                    exception.Timeslots.Add(ConvertToTimeslotModel(timeslot, dto.ServerId));
+                }
+
+                model.ScheduleExceptions.Add(exception);
+            }
+
+            return model;
+        }
+
+        internal static IList<ScheduleConfigurationModel> ConvertToScheduleConfigurationModelList(
+            IList<WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto> schedules, string serverName = null)
+        {
+            if (schedules == null)
+            {
+                return null;
+            }
+
+            return schedules.Select(dto =>
+            {
+                var model = ConvertToModel(dto);
+                model.ServerName = serverName;
+                return model;
+            }).ToList();
+        }
+
+        private static WindowsClientApi.Services.RuleHandling.Schedule.TimeslotDto ConvertToTimeslotDto(TimeslotModel timeslot)
+        {
+            var duration = timeslot.Duration.ToString(CultureInfo.InvariantCulture);
+            if (timeslot is TimeslotRepeatWeeklyModel weekly)
+            {
+                return new WindowsClientApi.Services.RuleHandling.Schedule.TimeslotRepeatWeeklyDto(timeslot.Id, timeslot.Version, timeslot.Hour, timeslot.Minute, timeslot.Second, weekly.Weekday, duration);
+            }
+
+            return new WindowsClientApi.Services.RuleHandling.Schedule.TimeslotDailyDto(timeslot.Id, timeslot.Version, timeslot.Hour, timeslot.Minute, timeslot.Second, duration);
+        }
+
+        private static TimeslotModel ConvertToTimeslotModel(WindowsClientApi.Services.RuleHandling.Schedule.TimeslotDto timeslot, ServerId serverId)
+        {
+            var duration = long.Parse(timeslot.Duration, CultureInfo.InvariantCulture);
+            if (timeslot is WindowsClientApi.Services.RuleHandling.Schedule.TimeslotRepeatWeeklyDto weekly)
+            {
+                return new TimeslotRepeatWeeklyModel(timeslot.Id, timeslot.Version, serverId, timeslot.Hour, timeslot.Minute, timeslot.Second, weekly.Weekday, duration);
+            }
+
+            return new TimeslotDailyModel(timeslot.Id, timeslot.Version, serverId, timeslot.Hour, timeslot.Minute, timeslot.Second, duration);
+        }
+
         private static IList<RuleModel> GetIORules(IEnumerable<RuleModel> rules)
         {
             // && binds tighter than ||, so a rule qualifies through either an output action or an
@@ -249,7 +399,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data
 
         private static async Task AddIoSpecificRuleInformationAsync(IEnumerable<RuleModel> ioRules, ServerId serverId)
         {
-            IList<Configuration.IO.Data.IOPortModel>? ports = await ServiceLocator.Get<IO.IIOPorts>().GetIOPortsNoProgressAsync(serverId);
+            IList<Configuration.IO.Data.IOPortModel>? ports = await ServiceLocator.Get<IO.IIOPorts>().GetIOPortsNoProgressAsync(serverId, null);
 
             if (ports == null)
             {

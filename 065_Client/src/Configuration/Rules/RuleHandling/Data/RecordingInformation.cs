@@ -15,6 +15,9 @@ namespace Client.Configuration.Rules.RuleHandling.Data
 
         public RuleModel ObjectDetectionRecordSetting { get; set; }
 
+        /// <summary>Whether the motion detection recording rule is on; null without one.</summary>
+        public bool? MotionDetectionEnabledSetting => MotionDetectionRecordSetting?.IsEnabled;
+
         public bool IsConfigurable { get; set; }
 
         /// <summary>

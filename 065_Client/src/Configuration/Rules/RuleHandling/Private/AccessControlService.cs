@@ -6,7 +6,6 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
 using Client.Configuration.Rules.RuleHandling.Data;
 using JetBrains.Annotations;
-using WindowsClientApi.DeviceHandling.AccessControl;
 
 namespace Client.Configuration.Rules.RuleHandling.Private
 {

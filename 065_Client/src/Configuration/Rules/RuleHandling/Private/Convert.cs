@@ -47,10 +47,10 @@ namespace Client.Configuration.Rules.RuleHandling.Private
         {
             var recordSettings = new RecordingInformation
             {
-                ContinuousRecordSetting = new(ruleId: null, triggerConfigurationId: null, camera.ServerId) { IsEnabled = false },
-                MotionDetectionRecordSetting = new(ruleId: null, triggerConfigurationId: null, camera.ServerId) { IsEnabled = false },
-                ManualRecordSetting = new(ruleId: null, triggerConfigurationId: null, camera.ServerId) { IsEnabled = false },
-                ObjectDetectionRecordSetting = new(ruleId: null, triggerConfigurationId: null, camera.ServerId) { IsEnabled = false },
+                ContinuousRecordSetting = new(null, null, camera.ServerId) { IsEnabled = false },
+                MotionDetectionRecordSetting = new(null, null, camera.ServerId) { IsEnabled = false },
+                ManualRecordSetting = new(null, null, camera.ServerId) { IsEnabled = false },
+                ObjectDetectionRecordSetting = new(null, null, camera.ServerId) { IsEnabled = false },
                 IsConfigurable = false,
             };
 

@@ -11,8 +11,8 @@ namespace Client.Configuration.Rules.RuleHandling.Private
     /// </summary>
     internal interface IAccessControlService
     {
-        Task<IEnumerable<AccessControlDoor>> GetDoorsAsync(ServerId serverId, CancellationToken ct);
+        Task<IEnumerable<AccessControlDoor>> GetDoorsAsync(ServerId serverId, CancellationToken ct = default);
 
-        Task<IEnumerable<AccessControlPoint>> GetAccessPointsAsync(ServerId serverId, CancellationToken ct);
+        Task<IEnumerable<AccessControlPoint>> GetAccessPointsAsync(ServerId serverId, CancellationToken ct = default);
     }
 }

@@ -216,8 +216,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI
 
             // A new rule starts dirty so it can be saved without any edits.
             IsDirty = IsNewRule;
-            ((ObservableCollection<ActionModel>)Actions).CollectionChanged += OnActionsCollectionChanged;
-            ((ObservableCollection<TriggerModel>)Triggers).CollectionChanged += OnTriggersCollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)Actions).CollectionChanged += OnActionsCollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)Triggers).CollectionChanged += OnTriggersCollectionChanged;
 
             // Runs without being awaited. A fault is passed to CrashOnFaulted instead of being
             // lost.
@@ -226,8 +226,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI
 
         public void Unregister()
         {
-            ((ObservableCollection<ActionModel>)Actions).CollectionChanged -= OnActionsCollectionChanged;
-            ((ObservableCollection<TriggerModel>)Triggers).CollectionChanged -= OnTriggersCollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)Actions).CollectionChanged -= OnActionsCollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)Triggers).CollectionChanged -= OnTriggersCollectionChanged;
             // Handlers are already detached, so clearing does not remove items from the rules or
             // set IsDirty.
             Actions.Clear();

@@ -433,7 +433,7 @@ namespace Client.Configuration.Rules.Scheduling.UI
                     if (timeSlotList.SelectedItems.Contains(item))
                     {
                         representation = ConvertIndexToTimeForDisplay(startItem, endItem);
-                        item.ToolTip = representation + " (" + Resources.Schedule_Editor_ScheduleOn + ")";
+                        item.ToolTip = representation + " (" + Properties.Resources.Schedule_Editor_ScheduleOn + ")";
                     }
                     else
                     {

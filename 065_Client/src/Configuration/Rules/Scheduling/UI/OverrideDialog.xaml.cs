@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Localization.Extensions;
 using Telvonex.UI;
 using Telvonex.UI.Mvvm;
 using CA.Core;
@@ -175,10 +174,10 @@ namespace Client.Configuration.Rules.Scheduling.UI
             // to confirm.
             if (this.Schedule != null && this.Schedule.OverrideSchedules != null)
             {
-                string messageText = Resources.OverrideDialog_ClearAll_Confirm + Environment.NewLine + Resources.DoProceed;
+                string messageText = Properties.Resources.OverrideDialog_ClearAll_Confirm + Environment.NewLine + Properties.Resources.DoProceed;
 
                 // No is the default answer, so pressing Enter does not wipe every override.
-                MessageBoxResult result = this.viewService.ShowMessageBox(this, messageText, Resources.OverrideDialog_ClearAll, MessageBoxButton.YesNo, MessageBoxImage.Exclamation, MessageBoxResult.No);
+                MessageBoxResult result = this.viewService.ShowMessageBox(this, messageText, Properties.Resources.OverrideDialog_ClearAll, MessageBoxButton.YesNo, MessageBoxImage.Exclamation, MessageBoxResult.No);
 
                 if (result == MessageBoxResult.Yes)
                 {

@@ -12,7 +12,6 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
-using Client.Configuration.Schedules;
 using Client.Configuration.Schedules.Models;
 using Client.Configuration.Schedules.UI;
 using Client.Configuration.Schedules.UI.ScheduleDetails;
@@ -23,6 +22,9 @@ using System.ComponentModel;
 
 namespace Client.Configuration.Rules.Scheduling.UI
 {
+    // inside the namespace: the schedules page's IScheduleService, not Rules.Scheduling.IScheduleService of the parent namespace
+    using Client.Configuration.Schedules;
+
     public partial class ScheduleControl : UserControl
     {
         /// <summary>

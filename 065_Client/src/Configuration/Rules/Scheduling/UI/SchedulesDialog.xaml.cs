@@ -305,7 +305,7 @@ namespace Client.Configuration.Rules.Scheduling.UI
 
             // Any answer other than No, including closing the box, counts as confirming the
             // removal.
-            if (this.viewService.ShowMessageBox(this, Resources.SchedulesDialog_Delete_Confirm, this.Title, MessageBoxButton.YesNo, MessageBoxImage.Exclamation) != MessageBoxResult.No)
+            if (this.viewService.ShowMessageBox(this, Properties.Resources.SchedulesDialog_Delete_Confirm, this.Title, MessageBoxButton.YesNo, MessageBoxImage.Exclamation) != MessageBoxResult.No)
             {
                 var schedules = this.ListViewSchedules.SelectedItems.Cast<ScheduleConfigurationDO>();
 
@@ -314,7 +314,7 @@ namespace Client.Configuration.Rules.Scheduling.UI
                 // The second box offers only OK, so its result is never No and this early return
                 // is not reached; the removal goes ahead whether or not a selected schedule is in
                 // use.
-                if (isAnySelectedScheduleInUse && (this.viewService.ShowMessageBox(this, Resources.SchedulesDialog_Delete_Schedule_In_Use_Error, this.Title, MessageBoxButton.OK, MessageBoxImage.Error) == MessageBoxResult.No))
+                if (isAnySelectedScheduleInUse && (this.viewService.ShowMessageBox(this, Properties.Resources.SchedulesDialog_Delete_Schedule_In_Use_Error, this.Title, MessageBoxButton.OK, MessageBoxImage.Error) == MessageBoxResult.No))
                 {
                     return;
                 }

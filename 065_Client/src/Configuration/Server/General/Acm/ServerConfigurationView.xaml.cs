@@ -1,11 +1,8 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
-using Telvonex.Core.Helpers;
-using Telvonex.Core.Threads;
 using Telvonex.UI.UIDispatcher;
 using Client.Common.UI;
-using Client.Common.UI.Navigation;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Client.Properties;
 using WindowsClientApi.Common.ServerManagement;

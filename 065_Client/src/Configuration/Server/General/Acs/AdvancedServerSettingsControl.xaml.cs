@@ -3,7 +3,6 @@ namespace Client.Configuration.Server.General.Acs
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
-    using Telvonex.Events;
 
     /// <summary>
     /// This class is instantiated by WPF and corresponds to its control from the XAML file.

@@ -8,9 +8,7 @@ namespace Client.Configuration.Server.General.Acs
     using System.Threading.Tasks;
 
     using Telvonex.ClientCommunication.Servers;
-    using Telvonex.Core.Helpers;
     using Telvonex.Core.Logging;
-    using Telvonex.UI.Async;
     using Telvonex.UI.Mvvm;
     using Telvonex.UI.Telemetry;
     using Client.Common.Telemetering;

@@ -6,7 +6,6 @@ namespace Client.Configuration.Server.General.Acs
 
     using Telvonex.ClientCommunication.Prism;
     using Telvonex.ClientCommunication.Servers;
-    using Telvonex.Core.Helpers;
     using Telvonex.Core.Logging;
     using Telvonex.UI.Mvvm;
 

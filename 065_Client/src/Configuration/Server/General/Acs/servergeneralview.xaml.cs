@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Telvonex.UI.Extensions;
 using Client.Configuration.Server.General.Acs;
 using Client.Properties;
 using Client.Configuration.Application.Settings.DialogConfiguration;

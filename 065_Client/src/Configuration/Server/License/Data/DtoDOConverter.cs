@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using WindowsClientApi.Video.Licensing;
-using CA.Core.CA.License;
 
 using Client.Properties;
 

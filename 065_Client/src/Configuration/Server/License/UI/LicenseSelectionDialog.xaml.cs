@@ -5,7 +5,6 @@ namespace Client.Configuration.Server.License.UI
   using System.Windows;
   using System.Windows.Controls;
 
-  using Telvonex.ClientCommunication.Mvvm;
   using Telvonex.ClientCommunication.Prism;
   using Telvonex.ClientCommunication.Servers;
   using Telvonex.Core.Contracts;
@@ -13,7 +12,6 @@ namespace Client.Configuration.Server.License.UI
   using Telvonex.UI.Mvvm;
 
   using Client.Configuration.Server.License.Data;
-  using Client.Configuration.Server.License.Data.Mapping;
   using Client.Properties;
 
   using WindowsClientApi.Video.Licensing;

@@ -8,7 +8,6 @@ namespace Client.Configuration.Server.License.UI
     using Telvonex.UI.Mvvm;
 
     using CA.Core;
-    using CA.Core.CA.License;
     using CA.Core.OS;
 
     using Client.Common.Cache;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Client.Configuration.Cameras.Record.Data;
-using Shared.VideoProcessing.Export;
+using AcsCore.Export;
 using ScheduledExportConfigurationDO =
     Client.Configuration.Cameras.Record.Data.ScheduledExportConfigurationDO;
 

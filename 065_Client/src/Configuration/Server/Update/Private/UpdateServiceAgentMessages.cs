@@ -1,5 +1,4 @@
 using Telvonex.Core.Contracts;
-using Client.Common.Proxies;
 using Client.Properties;
 using WindowsClientApi.Services.UpdateServiceAgent;
 

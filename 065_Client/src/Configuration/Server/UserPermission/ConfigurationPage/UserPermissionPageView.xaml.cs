@@ -2,9 +2,7 @@ using System.Windows.Controls;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.Controls;
 using Client.Configuration.Application.Settings.DialogConfiguration;
-using Client.Configuration.Server.Details;
 using Client.Configuration.Server.UserPermission.ConfigurationPage.ResourceViewModels;
-using Client.Configuration.Server.UserPermission.ConfigurationPage.ResourceViewModels.IdentityDetailsViewModels;
 
 namespace Client.Configuration.Server.UserPermission.ConfigurationPage;
 

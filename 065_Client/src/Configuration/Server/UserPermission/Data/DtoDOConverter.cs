@@ -2,6 +2,7 @@ using System;
 using Client.Configuration.Server.UserPermission.Private;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.UserHandling;
+using PrincipalIdentity = WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 
 #pragma warning disable CA1510 // False positive

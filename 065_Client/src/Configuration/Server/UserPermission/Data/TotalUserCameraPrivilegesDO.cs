@@ -2,7 +2,6 @@ namespace Client.Configuration.Server.UserPermission.Data
 {
     using System;
     using System.Windows;
-    using WindowsClientApi.Permissions.Dtos.Operations;
 
     /// <summary>
     /// Data related to user CameraPrivileges.

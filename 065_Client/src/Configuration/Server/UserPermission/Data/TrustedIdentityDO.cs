@@ -2,13 +2,8 @@ using System;
 using System.Security.Principal;
 using System.Windows;
 using Telvonex.Core.Contracts;
-using Telvonex.Core.Globalization;
-using Telvonex.ServerComm.CommunicationClients;
 using Telvonex.UI.Mvvm;
 using Client.Common;
-using Client.Common.UserControls;
-using WindowsClientApi.Configuration.TrustedIdentities.DataTransferObjects;
-using WindowsClientApi.Services.Accounts;
 
 namespace Client.Configuration.Server.UserPermission.Data
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using Telvonex.Core.Contracts;
-using Telvonex.Core.Contracts.Private;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cache;

@@ -9,7 +9,7 @@ using Client.Properties;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
-using Telvonex.Core.Contracts.Parameter;
+using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Common.UserHandling;

@@ -1,6 +1,5 @@
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Client.Configuration.Tab;
-using Client.ContextualHelp;
 using Telvonex.ClientCommunication.Servers;
 using CA.Core.ApplicationSettings;
 

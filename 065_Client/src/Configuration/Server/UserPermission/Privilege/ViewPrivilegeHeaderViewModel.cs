@@ -1,5 +1,4 @@
 using Telvonex.Core.Contracts;
-using Telvonex.Core.Resources;
 using WindowsClientApi.Common.UserHandling;
 
 namespace Client.Configuration.Server.UserPermission.Privilege

@@ -1,7 +1,6 @@
 namespace Client.Configuration.Storage.Management.Private;
 
 using WindowsClientApi.Common;
-using Telvonex.ClientCommunication.ApiAccess;
 using System.Threading.Tasks;
 
 public interface INonIndexedFilesService

@@ -294,7 +294,7 @@ public class AddRecordingStorageDialogViewModel : DialogViewModelBase
     /// Returns the checked disk info when the dialog is accepted and null when it is cancelled.
     /// Path, user name and password are copied back only on acceptance.
     /// </summary>
-    private WindowsClientApi.Services.StorageManagement.DiskInfoDto? ShowNetworkDiskCredentialsDialog()
+    private WindowsClientApi.Video.Recording.DiskInfoDto? ShowNetworkDiskCredentialsDialog()
     {
         Log.Info("ControlEvent - Edit network disk");
         var networkDiskCredentialsViewModel = networkDiskCredentialsViewModelProvider();

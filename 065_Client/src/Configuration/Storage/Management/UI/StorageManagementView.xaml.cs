@@ -8,17 +8,8 @@ using Telvonex.Net;
 using Client.Common;
 using Client.Common.UI.Controls.MasterDetail;
 using Client.Configuration.Application.Settings.DialogConfiguration;
-using Client.Configuration.Location.Model;
-using Client.Configuration.Services.ServiceGroups.Model;
-using Client.Configuration.Storage.Management.Model;
-using Client.Configuration.Storage.Management.Model.ArcMode;
-using Client.Configuration.Storage.Management.Model.ArcMode.Mail;
-using Client.Shared;
-using Client.UI.Controls.Recording;
 
-using Raises;
 
-using WindowsClientApi.Model.Recording;
 
 namespace Client.Configuration.Storage.Management.UI
 {

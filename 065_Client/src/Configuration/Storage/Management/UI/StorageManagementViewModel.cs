@@ -29,14 +29,10 @@ using Client.Configuration.Tab;
 using Client.Configuration.Tab.ConfigurationItems;
 using Client.Management.Common.Devices;
 using Client.Properties;
-using Client.SharedViewModel.Devices;
 using WindowsClientApi;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Services.StorageManagement;
-using Telvonex.UI.Mvvm.Attributes;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
-using Client.Common.Telemetering.Validation;
-using ErrorMessageData = Client.Common.Telemetering.UserMessageData.ErrorMessageData;
 using Telvonex.UI;
 using Telvonex.Core;
 using WindowsClientApi.Common.ServerManagement;
@@ -177,7 +173,6 @@ namespace Client.Configuration.Storage.Management.UI
             get => Get<bool>();
             set => Set(value);
         }
-        [LinkActionable]
 
         public string RecorderDisplayAddress
         {

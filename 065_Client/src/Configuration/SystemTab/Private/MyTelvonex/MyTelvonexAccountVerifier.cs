@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using Telvonex.Core.Logging;
 using Telvonex.Web;
 using Telvonex.Web.OAuth;
-using Telvonex.Web.Unil;
 using Telvonex.Core.Contracts;
 using CA.Core.ApplicationSettings;
 using WindowsClientApi.Common.MyTelvonex;

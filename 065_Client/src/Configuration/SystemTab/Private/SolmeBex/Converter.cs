@@ -1,6 +1,7 @@
 using Telvonex.Core.Contracts;
 using CA.Core.Text;
 using WindowsClientApi.Common.SolmeBex.Dtos;
+using SolmeBexAccountResult = Client.Configuration.SystemTab.MyTelvonexAccountResult;
 
 namespace Client.Configuration.SystemTab.Private.SolmeBex
 {

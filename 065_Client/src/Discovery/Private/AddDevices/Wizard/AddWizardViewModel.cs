@@ -83,8 +83,11 @@ namespace Client.Discovery.Private.AddDevices.Wizard
 
         public IWizardControlViewModel<WizardState> WizardControlViewModel { get; set; }
 
-        [BindableProperty(NotifyState = true)]
-        public string Title { get; private set; }
+        public string Title
+        {
+            get => Get<string>();
+            private set => Set(value);
+        }
 
         private void CancelWizard()
         {

@@ -8,6 +8,7 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.UI.UIDispatcher;
+using Client.Configuration.Cameras.ViewSettings;
 using Client.Configuration.Cameras.ViewSettings.Private;
 using Client.Configuration.Rules.ButtonHandling;
 using Client.LiveView.Views.Data;

@@ -10,7 +10,6 @@ namespace Client.LiveView.WorkspaceLiveView.DoorStation.Private
 
     using WindowsClientApi.Common;
     using WindowsClientApi.Services.RuleHandling.Actions;
-    using Client.Views.Cameras.DoorStation;
 
     [SingleInstance]
     public class DoorStationNotificationService : IDoorStationNotificationService

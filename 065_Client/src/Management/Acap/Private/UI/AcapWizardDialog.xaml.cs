@@ -1,5 +1,4 @@
 using System.Windows;
-using Telvonex.Core.ComponentModel;
 using Telvonex.Core.Contracts;
 using Client.Common.RenderWindow;
 

@@ -1,5 +1,4 @@
 using Telvonex.UI.Mvvm;
-using Telvonex.Core.Resources;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Threading;
 using Client.Management.Acap.Private.UI.AddLicenses;

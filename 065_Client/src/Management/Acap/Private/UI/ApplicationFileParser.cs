@@ -6,7 +6,7 @@ using ICSharpCode.SharpZipLib.Tar;
 
 namespace Client.Management.Acap.Private.UI
 {
-    internal class ApplicationFileParser : IApplicationFileParser
+    internal class ApplicationFileParser : IApplicationFileParser, IAcapFileParser
     {
         private const string PackageConfFileName = "package.conf";
 
@@ -35,6 +35,19 @@ namespace Client.Management.Acap.Private.UI
             catch (ApplicationFileParseException)
             {
                 return GetApplicationInfoInternal(filePath, true);
+            }
+        }
+
+        AcapApplicationInfo IAcapFileParser.GetApplicationFileInfo(string filePath)
+        {
+            try
+            {
+                ApplicationFileInfo info = GetApplicationFileInfo(filePath);
+                return new AcapApplicationInfo(info.Name, null, info.ApplicationId);
+            }
+            catch (ApplicationFileParseException e)
+            {
+                throw new AcapFileParseException(e.Message, e.InnerException ?? e);
             }
         }
 

@@ -1,8 +1,6 @@
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.ApplicationInformation;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
-using Telvonex.Core.Mime;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
@@ -341,7 +339,7 @@ namespace Client.Management.Certificates.GlobalSettings.CA
                 () =>
                 {
                     result = ViewService.ShowMessageBoxWithTelemetry(
-                        Application.Current.MainWindow,
+                        System.Windows.Application.Current.MainWindow,
                         Resources.CertificateManagement_ExportIncludePrivateKey,
                         Resources.CertificateManagement_MessageBoxTitle_Export_CA,
                         MessageBoxButton.YesNoCancel,

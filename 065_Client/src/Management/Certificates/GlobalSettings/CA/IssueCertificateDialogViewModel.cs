@@ -5,7 +5,6 @@ using Telvonex.UI.Mvvm.Validation;
 using CA.Core.ApplicationSettings;
 using Client.Common.UI.ValidationRules;
 using Client.Properties;
-using ValidationResult = Telvonex.Core.ValidationResult;
 
 namespace Client.Management.Certificates.GlobalSettings.CA
 {

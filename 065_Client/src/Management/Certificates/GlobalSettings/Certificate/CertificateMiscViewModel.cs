@@ -1,13 +1,10 @@
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.ClientCommunication.Web;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.Validation;
-using Telvonex.UI.Mvvm.Validation.ValidationErrors;
 using Telvonex.UI.UIDispatcher;
-using Client.Common.UI.CommonConverters;
 using Client.Common.UI.ValidationRules;
 using Client.Properties;
 using System;

@@ -1,7 +1,6 @@
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Controls;
-using Telvonex.UI.Controls.Icons;
 using Telvonex.UI.Mvvm;
 using CA.Core.Certificates;
 using Client.Management.Certificates.GlobalSettings.CA.GenerateCAWizard;
@@ -594,7 +593,7 @@ namespace Client.Management.Certificates.GlobalSettings.Store
 
             // The certificate dialog needs an owner window handle, so nothing is shown without a
             // main window.
-            var owner = Application.Current.MainWindow;
+            var owner = System.Windows.Application.Current.MainWindow;
             if (owner == null)
             {
                 return;

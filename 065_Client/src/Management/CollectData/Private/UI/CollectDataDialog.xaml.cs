@@ -2,7 +2,6 @@ namespace Client.Management.CollectData.Private.UI
 {
     using System.Windows;
 
-    using Telvonex.Core.Tracking;
     using Telvonex.UI;
 
     using Client.Common.RenderWindow;

@@ -10,10 +10,9 @@ namespace Client.Management.CollectData.Private.UI
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;
     using Telvonex.Core.Text;
-    using Telvonex.Core.Tracking;
+    using CA.Core.IO;
     using Telvonex.UI;
     using Telvonex.UI.Mvvm;
-    using Telvonex.UI.Mvvm.DialogViewModels;
     using Telvonex.UI.Telemetry;
 
     using CA.Core.FileSystem;

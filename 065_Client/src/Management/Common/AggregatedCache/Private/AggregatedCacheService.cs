@@ -107,7 +107,7 @@ namespace Client.Management.Common.AggregatedCache.Private
             }
         }
 
-        private void HandleUserPermissionsChanged(object sender, PermissionsChangedEventArgs e)
+        private void HandleUserPermissionsChanged(object sender, Client.Configuration.Server.UserPermission.PermissionsChangedEventArgs e)
         {
             foreach (var aggregatedCache in aggregatedCaches)
             {

@@ -8,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.ComponentModel;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;

@@ -5,10 +5,8 @@ using CA.Core.Net;
 using CA.Core.Text.FormattingTools;
 using Client.Application.Hyperlink;
 using Client.Common.Cameras.Data;
-using Client.Common.Image.Utility;
 using Client.Common.Network;
 using Client.Common.UI.Controls.NaturalSorting;
-using Client.Extensions;
 using Client.Management.Common;
 using Client.Management.DeviceManagement.List.DeviceList.Status;
 using Client.Properties;
@@ -19,7 +17,6 @@ using System.Globalization;
 using System.Linq;
 using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.Certificates;
-using WindowsClientApi.DeviceHandling.Cgi;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.DeviceHandling.Firmware;
 
@@ -480,6 +477,19 @@ namespace Client.Management.DeviceManagement.List.DeviceList
         }
 
         internal ManageableDeviceDto Device => device;
+
+        /// <summary>
+        /// Takes the server's newer data of the device; every shown value is read from it, so all of them change.
+        /// </summary>
+        internal void Update(ManageableDeviceDto updatedDevice)
+        {
+            Telvonex.Core.Contracts.Parameter.Requires(updatedDevice.ServerId != Guid.Empty);
+            Telvonex.Core.Contracts.Parameter.Requires(updatedDevice.Id.HasValue);
+
+            device = updatedDevice;
+            DeviceId = new IdDto(device.ServerId, device.Id.Value);
+            OnPropertyChanged(string.Empty);
+        }
 
         public string ModelName => device.Model;
 

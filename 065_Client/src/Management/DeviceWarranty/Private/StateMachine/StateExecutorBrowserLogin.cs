@@ -1,4 +1,3 @@
-using Telvonex.UI.Common;
 using Client.Management.DeviceWarranty.Private.ServerOauth;
 using System.Linq;
 using System.Threading;

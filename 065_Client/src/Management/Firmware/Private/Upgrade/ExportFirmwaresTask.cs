@@ -1,3 +1,4 @@
+using Telvonex.ClientCommunication;
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;

@@ -1,3 +1,4 @@
+using CA.Core.FileSystem;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common.FileTransferring;
 using Client.Common.Firmware;

@@ -1,5 +1,6 @@
 namespace Client.Management.Firmware.Private.Upgrade
 {
+    using CA.Core.FileSystem;
     using System;
     using System.Collections.Generic;
     using System.IO;

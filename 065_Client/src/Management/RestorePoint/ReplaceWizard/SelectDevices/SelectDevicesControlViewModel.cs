@@ -1,3 +1,4 @@
+using CA.Core.Properties;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
@@ -163,7 +164,7 @@ namespace Client.Management.RestorePoint.ReplaceWizard.SelectDevices
         public override void AppendToWizardData(WizardState wizardState, WizardDirection direction)
         {
             Parameter.RequiresNotNull(wizardState);
-            if (direction == WizardDirection.Next)
+            if (direction == WizardDirection.Forward)
             {
                 wizardState.SourceDevice = SourceDevice;
                 wizardState.TargetDevice = TargetDevice;

@@ -1,5 +1,4 @@
 using Telvonex.UI.Mvvm;
-using Client.Common.UI.GridViewListView;
 using Client.Common.UI.Wizard;
 using Client.Management.DeviceManagement.List.DeviceList;
 using Client.Management.SessionInitiationProtocol.SipAddAccount;

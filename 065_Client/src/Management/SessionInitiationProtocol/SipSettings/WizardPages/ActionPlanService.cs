@@ -6,7 +6,6 @@ using Client.Management.SessionInitiationProtocol.CsvHandling;
 using Client.Management.SessionInitiationProtocol.ParameterInputGuiTypes;
 using WindowsClientApi.Common;
 using Client.Properties;
-using WindowsClientApi.DeviceHandling.Parameters;
 using WindowsClientApi.DeviceHandling.DeviceConfiguration.SessionInitiationProtocol;
 using Client.Management.DeviceManagement.List.DeviceList;
 

@@ -1,3 +1,4 @@
+using CA.Core.Properties;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
@@ -6,9 +7,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Data;
 using Telvonex.Core.Contracts;
-using Telvonex.UI.Localization;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Commands;
 using Telvonex.UI.Mvvm.Validation;
 using Client.Common.UI.Controls.NaturalSorting;
 using Client.Management.WorkspaceCameraManagement.ManagementView.Tags.Validators;

@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using Telvonex.UI.Mvvm.Validation;
 using Client.Management.WorkspaceCameraManagement.ManagementView.Tags.Validators;
-using Telvonex.UI.Localization;
 using Client.Properties;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Commands;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags
 {

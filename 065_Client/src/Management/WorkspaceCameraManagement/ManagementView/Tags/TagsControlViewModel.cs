@@ -9,7 +9,6 @@ using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Telvonex.UI;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Commands;
 using Client.Common.Flyout;
 using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.DeviceTags;
@@ -144,7 +143,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags
         {
             TreeViewItemClickedArgs args = (TreeViewItemClickedArgs)parameter;
             var viewModel = args.DataContext as NodeViewModel;
-            return args.MouseButton == MouseButtonEx.Left && viewModel != null;
+            return args.MouseButton == MouseButton.Left && viewModel != null;
         }
 
         private void GoToNode(object parameter)

@@ -1,5 +1,4 @@
 using Client.Properties;
-using Telvonex.UI.Localization;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags
 {

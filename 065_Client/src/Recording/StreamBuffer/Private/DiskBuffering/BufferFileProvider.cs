@@ -24,7 +24,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
         private readonly IFileStreamCreator fileStreamCreator;
         private BufferFile currentFile;
         private Acs.FileWriterId currentFileWriterId;
-        private EventHandler<EventArgs> cev;
+        private EventHandler<Acs.RenewalRequestEventArgs> cev;
         private Stream mediaStream;
         private Stream indexStream;
         private bool shouldGenerateNewId = true;
@@ -41,26 +41,26 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
         /// Lock-free subscription: retries the combine until no other thread changed the handler
         /// list in between.
         /// </summary>
-        public event EventHandler<EventArgs> RenewalRequested
+        public event EventHandler<Acs.RenewalRequestEventArgs> RenewalRequested
         {
             add
             {
-                EventHandler<EventArgs> oev;
-                EventHandler<EventArgs> nev;
+                EventHandler<Acs.RenewalRequestEventArgs> oev;
+                EventHandler<Acs.RenewalRequestEventArgs> nev;
                 do
                 {
                     oev = cev;
-                    nev = (EventHandler<EventArgs>)Delegate.Combine(oev, value);
+                    nev = (EventHandler<Acs.RenewalRequestEventArgs>)Delegate.Combine(oev, value);
                 } while (Interlocked.CompareExchange(ref cev, nev, oev) != oev);
             }
             remove
             {
-                EventHandler<EventArgs> oev;
-                EventHandler<EventArgs> nev;
+                EventHandler<Acs.RenewalRequestEventArgs> oev;
+                EventHandler<Acs.RenewalRequestEventArgs> nev;
                 do
                 {
                     oev = cev;
-                    nev = (EventHandler<EventArgs>)Delegate.Remove(oev, value);
+                    nev = (EventHandler<Acs.RenewalRequestEventArgs>)Delegate.Remove(oev, value);
                 } while (Interlocked.CompareExchange(ref cev, nev, oev) != oev);
             }
         }
@@ -121,10 +121,10 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
         /// Resets first so that handlers reacting to the event get fresh streams and a fresh writer
         /// id.
         /// </summary>
-        public void RequestRenewal()
+        public void RequestRenewal(DateTime endTime)
         {
             ResetStreams();
-            OnRenewalRequested();
+            OnRenewalRequested(endTime);
         }
 
         /// <summary>
@@ -136,9 +136,9 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
             shouldGenerateNewId = true;
         }
 
-        protected virtual void OnRenewalRequested()
+        protected virtual void OnRenewalRequested(DateTime endTime)
         {
-            RaiseEvent(cev, new EventArgs());
+            RaiseEvent(cev, new Acs.RenewalRequestEventArgs(endTime));
         }
 
         private void RaiseEvent<T>(EventHandler<T> handler, T e) where T : EventArgs

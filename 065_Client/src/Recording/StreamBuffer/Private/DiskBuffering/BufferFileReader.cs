@@ -28,7 +28,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
         private readonly int identifier;
         private Acs.FileFormatReader fileFormatReader;
         private Acs.IMediaFormatReader mediaFormatReader;
-        private Acs.IIndexFormatReader indexFormatReader;
+        private Acs.Index.IIndexFormatReader indexFormatReader;
         private BinaryReader mediaBinaryReader;
         private BinaryReader indexBinaryReader;
         private State state;
@@ -313,7 +313,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
         {
             var indexStream = fileStreamCreator.CreateFileStream(bufferFile.IndexFilePath, FileMode.Open, FileAccess.Read, FileShare.Read, 1048576);
             indexBinaryReader = new BinaryReader(indexStream);
-            indexFormatReader = new Acs.IndexFormatReader(indexBinaryReader);
+            indexFormatReader = new Acs.Index.IndexFormatReader(indexBinaryReader);
             // Both files open with FileShare.Read so several readers can use the same segment at
             // once.
             var mediaStream = fileStreamCreator.CreateFileStream(bufferFile.MediaFilePath, FileMode.Open, FileAccess.Read, FileShare.Read, mediaFileReadBufferSize);

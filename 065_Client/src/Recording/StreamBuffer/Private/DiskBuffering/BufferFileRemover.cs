@@ -1,4 +1,5 @@
 using CA.Core.IO;
+using CA.Core.FileSystem;
 
 namespace Client.Recording.StreamBuffer.Private.DiskBuffering
 {

@@ -10,12 +10,6 @@ namespace Client.Recording.WorkspaceRecordings.Playback.Private
         public static readonly DependencyProperty SetValueCommandProperty =
             DependencyProperty.Register(nameof(SetValueCommand), typeof(ICommand), typeof(SpeedSlider));
 
-        /// <summary>
-        /// The field is tied to the x:Name in the markup and is never read in this code.
-        /// </summary>
-        [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-        private SpeedSlider speedSliderControl;
-
         public SpeedSlider()
         {
             // The command is created before InitializeComponent, so bindings set up while the

@@ -19,7 +19,6 @@ using Client.Common;
 using Client.Common.Cache;
 using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;
-using Client.Common.Helpers;
 using Client.Configuration.Scheduling.Export.Data;
 using Client.Recording.Settings;
 using Client.Recording.WorkspaceRecordings.Playback;

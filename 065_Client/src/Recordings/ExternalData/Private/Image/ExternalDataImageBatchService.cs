@@ -106,7 +106,7 @@ namespace Client.Recordings.ExternalData.Private.Image
         {
             var originalImageFieldValues = externalDataImageFieldValues
                 .Where(value =>
-                    value.ServerId == imageFetchResponseDto.ServerId &&
+                    (Guid)value.ServerId == (Guid)imageFetchResponseDto.ServerId &&
                     value.ComponentId == imageFetchResponseDto.ComponentId &&
                     value.Uri == imageFetchResponseDto.AbsoluteUri)
                 .ToList();

@@ -1,16 +1,11 @@
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
-using Telvonex.Core.Optional;
 using Telvonex.Core.Threading;
-using Client.Common.Text;
 using Client.Common.UI.UIHelpers;
 using Client.Properties;
-using Client.Recordings.ExternalData.Private.AdminTree;
 using Client.Recordings.ExternalData.Private.FieldValue;
-using Client.UIInteraction.SaveFileDialog;
-using Client.UIInteraction.UIInteractionServices;
-using MigraDoc.Rendering;
-using PdfSharp;
+using MigraDocCore.Rendering;
+using PdfSharpCore;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -18,7 +13,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using TextFile = Client.Recordings.ExternalData.Private.TextData.TextFile;
 
 namespace Client.Recordings.ExternalData.Private.Pdf
 {
@@ -30,12 +24,12 @@ namespace Client.Recordings.ExternalData.Private.Pdf
         private const string DefaultFontName = "Lucida Sans Unicode";
         private const double FontSize = 9;
         private readonly IExternalDataImageReportFetcherService externalDataImageReport;
-        private readonly MigraDoc.DocumentObjectModel.Font font;
+        private readonly MigraDocCore.DocumentObjectModel.Font font;
 
         public ExternalDataPdfService(IExternalDataImageReportFetcherService externalDataImageReport)
         {
             this.externalDataImageReport = externalDataImageReport;
-            this.font = new MigraDoc.DocumentObjectModel.Font(DefaultFontName, FontSize);
+            this.font = new MigraDocCore.DocumentObjectModel.Font(DefaultFontName, FontSize);
         }
 
         /// <summary>

@@ -2,8 +2,8 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Core.Threading;
-using MigraDoc.Rendering;
-using PdfSharp.Fonts;
+using MigraDocCore.Rendering;
+using PdfSharpCore.Fonts;
 
 namespace Client.Recordings.ExternalData.Private.Pdf;
 
@@ -47,7 +47,7 @@ internal class PdfCreatorService : IPdfCreatorService
                 using var pdfDocument = renderer.PdfDocument;
                 pdfDocument.Save(filePath);
             }
-            catch (PdfSharp.PdfSharpException ex)
+            catch (PdfSharpCore.PdfSharpException ex)
             {
                 // Only PdfSharp failures are wrapped in PdfException. Other exceptions propagate
                 // unchanged.

@@ -4,8 +4,9 @@ using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
 using Client.Properties;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
 
 namespace Client.Recordings.ExternalData.Private.Pdf
 {
@@ -19,16 +20,27 @@ namespace Client.Recordings.ExternalData.Private.Pdf
         private const string NormalStyle = "Normal";
         private const char PageNumberDelimiter = '/';
         private readonly DateTime creationTimeStamp;
-        private readonly MigraDoc.DocumentObjectModel.Document document;
-        private readonly MigraDoc.DocumentObjectModel.Font font;
+        private readonly MigraDocCore.DocumentObjectModel.Document document;
+        private readonly MigraDocCore.DocumentObjectModel.Font font;
 
-        public PdfDocument(MigraDoc.DocumentObjectModel.Font font)
+        /// <summary>
+        /// MigraDocCore reads the images of the document (banner, table cells) through the decoder set here.
+        /// </summary>
+        static PdfDocument()
+        {
+            if (ImageSource.ImageSourceImpl == null)
+            {
+                ImageSource.ImageSourceImpl = new PdfSharpCore.Utils.ImageSharpImageSource<SixLabors.ImageSharp.PixelFormats.Rgba32>();
+            }
+        }
+
+        public PdfDocument(MigraDocCore.DocumentObjectModel.Font font)
         {
             this.font = font;
             // The time is captured once, in UTC, so every page footer shows the same creation
             // time.
             creationTimeStamp = DateTime.UtcNow;
-            document = new MigraDoc.DocumentObjectModel.Document();
+            document = new MigraDocCore.DocumentObjectModel.Document();
             // This also adds the first section. CreateHeader, AddTable and the footer all depend
             // on it through LastSection and Sections.
             document.Add(SetupDocumentStyle());
@@ -39,9 +51,7 @@ namespace Client.Recordings.ExternalData.Private.Pdf
         /// </summary>
         public void CreateHeader()
         {
-            // The "base64:" prefix tells MigraDoc that the string is inline image data rather than
-            // a file path.
-            var image = document.LastSection.Headers.Primary.AddImage(ImageToBase64String(Resources.TopBanner));
+            var image = document.LastSection.Headers.Primary.AddImage(ImageToImageSource(Resources.TopBanner));
             // With the aspect ratio locked, only the height is fixed and the width follows from
             // it.
             image.Height = ImageHeight;
@@ -72,11 +82,11 @@ namespace Client.Recordings.ExternalData.Private.Pdf
         }
 
         /// <summary>
-        /// Converts it to a MigraDoc.DocumentObjectModel.Document 
+        /// Converts it to a MigraDocCore.DocumentObjectModel.Document 
         /// Converting to a PdfDocument is very expensive and 
         /// rendering the document is VERY VERY VERY VERY very expensive.
         /// </summary>
-        public MigraDoc.DocumentObjectModel.Document ConvertToDocument()
+        public MigraDocCore.DocumentObjectModel.Document ConvertToDocument()
         {
             return document;
         }
@@ -126,7 +136,7 @@ namespace Client.Recordings.ExternalData.Private.Pdf
             PageSetup pageSetup = document.DefaultPageSetup.Clone();
             pageSetup.PageFormat = PageFormat.Letter;
             pageSetup.Orientation = Orientation.Landscape;
-            pageSetup.HeaderDistance = PdfSharp.Drawing.XUnit.FromMillimeter(5).Millimeter;
+            pageSetup.HeaderDistance = PdfSharpCore.Drawing.XUnit.FromMillimeter(5).Millimeter;
             // Adding an empty section for the page setup
             document.AddSection().PageSetup = pageSetup;
 
@@ -137,12 +147,13 @@ namespace Client.Recordings.ExternalData.Private.Pdf
             return style;
         }
 
-        private static string ImageToBase64String(Bitmap img)
+        private static ImageSource.IImageSource ImageToImageSource(Bitmap img)
         {
             using (MemoryStream ms = new MemoryStream())
             {
                 img.Save(ms, ImageFormat.Png);
-                return "base64: " + Convert.ToBase64String(ms.ToArray());
+                var data = ms.ToArray();
+                return ImageSource.FromBinary("TopBanner", () => data);
             }
         }
     }

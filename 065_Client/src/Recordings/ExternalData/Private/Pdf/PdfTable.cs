@@ -8,11 +8,12 @@ using System.Text;
 using Telvonex.Core.Logging;
 using Client.Common.UI.UIHelpers;
 using Client.Properties;
-using MigraDoc.DocumentObjectModel;
-using MigraDoc.DocumentObjectModel.Shapes;
-using MigraDoc.DocumentObjectModel.Tables;
-using PdfSharp.Drawing;
-using PdfSharp.Pdf;
+using MigraDocCore.DocumentObjectModel;
+using MigraDocCore.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.MigraDoc.DocumentObjectModel.Shapes;
+using MigraDocCore.DocumentObjectModel.Tables;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Pdf;
 
 namespace Client.Recordings.ExternalData.Private.Pdf
 {
@@ -27,16 +28,16 @@ namespace Client.Recordings.ExternalData.Private.Pdf
         private const int PixelsPerInch = 96;
         private const int DefaultMaxWordWidth = 66;
         private const int MaxSubtractFontSize = 2;
-        private readonly MigraDoc.DocumentObjectModel.Font font;
+        private readonly MigraDocCore.DocumentObjectModel.Font font;
         private readonly IReadOnlyList<ColumnDescriptor> columnHeaders;
         private readonly Table table;
-        private readonly MigraDoc.DocumentObjectModel.Color telvonexColorShade = new MigraDoc.DocumentObjectModel.Color(255, 85, 85, 85);
-        private readonly MigraDoc.DocumentObjectModel.Color telvonexColorHeader = new MigraDoc.DocumentObjectModel.Color(255, 204, 33);
-        private readonly MigraDoc.DocumentObjectModel.Color evenRowColor = Colors.GhostWhite;
+        private readonly MigraDocCore.DocumentObjectModel.Color telvonexColorShade = new MigraDocCore.DocumentObjectModel.Color(255, 85, 85, 85);
+        private readonly MigraDocCore.DocumentObjectModel.Color telvonexColorHeader = new MigraDocCore.DocumentObjectModel.Color(255, 204, 33);
+        private readonly MigraDocCore.DocumentObjectModel.Color evenRowColor = Colors.GhostWhite;
         private readonly double differenceOfContentWidthAndTotalColumnWidth;
         private readonly double totalColumnWidth;
 
-        public PdfTable(IReadOnlyList<ColumnDescriptor> columnHeaders, Unit contentWidth, MigraDoc.DocumentObjectModel.Font fontHeaders, MigraDoc.DocumentObjectModel.Font fontContent)
+        public PdfTable(IReadOnlyList<ColumnDescriptor> columnHeaders, Unit contentWidth, MigraDocCore.DocumentObjectModel.Font fontHeaders, MigraDocCore.DocumentObjectModel.Font fontContent)
         {
             if (columnHeaders.IsEmpty())
             {
@@ -119,7 +120,7 @@ namespace Client.Recordings.ExternalData.Private.Pdf
                         row.Cells[currentColumnIndices].Format.Alignment = ParagraphAlignment.Center;
                         row.Cells[currentColumnIndices].VerticalAlignment = VerticalAlignment.Center;
                         // If the image cannot be decoded, the size below comes back as 0 by 0.
-                        var image = row.Cells[currentColumnIndices].AddParagraph().AddImage("base64: " + Convert.ToBase64String(value.ImageData));
+                        var image = row.Cells[currentColumnIndices].AddParagraph().AddImage(ImageSource.FromBinary(Guid.NewGuid().ToString(), () => value.ImageData));
                         // Getting the correct width and height for the image with respect to the columns width.
                         var (width, height) = GetImageHeightAndWidth(value.ImageData);
 
@@ -164,7 +165,7 @@ namespace Client.Recordings.ExternalData.Private.Pdf
             return table.IsEmpty;
         }
 
-        internal MigraDoc.DocumentObjectModel.Tables.Table ConvertToTable()
+        internal MigraDocCore.DocumentObjectModel.Tables.Table ConvertToTable()
         {
             return table;
         }
@@ -173,7 +174,7 @@ namespace Client.Recordings.ExternalData.Private.Pdf
         /// Example: a 96 px column is 1 in, or 72 pt. Against a 720 pt total, its share is 0.1. A
         /// shortfall of 1 in removes 0.1 in, leaving 0.9 in, or 64.8 pt.
         /// </summary>
-        private MigraDoc.DocumentObjectModel.Unit GetCorrectMaxWidth(double columnWidth, double differenceFromContentWidthAndTotalColumnWidth)
+        private MigraDocCore.DocumentObjectModel.Unit GetCorrectMaxWidth(double columnWidth, double differenceFromContentWidthAndTotalColumnWidth)
         {
             // Percentage of the width of one column in respect of the total column width in inches
             var percentageOfWidth = Unit.FromInch(PixelToInch(columnWidth)).Point / totalColumnWidth * 100 * .01;
@@ -188,7 +189,7 @@ namespace Client.Recordings.ExternalData.Private.Pdf
             return Unit.FromInch(correctWidth.Point);
         }
 
-        private (MigraDoc.DocumentObjectModel.Unit width, MigraDoc.DocumentObjectModel.Unit height) GetImageHeightAndWidth(byte[] image)
+        private (MigraDocCore.DocumentObjectModel.Unit width, MigraDocCore.DocumentObjectModel.Unit height) GetImageHeightAndWidth(byte[] image)
         {
             try
             {
@@ -196,8 +197,8 @@ namespace Client.Recordings.ExternalData.Private.Pdf
                 using var imageBitmap = new Bitmap(ms);
                 {
                     // Converting from pixels to units in docs.
-                    MigraDoc.DocumentObjectModel.Unit width = Unit.FromInch(PixelToInch(imageBitmap.Width));
-                    MigraDoc.DocumentObjectModel.Unit height = Unit.FromInch(PixelToInch(imageBitmap.Height));
+                    MigraDocCore.DocumentObjectModel.Unit width = Unit.FromInch(PixelToInch(imageBitmap.Width));
+                    MigraDocCore.DocumentObjectModel.Unit height = Unit.FromInch(PixelToInch(imageBitmap.Height));
                     return (width, height);
                 }
             }
@@ -231,7 +232,7 @@ namespace Client.Recordings.ExternalData.Private.Pdf
 
             // A throwaway PdfSharp page is created only to get an XGraphics that can measure text.
             // It uses the current, possibly shrunk, font size.
-            using var document = new PdfSharp.Pdf.PdfDocument();
+            using var document = new PdfSharpCore.Pdf.PdfDocument();
             using var graphics = XGraphics.FromPdfPage(document.AddPage());
             var font = new XFont(this.font.Name, this.font.Size.Point);
             var size = graphics.MeasureString(content, font);
@@ -251,7 +252,7 @@ namespace Client.Recordings.ExternalData.Private.Pdf
             {
                 return string.Empty;
             }
-            using var document = new PdfSharp.Pdf.PdfDocument();
+            using var document = new PdfSharpCore.Pdf.PdfDocument();
             using var graphics = XGraphics.FromPdfPage(document.AddPage());
             var font = new XFont(this.font.Name, this.font.Size.Point);
 

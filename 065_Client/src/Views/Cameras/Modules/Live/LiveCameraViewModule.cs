@@ -9,7 +9,6 @@ using Client.Common;
 using Client.Common.Cache.Permission;
 using Client.Common.Cameras.Data;
 using Client.Common.MediaStreaming;
-using Client.Common.Threading;
 using Client.Common.UI;
 using Client.Common.AuditLogging;
 using Client.Common.UI.Controls;

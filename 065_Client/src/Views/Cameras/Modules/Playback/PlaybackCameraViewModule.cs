@@ -6,7 +6,6 @@ using Client.Common.Cameras.Data;
 using Client.Common.Extensions.System.Threading;
 using Client.Common.UI;
 using Client.Common.UI.Controls.CameraViewButtons;
-using Client.Common.UI.Controls.Component;
 using Client.Common.UI.Controls.Streaming.CameraStream;
 using Client.Common.UI.Controls.Streaming.CameraStream.Private;
 using Client.Common.UI.Controls.Streaming.Playback;
@@ -27,7 +26,6 @@ using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using EventArgs = System.EventArgs;
 using WindowsClientApi.Streaming.MediaStreaming;
-using static Client.Common.UI.UIHelpers.DateTimeExtensions;
 
 namespace Client.Views.Cameras.Modules.Playback;
 

@@ -1,4 +1,6 @@
 using System.ComponentModel;
+using AcsCore.Export;
+using AcsCore.Transcoding;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.UI.Mvvm.ConcurrentObservableCollection;
 using CA.Core.FeatureToggling;
@@ -30,6 +32,10 @@ namespace Client.Views.Navigation.Playback.Settings
         public IConcurrentObservableCollection<string> TimelineFilter { get; set; }
         public XmlDictionary<int?, double> Volume { get; set; }
         public XmlDictionary<int?, bool> IsMuted { get; set; }
+        public TranscodingVideoEncodingFormat TranscodingVideoEncodingFormat { get; set; }
+        public bool ShowAdvancedSettings { get; set; }
+        public bool IncludeAudioInExport { get; set; }
+        public MediaContainerFormat MediaContainerFormat { get; set; }
 
     }
 }

@@ -22,7 +22,6 @@ using Client.Common.UI;
 using Client.Common.UI.UIHelpers;
 using Client.Properties;
 using Client.Views.Data;
-using Client.Views.Tab.Layout;
 using Client.Views.Tab.Private;
 
 namespace Client.Views.Tab.Navigation.Private

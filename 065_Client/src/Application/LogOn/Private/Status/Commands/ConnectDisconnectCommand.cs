@@ -122,7 +122,7 @@ internal class ConnectDisconnectCommand : IConnectDisconnectCommand
         // whether the log-on succeeded or failed.
         serverStatusService.ReportLogOnStarted(serverData);
 
-        ServerConnectData connectData = Converter.ToServerConnectData(serverData);
+        ServerConnectData connectData = LogOn.Private.Converter.ToServerConnectData(serverData);
         LogOnResult logOnResult = await logOnService.LogOnAsync(connectData, CancellationToken.None);
         if (logOnResult.ResultCode == LogOnResultCode.Success)
         {

@@ -9,7 +9,6 @@ using Client.Common.UI.Controls.ServerSelection;
 using Client.Common.WebProxy;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using Client.Common.Cache.ComponentWebPages;
-using AcsCore.ProxyEndpointListener;
 
 namespace Client.Common.Cache.WebPagePlugins.Control.Private
 {

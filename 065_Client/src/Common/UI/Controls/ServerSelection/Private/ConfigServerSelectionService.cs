@@ -26,6 +26,25 @@ namespace Client.Common.UI.Controls.ServerSelection.Private
             get;
         }
 
+        /// <summary>
+        /// The server the configuration pages open with; empty until one is chosen.
+        /// </summary>
+        public ServerId PreferredServerId { get; private set; } = ServerId.Empty;
+
+        public event System.EventHandler<SelectedServerChangedEventArgs> PreferredServerChanged;
+
+        public void UpdatePreferredServer(ServerId serverId)
+        {
+            if (serverId == PreferredServerId)
+            {
+                return;
+            }
+
+            var oldServerId = PreferredServerId;
+            PreferredServerId = serverId;
+            PreferredServerChanged?.Invoke(this, new SelectedServerChangedEventArgs(oldServerId, serverId));
+        }
+
         public ServerViewModel SelectedServerViewModel
         {
             get

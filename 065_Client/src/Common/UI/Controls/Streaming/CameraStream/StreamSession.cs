@@ -30,7 +30,7 @@ public class StreamSession
     /// <param name="retainedPtzState">The <see cref="PtzState"/> we want to retain during the stream session.</param>
     /// <param name="useRedaction">Whether we want to use redacted streaming. (GDPR.)</param>
     public StreamSession(Cameras.Data.CameraModel camera, FillMode fillMode, Common.MediaStreaming.RequestedQualityLevel qualityLevel, bool renderAudio, bool allowVideoTransformations, bool showOverlays, Cameras.Data.VideoTransform videoTransform, bool useRedaction,
-        RecordingModel recordingModel = null, DateTime? position = null, bool isPaused = false, double playbackRate = 1, PtzState retainedPtzState = null, ViewSettings.DigitalPreset digitalPreset = null)  // ReSharper disable ArrangeObjectCreationWhenTypeNotEvident
+        RecordingModel recordingModel = null, DateTime? position = null, bool isPaused = false, double playbackRate = 1, PtzState retainedPtzState = null, Client.Configuration.Cameras.ViewSettings.DigitalPreset digitalPreset = null)  // ReSharper disable ArrangeObjectCreationWhenTypeNotEvident
     {
         // Camera is the only required reference. The recording, retained PTZ state and digital
         // preset may be null, and a null recording means live.
@@ -150,6 +150,6 @@ public class StreamSession
     /// <summary>
     /// Gets the requested <see cref="DigitalPreset"/> to use when digital zoom is available.
     /// </summary>
-    public ViewSettings.DigitalPreset DigitalPreset { get; }
+    public Client.Configuration.Cameras.ViewSettings.DigitalPreset DigitalPreset { get; }
 
 }

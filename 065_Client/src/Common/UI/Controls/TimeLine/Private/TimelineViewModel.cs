@@ -18,7 +18,6 @@ using Client.Views.Settings;
 using Client.Views.Tab;
 using Client.Views.Tab.Playback.Settings;
 using WindowsClientApi.Common;
-using DateTimeExtensions = Client.Common.UI.UIHelpers.DateTimeExtensions;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -31,7 +30,6 @@ using Telvonex.UI.UIDispatcher;
 using Client.Common.UI;
 using Client.Common.UI.Controls.TimeLine.Private.Page;
 using Client.Common.UI.DataVirtualization;
-using CollectionExtensions = System.Collections.Generic.CollectionExtensions;
 using MouseButtonEventArgs = System.Windows.Input.MouseButtonEventArgs;
 
 namespace Client.Common.UI.Controls.TimeLine.Private;

@@ -20,7 +20,6 @@ using Client.Common.UI.Controls.Web.Private.JavascriptObjects.Common;
 using Client.Common.UI.Controls.Web.Private.Navigation;
 using Client.Common.UI.DragAndDrop;
 using Client.Themes.Constants;
-using Telvonex.Core.ErrorHandling;
 using Telvonex.Core.Extensions;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Components;

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Input;
 
 using Telvonex.UI.Mvvm;
-using CA.Core.Commands;
 
 using Client.Common.Telemetering;
 using Client.Configuration.Application.ServerLists.Private.FileParsing;

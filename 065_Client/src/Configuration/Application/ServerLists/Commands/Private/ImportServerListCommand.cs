@@ -7,7 +7,6 @@ using System.Windows.Input;
 
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
-using CA.Core.Commands;
 using CA.Core.Properties;
 
 using Client.Application.Settings.CertificatePinning;

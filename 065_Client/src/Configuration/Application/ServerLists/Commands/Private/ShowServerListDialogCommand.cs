@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 
 using Telvonex.UI.Mvvm;
-using CA.Core.Commands;
 
 using Client.Configuration.Application.ServerLists.Commands;
 using Client.Configuration.Application.ServerLists.UI;

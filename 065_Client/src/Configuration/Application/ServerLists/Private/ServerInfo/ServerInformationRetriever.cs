@@ -5,7 +5,6 @@ using Telvonex.ClientCommunication.Connection;
 using Telvonex.ClientCommunication.Connection.Exceptions;
 using Telvonex.Core.Logging;
 using Telvonex.Net.Dns;
-using CA.Core.Exception;
 using Client.Configuration.Application.Settings.Servers;
 using Client.Properties;
 using WindowsClientApi.Common.Remoting;

@@ -75,7 +75,7 @@ namespace Client.Configuration.Cameras.ImageConfiguration.Data.Private
 			}
 
 			// tiltOrientation must not be null here, because ToLower on null throws.
-			TiltOrientationType orientationEnum = GetTiltOrientationEnum(tiltOrientation);
+			TiltOrientationType? orientationEnum = GetTiltOrientationEnum(tiltOrientation);
 
 			// With the invariant culture, a dot is the decimal separator and a comma is a
 			// thousands separator, so "0.5" parses but "0,5" is not read as one half. Exponents
@@ -83,7 +83,7 @@ namespace Client.Configuration.Cameras.ImageConfiguration.Data.Private
 			if (!double.TryParse(radialDistortionX, NumberStyles.Number, CultureInfo.InvariantCulture, out double parsedRadialDistortionX)
 			    || !double.TryParse(radialDistortionY, NumberStyles.Number, CultureInfo.InvariantCulture, out double parsedRadialDistortionY)
 			    || !double.TryParse(radialDistortionZ, NumberStyles.Number, CultureInfo.InvariantCulture, out double parsedRadialDistortionZ)
-			    || orientationEnum == TiltOrientationType.UndefinedOrientation)
+			    || orientationEnum == null)
 			{
 				DisplayErrorBox(Resources.ImageSettingsControlViewModel_InvalidParameterFormat, Common.Telemetering.UserInteractionTelemetryResources.InvalidLensParameterFormat);
 				return null;
@@ -93,12 +93,12 @@ namespace Client.Configuration.Cameras.ImageConfiguration.Data.Private
 			// filled, the parse below fails and the format error is shown.
 			if (string.IsNullOrEmpty(opticalCenterX) && string.IsNullOrEmpty(opticalCenterY))
 			{
-				return new DewarpOverrideDto(orientationEnum, camera.Id.Value, (Guid)camera.ServerId, parsedRadialDistortionX, parsedRadialDistortionY, parsedRadialDistortionZ, DefaultOpticalCenterX, DefaultOpticalCenterY);
+				return new DewarpOverrideDto(orientationEnum.Value, camera.Id.Value, (Guid)camera.ServerId, parsedRadialDistortionX, parsedRadialDistortionY, parsedRadialDistortionZ, DefaultOpticalCenterX, DefaultOpticalCenterY);
 			}
 
 			if (double.TryParse(opticalCenterX, NumberStyles.Number, CultureInfo.InvariantCulture, out double parsedOpticalCenterX) && double.TryParse(opticalCenterY, NumberStyles.Number, CultureInfo.InvariantCulture, out double parsedOpticalCenterY))
 			{
-				return new DewarpOverrideDto(orientationEnum, camera.Id.Value, (Guid)camera.ServerId, parsedRadialDistortionX, parsedRadialDistortionY, parsedRadialDistortionZ, parsedOpticalCenterX, parsedOpticalCenterY);
+				return new DewarpOverrideDto(orientationEnum.Value, camera.Id.Value, (Guid)camera.ServerId, parsedRadialDistortionX, parsedRadialDistortionY, parsedRadialDistortionZ, parsedOpticalCenterX, parsedOpticalCenterY);
 			}
 
 			DisplayErrorBox(Resources.ImageSettingsControlViewModel_InvalidParameterFormat, Common.Telemetering.UserInteractionTelemetryResources.InvalidLensParameterFormat);
@@ -107,22 +107,22 @@ namespace Client.Configuration.Cameras.ImageConfiguration.Data.Private
 		}
 
 		/// <summary>
-		///   Returns the tilt orientation matching the given text, or an undefined orientation if none matches.
+		///   Returns the tilt orientation matching the given text, or null if none matches.
 		/// </summary>
-		public TiltOrientationType GetTiltOrientationEnum(string tiltOrientation)
+		public TiltOrientationType? GetTiltOrientationEnum(string tiltOrientation)
 		{
-			// Matching ignores case, so "Wall" and "WALL" both map to WallOrientation. Any other
-			// text, including an empty string, gives the undefined orientation.
+			// Matching ignores case, so "Wall" and "WALL" both map to Wall. Any other
+			// text, including an empty string, gives null.
 			switch (tiltOrientation.ToLower(CultureInfo.InvariantCulture))
 			{
 				case "ceiling":
-					return TiltOrientationType.CeilingOrientation;
+					return TiltOrientationType.Ceiling;
 				case "desk":
-					return TiltOrientationType.DeskOrientation;
+					return TiltOrientationType.Desk;
 				case "wall":
-					return TiltOrientationType.WallOrientation;
+					return TiltOrientationType.Wall;
 				default:
-					return TiltOrientationType.UndefinedOrientation;
+					return null;
 			}
 		}
 

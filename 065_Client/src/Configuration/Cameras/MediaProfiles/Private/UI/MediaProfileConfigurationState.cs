@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Telvonex.ClientCommunication.Dtos;
-using Telvonex.ClientCommunication.Media.Configurables;
 using Telvonex.Core;
 
 namespace Client.Configuration.Cameras.MediaProfiles.Private.UI;

@@ -12,7 +12,6 @@ namespace Client.Configuration.Cameras.MotionDetection.AcapVmd.Private
     using Telvonex.Core.Contracts;
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.UI.Controls.Progress;
-    using Telvonex.UI.Core;
     using Telvonex.UI.Mvvm;
     using Telvonex.UI.Telemetry;
 
@@ -20,7 +19,6 @@ namespace Client.Configuration.Cameras.MotionDetection.AcapVmd.Private
     using CA.Core.Remoting;
 
     using Client.Common.Telemetering;
-    using Client.Common.Telemetering.WorkflowEvents;
     using Client.Common.UI;
     using Client.Properties;
 

@@ -6,7 +6,6 @@ using Client.Configuration.Storage.Management;
 using Telvonex.ClientCommunication.Servers;
 using WindowsClientApi.Common;
 using System.Collections.Generic;
-using Telvonex.ClientCommunication.Servers.Network;
 using Client.Configuration.Cameras.Record.Data;
 using WindowsClientApi.Common.ServerManagement;
 using System;
@@ -49,7 +48,7 @@ internal class CameraRecordingStorageService : ICameraRecordingStorageService
     public async Task<IReadOnlyList<CameraRecordingStorageModel>> GetAllCameraRecordingStoragesAsync(
         ServerId serverId, CancellationToken ct)
     {
-        IReadOnlyList<CameraRecordingStorageDto> cameraRecordingStorageDtos =
+        IList<CameraRecordingStorageDto> cameraRecordingStorageDtos =
             await cameraRecordingStorageFacade.GetAllCameraRecordingStoragesAsync((ServerIdDto)serverId, ct);
         // Only this server's storages are loaded, so the models can refer only to storages on this
         // server.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using Telvonex.Core.Domain;
 using Telvonex.ClientCommunication.Servers;
 using Client.Configuration.Cameras.Record.Data;
 using WindowsClientApi.Common;

@@ -20,7 +20,6 @@ using Client.Configuration.Rules.RuleHandling.Data.Actions;
 using Client.Configuration.Rules.RuleHandling.Data.Schedules;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
 using Client.Configuration.Server.UserPermission;
-using Client.Configuration.Share;
 using Client.Properties;
 
 namespace Client.Configuration.Cameras.Record.UI.Configuration

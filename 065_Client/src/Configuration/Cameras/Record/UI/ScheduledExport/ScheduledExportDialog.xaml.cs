@@ -15,7 +15,6 @@ using Telvonex.ClientCommunication;
 using Client.Common.UI.UIHelpers;
 using Client.Common.UI.Controls;
 using Client.Properties;
-using Client.Common.Security;
 using Client.Common.Cameras.Process;
 using System.Text.RegularExpressions;
 

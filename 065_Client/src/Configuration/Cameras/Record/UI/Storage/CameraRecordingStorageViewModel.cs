@@ -7,6 +7,7 @@ using Client.Common.UI.Controls.CustomToolTip;
 using Client.Common.Snapshots;
 using Client.Configuration.Cameras.Record.Data;
 using WindowsClientApi.Streaming.MediaStreaming;
+using WindowsClientApi.Video.Recording;
 
 namespace Client.Configuration.Cameras.Record.UI.Storage
 {

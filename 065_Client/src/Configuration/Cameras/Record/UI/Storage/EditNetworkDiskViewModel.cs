@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
-using Client.Common.UI.Text;
 using Client.Properties;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Video.Recording;

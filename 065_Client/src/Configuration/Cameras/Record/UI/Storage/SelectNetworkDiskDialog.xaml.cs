@@ -4,7 +4,6 @@ using System.Windows.Input;
 
 using Telvonex.ClientCommunication.Prism;
 using Client.Common.UI.UIHelpers;
-using Telvonex.Core.Utils;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.UIDispatcher;

@@ -3,7 +3,7 @@ using Client.Configuration.Tab;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core;
-using Telvonex.Core.Contracts.Parameter;
+using static Telvonex.Core.Contracts.Parameter;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Client.Common.UI.Controls.Grid;
-using Client.Common.UI.Controls.InfoBorder;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 
 namespace Client.Configuration.Cameras.Record.UI.Storage;

@@ -33,7 +33,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.AddCameras
         /// <summary>
         /// Initializes a new instance of the <see cref="CredentialsDialogViewModel"/> class.
         /// </summary>
-        public CredentialsDialogViewModel(
+        internal CredentialsDialogViewModel(
             ICredentialsService credentialsService,
             IProgressService progressService,
             IViewService viewService,

@@ -9,7 +9,6 @@ using Client.Common.UI.Controls.Web.LocalStorage;
 using Client.Common.WebProxy;
 using Client.Configuration.Rules;
 using Client.DeviceWeb;
-using CA.Core.WebProxy.ProxyEndpointListener;
 using Client.Properties;
 
 namespace Client.Configuration.ClientPage.Private.Acs.MotionSettings

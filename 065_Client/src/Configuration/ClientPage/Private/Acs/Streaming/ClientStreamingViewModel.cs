@@ -1,3 +1,5 @@
+using Telvonex.MediaEngine.Streaming.Data;
+using Telvonex.MediaEngine.Services.DisplayAdapter;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

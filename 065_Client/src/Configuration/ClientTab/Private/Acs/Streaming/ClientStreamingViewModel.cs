@@ -1,3 +1,5 @@
+using Telvonex.MediaEngine.Streaming.Data;
+using Telvonex.MediaEngine.Services.DisplayAdapter;
 using Client.Configuration.Tab;
 using Client.Views.Settings;
 using Telvonex.Core.DependencyInjection;
@@ -9,6 +11,8 @@ using Telvonex.ClientCommunication.Servers;
 using Client.Common.RenderWindow;
 using Client.Configuration.Workspace;
 using Client.LiveView.Settings;
+using IRenderingClientSettings = Client.LiveView.Settings.IRenderingClientSettings;
+using DisplayAdapter = Client.LiveView.Settings.DisplayAdapter;
 using Client.Properties;
 using Client.Recording.Settings;
 using CA.Core.FeatureToggling;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Client.ApplicationFlow;
 using Client.Common.CsvParser;
 using Client.Common.UI.Wizard;
 using Client.Configuration.DeviceReportParser;

@@ -1,11 +1,11 @@
 namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceInstall
 {
-    using System;
     using System.Collections.Generic;
     using System.Threading;
     using System.Threading.Tasks;
 
     using Telvonex.ClientCommunication.Servers;
+    using Telvonex.Core.Threading;
 
     using WindowsClientApi.DeviceHandling.Devices;
 

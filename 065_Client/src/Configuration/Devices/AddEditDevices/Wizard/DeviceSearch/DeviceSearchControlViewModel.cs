@@ -16,11 +16,9 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch
     using Telvonex.ClientCommunication;
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;
-    using Telvonex.Core.Registry;
     using Telvonex.Core.Threading;
     using Telvonex.UI.Mvvm;
     using Client.Common.UI.Wizard;
-    using Client.Facade;
     using Client.Properties;
 
     [SuppressMessage("Microsoft.Design", "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable", Justification = "No need to dispose CancellationTokenSource")]

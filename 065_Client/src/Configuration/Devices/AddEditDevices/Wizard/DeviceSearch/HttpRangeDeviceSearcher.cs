@@ -1,5 +1,4 @@
 using Telvonex.Core.Threading;
-using Telvonex.Core.Utility;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Controls.Progress;
 using CA.Core.Remoting;

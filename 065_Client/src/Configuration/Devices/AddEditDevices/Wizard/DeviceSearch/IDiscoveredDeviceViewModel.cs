@@ -4,7 +4,6 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch
     using System.Windows.Input;
     using Telvonex.UI.Mvvm;
     using Client.Configuration.Devices.AddEditDevices.Wizard.Status;
-    using IStatusViewModel = Client.Configuration.Discovery.IStatusViewModel;
     using Client.Properties;
     using JetBrains.Annotations;
     using WindowsClientApi.DeviceHandling.DeviceDiscovery;

@@ -12,9 +12,6 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.ReadyToInstall
 		/// </summary>
 		private static readonly DependencyProperty SettingsProperty = DependencyProperty.Register("Settings", typeof(IDialogSettings), typeof(ReadyToInstallControl));
 
-		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
-		private ReadyToInstallControl userControl;
-
 		public ReadyToInstallControl()
 		{
 			this.InitializeComponent();

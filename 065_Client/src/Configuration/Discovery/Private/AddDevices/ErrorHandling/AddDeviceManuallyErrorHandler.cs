@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.Core.Logging;
-using CA.Core.Linq;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.Core.Logging;
-using CA.Core.Linq;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Telvonex.ClientCommunication.Prism;
-using CA.Core.Linq;
 using Client.Properties;
 using Telvonex.Net;
 using WindowsClientApi.DeviceHandling.DeviceDiscovery;

@@ -6,7 +6,6 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.Configuration.Cameras.Record.Data;
 using Client.Configuration.Rules.Controls.EventCategorySetting;
-using Client.Configuration.Rules.Controls.RuleActionToggle;
 using Client.Configuration.Rules.RuleHandling.Data;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
 using Client.Configuration.Rules.RuleHandling.Data.EventCategories;

@@ -1,3 +1,4 @@
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -11,7 +12,6 @@ using Telvonex.UI.Mvvm;
 using Client.Common.UI.Controls;
 using Client.Configuration.Cameras.Record.Data;
 using Client.Configuration.Rules.Controls.EventCategorySetting;
-using Client.Configuration.Rules.Controls.MotionSettings;
 using Client.Configuration.Rules.Controls.ScheduleSetting;
 using Client.Configuration.Rules.Controls.StreamProfile;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
@@ -27,6 +27,9 @@ using WindowsClientApi.Video.CameraInstallation;
 using WindowsClientApi.Video.MotionDetection;
 
 namespace Client.Configuration.Rules.Controls.RecordingSettings.MotionRecordingSettings;
+
+// inside the namespace: the motion settings of Controls.MotionSettings, not the older Rules.MotionSettingsViewModel
+using Client.Configuration.Rules.Controls.MotionSettings;
 
 /// <summary>
 /// Settings panel for motion-triggered recording. Values shown are the ones shared by all

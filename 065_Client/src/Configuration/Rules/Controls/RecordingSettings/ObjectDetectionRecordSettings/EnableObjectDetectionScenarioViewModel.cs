@@ -15,7 +15,6 @@ using CA.Core.Properties;
 using Client.Common.Cameras.Data;
 using Client.Configuration.Cameras.Record.Data;
 using Client.Configuration.Rules.RuleHandling.Data;
-using Client.Configuration.Rules.RuleHandling.Services;
 using Client.Properties;
 using JetBrains.Annotations;
 using WindowsClientApi.Services.Components;
@@ -292,14 +291,14 @@ namespace Client.Configuration.Rules.Controls.RecordingSettings.ObjectDetectionR
                 // names a camera that was not asked about.
                 IncompatibilityReasons = result
                     .Where(r => r.Result != ObjectDetectionSupportResult.ScenarioSupported)
-                    .Select(r => (cameraRecordModels.First(c => c.Camera.Id == r.Camera.CameraId && c.Camera.ServerId == r.Camera.ServerId), r.Result)).ToList();
+                    .Select(r => (cameraRecordModels.First(c => c.Camera.Id == r.Camera.CameraId && (Guid)c.Camera.ServerId == r.Camera.ServerId), r.Result)).ToList();
                 IEnumerable<WindowsClientApi.Video.Cameras.CameraIdDto> configurableCameraIdDtos = result
                     .Where(cameraResult => cameraResult.Result == ObjectDetectionSupportResult.ScenarioSupported)
                     .Select(cameraResult => cameraResult.Camera);
 
                 // Cameras missing from the result are neither configurable nor listed in
                 // IncompatibilityReasons. Input order is kept.
-                return cameraRecordModels.Where(camera => configurableCameraIdDtos.Any(cameraDto => cameraDto.CameraId == camera.Camera.Id && cameraDto.ServerId == camera.Camera.ServerId)).ToList();
+                return cameraRecordModels.Where(camera => configurableCameraIdDtos.Any(cameraDto => cameraDto.CameraId == camera.Camera.Id && cameraDto.ServerId == (Guid)camera.Camera.ServerId)).ToList();
             }
             catch (CommunicationException ex)
             {
@@ -315,7 +314,7 @@ namespace Client.Configuration.Rules.Controls.RecordingSettings.ObjectDetectionR
             Log.Debug($"Component framework has started on {eventArgs.ServerId}");
 
             // A refetch happens only when the started server hosts a selected camera.
-            if (selectedCameras.Any(camera => camera.ServerId == eventArgs.ServerId))
+            if (selectedCameras.Any(camera => (Guid)camera.ServerId == eventArgs.ServerId))
             {
                 UpdateConfigurableCameras(isConfiguringCameras: false);
             }

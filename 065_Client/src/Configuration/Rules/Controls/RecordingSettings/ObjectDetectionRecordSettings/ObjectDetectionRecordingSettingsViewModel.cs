@@ -1,4 +1,5 @@
 #nullable enable
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -12,7 +12,6 @@ using Client.Common.Cache.Views;
 using Client.Properties;
 using Client.Views.Data;
 using WindowsClientApi.Services.RuleHandling.Actions;
-using ViewType = WindowsClientApi.Services.Views.Layout.ViewType;
 
 #endregion Using Directives
 
@@ -97,7 +96,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
                     return item.ViewFrame;
                 }
 
-                if (item.ViewType == ViewType.Folder)
+                if (item.ViewFrame is FolderViewFrame)
                 {
                     var folderViewFrame = (FolderViewFrame)item.ViewFrame;
                     var viewFrame = FindViewFrame(folderViewFrame.LayoutItems, viewFrameId);

@@ -5,16 +5,12 @@ using Client.Application.Alarms;
 using Telvonex.Core.Contracts;
 using Client.Common;
 using Client.Common.Cache.Cameras;
-using Client.DeviceHandling.DeviceInformation;
 using Telvonex.ClientCommunication.Prism;
 using WindowsClientApi;
 using WindowsClientApi.Common;
-using WindowsClientApi.DeviceHandling.AccessControl;
-using WindowsClientApi.DeviceHandling.ConfiguredComponents;
-using WindowsClientApi.DeviceHandling.VirtualIoPorts;
 using WindowsClientApi.Services.RuleHandling.Actions;
 using WindowsClientApi.Streaming.MediaStreaming;
-using AccessControlDoor = Client.DeviceHandling.AccessControl.AccessControlDoor;
+using AccessControlDoor = Client.Configuration.Rules.RuleHandling.Data.AccessControlDoor;
 using Client.Configuration.Cameras.Record.Data;
 using Client.Configuration.Cameras.MediaProfiles;
 
@@ -406,7 +402,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
                     action.Version
                 );
             actionDto.PortId = action.Port != null ? action.Port.Id : (int?)null;
-            actionDto.NewState = action.NewState;
+            actionDto.NewState = (WindowsClientApi.DeviceHandling.IO.IOStateDto)action.NewState;
             actionDto.IsPulse = action.IsPulse;
             actionDto.IsTimedPulse = action.IsTimedPulse;
             actionDto.PulseLength = action.PulseLength;
@@ -424,7 +420,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
             return new IOActionModel(action.Id, action.Version, action.ServerId)
             {
                 PortId = action.PortId,
-                NewState = action.NewState,
+                NewState = (WindowsClientApi.DeviceHandling.IO.IOState)action.NewState,
                 IsPulse = action.IsPulse,
                 IsTimedPulse = action.IsTimedPulse,
                 PulseLength = action.PulseLength,

@@ -21,7 +21,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
         /// All state comes through this constructor, which Clone and Copy reuse. The device cache
         /// is resolved here and must be registered.
         /// </summary>
-        public SirenAndLightActionModel(int? id, int? version, ServerId serverId, int? deviceId, string profileName, bool activateProfile, bool useTriggerDuration)
+        public SirenAndLightActionModel(int? id, int? version, ServerId serverId, int? deviceId = null, string profileName = null, bool activateProfile = false, bool useTriggerDuration = false)
             : base(id, version, serverId, ActionType.SirenAndLight)
         {
             this.deviceCacheService = ServiceLocator.Get<IDeviceCacheService>();

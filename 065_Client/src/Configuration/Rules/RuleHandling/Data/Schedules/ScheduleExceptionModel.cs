@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Telvonex.ClientCommunication.Cacheables;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common;

@@ -1,5 +1,4 @@
 using System;
-using Telvonex.ClientCommunication.Cacheables;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.Common;
@@ -81,7 +80,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Schedules
             set => Set(value);
         }
 
-        public object Clone()
+        public virtual object Clone()
         {
             return new TimeslotModel(Id, Version, ServerId, Hour, Minute, Second, Duration, Weekday);
         }

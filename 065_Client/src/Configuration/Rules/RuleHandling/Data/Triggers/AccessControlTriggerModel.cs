@@ -4,7 +4,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers;
 using Telvonex.Core.Contracts;
 using Properties;
 using WindowsClientApi.Services.RuleHandling.Triggers;
-using static Globalization.CultureInfo;
+using static System.Globalization.CultureInfo;
 
 /// <summary>
 /// Access control model

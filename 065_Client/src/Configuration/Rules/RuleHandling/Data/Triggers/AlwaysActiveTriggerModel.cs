@@ -3,7 +3,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers;
 
 using Properties;
 using WindowsClientApi.Services.RuleHandling.Triggers;
-using static Globalization.CultureInfo;
+using static System.Globalization.CultureInfo;
 
 /// <summary>
 /// The model class for the always active trigger. The 'always active' trigger is an internal trigger which is used

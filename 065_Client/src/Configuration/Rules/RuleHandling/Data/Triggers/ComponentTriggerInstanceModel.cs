@@ -123,7 +123,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
                         }
 
                         parametersStringBuilder
-                            .Append(CultureInfo.InvariantCulture, $"'{parameterName} - {parameterValue}'{(i == this.ParameterValues.Count - 1 ? "" : ", ")}");
+                            .Append(FormattableString.Invariant($"'{parameterName} - {parameterValue}'{(i == this.ParameterValues.Count - 1 ? "" : ", ")}"));
                     }
                 }
 

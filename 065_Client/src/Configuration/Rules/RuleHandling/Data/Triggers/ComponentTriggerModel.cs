@@ -86,7 +86,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
 
                     // The separator is left off only after the last dictionary entry, so when that
                     // entry is skipped the list ends with ", ".
-                    parametersValue.Append(CultureInfo.InvariantCulture, $@"'{parameterName} - {parameterValue}'{(i == ParameterValues.Count - 1 ? "" : ", ")}");
+                    parametersValue.Append(FormattableString.Invariant($@"'{parameterName} - {parameterValue}'{(i == ParameterValues.Count - 1 ? "" : ", ")}"));
                 }
 
                 // The configuration line is added only when at least one parameter was written.

@@ -1,10 +1,9 @@
 namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
 {
+    using Client.Common;
     using System;
     using System.Windows;
 
-    using Telvonex.ClientCommunication.Events.Client;
-    using Telvonex.ClientCommunication.Login;
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.Core.Logging;
     using Telvonex.ClientCommunication.Prism;
@@ -18,8 +17,6 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
 
     using WindowsClientApi.Common;
     using WindowsClientApi.DeviceHandling.Devices;
-    using WindowsClientApi.DeviceHandling.Events;
-    using WindowsClientApi.Services.RuleHandling.Ports;
     using WindowsClientApi.Services.RuleHandling.Triggers;
 
     /// <summary>

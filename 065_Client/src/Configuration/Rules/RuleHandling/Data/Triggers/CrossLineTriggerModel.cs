@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
-using Telvonex.Core.Service;
 using Client.Properties;
 using CA.Core.Text.FormattingTools;
 
@@ -90,7 +89,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
         }
 
         var cameraName = camera.Name;
-        return StringFormat.CurrentCulture(Resources.CrossLineTrigger_Description, cameraName);
+        return CA.Core.Text.FormattingTools.StringFormat.CurrentCulture(Resources.CrossLineTrigger_Description, cameraName);
       }
     }
 

@@ -1,13 +1,12 @@
 namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
 {
+    using Client.Common;
     using System;
     using System.Collections;
     using System.Collections.Generic;
     using System.Globalization;
     using System.Windows;
 
-    using Telvonex.ClientCommunication.Events.Client;
-    using Telvonex.ClientCommunication.Login;
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.ClientCommunication.Prism;
 
@@ -18,8 +17,6 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
     using Client.Properties;
 
     using WindowsClientApi.DeviceHandling.Devices;
-    using WindowsClientApi.DeviceHandling.Events;
-    using WindowsClientApi.Services.RuleHandling.Ports;
     using WindowsClientApi.Services.RuleHandling.Triggers;
     using Telvonex.Core.Logging;
 

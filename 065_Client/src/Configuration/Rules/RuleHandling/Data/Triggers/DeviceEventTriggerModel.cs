@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Telvonex.ClientCommunication.Prism;
-using Telvonex.Core.Collections;
 using Telvonex.Core.Logging;
 using Client.Configuration.Rules.RuleHandling.Data.Events;
 using Client.Management.DeviceManagement.List.DeviceList;
@@ -13,7 +12,7 @@ using Properties;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Services.RuleHandling.Events;
 using WindowsClientApi.Services.RuleHandling.Triggers;
-using static Globalization.CultureInfo;
+using static System.Globalization.CultureInfo;
 
 /// <summary>
 /// Triggers rules on the changing of a specified topic on the event service, either by colliding

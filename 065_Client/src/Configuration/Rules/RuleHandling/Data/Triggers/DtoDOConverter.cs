@@ -1,19 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Client.Configuration.Devices.IO.Presentation;
 using Client.Configuration.Rules.ButtonHandling;
-using Client.Configuration.Rules.ManualTriggerAction;
 using Client.Configuration.Rules.ManualTriggerWizard;
 using Client.Configuration.Rules.RuleHandling.Data.Events;
-using Client.Configuration.Rules.RuleHandling.Data.Responses;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
 using WindowsClientApi.AccessControl;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.DeviceHandling.IO;
-using WindowsClientApi.ProgramClasses;
 using WindowsClientApi.Services.RuleHandling.Events;
-using WindowsClientApi.Services.RuleHandling.Responses;
 using WindowsClientApi.Services.RuleHandling.Triggers;
 using WindowsClientApi.Video.ButtonHandling;
 

@@ -4,17 +4,10 @@ using System.Linq;
 
 using Telvonex.ClientCommunication.Servers;
 
-using Client.Configuration.AccessControl.Data;
-using Client.Configuration.Cameras.Data;
-using Client.Configuration.Components.Data;
 using Client.Configuration.IO.Data;
 using Client.Configuration.Rules.ButtonHandling;
-using Client.Configuration.Rules.Data.GlobalEvents;
-using Client.Configuration.Rules.Data.Servers;
-using Client.Configuration.Rules.VideoStreamListRetentions;
 using Client.Properties;
 
-using WindowsClientApi.DeviceHandling.AccessControl;
 using WindowsClientApi.Services.RuleHandling.Triggers;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
@@ -264,7 +257,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
             return new IOTriggerDto(trigger.Id, trigger.Version)
             {
                 PortId = trigger.Port?.Id,
-                TriggerState = trigger.TriggerState,
+                TriggerState = (WindowsClientApi.DeviceHandling.IO.IOStateDto)trigger.TriggerState,
                 Hysteresis = trigger.Hysteresis,
             };
         }
@@ -278,7 +271,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
             return new IOTriggerModel(trigger.Id, trigger.Version, trigger.ServerId)
             {
                 PortId = trigger.PortId,
-                TriggerState = trigger.TriggerState,
+                TriggerState = (WindowsClientApi.DeviceHandling.IO.IOState)trigger.TriggerState,
                 Hysteresis = trigger.Hysteresis,
             };
         }

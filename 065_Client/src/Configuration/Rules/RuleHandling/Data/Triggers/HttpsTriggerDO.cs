@@ -1,5 +1,6 @@
 using System;
 using Telvonex.ClientCommunication.Servers;
+using CA.Core.Properties;
 using Client.Properties;
 using WindowsClientApi.Services.RuleHandling.Triggers;
 

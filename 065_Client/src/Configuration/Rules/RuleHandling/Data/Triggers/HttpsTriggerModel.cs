@@ -1,7 +1,6 @@
 using System;
 
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.Core.Mapping.Leaves;
 using CA.Core.Properties;
 using Client.Properties;
 using WindowsClientApi.Services.RuleHandling.Triggers;

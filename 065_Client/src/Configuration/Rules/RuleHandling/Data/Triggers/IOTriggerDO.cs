@@ -4,7 +4,6 @@ using System.Windows;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Client.Configuration.Devices.IO.Data;
-using Client.Configuration.Devices.IO.Presentation;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.IO;
 using WindowsClientApi.Services.RuleHandling.Triggers;

@@ -3,7 +3,6 @@ using System.Globalization;
 
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
-using Telvonex.Core.Mapping.Leaves;
 using Client.Configuration.IO.Data;
 using Client.Properties;
 

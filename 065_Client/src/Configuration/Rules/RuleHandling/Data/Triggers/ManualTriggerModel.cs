@@ -4,7 +4,6 @@ using Telvonex.ClientCommunication.Servers;
 using Client.Common.Cache.Cameras;
 using System.Collections.Generic;
 using System.Linq;
-using WindowsClientApi.Services.Device.Configuration.Data;
 
 namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
 {

@@ -1,3 +1,4 @@
+using Client.Common;
 using System;
 using System.Windows;
 using Telvonex.ClientCommunication.Prism;

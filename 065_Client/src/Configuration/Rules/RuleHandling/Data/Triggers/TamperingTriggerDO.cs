@@ -1,3 +1,4 @@
+using Client.Common;
 using System.Windows;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;

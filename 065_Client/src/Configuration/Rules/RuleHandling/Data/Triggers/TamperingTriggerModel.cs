@@ -4,7 +4,6 @@ using System.Xml.Serialization;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
-using Telvonex.Core.Service;
 using Client.Properties;
 using CA.Core.Text.FormattingTools;
 
@@ -69,7 +68,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
         }
 
         var cameraName = camera.Name;
-        return StringFormat.CurrentCulture(Resources.TamperingTrigger_Description, cameraName);
+        return CA.Core.Text.FormattingTools.StringFormat.CurrentCulture(Resources.TamperingTrigger_Description, cameraName);
       }
     }
 

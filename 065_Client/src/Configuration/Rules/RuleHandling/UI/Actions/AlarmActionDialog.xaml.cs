@@ -14,19 +14,16 @@ using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
 using Telvonex.UI.UIDispatcher;
 using Client.Application.Alarms;
-using Client.Common.Cache.Conditions;
 using Client.Common.Cameras.Data;
-using Client.Common.ExtensionMethods;
 using Client.Common.Telemetering;
 using Client.Common.UI.Controls;
 using Client.Common.UI.Dialogs;
 using Client.Common.UI.UIHelpers;
 using Client.Common.UI.ValidationRules;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
-using Client.Configuration.Rules.RuleHandling.Data.Conditions;
 using Client.Properties;
 using Microsoft.Win32;
-using static CA.Core.Properties.ResourcesExtension;
+using static CA.Core.Properties.ResourceStringExtensions;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Actions
 {
@@ -105,8 +102,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
 		{
 			FileSizeValidationRule rule = new FileSizeValidationRule
 			{
-				FileDoesNotExistMessage = Resources.ValidationRuleMessage_FileDoesNotExist,
-				FileTooBigMessage = Resources.ValidationRuleMessage_FileTooBig.FormatUI(maxFileSize),
+				FileDoesNotExistMessage = Properties.Resources.ValidationRuleMessage_FileDoesNotExist,
+				FileTooBigMessage = Properties.Resources.ValidationRuleMessage_FileTooBig.FormatUI(maxFileSize),
 				MaxFileSize = maxFileSize
 			};
 			// Any result other than valid stops here: the rule's error text is shown and the
@@ -140,7 +137,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
 						(AlarmAction.AlarmProcedure != null && string.IsNullOrEmpty(AlarmAction.AlarmProcedure.FileName)))
 					{
 						viewService.ShowMessageBoxWithTelemetry(this,
-							Resources.AlarmActionDialog_AlarmProcedure_Not_Specified,
+							Properties.Resources.AlarmActionDialog_AlarmProcedure_Not_Specified,
 							Title,
 							MessageBoxButton.OK,
 							MessageBoxImage.Error,
@@ -155,7 +152,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
 					if (AlarmAction.AlarmProcedure != null && !string.IsNullOrEmpty(AlarmAction.AlarmProcedure.FileName))
 					{
 						if (viewService.ShowMessageBoxWithTelemetry(this,
-							Resources.AlarmActionDialog_AlarmProcedure_Removed,
+							Properties.Resources.AlarmActionDialog_AlarmProcedure_Removed,
 							Title,
 							MessageBoxButton.OKCancel,
 							MessageBoxImage.Warning,
@@ -184,7 +181,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
 			{
 				FileName = lastFileName,
 				RestoreDirectory = true,
-				Filter = Resources.AlarmActionDialog_SupportedFileTypes
+				Filter = Properties.Resources.AlarmActionDialog_SupportedFileTypes
 			};
 
 			// Nothing is uploaded if the picker is cancelled or the size check fails. The size
@@ -220,7 +217,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
 				AlarmProcedure = AlarmAction.AlarmProcedure,
 				LocalFilePath = fileName,
 				Owner = this,
-				Title = string.Format(CultureInfo.CurrentCulture, Resources.AlarmProcedureDialog_Title, AlarmAction.Title),
+				Title = string.Format(CultureInfo.CurrentCulture, Properties.Resources.AlarmProcedureDialog_Title, AlarmAction.Title),
 			};
 
 			dialog.ShowDialog();

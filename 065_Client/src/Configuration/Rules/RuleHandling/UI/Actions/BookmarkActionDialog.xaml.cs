@@ -12,7 +12,6 @@ using Telvonex.UI.Telemetry;
 using Client.Common;
 using Client.Common.Cache.Cameras;
 using Client.Common.Cameras.Data;
-using Client.Common.Guards.NullGuards;
 using Client.Common.Telemetering;
 using Client.Common.UI.UIHelpers;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
@@ -104,7 +103,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
 				if (SelectedCamera == null)
 				{
 					viewService.ShowMessageBoxWithTelemetry(this,
-						Resources.LiveViewActionDialog_Select_Camera,
+						Properties.Resources.LiveViewActionDialog_Select_Camera,
 						Title,
 						MessageBoxButton.OK,
 						MessageBoxImage.Information,

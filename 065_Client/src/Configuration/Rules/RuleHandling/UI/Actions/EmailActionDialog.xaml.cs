@@ -9,7 +9,6 @@ using Telvonex.Core.Logging;
 using System.Collections.ObjectModel;
 using Client.Common;
 using Client.Common.UI.UIHelpers;
-using Client.Configuration.Rules.RuleHandling.UI.TriggerEvents.Dialogs;
 using System.Windows.Controls;
 using System.ComponentModel;
 using Client.Common.UI;
@@ -203,7 +202,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
                     if (camera != null)
                     {
                         //only add cameras we have found in the cached list
-                        SelectedCameras.Add(camera.ConvertToMinimalCameraViewModel());
+                        SelectedCameras.Add(Client.Common.Cameras.Data.DtoDOConverter.ConvertToMinimalCameraViewModel(camera));
                     }
                 }
             }

@@ -21,7 +21,6 @@ using Client.Common.UI.Controls.SecurePassword;
 using Client.Common.UI.UIHelpers;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
 using Client.Properties;
-using Point = WindowsClientApi.Common.Geometry.Point;
 using HttpAuthenticationMethodDto = WindowsClientApi.Services.RuleHandling.Actions.HttpAuthenticationMethodDto;
 using HttpMethodType = WindowsClientApi.Services.RuleHandling.Actions.HttpMethodType;
 using StatusCodeType = WindowsClientApi.Services.RuleHandling.StatusCodeType;
@@ -42,9 +41,9 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
         /// equality, so each must be distinct text. If two are equal, the first case in
         /// GetAuthenticationMethodType wins.
         /// </summary>
-        private static readonly string DigestAuthWithBasicFallback = Resources.HttpNotificationActionDialog_DigestWithBasicFallback;
-        private static readonly string DigestAuthOnly = Resources.HttpNotificationActionDialog_Digest;
-        private static readonly string ForceBasicAuth = Resources.HttpNotificationActionDialog_ForceBasic;
+        private static readonly string DigestAuthWithBasicFallback = Properties.Resources.HttpNotificationActionDialog_DigestWithBasicFallback;
+        private static readonly string DigestAuthOnly = Properties.Resources.HttpNotificationActionDialog_Digest;
+        private static readonly string ForceBasicAuth = Properties.Resources.HttpNotificationActionDialog_ForceBasic;
         private static readonly ReadOnlyCollection<string> DefaultContentTypes = new ReadOnlyCollection<string>(new[]
         {
             "application/json",
@@ -124,7 +123,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
             advancedServerSettingsService = ServiceResolver.Resolve<IAdvancedServerSettingsService>();
             dispatcherService = ServiceResolver.Resolve<IDispatcherService>();
             AdvancedOptionsVisibility = Visibility.Collapsed;
-            AdvancedButtonText = Resources.HttpNotificationDialog_AdvancedButtonHiddenText;
+            AdvancedButtonText = Properties.Resources.HttpNotificationDialog_AdvancedButtonHiddenText;
         }
         
         /// <summary>
@@ -531,20 +530,20 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
             {
                 case StatusCodeType.Ok:
                     Log.Info("HttpNotification test result {0} - {1}", response.StatusCode, response.Response);
-                    ShowTestResultDialog(Resources.TestHttpNotification_TestSuccess, response.Response);
+                    ShowTestResultDialog(Properties.Resources.TestHttpNotification_TestSuccess, response.Response);
                     break;
 
                 case StatusCodeType.ProtocolError:
                     Log.Warn("HttpNotification test result {0} - {1}", response.StatusCode, response.Response);
-                    ShowTestResultDialog(Resources.TestHttpNotification_TestProtocolError, response.Response);
+                    ShowTestResultDialog(Properties.Resources.TestHttpNotification_TestProtocolError, response.Response);
                     break;
 
                 default:
                     Log.Error("HttpNotification test result {0} - {1}", response.StatusCode, response.Response);
                     viewService.ShowMessageBoxWithTelemetry(
                         this,
-                        Resources.TestHttpNotification_TestFailed,
-                        Resources.TestHttpNotification_Title,
+                        Properties.Resources.TestHttpNotification_TestFailed,
+                        Properties.Resources.TestHttpNotification_Title,
                         MessageBoxButton.OK,
                         MessageBoxImage.Error,
                         UserInteractionTelemetryResources.FailedToSendNotification);
@@ -557,12 +556,12 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
             if (AdvancedOptionsVisibility == Visibility.Collapsed)
             {
                 AdvancedOptionsVisibility = Visibility.Visible;
-                AdvancedButtonText = Resources.HttpNotificationDialog_AdvancedButtonDisplayedText;
+                AdvancedButtonText = Properties.Resources.HttpNotificationDialog_AdvancedButtonDisplayedText;
             }
             else
             {
                 AdvancedOptionsVisibility = Visibility.Collapsed;
-                AdvancedButtonText = Resources.HttpNotificationDialog_AdvancedButtonHiddenText;
+                AdvancedButtonText = Properties.Resources.HttpNotificationDialog_AdvancedButtonHiddenText;
             }
         }
 

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
 using Telvonex.Core.Contracts;
-using Telvonex.Core.Domain.CapabilityImplementations;
 using Telvonex.Core.Logging;
 using Telvonex.UI;
 using Telvonex.UI.Mvvm;

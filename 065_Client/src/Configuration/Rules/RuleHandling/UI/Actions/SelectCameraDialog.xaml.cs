@@ -1,3 +1,4 @@
+using Client.Common;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;

@@ -127,7 +127,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
                 var onOff = ComboBoxOnOff.SelectedItem.ToString();
                 // The choice is stored by comparing the displayed localized text with the On
                 // resource under the current culture.
-                sirenAndLightAction.ActivateProfile = onOff.Equals(Resources.On, StringComparison.CurrentCulture);
+                sirenAndLightAction.ActivateProfile = onOff.Equals(Properties.Resources.On, StringComparison.CurrentCulture);
             }
             else
             {
@@ -150,7 +150,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
-            OnOffList = new ListCollectionView(new List<string>() { Resources.On, Resources.Off });
+            OnOffList = new ListCollectionView(new List<string>() { Properties.Resources.On, Properties.Resources.Off });
             Devices = new ListCollectionView(new List<object>());
 
             var devices = new ListCollectionView(deviceCacheService.DeviceList.Where(d => d.ServerId == ServerId).ToList());
@@ -213,8 +213,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
             // profile. Any other case shows Off.
             ComboBoxOnOff.SelectedIndex = device != null &&
                                  SirenAndLightAction.ActivateProfile
-                 ? OnOffList.IndexOf(Resources.On)
-                 : OnOffList.IndexOf(Resources.Off);
+                 ? OnOffList.IndexOf(Properties.Resources.On)
+                 : OnOffList.IndexOf(Properties.Resources.Off);
         }
 
         private bool IsCommandButton()
@@ -267,9 +267,9 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
             await progressService.ShowProgressWithTelemetryAsync(this, async (model, ct) =>
             {
                 model.EnableExceptionHandling = true;
-                model.Title = Resources.SelectActionsDialog_SirenAndLight;
-                model.Message = Resources.SirenAndLight_FetchProfileProgressMessage;
-                model.AddErrorMessage<Exception>(Resources.SirenAndLight_FailedToGetProfilesExceptionMessage);
+                model.Title = Properties.Resources.SelectActionsDialog_SirenAndLight;
+                model.Message = Properties.Resources.SirenAndLight_FetchProfileProgressMessage;
+                model.AddErrorMessage<Exception>(Properties.Resources.SirenAndLight_FailedToGetProfilesExceptionMessage);
 
                 var list = (await sirenAndLightService.GetProfilesAsync(deviceDtoId, ct)).ToList();
 

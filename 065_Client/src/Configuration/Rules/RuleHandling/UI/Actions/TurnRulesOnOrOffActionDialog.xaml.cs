@@ -9,7 +9,6 @@ using Telvonex.DependencyInjection;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.UIHelpers;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
-using Client.Configuration.Rules.RuleHandling.Data.Rules;
 using Client.Properties;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Actions;
@@ -39,7 +38,7 @@ public partial class TurnRulesOnOrOffActionDialog : ActionDialog
     /// Represents the selection of multiple rules.
     /// </summary>
     private static readonly MultipleRulesSelectedViewModel MultipleRulesItem =
-        new(Resources.MultipleSelected);
+        new(Properties.Resources.MultipleSelected);
 
     /// <summary>
     /// Represents the selection of no rules.

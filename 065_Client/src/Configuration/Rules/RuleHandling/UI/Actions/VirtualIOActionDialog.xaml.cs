@@ -321,9 +321,9 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
                 async (model, ct) =>
                     {
                         model.EnableExceptionHandling = true;
-                        model.Title = Resources.SelectActionsDialog_VirtualIO;
-                        model.Message = Resources.VirtualIO_FetchOccupiedPortsOnDeviceProgressMessage;
-                        model.AddErrorMessage<Exception>(Resources.VirtualIO_FailedToGetOccupiedPortsExceptionMessage);
+                        model.Title = Properties.Resources.SelectActionsDialog_VirtualIO;
+                        model.Message = Properties.Resources.VirtualIO_FetchOccupiedPortsOnDeviceProgressMessage;
+                        model.AddErrorMessage<Exception>(Properties.Resources.VirtualIO_FailedToGetOccupiedPortsExceptionMessage);
 
                         var virtualIOActionModel = (VirtualIOActionModel)this.Action;
 

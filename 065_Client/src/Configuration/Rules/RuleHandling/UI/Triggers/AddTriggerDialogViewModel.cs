@@ -1,4 +1,3 @@
-using Client.Configuration.Devices.IO;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
@@ -229,7 +228,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
         private async Task<bool> IsIOPreconditionFulfilledAsync()
         {
             bool success = false;
-            IList<IOPortModel> ports = await ioPorts.GetIOPortsAsync(this, ServerId);
+            IList<IOPortModel> ports = await ioPorts.GetIOPortsAsync(this, ServerId, null);
 
             if (ports != null)
             {

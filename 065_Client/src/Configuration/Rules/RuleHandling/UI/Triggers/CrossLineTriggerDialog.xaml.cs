@@ -100,7 +100,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers {
       Log.Info("ControlEvent - OK Clicked");
       // Without a camera the dialog stays open and the trigger is left unmodified.
       if(SelectedCamera == null) {
-        viewService.ShowMessageBoxWithTelemetry(this, Resources.CrossLineTrigger_SelectCrossLineCamera, Title,
+        viewService.ShowMessageBoxWithTelemetry(this, Properties.Resources.CrossLineTrigger_SelectCrossLineCamera, Title,
           MessageBoxButton.OK, MessageBoxImage.Warning, UserInteractionTelemetryResources.SelectACameraWithCrossLine);
         return;
       }
@@ -129,9 +129,9 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers {
 
       IList<CameraTriggerCapabilitiesDto> cameraTriggerCapabilitiesDtos
         = await progressService.ShowProgressWithTelemetryAsync(this, (model, ct) => {
-            model.Title = Resources.Camera_GetCameraCapabilitiesTitle;
-            model.Message = Resources.Camera_GetCameraCapabilities;
-            model.AddErrorMessage<Exception>(Resources.Camera_GetCameraCapabilitiesFailed);
+            model.Title = Properties.Resources.Camera_GetCameraCapabilitiesTitle;
+            model.Message = Properties.Resources.Camera_GetCameraCapabilities;
+            model.AddErrorMessage<Exception>(Properties.Resources.Camera_GetCameraCapabilitiesFailed);
 
             return configureCamerasService.GetCameraTriggerCapabilitiesAsync(ServerId, true, ct);
           }, UserInteractionTelemetryResources.GetCameraCapabilities);
@@ -152,8 +152,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers {
     private void RequestNavigate(object sender, RequestNavigateEventArgs e) {
       // Start the default web browser to open the link.
       Log.Info("Start the default web browser");
-      ShellProcess.Start(e.Uri.ToString(), this, Resources.CrossLineTrigger_WebPageError,
-        Resources.CrossLineTrigger_WebPageErrorTitle);
+      ShellProcess.Start(e.Uri.ToString(), this, Properties.Resources.CrossLineTrigger_WebPageError,
+        Properties.Resources.CrossLineTrigger_WebPageErrorTitle);
     }
 
     private void ExportHysteresis() {

@@ -353,7 +353,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
 				return;
 			}
 
-			ShowStatusMessage(Resources.DeviceEventTriggerDialog_Connecting);
+			ShowStatusMessage(Properties.Resources.DeviceEventTriggerDialog_Connecting);
 			// One-shot: a period of Timeout.Infinite means the callback fires once per change.
 			delaySubscriptionTimer.Change((long)SubscriptionDelay.TotalMilliseconds, Timeout.Infinite);
 		}
@@ -392,7 +392,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
 					if (t.Exception != null)
 					{
 						Log.Warn("Event subscription failed. {0}", t.Exception);
-						Dispatcher.Invoke(() => ShowStatusMessage(Resources.DeviceEventTriggerDialog_Error));
+						Dispatcher.Invoke(() => ShowStatusMessage(Properties.Resources.DeviceEventTriggerDialog_Error));
 					}
 				});
 		}
@@ -460,7 +460,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
 			switch (eventActivityDto)
 			{
 				case DeviceEventActivityDto.Error:
-					ShowStatusMessage(Resources.DeviceEventTriggerDialog_Error);
+					ShowStatusMessage(Properties.Resources.DeviceEventTriggerDialog_Error);
 					break;
 				case DeviceEventActivityDto.Initialized:
 					SelectAndShowActivityGraph(SelectedEvent);

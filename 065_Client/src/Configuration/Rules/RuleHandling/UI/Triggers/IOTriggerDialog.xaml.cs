@@ -281,7 +281,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
 
         private async Task GetIOPortsAsync()
         {
-            this.ports = await this.ioPorts.GetIOPortsAsync(this, this.ServerId);
+            this.ports = await this.ioPorts.GetIOPortsAsync(this, this.ServerId, null);
             // A null result becomes an empty list, so the view exists and the IsEmpty and Count
             // checks still work.
             this.IOListCollectionView = new ListCollectionView(this.ports?.ToList() ?? new List<IOPortModel>());

@@ -18,7 +18,6 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
     using Client.Common.Cameras.Data;
     using Client.Common.Extensions;
     using Client.Common.RenderWindow;
-    using Client.Common.Rules;
     using Client.Common.Telemetering;
     using Client.Configuration.Rules.RuleHandling.Data.Triggers;
     using Client.Configuration.Server.UserPermission;

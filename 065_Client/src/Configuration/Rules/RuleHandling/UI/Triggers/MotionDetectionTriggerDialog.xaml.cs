@@ -15,7 +15,6 @@ using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
-using CA.Core.Dependency;
 using Client.Common;
 using Client.Common.Cache;
 using Client.Common.Cache.Cameras;
@@ -145,7 +144,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
                 if (!SelectedCamera.IsEnabled)
                 {
                     var dialogResult = viewService.ShowMessageBoxWithTelemetry(
-                        this, Resources.EditConfigurationForDisabledCamera, Title,
+                        this, Properties.Resources.EditConfigurationForDisabledCamera, Title,
                         MessageBoxButton.YesNo, MessageBoxImage.Warning,
                         UserInteractionTelemetryResources.EditDisabledCamera);
 
@@ -162,8 +161,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
                 // never waits on the profile request.
                 if (await ProfilesAreMissingAsync())
                 {
-                    viewService.ShowMessageBoxWithTelemetry(this, Resources.MotionDetectionTriggerDialog_NoProfilesFound,
-                        Resources.MotionDetectionConfigurationDialog_Title, MessageBoxButton.OK, MessageBoxImage.Error,
+                    viewService.ShowMessageBoxWithTelemetry(this, Properties.Resources.MotionDetectionTriggerDialog_NoProfilesFound,
+                        Properties.Resources.MotionDetectionConfigurationDialog_Title, MessageBoxButton.OK, MessageBoxImage.Error,
                         UserInteractionTelemetryResources.MissingVideoProfileForMotionDetection);
 
                     return;

@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Windows.Controls;
+using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.DeviceEvent;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
 {

@@ -11,7 +11,6 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
     using Client.Common.RenderWindow;
     using Client.Common.UI.ValidationRules;
     using Client.Configuration.Rules.RuleHandling.Data.Triggers;
-    using Client.Configuration.Rules.RuleHandling.UI.Controls;
     using Client.Properties;
     using WindowsClientApi.Services.RuleHandling;
 
@@ -26,7 +25,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
         public TamperingTriggerDialog()
         {
             InitializeComponent();
-            this.validationRule = new NotNullValidationRule { Message = Resources.InvalidCamera };
+            this.validationRule = new NotNullValidationRule { Message = Properties.Resources.InvalidCamera };
         }
 
         public Telvonex.ClientCommunication.Servers.ServerId ServerId { get; set; }
@@ -90,7 +89,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
         {
             // Just open it with the default Windows web browser
             Log.Info("Start the default web browser");
-            ShellProcess.Start(e.Uri.ToString(), this, Resources.TamperingTrigger_WebPageError, Resources.TamperingTrigger_WebPageErrorTitle);
+            ShellProcess.Start(e.Uri.ToString(), this, Properties.Resources.TamperingTrigger_WebPageError, Properties.Resources.TamperingTrigger_WebPageErrorTitle);
         }
 
         /// <summary>

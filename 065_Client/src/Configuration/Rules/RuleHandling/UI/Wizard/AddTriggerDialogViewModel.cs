@@ -1,4 +1,3 @@
-using Client.Configuration.Devices.IO;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -205,7 +204,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
 		private async Task<bool> IsIOPreconditionFulfilledAsync()
 		{
 			bool success = false;
-			var ports = await ioPorts.GetIOPortsAsync(this, ServerId);
+			var ports = await ioPorts.GetIOPortsAsync(this, ServerId, null);
 			if (ports != null)
 			{
 				foreach (var port in ports)

@@ -41,7 +41,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
 
 		#endregion
 
-		public override string Header { get => Resources.DetailsPage_Header; }
+		public override string Header { get => Properties.Resources.DetailsPage_Header; }
 
 		/// <summary>
 		/// The page is valid only when binding validation on it passes.

@@ -1,4 +1,3 @@
-using Client.Configuration.Devices.IO;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -325,7 +324,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
             Log.Info("ControlEvent - Record clicked");
             if (this.IsRecordPreconditionFulfilled)
             {
-                this.Action = new RecordActionModel(serverId: this.ServerId);
+                this.Action = new RecordActionModel(null, null, this.ServerId);
                 this.dialogResult = true;
             }
             else
@@ -343,7 +342,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
         {
             Log.Info("ControlEvent - Alarm clicked");
 
-            this.Action = new AlarmActionModel(serverId: this.ServerId);
+            this.Action = new AlarmActionModel(null, null, this.ServerId);
             this.dialogResult = true;
         }
 
@@ -361,7 +360,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
         {
             if (await IsIOPreconditionFulfilledAsync())
             {
-                this.Action = new IOActionModel(serverId: this.ServerId);
+                this.Action = new IOActionModel(null, null, this.ServerId);
                 this.dialogResult = true;
             }
             else
@@ -403,7 +402,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
                 return;
             }
 
-            this.Action = new EmailActionModel(serverId: this.ServerId);
+            this.Action = new EmailActionModel(null, null, this.ServerId);
             this.dialogResult = true;
             // Brings the owner window back to the front after the async mail check. ViewOwner is
             // dereferenced without a null check, so this expects a view with an owner.
@@ -414,7 +413,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
         {
             Log.Info("ControlEvent - Live view clicked");
 
-            this.Action = new LiveViewActionModel(serverId: this.ServerId);
+            this.Action = new LiveViewActionModel(null, null, this.ServerId);
             this.dialogResult = true;
         }
 
@@ -422,7 +421,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
         {
             Log.Info("ControlEvent - Bookmark clicked");
 
-            this.Action = new BookmarkActionModel(serverId: this.ServerId);
+            this.Action = new BookmarkActionModel(null, null, this.ServerId);
             this.dialogResult = true;
         }
 
@@ -430,7 +429,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
         {
             Log.Info("ControlEvent - HTTP notification clicked");
 
-            this.Action = new HttpNotificationActionModel(serverId: this.ServerId);
+            this.Action = new HttpNotificationActionModel(null, null, this.ServerId);
             this.dialogResult = true;
         }
 
@@ -438,7 +437,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
         {
             Log.Info("ControlEvent - Access Control clicked");
 
-            this.Action = new AccessControlActionModel(serverId: this.ServerId);
+            this.Action = new AccessControlActionModel(null, null, this.ServerId);
             this.dialogResult = true;
         }
 
@@ -446,7 +445,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
         {
             Log.Info("ControlEvent - Mobile app notification clicked");
 
-            this.Action = new MobileAppNotificationActionModel(serverId: this.ServerId);
+            this.Action = new MobileAppNotificationActionModel(null, null, this.ServerId);
             this.dialogResult = true;
         }
 
@@ -454,7 +453,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
         {
             Log.Info("ControlEvent - Siren and light clicked");
             
-            this.Action = new SirenAndLightActionModel(serverId: this.ServerId);
+            this.Action = new SirenAndLightActionModel(null, null, this.ServerId);
             this.dialogResult = true;
         }
 
@@ -462,7 +461,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
         {
             Log.Info("ControlEvent - Virtual IO clicked");
 
-            this.Action = new VirtualIOActionModel(serverId: this.ServerId);
+            this.Action = new VirtualIOActionModel(null, null, this.ServerId);
             this.dialogResult = true;
         }
 
@@ -472,7 +471,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
 
             // The container name is the group name shown on the item, which was also used to build
             // its key.
-            this.Action = new ComponentActionModel(serverId: this.ServerId, containerName: this.SelectedActionItem.Name);
+            this.Action = new ComponentActionModel(null, null, this.ServerId, groupName: this.SelectedActionItem.Name);
             this.dialogResult = true;
         }
 
@@ -486,7 +485,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
             var rules = this.ruleService.GetCachedRuleDtos();
             if (rules != null && rules.Any())
             {
-                this.Action = new TurnRulesOnOrOffActionModel(serverId: this.ServerId)
+                this.Action = new TurnRulesOnOrOffActionModel(null, null, this.ServerId)
                 {
                     AllRuleDtos = rules.ToList()
                 };
@@ -504,7 +503,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
         {
             Log.Info("ControlEvent - Decoder clicked");
 
-            this.Action = new DecoderActionModel(serverId: this.ServerId);
+            this.Action = new DecoderActionModel(null, null, this.ServerId);
             this.dialogResult = true;
         }
 

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using Client.Configuration.Application.Settings.DialogConfiguration;
-using Client.Resources.Converters;
 
 namespace Client.Configuration.Server.UserPermission.ConfigurationPage.Tabs
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
-using Client.Common.Services.UserHandling.RolePrivileges;
 using Client.Configuration.Server.UserPermission.ConfigurationPage.ResourceViewModels;
 using Client.Properties;
 using WindowsClientApi.Common.UserHandling;

@@ -1,4 +1,3 @@
-using Client.Common.Services.UserHandling.RolePrivileges;
 using Client.Common.Telemetering;
 using Client.Configuration.Server.UserPermission.ConfigurationPage.ResourceViewModels;
 using Client.Properties;

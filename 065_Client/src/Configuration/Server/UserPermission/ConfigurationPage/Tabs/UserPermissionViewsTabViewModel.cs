@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.Cache.Views;
-using Client.Common.Services.UserHandling.RolePrivileges;
 using Client.Common.Telemetering;
 using Client.Configuration.Server.UserPermission.ConfigurationPage.ResourceViewModels;
 using Client.Properties;

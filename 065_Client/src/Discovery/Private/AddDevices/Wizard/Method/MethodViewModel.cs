@@ -23,7 +23,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Method
             {
                 IsSkipped = true;
             }
-            else if (direction == WizardDirection.Next)
+            else if (direction == WizardDirection.Forward)
             {
                 // The stored choice is restored only when moving forward; coming back keeps what
                 // the page already shows.

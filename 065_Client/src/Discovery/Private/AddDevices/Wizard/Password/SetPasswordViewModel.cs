@@ -84,7 +84,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Password
         public override void AppendToWizardData(WizardState wizardState, WizardDirection direction)
         {
             // Going back leaves the devices' passwords unchanged.
-            if (direction == WizardDirection.Next)
+            if (direction == WizardDirection.Forward)
             {
                 wizardState.NewPassword = Password;
 

@@ -2,7 +2,6 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Result
 {
     using System.Collections.ObjectModel;
     using System.Windows.Input;
-    using Client.Configuration.Discovery.Private;
 
     /// <summary>
     /// What callers use of <see cref="ResultViewModel"/>.

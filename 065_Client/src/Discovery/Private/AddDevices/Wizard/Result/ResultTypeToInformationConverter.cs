@@ -1,3 +1,4 @@
+using Client.Configuration.Discovery.Private.AddDevices.Wizard.Result;
 using System;
 using System.Globalization;
 using System.Windows.Data;

@@ -1,3 +1,5 @@
+using CA.Core.Properties;
+using Client.Configuration.Discovery.Private.AddDevices.Wizard.Result;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.Wizard;

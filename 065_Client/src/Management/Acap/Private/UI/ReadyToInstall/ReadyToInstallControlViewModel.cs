@@ -13,7 +13,6 @@ using CA.Core.Properties;
 using Client.Common.UI.Wizard;
 using Client.Common.Telemetering;
 using Client.Management.Acap.Private.UI.Devices;
-using Client.Management.Acap.Private.UI.Devices.Selection;
 using Client.Properties;
 
 using WindowsClientApi.Common;

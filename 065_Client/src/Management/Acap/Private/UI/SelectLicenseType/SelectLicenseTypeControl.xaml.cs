@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using Telvonex.Core.ComponentModel;
 using Telvonex.Core.Contracts;
 using Client.Common.Telemetering;
 using Client.Properties;

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Client.Common.UI.Wizard;
-using Telvonex.Core.ComponentModel;
 using Telvonex.Core.Threading;
 using Client.Common.Telemetering;
 using Client.Properties;

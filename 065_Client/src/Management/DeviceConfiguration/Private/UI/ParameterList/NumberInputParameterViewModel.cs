@@ -1,5 +1,6 @@
 namespace Client.Management.DeviceConfiguration.Private.UI.ParameterList;
 
+using System.Globalization;
 using System.Linq.Expressions;
 using System.Text;
 using WindowsClientApi.DeviceHandling.DeviceConfiguration.Parameters;

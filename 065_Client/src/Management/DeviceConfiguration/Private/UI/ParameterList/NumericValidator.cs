@@ -1,5 +1,6 @@
 namespace Client.Management.DeviceConfiguration.Private.UI.ParameterList;
 
+using System.Globalization;
 using Telvonex.UI.Mvvm.Validation;
 using WindowsClientApi.DeviceHandling.DeviceConfiguration.Parameters;
 

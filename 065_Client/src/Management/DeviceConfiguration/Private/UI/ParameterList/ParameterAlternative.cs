@@ -1,3 +1,5 @@
+using Telvonex.Core.Contracts;
+
 namespace Client.Management.DeviceConfiguration.Private.UI.ParameterList;
 
 ///

@@ -1,3 +1,4 @@
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -16,7 +17,6 @@ using Client.Management.AssignIP.Data;
 using Client.Management.AssignIP.UI;
 using Client.Management.Common.Devices;
 using Client.Management.Common.InvalidDevices;
-using Client.Management.DeviceManagement.Common;
 using Client.Management.Settings;
 using Client.Properties;
 using WindowsClientApi.Common;

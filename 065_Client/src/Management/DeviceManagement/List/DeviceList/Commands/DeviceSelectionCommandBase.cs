@@ -8,7 +8,6 @@ using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using Client.Application.Settings;
 using Client.Common.UI.Dialogs;
-using Client.DeviceHandling.Common.List.ValueConverter;
 using Client.Properties;
 using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.Devices;

@@ -1,3 +1,4 @@
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.Core.Threading;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;

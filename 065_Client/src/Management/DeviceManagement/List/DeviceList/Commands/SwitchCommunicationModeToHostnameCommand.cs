@@ -1,3 +1,4 @@
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Telvonex.UI.Controls.Progress;

@@ -271,7 +271,7 @@ namespace Client.Management.ExportImport.Internal.Import.DeviceSelectPage
             // keep the chosen server.
             wizardData.ServerSelectedIndex = ComboBoxServerSelectedIndex;
             
-            if (direction == WizardDirection.Next)
+            if (direction == WizardDirection.Forward)
             {
                 OnRequestToPerformImport?.Invoke(this, null);
             }

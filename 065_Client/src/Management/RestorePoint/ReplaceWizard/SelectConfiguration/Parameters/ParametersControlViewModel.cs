@@ -62,7 +62,7 @@ namespace Client.Management.RestorePoint.ReplaceWizard.SelectConfiguration.Param
             IsSkipped = false;
             // The list is rebuilt and the recommended selection re-applied only when moving
             // forward; going Back keeps the user's checks.
-            if (direction == WizardDirection.Next)
+            if (direction == WizardDirection.Forward)
             {
                 parameterListControlViewModel.Parameters = wizardState.AvailableRestorePointItems
                     .Where(item => item.ItemType == RestorePointItemTypeDto.DeviceConfiguration).ToList();

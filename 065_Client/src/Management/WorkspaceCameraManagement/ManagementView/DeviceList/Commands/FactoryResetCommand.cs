@@ -5,7 +5,6 @@ using Telvonex.UI.Mvvm;
 using Client.Application.Settings;
 using Client.Common;
 using Client.Management.Common.InvalidDevices;
-using Client.Management.Controls.ProgressIndication;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands;
 using Client.Properties;

@@ -11,6 +11,7 @@ using Client.Common.Cache;
 using Client.Common.Reconnection;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.DeviceTags;
+using TagNameDialog = Client.Management.DeviceManagement.List.Tags.TagNameDialog;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags.Commands
 {

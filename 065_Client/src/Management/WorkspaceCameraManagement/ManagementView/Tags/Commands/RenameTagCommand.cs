@@ -9,6 +9,7 @@ using Client.Common.Cache;
 using Client.Properties;
 using System.Threading.Tasks;
 using WindowsClientApi.DeviceHandling.DeviceTags;
+using TagNameDialog = Client.Management.DeviceManagement.List.Tags.TagNameDialog;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags.Commands
 {

@@ -1,6 +1,6 @@
 using Telvonex.Core.Logging;
 using Telvonex.Core.Text;
-using PdfSharp.Fonts;
+using PdfSharpCore.Fonts;
 using System;
 using System.IO;
 
@@ -13,14 +13,26 @@ namespace Client.Recordings.ExternalData.Private.Pdf.FontResolver
     /// to <see cref="LucidaSansUnicodeFilePath"/> (the actual physical font .ttf file). The <see cref="ResolveTypeface"/> method returns an instance (FontResolverInfo) when
     /// the font file exists, and logs a warning whenever the font does not exist, in order to make it easier to debug in the future.
     /// </summary>
-    internal class FontResolver : IFontResolver, IFontResolverMarker
+    internal class FontResolver : IFontResolver
     {
         public const string LucidaSansUnicodeFamilyName = "Lucida Sans Unicode";
         public const string LucidaSansUnicodeFilePath =@"C:\Windows\Fonts\l_10646.ttf";
 
+        private readonly IFontResolver fallbackFontResolver;
+
         /// <summary>
-        /// Only Lucida Sans Unicode is resolved here. Returning null, for other names or a missing
-        /// file, hands the request to the fallback resolver.
+        /// PdfSharpCore holds one resolver, so the fallback that PDFsharp 6 kept beside it is called from here.
+        /// </summary>
+        public FontResolver(IFontResolver fallbackFontResolver)
+        {
+            this.fallbackFontResolver = fallbackFontResolver;
+        }
+
+        public string DefaultFontName => fallbackFontResolver.DefaultFontName;
+
+        /// <summary>
+        /// Only Lucida Sans Unicode is resolved here. Other names, or a missing file, go to the
+        /// fallback resolver.
         /// </summary>
         public FontResolverInfo? ResolveTypeface(string familyName, bool bold, bool italic)
         {
@@ -29,20 +41,20 @@ namespace Client.Recordings.ExternalData.Private.Pdf.FontResolver
                 if (!File.Exists(LucidaSansUnicodeFilePath))
                 {
                     Log.Warn(Txt.I($"Preferred font 'Lucida Sans Unicode' .ttf file does not exist. Using fallback font."));
-                    return null;
+                    return fallbackFontResolver.ResolveTypeface(familyName, bold, italic);
                 }
                 // The family name is used as the face name, so GetFont below is asked for that
                 // same name.
                 return new FontResolverInfo(familyName, bold, italic);
             }
-            return null;
+            return fallbackFontResolver.ResolveTypeface(familyName, bold, italic);
         }
 
         public byte[]? GetFont(string faceName)
         {
             if (faceName.Equals(LucidaSansUnicodeFamilyName, StringComparison.OrdinalIgnoreCase))
                 return File.ReadAllBytes(LucidaSansUnicodeFilePath);
-            return null;
+            return fallbackFontResolver.GetFont(faceName);
         }
     }
 }

@@ -1,3 +1,4 @@
+using Client.Common.Telemetering;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -7,6 +7,7 @@ using Client.Common.UI;
 using Client.Common.UI.UIHelpers;
 using Client.Properties;
 using Client.Views.Cameras;
+using CameraViewModel = Client.Views.Cameras.CameraViewModel;
 using Client.Views.Data;
 
 namespace Client.Views.Add.Grid.Private.Behaviors

@@ -9,6 +9,7 @@ using Client.Common.UI;
 using System.Collections.ObjectModel;
 using Client.Common.UI.Controls.Streaming;
 using Client.Views.Cameras;
+using CameraViewModel = Client.Views.Cameras.CameraViewModel;
 using Client.Views.Tab;
 using Client.Views.Tab.Navigation;
 using WindowsClientApi.Streaming.MediaStreaming;

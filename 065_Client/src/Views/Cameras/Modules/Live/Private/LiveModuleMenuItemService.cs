@@ -14,7 +14,6 @@ using Client.Common.Cameras.Data;
 using Client.Common.Telemetering;
 using Client.Common.UI;
 using Client.Common.UI.Controls.Streaming.Live.MechanicalPtz;
-using Client.Common.Views.Modules;
 using Client.Configuration.Cameras.PtzSettings;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Properties;

@@ -12,7 +12,7 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
     using Telvonex.MediaEngine.Streaming;
 
     /// <summary>
-    /// Class that handles <see cref="IDewarpRuntimeControl"/> operations that are triggered by pointer
+    /// Class that handles <see cref="IDewarpController"/> operations that are triggered by pointer
     /// device user input.
     /// </summary>
     internal class DewarpPtzMouseHandler
@@ -60,7 +60,7 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
         /// <summary>
         /// Gets or sets the dewarp controller.
         /// </summary>
-        public IDewarpRuntimeControl DewarpController { get; set; }
+        public IDewarpController DewarpController { get; set; }
 
         /// <summary>
         /// Gets or sets a value indicating whether this <see cref="DewarpPtzMouseHandler" /> is enabled.

@@ -57,7 +57,7 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
         /// <summary>
         /// Gets or sets the dewarp controller.
         /// </summary>
-        public IDewarpRuntimeControl DewarpController { get; set; }
+        public IDewarpController DewarpController { get; set; }
 
         /// <summary>
         /// Gets or sets a value indicating whether this instance is enabled.

@@ -19,6 +19,8 @@ namespace Client.Views.Cameras.Private.Modules.Live
 
     using WindowsClientApi.Services.DeviceFeatureControl;
     using MenuItemViewModel = Client.Common.UI.MenuItemViewModel;
+    // the Views service interface (Client.LiveView.CameraFeatures has the older one, for LiveView's own service)
+    using ICameraFeatureService = Client.Views.Cameras.ICameraFeatureService;
 
     /// <summary>
     /// Turns a camera's feature tree into a context menu tree for one host view, keeping only

@@ -17,6 +17,7 @@ using Client.Views.Map.AuxDevices;
 using Client.Views.Map.Cameras;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Services.OnScreenControl;
+using ParameterType = Client.Views.OnScreenControl.ParameterType;
 using DeviceFeature = Client.LiveView.OnScreenControl.DeviceFeature;
 
 namespace Client.Views.Cameras.Private.Modules.Live

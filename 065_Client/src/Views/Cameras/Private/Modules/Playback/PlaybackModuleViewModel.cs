@@ -98,14 +98,14 @@ namespace Client.Views.Cameras.Private.Modules.Playback
             }
         }
 
-        public override LiveView.Views.UI.ViewFramePlayState PlayState
+        public override ViewFramePlayState PlayState
         {
-            get => Get<LiveView.Views.UI.ViewFramePlayState>();
+            get => Get<ViewFramePlayState>();
             set
             {
                 Set(value);
                 var recording = currentRecordingLock.Read(() => currentRecording);
-                if (value == LiveView.Views.UI.ViewFramePlayState.Playing && recording != null)
+                if (value == ViewFramePlayState.Playing && recording != null)
                 {
                     RequestStartStream(new StartStreamEventArgs(recording, null, true, false,
                         playbackService.GetPlaybackRate(TabId), StreamController?.PtzState));

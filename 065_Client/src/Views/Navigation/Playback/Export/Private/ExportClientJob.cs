@@ -20,6 +20,7 @@ using Client.Common.MediaStreaming;
 using Client.Properties;
 using CA.Core.ApplicationSettings;
 using CA.Core.IO;
+using CA.Core.FileSystem;
 using CA.Core.Properties;
 using CA.Core.Security.Cryptography;
 using Client.Views.Navigation.Playback.Settings;
@@ -29,7 +30,6 @@ using WindowsClientApi.Streaming.Export;
 using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.Video.Recording;
 using Telvonex.MediaStreaming.DataStreaming;
-using Client.Common.MediaStreaming.DataStreaming;
 using Telvonex.MediaStreaming.ServerClientConnection;
 using Client.Recording.Export;
 

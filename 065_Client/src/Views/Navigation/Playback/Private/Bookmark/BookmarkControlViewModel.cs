@@ -83,6 +83,11 @@ namespace Client.Views.Navigation.Playback.Private.Bookmark
         public bool IsBookmarkListOpen { get => Get<bool>(); set => Set(value); }
         public ObservableCollection<object> SelectedItems { get => Get<ObservableCollection<object>>(); set => Set(value); }
 
+        public void SetTimelineViewModel(ITimelineViewModel timelineViewModel)
+        {
+            this.TimelineViewModel = timelineViewModel;
+        }
+
         public void GotoNextBookmark()
         {
             var icons = this.Icons;

@@ -7,7 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Core.Threading;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.ConcurrentObservableCollection;
+using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common;
 using Client.Common.Cache.Bookmark;
 using Client.Common.Cameras.Data;

@@ -6,7 +6,6 @@ using Telvonex.MediaEngine.UI;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Telvonex.UI.UIDispatcher;
-using Telvonex.Utils.ExceptionHandling;
 using Client.Application.Hotkey;
 using Client.Application.Hotkey.Settings;
 using Client.Application.LogOn;
@@ -16,7 +15,6 @@ using Client.Common.LicenseHandling;
 using Client.Common.LicenseHandlingNew;
 using Client.Common.MediaStreaming;
 using Client.Common.RenderWindow;
-using Client.Common.Sound.Private;
 using Client.Common.UI.Controls.Streaming.Live;
 using Client.Common.UI.Controls.TimeLine;
 using Client.Common.UI.Customization;
@@ -37,7 +35,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using Client.Views.Cameras;
 using WindowsClientApi.Video.LiveViewStreaming;
-using BindableSize = Telvonex.UI.Mvvm.BindableTypes.Size;
+using BindableSize = Client.Common.UI.BindableSize;
 
 namespace Client.Common.UI.Controls.Streaming.CameraStream.Private;
 

@@ -8,12 +8,11 @@ using Telvonex.MediaEngine.Streaming;
 using Telvonex.MediaEngine.Streaming.Data;
 using Telvonex.MediaEngine.Streaming.Events;
 using CA.Core.ApplicationSettings;
-using CA.Core.Common;
 using CA.Core.FileSystem;
 using JetBrains.Annotations;
 
 using Client.Views.Settings;
-using CPath = CA.Core.FileSystem.PathUtilities;
+using CPath = CA.Core.IO.PathUtilities;
 
 namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
 {

@@ -17,7 +17,6 @@ using Telvonex.MediaEngine.Streaming;
 using Telvonex.MediaEngine.Streaming.Data;
 using Telvonex.MediaEngine.Streaming.Events;
 using Telvonex.MediaStreaming.Codecs;
-using Telvonex.MediaStreaming.Data;
 using Client.Common.Cache;
 using Client.Common.Cache.Cameras;
 using Client.Common.Cameras.Data;
@@ -1147,7 +1146,7 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
             }
         }
 
-        private void OnLicenseStatusChanged(object sender, Telvonex.Core.Threading.EventArgs<LicenseStatus> e)
+        private void OnLicenseStatusChanged(object sender, Telvonex.Core.Threading.EventArgs<Client.Common.LicenseHandling.LicenseStatus> e)
         {
             StreamSession session = this.savedSession;
             Log.Debug("License status is updated: {0}", session?.Camera);

@@ -13,7 +13,6 @@ using Telvonex.MediaEngine.Streaming;
 using Telvonex.MediaEngine.Streaming.Data;
 using Client.Common.Cameras.Data;
 using Client.Common.MediaStreaming;
-using Client.Common.UI.Controls.Streaming.CameraStream.Properties;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Streaming.MediaStreaming;

@@ -3,7 +3,6 @@ using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.DependencyInjection;
 using Telvonex.MediaEngine.Dewarp;
-using Telvonex.MediaEngine.Services.Data;
 using Telvonex.MediaEngine.Streaming;
 using Client.Application.Hotkey;
 using Client.Application.Hotkey.Settings;

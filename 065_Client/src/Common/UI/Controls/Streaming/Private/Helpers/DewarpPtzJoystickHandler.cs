@@ -2,7 +2,6 @@ using System;
 using System.Windows.Threading;
 using Telvonex.DependencyInjection;
 using Telvonex.MediaEngine.Dewarp;
-using Telvonex.MediaEngine.Services.Data;
 using Telvonex.MediaEngine.Streaming;
 using Client.Application.Hotkey;
 using Client.Application.Hotkey.Private;

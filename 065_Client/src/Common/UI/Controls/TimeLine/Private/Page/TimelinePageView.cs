@@ -6,11 +6,10 @@ using System.Windows.Media.Effects;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Text;
 using Client.Common.Cameras.Data;
-using Client.Common.InteractiveTimeline;
 using Client.Recordings.Data;
 using Client.Recordings.Export.Private;
 using Client.Recordings.VideoRedaction;
-using static Client.Common.InteractiveTimeline.TimelineHelper;
+using static Client.Common.UI.Controls.TimeLine.Private.TimelineHelper;
 
 namespace Client.Common.UI.Controls.TimeLine.Private.Page;
 

@@ -9,7 +9,7 @@ using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
 using Client.Common.Snapshots;
 using JetBrains.Annotations;
-using WindowsClientApi.VideoSourceHandling.RecordingSnapshot;
+using WindowsClientApi.Video.RecordingSnapshot;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Threading.Tasks;

@@ -1,6 +1,5 @@
 using System.Windows;
 using Telvonex.Core;
-using Telvonex.UI.Text;
 using Client.Common.UI.Controls.Web.Private.Navigation;
 using Client.Common.UI.DragAndDrop;
 using Client.Common.UI.UIHelpers;
@@ -8,7 +7,6 @@ using Client.Views.Tab;
 using JetBrains.Annotations;
 using Microsoft.Web.WebView2.Core;
 using Microsoft.Xaml.Behaviors;
-using INoWinAPI = Client.Helpers.INoWinAPI;
 
 namespace Client.Common.UI.Controls.Web.Private.Behaviors;
 

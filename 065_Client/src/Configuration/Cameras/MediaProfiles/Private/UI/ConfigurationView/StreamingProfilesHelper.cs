@@ -666,12 +666,12 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
         /// lists no resolutions, the current resolution is returned even though it is not
         /// validated.
         /// </summary>
-        private static Client.Common.Cameras.Data.ImageResolution GetNewVideoResolutionDto(
+        private static ImageResolution GetNewVideoResolutionDto(
             MediaProfileConfigurationsDto mediaProfileConfigurationsDto,
             CameraMediaProfileDto cameraMediaProfileDto,
             string selectedVideoEncoderToken,
             VideoEncodingDto selectedVideoFormat,
-            Client.Common.Cameras.Data.ImageResolution selectedVideoResolutionDto)
+            ImageResolution selectedVideoResolutionDto)
         {
             if (mediaProfileConfigurationsDto.VideoCapabilities.VideoEncoderCapabilities.TryGetValue(selectedVideoEncoderToken, out var videoEncodingDtoCapabilities) &&
                 videoEncodingDtoCapabilities.VideoEncodingCapabilities.TryGetValue(selectedVideoFormat, out var encodingCapabilitiesDto))

@@ -13,7 +13,6 @@ using Telvonex.Core;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Collections;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Telvonex.UI.UIDispatcher;
 using CA.Core.Telemetering;
@@ -22,19 +21,7 @@ using Client.Common.Cache.Cameras;
 using Client.Common.Cameras.Data;
 using Client.Common.Extensions;
 using Client.Common.Telemetering;
-using Client.Common.Telemetering.TelemetryProperties;
 using Client.Common.UI;
-using Client.Configuration.Cameras.Common.UI;
-using Client.Configuration.Cameras.MediaProfiles.Private.Commands;
-using Client.Configuration.Cameras.MediaProfiles.Private.Constants;
-using Client.Configuration.Cameras.MediaProfiles.Private.Converters;
-using Client.Configuration.Cameras.MediaProfiles.Private.Dialogs;
-using Client.Configuration.Cameras.MediaProfiles.Private.Models;
-using Client.Configuration.Cameras.MediaProfiles.Private.Services;
-using Client.Configuration.Cameras.MediaProfiles.Private.Sorters;
-using Client.Configuration.Cameras.MediaProfiles.Private.UI.Dialogs.AudioSourceDialogView;
-using Client.Configuration.Cameras.MediaProfiles.Private.UI.Dialogs.AudioSourceDialogView.AudioSourceTabView.ViewModel;
-using Client.Configuration.Cameras.MediaProfiles.Public.Data;
 using Client.Configuration.Tab;
 using Client.Configuration.Tab.ConfigurationItems;
 using Client.Management.DeviceManagement.List.DeviceList;
@@ -1361,7 +1348,7 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
         {
             // An explicit toggle wins over the camera's own mode; only a mixed (null) toggle reads
             // the camera.
-            var rovlIsEnabled = IsRemovableOverlaysEnabled ?? dto.RemovableOverlayMode != RemovableOverlayModeDto.Off;
+            var rovlIsEnabled = IsRemovableOverlaysEnabled ?? dto.RemovableOverlayMode != RemovableOverlayMode.Off;
             // An empty format over a camera already on H.265 with overlays on counts as
             // compatible. Otherwise overlays that are on need the AV1 format.
             if (string.IsNullOrEmpty(mediaProfile.SelectedVideoFormat) && dto.Encoding == VideoEncodingDto.H265 && rovlIsEnabled)

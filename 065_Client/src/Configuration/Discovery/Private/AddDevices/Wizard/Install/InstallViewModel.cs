@@ -14,7 +14,6 @@ using Client.Configuration.Server.ImageHealth;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Video.MotionDetection;
-using MacAddress = Shared.VideoProcessing.MacAddress;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Install
 {

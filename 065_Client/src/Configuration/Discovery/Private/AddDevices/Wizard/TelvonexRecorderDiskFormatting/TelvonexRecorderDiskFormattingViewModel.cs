@@ -2,7 +2,6 @@ using System.Runtime.CompilerServices;
 using Telvonex.Core.Logging;
 using CA.Core.Remoting;
 using Client.Common.Telemetering;
-using Client.Common.Unities;
 using Client.Common.UI.Wizard;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.Devices;

@@ -1,6 +1,5 @@
 using System.Globalization;
 using Client.Common.UI.UIHelpers;
-using Client.Configuration.General.DeviceConfiguratorScreen.PluginConfigurations;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Actions.PluginParameters
 {

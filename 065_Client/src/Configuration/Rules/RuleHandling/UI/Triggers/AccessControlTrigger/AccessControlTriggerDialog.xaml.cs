@@ -3,11 +3,8 @@ using System.Windows;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Extensions;
 using Telvonex.Core.Logging;
-using Telvonex.Core.Reflection;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Override;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
-using Client.Resources.Localizable.Configuration.Rules.RuleHandling.UI.Triggers;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.AccessControlTrigger
 {

@@ -6,15 +6,11 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.ComponentTrigger
     using Telvonex.ClientCommunication.Servers;
     using Telvonex.Core.Extensions;
     using Telvonex.Core.Logging;
-    using Telvonex.Core.Reflection;
     using Telvonex.UI.Mvvm;
     using Client.Common.Cache.ComponentTriggers;
     using Client.Common.Cache.ComponentTriggers.Data;
-    using Client.Common.State.Administration.Selection;
     using Client.Configuration.Rules.RuleHandling.Data.Triggers;
     using Client.Configuration.Rules.RuleHandling.UI.Triggers.ComponentTrigger.ComponentTriggerParameters;
-    using Client.Resources.Localizable.Configuration;
-    using Client.Resources.Localizable.Configuration.Rules.RuleHandling.UI.Triggers.ComponentTrigger;
     using Client.Application.Help;
 
     /// <summary>

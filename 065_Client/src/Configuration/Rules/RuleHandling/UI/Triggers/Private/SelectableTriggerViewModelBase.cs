@@ -8,8 +8,6 @@ using Telvonex.Core.Extensions;
 using Telvonex.UI.Mvvm;
 using Client.Configuration.Rules.RuleHandling.Data;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
-using Client.Configuration.Rules.RuleHandling.Mapper;
-using Client.NullObjectModels;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Triggers;
 

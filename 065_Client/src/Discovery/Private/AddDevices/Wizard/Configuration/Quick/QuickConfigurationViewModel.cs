@@ -12,6 +12,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.Quick
     using Client.Properties;
     using Client.Configuration.Discovery;
     using Client.Discovery.Private.Storage;
+    using RecordingType = WindowsClientApi.Video.CameraInstallation.RecordingType;
 
 
     /// <summary>
@@ -212,7 +213,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.Quick
 
             // Options and defaults are only rebuilt when moving forward; going back keeps the
             // user's current choices.
-            if (direction == WizardDirection.Next)
+            if (direction == WizardDirection.Forward)
             {
                 // Motion is offered only if at least one camera supports it, and added once even
                 // on repeated visits.

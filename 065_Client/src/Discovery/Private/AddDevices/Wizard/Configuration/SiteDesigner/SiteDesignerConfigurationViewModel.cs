@@ -7,6 +7,8 @@ using Telvonex.UI.Mvvm;
 using Client.Common.UI.Wizard;
 using Client.Properties;
 
+using SiteDesignerRecordingAction = Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.SiteDesignerRecordingAction;
+
 namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner
 {
     [DataContract]

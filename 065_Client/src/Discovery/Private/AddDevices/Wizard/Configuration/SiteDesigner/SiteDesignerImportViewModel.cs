@@ -105,7 +105,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner
 
             // Going back clears both inputs, so returning to this page always starts with an empty
             // access code and path.
-            if (direction == WizardDirection.Back)
+            if (direction == WizardDirection.Backwards)
             {
                 ProjectKey = string.Empty;
                 FilePath = string.Empty;

@@ -3,7 +3,6 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Install.Quick
     using System.Collections.Generic;
     using System.Threading;
     using System.Threading.Tasks;
-    using Client.Configuration.Discovery;
 
     /// <summary>
     /// What callers use of <see cref="InstallQuickCameraService"/>.

@@ -70,10 +70,10 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Install.Quick
             // seen for a path is kept.
             var drivesToInstall = camerasToInstall.Select(c => c.Drive).Distinct((left, right) => left.RootPath == right.RootPath).ToList();
             var analyticsConfiguration = new Dictionary<string, WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto>();
-            var progressCallback = new Telvonex.ClientCommunication.RemotePartialResult<double>(_ => { });
+            var progressCallback = new CA.Core.Remoting.RemotePartialResult<double>(_ => { });
             // The final-result callback fires once per camera and fills installedCameras through
             // OnCameraInstallationCompleted.
-            var finalResultCallback = new Telvonex.ClientCommunication.RemotePartialResult<WindowsClientApi.Video.CameraInstallation.InstallationResultDto>(OnCameraInstallationCompleted);
+            var finalResultCallback = new CA.Core.Remoting.RemotePartialResult<WindowsClientApi.Video.CameraInstallation.InstallationResultDto>(OnCameraInstallationCompleted);
 
             await cameraInstallationFacade.InstallCamerasAsync(serverId, analyticsConfiguration, drivesToInstall, camerasToInstall,
                 Resources.Views_New_GridViewFrameName, progressCallback.ToRemoteResult(), finalResultCallback.ToRemoteResultUI(), ct);

@@ -4,7 +4,6 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Install.SiteDesigner
     using System.Threading;
     using System.Threading.Tasks;
     using Telvonex.ClientCommunication.Servers;
-    using Client.Configuration.Discovery;
 
     /// <summary>
     /// What callers use of <see cref="InstallSiteDesignerService"/>.

@@ -14,6 +14,7 @@ using WindowsClientApi.Video.Recording;
 using CA.Core.Remoting;
 using Client.Configuration.Discovery;
 using Client.Discovery.Private.Storage;
+using RecordingType = WindowsClientApi.Video.CameraInstallation.RecordingType;
 
 namespace Client.Discovery.Private.AddDevices.Wizard.Install.SiteDesigner
 {

@@ -201,7 +201,7 @@ namespace Client.Management.Certificates.Private.UI.CertificateWizard.ChooseCert
             passPhrase = string.Empty;
             foreach (var caSetting in caSettingsDto)
             {
-                if (caSetting.ShouldRememberPassPhrase == false)
+                if (caSetting.ShouldRememberPassphrase == false)
                 {
                     if (string.IsNullOrEmpty(passPhrase))
                     {

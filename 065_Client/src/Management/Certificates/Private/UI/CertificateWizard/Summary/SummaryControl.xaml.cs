@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using Client.Common.UI.Helpers;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 
 namespace Client.Management.Certificates.Private.UI.CertificateWizard.Summary

@@ -72,7 +72,7 @@ namespace Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.C
 
 		public override string Title => Resources.DeviceConfigurationWizard_SelectConfiguration_Title;
 
-		public override string TelemetryName => Common.Telemetering.UserInteractionTelemetryResources.ConfigurationControl;
+		public override string TelemetryName => Client.Common.Telemetering.UserInteractionTelemetryResources.ConfigurationControl;
 
 		public override bool ValidateWizardPageOnNext => true;
 
@@ -106,7 +106,7 @@ namespace Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.C
 		{
 			await base.ApplyWizardDataToPageAsync(wizardState, direction);
 
-			if (direction == WizardDirection.NavigateToNext)
+			if (direction == WizardDirection.Forward)
 			{
 				// Only forward navigation resets to the first tab and rebuilds the sources.
 				// Returning from a later page keeps the selection and the edits.
@@ -137,7 +137,7 @@ namespace Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.C
 				Resources.DeviceConfigurationWizard_DialogTitle,
 				MessageBoxButton.YesNo,
 				MessageBoxImage.Information,
-				Common.Telemetering.UserInteractionTelemetryResources.ChangingSourceWillResetChanges);
+				Client.Common.Telemetering.UserInteractionTelemetryResources.ChangingSourceWillResetChanges);
 
 			return result == MessageBoxResult.Yes;
 		}

@@ -29,7 +29,7 @@ namespace Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.S
 
 		public override string Title => Resources.DeviceConfigurationWizard_Summary_Title;
 
-		public override string TelemetryName => Common.Telemetering.UserInteractionTelemetryResources.SummaryControl;
+		public override string TelemetryName => Client.Common.Telemetering.UserInteractionTelemetryResources.SummaryControl;
 
 		/// <summary>
 		/// Refills every list from the wizard state on each arrival, in either direction, so

@@ -85,7 +85,7 @@ namespace Client.Management.DeviceCredentials.Adjust.Private.Wizard.CsvColumnSel
         {
             setupOfCsvListViewIsReady = false;
 
-            if (direction == WizardDirection.Next)
+            if (direction == WizardDirection.Forward)
             {
                 wizardState.CsvDataForDevices = csvColumnSelectService.GetCsvDataForDevices(ExcludeFirstLineChecked);
             }

@@ -145,7 +145,7 @@ namespace Client.Management.DeviceCredentials.Adjust.Private.Wizard.DeviceAction
 
         public override void AppendToWizardData(WizardState wizardState, WizardDirection direction)
         {
-            if (direction == WizardDirection.Next && deviceActionListService.DeviceActDataList is not null)
+            if (direction == WizardDirection.Forward && deviceActionListService.DeviceActDataList is not null)
             {
                 deviceActionListService.UpdateDevicesToOperateOn(ExcludeDevicesNotSelectedChecked, SelectedRole, IsControllingPtz);
             }

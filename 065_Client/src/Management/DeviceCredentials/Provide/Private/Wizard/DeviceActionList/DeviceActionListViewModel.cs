@@ -92,7 +92,7 @@ namespace Client.Management.DeviceCredentials.Provide.Private.Wizard.DeviceActio
         {
             // Going Back, or having no list, clears DevicesToOperateOn so no stale devices stay in
             // the state.
-            if (direction == WizardDirection.Next && deviceActionListService.DeviceActDataList!=null)
+            if (direction == WizardDirection.Forward && deviceActionListService.DeviceActDataList!=null)
             {
                 deviceActionListService.UpdateDevicesToOperateOn(ExcludeDevicesNotSelectedChecked, SkipUpdateIfCredentialsCannotBeVerifiedChecked);
             }

@@ -12,7 +12,6 @@ using Telvonex.Firmware;
 using Telvonex.Net;
 using CA.Core.Telemetering;
 using Client.Common.Telemetering;
-using Client.Common.UI.DataGrid;
 using Client.Common.UI.Wizard;
 using Client.Configuration.Cameras.Record.Process.Storage;
 using Client.Configuration.Discovery.Private.AddDevices.Wizard.ConfigurationResult;
@@ -20,7 +19,6 @@ using Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.App
 using Client.Configuration.Discovery.Private.AddDevices.Wizard.Install.SiteDesigner;
 using Client.Configuration.Server.ImageHealth;
 using Client.Properties;
-using MigraDoc.DocumentObjectModel;
 using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Services.RuleHandling;
@@ -34,11 +32,11 @@ using WindowsClientApi.Services.StorageManagement.StorageIdentification;
 using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.Video.CameraInstallation;
 using WindowsClientApi.VideoSourceHandling.ImageHealth;
+using WindowsClientApi.VideoSourceHandling.TimeOverlay;
 using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.Cameras;
 using AddCameraResultDto = WindowsClientApi.Video.Cameras.AddCameraResultDto;
 using WindowsClientApi.Video.Bookmarks;
-using WindowsClientApi.VideoSourceHandling.TimeOverlay;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.Apply
 {

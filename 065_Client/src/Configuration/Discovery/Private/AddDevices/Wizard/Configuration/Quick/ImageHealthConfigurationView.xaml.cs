@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 
-using Client.Common.DefaultCameraConfiguration.Options.ImageHealth;
 using Client.Common.UI.Wizard;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.Quick

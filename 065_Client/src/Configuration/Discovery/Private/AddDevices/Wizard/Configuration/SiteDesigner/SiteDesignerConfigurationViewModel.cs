@@ -5,9 +5,6 @@ using System.Threading.Tasks;
 using Telvonex.Net;
 using Client.Common.Telemetering;
 using Client.Common.UI.Wizard;
-using Client.Common.Utility;
-using Client.Configuration.Discovery.Private.AddDevices.AdditionalDevices;
-using Client.Configuration.Discovery.Private.Channels.Configuration.ConfigurationView;
 using Client.Properties;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner

@@ -11,10 +11,9 @@ using Telvonex.Core.Logging;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.ClientCommunication;
 using WindowsClientApi.DeviceHandling.Devices;
-using WindowsClientApi.Services.Storages.Dtos;
 using WindowsClientApi.Services.StorageManagement.StorageIdentification;
 using WindowsClientApi.Video.CameraInstallation;
-using RecordingTypeDto = WindowsClientApi.Video.CameraInstallation.RecordingTypeDto;
+using RecordingTypeDto = WindowsClientApi.Video.CameraInstallation.RecordingType;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Install.Quick
 {

@@ -6,7 +6,6 @@ using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.Telemetering;
 using Client.Common.UI.ValidationRules;
-using Client.Configuration.Common.RuleManagement.Items;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
 using Client.Configuration.Rules.RuleHandling.Private;
 using Client.Properties;
@@ -114,7 +113,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.AccessContr
             LoadingMessage = Resources.Doors_Get;
             // A new action is created when modelToEdit is null or of another action type, so the
             // setters below always have a target.
-            AccessControlAction = modelToEdit as AccessControlActionModel ?? new AccessControlActionModel(serverId: ServerId);
+            AccessControlAction = modelToEdit as AccessControlActionModel ?? new AccessControlActionModel(null, null, ServerId);
 
             try
             {

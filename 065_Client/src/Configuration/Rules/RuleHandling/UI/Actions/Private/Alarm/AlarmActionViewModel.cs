@@ -15,7 +15,6 @@ using Client.Common.UI.Dialogs;
 using Client.Common.UI.UIHelpers;
 using Client.Common.UI.ValidationRules;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
-using Client.Configuration.Rules.RuleHandling.UI.UIHelpers;
 using Client.Properties;
 using CA.Core.Properties;
 using Microsoft.Win32;

@@ -121,7 +121,7 @@ internal class TurnRulesOnOrOffActionViewModel : StandardSelectableActionViewMod
         IEnumerable<DeviceActionCapabilitiesDto> capabilities, int? defaultSelectedCameraId)
     {
             TurnRulesOnOrOffAction = modelToEdit as TurnRulesOnOrOffActionModel
-                                 ?? new TurnRulesOnOrOffActionModel(ruleId: null, userId: null, ServerId);
+                                 ?? new TurnRulesOnOrOffActionModel(null, null, ServerId);
             // Collects the parent's configured rule ids so that those rules are left out of the
             // selectable list.
             ruleIds = parentRule.ConfiguredRules.Select(r => r.Id).ToList();

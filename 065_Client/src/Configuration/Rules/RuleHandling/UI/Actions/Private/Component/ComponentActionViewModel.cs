@@ -10,13 +10,11 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Component
     using Client.Common.Telemetering;
     using Client.Configuration.Rules.RuleHandling.Data.Actions;
     using Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Component.Parameters;
-    using Client.Configuration.Rules.RuleHandling.UI.Actions.UMM.Actions;
 
-    using DataModule;
 
     using JetBrains.Annotations;
-
     using WindowsClientApi.Services.ComponentActions.Dtos;
+
     using WindowsClientApi.Services.RuleHandling;
     using WindowsClientApi.Services.RuleHandling.Actions;
 

@@ -2,14 +2,11 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using System.Collections.Generic;
 using Client.Common.Cache.Views;
-using Client.Common.Controls.InteractionMode;
 using Client.Common.Decoder;
 using Client.Common.Telemetering;
 using Client.Common.UI.Controls.NaturalSorting;
-using Client.Configuration.Rules.Parameters;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
 using Client.Configuration.Rules.RuleHandling.UI.Actions;
-using Client.Configuration.Rules.RuleHandling.UI.SelectActions;
 using Client.Properties;
 using Client.Views.Data;
 using WindowsClientApi.Services.RuleHandling;
@@ -175,7 +172,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Decoder
                     if (!layoutItem.ViewFrame.Id.HasValue)
                         continue;
 
-                    if (layoutItem.ViewType == ViewType.Folder)
+                    if (layoutItem.ViewFrame is FolderViewFrame)
                     {
                         var folderViewFrame = (FolderViewFrame) layoutItem.ViewFrame;
                         layoutItemsStack.Push(folderViewFrame.LayoutItems);

@@ -1,10 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
 using Telvonex.Core.Contracts;
-using Telvonex.UI.Controls.TrimmingTextBlock;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.UI.Controls;
-using Client.Common.UI.Controls.MVVMControls;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Email
 {

@@ -11,13 +11,11 @@ using WindowsClientApi.Services.RuleHandling.Actions;
 using Client.Common;
 using Client.Common.Cache.Cameras;
 using Client.Common.Cameras.Data;
-using Client.Common.Controls.InteractionMode;
 using Client.Common.Telemetering;
 using Client.Common.UI.Dialogs;
 using Client.Common.UI.ValidationRules;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
 using Client.Configuration.Rules.RuleHandling.UI.Actions;
-using Client.Configuration.Rules.RuleHandling.UI.SelectActions;
 using Client.Properties;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Components.Controls;
@@ -242,13 +240,13 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Email
                 foreach (var model in EmailActionModel.SnapshotFromCameras)
                 {
                     var camera = cameraCacheService.FindCamera(new CameraId(model, ServerId));
-                    if (camera != null) SelectedCameras.Add(camera.ConvertToMinimalCameraViewModel());
+                    if (camera != null) SelectedCameras.Add(Client.Common.Cameras.Data.DtoDOConverter.ConvertToMinimalCameraViewModel(camera));
                 }
             }
             else if (defaultSelectedCameraId.HasValue)
             {
                 var camera = cameraCacheService.FindCamera(new CameraId(defaultSelectedCameraId.Value, ServerId));
-                if (camera != null) SelectedCameras.Add(camera.ConvertToMinimalCameraViewModel());
+                if (camera != null) SelectedCameras.Add(Client.Common.Cameras.Data.DtoDOConverter.ConvertToMinimalCameraViewModel(camera));
             }
             IsUsingEmailDelay = EmailActionModel.TimeBetweenEmail > TimeSpan.Zero;
             // With no delay stored the first entry (1 minute) is preselected; a stored delay not
@@ -315,7 +313,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Email
             if (string.IsNullOrEmpty(NewRecipientAddress) || !emailValidationRule.Validate(NewRecipientAddress, CultureInfo.CurrentCulture).IsValid)
                 return;
             Log.Info("ControlEvent - Button Add clicked");
-            var newRecipient = new RecipientModel(serverId: ServerId, recipientType: SelectedRecipientType, address: NewRecipientAddress);
+            var newRecipient = new RecipientModel(null, null, ServerId, SelectedRecipientType, NewRecipientAddress);
             EmailActionModel.Recipients.Add(newRecipient);
             // Deselecting keeps the next typed address from overwriting the recipient just added.
             SelectedRecipientModel = null;

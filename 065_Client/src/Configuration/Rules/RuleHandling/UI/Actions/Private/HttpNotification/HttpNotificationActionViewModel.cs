@@ -367,7 +367,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.HttpNotific
 
             UpdateHttpNotificationActionModelValues(clonedAction);
 
-            var clonedDto = clonedAction.ConvertToHttpNotificationActionDto();
+            var clonedDto = Data.Actions.DtoModelConverter.ConvertToHttpNotificationActionDto(clonedAction);
             // If the view has no owning window, the application main window is used as the owner.
             var owner = this.View.FindOwner() ?? Application.Current.MainWindow;
             var result = await this.ruleService.TestHttpNotificationAsync(clonedDto, owner, ServerId);
@@ -415,7 +415,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.HttpNotific
             {
                 unescapedResponse = Regex.Unescape(response);
             }
-            catch (RegexParseException)
+            catch (ArgumentException)
             {
                 Log.Info("Response contains an unrecognized escape sequence: Displaying empty result");
                 unescapedResponse = string.Empty;

@@ -1,4 +1,3 @@
-using Client.Configuration.Devices.IO;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,16 +7,11 @@ using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Telvonex.UI.Telemetry;
 using Telvonex.UI.UIDispatcher;
-using Client.Common.AppResources;
-using Client.Common.Composition;
-using Client.Common.Configuration.DsiRegional;
-using Client.Common.IO.Rules.RuleHandling.Actions;
 using Client.Common.Telemetering;
 using Client.Configuration.IO;
 using Client.Configuration.IO.Data;
 using Client.Configuration.IO.UI;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
-using Client.Configuration.Rules.RuleHandling.UI.OutputActions;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.IO;
 using WindowsClientApi.Services.RuleHandling;
@@ -185,7 +179,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.IO
             {
                 Ports.Clear();
                 // Only enabled output ports are offered, sorted by name.
-                System.Collections.Generic.IList<IOPortModel> iOPortsNoProgressAsync = await ioPorts.GetIOPortsNoProgressAsync(base.ServerId);
+                System.Collections.Generic.IList<IOPortModel> iOPortsNoProgressAsync = await ioPorts.GetIOPortsNoProgressAsync(base.ServerId, null);
                 if (iOPortsNoProgressAsync != null)
                 {
                     Ports.AddRange(from p in iOPortsNoProgressAsync.OrderBy((IOPortModel p) => p.Name)

@@ -1,5 +1,6 @@
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
+using Client.Common;
 using Client.Common.Cache.Cameras;
 using Client.Common.Cameras.Data;
 using Client.Common.Telemetering;
@@ -7,6 +8,7 @@ using Client.Common.UI.ValidationRules;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
 using Client.Properties;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Actions;
@@ -86,5 +88,22 @@ internal class MobileAppNotificationActionViewModel : StandardSelectableActionVi
         // is cleared.
         MobileAppNotificationActionModel.AssociatedCameraId = ShouldAssociateCamera ? SelectedCamera?.Id : null;
         return Task.FromResult((true, (ActionModel?)MobileAppNotificationActionModel));
+    }
+
+    protected override Task InitializeInternalAsync(AggregatedRuleModel parentRule, ActionModel? modelToEdit, IEnumerable<DeviceActionCapabilitiesDto> capabilities, int? defaultSelectedCameraId)
+    {
+        // Keeps the model being edited, or starts a new one on this server.
+        MobileAppNotificationActionModel = (modelToEdit as MobileAppNotificationActionModel) ?? new MobileAppNotificationActionModel(null, null, ServerId);
+        OnPropertyChanged(nameof(Message));
+
+        Cameras.Clear();
+        Cameras.AddRange(cameraCacheService.CameraList.Where(c => c.ServerId == ServerId && c.UserPrivileges.HasAccess).ToList());
+
+        // A stored camera wins over the default camera; the association is on when a camera is stored.
+        int? cameraId = MobileAppNotificationActionModel.AssociatedCameraId ?? defaultSelectedCameraId;
+        SelectedCamera = cameraId.HasValue ? cameraCacheService.FindCamera(new CameraId(cameraId.Value, ServerId)) : null;
+        ShouldAssociateCamera = MobileAppNotificationActionModel.AssociatedCameraId.HasValue;
+
+        return Task.CompletedTask;
     }
 }

@@ -93,8 +93,7 @@ internal class RecordActionViewModel : StandardSelectableActionViewModelBase
             // fresh token lets a quicker camera change cancel a lookup that is still pending or
             // running.
             this.setEventCategoriesThrottler.Run(
-                    () => SetMatchingEventCategoriesAsync(value, ct),
-                    ct)
+                    () => SetMatchingEventCategoriesAsync(value, ct))
                 .CrashOnFaulted();
         }
     }

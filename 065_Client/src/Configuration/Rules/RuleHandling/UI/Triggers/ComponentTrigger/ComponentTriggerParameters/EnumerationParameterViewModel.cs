@@ -1,7 +1,6 @@
 namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.ComponentTrigger.ComponentTriggerParameters
 {
     using System.Collections.Generic;
-    using Telvonex.Core.Reflection.Infrastructure;
     using System.Linq;
 
     public class EnumerationParameterViewModel : ComponentTriggerParameterViewModelBase

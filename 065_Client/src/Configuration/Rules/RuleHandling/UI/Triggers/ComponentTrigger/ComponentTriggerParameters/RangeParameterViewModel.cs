@@ -1,7 +1,6 @@
 namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.ComponentTrigger.ComponentTriggerParameters
 {
     using System.Globalization;
-    using Telvonex.Core.Reflection.Infrastructure;
     using Client.Common.UI.UIHelpers;
 
     public class RangeParameterViewModel : ComponentTriggerParameterViewModelBase

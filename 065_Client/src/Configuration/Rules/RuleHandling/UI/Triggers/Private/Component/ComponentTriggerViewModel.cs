@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Telvonex.Logging;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
-using Telvonex.UI.Mvvm.Extensions;
-using Client.Common.Cache.ComponentTriggers.Data;
 using Client.Common.Telemetering;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
 using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Component.Parameters;
@@ -14,6 +11,9 @@ using WindowsClientApi.Services.RuleHandling.Triggers;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Component
 {
+    // inside the namespace: ComponentTrigger is this class, not the parent namespace Triggers.ComponentTrigger
+    using Client.Common.Cache.ComponentTriggers.Data;
+
     /// <summary>
     /// Trigger selection for one component and group. TriggerData keeps entered parameter values
     /// per trigger id, so going back to a trigger shows its earlier values.

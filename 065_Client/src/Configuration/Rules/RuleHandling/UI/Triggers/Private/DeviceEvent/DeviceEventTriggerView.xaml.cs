@@ -1,4 +1,3 @@
-using Telvonex.UI.Mvvm.Mvvm;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -24,7 +24,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using WindowsClientApi.Common;
-using WindowsClientApi.DeviceHandling.CameraConfiguration;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Events;
@@ -375,7 +374,7 @@ internal class DeviceEventTriggerViewModel : StandardSelectableTriggerViewModelB
     {
         Log.Info("Updating activity graph with {0}", currentContentFilter);
         var minimalDevice = new MinimalDeviceDto(SelectedDevice.DeviceId);
-        IList<ContentFilterDto> contentFilterList = DtoModelConverter.ConvertToContentFilterDtoList(contentFilter.ToList());
+        IList<ContentFilterDto> contentFilterList = Data.DtoModelConverter.ConvertToContentFilterDtoList(contentFilter.ToList());
         // The previous source is only cancelled, never disposed, in UnsubscribeToEvents.
         runningSubscriptionCts = new CancellationTokenSource();
         subscriptionTask = ruleFacade.SubscribeToDeviceEventAsync(ServerId, minimalDevice, newEvent.TopicDescription, contentFilterList.ToList(),

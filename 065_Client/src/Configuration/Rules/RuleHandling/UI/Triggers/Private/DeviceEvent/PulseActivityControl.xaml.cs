@@ -5,7 +5,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows;
 using System.Windows.Controls;
-using Telvonex.UI.Components.Extensions;
 using System.Threading;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.DeviceEvent

@@ -4,10 +4,8 @@ using System.Globalization;
 using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
-using Telvonex.UI.Mvvm.Mvvm;
 using Telvonex.UI.Mvvm.Validation;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
-using Client.Configuration.Rules.RuleHandling.ViewModel.Triggers;
 using Client.Properties;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Triggers;
@@ -23,15 +21,15 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Https
 		public HttpsTriggerViewModel(IServerInformationService serverInformationService)
 			: base(
 				name: Resources.AddTriggerDialog_HttpsTrigger,
-				category: Resources.AddTriggerDialog_HttpsTrigger,
+				tooltip: Resources.AddTriggerDialog_HttpsTrigger,
 				description: Resources.AddTriggerDialog_HttpTriggerDescription,
 				triggerType: TriggerType.ExternalHttpsTrigger,
 				// automation properties
-				automationName: "external_https",
+				automationId: "external_https",
 				// Telemetry
-				telemetryTag: UserInteractionTelemetryResources.ExternalHttps,
+				telemetryName: UserInteractionTelemetryResources.ExternalHttps,
 				// telemetry walkthrough identifier
-				telemetryWalkthroughIdentifier: "create-external-https-triggers")
+				helpTopic: "create-external-https-triggers")
 		{
 			this.serverInformationService = serverInformationService;
 			// The name is part of the sample request body, so it is limited to the characters the

@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
-using Client.Configuration.Rules.RuleHandling.ViewModel.Triggers;
 using Client.Configuration.IO;
 using Client.Configuration.IO.Data;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
@@ -12,7 +11,6 @@ using System.Threading.Tasks;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Triggers;
 using WindowsClientApi.DeviceHandling.IO;
-using WindowsClientApi.Services.RuleHandling.Triggers.Data;
 using Client.Properties;
 using Client.Common.Telemetering;
 
@@ -43,15 +41,15 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.IO
 		public IOTriggerViewModel(IOPorts ioPorts)
 			: base(
 				name: Resources.AddTriggerDialog_InputOutput,
-				category: Resources.AddTriggerDialog_InputOutput,
+				tooltip: Resources.AddTriggerDialog_InputOutput,
 				description: Resources.AddTriggerDialog_IOTriggerDescription,
 				triggerType: TriggerType.IOTrigger,
 				// automation properties
-				automationName: "input_output",
+				automationId: "input_output",
 				// Telemetry
-				telemetryTag: UserInteractionTelemetryResources.InputOutput,
+				telemetryName: UserInteractionTelemetryResources.InputOutput,
 				// telemetry walkthrough identifier
-				telemetryWalkthroughIdentifier: "create-input-output-triggers")
+				helpTopic: "create-input-output-triggers")
 		{
 			this.ioPorts = ioPorts;
 		}
@@ -156,7 +154,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.IO
 				// Cleared before the await so a repeated initialization never shows ports from the
 				// earlier load.
 				Ports.Clear();
-				var ports = await ioPorts.GetIOPortsNoProgressAsync(ServerId).ConfigureAwait(true);
+				var ports = await ioPorts.GetIOPortsNoProgressAsync(ServerId, null).ConfigureAwait(true);
 				if (ports != null)
 				{
 					// Only enabled ports are offered, sorted by name; a null result leaves the

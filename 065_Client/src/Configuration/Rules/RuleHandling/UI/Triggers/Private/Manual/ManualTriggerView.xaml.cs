@@ -1,10 +1,6 @@
 using Client.Configuration.Rules.ArrangeButtons;
 using Client.Configuration.Rules.ButtonHandling;
 using Client.Configuration.Rules.Controls;
-using Client.Configuration.Rules.RuleHandling.Services;
-using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Commands;
-using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Data;
-using Shared.Configuration.Sites;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,16 +8,17 @@ using Client.Configuration.Rules.RuleHandling.Data;
 using Client.Common.Cameras.Data;
 using Telvonex.UI.Components;
 using System.Windows;
-using Telvonex.Core.Generic;
 using System.Windows.Controls;
 using Telvonex.Core;
 using System.Collections;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common;
-using Client.Common.UI.Log.Logging;
 using Button = Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Data.Button;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual;
+
+// inside the namespace: the camera rows of Manual.Data, not Triggers.CameraViewModel of the parent namespace
+using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Data;
 
 public static class ManualTriggerHelper
 {
@@ -30,7 +27,7 @@ public static class ManualTriggerHelper
     public static CameraViewModel ConvertToCameraViewModel(CameraModel camera)
     {
         // Throws if the camera has no id. New entries always start unbound.
-        return new CameraViewModel(Id: (int)camera.Id!, Name: camera.Name, IsBound: false);
+        return new CameraViewModel(id: (int)camera.Id!, name: camera.Name, isBound: false);
     }
 
     public static Button ConvertToButton(ArrangeButton button)
@@ -61,7 +58,7 @@ public static class ManualTriggerHelper
         return new ButtonCameraBindingUpdate { CameraId = camera.Id, OrderedButtonConfigurations = buttonIds };
     }
 
-    public static IEnumerable<ButtonCameraBindingUpdate> ConvertToButtonCameraBindingUpdate(IEnumerable<ButtonCameraBinding> bindings)
+    public static IEnumerable<ButtonCameraBindingUpdate> ConvertToButtonCameraBindingUpdate(this IEnumerable<ButtonCameraBinding> bindings)
     {
         // Bindings are grouped by camera in the order each camera first appears; within a camera
         // the button ids keep their input order. For example, (1,a),(2,b),(1,c) gives camera 1 →
@@ -74,7 +71,7 @@ public static class ManualTriggerHelper
             });
     }
 
-    public static IEnumerable<ButtonMapBindingUpdate> ConvertToButtonMapBindingUpdate(IEnumerable<ButtonMapBinding> bindings)
+    public static IEnumerable<ButtonMapBindingUpdate> ConvertToButtonMapBindingUpdate(this IEnumerable<ButtonMapBinding> bindings)
     {
         // Grouped by map the same way, and the filtered sequence is deferred, so it is evaluated
         // each time it is read.

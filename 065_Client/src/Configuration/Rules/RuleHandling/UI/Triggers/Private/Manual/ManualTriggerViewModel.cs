@@ -8,7 +8,6 @@ using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Telvonex.UI.Mvvm.Validation;
-using Telvonex.UI.Mvvm.Validation.CommonRules;
 using Client.Common.Cache.Cameras;
 using Client.Common.Cache.Views;
 using Client.Common.Telemetering;
@@ -19,7 +18,6 @@ using Client.Configuration.Rules.ButtonHandling;
 using Client.Configuration.Rules.ManualTriggerWizard;
 using Client.Configuration.Rules.RuleHandling.Data;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
-using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Data;
 using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Dialogs;
 using Client.Properties;
 using Client.Views.Data;
@@ -27,6 +25,9 @@ using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Triggers;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual;
+
+// inside the namespace: the camera rows of Manual.Data, not Triggers.CameraViewModel of the parent namespace
+using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Data;
 
 /// <summary>
 /// Represents a view model for manual action buttons and handles interactions with the user interface.

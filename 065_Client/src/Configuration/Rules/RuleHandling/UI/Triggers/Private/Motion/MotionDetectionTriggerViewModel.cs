@@ -7,7 +7,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using Telvonex.Core.Async;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;

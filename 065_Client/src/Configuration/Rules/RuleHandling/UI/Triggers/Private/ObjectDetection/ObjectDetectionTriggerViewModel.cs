@@ -118,7 +118,7 @@ internal class ObjectDetectionTriggerViewModel : StandardSelectableTriggerViewMo
         }
     }
 
-    public override Task<(bool Valid, TriggerModel Setting)> TryGetAndValidateAsync(AggregatedRuleModel parentRule,
+    public override Task<(bool IsValid, TriggerModel Trigger)> TryGetAndValidateAsync(AggregatedRuleModel parentRule,
         IEnumerable<DeviceTriggerCapabilitiesDto> deviceCapabilities, IEnumerable<CameraTriggerCapabilitiesDto> cameraCapabilities) =>
         Task.FromResult((OnValidate(), (TriggerModel)Trigger));
 
@@ -248,7 +248,7 @@ internal class ObjectDetectionTriggerViewModel : StandardSelectableTriggerViewMo
                     return (Camera: camera, HasSupport: false);
                 }
 
-                var cameraId = new CameraIdDto(camera.ServerId!.Value, camera.Id.Value);
+                var cameraId = new CameraIdDto((Guid)camera.ServerId, camera.Id.Value);
                 var uri = await _analyticscgFacade.GetObjectDetectionSettingsUriSubPathAsync(cameraId, CancellationToken.None);
                 return (Camera: camera, HasSupport: uri != null);
             }

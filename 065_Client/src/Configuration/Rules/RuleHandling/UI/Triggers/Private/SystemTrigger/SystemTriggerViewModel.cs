@@ -14,7 +14,6 @@ using Client.Common.Telemetering;
 using Client.Common.UI.Dialogs;
 using Client.Configuration.Rules.RuleHandling.Data;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
-using Client.NullObjectModels;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Triggers;
 using Client.Properties;
@@ -107,7 +106,7 @@ internal class SystemTriggerViewModel : StandardSelectableTriggerViewModelBase
             var camera = Cameras.FirstOrDefault(c => c.Id == cameraId);
             if (camera != null)
             {
-                SelectedCameras.Add(camera.ConvertToMinimalCameraViewModel());
+                SelectedCameras.Add(Client.Common.Cameras.Data.DtoDOConverter.ConvertToMinimalCameraViewModel(camera));
             }
         }
 

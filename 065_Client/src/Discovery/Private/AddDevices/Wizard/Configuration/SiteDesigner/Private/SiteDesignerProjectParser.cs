@@ -15,6 +15,9 @@ using WindowsClientApi.Services.RuleHandling.Schedule;
 using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.Video.CameraInstallation;
 
+using SiteDesignerVideoEncoding = Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.SiteDesignerVideoEncoding;
+using SiteDesignerRecordingAction = Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.SiteDesignerRecordingAction;
+
 namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.Private
 {
     /// <summary>

@@ -257,7 +257,7 @@ namespace Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.C
             // names, one per line.
             if (this.streamProfiles.Any())
 			{
-				this.StreamProfilesToolTipHeader = ResourcesExtension.FormatUI(Resources.AdditionalSettingsControlViewModel_ToolTipHeader_StreamProfiles, this.streamProfiles.Count);
+				this.StreamProfilesToolTipHeader = Client.Properties.ResourcesExtension.FormatUI(Resources.AdditionalSettingsControlViewModel_ToolTipHeader_StreamProfiles, this.streamProfiles.Count);
                 this.StreamProfilesToolTip = string.Join(System.Environment.NewLine, this.streamProfiles.Select(s => s.Name));
 			}
 			else
@@ -268,7 +268,7 @@ namespace Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.C
 
             if (vmdNames.Any())
             {
-                this.VmdToolTipHeader = ResourcesExtension.FormatUI(Resources.AdditionalSettingsControlViewModel_ToolTipHeader_Vmd, vmdNames.Count);
+                this.VmdToolTipHeader = Client.Properties.ResourcesExtension.FormatUI(Resources.AdditionalSettingsControlViewModel_ToolTipHeader_Vmd, vmdNames.Count);
                 this.VmdToolTip = string.Join(System.Environment.NewLine, vmdNames);
             }
             else

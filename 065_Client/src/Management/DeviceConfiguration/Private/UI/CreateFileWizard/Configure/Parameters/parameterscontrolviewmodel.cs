@@ -36,7 +36,7 @@ namespace Client.Management.DeviceConfiguration.Private.UI.CreateFileWizard.Conf
         {
             // The tree is loaded only when moving forward. Coming back from a later page keeps the
             // current list with its checks and edits.
-            if (direction == WizardDirection.Next)
+            if (direction == WizardDirection.Forward)
             {
                 parameterListControlViewModel.Parameters = wizardState.Parameters.ViewModelTree;
             }

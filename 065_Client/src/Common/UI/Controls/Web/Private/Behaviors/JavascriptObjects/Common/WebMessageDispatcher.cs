@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Client.Common.Cache.Permission;
+using Client.Common.UI.Controls.Web.Private.JavascriptObjects.Common;
 using Client.Common.UI.Controls.Web.Private.Behaviors.JavascriptObjects.Telemetering;
 using Client.Common.UI.Controls.Web.Private.Behaviors.JavascriptObjects.UsbBridge;
 using Microsoft.Web.WebView2.Core;
@@ -42,7 +43,7 @@ internal class WebMessageDispatcher
     public event Action<string>? DeepLinkRequested;
 
     public WebMessageDispatcher(
-        UsbBridge.UsbBridge usbBridge,
+        Client.Common.UI.Controls.Web.Private.JavascriptObjects.UsbBridge.UsbBridge usbBridge,
         IJsObjectsTelemetryService jsObjectsTelemetryService,
         IUserPermissionsCacheService userPermissionsCacheService,
         IWebMessageValidator webMessageValidator,

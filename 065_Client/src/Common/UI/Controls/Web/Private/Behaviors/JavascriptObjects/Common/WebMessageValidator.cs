@@ -6,6 +6,7 @@ using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using Client.Common.Cache.Permission;
+using Client.Common.UI.Controls.Web.Private.JavascriptObjects.Common;
 
 namespace Client.Common.UI.Controls.Web.Private.Behaviors.JavascriptObjects.Common;
 

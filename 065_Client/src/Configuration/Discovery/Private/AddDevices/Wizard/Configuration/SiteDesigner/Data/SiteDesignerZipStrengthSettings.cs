@@ -14,5 +14,8 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration
         /// </summary>
         [DataMember(Name = "zipStrength")]
         public string ZipStrength { get; set; }
+
+        [DataMember(Name = "profile")]
+        public string Profile { get; set; }
     }
 }

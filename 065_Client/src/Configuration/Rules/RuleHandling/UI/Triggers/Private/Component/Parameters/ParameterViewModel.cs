@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Telvonex.UI.Mvvm;
-using Telvonex.UI.Mvvm.Interfaces;
 using Client.Common.UI.UIHelpers;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Component.Parameters

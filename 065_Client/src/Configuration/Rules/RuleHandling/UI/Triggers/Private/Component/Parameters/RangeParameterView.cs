@@ -2,7 +2,6 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
 
-using Telvonex.UI.Mvvm.Interfaces;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.UIHelpers;
 

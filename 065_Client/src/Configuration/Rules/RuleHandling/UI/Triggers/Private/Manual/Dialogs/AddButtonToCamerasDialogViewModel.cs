@@ -6,10 +6,11 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Configuration.Rules.ArrangeButtons;
-using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Data;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Dialogs
 {
+    // inside the namespace: the camera row of this dialog, not Triggers.CameraViewModel of the parent namespace
+    using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Manual.Data;
     internal class AddButtonToCamerasDialogViewModel : DialogViewModelBase, IAddButtonToCamerasDialogViewModel
     {
         private readonly IArrangeButtonService arrangeButtonService;

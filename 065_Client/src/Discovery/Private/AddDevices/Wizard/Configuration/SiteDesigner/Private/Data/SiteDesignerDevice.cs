@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
+using SiteDesignerVideoEncoding = Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.SiteDesignerVideoEncoding;
+
 namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.Private.Data
 {
     /// <summary>

@@ -1,0 +1,13 @@
+namespace WindowsClientApi.Common.LicensingNew.Events
+{
+    using System.Runtime.Serialization;
+    using WindowsClientApi.Common;
+
+    /// <summary>
+    /// The server's licence information changed. (ServerId tells which server.)
+    /// </summary>
+    [DataContract]
+    public class LicenseInformationUpdatedEventArgs : ServerEventArgs
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace WindowsClientApi.VideoSourceHandling.LiveViewStreaming
+{
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// Whether a camera's live view can be streamed now.
+    /// </summary>
+    [DataContract]
+    public enum CameraLiveViewAvailabilityDto
+    {
+        [EnumMember]
+        Available,
+        [EnumMember]
+        Unavailable
+    }
+}

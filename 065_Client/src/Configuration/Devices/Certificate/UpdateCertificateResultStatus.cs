@@ -1,0 +1,9 @@
+namespace Client.Configuration.Devices.Certificate
+{
+    public enum UpdateCertificateResultStatus
+    {
+        Ok,
+        Failed,
+        Canceled,
+    }
+}

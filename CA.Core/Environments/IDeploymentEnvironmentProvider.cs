@@ -1,0 +1,7 @@
+namespace CA.Core.Environments
+{
+    public interface IDeploymentEnvironmentProvider
+    {
+        DeploymentEnvironment GetDeploymentEnvironment();
+    }
+}

@@ -1,0 +1,9 @@
+using System.Globalization;
+
+namespace CA.Core.Localization
+{
+    public interface ICultureProvider
+    {
+        CultureInfo UICulture { get; }
+    }
+}

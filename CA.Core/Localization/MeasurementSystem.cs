@@ -1,0 +1,8 @@
+namespace CA.Core.Localization
+{
+    public enum MeasurementSystem
+    {
+        Metric,
+        Imperial
+    }
+}

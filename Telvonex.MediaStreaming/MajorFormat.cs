@@ -22,6 +22,8 @@ namespace Telvonex.MediaStreaming
         [Description("Catalog")] Catalog = 6,
         [Description("End of stream")] EndOfStream = 7,
         EndOfMediaStream = EndOfStream,
+        // The client stream buffer's name for the end of stream.
+        Eos = EndOfStream,
         [Description("Time sync")] TimeSync = 8,
         [Description("Bson")] Bson = 9,
         // The stream's own media type frames (Bson) as filter chains route them (030's splitter feeds them to its header parser).

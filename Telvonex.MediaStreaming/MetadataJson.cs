@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Telvonex.MediaStreaming
 {
@@ -19,6 +20,23 @@ namespace Telvonex.MediaStreaming
             public DateTime StartTime { get; set; }
 
             public DateTime? StopTime { get; set; }
+
+            // The entries of a client export's metadata file.
+            public DateTime Start { get; set; }
+
+            public DateTime End { get; set; }
+
+            public string Type { get; set; }
+
+            public string Description { get; set; }
+
+            public string ActivationType { get; set; }
+
+            public string GpsCoordinatesOn { get; set; }
+
+            public string GpsCoordinatesOff { get; set; }
+
+            public IEnumerable<object> EventCategories { get; set; }
         }
 
         /// <summary>
@@ -31,6 +49,13 @@ namespace Telvonex.MediaStreaming
             public string Topic { get; set; }
 
             public DateTime Time { get; set; }
+
+            // The entries of a client export's metadata file (Name and Description: bookmarks only).
+            public string Type { get; set; }
+
+            public string Name { get; set; }
+
+            public string Description { get; set; }
         }
     }
 }

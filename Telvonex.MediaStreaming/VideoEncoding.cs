@@ -21,5 +21,11 @@ namespace Telvonex.MediaStreaming
         YuvUncompressed8Bits420 = 10,
         RGB24 = 11,
         Uncompressed = 12,
+
+        // The names and values the client's discovery pages use.
+        Mjpg = MotionJpeg,
+        Av1 = AV1,
+        H264_Event = 13,
+        Mjpg_Event = 14,
     }
 }

@@ -26,6 +26,16 @@ namespace Telvonex.ClientCommunication
         public bool IsCancelPending => isCancelPending;
 
         /// <summary>
+        /// The cancel the worker must obey: set once <see cref="Cancel"/> has been accepted.
+        /// </summary>
+        public bool IsCancelEnforced => isCancelPending;
+
+        /// <summary>
+        /// How long the task is expected to run, for progress display.
+        /// </summary>
+        public TimeSpan EstimatedDuration { get; protected set; }
+
+        /// <summary>
         /// A task that can't be cancelled ignores <see cref="Cancel"/>.
         /// </summary>
         public bool IsCancelSupported { get; protected set; } = true;

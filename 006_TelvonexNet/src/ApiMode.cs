@@ -11,6 +11,29 @@ namespace Telvonex.Net
         VirtualDevice = 3,
         VapixWop = 4,
         DemoDevice = 5,
-        Unknown = -1
+        Unknown = -1,
+
+        // The names and values the newer client pages use.
+        Telvonex = Vapix,
+        Demo = DemoDevice,
+        OpenApi = 10,
+        ImageSource,
+        VideoFile,
+        Mixed,
+        Shelter,
+        Uninitialized,
+        Edge,
+        Laser,
+        Vlpr,
+        Unsupported,
+        MultiSensor,
+        Radar,
+        Create,
+        All,
+        ApiV2,
+        Legacy,
+        Event,
+        SiteDesigner,
+        Multifunctional
     }
 }

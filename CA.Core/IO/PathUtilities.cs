@@ -26,6 +26,38 @@ namespace CA.Core.IO
         }
 
         /// <summary>
+        /// The current user's Pictures folder.
+        /// </summary>
+        public static string GetMyPicturesPath()
+        {
+            return Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+        }
+
+        /// <summary>
+        /// The user's music folder.
+        /// </summary>
+        public static string GetMyMusicPath()
+        {
+            return Environment.GetFolderPath(Environment.SpecialFolder.MyMusic);
+        }
+
+        /// <summary>
+        /// True for a UNC path (\\server\share\...), that is, a folder on a network disk.
+        /// </summary>
+        public static bool IsUncPath(string path)
+        {
+            return !string.IsNullOrEmpty(path) && Uri.TryCreate(path, UriKind.Absolute, out var uri) && uri.IsUnc;
+        }
+
+        /// <summary>
+        /// True for a UNC path that names at least a server and a share (\\server\share).
+        /// </summary>
+        public static bool IsNetworkSharePath(string path)
+        {
+            return IsUncPath(path) && path.TrimStart('\\').Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries).Length >= 2;
+        }
+
+        /// <summary>
         /// The folder of the given file when that folder exists, otherwise the Documents folder (file dialogs start there).
         /// </summary>
         public static string GetSafePath(string filePath)

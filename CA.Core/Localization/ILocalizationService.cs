@@ -18,6 +18,11 @@ namespace CA.Core.Localization
         string GetServerLanguageCodeSetting();
 
         /// <summary>
+        /// Client programs: the language they run in as a culture name, e.g. "en-US".
+        /// </summary>
+        string GetLanguageCodeSetting();
+
+        /// <summary>
         /// Client programs: sets Cultures.UICulture and the current thread's UI culture to the user's chosen
         /// language, else the language the client was installed with, else the Windows UI language; returns it.
         /// </summary>

@@ -4,6 +4,13 @@ namespace CA.Core.Telemetring
     public enum TelemetryProperty
     {
         Language,
-        Theme
+        Theme,
+        FirmwareVersion,
+        MacAddress,
+        Model,
+        OperationId,
+        SiteHash,
+        SystemHash,
+        SystemHashMachineIndependent,
     }
 }

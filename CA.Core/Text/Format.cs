@@ -42,7 +42,7 @@ namespace CA.Core.Text
         }
 
         /// <summary>Reads text whose UTF-8 bytes were taken as one character each (Latin-1) back as UTF-8.</summary>
-        public static string EncodeFromUnicodeToUtf8(string text)
+        public static string EncodeFromUnicodeToUtf8(this string text)
         {
             if (text == null)
                 return null;
@@ -52,7 +52,7 @@ namespace CA.Core.Text
         }
 
         /// <summary>The reverse of EncodeFromUnicodeToUtf8: UTF-8 bytes of the text, one character each.</summary>
-        public static string EncodeFromUtf8ToUnicode(string text)
+        public static string EncodeFromUtf8ToUnicode(this string text)
         {
             if (text == null)
                 return null;

@@ -11,6 +11,11 @@ namespace Telvonex.UI.Mvvm
     {
         bool IsLoaded { get; }
 
+        /// <summary>
+        /// The view bound to the view model, null while none is.
+        /// </summary>
+        IView View { get; }
+
         bool IsValid { get; }
 
         bool Validate();

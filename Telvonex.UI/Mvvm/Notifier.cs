@@ -88,6 +88,12 @@ namespace Telvonex.UI.Mvvm
             this.OnPropertyChanged(string.Empty);
         }
 
+        /// <summary>Every property changed (empty name), as ViewModelBase does.</summary>
+        protected void NotifyAllPropertiesChanged()
+        {
+            this.OnPropertyChanged(string.Empty);
+        }
+
         /// <summary>Each named property changed.</summary>
         protected void OnPropertiesChanged(params string[] propertyNames)
         {

@@ -143,6 +143,14 @@ namespace Telvonex.UI.Mvvm
             return this.Set(value, GetPropertyName(property));
         }
 
+        /// <summary>
+        /// The getter, in the form that passes a (null) dummy second argument.
+        /// </summary>
+        protected T Property<T>(Expression<Func<T>> property, Telvonex.Core.Logging.Private.DummyParameter dummyParameter)
+        {
+            return this.Property(property);
+        }
+
         protected virtual void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
             this.OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
@@ -156,6 +164,14 @@ namespace Telvonex.UI.Mvvm
         protected void OnPropertyChanged<T>(Expression<Func<T>> property)
         {
             this.OnPropertyChanged(GetPropertyName(property));
+        }
+
+        /// <summary>
+        /// Every property (empty name); the call with no arguments, which the two params forms share.
+        /// </summary>
+        protected void OnPropertiesChanged()
+        {
+            this.NotifyAllPropertiesChanged();
         }
 
         /// <summary>
@@ -193,6 +209,18 @@ namespace Telvonex.UI.Mvvm
         protected void RegisterValidators(string propertyName, params IValidationRule[] rules)
         {
             this.validators[propertyName] = rules;
+        }
+
+        /// <summary>
+        /// The rules are checked only while the condition holds; otherwise the property counts as valid.
+        /// They are added to the rules already registered for the property.
+        /// </summary>
+        protected void RegisterValidators<T>(Expression<Func<T>> property, Func<bool> condition, params IValidationRule[] rules)
+        {
+            var propertyName = GetPropertyName(property);
+            this.validators.TryGetValue(propertyName, out var registered);
+            this.validators[propertyName] = (registered ?? new IValidationRule[0])
+                .Concat(rules.Select(rule => (IValidationRule)new ConditionalValidationRule(condition, rule))).ToArray();
         }
 
         protected static string GetPropertyName<T>(Expression<Func<T>> property)

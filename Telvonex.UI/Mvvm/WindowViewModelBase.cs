@@ -13,6 +13,11 @@ namespace Telvonex.UI.Mvvm
         /// </summary>
         public ICommand DialogResultCommand { get; set; }
 
+        /// <summary>
+        /// The command the window's close button runs; a view model that offers one sets it.
+        /// </summary>
+        public ICommand CloseCommand { get; protected set; }
+
         public Window ViewOwner => this.View?.FindOwner();
 
         /// <summary>

@@ -43,7 +43,38 @@ namespace Telvonex.ClientCommunication.Servers
         /// </summary>
         Faulted,
 
+        /// <summary>
+        /// State not known
+        /// </summary>
+        Unknown,
+
+        /// <summary>
+        /// Starting to log on
+        /// </summary>
+        LogOnStarting,
+
+        /// <summary>
+        /// Reconnecting gave up
+        /// </summary>
+        ReconnectionFailed,
+
+        /// <summary>
+        /// Disconnected after reconnecting failed
+        /// </summary>
+        DisconnectedReconnectionFailure,
+
+        /// <summary>
+        /// Disconnected after logging on failed
+        /// </summary>
+        DisconnectedLogOnFailure,
+
         // The name the recording method page gives the reconnecting state.
-        WaitingForReconnect = Reconnecting
+        WaitingForReconnect = Reconnecting,
+
+        // The names the configuration pages give the connected and disconnected states.
+        Online = Connected,
+        Established = Connected,
+        UpgradableConnection = Connected,
+        Offline = Disconnected
     }
 }

@@ -39,6 +39,15 @@ namespace Telvonex.ClientCommunication.Servers
 
         public static bool operator !=(ServerId left, ServerId right) => !left.Equals(right);
 
+        // A server id compared with a Guid (a DTO's ServerId) compares the guids.
+        public static bool operator ==(ServerId left, Guid right) => left.value == right;
+
+        public static bool operator !=(ServerId left, Guid right) => left.value != right;
+
+        public static bool operator ==(Guid left, ServerId right) => left == right.value;
+
+        public static bool operator !=(Guid left, ServerId right) => left != right.value;
+
         public bool Equals(ServerId other) => value == other.value;
 
         public override bool Equals(object obj) => obj is ServerId other && Equals(other);

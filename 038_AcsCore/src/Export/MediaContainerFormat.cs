@@ -31,6 +31,10 @@ namespace AcsCore.Export
         MKV = Mkv,
         Matroska = Mkv,
         /// <summary>
+        /// The export contract's name (MediaContainerFormatDto.Webm) for the Matroska export.
+        /// </summary>
+        Webm = Mkv,
+        /// <summary>
         /// AVI export of the client's older recording settings.
         /// </summary>
         AVI,

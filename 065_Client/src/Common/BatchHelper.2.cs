@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 
 namespace Client.Common
 {

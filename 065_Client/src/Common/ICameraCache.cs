@@ -24,7 +24,7 @@ namespace Client.Common
     /// <summary>
     /// What callers use of <see cref="CameraCache"/>.
     /// </summary>
-    public interface ICameraCache
+    public interface ICameraCache : IBaseCache
     {
         event EventHandler<EventArgs> FlushPerformed;
 

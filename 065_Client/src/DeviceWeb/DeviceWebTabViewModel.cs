@@ -17,11 +17,12 @@ namespace Client.DeviceWeb
     using Telvonex.Core.Threading.CrashOnFaulted;
     using WindowsClientApi.Common;
     using WindowsClientApi.Common.LogHandling.Dtos;
+    using WindowsClientApi.Common.LogHandling.Dtos.ClientAuditLogDtos;
     using WindowsClientApi.Common.ServerManagement;
     using WindowsClientApi.DeviceHandling.DeviceDiscovery;
     using WindowsClientApi.DeviceHandling.Devices;
     using WindowsClientApi.DeviceHandling.Reload;
-    using AcsCore.ProxyEndpointListener;
+    using CA.Core.WebProxy.ProxyEndpointListener;
 
     /// <summary>
     /// A tab that shows a device's own web page through a local proxy endpoint, opened either by
@@ -221,7 +222,7 @@ namespace Client.DeviceWeb
             Log.Debug($"Triggered reload of device(Id: {this.DeviceId}).");
             try
             {
-                await this.reloadFacade.RequestReloadAsync(new[] { new IdDto(this.ServerId, this.DeviceId.Value) });
+                await this.reloadFacade.ReloadAsync(new[] { new IdDto(this.ServerId, this.DeviceId.Value) }, default);
             }
             catch (Exception x) when (x.IsNotFatal())
             {

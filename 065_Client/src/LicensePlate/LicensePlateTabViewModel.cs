@@ -67,7 +67,8 @@ namespace Client.LicensePlate
             IBreadcrumbBarViewModel breadcrumbBarViewModel,
             IGeneralUserSettings generalUserSettings,
             ILicensePlateFacade licensePlateFacade,
-            ITelemetryConfigurationService telemetryConfigurationService) :
+            ITelemetryConfigurationService telemetryConfigurationService,
+            Client.Common.UI.Customization.ICustomizationClientSettings clientSettings) :
             base(
                 navigationHotkeyService,
                 aggregatedTimelineViewModel,
@@ -77,7 +78,8 @@ namespace Client.LicensePlate
                 breadcrumbBarViewModel,
                 generalUserSettings,
                 navigationViewModel,
-                telemetryConfigurationService)
+                telemetryConfigurationService,
+                clientSettings)
         {
             this.resultProvider = resultProvider;
             this.cameraCache = cameraCache;

@@ -85,7 +85,7 @@ namespace Client.Logs
         /// <value>
         /// The description.
         /// </value>
-        public string Description => AlarmTranslator.TranslateToDescriptionString(this);
+        public string Description => ClientAlarmTranslator.TranslateToDescriptionString(this);
 
         /// <summary>
         /// Read from the key value pairs through LogTranslator, so it changes only when
@@ -202,7 +202,7 @@ namespace Client.Logs
         /// <value>
         /// The category.
         /// </value>
-        public string Category => AlarmTranslator.TranslateToTitleString(this);
+        public string Category => ClientAlarmTranslator.TranslateToTitleString(this);
 
         /// <summary>
         /// Gets the key value pairs.

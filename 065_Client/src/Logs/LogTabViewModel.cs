@@ -343,7 +343,7 @@ public class LogTabViewModel : TabViewModelBase
 
     bool CanAcknowledge()
     {
-        return SelectedItems.Any(i => i is AlarmLogModel alarm && !alarm.Acknowledged);
+        return SelectedItems.Any(i => i is Data.AlarmLogModel alarm && !alarm.Acknowledged);
     }
 
     private bool CanOpenProcedure()
@@ -354,12 +354,12 @@ public class LogTabViewModel : TabViewModelBase
             return false;
         }
 
-        return (SelectedItems.FirstOrDefault() as AlarmLogModel)?.AlarmProcedure != null;
+        return (SelectedItems.FirstOrDefault() as Data.AlarmLogModel)?.AlarmProcedure != null;
     }
 
     private bool CanGoToRecordings()
     {
-        return SelectedItems.Any(i => i is AlarmLogModel alarm && alarm.CameraIds.Any());
+        return SelectedItems.Any(i => i is Data.AlarmLogModel alarm && alarm.CameraIds.Any());
     }
 
     private bool CanShowLogDetails(object? targetItem)
@@ -383,7 +383,7 @@ public class LogTabViewModel : TabViewModelBase
             return false;
         }
 
-        return SelectedItems.Single() is AlarmLogModel alarm && alarmHelpService.HasHelpTopic(alarm.AlarmType);
+        return SelectedItems.Single() is Data.AlarmLogModel alarm && alarmHelpService.HasHelpTopic(alarm.AlarmType);
     }
 
 
@@ -395,11 +395,11 @@ public class LogTabViewModel : TabViewModelBase
     private async Task AcknowledgeAsync()
     {
         // Get Alarms from selected items
-        var alarms = SelectedItems.Where(i => i is AlarmLogModel).Cast<AlarmLogModel>().ToList();
+        var alarms = SelectedItems.Where(i => i is Data.AlarmLogModel).Cast<Data.AlarmLogModel>().ToList();
         
         // Get Alarms Dtos from Alarms
         var alarmDtos = alarms
-            .Select(DtoModelConverter.ConvertToAlarmDto)
+            .Select(Application.Alarms.DtoModelConverter.ConvertToAlarmDto)
             .ToList();
 
         var acknowledgeAlarmsSuccessful =
@@ -428,7 +428,7 @@ public class LogTabViewModel : TabViewModelBase
     private async Task OpenProcedureAsync()
     {
         Log.Info("Alarm procedure - clicked.");
-        var alarm = SelectedItems.FirstOrDefault() as AlarmLogModel;
+        var alarm = SelectedItems.FirstOrDefault() as Data.AlarmLogModel;
         if (alarm is null)
         {
             return;
@@ -459,14 +459,14 @@ public class LogTabViewModel : TabViewModelBase
         }
         else
         {
-            var alarms = SelectedItems.Where(o => o is AlarmLogModel).Cast<AlarmLogModel>().ToList();
+            var alarms = SelectedItems.Where(o => o is Data.AlarmLogModel).Cast<Data.AlarmLogModel>().ToList();
             alarmNavigationService.TryNavigateFromAlarms(alarms);
         }
     }
 
     private void GoToRecordings()
     {
-        var alarms = SelectedItems.Where(o => o is AlarmLogModel).Cast<AlarmLogModel>().ToList();
+        var alarms = SelectedItems.Where(o => o is Data.AlarmLogModel).Cast<Data.AlarmLogModel>().ToList();
         // Each camera is paired with its own alarm's timestamp, so an alarm with two cameras
         // yields two entries.
         var cameras = alarms.SelectMany(a => a.CameraIds.Select(id => new Tuple<CameraId, DateTime>(id, a.Timestamp))).ToList();
@@ -488,7 +488,7 @@ public class LogTabViewModel : TabViewModelBase
             return;
         }
 
-        if (SelectedItems.Single() is AlarmLogModel alarm)
+        if (SelectedItems.Single() is Data.AlarmLogModel alarm)
         {
             helpService.ShowHelpTopic(alarmHelpService.GetHelpTopic(alarm.AlarmType));
         }

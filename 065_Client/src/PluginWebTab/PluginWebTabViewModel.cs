@@ -233,13 +233,12 @@ public class PluginWebTabViewModel : TabViewModelBase
             return;
         }
 
-        // Fire-and-forget: the returned task is discarded and no result is observed.
-        _ = tabService.RemoveTab(this);
+        tabService.RemoveTab(this);
     }
 
     private void SendTelemetry()
     {
-        var properties = new Dictionary<TelemetryProperty, string>
+        var properties = new TelemetryProperties
         {
             { TelemetryProperty.Category, Tab },
             { TelemetryProperty.Id, PluginWebPageViewModel.WebPageKey.ToString() },

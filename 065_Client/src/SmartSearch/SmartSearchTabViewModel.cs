@@ -122,7 +122,7 @@ namespace Client.SmartSearch
             SmartSearchService.Results = AggregatedTimelineViewModel.TimelineViewModel.SmartSearchResults;
             SmartSearchService.ExportList = AggregatedTimelineViewModel.TimelineViewModel.ExportList;
 
-            TabIconTemplateKey = IconKeys.SmartSearchIconTemplate;
+            IconTemplateKey = IconKeys.SmartSearchIconTemplate;
 
             // The default interval is the last two hours before the timeline end. For example, an
             // end of 14:00 gives a span of 12:00 to 14:00.

@@ -10,6 +10,7 @@ using Client.Common.DragAndDrop;
 using Client.Common.UI.DragAndDrop;
 using Client.Common.UI.UIHelpers;
 using Client.Tabs.Monitor;
+using Client.Tabs.Private;
 using System.Windows.Threading;
 using Client.Application.ViewNavigation.Private;
 

@@ -4,6 +4,7 @@ using Telvonex.DependencyInjection;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.DragAndDrop;
 using System.Linq;
+using Client.Tabs.Private;
 
 namespace Client.Tabs;
 

@@ -125,5 +125,14 @@ namespace Client.Themes
             }
         }
 
+        // The images of the view menus, the empty image and the configuration workspace image, by their extensions' file names.
+        public static ImageSource AddSplitMenuItem => ThemeImageCache.GetImage(AddSplitMenuItemExtension.ImageFileName);
+        public static ImageSource AddSequenceMenuItem => ThemeImageCache.GetImage(AddSequenceMenuItemExtension.ImageFileName);
+        public static ImageSource AddCameraViewMenuItem => ThemeImageCache.GetImage(AddCameraViewMenuItemExtension.ImageFileName);
+        public static ImageSource AddMapViewMenuItem => ThemeImageCache.GetImage(AddMapViewMenuItemExtension.ImageFileName);
+        public static ImageSource AddWebPageMenuItem => ThemeImageCache.GetImage(AddWebPageMenuItemExtension.ImageFileName);
+        public static ImageSource AddGroupMenuItem => ThemeImageCache.GetImage(AddGroupMenuItemExtension.ImageFileName);
+        public static ImageSource EmptyImage => ThemeImageCache.GetImage(EmptyImageExtension.ImageFileName);
+        public static ImageSource ConfigurationWorkspace => ThemeImageCache.GetImage(ConfigurationWorkspaceExtension.ImageFileName);
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using Client.Views.Data;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.Layout;
 
 namespace Client.Views
 {

@@ -51,5 +51,10 @@ namespace CA.Core.Localization.Private
         {
             return Cultures.UICulture.Name;
         }
+
+        public string GetLanguageCodeSetting()
+        {
+            return Cultures.UICulture.Name;
+        }
     }
 }

@@ -28,6 +28,12 @@ namespace CA.Core.Text.FormattingTools
                 : string.Format(CultureInfo.InvariantCulture, "{0}:{1}", address, port);
         }
 
+        /// <summary>The address of a device's web page: protocol, host and port.</summary>
+        public static string GetWebAddressFormat(string protocol, string host, int port)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "{0}://{1}:{2}/", protocol, host, port);
+        }
+
         public static string GenericDeviceLinkAddress(string address)
         {
             return string.Format(CultureInfo.InvariantCulture, "http://{0}/", address);

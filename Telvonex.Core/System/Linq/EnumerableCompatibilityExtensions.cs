@@ -24,6 +24,19 @@ namespace System.Linq
             return source == null || !source.Any();
         }
 
+        /// <summary>The one element when the sequence holds exactly one, default otherwise (empty or several).</summary>
+        public static T OnlyOrDefault<T>(this IEnumerable<T> source)
+        {
+            var list = source.Take(2).ToList();
+            return list.Count == 1 ? list[0] : default(T);
+        }
+
+        /// <summary>The list itself when it is a List (so changes reach it), otherwise a copy.</summary>
+        public static List<T> AsList<T>(this IList<T> source)
+        {
+            return source as List<T> ?? new List<T>(source);
+        }
+
         /// <summary>Each element converted, as an array.</summary>
         public static TOut[] Convert<TIn, TOut>(this IEnumerable<TIn> source, Func<TIn, TOut> converter)
         {

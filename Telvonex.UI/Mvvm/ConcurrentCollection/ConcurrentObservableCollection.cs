@@ -42,6 +42,12 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
         public object SyncRoot { get; } = new object();
 
         /// <summary>
+        /// Whether changes may be gathered before they are raised. This collection raises every change as it
+        /// happens, so callers that switch batching off (false) get what they ask for either way.
+        /// </summary>
+        public bool IsBatched { get; set; }
+
+        /// <summary>
         /// For derived collections that change several items under one lock (Items directly, then raising the change).
         /// </summary>
         protected System.Threading.ReaderWriterLock SyncLock { get; } = new System.Threading.ReaderWriterLock();
@@ -265,6 +271,47 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
             foreach (var item in this.ToArray())
             {
                 action(item);
+            }
+        }
+
+        /// <summary>
+        /// The first item matching, or default, looked up under the lock.
+        /// </summary>
+        public T FirstOrDefault(Func<T, bool> predicate)
+        {
+            lock (this.SyncRoot)
+            {
+                foreach (var item in this.items)
+                {
+                    if (predicate(item))
+                    {
+                        return item;
+                    }
+                }
+
+                return default(T);
+            }
+        }
+
+        /// <summary>
+        /// A copy of the items, taken under the lock.
+        /// </summary>
+        public List<T> ToList()
+        {
+            lock (this.SyncRoot)
+            {
+                return new List<T>(this.items);
+            }
+        }
+
+        /// <summary>
+        /// The matching items, copied under the lock.
+        /// </summary>
+        public IEnumerable<T> Where(Func<T, bool> predicate)
+        {
+            lock (this.SyncRoot)
+            {
+                return this.items.Where(predicate).ToList();
             }
         }
 

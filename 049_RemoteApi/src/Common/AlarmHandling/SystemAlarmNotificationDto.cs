@@ -24,7 +24,28 @@ namespace WindowsClientApi.Common.AlarmHandling
             this.sendEmailNotification = sendEmailNotification;
         }
 
+        /// <summary>
+        /// Also sets which system alarms are sent (device connection, Windows time service, disk full).
+        /// </summary>
+        public SystemAlarmNotificationDto(IList<RecipientDto> recipients, bool sendEmailNotification,
+            bool isDeviceConnectionAlarmEnabled, bool isWindowsTimeServiceAlarmEnabled, bool isDiskFullAlarmEnabled)
+            : this(recipients, sendEmailNotification)
+        {
+            IsDeviceConnectionAlarmEnabled = isDeviceConnectionAlarmEnabled;
+            IsWindowsTimeServiceAlarmEnabled = isWindowsTimeServiceAlarmEnabled;
+            IsDiskFullAlarmEnabled = isDiskFullAlarmEnabled;
+        }
+
         #region Properties
+
+        [DataMember]
+        public bool IsDeviceConnectionAlarmEnabled { get; set; }
+
+        [DataMember]
+        public bool IsWindowsTimeServiceAlarmEnabled { get; set; }
+
+        [DataMember]
+        public bool IsDiskFullAlarmEnabled { get; set; }
 
         /// <summary>
         ///     Defines a list of recipients

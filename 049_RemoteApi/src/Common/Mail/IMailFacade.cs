@@ -74,5 +74,8 @@ namespace WindowsClientApi.Common.Mail
 		ToAndCc = To,
 		CcOnly = Cc,
 		BccOnly = Bcc,
+		// The names the server e-mail page gives the same values.
+		CC = Cc,
+		BCC = Bcc
 	}
 }

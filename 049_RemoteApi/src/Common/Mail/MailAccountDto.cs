@@ -227,5 +227,24 @@ namespace WindowsClientApi.Common.Mail
 				this.fromName = value;
 			}
 		}
+
+		// The newer SMTP settings page's form: rank first, TLS, whether the password was changed, the sender.
+		public MailAccountDto(int rank, string address, int port, bool isUsingTls, bool isUsingAuthentication, string userName, string password, bool hasPasswordChanged, string senderEmail, string senderName)
+			: this(address, port, rank, isUsingTls, isUsingAuthentication, userName, password, senderEmail, senderName)
+		{
+			HasPasswordChanged = hasPasswordChanged;
+		}
+
+		/// <summary>
+		/// False when Password holds no new password (the server keeps the stored one).
+		/// </summary>
+		[DataMember]
+		public bool HasPasswordChanged { get; set; }
+
+		public bool IsUsingTls { get => IsUsingSsl; set => IsUsingSsl = value; }
+
+		public string SenderEmail { get => FromAddress; set => FromAddress = value; }
+
+		public string SenderName { get => FromName; set => FromName = value; }
 	}
 }

@@ -40,5 +40,8 @@ namespace WindowsClientApi.Common.Mail
 				this.servers = value;
 			}
 		}
+
+		// The name the newer SMTP settings page gives the list.
+		public IList<MailAccountDto> MailAccounts { get => Servers; set => Servers = value; }
 	}
 }

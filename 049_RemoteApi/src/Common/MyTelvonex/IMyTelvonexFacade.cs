@@ -25,5 +25,17 @@ namespace WindowsClientApi.Common.MyTelvonex
 		/// Lets a caller check whether an account exists before calling GetMyTelvonexAccountAsync.
 		/// </summary>
 		Task<bool> HasMyTelvonexAccountAsync(ServerIdDto serverId, System.Threading.CancellationToken ct);
+
+		// The newer account pages' calls.
+		Task RemoveMyTelvonexAccountAsync(ServerIdDto serverId, System.Threading.CancellationToken ct);
+		/// <summary>
+		/// Signs in with the credentials from the server (used when the client itself can't reach the sign-in service).
+		/// </summary>
+		Task<MyTelvonexAccountResultDto> CheckMyTelvonexCredentialsAsync(ServerIdDto serverId, string userName, string password, System.Threading.CancellationToken ct);
+		/// <summary>
+		/// Stores the client's access token (from signing in on the client) on the server; false when the server refuses it.
+		/// </summary>
+		Task<bool> SetClientAccessTokenAsync(ServerIdDto serverId, string token, string secret, System.Threading.CancellationToken ct);
+		Task<bool> RemoveClientAccessTokenAsync(ServerIdDto serverId, System.Threading.CancellationToken ct);
 	}
 }

@@ -96,6 +96,19 @@ namespace WindowsClientApi.Common.ServerManagement.Dtos
 
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		Error = 14,
+
+		// The names the newer client pages give the same codes.
+		Success = Ok,
+		InvalidCredentials = CredentialsMismatchError,
+		UnauthorizedUser = AccessDenied,
+		NoContactWithServer = NoContact,
+		PrimaryCommunicationFailure = PrimaryCommunicationError,
+		UnableToLocateServerHostName = ResolveHostNameFailure,
+		ServerIdMismatch = ServerIdMismatchError,
+		ServerAlreadyExists = ServerAlreadyExistingError,
+		WrongProtocolVersion = ProtocolVersionError,
+		ServerToBusy = ServerTooBusy,
+		Failed = Error,
 	}
 
 	/// <summary>
@@ -118,6 +131,9 @@ namespace WindowsClientApi.Common.ServerManagement.Dtos
 		/// </summary>
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		Communication = 3,
+
+		// The name the newer client pages give this role.
+		System = SystemServer,
 	}
 
 	/// <summary>

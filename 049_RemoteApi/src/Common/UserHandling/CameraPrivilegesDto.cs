@@ -71,6 +71,12 @@ namespace WindowsClientApi.Common.UserHandling
             set { this.ptz = value; }
         }
 
+        /// <summary>
+        /// PTZ priority level of the identity on this camera (0 = none).
+        /// </summary>
+        [DataMember]
+        public ChangeAwareDto<uint?> PtzPriority { get; set; }
+
         [SuppressMessage("Microsoft.Design", "CA1006:DoNotNestGenericTypesInMemberSignatures")]
         public ChangeAwareDto<bool?> ManualRecording
         {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using WindowsClientApi.Common.UserHandling.Component;
 
 namespace WindowsClientApi.Common.UserHandling
 {
@@ -71,5 +72,30 @@ namespace WindowsClientApi.Common.UserHandling
         /// </summary>
         [DataMember]
         public PlaybackPrivilegesDto PlaybackPrivileges { get; set; }
+
+        // The other privilege groups the user permission pages edit.
+        [DataMember]
+        public SnapshotPrivilegesDto SnapshotPrivileges { get; set; }
+
+        [DataMember]
+        public LogsPrivilegesDto LogsPrivileges { get; set; }
+
+        [DataMember]
+        public SystemPrivilegesDto SystemPrivileges { get; set; }
+
+        [DataMember]
+        public DataSearchPrivilegesDto DataSearchPrivileges { get; set; }
+
+        [DataMember]
+        public ViewPrivilegesCollectionDto ViewPrivileges { get; set; }
+
+        [DataMember]
+        public IList<DecoderPrivilegesDto> DecoderPrivileges { get; set; }
+
+        [DataMember]
+        public IList<EventCategoryPrivilegesDto> EventCategoryPrivileges { get; set; }
+
+        [DataMember]
+        public IList<ComponentPrivilegeDto> ComponentPrivileges { get; set; }
     }
 }

@@ -58,5 +58,9 @@ namespace WindowsClientApi.Common.UserHandling
 
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		Several = 4,
+		// The names the user permission page gives the same roles.
+		Observer = Viewer,
+		Mixed = Several,
+		SystemAdministrator = Administrator
 	}
 }

@@ -16,6 +16,9 @@ namespace WindowsClientApi.Common.UserHandling
         [DataMember]
         public ChangeAwareDto<bool?> IsExportPrevented { get; set; }
 
+        [DataMember]
+        public ChangeAwareDto<bool?> IsIncidentReportEnabled { get; set; }
+
         /// <summary>
         /// IsExportPrevented is not part of the change check, so editing only that flag reports no
         /// changes.

@@ -15,5 +15,11 @@ namespace WindowsClientApi.Common.UserSearch
         }
         [DataMember]
         public string DomainName { get; private set; }
+
+        /// <summary>
+        /// True when the server is set up to search Entra ID identities.
+        /// </summary>
+        [DataMember]
+        public bool IsEntraConfigured { get; set; }
     }
 }

@@ -9,6 +9,8 @@ namespace WindowsClientApi.Common.UserSearch
         /// No explicit values are given, so ActiveDirectory is 0 and is the default of this enum.
         /// </summary>
         ActiveDirectory,
-        LocalSam
+        LocalSam,
+        // The name the user permission page gives the same value.
+        Local = LocalSam
     }
 }

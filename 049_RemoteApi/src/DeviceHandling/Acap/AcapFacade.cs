@@ -40,5 +40,12 @@ namespace WindowsClientApi.DeviceHandling.Acap
 
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		DeviceError = 3,
+		CredentialsMismatch = 4,
+		InvalidRequest = 5,
+		InvalidStateDeviceInUse = 6,
+		NotAccessible = 7,
+		NotConnected = 8,
+		SslError = 9,
+		Success = 10,
 	}
 }

@@ -41,6 +41,12 @@ namespace WindowsClientApi.DeviceHandling.Acap
         /// The device reported its architecture as ARMv7HF.
         /// </summary>
         ArmV7HF,
+        Aarch64,
+        Armv6,
+        Armv7hf,
+        Armv7l,
+        None,
+        Others,
     }
 
     /// <summary>
@@ -77,6 +83,12 @@ namespace WindowsClientApi.DeviceHandling.Acap
         /// Designed for ARMv7HF
         /// </summary>
         ArmV7HF,
+        Aarch64,
+        Armv6,
+        Armv7hf,
+        Armv7l,
+        None,
+        Others,
     }
 
     /// <summary>
@@ -103,6 +115,10 @@ namespace WindowsClientApi.DeviceHandling.Acap
         /// Local file
         /// </summary>
         LocalFile,
+        MetadataStreamingApplication,
+        OtherApplication,
+        Vmd2Application,
+        Vmd4Application,
     }
 
     /// <summary>

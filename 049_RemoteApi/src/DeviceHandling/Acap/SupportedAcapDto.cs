@@ -25,5 +25,8 @@ namespace WindowsClientApi.DeviceHandling.Acap
         /// </summary>
         [EnumMember]
         Vmd4,
+        [EnumMember] CodeExecutorOne,
+        [EnumMember] ExampleApplicationOne,
+        [EnumMember] WebToolkit,
     }
 }

@@ -15,5 +15,6 @@ namespace WindowsClientApi.DeviceHandling.Certificate
         [EnumMember] Unmatchable,
         [EnumMember] MultiMatch,
         [EnumMember] Expired,
+        [EnumMember] WrongPassord,
     }
 }

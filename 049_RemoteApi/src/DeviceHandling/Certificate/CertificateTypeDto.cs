@@ -13,6 +13,12 @@ namespace WindowsClientApi.DeviceHandling.Certificate
         CA,
 
         [EnumMember]
-        Device
+        Device,
+        [EnumMember] Authority,
+        [EnumMember] Client,
+        [EnumMember] None,
+        [EnumMember] Server,
+        [EnumMember] Unknown,
+        [EnumMember] UnknownCA,
     }
 }

@@ -16,5 +16,6 @@ namespace WindowsClientApi.DeviceHandling.Certificate
         Unknown,
         [EnumMember]
         MissingCertificate,
+        [EnumMember] NotSuported,
     }
 }

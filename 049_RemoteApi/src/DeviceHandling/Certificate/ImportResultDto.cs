@@ -16,6 +16,9 @@ namespace WindowsClientApi.DeviceHandling.Certificate
         InvalidPassword,
         
         [EnumMember]
-        FormatError
+        FormatError,
+        [EnumMember] InvalidFileFormat,
+        [EnumMember] Success,
+        [EnumMember] UnsupportedFileFormat,
     }
 }

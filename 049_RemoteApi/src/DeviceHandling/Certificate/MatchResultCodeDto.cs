@@ -22,6 +22,9 @@ namespace WindowsClientApi.DeviceHandling.Certificate
         NoMatchMultiple,
 
         [EnumMember]
-        Error
+        Error,
+        [EnumMember] NoMatch,
+        [EnumMember] NoMatchOnlyPartialOrRootCA,
+        [EnumMember] SuccessfulMatch,
     }
 }

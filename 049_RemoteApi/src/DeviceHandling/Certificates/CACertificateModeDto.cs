@@ -15,6 +15,8 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         [EnumMember]
         Root,
         [EnumMember]
-        Proxy
+        Proxy,
+        [EnumMember] DevicesOnly,
+        [EnumMember] Mixed,
     }
 }

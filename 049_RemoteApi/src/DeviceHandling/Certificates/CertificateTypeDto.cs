@@ -48,6 +48,23 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         /// Generated server certificate
         /// </summary>
         [EnumMember]
-        GeneratedServer = 6
+        GeneratedServer = 6,
+        [EnumMember] CertificateAndKey = 7,
+        [EnumMember] ClientCertificate = 8,
+        [EnumMember] ClientServer = 9,
+        [EnumMember] ClientVerification = 10,
+        [EnumMember] CodeSigning = 11,
+        [EnumMember] Combined = 12,
+        [EnumMember] DocumentSigning = 13,
+        [EnumMember] Dot1XClient = 14,
+        [EnumMember] EncryptionAndDecryption = 15,
+        [EnumMember] ExternalCA = 16,
+        [EnumMember] Https = 17,
+        [EnumMember] NonEncryptionAndDecryption = 18,
+        [EnumMember] OnvifClientServer = 19,
+        [EnumMember] Other = 20,
+        [EnumMember] ServerCertificate = 21,
+        [EnumMember] ServerVerification = 22,
+        [EnumMember] TimeStamping = 23,
     }
 }

@@ -30,6 +30,15 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         /// The validity period of the certificate has not started yet
         /// </summary>
         [EnumMember]
-        BeforeValidityPeriod = 3
+        BeforeValidityPeriod = 3,
+        [EnumMember] AfterValidityPeriod = 4,
+        [EnumMember] Invalid = 5,
+        [EnumMember] IsAboutToExpireSoon = 6,
+        [EnumMember] IsExpired = 7,
+        [EnumMember] IsNotYetValid = 8,
+        [EnumMember] IsValidNow = 9,
+        [EnumMember] NotPresent = 10,
+        [EnumMember] NotValidYet = 11,
+        [EnumMember] Valid = 12,
     }
 }

@@ -36,6 +36,34 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         /// <summary>
         /// Gets EAPoL protocol version in terms of Eap_Version_Int.
         /// </summary>
+        public Dot1XSettingsDto(int eapolVersion, EapIdentityTypeDto eapIdentityType, string customEapIdentity, byte[] caCertificate)
+            : this(eapolVersion, eapIdentityType, customEapIdentity, caCertificate, default(CommonNameSyntaxDto))
+        {
+        }
+
+        /// <summary>
+        /// The settings with the validity of issued certificates, the thumbprint of the store's
+        /// certificate that signs them and the thumbprints of the certificates that verify the
+        /// network's authentication server.
+        /// </summary>
+        public Dot1XSettingsDto(int eapolVersion, EapIdentityTypeDto eapIdentityType, string customEapIdentity, CommonNameSyntaxDto commonNameSyntax,
+            int validDays, string defaultSigningThumbprint, IList<string> verificationThumbprint)
+            : this(eapolVersion, eapIdentityType, customEapIdentity, null, commonNameSyntax)
+        {
+            ValidDays = validDays;
+            DefaultSigningThumbprint = defaultSigningThumbprint;
+            VerificationThumbprint = verificationThumbprint;
+        }
+
+        [DataMember]
+        public int ValidDays { get; }
+
+        [DataMember]
+        public string DefaultSigningThumbprint { get; }
+
+        [DataMember]
+        public IList<string> VerificationThumbprint { get; }
+
         [DataMember]
         public int EapolVersion { get; }
 

@@ -25,6 +25,10 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         UnsupportedDevice = 4,
 
         [EnumMember]
-        MultipleCertificates = 5
+        MultipleCertificates = 5,
+        [EnumMember] Off = 6,
+        [EnumMember] On = 7,
+        [EnumMember] Unsupported = 8,
+        [EnumMember] UnsupportedOperation = 9,
     }
 }

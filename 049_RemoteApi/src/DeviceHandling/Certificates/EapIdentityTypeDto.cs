@@ -16,5 +16,6 @@ namespace WindowsClientApi.DeviceHandling.Certificates
 
         [EnumMember]
         Custom = 2,
+        [EnumMember] SpecifyManually = 3,
     }
 }

@@ -24,6 +24,39 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         /// <summary>
         /// Specifies whether or not to ignore a certificate validation.
         /// </summary>
+        /// <summary>
+        /// The settings as the certificate settings page shows them: validate the device's
+        /// certificate, and its address.
+        /// </summary>
+        public HttpsSettingsDto(bool isValidatingCertificate, bool isValidatingCertificateAddress)
+        {
+            IsValidatingCertificate = isValidatingCertificate;
+            IsValidatingCertificateAddress = isValidatingCertificateAddress;
+        }
+
+        /// <summary>
+        /// The settings with the validity of issued certificates and the thumbprint of the store's
+        /// certificate that signs them.
+        /// </summary>
+        public HttpsSettingsDto(bool ignoreCertificateValidation, CommonNameSyntaxDto commonNameSyntax, int validDays, string defaultSigningThumbprint)
+            : this(ignoreCertificateValidation, commonNameSyntax)
+        {
+            ValidDays = validDays;
+            DefaultSigningThumbprint = defaultSigningThumbprint;
+        }
+
+        [DataMember]
+        public bool IsValidatingCertificate { get; }
+
+        [DataMember]
+        public bool IsValidatingCertificateAddress { get; }
+
+        [DataMember]
+        public int ValidDays { get; }
+
+        [DataMember]
+        public string DefaultSigningThumbprint { get; }
+
         [DataMember]
         public bool IgnoreCertificateValidation { get; }
 

@@ -25,6 +25,15 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         UnsupportedDevice = 4,
 
         [EnumMember]
-        MultipleCertificates = 5
+        MultipleCertificates = 5,
+        [EnumMember] HttpsOptional = 6,
+        [EnumMember] Installed = 7,
+        [EnumMember] Off = 8,
+        [EnumMember] On = 9,
+        [EnumMember] OnDynamicDns = 10,
+        [EnumMember] OnFixedIp = 11,
+        [EnumMember] Required = 12,
+        [EnumMember] Unsupported = 13,
+        [EnumMember] UnsupportedOperation = 14,
     }
 }

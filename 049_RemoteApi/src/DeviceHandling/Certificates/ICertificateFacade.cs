@@ -44,5 +44,25 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         /// Returns the generated certificate as raw bytes.
         /// </summary>
         Task<byte[]> TryGenerateCACertificateAsync(ServerIdDto serverId, string passphrase, string subjectDN);
+
+        /// <summary>
+        /// The certificate each device uses for HTTPS, read from the device through its connection.
+        /// </summary>
+        Task<IEnumerable<CertificateManagementResultDto>> GetActiveHttpsCertificateOnDevicesManagementAsync(IEnumerable<CertificateManagementRequestDto> requests, CancellationToken ct);
+
+        /// <summary>
+        /// The certificate one device uses for HTTPS.
+        /// </summary>
+        Task<CertificateManagementResultDto> GetActiveHttpsCertificateOnDeviceManagementAsync(CertificateManagementRequestDto request, CancellationToken ct);
+
+        /// <summary>
+        /// The certificate each discovered (not yet added) device uses for HTTPS; results carry the request's DiscoveryId.
+        /// </summary>
+        Task<IEnumerable<CertificateDiscoveryResultDto>> GetActiveHttpsCertificateOnDiscoveredDevicesAsync(IEnumerable<CertificateDiscoveryRequestDto> requests, CancellationToken ct);
+
+        /// <summary>
+        /// The certificate one discovered device uses for HTTPS.
+        /// </summary>
+        Task<CertificateDiscoveryResultDto> GetActiveHttpsCertificateOnDiscoveredDeviceAsync(CertificateDiscoveryRequestDto request, CancellationToken ct);
     }
 }

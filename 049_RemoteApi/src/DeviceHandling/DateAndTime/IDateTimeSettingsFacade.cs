@@ -68,5 +68,10 @@ namespace WindowsClientApi.DeviceHandling.DateAndTime
         /// </summary>
         [EnumMember]
         Manual = 2,
+        [EnumMember] NoSync = 3,
+        [EnumMember] Ntp = 4,
+        [EnumMember] SetManually = 5,
+        [EnumMember] SyncWithNtp = 6,
+        [EnumMember] SyncWithServer = 7,
     }
 }

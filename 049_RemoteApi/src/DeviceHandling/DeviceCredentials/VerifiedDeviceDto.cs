@@ -91,6 +91,11 @@ namespace WindowsClientApi.DeviceHandling.DeviceCredentials
         public bool IsSupportingHttps { get; private set; }
 
         /// <summary>
+        /// The name the add-device pages give IsSupportingHttps.
+        /// </summary>
+        public bool IsHttpsEnabled => IsSupportingHttps;
+
+        /// <summary>
         /// <see langword="true"/> if the device is supporting / expecting digest authentication.
         /// </summary>
         [DataMember]

@@ -25,6 +25,13 @@ namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
         Valid,
 
         // Values the newer client pages use.
-        [EnumMember] HashNotSupported
+        [EnumMember] HashNotSupported,
+        [EnumMember] AuthenticationRequired,
+        [EnumMember] DefaultPasswordNeedsToBeChanged,
+        None = Unknown,
+        // The names the add-device pages give the same values.
+        Verified = Valid,
+        InvalidCredentials = Invalid,
+        AuthenticationFailed = Invalid
     }
 }

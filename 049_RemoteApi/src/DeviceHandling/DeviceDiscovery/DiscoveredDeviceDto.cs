@@ -72,6 +72,21 @@ namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
         public int HttpPort { get; }
 
         /// <summary>
+        /// The name the add-device pages give HttpPort.
+        /// </summary>
+        public int Port => HttpPort;
+
+        /// <summary>
+        /// The name the add-device pages give IsSupportingHttps.
+        /// </summary>
+        public bool IsHttpsEnabled => IsSupportingHttps;
+
+        /// <summary>
+        /// The serial number of a device is its MAC address.
+        /// </summary>
+        public string SerialNumber => MacAddress;
+
+        /// <summary>
         /// The host name of the device.
         /// </summary>
         [DataMember]

@@ -33,5 +33,20 @@ namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 
         [DataMember]
         public DiscoveryTypeDto DiscoveryTypeDto { get; private set; }
+
+        // What the newer discovery pages read.
+        public DiscoveryTypeDto DiscoveryType => DiscoveryTypeDto;
+
+        /// <summary>
+        /// Whether this result adds/updates or removes the device in the server's cache.
+        /// </summary>
+        [DataMember]
+        public DiscoveryCacheTypeDto CacheType { get; set; }
+
+        /// <summary>
+        /// True while the server is still reading the device (the entry is shown as loading).
+        /// </summary>
+        [DataMember]
+        public bool IsLoading { get; set; }
     }
 }

@@ -37,5 +37,11 @@ namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
         /// </summary>
         [EnumMember]
         Information,
+
+        // Values the newer client pages use.
+        [EnumMember] AlreadyAdded,
+        [EnumMember] AuthenticationRequired,
+        [EnumMember] CachedDevicesFound,
+        [EnumMember] CredentialsVerified,
     }
 }

@@ -36,6 +36,22 @@ namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
         /// Credentials are verified for multiple discovered devices.
         /// </summary>
         [EnumMember]
-        MultiVerifyCredential
+        MultiVerifyCredential,
+
+        // Values the newer client pages use.
+        [EnumMember] AutoDiscovery,
+        [EnumMember] DemoCamera,
+        [EnumMember] DiscoveryWorker,
+        [EnumMember] FreshDevice,
+        [EnumMember] AddDevice,
+        [EnumMember] AddDeviceByClick,
+        [EnumMember] AddSpeakerByClick,
+        [EnumMember] SetCredential,
+
+        // The names the newer client pages give the same types.
+        DiscoverNetworkCameras = Discovery,
+        AddDeviceManually = AddManually,
+        VerifyCredentials = VerifyCredential,
+        SetCredentials = SetCredential
     }
 }

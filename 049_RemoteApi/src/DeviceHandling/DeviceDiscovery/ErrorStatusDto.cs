@@ -130,6 +130,29 @@ namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
         /// True if the credentials are invalid, false otherwise.
         /// </summary>
         public bool HasInvalidCredentials => CredentialStatus == CredentialStatus.Invalid || CredentialStatus == CredentialStatus.DigestNotSupported;
+
+        // What the newer discovery pages read.
+        [DataMember]
+        public bool IsUserSetupRequired { get; set; }
+        [DataMember]
+        public bool IsCertificateError { get; set; }
+        [DataMember]
+        public bool IsCertificateAuthorityExpired { get; set; }
+        [DataMember]
+        public bool IsCertificateNameMismatch { get; set; }
+        [DataMember]
+        public bool IsBruteForceProtectionTriggered { get; set; }
+        [DataMember]
+        public bool HasUnsupportedVideoCodec { get; set; }
+        [DataMember]
+        public bool HasUnsupportedAudioCodec { get; set; }
+        [DataMember]
+        public bool HasUnsupportedOnvifHttpsOption { get; set; }
+        /// <summary>
+        /// True if the device's HTTPS certificate is not trusted, has an expired authority or another name.
+        /// </summary>
+        public bool HasTrustErrors => IsCertificateError || IsCertificateAuthorityExpired || IsCertificateNameMismatch;
+        public bool IsTrustError => HasTrustErrors;
         #endregion
 
         /// <summary>

@@ -1,6 +1,8 @@
 using System.Runtime.Serialization;
 using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.UserHandling;
+using WindowsClientApi.Streaming.MediaStreaming;
 
 namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 {
@@ -120,6 +122,34 @@ namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 
         [DataMember]
         public bool IsCredentialVerified { get; }
+
+        // What the newer discovery pages read.
+        [DataMember]
+        public DeviceConnection DeviceConnection { get; set; }
+
+        [DataMember]
+        public PasswordPolicies PasswordPolicies { get; set; }
+
+        [DataMember]
+        public string ProposedName { get; set; }
+
+        [DataMember]
+        public string FirmwareVersion { get; set; }
+
+        [DataMember]
+        public bool IsFirmwareSupported { get; set; }
+
+        [DataMember]
+        public string EmbeddedDevelopmentVersion { get; set; }
+
+        [DataMember]
+        public VideoEncodingDto[] SupportedVideoEncodings { get; set; } = new VideoEncodingDto[0];
+
+        [DataMember]
+        public bool AllowOtherSecurityMode { get; set; }
+
+        [DataMember]
+        public HttpsOptions HttpsOptions { get; set; }
 
     }
 }

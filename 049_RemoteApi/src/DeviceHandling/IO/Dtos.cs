@@ -34,6 +34,11 @@ public class IOPortDto : DBDto
     [DataMember]
     public int Number { get; set; }
     /// <summary>
+    /// The port's name on its device, as the I/O port list shows it.
+    /// </summary>
+    [DataMember]
+    public string? PortIdentifier { get; set; }
+    /// <summary>
     /// Key into IOPortListDataDto.Devices for the owning device.
     /// </summary>
     [DataMember]

@@ -85,6 +85,13 @@ namespace WindowsClientApi.DeviceHandling.IO
         /// </summary>
         [System.Runtime.Serialization.EnumMember]
         Changing,
+        // The names the I/O port dialogs give the same states.
+        On = Active,
+        Off = Inactive,
+        High = Active,
+        Low = Inactive,
+        Undefined = Unknown,
+        Pending = Changing
     }
 
     /// <summary>

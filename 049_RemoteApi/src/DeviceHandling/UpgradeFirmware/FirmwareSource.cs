@@ -16,5 +16,7 @@ namespace WindowsClientApi.DeviceHandling.UpgradeFirmware
 
         [EnumMember]
         Server,
+        [EnumMember] Downloaded,
+        [EnumMember] WebStore,
     }
 }

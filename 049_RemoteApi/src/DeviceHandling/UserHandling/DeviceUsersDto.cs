@@ -44,6 +44,12 @@ namespace WindowsClientApi.DeviceHandling.UserHandling
         [DataMember]
         public IList<UserDto> Users { get; private set; }
 
+        /// <summary>
+        /// The password rules the device enforces; None until the server reports them.
+        /// </summary>
+        [DataMember]
+        public PasswordPolicies PasswordPolicies { get; set; }
+
         /// <summary>Initializes the data transfer object</summary>
         /// <param name="id">User id. Null if not yet added to the database.</param>
         /// <param name="version">Version of the user. Null if not yet added to the database.</param>

@@ -18,6 +18,11 @@ namespace WindowsClientApi.DeviceHandling.UserHandling
         Operator,
 
         [EnumMember]
-        Viewer
+        Viewer,
+        [EnumMember] Anonymous,
+        [EnumMember] Extended,
+        [EnumMember] User,
+        [EnumMember] VideoInformationCreator,
+        [EnumMember] VideoInformationViewer,
     }
 }

@@ -62,6 +62,14 @@ namespace WindowsClientApi.Services.DeviceReporting
         UpnpName,
 
         [EnumMember]
-        ServerName
+        ServerName,
+        [EnumMember] CameraNames,
+        [EnumMember] Dot1XStatus,
+        [EnumMember] HttpsStatus,
+        [EnumMember] MACAddress,
+        [EnumMember] Mac,
+        [EnumMember] Name,
+        [EnumMember] Server,
+        [EnumMember] UpnpFriendlyName,
     }
 }

@@ -30,6 +30,11 @@ namespace WindowsClientApi.Services.InstallationVerifier
         CleanUp = 6,
 
         [EnumMember]
-        Report = 7
+        Report = 7,
+
+        // The names the client's test phases give the steps.
+        Initialize = Deploy,
+        LowLight = Night,
+        CreateReport = Report
     }
 }

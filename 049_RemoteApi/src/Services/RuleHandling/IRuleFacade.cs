@@ -30,6 +30,12 @@ namespace WindowsClientApi.Services.RuleHandling
         /// </summary>
         Task<IList<RuleDto>> RemoveRulesAsync(ServerIdDto serverId, IEnumerable<int> ruleIds, CancellationToken ct);
         Task<IList<EventDescriptionDto>> GetEventDescriptionsAsync(ServerIdDto serverId, MinimalDeviceDto minimalDevice);
+        Task<IList<EventDescriptionDto>> GetEventDescriptionsAsync(ServerIdDto serverId, MinimalDeviceDto minimalDevice, CancellationToken ct);
+        /// <summary>
+        /// The device's events of the topic that pass the filter are pushed through remotePartialResult until the call
+        /// is cancelled.
+        /// </summary>
+        Task SubscribeToDeviceEventAsync(ServerIdDto serverId, MinimalDeviceDto deviceDto, TopicDescriptionDto topicDescription, IList<ContentFilterDto> filter, IRemoteResults<DeviceEventActivityDto> remotePartialResult, CancellationToken ct);
         /// <summary>
         /// Matching metadata events are pushed through remotePartialResult until the call is
         /// cancelled.

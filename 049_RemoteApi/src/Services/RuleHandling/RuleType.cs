@@ -22,9 +22,13 @@ namespace WindowsClientApi.Services.RuleHandling
         Motion = PredefinedMotionRecording,
 
         // Values the newer client pages use.
-        [EnumMember] Simple,
+        [EnumMember] Simple = 6,
         MotionDetection = PredefinedMotionRecording,
         Failover = FailoverRecording,
-        External = PredefinedExternalRecording
+        External = PredefinedExternalRecording,
+        Rule = Customizable,
+
+        // The type the client shows for a rule it can't place (not in the contract: no value is sent under it).
+        Unknown = -1
     }
 }

@@ -25,6 +25,8 @@ namespace WindowsClientApi.Services.RuleHandling
         AlwaysSchedule = Always,
 
         // Values the newer client pages use.
-        [EnumMember] Recording
+        [EnumMember] Recording,
+        [EnumMember] PreMonth,
+        [EnumMember] Period
     }
 }

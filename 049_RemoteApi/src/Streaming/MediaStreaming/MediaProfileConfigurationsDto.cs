@@ -111,6 +111,15 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         [DataMember]
         public bool HasPtzAutotracking { get; set; }
 
+        /// <summary>
+        /// True when the camera has more than one video encoder, so one has to be chosen per profile.
+        /// </summary>
+        [DataMember]
+        public bool NeedVideoEncoder { get; set; }
+
+        [DataMember]
+        public AverageBitrateValuesDto AverageBitrateValues { get; set; }
+
         [DataMember]
         public LiveViewSettingsDto LiveViewSettingsDto { get; set; }
 

@@ -30,6 +30,11 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         None = Undefined,
 
         // Values the newer client pages use.
-        HighQuality = High
+        HighQuality = High,
+
+        // The live view's names for the level no quality is forced at (not in the contract).
+        Automatic = Undefined,
+        Auto = Undefined,
+        Unset = Undefined
     }
 }

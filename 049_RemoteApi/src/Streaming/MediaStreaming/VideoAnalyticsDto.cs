@@ -23,5 +23,11 @@ namespace WindowsClientApi.Streaming.MediaStreaming
 
         [DataMember]
         public bool IsEnabled { get; private set; }
+
+        /// <summary>
+        /// For an ONVIF camera: whether its analytics data is included in the stream.
+        /// </summary>
+        [DataMember]
+        public bool IncludeAnalyticsData { get; set; }
     }
 }

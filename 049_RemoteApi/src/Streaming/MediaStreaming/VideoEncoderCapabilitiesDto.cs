@@ -19,6 +19,17 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         [DataMember]
         public string VideoEncoderName { get; private set; }
 
+        /// <summary>
+        /// The token of the encoder instance on the camera; the key the capabilities are stored under.
+        /// </summary>
+        [DataMember]
+        public string VideoEncoderToken { get; set; }
+
+        /// <summary>
+        /// The "no encoder" entry of the encoder choices (no name, no encodings).
+        /// </summary>
+        public static VideoEncoderCapabilitiesDto Empty { get; } = new VideoEncoderCapabilitiesDto(string.Empty, new Dictionary<VideoEncodingDto, VideoEncodingCapabilitiesDto>());
+
         [DataMember]
         public IDictionary<VideoEncodingDto, VideoEncodingCapabilitiesDto> VideoEncodingCapabilities { get; private set; }
 

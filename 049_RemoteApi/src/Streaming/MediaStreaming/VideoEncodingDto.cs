@@ -22,10 +22,13 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         jpeg = Mjpeg,
 
         // Values the newer client pages use.
-        [EnumMember] AV1,
+        [EnumMember] AV1 = 3,
         Av1 = AV1,
         Codec_H264 = H264,
-        [EnumMember] H265,
-        MJPEG = Mjpeg
+        [EnumMember] H265 = 4,
+        MJPEG = Mjpeg,
+        MJPG = Mjpeg,
+        [EnumMember] H264Event = 5,
+        [EnumMember] MJPG_Event = 6
     }
 }

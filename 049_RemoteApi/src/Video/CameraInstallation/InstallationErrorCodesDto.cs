@@ -42,5 +42,12 @@ namespace WindowsClientApi.Video.CameraInstallation {
         [DataMember]
         public bool FailedToEnableContinuousRecording { get; set; } = false;
 
+        // What the newer add-device wizard reads.
+        [DataMember]
+        public bool DuplicateDevice { get; set; } = false;
+
+        [DataMember]
+        public bool MaxVideoSourcesReached { get; set; } = false;
+
     }
 }

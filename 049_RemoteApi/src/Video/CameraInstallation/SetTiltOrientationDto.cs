@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 
 namespace WindowsClientApi.Video.CameraInstallation {
 
@@ -29,5 +30,15 @@ namespace WindowsClientApi.Video.CameraInstallation {
 
         [DataMember]
 		public TiltOrientationType TiltOrientation { get; private set; }
+
+		// The newer discovery pages send the discovered device's connection instead of a ConnectionInfoDto.
+		public SetTiltOrientationDto(Guid serverId, DiscoveredDeviceConnectionDto discoveredDeviceConnection, string discoveryId, TiltOrientationType tiltOrientation) : base(serverId) {
+			DiscoveredDeviceConnection = discoveredDeviceConnection;
+			DiscoveryId = discoveryId;
+			TiltOrientation = tiltOrientation;
+		}
+
+		[DataMember]
+		public DiscoveredDeviceConnectionDto DiscoveredDeviceConnection { get; private set; }
     }
 }

@@ -14,6 +14,11 @@ namespace WindowsClientApi.Video.Licensing
         NotExpired,
 
         [EnumMember]
-        Expired
+        Expired,
+        // The names the licence windows give the same values.
+        Init = NotSet,
+        Start = NotExpired,
+        Active = NotExpired,
+        Timeout = Expired
     }
 }

@@ -12,6 +12,8 @@ namespace WindowsClientApi.Video.Licensing
         NvrHardwareLicense = 0,
 
         [EnumMember]
-        DeveloperLicense = 1
+        DeveloperLicense = 1,
+        // The names the licence windows give the same values.
+        NvrLicense = NvrHardwareLicense
     }
 }

@@ -34,6 +34,16 @@ namespace WindowsClientApi.Video.Licensing
         UserPrivilegesError,
 
         [EnumMember]
-        Canceled
+        Canceled,
+        // The names the licence windows give the same values.
+        Ok = Success,
+        UserCanceled = Canceled,
+        UserCancelled = Canceled,
+        Failed = UnknownError,
+        LicenseRegisteredMaxTimes = AlreadyRegisteredMaxTimesError,
+        InvalidLicense = InvalidLicenseError,
+        DuplicateLicense = DuplicateLicenseError,
+        InvalidLicenseMode = InvalidLicenseModeError,
+        InvalidUserPrivileges = UserPrivilegesError
     }
 }

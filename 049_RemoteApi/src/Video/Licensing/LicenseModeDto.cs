@@ -18,6 +18,12 @@ namespace WindowsClientApi.Video.Licensing
         Demo,
 
         [EnumMember]
-        Licensed
+        Licensed,
+        // The names the licence windows give the same values.
+        None = NotSelected,
+        Undefined = NotSelected,
+        Registered = Licensed,
+        OneMode = One,
+        DemoMode = Demo
     }
 }

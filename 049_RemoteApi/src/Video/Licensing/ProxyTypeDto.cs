@@ -15,6 +15,9 @@ namespace WindowsClientApi.Video.Licensing
         Manual,
 
         [EnumMember]
-        Automatic
+        Automatic,
+        // The names the licence windows give the same values.
+        NoProxy = None,
+        Http = Manual
     }
 }

@@ -37,6 +37,11 @@ namespace WindowsClientApi.Video.LiveViewLayout
         [DataMember]
         public string FileName { get; set; }
 
+        /// <summary>
+        /// The local file of a new map image before it is uploaded (client side only).
+        /// </summary>
+        public string FilePath { get; set; }
+
         #endregion
     }
 }

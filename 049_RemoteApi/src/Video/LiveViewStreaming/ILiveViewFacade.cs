@@ -16,5 +16,8 @@ namespace WindowsClientApi.Video.LiveViewStreaming
     
     /// <remarks>For internal use only.</remarks>
     Task<VideoTransformationMatrixResultDto> GetVideoTransformationMatrixAsync(ServerIdDto serverIdDto, System.Collections.Generic.IEnumerable<System.Guid> connectionPointIds, CancellationToken ct);
+
+    /// <remarks>For internal use only. The matrix of the camera's stream at the given quality.</remarks>
+    Task<VideoTransformationMatrixResultDto> GetVideoTransformationMatrixAsync(IdDto cameraId, QualityLevel qualityLevel, CancellationToken ct);
   }
 }

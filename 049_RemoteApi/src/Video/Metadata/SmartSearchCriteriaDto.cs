@@ -21,5 +21,19 @@ namespace WindowsClientApi.Video.Metadata
 
     [ DataMember ]
     public SearchIntervalDto SearchInterval { get; private set; }    
+
+    // The filters of the smart search page: smallest object height, width or area (fractions of the image) and
+    // shortest duration of a hit.
+    [ DataMember ]
+    public double MinimumHeight { get; set; }
+
+    [ DataMember ]
+    public double MinimumWidth { get; set; }
+
+    [ DataMember ]
+    public double MinimumArea { get; set; }
+
+    [ DataMember ]
+    public int MinimumDuration { get; set; }
   }
 }

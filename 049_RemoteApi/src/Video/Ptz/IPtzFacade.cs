@@ -73,5 +73,15 @@ namespace WindowsClientApi.Video.Ptz
 
     /// <remarks>For internal use only.</remarks>
     Task TryGotoPresetAsync(IdDto cameraId, string presetToken, CancellationToken ct, bool waitForCompletion);
+
+    // The Try variants send the command only while the user holds the camera's PTZ priority; the
+    // server answers with PtzPriorityException otherwise.
+    Task TryMoveAsync(IdDto cameraId, Direction direction, CancellationToken ct);
+    Task TryCenterAsync(IdDto cameraId, Point point, int imageWidth, int imageHeight, CancellationToken ct);
+    Task TryZoomToAreaAsync(IdDto cameraId, Point centerPoint, int zoomFactor, int imageWidth, int imageHeight, CancellationToken ct);
+    Task TryContinuousPanAndTiltAsync(IdDto cameraId, int panSpeed, int tiltSpeed, CancellationToken ct);
+    Task TryContinuousZoomAsync(IdDto cameraId, int speed, CancellationToken ct);
+    Task TryFocusAsync(IdDto cameraId, int steps, CancellationToken ct);
+    Task TryAutofocusAsync(IdDto cameraId, OnOff onOff, CancellationToken ct);
   }
 }

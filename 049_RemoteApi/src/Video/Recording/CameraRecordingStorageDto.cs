@@ -56,7 +56,7 @@ namespace WindowsClientApi.Video.Recording
         public bool IsPlaybackEdgeStorageRecordingEnabled { get; set; }
 
         [DataMember]
-        public int? EdgeStorageDownloadScheduleId { get; set; }
+        public int EdgeStorageDownloadScheduleId { get; set; }
 
         [DataMember]
         public bool IsStorageTelvonexRecorder { get; set; }

@@ -54,6 +54,9 @@ namespace WindowsClientApi.Video.Recording
     [ DataMember ]
     public AudioFormatDto AudioFormat { get; private set; }
 
+    /// <summary>True when the recording has an audio track (an audio format other than None).</summary>
+    public bool HasAudio => AudioFormat != AudioFormatDto.None;
+
     [ DataMember ]
     public double TargetFrameRate { get; private set; }
 
@@ -83,5 +86,11 @@ namespace WindowsClientApi.Video.Recording
 
     [ DataMember ]
     public bool HasMetadata { get; private set; }
+
+    /// <summary>
+    /// The recording is kept from automatic deletion (read by the scheduled export list).
+    /// </summary>
+    [ DataMember ]
+    public bool DeletionLock { get; private set; }
   }
 }

@@ -41,5 +41,11 @@ namespace WindowsClientApi.Video.Recording
       get { return motionRecordingState; }
       set { motionRecordingState = value; }
     }
+
+    [DataMember]
+    public RecordingState ObjectDetectionRecordingState { get; set; }
+
+    [DataMember]
+    public RecordingState ActionRuleRecordingState { get; set; }
   }
 }

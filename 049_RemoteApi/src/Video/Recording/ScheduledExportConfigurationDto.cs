@@ -6,7 +6,7 @@ namespace WindowsClientApi.Video.Recording
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    using RuleDto = WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto;
+    using ScheduleDto = WindowsClientApi.Services.Schedules.Dtos.ScheduleDto;
 
     /// <summary>
     /// Persisted configuration for a recurring export of recordings to a directory, run on the
@@ -38,7 +38,7 @@ namespace WindowsClientApi.Video.Recording
         public bool IncludeDigitalSignature { get; set; }
 
         [DataMember]
-        public RuleDto Schedule { get; set; }
+        public ScheduleDto Schedule { get; set; }
 
         /// <summary>
         /// Null means no export has completed yet.
@@ -52,6 +52,18 @@ namespace WindowsClientApi.Video.Recording
         /// </summary>
         [DataMember]
         public string DigitalSignaturePassword { get; set; }
+
+        /// <summary>
+        /// The credentials of the network share named by ExportDirectoryPath, when it is one.
+        /// </summary>
+        [DataMember]
+        public string NetworkShareUsername { get; set; }
+
+        [DataMember]
+        public string NetworkSharePassword { get; set; }
+
+        [DataMember]
+        public MediaContainerFormatDto MediaContainerFormat { get; set; }
 
         /// <summary>
         /// Produces an instance without a database id or version, as for a configuration that has

@@ -14,5 +14,8 @@ namespace WindowsClientApi.Video.Recording
     [EnumMember] UnauthorizedAccess,
     /// <remarks>For internal use only.</remarks>
     [EnumMember] NoRecordingCapability,
+    // The names the scheduled export page gives the same results.
+    PathNotValid = InvalidPath,
+    PathUnauthorizedAccess = UnauthorizedAccess,
   }
 }

@@ -56,6 +56,9 @@ namespace WindowsClientApi.Video.RecordingSnapshot
         High,
         Medium,
         Low,
-        LowestAvailable
+        LowestAvailable,
+
+        // The scrubbing service's name for the best quality.
+        Highest = HighestAvailable
     }
 }

@@ -5,6 +5,7 @@ using CA.Core.ApplicationSettings;
 using Client.Logs;
 using Client.Properties;
 using WindowsClientApi.Common.AlarmHandling;
+using Client.Application.Alarms.Private.Data;
 
 namespace Client.Application.Alarms
 {

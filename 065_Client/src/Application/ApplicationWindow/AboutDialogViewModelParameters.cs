@@ -21,6 +21,20 @@ namespace Client.Application.ApplicationWindow
             }
         }
 
+        /// <summary>
+        /// The licence reminder shown after log-on: the server's licence status and name, closing by itself.
+        /// </summary>
+        public AboutDialogViewModelParameters(WindowsClientApi.Video.Licensing.LicenseStatusDto licenseStatus, bool isConnectedToMultipleServer, string serverName, bool isAutoClosingAfterTimeout)
+            : this(isConnectedToMultipleServer, isAutoClosingAfterTimeout)
+        {
+            LicenseStatus = licenseStatus;
+            ServerName = serverName;
+        }
+
+        public WindowsClientApi.Video.Licensing.LicenseStatusDto LicenseStatus { get; private set; }
+
+        public string ServerName { get; private set; }
+
         public bool IsConnectedToMultipleServers { get; private set; }
 
         public bool IsAutoClosingAfterTimeout { get; private set; }

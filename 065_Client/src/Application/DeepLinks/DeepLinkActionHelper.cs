@@ -109,7 +109,7 @@ namespace Client.Application.DeepLinks
 			// The match is an ordinal, case-sensitive comparison against each ServerId's
 			// ToString().
 			requestedServerId = allConnectedServerIds.FirstOrDefault(x => x.ToString() == serverId);
-			if (requestedServerId == default)
+			if (requestedServerId == ServerId.Empty)
 			{
 				Log.Warn(FormattableStringFactory.Create("Failed to resolve a connected server from ID {0} from deep link", serverId));
 				telemetry.ParametersFailed.Add(aliasUsed);
@@ -129,7 +129,7 @@ namespace Client.Application.DeepLinks
 		{
 			requestedServerId = ServerId.Empty;
 			requestedServerId = allConnectedServerIds.FirstOrDefault(x => x.ToString() == serverId);
-			if (requestedServerId == default)
+			if (requestedServerId == ServerId.Empty)
 			{
 				return false;
 			}

@@ -16,6 +16,8 @@ namespace Client.Application.LogOn
     /// </summary>
     public interface ILastUsedServersService
     {
+        event EventHandler<EventArgs> LastUsedServersChanged;
+
         void LoadFromSettings();
 
         void ClearAllCredentials();

@@ -62,7 +62,7 @@ namespace Client.Application.LogOn
             }
 
             // With an inventory id, address and port are not looked at.
-            if (!this.InventoryId.IsEmpty())
+            if (!this.InventoryId.IsEmpty)
             {
                 return this.InventoryId == other.InventoryId;
             }
@@ -85,7 +85,7 @@ namespace Client.Application.LogOn
         public override int GetHashCode()
         {
             // Hashes the same key that Equals compares, so hashed collections stay consistent.
-            return this.InventoryId.IsEmpty() ? System.HashCode.Combine(this.Address, this.Port) : this.InventoryId.GetHashCode();
+            return this.InventoryId.IsEmpty ? System.HashCode.Combine(this.Address, this.Port) : this.InventoryId.GetHashCode();
         }
 
         public int CompareTo(object obj)
@@ -115,7 +115,7 @@ namespace Client.Application.LogOn
 
         public override string ToString()
         {
-            if (!this.InventoryId.IsEmpty())
+            if (!this.InventoryId.IsEmpty)
             {
                 return this.InventoryId.ToString();
             }

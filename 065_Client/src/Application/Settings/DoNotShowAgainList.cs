@@ -9,4 +9,6 @@ public class DoNotShowAgainList
   public bool IsDeviceHttpsEnableWarningSuppressed { get; set; }
   public bool IsInvalidCertificateWarningSuppressed { get; set; }
   public bool IsSetConfigurationAdvancedWarningSuppressed { get; set; }
+  public bool IsDeviceWarrantyLoginInfoSuppressed { get; set; }
+  public bool IsImageConfigurationSettingsWarningSuppressed { get; set; }
 }

@@ -26,6 +26,8 @@ public class GeneralUserSettings : UserSettingsBase, IGeneralUserSettings, IHotk
     public GeneralUserSettings()
     {
         this.ExpandedGroupsViewFrameIds = new XmlDictionary<Guid, List<int>>();
+        this.PinnedFlyouts = new XmlDictionary<Client.Application.Workspace.WorkspaceIdentifier, Client.Common.Flyout.FlyoutId>();
+        this.FlyoutWidths = new XmlDictionary<Client.Common.Flyout.FlyoutId, double>();
         // Hotkeys has only a getter, so this is the one place it can be assigned; ResetToDefault
         // then empties and refills the same instance.
         this.Hotkeys = new Dictionary<HotkeyName, Func<object, bool>>();
@@ -438,6 +440,54 @@ public class GeneralUserSettings : UserSettingsBase, IGeneralUserSettings, IHotk
     /// <summary>
     /// Gets a dictionary of collection of ids of expanded groups in views views.
     /// </summary>
+    /// <summary>
+    /// Gets the flyout pinned in each workspace.
+    /// </summary>
+    [System.Xml.Serialization.XmlElement("PinnedFlyouts")]
+    public XmlDictionary<Client.Application.Workspace.WorkspaceIdentifier, Client.Common.Flyout.FlyoutId> PinnedFlyouts
+    {
+        get => Get<XmlDictionary<Client.Application.Workspace.WorkspaceIdentifier, Client.Common.Flyout.FlyoutId>>();
+        set => Set(value);
+    }
+
+    /// <summary>
+    /// Gets the width of each flyout.
+    /// </summary>
+    [System.Xml.Serialization.XmlElement("FlyoutWidths")]
+    public XmlDictionary<Client.Common.Flyout.FlyoutId, double> FlyoutWidths
+    {
+        get => Get<XmlDictionary<Client.Common.Flyout.FlyoutId, double>>();
+        set => Set(value);
+    }
+
+    [System.Xml.Serialization.XmlElement("PluginFileDialogPath")]
+    public string PluginFileDialogPath
+    {
+        get => Get<string>();
+        set => Set(value);
+    }
+
+    [System.Xml.Serialization.XmlElement("DeviceExportOutputPath")]
+    public string DeviceExportOutputPath
+    {
+        get => Get<string>();
+        set => Set(value);
+    }
+
+    [System.Xml.Serialization.XmlElement("DeviceExportOpenFolderChecked")]
+    public bool DeviceExportOpenFolderChecked
+    {
+        get => Get<bool>();
+        set => Set(value);
+    }
+
+    [System.Xml.Serialization.XmlElement("DeviceImportedSelectDevicesChecked")]
+    public bool DeviceImportedSelectDevicesChecked
+    {
+        get => Get<bool>();
+        set => Set(value);
+    }
+
     [System.Xml.Serialization.XmlElement("ExpandedGroupsViewFrameIds")]
     public XmlDictionary<Guid, List<int>> ExpandedGroupsViewFrameIds
     {
@@ -580,6 +630,10 @@ public class GeneralUserSettings : UserSettingsBase, IGeneralUserSettings, IHotk
     private void ResetToDefault()
     {
         this.ExpandedGroupsViewFrameIds.Clear();
+        this.PinnedFlyouts.Clear();
+        this.FlyoutWidths.Clear();
+        this.DeviceExportOpenFolderChecked = false;
+        this.DeviceImportedSelectDevicesChecked = false;
 
         // With a null value, XmlSerializer writes no SmtpTestMailAddress element when saving.
         this.SmtpTestMailAddress = null;
@@ -615,6 +669,8 @@ public class GeneralUserSettings : UserSettingsBase, IGeneralUserSettings, IHotk
 
         this.ServerReportPath = myDocumentsPath;
         this.ComponentFileDialogPath = myDocumentsPath;
+        this.PluginFileDialogPath = myDocumentsPath;
+        this.DeviceExportOutputPath = myDocumentsPath;
         // The device path is the only path here with no folder default. It starts as an empty
         // string, not null.
         this.CollectDataDevicePath = string.Empty;

@@ -153,6 +153,18 @@ namespace Client.Application.Settings
         /// Records that the user has confirmed the firmware update step.
         /// </summary>
         bool UserHasConfirmedFirmwareUpdateStep { get; set; }
+
+        XmlDictionary<Client.Application.Workspace.WorkspaceIdentifier, Client.Common.Flyout.FlyoutId> PinnedFlyouts { get; set; }
+
+        XmlDictionary<Client.Common.Flyout.FlyoutId, double> FlyoutWidths { get; set; }
+
+        string PluginFileDialogPath { get; set; }
+
+        string DeviceExportOutputPath { get; set; }
+
+        bool DeviceExportOpenFolderChecked { get; set; }
+
+        bool DeviceImportedSelectDevicesChecked { get; set; }
     }
 
     /// <summary>

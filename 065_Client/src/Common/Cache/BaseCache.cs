@@ -167,7 +167,7 @@ namespace Client.Common.Cache
         {
             // Without a current Application, the check uses the calling thread's own dispatcher
             // and so passes on any thread.
-            Asserter.Requires(Application.Current?.Dispatcher.CheckAccess() ?? Dispatcher.CurrentDispatcher.CheckAccess());
+            Asserter.Requires(System.Windows.Application.Current?.Dispatcher.CheckAccess() ?? Dispatcher.CurrentDispatcher.CheckAccess());
         }
 
         private async Task InternalFlushAsync(CancellationToken ct)

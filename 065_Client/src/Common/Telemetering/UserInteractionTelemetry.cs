@@ -732,8 +732,16 @@ namespace Client.Common.Telemetering
         /// </summary>
         public static void SendHotkeyTelemetry(HotkeyName name, bool triggered, string tabName, string inputType)
         {
+            SendHotkeyTelemetry(name.ToString(), triggered, tabName, inputType);
+        }
+
+        /// <summary>
+        /// The form the hotkey services call, with the hotkey's name as text.
+        /// </summary>
+        public static void SendHotkeyTelemetry(string name, bool triggered, string tabName, string inputType)
+        {
             Telemetry.PageView(
-                name.ToString(),
+                name,
                 $"in {tabName}",
                 $"{inputType} Hotkey",
                 triggered ? UIElementAction.Invoked.ToString() : UIElementAction.TriedInvoking.ToString());

@@ -4879,6 +4879,15 @@ namespace Client.Common.Telemetering
 
       public static string ExternalData => "External data";
 
+      /// <summary>
+      /// The tabs of the license plate search, the external events and a plugin web page.
+      /// </summary>
+      public static string LicensePlate => "License plate";
+
+      public static string ExternalEvent => "External event";
+
+      public static string PluginWebPage => "Plugin web page";
+
       public static string VideoRedaction => "Video redaction";
 
       /// <summary>

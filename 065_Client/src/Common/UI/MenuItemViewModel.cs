@@ -55,11 +55,15 @@ namespace Client.Common.UI
             ImageFeatureId = imageFeatureId;
         }
 
-        public MenuItemViewModel(string header, string telemetryName, Action<object> execute, Predicate<object> canExecute = null, string toolTipText = null)
-            : this(header, new RelayCommand(execute, canExecute))
+        public MenuItemViewModel(string header, string telemetryName, Action<object> execute, Predicate<object> canExecute = null, object toolTipText = null,
+            string iconTemplateKey = null, string automationId = null, WindowsClientApi.Common.ProductionStatus productionStatus = default, Guid webPageKey = default)
+            : this(header, new RelayCommand(execute, canExecute), automationId)
         {
             TelemetryName = telemetryName;
             ToolTip = toolTipText;
+            IconTemplateKey = iconTemplateKey;
+            ProductionStatus = productionStatus;
+            WebPageKey = webPageKey;
         }
 
         public MenuItemViewModel(string header, Action<object> execute, Predicate<object> canExecute, string icon = null, string automationId = null)
@@ -90,6 +94,21 @@ namespace Client.Common.UI
         public object CommandParameter { get; set; }
 
         public string Icon { get; set; }
+
+        public string IconTemplateKey
+        {
+            get => Get<string>();
+            set => Set(value);
+        }
+
+        public WindowsClientApi.Common.ProductionStatus ProductionStatus
+        {
+            get => Get<WindowsClientApi.Common.ProductionStatus>();
+            set => Set(value);
+        }
+
+        /// <summary>Key of the component web page the entry opens; empty for fixed entries.</summary>
+        public Guid WebPageKey { get; set; }
 
         public string AutomationId { get; set; }
 

@@ -19,7 +19,7 @@ namespace Client.Configuration.Discovery;
 
 public static class Converter
 {
-    public static SetTiltOrientationDto ToSetTiltOrientationDto(DiscoveredDeviceConnectionDto discoveredDeviceConnection, string discoveryId, TiltOrientationType tiltOrientation)
+    public static SetTiltOrientationDto ToSetTiltOrientationDto(this DiscoveredDeviceConnectionDto discoveredDeviceConnection, string discoveryId, TiltOrientationType tiltOrientation)
     {
         return new SetTiltOrientationDto(
             discoveredDeviceConnection.ServerId,
@@ -52,7 +52,7 @@ public static class Converter
     /// <summary>
     /// device must be non-null. The credentials are wrapped as given, with no checks.
     /// </summary>
-    public static DiscoveredDeviceConnectionDto ToDiscoveredDeviceConnectionDto(DiscoveredDevice device, string username, string password)
+    public static DiscoveredDeviceConnectionDto ToDiscoveredDeviceConnectionDto(this DiscoveredDevice device, string username, string password)
     {
         Parameter.RequiresNotNull(device);
         return new DiscoveredDeviceConnectionDto(

@@ -20,6 +20,8 @@ namespace Client.Configuration.Discovery
 
         string MacAddress { get; }
 
+        CameraDisplayName DisplayName { get; set; }
+
         DisplayIPAddress DisplayAddress { get; }
 
         string Manufacturer { get; }

@@ -35,9 +35,9 @@ public class EventCategoryViewModel : ViewModelBase, IFilterable
         set => Set(value);
     }
 
-    public string EventCategoryId
+    public int EventCategoryId
     {
-        get => Get<string>(); 
+        get => Get<int>(); 
         set => Set(value);
     }
 

@@ -1,4 +1,5 @@
 using System;
+using Client.Configuration.Tab;
 using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -42,7 +43,7 @@ namespace Client.Configuration.GeneralTab
         {
             IConfigurationPageService configurationPageService = ServiceLocator.Get<IConfigurationPageService>();
 
-            configurationPageService.GoToConfigurationPage(ConfigureItemSortOrder.DeviceDiscovery);
+            configurationPageService.GoToConfigurationPage(ConfigureItemId.DeviceDiscovery);
         }
 
 

@@ -15,11 +15,11 @@ namespace Client.Configuration.IO;
 /// </summary>
 public interface IIOPorts
 {
-    Task<IList<IOPortModel>?> GetIOPortsAsync(Window owner, ServerId serverId, IList<Int32>? specificPorts);
+    Task<IList<IOPortModel>?> GetIOPortsAsync(Window owner, ServerId serverId, IList<Int32>? specificPorts = null);
 
-    Task<IList<IOPortModel>?> GetIOPortsAsync(IViewModelBase owner, ServerId serverId, IList<Int32>? specificPorts);
+    Task<IList<IOPortModel>?> GetIOPortsAsync(IViewModelBase owner, ServerId serverId, IList<Int32>? specificPorts = null);
 
-    Task<IList<IOPortModel>?> GetIOPortsNoProgressAsync(ServerId serverId, IList<Int32>? specificPorts);
+    Task<IList<IOPortModel>?> GetIOPortsNoProgressAsync(ServerId serverId, IList<Int32>? specificPorts = null);
 
     Task DisablePortsAsync(Window owner, ServerId serverId, IList<IOPortModel> ports);
 

@@ -176,7 +176,7 @@ internal class IOPorts : IIOPorts
                 model.Message = Resources.IOPorts_SetState;
                 model.AddErrorMessage<Exception>(Resources.IOPorts_Failed_SetState);
 
-                await ioFacade.SetOutputStateAsync(new IdDto((Guid)serverId, portId), newState, ct);
+                await ioFacade.SetOutputStateAsync(new IdDto((Guid)serverId, portId), (IOStateDto)newState, ct);
                 // true is returned only when SetOutputStateAsync completes without throwing.
                 return true;
             },

@@ -20,6 +20,11 @@ namespace Client.Configuration.License
         /// </summary>
         Task<bool> CanServerContactLicenseSystemAsync(ServerId serverId, CancellationToken ct);
 
+        /// <summary>
+        /// True when this client can reach the license system (address asked from the server).
+        /// </summary>
+        Task<bool> CanClientContactLicenseSystemAsync(ServerId serverId, CancellationToken ct);
+
         Task<Uri> GetLicensePortalUrlAsync(ServerId serverId, CancellationToken ct);
     }
 }

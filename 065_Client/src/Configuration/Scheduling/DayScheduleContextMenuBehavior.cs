@@ -1,4 +1,5 @@
 using Telvonex.UI.Mvvm;
+using Client.Common.Telemetering;
 using Telvonex.UI.Telemetry;
 using Client.Common.UI.UIHelpers;
 using Client.Configuration.Rules.RuleHandling.Data.Schedules;

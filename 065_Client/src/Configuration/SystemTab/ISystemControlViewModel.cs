@@ -22,5 +22,7 @@ namespace Client.Configuration.SystemTab {
         InvalidCredentials,
         NoContact,
         RemoteAccessEnabled,
+        // The name the account verifier gives Ok.
+        Success = Ok,
     }
 }

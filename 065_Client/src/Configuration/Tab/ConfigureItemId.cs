@@ -43,5 +43,9 @@ public enum ConfigureItemId
     Certificates,
     WebPageConfiguration,
     BodyWornRecordingStorage,
-    ImageHealth
+    ImageHealth,
+    // the client (camera station) update page of ConnectedServices/PribeVoUpdate, beside ServerUpdate
+    CameraStationUpdate,
+    // the ConnectedServices/HealthMonitoring page
+    HealthMonitoring
 }

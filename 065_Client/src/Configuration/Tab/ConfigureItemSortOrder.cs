@@ -44,6 +44,10 @@ namespace Client.Configuration.Tab
         UserPermission,
         Certificates,
         WebPageConfiguration,
-        Plugins
+        Plugins,
+        // the system page (Acm/AcsSystemControlViewModel)
+        AcmSystem,
+        // the ConnectedServices/SystemDescriptionExport page
+        SystemDescription
     }
 }

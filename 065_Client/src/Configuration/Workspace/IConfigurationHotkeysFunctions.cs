@@ -7,7 +7,7 @@ namespace Client.Configuration.Workspace
     /// <summary>
     /// What callers use of <see cref="ConfigurationHotkeysFunctions"/>.
     /// </summary>
-    public interface IConfigurationHotkeysFunctions
+    public interface IConfigurationHotkeysFunctions : Client.Application.Hotkeys.IHotkeysFunctions
     {
         IList<HotkeyFunctionDO> GetHotkeyFunctions();
 

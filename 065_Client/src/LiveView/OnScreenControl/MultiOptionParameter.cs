@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using ParameterType = Client.Views.OnScreenControl.ParameterType;
 
 namespace Client.LiveView.OnScreenControl
 {

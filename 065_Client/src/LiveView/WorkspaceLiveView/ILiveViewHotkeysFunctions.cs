@@ -17,7 +17,7 @@ namespace Client.LiveView.WorkspaceLiveView
     /// <summary>
     /// What callers use of <see cref="LiveViewHotkeysFunctions"/>.
     /// </summary>
-    public interface ILiveViewHotkeysFunctions
+    public interface ILiveViewHotkeysFunctions : Client.Application.Hotkeys.IHotkeysFunctions
     {
         IList<HotkeyFunctionDO> GetHotkeyFunctions();
 

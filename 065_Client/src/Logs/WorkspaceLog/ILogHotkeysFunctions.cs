@@ -7,7 +7,7 @@ namespace Client.Logs.WorkspaceLog
     /// <summary>
     /// What callers use of <see cref="LogHotkeysFunctions"/>.
     /// </summary>
-    public interface ILogHotkeysFunctions
+    public interface ILogHotkeysFunctions : Client.Application.Hotkeys.IHotkeysFunctions
     {
         IList<HotkeyFunctionDO> GetHotkeyFunctions();
 

@@ -7,6 +7,7 @@ namespace Client.Management.Certificate
     {
         Ok = 0,
         AboutToExpire = 1,
-        Expired = 2
+        Expired = 2,
+        None = 3,
     }
 }

@@ -60,6 +60,42 @@ public interface ICertificateManagementRemoteService
     Task<bool> StartEnableOrDisableHttpsJobAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices, bool enable);
 
     /// <summary>
+    /// Controls the enabling of HTTPS on the specified devices, with certificates signed by the
+    /// server's CA when a passphrase is given.
+    /// </summary>
+    Task<bool> StartEnableHttpsJobAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices, bool enable, string certificateAuthorityPassphrase);
+
+    /// <summary>
+    /// Enables HTTPS on the specified devices with certificates signed by the server's CA.
+    /// </summary>
+    Task<bool> StartEnableHttpsJobUsingCAAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices, string certificateAuthorityPassphrase);
+
+    /// <summary>
+    /// Enables 802.1x on the specified devices with certificates signed by the server's CA.
+    /// </summary>
+    Task<bool> StartEnableDot1XJobUsingCACertAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices, string certificateAuthorityPassphrase);
+
+    /// <summary>
+    /// Enables HTTPS and then 802.1x on the specified devices with certificates signed by the server's CA.
+    /// </summary>
+    Task<bool> StartEnableCombinedJobUsingCACertAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices, string certificateAuthorityPassphrase);
+
+    /// <summary>
+    /// Disables 802.1x on the specified devices.
+    /// </summary>
+    Task<bool> StartDisableDot1XJobAsync(IViewModelBase dialogViewModelBase, IEnumerable<DeviceViewModel> devices);
+
+    /// <summary>
+    /// Gets the server's 802.1x settings.
+    /// </summary>
+    Task<Dot1XSettingsDto> GetDot1XSettingsAsync(IViewModelBase viewModelHost, ServerId serverId, System.Threading.CancellationToken ct = default);
+
+    /// <summary>
+    /// Gets the server's CA settings.
+    /// </summary>
+    Task<CASettingsGetDto> GetCASettingsAsync(IViewModelBase viewModelHost, ServerId serverId, System.Threading.CancellationToken ct = default);
+
+    /// <summary>
     /// Try gets the certificates.
     /// </summary>
     /// <param name="viewModelHost">The view model host.</param>(

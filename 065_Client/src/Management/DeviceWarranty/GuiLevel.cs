@@ -9,6 +9,7 @@ namespace Client.Management.DeviceWarranty
 
         PopupRequestIfEnabled,
 
-        ForceLoginIfNeeded
+        ForceLoginIfNeeded,
+        NoGuiNoForce,
     }
 }

@@ -11,7 +11,7 @@ namespace Client.Management.WorkspaceCameraManagement
     /// <summary>
     /// What callers use of <see cref="CameraManagementHotkeysFunctions"/>.
     /// </summary>
-    public interface ICameraManagementHotkeysFunctions
+    public interface ICameraManagementHotkeysFunctions : Client.Application.Hotkeys.IHotkeysFunctions
     {
         IList<HotkeyFunctionDO> GetHotkeyFunctions();
 

@@ -69,7 +69,7 @@ namespace Client.Recording.Export
                 return true;
             }
 
-            this.viewService.ShowMessageBox(this, Resources.DigitalSignature_PasswordsDontMatch, this.Title, MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
+            this.viewService.ShowMessageBox(this, Properties.Resources.DigitalSignature_PasswordsDontMatch, this.Title, MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
             return false;
         }
     }

@@ -8,7 +8,7 @@ namespace Client.Recording.WorkspaceRecordings
     /// <summary>
     /// What callers use of <see cref="RecordingWorkspaceEventMessenger"/>.
     /// </summary>
-    public interface IRecordingWorkspaceEventMessenger
+    public interface IRecordingWorkspaceEventMessenger : IEventMessenger
     {
 
     }

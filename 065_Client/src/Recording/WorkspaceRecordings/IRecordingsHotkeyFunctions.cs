@@ -15,7 +15,7 @@ namespace Client.Recording.WorkspaceRecordings
     /// <summary>
     /// What callers use of <see cref="RecordingsHotkeyFunctions"/>.
     /// </summary>
-    public interface IRecordingsHotkeyFunctions
+    public interface IRecordingsHotkeyFunctions : Client.Application.Hotkeys.IHotkeysFunctions
     {
         IList<HotkeyFunctionDO> GetHotkeyFunctions();
 

@@ -14,7 +14,7 @@ namespace Client.Recordings.Data
         private static double minimumPaddingInSeconds = 15;
 
         public static IReadOnlyList<RecordingModel> ToRecordings(
-            IEnumerable<ExportRequestModel> requests)
+            this IEnumerable<ExportRequestModel> requests)
         {
             // Snapshot requests are left out.
             return requests
@@ -41,7 +41,7 @@ namespace Client.Recordings.Data
         }
 
         public static RecordingModel ToExtendedRecording(
-            ExportRequestModel r)
+            this ExportRequestModel r)
         {
             // Like ToRecording, but the visible range is the extended range and no video track is
             // passed.

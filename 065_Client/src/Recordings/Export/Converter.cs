@@ -36,7 +36,7 @@ namespace Client.Recordings.Export
         /// Any format without a case throws, so a new format needs a case here and in
         /// ToMediaContainerFormatDto.
         /// </summary>
-        public static MediaContainerFormat ToMediaContainerFormat(MediaContainerFormatDto dto)
+        public static MediaContainerFormat ToMediaContainerFormat(this MediaContainerFormatDto dto)
         {
             switch (dto)
             {
@@ -51,7 +51,7 @@ namespace Client.Recordings.Export
             }
         }
 
-        public static MediaContainerFormatDto ToMediaContainerFormatDto(MediaContainerFormat dto)
+        public static MediaContainerFormatDto ToMediaContainerFormatDto(this MediaContainerFormat dto)
         {
             switch (dto)
             {

@@ -22,7 +22,7 @@ namespace Client.Recordings.VideoRedaction
         /// A null configuration yields null. Box Ids and key frame order are carried over
         /// unchanged.
         /// </summary>
-        public static Telvonex.MediaEngine.Redaction.Data.RedactionState? ToRedactionState(VideoRedactionConfiguration? configuration)
+        public static Telvonex.MediaEngine.Redaction.Data.RedactionState? ToRedactionState(this VideoRedactionConfiguration? configuration)
         {
             if (configuration == null)
                 return null;
@@ -60,7 +60,7 @@ namespace Client.Recordings.VideoRedaction
             return redactionState;
         }
 
-        public static Telvonex.MediaEngine.Redaction.Data.MaskingEffect ToMaskingEffect(MaskingEffect maskingEffect)
+        public static Telvonex.MediaEngine.Redaction.Data.MaskingEffect ToMaskingEffect(this MaskingEffect maskingEffect)
         {
             // An effect with no case here throws ArgumentOutOfRangeException, so each new
             // MaskingEffect member needs a mapping.
@@ -74,7 +74,7 @@ namespace Client.Recordings.VideoRedaction
             };
         }
 
-        public static VideoRedactionConfigurationDto? ToConfigurationDto(VideoRedactionConfiguration? configuration)
+        public static VideoRedactionConfigurationDto? ToConfigurationDto(this VideoRedactionConfiguration? configuration)
         {
             if (configuration == null)
                 return null;
@@ -98,7 +98,7 @@ namespace Client.Recordings.VideoRedaction
 
             foreach (var boundingBoxDto in configuration.BoundingBoxes)
             {
-                var boundingBoxState = new BoundingBoxState
+                var boundingBoxState = new FrameProcessing.BoundingBoxState
                 {
                     MaskingEffect = (int)boundingBoxDto.MaskingEffect,
                     HasEndPoint = boundingBoxDto.HasEndPoint
@@ -106,7 +106,7 @@ namespace Client.Recordings.VideoRedaction
 
                 foreach (var keyFrameDto in boundingBoxDto.KeyFrames)
                 {
-                    boundingBoxState.KeyFrameStates.Add(new KeyFrameState
+                    boundingBoxState.KeyFrameStates.Add(new FrameProcessing.KeyFrameState
                     {
                         TimeStamp = keyFrameDto.TimeStamp,
                         PositionX = keyFrameDto.PositionX,

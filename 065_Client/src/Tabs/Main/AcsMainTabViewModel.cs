@@ -281,7 +281,7 @@ public class AcsMainTabViewModel : ViewModelBase, IMainTabViewModel
         else
         {
             openTabService.OpenViews(TabNavigationViewModel.TabGroupId);
-            openTabService.OpenViews(TabNavigationViewModel.TabGroupId, isFullscreenMode: true);
+            openTabService.OpenViews(TabNavigationViewModel.TabGroupId, isPlaybackMode: true);
             openTabService.OpenConfiguration(TabNavigationViewModel.TabGroupId);
 
             if (customizationClientSettings.OpenNewsDeskOnNewClientVersion)

@@ -7,6 +7,7 @@ using System.Linq;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using CA.Core.Extensions.System;
+using Client.Common;
 
 namespace Client.Tabs.Private
 {
@@ -178,7 +179,7 @@ namespace Client.Tabs.Private
 			}
 			else
 			{
-				tabService.AddTab(tab, autoSelect: info.IsSelected);
+				tabService.AddTab(tab, default, info.IsSelected);
 			}
 		}
 

@@ -23,6 +23,9 @@ namespace Client.Tabs.Settings
         WebPage = 10,
         Export = 11,
         ExternalEvents = 12,
-        Management = 13
+        Management = 13,
+        LicensePlate = 14,
+        PluginWebPage = 15,
+        EventSearch = 16
     }
 }

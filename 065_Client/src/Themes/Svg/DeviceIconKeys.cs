@@ -14,6 +14,7 @@ namespace Client.Themes.Svg
 	    public static string NetworkIOAudioModule { get; } = nameof(NetworkIOAudioModule);
 	    public static string NetworkDoorController { get; } = nameof(NetworkDoorController);
 	    public static string NetworkSpeaker { get; } = nameof(NetworkSpeaker);
+	    public static string NetworkRadarDetector { get; } = nameof(NetworkRadarDetector);
 	    public static string NetworkSwitch { get; } = nameof(NetworkSwitch);
 	    public static string Radar { get; } = nameof(Radar);
 	    public static string HardDiskIconTemplate { get; } = nameof(HardDiskIconTemplate);

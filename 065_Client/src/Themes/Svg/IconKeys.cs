@@ -106,6 +106,9 @@ public static class IconKeys
     public static string SearchIconTemplate => nameof(SearchIconTemplate);
     public static string StorageReuseIconTemplate => nameof(StorageReuseIconTemplate);
     public static string SmartSearchIconTemplate => nameof(SmartSearchIconTemplate);
+    public static string EventSearchIconTemplate => nameof(EventSearchIconTemplate);
+    public static string ExternalEventsIconTemplate => nameof(ExternalEventsIconTemplate);
+    public static string LicensePlateIconTemplate => nameof(LicensePlateIconTemplate);
     public static string SmartSearchResultIconTemplate => nameof(SmartSearchResultIconTemplate);
     public static string ExternalDataIconTemplate => nameof(ExternalDataIconTemplate);
     public static string DownArrowIconTemplate => nameof(DownArrowIconTemplate);

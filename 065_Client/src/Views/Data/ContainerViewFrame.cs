@@ -100,6 +100,8 @@ namespace Client.Views.Data
             return result;
         }
 
+        private static bool IsComponentWebView(ViewFrame viewFrame) => viewFrame is WebpageViewFrame { IsComponentWebView: true };
+
         /// <summary>
         /// Flattens the tree. Cameras and component web views are skipped, and a group's contents
         /// are inlined without the group itself. Any other item is added without descending into
@@ -349,7 +351,7 @@ namespace Client.Views.Data
         {
             // Visited frames are compared with IsSameViewFrame rather than by reference, so an
             // equivalent frame reached twice is walked only once.
-            if (traversed.Contains(new Predicate<ViewFrame>(IsSameViewFrame)))
+            if (traversed.Any(new Func<ViewFrame, bool>(IsSameViewFrame)))
             {
                 return;
             }
@@ -363,7 +365,7 @@ namespace Client.Views.Data
 
             foreach (LayoutItem item in LayoutItems)
             {
-                if (traversed.Contains(new Predicate<ViewFrame>(v => v != null ? v.IsSameViewFrame(item.ViewFrame) : false)))
+                if (traversed.Any(new Func<ViewFrame, bool>(v => v != null ? v.IsSameViewFrame(item.ViewFrame) : false)))
                 {
                     continue;
                 }

@@ -15,6 +15,14 @@ namespace Client.Views.Data
             AutomationId = automationId;
         }
 
+        /// <summary>
+        /// A configuration without an automation id (the default grids).
+        /// </summary>
+        public GridConfigurationViewModel(GridConfigurationMode configurationMode, params PlaceholderViewModel[] placeholders)
+            : this(configurationMode, null, placeholders)
+        {
+        }
+
         public ObservableCollection<PlaceholderViewModel> Placeholders
         {
             get { return Property<ObservableCollection<PlaceholderViewModel>>(() => Placeholders); }
@@ -23,8 +31,8 @@ namespace Client.Views.Data
 
         public GridConfigurationMode GridConfigurationMode
         {
-            get => Property<GridConfigurationMode>();
-            private set { Property(value); }
+            get => Get<GridConfigurationMode>();
+            private set { Set(value); }
         }
 
         public string AutomationId

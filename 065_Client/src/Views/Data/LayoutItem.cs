@@ -3,7 +3,7 @@ using Telvonex.Core.Logging;
 using Client.Common;
 using Client.Configuration.Cameras.ViewSettings;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.Layout;
 using System.Collections;
 
 namespace Client.Views.Data

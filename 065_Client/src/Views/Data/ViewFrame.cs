@@ -25,6 +25,12 @@ public abstract class ViewFrame : DatabaseModel, IDeepClonable<ViewFrame>, IClon
 
     public ViewFrame CloneReference { get; private set; }
 
+    public bool HasAccess
+    {
+        get => Get<bool>();
+        set => Set(value);
+    }
+
     public bool HasEditAccess
     {
         get => Get<bool>();
@@ -148,6 +154,7 @@ public abstract class ViewFrame : DatabaseModel, IDeepClonable<ViewFrame>, IClon
             CloneReference = CreateInstanceForClone();
             CloneReference.Name = Name;
             CloneReference.Tooltip = Tooltip;
+            CloneReference.HasAccess = HasAccess;
             CloneReference.HasEditAccess = HasEditAccess;
             CloneReference.HasMoveAccess = HasMoveAccess;
             CloneReference.HasRemoveAccess = HasRemoveAccess;
@@ -184,6 +191,7 @@ public abstract class ViewFrame : DatabaseModel, IDeepClonable<ViewFrame>, IClon
         var result = base.UpdateObject(viewFrame, parameter);
         Name = viewFrame.Name;
         Tooltip = viewFrame.Tooltip;
+        HasAccess = viewFrame.HasAccess;
         HasEditAccess = viewFrame.HasEditAccess;
         HasMoveAccess = viewFrame.HasMoveAccess;
         HasRemoveAccess = viewFrame.HasRemoveAccess;

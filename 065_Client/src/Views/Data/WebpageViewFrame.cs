@@ -62,6 +62,11 @@ public class WebpageViewFrame : ViewFrame
         set => Set(value);
     }
 
+    /// <summary>
+    /// A web page a component provides (it has a web page id); a page given by its address has none.
+    /// </summary>
+    public bool IsComponentWebView => WebPageId.HasValue;
+
     public override string TelemetryName => "Web page";
 
     public override ViewFrame CreateInstanceForClone() => new WebpageViewFrame(Id, Version, ServerId);

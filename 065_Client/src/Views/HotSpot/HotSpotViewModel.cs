@@ -40,7 +40,6 @@ using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Actions;
 using WindowsClientApi.Services.Views;
 using WindowsClientApi.Streaming.MediaStreaming;
-using WindowsClientApi.Video.LiveViewLayout;
 #endregion
 
 /// <summary>

@@ -17,7 +17,6 @@ namespace Client.Views.Map
 
     using WindowsClientApi.Common;
     using WindowsClientApi.Services.Views;
-    using WindowsClientApi.Video.LiveViewLayout;
 
     /// <summary>
     /// Maps a map id to a downloaded temp file. The file is reused while its MD5 matches the server

@@ -11,6 +11,7 @@ using Client.Common.RubicDecoder;
 using Client.Common.UI;
 using Client.LiveView.Views.Data;
 using Client.Properties;
+using CA.Core.Properties;
 using Client.Tabs;
 using WindowsClientApi.DeviceHandling.Devices;
 

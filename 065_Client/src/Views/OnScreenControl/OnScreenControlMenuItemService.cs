@@ -10,6 +10,7 @@ using System.Windows.Input;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cache;
 using Client.Common.Cameras.Data;
@@ -25,6 +26,7 @@ using Client.Views.OnScreenControl.UI.Parameters;
 // UI and UI.Parameters hold two copies of the parameter view models; the behaviors use UI.Parameters
 using RangeParameterViewModel = Client.Views.OnScreenControl.UI.Parameters.RangeParameterViewModel;
 using MultiOptionParameterViewModel = Client.Views.OnScreenControl.UI.Parameters.MultiOptionParameterViewModel;
+using CoordinateParameterViewModel = Client.Views.OnScreenControl.UI.Parameters.CoordinateParameterViewModel;
 using CA.Core.Localization;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.OnScreenControl;

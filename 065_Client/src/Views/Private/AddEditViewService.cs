@@ -30,7 +30,6 @@ using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.CameraInstallation;
 using CA.Core.Properties;
 using Resources = Client.Properties.Resources;
-using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Private
 {

@@ -23,7 +23,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
-using Client.LiveView.Ptz.Private;
 
 namespace Client.Views.Sequence
 {

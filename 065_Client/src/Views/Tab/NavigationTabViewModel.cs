@@ -310,7 +310,7 @@ namespace Client.Views.Tab
 
             switch (e.Name)
             {
-                case Hotkey.Settings.HotkeyName.TogglePlaybackMode:
+                case Application.Hotkey.Settings.HotkeyName.TogglePlaybackMode:
                     // An inactive tab leaves the hotkey unhandled and does not pass it to the base
                     // handler, so another receiver can still act on it.
                     if (!this.IsActive)
@@ -327,7 +327,7 @@ namespace Client.Views.Tab
 
                     e.SetHandled();
                     break;
-                case Hotkey.Settings.HotkeyName.ToggleActionTab:
+                case Application.Hotkey.Settings.HotkeyName.ToggleActionTab:
                     if (!this.IsActive)
                     {
                         break;

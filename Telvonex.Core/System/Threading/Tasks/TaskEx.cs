@@ -20,5 +20,32 @@ namespace System.Threading.Tasks
         {
             return Task.WhenAll(tasks);
         }
+
+        public static Task Run(Action action) => Task.Run(action);
+
+        public static Task Run(Action action, CancellationToken cancellationToken) => Task.Run(action, cancellationToken);
+
+        public static Task Run(Func<Task> function) => Task.Run(function);
+
+        public static Task Run(Func<Task> function, CancellationToken cancellationToken) => Task.Run(function, cancellationToken);
+
+        public static Task<TResult> Run<TResult>(Func<TResult> function, CancellationToken cancellationToken) => Task.Run(function, cancellationToken);
+
+        public static Task<TResult> Run<TResult>(Func<Task<TResult>> function) => Task.Run(function);
+
+        public static Task<TResult> Run<TResult>(Func<Task<TResult>> function, CancellationToken cancellationToken) => Task.Run(function, cancellationToken);
+
+        public static Task Delay(int millisecondsDelay) => Task.Delay(millisecondsDelay);
+
+        public static Task Delay(int millisecondsDelay, CancellationToken cancellationToken) => Task.Delay(millisecondsDelay, cancellationToken);
+
+        public static Task Delay(TimeSpan delay) => Task.Delay(delay);
+
+        public static Task Delay(TimeSpan delay, CancellationToken cancellationToken) => Task.Delay(delay, cancellationToken);
+
+        /// <summary>
+        /// A task that has already run to completion.
+        /// </summary>
+        public static Task FromIsCompleted() => Task.FromResult(true);
     }
 }

@@ -38,6 +38,19 @@ namespace WindowsClientApi.Common.LogHandling.Dtos
         }
 
         /// <summary>
+        /// Initializes a new instance of the <see cref="LogSettingsDto"/> class with the log-to-file choices of the
+        /// server settings page.
+        /// </summary>
+        public LogSettingsDto(Guid serverId, int daysToKeepLogs, bool isLogAuditToFileEnabled,
+            bool isLogEventsToFileEnabled, bool isLogAlarmsToFileEnabled)
+            : this(serverId, daysToKeepLogs)
+        {
+            IsLogAuditToFileEnabled = isLogAuditToFileEnabled;
+            IsLogEventsToFileEnabled = isLogEventsToFileEnabled;
+            IsLogAlarmsToFileEnabled = isLogAlarmsToFileEnabled;
+        }
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="LogSettingsDto"/> class.
         /// </summary>
         private LogSettingsDto()
@@ -49,5 +62,14 @@ namespace WindowsClientApi.Common.LogHandling.Dtos
         /// </summary>
         [DataMember]
         public int DaysToKeepLogs { get; private set; }
+
+        [DataMember]
+        public bool IsLogAuditToFileEnabled { get; private set; }
+
+        [DataMember]
+        public bool IsLogEventsToFileEnabled { get; private set; }
+
+        [DataMember]
+        public bool IsLogAlarmsToFileEnabled { get; private set; }
     }
 }

@@ -7,6 +7,10 @@ namespace WindowsClientApi.Common.NodeManagement.Dtos
         /// </summary>
         DeviceServer = 0,
         PrimarySystemServer = 1,
-        SystemServer = 2
+        SystemServer = 2,
+
+        // The names the newer client pages use.
+        System = SystemServer,
+        ManagementServer = 3
     }
 }

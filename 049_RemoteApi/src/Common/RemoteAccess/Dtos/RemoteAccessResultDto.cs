@@ -38,6 +38,18 @@ namespace WindowsClientApi.Common.RemoteAccess.Dtos
         /// <summary>
         /// The SolmeBex account has changed.
         /// </summary>
-        SolmeBexAccountHasChanged
+        SolmeBexAccountHasChanged,
+
+        // The names the newer client pages give the same results.
+        Success = Ok,
+        Failure = Failed,
+        AccountChanged = SolmeBexAccountHasChanged,
+        MyTelvonexAccountHasChanged = SolmeBexAccountHasChanged,
+        MyTelvonexAccountNotSet = NoSolmeBexAccountDefined,
+        NoContactWithMyTelvonex = NoContact,
+
+        // Values the newer client pages use.
+        InvalidSeal = 7,
+        ExpiredSession = 8
     }
 }

@@ -31,5 +31,17 @@ namespace WindowsClientApi.Common.UserHandling.PrincipalIdentity
 
         [DataMember]
         public bool HasAccess { get; set; }
+
+        [DataMember]
+        public bool IsIncidentReportEnabled { get; set; }
+
+        [DataMember]
+        public bool IsSnapshotPrevented { get; set; }
+
+        /// <summary>
+        /// Playback limit of the identity, null when playback is not limited.
+        /// </summary>
+        [DataMember]
+        public int? PlaybackTimeLimit { get; set; }
     }
 }

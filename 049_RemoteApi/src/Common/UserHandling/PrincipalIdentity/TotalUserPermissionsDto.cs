@@ -45,6 +45,13 @@ namespace WindowsClientApi.Common.UserHandling.PrincipalIdentity
         [DataMember]
         public bool CanSetIO { get; set; }
 
+        // The export tab's rights (export mode and incident report mode).
+        [DataMember]
+        public bool CanExportRecordings { get; set; }
+
+        [DataMember]
+        public bool CanCreateIncidentReport { get; set; }
+
         /// <summary>
         /// Shared all-false instance; mutating it would change what HasNoPermissions tests against.
         /// </summary>
@@ -75,7 +82,9 @@ namespace WindowsClientApi.Common.UserHandling.PrincipalIdentity
                 CanManageIO = CanManageIO ? CanManageIO : permissions.CanManageIO,
                 CanManageSystem = CanManageSystem ? CanManageSystem : permissions.CanManageSystem,
                 CanManageUsers = CanManageUsers ? CanManageUsers : permissions.CanManageUsers,
-                CanSetIO = CanSetIO ? CanSetIO : permissions.CanSetIO
+                CanSetIO = CanSetIO ? CanSetIO : permissions.CanSetIO,
+                CanExportRecordings = CanExportRecordings ? CanExportRecordings : permissions.CanExportRecordings,
+                CanCreateIncidentReport = CanCreateIncidentReport ? CanCreateIncidentReport : permissions.CanCreateIncidentReport
             };
         }
 
@@ -127,6 +136,8 @@ namespace WindowsClientApi.Common.UserHandling.PrincipalIdentity
 
             return
                     CanAccessIO == other.CanAccessIO &&
+                    CanExportRecordings == other.CanExportRecordings &&
+                    CanCreateIncidentReport == other.CanCreateIncidentReport &&
                     CanAccessLiveVideo == other.CanAccessLiveVideo &&
                     CanAccessLogs == other.CanAccessLogs &&
                     CanAccessRecordedVideo == other.CanAccessRecordedVideo &&

@@ -67,5 +67,8 @@ namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.Parameters
         /// </summary>
         [EnumMember]
         UnknownType,
+        [EnumMember] Boolean,
+        [EnumMember] IpSubnet,
+        [EnumMember] Unknown,
     }
 }

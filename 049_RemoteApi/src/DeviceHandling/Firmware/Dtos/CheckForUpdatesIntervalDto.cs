@@ -19,5 +19,7 @@ namespace WindowsClientApi.DeviceHandling.Firmware.Dtos
         /// </summary>
         [EnumMember]
         ClientStartup,
+        // The name the firmware settings page gives the same value.
+        EveryStartup = ClientStartup
     }
 }

@@ -24,6 +24,8 @@ public class ExportFirmwareDto(string compatibleModel, string firmwareVersion, G
     [DataMember] public string CompatibleModel { get; private set; } = compatibleModel;
     [DataMember] public string FirmwareVersion { get; private set; } = firmwareVersion;
     [DataMember] public Guid FileHandle { get; private set; } = fileHandle;
+    /// <summary>The hardware ids of the devices the firmware is for.</summary>
+    [DataMember] public System.Collections.Generic.IList<string> HardwareIds { get; set; }
 }
 
 /// <summary>
@@ -32,6 +34,14 @@ public class ExportFirmwareDto(string compatibleModel, string firmwareVersion, G
 [DataContract]
 public class ExportFirmwareResultDto(string compatibleModel, string firmwareVersion, bool success) : Dto
 {
+    /// <summary>The result of a firmware named by the hardware ids it is for.</summary>
+    public ExportFirmwareResultDto(System.Collections.Generic.IList<string> hardwareIds, string firmwareVersion, bool success)
+        : this((string)null, firmwareVersion, success)
+    {
+        HardwareIds = hardwareIds;
+    }
+
+    [DataMember] public System.Collections.Generic.IList<string> HardwareIds { get; private set; }
     [DataMember] public bool Success { get; private set; } = success;
     [DataMember] public string CompatibleModel { get; private set; } = compatibleModel;
     [DataMember] public string FirmwareVersion { get; private set; } = firmwareVersion;

@@ -30,6 +30,18 @@ namespace WindowsClientApi.DeviceHandling.Firmware.Dtos
         /// The firmware is importable.
         /// </summary>
         [EnumMember]
-        Importable
+        Importable,
+        [EnumMember] AvailableFromTelvonex,
+        [EnumMember] AvailableOnServer,
+        [EnumMember] DownloadedFirmware,
+        [EnumMember] DownloadedRepositoryAvailableFirmware,
+        [EnumMember] FirmwareOnDevice,
+        [EnumMember] FirmwareUploadedToServer,
+        [EnumMember] ImportableFromClient,
+        [EnumMember] Local,
+        [EnumMember] NewFirmware,
+        [EnumMember] NotStarted,
+        [EnumMember] Removed,
+        [EnumMember] RepositoryAvailableFirmware,
     }
 }

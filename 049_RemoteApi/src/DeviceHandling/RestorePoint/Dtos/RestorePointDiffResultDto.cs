@@ -16,7 +16,12 @@ namespace WindowsClientApi.DeviceHandling.RestorePoint.Dtos
         [EnumMember]
         InvalidCredentials,
         [EnumMember]
-        Error
+        Error,
+        [EnumMember] DeviceCommunicationError,
+        [EnumMember] HttpError,
+        [EnumMember] InternalError,
+        [EnumMember] SuccessfulRestore,
+        [EnumMember] Unreachable,
     }
 
     /// <summary>
@@ -38,6 +43,18 @@ namespace WindowsClientApi.DeviceHandling.RestorePoint.Dtos
         [EnumMember]
         Vmd1,
         [EnumMember]
-        Vmd2
+        Vmd2,
+        [EnumMember] Action,
+        [EnumMember] DeviceConfiguration,
+        [EnumMember] DynamicPrivacyMask,
+        [EnumMember] ExcludedWindows,
+        [EnumMember] FixedPrivacyMask,
+        [EnumMember] FocusedWindow,
+        [EnumMember] IncludedWindows,
+        [EnumMember] MotionDetectionVideoChannelApplication,
+        [EnumMember] MotionDetectionVideoSource,
+        [EnumMember] MotionDetectionWindows,
+        [EnumMember] PtzPrivacyMask,
+        [EnumMember] StreamProfiles,
     }
 }

@@ -12,5 +12,6 @@ namespace WindowsClientApi.DeviceHandling.RestorePoint.Dtos
         Manual,
         [EnumMember]
         Automatic,
+        [EnumMember] Event,
     }
 }

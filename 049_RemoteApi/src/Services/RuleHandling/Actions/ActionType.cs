@@ -55,6 +55,7 @@ namespace WindowsClientApi.Services.RuleHandling.Actions
         SetDigitalIoPortState = IO,
         IOCommand = IO,
         OutputAction = IO,
+        IoAction = IO,
         ShowLiveView = LiveView,
         LiveViewAction = LiveView,
         OpenLiveViewOrVideoEvent = LiveView,

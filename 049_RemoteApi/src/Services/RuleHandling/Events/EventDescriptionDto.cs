@@ -65,5 +65,9 @@ namespace WindowsClientApi.Services.RuleHandling.Events
         /// </summary>
 		[DataMember]
 	    public IList<SimpleItemDto> Data { get; set; }
+
+        /// <summary>The event's topic as the newer client shows and subscribes it (stateful or not, name, namespaces).</summary>
+        [DataMember]
+        public TopicDescriptionDto TopicDescription { get; set; }
 	}
 }

@@ -13,6 +13,8 @@ namespace WindowsClientApi.Services.RuleHandling.Schedule
         [EnumMember]
         Daily,
         [EnumMember]
-        Weekly
+        Weekly,
+        [EnumMember]
+        SingleEvent
     }
 }

@@ -56,5 +56,9 @@ namespace WindowsClientApi.Services.RuleHandling.Triggers
 
         [DataMember]
         public bool IsStateful { get; set; }
+
+        /// <summary>The topic of the device event the trigger waits for, as the newer client picks it.</summary>
+        [DataMember]
+        public TopicDescriptionDto TopicDescription { get; set; }
     }
 }

@@ -42,7 +42,7 @@ namespace Client.Application.Alarms.Private
                 AlarmType.EncryptionCertificateTemporarilyReplaced => "system-backup",
 
                 // All other known alarm types have no help topic.
-                _ when Enum.IsDefined(alarmType) => string.Empty,
+                _ when Enum.IsDefined(typeof(AlarmType), alarmType) => string.Empty,
 
                 _ => throw Asserter.FailException($"Missing alarm to help topic mapping. Add a help topic for alarm {alarmType}")
             };

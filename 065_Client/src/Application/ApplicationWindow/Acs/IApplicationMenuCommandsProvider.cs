@@ -35,5 +35,14 @@ namespace Client.Application.ApplicationWindow.Acs
         /// The remaining commands take no arguments and act on the client or all servers.
         /// </summary>
         ICommand CreateStatusOfTelvonexServicesCommand();
+
+        /// <summary>
+        /// The workspace menu's entries: hotkeys, assigned hotkeys, and the sheet and verifier for the
+        /// server selected when they run.
+        /// </summary>
+        ICommand CreateHotkeysCommand();
+        ICommand CreateAssignedHotkeysCommand();
+        ICommand CreateServerConfigurationSheetCommand();
+        ICommand CreateInstallationVerifierCommand();
     }
 }

@@ -377,7 +377,7 @@ internal class KeyboardService : IKeyboardService, IHotkeyDevicePlugin
         }
 
         // Sent whether or not the hotkey was handled.
-        Telvonex.UI.Telemetry.UserInteractionTelemetry.SendHotkeyTelemetry(
+        UserInteractionTelemetry.SendHotkeyTelemetry(
             hotkeyModel.Name.ToString(),
             triggered,
             currentService,

@@ -5,6 +5,7 @@ using SharpDX;
 using SharpDX.DirectInput;
 using ClientCommonSettings = Client.Common.UI.Customization.ICustomizationClientSettings;
 using Telvonex.Core.Logging;
+using Telvonex.DependencyInjection;
 using System.IO;
 
 namespace Client.Application.Hotkey.Private;

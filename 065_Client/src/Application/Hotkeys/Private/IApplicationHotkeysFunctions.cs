@@ -29,7 +29,7 @@ namespace Client.Application.Hotkeys.Private
     /// <summary>
     /// What callers use of <see cref="ApplicationHotkeysFunctions"/>.
     /// </summary>
-    public interface IApplicationHotkeysFunctions
+    public interface IApplicationHotkeysFunctions : Client.Application.Hotkeys.IHotkeysFunctions
     {
         IList<HotkeyFunctionDO> GetHotkeyFunctions();
 

@@ -34,7 +34,6 @@ using CA.Core.Telemetering;
 using Client.Application.LogOn.Services;
 using Client.Application.ServerDiscovery;
 using Client.Common.RemoteAccessV2;
-using Client.Common.RemoteAccessV2.Proxy;
 using Client.Common.SecureRemoteAccessV2.SignIn;
 using Client.Common.Settings;
 using Client.DeviceWeb;

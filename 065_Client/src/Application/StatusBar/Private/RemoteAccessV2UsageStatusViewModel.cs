@@ -23,13 +23,13 @@ public class RemoteAccessV2UsageStatusViewModel : ViewModelBase, IRemoteAccessV2
   private const int DigitPrecision = 1;
   private const double ByteStepSize = 1024;
 
-  private readonly IRemoteAccessV2DataUsageService _remoteAccessV2DataUsageService;
+  private readonly ISecureRemoteAccessV2DataUsageService _remoteAccessV2DataUsageService;
   private readonly ISolmeBexSignInService _solmeBexSignInService;
   private readonly IViewService _viewService;
   private readonly IServerInformationService _serverInformationService;
   private readonly Func<RemoteAccessV2UsageViewModel> _remoteAccessV2UsageViewModelProvider;
 
-  public RemoteAccessV2UsageStatusViewModel(IRemoteAccessV2DataUsageService remoteAccessV2DataUsageService,
+  public RemoteAccessV2UsageStatusViewModel(ISecureRemoteAccessV2DataUsageService remoteAccessV2DataUsageService,
                                             ISolmeBexSignInService solmeBexSignInService,
                                             IViewService viewService,
                                             IServerInformationService serverInformationService,
@@ -75,7 +75,7 @@ public class RemoteAccessV2UsageStatusViewModel : ViewModelBase, IRemoteAccessV2
 
   private void OnDataUsageUpdated(object _, DataUsageUpdatedEventArgs e)
   {
-    SetRemoteAccessV2UsageStatusText(e.RemoteAccessV2DataUsage);
+    SetRemoteAccessV2UsageStatusText(e.SecureRemoteAccessV2DataUsage);
   }
 
   private void OnServerAdded(object _, ServersChangedEventArgs e)
@@ -96,7 +96,7 @@ public class RemoteAccessV2UsageStatusViewModel : ViewModelBase, IRemoteAccessV2
     }
   }
 
-  private void SetRemoteAccessV2UsageStatusText(RemoteAccessV2DataUsage remoteAccessV2Usage)
+  private void SetRemoteAccessV2UsageStatusText(SecureRemoteAccessV2DataUsage remoteAccessV2Usage)
   {
     var isAnyConnectedServerRemoteAccessV2 = _serverInformationService.GetAllServerInformation().Any(serverInfo => serverInfo.IsRemoteAccessV2Server);
 

@@ -20,7 +20,7 @@ namespace Client.Common.AoaSettings.Private
     /// <summary>
     /// What callers use of <see cref="AoaSettingsWebViewModel"/>.
     /// </summary>
-    internal interface IAoaSettingsWebViewModel : IDialogViewModelBase
+    public interface IAoaSettingsWebViewModel : IDialogViewModelBase
     {
         IWebBrowserViewModel WebBrowserViewModel { get; set; }
 

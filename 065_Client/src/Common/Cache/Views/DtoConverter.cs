@@ -5,7 +5,9 @@ using Client.Views.Data;
 using Client.Views.Map;
 using System.Linq;
 using WindowsClientApi.Common;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.Layout;
+using WindowsClientApi.Services.Views.ViewFrame;
+using NamePosition = Client.Views.Map.NamePosition;
 
 namespace Client.Common.Cache.Views;
 

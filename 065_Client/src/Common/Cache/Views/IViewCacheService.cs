@@ -1,7 +1,7 @@
 using Telvonex.ClientCommunication.Servers;
 using Client.Common.Cache.Views.Private;
 using System.Collections.Generic;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.ViewFrame;
 
 namespace Client.Common.Cache.Views
 {

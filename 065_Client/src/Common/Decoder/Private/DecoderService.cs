@@ -28,7 +28,7 @@ using Client.Views.Settings;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.Decoder;
 using WindowsClientApi.DeviceHandling.Devices;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.Layout;
 using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.Common.RubicDecoder;
 using Resources = Client.Properties.Resources;

@@ -18,6 +18,7 @@ namespace Client.Common.Firmware.Private
 
     using Client.Common.Firmware.Private.UI;
     using Client.Common.NotificationArea;
+    using CA.Core.Properties;
     using Client.Properties;
 
     using WindowsClientApi.Common.MyTelvonex.Dtos;

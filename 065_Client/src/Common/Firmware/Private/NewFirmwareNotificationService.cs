@@ -13,6 +13,7 @@ using WindowsClientApi.Common;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using WindowsClientApi.DeviceHandling.Devices;
 using static CA.Core.Properties.ResourceStringExtensions;
+using static Client.Properties.ResourcesExtension;
 
 namespace Client.Common.Firmware.Private;
 

@@ -2,6 +2,7 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 
 namespace Client.Common.LicenseHandling.Private
 {

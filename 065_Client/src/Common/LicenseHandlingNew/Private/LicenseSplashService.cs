@@ -1,6 +1,7 @@
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using CA.Core.FeatureToggling;
 using Client.Common.Cache;
 using Client.Configuration.Server.UserPermission;

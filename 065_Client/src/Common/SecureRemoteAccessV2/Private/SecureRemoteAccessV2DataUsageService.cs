@@ -1,6 +1,7 @@
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.Core.DependencyInjection;
 using CA.Core.Security.Cryptography;
 using CA.Core.Telemetering;

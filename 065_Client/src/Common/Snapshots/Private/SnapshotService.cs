@@ -15,6 +15,7 @@ namespace Client.Common.Snapshots.Private
 
     using CA.Core.IO;
 
+    using CA.Core.Properties;
     using Client.Properties;
 
     using WindowsClientApi.Common.LogHandling.Dtos;

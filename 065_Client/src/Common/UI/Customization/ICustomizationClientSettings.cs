@@ -18,5 +18,27 @@ namespace Client.Common.UI.Customization
         bool IsClientDebuggingEnabled { get; set; }
 
         bool MapCoverageAreaFlashing { get; set; }
+
+        bool ForceOfflineHelp { get; set; }
+
+        bool ShowOfflineHelpSplash { get; set; }
+
+        bool UseInternalBrowserToShowHelp { get; set; }
+
+        int ExportRequestExtensionTimeInMinutes { get; set; }
+
+        int JoystickDeadZone { get; set; }
+
+        int HotkeyDelayTime { get; set; }
+
+        bool HotkeyShowViewInCell { get; set; }
+
+        bool DeactivateJoystickMouseControl { get; set; }
+
+        int PanSensitivity { get; set; }
+
+        int TiltSensitivity { get; set; }
+
+        int ZoomSensitivity { get; set; }
     }
 }

@@ -154,11 +154,11 @@ namespace Client.Common.UI.Dialogs
       {
         await progressService.ShowProgressAsync(this, async (model, ct) =>
         {
-          model.Title = Resources.Device_SetPassword_Title;
-          model.Message = Resources.Device_SetPassword;
+          model.Title = Properties.Resources.Device_SetPassword_Title;
+          model.Message = Properties.Resources.Device_SetPassword;
           // Any exception from the job is shown as the generic failure message in the progress
           // view.
-          model.AddErrorMessage<Exception>(Resources.Device_SetPassword_Failed);
+          model.AddErrorMessage<Exception>(Properties.Resources.Device_SetPassword_Failed);
           await deviceUserFacade.StartSetPasswordJobOnInsecureDevicesAsync(deviceIds, dialog.Password, ct);
         });
       }
@@ -212,17 +212,17 @@ namespace Client.Common.UI.Dialogs
       switch (dialogMode)
       {
         case PasswordWarningDialogMode.Camera:
-          Title = Resources.PasswordWarning_Camera_MessageTitle;
-          textBlockDescription.Text = Resources.PasswordWarning_Camera_DialogDescription;
-          nameColumn.Header = Resources.PasswordWarning_Camera_NameHeader;
-          groupBox.Header = Resources.PasswordWarning_Camera_GroupBoxHeader;
+          Title = Properties.Resources.PasswordWarning_Camera_MessageTitle;
+          textBlockDescription.Text = Properties.Resources.PasswordWarning_Camera_DialogDescription;
+          nameColumn.Header = Properties.Resources.PasswordWarning_Camera_NameHeader;
+          groupBox.Header = Properties.Resources.PasswordWarning_Camera_GroupBoxHeader;
           HelpIdentifier = "PasswordWarningDialog_Cameras";
           break;
         case PasswordWarningDialogMode.Device:
-          Title = Resources.PasswordWarning_Device_MessageTitle;
-          textBlockDescription.Text = Resources.PasswordWarning_Device_DialogDescription;
-          nameColumn.Header = Resources.PasswordWarning_Device_NameHeader;
-          groupBox.Header = Resources.PasswordWarning_Device_GroupBoxHeader;
+          Title = Properties.Resources.PasswordWarning_Device_MessageTitle;
+          textBlockDescription.Text = Properties.Resources.PasswordWarning_Device_DialogDescription;
+          nameColumn.Header = Properties.Resources.PasswordWarning_Device_NameHeader;
+          groupBox.Header = Properties.Resources.PasswordWarning_Device_GroupBoxHeader;
           HelpIdentifier = "PasswordWarningDialog_Devices";
           break;
         default:

@@ -37,7 +37,7 @@ namespace Client.Common.UI.Dialogs
                 }
                 else
                 {
-                    this.viewService.ShowMessageBoxWithTelemetry(this, Resources.CameraManagement_SetPassword_Mismatch, this.Title, MessageBoxButton.OK, MessageBoxImage.Information, UserInteractionTelemetryResources.PasswordDoesNotMatch);
+                    this.viewService.ShowMessageBoxWithTelemetry(this, Properties.Resources.CameraManagement_SetPassword_Mismatch, this.Title, MessageBoxButton.OK, MessageBoxImage.Information, UserInteractionTelemetryResources.PasswordDoesNotMatch);
                 }
             }
         }

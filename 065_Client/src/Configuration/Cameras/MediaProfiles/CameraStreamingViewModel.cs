@@ -27,6 +27,10 @@ namespace Client.Configuration.Cameras.MediaProfiles
         {
         }
 
+        public ServerId ServerId => Camera.ServerId;
+
+        public WindowsClientApi.DeviceHandling.Devices.ApiModeDto ApiMode => Camera.Device.ApiMode;
+
         public MediaProfileConfigurationsDto MediaProfileConfigurationsDto { get; set; }
 
         public AverageBitrateValuesDto AverageBitrateValuesDto { get; set; }

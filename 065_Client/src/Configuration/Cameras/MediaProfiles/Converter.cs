@@ -4,6 +4,7 @@ using Telvonex.MediaStreaming;
 using Client.Configuration.Cameras.MediaProfiles.Private;
 using Client.Views.Settings.LiveViewSettings;
 using WindowsClientApi.Streaming.MediaStreaming;
+using TextImageResolution = Client.Configuration.Cameras.MediaProfiles.Private.TextImageResolution;
 
 namespace Client.Configuration.Cameras.MediaProfiles;
 
@@ -74,7 +75,7 @@ internal static class Converter
     /// FastAccessZip. ToBoolFromZipStreamProfileName is the inverse, where NotApplicable or any
     /// other value goes back to null.
     /// </summary>
-    public static ZipStreamProfileName ToZipStreamProfileNameFromBool(bool? optimizedForStorage)
+    public static ZipStreamProfileName ToZipStreamProfileNameFromBool(this bool? optimizedForStorage)
     {
         if (!optimizedForStorage.HasValue)
         {
@@ -84,7 +85,7 @@ internal static class Converter
         return optimizedForStorage.Value ? ZipStreamProfileName.EfficientStorageZip : ZipStreamProfileName.FastAccessZip;
     }
 
-    public static bool? ToBoolFromZipStreamProfileName(ZipStreamProfileName zipStreamProfileName)
+    public static bool? ToBoolFromZipStreamProfileName(this ZipStreamProfileName zipStreamProfileName)
     {
         return zipStreamProfileName switch
         {
@@ -111,7 +112,7 @@ internal static class Converter
     /// Only the two known subclasses convert. Any other subtype throws, and the same holds for the
     /// reverse direction below.
     /// </summary>
-    public static ImageResolution ToImageResolution(ImageResolutionDto imageResolutionDto)
+    public static ImageResolution ToImageResolution(this ImageResolutionDto imageResolutionDto)
     {
         if (imageResolutionDto is NumericImageResolutionDto numericImageResolutionDto)
         {
@@ -126,7 +127,7 @@ internal static class Converter
         throw new InvalidOperationException($"Unsupported image resolution: {imageResolutionDto}");
     }
 
-    public static ImageResolutionDto ToImageResolutionDto(ImageResolution imageResolution)
+    public static ImageResolutionDto ToImageResolutionDto(this ImageResolution imageResolution)
     {
         if (imageResolution is NumericImageResolution numericImageResolution)
         {

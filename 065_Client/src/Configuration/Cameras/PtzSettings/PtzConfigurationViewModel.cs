@@ -444,6 +444,15 @@ internal partial class PtzConfigurationViewModel : DeviceConfigurationItemBase
     }
 
     /// <summary>
+    /// The embedded tab is shown only when the camera returned its configuration options and a
+    /// usable node.
+    /// </summary>
+    private static bool IsConfigurationSupported(PtzConfigurationWithOptionsDto configurationDto, NodeDto ptzNode)
+    {
+        return configurationDto?.PtzConfigurationOptions != null && IsNodeValid(ptzNode);
+    }
+
+    /// <summary>
     /// The embedded configuration is offered only for cameras with mechanical PTZ running in the
     /// Telvonex API mode.
     /// </summary>

@@ -3,6 +3,7 @@
 namespace Client.Configuration.Cameras.PtzSettings
 {
     using System;
+    using Client.Common;
     using System.Diagnostics.CodeAnalysis;
     using System.Linq;
     using System.Windows;

@@ -11,6 +11,7 @@ using System.Xml;
 using Telvonex.Core;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.Validation;
 using Telvonex.UI.Telemetry;
@@ -404,7 +405,7 @@ namespace Client.Configuration.Cameras.PtzSettings
             {
                 // The service call may resume off the UI thread, so the message box is marshalled
                 // through the dispatcher.
-                await dispatcherService.InvokeAsync(() => viewService.ShowMessageBoxWithTelemetry(
+                await dispatcherService.DispatchOnUIThreadAsync(() => viewService.ShowMessageBoxWithTelemetry(
                     this,
                     Resources.ResourceManager.GetString("Ptz_FailedToSetConfiguration", CultureInfo.CurrentUICulture),
                     Resources.ResourceManager.GetString("Ptz_SetConfigurationTitle", CultureInfo.CurrentUICulture),

@@ -7,7 +7,7 @@ namespace Client.Configuration.Cameras.PtzSettings
         public Space1DDescription(string x)
         {
             // Parsed once here; X cannot change afterwards because its setter is private.
-            X = OnvifStringToRangeConverter.ConvertStringToRange(x);
+            X = FloatRange.StringToRange(x);
         }
 
         public FloatRange X { get; private set; }

@@ -9,8 +9,8 @@ namespace Client.Configuration.Cameras.PtzSettings
         /// </summary>
         public Space2DDescription(string x, string y)
         {
-            X = OnvifStringToRangeConverter.ConvertStringToRange(x);
-            Y = OnvifStringToRangeConverter.ConvertStringToRange(y);
+            X = FloatRange.StringToRange(x);
+            Y = FloatRange.StringToRange(y);
         }
 
         public FloatRange X { get; private set; }

@@ -146,7 +146,7 @@ namespace Client.Configuration.Cameras.Record
             ObservableCollection<MinimalCameraViewModel> list = new ObservableCollection<MinimalCameraViewModel>();
             foreach (MinimalCameraDto dto in cameras)
             {
-                list.Add(DtoDOConverter.ConvertToCameraViewModel(dto));
+                list.Add(Client.Common.Cameras.DtoDOConverter.ConvertToCameraViewModel(dto));
             }
 
             return list;
@@ -162,13 +162,13 @@ namespace Client.Configuration.Cameras.Record
                 return null;
             }
 
-            return cameras.Select(DtoDOConverter.ConvertToCameraDto).ToList();
+            return cameras.Select(Client.Common.Cameras.DtoDOConverter.ConvertToCameraDto).ToList();
         }
 
         /// <summary>
         /// Throws ArgumentNullException for a null dto.
         /// </summary>
-        internal static ScheduledExportConfigurationDO ConvertToScheduledExportConfigurationDO(ScheduledExportConfigurationDto dto)
+        internal static ScheduledExportConfigurationDO ConvertToScheduledExportConfigurationDO(this ScheduledExportConfigurationDto dto)
         {
             if (dto == null) throw new System.ArgumentNullException(nameof(dto));
 
@@ -201,7 +201,7 @@ namespace Client.Configuration.Cameras.Record
             scheduledExportDO.DigitalSignaturePassword = dto.DigitalSignaturePassword;
             scheduledExportDO.NetworkSharePassword = dto.NetworkSharePassword;
             scheduledExportDO.NetworkShareUsername = dto.NetworkShareUsername;
-            scheduledExportDO.MediaContainerFormat = dto.MediaContainerFormat.ToMediaContainerFormat();
+            scheduledExportDO.MediaContainerFormat = Client.Recordings.Export.Converter.ToMediaContainerFormat(dto.MediaContainerFormat);
 
             //Only support one time of export schedule now
             if (dto.Schedule?.TimeSlots != null && dto.Schedule.TimeSlots.Any() && dto.Schedule.TimeSlots[0].TimeRanges.Any())
@@ -222,7 +222,7 @@ namespace Client.Configuration.Cameras.Record
             return scheduledExportDO;
         }
 
-        internal static ScheduledExportConfigurationDto ConvertToScheduledExportConfigurationDto(ScheduledExportConfigurationDO scheduledExportDO)
+        internal static ScheduledExportConfigurationDto ConvertToScheduledExportConfigurationDto(this ScheduledExportConfigurationDO scheduledExportDO)
         {
             if (scheduledExportDO == null) throw new System.ArgumentNullException(nameof(scheduledExportDO));
             
@@ -259,7 +259,7 @@ namespace Client.Configuration.Cameras.Record
             scheduledExportDto.IncludePlaylist = scheduledExportDO.IncludePlaylist;
             scheduledExportDto.IncludeDigitalSignature = scheduledExportDO.IncludeDigitalSignature;
             scheduledExportDto.DigitalSignaturePassword = scheduledExportDO.DigitalSignaturePassword;
-            scheduledExportDto.MediaContainerFormat = scheduledExportDO.MediaContainerFormat.ToMediaContainerFormatDto();
+            scheduledExportDto.MediaContainerFormat = Client.Recordings.Export.Converter.ToMediaContainerFormatDto(scheduledExportDO.MediaContainerFormat);
 
             List<TimeSlotDto> timeSlots = new List<TimeSlotDto>();
 
@@ -300,6 +300,43 @@ namespace Client.Configuration.Cameras.Record
                 OldestRecordingTimestamp = dto.OldestRecordingTimestamp,
                 RecordingsSizeBytes = dto.RecordingsSize,
                 StorageRecordingsLimitBytes = cameraRecordingStorageModel.Storage.RecordingsLimit
+            };
+        }
+
+        /// <summary>
+        /// The capacities and sizes come as invariant-culture number strings. The server name is
+        /// looked up by the disk's server id; without server information it stays null.
+        /// </summary>
+        internal static IReadOnlyList<RecordingDiskModel> ConvertToRecordingDiskModels(IEnumerable<RecordingDiskDto> disks, IEnumerable<ServerInformation> serverInformations = null)
+        {
+            return disks.Select(d => new RecordingDiskModel(d.Id, d.Version, new ServerId(d.ServerId),
+                System.Int64.Parse(d.TotalCapacity, System.Globalization.CultureInfo.InvariantCulture),
+                System.Int64.Parse(d.FreeCapacity, System.Globalization.CultureInfo.InvariantCulture),
+                d.Status, (uint)d.MaxUsePercent, d.RecordingDirectory,
+                System.Int64.Parse(d.RecordingsSize, System.Globalization.CultureInfo.InvariantCulture),
+                d.HasFiles, d.RootDirectory, d.VolumeLabel, d.UserName, d.Password,
+                serverInformations?.FirstOrDefault(s => s.ServerId.Equals(new ServerId(d.ServerId)))?.Name)
+            {
+                IsRemoved = d.IsRemoved
+            }).ToList();
+        }
+
+        internal static RecordingDiskDto ConvertToDto(this RecordingDiskModel disk)
+        {
+            return new RecordingDiskDto(disk.Id, disk.Version)
+            {
+                TotalCapacity = disk.Capacity.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                FreeCapacity = disk.Free.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                Status = disk.Status,
+                IsRemoved = disk.IsRemoved,
+                MaxUsePercent = (int)disk.MaxUsePercent,
+                RecordingDirectory = disk.RecordingDirectory,
+                RecordingsSize = disk.RecordingsSize.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                HasFiles = disk.HasFiles,
+                RootDirectory = disk.RootDirectory,
+                VolumeLabel = disk.VolumeLabel,
+                UserName = disk.UserName,
+                Password = disk.Password
             };
         }
 

@@ -3,7 +3,7 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Client.Configuration.Cameras.Record.Data;
-using Client.Configuration.Cameras.Record.Private.Converters;
+using Client.Configuration.Cameras.Record;
 using Client.Properties;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Video.Recording;

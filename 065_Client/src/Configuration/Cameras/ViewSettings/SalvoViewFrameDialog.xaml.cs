@@ -1,4 +1,5 @@
 using Telvonex.ClientCommunication.Prism;
+using Client.Common;
 using Telvonex.Core.Logging;
 using Telvonex.UI;
 using Telvonex.UI.Mvvm;

@@ -445,7 +445,7 @@ namespace Client.Configuration.ConnectedServices.HealthMonitoring
 				dispatcherService.DispatchOnUIThread(() =>
 				{
 					viewService.ShowMessageBoxWithTelemetry(
-						Application.Current.MainWindow,
+						System.Windows.Application.Current.MainWindow,
 						Resources.FailedToRetrieveConfigurations,
 						Title,
 						MessageBoxButton.OK,

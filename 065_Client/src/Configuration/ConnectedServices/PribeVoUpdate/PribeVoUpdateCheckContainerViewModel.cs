@@ -383,7 +383,7 @@ namespace Client.Configuration.ConnectedServices.PribeVoUpdate
 					// The message box goes through the dispatcher and is owned by the main window
 					// instead of this page.
 					dispatcherService.DispatchOnUIThread(() =>
-						viewService.ShowMessageBoxWithTelemetry(Application.Current.MainWindow, Properties.Resources.FailedToRetrieveConfigurations, Title, MessageBoxButton.OK, MessageBoxImage.Exclamation, UserInteractionTelemetryResources.FailedToRetrieveConfiguration));
+						viewService.ShowMessageBoxWithTelemetry(System.Windows.Application.Current.MainWindow, Properties.Resources.FailedToRetrieveConfigurations, Title, MessageBoxButton.OK, MessageBoxImage.Exclamation, UserInteractionTelemetryResources.FailedToRetrieveConfiguration));
 				}
 			}
 			finally

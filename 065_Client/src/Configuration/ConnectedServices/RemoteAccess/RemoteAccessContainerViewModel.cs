@@ -157,7 +157,7 @@ namespace Client.Configuration.ConnectedServices.RemoteAccess
             {
                 IsEnabled = false;
                 dispatcherService.DispatchOnUIThread(() =>
-                    viewService.ShowMessageBoxWithTelemetry(Application.Current.MainWindow, Properties.Resources.FailedToRetrieveConfigurations, Title,
+                    viewService.ShowMessageBoxWithTelemetry(System.Windows.Application.Current.MainWindow, Properties.Resources.FailedToRetrieveConfigurations, Title,
                         MessageBoxButton.OK, MessageBoxImage.Warning, UserInteractionTelemetryResources.FailedToRetrieveConfiguration));
                 return;
             }

@@ -1,4 +1,5 @@
 using System;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;

@@ -329,7 +329,7 @@ namespace Client.Configuration.ConnectedServices.UpgradeFirmware
                 IsEnabled = false;
                 // The message box is shown on the UI thread with the main window as owner.
                 dispatcherService.DispatchOnUIThread(() => 
-                    viewService.ShowMessageBoxWithTelemetry(Application.Current.MainWindow, Resources.FailedToRetrieveConfigurations, UpgradeFirmwareSettingsViewModel.Title,
+                    viewService.ShowMessageBoxWithTelemetry(System.Windows.Application.Current.MainWindow, Resources.FailedToRetrieveConfigurations, UpgradeFirmwareSettingsViewModel.Title,
                         MessageBoxButton.OK, MessageBoxImage.Warning, UserInteractionTelemetryResources.FailedToRetrieveConfiguration));
             }
             finally

@@ -22,7 +22,7 @@ namespace Client.Configuration.Devices.AddEditDevices
         {
             // Settings must be set before InitializeComponent so XAML bindings to the Settings
             // property find it when the view is built.
-            Settings = DialogSettingsFactory.Acquire(CreateColumnSettings);
+            Settings = DialogSettingsFactory.Acquire<AuxDeviceListDialog>(CreateColumnSettings);
 
             InitializeComponent();
         }

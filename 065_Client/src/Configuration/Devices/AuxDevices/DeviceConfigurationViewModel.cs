@@ -286,7 +286,7 @@ internal class DeviceConfigurationViewModel : DeviceConfigurationItemBase
     private void ShowDialogOkWarning(string message)
     {
         viewService.ShowMessageBoxWithTelemetry(
-            Application.Current.MainWindow, message, Properties.Resources.RecordingStorageSettings_RemoveStorage_Title,
+            System.Windows.Application.Current.MainWindow, message, Properties.Resources.RecordingStorageSettings_RemoveStorage_Title,
             MessageBoxButton.OK, MessageBoxImage.Warning, UserInteractionTelemetryResources.RemoveStorage);
     }
 

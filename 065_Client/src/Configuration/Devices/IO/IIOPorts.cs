@@ -19,12 +19,12 @@ namespace Client.Configuration.Devices.IO
         /// <param name="serverId">ServerID indicating which server to connect to.</param>
         /// <param name="specificPorts">If empty/null all ports are returned.</param>
         /// <returns>A collection of I/O port objects.</returns>
-        Task<IList<IOPortDO>> GetIOPortsAsync(Window owner, ServerId serverId, IList<int> specificPorts);
+        Task<IList<IOPortDO>> GetIOPortsAsync(Window owner, ServerId serverId, IList<int> specificPorts = null);
 
         /// <summary>
         /// Same as GetIOPortsAsync but shows no progress UI, so no owner window is needed.
         /// </summary>
-        Task<IList<IOPortDO>> GetIOPortsNoProgressAsync(ServerId serverId, IList<int> specificPorts);
+        Task<IList<IOPortDO>> GetIOPortsNoProgressAsync(ServerId serverId, IList<int> specificPorts = null);
 
         /// <summary>
         /// Tries to disable specified ports

@@ -58,7 +58,7 @@ namespace Client.Configuration.Discovery.Private
         public void EditCredentials(IViewModelBase viewModelBase, IDiscoveredDeviceViewModel selectedDevice)
         {
             Log.Info("ControlEvent - Edit credentials");
-            log.Trace("Enter {0} Connection={1} {2}", selectedDevice.Device.DeviceConnection.MainAddress, Enum.GetName(selectedDevice.Device.DeviceConnection.Protocol), Enum.GetName(selectedDevice.Device.DeviceConnection.Authentication));
+            log.Trace("Enter {0} Connection={1} {2}", selectedDevice.Device.DeviceConnection.MainAddress, selectedDevice.Device.DeviceConnection.Protocol.ToString(), selectedDevice.Device.DeviceConnection.Authentication.ToString());
             // The dialog calls VerifyCredentialsAsync back to check what the user typed; a false
             // result tells it the credentials were not accepted.
             EnterCredentialsDialogViewModel = new EnterCredentialsDialogViewModel(selectedDevice, VerifyCredentialsAsync);
@@ -68,7 +68,7 @@ namespace Client.Configuration.Discovery.Private
         public async Task SetCredentialsAsync(IViewModelBase viewModelBase, IDiscoveredDeviceViewModel selectedDevice)
         {
             Log.Info("ControlEvent - Set credentials");
-            log.Trace("Enter {0} Connection={1} {2}", selectedDevice.Device.DeviceConnection.MainAddress, Enum.GetName(selectedDevice.Device.DeviceConnection.Protocol), Enum.GetName(selectedDevice.Device.DeviceConnection.Authentication));
+            log.Trace("Enter {0} Connection={1} {2}", selectedDevice.Device.DeviceConnection.MainAddress, selectedDevice.Device.DeviceConnection.Protocol.ToString(), selectedDevice.Device.DeviceConnection.Authentication.ToString());
             var users = new List<UserNameViewModel>
             {
                 new UserNameViewModel(VapixCredentials.DefaultAdminUser, false, false, false),

@@ -286,19 +286,19 @@ namespace Client.Configuration.Discovery.Private
                 // module icon.
                 string key = Device.ProductType switch
                 {
-                    ProductType.Pocket => Themes.Svg.DeviceIconKeys.Devices,
-                    ProductType.VideoEncoder or ProductType.VideoEncoderBeta => Themes.Svg.DeviceIconKeys.Encoder,
-                    ProductType.NetworkIoAudioModule => Themes.Svg.DeviceIconKeys.NetworkIOAudioModule,
-                    ProductType.DoorController => Themes.Svg.DeviceIconKeys.NetworkDoorController,
-                    ProductType.NetworkSpeaker => Themes.Svg.DeviceIconKeys.NetworkSpeaker,
-                    ProductType.SirenLightController => Themes.Svg.DeviceIconKeys.SirenAndLight,
-                    ProductType.NetworkSwitch => Themes.Svg.DeviceIconKeys.NetworkSwitch,
-                    ProductType.RadarController or ProductType.RadarCombo => Themes.Svg.DeviceIconKeys.Radar,
-                    ProductType.NetworkVideoDecoder or ProductType.DisplayCube => Themes.Svg.DeviceIconKeys.Decoder,
-                    ProductType.ConsoleStream => Themes.Svg.DeviceIconKeys.Stream,
-                    ProductType.RecorderBeta => Themes.Svg.DeviceIconKeys.Recorder,
-                    ProductType.RelayIo => Themes.Svg.DeviceIconKeys.NetworkIOAudioModule,
-                    _ => Themes.Svg.DeviceIconKeys.Camera,
+                    ProductType.Pocket => Client.Themes.Svg.DeviceIconKeys.Devices,
+                    ProductType.VideoEncoder or ProductType.VideoEncoderBeta => Client.Themes.Svg.DeviceIconKeys.Encoder,
+                    ProductType.NetworkIoAudioModule => Client.Themes.Svg.DeviceIconKeys.NetworkIOAudioModule,
+                    ProductType.DoorController => Client.Themes.Svg.DeviceIconKeys.NetworkDoorController,
+                    ProductType.NetworkSpeaker => Client.Themes.Svg.DeviceIconKeys.NetworkSpeaker,
+                    ProductType.SirenLightController => Client.Themes.Svg.DeviceIconKeys.SirenAndLight,
+                    ProductType.NetworkSwitch => Client.Themes.Svg.DeviceIconKeys.NetworkSwitch,
+                    ProductType.RadarController or ProductType.RadarCombo => Client.Themes.Svg.DeviceIconKeys.Radar,
+                    ProductType.NetworkVideoDecoder or ProductType.DisplayCube => Client.Themes.Svg.DeviceIconKeys.Decoder,
+                    ProductType.ConsoleStream => Client.Themes.Svg.DeviceIconKeys.Stream,
+                    ProductType.RecorderBeta => Client.Themes.Svg.DeviceIconKeys.Recorder,
+                    ProductType.RelayIo => Client.Themes.Svg.DeviceIconKeys.NetworkIOAudioModule,
+                    _ => Client.Themes.Svg.DeviceIconKeys.Camera,
                 };
 
                 return key;
@@ -622,17 +622,17 @@ namespace Client.Configuration.Discovery.Private
                 case DiscoveredDeviceStatus.HttpsCertificateNameMismatch:
                 case DiscoveredDeviceStatus.HttpsCertificateNotTrusted:
                     // The shared list is passed along with this row.
-                    await setConfigurationHttpsService.SetHttpsConfigurationAsync(parent: this, device: this, devices);
+                    await setConfigurationHttpsService.SetHttpsConfigurationAsync(this, this, devices);
                     break;
                 case DiscoveredDeviceStatus.InvalidCredentialsEncrypted:
                 case DiscoveredDeviceStatus.InvalidCredentialsUnencrypted:
-                    credentialsService.EditCredentials(parent: this, device: this);
+                    credentialsService.EditCredentials(this, this);
                     break;
                 case DiscoveredDeviceStatus.SetRootCredentials:
-                    await credentialsService.SetCredentialsAsync(parent: this, device: this);
+                    await credentialsService.SetCredentialsAsync(this, this);
                     break;
                 case DiscoveredDeviceStatus.TiltOrientationNotSet:
-                    tiltOrientationService.SetTiltOrientation(parent: this, device: this);
+                    tiltOrientationService.SetTiltOrientation(this, this);
                     break;
 
                 default:

@@ -28,12 +28,12 @@ internal static class IOPortConverter
         iOPortModel.Name = dto.Name;
         iOPortModel.InactiveStateName = dto.InactiveStateName;
         iOPortModel.ActiveStateName = dto.ActiveStateName;
-        iOPortModel.PortType = dto.PortType;
-        iOPortModel.State = dto.State;
+        iOPortModel.PortType = (IOPortType)dto.PortType;
+        iOPortModel.State = (IOState)dto.State;
         iOPortModel.PortIdentifier = dto.PortIdentifier;
         iOPortModel.IsEnabled = dto.IsEnabled;
         iOPortModel.HasInitialState = dto.HasInitialState;
-        iOPortModel.InitialState = dto.InitialState;
+        iOPortModel.InitialState = (IOState)dto.InitialState;
         // Revision is a decimal string parsed with the invariant culture, so "42" gives 42.
         // Non-numeric text throws. ConvertToDto writes it back the same way.
         iOPortModel.Revision = long.Parse(dto.Revision, CultureInfo.InvariantCulture);
@@ -51,10 +51,10 @@ internal static class IOPortConverter
             Name = port.Name,
             InactiveStateName = port.InactiveStateName,
             ActiveStateName = port.ActiveStateName,
-            State = port.State,
+            State = (IOStateDto)port.State,
             IsEnabled = port.IsEnabled,
             HasInitialState = port.HasInitialState,
-            InitialState = port.InitialState,
+            InitialState = (IOStateDto)port.InitialState,
             Revision = port.Revision.ToString(CultureInfo.InvariantCulture)
         };
     }

@@ -173,7 +173,7 @@ public partial class AddPortsDialog : ChromeWindow
             // leave the listed item untouched.
             IOPortDialog portDialog = new()
             {
-                Title = Resources.IOPortDialog_AddTitle,
+                Title = Properties.Resources.IOPortDialog_AddTitle,
                 Owner = this,
                 Port = port!.Clone() as IOPortModel
             };
@@ -214,8 +214,8 @@ public partial class AddPortsDialog : ChromeWindow
     {
         MessageBoxResult result = this.viewService.ShowMessageBoxWithTelemetry(
             this, 
-            Regex.Unescape(Resources.IOPorts_ReloadIoPorts), 
-            Resources.IOPorts_ReloadIoPorts_Title, 
+            Regex.Unescape(Properties.Resources.IOPorts_ReloadIoPorts), 
+            Properties.Resources.IOPorts_ReloadIoPorts_Title, 
             MessageBoxButton.YesNo,
             MessageBoxImage.Question,
             UserInteractionTelemetryResources.ReloadIoPorts);

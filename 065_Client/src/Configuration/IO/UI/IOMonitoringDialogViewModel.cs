@@ -1,4 +1,5 @@
 using Client.Configuration.Devices.IO;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -157,9 +158,9 @@ namespace Client.Configuration.IO.UI
                 // Applies an event only if the port's stored revision is not newer than the
                 // event's. For example, a port refreshed at revision 7 ignores a late event with
                 // revision 5. An event with the state the port already has is skipped.
-                if (port is not null && port.State != e.State && port.PortDo.Revision <= eventRevision)
+                if (port is not null && port.State != (IOState)e.State && port.PortDo.Revision <= eventRevision)
                 {
-                    port.State = e.State;
+                    port.State = (IOState)e.State;
                 }
             });
         }

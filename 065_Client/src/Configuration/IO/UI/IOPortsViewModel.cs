@@ -1,4 +1,5 @@
 using Client.Configuration.Devices.IO;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -281,7 +282,7 @@ public class IOPortsViewModel : RecordingConfigurationItemBase
         }
         catch (Exception ex) when (ex.IsNotFatal())
         {
-            viewService.ShowMessageBoxWithTelemetry(Application.Current.MainWindow, Resources.IOPorts_Failed_GetAll, Title, MessageBoxButton.OK, MessageBoxImage.Exclamation, UserInteractionTelemetryResources.FailedToRetrieveAllIoPorts);
+            viewService.ShowMessageBoxWithTelemetry(System.Windows.Application.Current.MainWindow, Resources.IOPorts_Failed_GetAll, Title, MessageBoxButton.OK, MessageBoxImage.Exclamation, UserInteractionTelemetryResources.FailedToRetrieveAllIoPorts);
             Log.Warn(ex);
         }
         finally
@@ -330,12 +331,12 @@ public class IOPortsViewModel : RecordingConfigurationItemBase
         MessageBoxResult result = MessageBoxResult.Yes;
         await dispatcherService.DispatchOnUIThreadAsync(delegate
         {
-            result = viewService.ShowMessageBoxWithTelemetry(Application.Current.MainWindow, Resources.AddedPortsDialog_Delete_Confirm, Title, MessageBoxButton.YesNo, MessageBoxImage.Exclamation, UserInteractionTelemetryResources.RemoveAddedPorts);
+            result = viewService.ShowMessageBoxWithTelemetry(System.Windows.Application.Current.MainWindow, Resources.AddedPortsDialog_Delete_Confirm, Title, MessageBoxButton.YesNo, MessageBoxImage.Exclamation, UserInteractionTelemetryResources.RemoveAddedPorts);
         });
         // Only an explicit No cancels. Any other result disables the ports.
         if (result != MessageBoxResult.No)
         {
-            await ioPorts.DisablePortsAsync(base.View.FindOwner() ?? Application.Current.MainWindow, ServerSelectionViewModel.SelectedServerId, ports);
+            await ioPorts.DisablePortsAsync(base.View.FindOwner() ?? System.Windows.Application.Current.MainWindow, ServerSelectionViewModel.SelectedServerId, ports);
         }
     }
 
@@ -344,7 +345,7 @@ public class IOPortsViewModel : RecordingConfigurationItemBase
         MessageBoxResult result = MessageBoxResult.Yes;
         dispatcherService.DispatchOnUIThread(delegate
         {
-            result = viewService.ShowMessageBoxWithTelemetry(Application.Current.MainWindow, Regex.Unescape(Resources.IOPorts_ReloadIoPorts), Resources.IOPorts_ReloadIoPorts_Title, MessageBoxButton.YesNo, MessageBoxImage.Question, UserInteractionTelemetryResources.ReloadIoPorts);
+            result = viewService.ShowMessageBoxWithTelemetry(System.Windows.Application.Current.MainWindow, Regex.Unescape(Resources.IOPorts_ReloadIoPorts), Resources.IOPorts_ReloadIoPorts_Title, MessageBoxButton.YesNo, MessageBoxImage.Question, UserInteractionTelemetryResources.ReloadIoPorts);
         });
         if (result == MessageBoxResult.Yes)
         {
@@ -360,7 +361,7 @@ public class IOPortsViewModel : RecordingConfigurationItemBase
                     list.Add(item.Device);
                 }
             }
-            await ioPorts.ReloadDevicePortsAsync(base.View.FindOwner() ?? Application.Current.MainWindow, ServerSelectionViewModel.SelectedServerId, list);
+            await ioPorts.ReloadDevicePortsAsync(base.View.FindOwner() ?? System.Windows.Application.Current.MainWindow, ServerSelectionViewModel.SelectedServerId, list);
         }
     }
 
@@ -373,7 +374,7 @@ public class IOPortsViewModel : RecordingConfigurationItemBase
         // collection.
         AddPortsDialog addPortsDialog = new AddPortsDialog(sid, viewService)
         {
-            Owner = (base.View.FindOwner() ?? Application.Current.MainWindow),
+            Owner = (base.View.FindOwner() ?? System.Windows.Application.Current.MainWindow),
             Title = Resources.IOPortDialog_AddTitle,
             Ports = new ObservableCollection<IOPortModel>(Ports.ToList()),
             RefreshAddedPorts = delegate (Window window)
@@ -399,7 +400,7 @@ public class IOPortsViewModel : RecordingConfigurationItemBase
         // only on OK.
         IOPortDialog iOPortDialog = new IOPortDialog
         {
-            Owner = (base.View.FindOwner() ?? Application.Current.MainWindow),
+            Owner = (base.View.FindOwner() ?? System.Windows.Application.Current.MainWindow),
             Title = Resources.IOPortDialog_EditTitle,
             Port = (IOPortModel)iop.Clone()
         };

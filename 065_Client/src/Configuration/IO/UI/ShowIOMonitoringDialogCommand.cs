@@ -61,7 +61,7 @@ public class ShowIOMonitoringDialogCommand : IShowIOMonitoringDialogCommand, ICo
         staticInstance = new IOMonitoringDialog
         {
             DataContext = ioMonitoringDialogViewModelProvider(serverSelection),
-            Owner = Application.Current.MainWindow
+            Owner = System.Windows.Application.Current.MainWindow
         };
         // Clearing the reference on close lets the next Execute create a new dialog.
         staticInstance.Closed += delegate

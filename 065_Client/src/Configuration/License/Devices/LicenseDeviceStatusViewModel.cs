@@ -247,7 +247,7 @@ namespace Client.Configuration.License.Devices
                 Devices.Clear();
                 dispatcherService.DispatchOnUIThread(() =>
                 {
-                    viewService.ShowMessageBoxWithTelemetry(Application.Current.MainWindow, Resources.FailedToRetrieveLicenseStatus, Title, MessageBoxButton.OK, MessageBoxImage.Warning, UserInteractionTelemetryResources.FailedToRetrieveLicenses);
+                    viewService.ShowMessageBoxWithTelemetry(System.Windows.Application.Current.MainWindow, Resources.FailedToRetrieveLicenseStatus, Title, MessageBoxButton.OK, MessageBoxImage.Warning, UserInteractionTelemetryResources.FailedToRetrieveLicenses);
                 });
                 Log.Warn("Unable to poll license status: {0}", e.Message);
             }

@@ -1,6 +1,7 @@
 namespace Client.Configuration.License.Status
 {
     using System;
+    using CA.Core.IO;
     using System.IO;
     using System.Text;
     using System.Threading;

@@ -1,4 +1,5 @@
 using System;
+using CA.Core.IO;
 using System.IO;
 using System.Text;
 using System.Threading;

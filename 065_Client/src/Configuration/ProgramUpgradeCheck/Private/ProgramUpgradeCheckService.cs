@@ -1,4 +1,5 @@
 using Telvonex.ClientCommunication.Servers;
+using CA.Core.Properties;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;

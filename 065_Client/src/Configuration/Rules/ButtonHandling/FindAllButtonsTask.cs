@@ -38,7 +38,7 @@ namespace Client.Configuration.Rules.ButtonHandling
             if (!this.IsCancelPending && this.RemoteServer.ServerId != Telvonex.ClientCommunication.Servers.ServerId.Empty)
             {
                 var getAllButtonTask = this.buttonConfigurationCaller.CallAsync(
-                        x => x.GetAllButtonDataAsync()).OnServer(this.RemoteServer.ServerId);
+                        x => x.GetAllButtonDataAsync(this.RemoteServer.ServerId, CancellationToken.None)).OnServer(this.RemoteServer.ServerId);
 
                 try
                 {

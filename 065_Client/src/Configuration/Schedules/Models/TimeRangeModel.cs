@@ -20,6 +20,14 @@ namespace Client.Configuration.Schedules.Models
             set => Set(value);
         }
 
+        /// <summary>
+        /// Both ends set and the start before the end (the rule TimeRangeHelper holds a range to).
+        /// </summary>
+        public bool IsValid()
+        {
+            return StartTime.HasValue && EndTime.HasValue && StartTime < EndTime;
+        }
+
         public object Clone()
         {
             return new TimeRangeModel { Id = Id, Version = Version, StartTime = StartTime, EndTime = EndTime };

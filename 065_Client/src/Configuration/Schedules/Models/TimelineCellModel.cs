@@ -21,5 +21,10 @@ namespace Client.Configuration.Schedules.Models
         public TimeSpan EndTime { get; }
 
         public HashSet<TimeRangeModel> TimeRanges { get; }
+
+        /// <summary>
+        /// Set by the timeline view while the pointer is over this cell (a double-click then prefills its times).
+        /// </summary>
+        public bool IsMouseOver { get; set; }
     }
 }

@@ -1,6 +1,7 @@
 using System.Security.Cryptography.X509Certificates;
 
 using CA.Core.Components.Security;
+using Telvonex.Core.Logging;
 
 using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Security;

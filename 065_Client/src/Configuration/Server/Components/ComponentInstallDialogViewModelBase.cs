@@ -1,4 +1,7 @@
 using System.Windows.Input;
+using System.IO;
+using Telvonex.Core.Logging;
+using Client.Properties;
 using Telvonex.ClientCommunication.Servers;
 using System.Globalization;
 

@@ -1,4 +1,5 @@
 using Telvonex.UI.Mvvm;
+using CA.Core.IO;
 using Client.Application.Settings;
 using Client.Properties;
 using CA.Core.FileSystem;

@@ -1,4 +1,7 @@
+using System.Windows;
 using System.Windows.Input;
+using Telvonex.Core.Logging;
+using Client.Properties;
 using Client.Application.InstallationVerifier.Private;
 using System.ServiceModel;
 

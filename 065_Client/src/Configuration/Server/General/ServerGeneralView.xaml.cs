@@ -26,11 +26,11 @@ namespace Client.Configuration.Server.General
         private static DialogSettings CreateColumnSettings()
         {
             var settings = new DialogSettings();
-            settings.Register(nameof(Client.Configuration.Server.Email.SmtpServers.SmtpServer.Address), 240, true);
-            // A literal key, since no SmtpServer member name is used for this column.
+            settings.Register("Address", 240, true);
+            // Literal keys: the stored widths keep the column names of the older SmtpServer list item.
             settings.Register("TLS", 120, true);
-            settings.Register(nameof(Client.Configuration.Server.Email.SmtpServers.SmtpServer.Authentication), 120, true);
-            settings.Register(nameof(Client.Configuration.Server.Email.SmtpServers.SmtpServer.SenderEmail), 240, true);
+            settings.Register("Authentication", 120, true);
+            settings.Register("SenderEmail", 240, true);
             return settings;
         }
     }

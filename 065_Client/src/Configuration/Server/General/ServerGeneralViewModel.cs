@@ -1,4 +1,5 @@
 using System;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -674,7 +675,7 @@ namespace Client.Configuration.Server.General
 
         private async Task UpdateLogSettingsAsync(Telvonex.ClientCommunication.Servers.ServerId serverId, CancellationToken ct)
         {
-            var settings = await logSettingsFacade.GetLogSettingsAsync(serverId, ct);
+            var settings = await logSettingsFacade.GetLogSettingsAsync(serverId);
             // If no settings come back, the current values are kept and become the new originals.
             DaysToKeepLogs     = (uint?)settings?.DaysToKeepLogs ?? DaysToKeepLogs;
             daysToKeepLogsOriginal = DaysToKeepLogs;
@@ -775,7 +776,7 @@ namespace Client.Configuration.Server.General
 
                 var settings = new LogSettingsDto(serverId, (int)daysToKeepLogs, isLogAuditToFileEnabled,
                     isLogEventsToFileEnabled, isLogAlarmsToFileEnabled);
-                await logSettingsFacade.SetLogSettingsAsync(settings, ct);
+                await logSettingsFacade.SetLogSettingsAsync(settings);
                 if (ServerSelectionViewModel.SelectedServerId == serverId)
                 {
                     // Set with a property name writes the stored value directly and skips the

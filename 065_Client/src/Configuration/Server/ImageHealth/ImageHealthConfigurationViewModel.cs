@@ -1,4 +1,5 @@
 using System;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -1,4 +1,5 @@
 using Telvonex.ClientCommunication.Servers;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Telvonex.UI.Controls.Progress;
@@ -401,7 +402,7 @@ namespace Client.Configuration.Server.IncidentReport
             {
                 Log.Warn(ex);
                 viewService.ShowMessageBoxWithTelemetry(
-                    Application.Current.MainWindow,
+                    System.Windows.Application.Current.MainWindow,
                     Resources.IncidentCategories_Failed_Set,
                     Title,
                     MessageBoxButton.OK,
@@ -456,7 +457,7 @@ namespace Client.Configuration.Server.IncidentReport
                 IsLoading = false;
                 dispatcherService.DispatchOnUIThread(() =>
                         viewService.ShowMessageBoxWithTelemetry(
-                                Application.Current.MainWindow,
+                                System.Windows.Application.Current.MainWindow,
                                 Resources.FailedToRetrieveConfigurations,
                                 Title,
                                 MessageBoxButton.OK,

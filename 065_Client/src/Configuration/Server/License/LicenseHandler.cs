@@ -160,7 +160,7 @@ namespace Client.Configuration.Server.License
                         Log.Warn(@"Failed to convert license from grace to licensed (InvalidLicenseError)");
                         break;
                     }
-                case KeyLicenseOperationOutcomeDto.UnkownError:
+                case KeyLicenseOperationOutcomeDto.UnknownError:
                     {
                         MessageBoxLicenseRegistration(owner, unkownErrorMessage);
                         Log.Warn(@"Failed to convert license from grace to licensed (UnknownError)");

@@ -53,4 +53,9 @@ public interface IUserPermissionCache : IBaseCache
     /// Checks whether the client user is an TelvonexAdmin.
     /// </summary>
     bool IsAdminBasedOn(int authorizationRuleId);
+
+    /// <summary>
+    /// Flushes the cache now and completes when the permissions are read again.
+    /// </summary>
+    System.Threading.Tasks.Task FlushNowAsync(System.Threading.CancellationToken ct);
 }

@@ -169,6 +169,11 @@ namespace Client.Configuration.Server.UserPermission
 			eventMessenger.Unsubscribe<UserPermissionsFlushRequiredEventArgs>(HandleFlushRequired);
 		}
 
+		public Task FlushNowAsync(CancellationToken ct)
+		{
+			return FlushAsync(ct);
+		}
+
 		protected override async Task ExecuteFlushTaskAsync(CancellationToken ct)
 		{
 			Logger.Debug(nameof(ExecuteFlushTaskAsync));

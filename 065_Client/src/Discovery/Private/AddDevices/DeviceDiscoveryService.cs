@@ -303,7 +303,7 @@ namespace Client.Discovery.Private.AddDevices
 
             IDiscoveredDeviceViewModel viewModel = deviceViewModelProvider(parameters);
 
-            viewModel.DisplayName = (CameraDisplayName)deviceDefaultNameService.GetDefaultName(discoveredDevice);
+            viewModel.DisplayName = deviceDefaultNameService.GetDefaultName(discoveredDevice);
             Devices.Add(viewModel);
         }
 

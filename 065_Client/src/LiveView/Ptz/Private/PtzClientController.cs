@@ -252,7 +252,7 @@ namespace Client.LiveView.Ptz.Private
         await Task.Delay(ZoomDelay, this.cts.Token);
         Log.Info("Send zoom " + this.zoomSteps);
         // The zoom command is queued on the UI thread, where the other commands originate.
-        Application.Current.Dispatcher.Invoke(() =>
+        System.Windows.Application.Current.Dispatcher.Invoke(() =>
         {
           this.ExecuteCommand(this.ptzClientCommandProvider.CreateZoomCommand(this.cameraIdDto, this.zoomSteps));
         });

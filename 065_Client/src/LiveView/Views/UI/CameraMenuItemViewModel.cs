@@ -23,13 +23,13 @@ namespace Client.LiveView.Views.UI
         private readonly Func<bool> isVisible;
 
         public CameraMenuItemViewModel(string header,
-                                       ICommand command,
-                                       object commandParameter,
+                                       ICommand command = null,
+                                       object commandParameter = null,
                                        bool isDefault = false,
-                                       Func<bool> isChecked = null,
+                                       Func<bool> isCheckedGetter = null,
                                        Func<bool> isVisible = null,
-                                       IEnumerable<MenuItemViewModelBase> submenuItems = null)
-            : this(null, header, command, commandParameter, isDefault, isChecked, isVisible, submenuItems)
+                                       IEnumerable<MenuItemViewModelBase> subMenuItems = null)
+            : this(null, header, command, commandParameter, isDefault, isCheckedGetter, isVisible, subMenuItems)
         {
             //delegates to another generic constructor
         }

@@ -437,14 +437,14 @@ namespace Client.LiveView.Views.UI
 
             switch (LiveViewUserSettings.FillMode)
             {
-                case Settings.FillMode.None:
+                case Client.Views.Settings.FillMode.None:
                     return FillMode.None;
-                case Settings.FillMode.Uniform:
+                case Client.Views.Settings.FillMode.Uniform:
                     return FillMode.Uniform;
 
                 // Filling is applied only inside a grid; a single frame falls back to uniform
                 // scaling.
-                case Settings.FillMode.UniformToFill:
+                case Client.Views.Settings.FillMode.UniformToFill:
                     return IsInGrid ? FillMode.UniformToFill : FillMode.Uniform;
 
                 default:

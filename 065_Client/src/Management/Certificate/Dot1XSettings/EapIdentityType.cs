@@ -6,6 +6,7 @@ namespace Client.Management.Certificate.Dot1XSettings
         None = 0,
         FullyQualifiedDomainName = 1,
         MacAddress = 2,
-        UserDefined = 3
+        UserDefined = 3,
+        Unknown = 4,
     }
 }

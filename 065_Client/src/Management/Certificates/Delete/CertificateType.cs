@@ -9,6 +9,7 @@ namespace Client.Management.Certificates.Delete
         Server,
         ExternallyInstalledCS,
         CA,
-        ExternallyInstalledCA
+        ExternallyInstalledCA,
+        ClientServer,
     }
 }

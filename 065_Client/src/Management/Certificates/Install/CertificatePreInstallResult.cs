@@ -37,5 +37,7 @@ public enum CertificatePreInstallResult
     /// <summary>
     /// Certificate cannot be used as Code Signing Certificate.
     /// </summary>
-    InvalidCS
+    InvalidCS,
+    Success,
+    Valid,
 }

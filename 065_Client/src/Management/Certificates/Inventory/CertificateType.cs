@@ -9,6 +9,9 @@ namespace Client.Management.Certificates.Inventory
         Server,
         ExternallyInstalledCS,
         CA,
-        ExternallyInstalledCA
+        ExternallyInstalledCA,
+        ClientServer,
+        SelfSigned,
+        Intermediate,
     }
 }

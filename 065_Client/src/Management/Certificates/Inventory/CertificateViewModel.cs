@@ -43,7 +43,7 @@ public class CertificateViewModel : ViewModelBase, IFilterable
     /// <summary>
     /// Gets the CertificateType.
     /// </summary>
-    public CertificateType CertificateType => Converter.ToCertificateType(this.FirstDto.CertificateType);
+    public CA.Core.Certificates.CertificateType CertificateType => Converter.ToCertificateType(this.FirstDto.CertificateType);
 
     /// <summary>
     /// Gets or sets the CertificateTypeString.
@@ -167,17 +167,17 @@ public class CertificateViewModel : ViewModelBase, IFilterable
         // certificate can be shown.
         switch (this.CertificateType)
         {
-            case CertificateType.Signed:
-            case CertificateType.Generated:
-            case CertificateType.Valid:
-            case CertificateType.Authenticated:
-            case CertificateType.Client:
-            case CertificateType.Server:
+            case CA.Core.Certificates.CertificateType.Signed:
+            case CA.Core.Certificates.CertificateType.Generated:
+            case CA.Core.Certificates.CertificateType.Valid:
+            case CA.Core.Certificates.CertificateType.Authenticated:
+            case CA.Core.Certificates.CertificateType.Client:
+            case CA.Core.Certificates.CertificateType.Server:
                 this.CertificateTypeString = Resources.CertificateManagement_CertificateType_ClientServer;
                 break;
                 
-            case CertificateType.Signing:
-            case CertificateType.Root:
+            case CA.Core.Certificates.CertificateType.Signing:
+            case CA.Core.Certificates.CertificateType.Root:
                 this.CertificateTypeString = Resources.CertificateManagement_CertificateType_CA;
                 break;
 

@@ -149,7 +149,45 @@ namespace Client.Management.Certificates.Private
             }, enable ? UserInteractionTelemetryResources.EnableIeee : UserInteractionTelemetryResources.DisableIeee);
         }
 
-        public async Task<bool> StartEnableOrDisableHttpsJobAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices, bool enable)
+        public Task<bool> StartEnableOrDisableHttpsJobAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices, bool enable)
+        {
+            return StartEnableHttpsJobAsync(viewModelHost, devices, enable, null);
+        }
+
+        public Task<bool> StartEnableHttpsJobUsingCAAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices, string certificateAuthorityPassphrase)
+        {
+            return StartEnableHttpsJobAsync(viewModelHost, devices, true, certificateAuthorityPassphrase);
+        }
+
+        public Task<bool> StartEnableDot1XJobUsingCACertAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices, string certificateAuthorityPassphrase)
+        {
+            return StartEnableDot1XJobAsync(viewModelHost, devices, certificateAuthorityPassphrase, true);
+        }
+
+        public async Task<bool> StartEnableCombinedJobUsingCACertAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices, string certificateAuthorityPassphrase)
+        {
+            return await StartEnableHttpsJobAsync(viewModelHost, devices, true, certificateAuthorityPassphrase)
+                && await StartEnableDot1XJobAsync(viewModelHost, devices, certificateAuthorityPassphrase, true);
+        }
+
+        public Task<bool> StartDisableDot1XJobAsync(IViewModelBase dialogViewModelBase, IEnumerable<DeviceViewModel> devices)
+        {
+            return StartEnableDot1XJobAsync(dialogViewModelBase, devices, null, false);
+        }
+
+        public Task<WcaCert.Dot1XSettingsDto> GetDot1XSettingsAsync(IViewModelBase viewModelHost, Telvonex.ClientCommunication.Servers.ServerId serverId, CancellationToken ct = default)
+        {
+            viewModelHost.RequiresNotNull();
+            return certificateFacade.GetDot1XSettingsAsync((Walc.ServerIdDto)serverId);
+        }
+
+        public Task<WcaCert.CASettingsGetDto> GetCASettingsAsync(IViewModelBase viewModelHost, Telvonex.ClientCommunication.Servers.ServerId serverId, CancellationToken ct = default)
+        {
+            viewModelHost.RequiresNotNull();
+            return certificateFacade.GetCASettingsAsync((Walc.ServerIdDto)serverId);
+        }
+
+        public async Task<bool> StartEnableHttpsJobAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices, bool enable, string certificateAuthorityPassphrase)
         {
             viewModelHost.RequiresNotNull();
             devices.RequiresNotNull();
@@ -171,7 +209,7 @@ namespace Client.Management.Certificates.Private
                 }
 
                 var devicesDto = devices.Select(device => device.DeviceId).ToList();
-                await certificateFacade.StartEnableDisableHttpsRootJobAsync(devicesDto, enable, ct);
+                await certificateFacade.StartEnableDisableHttpsRootJobAsync(devicesDto, enable, certificateAuthorityPassphrase, ct);
 
                 // True only means the start request returned. The job runs after this call.
                 return true;

@@ -319,7 +319,7 @@ namespace Client.Management.Common.Devices
             int port = deviceConnection.MainPort;
 
             // Any protocol other than Https is formatted as http.
-            return FormattingTools.HyperlinkFormat.GetWebAddressFormat(deviceConnection.Protocol == DeviceProtocol.Https ? "https" : "http",
+            return CA.Core.Text.FormattingTools.HyperlinkFormat.GetWebAddressFormat(deviceConnection.Protocol == DeviceProtocol.Https ? "https" : "http",
                                                                               address,
                                                                               port);
         }

@@ -98,19 +98,19 @@ namespace Client.Management.DeviceManagement.Private
         {
             switch (e.Name)
             {
-                case Settings.HotkeyName.DeviceAdd:
+                case Client.Application.Hotkey.Settings.HotkeyName.DeviceAdd:
                     AddDevicesCommand.Execute(null);
                     break;
-                case Settings.HotkeyName.DeviceAddFromIPRange:
+                case Client.Application.Hotkey.Settings.HotkeyName.DeviceAddFromIPRange:
                     AddDevicesFromIPRangeCommand.Execute(null);
                     break;
-                case Settings.HotkeyName.DeviceAddFromAddress:
+                case Client.Application.Hotkey.Settings.HotkeyName.DeviceAddFromAddress:
                     AddDeviceFromAddressCommand.Execute(null);
                     break;
-                case Settings.HotkeyName.DeviceReplace:
+                case Client.Application.Hotkey.Settings.HotkeyName.DeviceReplace:
                     ReplaceCommand.Execute(null);
                     break;
-                case Settings.HotkeyName.DeviceCreateReport:
+                case Client.Application.Hotkey.Settings.HotkeyName.DeviceCreateReport:
                     DeviceReportCommand.Execute(null);
                     break;
             }

@@ -12,5 +12,6 @@ namespace Client.Management.DeviceManagement.Replace
         Exception = 1,
         
         ErrorVideoView = 2,
+        Success = 3,
     }
 }

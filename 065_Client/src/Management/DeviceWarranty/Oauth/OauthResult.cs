@@ -11,6 +11,7 @@ namespace Client.Management.DeviceWarranty.Oauth
 
         OtherFailure,
 
-        Canceled
+        Canceled,
+        Ok,
     }
 }

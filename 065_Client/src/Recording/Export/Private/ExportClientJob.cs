@@ -21,6 +21,7 @@ namespace Client.Recording.Export.Private
 
 	using CA.Core.ApplicationSettings;
 	using CA.Core.IO;
+	using CA.Core.FileSystem;
 	using CA.Core.Security.Cryptography;
 
 	using Client.Application.Tasks;

@@ -213,7 +213,7 @@ namespace Client.Recording.Export.Private
             {
                 var dlg = new DigitalSignatureDialog
                 {
-                    Owner = View.FindOwner() ?? Application.Current.MainWindow,
+                    Owner = View.FindOwner() ?? System.Windows.Application.Current.MainWindow,
                     UsePassword = RecordingUserSettings.UsePasswordForDigitalSignature
                 };
 

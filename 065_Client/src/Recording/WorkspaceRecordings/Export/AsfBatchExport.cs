@@ -30,6 +30,7 @@ using Client.Recording.Export;
 using Client.Recording.WorkspaceRecordings.Export.Private;
 using WindowsClientApi.Video.Cameras;
 using DewarpAttributes = Client.Recording.WorkspaceRecordings.Export.Private.DewarpAttributes;
+using ProgressReportingFilter = Client.Recording.WorkspaceRecordings.Export.Private.ProgressReportingFilter;
 
 namespace Client.Recording.WorkspaceRecordings.Export
 {

@@ -70,7 +70,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
             bool match = Password == ConfirmValidatedPasswordBox.Password;
             if (!match)
             {
-                viewService.ShowMessageBox(this, Resources.DigitalSignature_PasswordsDontMatch, Title,
+                viewService.ShowMessageBox(this, Properties.Resources.DigitalSignature_PasswordsDontMatch, Title,
                             MessageBoxButton.OK, MessageBoxImage.Warning, MessageBoxResult.OK);
             }
 

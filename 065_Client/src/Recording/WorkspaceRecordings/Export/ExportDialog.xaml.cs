@@ -139,9 +139,9 @@ namespace Client.Recording.WorkspaceRecordings.Export
 
 		private readonly CancellationTokenSource cts = new CancellationTokenSource();
 
-		public static string CurrentlyExportString => Resources.Export_CurrentlyExporting;
-		public static string CurrentlySigningString => Resources.Export_CurrentlySigning;
-		public static string TotalProgressString => Resources.Export_TotalProgress;
+		public static string CurrentlyExportString => Properties.Resources.Export_CurrentlyExporting;
+		public static string CurrentlySigningString => Properties.Resources.Export_CurrentlySigning;
+		public static string TotalProgressString => Properties.Resources.Export_TotalProgress;
 
 		public IDialogSettings Settings
 		{
@@ -329,8 +329,8 @@ namespace Client.Recording.WorkspaceRecordings.Export
 
 			if (files.Count > 0 &&
 				viewService.ShowMessageBox(
-					this, Regex.Unescape(Resources.ExportCD_EmptyStagingArea),
-					Resources.ExportCD_EmptyStagingArea_Title,
+					this, Regex.Unescape(Properties.Resources.ExportCD_EmptyStagingArea),
+					Properties.Resources.ExportCD_EmptyStagingArea_Title,
 					MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
 			{
 				foreach (FileInfo fileInfo in files)
@@ -341,26 +341,26 @@ namespace Client.Recording.WorkspaceRecordings.Export
 					}
 					catch (IOException e)
 					{
-						Log.Warn(Resources.ExportCD_EmptyStagingArea_Fail, e);
+						Log.Warn(Properties.Resources.ExportCD_EmptyStagingArea_Fail, e);
 						viewService.ShowMessageBox(this,
-												   Resources.ExportCD_EmptyStagingArea_Fail,
-												   Resources.ExportCD_EmptyStagingArea_Fail_Title,
+												   Properties.Resources.ExportCD_EmptyStagingArea_Fail,
+												   Properties.Resources.ExportCD_EmptyStagingArea_Fail_Title,
 												   MessageBoxButton.OK, MessageBoxImage.Asterisk);
 					}
 					catch (SecurityException e)
 					{
-						Log.Warn(Resources.ExportCD_EmptyStagingArea_Fail, e);
+						Log.Warn(Properties.Resources.ExportCD_EmptyStagingArea_Fail, e);
 						viewService.ShowMessageBox(this,
-												   Resources.ExportCD_EmptyStagingArea_Fail,
-												   Resources.ExportCD_EmptyStagingArea_Fail_Title,
+												   Properties.Resources.ExportCD_EmptyStagingArea_Fail,
+												   Properties.Resources.ExportCD_EmptyStagingArea_Fail_Title,
 												   MessageBoxButton.OK, MessageBoxImage.Asterisk);
 					}
 					catch (UnauthorizedAccessException e)
 					{
-						Log.Warn(Resources.ExportCD_EmptyStagingArea_Fail, e);
+						Log.Warn(Properties.Resources.ExportCD_EmptyStagingArea_Fail, e);
 						viewService.ShowMessageBox(this,
-												   Resources.ExportCD_EmptyStagingArea_Fail,
-												   Resources.ExportCD_EmptyStagingArea_Fail_Title,
+												   Properties.Resources.ExportCD_EmptyStagingArea_Fail,
+												   Properties.Resources.ExportCD_EmptyStagingArea_Fail_Title,
 												   MessageBoxButton.OK, MessageBoxImage.Asterisk);
 					}
 				}
@@ -435,7 +435,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
 			{
 				Log.Warn("Could not access directory {0}", e);
 				viewService.ShowMessageBox(
-					this, Resources.ExportError_Unauthorized, Resources.Export,
+					this, Properties.Resources.ExportError_Unauthorized, Properties.Resources.Export,
 					MessageBoxButton.OK, MessageBoxImage.Error);
 				return;
 			}
@@ -443,7 +443,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
 			{
 				Log.Warn("Incorrect file path {0}", e);
 				viewService.ShowMessageBox(
-					this, Resources.ExportError_FilePath, Resources.Export,
+					this, Properties.Resources.ExportError_FilePath, Properties.Resources.Export,
 					MessageBoxButton.OK, MessageBoxImage.Error);
 				return;
 			}
@@ -470,7 +470,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
 			Log.Info("Building Playlist");
 			var fileName = string.Format(
 				CultureInfo.InvariantCulture, "{0} {1:yyyy-MM-dd}.asx",
-				Resources.PlayList, DateTime.Now);
+				Properties.Resources.PlayList, DateTime.Now);
 			string playlistPath = Path.Combine(selectedPath, fileName);
 			playlistPath = FileUtilities.GetUniqueFileName(playlistPath);
 
@@ -526,11 +526,11 @@ namespace Client.Recording.WorkspaceRecordings.Export
 			switch (messageType)
 			{
 				case MessageType.ExportFailedPlaylistEmpty:
-					return Resources.Export_FailedPlaylistEmpty;
+					return Properties.Resources.Export_FailedPlaylistEmpty;
 				case MessageType.ExportFailedPlaylistWrite:
-					return Resources.Export_FailedPlaylistWrite;
+					return Properties.Resources.Export_FailedPlaylistWrite;
 				case MessageType.ExportFailedPlaylist:
-					return Resources.Export_FailedPlaylist;
+					return Properties.Resources.Export_FailedPlaylist;
 				default:
 					return string.Empty;
 			}
@@ -541,7 +541,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
 			dispatcherService.DispatchOnUIThread(
 				() =>
 					viewService.ShowMessageBox(
-						this, LookUpWarningText(messageType), Resources.Export,
+						this, LookUpWarningText(messageType), Properties.Resources.Export,
 						MessageBoxButton.OK, MessageBoxImage.Exclamation));
 		}
 
@@ -572,7 +572,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
 					CultureInfo.InvariantCulture,
 					"Unable to copy file since the destination path {0} is empty or contains invalid path characters.",
 					destPath));
-				ShowErrorMessageBox(Resources.IOPath_InvalidPath);
+				ShowErrorMessageBox(Properties.Resources.IOPath_InvalidPath);
 				return false;
 			}
 
@@ -581,7 +581,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
 				Log.Warn(string.Format(
 					CultureInfo.InvariantCulture,
 					"Unable to copy file since the resource path {0} is null or empty", resource));
-				ShowErrorMessageBox(Resources.IOPath_InvalidPath);
+				ShowErrorMessageBox(Properties.Resources.IOPath_InvalidPath);
 				return false;
 			}
 
@@ -598,18 +598,18 @@ namespace Client.Recording.WorkspaceRecordings.Export
 			catch (UnauthorizedAccessException e)
 			{
 				Log.Warn("Unable to copy file, UnauthorizedAccessException " + e.Message);
-				ShowErrorMessageBox(Resources.IOPath_NoAccess);
+				ShowErrorMessageBox(Properties.Resources.IOPath_NoAccess);
 			}
 			catch (IOException exept) when (exept.HResult == NotEnoughSpaceOnDiskHResult)
 			{
 				CleanUpFile(destPath);
 				Log.Warn("Unable to copy file, IOException " + exept.Message);
-				ShowErrorMessageBox(Resources.IOPath_NotEnoughSpace);
+				ShowErrorMessageBox(Properties.Resources.IOPath_NotEnoughSpace);
 			}
 			catch (IOException exept)
 			{
 				Log.Warn("Unable to copy file, IOException " + exept.Message);
-				ShowErrorMessageBox(Resources.IOPath_PathIsReadOnly);
+				ShowErrorMessageBox(Properties.Resources.IOPath_PathIsReadOnly);
 			}
 			return false;
 		}
@@ -686,8 +686,8 @@ namespace Client.Recording.WorkspaceRecordings.Export
 				ThreadStart displayInformation = () =>
 				{
 					allExportedInformation = results.AllExported
-						? Resources.Export_ExportFinished
-						: Resources.Export_PartialExport;
+						? Properties.Resources.Export_ExportFinished
+						: Properties.Resources.Export_PartialExport;
 
 					if (IsDigitalSignatureUsed(results))
 					{
@@ -734,7 +734,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
 						{
 							completeExport = viewService.ShowMessageBox(
 								this,
-								Resources.Export_PartialExportCD,
+								Properties.Resources.Export_PartialExportCD,
 								Title, MessageBoxButton.YesNo, MessageBoxImage.Information)
 								== MessageBoxResult.Yes;
 						}
@@ -749,17 +749,17 @@ namespace Client.Recording.WorkspaceRecordings.Export
 					catch (NullReferenceException ex)
 					{
 						Log.Warn(ex.Message, ex);
-						ShowInformationMessage(Resources.ExportCD_No_CD_Found);
+						ShowInformationMessage(Properties.Resources.ExportCD_No_CD_Found);
 					}
 					catch (NotSupportedException ex)
 					{
 						Log.Warn(ex.Message, ex);
-						ShowInformationMessage(Resources.ExportCD_OS_Not_Supported);
+						ShowInformationMessage(Properties.Resources.ExportCD_OS_Not_Supported);
 					}
 					catch (COMException ex)
 					{
 						Log.Warn(ex.Message, ex);
-						ShowInformationMessage(Resources.ExportCD_ErrorCreateBurnProcess);
+						ShowInformationMessage(Properties.Resources.ExportCD_ErrorCreateBurnProcess);
 					}
 				}
 				else
@@ -775,7 +775,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
 						else
 						{
 							viewService.ShowMessageBox(
-							this, Resources.ExportError_FilePath, Title, MessageBoxButton.OK, MessageBoxImage.Error);
+							this, Properties.Resources.ExportError_FilePath, Title, MessageBoxButton.OK, MessageBoxImage.Error);
 						}
 					}
 					else if (!IsNoneExported())
@@ -784,8 +784,8 @@ namespace Client.Recording.WorkspaceRecordings.Export
 							this, informationString,
 							Title, MessageBoxButton.YesNo, MessageBoxImage.Information) == MessageBoxResult.Yes)
 						{
-							Shell.Start(selectedPath, Application.Current.MainWindow,
-										Resources.FailedBrowsing, Resources.Export);
+							Shell.Start(selectedPath, System.Windows.Application.Current.MainWindow,
+										Properties.Resources.FailedBrowsing, Properties.Resources.Export);
 						}
 					}
 				}
@@ -831,7 +831,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
 		/// </summary>
 		private string GetDigitalSignatureError(AsfBatchExportResults results)
 		{
-			var result = Resources.Export_TamperedFrames + Environment.NewLine;
+			var result = Properties.Resources.Export_TamperedFrames + Environment.NewLine;
 
 			foreach (KeyValuePair<AsfExportRequest, bool> exportResult in results.ConversionResultDigitalSignature)
 			{
@@ -840,7 +840,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
 
 			if (AddDigitalSignature)
 			{
-				result += Resources.Export_CanNotAddDigitalSignature + Environment.NewLine;
+				result += Properties.Resources.Export_CanNotAddDigitalSignature + Environment.NewLine;
 			}
 
 			return result;
@@ -851,9 +851,9 @@ namespace Client.Recording.WorkspaceRecordings.Export
 			switch (exportResult)
 			{
 				case ExportResult.ErrorRetrievingStream:
-					return Resources.ExportError_RetrievingStream;
+					return Properties.Resources.ExportError_RetrievingStream;
 				case ExportResult.ErrorWritingToFile:
-					return Resources.ExportError_WriteToFile;
+					return Properties.Resources.ExportError_WriteToFile;
 				default:
 					throw Asserter.FailException();
 			}
@@ -864,7 +864,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
 			ThreadStart exportError = () =>
 			{
 				IsExporting = false;
-				viewService.ShowMessageBox(this, errorMessage, Resources.Export, MessageBoxButton.OK, MessageBoxImage.Error);
+				viewService.ShowMessageBox(this, errorMessage, Properties.Resources.Export, MessageBoxButton.OK, MessageBoxImage.Error);
 			};
 			return exportError;
 		}
@@ -943,14 +943,14 @@ namespace Client.Recording.WorkspaceRecordings.Export
 				if (path.StartsWith(".", StringComparison.Ordinal))
 				{
 					Log.Info("Invalid path");
-					ShowErrorMessageBox(Resources.IOPath_InvalidPath);
+					ShowErrorMessageBox(Properties.Resources.IOPath_InvalidPath);
 					return false;
 				}
 			}
 
 			return Directory.Exists(selectedPath) ||
 				   (viewService.ShowMessageBox(
-					   this, Resources.IOPath_FolderDoesNotExist, Title,
+					   this, Properties.Resources.IOPath_FolderDoesNotExist, Title,
 					   MessageBoxButton.YesNo, MessageBoxImage.Information) == MessageBoxResult.Yes &&
 				   CreateDirectory()
 					);
@@ -966,7 +966,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
 					   CultureInfo.InvariantCulture,
 					   "Unable to create folder since the selected path {0} is empty or contains invalid path characters.",
 					   selectedPath));
-				ShowErrorMessageBox(Resources.IOPath_InvalidPath);
+				ShowErrorMessageBox(Properties.Resources.IOPath_InvalidPath);
 				return false;
 			}
 
@@ -977,13 +977,13 @@ namespace Client.Recording.WorkspaceRecordings.Export
 			catch (UnauthorizedAccessException e)
 			{
 				Log.Warn("Unable to create folder, UnauthorizedAccessException " + e.Message);
-				ShowErrorMessageBox(Resources.IOPath_NoAccess);
+				ShowErrorMessageBox(Properties.Resources.IOPath_NoAccess);
 				return false;
 			}
 			catch (IOException exept)
 			{
 				Log.Warn("Unable to create folder, IOException " + exept.Message);
-				ShowErrorMessageBox(Resources.IOPath_PathIsReadOnly);
+				ShowErrorMessageBox(Properties.Resources.IOPath_PathIsReadOnly);
 				return false;
 			}
 
@@ -1004,7 +1004,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
 			if (IsExporting)
 			{
 				MessageBoxResult result = viewService.ShowMessageBox(
-					this, Resources.Export_CancellationConfirmation, Title,
+					this, Properties.Resources.Export_CancellationConfirmation, Title,
 					MessageBoxButton.YesNo, MessageBoxImage.Question);
 				if (result == MessageBoxResult.No) return;
 				canceling = true;

@@ -44,6 +44,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 	using Timer = System.Timers.Timer;
 	using CameraRecordingsDO = Client.Configuration.Cameras.ScheduledExport.Data.CameraRecordingsDO;
 	using DateTimeIntervalDO = Client.Configuration.Cameras.ScheduledExport.Data.DateTimeIntervalDO;
+	using static Client.Configuration.Cameras.ScheduledExport.Data.CameraRecordingsDOCollectionExtensions;
 
 	/// <summary>
 	/// Interaction logic for PlaybackControl.xaml
@@ -611,9 +612,9 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 		{
 			var text = string.Format(
 				CultureInfo.CurrentCulture,
-				System.Text.RegularExpressions.Regex.Unescape(Resources.Playback_OnlyNPlayback),
+				System.Text.RegularExpressions.Regex.Unescape(Properties.Resources.Playback_OnlyNPlayback),
 				RecordingSelectionContainer.MaxCameraCount);
-			this.viewService.ShowMessageBox(Application.Current.MainWindow, text, Resources.RecordingSearchTitle, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+			this.viewService.ShowMessageBox(Application.Current.MainWindow, text, Properties.Resources.RecordingSearchTitle, MessageBoxButton.OK, MessageBoxImage.Asterisk);
 		}
 
 		/// <summary>
@@ -674,8 +675,8 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 		{
 			if (e.SearchCount >= e.MaxSearchLimit)
 			{
-				string message = string.Format(CultureInfo.CurrentCulture, Resources.RecordingSearch_SearchLimitExceeded_Message, e.MaxSearchLimit);
-				string caption = Resources.RecordingSearch_SearchLimitExceeded_Caption;
+				string message = string.Format(CultureInfo.CurrentCulture, Properties.Resources.RecordingSearch_SearchLimitExceeded_Message, e.MaxSearchLimit);
+				string caption = Properties.Resources.RecordingSearch_SearchLimitExceeded_Caption;
 				this.viewService.ShowMessageBox(Window.GetWindow(this), message, caption, MessageBoxButton.OK, MessageBoxImage.Exclamation);
 			}
 		}
@@ -790,7 +791,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 				}
 
 				gridView.ArrangeLayoutItems();
-				gridView.Name = Resources.PlaybackTitle;
+				gridView.Name = Properties.Resources.PlaybackTitle;
 				layoutItem = new ViewGroupLayoutItem(gridView, true, 0);
 			}
 
@@ -1406,7 +1407,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 		private void DisplaySpeedRatio(double newValue)
 		{
 			var absRatio = CalculateSpeedRatio(newValue);
-			var label = newValue >= 0 ? Resources.Playback_SpeedRatio_Faster : Resources.Playback_SpeedRatio_Slower;
+			var label = newValue >= 0 ? Properties.Resources.Playback_SpeedRatio_Faster : Properties.Resources.Playback_SpeedRatio_Slower;
 			this.SpeedRatioLabel = string.Format(CultureInfo.CurrentCulture, label, absRatio);
 		}
 

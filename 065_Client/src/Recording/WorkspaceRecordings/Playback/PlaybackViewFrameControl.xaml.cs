@@ -46,6 +46,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
     using Client.LiveView.Views.Data;
     using Client.Recording.WorkspaceRecordings.Playback.Process;
     using Client.Recording.StreamBuffer;
+    using StreamErrorCode = Client.Recording.StreamBuffer.StreamErrorCode;
     using IRenderWindowService = Client.Common.RenderWindow.IRenderWindowService;
 
     /// <summary>

@@ -1,4 +1,5 @@
 using Telvonex.ClientCommunication.Prism;
+using Telvonex.Core.Logging.Private;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Contracts;
 using Telvonex.MediaEngine.Dewarp.Data;
@@ -362,7 +363,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 			ServerId serverId = (dragSource.ServerId != ServerId.Empty) ? dragSource.ServerId : dragSource.ViewFrame.ServerId;
 			// Without the SystemServer feature, a drop from a different server than the target
 			// tile is ignored.
-			if (!CA.Core.FeatureToggling.DevelopmentFeatures.SystemServer)
+			if (!CA.Core.FeatureToggling.DevelopmentFeatures.IsSystemServer)
 			{
 				ViewFrame dropTargetViewFrame = dropTarget.ViewFrame;
 				if (dropTargetViewFrame != null && serverId != dropTargetViewFrame.ServerId)
@@ -502,7 +503,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 			}
 			// Without the SystemServer feature, only cameras from the selected server can be
 			// added.
-			if (!CA.Core.FeatureToggling.DevelopmentFeatures.SystemServer && cameraViewFrame.CameraServerId != serverSelectionService.SelectedServerId)
+			if (!CA.Core.FeatureToggling.DevelopmentFeatures.IsSystemServer && cameraViewFrame.CameraServerId != serverSelectionService.SelectedServerId)
 			{
 				return;
 			}

@@ -1,4 +1,5 @@
 using Telvonex.ClientCommunication.Prism;
+using Telvonex.Core.Logging.Private;
 using Telvonex.UI.Mvvm;
 using Client.Recording.WorkspaceRecordings.Searcher;
 using System.Windows;

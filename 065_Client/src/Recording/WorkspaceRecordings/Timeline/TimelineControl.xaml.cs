@@ -771,11 +771,11 @@ namespace Client.Recording.WorkspaceRecordings.Timeline
             {
                 // Outside the not-allowed case, any literal backslash-n sequences in the resource
                 // text are turned into real line breaks.
-                var noRecordingsSelected = recordingPrevented ? Resources.ExportNotAllowed : Resources.NoRecordingsSelected.Replace("\\n", "\n");
+                var noRecordingsSelected = recordingPrevented ? Properties.Resources.ExportNotAllowed : Properties.Resources.NoRecordingsSelected.Replace("\\n", "\n");
                 viewService.ShowMessageBox(
-                    Application.Current.MainWindow,
+                    System.Windows.Application.Current.MainWindow,
                     noRecordingsSelected,
-                    Resources.Export,
+                    Properties.Resources.Export,
                     MessageBoxButton.OK,
                     MessageBoxImage.Information);
             }

@@ -51,7 +51,7 @@ namespace Client.Recordings.EventSearch.Private
             // The side bar gets a callback instead of the timeline itself, so it can only move the
             // playback position.
             EventSearchSideBarViewModel = eventSearchSideBarViewModel(GoToPosition);
-            TabIconTemplateKey = IconKeys.EventSearchIconTemplate;
+            IconTemplateKey = IconKeys.EventSearchIconTemplate;
 
             // Results are recorded events, so the tab always opens in playback rather than live.
             IsPlaybackMode = true;

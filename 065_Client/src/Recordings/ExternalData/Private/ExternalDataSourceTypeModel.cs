@@ -8,7 +8,7 @@ internal class ExternalDataSourceTypeModel
     /// <summary>
     /// Initializes a new instance of the <see cref="ExternalDataSourceTypeModel"/> class.
     /// </summary>
-    public ExternalDataSourceTypeModel(string name, string componentId)
+    public ExternalDataSourceTypeModel(string name, string componentId = null)
     {
         Name = name;
         // Name is display text, and ComponentId is the key that tells components apart.

@@ -1274,18 +1274,18 @@ namespace Client.Recordings.ExternalData.Private
             // when retaining was asked for.
             var isAllSourcesSelected = IsAllSourcesSelected();
 
-            ExternalDataSources = dataSourceItems.ToList();
+            ExternalDataSources = dataSourceItems.ToList<IMultiSelectComboBoxItemModel>();
 
             if (isAllSourcesSelected || !retainPreviousSelection)
             {
-                SelectedDataSources = dataSourceItems.ToList();
+                SelectedDataSources = dataSourceItems.ToList<IMultiSelectComboBoxItemModel>();
             }
             else
             {
                 // Retain previous selected data source types if found in the new list
                 var typesToSelect = dataSourceItems.Where(
                     item => SelectedDataSources.Convert(ds => (ExternalDataSourceItemModel)ds).Contains(selected => item.SourceId == selected.SourceId && item.GroupName == selected.GroupName));
-                SelectedDataSources = typesToSelect.ToList();
+                SelectedDataSources = typesToSelect.ToList<IMultiSelectComboBoxItemModel>();
             }
         }
 

@@ -8,7 +8,7 @@ namespace Client.Recordings.ExternalData.Private;
 /// <summary>
 /// What callers use of <see cref="ExternalDataTimelineModule"/>.
 /// </summary>
-internal interface IExternalDataTimelineModule
+internal interface IExternalDataTimelineModule : ITimelineModule
 {
     IConcurrentObservableCollection<MenuItemViewModel> MenuItems { get; }
 

@@ -162,7 +162,7 @@ internal class LiveExternalDataConcurrentObservableCollection : ExternalDataResu
 			// Trimming runs after the insert, so the count briefly goes one over the cap. If the
 			// setting was lowered, several entries go in one pass; with a cap of 100 and a count
 			// of 103, three are removed.
-			while (Count() > generalUserSettings.MaxLiveExternalDataEntries)
+			while (Count > generalUserSettings.MaxLiveExternalDataEntries)
 			{
 				RemoveOldestLiveExternalData();
 			}
@@ -173,7 +173,7 @@ internal class LiveExternalDataConcurrentObservableCollection : ExternalDataResu
 	private void RemoveOldestLiveExternalData()
 	{
 		// On an empty set, sortedContainer.Min would give null, so there is nothing to remove.
-		if (IsEmpty())
+		if (Count == 0)
 		{
 			return;
 		}

@@ -32,7 +32,7 @@ namespace Client.Recordings.ExternalEvents.Private
 		/// Only one search runs at a time; a new search queues behind the one it cancels, so
 		/// results from two searches never mix.
 		/// </summary>
-		private readonly TaskThrottler taskThrottler = new TaskThrottler(maxParallelTasks: 1);
+		private readonly TaskThrottler taskThrottler = new TaskThrottler(maxConcurrency: 1);
 		private readonly BatchHelper<ExternalEventSearchResultDto> addBatcher = new BatchHelper<ExternalEventSearchResultDto>();
 
 		private CancellationTokenSource cts;

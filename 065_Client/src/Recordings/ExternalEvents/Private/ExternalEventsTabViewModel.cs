@@ -90,7 +90,9 @@ namespace Client.Recordings.ExternalEvents.Private
 			IJumpToViewService jumpToViewService,
 			IExternalEventFacade externalEventFacade,
 			IExternalEventsTimelineModule externalEventsTimelineModule,
-			IViewCacheService viewCacheService)
+			IViewCacheService viewCacheService,
+			CA.Core.Telemetering.ITelemetryConfigurationService telemetryConfigurationService,
+			Client.Common.UI.Customization.ICustomizationClientSettings clientSettings)
 			: base(
 				navigationHotkeyService,
 				aggregatedTimelineViewModel,
@@ -99,7 +101,9 @@ namespace Client.Recordings.ExternalEvents.Private
 				viewModelService,
 				breadcrumbBarViewModel,
 				generalUserSettings,
-				navigationViewModel)
+				navigationViewModel,
+				telemetryConfigurationService,
+				clientSettings)
 		{
 			_serverInformationService = serverInformationService;
 			_resultModelProvider = resultModelProvider;
@@ -113,7 +117,7 @@ namespace Client.Recordings.ExternalEvents.Private
 			Results = new ExternalEventsResultList();
 			StartDateTime = DateTime.Now.AddDays(-1);
 			EndDateTime = DateTime.Now;
-			TabIconTemplateKey = IconKeys.ExternalEventsIconTemplate;
+			IconTemplateKey = IconKeys.ExternalEventsIconTemplate;
 			IsPlaybackMode = true;
 			NavigationConfiguration.IsViewNavigationEnabled = true;
 			NavigationConfiguration.IsHotspotNavigationEnabled = false;

@@ -8,7 +8,7 @@ namespace Client.Recordings.ExternalEvents.Private
     /// <summary>
     /// What callers use of <see cref="ExternalEventsTimelineModule"/>.
     /// </summary>
-    internal interface IExternalEventsTimelineModule
+    internal interface IExternalEventsTimelineModule : Client.Common.UI.Controls.TimeLine.ITimelineModule
     {
         IConcurrentObservableCollection<MenuItemViewModel> MenuItems { get; }
 

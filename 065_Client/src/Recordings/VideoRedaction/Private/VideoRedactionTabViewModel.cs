@@ -386,7 +386,7 @@ internal class VideoRedactionTabViewModel : TabViewModelBase, IVideoRedactionTab
 		}
 		else if (parameter is IEnumerable<object> keyFrames)
 		{
-			keyFrames.OfType<KeyFrame>()
+			keyFrames.OfType<KeyFrame>().ToList()
 						.ForEach(x => DeleteKeyFrame(x));
 		}
 	}

@@ -129,7 +129,7 @@ internal static class NativeMethods
     /// <summary>
     /// Places the window above all non-topmost windows and clears any topmost state.
     /// </summary>
-    internal const int HWND_NOTOPMOST = -2;
+    internal static readonly IntPtr HWND_NOTOPMOST = new IntPtr(-2);
 
     [System.Runtime.InteropServices.DllImport("user32.dll")]
     public static extern IntPtr SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter,

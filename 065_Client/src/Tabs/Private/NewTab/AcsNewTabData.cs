@@ -15,7 +15,7 @@ namespace Client.Tabs.Private.NewTab
     /// Items for the new-tab menu. The fixed entries are built once. Web-page entries follow them
     /// and are kept in sync by RefreshWebPages.
     /// </summary>
-    internal class AcsNewTabData : Notifier, INewTabData
+    internal class AcsNewTabData : Notifier, Client.Tabs.INewTabData
     {
         private readonly Guid tabGroupId;
         private readonly IOpenTabService openTabService;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Automation.Peers;
 using System.Windows.Controls;
+using Client.Tabs.Private.CachedTabControls;
 
 namespace Client.Tabs.Private.Themes
 {

@@ -31,7 +31,7 @@ public static class SequenceHelper
     {
         // ContextIdle defers the refresh until pending layout and input work has run; a null view
         // does nothing.
-        Application.Current.Dispatcher.BeginInvoke(() =>
+        System.Windows.Application.Current.Dispatcher.BeginInvoke(() =>
         {
             view?.RefreshPositionAndSize();
         }, DispatcherPriority.ContextIdle);

@@ -3,7 +3,7 @@ using Client.Management.Common;
 using Client.Themes.Svg;
 using Client.Views.Data;
 using WindowsClientApi.Common;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.Layout;
 using Resources = Client.Properties.Resources;
 
 namespace Client.Views.Map.Status

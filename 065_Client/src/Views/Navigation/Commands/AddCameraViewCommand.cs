@@ -12,7 +12,7 @@ using Client.Common.Cameras.Data;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Views.Data;
 using WindowsClientApi.Services.Views;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.ViewFrame;
 using Client.Properties;
 using Client.Common;
 using Client.Common.Cache;

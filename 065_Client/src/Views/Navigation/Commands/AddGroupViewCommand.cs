@@ -12,7 +12,6 @@ using Client.Configuration.Cameras.ViewSettings;
 using Client.Views.Data;
 using WindowsClientApi.Services.Views;
 using Client.Common;
-using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Navigation.Commands
 {

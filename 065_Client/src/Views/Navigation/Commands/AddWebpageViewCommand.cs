@@ -11,7 +11,6 @@ using Client.Properties;
 using Client.Views.Data;
 using WindowsClientApi.Services.Views;
 using Client.Common;
-using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Navigation.Commands
 {

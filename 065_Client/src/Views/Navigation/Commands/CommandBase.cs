@@ -8,7 +8,6 @@ using Client.Common.Cache.Cameras;
 using Client.Common.Cache.Views;
 using Client.Views.Data;
 using WindowsClientApi.Services.Views;
-using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Navigation.Commands
 {
@@ -48,7 +47,7 @@ namespace Client.Views.Navigation.Commands
       /// <summary>
       /// Can be null when no owner is found and no application main window exists.
       /// </summary>
-      protected Window Owner => HostViewModel?.View?.FindOwner() ?? Application.Current?.MainWindow;
+      protected Window Owner => HostViewModel?.View?.FindOwner() ?? System.Windows.Application.Current?.MainWindow;
       protected IViewModelBase HostViewModel => commandOptions.HostViewModel;
       /// <summary>
       /// This is evaluated on every access, so it reflects the current selection rather than the

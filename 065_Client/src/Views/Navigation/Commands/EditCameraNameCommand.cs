@@ -17,7 +17,6 @@ using Client.Properties;
 using Client.Tabs;
 using Client.Views.Data;
 using WindowsClientApi.Services.Views;
-using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Navigation.Commands {
     /// <summary>

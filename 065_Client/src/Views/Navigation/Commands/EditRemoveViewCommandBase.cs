@@ -8,7 +8,6 @@ using Client.Configuration.Server.UserPermission;
 using Client.Views.Data;
 using WindowsClientApi.Services.Views;
 using Telvonex.UI.Mvvm;
-using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Navigation.Commands {
     /// <summary>

@@ -22,7 +22,6 @@ using Client.Views.Add.Sequence;
 using Client.Views.Data;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.Views;
-using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Navigation.Commands {
     /// <summary>

@@ -18,7 +18,6 @@ using Client.Views.Data;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.Views;
 using WindowsClientApi.Video.ExternalEvents.Management;
-using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Navigation.Commands
 {

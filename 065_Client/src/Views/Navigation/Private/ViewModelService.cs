@@ -501,7 +501,7 @@ namespace Client.Views.Navigation.Private
 		/// </summary>
 		private void RefreshPostions()
 		{
-			Application.Current.Dispatcher.BeginInvoke(
+			System.Windows.Application.Current.Dispatcher.BeginInvoke(
 				new Action(() => CurrentView?.RefreshPositionAndSize()),
 				System.Windows.Threading.DispatcherPriority.ContextIdle);
 		}

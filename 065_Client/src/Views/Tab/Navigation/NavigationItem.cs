@@ -17,7 +17,7 @@ namespace Client.Views.Tab.Navigation
     {
         public ConcurrentObservableCollection<NavigationItem> Children { get; } = new ConcurrentObservableCollection<NavigationItem>();
 
-        public NavigationItem(LayoutItem layoutItem, Type owner, string sortProperty)
+        public NavigationItem(LayoutItem layoutItem, Type owner, string sortProperty = null)
         {
             LayoutItem = layoutItem;
             Owner = owner;

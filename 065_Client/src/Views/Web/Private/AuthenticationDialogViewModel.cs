@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using Telvonex.UI.Mvvm;
 using Client.Properties;
+using CA.Core.Properties;
 
 namespace Client.Views.Web.Private
 {

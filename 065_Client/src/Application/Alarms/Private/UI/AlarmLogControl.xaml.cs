@@ -4,6 +4,7 @@ using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Client.Common.UI.UIHelpers.ListViewOrder;
+using Client.Common.UI.Controls.Buttons;
 
 namespace Client.Application.Alarms.Private.UI
 {

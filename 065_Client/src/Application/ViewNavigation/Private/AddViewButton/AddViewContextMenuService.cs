@@ -80,7 +80,7 @@ namespace Client.Application.ViewNavigation.Private.AddViewButton
             // Each entry gets a new Image because a WPF element can only have one parent. Sharing
             // one icon between menus that are built more than once would fail.
             Image icon = new Image { Source = ThemeImageConstants.AddSplitMenuItem };
-            CameraMenuItemViewModel menuItem = new CameraMenuItemViewModel(icon, Client.Properties.Resources.AddViewMenuItem_NewGridView, command);
+            CameraMenuItemViewModel menuItem = new CameraMenuItemViewModel(icon, Client.Properties.Resources.AddViewMenuItem_NewGridView, command, null);
 
             // UI Automation clients find entries by these fixed ids, which are distinct across the
             // six entries. The grid entry keeps the split icon and id.
@@ -95,7 +95,7 @@ namespace Client.Application.ViewNavigation.Private.AddViewButton
             ICommand command = addSalvoViewCommandProvider(commandOptions);
 
             Image icon = new Image { Source = ThemeImageConstants.AddSequenceMenuItem };
-            CameraMenuItemViewModel menuItem = new CameraMenuItemViewModel(icon, Client.Properties.Resources.AddViewMenuItem_NewSequenceView, command);
+            CameraMenuItemViewModel menuItem = new CameraMenuItemViewModel(icon, Client.Properties.Resources.AddViewMenuItem_NewSequenceView, command, null);
 
             menuItem.AutomationId = "sequence_menuitem";
 
@@ -107,7 +107,7 @@ namespace Client.Application.ViewNavigation.Private.AddViewButton
             ICommand command = addCameraViewCommandProvider(commandOptions);
 
             Image icon = new Image { Source = ThemeImageConstants.AddCameraViewMenuItem };
-            CameraMenuItemViewModel menuItem = new CameraMenuItemViewModel(icon, Client.Properties.Resources.AddViewMenuItem_NewCameraView, command);
+            CameraMenuItemViewModel menuItem = new CameraMenuItemViewModel(icon, Client.Properties.Resources.AddViewMenuItem_NewCameraView, command, null);
 
             menuItem.AutomationId = "camera_view_menuitem";
 
@@ -119,7 +119,7 @@ namespace Client.Application.ViewNavigation.Private.AddViewButton
             ICommand command = addMapViewCommandProvider(commandOptions);
 
             Image icon = new Image { Source = ThemeImageConstants.AddMapViewMenuItem };
-            CameraMenuItemViewModel menuItem = new CameraMenuItemViewModel(icon, Client.Properties.Resources.AddViewMenuItem_NewMapView, command);
+            CameraMenuItemViewModel menuItem = new CameraMenuItemViewModel(icon, Client.Properties.Resources.AddViewMenuItem_NewMapView, command, null);
 
             menuItem.AutomationId = "map_view_menuitem";
 
@@ -131,7 +131,7 @@ namespace Client.Application.ViewNavigation.Private.AddViewButton
             ICommand command = addWebpageViewCommandProvider(commandOptions);
 
             Image icon = new Image { Source = ThemeImageConstants.AddWebPageMenuItem };
-            CameraMenuItemViewModel menuItem = new CameraMenuItemViewModel(icon, Client.Properties.Resources.AddViewMenuItem_NewWebPageView, command);
+            CameraMenuItemViewModel menuItem = new CameraMenuItemViewModel(icon, Client.Properties.Resources.AddViewMenuItem_NewWebPageView, command, null);
 
             menuItem.AutomationId = "web_page_menuitem";
 
@@ -143,7 +143,7 @@ namespace Client.Application.ViewNavigation.Private.AddViewButton
             ICommand command = addGroupViewCommandProvider(commandOptions);
 
             Image icon = new Image { Source = ThemeImageConstants.AddGroupMenuItem };
-            CameraMenuItemViewModel menuItem = new CameraMenuItemViewModel(icon, Client.Properties.Resources.AddViewMenuItem_NewGroupView, command);
+            CameraMenuItemViewModel menuItem = new CameraMenuItemViewModel(icon, Client.Properties.Resources.AddViewMenuItem_NewGroupView, command, null);
 
             menuItem.AutomationId = "group_view_menuitem";
 

@@ -1,5 +1,6 @@
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;

@@ -4,6 +4,7 @@ using Telvonex.Core.DependencyInjection;
 using CA.Core.Localization;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Client.Common.Cache.ComponentTriggers.Data;
 using System;
 using System.Collections.Generic;

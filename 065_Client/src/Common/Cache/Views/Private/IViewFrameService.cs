@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.ViewFrame;
 
 namespace Client.Common.Cache.Views.Private
 {

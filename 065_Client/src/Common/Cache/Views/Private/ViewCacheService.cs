@@ -11,13 +11,14 @@ namespace Client.Common.Cache.Views.Private
     using Telvonex.Core.DependencyInjection;
     using Telvonex.Core.Logging;
     using Telvonex.Core.Threading;
+    using Telvonex.Core.Threading.CrashOnFaulted;
     using Client.Common.Cache.ComponentWebPages;
     using Client.Common.Cache.ComponentWebPages.Data;
     using Client.Properties;
     using Client.Views.Data;
     using WindowsClientApi.Common.ServerManagement;
     using WindowsClientApi.Services.Views;
-    using WindowsClientApi.Video.LiveViewLayout;
+    using WindowsClientApi.Services.Views.ViewFrame;
     using WindowsClientApi.Services.WebPages.Dtos;
 
     /// <summary>

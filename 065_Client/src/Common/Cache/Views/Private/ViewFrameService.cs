@@ -12,7 +12,9 @@ using Client.Configuration.Cameras.ViewSettings;
 using Client.Management.Common.Devices;
 using Client.Views.Data;
 using Client.Views.Map;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.Layout;
+using WindowsClientApi.Services.Views.ViewFrame;
+using NamePosition = Client.Views.Map.NamePosition;
 
 namespace Client.Common.Cache.Views.Private
 {

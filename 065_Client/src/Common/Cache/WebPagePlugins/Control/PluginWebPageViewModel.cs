@@ -129,7 +129,7 @@ namespace Client.Common.Cache.WebPagePlugins.Control
             // navigation happens here; otherwise a successful selection change raises
             // OnServerSelectionChanged, which navigates.
             if (ServerSelectionViewModel.SelectedServerId == InitialServerId ||
-                !ServerSelectionViewModel.TrySetSeletedServer(InitialServerId))
+                !ServerSelectionViewModel.TrySetSelectedServer(InitialServerId))
             {
                 NavigateTo(ServerSelectionViewModel.SelectedServerId);
             }
@@ -180,7 +180,7 @@ namespace Client.Common.Cache.WebPagePlugins.Control
                 {
                     ServerSelectionViewModel.RefreshControlVisibilityAndUpdateServerSelection();
                     // Tries the saved server again now that the page may be available there.
-                    ServerSelectionViewModel.TrySetSeletedServer(InitialServerId);
+                    ServerSelectionViewModel.TrySetSelectedServer(InitialServerId);
                 },
                 System.Windows.Threading.DispatcherPriority.ContextIdle);
         }

@@ -12,6 +12,9 @@ using static Client.Common.SecureRemoteAccessV2.Private.EncryptedStringHelper;
 
 namespace Client.Common.SecureRemoteAccessV2.SignIn.Private
 {
+	// Client.Properties.Settings; the bare name would be the Client.Common.Settings namespace here.
+	using Settings = Client.Properties.Settings;
+
 	/// <summary>
 	/// One instance holds the current account for the whole application.
 	/// </summary>

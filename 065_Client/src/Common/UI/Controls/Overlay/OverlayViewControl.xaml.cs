@@ -222,8 +222,8 @@ namespace Client.Common.UI.Controls.Overlay
 
         private void OverlayControl_Loaded(object sender, RoutedEventArgs e)
         {
-            this.RecordText = Resources.ManualRecorderButton_Rec;
-            this.StopText = Resources.ManualRecorderButton_Stop;
+            this.RecordText = Properties.Resources.ManualRecorderButton_Rec;
+            this.StopText = Properties.Resources.ManualRecorderButton_Stop;
             // The observer copies the view model's mute flag into IsAudioMuted.
             // IsAudioMutedChanged copies it back. The loop stops because a dependency property
             // only raises its callback when the value actually changes.

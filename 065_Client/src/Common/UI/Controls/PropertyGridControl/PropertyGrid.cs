@@ -31,7 +31,13 @@ namespace Client.Common.UI.Controls.PropertyGridControl
             grid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Auto });
             grid.ColumnDefinitions.Add(new ColumnDefinition());
             Content = new ScrollViewer { Content = grid, VerticalScrollBarVisibility = ScrollBarVisibility.Auto };
+            AddHandler(Binding.SourceUpdatedEvent, new EventHandler<DataTransferEventArgs>(OnSourceUpdated));
         }
+
+        /// <summary>
+        /// Raised when the user changes a row's value or ticks its check box.
+        /// </summary>
+        public event EventHandler<PropertyChangedEventArgs> PropertyChanged;
 
         public object SelectedObject
         {
@@ -72,7 +78,7 @@ namespace Client.Common.UI.Controls.PropertyGridControl
                 if (row.IsOptional)
                 {
                     var enabled = new CheckBox { VerticalAlignment = VerticalAlignment.Center, Margin = new Thickness(0, 2, 4, 2) };
-                    enabled.SetBinding(ToggleButton.IsCheckedProperty, new Binding(nameof(IPropertyGridRow.IsEnabled)) { Source = row, Mode = BindingMode.TwoWay });
+                    enabled.SetBinding(ToggleButton.IsCheckedProperty, new Binding(nameof(IPropertyGridRow.IsEnabled)) { Source = row, Mode = BindingMode.TwoWay, NotifyOnSourceUpdated = true });
                     Add(enabled, index, 1);
                 }
 
@@ -90,13 +96,20 @@ namespace Client.Common.UI.Controls.PropertyGridControl
 
         private static FrameworkElement CreateEditor(IPropertyGridRow row)
         {
-            var value = new Binding(nameof(IPropertyGridRow.Value)) { Source = row, Mode = BindingMode.TwoWay };
+            var value = new Binding(nameof(IPropertyGridRow.Value)) { Source = row, Mode = BindingMode.TwoWay, NotifyOnSourceUpdated = true };
             var type = Nullable.GetUnderlyingType(row.PropertyType) ?? row.PropertyType;
             if (type == typeof(bool))
             {
                 var checkBox = new CheckBox { VerticalAlignment = VerticalAlignment.Center };
                 checkBox.SetBinding(ToggleButton.IsCheckedProperty, value);
                 return checkBox;
+            }
+
+            if (row.Value is Options options)
+            {
+                var optionsBox = new ComboBox { ItemsSource = options.ItemSource, Tag = row };
+                optionsBox.SetBinding(Selector.SelectedItemProperty, new Binding(nameof(Options.SelectedValue)) { Source = options, Mode = BindingMode.TwoWay, NotifyOnSourceUpdated = true });
+                return optionsBox;
             }
 
             if (type.IsEnum)
@@ -110,6 +123,16 @@ namespace Client.Common.UI.Controls.PropertyGridControl
             value.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
             textBox.SetBinding(TextBox.TextProperty, value);
             return textBox;
+        }
+
+        private void OnSourceUpdated(object sender, DataTransferEventArgs e)
+        {
+            // An options list is bound to its Options; its row is kept in the list's Tag.
+            if (e.TargetObject is FrameworkElement element
+                && (BindingOperations.GetBinding(element, e.Property)?.Source as IPropertyGridRow ?? element.Tag as IPropertyGridRow) is { } row)
+            {
+                PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(row));
+            }
         }
 
         private void Add(UIElement element, int row, int column)

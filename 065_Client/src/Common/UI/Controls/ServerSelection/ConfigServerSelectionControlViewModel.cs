@@ -1,9 +1,11 @@
+using System;
 using System.Linq;
 using Telvonex.ClientCommunication.Servers;
 using Client.Application.Workspace;
 using Client.Common.Cache;
 using Client.Common.UI.Controls.ServerSelection.Private;
 using CA.Core.FeatureToggling;
+using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 namespace Client.Common.UI.Controls.ServerSelection
 {
@@ -14,6 +16,8 @@ namespace Client.Common.UI.Controls.ServerSelection
     public class ConfigServerSelectionControlViewModel : ServerSelectionControlViewModel, IConfigServerSelectionControlViewModel
     {
         private readonly IConfigServerSelectionService configServerSelectionService;
+        private readonly IServerInformationService serverInformationService;
+        private readonly ServerSelectionControlParameters parameters;
 
         public ConfigServerSelectionControlViewModel(IServerInformationService serverInformationService,
                                                     IServerSelectionService serverSelectionService,
@@ -23,16 +27,42 @@ namespace Client.Common.UI.Controls.ServerSelection
                                                     ServerSelectionControlParameters parameters,
                                                     ISelectedWorkspaceService selectedWorkspaceService)
             : base(serverInformationService,
-                   cacheService, serverSelectionService, developmentFeatures,
-                   GetParameters(parameters, serverSelectionService, configServerSelectionService), selectedWorkspaceService)
+                   cacheService,
+                   GetParameters(parameters, serverSelectionService, configServerSelectionService))
         {
             this.configServerSelectionService = configServerSelectionService;
+            this.serverInformationService = serverInformationService;
+            this.parameters = parameters;
+        }
+
+        public event EventHandler<ServerConnectionStateChangedEventArgs> SelectedServerConnectionStateChanged;
+
+        /// <summary>
+        /// Which servers the user may pick (read when the list is built).
+        /// </summary>
+        public Func<TotalUserPermissionsDto, bool> HasPermission
+        {
+            get => parameters.HasPermission;
+            set => parameters.HasPermission = value;
+        }
+
+        /// <summary>
+        /// False when the server is not in the list; the selection then stays as it is.
+        /// </summary>
+        public bool TrySetSelectedServer(ServerId serverId)
+        {
+            var serverViewModel = ServerViewModels.FirstOrDefault(viewModel => viewModel.ServerId == serverId);
+            if (serverViewModel is null) return false;
+
+            SelectedServerViewModel = serverViewModel;
+            return true;
         }
 
         public override void OnLoaded()
         {
             configServerSelectionService.PreferredServerChanged += OnPreferredServerChanged;
             ServerSelectionChanged += HandleViewModelServerSelectionChanged;
+            serverInformationService.ServerConnectionStateChanged += HandleServerConnectionStateChanged;
             // Applies the stored preferred server once on load, using the current selection as the
             // old value, before base loading runs.
             OnPreferredServerChanged(this, new SelectedServerChangedEventArgs(SelectedServerViewModel?.ServerId ?? ServerId.Empty, configServerSelectionService.PreferredServerId));
@@ -43,7 +73,13 @@ namespace Client.Common.UI.Controls.ServerSelection
         {
             configServerSelectionService.PreferredServerChanged -= OnPreferredServerChanged;
             ServerSelectionChanged -= HandleViewModelServerSelectionChanged;
+            serverInformationService.ServerConnectionStateChanged -= HandleServerConnectionStateChanged;
             base.OnUnloaded();
+        }
+
+        private void HandleServerConnectionStateChanged(object sender, ServerConnectionStateChangedEventArgs e)
+        {
+            if (e.ServerId == SelectedServerId) SelectedServerConnectionStateChanged?.Invoke(this, e);
         }
 
         private static ServerSelectionControlParameters GetParameters(ServerSelectionControlParameters parameters, IServerSelectionService selectionService,

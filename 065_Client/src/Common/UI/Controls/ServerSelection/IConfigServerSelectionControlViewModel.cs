@@ -10,8 +10,7 @@ namespace Client.Common.UI.Controls.ServerSelection
     /// <summary>
     /// What callers use of <see cref="ConfigServerSelectionControlViewModel"/>.
     /// </summary>
-    public interface IConfigServerSelectionControlViewModel
+    public interface IConfigServerSelectionControlViewModel : ISimpleServerSelectionControlViewModel
     {
-
     }
 }

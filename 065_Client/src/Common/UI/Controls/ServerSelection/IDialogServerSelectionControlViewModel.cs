@@ -6,7 +6,7 @@ namespace Client.Common.UI.Controls.ServerSelection
     /// <summary>
     /// What callers use of <see cref="DialogServerSelectionControlViewModel"/>.
     /// </summary>
-    public interface IDialogServerSelectionControlViewModel
+    public interface IDialogServerSelectionControlViewModel : IServerSelectionControlViewModel
     {
 
     }

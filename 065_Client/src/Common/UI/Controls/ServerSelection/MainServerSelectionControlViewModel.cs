@@ -18,7 +18,7 @@ namespace Client.Common.UI.Controls.ServerSelection
             ICacheService cacheService,
             IDevelopmentFeatures developmentFeatures,
             ServerSelectionControlParameters parameters)
-            : base(serverInformationService, cacheService, serverSelectionService, developmentFeatures, parameters)
+            : base(serverInformationService, cacheService, parameters)
         {
             this.serverSelectionService = serverSelectionService;
         }

@@ -114,6 +114,14 @@ public abstract class ServerSelectionControlViewModel : ViewModelBase, IServerSe
         serverInformationService.ServerConnectionStateChanged -= HandleServerConnectionStateChanged;
     }
 
+    /// <summary>
+    /// Builds the list again: access, connection state, visibility and selection.
+    /// </summary>
+    public void RefreshControlVisibilityAndUpdateServerSelection()
+    {
+        CreateServerViewModelList();
+    }
+
     protected virtual void OnServerSelectionChanged(ServerSelectionChangedEventArgs e)
     {
         RaiseEvent(ServerSelectionChanged, e);

@@ -10,6 +10,7 @@ using System.Windows.Threading;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Telvonex.UI.UIDispatcher;

@@ -27,7 +27,7 @@ namespace Client.Common.UI.UIHelpers.Private
         public Size GetDpi()
         {
             // Throws if the main window has not been shown yet.
-            return GetDpi(Application.Current.MainWindow);
+            return GetDpi(System.Windows.Application.Current.MainWindow);
         }
     }
 }

@@ -32,7 +32,13 @@ namespace Client.Configuration.Application.Settings.DialogConfiguration
 
         public static readonly double BundledVersion = CommonWidth;
 
+        public static readonly double ButtonBoundToView = CommonWidth;
+
+        public static readonly double ButtonLabel = CommonWidth;
+
         public static readonly double Buttons = CommonWidth;
+
+        public static readonly double CameraNameAndArrangeLink = CommonWidth;
 
         public static readonly double CameraAccessPrivilege = CommonWidth;
 
@@ -45,6 +51,8 @@ namespace Client.Configuration.Application.Settings.DialogConfiguration
         public static readonly double CameraMechanicalPtzPrivilege = CommonWidth;
 
         public static readonly double CameraName = CommonWidth;
+
+        public static readonly double CamerasInDevice = CommonWidth;
 
         public static readonly double CameraPtzPriorityPrivilege = CommonWidth;
 

@@ -2,6 +2,7 @@ using Client.Configuration.Cameras.MotionDetection.Vmd1;
 using Client.Configuration.Cameras.MotionDetection.Vmd1.Private;
 using MotionDetectionActivityGraph = Client.Configuration.Cameras.MotionDetection.LegacyVmd.Private.MotionDetectionActivityGraph;
 using ActivityStreamThread = Client.Configuration.Cameras.MotionDetection.LegacyVmd.Private.ActivityStreamThread;
+using DtoDOConverter = Client.Configuration.Cameras.MotionDetection.LegacyVmd.Private.DtoDOConverter;
 using System;
 using System.Windows;
 using System.Windows.Input;

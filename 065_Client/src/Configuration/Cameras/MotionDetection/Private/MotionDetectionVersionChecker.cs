@@ -1,6 +1,7 @@
 using WindowsClientApi.Video.MotionDetection;
 using System;
 using System.Collections.Generic;
+using CA.Core.Properties;
 using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
@@ -342,7 +343,7 @@ namespace Client.Configuration.Cameras.MotionDetection.Private
                 return;
             }
 
-            await viewService.ShowAsync<AcapVmdConfigurationDialog>(owner.Window, vmdConfigDialogViewModel);
+            viewService.Show<AcapVmdConfigurationDialog>(owner.Window, vmdConfigDialogViewModel);
         }
 
         private async Task OpenVmd1ConfigurationDialogAsync(IWindowWrapper owner, CameraModel selectedCamera, ServerId serverId)

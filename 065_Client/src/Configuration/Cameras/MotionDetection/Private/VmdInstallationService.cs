@@ -18,6 +18,7 @@ using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Video.MotionDetection;
 using WindowsClientApi.Video.MotionDetection.AcapVmd;
 using WindowsClientApi.Video.MotionDetection.LegacyVmd;
+using WindowsClientApi.VideoSourceHandling.MotionDetection.LegacyVmd;
 
 namespace Client.Configuration.Cameras.MotionDetection.Private
 {

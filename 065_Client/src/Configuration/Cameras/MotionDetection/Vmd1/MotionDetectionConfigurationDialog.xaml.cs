@@ -1,4 +1,5 @@
 using System;
+using DtoDOConverter = Client.Configuration.Cameras.MotionDetection.Vmd1.Private.DtoDOConverter;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
 using System.Windows;

@@ -1,4 +1,5 @@
 using System.Windows;
+using DtoDOConverter = Client.Configuration.Cameras.MotionDetection.Vmd1.Private.DtoDOConverter;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common.Cameras.Data;
 using WindowsClientApi.Video.MotionDetection;

@@ -41,7 +41,7 @@ namespace Client.Configuration.Cameras.Record.Data
 
         public bool IsPlaybackEdgeStorageRecordingEnabled { get; set; }
 
-        public int? EdgeStorageDownloadScheduleId { get; set; }
+        public int EdgeStorageDownloadScheduleId { get; set; }
 
         public bool IsStorageTelvonexRecorder { get; set; }
     }

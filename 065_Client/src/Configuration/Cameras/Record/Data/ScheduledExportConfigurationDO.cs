@@ -53,9 +53,9 @@ namespace Client.Configuration.Cameras.Record.Data
         /// <summary>
         /// Only the time of day is used; the date part is a placeholder.
         /// </summary>
-        public DateTime ScheduleTime
+        public DateTime? ScheduleTime
         {
-            get => Get<DateTime>();
+            get => Get<DateTime?>();
             set => Set(value);
         }
 

@@ -3,6 +3,7 @@ namespace Client.Configuration.Cameras.Record.UI
     using System.Globalization;
     using System.Windows.Controls;
     using CA.Core.FileSystem;
+    using CA.Core.IO;
     using Telvonex.UI.Mvvm.Validation;
 
     /// <summary>

@@ -60,7 +60,7 @@ namespace Client.Configuration.Cameras.ScheduledExport.Data
         {
             get
             {
-                LayoutItemDO layoutItem = ServiceLocator.Get<IViewFrameService>().CreateLayoutItem(this.Camera.ServerId, new int[] { this.Camera.Id.Value });
+                LayoutItem layoutItem = ServiceLocator.Get<IViewFrameService>().CreateLayoutItem(this.Camera.ServerId, new[] { new Client.Common.CameraId(this.Camera.Id.Value, this.Camera.ServerId) });
                 return new PlaybackViewDropData(layoutItem);
             }
         }

@@ -4,6 +4,7 @@ using Client.Configuration.Rules.RuleHandling.Data;
 namespace Client.Configuration.Cameras.ViewSettings.Private
 {
     using System;
+    using CA.Core.Properties;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Globalization;

@@ -1,6 +1,7 @@
 namespace Client.Configuration.Cameras.ViewSettings.Private
 {
     using System;
+    using Client.Common;
     using System.Collections.Generic;
     using System.Linq;
     using System.Windows.Data;

@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Windows.Controls;
 using Telvonex.UI.Mvvm.Validation;
+using CA.Core.Views;
 using Client.Properties;
 
 namespace Client.Configuration.Cameras.ViewSettings.Private

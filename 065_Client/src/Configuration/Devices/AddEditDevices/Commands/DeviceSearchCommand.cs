@@ -1,4 +1,5 @@
 using System;
+using Telvonex.Core.Contracts;
 using System.Diagnostics.CodeAnalysis;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;

@@ -68,7 +68,7 @@ namespace Client.Configuration.Devices.IO.Data
             return ioPortDto;
         }
 
-        internal static IList<IOPortDO> ConvertToDOList(IOPortListDataDto listData)
+        internal static IList<IOPortDO> ConvertToDOList(this IOPortListDataDto listData)
         {
             if (listData == null)
             {
@@ -119,7 +119,7 @@ namespace Client.Configuration.Devices.IO.Data
         /// <summary>
         /// The server id is not on the device object, so the caller must supply it.
         /// </summary>
-        internal static IOPortDeviceDto ConvertToDto(IOPortDeviceDO device, ServerId serverId)
+        internal static IOPortDeviceDto ConvertToDto(this IOPortDeviceDO device, ServerId serverId)
         {
             var deviceDto = new IOPortDeviceDto(serverId)
             {
@@ -133,7 +133,7 @@ namespace Client.Configuration.Devices.IO.Data
             return deviceDto;
         }
 
-        internal static IList<IOPortDto> ConvertToDtoList(IList<IOPortDO> ports)
+        internal static IList<IOPortDto> ConvertToDtoList(this IList<IOPortDO> ports)
         {
             if (ports == null)
             {

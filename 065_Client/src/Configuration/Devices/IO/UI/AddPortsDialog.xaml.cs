@@ -162,7 +162,7 @@ namespace Client.Configuration.Devices.IO.UI
                 var port = ListViewPorts.SelectedItem as IOPortDO;
                 var portDialog = new IOPortDialog(serverId)
                 {
-                    Title = Resources.IOPortDialog_AddTitle,
+                    Title = Properties.Resources.IOPortDialog_AddTitle,
                     Owner = this,
                     Port = port.Clone() as IOPortDO
                 };
@@ -205,8 +205,8 @@ namespace Client.Configuration.Devices.IO.UI
         {
             if (viewService.ShowMessageBox(
                 this,
-                Regex.Unescape(Resources.IOPorts_ReloadIoPorts),
-                Resources.IOPorts_ReloadIoPorts_Title,
+                Regex.Unescape(Properties.Resources.IOPorts_ReloadIoPorts),
+                Properties.Resources.IOPorts_ReloadIoPorts_Title,
                 MessageBoxButton.YesNo,
                 MessageBoxImage.Question
             ) == MessageBoxResult.Yes)

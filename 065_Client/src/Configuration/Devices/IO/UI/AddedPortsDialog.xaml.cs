@@ -54,7 +54,7 @@ namespace Client.Configuration.Devices.IO.UI
 
         public AddedPortsDialog()
         {
-            Settings = DialogSettingsFactory.Acquire(
+            Settings = DialogSettingsFactory.Acquire<AddedPortsDialog>(
                 () =>
                 {
                     var dialogSettings = new DialogSettings<AddedPortsDialog>();

@@ -38,7 +38,7 @@ namespace Client.Configuration.Devices.IO.UI
             var serverSelectionModel = dialogServerSelectionProvider.Invoke(serverSelection);
             // The dialog is owned by the application's main window; Application.Current must
             // exist.
-            IOMonitoringDialog.ShowIOMonitoringDialog(Application.Current.MainWindow, serverSelectionModel);
+            IOMonitoringDialog.ShowIOMonitoringDialog(System.Windows.Application.Current.MainWindow, serverSelectionModel);
         }
 
         /// <summary>

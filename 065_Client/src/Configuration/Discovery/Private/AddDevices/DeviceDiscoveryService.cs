@@ -1,4 +1,5 @@
 using Client.Application.Hyperlink.Private;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System;
 using System.Collections.Generic;
 using System.Linq;

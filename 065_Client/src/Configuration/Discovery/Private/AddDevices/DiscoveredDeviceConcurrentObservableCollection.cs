@@ -142,13 +142,13 @@ namespace Client.Configuration.Discovery.Private.AddDevices
                 ct);
         }
 
-        public void SetIsIgnoringAutoDiscoveryDevices(bool isIgnoringAutoDiscoveryDevices)
+        public void SetIsIgnoringAutoDiscoveryDevices(bool ignoreAutoDiscoveryDevices)
         {
-            this.isIgnoringAutoDiscoveryDevices = isIgnoringAutoDiscoveryDevices;
+            this.isIgnoringAutoDiscoveryDevices = ignoreAutoDiscoveryDevices;
             // Turning ignoring on only stores the flag, and it reaches view models added later.
             // Existing entries keep their value. Turning it off clears the flag on every entry and
             // refreshes visibility.
-            if (isIgnoringAutoDiscoveryDevices)
+            if (ignoreAutoDiscoveryDevices)
                 return;
 
             // The list is copied first so that adds and removes from discovery callbacks do not

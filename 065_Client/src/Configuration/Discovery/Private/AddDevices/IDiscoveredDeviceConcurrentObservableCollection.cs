@@ -37,6 +37,6 @@ namespace Client.Configuration.Discovery.Private.AddDevices
         /// <summary>
         /// When set, devices found by auto discovery are left out of the collection.
         /// </summary>
-        void SetIsIgnoringAutoDiscoveryDevices(bool isIgnoringAutoDiscoveryDevices);
+        void SetIsIgnoringAutoDiscoveryDevices(bool ignoreAutoDiscoveryDevices);
     }
 }

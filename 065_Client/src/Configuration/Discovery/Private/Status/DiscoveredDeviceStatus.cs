@@ -33,6 +33,8 @@ namespace Client.Configuration.Discovery.Private.Status
         /// <summary>
         /// The device has no root credentials yet and needs them set first.
         /// </summary>
-        SetRootCredentials
+        SetRootCredentials,
+        // The name the status update gives the ready state.
+        Connectable = Ready
     }
 }

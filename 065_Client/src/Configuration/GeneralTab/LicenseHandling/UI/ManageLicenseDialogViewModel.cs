@@ -1,6 +1,7 @@
 namespace Client.Configuration.GeneralTab.LicenseHandling.UI
 {
     using System;
+    using CA.Core.Properties;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Globalization;

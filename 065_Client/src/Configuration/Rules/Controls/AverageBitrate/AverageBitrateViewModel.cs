@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using AcsCore.VapixMediaStreaming;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;

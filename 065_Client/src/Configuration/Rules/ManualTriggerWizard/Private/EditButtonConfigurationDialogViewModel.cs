@@ -88,8 +88,9 @@ namespace Client.Configuration.Rules.ManualTriggerWizard.Private
                     this,
                     Regex.Unescape(Resources.ManualTriggerWizard_NoBinding),
                     Resources.ManualTriggerWizard_Title,
+                    MessageBoxButton.OK,
                     icon: MessageBoxImage.Information,
-                    telemetryResourceName: UserInteractionTelemetryResources.ButtonMustBeAddedToAtLeastOneElement);
+                    dialogTelemetryName: UserInteractionTelemetryResources.ButtonMustBeAddedToAtLeastOneElement);
                 return false;
             }
 

@@ -93,7 +93,7 @@ namespace Client.Configuration.Rules.ManualTriggerWizard.Private
             }
         }
 
-        public static double ButtonLabelColumnWidth => DialogConfiguration.DefaultColumnWidths.ButtonLabel;
+        public static double ButtonLabelColumnWidth => Application.Settings.DialogConfiguration.DefaultColumnWidths.ButtonLabel;
 
         public override string Title => Resources.ManualTriggerWizard_UseExistingButton;
 

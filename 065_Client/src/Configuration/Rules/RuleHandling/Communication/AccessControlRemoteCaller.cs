@@ -33,7 +33,7 @@ namespace Client.Configuration.Rules.RuleHandling.Communication
         {
             try
             {
-                return await this.remoteCaller.CallAsync(facade => facade.GetDoorsAsync()).OnServer(serverId);
+                return await this.remoteCaller.CallAsync(facade => facade.GetDoorsAsync(serverId, CancellationToken.None)).OnServer(serverId);
             }
             catch (CommunicationException ex)
             {
@@ -56,7 +56,7 @@ namespace Client.Configuration.Rules.RuleHandling.Communication
         {
             try
             {
-                return await this.remoteCaller.CallAsync(facade => facade.GetAccessPointsAsync()).OnServer(serverId);
+                return await this.remoteCaller.CallAsync(facade => facade.GetAccessPointsAsync(serverId, CancellationToken.None)).OnServer(serverId);
             }
             catch (CommunicationException ex)
             {

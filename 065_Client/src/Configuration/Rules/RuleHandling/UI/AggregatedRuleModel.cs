@@ -317,7 +317,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI
                 return;
             }
 
-            var schedule = await scheduleService.FindByIdAsync(Application.Current.MainWindow, ServerId, Schedule.Id);
+            var schedule = await scheduleService.FindByIdAsync(System.Windows.Application.Current.MainWindow, ServerId, Schedule.Id);
 
             // Checked again after the await, because Schedule may have been changed or cleared
             // meanwhile. Since the ids match, the setter sets IsDirty only if the schedule found

@@ -31,7 +31,7 @@ public class DatePickerDialog : ChromeWindow, IComponentConnector
         _contentLoaded = true;
         var resourceLocater = new System.Uri("/Client;component/configuration/schedules/ui/scheduledetails/datepickerdialog.xaml", System.UriKind.Relative);
 
-        Application.LoadComponent(this, resourceLocater);
+        System.Windows.Application.LoadComponent(this, resourceLocater);
     }
 
     [DebuggerNonUserCode]

@@ -33,7 +33,7 @@ namespace Client.Configuration.Schedules.UI.ScheduleDetails
             _contentLoaded = true;
             var resourceLocater = new System.Uri("/Client;component/configuration/schedules/ui/scheduledetails/overridescheduleeditordialog.xaml", System.UriKind.Relative);
 
-            Application.LoadComponent(this, resourceLocater);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 
         [DebuggerNonUserCode]

@@ -35,7 +35,7 @@ public class ScheduleDetailView : System.Windows.Controls.UserControl, IComponen
         _contentLoaded = true;
         var resourceLocater = new System.Uri("/Client;component/configuration/schedules/ui/scheduledetails/scheduledetailview.xaml", System.UriKind.Relative);
 
-        Application.LoadComponent(this, resourceLocater);
+        System.Windows.Application.LoadComponent(this, resourceLocater);
     }
 
     [System.Diagnostics.DebuggerNonUserCode]

@@ -9,6 +9,7 @@ using Telvonex.UI.Mvvm;
 using CA.Core.Extensions.System;
 using Client.Common;
 using Client.Common.Cameras;
+using DtoDOConverter = Client.Common.Cameras.DtoDOConverter;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.UIHelpers;
 using Client.Configuration.Rules.RuleHandling.Data;

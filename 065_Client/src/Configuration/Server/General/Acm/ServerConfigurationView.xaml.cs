@@ -25,11 +25,11 @@ namespace Client.Configuration.Server.General.Acm
         private static DialogSettings CreateColumnSettings()
         {
             var settings = new DialogSettings();
-            // Columns are keyed by the property names of SmtpServerInfo, so renaming one of those
-            // properties changes which stored width applies.
-            settings.Register(name: nameof(SmtpServerInfo.Address), width: DefaultColumnWidths.SmtpServerName);
-            settings.Register(name: nameof(SmtpServerInfo.Ssl), width: 80.0);
-            settings.Register(name: nameof(SmtpServerInfo.Authentication), width: 140.0);
+            // Columns are keyed by the property names of the older SmtpServerInfo list item, kept as
+            // literal keys so the stored widths still apply.
+            settings.Register("Address", DefaultColumnWidths.SmtpServerName);
+            settings.Register("Ssl", 80.0);
+            settings.Register("Authentication", 140.0);
 
             return settings;
         }

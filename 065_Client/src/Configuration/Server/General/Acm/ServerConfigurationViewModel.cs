@@ -1,4 +1,5 @@
 using Client.Configuration.Tab;
+using Telvonex.UI.Controls.Binding;
 using Telvonex.Core.DependencyInjection;
 using System;
 using System.Collections.Generic;
@@ -269,7 +270,7 @@ namespace Client.Configuration.Server.General.Acm
 
         private async Task UpdateLogSettingsAsync(ServerId serverId, CancellationToken ct)
         {
-            LogSettingsDto logSettings = await logSettingsFacade.GetLogSettingsAsync((ServerIdDto)serverId, ct);
+            LogSettingsDto logSettings = await logSettingsFacade.GetLogSettingsAsync((ServerIdDto)serverId);
             // A null DTO keeps the current value instead of overwriting it with zero.
             DaysToKeepLogs = (uint?)logSettings?.DaysToKeepLogs ?? DaysToKeepLogs;
             daysToKeepLogsOriginal = DaysToKeepLogs;
@@ -305,7 +306,7 @@ namespace Client.Configuration.Server.General.Acm
 
                 // A uint above int.MaxValue would wrap to a negative number in this cast.
                 var settings = new LogSettingsDto((Guid)serverId, (int)daysToKeepLogs);
-                await logSettingsFacade.SetLogSettingsAsync(settings, ct);
+                await logSettingsFacade.SetLogSettingsAsync(settings);
                 
                 // The write may finish after the user picked another server; only update the shown
                 // fields if the same server is still selected.

@@ -371,7 +371,7 @@ namespace Client.Configuration.Server.License.UI
         var askAboutAddingLicense = viewService.ShowMessageBox(
           this,
           Resources.License_AddMoreLicenses,
-          Resources.License_RegistrationTitle,
+          Properties.Resources.License_RegistrationTitle,
           MessageBoxButton.YesNo,
           MessageBoxImage.Question);
           
@@ -391,7 +391,7 @@ namespace Client.Configuration.Server.License.UI
           
         // Set only after the nested dialogs close, so LicenseStatus changes only once registration
         // has succeeded.
-        LicenseStatus.LicenseMode = LicenseModeDto.LicenseMode;
+        LicenseStatus.LicenseMode = LicenseModeDto.Licensed;
         DialogResult = true;
       }
     }

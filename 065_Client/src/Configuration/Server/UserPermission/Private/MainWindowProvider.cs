@@ -15,7 +15,7 @@ namespace Client.Configuration.Server.UserPermission.Private
         {
             // Hides the static Application access behind an interface so it can be replaced in
             // tests.
-            return Application.Current.MainWindow;
+            return System.Windows.Application.Current.MainWindow;
         }
     }
 }

@@ -59,7 +59,7 @@ namespace Client.Configuration.Server.UserPermission.UI
 
     AddUserDialog(IUserSearchFacade userSearchFacade, IUserManagement userManagement, IServerInformationService serverInformationService, IViewService viewService, ServerId serverId)
     {
-      Settings = DialogSettingsFactory.Acquire(() =>
+      Settings = DialogSettingsFactory.Acquire<AddUserDialog>(() =>
       {
         DialogSettings<AddUserDialog> s = new DialogSettings<AddUserDialog>();
         s.Columns.Register("Name", DefaultColumnWidths.IdentityName, true);

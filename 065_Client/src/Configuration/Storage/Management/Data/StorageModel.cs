@@ -1,4 +1,5 @@
 using Telvonex.ClientCommunication.Servers;
+using CA.Core.IO;
 using Telvonex.UI.Mvvm;
 using CA.Core.FileSystem;
 using Client.Application.Hyperlink;

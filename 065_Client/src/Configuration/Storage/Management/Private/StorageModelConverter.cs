@@ -105,13 +105,13 @@ namespace Client.Configuration.Storage.Management.Private
             }
         }
 
-        public static StorageIdDto ToStorageIdDto(StorageModel storageModel)
+        public static StorageIdDto ToStorageIdDto(this StorageModel storageModel)
         {
             // Id must have a value; Nullable.Value throws otherwise.
             return new StorageIdDto(storageModel.ServerId, storageModel.Id.Value);
         }
 
-        public static StorageRecordDto ToStorageRecordDto(StorageModel storage)
+        public static StorageRecordDto ToStorageRecordDto(this StorageModel storage)
         {
             // Both Id and Version are required, so a model without a storage record cannot be
             // converted.

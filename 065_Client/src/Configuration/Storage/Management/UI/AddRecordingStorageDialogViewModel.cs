@@ -167,7 +167,7 @@ public class AddRecordingStorageDialogViewModel : DialogViewModelBase
 
         // Normalizes to a trailing backslash, so "\\nas\rec" becomes "\\nas\rec\" before the
         // duplicate check and before it is stored.
-        if (!NetworkPath.EndsWith('\\'))
+        if (!NetworkPath.EndsWith(@"\"))
         {
             NetworkPath += @"\";
         }
@@ -217,12 +217,12 @@ public class AddRecordingStorageDialogViewModel : DialogViewModelBase
 
         var serverDiskModels = new List<LocalDiskIdentityModel>();
         var storages = await progressService.ShowProgressWithTelemetryAsync(this,
-            (model, _) =>
+            (model, ct) =>
             {
                 model.Title = Title;
                 model.Message = Resources.RecordingStorageSettings_GetStorageInfo;
                 model.AddErrorMessage<Exception>(Resources.RecordingStorageSettings_Failed_GetStorageInfo);
-                return TryGetAccessibleStoragesAsync(serverId);
+                return TryGetAccessibleStoragesAsync(serverId, ct);
             }, Common.Telemetering.UserInteractionTelemetryResources.RetrievingRecordingStorageInformation);
         // A null or empty result leaves no local disks, and the network option becomes the
         // default.
@@ -232,7 +232,7 @@ public class AddRecordingStorageDialogViewModel : DialogViewModelBase
 
             try
             {
-                storagesInDatabase = await storageInformationService.GetStoragesAsync(serverId);
+                storagesInDatabase = await storageInformationService.GetStoragesAsync(serverId, System.Threading.CancellationToken.None);
             }
             catch (Exception ex) when (ex.IsNotFatal())
             {
@@ -276,11 +276,11 @@ public class AddRecordingStorageDialogViewModel : DialogViewModelBase
     /// Catches only exceptions thrown while starting the call. If the returned task faults later,
     /// that fault reaches the progress service instead.
     /// </summary>
-    private Task<IReadOnlyList<StorageIdentityDto>?> TryGetAccessibleStoragesAsync(ServerId serverId)
+    private Task<IReadOnlyList<StorageIdentityDto>?> TryGetAccessibleStoragesAsync(ServerId serverId, System.Threading.CancellationToken ct)
     {
         try
         {
-            return storageIdentityService.GetAllAccessibleStoragesAsync(serverId);
+            return storageIdentityService.GetAllAccessibleStoragesAsync(serverId, ct);
         }
         catch (Exception ex) when (ex.IsNotFatal())
         {

@@ -1,4 +1,6 @@
 using WindowsClientApi.Video.Recording;
+using WindowsClientApi.Common;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -537,7 +539,7 @@ namespace Client.Configuration.Storage.Management.UI
             if (selectedStorage.RecordingsSize > selectedStorage.RecordingsLimit)
             {
                 MessageBoxResult result = MessageBoxResult.Yes;
-                dispatcherService.DispatchOnUIThread(() => { result = viewService.ShowMessageBoxWithTelemetry(Application.Current.MainWindow, Resources.StorageConfigurationViewModel_RecordingLimitWarning, Resources.CameraStorageViewModel_RecordingLocations, MessageBoxButton.OKCancel, MessageBoxImage.Warning, UserInteractionTelemetryResources.RecordingLimitSmallerThanRecordings); });
+                dispatcherService.DispatchOnUIThread(() => { result = viewService.ShowMessageBoxWithTelemetry(System.Windows.Application.Current.MainWindow, Resources.StorageConfigurationViewModel_RecordingLimitWarning, Resources.CameraStorageViewModel_RecordingLocations, MessageBoxButton.OKCancel, MessageBoxImage.Warning, UserInteractionTelemetryResources.RecordingLimitSmallerThanRecordings); });
                 // Continues only on OK. Any other result, including the initial Yes, cancels the
                 // apply.
                 if (result != MessageBoxResult.OK)
@@ -598,7 +600,7 @@ namespace Client.Configuration.Storage.Management.UI
             }
             catch (Exception e) when (e.IsNotFatal())
             {
-                dispatcherService.DispatchOnUIThread(() => viewService.ShowMessageBoxWithTelemetry(Application.Current.MainWindow, Resources.RecordingStorageSettings_Failed_Update_General, Resources.CameraStorageViewModel_RecordingLocations, MessageBoxButton.OK, MessageBoxImage.Warning, UserInteractionTelemetryResources.CouldNotUpdateRecordingFolder));
+                dispatcherService.DispatchOnUIThread(() => viewService.ShowMessageBoxWithTelemetry(System.Windows.Application.Current.MainWindow, Resources.RecordingStorageSettings_Failed_Update_General, Resources.CameraStorageViewModel_RecordingLocations, MessageBoxButton.OK, MessageBoxImage.Warning, UserInteractionTelemetryResources.CouldNotUpdateRecordingFolder));
             }
 
             isUpdating = false;
@@ -666,7 +668,7 @@ namespace Client.Configuration.Storage.Management.UI
             // loaded.
             if (!success && isLoaded)
             {
-                dispatcherService.DispatchOnUIThread(() => viewService.ShowMessageBoxWithTelemetry(Application.Current.MainWindow, Resources.CameraStorageViewModel_FailedToRetrieveRecordingLocations, Resources.CameraStorageViewModel_RecordingLocations, MessageBoxButton.OK, MessageBoxImage.Warning, UserInteractionTelemetryResources.FailedToRetrieveRecordingLocation));
+                dispatcherService.DispatchOnUIThread(() => viewService.ShowMessageBoxWithTelemetry(System.Windows.Application.Current.MainWindow, Resources.CameraStorageViewModel_FailedToRetrieveRecordingLocations, Resources.CameraStorageViewModel_RecordingLocations, MessageBoxButton.OK, MessageBoxImage.Warning, UserInteractionTelemetryResources.FailedToRetrieveRecordingLocation));
             }
 
             return allStorageModels;
@@ -686,7 +688,7 @@ namespace Client.Configuration.Storage.Management.UI
                 // The caller gets false and keeps its current list.
                 if (isLoaded)
                 {
-                    dispatcherService.DispatchOnUIThread(() => viewService.ShowMessageBoxWithTelemetry(Application.Current.MainWindow, Resources.CameraStorageViewModel_FailedToRetrieveRecordingLocations, Resources.CameraStorageViewModel_RecordingLocations, MessageBoxButton.OK, MessageBoxImage.Warning, UserInteractionTelemetryResources.FailedToRetrieveRecordingLocation));
+                    dispatcherService.DispatchOnUIThread(() => viewService.ShowMessageBoxWithTelemetry(System.Windows.Application.Current.MainWindow, Resources.CameraStorageViewModel_FailedToRetrieveRecordingLocations, Resources.CameraStorageViewModel_RecordingLocations, MessageBoxButton.OK, MessageBoxImage.Warning, UserInteractionTelemetryResources.FailedToRetrieveRecordingLocation));
                     Storages.Clear();
                 }
                 serverIds = null;

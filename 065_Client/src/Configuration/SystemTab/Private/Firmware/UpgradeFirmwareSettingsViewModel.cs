@@ -1,4 +1,5 @@
 using System;
+using CA.Core.Properties;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;

@@ -1,4 +1,5 @@
 using JetBrains.Annotations;
+using Telvonex.UI.Controls.Binding;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
@@ -69,7 +70,7 @@ namespace Client.Configuration.SystemTab.Private.LogSettings
         {
             try
             {
-                currentLogSettings = await logSettingsFacade.GetLogSettingsAsync(ServerId.CurrentOrBroadcast, CancellationToken.None);
+                currentLogSettings = await logSettingsFacade.GetLogSettingsAsync(ServerId.CurrentOrBroadcast);
                 // The DTO holds an int while the property is a uint; a negative value from the
                 // server would make ToUInt32 throw an OverflowException, and only
                 // CommunicationException is caught here.
@@ -100,7 +101,7 @@ namespace Client.Configuration.SystemTab.Private.LogSettings
             LogSettingsDto newLogSettings = new LogSettingsDto(ServerId.CurrentOrBroadcast, System.Convert.ToInt32(DaysToKeepLogs));
             try
             {
-                await logSettingsFacade.SetLogSettingsAsync(newLogSettings, CancellationToken.None);
+                await logSettingsFacade.SetLogSettingsAsync(newLogSettings);
                 // Caching the sent DTO makes IsDaysToKeepLogsChanged false without another read
                 // from the server.
                 currentLogSettings = newLogSettings;

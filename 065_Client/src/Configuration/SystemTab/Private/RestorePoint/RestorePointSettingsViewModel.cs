@@ -1,4 +1,5 @@
 using System;
+using Telvonex.UI.Controls.Binding;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;

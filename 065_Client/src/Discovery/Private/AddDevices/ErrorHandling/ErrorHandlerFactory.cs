@@ -1,6 +1,5 @@
 using Telvonex.Core.Contracts;
 using WindowsClientApi.DeviceHandling.DeviceDiscovery;
-using Client.Configuration.Discovery.Private.AddDevices.ErrorHandling;
 
 namespace Client.Discovery.Private.AddDevices.ErrorHandling
 {

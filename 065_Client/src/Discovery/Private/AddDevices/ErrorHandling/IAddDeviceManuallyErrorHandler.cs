@@ -6,7 +6,7 @@ namespace Client.Discovery.Private.AddDevices.ErrorHandling
     /// <summary>
     /// What callers use of <see cref="AddDeviceManuallyErrorHandler"/>.
     /// </summary>
-    internal interface IAddDeviceManuallyErrorHandler
+    internal interface IAddDeviceManuallyErrorHandler : IErrorHandler
     {
         bool DisplayErrorMessage( IEnumerable<IDiscoveredDeviceViewModel> existingCameras, DiscoveredDevice discoveredDevice, DiscoveryResultTypeDto resultTypeDto);
     }

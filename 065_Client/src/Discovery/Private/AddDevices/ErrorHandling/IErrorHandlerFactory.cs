@@ -1,7 +1,6 @@
 namespace Client.Discovery.Private.AddDevices.ErrorHandling
 {
     using WindowsClientApi.DeviceHandling.DeviceDiscovery;
-    using Client.Configuration.Discovery.Private.AddDevices.ErrorHandling;
 
     /// <summary>
     /// What callers use of <see cref="ErrorHandlerFactory"/>.

@@ -6,7 +6,7 @@ namespace Client.Discovery.Private.AddDevices.ErrorHandling
     /// <summary>
     /// What callers use of <see cref="NoErrorHandler"/>.
     /// </summary>
-    internal interface INoErrorHandler
+    internal interface INoErrorHandler : IErrorHandler
     {
         bool DisplayErrorMessage( IEnumerable<IDiscoveredDeviceViewModel> existingCameras, DiscoveredDevice discoveredDevice, DiscoveryResultTypeDto resultTypeDto);
     }

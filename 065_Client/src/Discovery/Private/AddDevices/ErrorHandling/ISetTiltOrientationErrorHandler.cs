@@ -6,7 +6,7 @@ namespace Client.Discovery.Private.AddDevices.ErrorHandling
     /// <summary>
     /// What callers use of <see cref="SetTiltOrientationErrorHandler"/>.
     /// </summary>
-    internal interface ISetTiltOrientationErrorHandler
+    internal interface ISetTiltOrientationErrorHandler : IErrorHandler
     {
         bool DisplayErrorMessage(IEnumerable<IDiscoveredDeviceViewModel> existingCameras, DiscoveredDevice discoveredDevice, DiscoveryResultTypeDto resultTypeDto);
     }

@@ -6,7 +6,7 @@ namespace Client.Discovery.Private.AddDevices.ErrorHandling
     /// <summary>
     /// What callers use of <see cref="VerifyCredentialErrorHandler"/>.
     /// </summary>
-    internal interface IVerifyCredentialErrorHandler
+    internal interface IVerifyCredentialErrorHandler : IErrorHandler
     {
         bool DisplayErrorMessage( IEnumerable<IDiscoveredDeviceViewModel> existingCameras, DiscoveredDevice discoveredDevice, DiscoveryResultTypeDto resultTypeDto);
     }

@@ -18,6 +18,7 @@ using Client.LiveView.Views.Private.Data;
 using Client.LiveView.Views.Process;
 using Client.LiveView.WorkspaceLiveView;
 using Client.Properties;
+using CA.Core.Properties;
 using WindowsClientApi.Video.LiveViewLayout;
 using FlushPerformedEventArgs = Client.LiveView.Views.Process.FlushPerformedEventArgs;
 

@@ -8,6 +8,7 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using CA.Core.IO;
+using CA.Core.FileSystem;
 using Client.Common;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;

@@ -13,6 +13,7 @@ using Client.LiveView.FullScreen;
 using Client.LiveView.Views.UI;
 using Client.LiveView.WorkspaceLiveView.Monitor;
 using Client.Properties;
+using CA.Core.Properties;
 using Telvonex.UI;
 using Telvonex.UI.UIDispatcher;
 using Client.Tabs.FullScreen;

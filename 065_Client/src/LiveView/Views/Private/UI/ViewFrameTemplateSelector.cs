@@ -3,6 +3,9 @@ using System.Windows.Controls;
 
 namespace Client.LiveView.Views.Private.UI
 {
+	// the view frames of Client.LiveView.Views.Data (Private.Data, nearer, would be taken for them)
+	using Data = Client.LiveView.Views.Data;
+
 	/// <summary>
 	/// Maps each view frame view model to the DataTemplate resource that renders it. Every key is
 	/// looked up with FindResource from the container upward, so each one must be defined in a

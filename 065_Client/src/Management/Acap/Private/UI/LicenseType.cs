@@ -16,4 +16,7 @@ enum LicenseType
     /// match the display order.
     /// </summary>
     NoLicenseOrRegisterLater,
+    None,
+    RequiresLicense,
+    TrialOnly,
 }

@@ -8,7 +8,7 @@ namespace Client.Management.DeviceWarranty.Private.ServerOauth
     /// <summary>
     /// What callers use of <see cref="OauthClientDeviceWarranty"/>.
     /// </summary>
-    public interface IOauthClientDeviceWarranty
+    public interface IOauthClientDeviceWarranty : IOAuthClientBase
     {
     }
 }

@@ -26,6 +26,8 @@ namespace Client.Management.ExportImport.Internal.Import
 
         PasswordProtectedCorrectPassword,
 
-        PasswordProtectedIncorrectPassword
+        PasswordProtectedIncorrectPassword,
+        NotPasswordProtectedFileRead,
+        PasswordProtectedFileRead,
     }
 }

@@ -3,7 +3,6 @@ using System.IO;
 using System.Security;
 using System.Text;
 using Telvonex.Core.Logging;
-using static Telvonex.Core.Logging.Private.DummyParameter;
 
 namespace Client.Management.ExportImport.Internal.Import
 {
@@ -23,12 +22,12 @@ namespace Client.Management.ExportImport.Internal.Import
             {
                 fileData = File.ReadAllBytes(fileName);
             }
-            catch (ArgumentNullException ex) { Log.Info(ex, _); }
-            catch (EncoderFallbackException ex) { Log.Info(ex, _); }
-            catch (DirectoryNotFoundException ex) { Log.Info(ex, _); }
-            catch (IOException ex) { Log.Info(ex, _); }
-            catch (UnauthorizedAccessException ex) { Log.Info(ex, _); }
-            catch (SecurityException ex) { Log.Info(ex, _); }
+            catch (ArgumentNullException ex) { Log.Info(ex, string.Empty); }
+            catch (EncoderFallbackException ex) { Log.Info(ex, string.Empty); }
+            catch (DirectoryNotFoundException ex) { Log.Info(ex, string.Empty); }
+            catch (IOException ex) { Log.Info(ex, string.Empty); }
+            catch (UnauthorizedAccessException ex) { Log.Info(ex, string.Empty); }
+            catch (SecurityException ex) { Log.Info(ex, string.Empty); }
             return fileData;
         }
     }

@@ -52,14 +52,14 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
         /// </summary>
         public AddressAndPort AddressAndPort { get { return new AddressAndPort(device.Address, IsHttpsEnabled ? device.HttpsPort : device.Port, IsHttpsEnabled); } }
         public string LinkAddress { get { return device.LinkAddress; } }
-        public string DisplayAddressString { get { return HyperLinkFormat.LinkName(device.Address, IsHttpsEnabled ? device.HttpsPort : device.Port, IsHttpsEnabled); } }
+        public string DisplayAddressString { get { return CA.Core.Text.FormattingTools.HyperlinkFormat.LinkName(device.Address, IsHttpsEnabled ? device.HttpsPort : device.Port, IsHttpsEnabled); } }
         public string Hostname { get { return device.HostName; } }
         public string LinkHostname { get { return device.LinkHostName; } }
         public bool IsOnRemoteAccessServer { get; set; }
         /// <summary>
         /// Uses the same port choice as DisplayAddressString, but applied to the host name.
         /// </summary>
-        public string DisplayHostnameString { get { return HyperLinkFormat.LinkName(device.HostName, IsHttpsEnabled ? device.HttpsPort : device.Port, IsHttpsEnabled); } }
+        public string DisplayHostnameString { get { return CA.Core.Text.FormattingTools.HyperlinkFormat.LinkName(device.HostName, IsHttpsEnabled ? device.HttpsPort : device.Port, IsHttpsEnabled); } }
         /// <summary>
         /// This always returns the plain port, even when HTTPS is enabled and the displayed address
         /// uses HttpsPort.

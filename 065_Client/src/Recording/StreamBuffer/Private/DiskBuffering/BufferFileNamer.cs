@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using CA.Core.IO;
+using CA.Core.FileSystem;
 
 namespace Client.Recording.StreamBuffer.Private.DiskBuffering
 {

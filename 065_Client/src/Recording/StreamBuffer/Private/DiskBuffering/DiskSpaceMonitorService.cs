@@ -7,6 +7,7 @@ using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 
 using CA.Core.IO;
+using CA.Core.FileSystem;
 
 namespace Client.Recording.StreamBuffer.Private.DiskBuffering
 {

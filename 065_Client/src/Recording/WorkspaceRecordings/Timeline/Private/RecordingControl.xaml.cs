@@ -39,7 +39,7 @@ namespace Client.Recording.WorkspaceRecordings.Timeline.Private
             }
 
             var exportItem = new MenuItem();
-            exportItem.Header = Resources.ExportRecordingContextMenuItem;
+            exportItem.Header = Properties.Resources.ExportRecordingContextMenuItem;
             // Without a parent row the export item still appears but does nothing when clicked.
             if (cameraRowControl != null)
             {
@@ -49,7 +49,7 @@ namespace Client.Recording.WorkspaceRecordings.Timeline.Private
             contextMenu.Items.Add(exportItem);
 
             var item = new MenuItem();
-            item.Header = Resources.BookmarkContextMenuItem;
+            item.Header = Properties.Resources.BookmarkContextMenuItem;
             item.Command = ServiceLocator.Get<IAddBookmarkCommand>();
             contextMenu.Items.Add(item);
             contextMenu.FontWeight = FontWeights.Normal;

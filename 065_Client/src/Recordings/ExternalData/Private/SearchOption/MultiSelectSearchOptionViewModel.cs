@@ -35,7 +35,7 @@ internal class MultiSelectSearchOptionViewModel : SearchOptionViewModelBase
 			// are skipped.
 			if (!SelectedOptions.Any())
 				return null;
-			return $"({string.Join('|', SelectedOptions.OfType<MultiSelectOptionItem>().Convert(so => so.Expression))})";
+			return $"({string.Join("|", SelectedOptions.OfType<MultiSelectOptionItem>().Convert(so => so.Expression))})";
 		}
 	}
 }

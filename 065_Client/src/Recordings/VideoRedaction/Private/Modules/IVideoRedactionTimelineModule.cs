@@ -8,7 +8,7 @@ namespace Client.Recordings.VideoRedaction.Private.Modules
     /// <summary>
     /// What callers use of <see cref="VideoRedactionTimelineModule"/>.
     /// </summary>
-    internal interface IVideoRedactionTimelineModule
+    internal interface IVideoRedactionTimelineModule : Client.Common.UI.Controls.TimeLine.ITimelineModule
     {
         IConcurrentObservableCollection<MenuItemViewModel> MenuItems { get; }
 

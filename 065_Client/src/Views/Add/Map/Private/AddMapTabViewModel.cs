@@ -54,7 +54,7 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.Views;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.ViewFrame;
 
 namespace Client.Views.Add.Map.Private {
 	internal class AddMapTabViewModel : NavigationTabViewModelBase, IAddMapTabViewModel {

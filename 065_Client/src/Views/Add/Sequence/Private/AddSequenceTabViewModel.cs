@@ -43,7 +43,6 @@ using Client.Views.Tab.Hotkey;
 using Client.Views.Tab.Navigation;
 using Client.Views.Tab.Playback;
 using WindowsClientApi.Services.Views;
-using WindowsClientApi.Video.LiveViewLayout;
 
 namespace Client.Views.Add.Sequence.Private
 {

@@ -14,7 +14,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Data;
-using Client.LiveView.Ptz.Private;
 
 namespace Client.Views.Add.Sequence.Private
 {

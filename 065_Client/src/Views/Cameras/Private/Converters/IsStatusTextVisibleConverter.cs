@@ -1,6 +1,7 @@
 namespace Client.Views.Cameras.Private.Converters
 {
     using System;
+    using ViewFramePlayState = Client.Common.UI.Controls.Streaming.CameraStream.ViewFramePlayState;
     using System.Globalization;
     using System.Linq;
     using System.Windows.Data;

@@ -1,4 +1,5 @@
 using System;
+using ViewFramePlayState = Client.Common.UI.Controls.Streaming.CameraStream.ViewFramePlayState;
 using System.Collections.Generic;
 using System.Windows;
 using ValleRa;

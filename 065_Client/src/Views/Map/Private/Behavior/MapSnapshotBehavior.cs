@@ -187,7 +187,7 @@ namespace Client.Views.Map.Private.Behavior
         /// </summary>
         private RenderTargetBitmap GetSnapshot()
         {
-            Grid grid = AssociatedObject.FindChild<Grid>();
+            System.Windows.Controls.Grid grid = AssociatedObject.FindChild<System.Windows.Controls.Grid>();
             RenderTargetBitmap renderTargetBitmap = new RenderTargetBitmap((int) grid.ActualWidth, (int) grid.ActualHeight, 96, 96, PixelFormats.Default);
             renderTargetBitmap.Render(grid);
             return renderTargetBitmap;

@@ -9,6 +9,7 @@ using Client.LiveView.Views.Data;
 using Client.LiveView.WorkspaceLiveView.Monitor;
 using Client.Common.UI;
 using Client.Properties;
+using CA.Core.Properties;
 using Client.Tabs;
 
 namespace Client.Views.Navigation.Basic.Views

@@ -19,7 +19,7 @@ using Telvonex.UI.UIDispatcher;
 using WindowsClientApi.Services.Views;
 using EditViewCommand = Client.Views.Navigation.Commands.EditViewCommand;
 using System.Collections.Specialized;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.Layout;
 using PermissionsChangedEventArgs = Client.Configuration.Server.UserPermission.PermissionsChangedEventArgs;
 
 namespace Client.Views.Navigation.Basic.Views

@@ -109,7 +109,7 @@ namespace Client.Views.Navigation.Playback.Export
             // Ordinal string comparison; the text is compared exactly as typed.
             if (this.Password != this.ConfirmValidatedPasswordBox.Password)
             {
-                this.viewService.ShowMessageBox(this, Resources.DigitalSignature_PasswordsDontMatch, this.Title, MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
+                this.viewService.ShowMessageBox(this, Properties.Resources.DigitalSignature_PasswordsDontMatch, this.Title, MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK);
                 return false;
             }
 

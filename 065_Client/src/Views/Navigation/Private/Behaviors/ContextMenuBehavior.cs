@@ -6,6 +6,7 @@ namespace Client.Views.Navigation.Private.Behaviors
 	using System.Linq;
 	using System.Windows;
 	using System.Windows.Controls;
+	using ViewBase = Client.Views.ViewBase;
 	using Telvonex.DependencyInjection;
 	using Telvonex.UI.Mvvm;
 	using CA.Core.Properties;

@@ -77,7 +77,7 @@ namespace Client.Views.Navigation.Private.Behaviors
 
         private void UpdateMinHeight(bool isVisible)
         {
-            var grid = this.AssociatedObject?.Parent as Grid;
+            var grid = this.AssociatedObject?.Parent as System.Windows.Controls.Grid;
             // TargetGridRowIndex must be a valid row of the parent Grid; an index out of range
             // throws here.
             var gridRow = grid?.RowDefinitions[this.TargetGridRowIndex];
@@ -104,7 +104,7 @@ namespace Client.Views.Navigation.Private.Behaviors
 
         private void OnPreviewMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            var grid = this.AssociatedObject?.Parent as Grid;
+            var grid = this.AssociatedObject?.Parent as System.Windows.Controls.Grid;
             if (grid == null)
                 return;
 

@@ -12,7 +12,7 @@ using Client.Views.Data;
 using Client.Views.Navigation.Commands;
 using Client.Views.Navigation.Private;
 using WindowsClientApi.Services.Views;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.Layout;
 using Client.Views.Navigation.Tree.Views.Behaviors;
 using Telvonex.ClientCommunication.Servers;
 using System.Windows;

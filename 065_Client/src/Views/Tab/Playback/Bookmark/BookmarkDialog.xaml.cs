@@ -45,7 +45,7 @@ public partial class BookmarkDialog : ChromeWindow
     /// </summary>
     private void PositionInLowerRightCorner()
     {
-        var owner = Owner ?? Application.Current.MainWindow;
+        var owner = Owner ?? System.Windows.Application.Current.MainWindow;
         var screen = owner != null ? Screen.FromHandle(new WindowInteropHelper(owner).Handle) : Screen.PrimaryScreen;
 
         var workingArea = screen!.WorkingArea;

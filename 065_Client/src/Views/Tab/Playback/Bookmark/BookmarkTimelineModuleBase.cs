@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common;
 using Client.Common.Cache.Bookmark;
@@ -26,7 +27,7 @@ internal abstract class BookmarkTimelineModuleBase : Telvonex.UI.Mvvm.ViewModelB
     /// Only one task runs at a time, so full rebuilds and incremental updates never modify Icons
     /// concurrently.
     /// </summary>
-    private readonly TaskThrottler taskThrottler = new(maxParallelTasks: 1);
+    private readonly TaskThrottler taskThrottler = new(1);
 
     /// <summary>
     /// Non-null only between Register and Unregister, and a null value tells cache handlers the

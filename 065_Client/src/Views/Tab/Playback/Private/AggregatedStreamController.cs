@@ -16,6 +16,7 @@ using Client.Common.Extensions.System.Threading;
 using Client.Common.UI.Controls.TimeLine;
 
 using EventArgs = System.EventArgs;
+using AggregatedHelpers = Client.Views.Navigation.Playback.Private.AggregatedHelpers;
 
 namespace Client.Views.Tab.Playback.Private
 {

@@ -12,6 +12,7 @@ using System.Windows.Threading;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Text;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.MediaEngine.Streaming;
 using Telvonex.MediaEngine.Streaming.Data;
 using Telvonex.UI.Mvvm;

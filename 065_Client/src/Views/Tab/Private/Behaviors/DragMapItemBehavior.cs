@@ -85,7 +85,7 @@ namespace Client.Views.Tab.Private.Behaviors
             if (draggedItem is not MapItemViewBase item ||
                 draggedItem is LabelMapItemViewModel ||
                 draggedItem is AuxDeviceMapItemViewModel ||
-                !DragAndDropExtensions.IsMovementBigEnough(initialMousePosition, e.GetPosition(AssociatedObject)))
+                !DragAndDropManager.IsMovementBigEnough(initialMousePosition, e.GetPosition(AssociatedObject)))
             {
                 return;
             }

@@ -1,4 +1,5 @@
 using Telvonex.Core.Logging;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.DragAndDrop;
 using Client.Common.UI.UIHelpers;

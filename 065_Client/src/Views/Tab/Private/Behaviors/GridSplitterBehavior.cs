@@ -57,7 +57,7 @@ namespace Client.Views.Tab.Private.Behaviors
 
         private void UpdateMinHeight(bool isVisible)
         {
-            var grid = AssociatedObject?.Parent as Grid;
+            var grid = AssociatedObject?.Parent as System.Windows.Controls.Grid;
             // The indexer throws if TargetGridRowIndex is outside the row definitions; the null
             // check only covers a splitter with no Grid parent.
             var gridRowDefinition = grid?.RowDefinitions[TargetGridRowIndex];
@@ -88,7 +88,7 @@ namespace Client.Views.Tab.Private.Behaviors
 
         private void OnPreviewMouseDoubleClick(object sender, MouseButtonEventArgs mouseButtonArgs)
         {
-            var grid = this.AssociatedObject?.Parent as Grid;
+            var grid = this.AssociatedObject?.Parent as System.Windows.Controls.Grid;
             if (grid == null)
             {
                 return;

@@ -16,6 +16,8 @@ internal interface IStatusItemViewModel : IViewModelBase, IFilterable
     /// </summary>
     bool IsServerUtcTimeMismatch { get; set; }
 
+    bool IsGroupExpanded { get; set; }
+
     /// <summary>
     /// When this is false, the connect and disconnect command is not available for the row.
     /// </summary>

@@ -51,6 +51,17 @@ namespace Client.Application.LogOn.Private.Status.ListPresentation
 		/// </summary>
 		public bool CanToggleConnectDisconnect => serverStatus.StatusCode != ServerStatusCode.Disconnecting && serverStatus.StatusCode != ServerStatusCode.LogOnStarting;
 
+		/// <summary>
+		/// Whether the group holding the item is expanded (at first it is); its group keeps all its items alike.
+		/// </summary>
+		public bool IsGroupExpanded
+		{
+			get => isGroupExpanded;
+			set => Set(ref isGroupExpanded, value);
+		}
+
+		private bool isGroupExpanded = true;
+
 		public bool ShouldBeConnected
 		{
 			// Every code except Disconnected counts as on, including error codes.

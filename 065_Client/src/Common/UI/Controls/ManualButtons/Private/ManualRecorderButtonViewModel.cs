@@ -355,7 +355,7 @@ namespace Client.Common.UI.Controls.ManualButtons.Private
 
             dialog.DataContext = dialogViewModel;
             // Falls back to the main window when the view has no owner.
-            dialog.Owner = View?.FindOwner() ?? Application.Current.MainWindow;
+            dialog.Owner = View?.FindOwner() ?? System.Windows.Application.Current.MainWindow;
 
             dialog.Show();
         }

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.DependencyInjection;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.UIDispatcher;
@@ -12,7 +13,6 @@ using Client.Application.Hotkey.Settings;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.Streaming.Live.MechanicalPtz;
 using Client.Common.UI.Customization;
-using Client.LiveView.Ptz.Private;
 
 namespace Client.Common.UI.Controls.Streaming.Behaviors;
 

@@ -111,7 +111,7 @@ namespace Client.Common.UI.Controls.TimeLine.Private
         /// Hours back, times HourWidth times zoom, minus half the viewport, so the date lands in
         /// the centre. For example, 10 hours back at zoom 2 with width 600 gives 60 - 300 = -240.
         /// </summary>
-        public static double ToHorizontalOffset(DateTime date, double width, int zoomFactor)
+        public static double ToHorizontalOffset(this DateTime date, double width, int zoomFactor)
         {
             var hours = (EndDate.AddDays(1) - date).TotalHours;
             return hours * TimelineHelper.HourWidth * zoomFactor - width / 2;
@@ -121,7 +121,7 @@ namespace Client.Common.UI.Controls.TimeLine.Private
         /// Inverse of ToHorizontalOffset. An offset of -240 with width 600 at zoom 2 gives (−240 +
         /// 300) / 6 = 10 hours back.
         /// </summary>
-        public static DateTime ToDateTime(double horizontalOffset, double width, int zoomFactor)
+        public static DateTime ToDateTime(this double horizontalOffset, double width, int zoomFactor)
         {
             var hours = (horizontalOffset + width / 2) / (TimelineHelper.HourWidth * zoomFactor);
             return EndDate.AddHours(-hours).AddDays(1);
@@ -144,7 +144,7 @@ namespace Client.Common.UI.Controls.TimeLine.Private
         /// Order matters. A set LimitEnd always means past, then IsInFuture always means future,
         /// then EndOfEvents decides, and only then the current UTC time.
         /// </summary>
-        public static Pen GetPen(TimelinePageViewModel model, DateTime time, Pen future, Pen past)
+        public static Pen GetPen(Page.TimelinePageViewModel model, DateTime time, Pen future, Pen past)
         {
             if (model.State.LimitEnd != null)
                 return past;
@@ -158,7 +158,7 @@ namespace Client.Common.UI.Controls.TimeLine.Private
         /// <summary>
         /// localTime is converted to UTC before both comparisons.
         /// </summary>
-        public static Brush GetBrush(TimelinePageViewModel model, DateTime localTime, Brush future, Brush past)
+        public static Brush GetBrush(Page.TimelinePageViewModel model, DateTime localTime, Brush future, Brush past)
         {
             if (model.State.LimitEnd != null)
                 return past;

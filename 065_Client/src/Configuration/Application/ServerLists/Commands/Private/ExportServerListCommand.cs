@@ -1,4 +1,5 @@
 using System;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
@@ -170,7 +171,7 @@ namespace Client.Configuration.Application.ServerLists.Commands.Private
 
         private static SaveFileDialogSettings GetSaveFileDialogSettings()
         {
-            string initialDirectory = CA.Core.FileSystem.PathUtilities.GetSafePath(
+            string initialDirectory = CA.Core.IO.PathUtilities.GetSafePath(
                 Client.Properties.Settings.Default.ServerLists_export_import_filepath);
             string filename = Resources.ServerLists_Export_DefaultFilename;
             return new SaveFileDialogSettings()

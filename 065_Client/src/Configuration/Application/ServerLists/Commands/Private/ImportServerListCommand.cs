@@ -1,4 +1,5 @@
 using System;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
@@ -204,7 +205,7 @@ namespace Client.Configuration.Application.ServerLists.Commands.Private
         /// </summary>
         private static OpenFileDialogSettings GetOpenFileDialogSettings()
         {
-            string initialDirectory = CA.Core.FileSystem.PathUtilities.GetSafePath(
+            string initialDirectory = CA.Core.IO.PathUtilities.GetSafePath(
                                           Client.Properties.Settings.Default.ServerLists_export_import_filepath);
 
             // MultipleSelect is false, so FileName holds the single path that the import reads.

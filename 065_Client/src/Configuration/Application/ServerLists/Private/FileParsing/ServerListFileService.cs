@@ -1,4 +1,5 @@
 using Client.Configuration.Application.Settings.Servers;
+using System.IO;
 using System.Net;
 using System.Xml.Serialization;
 using Telvonex.Core.Contracts;

@@ -12,10 +12,12 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Telvonex.ClientCommunication;
+using CA.Core.Remoting;
 using Telvonex.Core;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI;
 using Telvonex.UI.Controls.PolygonOverlay;
 using Telvonex.UI.Mvvm;
@@ -81,11 +83,13 @@ namespace Client.Configuration.Cameras.MotionDetection.AcapVmd.Private
                                                GeneralLiveModule generalLiveModule,
                                                IDispatcherService dispatcherService)
         {
-            this.vmdConfigurationService = vmdConfigurationService.RequiresNotNull(nameof(vmdConfigurationService));
+            vmdConfigurationService.RequiresNotNull(nameof(vmdConfigurationService));
+            this.vmdConfigurationService = vmdConfigurationService;
             // The argument is only checked here. It is stored through
             // PolygonOverlayControlViewModel below.
-            _ = polygonOverlayControlViewModel.RequiresNotNull(nameof(polygonOverlayControlViewModel));
-            this.viewService = viewService.RequiresNotNull(nameof(viewService));
+            polygonOverlayControlViewModel.RequiresNotNull(nameof(polygonOverlayControlViewModel));
+            viewService.RequiresNotNull(nameof(viewService));
+            this.viewService = viewService;
             this.dispatcherService = dispatcherService;
             this.generalLiveModule = generalLiveModule;
 
@@ -527,7 +531,7 @@ namespace Client.Configuration.Cameras.MotionDetection.AcapVmd.Private
             // Motion is highlighted only on a start event while there are no unsaved edits,
             // because the shown polygons then match what the camera uses. Any other event clears
             // the highlight.
-            if (eventActivityDto.OperationType == DeviceEventOperation.Start && !IsDirty)
+            if (eventActivityDto == DeviceEventActivityDto.StateActive && !IsDirty)
             {
                 PolygonOverlayControlViewModel.SetMotionState(true);
                 return;

@@ -28,6 +28,7 @@ namespace Client.Configuration.Cameras.MotionDetection.AcapVmd.Private
     using WindowsClientApi.VideoSourceHandling.LiveViewStreaming;
     using WindowsClientApi.Video.MotionDetection;
     using WindowsClientApi.Video.MotionDetection.AcapVmd;
+    using WindowsClientApi.VideoSourceHandling.MotionDetection.AcapVmd;
 
     /// <summary>
     /// Runs the motion detection facade calls for one camera through the progress service, with a

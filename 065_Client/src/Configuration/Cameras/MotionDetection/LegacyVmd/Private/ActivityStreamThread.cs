@@ -11,6 +11,7 @@ using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Video.MotionDetection.LegacyVmd;
+using WindowsClientApi.VideoSourceHandling.MotionDetection.LegacyVmd;
 
 namespace Client.Configuration.Cameras.MotionDetection.LegacyVmd.Private
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.ServiceModel;
+using CA.Core.Remoting;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
@@ -312,7 +313,7 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd2.Private
             var includePolygon = ConvertFromDto(Vmd2Configuration.IncludePolygon);
             var excludePolygon = ConvertFromDto(Vmd2Configuration.ExcludePolygon);
 
-            this.PolygonOverlayControlViewModel.InitializePolygons(inverse.TransformPoints(includePolygon), inverse.TransformPoints(excludePolygon));
+            this.PolygonOverlayControlViewModel.InitializePolygons(inverse.TransformPoints(includePolygon), new[] { inverse.TransformPoints(excludePolygon) });
             OnPropertiesChanged(() => this.AddRemoveExcludeAreaButtonText);
 
             // Handlers are attached only after InitializePolygons. If loading the polygons raises

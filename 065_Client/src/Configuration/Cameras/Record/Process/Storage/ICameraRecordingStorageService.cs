@@ -22,6 +22,13 @@ namespace Client.Configuration.Cameras.Record.Process.Storage
             CancellationToken ct);
 
         /// <summary>
+        /// Reads the storages of every camera of one server.
+        /// </summary>
+        Task<IReadOnlyList<CameraRecordingStorageModel>> GetAllCameraRecordingStoragesAsync(
+            ServerId serverId,
+            CancellationToken ct);
+
+        /// <summary>
         /// Updates are scoped to a single server id, while the reads take only camera ids.
         /// </summary>
         Task<UpdateCameraRecordingStorageResultDto> UpdateCameraRecordingStoragesAsync(

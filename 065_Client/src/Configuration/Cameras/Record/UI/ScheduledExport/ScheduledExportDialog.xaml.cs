@@ -1,4 +1,5 @@
 using Telvonex.ClientCommunication.Servers;
+using Client.Common;
 using Telvonex.ClientCommunication.Prism;
 using Client.Common.Cache;
 using Telvonex.Core.Logging;

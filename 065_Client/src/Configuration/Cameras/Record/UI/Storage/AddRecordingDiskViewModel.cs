@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
@@ -212,14 +213,14 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
             }
 
             // Unknown capacities are treated as 0 bytes when computing the default usage limit.
-            var totalCapacity = diskInfo.TotalCapacity.HasValue ? (long)diskInfo.TotalCapacity.Value : 0L;
-            var freeCapacity = diskInfo.FreeCapacity.HasValue ? (long)diskInfo.FreeCapacity.Value : 0L;
+            var totalCapacity = diskInfo.TotalCapacity != null ? long.Parse(diskInfo.TotalCapacity, CultureInfo.InvariantCulture) : 0L;
+            var freeCapacity = diskInfo.FreeCapacity != null ? long.Parse(diskInfo.FreeCapacity, CultureInfo.InvariantCulture) : 0L;
             // The status order matters: no access wins over the minimum total size, which wins
             // over the minimum free space.
             var recordingDiskStatus = GetRecordingDiskStatus(diskInfo);
             // The model carries ServerId.Empty. The target server is passed separately to
             // AddRecordingDisksAsync.
-            var newDisk = new RecordingDiskModel(default, default, ServerId.Empty, totalCapacity, freeCapacity, recordingDiskStatus, RecordingStorageUtilities.GetDefaultMaxUsePercent(freeCapacity, totalCapacity), DefaultRecoringDirectory, 0, false, NetworkPath, default, UserName, Password);
+            var newDisk = new RecordingDiskModel(default, default, ServerId.Empty, totalCapacity, freeCapacity, recordingDiskStatus, RecordingStorageUtilities.GetDefaultMaxUsePercent((ulong)freeCapacity, (ulong)totalCapacity), DefaultRecoringDirectory, 0, false, NetworkPath, default, UserName, Password, null);
             var newDiskDto = AcsDtoDOConverter.ConvertToDto(newDisk);
 
             try
@@ -240,7 +241,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
         {
             // Only reached when IsHardDriveGroupSelected is true, which requires a non-empty list
             // with SelectedDrive set to its first entry unless changed.
-            SelectedDrive.MaxUsePercent = RecordingStorageUtilities.GetDefaultMaxUsePercent(SelectedDrive.Free, SelectedDrive.Capacity);
+            SelectedDrive.MaxUsePercent = RecordingStorageUtilities.GetDefaultMaxUsePercent((ulong)SelectedDrive.Free, (ulong)SelectedDrive.Capacity);
             SelectedDrive.RecordingDirectory = DefaultRecoringDirectory;
 
             var newDiskDto = AcsDtoDOConverter.ConvertToDto(SelectedDrive);

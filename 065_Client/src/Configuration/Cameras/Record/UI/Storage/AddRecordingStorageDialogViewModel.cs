@@ -15,6 +15,7 @@ using Telvonex.UI.Mvvm.Validation;
 using Client.Common.UI.Controls.ServerSelection;
 using Client.Configuration.Cameras.Record.Data;
 using Client.Configuration.Cameras.Record.Process.Storage;
+using Client.Configuration.Storage.Management.Data;
 using Client.Configuration.Server.UserPermission;
 using Client.Properties;
 using WindowsClientApi.Common;

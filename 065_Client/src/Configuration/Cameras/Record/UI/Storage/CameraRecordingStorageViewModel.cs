@@ -24,6 +24,8 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
         {
         }
 
+        public ServerId ServerId => Camera.ServerId;
+
         public CameraRecordingStorageModel RecordingStorage
         {
             get => Get<CameraRecordingStorageModel>();

@@ -41,7 +41,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
             }
             this._contentLoaded = true;
             System.Uri resourceLocater = new System.Uri("/Client;component/configuration/cameras/record/ui/storage/networkdiskcredentialsdialog.xaml", System.UriKind.Relative);
-            Application.LoadComponent(this, resourceLocater);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 
         [EditorBrowsable(EditorBrowsableState.Never), DebuggerNonUserCode, SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode"), GeneratedCode("PresentationBuildTasks", "4.0.0.0")]

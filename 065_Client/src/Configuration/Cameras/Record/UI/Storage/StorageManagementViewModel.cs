@@ -311,7 +311,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
             if (selectedDisk.RecordingsSize > selectedDisk.RecordingsLimit)
             {
                 var result = MessageBoxResult.Yes;
-                dispatcherService.DispatchOnUIThread(() => result = viewService.ShowMessageBox(Application.Current.MainWindow,
+                dispatcherService.DispatchOnUIThread(() => result = viewService.ShowMessageBox(System.Windows.Application.Current.MainWindow,
                     Resources.StorageConfigurationViewModel_RecordingLimitWarning,
                     Resources.CameraStorageViewModel_Recording_disks, MessageBoxButton.OKCancel,
                     MessageBoxImage.Exclamation));
@@ -334,7 +334,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
             }
             catch (Exception e) when (e.IsNotFatal())
             {
-                dispatcherService.DispatchOnUIThread(() => viewService.ShowMessageBox(Application.Current.MainWindow,
+                dispatcherService.DispatchOnUIThread(() => viewService.ShowMessageBox(System.Windows.Application.Current.MainWindow,
                     Resources.RecordingStorageSettings_Failed_Update,
                     Resources.CameraStorageViewModel_Recording_disks, MessageBoxButton.OK,
                     MessageBoxImage.Exclamation));
@@ -370,7 +370,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
             }
             catch (Exception e) when (e.IsNotFatal())
             {
-                dispatcherService.DispatchOnUIThread(() => viewService.ShowMessageBox(Application.Current.MainWindow,
+                dispatcherService.DispatchOnUIThread(() => viewService.ShowMessageBox(System.Windows.Application.Current.MainWindow,
                     Resources.RecordingStorageSettings_Failed_Update,
                     Resources.CameraStorageViewModel_Recording_disks, MessageBoxButton.OK,
                     MessageBoxImage.Exclamation));
@@ -397,7 +397,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
                 if (isLoaded)
                 {
                     dispatcherService.DispatchOnUIThread(() => viewService.ShowMessageBox(
-                        Application.Current.MainWindow, Resources.CameraStorageViewModel_Failed_to_retrieve_recording_disks,
+                        System.Windows.Application.Current.MainWindow, Resources.CameraStorageViewModel_Failed_to_retrieve_recording_disks,
                         Resources.CameraStorageViewModel_Recording_disks,
                         MessageBoxButton.OK, MessageBoxImage.Exclamation));
                     Disks.Clear();
@@ -429,7 +429,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
             if (!success && isLoaded)
             {
                 dispatcherService.DispatchOnUIThread(() => viewService.ShowMessageBox(
-                    Application.Current.MainWindow, Resources.CameraStorageViewModel_Failed_to_retrieve_recording_disks,
+                    System.Windows.Application.Current.MainWindow, Resources.CameraStorageViewModel_Failed_to_retrieve_recording_disks,
                     Resources.CameraStorageViewModel_Recording_disks,
                     MessageBoxButton.OK, MessageBoxImage.Exclamation));
             }
@@ -464,7 +464,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
                 return;
             }
 
-            IList<CameraRecordingStorageDto> cameraRecordingStorages;
+            IReadOnlyList<CameraRecordingStorageModel> cameraRecordingStorages;
             try
             {
                 cameraRecordingStorages = await GetCameraRecordingStoragesAsync(selectedDisk);
@@ -475,7 +475,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
                 return;
             }
             // A disk that is still referenced by any camera's recording storage cannot be removed.
-            if (cameraRecordingStorages.Any(c => c.DiskConfigurationId == selectedDisk.Id))
+            if (cameraRecordingStorages.Any(c => c.Storage?.Id == selectedDisk.Id))
             {
                 ShowDialogOkWarning(Resources.RecordingStorageSettings_Failed_RemoveDiskCameraReference);
                 return;
@@ -511,7 +511,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
 
         private Task MakeDatabaseBackupAsync(RecordingDiskModel selectedDisk)
         {
-            return progressService.ShowProgressAsync(Application.Current.MainWindow, async (model, ct) =>
+            return progressService.ShowProgressAsync(System.Windows.Application.Current.MainWindow, async (model, ct) =>
             {
                 model.Title = Resources.RecordingStorageSettings_RemoveDisk_Title;
                 model.Message = Resources.RecordingStorageSettings_RemoveDisk_Progress;
@@ -524,7 +524,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
         private async Task RemoveDiskAsync(RecordingDiskModel selectedDisk)
         {
             // Removal is by server and disk Id, so the model must carry an Id.
-            Requires.True(selectedDisk.Id != null);
+            Requires(selectedDisk.Id != null);
 
             try
             {
@@ -541,7 +541,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
             Disks.Remove(selectedDisk);
         }
 
-        private async Task<IList<CameraRecordingStorageDto>> GetCameraRecordingStoragesAsync(RecordingDiskModel selectedDisk)
+        private async Task<IReadOnlyList<CameraRecordingStorageModel>> GetCameraRecordingStoragesAsync(RecordingDiskModel selectedDisk)
         {
             var getAllCameraRecordingStoragesAsync = await cameraRecordingStorageService.GetAllCameraRecordingStoragesAsync(
                 selectedDisk.ServerId, CancellationToken.None);
@@ -620,7 +620,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
         private void ShowDialogOkWarning(string message)
         {
              dispatcherService.DispatchOnUIThread(() => viewService.ShowMessageBox(
-                Application.Current.MainWindow, message,
+                System.Windows.Application.Current.MainWindow, message,
                 Resources.RecordingStorageSettings_RemoveDisk_Title, MessageBoxButton.OK, MessageBoxImage.Exclamation));
         }
 
@@ -630,7 +630,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
             // The message box is shown on the UI thread. The result is captured through the
             // closure.
             dispatcherService.DispatchOnUIThread(() => result = viewService.ShowMessageBox(
-                Application.Current.MainWindow,
+                System.Windows.Application.Current.MainWindow,
                 Regex.Unescape(Resources.RecordingStorageSettings_Warning_RemoveDiskWithRecordings),
                 Resources.RecordingStorageSettings_RemoveDisk_Title,
                 MessageBoxButton.YesNo, MessageBoxImage.Exclamation));

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Client.Common.UI.Controls.Grid;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 
 namespace Client.Configuration.Cameras.Record.UI.Storage;

@@ -37,6 +37,7 @@ using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.Cameras;
+using AddCameraResultDto = WindowsClientApi.Video.Recording.AddCameraResultDto;
 using WindowsClientApi.Video.Bookmarks;
 using Application = System.Windows.Application;
 
@@ -1373,7 +1374,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
                     {
                         // A disconnect may cancel and dispose the shared source, so reading its
                         // Token throws ObjectDisposedException, which is ignored here.
-                        await Cameras.UpdateAsync(cameraIdsToUpdate, force: false, updateCts.Token);
+                        await Cameras.UpdateAsync(cameraIdsToUpdate, ct: updateCts.Token);
                     }
                     catch (ObjectDisposedException)
                     {
@@ -1701,16 +1702,16 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
         /// </summary>
         private async Task ShowWarningDialogAsync(string messageBoxText, string caption, string dialogTelemetryName = null)
         {
-            _ = await dispatcherService.DispatchOnUIThreadAsync(() =>
+            await dispatcherService.DispatchOnUIThreadAsync(() =>
             {
                 if (dialogTelemetryName == null)
                 {
-                    viewService.ShowMessageBox(Application.Current.MainWindow, messageBoxText, caption,
+                    viewService.ShowMessageBox(System.Windows.Application.Current.MainWindow, messageBoxText, caption,
                         MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;
                 }
 
-                viewService.ShowMessageBoxWithTelemetry(Application.Current.MainWindow, messageBoxText, caption,
+                viewService.ShowMessageBoxWithTelemetry(System.Windows.Application.Current.MainWindow, messageBoxText, caption,
                     MessageBoxButton.OK, MessageBoxImage.Warning, dialogTelemetryName);
             });
         }

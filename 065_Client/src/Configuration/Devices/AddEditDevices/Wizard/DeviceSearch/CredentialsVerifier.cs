@@ -1,4 +1,5 @@
 using Client.Configuration.Cameras.SetupWizard.Private;
+using CA.Core.Remoting;
 using Client.Configuration.Devices.Certificate.Private;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,5 @@
 using Client.Configuration.Cameras.SetupWizard.Private;
+using CA.Core.Remoting;
 namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch
 {
     using System;

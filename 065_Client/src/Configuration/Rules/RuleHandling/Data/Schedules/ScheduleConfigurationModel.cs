@@ -25,6 +25,13 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Schedules
             ScheduleExceptions = new ConcurrentObservableCollection<ScheduleExceptionModel>();
         }
 
+        /// <summary>
+        /// A new schedule of a server, not yet stored (no id or version).
+        /// </summary>
+        public ScheduleConfigurationModel(ServerId serverId) : this(null, null, serverId)
+        {
+        }
+
         public ScheduleConfigurationModel(int? id, int? version, ServerId serverId) : base(id, version, serverId)
         {
             Timeslots = new ConcurrentObservableCollection<TimeslotModel>();

@@ -75,7 +75,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
             {
                 // A null Camera or a camera absent from the cache both give the "missing" text and
                 // a warning.
-                var cameraName = this.cacheService.GetCache<ICameraCache>(this.ServerId).FindById(this.Camera)?.Name;
+                var cameraName = this.cacheService.GetCache<ICameraCache>(this.ServerId).FindById(new CameraId(this.Camera, this.ServerId))?.Name;
                 if (cameraName == null)
                 {
                     Log.Warn("Displaying incomplete data");

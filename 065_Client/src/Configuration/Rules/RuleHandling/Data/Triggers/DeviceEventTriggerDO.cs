@@ -95,7 +95,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
                 // A camera name found in the cache takes priority over the device name.
                 if (this.Camera != null)
                 {
-                    var camera = this.cacheService.GetCache<ICameraCache>(this.ServerId).FindById(this.Camera);
+                    var camera = this.cacheService.GetCache<ICameraCache>(this.ServerId).FindById(new CameraId(this.Camera, this.ServerId));
                     if (camera != null)
                     {
                         description = camera.Name;

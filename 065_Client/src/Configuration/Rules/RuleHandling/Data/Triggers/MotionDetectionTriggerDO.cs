@@ -70,7 +70,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
         {
             get
             {
-                CameraDO camera = cacheService.GetCache<ICameraCache>(ServerId).FindById(Camera);
+                var camera = cacheService.GetCache<ICameraCache>(ServerId).FindById(new CameraId(Camera, ServerId));
 
                 if (camera == null)
                 {

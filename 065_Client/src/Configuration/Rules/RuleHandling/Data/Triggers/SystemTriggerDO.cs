@@ -207,7 +207,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
                     {
                         if (camId != null)
                         {
-                            CameraDO cam = cameraCache.FindById((int)camId);
+                            var cam = cameraCache.FindById(new CameraId(camId, ServerId));
 
                             if (cam != null)
                             {

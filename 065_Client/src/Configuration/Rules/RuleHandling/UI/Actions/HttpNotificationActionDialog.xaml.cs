@@ -296,7 +296,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
             // AuthenticationMethods is a bound collection and must be changed on the UI thread.
             Task.Run(async () =>
             {
-                var advancedSettings = await advancedServerSettingsService.GetAllModifiedAdvancedServerSettingsAsync(ServerId);
+                var advancedSettings = await advancedServerSettingsService.GetAllModifiedAdvancedServerSettingsAsync(ServerId, CancellationToken.None);
 
                 // A null result leaves only the two digest choices in the list.
                 if (advancedSettings == null)

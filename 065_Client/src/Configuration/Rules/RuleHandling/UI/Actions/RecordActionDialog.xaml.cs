@@ -14,6 +14,7 @@ using Telvonex.Core.Logging;
 using Telvonex.Core.Logging.Private;
 using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
+using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Telvonex.UI;
 using Client.Common.Cameras.Data;
 using Client.Configuration.Cameras.Record.Data;
@@ -223,7 +224,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
                     var currentCamera = (CameraModel)CameraList.CurrentItem;
                     // Recorder devices get no category settings, so the section stays hidden for
                     // them.
-                    if (await cameraRecordingStorageService.TryGetTelvonexRecorderAsync(currentCamera.ToCameraIdDto()) != null)
+                    if (await cameraRecordingStorageService.TryGetTelvonexRecorderAsync(currentCamera.ToCameraIdDto(), CancellationToken.None) != null)
                     {
                         return; //skip settings for recorder devices.
                     }
@@ -265,7 +266,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
             var profiles = AllCameraStreamConfigurations
                 .Where(stream => stream.CameraId == cameraId)
                 .Distinct((x, y) => x.QualityLevel == y.QualityLevel);
-            SelectRecordingSettingControl.Profiles = new ObservableCollection<StreamConfigurationModel>(profiles);
+            SelectRecordingSettingControl.Profiles = new ConcurrentObservableCollection<StreamConfigurationModel>(profiles);
             SelectRecordingSettingControl.InitialList = SelectRecordingSettingControl.Profiles;
 
             SelectCurrentStream(recordAction);

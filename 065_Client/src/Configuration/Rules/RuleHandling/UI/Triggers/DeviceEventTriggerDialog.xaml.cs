@@ -252,7 +252,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
 				dialog.getEventDescriptionsCancellationTokenSource = null;
 			}
 
-			if (device == null || dialog.serverId == Guid.Empty)
+			if (device == null || dialog.serverId == ServerId.Empty)
 			{
 				return;
 			}
@@ -376,7 +376,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
 			Log.Info("Updating activity graph with {0}", currentContentFilter);
 
 			var device = new MinimalDeviceDto(SelectedDevice.DeviceId);
-			IList<ContentFilterDto> contentFilterDtos = DtoModelConverter.ConvertToContentFilterDtoList(contentFilter.ToList());
+			IList<ContentFilterDto> contentFilterDtos = Data.DtoModelConverter.ConvertToContentFilterDtoList(contentFilter.ToList());
 			runningSubscriptionCts = new CancellationTokenSource();
 			subscriptionTask = ruleFacade.SubscribeToDeviceEventAsync(
 					ServerId,

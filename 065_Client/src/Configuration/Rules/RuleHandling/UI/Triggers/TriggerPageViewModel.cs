@@ -50,8 +50,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
 
         public async Task UpdateTriggerCapabilitiesAsync(ServerId serverId, CancellationToken ct)
         {
-            var getCameraTriggersTask = this.configureCamerasService.GetCameraTriggerCapabilitiesAsync(serverId: serverId, forceGet: false, ct);
-            var getDeviceTriggersTask = this.configureCamerasService.GetDeviceTriggerCapabilitiesAsync(serverId: serverId, forceGet: false, ct);
+            var getCameraTriggersTask = this.configureCamerasService.GetCameraTriggerCapabilitiesAsync(serverId: serverId, shouldFlushCapabilities: false, ct);
+            var getDeviceTriggersTask = this.configureCamerasService.GetDeviceTriggerCapabilitiesAsync(serverId: serverId, shouldFlushCapabilities: false, ct);
             // Both capability requests run at the same time; the check after them keeps a
             // cancelled update from overwriting the current lists.
             await Task.WhenAll(getCameraTriggersTask, getDeviceTriggersTask);

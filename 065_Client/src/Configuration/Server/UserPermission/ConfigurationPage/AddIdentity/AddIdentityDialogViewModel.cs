@@ -241,7 +241,7 @@ namespace Client.Configuration.Server.UserPermission.ConfigurationPage.AddIdenti
         {
             // Only CONNECTED queries domain info; every other state resets the dialog and shows
             // the no-contact warning.
-            if (serverConnectionState == ServerConnectionState.CONNECTED)
+            if (serverConnectionState == ServerConnectionState.Connected)
             {
                 IsServerConnected = true;
                 UpdateDomainInfoAsync().CrashOnFaulted();

@@ -84,7 +84,7 @@ namespace Client.Configuration.Server.UserPermission.Private.Edit
             var comboBox = sender as ComboBox;
 
             // Allow deletion to empty string
-            if (comboBox?.Text == Resources.None && e.Key == Key.Back)
+            if (comboBox?.Text == Properties.Resources.None && e.Key == Key.Back)
             {
                 comboBox.Text = string.Empty;
                 return;

@@ -36,12 +36,12 @@ namespace Client.Configuration.Storage.Management.StorageIdentity.Private
         /// <summary>
         /// The abstract base has no ToDto. Callers pick the overload by the concrete model type.
         /// </summary>
-        public static LocalDiskIdentityDto ToDto(LocalDiskIdentityModel localDisk)
+        public static LocalDiskIdentityDto ToDto(this LocalDiskIdentityModel localDisk)
         {
             return new LocalDiskIdentityDto(localDisk.ServerId, localDisk.DisplayName, localDisk.RootPath);
         }
 
-        public static NasIdentityDto ToDto(NasIdentityModel nas)
+        public static NasIdentityDto ToDto(this NasIdentityModel nas)
         {
             return new NasIdentityDto(nas.ServerId, nas.DisplayName, nas.RootPath);
         }

@@ -6,7 +6,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Result
     /// <summary>
     /// What callers use of <see cref="ResultViewModel"/>.
     /// </summary>
-    internal interface IResultViewModel
+    internal interface IResultViewModel : Client.Common.UI.Wizard.IWizardPage<Client.Discovery.Private.AddDevices.Wizard.WizardState>
     {
         ObservableCollection<IFailedDeviceViewModel> UnsuccessfulDevices { get; }
 

@@ -12,5 +12,6 @@ namespace Client.Management.Certificates.Private.UI.CertificateWizard
         GeneratedCA,
 
         ExternalCertificate,
+        ExistingCA,
     }
 }

@@ -1,3 +1,4 @@
+using Client.Common.Telemetering;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
 using System;

@@ -7,6 +7,7 @@ using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.Streaming.Live.MechanicalPtz;
 using WindowsClientApi.VideoSourceHandling.Ptz;
 using Client.LiveView.Ptz.Private;
+using IPtzService = Client.Common.UI.Controls.Streaming.Live.MechanicalPtz.IPtzService;
 
 namespace Client.Views.Cameras.Modules.Live.Private
 {

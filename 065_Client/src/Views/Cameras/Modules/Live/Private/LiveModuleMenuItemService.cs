@@ -23,7 +23,6 @@ using WindowsClientApi.Video.Cameras;
 using WindowsClientApi.VideoSourceHandling.Onvif;
 using CA.Core.Text;
 using WindowsClientApi.DeviceHandling.Devices;
-using Client.LiveView.Ptz.Private;
 
 namespace Client.Views.Cameras.Modules.Live.Private
 {

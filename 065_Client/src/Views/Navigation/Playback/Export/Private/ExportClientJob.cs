@@ -32,6 +32,7 @@ using WindowsClientApi.Video.Recording;
 using Telvonex.MediaStreaming.DataStreaming;
 using Telvonex.MediaStreaming.ServerClientConnection;
 using Client.Recording.Export;
+using ProgressReportingFilter = Client.Recording.Export.ProgressReportingFilter;
 
 namespace Client.Views.Navigation.Playback.Export.Private
 {

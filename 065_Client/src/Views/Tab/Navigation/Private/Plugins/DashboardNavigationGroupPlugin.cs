@@ -8,6 +8,7 @@ using Client.Common.Cache.ComponentWebPages;
 using Client.Common.Cache.ComponentWebPages.Data;
 using Client.Views.Data;
 using IWebPageCacheService = Client.Common.Cache.ComponentWebPages.IWebPageCacheService;
+using PresentationPlace = WindowsClientApi.Services.WebPages.Dtos.PresentationPlace;
 
 namespace Client.Views.Tab.Navigation.Private.Plugins;
 

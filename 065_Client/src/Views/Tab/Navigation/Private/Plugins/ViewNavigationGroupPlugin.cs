@@ -15,7 +15,7 @@ using Client.Common.UI.Controls.CustomToolTip;
 using Client.Common.Cameras.Data;
 using Client.Views.Data;
 using WindowsClientApi.Services.Views;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.Layout;
 using Client.Properties;
 
 namespace Client.Views.Tab.Navigation.Private.Plugins

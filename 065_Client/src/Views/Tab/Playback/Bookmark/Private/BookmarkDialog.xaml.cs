@@ -47,7 +47,7 @@ namespace Client.Views.Tab.Playback.Bookmark.Private
         /// </summary>
         private void PositionInLowerRightCorner()
         {
-            var parent = Owner ?? Application.Current.MainWindow;
+            var parent = Owner ?? System.Windows.Application.Current.MainWindow;
             var workingArea = (parent != null
                     ? System.Windows.Forms.Screen.FromHandle(
                         new System.Windows.Interop.WindowInteropHelper(parent).Handle)

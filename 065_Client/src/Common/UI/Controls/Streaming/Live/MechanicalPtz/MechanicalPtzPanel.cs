@@ -11,7 +11,6 @@ using Telvonex.MediaEngine.Streaming.Data;
 using Telvonex.MediaEngine.UI;
 using Client.Common.Cameras.Data;
 using WindowsClientApi.VideoSourceHandling.Ptz;
-using Client.LiveView.Ptz.Private;
 using Client.Views.Cameras.Private.Modules.Live;
 using CanBeNullAttribute = JetBrains.Annotations.CanBeNullAttribute;
 

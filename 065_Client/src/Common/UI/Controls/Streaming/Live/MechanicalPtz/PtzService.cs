@@ -13,6 +13,7 @@ using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.Streaming.Live.MechanicalPtz.Private;
 using WindowsClientApi.Common;
 using WindowsClientApi.Video.Ptz;
+using WindowsClientApi.VideoSourceHandling.Ptz;
 
 namespace Client.Common.UI.Controls.Streaming.Live.MechanicalPtz
 {
@@ -20,7 +21,7 @@ namespace Client.Common.UI.Controls.Streaming.Live.MechanicalPtz
     /// Sends PTZ commands for cameras through a single-slot throttler, so only one command runs at
     /// a time. Timed zooms get per-camera timers that send a zero-speed zoom when they elapse.
     /// </summary>
-    public class PtzService : IDisposable
+    public class PtzService : IPtzService
     {
         private readonly IPtzFacade ptzFacade;
         private readonly ICameraCacheService cameraCacheService;

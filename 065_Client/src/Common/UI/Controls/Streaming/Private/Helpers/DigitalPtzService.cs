@@ -9,6 +9,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.MediaEngine.Streaming;
 using Telvonex.MediaEngine.UI;
 

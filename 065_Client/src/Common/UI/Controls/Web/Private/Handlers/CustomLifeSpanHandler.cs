@@ -96,7 +96,7 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
 
                 // The WPF control must be built on the UI thread. Unwrap makes the await cover the
                 // inner async lambda, so the deferral completes only after NewWindow is set.
-                await Application.Current.Dispatcher.InvokeAsync(async () =>
+                await System.Windows.Application.Current.Dispatcher.InvokeAsync(async () =>
                 {
                     var popupWebView = new WebView2();
                     // A null or shared session uses the environment's default profile. Otherwise

@@ -23,7 +23,7 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
         {
             DialogSettings settings = new DialogSettings();
             settings.Register(nameof(AudioSourceViewModel.Name), DefaultColumnWidths.AudioSourceName, true);
-            settings.Register(nameof(AudioSourceViewModel.AudioInputOutput), DefaultColumnWidths.AudioSourceInputOutput, true);
+            settings.Register(nameof(SelectAudioSourceDialogViewModel.AudioInputOutput), DefaultColumnWidths.AudioSourceInputOutput, true);
             settings.Register(nameof(AudioSourceViewModel.MacAddress), DefaultColumnWidths.AudioSourceMacAddress, true);
             settings.Register(nameof(AudioSourceViewModel.Model), DefaultColumnWidths.AudioSourceModel, true);
             return settings;

@@ -354,8 +354,8 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
             Asserter.Requires(oldConfiguration.AudioCapabilities != null);
             Asserter.Requires(newConfiguration.MicrophoneSource != null);
             Asserter.Requires(newConfiguration.SpeakerSource != null);
-            Asserter.Requires(newConfiguration.MicrophoneSource.Id != AudioSourceViewModel.KeepCurrentAudioSourceId);
-            Asserter.Requires(newConfiguration.SpeakerSource.Id != AudioSourceViewModel.KeepCurrentAudioSourceId);
+            Asserter.Requires(newConfiguration.MicrophoneSource.Id != AudioSourceViewModel.KeepAudioSettingsId);
+            Asserter.Requires(newConfiguration.SpeakerSource.Id != AudioSourceViewModel.KeepAudioSettingsId);
             Asserter.Requires(newConfiguration.MicrophoneUsage != MicrophoneUsageType.KeepCurrentSettings);
 
             // If the requested microphone and usage don't fit the camera, the whole selection is
@@ -375,13 +375,13 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
                     oldConfiguration.RecordAudio);
                 // When the old usage is None, both ids become -2. When the old usage is active but
                 // no id is stored, they become -1. Otherwise the stored ids are kept.
-                var microphoneDeviceId = oldMicrophoneUsage != MicrophoneUsageType.None ? oldConfiguration.MicrophoneDeviceId ?? -1 : -2;
+                var oldMicrophoneDeviceId = oldMicrophoneUsage != MicrophoneUsageType.None ? oldConfiguration.MicrophoneDeviceId ?? -1 : -2;
                 var microphoneAudioSource = oldMicrophoneUsage != MicrophoneUsageType.None ? oldConfiguration.MicrophoneAudioSource ?? -1 : -2;
 
                 newConfiguration = newConfiguration.With(
                     microphoneSource: new AudioSourceViewModel(
-                        microphoneDeviceId,
-                        microphoneDeviceId,
+                        oldMicrophoneDeviceId,
+                        oldMicrophoneDeviceId,
                         string.Empty,
                         false,
                         camera.ServerId,
@@ -390,7 +390,7 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
                         null,
                         null,
                         null),
-                    microphoneUsage: oldMicrophoneUsage);
+                    microphoneUsageType: oldMicrophoneUsage);
             }
 
             // These flags are written onto the level view models themselves. This must happen
@@ -591,14 +591,14 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
         /// </summary>
         private static bool IsValidMicrophoneAndUsage(CameraModel camera, AudioSourceViewModel newConfigurationMicrophoneSource, MicrophoneUsageType newConfigurationMicrophoneUsage, bool builtInAudioIsSupported, bool recordingExternalAudioIsSupported)
         {
-            Asserter.Requires(newConfigurationMicrophoneSource.Id != AudioSourceViewModel.KeepCurrentAudioSourceId);
+            Asserter.Requires(newConfigurationMicrophoneSource.Id != AudioSourceViewModel.KeepAudioSettingsId);
             Asserter.Requires(newConfigurationMicrophoneUsage != MicrophoneUsageType.KeepCurrentSettings);
 
             switch (newConfigurationMicrophoneSource.Id)
             {
-                case AudioSourceViewModel.NoneAudioSourceId:
+                case AudioSourceViewModel.NoAudioId:
                     return newConfigurationMicrophoneUsage == MicrophoneUsageType.None;
-                case AudioSourceViewModel.CameraAudioSourceId:
+                case AudioSourceViewModel.BuiltInAudioId:
                     if (!builtInAudioIsSupported)
                     {
                         return false;

@@ -455,7 +455,7 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
         public override void OnUnloaded()
         {
             base.OnUnloaded();
-            ((ObservableCollection<CameraStreamingViewModel>)Cameras).CollectionChanged -= OnCollectionChanged;
+            Cameras.CollectionChanged -= OnCollectionChanged;
             Cameras.CameraUpdated -= OnCameraListUpdated;
             Cameras.Loaded -= OnCameraListLoaded;
             SelectedCameras.CollectionChanged -= OnCollectionChanged;
@@ -1566,7 +1566,7 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
                     // Each DTO is matched back to its camera by both camera id and server id. An
                     // unmatched DTO is logged and produces no update.
                     var cameraViewModel = configurableCameras.FirstOrDefault(camera => camera?.Camera?.Id == currentOldConfiguration?.CameraId &&
-                                                                                       camera?.Camera?.ServerId == currentOldConfiguration?.ServerId);
+                                                                                       camera?.Camera?.ServerId.Value == currentOldConfiguration?.ServerId);
                     var camera = cameraViewModel?.Camera;
                     if (camera == null)
                     {
@@ -1582,7 +1582,7 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
                         var mediaProfileUpdateDto = StreamingProfilesHelper.CreateMediaProfileUpdateDto(currentOldConfiguration, camera, newConfiguration.With(
                             microphoneSource: GetSelectedOrOldMicrophone(currentOldConfiguration),
                             speakerSource: GetSelectedOrOldSpeaker(currentOldConfiguration),
-                            microphoneUsage: GetSelectedOrOldMicrophoneUsage(currentOldConfiguration)),
+                            microphoneUsageType: GetSelectedOrOldMicrophoneUsage(currentOldConfiguration)),
                             selectedAudioManagerTargetIds);
 
                         // If VideoAnalytics has been manually removed from MediaProfileConfigurationDto, then don't send an empty VideoAnalytics to the protocol, MediaStreamingApi

@@ -1,6 +1,7 @@
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
+using Client.Common.Telemetering;
 using Client.Configuration.Rules.RuleHandling.Data;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
 using Client.Configuration.Rules.RuleHandling.UI.Actions;

@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using System.Windows.Input;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
@@ -60,5 +61,10 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.AccessControlTrigg
         /// Gets the list of available trigger types for access control.
         /// </summary>
         ObservableCollection<AccessControlTriggerTypeViewModel> TriggerTypes { get; }
+
+        /// <summary>
+        /// Gets or sets the command that closes the dialog with the given result.
+        /// </summary>
+        ICommand DialogResultCommand { get; set; }
     }
 }

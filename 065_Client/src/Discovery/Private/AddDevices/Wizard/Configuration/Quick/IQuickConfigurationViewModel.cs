@@ -7,7 +7,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.Quick
     /// <summary>
     /// What callers use of <see cref="QuickConfigurationViewModel"/>.
     /// </summary>
-    internal interface IQuickConfigurationViewModel
+    internal interface IQuickConfigurationViewModel : Client.Common.UI.Wizard.IWizardPage<Client.Discovery.Private.AddDevices.Wizard.WizardState>
     {
         IDictionary<string, RecordingType> RecordingTypes { get; set; }
 

@@ -10,7 +10,6 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.Quick
     using Client.Common.UI.Wizard;
     using WindowsClientApi.Video.CameraInstallation;
     using Client.Properties;
-    using Client.Configuration.Discovery;
     using Client.Discovery.Private.Storage;
     using RecordingType = WindowsClientApi.Video.CameraInstallation.RecordingType;
 

@@ -5,7 +5,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner
     /// <summary>
     /// What callers use of <see cref="SiteDesignerConfigurationViewModel"/>.
     /// </summary>
-    internal interface ISiteDesignerConfigurationViewModel
+    internal interface ISiteDesignerConfigurationViewModel : Client.Common.UI.Wizard.IWizardPage<Client.Discovery.Private.AddDevices.Wizard.WizardState>
     {
         IEnumerable<IDiscoveredDeviceViewModel> Cameras { get; set; }
 

@@ -77,7 +77,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Install.SiteDesigner
                 {
                     // An empty profile name leaves the camera's discovered name as it is.
                     if (!string.IsNullOrEmpty(camera.SelectedSiteDesignerCamera.Name))
-                        camera.DisplayName = (CameraDisplayName)camera.SelectedSiteDesignerCamera.Name;
+                        camera.DisplayName = camera.SelectedSiteDesignerCamera.Name;
                     keepForDays = camera.SelectedSiteDesignerCamera.RetentionTime;
                     
                     recordingType = GetRecordingType(camera);

@@ -25,7 +25,7 @@ namespace Client.Common.UI.Controls.Streaming.Live.MechanicalPtz.Private
          Space2DDescriptionDto sourceSpace = FindSpace(availableSpaces, configuration.DefaultAbsolutePantTiltPositionSpace) ?? FindSpace(availableSpaces, currentRange.URI);
          // Non-finite limits would produce NaN or infinite ranges, so the spaces are returned
          // unchanged.
-         if (sourceSpace?.XRange == null || sourceSpace.YRange == null || !float.IsFinite(currentRange.XRange.Min) || !float.IsFinite(currentRange.XRange.Max) || !float.IsFinite(currentRange.YRange.Min) || !float.IsFinite(currentRange.YRange.Max))
+         if (sourceSpace?.XRange == null || sourceSpace.YRange == null || !IsFinite(currentRange.XRange.Min) || !IsFinite(currentRange.XRange.Max) || !IsFinite(currentRange.YRange.Min) || !IsFinite(currentRange.YRange.Max))
          {
             return availableSpaces;
          }
@@ -55,7 +55,7 @@ namespace Client.Common.UI.Controls.Streaming.Live.MechanicalPtz.Private
          // Zoom limits are taken as coordinates of the first space, so only that entry is replaced
          // and the rest keep their full range.
          Space1DDescriptionDto sourceSpace = availableSpaces[0];
-         if (sourceSpace?.XRange == null || !float.IsFinite(currentRange.Min) || !float.IsFinite(currentRange.Max))
+         if (sourceSpace?.XRange == null || !IsFinite(currentRange.Min) || !IsFinite(currentRange.Max))
          {
             return availableSpaces;
          }
@@ -106,5 +106,8 @@ namespace Client.Common.UI.Controls.Streaming.Live.MechanicalPtz.Private
          float normalizedValue = (value - sourceRange.Min) / sourceDistance;
          return targetRange.Min + normalizedValue * (targetRange.Max - targetRange.Min);
       }
+
+      // float.IsFinite is not in .NET Framework 4.8.
+      private static bool IsFinite(float value) => !float.IsNaN(value) && !float.IsInfinity(value);
    }
 }

@@ -35,7 +35,7 @@ using WindowsClientApi.VideoSourceHandling.ImageHealth;
 using WindowsClientApi.VideoSourceHandling.TimeOverlay;
 using WindowsClientApi.Video.Recording;
 using WindowsClientApi.Video.Cameras;
-using AddCameraResultDto = WindowsClientApi.Video.Cameras.AddCameraResultDto;
+using AddCameraResultDto = WindowsClientApi.Video.Recording.AddCameraResultDto;
 using WindowsClientApi.Video.Bookmarks;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration.Apply

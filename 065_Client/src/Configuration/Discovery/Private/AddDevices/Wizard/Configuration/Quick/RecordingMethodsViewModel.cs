@@ -245,7 +245,7 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration
             {
                 Log.Info("User prompted with object detection recording warning.");
                 // The main window is the fallback owner when the view has no owner window.
-                var result = viewService.ShowMessageBoxWithTelemetry(View?.FindOwner() ?? Application.Current.MainWindow,
+                var result = viewService.ShowMessageBoxWithTelemetry(View?.FindOwner() ?? System.Windows.Application.Current.MainWindow,
                                                                      Properties.Resources.ConfigureRecordingMethod_OnlyObjectDetection_WarningText,
                                                                      Properties.Resources.ConfigureRecordingMethod_OnlyObjectDetection_WarningHeader,
                                                                      MessageBoxButton.YesNo,

@@ -1,4 +1,5 @@
 using WindowsClientApi.Video.CameraInstallation;
+using RecordingTypeDto = WindowsClientApi.Video.CameraInstallation.RecordingType;
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Servers;
 using CA.Core.Remoting;
@@ -16,7 +17,8 @@ using System.Threading.Tasks;
 using System.Windows.Media;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Services.Views;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.Layout;
+using WindowsClientApi.Services.Views.ViewFrame;
 using WindowsClientApi.Common.FileStreaming;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Services.SiteDesigner;

@@ -4,6 +4,7 @@ using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Telvonex.UI.Telemetry;
 using Client.Common;
 using Client.Common.Cache.Cameras;
+using Client.Common.Telemetering;
 using Client.Common.UI.ValidationRules;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
 using Client.Properties;

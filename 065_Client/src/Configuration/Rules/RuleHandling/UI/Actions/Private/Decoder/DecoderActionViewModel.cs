@@ -11,7 +11,7 @@ using Client.Properties;
 using Client.Views.Data;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Actions;
-using WindowsClientApi.Video.LiveViewLayout;
+using WindowsClientApi.Services.Views.Layout;
 
 namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Decoder
 {

@@ -289,7 +289,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Email
 
             var dialog = new SelectCamerasDialog
             {
-                Owner = View.FindOwner() ?? Application.Current.MainWindow,
+                Owner = View.FindOwner() ?? System.Windows.Application.Current.MainWindow,
                 Description = Resources.Common_SelectCamerasDescriptionEmailAction
             };
 

@@ -292,7 +292,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.HttpNotific
             this.SelectedAuthenticationMethod = HttpNotificationHelper.GetAuthenticationMethodString(this.HttpNotificationAction.AuthenticationMethod);
 
             var settings =
-                await this.advancedServerSettingsService.GetAllModifiedAdvancedServerSettingsAsync(this.ServerId);
+                await this.advancedServerSettingsService.GetAllModifiedAdvancedServerSettingsAsync(this.ServerId, CancellationToken.None);
 
             // With no settings the method returns early. The authentication list then stays at its
             // default two entries, and the password box keeps its initial state, so a stored
@@ -369,7 +369,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.HttpNotific
 
             var clonedDto = Data.Actions.DtoModelConverter.ConvertToHttpNotificationActionDto(clonedAction);
             // If the view has no owning window, the application main window is used as the owner.
-            var owner = this.View.FindOwner() ?? Application.Current.MainWindow;
+            var owner = this.View.FindOwner() ?? System.Windows.Application.Current.MainWindow;
             var result = await this.ruleService.TestHttpNotificationAsync(clonedDto, owner, ServerId);
             // A null result ends the test without showing any dialog.
             if (result == null)

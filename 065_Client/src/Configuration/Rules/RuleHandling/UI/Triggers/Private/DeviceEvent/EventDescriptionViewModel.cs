@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Telvonex.UI.Mvvm;
 using WindowsClientApi.Services.RuleHandling.Events;
 
@@ -22,7 +23,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.DeviceEven
         {
             get
             {
-                return dataModel.Data;
+                return ToItemDescriptions(dataModel.Data);
             }
         }
 
@@ -49,7 +50,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.DeviceEven
         {
             get
             {
-                return dataModel.Key;
+                return ToItemDescriptions(dataModel.Key);
             }
         }
 
@@ -76,7 +77,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.DeviceEven
         {
             get
             {
-                return dataModel.Source;
+                return ToItemDescriptions(dataModel.Source);
             }
         }
 
@@ -100,6 +101,20 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.DeviceEven
             {
                 return dataModel.TopicDescription;
             }
+        }
+
+        /// <summary>
+        /// The description DTO carries its items as simple items (name, type, state flag, legal values); the filter grid
+        /// takes them as item descriptions. None is optional.
+        /// </summary>
+        private static IList<EventItemDescriptionDto> ToItemDescriptions(IList<SimpleItemDto> items)
+        {
+            return items?.Select(item => new EventItemDescriptionDto(
+                new EventItemSignatureDto(item.Name, (EventItemTypeDto)item.SimpleItemType),
+                item.NiceName,
+                item.IsState,
+                item.LegalValues,
+                false)).ToList();
         }
     }
 }

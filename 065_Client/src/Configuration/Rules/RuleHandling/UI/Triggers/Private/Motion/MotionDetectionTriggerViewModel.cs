@@ -202,7 +202,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.Motion
 
                 await this.motionDetectionVersionChecker.OpenMotionDetectionConfigurationDialogAsync(
                     new WindowWrapper(
-                        View.FindOwner() ?? Application.Current?.MainWindow),
+                        View.FindOwner() ?? System.Windows.Application.Current?.MainWindow),
                     cameras,
                     default);
             }

@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using System.Linq;
+
+namespace System.Threading.Tasks
+{
+    public static class TaskEx2
+    {
+        /// <summary>
+        /// A task that has already run to completion.
+        /// </summary>
+        public static Task FromIsCompleted() => Task.FromResult(true);
+
+        /// <summary>
+        /// Starts the work for every item at once and completes when all of it has.
+        /// </summary>
+        public static Task Parallel<T>(IEnumerable<T> items, Func<T, Task> work) => Task.WhenAll(items.Select(work).ToList());
+    }
+}

@@ -1,0 +1,62 @@
+using System.Windows;
+
+namespace Telvonex.UI.Mvvm
+{
+    /// <summary>
+    /// Attached behaviour that connects an element to the view model in its DataContext the way
+    /// <see cref="ViewService"/> connects a window: the view model gets the element as its view,
+    /// and is told when the element is loaded and unloaded.
+    /// </summary>
+    public static class ViewServiceBehaviors
+    {
+        public static readonly DependencyProperty IsConnectedToViewModelProperty = DependencyProperty.RegisterAttached(
+            "IsConnectedToViewModel", typeof(bool), typeof(ViewServiceBehaviors), new PropertyMetadata(false, OnIsConnectedToViewModelChanged));
+
+        public static bool GetIsConnectedToViewModel(DependencyObject element)
+        {
+            return (bool)element.GetValue(IsConnectedToViewModelProperty);
+        }
+
+        public static void SetIsConnectedToViewModel(DependencyObject element, bool value)
+        {
+            element.SetValue(IsConnectedToViewModelProperty, value);
+        }
+
+        private static void OnIsConnectedToViewModelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if (!(d is FrameworkElement element))
+            {
+                return;
+            }
+
+            if ((bool)e.NewValue)
+            {
+                element.Loaded += OnLoaded;
+                element.Unloaded += OnUnloaded;
+            }
+            else
+            {
+                element.Loaded -= OnLoaded;
+                element.Unloaded -= OnUnloaded;
+            }
+        }
+
+        private static void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            var element = (FrameworkElement)sender;
+            if (element.DataContext is ViewModelBase viewModel)
+            {
+                viewModel.View = new ElementView(element);
+                viewModel.OnLoaded();
+            }
+        }
+
+        private static void OnUnloaded(object sender, RoutedEventArgs e)
+        {
+            if (((FrameworkElement)sender).DataContext is ViewModelBase viewModel)
+            {
+                viewModel.OnUnloaded();
+            }
+        }
+    }
+}

@@ -76,7 +76,7 @@ namespace CA.Core.FileSystem
         /// <summary>
         /// The opposite of <see cref="IsValidFilePath"/>.
         /// </summary>
-        public static bool IsInvalidFilePath(string filePath)
+        public static bool IsInvalidFilePath(this string filePath)
         {
             return !IsValidFilePath(filePath);
         }

@@ -69,7 +69,7 @@ namespace CA.Core.IO
         /// <summary>
         /// The name with every character a file name can't hold replaced by an underscore.
         /// </summary>
-        public static string GetSafeFileName(string name)
+        public static string GetSafeFileName(this string name)
         {
             var invalid = Path.GetInvalidFileNameChars();
             var safe = (name ?? string.Empty).ToCharArray();
@@ -87,7 +87,7 @@ namespace CA.Core.IO
         /// <summary>
         /// The time as yyyy-MM-dd HH.mm.ss, which a file name can hold (no colons).
         /// </summary>
-        public static string GetSafeDateTimeString(DateTime dateTime)
+        public static string GetSafeDateTimeString(this DateTime dateTime)
         {
             return dateTime.ToString("yyyy-MM-dd HH.mm.ss", System.Globalization.CultureInfo.InvariantCulture);
         }

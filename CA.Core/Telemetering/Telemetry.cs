@@ -28,12 +28,22 @@ namespace CA.Core.Telemetering
             TelemetryLog.Debug("Page view {0} ({1}, {2}, {3}, {4})", pageName, source, type, action, extraValue);
         }
 
+        public static void PageView(string pageName, string pageParentName, string controlName, string action, string valueName)
+        {
+            PageView(pageName, (object)pageParentName, controlName, action, valueName);
+        }
+
         public static void Event(TelemetryCategory category, string name, TelemetryProperties properties = null, bool flush = false)
         {
             if (!IsEnabled)
                 return;
 
             TelemetryLog.Debug("Event {0}.{1}{2}", category, name, Format(properties));
+        }
+
+        public static void Event(TelemetryCategory category, string name, TelemetryProperties properties, bool flush, bool forceSend)
+        {
+            Event(category, name, properties, flush);
         }
 
         public static void Exception(TelemetryCategory category, Exception exception, TelemetryProperties properties = null)

@@ -75,6 +75,10 @@ namespace Telvonex.ClientCommunication.Servers
         Online = Connected,
         Established = Connected,
         UpgradableConnection = Connected,
-        Offline = Disconnected
+        Offline = Disconnected,
+        // The name the certificate commands give a connected server (its certificate was trusted to connect).
+        HttpsCertifiedTrusted = Connected,
+        // The name the motion detection activity poller gives the connected state it polls in.
+        Controlled = Connected
     }
 }

@@ -11,5 +11,18 @@ namespace Client.Common
         {
             Clipboard.SetText(value);
         }
+
+        public bool TrySetText(string value)
+        {
+            try
+            {
+                SetText(value);
+                return true;
+            }
+            catch (System.Runtime.InteropServices.COMException)
+            {
+                return false;
+            }
+        }
     }
 }

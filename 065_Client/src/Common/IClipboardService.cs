@@ -6,5 +6,10 @@ namespace Client.Common
     public interface IClipboardService
     {
         void SetText(string value);
+
+        /// <summary>
+        /// False when the clipboard could not be opened.
+        /// </summary>
+        bool TrySetText(string value);
     }
 }

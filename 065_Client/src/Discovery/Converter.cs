@@ -31,7 +31,7 @@ namespace Client.Discovery
         ///     Used to convert a DiscoveredCamera to a list of credentials with information about how to try to connect to the
         ///     camera.
         /// </summary>
-        public static IReadOnlyList<ConnectionInfoDto> ToConnectionInfoDtos(DiscoveredDevice device,
+        public static IReadOnlyList<ConnectionInfoDto> ToConnectionInfoDtos(this DiscoveredDevice device,
             string userName, string password, bool useDigest)
         {
             // Only device is checked. A null userName or password is passed on unchanged.
@@ -151,7 +151,7 @@ namespace Client.Discovery
         /// With addServerName, "D:" on server "Rec1" becomes "D: on Rec1", which tells apart
         /// same-named drives on several servers.
         /// </summary>
-        public static DriveInfoData ToDriveInfoData(DriveInfoDataDto driveInfoDataDto, bool addServerName = false)
+        public static DriveInfoData ToDriveInfoData(this DriveInfoDataDto driveInfoDataDto, bool addServerName = false)
         {
             var driveName = driveInfoDataDto.Name;
             if (addServerName)

@@ -92,6 +92,17 @@ namespace Client.Themes
         }
 
         /// <summary>
+        /// The import page's title image (camera setup wizard).
+        /// </summary>
+        public static ImageSource Import
+        {
+            get
+            {
+                return ThemeImageCache.GetImage("Import.png");
+            }
+        }
+
+        /// <summary>
         /// Search result background
         /// </summary>
         public static ImageSource SearchResult

@@ -23,5 +23,16 @@ namespace WindowsClientApi.Common.ServerSettings
 
         [DataMember]
         public bool IsAccessible { get; private set; }
+
+        /// <summary>
+        /// True when the server found enough free space on the disk for the corrupt recordings.
+        /// </summary>
+        [DataMember]
+        public bool HasEnoughFreeSpace { get; set; }
+
+        /// <summary>
+        /// The disk is there and can be written to.
+        /// </summary>
+        public bool HasOkStatus => IsAvailable && IsAccessible;
     }
 }

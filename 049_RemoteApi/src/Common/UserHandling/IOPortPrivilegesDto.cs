@@ -35,6 +35,12 @@ namespace WindowsClientApi.Common.UserHandling
             set { this.name = value; }
         }
 
+        /// <summary>
+        /// Names of the devices the port belongs to.
+        /// </summary>
+        [DataMember]
+        public System.Collections.Generic.IList<string> DeviceNames { get; set; }
+
         public bool IsOutput
         {
             get { return this.isOutput; }

@@ -65,6 +65,12 @@ namespace WindowsClientApi.DeviceHandling.Devices {
         public string Manufacturer { get; }
         [DataMember]
         public bool HasDefaultPassword { get; }
+
+        // What the newer add-device wizard's result page shows for a device that was not added.
+        [DataMember]
+        public string Name { get; set; }
+        [DataMember]
+        public string DisplayAddress { get; set; }
     }
 
     /// <summary>

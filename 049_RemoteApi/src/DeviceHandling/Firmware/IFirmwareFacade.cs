@@ -76,5 +76,10 @@ namespace WindowsClientApi.DeviceHandling.Firmware
         /// </remarks>
         /// <returns>Latest update time for all Image Servers.</returns>
         Task<IEnumerable<DateTime?>> GetLatestUpdateTimesAsync(ServerIdDto serverId);
+
+        /// <summary>
+        /// As above, cancellable (the newer firmware settings page's call).
+        /// </summary>
+        Task<IEnumerable<DateTime?>> GetLatestUpdateTimesAsync(ServerIdDto serverId, System.Threading.CancellationToken ct);
     }
 }

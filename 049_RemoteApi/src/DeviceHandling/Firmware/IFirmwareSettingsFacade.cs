@@ -22,6 +22,11 @@ namespace WindowsClientApi.DeviceHandling.Firmware
         Task<FirmwareSettingsDto> GetFirmwareSettingsAsync(ServerIdDto serverId, System.Threading.CancellationToken ct);
 
         /// <summary>
+        /// The firmware settings of several servers, one per server asked for (the newer firmware settings page's call).
+        /// </summary>
+        Task<System.Collections.Generic.IReadOnlyList<FirmwareSettingsDto>> GetFirmwareSettingsAsync(System.Collections.Generic.IEnumerable<ServerIdDto> serverIds, System.Threading.CancellationToken ct);
+
+        /// <summary>
         /// Sets the firmware settings.
         /// </summary>
         /// <param name="serverId">The Image Server id.</param>

@@ -13,5 +13,8 @@ namespace WindowsClientApi.Services.SoftwareUpgradeCheck
 
         [EnumMember]
         ClientStartup = 1,
+
+        // The name the upgrade check service gives Never.
+        None = Never,
     }
 }

@@ -15,6 +15,10 @@ namespace WindowsClientApi.Services.TelvonexConnect
         NotInstalled = 1,
 
         [EnumMember]
-        ExternallyInstalled = 2
+        ExternallyInstalled = 2,
+
+        // The names the health monitoring page gives the installed and not installed states.
+        Enabled = Installed,
+        Disabled = NotInstalled
     }
 }

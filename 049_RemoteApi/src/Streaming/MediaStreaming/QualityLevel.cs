@@ -35,6 +35,8 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         // The live view's names for the level no quality is forced at (not in the contract).
         Automatic = Undefined,
         Auto = Undefined,
-        Unset = Undefined
+        Unset = Undefined,
+        // The add-device wizard's name for the best quality (not in the contract).
+        Original = High
     }
 }

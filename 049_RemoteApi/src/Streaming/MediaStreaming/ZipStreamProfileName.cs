@@ -13,6 +13,10 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         [EnumMember] NotApplicable,
         [EnumMember] FastAccessZip,
         [EnumMember] EfficientStorageZip,
-        [EnumMember] StorageOptimization
+        [EnumMember] StorageOptimization,
+        // The Site Designer project's Zipstream profile names.
+        [EnumMember] Classic,
+        [EnumMember] Storage,
+        [EnumMember] Forensic
     }
 }

@@ -11,6 +11,9 @@ namespace Client.Common.Reconnection
         Connected,
         Reconnecting,
         Failed,
+        NotConnected,
+        Disconnecting,
+        ReconnectionFailed,
     }
 
     /// <summary>
@@ -19,5 +22,10 @@ namespace Client.Common.Reconnection
     public interface IReconnectionService
     {
         event EventHandler<ReconnectionStateEventArgs> AnyReconnectionStateChanged;
+
+        /// <summary>
+        /// Raised together with AnyReconnectionStateChanged, with the same arguments.
+        /// </summary>
+        event EventHandler<ReconnectionStateEventArgs> ReconnectionStateChanged;
     }
 }

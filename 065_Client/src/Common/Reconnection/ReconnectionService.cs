@@ -38,9 +38,12 @@ public class ReconnectionService : IReconnectionService
 
     public event EventHandler<ReconnectionStateEventArgs> AnyReconnectionStateChanged;
 
+    public event EventHandler<ReconnectionStateEventArgs> ReconnectionStateChanged;
+
     protected virtual void OnReconnectionStateChanged(ReconnectionStateEventArgs e)
     {
         RaiseEvent(AnyReconnectionStateChanged, e);
+        RaiseEvent(ReconnectionStateChanged, e);
     }
 
     private void OnServerConnectionStateChanged(object? sender, ServerConnectionStateChangedEventArgs e)

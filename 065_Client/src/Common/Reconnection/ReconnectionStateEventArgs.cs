@@ -17,6 +17,8 @@ public class ReconnectionStateEventArgs : EventArgs
 
     public ReconnectionState AggregatedReconnectionState { get; }
 
+    public ReconnectionState ReconnectionState => AggregatedReconnectionState;
+
     /// <summary>
     /// Null when the change came from adding or removing a server.
     /// </summary>

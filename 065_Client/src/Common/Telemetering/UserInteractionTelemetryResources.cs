@@ -5704,5 +5704,75 @@ namespace Client.Common.Telemetering
       /// Every word is capitalised, unlike BodyWornSettings.
       /// </summary>
       public static string BodyWornLive => "Body Worn Live";
+
+      public static string AccountChangedByOtherClient => "Account changed by other client";
+
+      public static string CannotRemoveScheduleInUse => "Cannot remove schedule in use";
+
+      public static string ConfirmRemoveSelectedSchedule => "Confirm remove selected schedule";
+
+      public static string DevicesReplaced => "Devices replaced";
+
+      public static string DisableHealthMonitoring => "Disable health monitoring";
+
+      public static string DisableRemoteAccessBeforeChangingAccount => "Disable remote access before changing account";
+
+      public static string DisablingSecureRemoteAccess => "Disabling secure remote access";
+
+      public static string DisablingSystemHealthMonitoring => "Disabling system health monitoring";
+
+      public static string EnablingSecureRemoteAccess => "Enabling secure remote access";
+
+      public static string EnablingSystemHealthMonitoring => "Enabling system health monitoring";
+
+      public static string FailedToContactMyTelvonex => "Failed to contact MyTelvonex";
+
+      public static string FailedToDisableHealthMonitoring => "Failed to disable health monitoring";
+
+      public static string FailedToDisableRemoteAccess => "Failed to disable remote access";
+
+      public static string FailedToEnableRemoteAccess => "Failed to enable remote access";
+
+      public static string FailedToVerifyUsernameAndPassword => "Failed to verify username and password";
+
+      public static string FillOutMandatoryFields => "Fill out mandatory fields";
+
+      public static string HelpOpen => "Help open";
+
+      public static string HttpsRepairExecute => "HTTPS repair execute";
+
+      public static string HttpsRepairFailedCaExpired => "HTTPS repair failed CA expired";
+
+      public static string MultipleClientCertificatesOnSingleDeviceNotSupported => "Multiple client certificates on single device not supported";
+
+      public static string MultipleServerCertificatesOnSingleDeviceNotSupported => "Multiple server certificates on single device not supported";
+
+      public static string NoContactWithMyTelvonexWebServiceToVerifyCredentials => "No contact with MyTelvonex web service to verify credentials";
+
+      public static string NoDoorSelected => "No door selected";
+
+      public static string RemovingScheduleConfiguration => "Removing schedule configuration";
+
+      public static string RetrievingScheduleConfiguration => "Retrieving schedule configuration";
+
+      public static string RetrievingSmtpServers => "Retrieving SMTP servers";
+
+      public static string SecureAccessSessionExpired => "Secure access session expired";
+
+      public static string StartDateMustBeBeforeEndDate => "Start date must be before end date";
+
+      public static string SystemHealthMonitoring => "System health monitoring";
+
+      public static string TelvonexConnectSystemRemoved => "Telvonex Connect system removed";
+
+      public static string TestSmtpServers => "Test SMTP servers";
+
+      public static string ThankYouForYourFeedback => "Thank you for your feedback";
+
+      public static string UpdatingMyTelvonexAccount => "Updating MyTelvonex account";
+
+      public static string UpdatingScheduleConfiguration => "Updating schedule configuration";
+
+      public static string UpdatingSmtpServers => "Updating SMTP servers";
    }
 }

@@ -318,7 +318,7 @@ namespace Client.LiveView.CameraFeatures
 
                 var response = await deviceFeatureFacade.TriggerDeviceFeatureAsync((ServerIdDto)cameraViewFrameViewModel.Camera.ServerId,
                                                                             cameraViewFrameViewModel.Camera.Id.Value,
-                                                                            request);
+                                                                            request, System.Threading.CancellationToken.None);
 
                 if (response.IsResponse && response.VmsHint == ResponseVmsHintDto.Show && response.Type == ResponseValueTypeDto.Text)
                 {

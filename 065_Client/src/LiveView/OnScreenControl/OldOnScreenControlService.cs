@@ -368,7 +368,7 @@ namespace Client.LiveView.OnScreenControl
                 var featureDto = DtoDoConverter.ConvertToFeatureDto(feature);
                 var response =
                     await
-                        onScreenControlsFacade.TriggerOnScreenControlAsync((ServerIdDto)device.ServerId, device.Id.Value, featureDto);
+                        onScreenControlsFacade.TriggerOnScreenControlAsync((ServerIdDto)device.ServerId, device.Id.Value, featureDto, System.Threading.CancellationToken.None);
 
                 if (response.IsResponse && response.VmsHint == ResponseVmsHintDto.OnScreenTemporary &&
                     response.Type == ResponseValueTypeDto.String)

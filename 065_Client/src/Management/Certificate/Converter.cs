@@ -10,7 +10,7 @@ namespace Client.Management.Certificate
     /// </summary>
     internal static class Converter
     {
-        internal static CertificateExpirationStatus ToCertificateExpirationStatus(CertificateExpirationStatusDto dto)
+        internal static CertificateExpirationStatus ToCertificateExpirationStatus(this CertificateExpirationStatusDto dto)
         {
             switch (dto)
             {

@@ -86,6 +86,16 @@ public interface ICertificateManagementRemoteService
     Task<bool> StartDisableDot1XJobAsync(IViewModelBase dialogViewModelBase, IEnumerable<DeviceViewModel> devices);
 
     /// <summary>
+    /// Disables HTTPS on the specified devices.
+    /// </summary>
+    Task<bool> StartDisableHttpsJobAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices);
+
+    /// <summary>
+    /// Disables 802.1x and then HTTPS on the specified devices.
+    /// </summary>
+    Task<bool> StartDisableCombinedJobAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices);
+
+    /// <summary>
     /// Gets the server's 802.1x settings.
     /// </summary>
     Task<Dot1XSettingsDto> GetDot1XSettingsAsync(IViewModelBase viewModelHost, ServerId serverId, System.Threading.CancellationToken ct = default);

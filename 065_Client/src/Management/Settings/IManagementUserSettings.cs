@@ -17,6 +17,8 @@ namespace Client.Management.Settings
 
         string DefaultIssuedCustomCertificateSaveDirectory { get; set; }
 
+        string DefaultDeviceExportImportDirectory { get; set; }
+
         /// <summary>
         /// Chooses the simple IP assignment dialog over the full one.
         /// </summary>

@@ -67,6 +67,13 @@ namespace Client.Management.Settings
             set => this.Set(value);
         }
 
+        [XmlElement("DefaultDeviceExportImportDirectory")]
+        public string DefaultDeviceExportImportDirectory
+        {
+            get => PathUtilities.GetSafePath(this.Get<string>());
+            set => this.Set(value);
+        }
+
         [XmlElement("UseSimpleIPDialog"), TelemetrySettingsProperty("UseSimpleIPDialog", true)]
         public bool UseSimpleIPDialog
         {
@@ -94,6 +101,7 @@ namespace Client.Management.Settings
             this.DefaultFirmwareFileDirectory = documentPath;
             this.DefaultAcapApplicationDirectory = documentPath;
             this.DefaultParameterFileDirectory = documentPath;
+            this.DefaultDeviceExportImportDirectory = documentPath;
             this.DefaultDeviceReportingDirectory = documentPath;
             this.DefaultCertificateImportDirectory = documentPath;
         }

@@ -13,5 +13,21 @@ namespace Client.Views.Data
     public static readonly double DefaultFovRange = 0.075;
     public static readonly int DefaultFovWidth = 80;
     public static readonly int DefaultFovRotation = 45;
+    public static readonly byte DefaultColorR = DefaultColor.R;
+    public static readonly byte DefaultColorG = DefaultColor.G;
+    public static readonly byte DefaultColorB = DefaultColor.B;
+    public static readonly byte DefaultFovColorR = DefaultFovColor.R;
+    public static readonly byte DefaultFovColorG = DefaultFovColor.G;
+    public static readonly byte DefaultFovColorB = DefaultFovColor.B;
+    public static readonly bool DefaultShowCoverageArea = false;
+    public static readonly bool DefaultShowDirectionArrow = false;
+    public static readonly bool DefaultCoverageAreaFlashOnActivity = false;
+    public static readonly int DefaultMaxNameLines = 2;
+    public static readonly bool DefaultShowRecordingIndicators = true;
+    public static readonly bool DefaultShowVideoRecordingIndicator = true;
+    public static readonly bool DefaultShowMotionRecordingIndicator = true;
+    public static readonly bool DefaultShowObjectDetectionRecordingIndicator = true;
+    public static readonly bool DefaultShowActionRuleRecordingIndicator = true;
+    public static readonly bool DefaultSmallRecordingIndicators = false;
   }
 }

@@ -125,7 +125,8 @@ namespace Client.Views.Map
             try
             {
                 using FileStream fileStream = new FileStream(currentImageSourceUri, FileMode.Open, FileAccess.Read);
-                byte[] tempChecksum = MD5.HashData(fileStream);
+                using MD5 md5 = MD5.Create();
+                byte[] tempChecksum = md5.ComputeHash(fileStream);
 
                 if (mapImageChecksum.Length != tempChecksum.Length)
                 {

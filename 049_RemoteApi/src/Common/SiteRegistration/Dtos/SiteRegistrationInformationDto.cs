@@ -45,15 +45,15 @@ namespace WindowsClientApi.Common.SiteRegistration.Dtos
         public string AppWorkspaceComponentId { get; set; }
 
         [DataMember]
-        public Guid? SiteRegistrationWebPageKey { get; set; }
+        public Guid SiteRegistrationWebPageKey { get; set; }
 
         [DataMember]
-        public Guid? DisconnectWebPageKey { get; set; }
+        public Guid DisconnectWebPageKey { get; set; }
 
         [DataMember]
-        public Guid? ReconnectWebPageKey { get; set; }
+        public Guid ReconnectWebPageKey { get; set; }
 
         [DataMember]
-        public Guid? RegionWebPageKey { get; set; }
+        public Guid RegionWebPageKey { get; set; }
     }
 }

@@ -20,6 +20,7 @@ namespace WindowsClientApi.DeviceHandling.Firmware.Dtos
         [EnumMember]
         ClientStartup,
         // The name the firmware settings page gives the same value.
-        EveryStartup = ClientStartup
+        EveryStartup = ClientStartup,
+        EveryStartUp = ClientStartup
     }
 }

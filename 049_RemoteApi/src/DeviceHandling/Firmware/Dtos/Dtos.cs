@@ -123,6 +123,14 @@ public class FirmwareSettingsDto : Dto
     }
 
     /// <summary>
+    /// The newer firmware settings page's form (no online mode: IsOnlineMode stays false).
+    /// </summary>
+    public FirmwareSettingsDto(CheckForUpdatesIntervalDto checkForUpdatesInterval, bool executeInParallel, bool cancelOnError, MyTelvonexAccountDto account)
+        : this(checkForUpdatesInterval, account, executeInParallel, cancelOnError, false)
+    {
+    }
+
+    /// <summary>
     /// Account and interval have public setters, unlike the other members.
     /// </summary>
     [DataMember] public MyTelvonexAccountDto Account { get; set; } = null!;

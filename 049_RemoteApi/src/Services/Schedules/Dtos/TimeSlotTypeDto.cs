@@ -9,6 +9,8 @@ namespace WindowsClientApi.Services.Schedules.Dtos
         Day,
 
         // Values the newer client pages use.
-        Periodic
+        Periodic,
+        // The time slot type of a recording schedule the add-device wizard imports (Site Designer project).
+        Recording
     }
 }

@@ -46,6 +46,16 @@ namespace WindowsClientApi.Services.Views.Layout
         /// <summary>
         /// The older name of SingleCamera.
         /// </summary>
-        Camera = SingleCamera
+        Camera = SingleCamera,
+
+        /// <summary>
+        /// The client's name of Grid (a split view).
+        /// </summary>
+        Split = Grid,
+
+        /// <summary>
+        /// The client's name of Web.
+        /// </summary>
+        WebView = Web
     }
 }

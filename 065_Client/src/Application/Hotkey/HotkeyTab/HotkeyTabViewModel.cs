@@ -8,6 +8,7 @@ using System.Windows.Input;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Telvonex.UI.Telemetry;
+using Client.Common.Telemetering;
 using Client.Tabs;
 
 namespace Client.Application.Hotkey.HotkeyTab;

@@ -52,7 +52,7 @@ namespace Client.Common.Cache.BodyWornMetadata
             BodyWornMetadataInfoDto dto)
                : base(dto.Id, dto.Version, dto.ServerId, new CameraId(dto.CameraId, dto.ServerId), FilterKey,
                       dto.ActivationTime,
-                      themeImageCache.GetCachedImage(StyleKeys.AcsImageKeys.AcsBookmarkMark),
+                      themeImageCache.GetCachedImage(Client.Themes.StyleKeys.AcsImageKeys.AcsBookmarkMark),
                       new Size(7, 9),
                       Fonts.TimelineIcons.TagIconUnicodeString)
         {
@@ -85,7 +85,7 @@ namespace Client.Common.Cache.BodyWornMetadata
             CameraModel cameraModel)
                : base(0, 0, cameraModel.ServerId, new CameraId(cameraModel.Id, cameraModel.ServerId), FilterKey,
                       timelineIconDto.Position,
-                      themeImageCache.GetCachedImage(StyleKeys.AcsImageKeys.AcsBookmarkMark),
+                      themeImageCache.GetCachedImage(Client.Themes.StyleKeys.AcsImageKeys.AcsBookmarkMark),
                       new Size(7, 9),
                       Fonts.TimelineIcons.TagIconUnicodeString)
         {

@@ -36,7 +36,7 @@ public class BookmarkInfo : TimelineIcon, IFilterable, IEquatable<BookmarkInfo>
 	/// Builds from a server bookmark; Id, Version and ServerId come from the dto.
 	/// </summary>
 	public BookmarkInfo(IThemeImageCache themeImageCache, IRecordingInformationSnapshotService bookmarkSnapshotService, BookmarkDto dto)
-		: base(dto.Id, dto.Version, dto.ServerId, new CameraId(dto.CameraId, dto.ServerId), FilterKey, dto.Time, themeImageCache.GetCachedImage(StyleKeys.AcsImageKeys.AcsBookmarkMark), new Size(7.0, 9.0), TimelineIcons.BookmarkIconUnicodeString)
+		: base(dto.Id, dto.Version, dto.ServerId, new CameraId(dto.CameraId, dto.ServerId), FilterKey, dto.Time, themeImageCache.GetCachedImage(Client.Themes.StyleKeys.AcsImageKeys.AcsBookmarkMark), new Size(7.0, 9.0), TimelineIcons.BookmarkIconUnicodeString)
 	{
 		this.bookmarkSnapshotService = bookmarkSnapshotService;
 		Name = dto.Name;
@@ -51,7 +51,7 @@ public class BookmarkInfo : TimelineIcon, IFilterable, IEquatable<BookmarkInfo>
 	/// Builds from an export request icon; Id and Version are both 0.
 	/// </summary>
 	public BookmarkInfo(IThemeImageCache themeImageCache, ExportRequestTimelineIconDto timelineIconDto, CameraModel cameraModel)
-		: base(new int?(0), new int?(0), cameraModel.ServerId, new CameraId(cameraModel.Id, cameraModel.ServerId), FilterKey, timelineIconDto.Position, themeImageCache.GetCachedImage(StyleKeys.AcsImageKeys.AcsBookmarkMark), new Size(7.0, 9.0), TimelineIcons.BookmarkIconUnicodeString)
+		: base(new int?(0), new int?(0), cameraModel.ServerId, new CameraId(cameraModel.Id, cameraModel.ServerId), FilterKey, timelineIconDto.Position, themeImageCache.GetCachedImage(Client.Themes.StyleKeys.AcsImageKeys.AcsBookmarkMark), new Size(7.0, 9.0), TimelineIcons.BookmarkIconUnicodeString)
 	{
 		Name = timelineIconDto.Name;
 		Description = timelineIconDto.Description;

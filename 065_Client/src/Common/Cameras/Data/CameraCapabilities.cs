@@ -117,6 +117,40 @@ namespace Client.Common.Cameras.Data
             set => Set(value);
         }
 
+        public static CameraCapabilities NullCapabilities { get; } = new CameraCapabilities();
+
+        public WindowsClientApi.Video.Cameras.TiltOrientationType TiltOrientation
+        {
+            get => Get<WindowsClientApi.Video.Cameras.TiltOrientationType>();
+            set => Set(value);
+        }
+
+        public bool SupportsDewarp
+        {
+            get => Get<bool>();
+            set => Set(value);
+        }
+
+        public LensParameters LensParameters
+        {
+            get => Get<LensParameters>();
+            set => Set(value);
+        }
+
+        public TransformTable TransformTable
+        {
+            get => Get<TransformTable>();
+            set => Set(value);
+        }
+
+        public bool HasTransformTable => TransformTable != null;
+
+        public bool SupportsLicencePlate
+        {
+            get => Get<bool>();
+            set => Set(value);
+        }
+
         /// <summary>
         /// Shallow copy: the clone shares the VideoTransforms and RemovableOverlayEnabledDtos lists
         /// with the original. Any property added to this class must also be added here, or clones
@@ -139,7 +173,12 @@ namespace Client.Common.Cameras.Data
                 VideoTransforms = VideoTransforms,
                 OverrideColor = OverrideColor,
                 RemovableOverlayEnabledDtos = RemovableOverlayEnabledDtos,
-                SupportsRemovableOverlays = SupportsRemovableOverlays
+                SupportsRemovableOverlays = SupportsRemovableOverlays,
+                TiltOrientation = TiltOrientation,
+                SupportsDewarp = SupportsDewarp,
+                LensParameters = LensParameters,
+                TransformTable = TransformTable,
+                SupportsLicencePlate = SupportsLicencePlate
             };
         }
     }

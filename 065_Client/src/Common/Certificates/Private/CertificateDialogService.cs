@@ -2,6 +2,7 @@ using Telvonex.ClientCommunication.Connection;
 using Telvonex.Core.Contracts;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
+using Client.Common.Telemetering;
 using Client.Common.Certificates.Private.UI.Generic;
 using Client.Common.Certificates.Private.UI.NameMismatch;
 using System.Net.Security;

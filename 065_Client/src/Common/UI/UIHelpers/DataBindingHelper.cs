@@ -140,6 +140,19 @@ namespace Client.Common.UI.UIHelpers
         }
 
         /// <summary>
+        /// The visual children of type T: the whole subtree when recursive, else the direct children only.
+        /// </summary>
+        public static IEnumerable<T> GetChildren<T>(this DependencyObject parent, bool recursive = true) where T : DependencyObject
+        {
+            if (recursive)
+            {
+                return FindVisualChildren<T>(parent);
+            }
+
+            return Enumerable.Range(0, VisualTreeHelper.GetChildrenCount(parent)).Select(i => VisualTreeHelper.GetChild(parent, i)).OfType<T>();
+        }
+
+        /// <summary>
         /// Adds every element of searchType under parent (and parent itself when rootIncluded) to
         /// result.
         /// </summary>

@@ -8,6 +8,7 @@ using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
+using Client.Common.Telemetering;
 using Telvonex.UI.UIDispatcher;
 using Client.Common.UI.Controls.ServerSelection;
 using Client.Configuration.Server.General;

@@ -1,6 +1,7 @@
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
+using Client.Common.Telemetering;
 using System;
 using System.Windows;
 using WindowsClientApi.Common;

@@ -55,6 +55,31 @@ internal class CameraConfigurationViewModel : DeviceConfigurationItemBase
 
 	private readonly IConfigurationFilterService configurationFilterService;
 
+	public CameraConfigurationViewModel(
+		ICameraConcurrentObservableCollection cameraConcurrentObservableCollection,
+		IConfigureCamerasService configureCamerasService,
+		IViewService viewService,
+		IDispatcherService dispatcherService,
+		IProgressService progressService,
+		WindowsClientApi.DeviceHandling.Devices.IDeviceFacade deviceFacade,
+		IBodyWornUserCameraFacade bodyWornUserCameraFacade,
+		IConfigurationFilterService configurationFilterService) : base(viewService)
+	{
+		this.configureCamerasService = configureCamerasService;
+		this.viewService = viewService;
+		this.dispatcherService = dispatcherService;
+		this.progressService = progressService;
+		this.deviceFacade = deviceFacade;
+		this.bodyWornUserCameraFacade = bodyWornUserCameraFacade;
+		this.configurationFilterService = configurationFilterService;
+		Cameras = cameraConcurrentObservableCollection;
+		// The camera list applies this page's own permission rule, CanManageCameras.
+		Cameras.CheckPermissions = HasAccess;
+		SelectedCameras = new System.Collections.ObjectModel.ObservableCollection<object>();
+		RemoveCamerasCommand = new RelayCommandAsync(RemoveCamerasAsync, CanRemoveCameras);
+		EditCamerasCommand = new RelayCommandAsync(EditCamerasAsync);
+	}
+
 	public override string HelpTopic => "cameras";
 
 	public override string AutomationId => "cameras_config_item";

@@ -133,7 +133,7 @@ public partial class InvalidResultsDialog
 
         this.sorter.RegisterSortCombination(NameColumn, "CameraConfigDto.Name");
         this.sorter.RegisterSortCombination(AddressColumn, "CameraConfigDto.DeviceConnection.MainAddress");
-        this.sorter.RegisterSortCombination(ResultColumn, nameof(CameraResultDto.ResultType));
+        this.sorter.RegisterSortCombination(ResultColumn, nameof(CameraResultDto.Result));
 
         this.sorter.SetSecondaryItem(NameColumn);
 

@@ -43,13 +43,13 @@ public partial class ImageConfigurationView : UserControl
     private static DialogSettings GetColumnSettings()
     {
         var settings = new DialogSettings();
-        settings.Register(nameof(DeviceColumn.Name), DefaultColumnWidths.CameraName, visible: true);
+        settings.Register(nameof(DeviceColumn.Name), DefaultColumnWidths.CameraName, defaultIsVisible: true);
         settings.Register(nameof(DeviceColumn.Address), DefaultColumnWidths.DeviceAddress);
         settings.Register(nameof(DeviceColumn.Model), DefaultColumnWidths.DeviceModel);
         settings.Register(nameof(DeviceColumn.Manufacturer), DefaultColumnWidths.DeviceManufacturer);
-        settings.Register(nameof(DeviceColumn.Channel), DefaultColumnWidths.Channel, visible: true);
+        settings.Register(nameof(DeviceColumn.Channel), DefaultColumnWidths.Channel, defaultIsVisible: true);
         settings.Register(nameof(DeviceColumn.MacAddress), DefaultColumnWidths.DeviceMacAddress);
-        settings.Register(nameof(DeviceColumn.ServerName), DefaultColumnWidths.ServerName, visible: true);
+        settings.Register(nameof(DeviceColumn.ServerName), DefaultColumnWidths.ServerName, defaultIsVisible: true);
         return settings;
     }
 }

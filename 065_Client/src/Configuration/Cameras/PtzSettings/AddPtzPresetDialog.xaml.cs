@@ -84,12 +84,12 @@ namespace Client.Configuration.Cameras.PtzSettings
                 this.Presets.Any(p => p.Preset.Name == this.TextBoxInputName.Text.EncodeFromUtf8ToUnicode()))
             {
                 string messageText = string.Format(System.Globalization.CultureInfo.CurrentCulture,
-                                             Resources.Ptz_NameExists, this.TextBoxInputName.Text);
+                                             Client.Properties.Resources.Ptz_NameExists, this.TextBoxInputName.Text);
                 // A duplicate name is only a warning; choosing Yes continues and the preset is
                 // added anyway.
                 if (MessageBoxResult.No == this.viewService.ShowMessageBox(this,
                                              messageText,
-                                             Resources.Ptz_AddPresetTitle,
+                                             Client.Properties.Resources.Ptz_AddPresetTitle,
                                              MessageBoxButton.YesNo,
                                              MessageBoxImage.Exclamation))
                 {
@@ -113,7 +113,7 @@ namespace Client.Configuration.Cameras.PtzSettings
                 this.TextBoxInputName.Text.EncodeFromUtf8ToUnicode().Length > maxLengthPresetName)
             {
                 this.viewService.ShowMessageBox(this,
-                    Resources.Ptz_NameTooLong, Resources.Ptz_AddPresetTitle,
+                    Client.Properties.Resources.Ptz_NameTooLong, Client.Properties.Resources.Ptz_AddPresetTitle,
                     MessageBoxButton.OK,
                     MessageBoxImage.Exclamation);
                 return;

@@ -17,8 +17,8 @@ public class PresetNameValidationRule : ValidationRule, IValidationRule
     private readonly int ptzPresetNameMaxLength;
     private readonly SoftwareVersion targetFirmwareVersion;
 
-    private static readonly SoftwareVersion MaximumAffectedFirmwareVersion = new("5", "60");
-    private static readonly SoftwareVersion OlderFirmwareVersionLessMemory = new("5", "00");
+    private static readonly SoftwareVersion MaximumAffectedFirmwareVersion = new("5", "60", null, null, null);
+    private static readonly SoftwareVersion OlderFirmwareVersionLessMemory = new("5", "00", null, null, null);
 
     public PresetNameValidationRule(string message, int ptzPresetNameMaxLength, SoftwareVersion? firmware = null)
     {

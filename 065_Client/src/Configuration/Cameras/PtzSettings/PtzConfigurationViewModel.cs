@@ -516,7 +516,7 @@ internal partial class PtzConfigurationViewModel : DeviceConfigurationItemBase
 
         // The zoom is centered before the preset state is applied, so the new pan, tilt and zoom
         // start from a neutral view.
-        stream.CenterZoom();
+        stream.CenterZoom(1);
         if (stream.PtzState.DewarpPtzState is not null)
         {
             // A dewarped stream keeps its current field of view and effect level, and only pan,

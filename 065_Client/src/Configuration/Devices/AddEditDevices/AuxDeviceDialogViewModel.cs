@@ -17,6 +17,8 @@ using Client.Common.UI.Controls.SecurePassword;
 using Client.Common.UI.ValidationRules;
 using Client.Configuration.Cameras.CameraConfiguration.Validators;
 using Client.Configuration.Devices.AddEditDevices.Validators;
+using AddressValidator = Client.Configuration.Devices.AddEditDevices.Validators.AddressValidator;
+using PortValidator = Client.Configuration.Devices.AddEditDevices.Validators.PortValidator;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.Devices;
 

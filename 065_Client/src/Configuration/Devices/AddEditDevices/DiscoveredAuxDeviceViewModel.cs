@@ -83,6 +83,11 @@ namespace Client.Configuration.Devices.AddEditDevices
         {
             get { return device.MacAddress; }
         }
+
+        public string SerialNumber
+        {
+            get { return device.SerialNumber; }
+        }
         
         public string DiscoveryId
         {

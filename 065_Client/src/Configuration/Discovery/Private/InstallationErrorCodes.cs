@@ -34,5 +34,15 @@ namespace Client.Configuration.Discovery.Private
 		public bool FailedToInstallMetadata { get; set; }
 		public bool DuplicateDevice { get; set; }
 		public bool MaxVideoSourcesReached { get; set; }
+
+		/// <summary>
+		/// A recorder whose disk failed to be formatted/encrypted before it was added (disk formatting page).
+		/// </summary>
+		public InstallationErrorCodes(bool encryptingDisk)
+		{
+			EncryptingDisk = encryptingDisk;
+		}
+
+		public bool EncryptingDisk { get; }
 	}
 }

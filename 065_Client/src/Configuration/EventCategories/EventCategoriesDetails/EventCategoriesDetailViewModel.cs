@@ -298,6 +298,19 @@ public partial class EventCategoriesDetailViewModel : ViewModelBase
     /// </summary>
     private string? ColorString() => IsUsingColor == true ? Color?.ToString(System.Globalization.CultureInfo.InvariantCulture) : null;
 
+    /// <summary>
+    /// True when saving would change the category, by the same rules UpdateCategoryAsync applies: a
+    /// (single-selection) name, a decided keep time, a decided colour.
+    /// </summary>
+    private bool HasChanges(EventCategoryViewModel category)
+    {
+        var isColorChanged = (IsUsingColor == true && Color != null) || IsUsingColor == false;
+        var isKeepTimeChanged = (IsKeepTimeLimited == true && KeepTime != null) || IsKeepTimeLimited == false;
+        return (Name != null && Name.Trim() != category.Name)
+            || (isKeepTimeChanged && KeepTime != category.KeepTime)
+            || (isColorChanged && ColorString() != category.Color);
+    }
+
     private Color? ConvertColorOrNull(string? colorHex)
     {
         if (string.IsNullOrEmpty(colorHex))

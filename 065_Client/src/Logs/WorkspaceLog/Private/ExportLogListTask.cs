@@ -14,6 +14,7 @@ namespace Client.Logs.WorkspaceLog.Private
     using CA.Core.OS;
 
     using Client.Properties;
+    using Shell = Client.Common.OS.ShellProcess;
 
     /// <summary>
     /// The log exporter task.

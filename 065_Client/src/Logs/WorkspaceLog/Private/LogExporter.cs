@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using Client.Common;
 using System.IO;
 using WindowsClientApi.Common.AlarmHandling;
+using Shell = Client.Common.OS.ShellProcess;
 
 namespace Client.Logs.WorkspaceLog.Private
 {

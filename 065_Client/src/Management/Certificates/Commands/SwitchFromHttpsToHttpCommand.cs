@@ -16,6 +16,7 @@ namespace Client.Management.Certificates.Commands
 
     using Client.Configuration.Devices.AddEditDevices;
     using Client.Management.DeviceManagement.List.DeviceList;
+    using Client.Common.Telemetering;
     using Client.Properties;
 
     using WindowsClientApi.DeviceHandling.Devices;

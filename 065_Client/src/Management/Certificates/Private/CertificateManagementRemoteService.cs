@@ -175,6 +175,17 @@ namespace Client.Management.Certificates.Private
             return StartEnableDot1XJobAsync(dialogViewModelBase, devices, null, false);
         }
 
+        public Task<bool> StartDisableHttpsJobAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices)
+        {
+            return StartEnableHttpsJobAsync(viewModelHost, devices, false, null);
+        }
+
+        public async Task<bool> StartDisableCombinedJobAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices)
+        {
+            return await StartEnableDot1XJobAsync(viewModelHost, devices, null, false)
+                && await StartEnableHttpsJobAsync(viewModelHost, devices, false, null);
+        }
+
         public Task<WcaCert.Dot1XSettingsDto> GetDot1XSettingsAsync(IViewModelBase viewModelHost, Telvonex.ClientCommunication.Servers.ServerId serverId, CancellationToken ct = default)
         {
             viewModelHost.RequiresNotNull();

@@ -154,7 +154,7 @@ namespace Client.Recording.Bookmarks.Private
         {
             this.ThumbnailViewModel.IsLoading = true;
 
-            BitmapSource thumbnail = await this.bookmarkSnapshotService.GetSnapshotAsync(this.bookmarkData.CameraId, new ServerId(this.bookmarkData.ServerId), this.bookmarkData.Time);
+            BitmapSource thumbnail = await this.bookmarkSnapshotService.GetSnapshotAsync(this.bookmarkData.CameraId, new ServerId(this.bookmarkData.ServerId), this.bookmarkData.Time, System.Threading.CancellationToken.None);
             this.ThumbnailViewModel.SetThumbnail(thumbnail);
 
             // Subscribed only after loading and removed in OnUnloaded, so unloaded rows do not

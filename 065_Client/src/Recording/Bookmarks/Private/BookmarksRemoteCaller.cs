@@ -53,7 +53,7 @@ namespace Client.Recording.Bookmarks.Private
         {
             try
             {
-                return remoteCaller.CallAsync(facade => facade.AddBookmarkAsync(bookmark), ct).OnCurrentServer();
+                return remoteCaller.CallAsync(facade => facade.AddBookmarkAsync(bookmark, ct), ct).OnCurrentServer();
             }
             catch (CommunicationException ex)
             {
@@ -97,7 +97,7 @@ namespace Client.Recording.Bookmarks.Private
         {
             try
             {
-                await remoteCaller.CallAsync(facade => facade.RemoveBookmarksAsync(bookmarkIds), ct).OnCurrentServer();
+                await remoteCaller.CallAsync(facade => facade.RemoveBookmarksAsync(bookmarkIds, ct), ct).OnCurrentServer();
                 return true;
             }
             catch (ServerConcurrencyException cex)

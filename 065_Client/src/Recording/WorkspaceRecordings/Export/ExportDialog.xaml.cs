@@ -41,6 +41,7 @@ using Client.Recording.Export;
 using Client.Recording.Settings;
 using Client.Recording.WorkspaceRecordings.Export.Private;
 using WindowsClientApi.Common.LogHandling.Dtos;
+using Shell = Client.Common.OS.ShellProcess;
 
 // ReSharper disable ImplicitlyCapturedClosure
 namespace Client.Recording.WorkspaceRecordings.Export

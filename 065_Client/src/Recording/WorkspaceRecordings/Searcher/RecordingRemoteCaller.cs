@@ -42,7 +42,7 @@ namespace Client.Recording.WorkspaceRecordings.Searcher
 
             // The cancellation token is passed to the remote call, so cancelling stops the wait
             // for the search.
-            await remoteCaller.CallAsync((facade) => facade.SearchRecordingsAsync(searchCriteria, recordingPartialResult), cancellationToken).OnServer(recordingSearchCriteria.ServerId);
+            await remoteCaller.CallAsync((facade) => facade.SearchRecordingsAsync(searchCriteria, recordingPartialResult, cancellationToken), cancellationToken).OnServer(recordingSearchCriteria.ServerId);
         }
 
         /// <summary>

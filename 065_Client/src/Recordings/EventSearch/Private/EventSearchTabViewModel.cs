@@ -113,8 +113,7 @@ namespace Client.Recordings.EventSearch.Private
 
         private void GoToPosition(DateTime dateTime)
         {
-            // The false flag is passed through to the timeline unchanged.
-            AggregatedTimelineViewModel.GoToPosition(dateTime, false);
+            AggregatedTimelineViewModel.GoToPosition(dateTime);
         }
     }
 }

@@ -52,6 +52,15 @@ namespace Client.Recordings.Export.Private
             return left.EventType == right.EventType && left.Camera == right.Camera;
         }
 
+        /// <summary>
+        /// A request lacking its event type or a recording of its quality in range (as the export
+        /// list's entries lacking either model).
+        /// </summary>
+        private static bool IsEventAndRecordingModelExisting(ExportRequestModel model)
+        {
+            return model?.EventType != null && model.Recording != null;
+        }
+
         public static bool IsSameCamera(ExportRequestModel left, ExportRequestModel right)
         {
             // Requests without a quality level never count as the same camera.

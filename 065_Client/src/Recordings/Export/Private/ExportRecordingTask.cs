@@ -801,7 +801,7 @@ namespace Client.Recordings.Export.Private
             })
             using (var client = new System.Net.Http.HttpClient())
             using (var response = await client.SendAsync(requestMessage, System.Net.Http.HttpCompletionOption.ResponseHeadersRead, ct))
-            using (var responseStream = await response.Content.ReadAsStreamAsync(ct))
+            using (var responseStream = await response.Content.ReadAsStreamAsync())
                 {
                 await MeasureDownloadRecordingAsync(new RecordingDownload(
                     this.telvonexMediaTypeService,

@@ -636,7 +636,7 @@ namespace Client.Recordings.Export.Private
                     // of the load.
                     parameters = new ExportRequestParameters(
                         camera,
-                        requestDto.QualityLevels,
+                        requestDto.QualityLevels?.ToList(),
                         Converter.ToTimelineIcons(RecordingUserSettings, themeImageCache, requestDto.Icons, camera),
                         requestDto.AudioTrackDto,
                         requestDto.Start,

@@ -41,7 +41,7 @@ public static class SequenceHelper
     /// Searches nested containers recursively; map frames and null never count as containing a
     /// sequence.
     /// </summary>
-    public static bool ContainsSequence(ViewFrame? frame)
+    public static bool ContainsSequence(this ViewFrame? frame)
     {
         if (frame is MapViewFrame)
         {

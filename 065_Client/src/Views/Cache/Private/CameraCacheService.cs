@@ -271,7 +271,7 @@ namespace Client.Views.Cache.Private
                 var cameraInfoList = allCameraInfos.Where(camera => camera != null).ToList();
 
                 var newCameraList = new List<CameraModel>();
-                newCameraList.AddRange(DtoDOConverter.ConvertToCameraDOList(cameraInfoList));
+                newCameraList.AddRange(Client.Common.Cameras.DtoDOConverter.ConvertToCameraDOList(cameraInfoList));
 
                 var serverInformation = this.serverInformationService.TryGetServerInformation(serverId);
                 if (serverInformation != null)

@@ -507,7 +507,7 @@ internal class CameraCacheService : AggregatedCacheServiceBase, ICameraCacheServ
             var cameraList = cameraInfos?.Where(camera => camera is not null).ToList() ?? new List<CameraDto>();
             var updatedCameraList = new List<CameraModel>();
 
-            updatedCameraList.AddRange(DtoDOConverter.ConvertToCameraDOList(cameraList));
+            updatedCameraList.AddRange(Client.Common.Cameras.DtoDOConverter.ConvertToCameraDOList(cameraList));
 
             // Icons are looked up only where conversion left none, and stay null if the service
             // has no bitmap for the model.

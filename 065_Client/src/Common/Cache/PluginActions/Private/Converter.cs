@@ -14,7 +14,7 @@ namespace Client.Common.Cache.PluginActions.Private
         #region Methods
 
         internal static PluginAction ConvertDtoToPluginAction(
-            GetPluginActionResponseDto dto)
+            this GetPluginActionResponseDto dto)
         {
             // A null or empty parameter list gives an action with an empty list, never null.
             List<PluginActionParameter> parameters = new List<PluginActionParameter>();

@@ -7,6 +7,7 @@ using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
+using Client.Common.Telemetering;
 using Client.Application.ApplicationWindow;
 using Client.Properties;
 using CA.Core.Extensions.System;

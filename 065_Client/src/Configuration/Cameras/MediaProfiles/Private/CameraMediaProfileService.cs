@@ -22,7 +22,7 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private
         public async Task<IReadOnlyList<CameraMediaProfilesDto>> GetCameraMediaProfilesAsync(ServerId serverId,
             IEnumerable<int> cameraIds, CancellationToken ct)
         {
-            var mediaProfiles = await mediaProfileService.GetCameraMediaProfilesAsync(serverId, cameraIds, ct);
+            var mediaProfiles = await mediaProfileService.GetCameraMediaProfilesAsync(cameraIds.Select(id => new Client.Common.CameraId(id, serverId)).ToList(), ct);
             // Copied into a list so callers get a materialized, index-able result instead of a
             // lazy sequence.
             return mediaProfiles.ToList();

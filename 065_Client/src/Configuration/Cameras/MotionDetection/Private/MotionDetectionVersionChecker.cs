@@ -147,7 +147,7 @@ namespace Client.Configuration.Cameras.MotionDetection.Private
                         var urlSubPath = externalMotionDetectionConfiguration.UrlSubPath;
                         // The resource string takes the camera name as its only placeholder.
                         var dialogTitle = string.Format(CultureInfo.InvariantCulture, Resources.MotionSettingsDialog_Title, camera.Name);
-                        var parameter = new AoaSettingsWebParameters(camera, urlSubPath, dialogTitle);
+                        var parameter = new AoaSettingsWebParameters(camera, new Uri(urlSubPath, UriKind.Relative), dialogTitle);
                         aoaSettingsWebParameters.Add(parameter);
                     }
                     catch (Exception exception)

@@ -58,8 +58,8 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
       int? id2 = camera2.Id;
       if (id1.GetValueOrDefault() != id2.GetValueOrDefault() || id1.HasValue != id2.HasValue)
         return false;
-      int num1 = camera1.ServerId;
-      int num2 = camera2.ServerId;
+      var num1 = camera1.ServerId;
+      var num2 = camera2.ServerId;
       return num1 == num2;
     }
 
@@ -78,8 +78,8 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
       int? id2 = device2.Id;
       if (id1.GetValueOrDefault() != id2.GetValueOrDefault() || id1.HasValue != id2.HasValue)
         return false;
-      int num1 = device1.ServerId;
-      int num2 = device2.ServerId;
+      var num1 = device1.ServerId;
+      var num2 = device2.ServerId;
       return num1 == num2;
     }
 

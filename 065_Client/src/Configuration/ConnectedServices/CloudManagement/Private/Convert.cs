@@ -9,7 +9,7 @@ namespace Client.Configuration.ConnectedServices.CloudManagement.Private
         /// Maps each DTO status to the client status of the same name. Any other value, such as an
         /// undefined enum cast, throws ArgumentOutOfRangeException.
         /// </summary>
-        public static RegistrationStatus ToRegistrationStatus(RegistrationStatusDto registrationStatusDto)
+        public static RegistrationStatus ToRegistrationStatus(this RegistrationStatusDto registrationStatusDto)
         {
             switch (registrationStatusDto)
             {

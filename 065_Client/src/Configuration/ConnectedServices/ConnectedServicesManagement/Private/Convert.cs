@@ -9,7 +9,7 @@ namespace Client.Configuration.ConnectedServices.ConnectedServicesManagement.Pri
     /// Maps the registration DTO to the view status. Temporary counts as Offboarded and Permanent
     /// as Onboarded. Any other value throws.
     /// </summary>
-    public static RegistrationStatus ToRegistrationStatus(RegistrationStatusDto registrationStatusDto)
+    public static RegistrationStatus ToRegistrationStatus(this RegistrationStatusDto registrationStatusDto)
     {
       switch (registrationStatusDto)
       {

@@ -274,7 +274,7 @@ namespace Client.Configuration.Scheduling.Export.Data
         /// <summary>
         /// Gets or sets the snapshot
         /// </summary>
-        public BitmapSource Snapshot { get => Property<BitmapSource>(); set => Property(value); }
+        public BitmapSource Snapshot { get => Get<BitmapSource>(); set => Set(value); }
 
         /// <summary>
         /// Gets whether or not the recording contains audio data.

@@ -19,6 +19,7 @@ using Telvonex.UI.Mvvm;
 using Client.Common.UI.Controls;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Client.Configuration.Server.UserPermission.Data;
+using Client.Configuration.Server.UserPermission.Private;
 using Client.Configuration.Server.UserPermission.Private.Add;
 using CA.Core.Text.FormattingTools;
 using WindowsClientApi.Common.UserHandling;

@@ -5,6 +5,7 @@ using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.Validation;
 using Telvonex.UI.Telemetry;
+using Client.Common.Telemetering;
 using Client.Common.UI.Controls.ServerSelection;
 using Client.Configuration.Cameras.Record.UI;
 using Client.Configuration.Server.UserPermission;

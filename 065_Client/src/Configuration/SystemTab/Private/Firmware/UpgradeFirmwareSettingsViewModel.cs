@@ -191,7 +191,7 @@ namespace Client.Configuration.SystemTab.Private.Firmware
             {
                 var firmwareTask =
                     firmwareSettingsFacade.GetFirmwareSettingsAsync(ServerId.CurrentOrBroadcast, CancellationToken.None);
-                Task<IEnumerable<DateTime?>> latestUpdateTimeTask = this.firmwareFacade.GetLatestUpdateTimesAsync(ServerId.CurrentOrBroadcast, CancellationToken.None);
+                Task<IEnumerable<DateTime?>> latestUpdateTimeTask = this.firmwareFacade.GetLatestUpdateTimesAsync(ServerId.CurrentOrBroadcast);
                 var firmware = await firmwareTask;
                 // First() assumes the server returns at least one time; an empty sequence throws
                 // InvalidOperationException, which the catch does not handle.

@@ -10,6 +10,10 @@ namespace Client.Recording.WorkspaceRecordings.Export.Private
         /// </summary>
         Success,
         ErrorRetrievingStream,
-        ErrorWritingToFile
+        ErrorWritingToFile,
+        /// <summary>
+        /// The export dialog's name for Success.
+        /// </summary>
+        OK = Success
     }
 }

@@ -6,6 +6,8 @@ namespace Client.Recording.WorkspaceRecordings.Playback.Process
     public enum PlaybackClockState
     {
         Started,
-        Paused
+        Paused,
+        // The name the playback controls' clock handlers use for Started.
+        Playing = Started
     }
 }

@@ -12,6 +12,7 @@ using Telvonex.MediaEngine.Redaction;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Telvonex.UI.Telemetry;
+using Client.Common.Telemetering;
 using Telvonex.UI.UIDispatcher;
 using Client.Common.UI.Controls.Streaming.Playback.General;
 using Client.Recordings.Data;

@@ -5,6 +5,7 @@ using Client.Properties;
 using System;
 using System.Collections.Generic;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Views.Cameras;

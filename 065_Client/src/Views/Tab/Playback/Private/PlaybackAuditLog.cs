@@ -2,6 +2,7 @@ using System;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Contracts;
 using Client.Common.AuditLogging;
+using WindowsClientApi.Common.LogHandling.Dtos.ClientAuditLogDtos;
 using Client.Common.Cameras.Data;
 using Client.Views.Tab.Playback.Private;
 

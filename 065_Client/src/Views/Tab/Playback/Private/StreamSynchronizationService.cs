@@ -15,6 +15,7 @@ namespace Client.Views.Tab.Playback.Private
     using Telvonex.MediaEngine.Streaming.Data;
     using Telvonex.MediaEngine.Streaming.Events;
     using Telvonex.UI.UIDispatcher;
+    using static Client.Views.Navigation.Playback.Private.AggregatedHelpers;
     
     /// <summary>
     /// State machine over None, Adding and Buffering. It keeps all registered streams paused while

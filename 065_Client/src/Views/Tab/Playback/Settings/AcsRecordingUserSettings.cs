@@ -7,6 +7,7 @@ using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Common.Settings;
 using Client.Common.Settings.Xml;
 using CA.Core.FileSystem;
+using CA.Core.IO;
 using AcsCore.Export;
 using AcsCore.Transcoding;
 using AcsCore.Export;

@@ -36,6 +36,11 @@ public abstract class CameraStreamModuleBase : ViewModelBase, ICameraStreamModul
 
     public ICustomizationClientSettings CustomizationClientSettings { get; }
 
+    /// <summary>
+    /// The buttons shown over the camera view; the module builds it from its provider.
+    /// </summary>
+    public Client.Common.UI.Controls.CameraViewButtons.ICameraViewButtonControlViewModel CameraViewButtonControlViewModel { get; protected set; }
+
     public bool CanStartStream => IsEnabled && IsInitialized && IsNavigatedTo && PlayState == ViewFramePlayState.Playing;
 
     public virtual CameraViewFrame CameraViewFrame

@@ -35,7 +35,9 @@ public class StartStreamEventArgs : EventArgs
         double playbackRate = 1.0,
         PtzState retainedPtzState = null,
         bool allowAudio = true,
-        bool allowVideoTransformations = true)
+        bool allowVideoTransformations = true,
+        bool isEnabled = true,
+        bool autoStart = true)
     {
         // Recording and position are not checked against each other, so a null recording with a
         // non-null position (or the reverse) is stored as given.
@@ -55,6 +57,8 @@ public class StartStreamEventArgs : EventArgs
         // IsSmooth and QualityLevel are not constructor arguments and must be set after
         // construction. A null QualityLevel is combined with IsSmooth.
         AllowVideoTransformations = allowVideoTransformations;
+        IsEnabled = isEnabled;
+        AutoStart = autoStart;
     }
 
     /// <summary>
@@ -107,4 +111,8 @@ public class StartStreamEventArgs : EventArgs
     /// If video transformation is allowed during the stream session.
     /// </summary>
     public bool AllowVideoTransformations { get; set; } = true;
+
+    public bool IsEnabled { get; } = true;
+
+    public bool AutoStart { get; } = true;
 }

@@ -29,6 +29,11 @@ namespace Client.Common.UI.Controls.Streaming.Live
         /// </summary>
         public virtual LiveVideoFrameConfiguration LiveVideoFrameConfiguration { get; } = new LiveVideoFrameConfiguration();
 
+        /// <summary>
+        /// The PTZ autotracking overlay of the live stream; the module builds it from its provider.
+        /// </summary>
+        public PtzAutotracking.IPtzAutotrackingControlViewModel PtzAutotrackingControlViewModel { get; protected set; }
+
         internal readonly IRenderingClientSettings RenderingClientSettings;
 
         private readonly ILiveViewAuditLog liveViewAuditLog;

@@ -22,6 +22,7 @@ using Telvonex.UI;
 using Telvonex.UI.Controls.PolygonOverlay;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
+using Client.Common.Telemetering;
 using Telvonex.UI.UIDispatcher;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.Streaming.CameraStream;

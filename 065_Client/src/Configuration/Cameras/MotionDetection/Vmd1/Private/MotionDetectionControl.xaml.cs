@@ -138,6 +138,21 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
             set { this.isUpdateRadioButtons = value; }
         }
 
+        /// <summary>
+        /// Gets or sets the exclude flag of the selected window; with no window selected it reads false and a set does nothing.
+        /// </summary>
+        public bool IsSelectedWindowExclude
+        {
+            get { return this.SelectedWindow?.IsExclude ?? false; }
+            set
+            {
+                if (this.SelectedWindow != null)
+                {
+                    this.SelectedWindow.IsExclude = value;
+                }
+            }
+        }
+
         #endregion public properties
 
         #region public methods

@@ -199,7 +199,7 @@ public partial class SelectSettingControl
         return !ShouldShowMpeg4ChangedWarning(mpeg4Profiles)
                || viewService.ShowMessageBoxWithTelemetry(
                    Owner,
-                   Resources.MediaStreamWarnMpeg4Profile,
+                   Client.Properties.Resources.MediaStreamWarnMpeg4Profile,
                    Owner.Title,
                    MessageBoxButton.OKCancel,
                    MessageBoxImage.Information,

@@ -2,6 +2,7 @@ namespace Client.Management.DeviceConfiguration.Private.UI.ParameterList;
 
 using System.Windows;
 using Telvonex.UI.Mvvm;
+using Telvonex.Core.Contracts;
 using WindowsClientApi.DeviceHandling.DeviceConfiguration.Parameters;
 
 ///

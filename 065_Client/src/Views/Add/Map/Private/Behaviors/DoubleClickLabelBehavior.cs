@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
+using System.Windows.Media;
 
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.UIHelpers;

@@ -485,7 +485,7 @@ namespace Client.Views.Cameras.Modules.Live.Private
                 }
 
                 //update presets
-                var digitalPresets = (await ptzSettingsService.ListDigitalPresetsAsync(camera)).ToList();
+                var digitalPresets = (await ptzSettingsService.ListDigitalPresetsAsync(camera, CancellationToken.None)).ToList();
                 if (digitalPresets.Any())
                 {
                     camera.DigitalPtzPresets = digitalPresets.Select(p => new DigitalPreset(p.Id, p.Name, p.Pan, p.Tilt, p.Zoom)).ToList();

@@ -291,7 +291,7 @@ namespace Client.Views.Cameras.Private.Modules.Live
             try
             {
                 var featureDto = DtoDoConverter.ConvertToFeatureDto(feature);
-                var responseFeature = await this.deviceFeatureFacade.TriggerDeviceFeatureAsync(this.camera.ServerId, this.camera.Id.Value, featureDto);
+                var responseFeature = await this.deviceFeatureFacade.TriggerDeviceFeatureAsync(this.camera.ServerId, this.camera.Id.Value, featureDto, System.Threading.CancellationToken.None);
                 // Only string responses flagged to be shown are raised to listeners; all other
                 // responses are ignored.
                 if (responseFeature.IsResponse && responseFeature.VmsHint == ResponseVmsHintDto.Show && responseFeature.Type == ResponseValueTypeDto.String)

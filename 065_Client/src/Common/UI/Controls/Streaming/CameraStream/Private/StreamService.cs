@@ -1056,7 +1056,7 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
             // The selected format receives the remaining seconds, for example 5 in the reconnect
             // countdown.
             string format = this.savedSession?.RecordingModel == null ? Resources.CameraVideoControl_Reconnecting : Resources.StreamService_ReconnectingToStream;
-            this.MessageChanged?.Invoke(this, new MessageEventArgs(ResourcesExtension.FormatUI(format, e.SecondsLeft), false));
+            this.MessageChanged?.Invoke(this, new MessageEventArgs(CA.Core.Properties.ResourcesExtension.FormatUI(format, e.SecondsLeft), false));
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using Client.Management.DeviceConfiguration.Private.UI.ConfigurationWizard.Value
 using Client.Properties;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
+using Client.Common.Telemetering;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -433,10 +433,10 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration
                 return null;
             }
 
-            if (!long.TryParse(intervalStart.AsSpan(0, separatorIndex), out var startHour) ||
-                !long.TryParse(intervalStart.AsSpan(separatorIndex + 1), out var startMinutes) ||
-                !long.TryParse(intervalEnd.AsSpan(0, endSeparatorIndex), out var endHour) ||
-                !long.TryParse(intervalEnd.AsSpan(endSeparatorIndex + 1), out var endMinutes))
+            if (!long.TryParse(intervalStart.Substring(0, separatorIndex), out var startHour) ||
+                !long.TryParse(intervalStart.Substring(separatorIndex + 1), out var startMinutes) ||
+                !long.TryParse(intervalEnd.Substring(0, endSeparatorIndex), out var endHour) ||
+                !long.TryParse(intervalEnd.Substring(endSeparatorIndex + 1), out var endMinutes))
             {
                 return null;
             }

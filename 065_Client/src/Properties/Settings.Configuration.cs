@@ -18,6 +18,18 @@ namespace Client.Properties {
 
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("True")]
+        public bool UseHostNameWhenPossible {
+            get {
+                return ((bool)(this["UseHostNameWhenPossible"]));
+            }
+            set {
+                this["UseHostNameWhenPossible"] = value;
+            }
+        }
+
+        [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         public global::Client.Configuration.Application.Settings.DoNotShowAgainList DoNotShowAgainElements {
             get {
                 return ((global::Client.Configuration.Application.Settings.DoNotShowAgainList)(this["DoNotShowAgainElements"]));

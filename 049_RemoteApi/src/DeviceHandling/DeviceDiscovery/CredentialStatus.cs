@@ -32,6 +32,9 @@ namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
         // The names the add-device pages give the same values.
         Verified = Valid,
         InvalidCredentials = Invalid,
-        AuthenticationFailed = Invalid
+        AuthenticationFailed = Invalid,
+        // The old add-device wizard's names.
+        Ok = Valid,
+        NoCredentials = AuthenticationRequired
     }
 }

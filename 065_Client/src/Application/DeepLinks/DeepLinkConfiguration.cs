@@ -70,7 +70,7 @@ namespace Client.Application.DeepLinks
                     };
 
                     // SendMessage blocks until the other window has handled WM_COPYDATA.
-                    var returnValue = NativeMethods.SendMessage(otherHandle, NativeMethods.WindowsMessages.WM_COPYDATA, IntPtr.Zero, ref copyData);
+                    var returnValue = NativeMethods.SendMessage(otherHandle, NativeMethods.WM_COPYDATA, IntPtr.Zero, ref copyData);
                     if (returnValue != IntPtr.Zero)
                     {
                         var ex = new Win32Exception(Marshal.GetLastWin32Error());

@@ -2,6 +2,7 @@ namespace Client.Application.LogOn
 {
     using System;
     using System.Linq;
+    using CA.Core;
     using CA.Core.ApplicationSettings;
 
     /// <summary>

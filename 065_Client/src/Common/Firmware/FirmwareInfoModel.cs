@@ -10,6 +10,7 @@ using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using CA.Core;
 using CA.Core.FileSystem;
+using CA.Core.IO;
 using CA.Core.Processes;
 using CA.Core.Properties;
 using WindowsClientApi.Common;

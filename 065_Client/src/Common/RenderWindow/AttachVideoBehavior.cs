@@ -13,6 +13,7 @@ using Telvonex.UI.Mvvm;
 using Telvonex.UI.UIDispatcher;
 using Client.Common.MediaStreaming;
 using Client.Common.UI;
+using UriEncryptionObscureService = Telvonex.MediaEngine.UI.Private.UriEncryptionObscureService;
 
 namespace Client.Common.RenderWindow
 {

@@ -15,6 +15,7 @@ using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
 using Client.LiveView.Views.UI;
 using Client.Views.Cameras;
+using IPtzCommandService = Client.LiveView.Ptz.Private.IPtzCommandService;
 
 namespace Client.LiveView.WorkspaceLiveView
 {

@@ -24,7 +24,7 @@ namespace Client.Management.CameraManagementTab
             // The control's flyouts are added once, when the tab is built. Flyouts added to the
             // control later are not picked up.
             FlyoutBarViewModel.WorkspaceFlyouts.AddRange(CameraManagementControlViewModel.Flyouts);
-            TabIconTemplateKey = Themes.Svg.IconKeys.CameraManagementIconTemplate;
+            IconTemplateKey = Themes.Svg.IconKeys.CameraManagementIconTemplate;
         }
 
         public WorkspaceCameraManagement.ICameraManagementControlViewModel CameraManagementControlViewModel { get; }

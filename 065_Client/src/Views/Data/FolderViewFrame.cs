@@ -52,7 +52,7 @@ namespace Client.Views.Data
         /// </summary>
         internal LayoutItem FindLayoutItemById(int id)
         {
-            return LayoutItems.Select(child => child.FindById(id)).FirstOrDefault(retval => retval != null);
+            return LayoutItems.Select(child => child.FindById(id, null)).FirstOrDefault(retval => retval != null);
         }
 
         internal LayoutItem FindLayoutItemByIndex(int index)

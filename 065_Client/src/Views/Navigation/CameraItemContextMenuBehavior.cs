@@ -101,7 +101,7 @@ namespace Client.Views.Navigation
             var decoders = new List<DecoderModel>();
             if (targetCamera != null)
             {
-                decoders.AddRange(decoderService.GetDecoders(targetCamera.ServerId));
+                decoders.AddRange(decoderService.GetDecoders(new[] { targetCamera.ServerId }));
             }
 
             foreach (var decoder in decoders)

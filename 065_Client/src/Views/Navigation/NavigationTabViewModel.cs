@@ -86,9 +86,9 @@ namespace Client.Views.Navigation
             UpdateTabIcon();
 
             HeaderMenuItems.Add(new MenuItemViewModel(Resources.TabNavigationItem_IsReceivingLiveViewAlerts, 
-                o => IsReceivingLiveViewActions = !IsReceivingLiveViewActions) {IsCheckedFunc = () => IsReceivingLiveViewActions});
+                o => IsReceivingLiveViewActions = !IsReceivingLiveViewActions, null) {IsCheckedFunc = () => IsReceivingLiveViewActions});
             HeaderMenuItems.Add(new MenuItemViewModel(Resources.TabNavigationItem_IsReceivingRecordingAlerts, 
-                o => IsReceivingRecordingActions = !IsReceivingRecordingActions) { IsCheckedFunc = () => IsReceivingRecordingActions });
+                o => IsReceivingRecordingActions = !IsReceivingRecordingActions, null) { IsCheckedFunc = () => IsReceivingRecordingActions });
         }
 
         /// <summary>
@@ -591,7 +591,7 @@ namespace Client.Views.Navigation
                 return;
 
             // Folder views cannot be shown, so dropping one changes nothing.
-            if (replaceData.View?.ViewFrame is FolderViewFrame)
+            if (replaceData.ViewItem?.ViewFrame is FolderViewFrame)
                 return;
 
             // Replacing the whole current view is done by navigating without recording history. A
@@ -604,9 +604,9 @@ namespace Client.Views.Navigation
                     return;
                 }
 
-                if (replaceData.View != null)
+                if (replaceData.ViewItem != null)
                 {
-                    Navigate(replaceData.View.LayoutItem, false);
+                    Navigate(replaceData.ViewItem.LayoutItem, false);
                     return;
                 }
 
@@ -622,7 +622,7 @@ namespace Client.Views.Navigation
             // This replaces a view inside the current layout. When neither a view nor a map item
             // is given, Camera must be non-null, because CreateCameraLayoutItem dereferences it.
             var layoutItem = 
-                replaceData.View?.LayoutItem
+                replaceData.ViewItem?.LayoutItem
                 ?? replaceData.MapItem?.LayoutItem
                 ?? CreateCameraLayoutItem(replaceData.Camera);
 
@@ -702,7 +702,7 @@ namespace Client.Views.Navigation
             // test.
             var server = viewRootService.Root.Children.FirstOrDefault(item => item.ViewFrame?.ServerId == serverId ||
                                                             item.ViewFrame?.ServerId == ServerId.Empty);
-            return server?.LayoutItem?.FindById(id);
+            return server?.LayoutItem?.FindById(id, null);
         }
 
         /// <summary>
@@ -798,11 +798,11 @@ namespace Client.Views.Navigation
             // action kind is received.
             if (IsReceivingLiveViewActions || IsReceivingRecordingActions)
             {
-                TabIconTemplateKey = IconKeys.AlertIconTemplate;
+                IconTemplateKey = IconKeys.AlertIconTemplate;
                 return;
             }
 
-            TabIconTemplateKey = IsPlaybackMode ? IconKeys.RecordingsIconTemplate : IconKeys.LiveIconTemplate;
+            IconTemplateKey = IsPlaybackMode ? IconKeys.RecordingsIconTemplate : IconKeys.LiveIconTemplate;
         }
 
         private void OnViewRootUpdated(object sender, EventArgs eventArgs)

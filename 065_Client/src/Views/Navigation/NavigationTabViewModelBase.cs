@@ -1028,7 +1028,7 @@ namespace Client.Views.Navigation
             // or matching server is searched.
             var serverItem = viewRootService.Root.Children
                 .FirstOrDefault(server => server.ViewFrame?.ServerId == serverId || server.ViewFrame?.ServerId == ServerId.Empty);
-            return serverItem?.LayoutItem?.FindById(id);
+            return serverItem?.LayoutItem?.FindById(id, null);
         }
 
         private static LayoutItem FindFirstChild(ViewItemModel parent)

@@ -8,7 +8,7 @@ using Client.Common.Cache.ComponentWebPages;
 using Client.Common.Cache.ComponentWebPages.Control;
 using Client.Common.UI.Controls.Web;
 using Client.Common.WebProxy;
-using AcsCore.ProxyEndpointListener;
+using CA.Core.WebProxy.ProxyEndpointListener;
 
 namespace Client.Views.Web
 {

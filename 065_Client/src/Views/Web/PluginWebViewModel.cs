@@ -1,3 +1,4 @@
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cache.WebPagePlugins;
@@ -8,7 +9,7 @@ using Client.Common.WebProxy;
 using Client.Views.Data;
 using System;
 using System.Runtime.CompilerServices;
-using AcsCore.ProxyEndpointListener;
+using CA.Core.WebProxy.ProxyEndpointListener;
 
 namespace Client.Views.Web;
 
@@ -64,7 +65,7 @@ public class PluginWebViewModel : WebViewModelBase
     private void SetupWebBrowserEndpoint(int webPageId, Telvonex.ClientCommunication.Servers.ServerId serverId, Uri uri)
     {
         // reset existing endpoint
-        webBrowserEndpointService.CloseEndpoint(Endpoint);
+        webBrowserEndpointService.CloseEndpointAsync(Endpoint).CrashOnFaulted();
 
         if (ViewFrame is null)
         {

@@ -1,3 +1,4 @@
+using Telvonex.Core.Threading.CrashOnFaulted;
 using System;
 using System.ComponentModel;
 using System.Windows.Input;
@@ -68,7 +69,7 @@ namespace Client.Views.Web
         /// Looked up by id on every access, so it yields whatever the service now holds for the
         /// last opened endpoint.
         /// </summary>
-        private AcsCore.ProxyEndpointListener.IProxyEndpoint Endpoint => webBrowserEndpointService.GetEndpoint(endpointId);
+        private CA.Core.WebProxy.ProxyEndpointListener.IProxyEndpoint Endpoint => webBrowserEndpointService.GetEndpoint(endpointId);
 
         public override void OnLoaded()
         {
@@ -108,7 +109,7 @@ namespace Client.Views.Web
         /// </summary>
         private void SetupWebBrowserEndpoint(int webPageId, Telvonex.ClientCommunication.Servers.ServerId serverId, Uri uri)
         {
-            webBrowserEndpointService.CloseEndpoint(Endpoint);
+            webBrowserEndpointService.CloseEndpointAsync(Endpoint).CrashOnFaulted();
 
             if (ViewFrame == null)
             {
@@ -185,7 +186,7 @@ namespace Client.Views.Web
             // first.
             if (ViewFrame == null || !ViewFrame.WebPageId.HasValue)
             {
-                webBrowserEndpointService.CloseEndpoint(Endpoint);
+                webBrowserEndpointService.CloseEndpointAsync(Endpoint).CrashOnFaulted();
                 try
                 {
                     WebBrowserViewModel.Address = ViewFrame?.Uri;

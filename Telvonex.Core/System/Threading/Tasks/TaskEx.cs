@@ -21,6 +21,11 @@ namespace System.Threading.Tasks
             return Task.WhenAll(tasks);
         }
 
+        public static Task<TResult[]> WhenAll<TResult>(IEnumerable<Task<TResult>> tasks)
+        {
+            return Task.WhenAll(tasks);
+        }
+
         public static Task Run(Action action) => Task.Run(action);
 
         public static Task Run(Action action, CancellationToken cancellationToken) => Task.Run(action, cancellationToken);

@@ -11,5 +11,13 @@ namespace CA.Core.Remoting
         {
             return new RemoteResults<T>(partialResult.Report);
         }
+
+        /// <summary>
+        /// The partial result as a results sink for progress values: each posted value is reported to it.
+        /// </summary>
+        public static IRemoteResults<T> ToRemoteResult<T>(this IRemotePartialResult<T> partialResult)
+        {
+            return new RemoteResults<T>(partialResult.Report);
+        }
     }
 }

@@ -10,7 +10,7 @@ internal class NativeMethods
     /// This is WM_COPYDATA, the Windows message that carries a data block to another process's
     /// window.
     /// </summary>
-    internal const uint WmCopyData = 0x004A;
+    internal const uint WM_COPYDATA = 0x004A;
 
     [DllImport("User32.dll")]
     public static extern IntPtr SendMessage(IntPtr windowHandle, UInt32 messageType, IntPtr wParam, ref CopyData lParam);

@@ -1,6 +1,7 @@
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Client.Tabs;
 using Client.Tabs.Settings;
 using Client.Recordings.Data;

@@ -85,7 +85,7 @@ namespace Client.Application.DiagnosticsReport.Private
         private static string GetConfigurationSheetPath(string prefix)
         {
             var tempFolder = Path.GetTempPath();
-            return Path.Combine(tempFolder, PathUtilities.GetTimestampedFileName(prefix, ".html"));
+            return Path.Combine(tempFolder, PathUtilities.GetTimestampedFileName(prefix, ".html", false));
         }
 
         private static void DisplayConfigurationSheet(Window owner, string path)

@@ -29,6 +29,9 @@ using Client.Application.DiagnosticsReport.Private.UI;
 using Client.Application.LogOn;
 using DeviceAddUserDialog = Client.Management.DevicePassword.Internal.AddUserDialog;
 using ServerAddUserDialog = Client.Configuration.Server.UserPermission.Private.Add.AddUserDialog;
+using AddEditServerDialog = Client.Configuration.Servers.Private.AddEditServer.UI.AddEditServerDialog;
+using DeleteDialog = Client.Management.Certificates.Delete.DeleteDialog;
+using TagNameDialog = Client.Management.DeviceManagement.List.Tags.TagNameDialog;
 
 namespace Client.Application.Help.Private
 {

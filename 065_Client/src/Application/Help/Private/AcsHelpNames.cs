@@ -40,6 +40,8 @@ using Client.Management.DevicePassword.Internal;
 using Client.Management.Firmware.Private.UI;
 using Client.Recordings.Export;
 using Client.Views.Tab.Playback.Bookmark.Private;
+using AddEditServerDialog = Client.Configuration.Servers.Private.AddEditServer.UI.AddEditServerDialog;
+using SelectActionsDialog = Client.Configuration.Rules.RuleHandling.UI.Actions.SelectActionsDialog;
 
 namespace Client.Application.Help.Private
 {

@@ -39,7 +39,7 @@ namespace Client.Application.Help.Private
 		{
 			ProductName = productName;
 			HelpUrl = helpUrl;
-			QrCodeImage = this.qrCodeImageFactory.Generate(helpUrl);
+			QrCodeImage = this.qrCodeImageFactory.Generate(helpUrl.AbsoluteUri);
 		}
 	}
 }

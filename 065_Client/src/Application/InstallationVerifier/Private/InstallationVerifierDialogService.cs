@@ -2,6 +2,7 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
 using System;
 using System.ServiceModel;

@@ -24,6 +24,7 @@ using Client.Common.Telemetering;
 using Client.Common.UI.Dialogs;
 using Client.Views.Add.Grid.Private;
 using Client.Views.Data;
+using DefaultGridConfigurations = Client.Views.Add.Grid.Private.DefaultGridConfigurations;
 using Client.Views.Settings;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.Decoder;

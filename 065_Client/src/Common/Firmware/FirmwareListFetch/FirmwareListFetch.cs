@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 
 using Telvonex.Core;
 using Telvonex.Core.DependencyInjection;
+using Telvonex.Core.Logging;
 
 using Newtonsoft.Json;
 

@@ -8,6 +8,7 @@ namespace Client.Common.Firmware.Private {
     using System.Threading;
     using System.Threading.Tasks;
     using CA.Core.IO;
+    using CA.Core.FileSystem;
     using Telvonex.Core;
     using Telvonex.Core.Contracts;
     using Telvonex.Core.Logging;

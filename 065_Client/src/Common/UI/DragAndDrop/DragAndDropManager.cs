@@ -15,7 +15,7 @@ public static class DragAndDropManager
     /// True once the pointer has moved the system drag distance along either telvonex; moving below
     /// both thresholds does not start a drag.
     /// </summary>
-    public static bool IsMovementBigEnough(Point initialMousePoint, Point mousePoint)
+    public static bool IsMovementBigEnough(this Point initialMousePoint, Point mousePoint)
     {
         double horizontalMinimum = SystemParameters.MinimumHorizontalDragDistance;
         double verticalMinimum = SystemParameters.MinimumVerticalDragDistance;

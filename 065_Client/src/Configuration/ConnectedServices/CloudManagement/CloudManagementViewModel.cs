@@ -38,7 +38,8 @@ namespace Client.Configuration.ConnectedServices.CloudManagement
 
         private CancellationTokenSource getConnectivityStatusCts;
 
-        public CloudManagementViewModel(IConfigServerSelectionControlViewModel serverSelectionControlViewModel, IServerInformationService serverInformationService, IEventMessenger eventMessenger, IInternetAvailabilityFacade internetAvailabilityFacade, Func<CloudInformationControlViewModel> cloudInformationControlViewModelProvider, Func<CloudStatusControlViewModel> cloudStatusControlViewModelProvider)
+        public CloudManagementViewModel(IConfigServerSelectionControlViewModel serverSelectionControlViewModel, IServerInformationService serverInformationService, IEventMessenger eventMessenger, IInternetAvailabilityFacade internetAvailabilityFacade, Func<CloudInformationControlViewModel> cloudInformationControlViewModelProvider, Func<CloudStatusControlViewModel> cloudStatusControlViewModelProvider, IViewService viewService)
+            : base(viewService)
         {
             ServerSelectionViewModel = serverSelectionControlViewModel;
 

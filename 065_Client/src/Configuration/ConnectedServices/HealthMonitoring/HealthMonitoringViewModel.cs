@@ -21,6 +21,7 @@ using CA.Core.FeatureToggling;
 using Telvonex.UI.UIDispatcher;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
+using WindowsClientApi.Services.NorraRia;
 using WindowsClientApi.Services.TelvonexConnect;
 using TelvonexConnectSystemAddedEventArgs = WindowsClientApi.Services.NorraRia.NorraRiaSystemAddedEventArgs;
 using TelvonexConnectSystemRemovedEventArgs = WindowsClientApi.Services.NorraRia.NorraRiaSystemRemovedEventArgs;
@@ -61,6 +62,7 @@ namespace Client.Configuration.ConnectedServices.HealthMonitoring
 			IBrowserStarter browserStarter,
 			IDispatcherService dispatcherService,
 			IServerInformationService serverInformationService)
+			: base(viewService)
 		{
 			this.progressService = progressService;
 			this.telvonexConnectFacade = telvonexConnectFacade;

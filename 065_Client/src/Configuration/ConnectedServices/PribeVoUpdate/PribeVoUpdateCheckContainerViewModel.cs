@@ -61,6 +61,7 @@ namespace Client.Configuration.ConnectedServices.PribeVoUpdate
 			IServerInformationService serverInformationService,
 			IBrowserStarter browserStarter,
 			ITelemetryConfigurationService telemetryConfigurationService)
+			: base(viewService)
 		{
 			ServerSelectionViewModel = serverSelectionControlViewModel;
 			ServerSelectionViewModel.HasPermission = HasAccess;

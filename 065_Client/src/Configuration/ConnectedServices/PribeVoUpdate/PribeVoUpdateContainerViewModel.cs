@@ -62,6 +62,7 @@ namespace Client.Configuration.ConnectedServices.PribeVoUpdate
 
 		public PribeVoUpdateContainerViewModel(IConfigServerSelectionControlViewModel serverSelectionControlViewModel, IViewService viewService,
 			IProductInformation productInformation, IUpdateServiceAgentFacade updateServiceAgentFacade, IServerInformationService serverInformationService)
+			: base(viewService)
 		{
 			ServerSelectionViewModel = serverSelectionControlViewModel;
 			// Servers whose permissions fail HasAccess are not offered in the selection control.

@@ -37,6 +37,21 @@ internal class DeviceConfigurationViewModel : DeviceConfigurationItemBase
     private readonly IStorageFacade storageFacade;
     private readonly IDevelopmentFeatures developmentFeatures;
 
+    public DeviceConfigurationViewModel(IViewService viewService, IProgressService progressService, IDeviceFacade deviceFacade, IDispatcherService dispatcherService, IStorageFacade storageFacade, IDevelopmentFeatures developmentFeatures, IAuxDeviceConcurrentObservableCollection devices)
+        : base(viewService)
+    {
+        this.viewService = viewService;
+        this.progressService = progressService;
+        this.deviceFacade = deviceFacade;
+        this.dispatcherService = dispatcherService;
+        this.storageFacade = storageFacade;
+        this.developmentFeatures = developmentFeatures;
+        Devices = devices;
+        SelectedDevices = new ObservableCollection<object>();
+        EditDevicesCommand = new RelayCommandAsync(EditDevicesAsync, () => SelectedDevices.Any());
+        RemoveDevicesCommand = new RelayCommandAsync(RemoveDevicesAsync, () => SelectedDevices.Any());
+    }
+
     public override string HelpTopic => "other-devices";
     public override string AutomationId => "other_devices_config_item";
     public override string TelemetryName => UserInteractionTelemetryResources.OtherDevices;
@@ -270,7 +285,7 @@ internal class DeviceConfigurationViewModel : DeviceConfigurationItemBase
         var viewModel = new InvalidAuxDeviceResultsControlViewModel(invalidResults);
         // Retrying from the dialog drops devices that now succeed and refreshes the ones that
         // still fail.
-        var command = new EditAuxDeviceCommand(this, () => viewModel.SelectedInvalidDevices, showPasswordNotMatchingErrorDialog: false);
+        var command = new EditAuxDeviceCommand(this, () => viewModel.SelectedInvalidDevices, showInvalidDevices: false);
         command.SuccessfulResults += (_, e) => viewModel.RemoveResults(e.Results);
         command.FailedResults += (_, e) => viewModel.UpdateResults(e.Results);
         viewModel.EditCommand = command;

@@ -210,7 +210,7 @@ namespace Client.Configuration.License.Status
                 // whole content is passed on unchanged as the base64 licence state.
                 using (var reader = new StreamReader(this.licenseFilePath, new UTF8Encoding(false)))
                 {
-                    base64LicenseState = await reader.ReadToEndAsync(ct);
+                    base64LicenseState = await reader.ReadToEndAsync();
                 }
 
                 await this.licenseStatusService.ImportLicenseStateAsync(this.serverId, base64LicenseState, ct);

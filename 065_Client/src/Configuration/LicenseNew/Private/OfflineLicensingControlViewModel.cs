@@ -164,7 +164,7 @@ namespace Client.Configuration.LicenseNew.Private
 					// A byte order mark is still detected if the file has one.
 					using (var reader = new StreamReader(this.cachedFilePath, new UTF8Encoding(false)))
 					{
-						licenseFileContent = await reader.ReadToEndAsync(ct);
+						licenseFileContent = await reader.ReadToEndAsync();
 					}
 
 					await this.licenseInformationService.ImportLicenseFileAsync(this.selectedServerId, licenseFileContent, ct);

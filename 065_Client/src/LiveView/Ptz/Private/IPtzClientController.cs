@@ -8,11 +8,15 @@ namespace Client.LiveView.Ptz.Private
     /// </summary>
     public interface IPtzClientController
     {
+        bool IsServerConnected { get; }
+
         void Move(Direction direction);
 
         void Zoom(int steps);
 
         void Center(Point point, uint imageWidth, uint imageHeight);
+
+        void ZoomToArea(Point centerPoint, uint zoomFactor, uint imageWidth, uint imageHeight);
 
         void ContinuousPanAndTilt(int panSpeed, int tiltSpeed);
 

@@ -15,6 +15,8 @@ namespace Client.LiveView.Ptz.Private
 
         void Center(CameraModel camera, Point point, uint imageWidth, uint imageHeight);
 
+        void ZoomToArea(CameraModel camera, Point centerPoint, uint zoomFactor, uint imageWidth, uint imageHeight);
+
         void ContinuousPanAndTilt(CameraModel camera, int panSpeed, int tiltSpeed);
 
         void ContinuousTraverse(CameraModel camera, int speed);

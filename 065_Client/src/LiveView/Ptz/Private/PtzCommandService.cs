@@ -216,13 +216,13 @@ namespace Client.LiveView.Ptz.Private
 
     private void StartListenOnServer(ServerId serverId)
     {
-      ICameraCache cameraCache = this.cacheService.GetCache<ICameraCache>(serverId);
+      Client.Common.ICameraCache cameraCache = this.cacheService.GetCache<Client.Common.ICameraCache>(serverId);
       cameraCache.CameraDeleted += this.CameraDeletedEventHandler;
     }
 
     private void StopListenOnServer(ServerId serverId)
     {
-      ICameraCache cameraCache = this.cacheService.GetCache<ICameraCache>(serverId);
+      Client.Common.ICameraCache cameraCache = this.cacheService.GetCache<Client.Common.ICameraCache>(serverId);
       cameraCache.CameraDeleted -= this.CameraDeletedEventHandler;
       lock (this.ptzControllerDictionary)
       {

@@ -11,6 +11,7 @@ namespace Client.LiveView.Views.UI
     using Client.LiveView.Views.Private.Process;
     using Client.LiveView.Views.Process;
     using Client.Themes;
+    using NoMapImageException = Client.Views.Map.NoMapImageException;
 
     internal class ImageProvider : IImageProvider
     {

@@ -31,9 +31,9 @@ namespace Client.Management.Acap.Private
                     ct.Register(client.CancelPendingRequests);
 
                     // FileMode.Create overwrites any existing file at the destination path.
-                    using (Stream responseStream = await client.GetStreamAsync(downloadUri, ct))
+                    using (Stream responseStream = await client.GetStreamAsync(downloadUri))
                     using (var destinationFileStream = new FileStream(applicationFilePath, FileMode.Create))
-                        await responseStream.CopyToAsync(destinationFileStream, ct);
+                        await responseStream.CopyToAsync(destinationFileStream, 81920, ct);
                 }
                 catch (HttpRequestException e)
                 {

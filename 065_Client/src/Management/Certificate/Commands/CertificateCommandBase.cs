@@ -92,7 +92,7 @@ namespace Client.Management.Certificate.Commands
                 // Unsupported 802.1X status gets a firmware message; any other reason shows the
                 // device's own status text.
                 var statusMessage = device.Device.Dot1XStatus ==
-                                    Dot1XStatusDto.NotSuported
+                                    WindowsClientApi.DeviceHandling.Certificates.Dot1XStatusDto.UnsupportedFirmware
                     ? Resources.CertificateManagement_Dot1XStatus_UnsupportedFirmware
                     : device.Status;
                 invalidDeviceViewModels.Add(new InvalidDeviceViewModel(device.DisplayAddress, device.MacAddress,

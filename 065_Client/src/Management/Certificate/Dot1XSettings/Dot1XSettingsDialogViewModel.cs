@@ -14,6 +14,7 @@ using Client.Management.Certificate.Delete;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.Certificate;
+using Dot1XStatusDto = WindowsClientApi.DeviceHandling.Certificates.Dot1XStatusDto;
 
 namespace Client.Management.Certificate.Dot1XSettings
 {

@@ -180,7 +180,7 @@ namespace Client.Management.Certificates.Commands
                     progress.Title = title;
                     progress.Message = Resources.CameraManagement_HttpsEnable_Warning_Message_Progress;
                     progress.AddErrorMessage<Exception>(Resources.CameraManagement_HttpsEnable_Warning_Message_Progress_Failed);
-                    return await certificateAuthorityFacade.IsSetAsync(serverIds);
+                    return (await certificateAuthorityFacade.IsSetAsync(serverIds)).ToList();
                 },
                 UserInteractionTelemetryResources.GettingCaInformationFromServer);
 

@@ -30,7 +30,7 @@ namespace Client.Management.Certificates.Private
             throw Asserter.FailException(Txt.I($"Unknown certificate type: {dto}"));
         }
 
-        internal static ApiMode ToApiMode(WindowsClientApi.DeviceHandling.Devices.ApiModeDto apiModeDto)
+        internal static ApiMode ToApiMode(this WindowsClientApi.DeviceHandling.Devices.ApiModeDto apiModeDto)
         {
             // Cast by underlying numeric value, not by name, so each ApiModeDto member maps to the
             // ApiMode member with the same number. A value with no matching member still converts

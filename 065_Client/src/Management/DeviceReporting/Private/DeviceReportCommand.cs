@@ -111,7 +111,7 @@ namespace Client.Management.DeviceReporting.Private
 				int count = deviceIds.Count();
 				Log.Info("ControlEvent - Device list report ({0} devices)", count);
 
-				string filename = PathUtilities.GetTimestampedFileName(Resources.DeviceReporting_DefaultName, ".csv");
+				string filename = PathUtilities.GetTimestampedFileName(Resources.DeviceReporting_DefaultName, ".csv", false);
 
 				var saveFileDialogSettings = new SaveFileDialogSettings
 				{

@@ -183,7 +183,7 @@ namespace Client.Management.DeviceWarranty.Oauth
                                   "&code_challenge_method=S256&redirect_uri=" + Uri.EscapeDataString(redirectUri) +
                                   "&prompt=login";
                         var preferredLanguage = this.languageService.TryGetPreferredLanguage();
-                        var preferredLanguageFiveLength = (preferredLanguage == null) ? null : LanguageCodeHelper.GetFiveLetterLanguageCode(preferredLanguage);
+                        var preferredLanguageFiveLength = (preferredLanguage == null) ? null : LanguageCodeHelper.GetFiveLetterLanguageCode(preferredLanguage, "-");
                         if (preferredLanguageFiveLength != null)
                         {
                             url += "&ui_locales=" + preferredLanguageFiveLength;

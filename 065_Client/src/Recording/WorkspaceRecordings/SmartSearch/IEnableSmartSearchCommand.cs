@@ -6,5 +6,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch
     public interface IEnableSmartSearchCommand
     {
         bool CanExecute(object parameter);
+
+        void Execute(object parameter);
     }
 }

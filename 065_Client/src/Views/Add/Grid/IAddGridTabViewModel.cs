@@ -46,7 +46,7 @@ namespace Client.Views.Add.Grid
     /// <summary>
     /// What callers use of <see cref="AddGridTabViewModel"/>.
     /// </summary>
-    public interface IAddGridTabViewModel
+    public interface IAddGridTabViewModel : Client.Tabs.ITabViewModel
     {
         IConcurrentObservableCollection<GridConfigurationViewModel> Templates { get; }
 

@@ -61,7 +61,7 @@ namespace Client.Views.Add.Map
     /// <summary>
     /// What callers use of <see cref="AddMapTabViewModel"/>.
     /// </summary>
-    public interface IAddMapTabViewModel
+    public interface IAddMapTabViewModel : Client.Tabs.ITabViewModel
     {
         ICommand ApplyCommand { get; }
 

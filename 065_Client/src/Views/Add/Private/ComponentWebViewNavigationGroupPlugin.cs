@@ -11,6 +11,7 @@ namespace Client.Views.Add.Private
     using Client.Properties;
     using Client.Views.Data;
     using Client.Views.Tab.Navigation;
+    using PresentationPlace = WindowsClientApi.Services.WebPages.Dtos.PresentationPlace;
 
     /// <summary>
     /// Read-only navigation group that shows component web pages from the cache, grouped per server

@@ -10,7 +10,7 @@ namespace Client.Views.Navigation.Hotkey
   public class HotkeyNavigateEventArgs : HotkeyEventArgs
   {
     public HotkeyNavigateEventArgs(HotkeyName name, object parameter)
-      : base(name)
+      : base(name, parameter)
     {
       Parameter = parameter;
     }

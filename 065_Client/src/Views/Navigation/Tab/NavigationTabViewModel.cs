@@ -83,11 +83,11 @@ public sealed class NavigationTabViewModel : NavigationTabViewModelBase, INaviga
 
         // The menu tick stays clear while the tab receives client commands, because both action
         // setters ignore changes in that state.
-        HeaderMenuItems.Add(new MenuItemViewModel(Resources.TabNavigationItem_IsReceivingLiveViewAlerts, o => IsReceivingLiveViewActions = !IsReceivingLiveViewActions)
+        HeaderMenuItems.Add(new MenuItemViewModel(Resources.TabNavigationItem_IsReceivingLiveViewAlerts, o => IsReceivingLiveViewActions = !IsReceivingLiveViewActions, null)
         {
             IsCheckedFunc = () => IsReceivingLiveViewActions && !IsReceivingClientCommands
         });
-        HeaderMenuItems.Add(new MenuItemViewModel(Resources.TabNavigationItem_IsReceivingRecordingAlerts, o => IsReceivingRecordingActions = !IsReceivingRecordingActions)
+        HeaderMenuItems.Add(new MenuItemViewModel(Resources.TabNavigationItem_IsReceivingRecordingAlerts, o => IsReceivingRecordingActions = !IsReceivingRecordingActions, null)
         {
             IsCheckedFunc = () => IsReceivingRecordingActions && !IsReceivingClientCommands
         });
@@ -325,11 +325,11 @@ public sealed class NavigationTabViewModel : NavigationTabViewModelBase, INaviga
         // The alert icon takes precedence over the live and recordings icons.
         if (IsReceivingLiveViewActions || IsReceivingRecordingActions)
         {
-            TabIconTemplateKey = IconKeys.AlertIconTemplate;
+            IconTemplateKey = IconKeys.AlertIconTemplate;
             return;
         }
 
-        TabIconTemplateKey = IsPlaybackMode ? IconKeys.RecordingsIconTemplate : IconKeys.LiveIconTemplate;
+        IconTemplateKey = IsPlaybackMode ? IconKeys.RecordingsIconTemplate : IconKeys.LiveIconTemplate;
     }
 
     private void RefreshTabMenuItems()

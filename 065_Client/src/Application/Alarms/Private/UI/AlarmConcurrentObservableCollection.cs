@@ -16,7 +16,7 @@ using WindowsClientApi.Common;
 using WindowsClientApi.Common.AlarmHandling;
 
 namespace Client.Application.Alarms.Private.UI;
-using PermissionsChangedEventArgs = Client.Configuration.Server.UserPermission.EventArgsTypes.PermissionsChangedEventArgs;
+using PermissionsChangedEventArgs = Client.Configuration.Server.UserPermission.PermissionsChangedEventArgs;
 
 [SingleInstance]
 public class AlarmConcurrentObservableCollection : ConcurrentObservableCollection<AlarmLogItemViewModel>, IAlarmConcurrentObservableCollection

@@ -16,6 +16,7 @@ using Telvonex.UI.Telemetry;
 using Telvonex.UI.UIDispatcher;
 using Client.Logs;
 using Client.Logs.Data;
+using AlarmLogModel = Client.Logs.Data.AlarmLogModel;
 
 namespace Client.Application.Alarms.Private.UI
 {

@@ -42,7 +42,7 @@ namespace Client.Application.DiagnosticsReport.Private.UI
             // The title is set here too, so it is filled in before OnLoaded. It is refreshed on
             // load and on every server change.
             this.UpdateWindowTitle();
-            this.FileName = PathUtilities.GetTimestampedFileName(fileNamePrefix, ".zip");
+            this.FileName = PathUtilities.GetTimestampedFileName(fileNamePrefix, ".zip", false);
             this.FolderPath = this.generalUserSettings.ServerReportPath;
 
             this.OpenFolder = this.generalUserSettings.IsOpenServerReportFolderEnabled;

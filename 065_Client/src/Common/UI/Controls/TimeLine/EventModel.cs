@@ -88,7 +88,7 @@ namespace Client.Common.UI.Controls.TimeLine
             ? EventTypeName
             : TriggerType;
 
-        public string EventTypeName => RecordedEventType?.Name ?? EventType.GetEventTypeName();
+        public string EventTypeName => RecordedEventType?.Name ?? TypeExtensions.GetEventTypeName(EventType);
 
         public Brush FillBrush =>
             new SolidColorBrush(RecordedEventType?.Color ?? TimelineTypeHelper.GetDurationEventColor(EventType));

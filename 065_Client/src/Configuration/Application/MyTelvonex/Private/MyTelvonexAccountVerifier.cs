@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Telvonex.Web;
+using Telvonex.Web.DeviceSignalChannel;
 using WindowsClientApi.Common.MyTelvonex;
 using WindowsClientApi.Common.RemoteAccess;
 

@@ -89,7 +89,7 @@ namespace Client.Configuration.Devices.Certificate.Private
 
             // The task is created and routed to the device's own server before the progress dialog
             // is shown, so the dialog tracks this exact call.
-            var task = certificateFacadeCaller.CallAsync(facade => facade.StartCertificateRepairJobAsync(deviceId))
+            var task = certificateFacadeCaller.CallAsync(facade => facade.StartCertificateRepairJobAsync(deviceId, System.Threading.CancellationToken.None))
                 .OnServer(deviceId.ServerId);
             // The faker gives the dialog moving progress because the repair call reports none of
             // its own.

@@ -52,7 +52,7 @@ namespace Client.Configuration.Devices.Certificate.Private
             var options = new TaskProgressOptions(Resources.CertificateRepairDialog_Title, Resources.CertificateRepairDialog_Description, Resources.CertificateRepairDialog_Failed);
             // Passing CancellationToken.None means the check cannot be cancelled from the client
             // once started.
-            Task<bool> task = remoteCaller.CallAsync(facade => facade.AreCredentialsValidAsync(deviceId), CancellationToken.None).OnServer(deviceId.ServerId);
+            Task<bool> task = remoteCaller.CallAsync(facade => facade.AreCredentialsValidAsync(deviceId, CancellationToken.None), CancellationToken.None).OnServer(deviceId.ServerId);
             // The progress dialog follows the same task that is awaited below, so both see the
             // same outcome.
             taskProgressService.ShowProgress(owner, task, options, new UncertainProgressFaker());

@@ -549,7 +549,7 @@ namespace Client.Configuration.GeneralTab.LicenseHandling.UI
             {
                 // Assumes OnLoaded ran, since cts and subscriptionResults are only created there.
                 this.cts.Cancel();
-                await this.subscriptionResults.WhenPostedAsync();
+                await this.subscriptionResults.WhenPostedAsync(System.Threading.CancellationToken.None);
             }
             catch (ServerException ex)
             {

@@ -170,7 +170,7 @@ namespace Client.Configuration.GeneralTab.LicenseHandling.UI
                                              AddExtension = true,
                                              DefaultExt = SystemDescriptionFileExtension,
                                              Filter = SystemDescriptionFileFilter,
-                                             FileName = PathUtilities.GetTimestampedFileName("Description_" + this.serverName, SystemDescriptionFileExtension),
+                                             FileName = PathUtilities.GetTimestampedFileName("Description_" + this.serverName, SystemDescriptionFileExtension, false),
                                              InitialDirectory = this.initialSystemFilePath,
                                              OverwritePrompt = true,
                                              RestoreDirectory = false,

@@ -3,9 +3,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Core.Logging;
 using Telvonex.Web;
+using Telvonex.Web.DeviceSignalChannel;
 using Telvonex.Web.OAuth;
 using Telvonex.Core.Contracts;
 using CA.Core.ApplicationSettings;
+using TelvonexProduct = CA.Core.TelvonexProduct;
 using WindowsClientApi.Common.MyTelvonex;
 using WindowsClientApi.Common.RemoteAccess;
 

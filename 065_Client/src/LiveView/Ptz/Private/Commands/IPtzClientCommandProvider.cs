@@ -30,5 +30,7 @@ namespace Client.LiveView.Ptz.Private.Commands
         IPtzClientCommand CreateRefreshPresetsCommand(IdDto cameraIdDto);
 
         IPtzClientCommand CreateZoomCommand(IdDto cameraIdDto, int steps);
+
+        IPtzClientCommand CreateZoomToAreaCommand(IdDto cameraIdDto, Point centerPoint, uint zoomFactor, uint imageWidth, uint imageHeight);
     }
 }

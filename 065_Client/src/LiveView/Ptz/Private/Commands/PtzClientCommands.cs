@@ -6,6 +6,7 @@ using System.Windows;
 using Telvonex.Core.Logging;
 using WindowsClientApi.Common;
 using WindowsClientApi.Video.Ptz;
+using PtzException = WindowsClientApi.VideoSourceHandling.Ptz.PtzException;
 
 namespace Client.LiveView.Ptz.Private.Commands
 {

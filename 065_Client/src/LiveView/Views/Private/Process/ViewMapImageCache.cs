@@ -13,6 +13,7 @@ using Client.Common;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
 using Client.LiveView.WorkspaceLiveView;
+using NoMapImageException = Client.Views.Map.NoMapImageException;
 
 namespace Client.LiveView.Views.Private.Process
 {

@@ -297,7 +297,7 @@ namespace Client.Management.Certificates.GlobalSettings.Dot1X
 
             // A null result, or any result other than Ok, leaves the selection and server settings
             // untouched.
-            if (certificate is { PreInstallResult: PreInstallResult.Ok })
+            if (certificate is { PreInstallResult: CertificatePreInstallResult.Ok })
             {
                 SelectedCertBytes = certificate.CertificateRawData;
                 // The validity status is not changed here. The server's response to the apply sets

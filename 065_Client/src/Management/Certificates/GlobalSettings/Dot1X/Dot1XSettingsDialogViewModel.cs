@@ -157,6 +157,7 @@ namespace Client.Management.Certificates.GlobalSettings.Dot1X
 
             // Reopens the file picker until a valid CA certificate is chosen or the user cancels.
             // The start directory is reread on each pass.
+            PreInstallCertificateViewModel certificate;
             do
             {
                 dialogSettings.InitialDirectory = managementUserSettings.DefaultCertificateImportDirectory;
@@ -167,7 +168,7 @@ namespace Client.Management.Certificates.GlobalSettings.Dot1X
 
             }
             while (!TryGetValidCertificate(
-                       true, File.ReadAllBytes(dialogSettings.FileName), out PreInstallCertificateViewModel certificate));
+                       true, File.ReadAllBytes(dialogSettings.FileName), out certificate));
 
             // The import directory is stored only after a valid file has been accepted.
             managementUserSettings.DefaultCertificateImportDirectory = PathUtilities.GetSafePath(dialogSettings.FileName);

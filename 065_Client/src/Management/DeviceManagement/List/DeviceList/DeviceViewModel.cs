@@ -137,6 +137,11 @@ namespace Client.Management.DeviceManagement.List.DeviceList
         public ProductType ProductType => device.ProductType;
 
         /// <summary>
+        /// Gets the plain port of the device, also when HTTPS is enabled.
+        /// </summary>
+        public int Port => device.Port;
+
+        /// <summary>
         /// Gets the MAC address of the device.
         /// </summary>
         public string MacAddress => device.ProductType == ProductType.Simulator ? DemoDeviceConstants.MacAddress : device.MacAddress;

@@ -204,7 +204,7 @@ namespace Client.Management.DeviceManagement.List.Tags
                 {
                     CustomNodeSelectedEventArgs customNodeSelectedEventArgs = new (nodeViewModel.Node.Name, ToDeviceIds(nodeViewModel.Node.TagIds));
                     this.CustomNodeSelected?.Invoke(this, customNodeSelectedEventArgs);
-                    this.flyoutService.RequestCloseFlyout(saveClose: false);
+                    this.flyoutService.RequestCloseFlyout();
                 }
             }
             else
@@ -212,12 +212,12 @@ namespace Client.Management.DeviceManagement.List.Tags
                 if (nodeViewModel.Node is WarningGroup)
                 {
                     this.WarningNodeSelected?.Invoke(this, EventArgs.Empty);
-                    this.flyoutService.RequestCloseFlyout(saveClose: false);
+                    this.flyoutService.RequestCloseFlyout();
                 }
                 else
                 {
                     this.AllCamerasNodeSelected?.Invoke(this, EventArgs.Empty);
-                    this.flyoutService.RequestCloseFlyout(saveClose: false);
+                    this.flyoutService.RequestCloseFlyout();
                 }
             }
 

@@ -217,18 +217,18 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags
                     var evtArgs = new CustomNodeSelectedEventArgs(nodeViewModel.Node.Name,
                                                                   ToDeviceIds(nodeViewModel.Node.TagIds));
                     CustomNodeSelected(this, evtArgs);
-                    flyoutService.RequestCloseFlyout(FlyoutId.Unknown);
+                    flyoutService.RequestCloseFlyout();
                 }
             }
             else if (nodeViewModel.Node is WarningGroup)
             {
                 WarningNodeSelected(this, EventArgs.Empty);
-                flyoutService.RequestCloseFlyout(FlyoutId.Unknown);
+                flyoutService.RequestCloseFlyout();
             }
             else
             {
                 AllCamerasNodeSelected(this, EventArgs.Empty);
-                flyoutService.RequestCloseFlyout(FlyoutId.Unknown);
+                flyoutService.RequestCloseFlyout();
             }
             nodeViewModel.IsSelected = true;
 

@@ -252,7 +252,7 @@ namespace Client.Recording.WorkspaceRecordings.Export.Private
 			var cameraId = exportRequest.Recording.Camera.Id;
 			var serverId = exportRequest.Recording.Camera.ServerId;
 			var cacheService = ServiceLocator.Get<ICacheService>();
-			var cameraCache = cacheService.GetCache<ICameraCache>(serverId);
+			var cameraCache = cacheService.GetCache<Client.Common.ICameraCache>(serverId);
 			var camera = cameraCache.FindById(cameraId);
 
 			var studioCameraId = string.Format(CultureInfo.InvariantCulture, "{0}-{1}", camera.Device.SerialNumber, camera.VideoSource);

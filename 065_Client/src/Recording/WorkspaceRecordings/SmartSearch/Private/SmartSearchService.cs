@@ -149,7 +149,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private
         {
             // Resolves the camera name for the audit entry from the camera cache of the configured
             // server.
-            var cache = cacheService.GetCache<Common.Cameras.Process.ICameraCache>(config.ServerId);
+            var cache = cacheService.GetCache<Client.Common.ICameraCache>(config.ServerId);
             var camId = new Common.CameraId(config.CameraId, config.ServerId);
             var camModel = cache.FindById(camId);
             auditLogService.PostAuditLog(config.ServerId, DateTime.UtcNow, null, WindowsClientApi.Common.LogHandling.Dtos.LogType.ExportRecordingsFromCameras, WindowsClientApi.Common.LogHandling.Dtos.LogKey.Camera, camModel.Name);

@@ -64,7 +64,7 @@ namespace Client.Recordings.SmartSearch.Private.Metadata
           ProgressChanged?.Invoke(this, EventArgs.Empty);
         });
 
-        var progessCallback = new RemoteResults<MetadataProgressResultDto>(progressDto =>
+        var progessCallback = new RemoteResults<MetadataSmartSearchProgressResultDto>(progressDto =>
         {
           Progress = Math.Max(Progress, progressDto.Progress);
           ProgressChanged?.Invoke(this, EventArgs.Empty);

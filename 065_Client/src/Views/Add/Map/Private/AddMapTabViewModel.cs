@@ -55,6 +55,7 @@ using System.Windows.Media.Imaging;
 using WindowsClientApi.Common;
 using WindowsClientApi.Services.Views;
 using WindowsClientApi.Services.Views.ViewFrame;
+using MapImageConfigurationDto = WindowsClientApi.Video.LiveViewLayout.MapImageConfigurationDto;
 
 namespace Client.Views.Add.Map.Private {
 	internal class AddMapTabViewModel : NavigationTabViewModelBase, IAddMapTabViewModel {

@@ -33,7 +33,7 @@ namespace Client.Views.Grid.Private.Hotkey
             Hotkeys.Add(name,
                 o =>
                 {
-                    var args = new HotkeyEventArgs(name);
+                    var args = new HotkeyEventArgs(name, o);
                     HotkeyTriggered?.Invoke(this, args);
                     return args.Handled;
                 });

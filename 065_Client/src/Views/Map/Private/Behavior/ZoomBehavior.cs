@@ -8,6 +8,7 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.DependencyInjection;
 using Telvonex.UI.Mvvm;
 using Client.Application.Hotkey;
@@ -294,32 +295,32 @@ namespace Client.Views.Map.Private.Behavior
                     e.SetHandled();
                     // Dispatcher.Invoke runs each step on the UI thread, which owns the
                     // transforms. A positive pan moves the content right and shows its left side.
-                    hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzPanLeft, () => Dispatcher.Invoke(() => PanAndTilt(0, 50, AssociatedObject))).CrashOnFaulted();
+                    hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzPanLeft, () => Dispatcher.Invoke(() => PanAndTilt(0, 50, AssociatedObject)), 16).CrashOnFaulted();
                     break;
 
                 case HotkeyName.PtzPanRight:
                     e.SetHandled();
-                    hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzPanRight, () => Dispatcher.Invoke(() => PanAndTilt(0, -50, AssociatedObject))).CrashOnFaulted();
+                    hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzPanRight, () => Dispatcher.Invoke(() => PanAndTilt(0, -50, AssociatedObject)), 16).CrashOnFaulted();
                     break;
 
                 case HotkeyName.PtzTiltDown:
                     e.SetHandled();
-                    hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzTiltDown, () => Dispatcher.Invoke(() => PanAndTilt(-50F, 0, AssociatedObject))).CrashOnFaulted();
+                    hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzTiltDown, () => Dispatcher.Invoke(() => PanAndTilt(-50F, 0, AssociatedObject)), 16).CrashOnFaulted();
                     break;
 
                 case HotkeyName.PtzTiltUp:
                     e.SetHandled();
-                    hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzTiltUp, () => Dispatcher.Invoke(() => PanAndTilt(50F, 0, AssociatedObject))).CrashOnFaulted();
+                    hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzTiltUp, () => Dispatcher.Invoke(() => PanAndTilt(50F, 0, AssociatedObject)), 16).CrashOnFaulted();
                     break;
 
                 case HotkeyName.PtzZoomIn:
                     e.SetHandled();
-                    hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzZoomIn, () => Dispatcher.Invoke(() => Zoom(1))).CrashOnFaulted();
+                    hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzZoomIn, () => Dispatcher.Invoke(() => Zoom(1)), 16).CrashOnFaulted();
                     break;
 
                 case HotkeyName.PtzZoomOut:
                     e.SetHandled();
-                    hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzZoomOut, () => Dispatcher.Invoke(() => Zoom(-1))).CrashOnFaulted();
+                    hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzZoomOut, () => Dispatcher.Invoke(() => Zoom(-1)), 16).CrashOnFaulted();
                     break;
 
                 case HotkeyName.PtzRestoreZoom:

@@ -548,7 +548,7 @@ namespace Client.Views.Navigation.Playback.Private
                                              // negated.
                                              this.StepForwardTime = step;
                                              RefreshMenuItems(this.StepForwardMenuItems);
-                                         })
+                                         }, null)
                    {
                        IsCheckedFunc = () => this.StepForwardTime == step
                    };
@@ -572,7 +572,7 @@ namespace Client.Views.Navigation.Playback.Private
                     // -1 and the negation applied to tooltips.
                     this.StepBackwardTime = -step;
                     RefreshMenuItems(this.StepBackwardMenuItems);
-                })
+                }, null)
             {
                 IsCheckedFunc = () => this.StepBackwardTime == -step
             };

@@ -107,12 +107,12 @@ namespace Client.Views.Navigation.Private.Behaviors
 				var iter = selectionAwareData.SelectedItems.GroupBy(item => ((CameraItemModel)item).Camera.ServerId).Select(groups => groups.First());
 				foreach (var item in iter)
 				{
-					decoders.AddRange(decoderService.GetDecoders(((CameraItemModel)item).Camera.ServerId));
+					decoders.AddRange(decoderService.GetDecoders(new[] { ((CameraItemModel)item).Camera.ServerId }));
 				}
 			}
 			else if (targetItem?.Camera != null)
 			{
-				decoders.AddRange(decoderService.GetDecoders(targetItem.Camera.ServerId));
+				decoders.AddRange(decoderService.GetDecoders(new[] { targetItem.Camera.ServerId }));
 			}
 
 			foreach (var decoder in decoders)

@@ -181,7 +181,7 @@ namespace Client.Views.Navigation.Private.Behaviors
 					serverId = cameraViewFrame.CameraServerId;
 				}
 
-				decoders = this.decoderService.GetDecoders(serverId);
+				decoders = this.decoderService.GetDecoders(new[] { serverId });
 			}
 
 			if (!screens.Any() && !decoders.Any())
@@ -239,10 +239,10 @@ namespace Client.Views.Navigation.Private.Behaviors
 				if (allowedToDecode)
 				{
 					var decoderMenuItem = new MenuItemViewModel(
-						decoder.Name, o => this.OpenOnDecoder(decoder, viewFrame)
+						decoder.Name, o => this.OpenOnDecoder(decoder, viewFrame), null
 					)
 					{
-						ToolTip = this.decoderService.GetDecoderTooltip(decoder, viewFrame),
+						ToolTip = this.decoderService.GetDecoderTooltip(decoder, new[] { viewFrame }),
 					};
 
 					menuItem.Items.Add(decoderMenuItem);

@@ -30,7 +30,7 @@ namespace Client.Views.Sequence.Private.Hotkey
             // throws.
             Hotkeys.Add(name, (o) =>
             {
-                var eventArgs = new HotkeyEventArgs(name);
+                var eventArgs = new HotkeyEventArgs(name, o);
                 HotkeyTriggered?.Invoke(this, eventArgs);
                 return eventArgs.Handled;
             });

@@ -1,4 +1,5 @@
 using Client.Application.Settings;
+using CA.Core;
 using CA.Core.ApplicationSettings;
 
 using JetBrains.Annotations;

@@ -3,6 +3,7 @@ namespace Client.Configuration.ClientPage.Private.Acs.General
     using Telvonex.Core.Logging;
     using Telvonex.UI.Controls.Browse;
     using CA.Core.IO;
+    using CA.Core.FileSystem;
     using Client.Common.Sound;
     using Client.Properties;
     using Microsoft.Win32;

@@ -12,6 +12,7 @@ using Telvonex.UI.Controls.Browse;
 using Client.Common.Sound;
 using Client.Properties;
 using CA.Core.IO;
+using CA.Core.FileSystem;
 using Microsoft.Win32;
 using Visibility = System.Windows.Visibility;
 

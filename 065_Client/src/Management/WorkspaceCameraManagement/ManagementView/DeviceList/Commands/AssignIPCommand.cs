@@ -138,7 +138,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.
             var setting = settings.First();
             var model = new DeviceModel(setting.Id, null, setting.ServerId)
             {
-                Name = setting.Address,
+                Names = new[] { setting.Address },
                 ProductType = setting.ProductType,
                 NetworkSettings = AssignIP.Data.DtoDOConverter.ConvertToNetworkSettings(setting.NetworkSettings)
             };
@@ -179,7 +179,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.
                 })
                 .Select(a => new DeviceModel(a.setting.Id, null, a.setting.ServerId)
                 {
-                    Name = DeviceName.Get(a.device),
+                    Names = new[] { DeviceName.Get(a.device) },
                     ProductType = a.setting.ProductType,
                     NetworkSettings = AssignIP.Data.DtoDOConverter.ConvertToNetworkSettings(a.setting.NetworkSettings),
                     MacAddress = a.device.MacAddress,

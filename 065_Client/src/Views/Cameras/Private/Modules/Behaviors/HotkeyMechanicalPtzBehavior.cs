@@ -36,7 +36,7 @@ namespace Client.Views.Cameras.Private.Modules.Behaviors
 
 		private readonly ICameraHotkeyService cameraHotkeyService;
 		private readonly IPtzCommandService ptzCommandService;
-		private readonly IHotkeyService hotkeyService;
+		private readonly IPressedHotkeyService hotkeyService;
 
 		/// <summary>
 		/// Owns the running polling loop. It is replaced on each new start and cleared on cancel.
@@ -50,7 +50,7 @@ namespace Client.Views.Cameras.Private.Modules.Behaviors
 		public HotkeyMechanicalPtzBehavior()
 		{
 			cameraHotkeyService = ServiceResolver.Resolve<ICameraHotkeyService>();
-			hotkeyService = ServiceResolver.Resolve<IHotkeyService>();
+			hotkeyService = ServiceResolver.Resolve<IPressedHotkeyService>();
 			ptzCommandService = ServiceResolver.Resolve<IPtzCommandService>();
 		}
 

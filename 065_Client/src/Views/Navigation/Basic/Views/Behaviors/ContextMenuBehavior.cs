@@ -129,7 +129,7 @@ namespace Client.Views.Navigation.Basic.Views.Behaviors
             {
                 if (this.decoderService.IsViewDecodable(this.targetItem?.ViewFrame))
                 {
-                    decoders = this.decoderService.GetDecoders(this.targetItem.ViewFrame.ServerId);
+                    decoders = this.decoderService.GetDecoders(new[] { this.targetItem.ViewFrame.ServerId });
                 }
             }
 
@@ -159,7 +159,7 @@ namespace Client.Views.Navigation.Basic.Views.Behaviors
                         Header = Resources.Decoder_ShowOn.FormatUI(decoder.Name),
                         Command = this.openOnDecoderCommand,
                         CommandParameter = decoder,
-                        ToolTip = this.decoderService.GetDecoderTooltip(decoder, this.targetItem?.ViewFrame),
+                        ToolTip = this.decoderService.GetDecoderTooltip(decoder, new[] { this.targetItem?.ViewFrame }),
                         IsEnabled = this.decoderService.OkToDecodeView(decoder, this.targetItem.ViewFrame)
                     };
                     // A disabled decoder item still shows its tooltip, so the user can see why

@@ -96,7 +96,7 @@ namespace Client.Views.Navigation.Tree.Views.Behaviors
             {
                 if (decoderService.IsViewDecodable(targetItem?.ViewFrame))
                 {
-                    decoders = decoderService.GetDecoders(targetItem.ViewFrame.ServerId);
+                    decoders = decoderService.GetDecoders(new[] { targetItem.ViewFrame.ServerId });
                 }
             }
             if (screens.Any() || decoders.Any())
@@ -126,7 +126,7 @@ namespace Client.Views.Navigation.Tree.Views.Behaviors
                         Header = Resources.Decoder_ShowOn.FormatUI(decoder.Name),
                         Command = openOnDecoderCommand,
                         CommandParameter = decoder,
-                        ToolTip = decoderService.GetDecoderTooltip(decoder, targetItem?.ViewFrame),
+                        ToolTip = decoderService.GetDecoderTooltip(decoder, new[] { targetItem?.ViewFrame }),
                         IsEnabled = decoderService.OkToDecodeView(decoder, targetItem?.ViewFrame)
                     };
 

@@ -20,6 +20,7 @@ using Client.Properties;
 using Client.Tabs;
 using Client.Views;
 using Client.Views.Tab;
+using ViewBase = Client.Views.ViewBase;
 
 namespace Client.Common.UI.Controls.Web.Private.Behaviors
 {

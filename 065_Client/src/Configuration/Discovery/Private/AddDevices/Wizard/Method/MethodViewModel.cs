@@ -115,7 +115,7 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Method
                     return Resources.SetupWizard_OneDeviceWasAdded;
                 }
 
-                return addedDevices <= 1 ? string.Empty : ResourcesExtension.FormatUI(Resources.SetupWizard_SeveralDevicesWasAdded, new object[] { this.addedDevices });
+                return addedDevices <= 1 ? string.Empty : Client.Properties.ResourcesExtension.FormatUI(Resources.SetupWizard_SeveralDevicesWasAdded, new object[] { this.addedDevices });
             }
         }
 

@@ -65,7 +65,7 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Result
 
                 // A count of 0 shows no text, and 1 is handled above. For example, 3 gives the
                 // plural text with 3.
-                return configuredDevices <= 1 ? string.Empty : ResourcesExtension.FormatUI(Resources.SetupWizard_SeveralDevicesWasAdded, new object[] { configuredDevices });
+                return configuredDevices <= 1 ? string.Empty : Client.Properties.ResourcesExtension.FormatUI(Resources.SetupWizard_SeveralDevicesWasAdded, new object[] { configuredDevices });
             }
         }
 

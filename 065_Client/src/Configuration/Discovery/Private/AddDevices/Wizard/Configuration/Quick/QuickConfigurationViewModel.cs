@@ -148,7 +148,7 @@ internal class QuickConfigurationViewModel : WizardPageViewModelBase<WizardState
         {
             IsLoadingStorages = true;
             
-            var storages = await storageIdentityService.GetAllAccessibleStoragesAsync(wizardState.ServerId);
+            var storages = await storageIdentityService.GetAllAccessibleStoragesAsync(wizardState.ServerId, System.Threading.CancellationToken.None);
             // If Telvonex Recorder (device as SDE) is one of the devices, filter out other devices as storages.
             // Even if multiple SDEs are in the list we are fine since auto will choose the first compatible one.
             if (storages.OfType<TelvonexRecorderIdentityDto>().Any())

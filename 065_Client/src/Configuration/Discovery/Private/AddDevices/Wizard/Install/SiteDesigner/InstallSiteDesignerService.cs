@@ -26,6 +26,7 @@ using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.Video.CameraInstallation;
 using WindowsClientApi;
 using Client.Common.FileTransferring;
+using AverageBitrateHelper = AcsCore.VapixMediaStreaming.AverageBitrateHelper;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Install.SiteDesigner
 {

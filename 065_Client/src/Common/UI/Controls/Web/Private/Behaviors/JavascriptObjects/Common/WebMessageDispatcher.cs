@@ -50,7 +50,7 @@ internal class WebMessageDispatcher
         IJsBridgeMethodResolver methodResolver,
         string allowedOrigin)
     {
-        allowedOrigin.RequiresNotNullOrWhiteSpace();
+        Parameter.RequiresNotNullOrWhiteSpace(allowedOrigin);
 
         if (!Uri.TryCreate(allowedOrigin, UriKind.Absolute, out var parsedUri))
         {

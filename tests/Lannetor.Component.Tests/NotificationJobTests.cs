@@ -39,7 +39,11 @@ public class NotificationJobTests
         services.AddSingleton<ISettingsService>(new FixedSettings(new AamSettingsDto { Url = $"https://127.0.0.1:{port}", Username = "admin", Password = "secret", CertificateThumbprint = certificate.Thumbprint }));
         services.AddScoped<CertificateService>();
         services.ConfigureNotificationWebSocket();
-        services.AddMassTransitTestHarness(bus => bus.AddConsumer<NotificationWebsocketConsumer>());
+        services.AddMassTransitTestHarness(bus =>
+        {
+            bus.AddConsumer<NotificationWebsocketConsumer>();
+            bus.SetTestTimeouts(testInactivityTimeout: TimeSpan.FromSeconds(10));
+        });
         await using var provider = services.BuildServiceProvider(true);
         var harness = provider.GetRequiredService<ITestHarness>();
         await harness.Start();

@@ -10,5 +10,7 @@ namespace Telvonex.MediaStreaming
         SyncPoint = 1,
         Key = SyncPoint,
         KeyFrame = SyncPoint,
+        // The audio transmit encoder's name: every encoded audio frame decodes on its own.
+        Audio = SyncPoint,
     }
 }

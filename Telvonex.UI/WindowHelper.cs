@@ -10,7 +10,7 @@ namespace Telvonex.UI
         /// <summary>
         /// Called from the window's Loaded handler: the measured size becomes the minimum and sizing turns manual.
         /// </summary>
-        public static void SetupResizing(Window window)
+        public static void SetupResizing(this Window window)
         {
             window.MinWidth = window.ActualWidth;
             window.MinHeight = window.ActualHeight;

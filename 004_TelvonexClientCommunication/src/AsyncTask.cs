@@ -43,6 +43,11 @@ namespace Telvonex.ClientCommunication
         protected IRemoteServer RemoteServer { get; }
 
         /// <summary>
+        /// True while the worker runs.
+        /// </summary>
+        public bool IsBusy { get; private set; }
+
+        /// <summary>
         /// Runs the worker on the thread pool; an exception from it completes the task with that error.
         /// </summary>
         public Task RunAsync()
@@ -50,6 +55,7 @@ namespace Telvonex.ClientCommunication
             return Task.Run(() =>
             {
                 AsyncTaskCompletedEventArgs result;
+                IsBusy = true;
                 try
                 {
                     result = AsyncTaskWorker();
@@ -58,6 +64,8 @@ namespace Telvonex.ClientCommunication
                 {
                     result = new AsyncTaskCompletedEventArgs(e, false, this);
                 }
+
+                IsBusy = false;
 
                 OnTaskCompleted(result);
             });

@@ -15,6 +15,8 @@ namespace Telvonex.Net
 
         // The names and values the newer client pages use.
         Telvonex = Vapix,
+        // The device's own, newest API (what auxiliary devices are always addressed with).
+        Latest = Vapix,
         Demo = DemoDevice,
         OpenApi = 10,
         ImageSource,
@@ -34,6 +36,18 @@ namespace Telvonex.Net
         Legacy,
         Event,
         SiteDesigner,
-        Multifunctional
+        Multifunctional,
+
+        // Values the older add-devices wizard (Client.Discovery) reads.
+        Api2012,
+        Api2019,
+        Limited,
+        ViewerAPI,
+
+        // Names the HTTPS configuration dialog reads: the device's own web API (HTTPS capable), a device on
+        // both its own API and ONVIF, and a first-generation app-platform device (always plain HTTP).
+        WebApi = Vapix,
+        Hybrid = Mixed,
+        ACAP1 = ViewerAPI + 1
     }
 }

@@ -14,6 +14,11 @@ namespace Telvonex.Net
     [SingleInstance]
     public class IPAddressHelper : IIPAddressHelper
     {
+        /// <summary>
+        /// Whether the text is an IPv4 or IPv6 address (what the device dialogs take as an address rather than a name).
+        /// </summary>
+        public static bool IsIpAddress(string address) => IPAddressValidator.IsValidIPAddress(address);
+
         public bool IsLinkLocal(IPAddress address)
         {
             if (address.AddressFamily == AddressFamily.InterNetworkV6)

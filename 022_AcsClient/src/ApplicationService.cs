@@ -30,8 +30,11 @@ using Client.Common.LicenseHandling;
 using Client.Common.LicenseHandlingNew;
 using Client.Common.NotificationArea;
 using Client.Common.RemoteAccessV2;
-using Client.Common.RemoteAccessV2.Proxy;
-using Client.Common.RemoteAccessV2.SignIn;
+using Client.Common;
+using Client.Common.SecureRemoteAccessV2;
+using Client.Common.SecureRemoteAccessV2.Proxy.Private;
+using Client.Common.SecureRemoteAccessV2.SignIn;
+using Client.Common.SecureRemoteAccessV2.SignIn.Private;
 using Client.Common.Settings;
 using Client.Common.SiteRegistration;
 using Client.Common.UI.Controls.Streaming.Live.MechanicalPtz;
@@ -120,7 +123,7 @@ internal class ApplicationService : IApplicationService {
 	private readonly IMyTelvonexSignInService myTelvonexSignInService;
 	private readonly IProxyService proxyService;
 	private readonly IMyTelvonexSessionService myTelvonexSessionService;
-	private readonly IRemoteAccessV2DataUsageService remoteAccessV2DataUsageService;
+	private readonly ISecureRemoteAccessV2DataUsageService remoteAccessV2DataUsageService;
 	private readonly IHotkeyHotspotService hotkeyHotspotService;
 
 	public ApplicationService(
@@ -176,7 +179,7 @@ internal class ApplicationService : IApplicationService {
 		IMyTelvonexSignInService myTelvonexSignInService,
 		IProxyService proxyService,
 		IMyTelvonexSessionService myTelvonexSessionService,
-		IRemoteAccessV2DataUsageService remoteAccessV2DataUsageService,
+		ISecureRemoteAccessV2DataUsageService remoteAccessV2DataUsageService,
 		IHotkeyHotspotService hotkeyHotspotService) {
 		this.registryAccessor = registryAccessor;
 		this.firmwareService = firmwareService;

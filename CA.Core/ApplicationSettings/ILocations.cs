@@ -15,7 +15,11 @@ namespace CA.Core.ApplicationSettings
         string TelvonexPlayerFileName { get; }
         string UnversionedServerApplicationPath { get; }
         string UserAppSettingsFolderPathCurrentVersion { get; }
+        string CurrentWinUserLocalSettingsFolderPath { get; }
         string GetUserAppSettingsFilePathCurrentVersion(string fileName);
+        string GetCoreUserAppSettingsFilePathCurrentVersion(string fileName);
+        string CurrentWinUserLocalSettingsFolderPathWithVersionNumber { get; }
+        string CustomVersionedProductDataPath(string versionString);
 
         string ClientDebugLogFolderPathCurrentVersion { get; }
         string ClientLogsFolderPathCurrentVersion { get; }

@@ -19,6 +19,8 @@ namespace CA.Core.ApplicationSettings
 
         string ProductVersion { get; }
 
+        string FileVersion { get; }
+
         string Copyright { get; }
 
         TelvonexProduct TelvonexProduct { get; }

@@ -24,6 +24,7 @@ namespace CA.Core.Certificates
         NonEncryptionAndDecryption,
         Other,
         ServerVerification,
-        TimeStamping
+        TimeStamping,
+        ClientServer
     }
 }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.IO;
 using Telvonex.Core.Logging;
@@ -85,6 +86,20 @@ namespace CA.Core.FileSystem
         /// Deletes the file when it is there; a file in use or without access is left, logged. True when no file is
         /// left at the path.
         /// </summary>
+        /// <summary>
+        /// Deletes each of the files; true when none is left.
+        /// </summary>
+        public static bool TryDelete(this IEnumerable<string> filePaths)
+        {
+            var allDeleted = true;
+            foreach (var filePath in filePaths)
+            {
+                allDeleted &= filePath.TryDelete();
+            }
+
+            return allDeleted;
+        }
+
         public static bool TryDelete(this string filePath)
         {
             try
@@ -99,6 +114,29 @@ namespace CA.Core.FileSystem
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
             {
                 Log.Warn("Could not delete {0}: {1}", filePath, e.Message);
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// True when the file is there and can be opened for reading now.
+        /// </summary>
+        public static bool CanOpenFile(string filePath)
+        {
+            if (string.IsNullOrEmpty(filePath) || !File.Exists(filePath))
+            {
+                return false;
+            }
+
+            try
+            {
+                using (File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                {
+                    return true;
+                }
+            }
+            catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
+            {
                 return false;
             }
         }

@@ -10,5 +10,7 @@ namespace CA.Core.FileSystem
         IEnumerable<string> EnumerateFileSystemEntries(string path);
 
         void Delete(string path);
+
+        string[] GetDirectories(string path);
     }
 }

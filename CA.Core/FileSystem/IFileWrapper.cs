@@ -4,5 +4,7 @@ namespace CA.Core.FileSystem
     public interface IFileWrapper
     {
         bool Exists(string path);
+
+        string ReadAllText(string path);
     }
 }

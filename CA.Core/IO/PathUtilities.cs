@@ -58,6 +58,30 @@ namespace CA.Core.IO
         }
 
         /// <summary>
+        /// True for a rooted path on this machine (not a UNC path) whose folder exists.
+        /// </summary>
+        public static bool IsLocalExistingPath(string path)
+        {
+            return !string.IsNullOrEmpty(path) && path.TryGetDirectoryRoot(out _) && Path.IsPathRooted(path) && !IsUncPath(path) && Directory.Exists(path);
+        }
+
+        /// <summary>
+        /// Deletes the folder (with what it holds when recursive); false when it could not be deleted.
+        /// </summary>
+        public static bool TryDeleteDirectory(string path, bool recursive)
+        {
+            try
+            {
+                Directory.Delete(path, recursive);
+                return true;
+            }
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is NotSupportedException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
         /// The folder of the given file when that folder exists, otherwise the Documents folder (file dialogs start there).
         /// </summary>
         public static string GetSafePath(string filePath)
@@ -99,6 +123,53 @@ namespace CA.Core.IO
         {
             var now = useUniversalTime ? DateTime.UtcNow : DateTime.Now;
             return baseName + "_" + now.ToString("yyyyMMdd_HHmmss", System.Globalization.CultureInfo.InvariantCulture) + extension;
+        }
+
+        /// <summary>
+        /// The root of the path (such as C:\ or \\server\share); false when the path has none or is not a valid path.
+        /// </summary>
+        public static bool TryGetDirectoryRoot(this string path, out string root)
+        {
+            root = null;
+            try
+            {
+                root = Path.GetPathRoot(path);
+            }
+            catch (ArgumentException)
+            {
+            }
+            catch (NotSupportedException)
+            {
+            }
+
+            return !string.IsNullOrEmpty(root);
+        }
+
+        /// <summary>
+        /// Opens the file manager at the path: the folder itself, or the folder of a file with the file selected.
+        /// False when it could not be opened.
+        /// </summary>
+        public static bool TryOpenDestinationFolder(this string path)
+        {
+            try
+            {
+                if (File.Exists(path))
+                {
+                    System.Diagnostics.Process.Start("explorer.exe", "/select,\"" + path + "\"");
+                    return true;
+                }
+
+                if (Directory.Exists(path))
+                {
+                    System.Diagnostics.Process.Start("explorer.exe", "\"" + path + "\"");
+                    return true;
+                }
+            }
+            catch (Exception ex) when (ex is System.ComponentModel.Win32Exception || ex is InvalidOperationException)
+            {
+            }
+
+            return false;
         }
     }
 }

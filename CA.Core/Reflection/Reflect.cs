@@ -15,5 +15,11 @@ namespace CA.Core.Reflection
         {
             return type.IsDefined(typeof(TAttribute), true);
         }
+
+        public static bool HasAttribute<TAttribute>(this System.Reflection.MemberInfo member, bool inherit)
+            where TAttribute : Attribute
+        {
+            return member.IsDefined(typeof(TAttribute), inherit);
+        }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using CA.Core.Telemetering.Models;
 using Telvonex.Core.Logging;
 
 namespace CA.Core.Telemetering
@@ -44,6 +46,26 @@ namespace CA.Core.Telemetering
         public static void Event(TelemetryCategory category, string name, TelemetryProperties properties, bool flush, bool forceSend)
         {
             Event(category, name, properties, flush);
+        }
+
+        public static void SendRecord(TelemetryRecord record, bool flush = false)
+        {
+            Event(record.Category, record.Label, record.Properties, flush);
+        }
+
+        /// <summary>
+        /// Sends a batch of records that belong together; the id names the batch in the log.
+        /// </summary>
+        public static void SendEntities(IEnumerable<TelemetryRecord> records, bool flush, string id)
+        {
+            if (!IsEnabled)
+                return;
+
+            foreach (var record in records)
+            {
+                TelemetryLog.Debug("Record {0} of {1}", record.Label, id);
+                SendRecord(record, flush);
+            }
         }
 
         public static void Exception(TelemetryCategory category, Exception exception, TelemetryProperties properties = null)

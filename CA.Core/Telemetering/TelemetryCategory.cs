@@ -59,5 +59,7 @@ namespace CA.Core.Telemetering
         WebPage,
         WebProxyService,
         WebViewJsObjects,
+        UserFeedback,
+        VMSState,
     }
 }

@@ -149,5 +149,35 @@ namespace CA.Core.Telemetering
         WebPagePath,
         WorkingAreaHeight,
         WorkingAreaWidth,
+
+        // The client's exported clip (one event per exported recording).
+        ExportFolderName,
+        ExportFolderPath,
+        IncludedLegalConsent,
+        IncludedPlayer,
+        ExportedToZipFormat,
+        IncludedZipPassword,
+        IncludedSignature,
+        CreatedPlaylist,
+        IncludedNotes,
+        HasAudio,
+        ClipLength,
+        QualityLevel,
+        HasRedactedVideo,
+        BackgroundMaskingEffect,
+        BoundingBoxesMaskingEffects,
+        TranscodingVideoEncodingFormat,
+        AudioTranscodingEncodingFormat,
+        MediaContainerFormat,
+        ExportResult,
+
+        // The client's feedback dialog.
+        FeedbackMessage,
+        SatisfactionLevel,
+
+        // The stateful records of the client's settings (StatefulTelemetry).
+        SettingName,
+        SettingDefaultValue,
+        SettingGroup,
     }
 }

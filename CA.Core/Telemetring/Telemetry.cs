@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using Telvonex.Core.Logging;
 
 namespace CA.Core.Telemetring
@@ -45,6 +47,27 @@ namespace CA.Core.Telemetring
 
             var values = properties == null ? string.Empty : " " + string.Join(", ", properties.Select(p => p.Key + "=" + p.Value));
             TelemetryLog.Debug("Event {0}.{1}{2}", category, name, values);
+        }
+
+        /// <summary>
+        /// SHA-256 hex of the text salted with this machine's name, so equal values from different
+        /// machines give different hashes.
+        /// </summary>
+        public static string ComputeHash(string value)
+        {
+            return ComputeHashMachineIndependent(Environment.MachineName + value);
+        }
+
+        /// <summary>
+        /// SHA-256 hex (lower case) of the UTF-8 text, the same on every machine.
+        /// </summary>
+        public static string ComputeHashMachineIndependent(string value)
+        {
+            using (var sha256 = SHA256.Create())
+            {
+                var hash = sha256.ComputeHash(Encoding.UTF8.GetBytes(value ?? string.Empty));
+                return string.Concat(hash.Select(b => b.ToString("x2")));
+            }
         }
 
         public static void FatalException(TelemetryCategory category, Exception exception)

@@ -11,5 +11,11 @@ namespace CA.Core.Threading
         {
             return Interlocked.Exchange(ref taken, 1) == 0;
         }
+
+        /// <summary>Gives the token back so it can be taken again; false when it was not taken.</summary>
+        public bool TryRelease()
+        {
+            return Interlocked.Exchange(ref taken, 0) == 1;
+        }
     }
 }

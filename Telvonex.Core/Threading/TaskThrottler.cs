@@ -49,6 +49,14 @@ namespace Telvonex.Core.Threading
             return Run(() => ct.IsCancellationRequested ? Task.FromCanceled(ct) : taskFunction());
         }
 
+        /// <summary>
+        /// As <see cref="Run(Func{Task}, CancellationToken)"/>, for work with a result.
+        /// </summary>
+        public Task<TResult> Run<TResult>(Func<Task<TResult>> taskFunction, CancellationToken ct)
+        {
+            return Run(() => ct.IsCancellationRequested ? Task.FromCanceled<TResult>(ct) : taskFunction());
+        }
+
         private void Enqueue(TaskPriority priority, Action start)
         {
             lock (syncRoot)

@@ -31,6 +31,23 @@ namespace Telvonex.Web.Firmware
             return Task.FromException<IReadOnlyList<Product>>(new NoContactWebException($"The firmware portal {rootAddress} can't be reached"));
         }
 
+        public Task<IReadOnlyList<FirmwareInfo>> GetFirmwaresAsync(CancellationToken ct)
+        {
+            return Task.FromException<IReadOnlyList<FirmwareInfo>>(new NoContactWebException($"The firmware portal {rootAddress} can't be reached"));
+        }
+
+        /// <summary>
+        /// The file is read into memory, so the stream stays readable after the response has ended. Files at a plain
+        /// address need no sign-in, so the account's credentials are not sent.
+        /// </summary>
+        public async Task<Stream> DownloadFirmwareAsync(NetworkCredential credential, FirmwareInfo firmware, CancellationToken ct)
+        {
+            var file = new MemoryStream();
+            await DownloadFirmwareAsync(firmware.Path, file, null, ct).ConfigureAwait(false);
+            file.Position = 0;
+            return file;
+        }
+
         public async Task DownloadFirmwareAsync(string downloadPath, Stream destination, IProgress<double> progress, CancellationToken ct)
         {
             using (var response = await Client.GetAsync(downloadPath, HttpCompletionOption.ResponseHeadersRead, ct).ConfigureAwait(false))

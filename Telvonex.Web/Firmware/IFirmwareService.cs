@@ -29,5 +29,15 @@ namespace Telvonex.Web.Firmware
         /// The portal's products and their firmware, read with the MyTelvonex account's credentials.
         /// </summary>
         Task<IReadOnlyList<Product>> GetAllProductsAsync(NetworkCredential credential, CancellationToken ct);
+
+        /// <summary>
+        /// The firmware the portal lists.
+        /// </summary>
+        Task<IReadOnlyList<FirmwareInfo>> GetFirmwaresAsync(CancellationToken ct);
+
+        /// <summary>
+        /// The file of the firmware (at its Path), for the MyTelvonex account.
+        /// </summary>
+        Task<Stream> DownloadFirmwareAsync(NetworkCredential credential, FirmwareInfo firmware, CancellationToken ct);
     }
 }

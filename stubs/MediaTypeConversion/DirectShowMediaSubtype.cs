@@ -8,5 +8,7 @@ namespace Telvonex.MediaStreaming
         Null,
         MEDIASUBTYPE_TELVONEX_VIDEO_VIDEOACS,
         MEDIASUBTYPE_UYVY,
+        MediaSample2,
+        XmlPackets2,
     }
 }

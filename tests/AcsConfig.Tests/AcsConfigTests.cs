@@ -17,6 +17,7 @@ namespace AcsConfig.Tests
             public string ProductUIName => ProductName;
             public string ProductUIFullName => ProductName;
             public string ProductVersion => "1.0.0";
+            public string FileVersion => "1.0.0";
             public string Copyright => "";
             public TelvonexProduct TelvonexProduct => TelvonexProduct.Telvonex1;
             public TelvonexProductType TelvonexProductType => TelvonexProductType.ACS;

@@ -63,6 +63,7 @@ namespace AcsServiceControl.Tests
             public string ProductUIName => "VANTA Camera Station Pro";
             public string ProductUIFullName => "VANTA Camera Station Pro";
             public string ProductVersion => "6.0";
+            public string FileVersion => "6.0";
             public string Copyright => string.Empty;
             public TelvonexProduct TelvonexProduct => TelvonexProduct.Telvonex1;
             public TelvonexProductType TelvonexProductType => TelvonexProductType.ACAS;

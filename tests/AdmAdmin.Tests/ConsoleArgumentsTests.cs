@@ -65,6 +65,7 @@ namespace AdmAdmin.Tests
             public string ProductUIName => "TELVONEX Device Manager";
             public string ProductUIFullName => "Access Control Manager Server Control";
             public string ProductVersion => "6.0";
+            public string FileVersion => "6.0";
             public string Copyright => string.Empty;
             public TelvonexProduct TelvonexProduct => TelvonexProduct.Telvonex1;
             public TelvonexProductType TelvonexProductType => TelvonexProductType.Acm;

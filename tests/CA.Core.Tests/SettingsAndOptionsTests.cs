@@ -13,6 +13,7 @@ namespace CA.Core.Tests
             public string ProductUIName => ProductName;
             public string ProductUIFullName => ProductName;
             public string ProductVersion => "1.0";
+            public string FileVersion => "1.0";
             public string Copyright => string.Empty;
             public TelvonexProduct TelvonexProduct => TelvonexProduct.Acs;
             public TelvonexProductType TelvonexProductType => TelvonexProductType.Server;

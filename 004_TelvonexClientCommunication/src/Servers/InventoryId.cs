@@ -21,6 +21,8 @@ namespace Telvonex.ClientCommunication.Servers
 
         public static explicit operator InventoryId(Guid value) => new InventoryId(value);
 
+        public static explicit operator Guid(InventoryId id) => id.value;
+
         public static bool operator ==(InventoryId left, InventoryId right) => left.Equals(right);
 
         public static bool operator !=(InventoryId left, InventoryId right) => !left.Equals(right);

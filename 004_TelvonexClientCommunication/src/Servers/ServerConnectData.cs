@@ -53,5 +53,11 @@ namespace Telvonex.ClientCommunication.Servers
 
         public ServerConnectData WithCredentials(NetworkCredential credentials) =>
             new ServerConnectData(Address, Port, credentials, ExpectedServerId, InventoryId, IsRemoteAccessV2Server, AuthenticationMode, IsUsingCurrentUser, MediaPort);
+
+        /// <summary>
+        /// The same server reached on other ports (e.g. the local ends of a remote access proxy).
+        /// </summary>
+        public ServerConnectData WithPorts(int port, int mediaPort) =>
+            new ServerConnectData(Address, port, Credentials, ExpectedServerId, InventoryId, IsRemoteAccessV2Server, AuthenticationMode, IsUsingCurrentUser, mediaPort);
     }
 }

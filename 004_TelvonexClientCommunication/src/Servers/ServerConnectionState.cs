@@ -68,6 +68,8 @@ namespace Telvonex.ClientCommunication.Servers
         /// </summary>
         DisconnectedLogOnFailure,
 
+        // The name the cache service gives the start of a reconnection attempt.
+        ReconnectionAttemptStarted = Reconnecting,
         // The name the recording method page gives the reconnecting state.
         WaitingForReconnect = Reconnecting,
 
@@ -76,9 +78,13 @@ namespace Telvonex.ClientCommunication.Servers
         Established = Connected,
         UpgradableConnection = Connected,
         Offline = Disconnected,
+        // The name the storage page gives a server it can't reach.
+        Unavailable = Disconnected,
         // The name the certificate commands give a connected server (its certificate was trusted to connect).
         HttpsCertifiedTrusted = Connected,
         // The name the motion detection activity poller gives the connected state it polls in.
-        Controlled = Connected
+        Controlled = Connected,
+        // The name the firmware upgrade dialog gives a connected server it may ask for firmware bounds.
+        Ready = Connected
     }
 }

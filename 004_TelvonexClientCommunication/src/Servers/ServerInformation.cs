@@ -46,5 +46,15 @@ namespace Telvonex.ClientCommunication.Servers
         public bool IsRemoteAccessServer { get; }
 
         public bool IsRemoteAccessV2Server { get; }
+
+        /// <summary>
+        /// The account the client is logged on with at this server (its Windows SID), set by the connection.
+        /// </summary>
+        public string UserSid { get; set; }
+
+        /// <summary>
+        /// The server's UTC clock differs too much from this computer's, set by the connection.
+        /// </summary>
+        public bool IsServerUtcTimeMismatch { get; set; }
     }
 }

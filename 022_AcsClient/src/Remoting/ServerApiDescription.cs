@@ -2,7 +2,7 @@ namespace AcsClient.Remoting
 {
     using Telvonex.ClientCommunication.Connection;
     using System;
-    using Telvonex.Reflection;
+    using CA.Core.Reflection;
     using System.ServiceModel;
 
     /// <summary>

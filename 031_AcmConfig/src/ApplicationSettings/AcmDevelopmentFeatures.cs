@@ -29,7 +29,19 @@ namespace AcmConfig.ApplicationSettings
 
         public bool CACertificatePinning => DevelopmentFeatures.CACertificatePinning;
 
+        public bool SRAv2EnableLocal => DevelopmentFeatures.SraEnableLocal;
+
+        public bool MicrosoftAuthentication { get; private set; }
+
+        public bool SystemDescription { get; private set; }
+
+        public bool EnableAllowInternetAccessCheckBox { get; private set; }
+
         public bool RouteViaApiGateway => DevelopmentFeatures.RouteViaApiGateway;
+
+        public bool AllowEditCameraConnectionConfiguration => DevelopmentFeatures.AllowEditCameraConnectionConfiguration;
+
+        public bool SdCardStorage => DevelopmentFeatures.SdCardStorage;
 
         public AcmDevelopmentFeatures()
         {

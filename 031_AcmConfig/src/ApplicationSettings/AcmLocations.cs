@@ -128,6 +128,18 @@ namespace AcmConfig.ApplicationSettings
         /// </summary>
         public string LicenseCertificateFolder { get; }
 
+        public string CurrentWinUserLocalSettingsFolderPath
+        {
+            get
+            {
+                // Created on first read, like the company and client folders in AcsLocations.
+                var path = Path.Combine(PathUtilities.GetCurrentUserApplicationDataLocalSettings(), productInformation.CompanyName);
+                var finalPath = Path.Combine(path, StringFormat.InvariantCulture("{0} {1}", productInformation.ProductName, "Client"));
+                PathUtilities.CreateDirectoryIfMissing(new DirectoryInfo(finalPath));
+                return finalPath;
+            }
+        }
+
         public string UserAppSettingsFolderPathCurrentVersion
         {
             get

@@ -18,7 +18,7 @@ namespace AcsCore.AsfExport
     /// <summary>
     /// The TELVONEX media file writer.
     /// </summary>
-    public class AsfWriter : IWriteFilter<MediaFrame>
+    public class AsfWriter : IWriteFilter<MediaFrame>, IMediaFrameWriteFilter
     {
         /// <summary>
         /// Fixed round-trip layout with seven fractional digits and a literal 'Z'. Only UTC values

@@ -29,6 +29,19 @@ namespace AcsCore.Export
       Quality = (double)quality;
     }
 
+    /// <summary>
+    /// The client's export also records whether the clip was exported with its overlays shown.
+    /// </summary>
+    public TelvonexExportAttributes(
+      string videoPort, string cameraId, string cameraName, FilePlayerTiltOrientation tiltOrientation,
+      string triggerName, DateTime startTime, DateTime stopTime, FilePlayerDewarpAttributes? dewarpAttributes,
+      byte[] transformTable, string notes, bool isAudioEnabled, bool showOverlays, FilePlayerQuality quality)
+      : this(videoPort, cameraId, cameraName, tiltOrientation, triggerName, startTime, stopTime, dewarpAttributes,
+        transformTable, notes, isAudioEnabled, quality)
+    {
+      ShowOverlays = showOverlays;
+    }
+
     public string VideoPort { get; }
 
     public string CameraId { get; }
@@ -48,6 +61,8 @@ namespace AcsCore.Export
     public string Notes { get; }
 
     public bool IsAudioEnabled { get; }
+
+    public bool ShowOverlays { get; }
 
     public double Quality { get;  }
 

@@ -187,6 +187,28 @@ namespace AcsCore.MediaFileFormat
         }
 
         /// <summary>
+        /// Reads the requested frame before the one last read, going back through the index; null when there is
+        /// none before it in the current index section. Read goes on forward from the frame returned.
+        /// </summary>
+        public MediaFrame ReadPreviousFrame()
+        {
+            MediaFrame result = null;
+
+            lock (syncRoot)
+            {
+                var previousFrame = indexNavigator.GetPreviousFrameIndex();
+                if (previousFrame.HasValue)
+                {
+                    result = ReadMediaFrame(previousFrame.Value);
+                }
+            }
+
+            log.Trace("Read previous frame result: {0}", result);
+
+            return result;
+        }
+
+        /// <summary>
         /// Gets the filter info for this filter.
         /// </summary>
         /// <returns>

@@ -90,6 +90,36 @@ namespace AcmConfig.ApplicationSettings
         /// </summary>
         public string LicenseCertificateFolder { get; }
 
+        public string CurrentWinUserLocalSettingsFolderPath
+        {
+            get
+            {
+                // Created on first read, like the company and client folders in AcsLocations.
+                var path = Path.Combine(PathUtilities.GetCurrentUserApplicationDataLocalSettings(), productInformation.CompanyName);
+                var finalPath = Path.Combine(path, StringFormat.InvariantCulture("{0} {1}", productInformation.ProductName, "Client"));
+                PathUtilities.CreateDirectoryIfMissing(new DirectoryInfo(finalPath));
+                return finalPath;
+            }
+        }
+
+        public string CurrentWinUserLocalSettingsFolderPathWithVersionNumber
+        {
+            get
+            {
+                var versionPath = Path.Combine(CurrentWinUserLocalSettingsFolderPath, productInformation.ProductVersion);
+                PathUtilities.CreateDirectoryIfMissing(new DirectoryInfo(versionPath));
+                return versionPath;
+            }
+        }
+
+        /// <summary>
+        /// The product data folder of the given version; empty or null gives the current version's folder.
+        /// </summary>
+        public string CustomVersionedProductDataPath(string versionString)
+        {
+            return string.IsNullOrEmpty(versionString) ? TelvonexEnvironment.VersionedProductDataPath : Path.Combine(TelvonexEnvironment.ProductDataPath, versionString);
+        }
+
         public string UserAppSettingsFolderPathCurrentVersion
         {
             get
@@ -143,6 +173,13 @@ namespace AcmConfig.ApplicationSettings
             // the same way in any culture.
             var relativeFilePath = StringFormat.CurrentCulture("{0}.xml", id);
             return Path.Combine(UserAppSettingsFolderPathCurrentVersion, relativeFilePath);
+        }
+
+        public string GetCoreUserAppSettingsFilePathCurrentVersion(string id)
+        {
+            var path = Path.Combine(TelvonexEnvironment.VersionedProductDataPath, "CoreUserSettings");
+            PathUtilities.CreateDirectoryIfMissing(new DirectoryInfo(path));
+            return Path.Combine(path, StringFormat.CurrentCulture("{0}.xml", id));
         }
 
         public string GetUserDialogSettingsFilePathCurrentVersion(string id)

@@ -30,5 +30,13 @@ namespace WindowsClientApi.Common
             // serializer still writes it.
             ServerId = Dto.ServerGuid;
         }
+
+        /// <summary>
+        /// For event args the client builds itself for an event of the given server.
+        /// </summary>
+        protected ServerEventArgs(Guid serverId)
+        {
+            ServerId = serverId;
+        }
     }
 }

@@ -40,6 +40,8 @@ namespace AcsConfig.ApplicationSettings
         public bool SystemServer { get; private set; }
         public bool CACertificatePinning => DevelopmentFeatures.CACertificatePinning;
         public bool RouteViaApiGateway => DevelopmentFeatures.RouteViaApiGateway;
+        public bool AllowEditCameraConnectionConfiguration => DevelopmentFeatures.AllowEditCameraConnectionConfiguration;
+        public bool SdCardStorage => DevelopmentFeatures.SdCardStorage;
         public bool CertificateManagement { get; private set; }
         public bool FeatureDescription { get; private set; }
         public bool NewClientStructure { get; private set; }
@@ -48,6 +50,14 @@ namespace AcsConfig.ApplicationSettings
         public bool ServerLists { get; private set; }
         public bool NewConnection { get; private set; }
         public bool HealthMonitoring { get; private set; }
+
+        public bool SRAv2EnableLocal => DevelopmentFeatures.SraEnableLocal;
+
+        public bool MicrosoftAuthentication { get; private set; }
+
+        public bool SystemDescription { get; private set; }
+
+        public bool EnableAllowInternetAccessCheckBox { get; private set; }
 
         private void Default()
         {

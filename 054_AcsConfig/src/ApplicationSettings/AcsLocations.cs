@@ -29,6 +29,8 @@ namespace AcsConfig.ApplicationSettings
 
         protected const string UserSettings = "UserSettings";
 
+        protected const string CoreUserSettings = "CoreUserSettings";
+
         protected const string CoreFolder = "Core";
 
         protected const string ComponentsFolder = "Components";
@@ -320,6 +322,14 @@ namespace AcsConfig.ApplicationSettings
             // id gives ".xml".
             var fileName = StringFormat.CurrentCulture("{0}.xml", id);
             return Path.Combine(this.UserAppSettingsFolderPathCurrentVersion, fileName);
+        }
+
+        public string GetCoreUserAppSettingsFilePathCurrentVersion(string id)
+        {
+            // Beside the UserSettings folder, in "CoreUserSettings"; getting the path also creates the folder.
+            var rootPath = Path.Combine(this.GetDataPathForProduct(this.ProductInformation.TelvonexProductType), CoreUserSettings);
+            PathUtilities.CreateDirectoryIfMissing(new DirectoryInfo(rootPath));
+            return Path.Combine(rootPath, StringFormat.CurrentCulture("{0}.xml", id));
         }
 
         public string CustomVersionedProductDataPath(string versionString)

@@ -19,6 +19,7 @@ namespace AcsConfig.ApplicationSettings
 
             this.ProductName = assembly.GetCustomAttribute<AssemblyProductAttribute>().Product;
             this.ProductVersion = assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion;
+            this.FileVersion = assembly.GetCustomAttribute<AssemblyFileVersionAttribute>()?.Version;
             this.Copyright = assembly.GetCustomAttribute<AssemblyCopyrightAttribute>().Copyright;
             // The UI name always shows the "Pro" form. When the name already contains it, the name
             // is kept as is, so "Pro" is never doubled.
@@ -45,6 +46,8 @@ namespace AcsConfig.ApplicationSettings
         public string ProductLegacyFullName { get; }
 
         public string ProductVersion { get; }
+
+        public string FileVersion { get; }
 
         public string Copyright { get; }
 

@@ -32,7 +32,7 @@ namespace Client.Common
 
             // An empty WebProxy has no address, so requests go direct instead of failing on a
             // broken system proxy setting.
-            return new WebProxy();
+            return new System.Net.WebProxy();
         }
     }
 }

@@ -250,15 +250,14 @@ namespace Client.DeviceWeb
             Log.Info("Verifying and storing credentials for proxied device web page (Discovery id:{0}).", this.DiscoveryId);
             try
             {
-                // With shouldCache false, this call stores nothing itself. Only the fallback call
-                // below caches.
+                // This call stores nothing itself. Only the fallback call below caches.
                 var verificationResult = await this.deviceDiscoveryFacade.VerifyCredentialsAsync(
                     this.ServerId,
                     this.DiscoveryId,
                     new DeviceCredentialsDto(userName, password),
-                    shouldCache: false,
-                    useConfigurationEndpoint: false,
-                    cancellationToken: default);
+                    isUpdatingAllDevices: false,
+                    hasUnencryptedAuthentication: false,
+                    ct: default);
 
                 // Every check must pass. A null result or any credential, communication, trust or
                 // setup problem falls through to caching.

@@ -161,8 +161,8 @@ namespace Client.Discovery
                 driveInfoDataDto.RootPath,
                 driveInfoDataDto.RecordingPath,
                 ToDriveType(driveInfoDataDto.DriveType),
-                driveInfoDataDto.Size,
-                driveInfoDataDto.SizeFree,
+                ulong.Parse(driveInfoDataDto.AccountSize, System.Globalization.CultureInfo.InvariantCulture),
+                ulong.Parse(driveInfoDataDto.AccountSizeFree, System.Globalization.CultureInfo.InvariantCulture),
                 driveName,
                 driveInfoDataDto.ServerName,
                 driveInfoDataDto.IsSelected,
@@ -338,7 +338,7 @@ namespace Client.Discovery
         {
             return new AddCameraDto(device.CommunicationAddress, device.HttpPort, device.VideoViewToken,
                 device.SupportsDigest,
-                device.Name, device.MacAddress, device.Model, ToApiModeDto(device.ApiMode),
+                device.Name, device.MacAddress, ToApiModeDto(device.ApiMode),
                 device.IsPasswordProtected, device.HasMultipleViewAreas, device.InterfaceId);
         }
     }

@@ -89,7 +89,7 @@ namespace Client.Discovery
         /// <summary>
         /// View area 0 is not treated as a separate view area.
         /// </summary>
-        public bool IsViewArea => ApiMode == ApiMode.ApiV3 && HasMultipleViewAreas && VideoViewToken != "0";
+        public bool IsViewArea => ApiMode == ApiMode.OpenApi && HasMultipleViewAreas && VideoViewToken != "0";
 
         public override string ToString()
         {

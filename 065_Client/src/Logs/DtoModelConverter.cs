@@ -145,7 +145,7 @@ namespace Client.Logs
 
           Timestamp = dto.Timestamp,
 
-          LogKeyValuePairs = ConvertToLogKeyValueList(dto.LogKeyValuePairs),
+          LogKeyValuePairs = WorkspaceLog.DtoModelConverter.ConvertToLogKeyValueList(dto.LogKeyValuePairs),
 
           ServerName = serverName
 
@@ -161,7 +161,7 @@ namespace Client.Logs
 
         Timestamp = dto.Timestamp,
 
-        LogKeyValuePairs = ConvertToLogKeyValueList(dto.LogKeyValuePairs),
+        LogKeyValuePairs = WorkspaceLog.DtoModelConverter.ConvertToLogKeyValueList(dto.LogKeyValuePairs),
 
         ServerName = serverName
 

@@ -12,7 +12,7 @@ using Client.Common.Web;
 using Client.Tabs;
 using Client.Tabs.Settings;
 using Client.Themes.Svg;
-using WebPagesEventArgs = Client.Common.Cache.ComponentWebPages.WebPagesEventArgs;
+using WebPagesEventArgs = Client.Common.Cache.WebPagePlugins.WebPagesEventArgs;
 
 namespace Client.PluginWebTab;
 

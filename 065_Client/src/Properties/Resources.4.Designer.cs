@@ -158,6 +158,33 @@ namespace Client.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Certificate Settings - {0}.
+        /// </summary>
+        public static string CertificateSettings_MultiServer_Title {
+            get {
+                return ResourceManager.GetString("CertificateSettings_MultiServer_Title", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Certificate Settings.
+        /// </summary>
+        public static string CertificateSettings_Title {
+            get {
+                return ResourceManager.GetString("CertificateSettings_Title", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The number of days must be between 1 and 1000.
+        /// </summary>
+        public static string CertificateSettings_ValidationRuleMessage_NumberOfDaysBeforeExpiration {
+            get {
+                return ResourceManager.GetString("CertificateSettings_ValidationRuleMessage_NumberOfDaysBeforeExpiration", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to If you are not sure the correct SAN is installed, contact your video system administrator..
         /// </summary>
         public static string CertificateValidationHelp_Footer {

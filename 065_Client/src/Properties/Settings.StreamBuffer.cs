@@ -1,6 +1,7 @@
 // The playback stream buffer settings Recording/StreamBuffer reads (memory buffer size in bytes, disk buffer segment
-// frames, file read buffer in bytes, file wait timeout in ms, disk space limits in bytes) that Settings.Designer.cs does
-// not list; written in the designer's form.
+// frames, file read buffer in bytes, file wait timeout in ms, disk space limits in bytes, whether the memory buffer is
+// used: "True"/"False", empty for the platform's default) that Settings.Designer.cs does not list; written in the
+// designer's form.
 namespace Client.Properties {
     
     public sealed partial class Settings {
@@ -13,6 +14,15 @@ namespace Client.Properties {
             }
             set {
                 this["IsUsingDefaultDiskSpaceBufferLocation"] = value;
+            }
+        }
+
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string UseMemoryBuffer {
+            get {
+                return ((string)(this["UseMemoryBuffer"]));
             }
         }
 

@@ -145,5 +145,9 @@ namespace Client.Themes
         public static ImageSource AddGroupMenuItem => ThemeImageCache.GetImage(AddGroupMenuItemExtension.ImageFileName);
         public static ImageSource EmptyImage => ThemeImageCache.GetImage(EmptyImageExtension.ImageFileName);
         public static ImageSource ConfigurationWorkspace => ThemeImageCache.GetImage(ConfigurationWorkspaceExtension.ImageFileName);
+
+        // The user and user group images of the user permission lists (IdentityToImageConverter).
+        public static ImageSource User => ThemeImageCache.GetImage("User.png");
+        public static ImageSource UserGroup => ThemeImageCache.GetImage("UserGroup.png");
     }
 }

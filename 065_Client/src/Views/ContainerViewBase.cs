@@ -19,6 +19,34 @@ namespace Client.Views
         public IConcurrentObservableCollection<ViewBase> Children { get; }
 
         /// <summary>
+        /// The child after the given one, wrapping round to the first (the sequence's next page); null when the child is not one of them.
+        /// </summary>
+        public ViewBase NextChild(ViewBase child)
+        {
+            var index = Children.IndexOf(child);
+            if (index == -1)
+            {
+                return null;
+            }
+
+            return Children[(index + 1) % Children.Count];
+        }
+
+        /// <summary>
+        /// The child before the given one, wrapping round to the last (the sequence's previous page); null when the child is not one of them.
+        /// </summary>
+        public ViewBase PreviousChild(ViewBase child)
+        {
+            var index = Children.IndexOf(child);
+            if (index == -1)
+            {
+                return null;
+            }
+
+            return Children[index == 0 ? Children.Count - 1 : index - 1];
+        }
+
+        /// <summary>
         /// Called once the children are in place.
         /// </summary>
         public virtual void Initilize()

@@ -11,5 +11,7 @@ namespace CA.Core.FileSystem.Private
 
         /// <summary>Deletes an empty folder; throws IOException when it isn't empty.</summary>
         public void Delete(string path) => Directory.Delete(path);
+
+        public string[] GetDirectories(string path) => Directory.GetDirectories(path);
     }
 }

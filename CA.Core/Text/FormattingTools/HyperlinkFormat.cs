@@ -34,6 +34,17 @@ namespace CA.Core.Text.FormattingTools
             return string.Format(CultureInfo.InvariantCulture, "{0}://{1}:{2}/", protocol, host, port);
         }
 
+        /// <summary>The older plain-HTTP forms (the camera list of the older camera cache).</summary>
+        public static string LinkAddress(string address, int port)
+        {
+            return string.Format(CultureInfo.InvariantCulture, "http://{0}:{1}/", address, port);
+        }
+
+        public static string LinkName(string address, int port)
+        {
+            return LinkName(address, port, false);
+        }
+
         public static string GenericDeviceLinkAddress(string address)
         {
             return string.Format(CultureInfo.InvariantCulture, "http://{0}/", address);

@@ -37,6 +37,26 @@ namespace System.Linq
             return source as List<T> ?? new List<T>(source);
         }
 
+        /// <summary>The elements in consecutive groups of the given size (the last group may be smaller).</summary>
+        public static IEnumerable<IEnumerable<T>> Batch<T>(this IEnumerable<T> source, int size)
+        {
+            var batch = new List<T>(size);
+            foreach (var item in source)
+            {
+                batch.Add(item);
+                if (batch.Count == size)
+                {
+                    yield return batch;
+                    batch = new List<T>(size);
+                }
+            }
+
+            if (batch.Count > 0)
+            {
+                yield return batch;
+            }
+        }
+
         /// <summary>Each element converted, as an array.</summary>
         public static TOut[] Convert<TIn, TOut>(this IEnumerable<TIn> source, Func<TIn, TOut> converter)
         {

@@ -50,7 +50,7 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
         /// <summary>
         /// For derived collections that change several items under one lock (Items directly, then raising the change).
         /// </summary>
-        protected System.Threading.ReaderWriterLock SyncLock { get; } = new System.Threading.ReaderWriterLock();
+        public System.Threading.ReaderWriterLock SyncLock { get; } = new System.Threading.ReaderWriterLock();
 
         /// <summary>
         /// The items themselves, for derived collections; changing them raises no change event.

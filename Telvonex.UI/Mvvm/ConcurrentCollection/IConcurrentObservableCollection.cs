@@ -17,6 +17,11 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
 
         new void Add(T item);
 
+        /// <summary>
+        /// For callers that change several items as one step (Read/Write extensions of the client).
+        /// </summary>
+        System.Threading.ReaderWriterLock SyncLock { get; }
+
         void AddRange(IEnumerable<T> items);
 
         void InsertRange(int index, IEnumerable<T> items);

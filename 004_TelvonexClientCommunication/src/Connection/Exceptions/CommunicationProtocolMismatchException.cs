@@ -34,5 +34,10 @@ namespace Telvonex.ClientCommunication.Connection.Exceptions
         public int HttpPort { get; }
 
         public RemoteUri ServerUri { get; }
+
+        /// <summary>
+        /// True when the server was reached over remoting tcp ("net.tcp" uri) rather than http.
+        /// </summary>
+        public bool UsingTcp => ServerUri != null && ServerUri.Scheme == "net.tcp";
     }
 }

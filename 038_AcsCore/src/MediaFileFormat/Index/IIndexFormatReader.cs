@@ -33,5 +33,11 @@ namespace AcsCore.MediaFileFormat.Index
         /// </summary>
         [NotNull]
         IndexFrameHeader Read();
+
+        /// <summary>
+        /// Reads the header of the frame before the one last read; null at the start of the current section.
+        /// </summary>
+        [CanBeNull]
+        IndexFrameHeader ReadPrevious();
     }
 }

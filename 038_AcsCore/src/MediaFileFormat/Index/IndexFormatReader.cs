@@ -83,6 +83,12 @@ namespace AcsCore.MediaFileFormat.Index
             return formatParser.Read();
         }
 
+        public IndexFrameHeader ReadPrevious()
+        {
+            InitializeIfNecessary();
+            return formatParser.ReadPrevious();
+        }
+
         private void InitializeIfNecessary()
         {
             if (!isInitialized)

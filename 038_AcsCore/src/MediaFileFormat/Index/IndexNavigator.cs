@@ -38,6 +38,26 @@ namespace AcsCore.MediaFileFormat.Index
             return header.Index;
         }
 
+        /// <summary>
+        /// Steps back to the requested video or audio frame before the one last read; null when the index has none
+        /// before it in its section.
+        /// </summary>
+        public long? GetPreviousFrameIndex()
+        {
+            IndexFrameHeader header;
+            do
+            {
+                header = this.indexFormatReader.ReadPrevious();
+                if (header == null)
+                {
+                    return null;
+                }
+            }
+            while (!(IsVideoRequested && header.MajorFormat == MajorFormat.Video) && !(IsAudioRequested && header.MajorFormat == MajorFormat.Audio));
+
+            return header.Index;
+        }
+
         public long GetMediaTypeFrameIndex()
         {
             return indexFormatReader.MediaTypeIndexHeader.Index;

@@ -21,5 +21,11 @@ namespace WindowsClientApi.Common.Jobs
 
         [DataMember]
         public string Description { get; set; }
+
+        /// <summary>
+        /// The reference id the incident report was requested with.
+        /// </summary>
+        [DataMember]
+        public string ReferenceId { get; set; }
     }
 }

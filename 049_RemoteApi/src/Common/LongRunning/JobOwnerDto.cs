@@ -3,7 +3,7 @@ namespace WindowsClientApi.Common.LongRunning
 	using System.Runtime.Serialization;
 
 	/// <summary>
-	/// Identifies who started a job by account name, domain and Windows SID.
+	/// Identifies who started a job by account name, domain and Windows SID, and the machine it was started from.
 	/// </summary>
 	[DataContract]
 	public class JobOwnerDto
@@ -23,5 +23,13 @@ namespace WindowsClientApi.Common.LongRunning
 
 		[DataMember]
 		public string Sid { get; private set; }
+
+		[DataMember]
+		public string MachineName { get; private set; }
+
+		/// <summary>
+		/// "domain\name", or the name alone without a domain.
+		/// </summary>
+		public string UserAndDomain => string.IsNullOrEmpty(Domain) ? Name : Domain + "\\" + Name;
 	}
 }

@@ -48,6 +48,13 @@ namespace WindowsClientApi.Common.RubicDecoder
         /// Not supported
         /// </summary>
         [EnumMember]
-        CameraNotSupported = 6
+        CameraNotSupported = 6,
+
+        [EnumMember]
+        CouldNotFindSupportedResolution = 7,
+
+        // The names the client's decoder service gives the internal and connection errors.
+        InternalError = DecoderInternalError,
+        CommunicationError = DecoderFailedToConnect
     }
 }

@@ -40,5 +40,11 @@ namespace WindowsClientApi.Common.RubicDecoder
         /// </summary>
         [DataMember]
         public DecoderErrorCodeDto ErrorCode { get; }
+
+        /// <summary>
+        /// The error in the newer decoders' terms (Muscha stream limits and rights included).
+        /// </summary>
+        [DataMember]
+        public WindowsClientApi.Common.Decoder.DecoderResponseCodeDto ResponseCode { get; set; }
     }
 }

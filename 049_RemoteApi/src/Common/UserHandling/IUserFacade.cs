@@ -58,6 +58,17 @@ namespace WindowsClientApi.Common.UserHandling
 
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		Several = 4,
+
+		// The roles of the newer user permission page.
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Monitor = 5,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ServerAdministrator = 6,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		ClientAdministrator = 7,
+
 		// The names the user permission page gives the same roles.
 		Observer = Viewer,
 		Mixed = Several,

@@ -35,5 +35,11 @@ namespace WindowsClientApi.Common.UserSearch
 
 		[System.Runtime.Serialization.EnumMemberAttribute()]
 		Server = 2,
+
+		[System.Runtime.Serialization.EnumMemberAttribute()]
+		Entra = 3,
+
+		// The name the user permission page gives the local server's accounts.
+		Local = Server,
 	}
 }

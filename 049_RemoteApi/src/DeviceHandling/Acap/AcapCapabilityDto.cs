@@ -25,5 +25,29 @@ namespace WindowsClientApi.DeviceHandling.Acap
         /// </summary>
         [DataMember]
         public IList<AcapCapabilityItem> AcapCapabilities { get; private set; }
+
+        /// <summary>
+        /// The capability of one device: whether it runs applications, its architecture and the applications it supports.
+        /// </summary>
+        public AcapCapabilityDto(IdDto deviceId, bool supportsAcaps, DeviceArchitectureDto architecture, IReadOnlyList<SupportedAcapDto> supportedAcaps)
+            : base(deviceId.ServerId)
+        {
+            DeviceId = deviceId;
+            SupportsAcaps = supportsAcaps;
+            Architecture = architecture;
+            SupportedAcaps = supportedAcaps;
+        }
+
+        [DataMember]
+        public IdDto DeviceId { get; private set; }
+
+        [DataMember]
+        public bool SupportsAcaps { get; private set; }
+
+        [DataMember]
+        public DeviceArchitectureDto Architecture { get; private set; }
+
+        [DataMember]
+        public IReadOnlyList<SupportedAcapDto> SupportedAcaps { get; private set; }
     }
 }

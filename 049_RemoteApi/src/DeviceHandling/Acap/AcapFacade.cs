@@ -20,6 +20,15 @@ namespace WindowsClientApi.DeviceHandling.Acap
 		Task<AcapInstallJobHandleDto> CreateInstallJobAsync(IList<IdDto> deviceList, string applicationName, System.Threading.CancellationToken ct);
 		Task<IList<AcapCapabilityDto>> GetApplicationCapabilityAsync(IList<IdDto> deviceList, System.Threading.CancellationToken ct);
 		Task<IList<ListApplicationsDto>> ListApplicationsAsync(IList<IdDto> deviceList, System.Threading.CancellationToken ct);
+
+		/// <summary>The applications installed on each device; devices that could not be asked carry their result code.</summary>
+		Task<IReadOnlyList<DeviceAcapsDto>> ListApplicationsAsync(IReadOnlyList<IdDto> deviceList, System.Threading.CancellationToken ct);
+
+		/// <summary>The application capability of each device (one item per device).</summary>
+		Task<IReadOnlyList<AcapCapabilityDto>> TryGetApplicationCapabilityAsync(IList<IdDto> deviceList, System.Threading.CancellationToken ct);
+
+		/// <summary>Starts installing the application on the devices; the server fetches the file from the client task with the given id.</summary>
+		Task StartInstallJobAsync(IList<IdDto> deviceList, System.Guid clientTaskId, string applicationName, System.Threading.CancellationToken ct);
 	}
 
 	/// <summary>

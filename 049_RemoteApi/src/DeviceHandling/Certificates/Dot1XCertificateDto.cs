@@ -104,5 +104,11 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         /// </summary>
         [DataMember]
         public string Thumbprint { get; private set; }
+
+        [DataMember]
+        public IdDto DeviceId { get; set; }
+
+        [DataMember]
+        public DeviceCertificateDto DeviceCertificateDto { get; set; }
     }
 }

@@ -40,6 +40,7 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         Task SetCertificateSettingsAsync(ServerIdDto serverId, CertificateSettingsDto certificateSettingsDto, CancellationToken ct);
         Task<CertificateSettingsDto> GetCertificateSettingsAsync(ServerIdDto serverId);
         Task StartEnableDisableHttpsRootJobAsync(IReadOnlyList<IdDto> deviceIds, bool enable, string certificateAuthorityPassphrase, CancellationToken ct);
+        Task StartHttpsRepairRootJobAsync(IReadOnlyList<IdDto> deviceIds, string certificateAuthorityPassphrase, CancellationToken ct);
         /// <summary>
         /// Returns the generated certificate as raw bytes.
         /// </summary>

@@ -32,5 +32,21 @@ namespace WindowsClientApi.DeviceHandling.Certificates
 
         [OperationContract]
         Task SetCASettingsAsync(ServerIdDto serverId, CASettingsSetDto settings);
+
+        /// <summary>Adds an uploaded CA (PFX and passphrase) to the server's certificate store; null when refused.</summary>
+        [OperationContract]
+        Task<InstalledCertificateAuthorityDto> ImportCertificateToStoreAsync(ServerIdDto serverId, CASettingsSetDto settings);
+
+        /// <summary>Has the server create a self-signed CA in its certificate store; null when it failed.</summary>
+        [OperationContract]
+        Task<InstalledCertificateAuthorityDto> GenerateCertificateToStoreAsync(ServerIdDto serverId, CreateSelfSignedCaDto request);
+
+        /// <summary>The store certificate with the thumbprint, public and (when asked) with its private key.</summary>
+        [OperationContract]
+        Task<CACertificateExportDto> GetCertificateFromStoreAsync(ServerIdDto serverId, string thumbprint, bool withPrivateKey);
+
+        /// <summary>Moves a CA kept by an older version into the certificate store; null when there is none.</summary>
+        [OperationContract]
+        Task<InstalledCertificateAuthorityDto> RecoverMigratedCertificateAuthorityAsync(ServerIdDto serverId);
     }
 }

@@ -36,6 +36,11 @@ namespace WindowsClientApi.DeviceHandling.DeviceCredentials
         Task<VerifiedDeviceDto> VerifyCredentialAsync(ConnectionInfoDto connectionInfoDto, System.Threading.CancellationToken ct);
 
         /// <summary>
+        /// Verifies a device with the credentials the server has cached for it (the given ones are not used).
+        /// </summary>
+        Task<VerifiedDeviceDto> VerifyCachedCredentialsAsync(ConnectionInfoDto connectionInfoDto, System.Threading.CancellationToken ct);
+
+        /// <summary>
         /// Verifies the credentials.
         /// </summary>
         /// <param name="deviceId">Device identifier.</param>

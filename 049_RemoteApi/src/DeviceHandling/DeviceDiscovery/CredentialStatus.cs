@@ -28,6 +28,8 @@ namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
         [EnumMember] HashNotSupported,
         [EnumMember] AuthenticationRequired,
         [EnumMember] DefaultPasswordNeedsToBeChanged,
+        // The add-device wizard's status of a device model that has no password at all.
+        [EnumMember] ModelWithoutPassword,
         None = Unknown,
         // The names the add-device pages give the same values.
         Verified = Valid,

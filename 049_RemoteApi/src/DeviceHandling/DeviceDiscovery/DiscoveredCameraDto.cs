@@ -66,6 +66,23 @@ namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
         }
 
         /// <summary>
+        /// The form the add-device wizard uses: the address and port are those of the device connection.
+        /// </summary>
+        public DiscoveredCameraDto(WindowsClientApi.DeviceHandling.Devices.DeviceConnection deviceConnection,
+            ApiMode apiModeDto, string discoveryId, string macAddress, string model, string manufacturer,
+            bool? isPasswordProtected, int maxPasswordLength, string videoViewName, string videoViewToken,
+            ErrorStatusDto errorStatusDto, bool hasMultipleViewAreas, bool isCredentialVerified)
+            : this(deviceConnection?.MainAddress, deviceConnection?.HttpPort ?? 0, deviceConnection?.Hostname, apiModeDto, discoveryId,
+                macAddress, model, manufacturer, isPasswordProtected, maxPasswordLength, videoViewName, videoViewToken, errorStatusDto,
+                hasMultipleViewAreas, null, false, isCredentialVerified)
+        {
+            DeviceConnection = deviceConnection;
+        }
+
+        [DataMember]
+        public WindowsClientApi.DeviceHandling.Devices.DeviceConnection DeviceConnection { get; private set; }
+
+        /// <summary>
         /// The IP address of the device.
         /// </summary>
         [DataMember]

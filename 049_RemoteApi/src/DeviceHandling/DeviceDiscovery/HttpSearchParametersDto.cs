@@ -20,5 +20,19 @@ namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
 
         [DataMember]
         public int HttpPort { get; private set; }
+
+        /// <summary>
+        /// The newer wizard's form: port ranges as typed (for example "80,8080-8090"), unparsed like the IP ranges;
+        /// a single port is also given as HttpPort.
+        /// </summary>
+        public HttpSearchParametersDto(string ipRanges, string httpPortRanges)
+        {
+            IPRanges = ipRanges;
+            HttpPortRanges = httpPortRanges;
+            HttpPort = int.TryParse(httpPortRanges, out int httpPort) ? httpPort : 0;
+        }
+
+        [DataMember]
+        public string HttpPortRanges { get; private set; }
     }
 }

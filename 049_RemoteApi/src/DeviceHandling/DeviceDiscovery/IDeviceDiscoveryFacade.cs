@@ -63,5 +63,10 @@ namespace WindowsClientApi.DeviceHandling.DeviceDiscovery
         /// </summary>
         Task<ErrorStatusDto> SetRootCredentialsAsync(ServerIdDto serverId, string discoveryId, DeviceCredentialsDto credentials, bool applyUserSetup, bool isUpdatingAllDevices, CancellationToken ct);
         Task SetHttpsOptionsAndTemporaryWhitelistCertificateAsync(ServerIdDto serverId, string discoveryId, HttpsOptions httpsOptions, bool allowOnAllDevices, CancellationToken ct);
+
+        /// <summary>
+        /// Keeps the credentials for the web proxy of the discovered device's web page; true when the server kept them.
+        /// </summary>
+        Task<bool> CacheWebProxyCredentialsAsync(ServerIdDto serverId, string discoveryId, DeviceCredentialsDto credentials);
     }
 }

@@ -22,6 +22,7 @@ namespace WindowsClientApi.DeviceHandling.Devices
 
         // Values the newer client pages use.
         Telvonex = Vapix,
+        DeviceApi = Vapix,
         [EnumMember] VisionCamera = 2,
         [EnumMember] Unknown = -1,
         [EnumMember] Demo = 10,

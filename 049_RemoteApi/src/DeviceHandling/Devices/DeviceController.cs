@@ -155,7 +155,7 @@ namespace WindowsClientApi.DeviceHandling.Devices {
         [DataMember]
         public DeviceCredentialsDto DeviceCredentialsDto { get; }
         [DataMember]
-        public bool IsCredentialsChanged { get; }
+        public bool IsCredentialsChanged { get; set; }
     }
 
     [DataContract]
@@ -185,7 +185,8 @@ namespace WindowsClientApi.DeviceHandling.Devices {
         [DataMember]
         public string Manufacturer { get; }
 
-
+        [DataMember]
+        public DeviceConnection DeviceConnection { get; set; }
     }
 
     /// <summary>
@@ -208,7 +209,24 @@ namespace WindowsClientApi.DeviceHandling.Devices {
         public EntityDto AuxDeviceEntity { get; set; }
 
         [DataMember]
-        public string Name { get; private set; }
+        public string Name { get; set; }
+
+        /// <summary>
+        /// The newer aux-device pages' request: the whole connection, the credentials and the API mode.
+        /// </summary>
+        public EditAuxDeviceRequestDto(Guid serverId, EntityDto deviceEntity, EntityDto auxDeviceEntity, DeviceConnection deviceConnection, DeviceCredentialsDto deviceCredentialsDto, bool isCredentialsChanged, string name, ApiModeDto apiModeDto) : base(serverId, deviceEntity, deviceConnection, deviceCredentialsDto, isCredentialsChanged) {
+            AuxDeviceEntity = auxDeviceEntity;
+            Name = name;
+            ApiModeDto = apiModeDto;
+        }
+
+        /// <summary>
+        /// The device entity the request's base carries.
+        /// </summary>
+        public EntityDto DeviceEntity => Entity;
+
+        [DataMember]
+        public ApiModeDto ApiModeDto { get; set; }
     }
 
     [DataContract]
@@ -245,6 +263,12 @@ namespace WindowsClientApi.DeviceHandling.Devices {
 
         [DataMember]
         public string Name { get; set; }
+
+        [DataMember]
+        public DeviceConnection DeviceConnection { get; set; }
+
+        [DataMember]
+        public ProductType ProductType { get; set; }
     }
 
     [DataContract]
@@ -268,6 +292,9 @@ namespace WindowsClientApi.DeviceHandling.Devices {
 
         [DataMember]
         public ContactInfoDto ContactInfoDto { get; private set; }
+
+        [DataMember]
+        public DeviceConnection DeviceConnection { get; set; }
     }
 
     [DataContract]
@@ -485,6 +512,14 @@ namespace WindowsClientApi.DeviceHandling.Devices {
         [DataMember]
         public int? AuxDeviceVersion { get; set; }
 
+
+        // The device's on-screen controls, as the client's device cache reads them.
+        [DataMember]
+        public WindowsClientApi.Services.OnScreenControl.FeatureGroupDto OnScreenControls { get; set; }
+
+        // What the device can decode when it is a video decoder (null for other devices).
+        [DataMember]
+        public WindowsClientApi.Common.RubicDecoder.DecoderCapabilityDto DecoderCapabilities { get; set; }
     }
 
     /// <summary>
@@ -578,13 +613,23 @@ namespace WindowsClientApi.DeviceHandling.Devices {
         [DataMember]
         public System.Guid ClientTag { get; set; }
 
+        // How the device is reached and what kind of product it is, as the client's storage list reads them.
+        [DataMember]
+        public DeviceConnection DeviceConnection { get; set; }
+
+        [DataMember]
+        public ProductType ProductType { get; set; }
+
         /// <summary>
         /// Clone copies member by member through the constructor, with Version passed as
         /// deviceVersion. Any new property must be added here too, or the copy will get its default
         /// value.
         /// </summary>
         public AuxDeviceDto Clone() {
-            return new AuxDeviceDto(Address, Port, Model, Manufacturer, ApiMode, MacAddress, Name, NetworkStatus, MaintenanceStatus, HasDefaultPassword, UserName, Password, Id, InterfaceId, Version, AuxDeviceVersion, ClientTag);
+            return new AuxDeviceDto(Address, Port, Model, Manufacturer, ApiMode, MacAddress, Name, NetworkStatus, MaintenanceStatus, HasDefaultPassword, UserName, Password, Id, InterfaceId, Version, AuxDeviceVersion, ClientTag) {
+                DeviceConnection = DeviceConnection,
+                ProductType = ProductType
+            };
         }
 
     }

@@ -45,6 +45,21 @@ namespace WindowsClientApi.DeviceHandling.Devices
         Task<IEnumerable<ManageableDeviceDto>> GetAllManageableDevicesAsync(ServerIdDto serverId);
 
         /// <summary>
+        /// The same, cancellable and with names in the given language.
+        /// </summary>
+        Task<IEnumerable<ManageableDeviceDto>> GetAllManageableDevicesAsync(ServerIdDto serverId, System.Threading.CancellationToken ct, string language);
+
+        /// <summary>
+        /// Get all manageable devices on all servers, with names in the given language (null: the server's).
+        /// </summary>
+        Task<IEnumerable<ManageableDeviceDto>> GetAllManageableDevicesAllServersAsync(string language);
+
+        /// <summary>
+        /// Get all manageable devices on the specified Image Server, with names in the given language (null: the server's).
+        /// </summary>
+        Task<IEnumerable<ManageableDeviceDto>> GetAllManageableDevicesAsync(ServerIdDto serverId, string language);
+
+        /// <summary>
         /// Gets configurable devices with the specified device ids
         /// </summary>
         /// <param name="deviceIds">The device ids</param>
@@ -103,12 +118,37 @@ namespace WindowsClientApi.DeviceHandling.Devices
         Task<IEnumerable<EditDeviceResultDto>> EditDevicesAsync(IEnumerable<EditDeviceRequestDto> editDeviceRequestDtos, System.Threading.CancellationToken ct);
 
         /// <summary>
+        /// Edit a list of devices, storing the given credentials without verifying them on the devices first.
+        /// </summary>
+        Task<IEnumerable<EditDeviceResultDto>> EditDevicesWithoutVerificationAsync(IEnumerable<EditDeviceRequestDto> editDeviceRequestDtos, System.Threading.CancellationToken ct);
+
+        /// <summary>
         /// Edits the auxiliary devices.
         /// </summary>
         /// <param name="editAuxDeviceRequestDtos">The edit aux device request dtos.</param>
         /// <param name="ct">The cancellation token.</param>
         /// <returns>List of results for each request item.</returns>
         Task<IEnumerable<EditAuxDeviceResultDto>> EditAuxDevicesAsync(IEnumerable<EditAuxDeviceRequestDto> editAuxDeviceRequestDtos, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// Whether a storage device may be removed: not while cameras record to it.
+        /// </summary>
+        Task<bool> IsStorageDeviceRemovalAllowedAsync(IdDto storageDeviceId, System.Threading.CancellationToken ct = default);
+
+        /// <summary>
+        /// Gives an auxiliary device a new name (the add-device wizard names devices after the site designer).
+        /// </summary>
+        Task ChangeAuxDeviceNameAsync(IdDto deviceId, string name, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// Adds the devices the newer add-device wizard found; one result per device, in the order given.
+        /// </summary>
+        Task<IEnumerable<AddDeviceResultDto>> InstallDevicesAsync(IEnumerable<DeviceToInstallDto> devicesToInstall, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// Keeps the encryption password of a Telvonex recorder at the given address for its installation.
+        /// </summary>
+        Task CacheTelvonexRecorderEncryptionPasswordAsync(System.Guid serverId, string address, string password);
 
         /// <summary>
         /// Gets the user names the server connects to the devices with.
@@ -558,5 +598,31 @@ namespace WindowsClientApi.DeviceHandling.Devices
         /// </summary>
         [EnumMember]
         HttpsBasic,
+
+        // The names the client's device pages use: the discovery wizards combine Https | HttpsSelfSigned, so each of
+        // these has a bit of its own.
+        [EnumMember]
+        Digest = 4,
+
+        [EnumMember]
+        Basic = 8,
+
+        [EnumMember]
+        Https = 16,
+
+        [EnumMember]
+        HttpsSelfSigned = 32,
+
+        [EnumMember]
+        Insecure = 64,
+
+        [EnumMember]
+        InsecureDigest = 128,
+
+        [EnumMember]
+        SecureBasic = 256,
+
+        [EnumMember]
+        SecureDigest = 512,
     }
 }

@@ -19,6 +19,11 @@ namespace WindowsClientApi.DeviceHandling.Firmware
     public interface IFirmwareFacade
     {
         /// <summary>
+        /// Makes the server's files of the given firmwares ready to be fetched; one export per firmware.
+        /// </summary>
+        Task<IEnumerable<ExportFirmwareDto>> MakeFirmwareFileAvailableAsync(IList<IdDto> firmwareIds, System.Threading.CancellationToken ct);
+
+        /// <summary>
         /// Create a client job handler to export Firmwares.
         /// </summary>
         /// <remarks>
@@ -45,6 +50,12 @@ namespace WindowsClientApi.DeviceHandling.Firmware
         /// <returns>An asynchronous task.</returns>
         /// <remarks>isOnline is used for per server download of firmwares to server disk. </remarks>
         Task UpdateFirmwareListAsync(IEnumerable<ServerIdDto> serverIds, IEnumerable<DownloadableFirmwareDto> downloadableFirmwareDtos, DateTime updatedTime, bool isOnline, System.Threading.CancellationToken ct);
+
+        /// <summary>
+        /// Hands the firmware catalogue (as of updatedTime) to the servers; forcePushAndUpdate sends it even when a
+        /// server's list is newer.
+        /// </summary>
+        Task UpdateFirmwareListAsync(IEnumerable<ServerIdDto> serverIds, IEnumerable<FirmwareInfoDto> firmwareInfoDtos, DateTime updatedTime, System.Threading.CancellationToken ct, bool forcePushAndUpdate = false);
 
         /// <summary>
         /// Gets the firmwares available for a camera on the specified Image Server.

@@ -91,7 +91,9 @@ namespace WindowsClientApi.DeviceHandling.IO
         High = Active,
         Low = Inactive,
         Undefined = Unknown,
-        Pending = Changing
+        Pending = Changing,
+        // The name the I/O action gives the resting (open circuit) state.
+        Open = Inactive
     }
 
     /// <summary>

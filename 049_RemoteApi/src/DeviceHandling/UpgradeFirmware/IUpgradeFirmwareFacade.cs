@@ -19,5 +19,10 @@ namespace WindowsClientApi.DeviceHandling.UpgradeFirmware
         /// <param name="upgrades">List of upgrade instructions</param>
         /// <param name="ct">Cancellation token</param>
         Task<UpgradeJobHandleDto> CreateUpgradeJobAsync(IEnumerable<UpgradeDto> upgrades, CancellationToken ct);
+
+        /// <summary>
+        /// Starts the upgrades; firmware the server lacks is asked for from the client task with the given id.
+        /// </summary>
+        Task UpgradeFirmwareAsync(IReadOnlyList<UpgradeDto> upgrades, System.Guid clientTaskId, CancellationToken ct);
     }
 }

@@ -11,4 +11,12 @@ public class ImportFirmwareResultDto(string filePath, Guid fileHandle) : Dto
 {
     [DataMember] public Guid FileHandle { get; private set; } = fileHandle;
     [DataMember] public string FilePath { get; private set; } = filePath;
+
+    /// <summary>
+    /// The result of a file imported to the given server.
+    /// </summary>
+    public ImportFirmwareResultDto(Guid serverId, string filePath, Guid fileHandle) : this(filePath, fileHandle)
+    {
+        ChangeServerId(serverId);
+    }
 }

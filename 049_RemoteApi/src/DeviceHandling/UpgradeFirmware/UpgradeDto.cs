@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Runtime.Serialization;
 using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.Firmware.Dtos;
@@ -32,7 +33,36 @@ public class UpgradeDto : Dto
         Source = source;
     }
 
+    /// <summary>
+    /// The upgrade command's form: the firmware's hardware ids, where it is downloaded from (a portal address, not a
+    /// Uri), the kind of upgrade and the portal's id of a downloadable firmware.
+    /// </summary>
+    public UpgradeDto(
+        Guid serverId,
+        int deviceId,
+        int? firmwareId,
+        string firmwareVersion,
+        IReadOnlyList<string> hardwareIds,
+        bool isLatestVersion,
+        string path,
+        string downloadPath,
+        FirmwareStatusDto statusDto,
+        FirmwareSource source,
+        FirmwareUpgradeTypeDto firmwareUpgradeType,
+        int? downloadableFirmwareId
+    ) : this(serverId, deviceId, firmwareId, firmwareVersion, isLatestVersion, path, null, statusDto, source)
+    {
+        HardwareIds = hardwareIds;
+        DownloadPath = downloadPath;
+        FirmwareUpgradeType = firmwareUpgradeType;
+        DownloadableFirmwareId = downloadableFirmwareId;
+    }
+
     [DataMember] public int DeviceId { get; private set; }
+    [DataMember] public IReadOnlyList<string> HardwareIds { get; private set; }
+    [DataMember] public string DownloadPath { get; private set; }
+    [DataMember] public FirmwareUpgradeTypeDto FirmwareUpgradeType { get; private set; }
+    [DataMember] public int? DownloadableFirmwareId { get; private set; }
     /// <summary>
     /// Null means no firmware record id is set.
     /// </summary>

@@ -17,6 +17,9 @@ namespace WindowsClientApi.DeviceHandling.UserHandling
         /// <summary>
         /// Starts a job and returns when it is started, not when users are added.
         /// </summary>
+        /// <summary>The users of each device, with the result of asking it.</summary>
+        Task<IReadOnlyList<DeviceUsersDto>> GetUsersAsync(IReadOnlyList<IdDto> deviceIds, System.Threading.CancellationToken ct);
+
         Task StartAddUserJobAsync(IEnumerable<IdDto> deviceIds, UserDto user);
 
         Task StartRemoveUserJobAsync(IEnumerable<IdDto> deviceIds, string userName);

@@ -42,6 +42,12 @@ namespace WindowsClientApi.DeviceHandling.UserHandling
         [DataMember]
         public bool IsUsedByServer { get; private set; }
 
+        /// <summary>
+        /// Is this user the user being used by a Telvonex recorder
+        /// </summary>
+        [DataMember]
+        public bool IsUsedByTelvonexRecorder { get; private set; }
+
         /// <summary>Initializes the data transfer object</summary>
         /// <param name="userName">The user name</param>
         /// <param name="password">The password of the user</param>
@@ -60,6 +66,13 @@ namespace WindowsClientApi.DeviceHandling.UserHandling
             Role = role;
             IsControllingPtz = isControllingPtz;
             IsUsedByServer = isUsedByServer;
+        }
+
+        /// <summary>Initializes the data transfer object for a user that a Telvonex recorder may use</summary>
+        public UserDto(string userName, UserRole role, bool isControllingPtz, bool isUsedByServer, bool isUsedByTelvonexRecorder, string password)
+            : this(userName, role, isControllingPtz, isUsedByServer, password)
+        {
+            IsUsedByTelvonexRecorder = isUsedByTelvonexRecorder;
         }
     }
 }

@@ -19,6 +19,9 @@ namespace WindowsClientApi.Services.DeviceFeatureControl
         [EnumMember]
         Object = 4,
         [EnumMember]
-        Unknown = 5
+        Unknown = 5,
+
+        // The camera feature service's name for a plain text reply (not in the contract).
+        Text = String
     }
 }

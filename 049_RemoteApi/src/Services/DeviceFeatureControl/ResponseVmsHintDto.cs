@@ -13,6 +13,11 @@ namespace WindowsClientApi.Services.DeviceFeatureControl
         [EnumMember]
         Store = 1,
         [EnumMember]
-        Unknown = 2
+        Unknown = 2,
+
+        // The camera feature services' names (not in the contract): a reply to show; a reply sent
+        // without a hint reads as the zero value.
+        Show = Display,
+        None = Display
     }
 }

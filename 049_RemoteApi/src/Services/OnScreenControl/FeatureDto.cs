@@ -47,6 +47,15 @@ namespace WindowsClientApi.Services.OnScreenControl
 
         public string VmsRequirement { get; set; }
 
+        /// <summary>
+        /// As the server's on-screen control feature: a null Channel means no channel was given.
+        /// VmsHints and VmsRequirements, like VmsHint, are not serialized.
+        /// </summary>
+        [DataMember]
+        public int? Channel { get; set; }
+        public IReadOnlyList<string> VmsHints { get; set; }
+        public IReadOnlyList<string> VmsRequirements { get; set; }
+
         [DataMember]
         public IList<ParameterBaseDto> Parameters { get; set; }
     }

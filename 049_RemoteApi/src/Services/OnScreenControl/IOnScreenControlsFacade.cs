@@ -18,5 +18,13 @@ namespace WindowsClientApi.Services.OnScreenControl
         FeatureGroupDto GetOnScreenControls(ServerIdDto serverId, int deviceId, string locale);
 
         Task<OnScreenControlResponseDto> TriggerOnScreenControlAsync(ServerIdDto serverId, int deviceId, FeatureDto triggeredFeature, CancellationToken ct);
+
+        // The on-screen control menus of the camera views: the controls of a device, by its id.
+        Task<FeatureGroupDto> GetOnScreenControlsAsync(WindowsClientApi.Common.IdDto deviceId, string locale);
+
+        Task<OnScreenControlResponseDto> TriggerOnScreenControlAsync(WindowsClientApi.Common.IdDto deviceId, FeatureDto triggeredFeature, CancellationToken ct);
+
+        // Refreshes the toggle states of the device's controls.
+        Task UpdateFeatureStatesAsync(WindowsClientApi.Common.IdDto deviceId, CancellationToken ct);
     }
 }

@@ -24,6 +24,9 @@ namespace WindowsClientApi.Services.OnScreenControl
         Object = 4,
 
         [EnumMember]
-        Unknown = 5
+        Unknown = 5,
+
+        // The on-screen control menu's name for a plain text reply (not in the contract).
+        Plaintext = String
     }
 }

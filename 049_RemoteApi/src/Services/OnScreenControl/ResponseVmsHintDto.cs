@@ -15,6 +15,12 @@ namespace WindowsClientApi.Services.OnScreenControl
         Store = 1,
 
         [EnumMember]
-        Unknown = 2
+        Unknown = 2,
+        // A reply that is a URL (the on-screen control menu's hint).
+        [EnumMember]
+        Url = 3,
+
+        // The older on-screen control service's name for a reply shown on screen (not in the contract).
+        OnScreenTemporary = Display
     }
 }

@@ -15,6 +15,12 @@ namespace WindowsClientApi.Services.OnScreenControl
         Operator = 1,
 
         [EnumMember]
-        Event = 2
+        Event = 2,
+        // PTZ user type, as the server's on-screen control contract has it.
+        [EnumMember]
+        Ptz = 3,
+
+        // The on-screen control menu's name for the PTZ user (not in the contract).
+        Viewer = Ptz
     }
 }

@@ -19,6 +19,11 @@ namespace WindowsClientApi.Services.RuleHandling
     public interface IRuleFacade
     {
         Task<IList<CameraRecordingSettingsDto>> GetAllCameraRecordingSettingsAsync(ServerIdDto serverId, CancellationToken ct);
+
+        /// <summary>
+        /// The recording settings of the given cameras.
+        /// </summary>
+        Task<IList<CameraRecordingSettingsDto>> GetCameraRecordingSettingsAsync(IEnumerable<IdDto> cameraIds, CancellationToken ct);
         Task<IList<RuleDto>> GetRulesAsync(ServerIdDto serverId, CancellationToken ct);
         /// <summary>
         /// Returns the rules as stored after the update.

@@ -28,6 +28,15 @@ namespace WindowsClientApi.Services.RuleHandling
         External = PredefinedExternalRecording,
         Rule = Customizable,
 
+        // The timeline's names for the recording rule kinds (not in the contract).
+        Alarm = Customizable,
+        Scheduled = PredefinedContinuousRecording,
+        FailOver = FailoverRecording,
+        Object = 7,
+
+        // The older export list's motion detection event type (not in the contract: no value is sent under it).
+        MotionDetectionEvent = 8,
+
         // The type the client shows for a rule it can't place (not in the contract: no value is sent under it).
         Unknown = -1
     }

@@ -35,6 +35,10 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         [DataMember]
         public int CameraId { get; private set; }
 
+        // The camera's server, as the client's stored resolutions match profiles to cameras.
+        [DataMember]
+        public System.Guid ServerId { get; set; }
+
         [DataMember]
         public string CameraName { get; private set; }
 

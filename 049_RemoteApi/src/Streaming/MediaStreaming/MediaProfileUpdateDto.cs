@@ -51,6 +51,20 @@ namespace WindowsClientApi.Streaming.MediaStreaming
             AamSpeakerIds = aamSpeakerIds;
         }
 
+        /// <summary>
+        /// The update the add-device wizard sends: profiles and audio only, nothing else changed.
+        /// </summary>
+        public MediaProfileUpdateDto(System.Guid serverId,
+            IDictionary<QualityLevel, CameraMediaProfileDto> mediaProfiles,
+            int? microphoneAuxDeviceId,
+            int? microphoneAudioSourceId,
+            bool liveViewAudio,
+            bool recordAudio,
+            int? speakerDeviceId)
+            : this(serverId, mediaProfiles, microphoneAuxDeviceId, microphoneAudioSourceId, liveViewAudio, recordAudio, speakerDeviceId, null, null, null, null, null)
+        {
+        }
+
         [DataMember]
         public IDictionary<QualityLevel, CameraMediaProfileDto> MediaProfiles { get; }
 

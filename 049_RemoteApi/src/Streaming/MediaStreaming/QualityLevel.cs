@@ -37,6 +37,19 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         Auto = Undefined,
         Unset = Undefined,
         // The add-device wizard's name for the best quality (not in the contract).
-        Original = High
+        Original = High,
+
+        // The older live view's names (not in the contract).
+        MediumQuality = Medium,
+        LowQuality = Low,
+        // The older live view context menu's names for high and medium (not in the contract).
+        Hd = High,
+        Sd = Medium,
+
+        // The stream the camera's own profile gives (older name Color), and the best the camera offers
+        // (not in the contract).
+        External = 4,
+        Color = External,
+        Maximum = 5
     }
 }

@@ -24,6 +24,13 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         FourCif,
 
         [EnumMember]
-        D1
+        D1,
+
+        // The client's media converter's spelling (not in the contract).
+        QCIF = QCif,
+        CIF = Cif,
+        TwoCIF = TwoCif,
+        TwoCIFEXP = TwoCifExp,
+        FourCIF = FourCif
     }
 }

@@ -17,6 +17,16 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         }
 
         /// <summary>
+        /// With the Zipstream strength of the stream (the client's recording stream profiles).
+        /// </summary>
+        public VideoProfileDto(VideoEncodingDto encoding, int frameRate, ImageResolutionDto resolution, int compression,
+            ZipStreamStrength zipStreamStrength)
+            : this(encoding, frameRate, resolution, compression)
+        {
+            ZipStreamStrength = zipStreamStrength;
+        }
+
+        /// <summary>
         /// With the Zipstream strength and profile and the removable overlay mode of the stream.
         /// </summary>
         public VideoProfileDto(VideoEncodingDto encoding, int frameRate, ImageResolutionDto resolution, int compression,
@@ -26,6 +36,16 @@ namespace WindowsClientApi.Streaming.MediaStreaming
             ZipStreamStrength = zipStreamStrength;
             ZipstreamProfileName = zipstreamProfileName;
             RemovableOverlayMode = removableOverlayMode;
+        }
+
+        /// <summary>
+        /// A copy with the given settings changed; a null argument keeps the current value.
+        /// </summary>
+        public VideoProfileDto With(VideoEncodingDto? encoding = null, int? frameRate = null, ImageResolutionDto resolution = null,
+            int? compression = null, ZipStreamStrength? zipStreamStrength = null)
+        {
+            return new VideoProfileDto(encoding ?? Encoding, frameRate ?? FrameRate, resolution ?? Resolution, compression ?? Compression,
+                zipStreamStrength ?? ZipStreamStrength, ZipstreamProfileName, RemovableOverlayMode);
         }
 
         [DataMember]

@@ -51,5 +51,19 @@ namespace WindowsClientApi.Video.CameraInstallation {
         /// </summary>
         [DataMember]
         public string SerialNumber { get; set; }
+
+        // What the newer add-device wizard reads back: the model, the view the camera was made from and the ids the
+        // server gave the new device and camera.
+        [DataMember]
+        public string Model { get; set; }
+
+        [DataMember]
+        public string VideoViewToken { get; set; }
+
+        [DataMember]
+        public int? DeviceId { get; set; }
+
+        [DataMember]
+        public int? CameraId { get; set; }
     }
 }

@@ -28,11 +28,27 @@ namespace WindowsClientApi.Video.CameraInstallation
         Task<IReadOnlyList<InstalledCameraDto>> InstallCamerasAsync(ServerIdDto serverIdDto, IList<AddDriveDto> driveDtos, IList<CameraToInstallDto> cameraDtos, string passwordForInsecureCameras, RecordingType recordingType, string splitViewDefaultName, IRemoteResults<double> progress, IRemoteResults<InstallationResultDto> cameraInstallationPartialResult);
 
         /// <summary>
+        /// Installs the cameras the add-device wizard found, each with its own storage, retention and
+        /// streaming profiles; a profile's schedule id names one of the schedules given.
+        /// </summary>
+        Task InstallCamerasAsync(ServerIdDto serverIdDto, IDictionary<string, WindowsClientApi.Services.Schedules.Dtos.ScheduleDto> schedules, IList<CameraToInstallDto> cameraDtos, string splitViewDefaultName, IRemoteResults<double> progress, IRemoteResults<InstallationResultDto> cameraInstallationPartialResult, CancellationToken ct);
+
+        /// <summary>
+        /// The older add-devices wizard's form: the schedules the recordings refer to by id, each drive once, then the cameras.
+        /// </summary>
+        Task InstallCamerasAsync(ServerIdDto serverIdDto, IDictionary<string, WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto> schedules, IList<AddDriveDto> driveDtos, IList<CameraToInstallDto> cameraDtos, string splitViewDefaultName, IRemoteResults<double> progress, IRemoteResults<InstallationResultDto> cameraInstallationPartialResult, CancellationToken ct);
+
+        /// <summary>
         /// Sets the tilt orientation type for the specified camera.
         /// </summary>
         /// <param name="setTiltOrientation">The dto containing the camera id and orientation type to set.</param> 
         /// <param name="ct">Cancellation token</param>
         Task SetTiltOrientationAsync(SetTiltOrientationDto setTiltOrientation, CancellationToken ct);
+
+        /// <summary>
+        /// Raises the alarm that a recording storage is full, naming the storage and how many cameras were moved off it.
+        /// </summary>
+        Task SendRecordingStorageFullAlarmAsync(ServerIdDto serverId, string storageName, int cameraCount, CancellationToken ct);
 
         /// <summary>
         /// Gets the number of video channels left for the given server (licensing restriction).

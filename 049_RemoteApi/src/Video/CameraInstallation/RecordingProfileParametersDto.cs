@@ -1,6 +1,7 @@
 namespace WindowsClientApi.Video.CameraInstallation
 {
     using System;
+    using System.Collections.Generic;
     using System.Runtime.Serialization;
 
     using WindowsClientApi.Common;
@@ -22,6 +23,42 @@ namespace WindowsClientApi.Video.CameraInstallation
             this.FrameRate = frameRate;
             this.HasAudio = hasAudio;
         }
+
+        /// <summary>
+        /// No profile values: the camera keeps its own encoding, resolution, compression, frame rate and audio.
+        /// </summary>
+        public RecordingProfileParametersDto(Guid serverId) : this(serverId, (VideoEncodingDto?)null, null, null, null, null)
+        {
+        }
+
+        /// <summary>
+        /// The form the add-device wizard sends: one entry per streaming profile to create, with the
+        /// recordings each is used for. Everything after the profiles may be null (camera default kept).
+        /// </summary>
+        public RecordingProfileParametersDto(Guid serverId, IList<StreamingProfileParametersDto> streamingProfiles, AverageBitrateParametersDto averageBitrate = null, bool? liveViewAudioEnabled = null, bool? recordingAudioEnabled = null, int? zipStrength = null, ZipStreamProfileName? zipStreamProfile = null) : base(serverId)
+        {
+            this.StreamingProfiles = streamingProfiles;
+            this.AverageBitrate = averageBitrate;
+            this.LiveViewAudioEnabled = liveViewAudioEnabled;
+            this.HasAudio = recordingAudioEnabled;
+            this.ZipStrength = zipStrength;
+            this.ZipStreamProfile = zipStreamProfile;
+        }
+
+        [DataMember]
+        public IList<StreamingProfileParametersDto> StreamingProfiles { get; }
+
+        [DataMember]
+        public AverageBitrateParametersDto AverageBitrate { get; }
+
+        [DataMember]
+        public bool? LiveViewAudioEnabled { get; }
+
+        [DataMember]
+        public int? ZipStrength { get; }
+
+        [DataMember]
+        public ZipStreamProfileName? ZipStreamProfile { get; }
 
         [DataMember]
         public VideoEncodingDto? Encoding { get; }

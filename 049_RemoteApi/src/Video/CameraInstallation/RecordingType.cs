@@ -22,6 +22,22 @@ namespace WindowsClientApi.Video.CameraInstallation
         None,
 
         // Values the newer client pages use.
-        Motion = MotionDetection
+        Motion = MotionDetection,
+
+        // Where the older add-devices wizard (Client.Discovery) keeps the recordings.
+        [EnumMember]
+        EdgeRecording = 4,
+
+        [EnumMember]
+        ServerRecording = 5,
+
+        [EnumMember]
+        ClientRecording = 6,
+
+        [EnumMember]
+        Event = 7,
+
+        [EnumMember]
+        EventLocal = 8
     }
 }

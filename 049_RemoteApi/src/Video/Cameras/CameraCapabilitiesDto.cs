@@ -116,5 +116,30 @@ namespace WindowsClientApi.Video.Cameras {
             get;
             private set;
         }
+    
+        // The members below are the ones the client's camera cache reads (Client.Common.Cameras.DtoDOConverter).
+        [DataMember]
+        public bool HasAreaZoom { get; set; }
+
+        [DataMember]
+        public bool HasPtzMoveToCenter { get; set; }
+
+        [DataMember]
+        public bool HasAudio { get; set; }
+
+        [DataMember]
+        public System.Collections.Generic.IReadOnlyList<VideoTransformDto> VideoTransforms { get; set; }
+
+        [DataMember]
+        public bool IsPtzAutotrackingSupported { get; set; }
+
+        [DataMember]
+        public bool OverrideColor { get; set; }
+
+        [DataMember]
+        public System.Collections.Generic.IReadOnlyList<RemovableOverlayEnabledDto> RemovableOverlayEnabledDtos { get; set; }
+
+        [DataMember]
+        public bool SupportsRemovableOverlay { get; set; }
     }
 }

@@ -124,6 +124,35 @@ namespace WindowsClientApi.Video.Cameras {
             Description = description;
         }
 
+        /// <summary>
+        /// The same, with the device's network settings and API mode (the older camera cache's form).
+        /// </summary>
+        public CameraConfigDto(
+            WindowsClientApi.DeviceHandling.Devices.DeviceConnection deviceConnection,
+            WindowsClientApi.DeviceHandling.Devices.DeviceCredentialsDto deviceCredentialsDto,
+            bool isCredentialsChanged,
+            Guid serverId,
+            int? id,
+            int? version,
+            int deviceId,
+            string name,
+            string description,
+            string model,
+            bool invalidCredentials,
+            bool obsoleteFirmwareVersion,
+            VideoViewDto videoView,
+            int videoSourceCount,
+            string macAddress,
+            bool isEnabled,
+            NetworkSettingsDto networkSettings,
+            WindowsClientApi.DeviceHandling.Devices.ApiModeDto apiMode)
+            : this(deviceConnection, deviceCredentialsDto, isCredentialsChanged, serverId, id, version, deviceId, name, description, model,
+                   invalidCredentials, obsoleteFirmwareVersion, videoView, videoSourceCount, macAddress, isEnabled)
+        {
+            NetworkSettings = networkSettings;
+            ApiModeDto = apiMode;
+        }
+
         [DataMember]
         public WindowsClientApi.DeviceHandling.Devices.DeviceConnection DeviceConnection { get; set; }
 

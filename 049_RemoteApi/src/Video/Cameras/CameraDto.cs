@@ -79,5 +79,42 @@ namespace WindowsClientApi.Video.Cameras {
         /// </summary>
         [DataMember]
         public IList<string> PtzPresetNames { get; set; }
+    
+        // The members below are the ones the client's camera cache reads (Client.Common.Cameras.DtoDOConverter).
+        [DataMember]
+        public string Description { get; set; }
+
+        [DataMember]
+        public IReadOnlyList<WindowsClientApi.VideoSourceHandling.Ptz.PtzPresetRecordDto> PtzPresets { get; set; }
+
+        [DataMember]
+        public IReadOnlyList<WindowsClientApi.VideoSourceHandling.Ptz.DigitalPtzPresetDto> DigitalPtzPresets { get; set; }
+
+        [DataMember]
+        public int PtzPresetMaxLength { get; set; }
+
+        [DataMember]
+        public WindowsClientApi.Streaming.MediaStreaming.LiveViewSettingsDto LiveViewSettings { get; set; }
+
+        [DataMember]
+        public WindowsClientApi.Streaming.MediaStreaming.CameraMediaProfilesDto CameraMediaProfilesDtos { get; set; }
+
+        [DataMember]
+        public bool IsManualRecordingEnabled { get; set; }
+
+        [DataMember]
+        public bool CreateBookmarkOnRecord { get; set; }
+
+        [DataMember]
+        public bool HasWhitelistedHttpsCertificate { get; set; }
+
+        [DataMember]
+        public WindowsClientApi.DeviceHandling.Devices.SpeakerSupportDto SpeakerSupport { get; set; }
+
+        /// <summary>
+        /// The camera's feature tree (the device feature control API); null when the camera has none.
+        /// </summary>
+        [DataMember]
+        public WindowsClientApi.Services.DeviceFeatureControl.FeatureGroupDto CameraFeatures { get; set; }
     }
 }

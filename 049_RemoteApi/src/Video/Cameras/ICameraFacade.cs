@@ -49,6 +49,11 @@ namespace WindowsClientApi.Video.Cameras
         Task<ChangeCameraNameResultDto> ChangeCameraNameAsync(ChangeCameraNameDto cameraDto);
 
         /// <summary>
+        /// Changes the description of single camera.
+        /// </summary>
+        Task<ChangeCameraDescriptionResultDto> ChangeCameraDescriptionAsync(ChangeCameraDescriptionDto cameraDto, CancellationToken ct);
+
+        /// <summary>
         /// Return a list of cameras with no access
         /// </summary>
         /// <param name="serverId">ServerId</param>
@@ -58,6 +63,22 @@ namespace WindowsClientApi.Video.Cameras
         /// Same as GetExistingCamerasWithNoAccessAsync, for all servers.
         /// </summary>
         Task<IEnumerable<int>> GetExistingCamerasWithNoAccessInSystemAsync();
+
+        /// <summary>
+        /// The forms the client's camera caches call: on the server the call is sent to, with names in the given
+        /// language, for given cameras, and cancellable.
+        /// </summary>
+        Task<IEnumerable<CameraDto>> GetAllCameraInfosAsync();
+
+        Task<IEnumerable<CameraDto>> GetAllCameraInfosAsync(ServerIdDto serverId, string language);
+
+        Task<IEnumerable<CameraDto>> GetAllCameraInfosInSystemAsync(string language);
+
+        Task<IEnumerable<CameraDto>> GetCameraInfosAsync(IEnumerable<IdDto> cameraIds, string language);
+
+        Task<IEnumerable<int>> GetExistingCamerasWithNoAccessAsync();
+
+        Task<IEnumerable<int>> GetExistingCamerasWithNoAccessAsync(ServerIdDto serverId, CancellationToken ct);
 
         /// <summary>
         /// Retrives the VideoViews connected to the camera with the specified id

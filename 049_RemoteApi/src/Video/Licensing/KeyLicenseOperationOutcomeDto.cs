@@ -35,6 +35,10 @@ namespace WindowsClientApi.Video.Licensing
 
         [EnumMember]
         Canceled,
+
+        // The outcome the older registration form handles (a serial number the server refuses).
+        [EnumMember]
+        SerialNumberNotAccepted,
         // The names the licence windows give the same values.
         Ok = Success,
         UserCanceled = Canceled,

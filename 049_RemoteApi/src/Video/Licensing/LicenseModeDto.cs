@@ -19,6 +19,17 @@ namespace WindowsClientApi.Video.Licensing
 
         [EnumMember]
         Licensed,
+
+        // The modes of the older licence windows (grace period, remote and local trial).
+        [EnumMember]
+        Grace,
+
+        [EnumMember]
+        TrialRemote,
+
+        [EnumMember]
+        TrialLocal,
+
         // The names the licence windows give the same values.
         None = NotSelected,
         Undefined = NotSelected,

@@ -18,6 +18,19 @@ namespace WindowsClientApi.Video.Licensing
         Support,
 
         [EnumMember]
-        Unknown
+        Unknown,
+
+        // The licence kinds of the older licence list windows (implicit, key, site and NVR licences).
+        [EnumMember]
+        Implicit,
+
+        [EnumMember]
+        Key,
+
+        [EnumMember]
+        Site,
+
+        [EnumMember]
+        NVR
     }
 }

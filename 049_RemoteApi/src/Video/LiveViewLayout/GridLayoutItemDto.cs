@@ -91,6 +91,24 @@ namespace WindowsClientApi.Video.LiveViewLayout
         /// <summary>
         /// 
         /// </summary>
+        public GridLayoutItemDto(int? id, int? version, int? viewFrameId, int parentId, bool viewIsOwned, int column, int row, int width, int height, int layoutIndex, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality)
+            : this(id, version, viewFrameId, parentId, viewIsOwned, column, row, width, height, layoutIndex)
+        {
+            ForcedQuality = forcedQuality;
+        }
+
+        public GridLayoutItemDto(ViewFrameDto viewFrame, int column, int row, int width, int height, int layoutIndex, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality)
+            : this(viewFrame, column, row, width, height, layoutIndex)
+        {
+            ForcedQuality = forcedQuality;
+        }
+
+        public GridLayoutItemDto(int viewFrameId, int column, int row, int width, int height, int layoutIndex, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality)
+            : this(viewFrameId, column, row, width, height, layoutIndex)
+        {
+            ForcedQuality = forcedQuality;
+        }
+
         private GridLayoutItemDto()
         { }
 

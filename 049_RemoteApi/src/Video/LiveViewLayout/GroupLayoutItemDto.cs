@@ -32,6 +32,22 @@ namespace WindowsClientApi.Video.LiveViewLayout
             LayoutIndex = layoutIndex;
         }
 
+        public GroupLayoutItemDto(int? id, int? version, int? viewFrameId, int parentId, bool viewIsOwned, int layoutIndex, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality)
+            : this(id, version, viewFrameId, parentId, viewIsOwned, layoutIndex)
+        {
+            ForcedQuality = forcedQuality;
+        }
+
+        public GroupLayoutItemDto(ViewFrameDto viewFrame, int layoutIndex, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality) : this(viewFrame, layoutIndex)
+        {
+            ForcedQuality = forcedQuality;
+        }
+
+        public GroupLayoutItemDto(int viewFrameId, int layoutIndex, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality) : this(viewFrameId, layoutIndex)
+        {
+            ForcedQuality = forcedQuality;
+        }
+
         private GroupLayoutItemDto()
         {
         }

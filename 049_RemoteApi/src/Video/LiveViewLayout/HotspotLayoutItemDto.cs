@@ -20,6 +20,21 @@ namespace WindowsClientApi.Video.LiveViewLayout
         {
         }
 
+        public HotspotLayoutItemDto(int? id, int? version, int? viewFrameId, int parentId, bool viewIsOwned, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality) : this(id, version, viewFrameId, parentId, viewIsOwned)
+        {
+            ForcedQuality = forcedQuality;
+        }
+
+        public HotspotLayoutItemDto(ViewFrameDto viewFrame, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality) : this(viewFrame)
+        {
+            ForcedQuality = forcedQuality;
+        }
+
+        public HotspotLayoutItemDto(int viewFrameId, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality) : this(viewFrameId)
+        {
+            ForcedQuality = forcedQuality;
+        }
+
         public HotspotLayoutItemDto()
         {
         }

@@ -152,6 +152,12 @@ namespace WindowsClientApi.Video.LiveViewLayout
         /// Check that this LayoutItemDto is a valid database object or if it has been instantiated in client code only and is therefore invalid unless awarded a valid DB id and version by the server.
         /// </summary>
         /// <returns>Is valid database object</returns>
+        /// <summary>
+        /// The quality the item's view is forced to (the live view layout's per-item quality).
+        /// </summary>
+        [DataMember]
+        public WindowsClientApi.Streaming.MediaStreaming.QualityLevel ForcedQuality { get; set; }
+
         public bool IsValidDBObject()
         {
             return !(!Id.HasValue || !Version.HasValue);

@@ -73,6 +73,22 @@ namespace WindowsClientApi.Video.LiveViewLayout
         /// <summary>
         /// 
         /// </summary>
+        public MapLayoutItemDto(int? id, int? version, int? viewFrameId, int parentId, bool viewIsOwned, double x, double y, int layoutIndex, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality) :
+            this(id, version, viewFrameId, parentId, viewIsOwned, x, y, layoutIndex)
+        {
+            ForcedQuality = forcedQuality;
+        }
+
+        public MapLayoutItemDto(ViewFrameDto viewFrame, double x, double y, int layoutIndex, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality) : this(viewFrame, x, y, layoutIndex)
+        {
+            ForcedQuality = forcedQuality;
+        }
+
+        public MapLayoutItemDto(int viewFrameId, double x, double y, int layoutIndex, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality) : this(viewFrameId, x, y, layoutIndex)
+        {
+            ForcedQuality = forcedQuality;
+        }
+
         private MapLayoutItemDto()
         {}
 

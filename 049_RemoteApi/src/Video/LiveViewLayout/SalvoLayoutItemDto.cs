@@ -86,6 +86,40 @@ namespace WindowsClientApi.Video.LiveViewLayout
         /// <summary>
         /// 
         /// </summary>
+        public SalvoLayoutItemDto(int? id, int? version, int? viewFrameId, int parentId, bool viewIsOwned, int dwellTime,
+                                  int layoutIndex, string presetName, string presetToken, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality)
+            : this(id, version, viewFrameId, parentId, viewIsOwned, dwellTime, layoutIndex, presetName)
+        {
+            PresetToken = presetToken;
+            ForcedQuality = forcedQuality;
+        }
+
+        public SalvoLayoutItemDto(ViewFrameDto viewFrame, int dwellTime, int layoutIndex, string presetName, string presetToken, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality)
+            : this(viewFrame, dwellTime, layoutIndex, presetName)
+        {
+            PresetToken = presetToken;
+            ForcedQuality = forcedQuality;
+        }
+
+        public SalvoLayoutItemDto(int viewFrameId, int dwellTime, int layoutIndex, string presetName, string presetToken, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality)
+            : this(viewFrameId, dwellTime, layoutIndex, presetName)
+        {
+            PresetToken = presetToken;
+            ForcedQuality = forcedQuality;
+        }
+
+        public SalvoLayoutItemDto(int dwellTime, int layoutIndex, string presetName, string presetToken)
+            : this(dwellTime, layoutIndex, presetName)
+        {
+            PresetToken = presetToken;
+        }
+
+        /// <summary>
+        /// The token of the preset the camera goes to (beside its name).
+        /// </summary>
+        [DataMember]
+        public string PresetToken { get; set; }
+
         private SalvoLayoutItemDto()
         {}
 

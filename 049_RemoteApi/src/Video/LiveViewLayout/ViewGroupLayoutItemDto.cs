@@ -73,6 +73,18 @@ namespace WindowsClientApi.Video.LiveViewLayout
         /// <summary>
         /// 
         /// </summary>
+        public ViewGroupLayoutItemDto(int? id, int? version, int? viewFrameId, int parentId, bool viewIsOwned, int layoutIndex, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality)
+            : this(id, version, viewFrameId, parentId, viewIsOwned, layoutIndex)
+        {
+            ForcedQuality = forcedQuality;
+        }
+
+        public ViewGroupLayoutItemDto(ViewFrameDto viewFrame, int layoutIndex, WindowsClientApi.Streaming.MediaStreaming.QualityLevel forcedQuality)
+            : this(viewFrame, layoutIndex)
+        {
+            ForcedQuality = forcedQuality;
+        }
+
         private ViewGroupLayoutItemDto()
         {}
 

@@ -19,5 +19,14 @@ namespace WindowsClientApi.Video.LiveViewStreaming
 
     /// <remarks>For internal use only. The matrix of the camera's stream at the given quality.</remarks>
     Task<VideoTransformationMatrixResultDto> GetVideoTransformationMatrixAsync(IdDto cameraId, QualityLevel qualityLevel, CancellationToken ct);
+
+    /// <summary>Asks the server to send the live view availability of its cameras again (as events).</summary>
+    Task RequestAvailabilityEventAsync(ServerIdDto serverId);
+
+    /// <summary>
+    /// Asks the server to switch on the live view of a camera whose live view is inactive (remote activation);
+    /// a refusal is a RemoteActivationException.
+    /// </summary>
+    Task ActivateStreamAsync(WindowsClientApi.Video.Cameras.CameraIdDto cameraId);
   }
 }

@@ -19,6 +19,14 @@ namespace WindowsClientApi.Video.Metadata
       CurrentTime = currentTime;
     }
 
+    /// <summary>
+    /// The newer clients' form: no current time (the server does not read it).
+    /// </summary>
+    public SearchIntervalDto( DateTime startTime, DateTime endTime )
+      : this( startTime, endTime, default( DateTime ) )
+    {
+    }
+
     [ DataMember ]
     public DateTime StartTime { get; private set; }
 

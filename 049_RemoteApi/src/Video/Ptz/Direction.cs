@@ -19,6 +19,31 @@ namespace WindowsClientApi.Video.Ptz
     Up,
 
     [EnumMember]
-    Down
+    Down,
+
+    // The stepped zoom, focus and iris moves the PTZ panels send with the mouse wheel.
+    [EnumMember]
+    ZoomIn,
+
+    [EnumMember]
+    ZoomOut,
+
+    [EnumMember]
+    FocusFar,
+
+    [EnumMember]
+    FocusNear,
+
+    [EnumMember]
+    FocusIn,
+
+    [EnumMember]
+    FocusOut,
+
+    [EnumMember]
+    IrisOpen,
+
+    [EnumMember]
+    IrisClose
   }
 }

@@ -15,6 +15,9 @@ namespace WindowsClientApi.Video.Ptz
   {
     /// <remarks>For internal use only.</remarks>
     Task MoveAsync(IdDto cameraId, Direction direction, CancellationToken ct);
+
+    /// <summary>Whether each of the devices has PTZ, in the order of the ids.</summary>
+    Task<IReadOnlyList<bool>> HasDevicesPtzAsync(IReadOnlyList<IdDto> deviceIds, CancellationToken ct);
     
     /// <remarks>For internal use only.</remarks>
     Task ZoomAsync(IdDto cameraId, int steps, CancellationToken ct);
@@ -39,6 +42,9 @@ namespace WindowsClientApi.Video.Ptz
     
     /// <remarks>For internal use only.</remarks>
     Task GotoPresetAsync(IdDto cameraId, string presetName, CancellationToken ct);
+
+    /// <remarks>For internal use only. Goes to the preset with this token; includeAuditLog says whether the server logs it.</remarks>
+    Task GotoPresetAsync(IdDto cameraId, string presetToken, CancellationToken ct, bool includeAuditLog);
     
     /// <remarks>For internal use only.</remarks>
     Task RefreshPresetsAsync(IdDto cameraId, CancellationToken ct);

@@ -36,6 +36,11 @@ namespace WindowsClientApi.Video.Recording
         Task<IReadOnlyList<EdgeStorageResultDto>> GetEdgeStorageResultsAsync(IEnumerable<IdDto> cameraIds, CancellationToken ct);
 
         /// <summary>
+        /// True when the camera's recordings are kept by ACR (no recording sequences to bookmark).
+        /// </summary>
+        Task<bool> IsUsingAcrAsync(IdDto cameraId, CancellationToken ct);
+
+        /// <summary>
         /// Null when the camera records to no Telvonex recorder.
         /// </summary>
         Task<WindowsClientApi.Services.StorageManagement.StorageIdDto> TryGetTelvonexRecorderAsync(WindowsClientApi.Video.Cameras.CameraIdDto cameraId, CancellationToken ct);

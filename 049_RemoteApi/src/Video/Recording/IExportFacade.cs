@@ -1,4 +1,5 @@
 using WindowsClientApi.Common.ServerManagement;
+using System.Collections.Generic;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
@@ -9,5 +10,10 @@ namespace WindowsClientApi.Video.Recording
     public interface IExportFacade
     {
         Task<ExportRecordingsJobHandleDto> CreateExportRecordingsJobAsync(ServerIdDto serverId, CancellationToken ct);
+
+        /// <summary>
+        /// Starts the server jobs that export the recordings; their results reach the client task with this id.
+        /// </summary>
+        Task ExportRecordingsJobAsync(IReadOnlyList<ExportRequestDto> exportRequests, System.Guid clientTaskId, CancellationToken ct);
     }
 }

@@ -8,6 +8,13 @@ namespace WindowsClientApi.Video.Recording
         None,
         Blur,
         Pixelate,
-        Blackout
+        Blackout,
+
+        // The redaction toolbar's display names for the same effects (not values of their own).
+        Pixelated = Pixelate,
+        Black = Blackout,
+
+        // The toolbar converter's own "Clear" entry (a value of its own; nothing in the client sets it yet).
+        Clear = 4
     }
 }

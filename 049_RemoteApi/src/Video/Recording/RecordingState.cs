@@ -20,7 +20,18 @@ namespace WindowsClientApi.Video.Recording
     [EnumMember] Enabled,
     [EnumMember] Offline,
     [EnumMember] Open,
-    [EnumMember] Opening
+    [EnumMember] Opening,
+
+    // The older manual recorder's names (not in the contract).
+    Setup = StartPending,
+    Recording = Started,
+    // The camera views' and map items' names for a recording under way.
+    InProgress = Started,
+    OngoingRecording = Started,
+    Teardown = StopPending,
+    NotStarted = Stopped,
+    PartlyStopped = 9,
+    Marking = 10
   
 }
 }

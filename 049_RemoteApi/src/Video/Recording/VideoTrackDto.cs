@@ -19,5 +19,13 @@ namespace WindowsClientApi.Video.Recording
 
         [DataMember]
         public VideoEncodingDto Encoding { get; }
+
+        // The track's size and frame rate, read by the export list to tell whether the track can be
+        // transcoded; a server that sends neither leaves them null.
+        [DataMember]
+        public NumericImageResolutionDto Resolution { get; set; }
+
+        [DataMember]
+        public double? FrameRate { get; set; }
     }
 }

@@ -44,6 +44,13 @@ namespace WindowsClientApi.Video.RecordingSnapshot
             DateTime dateTime, 
             bool useDeltaFrames, 
             CancellationToken ct);
+
+        /// <summary>
+        /// One result per camera that has a frame at the requested time.
+        /// </summary>
+        Task<IReadOnlyList<SnapshotMediaFrameDto>> GetSnapshotFramesAsync(
+            IReadOnlyList<SnapshotRequestDto> requests,
+            CancellationToken ct);
     }
 
     /// <summary>
@@ -59,6 +66,9 @@ namespace WindowsClientApi.Video.RecordingSnapshot
         LowestAvailable,
 
         // The scrubbing service's name for the best quality.
-        Highest = HighestAvailable
+        Highest = HighestAvailable,
+
+        // The timeline tooltip's name for the best quality.
+        ExtremelyHigh = HighestAvailable
     }
 }

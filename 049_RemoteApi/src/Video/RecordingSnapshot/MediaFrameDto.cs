@@ -31,6 +31,11 @@ namespace WindowsClientApi.Video.RecordingSnapshot
         [DataMember]
         public DateTime DateTime { get; set; }
 
+        /// <summary>
+        /// The frame's start time (the same UTC time as DateTime; not sent).
+        /// </summary>
+        public DateTime StartTime => DateTime;
+
         [DataMember]
         public byte[] Data { get; set; }
     }

@@ -11,6 +11,16 @@ namespace WindowsClientApi.VideoSourceHandling.LiveViewStreaming
         [EnumMember]
         Available,
         [EnumMember]
-        Unavailable
+        Unavailable,
+
+        // Why live view is unavailable, as the stream views tell the user.
+        [EnumMember]
+        NotSupported,
+
+        [EnumMember]
+        Inactive,
+
+        [EnumMember]
+        RemoteInactive
     }
 }

@@ -8,6 +8,18 @@ namespace WindowsClientApi.VideoSourceHandling.PtzAutotracking
     [DataContract]
     public class AutotrackingObject
     {
+        /// <summary>
+        /// The camera's id of the object (the target set on the camera is this id; -1 stops tracking).
+        /// </summary>
+        [DataMember]
+        public int Id { get; set; }
+
+        /// <summary>
+        /// Whether the camera is tracking this object.
+        /// </summary>
+        [DataMember]
+        public bool Tracking { get; set; }
+
         [DataMember]
         public double X { get; set; }
 

@@ -1,5 +1,6 @@
 namespace WindowsClientApi.VideoSourceHandling.PtzAutotracking
 {
+    using System.Collections.Generic;
     using System.Runtime.Serialization;
 
     using WindowsClientApi.Common;
@@ -10,5 +11,16 @@ namespace WindowsClientApi.VideoSourceHandling.PtzAutotracking
     [DataContract]
     public class PtzAutotrackingEventDto : Dto
     {
+        /// <summary>
+        /// The objects the camera sees at the time of the event.
+        /// </summary>
+        [DataMember]
+        public IList<AutotrackingObject> Objects { get; set; }
+
+        /// <summary>
+        /// The camera's autotracking zones.
+        /// </summary>
+        [DataMember]
+        public IList<AutotrackingZone> Zones { get; set; }
     }
 }

@@ -7,6 +7,11 @@ namespace Telvonex.MediaEngine.Streaming.Data
     {
         None,
         Uniform,
-        UniformToFill
+        UniformToFill,
+
+        // The on-screen control overlay's names: the video filling the display (cropped) and the
+        // whole video with its aspect ratio kept.
+        TrueFill = UniformToFill,
+        KeepAspectRatio = Uniform
     }
 }

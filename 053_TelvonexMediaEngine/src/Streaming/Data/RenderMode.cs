@@ -7,6 +7,10 @@ namespace Telvonex.MediaEngine.Streaming.Data
     {
         None,
         TelvonexVideoRenderer,
-        EnhancedVideoRenderer
+        EnhancedVideoRenderer,
+
+        // The stream service's names: the client setting TelvonexVideoRenderer opens the stream on Vmr9.
+        Evr = EnhancedVideoRenderer,
+        Vmr9 = TelvonexVideoRenderer
     }
 }

@@ -78,7 +78,7 @@ namespace Client.Application.Alarms
 		public string UITitle
 		{
 			// Rebuilt on every read from AlarmType, Title and the key values.
-			get { return AlarmTranslator.TranslateToTitleString(this); }
+			get { return Private.Data.AlarmTranslator.TranslateToTitleString(this); }
 		}
 
 		public string Message
@@ -95,7 +95,7 @@ namespace Client.Application.Alarms
 		/// </summary>
 		public string Description
 		{
-			get { return AlarmTranslator.TranslateToDescriptionString(this); }
+			get { return Private.Data.AlarmTranslator.TranslateToDescriptionString(this); }
 		}
 
 		public RecordingsList Recordings

@@ -60,7 +60,7 @@ namespace Client.Application.Alarms
                 return DefaultValue;
             }
 
-            return AlarmMessageTranslator.Translate(alarm.AlarmType,
+            return Private.Data.AlarmTranslator.TranslateToDescriptionString(alarm.AlarmType,
                                                     alarm.Message,
                                                     alarmKey => GetKeyValue(alarm.AlarmKeyValues,
                                                                             alarmKey));
@@ -73,7 +73,7 @@ namespace Client.Application.Alarms
                 return DefaultValue;
             }
 
-            return AlarmMessageTranslator.Translate(alarm.AlarmType,
+            return Private.Data.AlarmTranslator.TranslateToDescriptionString(alarm.AlarmType,
                                                     alarm.OriginalDescription,
                                                     alarmKey => GetKeyValue(alarm.AlarmKeyValues,
                                                                             alarmKey));
@@ -81,7 +81,7 @@ namespace Client.Application.Alarms
 
         internal static string TranslateToDescriptionString(AlarmDto alarm)
         {
-            return AlarmMessageTranslator.Translate(alarm.AlarmType,
+            return Private.Data.AlarmTranslator.TranslateToDescriptionString(alarm.AlarmType,
                                                     alarm.Description,
                                                     alarmKey => GetKeyValue(alarm.KeyValues,
                                                                             alarmKey));

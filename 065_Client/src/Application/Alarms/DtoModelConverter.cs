@@ -12,8 +12,7 @@ namespace Client.Application.Alarms
     public static class DtoModelConverter
     {
         /// <summary>
-        /// A null model gives null rather than throwing. The sixth constructor argument is always
-        /// null.
+        /// A null model gives null rather than throwing. Details stay null.
         /// </summary>
         public static AlarmDto ConvertToAlarmDto(AlarmLogModel alarmModel)
         {
@@ -22,8 +21,14 @@ namespace Client.Application.Alarms
                 return null;
             }
 
-            var result = new AlarmDto(alarmModel.ServerId, alarmModel.Id, alarmModel.Version, alarmModel.Timestamp, alarmModel.UserName, null, alarmModel.WindowsUser, alarmModel.ComputerName, alarmModel.Description, alarmModel.Category)
+            var result = new AlarmDto((Guid)alarmModel.ServerId, alarmModel.Id, alarmModel.Version)
             {
+                Timestamp = alarmModel.Timestamp,
+                UserName = alarmModel.UserName,
+                WindowsUserName = alarmModel.WindowsUser,
+                ComputerName = alarmModel.ComputerName,
+                Description = alarmModel.Description,
+                Category = alarmModel.Category,
                 AlarmType = alarmModel.AlarmType,
                 Title = alarmModel.OriginalTitle
             };

@@ -33,6 +33,16 @@ public interface IAlarmLogService
     bool CanAccessLogsOnServer(IEnumerable<AlarmLogItemViewModel> alarms);
 
     /// <summary>
+    /// Raised when the user's combined permissions change, so CanAccessLogsOnAnyServer may give another answer.
+    /// </summary>
+    event System.EventHandler CanAccessLogsOnAnyServerChanged;
+
+    /// <summary>
+    /// True when the user may access the logs on at least one server (the combined permissions).
+    /// </summary>
+    bool CanAccessLogsOnAnyServer();
+
+    /// <summary>
     /// Checks if the given alarms contain any unacknowledged alarms.
     /// </summary>
     /// <param name="alarms">The selected alarms.</param>

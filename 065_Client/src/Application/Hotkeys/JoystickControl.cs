@@ -4,6 +4,7 @@ namespace Client.Application.Hotkeys
     using Telvonex.Core.Logging;
     using Client.Common.Cameras.Data;
     using Client.LiveView.Ptz;
+    using Client.LiveView.Ptz.Private;
 
     /// <summary>
     /// Handles the joystick control.

@@ -23,6 +23,37 @@ namespace Client.Application.Hotkeys
             return jogShuttleDevices.Any();
         }
 
+        /// <summary>
+        /// Lists the attached jog/shuttle devices and listens to their buttons and wheels.
+        /// </summary>
+        public static void JogShuttleStart()
+        {
+            jogShuttleHandler = new TelvonexJogDialHandlerClass();
+            jogShuttleHandler.ButtonDown += TelvonexJogShuttle_ButtonDown;
+            jogShuttleHandler.ButtonUp += TelvonexJogShuttle_ButtonUp;
+            jogShuttleHandler.JogMove += TelvonexJogShuttle_JogMove;
+            jogShuttleHandler.ShuttleMove += TelvonexJogShuttle_ShuttleMove;
+            jogShuttleDevices = new List<TelvonexJogDial>();
+            for (int i = 0; i < jogShuttleHandler.Count; i++)
+            {
+                jogShuttleDevices.Add(jogShuttleHandler.Item(i));
+            }
+        }
+
+        public static void JogShuttleStop()
+        {
+            if (jogShuttleHandler != null)
+            {
+                jogShuttleHandler.ButtonDown -= TelvonexJogShuttle_ButtonDown;
+                jogShuttleHandler.ButtonUp -= TelvonexJogShuttle_ButtonUp;
+                jogShuttleHandler.JogMove -= TelvonexJogShuttle_JogMove;
+                jogShuttleHandler.ShuttleMove -= TelvonexJogShuttle_ShuttleMove;
+                jogShuttleHandler = null;
+            }
+
+            jogShuttleDevices = new List<TelvonexJogDial>();
+        }
+
         private static void TelvonexJogShuttle_ButtonDown(int joystickId, int buttonIndex)
         {
             TelvonexJogShuttleState jogShuttleState = new TelvonexJogShuttleState();

@@ -80,6 +80,33 @@ namespace Client.Application.Hotkeys
         }
 
         /// <summary>
+        /// Lists the attached keypads and listens to their buttons.
+        /// </summary>
+        public static void KeypadStart()
+        {
+            keypadHandler = new TelvonexKeyPadHandlerClass();
+            keypadHandler.ButtonDown += TelvonexKeypad_ButtonDown;
+            keypadHandler.ButtonUp += TelvonexKeypad_ButtonUp;
+            keypadDevices = new List<TelvonexKeyPad>();
+            for (int i = 0; i < keypadHandler.Count; i++)
+            {
+                keypadDevices.Add(keypadHandler.Item(i));
+            }
+        }
+
+        public static void KeypadStop()
+        {
+            if (keypadHandler != null)
+            {
+                keypadHandler.ButtonDown -= TelvonexKeypad_ButtonDown;
+                keypadHandler.ButtonUp -= TelvonexKeypad_ButtonUp;
+                keypadHandler = null;
+            }
+
+            keypadDevices = new List<TelvonexKeyPad>();
+        }
+
+        /// <summary>
         /// Returns true when at least one keypad is in the device list.
         /// </summary>
         public static bool IsDeviceAttached()

@@ -61,7 +61,7 @@ namespace Client.Application.LogOn
             LicenseStatusDto licenseStatusDto;
             try
             {
-                licenseStatusDto = await licensingFacade.GetLicenseStatusAsync(logOnResult.ServerId);
+                licenseStatusDto = await licensingFacade.GetLicenseStatusAsync(logOnResult.ServerId, System.Threading.CancellationToken.None);
             }
             catch (CommunicationException e)
             {
@@ -90,7 +90,7 @@ namespace Client.Application.LogOn
 
                 // Flush before reading LicenseStatus so ShouldContinue sees the status for the new
                 // mode, not the one cached before the window.
-                await userPermissionCache.FlushNowAsync();
+                await userPermissionCache.FlushNowAsync(System.Threading.CancellationToken.None);
 
                 licenseStatusDO = DtoDOConverter.ConvertToDO(userPermissionCache.LicenseStatus);
             }

@@ -19,12 +19,12 @@ public class RemoteServerViewModel : ViewModelBase
     /// For saved servers no version check is made, so an active server is always enabled with the
     /// plain tooltip.
     /// </summary>
-    public RemoteServerViewModel(ServerData model, bool isActive = true)
+    public RemoteServerViewModel(ServerData model, bool isActive = true, bool isDiscoveredServer = false)
     {
         this.ServerData = model;
         this.Name = model.Name;
         this.protocolVersion = ServiceLocator.Get<IProtocolVersion>();
-        this.IsDiscoveredServer = false;
+        this.IsDiscoveredServer = isDiscoveredServer;
         this.ProtocolVersion = new System.Version(100, 0);
         this.IsActive = isActive;
         this.UpdateToolTip();

@@ -81,7 +81,7 @@ namespace Client.Application.Tasks
 				using (IServiceHelper<ILongRunningFacade> helper = remoteServer.GetFacade<ILongRunningFacade>())
 				{
 					Log.Info("Reporting client job progress. Handle={0}, Progress={1}.", handle, percent);
-					helper.Service.ReportClientProgress(handle, percent);
+					helper.Service.ReportClientProgressAsync(new WindowsClientApi.Common.ServerManagement.ServerIdDto((Guid)RemoteServer.ServerId), handle, percent, CancellationToken.None).GetAwaiter().GetResult();
 				}
 			}
 			else
@@ -102,7 +102,7 @@ namespace Client.Application.Tasks
 				using (IServiceHelper<ILongRunningFacade> helper = RemoteServer.GetFacade<ILongRunningFacade>())
 				{
 					Log.Info("Reporting client job finished. Handle={0}. Result={1}", handle, result);
-					helper.Service.ReportClientFinished(handle, result);
+					helper.Service.ReportClientFinishedAsync(new WindowsClientApi.Common.ServerManagement.ServerIdDto((Guid)RemoteServer.ServerId), handle, result, CancellationToken.None).GetAwaiter().GetResult();
 				}
 			}
 			else
@@ -123,7 +123,7 @@ namespace Client.Application.Tasks
 				using (IServiceHelper<ILongRunningFacade> helper = RemoteServer.GetFacade<ILongRunningFacade>())
 				{
 					Log.Info("Reporting client job error. Handle={0}.", handle);
-					helper.Service.ReportClientError(handle);
+					helper.Service.ReportClientErrorAsync(new WindowsClientApi.Common.ServerManagement.ServerIdDto((Guid)RemoteServer.ServerId), handle, CancellationToken.None).GetAwaiter().GetResult();
 				}
 			}
 			else

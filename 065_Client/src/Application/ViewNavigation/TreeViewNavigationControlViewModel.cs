@@ -746,7 +746,7 @@ namespace Client.Application.ViewNavigation
         {
             foreach (var existingCamera in Cameras)
             {
-                existingCamera.SetSelection(select: false);
+                existingCamera.SetSelection(isSelected: false);
             }
         }
 
@@ -820,7 +820,7 @@ namespace Client.Application.ViewNavigation
         {
             foreach (var existingCamera in Cameras)
             {
-                existingCamera.SetSelection(select: false);
+                existingCamera.SetSelection(isSelected: false);
             }
         }
 

@@ -23,6 +23,11 @@ namespace Client.Common.AuditLogging
         public int? LoggedObjectId { get; set; }
 
         /// <summary>
+        /// Gets or sets the log type, e.g. <see cref="LogType.ExportVideoCamera"/> (the arguments are then log key / value pairs).
+        /// </summary>
+        public LogType LogType { get; set; }
+
+        /// <summary>
         /// Gets or sets the detailed log type. For instance <see cref="DetailedLogType.PasswordChanged"/>
         /// </summary>
         /// <remarks>

@@ -15,5 +15,20 @@ namespace Client.Common.AuditLogging
         /// For performance reasons it is OK to call this method and not await it.
         /// </summary>
         void PostAuditLog(ServerId serverId, params AddAuditLogDto[] logEntries);
+
+        /// <summary>
+        /// Sends the entries as user-triggered log entries of the server.
+        /// </summary>
+        void PostAuditLog(ServerId serverId, System.Collections.Generic.IList<AddLogObject> logObjects);
+
+        /// <summary>
+        /// One user-triggered entry of the given type, with its arguments (key and value pairs).
+        /// </summary>
+        void PostAuditLog(ServerId serverId, System.DateTime timestamp, int? loggedObjectId, WindowsClientApi.Common.LogHandling.Dtos.LogType logType, params object[] args);
+
+        /// <summary>
+        /// One user-triggered entry of the given detailed type and category, with its arguments.
+        /// </summary>
+        void PostAuditLog(ServerId serverId, System.DateTime timestamp, int? loggedObjectId, WindowsClientApi.Common.LogHandling.Dtos.DetailedLogType detailedLogType, WindowsClientApi.Common.LogHandling.Dtos.LogCategoryType logCategoryType, params object[] args);
     }
 }

@@ -313,11 +313,11 @@ namespace Client.Common.Cameras
             var locale = this.preferredLanguageService.TryGetPreferredLanguage();
             // The whole-system query is used only when the feature is on and this cache is for the
             // system server; otherwise the query is per server.
-            var allCameraInfos = this.developmentFeatures.SystemServer && this.serverId == ServerId.SystemServer
+            var allCameraInfos = this.developmentFeatures.SystemServer && this.serverId == ServerId.CurrentOrBroadcast
                 ? await this.cameraFacade.GetAllCameraInfosInSystemAsync(locale)
                 : await this.cameraFacade.GetAllCameraInfosAsync(this.serverId, locale);
 
-            var existingCamerasWithNoAccess = this.developmentFeatures.SystemServer && this.serverId == ServerId.SystemServer
+            var existingCamerasWithNoAccess = this.developmentFeatures.SystemServer && this.serverId == ServerId.CurrentOrBroadcast
                 ? await this.cameraFacade.GetExistingCamerasWithNoAccessInSystemAsync()
                 : await this.cameraFacade.GetExistingCamerasWithNoAccessAsync(this.serverId);
 
@@ -396,7 +396,7 @@ namespace Client.Common.Cameras
         private bool SameServer(Guid eventServerId, ServerId id)
         {
             // The system-server cache accepts events from every server.
-            if (this.developmentFeatures.SystemServer && id == ServerId.SystemServer)
+            if (this.developmentFeatures.SystemServer && id == ServerId.CurrentOrBroadcast)
             {
                 return true;
             }

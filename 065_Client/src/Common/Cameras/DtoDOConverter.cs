@@ -141,6 +141,7 @@ namespace Client.Common.Cameras
             cameraModel.DisplayAddressString = cameraDto.Device.DeviceConnection.MainAddress;
             cameraModel.RecordingStates = Configuration.Cameras.Record.AcsDtoDOConverter.ConvertToRecordingStates(cameraDto.RecordingStates);
             cameraModel.SpeakerSupport = cameraDto.SpeakerSupport;
+            cameraModel.CameraFeatures = LiveView.CameraFeatures.DtoDoConverter.ConvertToCameraFeatureGroup(cameraDto.CameraFeatures);
 
             // The record carries only the numeric speaker id. It is paired with the camera's own
             // server id, so the speaker is looked up on the same server.

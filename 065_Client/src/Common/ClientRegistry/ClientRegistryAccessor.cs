@@ -45,7 +45,7 @@ namespace Client.Common.ClientRegistry
             }
             catch (Exception ex)
             {
-                Log.Warn(ex: ex);
+                Log.Warn(ex);
             }
             return false;
         }
@@ -61,7 +61,7 @@ namespace Client.Common.ClientRegistry
             }
             catch (Exception ex)
             {
-                Log.Warn(ex: ex);
+                Log.Warn(ex);
             }
             return false;
         }

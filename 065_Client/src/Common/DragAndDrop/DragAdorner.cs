@@ -39,6 +39,20 @@ public class DragAdorner : Adorner
     }
 
     /// <summary>
+    /// A rectangle of the given size painted with the brush, its top-left corner placed by SetOffsets.
+    /// </summary>
+    public DragAdorner(UIElement adornedElement, Size size, Brush brush)
+        : this(adornedElement, new Point(0, 0))
+    {
+        Child = new System.Windows.Shapes.Rectangle { Fill = brush, Width = size.Width, Height = size.Height, IsHitTestVisible = false };
+    }
+
+    public void SetOffsets(double left, double top)
+    {
+        Update(new Point(left, top));
+    }
+
+    /// <summary>
     ///     Framework element that represents the visual being moved with the cursor
     /// </summary>
     public FrameworkElement Child { get; set; }

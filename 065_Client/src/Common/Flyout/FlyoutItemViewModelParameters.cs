@@ -1,4 +1,5 @@
 using Telvonex.UI.Mvvm;
+using Client.Application.Workspace;
 
 namespace Client.Common.Flyout
 {
@@ -20,6 +21,29 @@ namespace Client.Common.Flyout
             this.FlyoutContentViewModel = flyoutContentViewModel;
         }
 
+        /// <summary>
+        /// A flyout of one workspace; the telemetry name is the flyout id's name.
+        /// </summary>
+        public FlyoutItemViewModelParameters(
+            FlyoutId id,
+            string name,
+            string tooltip,
+            IWorkspaceControlViewModel associatedWorkspace,
+            IViewModelBase flyoutContentViewModel,
+            bool isResizingToLeft,
+            bool isAlwaysPinnedWhenSelected,
+            bool isPinned)
+            : this(name, tooltip, id.ToString(), flyoutContentViewModel)
+        {
+            this.Id = id;
+            this.AssociatedWorkspace = associatedWorkspace;
+            this.IsResizingToLeft = isResizingToLeft;
+            this.IsAlwaysPinnedWhenSelected = isAlwaysPinnedWhenSelected;
+            this.IsPinned = isPinned;
+        }
+
+        public FlyoutId Id { get; }
+
         public string Name { get; }
 
         public string Tooltip { get; set; }
@@ -27,5 +51,13 @@ namespace Client.Common.Flyout
         public string TelemetryName { get; set; }
 
         public IViewModelBase FlyoutContentViewModel { get; }
+
+        public IWorkspaceControlViewModel AssociatedWorkspace { get; }
+
+        public bool IsResizingToLeft { get; }
+
+        public bool IsAlwaysPinnedWhenSelected { get; }
+
+        public bool IsPinned { get; }
     }
 }

@@ -26,6 +26,8 @@ namespace Client.Common.Flyout
     /// </summary>
     public interface IFlyoutItemViewModel : ISelectable, IViewModelBase, INotifyPropertyChanged
     {
+        FlyoutId Id { get; }
+
         string Name { get; }
 
         string TelemetryName { get; }
@@ -45,5 +47,15 @@ namespace Client.Common.Flyout
         /// right.
         /// </summary>
         bool IsResizingToLeft { get; set; }
+
+        /// <summary>
+        /// True while the workspace the flyout belongs to is the selected one (always, for a flyout of no workspace).
+        /// </summary>
+        bool IsAssociatedWorkspaceSelected { get; }
+
+        /// <summary>
+        /// Selecting the flyout pins it instead of opening it over the workspace.
+        /// </summary>
+        bool IsAlwaysPinnedWhenSelected { get; }
     }
 }

@@ -3,8 +3,8 @@ namespace Client.Common.FrameDecoding
     using Telvonex.Core.Contracts;
 
     /// <summary>
-    /// Exactly one of the two configurations is set, depending on which constructor was used; the
-    /// other stays null.
+    /// Exactly one of the configurations is set, depending on which constructor was used; the
+    /// others stay null.
     /// </summary>
     public class FrameTransformConfiguration
     {
@@ -20,7 +20,15 @@ namespace Client.Common.FrameDecoding
             this.FrameStitchConfiguration = frameStitchConfiguration;
         }
 
+        public FrameTransformConfiguration(FrameRedactionConfiguration frameRedactionConfiguration)
+        {
+            Parameter.RequiresNotNull(frameRedactionConfiguration);
+            this.FrameRedactionConfiguration = frameRedactionConfiguration;
+        }
+
         public FrameDewarpConfiguration FrameDewarpConfiguration { get; }
+
+        public FrameRedactionConfiguration FrameRedactionConfiguration { get; }
 
 
         public FrameStitchConfiguration FrameStitchConfiguration { get; }

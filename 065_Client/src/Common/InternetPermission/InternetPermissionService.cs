@@ -6,7 +6,7 @@ namespace Client.Common.InternetPermission
     /// Internet access is always reported as allowed, and enabling or disabling it is not
     /// supported.
     /// </summary>
-    internal class InternetPermissionService : IInternetPermissionService
+    internal class InternetPermissionService : IInternetPermissionService, System.IDisposable
     {
         public bool IsInternetAccessAllowed => true;
 

@@ -11,6 +11,12 @@ namespace Client.Common.LicenseHandling
         /// </summary>
         Unregistered = 0,
         Registered = 1,
-        Reactivate = 2
+        Reactivate = 2,
+
+        // The name the licence splash gives the unregistered state (registration still needed).
+        Update = Unregistered,
+
+        // The name the status bar gives the same state (upgraded/NVR servers still need registering).
+        SolmeBexRequired = Unregistered
     }
 }

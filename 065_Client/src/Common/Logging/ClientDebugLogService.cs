@@ -50,8 +50,8 @@ namespace Client.Common.Logging
                     return;
                 }
 
-                debugLogConfiguration.UpdateThreshold(debugLevel: "DEBUG");
-                debugLogConfiguration.UpdateMaximumFileSize(maximumFileSize: "96MB");
+                debugLogConfiguration.UpdateThreshold("DEBUG");
+                debugLogConfiguration.UpdateMaximumFileSize("96MB");
                 // Activate applies the threshold and size set just above. Updates made without it
                 // do not take effect here.
                 debugLogConfiguration.Activate();
@@ -74,8 +74,8 @@ namespace Client.Common.Logging
                     return;
                 }
 
-                debugLogConfiguration.UpdateMaximumFileSize(maximumFileSize: "24MB");
-                debugLogConfiguration.UpdateThreshold(debugLevel: "INFO");
+                debugLogConfiguration.UpdateMaximumFileSize("24MB");
+                debugLogConfiguration.UpdateThreshold("INFO");
 
                 debugLogConfiguration.Activate();
             }

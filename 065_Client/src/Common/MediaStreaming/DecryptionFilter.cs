@@ -59,8 +59,9 @@ namespace Client.Common.MediaStreaming
         {
             try
             {
-                // Data frames are passed on unchanged without decryption.
-                if (frame.MajorFormat == MajorFormat.Data)
+                // Media type frames are passed on unchanged without decryption (the server's
+                // encryption filter leaves them unencrypted).
+                if (frame.MajorFormat == MajorFormat.MediaTypes)
                 {
                     this.wrappedFilter.Write(frame);
                     return;

@@ -2,7 +2,6 @@ using System;
 using Telvonex.ClientCommunication.Servers;
 
 using Client.Common.Cameras.Data;
-using Client.Recording.Recordings;
 
 namespace Client.Common.MediaStreaming
 {

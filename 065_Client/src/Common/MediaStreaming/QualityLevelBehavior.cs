@@ -50,7 +50,7 @@ namespace Client.Common.MediaStreaming
                     false,
                     UpdateSourceTrigger.PropertyChanged));
 
-        private readonly ILiveViewUserSettings liveViewUserSettings;
+        private readonly Views.Settings.IRenderingClientSettings liveViewUserSettings;
         private readonly IStoredZoomService storedZoomService;
         private readonly IStoredResolutionService storedResolutionService;
         private bool isZoomedIn;
@@ -58,7 +58,7 @@ namespace Client.Common.MediaStreaming
 
         public QualityLevelBehavior()
         {
-            this.liveViewUserSettings = ServiceResolver.Resolve<ILiveViewUserSettings>();
+            this.liveViewUserSettings = ServiceResolver.Resolve<Views.Settings.IRenderingClientSettings>();
             this.storedZoomService = ServiceResolver.Resolve<IStoredZoomService>();
             this.storedResolutionService = ServiceResolver.Resolve<IStoredResolutionService>();
         }
@@ -126,7 +126,7 @@ namespace Client.Common.MediaStreaming
                 this.CancelRefresh();
                 this.cts = new CancellationTokenSource();
 
-                var result = await this.storedResolutionService.RefreshAsync(camera, this.cts.Token);
+                var result = await this.storedResolutionService.RefreshAsync(camera);
                 if (result)
                 {
                     // The refresh completes on a worker thread, and dependency properties may only

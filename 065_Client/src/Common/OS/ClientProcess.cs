@@ -10,7 +10,7 @@ public static class ClientProcess
     public static bool TryGetExecutingProcessPath(out string path)
     {
         // Null or empty when the host cannot report the executable path.
-        path = Environment.ProcessPath;
+        path = System.Diagnostics.Process.GetCurrentProcess().MainModule?.FileName;
         return !string.IsNullOrEmpty(path);
     }
 

@@ -44,7 +44,7 @@ namespace Client.Common.OS
         private static bool HardwareAndShaderVersionSupported()
         {
             var renderCapabilityTier =
-                SystemInformation.RenderCapabilityTier;
+                RenderCapability.Tier >> 16;
 
             var pixelShader3Supported = RenderCapability.IsPixelShaderVersionSupported(3, 0);
 

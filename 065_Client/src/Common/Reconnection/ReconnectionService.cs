@@ -20,7 +20,7 @@ public class ReconnectionService : IReconnectionService
     /// Runs one raise at a time, so state computations and their UI dispatches for quickly
     /// following changes do not overlap.
     /// </summary>
-    private readonly TaskThrottler sequentialTaskThrottler = new(maxDegreeOfParallelism: 1);
+    private readonly TaskThrottler sequentialTaskThrottler = new(maxConcurrency: 1);
 
     public ReconnectionService(
         IServerInformationService serverInformationService,

@@ -21,7 +21,7 @@ namespace Client.Common.RenderWindow
 		{
 			switch( fillMode )
 			{
-				case FillMode.NativeResolution:
+				case FillMode.None:
 				{
 					image.Stretch = Stretch.Uniform;
 					// Caps the image at the video's own size so it is never enlarged. Uniform
@@ -31,10 +31,10 @@ namespace Client.Common.RenderWindow
 					break;
 				}
 
-				case FillMode.Fit:
+				case FillMode.Uniform:
 				{
-					// Fit and Fill reset the caps that an earlier NativeResolution call may have
-					// left.
+					// Uniform and UniformToFill reset the caps that an earlier None (native
+					// resolution) call may have left.
 					image.MaxHeight = double.PositiveInfinity;
 					image.MaxWidth = double.PositiveInfinity;
 					image.Stretch = Stretch.Uniform;
@@ -42,7 +42,7 @@ namespace Client.Common.RenderWindow
 					break;
 				}
 
-				case FillMode.Fill:
+				case FillMode.UniformToFill:
 				{
 					image.MaxHeight = double.PositiveInfinity;
 					image.MaxWidth = double.PositiveInfinity;

@@ -10,5 +10,10 @@ namespace Client.Common.SecureRemoteAccessV2
         public int LimitInMegaBytes { get; set; }
 
         public bool LimitReached { get; set; }
+
+        /// <summary>
+        /// The signed-in user may read the organization's data usage.
+        /// </summary>
+        public bool HasAccessToOrganization { get; set; }
     }
 }

@@ -34,5 +34,18 @@ namespace Client.Common.Settings
                 target.Add(new XElement(child));
             }
         }
+
+        /// <summary>
+        /// Copies the child element called oldName from source into target under newName, when
+        /// source has one.
+        /// </summary>
+        protected static void CopySubElement(XElement target, XElement source, string oldName, string newName)
+        {
+            var child = source?.Element(oldName);
+            if (child != null && target != null)
+            {
+                target.Add(new XElement(newName, child.Attributes(), child.Nodes()));
+            }
+        }
     }
 }

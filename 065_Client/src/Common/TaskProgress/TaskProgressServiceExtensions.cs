@@ -141,7 +141,7 @@ namespace Client.Common.TaskProgress
             var remoteCaller = ServiceLocator.Get<IRemoteCaller<TFacade>>();
             // The function returns the result directly rather than a task DTO; progress is still
             // faked because there is no job to report real progress.
-            Task<TResult> task = remoteCaller.CallAsync(remoteFunctionCall).OnServer(serverId);
+            Task<TResult> task = remoteCaller.CallAsync(facade => Task.FromResult(remoteFunctionCall(facade))).OnServer(serverId);
 
             // Show progress
             taskProgressService.ShowProgress(owner, task, progressOptions, new UncertainProgressFaker(), null);

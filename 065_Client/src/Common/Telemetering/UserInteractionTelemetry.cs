@@ -164,7 +164,7 @@ namespace Client.Common.Telemetering
                     }
 
                     break;
-                case ArrowHyperlinkControl.ArrowHyperlink arrowHyperlink:
+                case UI.Controls.ArrowHyperlinkControl.ArrowHyperlink arrowHyperlink:
                     arrowHyperlink.PreviewMouseLeftButtonDown -= ArrowHyperlinkOnClicked;
                     if (isTelemetryEnabled)
                     {
@@ -285,9 +285,7 @@ namespace Client.Common.Telemetering
                 case NumericRangeSlider numericRangeSlider:
                     SetTelemetryName(numericRangeSlider.Slider, telemetryName);
                     break;
-                case NumericSliderControl numericSliderControl:
-                    SetTelemetryName(numericSliderControl.Slider, telemetryName);
-                    break;
+                // NumericSliderControl is itself a Slider: the Slider case takes it.
                 case PasswordBox passwordBox:
                     passwordBox.GotFocus -= PasswordBoxOnSelected;
                     if (isTelemetryEnabled)
@@ -422,7 +420,7 @@ namespace Client.Common.Telemetering
 
         #region Control events
 
-        private static void ArrowHyperlinkOnClicked(object sender, RoutedEventArgs e) => SendTelemetry<ArrowHyperlinkControl.ArrowHyperlink>(sender, UIElementAction.Clicked);
+        private static void ArrowHyperlinkOnClicked(object sender, RoutedEventArgs e) => SendTelemetry<UI.Controls.ArrowHyperlinkControl.ArrowHyperlink>(sender, UIElementAction.Clicked);
 
         private static void ButtonOnClicked(object sender, RoutedEventArgs e) => SendTelemetry<Button>(sender, UIElementAction.Clicked);
 

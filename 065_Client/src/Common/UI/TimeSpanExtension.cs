@@ -8,6 +8,14 @@ namespace Client.Common.UI
     public static class TimeSpanExtension
     {
         /// <summary>
+        /// As <see cref="ToDescription(TimeSpan)"/>, with the text given for a zero duration.
+        /// </summary>
+        public static string ToDescription(this TimeSpan duration, string zeroText)
+        {
+            return duration.Equals(TimeSpan.Zero) ? zeroText : duration.ToDescription();
+        }
+
+        /// <summary>
         /// Zero yields "-"; zero components are omitted and a negative duration yields no text for
         /// them.
         /// </summary>

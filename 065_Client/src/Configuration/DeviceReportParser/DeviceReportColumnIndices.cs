@@ -34,7 +34,7 @@ namespace Client.Configuration.DeviceReportParser
                 headerRow.Add(csv[0, i]);
             }
             
-            Dictionary<string, int> columnIndices = DeviceReportTranslationUtility.GetColumnIndicesForCorrespondingEnglishName(headerRow);
+            Dictionary<string, int> columnIndices = Private.DeviceReportTranslationUtility.GetColumnIndicesForCorrespondingEnglishName(headerRow);
             if (columnIndices == null)
             {
                 return null;

@@ -13,7 +13,6 @@ using WindowsClientApi.Services.StorageManagement.StorageIdentification;
 using WindowsClientApi.Streaming.MediaStreaming;
 using WindowsClientApi.Video.CameraInstallation;
 using ApiMode = Telvonex.Net.ApiMode;
-using RecordingTypeDto = WindowsClientApi.Video.CameraInstallation.RecordingType;
 
 namespace Client.Configuration.Discovery;
 

@@ -47,5 +47,7 @@ public enum ConfigureItemId
     // the client (camera station) update page of ConnectedServices/PribeVoUpdate, beside ServerUpdate
     CameraStationUpdate,
     // the ConnectedServices/HealthMonitoring page
-    HealthMonitoring
+    HealthMonitoring,
+    // the servers' connection status page the status bar links to
+    ConnectionStatus
 }

@@ -10,7 +10,7 @@ using Telvonex.UI.UIDispatcher;
 using Client.Application.ApplicationWindow;
 using Client.Application.Workspace;
 using Client.Common.Flyout;
-using CA.Core.Telemetring;
+using CA.Core.Telemetering;
 using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 
 namespace Client.Configuration.Workspace

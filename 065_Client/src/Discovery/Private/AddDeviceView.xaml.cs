@@ -39,12 +39,12 @@ namespace Client.Discovery.Private
         private static DialogSettings CreateDialogSettings()
         {
             var settings = new DialogSettings();
-            settings.Register("Name", DefaultColumnWidths.CameraName, draggable: true);
-            settings.Register("Address", DefaultColumnWidths.DeviceAddress, draggable: true);
-            settings.Register(nameof(DiscoveredDeviceViewModel.Status), DefaultColumnWidths.DeviceStatus, draggable: true);
-            settings.Register(nameof(DiscoveredDeviceViewModel.MacAddress), DefaultColumnWidths.DeviceMacAddress, draggable: true);
-            settings.Register(nameof(DiscoveredDeviceViewModel.Model), DefaultColumnWidths.DeviceModel, draggable: true);
-            settings.Register(nameof(DiscoveredDeviceViewModel.Manufacturer), DefaultColumnWidths.DeviceManufacturer, draggable: true);
+            settings.Register("Name", DefaultColumnWidths.CameraName);
+            settings.Register("Address", DefaultColumnWidths.DeviceAddress);
+            settings.Register(nameof(DiscoveredDeviceViewModel.Status), DefaultColumnWidths.DeviceStatus);
+            settings.Register(nameof(DiscoveredDeviceViewModel.MacAddress), DefaultColumnWidths.DeviceMacAddress);
+            settings.Register(nameof(DiscoveredDeviceViewModel.Model), DefaultColumnWidths.DeviceModel);
+            settings.Register(nameof(DiscoveredDeviceViewModel.Manufacturer), DefaultColumnWidths.DeviceManufacturer);
             return settings;
         }
 

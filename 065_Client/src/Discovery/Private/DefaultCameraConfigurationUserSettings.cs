@@ -18,12 +18,12 @@ namespace Client.Discovery.Private
     public class DefaultCameraConfigurationUserSettings : UserSettingsBase, IDefaultCameraConfigurationUserSettings
     {
         /// <summary>
-        /// New devices default to continuous server recording kept for 90 days, with an empty
+        /// New devices default to continuous recording kept for 90 days, with an empty
         /// storage value.
         /// </summary>
         public DefaultCameraConfigurationUserSettings()
         {
-            this.RecordingType = RecordingType.ServerContinuous;
+            this.RecordingType = RecordingType.Continuous;
             this.KeepForDays = TimeSpan.FromDays(90);
             this.Storage = string.Empty;
         }

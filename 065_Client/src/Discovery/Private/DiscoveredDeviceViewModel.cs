@@ -18,7 +18,6 @@ namespace Client.Discovery.Private
     using WindowsClientApi.DeviceHandling.DeviceDiscovery;
     using WindowsClientApi.DeviceHandling.Devices;
     using IStatusViewModel = Client.Configuration.Discovery.IStatusViewModel;
-    using IDiscoveryCameraSnapshotService = Client.Configuration.Discovery.Private.IDiscoveryCameraSnapshotService;
 
     /// <summary>
     /// The DiscoveredDeviceViewModel class.

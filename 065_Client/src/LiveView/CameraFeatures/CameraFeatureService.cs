@@ -130,8 +130,7 @@ namespace Client.LiveView.CameraFeatures
                     ICommand executeFeature = new RelayCommandAsync(ExecuteDeviceFeatureRequestAsync);
                     var parameters = new CameraFeatureCommandParameter(
                         CreateDeviceFeatureInputs(feature),
-                        feature,
-                        cameraViewFrameViewModel);
+                        feature);
                     var newMenu = new CameraMenuItemViewModel(
                         feature.NiceName,
                         executeFeature,
@@ -174,7 +173,7 @@ namespace Client.LiveView.CameraFeatures
             {
                 return userPermissionCache.Permissions.CanEditViews;
             }
-            if (users.Contains(UserTypeDto.Administrator))
+            if (users.Contains(UserTypeDto.Admin))
             {
                 return userPermissionCache.Permissions.CanManageSystem;
             }
@@ -221,7 +220,7 @@ namespace Client.LiveView.CameraFeatures
                         Values = parameter.Values,
                         SelectedValue = value.Name
                     }
-                }), cameraViewFrameViewModel);
+                }));
                 var newMenu = new CameraMenuItemViewModel(
                     value.NiceName,
                     executeFeature,
@@ -352,7 +351,7 @@ namespace Client.LiveView.CameraFeatures
             {
                 var window = cameraViewFrameViewModel.CameraFeatureWindowViewModel;
                 window.InputViewModels = featureCommandParameter.Parameters;
-                window.CameraViewFrameViewModel = cameraViewFrameViewModel;
+                window.HostViewModel = cameraViewFrameViewModel;
 
                 viewService.Show<CameraFeatureInputWindow>(cameraViewFrameViewModel, window);
                 try

@@ -140,11 +140,11 @@ namespace Client.LiveView.CameraFeatures
         /// </summary>
         private bool HasPermission(IList<UserTypeDto> users)
         {
-            if (users.Contains(UserTypeDto.User))
+            if (users.Contains(UserTypeDto.Operator))
             {
                 return userPermissionCache.Permissions.CanEditViews;
             }
-            return users.Contains(UserTypeDto.Administrator) && userPermissionCache.Permissions.CanManageSystem;
+            return users.Contains(UserTypeDto.Admin) && userPermissionCache.Permissions.CanManageSystem;
         }
 
         /// <summary>

@@ -193,7 +193,7 @@ namespace Client.LiveView.OnScreenControl
         /// </summary>
         private bool HasPermission(IList<UserTypeDto> users)
         {
-            if (users.Contains(UserTypeDto.Everyone))
+            if (users.Contains(UserTypeDto.Operator))
                 return userPermissionCache.Permissions.CanEditViews;
             return users.Contains(UserTypeDto.Admin) && userPermissionCache.Permissions.CanManageSystem;
         }
@@ -329,7 +329,9 @@ namespace Client.LiveView.OnScreenControl
                     return;
                 }
 
-                CreateMenuItemsAsync(features).FailOnFaulted();
+                // The device holds the newer Views.OnScreenControl model; this service builds on its own
+                // generation, so the features go through their contract form.
+                CreateMenuItemsAsync(DtoDoConverter.ConvertToDeviceFeatureGroup(global::Client.Views.OnScreenControl.DtoDoConverter.ConvertToFeatureGroupDto(features))).FailOnFaulted();
             }
             else
             {

@@ -218,7 +218,8 @@ namespace Client.LiveView.Ptz
             this.storedZoomService.RegisterZoom(
                 this.StreamController.SurfaceId,
                 center,
-                this.AssociatedObject.GetPixelSize());
+                this.AssociatedObject.GetPixelSize(),
+                null);
             this.StreamController.SetCenterPoint(center);
         }
     }

@@ -38,7 +38,7 @@ namespace Client.Logs.WorkspaceLog
                 model.Title = Resources.DeleteLogInterval_Title;
                 model.Message = Resources.DeleteLogInterval_Get;
                 model.AddErrorMessage<System.Exception>(Resources.DeleteLogInterval_Failed_Get);
-                var logSettings = await logSettingsFacade.GetLogSettingsAsync(serverId, CancellationToken.None);
+                var logSettings = await logSettingsFacade.GetLogSettingsAsync(serverId);
                 return logSettings;
             });
         }
@@ -57,9 +57,8 @@ namespace Client.Logs.WorkspaceLog
                 model.Message = Resources.DeleteLogInterval_Set;
                 model.AddErrorMessage<System.Exception>(Resources.DeleteLogInterval_Failed_Set);
 
-                // Saved with CancellationToken.None, so closing the progress does not abort the
-                // server write.
-                await logSettingsFacade.SetLogSettingsAsync(logSettings, CancellationToken.None);
+                // Closing the progress does not abort the server write.
+                await logSettingsFacade.SetLogSettingsAsync(logSettings);
                 return true;
             });
         }

@@ -27,7 +27,7 @@ namespace Client.Logs.WorkspaceLog
 				Timestamp = dto.Timestamp,
 				Message = dto.Description,
 				Title = dto.Title,
-				Recordings = new RecordingsList() { Ids = dto.SequenceIds },
+				Recordings = new Recording.Recordings.RecordingsList() { Ids = dto.SequenceIds },
 				AlarmKeyValues = ToAlarmKeyValueList(dto.KeyValues),
 				AlarmProcedure = ToAlarmProcedure(dto.AlarmProcedure),
 				Acknowledged = dto.Acknowledged,

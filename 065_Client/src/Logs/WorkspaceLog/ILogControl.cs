@@ -11,7 +11,7 @@ namespace Client.Logs.WorkspaceLog
     /// <summary>
     /// What callers use of <see cref="LogControl"/>.
     /// </summary>
-    public interface ILogControl
+    public interface ILogControl : Client.Application.Workspace.IWorkspaceControl
     {
 
     }

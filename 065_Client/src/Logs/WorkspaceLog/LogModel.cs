@@ -5,16 +5,25 @@ namespace Client.Logs.WorkspaceLog
     using System.Diagnostics.CodeAnalysis;
     using System.Globalization;
     using Client.Logs.WorkspaceLog.Private;
+    using Telvonex.ClientCommunication.Servers;
     using Telvonex.UI.Mvvm;
     using WindowsClientApi.Common.LogHandling.Dtos;
 
     [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Is what it is.")]
-    public class LogModel : Notifier, IFilterable
+    public class LogModel : Notifier, ILogModel
     {
         [SuppressMessage("Microsoft.Maintainability", "CA1502:Avoid excessive complexity", Justification = "Is present to help MVVM binding.")]
-        public LogModel()
+        public LogModel(ServerId serverId)
         {
+            this.ServerId = serverId;
         }
+
+        public ServerId ServerId { get; }
+
+        // Logs are not acknowledged and have no group (as Client.Logs.LogModel).
+        public bool Acknowledged => true;
+
+        public string LogGroupType => string.Empty;
 
         public DateTime Timestamp { get => this.Get<DateTime>(); set => this.Set(value); }
 
@@ -42,7 +51,7 @@ namespace Client.Logs.WorkspaceLog
 
         public string ServerName { get => this.Get<string>(); set => this.Set(value); }
 
-        public string Category => LogTranslator.CategorizeAndTranslateToString(this);
+        public string Category => LogTranslator.CategorizeAndTranslateToString(this.LogType);
 
         public IEnumerable<LogKeyValue> LogKeyValuePairs { get => this.Get<IEnumerable<LogKeyValue>>(); set => this.Set(value); }
 

@@ -26,7 +26,7 @@ namespace Client.Management.AssignIP
         {
             // The search runs on the server given by serverId, and ct can cancel the wait for its
             // answer.
-            return remoteCaller.CallAsync(facade => facade.SearchForAvailableIPAddressesAsync(ipAddressRange, count, subnetMask), ct).OnServer(serverId);
+            return remoteCaller.CallAsync(facade => facade.SearchForAvailableIPAddressesAsync((WindowsClientApi.Common.ServerManagement.ServerIdDto)serverId, ipAddressRange, count, subnetMask, ct), ct).OnServer(serverId);
         }
     }
 

@@ -106,6 +106,31 @@ public interface ICertificateManagementRemoteService
     Task<CASettingsGetDto> GetCASettingsAsync(IViewModelBase viewModelHost, ServerId serverId, System.Threading.CancellationToken ct = default);
 
     /// <summary>
+    /// Gets the server's certificate settings (days of warning before a certificate expires).
+    /// </summary>
+    Task<CertificateSettingsDto> GetCertificateSettingsAsync(IViewModelBase viewModelHost, ServerId serverId);
+
+    /// <summary>
+    /// Stores the server's certificate settings; true when the server took them.
+    /// </summary>
+    Task<bool> SetCertificateSettingsAsync(IViewModelBase viewModelHost, ServerId serverId, CertificateSettingsDto settings);
+
+    /// <summary>
+    /// Gets the server's security settings (CA certificate mode and certificate).
+    /// </summary>
+    Task<SecuritySettingsDto> GetSecuritySettingsAsync(IViewModelBase viewModelHost, ServerId serverId);
+
+    /// <summary>
+    /// Stores the server's security settings; true when the server took them.
+    /// </summary>
+    Task<bool> SetSecuritySettingsAsync(IViewModelBase viewModelHost, ServerId serverId, SecuritySettingsDto settings);
+
+    /// <summary>
+    /// Starts the job that gives the server's devices new 802.1X settings; false when every device has them already.
+    /// </summary>
+    Task<bool> StartSetDot1XSettingsJobAsync(IViewModelBase viewModelHost, ServerId serverId, Dot1XSettingsDto settings);
+
+    /// <summary>
     /// Try gets the certificates.
     /// </summary>
     /// <param name="viewModelHost">The view model host.</param>(
@@ -124,4 +149,49 @@ public interface ICertificateManagementRemoteService
     /// </summary>
     /// <param name="deviceCertificates">The device certificates.</param>
     Task<bool> StartDeleteCertificatesJobAsync(IViewModelBase viewModelHost, IList<CertificateDeviceViewModel> deviceCertificates);
+
+    /// <summary>
+    /// Starts job to delete the checked certificates from the given devices.
+    /// </summary>
+    Task<bool> StartDeleteCertificatesJobAsync(IViewModelBase viewModelHost, IList<DeviceViewModel> devices, IList<Delete.CertificateViewModel> certificates);
+
+    /// <summary>
+    /// Gets the certificates on the devices, one entry per certificate (same thumbprint) with the copies on each device.
+    /// </summary>
+    Task<IReadOnlyList<Delete.CertificateViewModel>> TryGetCertificatesToDeleteAsync(IViewModelBase viewModelHost, IReadOnlyList<DeviceViewModel> devices);
+
+    /// <summary>
+    /// Gets every certificate of each device, one row per certificate; null when the request failed.
+    /// </summary>
+    Task<IReadOnlyList<DeviceCertificateViewModel>> TryGetAllCertificatesAsync(IViewModelBase viewModelHost, IReadOnlyList<DeviceViewModel> devices);
+
+    /// <summary>
+    /// Starts the job that installs the CA certificates on their target devices.
+    /// </summary>
+    Task<bool> StartInstallCACertificatesJobAsync(IViewModelBase viewModelHost, IEnumerable<Install.PreInstallCertificateViewModel> certificates);
+
+    /// <summary>
+    /// Starts the job that installs the client/server certificates on their target devices.
+    /// </summary>
+    Task<bool> StartInstallCSCertificatesJobAsync(IViewModelBase viewModelHost, IEnumerable<Install.PreInstallCertificateViewModel> certificates);
+
+    /// <summary>
+    /// Installs the uploaded certificates, then enables HTTPS and 802.1X on their target devices.
+    /// </summary>
+    Task<bool> StartEnableCombinedJobAsync(IViewModelBase viewModelHost, IList<Install.PreInstallCertificateViewModel> certificates);
+
+    /// <summary>
+    /// Installs the uploaded combined certificates, then enables HTTPS and 802.1X on their target devices.
+    /// </summary>
+    Task<bool> StartEnableCombinedJobUsingCombinedCertAsync(IViewModelBase viewModelHost, IList<Install.PreInstallCertificateViewModel> certificates);
+
+    /// <summary>
+    /// Installs the uploaded client certificates, then enables 802.1X on their target devices.
+    /// </summary>
+    Task<bool> StartEnableDot1XJobUsingClientCertAsync(IViewModelBase viewModelHost, IList<Install.PreInstallCertificateViewModel> certificates);
+
+    /// <summary>
+    /// Installs the uploaded server certificates, then enables HTTPS on their target devices.
+    /// </summary>
+    Task<bool> StartEnableHttpsJobUsingServerCertAsync(IViewModelBase viewModelHost, IList<Install.PreInstallCertificateViewModel> certificates);
 }

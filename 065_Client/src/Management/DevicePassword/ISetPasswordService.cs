@@ -15,5 +15,10 @@ namespace Client.Management.DevicePassword
         /// </summary>
         Task SetPasswordAsync(IList<IdDto> deviceIds, string userName, string password,
             CancellationToken ct);
+
+        /// <summary>
+        /// Sets each user's own password on its device.
+        /// </summary>
+        Task SetPasswordIndividualUsersAsync(IEnumerable<WindowsClientApi.DeviceHandling.UserHandling.UserAndDeviceIdDto> users, CancellationToken ct);
     }
 }

@@ -145,7 +145,7 @@ namespace Client.Management.DevicePassword
 				case TryGetPassphraseResultType.UserAddedPassphrase:
 					// One server id per device, so a server holding several chosen devices appears
 					// more than once.
-					await missingPassphraseService.HandleMissingPassphraseAsync(Owner, deviceIds.Select(d => d.ServerId).ToList(), result.Passphrase);
+					await missingPassphraseService.HandleMissingPassphraseAsync(Owner, deviceIds.Select(d => (Telvonex.ClientCommunication.Servers.ServerId)d.ServerId).ToList(), result.Passphrase);
 					break;
 
 				case TryGetPassphraseResultType.UserAddedEmptyPassphrase:

@@ -28,7 +28,18 @@ namespace Client.Management.DevicePassword
 			Parameter.Requires(deviceIds.Any());
 
 			var t1 = setPasswordFacade.StartSetPasswordJobAsync(deviceIds, userName, password, ct);
-			await TaskEx.WhenAll(t1);
+			await TaskEx.WhenAll(new[] { t1 });
+		}
+
+		public async Task SetPasswordIndividualUsersAsync(IEnumerable<UserAndDeviceIdDto> users, CancellationToken ct)
+		{
+			Parameter.RequiresNotNull(users);
+
+			// Passwords differ per entry, so each device gets its own job.
+			foreach (var user in users)
+			{
+				await setPasswordFacade.StartSetPasswordJobAsync(new List<IdDto> { new IdDto(user.ServerId, user.DeviceId) }, user.User.UserName, user.User.Password, ct);
+			}
 		}
 	}
 }

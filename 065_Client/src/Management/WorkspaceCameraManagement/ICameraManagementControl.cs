@@ -6,7 +6,7 @@ namespace Client.Management.WorkspaceCameraManagement
     /// <summary>
     /// What callers use of <see cref="CameraManagementControl"/>.
     /// </summary>
-    public interface ICameraManagementControl
+    public interface ICameraManagementControl : IWorkspaceControl
     {
 
     }

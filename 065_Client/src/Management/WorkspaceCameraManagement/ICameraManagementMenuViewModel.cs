@@ -7,7 +7,7 @@ namespace Client.Management.WorkspaceCameraManagement
     /// <summary>
     /// What callers use of <see cref="CameraManagementMenuViewModel"/>.
     /// </summary>
-    public interface ICameraManagementMenuViewModel
+    public interface ICameraManagementMenuViewModel : IMenuViewModelBase
     {
         bool IsEnabled { get; }
     }

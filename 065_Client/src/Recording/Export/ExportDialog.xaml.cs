@@ -30,7 +30,7 @@ namespace Client.Recording.Export
                 settings.Register("EndTime", DefaultColumnWidths.DateAndTime, true);
                 settings.Register("EventType", DefaultColumnWidths.EventType, true);
                 settings.Register("QualityLevel", DefaultColumnWidths.Quality, true);
-                settings.Register("Notes", DefaultColumnWidths.Notes, true);
+                settings.Register("Notes", DefaultColumnWidths.ExportNotes, true);
                 return settings;
             });
 

@@ -15,10 +15,12 @@ namespace Client.Recording.Export
     using Client.Common.Cameras.Data;
     using Client.Common.UI;
     using Client.Common.UI.Controls.TimeLine;
+    using Client.Common.UI.Controls.TimeLine.TimelineFilter;
     using Client.Properties;
     using Client.Recording.Export.Private;
     using Client.Recording.Settings;
     using Telvonex.UI.Mvvm;
+    using EditExportNotesDialog = Client.Recordings.Export.Private.EditExportNotesDialog;
 
     /// <summary>
     /// One exportable clip: an event on one camera at a chosen quality, with its time range, notes
@@ -186,7 +188,7 @@ namespace Client.Recording.Export
             this.End = this.GetEnd();
             this.LocalStart = this.Start.ToLocalTime();
             this.LocalEnd = this.End.ToLocalTime();
-            this.EventTypeName = this.EventModel?.EventType.GetEventTypeName() ?? string.Empty;
+            this.EventTypeName = (this.EventModel != null ? EventTypeExtensions.GetEventTypeName(this.EventModel.EventType) : null) ?? string.Empty;
             // EnsureValues must run before filtering or equality, since Start, End and the names
             // are only filled here.
             this.DurationString = (this.End - this.Start).ToDescription();

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using Client.Common;
 using Client.Common.Cameras.Data;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 
 using JetBrains.Annotations;
 using Client.Configuration.Cameras.ScheduledExport.Data;

@@ -95,7 +95,7 @@ namespace Client.Recording.StreamBuffer
             var fileManager = new BufferFileManager(serverConnectionReader, fileDirectory, fileCompletion, diskBufferDirectoryManager, timeSegments, statusFrameFilter, recordingViewModel.SequenceId, recordingViewModel.StartTime, recordingViewModel.EndTime);
             var fileSearcher = new BufferFileSearcher(fileManager, fileCompletion);
             var streamFileProvider = new BufferFileProvider(fileManager, new BufferFileNamer(bufferDirectoryPath), new FileStreamCreator());
-            var fileWriter = new MultipleFileWriter(streamFileProvider, new FileDurationSplittingStrategy(timeSegments));
+            var fileWriter = new MultipleFileWriter(streamFileProvider, new FileDurationSplittingStrategy(timeSegments), ServiceLocator.Get<Telvonex.MediaStreaming.ITelvonexMediaTypeService>(), ServiceLocator.Get<IMediaFileFormatHandler>());
             
             // The provider needs the writer that uses it, so it is initialized after both exist.
             streamFileProvider.Initialize(fileWriter);

@@ -396,9 +396,9 @@ namespace Client.Recording.StreamBuffer
 
                 switch (mediaFrame.MajorFormat)
                 {
-                    case MajorFormat.Jpeg:
+                    case MajorFormat.Mjpeg:
                     case MajorFormat.H264:
-                    case MajorFormat.Mpeg4Part2:
+                    case MajorFormat.Mpeg4:
                         // Frames in these formats are collected as headers until the first data
                         // frame or EOS arrives. After that they are ignored and not buffered.
                         if (!headersComplete)
@@ -929,11 +929,11 @@ namespace Client.Recording.StreamBuffer
         private void HandleEndOfStream(MediaFrame frame)
         {
             var frameData = frame.GetData();
-            // The first byte of the EOS payload holds the end-of-stream kind. Only Missing is
-            // reported, as MissingFile.
+            // The first byte of the EOS payload holds the end-of-stream kind. Only NoContentAvailable
+            // (nothing recorded) is reported, as MissingFile.
             var eosType = (EndOfStreamDescription)frameData[0];
 
-            if (eosType == EndOfStreamDescription.Missing)
+            if (eosType == EndOfStreamDescription.NoContentAvailable)
             {
                 StreamError(this, new StreamErrorEventArgs(StreamErrorCode.MissingFile));
             }

@@ -12,7 +12,7 @@ using Telvonex.UI.Mvvm;
 using Client.Application.ApplicationWindow;
 using Client.Application.Workspace;
 using Client.Common.Flyout;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Recording.WorkspaceRecordings.Playback;
 using Client.Recording.WorkspaceRecordings.Private;
 using Client.Recording.WorkspaceRecordings.Searcher;

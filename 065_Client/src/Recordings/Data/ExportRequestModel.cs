@@ -11,6 +11,7 @@ using CA.Core.Properties;
 using Client.Common.Cache.Bookmark;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.TimeLine;
+using Client.Common.UI;
 using Client.Properties;
 using Client.Recordings.Data.Private;
 using Client.Recordings.VideoRedaction;
@@ -58,7 +59,7 @@ namespace Client.Recordings.Data
             // Audio is present and switched on by default only when an audio track was passed in.
             HasAudio = parameters.AudioTrackDto != null;
             IsAudioEnabled = parameters.AudioTrackDto != null;
-            EventTypeName = EventType?.GetEventTypeName() ?? "-";
+            EventTypeName = (EventType.HasValue ? EventTypeExtensions.GetEventTypeName(EventType.Value) : null) ?? "-";
             Events = parameters.Events ?? new List<EventModel>();
             Icons = parameters.Icons ?? new List<TimelineIcon>();
             Recordings = parameters.Recordings ?? new List<RecordingModel>();
@@ -684,7 +685,7 @@ namespace Client.Recordings.Data
                 _ => null
             };
 
-            EventTypeName = EventType?.GetEventTypeName() ?? "-";
+            EventTypeName = (EventType.HasValue ? EventTypeExtensions.GetEventTypeName(EventType.Value) : null) ?? "-";
         }
         
         private void UpdateQualityLevels()

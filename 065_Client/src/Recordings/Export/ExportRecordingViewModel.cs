@@ -168,7 +168,7 @@ namespace Client.Recordings.Export
 
             LocalStart = Start.ToLocalTime();
             LocalEnd = End.ToLocalTime();
-            EventTypeName = EventModel?.EventType.GetEventTypeName() ?? string.Empty;
+            EventTypeName = (EventModel != null ? EventTypeExtensions.GetEventTypeName(EventModel.EventType) : null) ?? string.Empty;
             Duration = End - Start;
             DurationString = Duration.ToDescription();
             

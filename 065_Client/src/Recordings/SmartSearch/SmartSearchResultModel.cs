@@ -8,6 +8,7 @@ namespace Client.Recordings.SmartSearch
     using Client.Common;
     using Client.Common.Cameras.Data;
     using Client.Common.UI.Controls.TimeLine;
+    using Client.Common.UI;
     using Telvonex.UI.Components;
     using Telvonex.UI.Components.Fonts;
     using Telvonex.Core;
@@ -128,7 +129,7 @@ namespace Client.Recordings.SmartSearch
                 this.snapshot = (await this.recordingSnapshotService.GetSnapshotAsync(
                     this.Camera.ServerId,
                     this.Camera.Id.Value,
-                    WindowsClientApi.Video.RecordingSnapshot.SnapshotQualityRequestDto.Small,
+                    WindowsClientApi.Video.RecordingSnapshot.SnapshotQualityRequestDto.LowestAvailable,
                     this.Start,
                     true,
                     true,

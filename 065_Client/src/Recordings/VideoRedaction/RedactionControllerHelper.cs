@@ -9,7 +9,7 @@ namespace Client.Recordings.VideoRedaction
         /// Delta is a fraction of the current size, applied to each side. Width and height are
         /// resized independently.
         /// </summary>
-        public static void ChangeBoundingBoxSize(BoundingBoxModel boundingBox, double delta)
+        public static void ChangeBoundingBoxSize(this BoundingBoxModel boundingBox, double delta)
         {
             var newWidth = GetNewLength(boundingBox.Size.Width, boundingBox.BoundingBoxPosition.X, boundingBox.Size.Width * delta, out var newLeft);
             var newHeight = GetNewLength(boundingBox.Size.Height, boundingBox.BoundingBoxPosition.Y, boundingBox.Size.Height * delta, out var newTop);

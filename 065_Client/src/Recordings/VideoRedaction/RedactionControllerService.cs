@@ -11,6 +11,7 @@ namespace Client.Recordings.VideoRedaction
     using Telvonex.UI.Telemetry;
     using CA.Core.Properties;
     using Client.Common.Cameras.Data;
+    using Client.Common.UI;
     using Client.Common.Telemetering;
     using Client.Properties;
     using WindowsClientApi.Video.Recording;

@@ -67,9 +67,10 @@ namespace Client.Recordings.VideoRedaction
             return maskingEffect switch
             {
                 MaskingEffect.None => Telvonex.MediaEngine.Redaction.Data.MaskingEffect.None,
-                MaskingEffect.Blur => Telvonex.MediaEngine.Redaction.Data.MaskingEffect.Blur,
-                MaskingEffect.Pixelate => Telvonex.MediaEngine.Redaction.Data.MaskingEffect.Pixelate,
-                MaskingEffect.Blackout => Telvonex.MediaEngine.Redaction.Data.MaskingEffect.Blackout,
+                // Blur is the client's see-through effect (the default background, shown as "None"): the engine's Clear.
+                MaskingEffect.Blur => Telvonex.MediaEngine.Redaction.Data.MaskingEffect.Clear,
+                MaskingEffect.Pixelate => Telvonex.MediaEngine.Redaction.Data.MaskingEffect.Pixelated,
+                MaskingEffect.Blackout => Telvonex.MediaEngine.Redaction.Data.MaskingEffect.Black,
                 _ => throw new System.ArgumentOutOfRangeException(nameof(maskingEffect), maskingEffect, null)
             };
         }

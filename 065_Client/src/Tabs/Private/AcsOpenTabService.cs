@@ -790,8 +790,8 @@ namespace Client.Tabs.Private
 		private static void TrySetSelectedServer(Configuration.Tab.IConfigurationItem item, Telvonex.ClientCommunication.Servers.ServerId serverId)
 		{
 			// Only a component web page item whose server selector is a
-			// SimpleServerSelectionControlViewModel can have its server set.
-			if (item is not (Configuration.WebPage.ComponentWebPageConfigurationViewModel { WebPageViewModel.ServerSelectionViewModel: Common.UI.Controls.ServerSelection.Private.SimpleServerSelectionControlViewModel viewModel } ))
+			// ServerSelectionControlViewModel can have its server set.
+			if (item is not (Configuration.WebPage.ComponentWebPageConfigurationViewModel { WebPageViewModel.ServerSelectionViewModel: Common.UI.Controls.ServerSelection.ServerSelectionControlViewModel viewModel } ))
 			{
 				Log.Warn($"Unable to select server for configuration item: {item.Title}");
 				return;

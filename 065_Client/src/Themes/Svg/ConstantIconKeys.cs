@@ -23,6 +23,8 @@ namespace Client.Themes.Svg
 
         public static string YellowFailureIconTemplate { get; } = nameof(YellowFailureIconTemplate);
 
+        public static string WarningIconTemplate { get; } = nameof(WarningIconTemplate);
+
         public static string RedTriangleIconTemplate { get; } = nameof(RedTriangleIconTemplate);
 
         public static string MaintenanceIconTemplate { get; } = nameof(MaintenanceIconTemplate);

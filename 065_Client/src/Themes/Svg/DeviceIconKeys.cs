@@ -22,5 +22,7 @@ namespace Client.Themes.Svg
 	    public static string Stream { get; } = nameof(Stream);
 	    public static string SirenAndLight { get; } = nameof(SirenAndLight);
 	    public static string Recorder { get; } = "RecorderIconTemplate";
+	    public static string Maintenance { get; } = nameof(Maintenance);
+	    public static string Disconnected { get; } = nameof(Disconnected);
     }
 }

@@ -140,6 +140,8 @@ public static class IconKeys
     public static string ResetIconTemplate => nameof(ResetIconTemplate);
     public static string PrintIconTemplate => nameof(PrintIconTemplate);
     public static string SplitIconTemplate => nameof(SplitIconTemplate);
+    public static string HotspotIconTemplate => nameof(HotspotIconTemplate);
+    public static string LabelIconTemplate => nameof(LabelIconTemplate);
     public static string InstantReplayIconTemplate => nameof(InstantReplayIconTemplate);
     public static string OnScreenControlsIconTemplate => nameof(OnScreenControlsIconTemplate);
     /// <summary>

@@ -457,10 +457,10 @@ namespace Client.Views.Cameras
 
         private FillMode GetFillMode()
         {
-            // Frames that support dewarping always use Max, whatever the user setting.
+            // Frames that support dewarping always use Uniform, whatever the user setting.
             if (this.ViewFrame?.IsDewarpSupported == true)
             {
-                return FillMode.Max;
+                return FillMode.Uniform;
             }
 
             switch (this.liveViewUserSettings.FillMode)
@@ -468,10 +468,10 @@ namespace Client.Views.Cameras
                 case Settings.FillMode.None:
                     return FillMode.None;
                 case Settings.FillMode.Uniform:
-                    return FillMode.Max;
+                    return FillMode.Uniform;
                 case Settings.FillMode.UniformToFill:
-                    // UniformToFill applies only inside a grid; elsewhere it falls back to Max.
-                    return this.IsInGrid ? FillMode.UniformToFill : FillMode.Max;
+                    // UniformToFill applies only inside a grid; elsewhere it falls back to Uniform.
+                    return this.IsInGrid ? FillMode.UniformToFill : FillMode.Uniform;
                 default:
                     // Any new setting value must be mapped here, or loading the tile throws.
                     throw new ArgumentOutOfRangeException("FillMode");

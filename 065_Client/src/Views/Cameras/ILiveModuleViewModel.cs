@@ -1,4 +1,5 @@
 using Telvonex.UI.Mvvm;
+using Client.LiveView.CameraFeatures.UI;
 using Client.LiveView.OnScreenControl.UI;
 
 namespace Client.Views.Cameras
@@ -9,5 +10,7 @@ namespace Client.Views.Cameras
     public interface ILiveModuleViewModel : IModuleViewModel
     {
         OnScreenControlWindowViewModel OnScreenControlWindowViewModel { get; set; }
+
+        CameraFeatureWindowViewModel CameraFeatureWindowViewModel { get; }
     }
 }

@@ -74,7 +74,7 @@ namespace Client.Views.Data
         /// <summary>
         /// Nothing to connect: the device is resolved from the device cache.
         /// </summary>
-        internal void Connect(ViewFrameList viewFrameList)
+        internal override void Connect(ViewFrameList viewFrameList)
         {
         }
 

@@ -39,6 +39,68 @@ namespace Client.Views.Data
             }
         }
 
+        /// <summary>
+        /// The accessible camera items of this container and of the grids in it, recursively (the
+        /// streams a decoder has to show).
+        /// </summary>
+        public LayoutItemsCollection AccessibleGridCameraViewFrameLayoutItems
+        {
+            get
+            {
+                var collection = new LayoutItemsCollection();
+                collection.AddRange(GetAllGridCameraLayoutItems(new List<LayoutItem>()).Where(item => item.ViewFrame.HasAccess).ToList());
+                return collection;
+            }
+        }
+
+        /// <summary>
+        /// The accessible camera items of this container and of the grids of its child containers.
+        /// </summary>
+        public LayoutItemsCollection AccessibleCameraViewFrameLayoutItems
+        {
+            get
+            {
+                IList<LayoutItem> list = new List<LayoutItem>();
+                foreach (var item in LayoutItems)
+                {
+                    if (item.ViewFrame is CameraViewFrame)
+                    {
+                        list.Add(item);
+                    }
+
+                    if (item.ViewFrame is ContainerViewFrame container)
+                    {
+                        list = container.GetAllGridCameraLayoutItems(list);
+                    }
+                }
+
+                var collection = new LayoutItemsCollection();
+                collection.AddRange(list.Where(item => item.ViewFrame.HasAccess).ToList());
+                return collection;
+            }
+        }
+
+        /// <summary>
+        /// Camera items, and the camera items of grids recursively; appends to and returns the list.
+        /// </summary>
+        public IList<LayoutItem> GetAllGridCameraLayoutItems(IList<LayoutItem> list)
+        {
+            foreach (var item in LayoutItems)
+            {
+                if (item.ViewFrame is CameraViewFrame)
+                {
+                    list.Add(item);
+                }
+
+                if (item.ViewFrame is GridViewFrame)
+                {
+                    list = ((ContainerViewFrame)item.ViewFrame).GetAllGridCameraLayoutItems(list);
+                }
+            }
+
+            return list;
+        }
+
         public override void RefreshIcon(IList<ViewFrame> visitedViewFrames)
         {
             // The visited list stops recursion when a view nests itself or is reachable along two

@@ -59,7 +59,7 @@ namespace Client.Views.Data
         {
             foreach (LayoutItem child in LayoutItems)
             {
-                LayoutItem retval = child.FindByIndex(index);
+                LayoutItem retval = child.FindByIndex(index, null);
                 if (retval != null)
                 {
                     return retval;

@@ -10,5 +10,10 @@ public enum GridConfigurationMode
     Corridor,
     Panorama,
     Current,
-    Dynamic
+    Dynamic,
+
+    /// <summary>
+    /// No grid layout chosen (placed first in the configuration lists).
+    /// </summary>
+    None
 }

@@ -16,6 +16,9 @@ namespace Client.Views.Data
         {
             Init();
         }
+        public GridViewFrame(ServerId serverId) : this(null, null, serverId)
+        {
+        }
         public GridViewFrame(int? id, int? version, ServerId serverId) : base(id, version, serverId)
         {
             Init();

@@ -138,6 +138,14 @@ public abstract class ViewFrame : DatabaseModel, IDeepClonable<ViewFrame>, IClon
     {
         IsRegistered = false;
     }
+
+    /// <summary>
+    /// Links the frame to the other frames of its list (ViewFrameList.Connect); a frame that refers
+    /// to no other frame has nothing to connect.
+    /// </summary>
+    internal virtual void Connect(ViewFrameList viewFrameList)
+    {
+    }
         
     /// <summary>
     /// While DeepCopy runs, a nested path that leads back to this frame gets the clone in progress

@@ -19,6 +19,14 @@ public class ViewGroupLayoutItem : LayoutItem
         LayoutIndex = viewIndex;
     }
 
+    /// <summary>
+    /// A new item for a frame, e.g. a dynamic split whose layout items were arranged automatically (autoArrange).
+    /// </summary>
+    public ViewGroupLayoutItem(ViewFrame viewFrame, bool autoArrange = false) : this(viewFrame, 0)
+    {
+        AutoArrange = autoArrange;
+    }
+
     private ViewGroupLayoutItem(int? id, int? version, ServerId serverId, ViewFrame viewFrame, int viewIndex)
         : base(id, version, serverId)
     {
@@ -28,6 +36,11 @@ public class ViewGroupLayoutItem : LayoutItem
     #endregion
 
     #region Public Methods
+
+    /// <summary>
+    /// Whether the frame's layout items were arranged automatically when the item was made.
+    /// </summary>
+    public bool AutoArrange { get; }
 
     public override LayoutItem CreateInstanceForClone() => new ViewGroupLayoutItem(Id, Version, ServerId);
 

@@ -442,9 +442,9 @@ public class HotSpotViewModel : ViewBase
                 action.ViewId,
                 action.BringToFront,
                 action.HotspotViewId,
-                action.ActionId.ToString(CultureInfo.InvariantCulture))
+                action.ActionId.ToString(CultureInfo.InvariantCulture),
+                action.ServerId)
             {
-                ServerId = action.ServerId,
                 IsRestoredAction = true,
             };
             this.eventMessenger.Publish(liveViewRemoteEventArgs);

@@ -404,7 +404,7 @@ namespace Client.Views.Navigation
             }
 
             // The list is rebuilt from the cache only when the cache has already flushed.
-            if (this.cameraCache.IsFlushed)
+            if (this.cameraCache.IsAnyServerFlushed())
             {
                 this.Cameras.Clear();
                 this.Cameras.AddRange(
@@ -987,7 +987,7 @@ namespace Client.Views.Navigation
 
             // A view that references a camera which could not be resolved, or that the user cannot
             // access, is not opened. The camera fallback below is tried instead.
-            if (layoutItem != null && !layoutItem.ContainsNullCamera && layoutItem.ViewFrame.HasAccess)
+            if (layoutItem != null && !(layoutItem.ViewFrame is CameraViewFrame cameraFrame && (cameraFrame.Camera == null || cameraFrame.Camera == CameraModel.NullCamera)) && layoutItem.ViewFrame.HasAccess)
             {
                 // Marked done before the asynchronous navigation finishes, so the flush and
                 // view-root events that call this method again do not start a second initial

@@ -26,11 +26,11 @@ namespace Client.Views.Navigation
         {
             ViewToReplace = viewToReplace;
 
-            Camera = DragAndDropManager.GetCameraData(e.Data);
-            ViewItem = DragAndDropManager.GetViewData(e.Data);
-            MapItem = DragAndDropManager.GetMapItemData(e.Data);
-            ViewBase = DragAndDropManager.GetViewBaseData(e.Data);
-            ViewFrame = DragAndDropManager.GetViewFrameData(e.Data);
+            Camera = e.TryGetCameras(out var cameras) && cameras.Count == 1 ? cameras[0] : null;
+            ViewItem = e.TryGetData(out ViewItemModel viewItem) ? viewItem : null;
+            MapItem = e.TryGetMapItems(out var mapItems) && mapItems.Count == 1 ? mapItems[0] : null;
+            ViewBase = e.TryGetViews(out var views) && views.Count == 1 ? views[0] : null;
+            ViewFrame = e.TryGetData(out ViewFrame viewFrame) ? viewFrame : null;
         }
 
         public ReplaceData(ViewBase viewToReplace, ViewBase viewBase)

@@ -86,7 +86,7 @@ namespace Client.Views.OnScreenControl
                 vmsRequirements: dto.VmsRequirements,
                 response: dto.Response,
                 requestUrl: dto.RequestUrl,
-                parameterBases: ConvertToParameterBases(dto.Parameters));
+                parameters: ConvertToParameterBases(dto.Parameters));
         }
 
         /// <summary>
@@ -544,7 +544,7 @@ namespace Client.Views.OnScreenControl
                 ParameterName = parameter.ParameterName,
                 DefaultValue = parameter.DefaultValue,
                 NiceName = parameter.NiceName,
-                Coordinates = ConvertToCoordinates(parameter.SelectedValue)
+                Coordinates = ConvertToCoordinates(parameter.SelectedValue.ToValueTuple()).Select(c => new System.Drawing.Point((int)c.X, (int)c.Y)).ToList()
             };
         }
 

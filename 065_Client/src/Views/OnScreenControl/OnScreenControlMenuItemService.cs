@@ -368,7 +368,7 @@ namespace Client.Views.OnScreenControl
         /// </summary>
         private bool HasPermission(IList<UserTypeDto> users)
         {
-            if (users.Contains(UserTypeDto.Administrator))
+            if (users.Contains(UserTypeDto.Admin))
             {
                 return userPermissionCache.Permissions.CanEditViews;
             }

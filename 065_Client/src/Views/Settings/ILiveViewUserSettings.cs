@@ -22,6 +22,14 @@ namespace Client.Views.Settings
         bool LogStreamStatistics { get; set; }
 
         /// <summary>
+        /// The live view layout shown at start: the startup one when enabled, else the last used (-1: none).
+        /// </summary>
+        bool ShowAsFullScreen { get; set; }
+        int LastUsedLayoutItemId { get; set; }
+        int StartupLayoutItemId { get; set; }
+        bool IsStartupLayoutItemEnabled { get; set; }
+
+        /// <summary>
         /// Keyed per view frame id; a null key holds the default.
         /// </summary>
         XmlDictionary<int?, double> Volume { get; set; }

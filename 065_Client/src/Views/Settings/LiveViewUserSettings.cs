@@ -29,6 +29,9 @@ namespace Client.Views.Settings
             MonitorConfigurations = new List<MonitorConfiguration>();
             ForcedQualities = new List<ForcedQuality>();
             ShowOverlays = new List<ShowOverlay>();
+            // -1 marks that no layout has been chosen yet.
+            LastUsedLayoutItemId = -1;
+            StartupLayoutItemId = -1;
             ResetToDefault();
         }
 
@@ -63,6 +66,18 @@ namespace Client.Views.Settings
         [XmlElement("EnableAudioForDoorstation")]
         [TelemetrySettingsProperty("EnableAudioForDoorstation", false)]
         public bool EnableAudioForDoorStation { get { return Get<bool>(); } set { Set(value); } }
+
+        [XmlElement("ShowAsFullScreen")]
+        public bool ShowAsFullScreen { get { return Get<bool>(); } set { Set(value); } }
+
+        [XmlElement("LastUsedLayoutItemId")]
+        public int LastUsedLayoutItemId { get { return Get<int>(); } set { Set(value); } }
+
+        [XmlElement("StartupLayoutItemId")]
+        public int StartupLayoutItemId { get { return Get<int>(); } set { Set(value); } }
+
+        [XmlElement("IsStartupLayoutItemEnabled")]
+        public bool IsStartupLayoutItemEnabled { get { return Get<bool>(); } set { Set(value); } }
 
         [XmlElement("LogStreamStatistics")]
         [TelemetrySettingsProperty("LogStreamStatistics", false)]

@@ -606,7 +606,7 @@ namespace Client.Views.Tab
             this.ClearNavigationHistory();
             // Navigates to the view group of the removed server's id. The task is not awaited
             // here.
-            this.NavigateAsync(new ViewGroupLayoutItem(serverId: serverId.Value)).CrashOnFaulted();
+            this.NavigateAsync(new ViewGroupLayoutItem(null, null, serverId.Value)).CrashOnFaulted();
         }
     }
 }

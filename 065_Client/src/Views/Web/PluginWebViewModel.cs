@@ -80,7 +80,7 @@ public class PluginWebViewModel : WebViewModelBase
         {
             ServerId = serverId,
             Uri = uri,
-            PluginId = pageModel?.PluginId
+            ComponentId = pageModel?.PluginId
         };
 
         endpointId = webBrowserEndpointService.OpenEndpoint(webBrowserEndpointConfig);

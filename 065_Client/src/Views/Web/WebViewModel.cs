@@ -123,7 +123,7 @@ namespace Client.Views.Web
             {
                 ServerId = serverId,
                 Uri = uri,
-                PluginId = webPageModel?.PluginId
+                ComponentId = webPageModel?.PluginId
             };
             endpointId = webBrowserEndpointService.OpenEndpoint(config);
             // An empty id means no endpoint was opened; the address is left unchanged.

@@ -41,6 +41,27 @@ namespace Telvonex.MediaEngine.Streaming.Data
         /// We are using intermediate states to avoid running long operations on the UI-thread
         /// and we are currently in an intermediate state which hasn't been resolved.
         /// </summary>
-        Intermediate = 255
+        Intermediate = 255,
+
+        // The client's stream views' names for the states above (not states of their own).
+        None = Closed,
+        Unknown = Closed,
+        Disposed = Closed,
+        Started = Running,
+        Connecting = Opening,
+        Transition = Intermediate,
+        Stop = Stopped,
+        // A graph deallocated by the engine reads Closed.
+        Destroyed = Closed,
+        // A built graph holding its frame (DirectShow's cued Paused state).
+        Loaded = Paused,
+        // A graph flushed back to Stopped, ready to play again.
+        Cleared = Stopped,
+
+        // States the client's stream views handle that this engine does not report.
+        Motion = 250,
+        Failure = 251,
+        Disconnected = 252,
+        AdvancedRate = 249
     }
 }

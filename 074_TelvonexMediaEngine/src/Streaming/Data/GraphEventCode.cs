@@ -110,6 +110,11 @@ namespace Telvonex.MediaEngine.Streaming.Data
         /// <summary>
         /// Custom event definition.
         /// </summary>
-        DeviceReinitializationFailed = 0x8002
+        DeviceReinitializationFailed = 0x8002,
+
+        // DirectShow's EC_DISPLAY_CHANGED and EC_DEVICE_LOST (the client's video control reopens its stream on them).
+        DisplayChanged = 0x16,
+
+        DeviceLost = 0x1F
     }
 }

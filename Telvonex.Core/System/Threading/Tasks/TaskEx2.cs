@@ -14,5 +14,10 @@ namespace System.Threading.Tasks
         /// Starts the work for every item at once and completes when all of it has.
         /// </summary>
         public static Task Parallel<T>(IEnumerable<T> items, Func<T, Task> work) => Task.WhenAll(items.Select(work).ToList());
+
+        /// <summary>
+        /// As Parallel, giving every item's result in the items' order.
+        /// </summary>
+        public static Task<TResult[]> Parallel<T, TResult>(IEnumerable<T> items, Func<T, Task<TResult>> work) => Task.WhenAll(items.Select(work).ToList());
     }
 }

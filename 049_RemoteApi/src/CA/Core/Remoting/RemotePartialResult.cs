@@ -6,7 +6,7 @@ namespace CA.Core.Remoting
     /// <summary>
     /// A partial result that hands each reported value to a callback.
     /// </summary>
-    public class RemotePartialResult<T> : IRemotePartialResult<T>
+    public class RemotePartialResult<T> : IRemotePartialResult<T>, Telvonex.Core.Threading.IPartialResult<T>
     {
         private readonly Action<T> onResult;
 

@@ -18,6 +18,19 @@ namespace CA.Core.Remoting
             this.onResult = onResult ?? throw new ArgumentNullException(nameof(onResult));
         }
 
+        /// <summary>
+        /// Hands every posted item to an asynchronous handler, started on the posting thread.
+        /// </summary>
+        public RemoteResults(Func<T, Task> onResultAsync)
+        {
+            if (onResultAsync == null)
+            {
+                throw new ArgumentNullException(nameof(onResultAsync));
+            }
+
+            onResult = result => onResultAsync(result);
+        }
+
         public void Post(T result)
         {
             onResult(result);

@@ -16,10 +16,24 @@ namespace WindowsClientApi.Common.AdvancedConfiguration.Dtos
             Value = value;
         }
 
+        /// <summary>
+        /// A setting with its default value, as the client's advanced settings hand it over (the server is the one the
+        /// call goes to).
+        /// </summary>
+        public AdvancedServerSettingDto(string setting, string value, string defaultValue)
+        {
+            Setting = setting;
+            Value = value;
+            DefaultValue = defaultValue;
+        }
+
         [DataMember]
         public string Setting { get; private set; }
 
         [DataMember]
         public string Value { get; private set; }
+
+        [DataMember]
+        public string DefaultValue { get; private set; }
     }
 }

@@ -19,5 +19,9 @@ namespace WindowsClientApi.Common.Licensing.Dtos
 
 		[DataMember]
 		public ContentDto Content { get; }
+	
+		// A licence the licence server has blocked (it still shows in the list).
+		[DataMember]
+		public bool IsBlocked { get; set; }
 	}
 }

@@ -25,5 +25,9 @@ namespace WindowsClientApi.Common.Licensing.Dtos
 
 		[DataMember]
 		public IReadOnlyCollection<string> LicenseIds { get; private set; }
+	
+		// A device that needs no licence.
+		[DataMember]
+		public bool IsNonLicensable { get; set; }
 	}
 }

@@ -24,5 +24,9 @@ namespace WindowsClientApi.Common.Licensing.Dtos
 
 		[DataMember]
 		public TimeSpan AccumulatedTimestamp { get; private set; }
+	
+		// A device that needs no licence.
+		[DataMember]
+		public bool IsNonLicensable { get; set; }
 	}
 }

@@ -20,6 +20,13 @@ namespace WindowsClientApi.Common.LogHandling.Dtos
         [DataMember]
         public LogType LogType { get; set; }
 
+        // The kind of entry and its category, as the client's audit log sends them.
+        [DataMember]
+        public DetailedLogType DetailedLogType { get; set; }
+
+        [DataMember]
+        public LogCategoryType LogCategoryType { get; set; }
+
         /// <summary>
         /// The serializer must know each element's runtime type, or sending fails.
         /// </summary>

@@ -52,6 +52,14 @@ namespace WindowsClientApi.Common.UserHandling.PrincipalIdentity
         [DataMember]
         public bool CanCreateIncidentReport { get; set; }
 
+        // The right to open the external data (data search) tab.
+        [DataMember]
+        public bool CanAccessDataSearch { get; set; }
+
+        // The right to take snapshots (the map view's snapshot menu item).
+        [DataMember]
+        public bool CanTakeSnapshot { get; set; }
+
         /// <summary>
         /// Shared all-false instance; mutating it would change what HasNoPermissions tests against.
         /// </summary>
@@ -138,6 +146,8 @@ namespace WindowsClientApi.Common.UserHandling.PrincipalIdentity
                     CanAccessIO == other.CanAccessIO &&
                     CanExportRecordings == other.CanExportRecordings &&
                     CanCreateIncidentReport == other.CanCreateIncidentReport &&
+                    CanAccessDataSearch == other.CanAccessDataSearch &&
+                    CanTakeSnapshot == other.CanTakeSnapshot &&
                     CanAccessLiveVideo == other.CanAccessLiveVideo &&
                     CanAccessLogs == other.CanAccessLogs &&
                     CanAccessRecordedVideo == other.CanAccessRecordedVideo &&

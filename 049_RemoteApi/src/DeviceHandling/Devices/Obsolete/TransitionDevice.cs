@@ -76,6 +76,36 @@ namespace WindowsClientApi.DeviceHandling.Devices.Obsolete {
             System.Guid clientTag = default(System.Guid)):this(ServerGuid, id, version, address, port, interfaceId, model, manufacturer, apiMode, macAddress, userName, password, isPasswordChanged, hasDefaultPassword, networkStatus, maintenanceStatus, clientTag){}
 
         /// <summary>
+        /// The newer device pages' form: the whole connection and the credentials in place of address, port, user name
+        /// and password.
+        /// </summary>
+        public ConfigurableDeviceDto(
+            System.Guid serverId,
+            DeviceConnection deviceConnection,
+            DeviceCredentialsDto deviceCredentialsDto,
+            int? id,
+            int? version,
+            string model,
+            string manufacturer,
+            ApiModeDto apiMode,
+            string macAddress,
+            bool isCredentialsChanged,
+            bool hasDefaultPassword,
+            NetworkStatus networkStatus,
+            MaintenanceStatus maintenanceStatus) : base(serverId, id, version) {
+            DeviceConnection = deviceConnection;
+            DeviceCredentialsDto = deviceCredentialsDto;
+            Model = model;
+            Manufacturer = manufacturer;
+            ApiMode = apiMode;
+            MacAddress = macAddress;
+            IsCredentialsChanged = isCredentialsChanged;
+            HasDefaultPassword = hasDefaultPassword;
+            NetworkStatus = networkStatus;
+            MaintenanceStatus = maintenanceStatus;
+        }
+
+        /// <summary>
         /// Parameterless constructor for the serializer; it leaves every property at its type
         /// default, so a deserialized object does not get port 80 or Vapix unless those values are
         /// on the wire.
@@ -130,6 +160,21 @@ namespace WindowsClientApi.DeviceHandling.Devices.Obsolete {
         /// </summary>
         [DataMember]
         public System.Guid ClientTag { get; set; }
+
+        [DataMember]
+        public DeviceConnection DeviceConnection { get; set; }
+
+        [DataMember]
+        public DeviceCredentialsDto DeviceCredentialsDto { get; set; }
+
+        [DataMember]
+        public bool IsCredentialsChanged { get; set; }
+
+        [DataMember]
+        public bool IsOffline { get; set; }
+
+        [DataMember]
+        public string SerialNumber { get; set; }
 
     }
 
@@ -243,6 +288,16 @@ namespace WindowsClientApi.DeviceHandling.Devices.Obsolete {
 
         [DataMember]
         public MaintenanceStatus MaintenanceStatus { get; set; }
+
+        // The members below are the ones the client's camera cache reads (Client.Common.Cameras.Data.DtoDOConverter).
+        [DataMember]
+        public DeviceConnection DeviceConnection { get; set; }
+
+        [DataMember]
+        public WindowsClientApi.Services.OnScreenControl.FeatureGroupDto OnScreenControls { get; set; }
+
+        [DataMember]
+        public ApiModeDto ApiMode { get; set; }
 
     }
 }

@@ -21,6 +21,9 @@ namespace WindowsClientApi.DeviceHandling.Firmware.Dtos
         ClientStartup,
         // The name the firmware settings page gives the same value.
         EveryStartup = ClientStartup,
-        EveryStartUp = ClientStartup
+        EveryStartUp = ClientStartup,
+        // The names the client's automatic firmware check gives the one automatic interval this contract knows.
+        Automatic = ClientStartup,
+        Daily = ClientStartup
     }
 }

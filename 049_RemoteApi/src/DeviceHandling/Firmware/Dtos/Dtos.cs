@@ -138,6 +138,11 @@ public class FirmwareSettingsDto : Dto
     [DataMember] public bool ExecuteInParallel { get; private set; }
     [DataMember] public bool IsOnlineMode { get; private set; }
     [DataMember] public bool CancelOnError { get; private set; }
+
+    /// <summary>
+    /// The newest firmware version the server supports; null when it names none.
+    /// </summary>
+    [DataMember] public Version SupportedFirmwareVersionUpperBound { get; set; }
 }
 
 /// <summary>

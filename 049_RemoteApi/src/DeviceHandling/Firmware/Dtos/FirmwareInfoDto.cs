@@ -59,6 +59,28 @@ namespace WindowsClientApi.DeviceHandling.Firmware.Dtos
                   firmwareStatus)
         {
         }
+        /// <summary>
+        /// The same, with whether it is the newest of its track and where its release notes are.
+        /// </summary>
+        public FirmwareInfoDto(
+            Guid serverId,
+            int? id,
+            int? version,
+            int? firmwareId,
+            IReadOnlyList<string> hardwareIds,
+            string firmwareVersion,
+            string downloadPath,
+            string track,
+            string hash,
+            bool isLatest,
+            string releaseNotesPath,
+            FirmwareStatusDto firmwareStatus)
+            : this(serverId, id, version, firmwareId, hardwareIds, firmwareVersion, downloadPath, track, hash, firmwareStatus)
+        {
+            IsLatest = isLatest;
+            ReleaseNotesPath = releaseNotesPath;
+        }
+
         private FirmwareInfoDto() { }
 
         [DataMember]
@@ -78,6 +100,13 @@ namespace WindowsClientApi.DeviceHandling.Firmware.Dtos
         public string Hash { get; private set; }
         [DataMember]
         public FirmwareStatusDto FirmwareStatus { get; set; }
+
+        // Whether the portal lists it as the newest firmware of its track, and where its release notes are.
+        [DataMember]
+        public bool IsLatest { get; set; }
+
+        [DataMember]
+        public string ReleaseNotesPath { get; set; }
 
         /// <summary>
         /// Two nulls are equal. A null and a non-null instance are unequal, whichever side holds

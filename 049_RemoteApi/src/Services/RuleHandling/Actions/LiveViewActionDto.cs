@@ -98,6 +98,17 @@ namespace WindowsClientApi.Services.RuleHandling.Actions
             ActionId = actionId;
         }
 
+        /// <summary> Creates an instance from the action's values, for an action of the given server.</summary>
+        public LiveViewRemoteEventArgs(int? cameraId, int? viewId, bool bringToFront, int? hotspotViewId, string actionId, System.Guid serverId)
+            : base(serverId)
+        {
+            CameraId = cameraId;
+            ViewId = viewId;
+            BringToFront = bringToFront;
+            HotspotViewId = hotspotViewId;
+            ActionId = actionId;
+        }
+
         /// <summary>The camera to show, if any.</summary>
         [DataMember]
         public int? CameraId { get; set; }

@@ -11,6 +11,9 @@ namespace WindowsClientApi.VideoSourceHandling.ExternalData.Management
     [ServiceContract]
     public interface IExternalDataManagementFacade
     {
+        /// <summary>Every external data source of one server.</summary>
+        Task<IReadOnlyList<GetExternalDataSourceResponseDto>> GetAllExternalDataSourcesAsync(WindowsClientApi.Common.ServerManagement.ServerIdDto serverId, CancellationToken ct);
+
         Task<IReadOnlyList<GetExternalDataSourceResponseDto>> GetExternalDataSourcesAsync(IReadOnlyList<GetExternalDataSourceRequestDto> requests, CancellationToken ct);
 
         /// <summary>

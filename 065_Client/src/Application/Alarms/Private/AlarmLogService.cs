@@ -6,6 +6,7 @@ using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
 using Client.Application.Alarms.Private.UI;
 using Client.Common.Cache;
+using Client.Common.Cache.Permission;
 using Client.Common.Telemetering;
 using Client.Configuration.Server.UserPermission;
 using Client.Properties;
@@ -22,12 +23,25 @@ namespace Client.Application.Alarms.Private
         private readonly ICacheService cacheService;
         private readonly IAlarmFacade alarmFacade;
         private readonly IProgressService progressService;
+        private readonly IUserPermissionsCacheService userPermissionsCacheService;
 
-        public AlarmLogService(ICacheService cacheService, IAlarmFacade alarmFacade, IProgressService progressService)
+        public AlarmLogService(ICacheService cacheService, IAlarmFacade alarmFacade, IProgressService progressService, IUserPermissionsCacheService userPermissionsCacheService)
         {
             this.cacheService = cacheService;
             this.alarmFacade = alarmFacade;
             this.progressService = progressService;
+            this.userPermissionsCacheService = userPermissionsCacheService;
+        }
+
+        public event EventHandler CanAccessLogsOnAnyServerChanged
+        {
+            add => userPermissionsCacheService.TotalPermissionsChanged += value;
+            remove => userPermissionsCacheService.TotalPermissionsChanged -= value;
+        }
+
+        public bool CanAccessLogsOnAnyServer()
+        {
+            return userPermissionsCacheService.TotalPermissions.CanAccessLogs;
         }
 
         /// <summary>
@@ -54,7 +68,7 @@ namespace Client.Application.Alarms.Private
         {
             // Already acknowledged alarms are dropped, and ToList fixes the selection now, before
             // the progress work runs later.
-            IReadOnlyList<AlarmDto> alarms = alarmsToAcknowledge.Where(viewModel => !viewModel.IsAcknowledged).Select(viewModel => viewModel.Alarm).ToList();
+            List<AlarmDto> alarms = alarmsToAcknowledge.Where(viewModel => !viewModel.IsAcknowledged).Select(viewModel => viewModel.Alarm).ToList();
             // Not awaited: the method returns before the acknowledgement finishes.
             _ = progressService.ShowProgressWithTelemetryAsync(
                owner,

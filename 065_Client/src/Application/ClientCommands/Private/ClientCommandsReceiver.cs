@@ -90,7 +90,7 @@ namespace Client.Application.ClientCommands.Private
                         break;
                     }
 
-                    streamControllers.Pause(pauseCameraStreaming: true);
+                    streamControllers.Pause();
                     break;
                 case PlaybackModeDto.Play:
                     // Play on a graph that is already running is ignored, so the position is not

@@ -68,7 +68,7 @@ public class OpenComponentAction : IDeepLinkAction
             // webPageId is still recorded as succeeded.
             switch (componentWebPageModel.PresentationPlace)
             {
-                case PresentationPlace.Tab:
+                case PresentationPlace.Main:
                     if (reuseTab && DeepLinkTabHelper.TryFindExistingComponentTab(tabService, componentWebPageModel, out var componentWebTabViewModel))
                     {
                         // Only navigate if the queryString is not empty. Empty queryString should not affect the component at all.
@@ -86,10 +86,10 @@ public class OpenComponentAction : IDeepLinkAction
                     }
 
                     break;
-                case PresentationPlace.Configuration:
+                case PresentationPlace.ConfigurationPage:
                     openTabService.OpenConfiguration(Guid.Empty, componentWebPageModel, decodedQueryString);
                     break;
-                case PresentationPlace.Dialog:
+                case PresentationPlace.DocumentWindow:
                     componentDialogService.OpenComponentDialog(componentWebPageModel, false, null, decodedQueryString);
                     break;
             }

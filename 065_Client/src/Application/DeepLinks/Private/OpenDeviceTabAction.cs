@@ -74,7 +74,8 @@ public class OpenDeviceTabAction : IDeepLinkAction
                     deviceModel.Name,
                     deviceModel.Id,
                     deviceModel.Model,
-                    deviceModel.ApiMode);
+                    deviceModel.ApiMode,
+                    discoveryId: null);
 
                 Log.Debug("Navigated to a component triggered by a deep link");
             }

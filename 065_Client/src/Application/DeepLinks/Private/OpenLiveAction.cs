@@ -231,7 +231,7 @@ public class OpenLiveAction : IDeepLinkAction
 
         // Only pages presented as embedded count as dashboards; any other presentation place is
         // reported as a failed parameter.
-        if (!this.webPageCacheService.TryFindWebPage(webPageId!.Value, serverId, out var webPage) || webPage.PresentationPlace != PresentationPlace.Embedded)
+        if (!this.webPageCacheService.TryFindWebPage(webPageId!.Value, serverId, out var webPage) || webPage.PresentationPlace != PresentationPlace.Dashboard)
         {
             telemetry.ParametersFailed.Add("webPageId");
             Log.Warn("Failed to find dashboard for deep link navigation");

@@ -78,7 +78,7 @@ namespace Client.Application.DiagnosticsReport.Private
                 Log.Debug($"Creating system report '{systemReportDialogViewModel.FileName}' in folder '{systemReportDialogViewModel.FolderPath}'");
                 await this.systemReport.GetSystemReportAsync(owner, systemReportDialogViewModel.SelectedServerId,
                     new Process.OutputFile(systemReportDialogViewModel.FileName, systemReportDialogViewModel.FolderPath), systemReportDialogViewModel.OpenFolder,
-                    systemReportDialogViewModel.IncludeDB, systemReportDialogViewModel.IncludeScreenshot);
+                    systemReportDialogViewModel.IncludeDB, systemReportDialogViewModel.IncludeScreenshot, System.Threading.CancellationToken.None);
             }
         }
 

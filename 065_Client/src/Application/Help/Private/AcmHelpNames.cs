@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CredentialsDialog = Client.Configuration.Cameras.SetupWizard.Private.AddCameras.CredentialsDialog;
 using Client.Application.Workspace;
 using Client.Common.UI.Dialogs;
 using Client.Configuration.Application.MyTelvonex.Private;
@@ -68,7 +69,6 @@ namespace Client.Application.Help.Private
             {typeof(DeviceDialog), "edit_device.html"},
             {typeof(DeviceWizardDialog), "device_search.html"},
             {typeof(InvalidResultsDialog), "operation_failed.html"},
-            {typeof(ListSmtpDialog), "smtp_servers.html"},
             {typeof(NewConnectionDialog), "new_connection.html"},
             {typeof(LogSettingDialog), "log_settings.html"},
             {typeof(MyTelvonexAccountDialog), "my_telvonex_account.html"},
@@ -79,7 +79,7 @@ namespace Client.Application.Help.Private
             {typeof(ServerListsDialog), "server_lists.html"},
             {typeof(SystemReportDialog), "system_report.html"},
             {typeof(SimpleAssignIPDialog), "edit_IP_address.html"},
-            {typeof(SmtpDialog), "add_edit_smtp_servers.html"},
+            {typeof(SmtpServerDialog), "add_edit_smtp_servers.html"},
             {typeof(TagDialog), "tags.html"},
             {typeof(TagNameDialog), "tags.html"},
             {typeof(TaskResultDialog), "task_result.html"},

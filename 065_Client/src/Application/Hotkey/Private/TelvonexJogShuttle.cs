@@ -45,6 +45,42 @@ public static class TelvonexJogShuttle
         return JogShuttleDevices.Any();
     }
 
+    /// <summary>
+    /// Lists the attached jog/shuttle devices and listens to their buttons and wheels.
+    /// </summary>
+    public static void JogShuttleStart()
+    {
+        jogShuttleHandler = new TelvonexJogDialHandlerClass();
+        jogShuttleHandler.ButtonDown += TelvonexJogShuttle_ButtonDown;
+        jogShuttleHandler.ButtonUp += TelvonexJogShuttle_ButtonUp;
+        jogShuttleHandler.JogMove += TelvonexJogShuttle_JogMove;
+        jogShuttleHandler.ShuttleMove += TelvonexJogShuttle_ShuttleMove;
+        JogShuttleDevices.Clear();
+        for (int i = 0; i < jogShuttleHandler.Count; i++)
+        {
+            JogShuttleDevices.Add(jogShuttleHandler.Item(i));
+        }
+
+        if (JogShuttleDevices.Any())
+        {
+            JogAttached?.Invoke(null, EventArgs.Empty);
+        }
+    }
+
+    public static void JogShuttleStop()
+    {
+        if (jogShuttleHandler != null)
+        {
+            jogShuttleHandler.ButtonDown -= TelvonexJogShuttle_ButtonDown;
+            jogShuttleHandler.ButtonUp -= TelvonexJogShuttle_ButtonUp;
+            jogShuttleHandler.JogMove -= TelvonexJogShuttle_JogMove;
+            jogShuttleHandler.ShuttleMove -= TelvonexJogShuttle_ShuttleMove;
+            jogShuttleHandler = null;
+        }
+
+        JogShuttleDevices.Clear();
+    }
+
     private static void TelvonexJogShuttle_ButtonDown(int joystickId, int buttonIndex)
     {
         // A fresh state is built per press, so no earlier button state carries into the event.

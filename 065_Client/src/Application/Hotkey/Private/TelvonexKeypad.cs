@@ -103,6 +103,38 @@ public static class TelvonexKeypad
         return keypad?.NbrDisplayChars ?? 0;
     }
 
+    /// <summary>
+    /// Lists the attached keypads and listens to their buttons.
+    /// </summary>
+    public static void KeypadStart()
+    {
+        keypadHandler = new TelvonexKeyPadHandlerClass();
+        keypadHandler.ButtonDown += TelvonexKeypad_ButtonDown;
+        keypadHandler.ButtonUp += TelvonexKeypad_ButtonUp;
+        KeypadDevices.Clear();
+        for (int i = 0; i < keypadHandler.Count; i++)
+        {
+            KeypadDevices.Add(keypadHandler.Item(i));
+        }
+
+        if (KeypadDevices.Any())
+        {
+            KeypadAttached?.Invoke(null, EventArgs.Empty);
+        }
+    }
+
+    public static void KeypadStop()
+    {
+        if (keypadHandler != null)
+        {
+            keypadHandler.ButtonDown -= TelvonexKeypad_ButtonDown;
+            keypadHandler.ButtonUp -= TelvonexKeypad_ButtonUp;
+            keypadHandler = null;
+        }
+
+        KeypadDevices.Clear();
+    }
+
     private static void TelvonexKeypad_ButtonDown(int keypadId, int buttonIndex)
     {
         Log.Debug("TelvonexKeypad_ButtonDown {0}", buttonIndex);

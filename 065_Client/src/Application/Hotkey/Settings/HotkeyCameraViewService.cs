@@ -59,7 +59,7 @@ namespace Client.Application.Hotkey.Settings
             {
                 // Only enabled cameras get shortcuts. A disabled camera keeps any working hotkey
                 // it already has.
-                var allAccessibleCameras = cameraCacheService.AccessibleCameras.Where(c => c.Flags.HasFlag(CameraFlags.Enabled)).ToList();
+                var allAccessibleCameras = cameraCacheService.AccessibleCameras.Where(c => c.IsEnabled).ToList();
                 var camerasWithoutHotkey = new List<CameraModel>();
                 foreach (var camera in allAccessibleCameras)
                 {

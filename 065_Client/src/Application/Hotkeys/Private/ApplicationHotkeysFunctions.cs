@@ -478,7 +478,7 @@ namespace Client.Application.Hotkeys.Private
             {
                 // Any open flyout is closed before the switch, so it does not stay over the new
                 // workspace.
-                flyOutService.RequestCloseFlyout(FlyoutId.Unknown);
+                flyOutService.RequestCloseFlyout();
                 selectedWorkspaceService.SelectWorkspaceByUser(identifier);
 
                 return true;

@@ -101,7 +101,7 @@ namespace Client.Application.Hotkeys.Private
                 return CameraModel.NullCamera;
             }
 
-            if (cameraViewFrameViewModel.PlayState != Medianet.PlayState.LIVE)
+            if (cameraViewFrameViewModel.PlayState != Client.LiveView.Views.UI.ViewFramePlayState.Playing)
             {
                 Log.Info("JoygShuttle: No streaming from camera");
                 return CameraModel.NullCamera;

@@ -217,7 +217,7 @@ namespace Client.Application.Hotkeys.Private
 
             CameraViewFrame cameraViewFrame = cameraFrame.LayoutItem?.ViewFrame as CameraViewFrame;
 
-            if (cameraFrame.IsLoaded && cameraFrame.PlayState == Medianet.PlayState.LIVE)
+            if (cameraFrame.IsLoaded && cameraFrame.PlayState == Client.LiveView.Views.UI.ViewFramePlayState.Playing)
             {
                 // With no camera view frame, mechanical PTZ is assumed.
                 var isMechanicalPtzUsed = cameraViewFrame?.IsMechanicalPtzUsed ?? true;

@@ -87,7 +87,7 @@ namespace Client.Application.Hotkeys.Private
 
             // System keys (Alt combinations) never reach the pattern, so Alt shortcuts keep their
             // normal window behaviour.
-            if (HotkeyInvalidKeys.IsInvalidKey(e) || e.Key == Key.System)
+            if (Client.Application.Hotkeys.HotkeyInvalidKeys.IsInvalidKey(e) || e.Key == Key.System)
             {
                 return;
             }

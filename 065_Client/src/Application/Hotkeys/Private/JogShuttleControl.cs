@@ -5,6 +5,7 @@ namespace Client.Application.Hotkeys.Private
     using Telvonex.Core.Logging;
     using Client.Common.Cameras.Data;
     using Client.LiveView.Ptz;
+    using Client.LiveView.Ptz.Private;
 
     /// <summary>
     /// Maps jog-shuttle steps to a continuous traverse speed in the range -100..100. Positive steps

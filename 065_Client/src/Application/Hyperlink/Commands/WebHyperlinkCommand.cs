@@ -38,7 +38,8 @@ public class WebHyperlinkCommand : ICommand
                 webSupport.WebDisplayName,
                 webSupport.WebDeviceId,
                 webSupport.ModelName,
-                webSupport.ApiMode);
+                webSupport.ApiMode,
+                discoveryId: null);
 
         }
         catch (Exception e) when (e.IsNotFatal())

@@ -491,8 +491,8 @@ internal class InstallationVerifierDialogViewModel
 
 		ShellProcess.Start(filePath,
 		   owner: View.FindOwner()!,
-		   errorString: Resources.OpenInstallationVerifierReportError,
-		   caption: Resources.InstallationVerifierDialogViewModel_TelvonexInstallationVerifier);
+		   errorMessage: Resources.OpenInstallationVerifierReportError,
+		   errorTitle: Resources.InstallationVerifierDialogViewModel_TelvonexInstallationVerifier);
 
 		// Clean-up of the temp file runs detached, after the viewer has been started.
 		ReportFileOpenedAsync(filePath).CrashOnFaulted();
@@ -519,8 +519,8 @@ internal class InstallationVerifierDialogViewModel
 				caption: Resources.InstallationVerifierDialogViewModel_WarningTitle,
 				button: MessageBoxButton.YesNo,
 				icon: MessageBoxImage.Warning,
-				telemetryName: UserInteractionTelemetryResources.ClosingTheDialogWillCancelRunningTests,
-				callerDescription: this);
+				dialogTelemetryName: UserInteractionTelemetryResources.ClosingTheDialogWillCancelRunningTests,
+				hostViewModel: this);
 		}
 
 		if (result == MessageBoxResult.Yes)
@@ -592,7 +592,7 @@ internal class InstallationVerifierDialogViewModel
 		stringBuilder.Append('_');
 		// Five GUID characters are appended so that repeated views of the same report get distinct
 		// temp files.
-		stringBuilder.Append(Guid.NewGuid().ToString().AsSpan(0, 5));
+		stringBuilder.Append(Guid.NewGuid().ToString().Substring(0, 5));
 		stringBuilder.Append('.');
 		stringBuilder.Append(extension);
 		return Path.Combine(path, stringBuilder.ToString());

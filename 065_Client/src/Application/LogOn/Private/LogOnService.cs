@@ -195,7 +195,7 @@ internal class LogOnService : ILogOnService
     {
         // No caller token is passed, so only CancelOngoingLogOnAttemptsAsync can cancel a retry,
         // through the token linked in RetryLogOnInternalAsync.
-        return await logOnThrottler.Run(() => RetryLogOnInternalAsync(serverConnectData), default);
+        return await logOnThrottler.Run(() => RetryLogOnInternalAsync(serverConnectData), CancellationToken.None);
     }
 
     public async Task<bool> TryLogOffAsync(IViewModelBase owner, IProgressViewModel model, IList<ServerId> serverIds)
@@ -318,7 +318,7 @@ internal class LogOnService : ILogOnService
                 Log.Warn("Retry log on failed due to mismatch of server ids");
                 return new LogOnResult(existingServer.ServerId, LogOnResultCode.ServerMismatch, existingServer.Address,
                     existingServer.Port, existingServer.ChosenPort, existingServer.CommunicationType,
-                    existingServer.FailedConnectionPorts, existingServer.ServerName, string.Empty, null, null, null, false);
+                    existingServer.FailedConnectionAttempts.Select(attempt => attempt.Item2).ToList(), existingServer.ServerName, string.Empty, null, null, null, false);
             }
 
             // Credentials are updated before reconnecting, so the retry uses the new ones.
@@ -540,7 +540,7 @@ internal class LogOnService : ILogOnService
                 // When found by lookup, the existing connection's server id is reported.
                 logOnResult = new LogOnResult(remoteServerConnection.ServerId, LogOnResultCode.AlreadyConnected,
                     serverConnectData.Address, serverConnectData.Port, remoteServerConnection.ChosenPort,
-                    remoteServerConnection.CommunicationType, remoteServerConnection.FailedConnectionPorts, string.Empty, string.Empty,
+                    remoteServerConnection.CommunicationType, remoteServerConnection.FailedConnectionAttempts.Select(attempt => attempt.Item2).ToList(), string.Empty, string.Empty,
                     null, null, serverConnectData.InventoryId, serverConnectData.IsRemoteAccessV2Server);
             }
 
@@ -570,7 +570,7 @@ internal class LogOnService : ILogOnService
 
             try
             {
-                contactData = serverContactDataFactory.GetServerContactData(serverConnectData);
+                contactData = serverContactDataFactory.GetServerContactDataAsync(serverConnectData, CancellationToken.None).GetAwaiter().GetResult();
                 Log.Debug("Check {0}, {1}", contactData.Address, contactData.Port);
             }
             catch (EndpointNotFoundException)
@@ -808,7 +808,7 @@ internal class LogOnService : ILogOnService
         // Port, chosen port and failed ports are read after the attempt, so they describe this
         // attempt.
         return new LogOnResult(remoteServerConnection.ServerId, logOnResultCode, remoteServerConnection.Address, remoteServerConnection.Port,
-            remoteServerConnection.ChosenPort, remoteServerConnection.CommunicationType, remoteServerConnection.FailedConnectionPorts,
+            remoteServerConnection.ChosenPort, remoteServerConnection.CommunicationType, remoteServerConnection.FailedConnectionAttempts.Select(attempt => attempt.Item2).ToList(),
             remoteServerConnection.ServerName, errorDetails, certificateValidationDetails, clientSwitchTarget,
             remoteServerConnection.InventoryId, remoteServerConnection.IsRemoteAccessV2Server);
     }
@@ -928,7 +928,7 @@ internal class LogOnService : ILogOnService
             return (serverConnectData, LogOnResultCode.RemoteAccessV2NoOrganization);
         }
 
-        var proxyTarget = await proxyService.StartProxyingTargetAsync(organizationId, serverConnectData.InventoryId, true);
+        var proxyTarget = await proxyService.StartProxyingTargetAsync(organizationId, serverConnectData.InventoryId);
         if (proxyTarget is null)
         {
             Log.Warn("Failed to proxy target");
@@ -937,7 +937,7 @@ internal class LogOnService : ILogOnService
             return (serverConnectData, LogOnResultCode.RemoteAccessV2NoProxySet);
         }
 
-        serverConnectData = serverConnectData.WithPorts(proxyTarget.ApiPort, proxyTarget.MediaPort, proxyTarget.TcpFallbackPort);
+        serverConnectData = serverConnectData.WithPorts(proxyTarget.ApiPort, proxyTarget.MediaPort);
         Log.Info($"Successfully set proxy target, inventory ID: {serverConnectData.InventoryId}, api port: {proxyTarget.ApiPort}");
         return (serverConnectData, LogOnResultCode.Success);
     }
@@ -1027,7 +1027,7 @@ internal class LogOnService : ILogOnService
         // Every other type reports "unknown".
         return communicationType switch
         {
-            CommunicationType.TcpDirect => "tcp",
+            CommunicationType.Tcp => "tcp",
             CommunicationType.TcpViaApiGateway => "tcpViaApiGateway",
             _ => "unknown"
         };

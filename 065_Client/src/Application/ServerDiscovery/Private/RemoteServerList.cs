@@ -331,7 +331,7 @@ internal class RemoteServerList : IRemoteServerList
 
     private async Task UpdateCollectionsFromServerDiscoveryAsync(CancellationToken ct)
     {
-        var partialResult = new ResultsUI<DiscoveredServer>(discoveredServer =>
+        var partialResult = new Results<DiscoveredServer>(discoveredServer =>
         {
             var existingServerIndex = DiscoveredServers.IndexOf(server => server.ServerData.ServerId == discoveredServer.ServerId);
 

@@ -58,7 +58,7 @@ public class RemoteAccessV2UsageStatusViewModel : ViewModelBase, IRemoteAccessV2
 
     if (_solmeBexSignInService.IsSignedIn)
     {
-      _remoteAccessV2DataUsageService.GetDataUsageInformationForCurrentOrgAsync(false).CrashOnFaulted();
+      _remoteAccessV2DataUsageService.GetDataUsageInformationForCurrentOrgAsync().CrashOnFaulted();
     }
 
     _serverInformationService.ServerAdded += OnServerAdded;
@@ -83,7 +83,7 @@ public class RemoteAccessV2UsageStatusViewModel : ViewModelBase, IRemoteAccessV2
     // Usage is fetched again only when signed in and at least one remote-access V2 server exists.
     if (_solmeBexSignInService.IsSignedIn && _serverInformationService.HasAnyRemoteAccessV2Servers)
     {
-      _remoteAccessV2DataUsageService.GetDataUsageInformationForCurrentOrgAsync(false).CrashOnFaulted();
+      _remoteAccessV2DataUsageService.GetDataUsageInformationForCurrentOrgAsync().CrashOnFaulted();
     }
   }
 

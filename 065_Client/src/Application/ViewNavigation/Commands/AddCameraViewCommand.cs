@@ -108,7 +108,7 @@ namespace Client.Application.ViewNavigation.Commands
             if (result == true)
             {
                 // The new view is created with full access because the user just made it.
-                var newCameraView = new CameraViewFrame(addBaseImageScale: false)
+                var newCameraView = new CameraViewFrame()
                 {
                     Camera = viewModel.SelectedCamera,
                     Name = viewModel.SelectedCamera.Name,
@@ -127,7 +127,7 @@ namespace Client.Application.ViewNavigation.Commands
         {
             PageTelemetry.CommandExecuted(this);
             Log.Info("ControlEvent - Add camera view from camera tab");
-            var newCameraView = new CameraViewFrame(addBaseImageScale: false)
+            var newCameraView = new CameraViewFrame()
             {
                 Camera = camera,
                 Name = camera.Name,

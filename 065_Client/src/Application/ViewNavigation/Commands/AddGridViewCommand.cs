@@ -14,7 +14,7 @@ using Client.LiveView.Views.Process;
 using Client.LiveView.WorkspaceLiveView;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Properties;
-using Client.Views.Data;
+using Client.LiveView.Views.Private.Data;
 
 namespace Client.Application.ViewNavigation.Commands
 {

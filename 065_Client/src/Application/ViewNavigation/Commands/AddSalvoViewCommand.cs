@@ -64,7 +64,7 @@ namespace Client.Application.ViewNavigation.Commands
 
             // Cameras and views are read from the selected server's caches, while the new frame is
             // added on the parent's server.
-            var cameraCache = this.CacheService.GetCache<Common.Cameras.Process.ICameraCache>(this.SelectedServerId);
+            var cameraCache = this.CacheService.GetCache<Client.Common.ICameraCache>(this.SelectedServerId);
             dialog.CameraCollectionView = cameraCache.AccessibleCameras;
 
             var viewsCache = this.CacheService.GetCache<Client.LiveView.Views.Process.IViewCache>(this.SelectedServerId);

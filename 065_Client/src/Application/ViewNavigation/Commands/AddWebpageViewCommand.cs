@@ -55,7 +55,8 @@ namespace Client.Application.ViewNavigation.Commands
             var dialog = new WebpageViewFrameDialog();
             dialog.Owner = this.Owner;
             dialog.Title = Resources.WebpageViewFrameDialog_AddTitle;
-            dialog.WebpageViewFrame = webpageViewFrame;
+            // The dialog edits the Views.Data frame; its name and address are carried back into this frame.
+            dialog.WebpageViewFrame = new global::Client.Views.Data.WebpageViewFrame { Name = webpageViewFrame.Name, Uri = webpageViewFrame.Uri };
 
             bool? result = dialog.ShowDialog();
 
@@ -64,11 +65,13 @@ namespace Client.Application.ViewNavigation.Commands
             if (result == true)
             {
                 // User has full admin rights for the site, since the view is created by an administrator.
-                dialog.WebpageViewFrame.HasAccess = true;
-                dialog.WebpageViewFrame.HasEditAccess = true;
+                webpageViewFrame.Name = dialog.WebpageViewFrame.Name;
+                webpageViewFrame.Uri = dialog.WebpageViewFrame.Uri;
+                webpageViewFrame.HasAccess = true;
+                webpageViewFrame.HasEditAccess = true;
 
                 // Server and position come from the parent folder, not from the selected server.
-                await this.AddViewFrameAsync(dialog.WebpageViewFrame);
+                await this.AddViewFrameAsync(webpageViewFrame);
             }
         }
     }

@@ -198,7 +198,7 @@ namespace Client.Application.ViewNavigation.Commands
                             throw new NullReferenceException();
                         }
 
-                        cameraId = new CameraId((Guid)editCameraViewFrame.CameraId, editCameraViewFrame.CameraServerId);
+                        cameraId = new CameraId((int)editCameraViewFrame.CameraId, editCameraViewFrame.CameraServerId);
                         // The camera must still exist in the selected server's cache; a camera
                         // removed meanwhile ends up as the same "cannot be updated" message.
                         CameraModel cameraModel = this.CacheService.GetCache<ICameraCache>(SelectedServerId).FindById(cameraId);
@@ -281,12 +281,16 @@ namespace Client.Application.ViewNavigation.Commands
             {
                 Owner = Owner,
                 Title = Properties.Resources.WebpageViewFrameDialog_EditTitle,
-                WebpageViewFrame = (WebpageViewFrame)webpageViewFrame.Clone()
+                // The dialog edits the Views.Data frame; its name and address are carried back into a clone of this frame.
+                WebpageViewFrame = new global::Client.Views.Data.WebpageViewFrame { Name = webpageViewFrame.Name, Uri = webpageViewFrame.Uri }
             };
             var dialogResult = dialog.ShowDialog();
             if (dialogResult == true)
             {
-                var webpageViewFrameDto = DtoDOConverter.ConvertToDto(dialog.WebpageViewFrame);
+                var editedWebpageViewFrame = (WebpageViewFrame)webpageViewFrame.Clone();
+                editedWebpageViewFrame.Name = dialog.WebpageViewFrame.Name;
+                editedWebpageViewFrame.Uri = dialog.WebpageViewFrame.Uri;
+                var webpageViewFrameDto = DtoDOConverter.ConvertToDto(editedWebpageViewFrame);
                 await LiveViewRemoteService.EditViewAsync(webpageViewFrameDto, SelectedServerId);
             }
         }

@@ -10,6 +10,7 @@ namespace Client.Application.ViewNavigation.Commands
     using Telvonex.Core.Logging;
     using Telvonex.UI.Mvvm;
 
+    using Client.Common;
     using Client.Common.Cache;
     using Client.LiveView.Views.Data;
     using Client.LiveView.WorkspaceLiveView;
@@ -180,7 +181,7 @@ namespace Client.Application.ViewNavigation.Commands
             var dto = DtoDOConverter.ConvertToDto(layoutItem);
             // The parent is sent with the item, so the server knows which folder to remove it
             // from.
-            await LiveViewRemoteService.RemoveLayoutItemAsync(dto, DtoDOConverter.ConvertToDto(layoutItem.Parent), SelectedServerId);
+            await LiveViewRemoteService.RemoveLayoutItemAsync(dto, (WindowsClientApi.Video.LiveViewLayout.ContainerViewFrameDto)DtoDOConverter.ConvertToDto(layoutItem.Parent), SelectedServerId);
             Log.Info("Removed view: {0} of type {1}", layoutItem.ViewFrame.Name, layoutItem.ViewFrame.GetType());
         }
     }

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Telvonex.Core.Contracts;
+using Telvonex.Core.Threading.CrashOnFaulted;
 using Client.LiveView.WorkspaceLiveView.Monitor;
 using Client.Common.Cameras.Data;
 using Client.Common.RubicDecoder;
@@ -122,9 +123,9 @@ namespace Client.Application.ViewNavigation.Private
 				List<DecoderModel> decoders = new List<DecoderModel>();
 				// Decoders are only offered when the view can be decoded. Otherwise only screens
 				// count toward the display total.
-				if (decoderService.IsViewDecodable(layoutItem.ViewFrame))
+				if (decoderService.IsViewDecodable(ToDecoderViewFrame(layoutItem.ViewFrame)))
 				{
-					decoders.AddRange(decoderService.GetDecoders(layoutItem.ServerId));
+					decoders.AddRange(decoderService.GetDecoders(new[] { layoutItem.ServerId }));
 				}
 
 				// This total includes the screen the application is on, which is excluded from the
@@ -182,7 +183,7 @@ namespace Client.Application.ViewNavigation.Private
 
             List<MenuItemViewModelBase> items = new List<MenuItemViewModelBase>();
 
-            IEnumerable<DecoderModel> decoders = this.decoderService.GetDecoders(camera.ServerId);
+            IEnumerable<DecoderModel> decoders = this.decoderService.GetDecoders(new[] { camera.ServerId });
 
             // Unlike views, cameras are always offered the decoders of their server. This means a
             // single screen with at least one decoder still gets display items.
@@ -251,12 +252,27 @@ namespace Client.Application.ViewNavigation.Private
                 items.Add(new CameraMenuItemViewModel(Resources.Decoder_ShowOn.FormatUI(decoder.Name),
                     new RelayCommand(OpenOnDecoder), decoder)
                 {
-                    ToolTip = this.decoderService.GetDecoderTooltip(decoder, layoutItem?.ViewFrame),
-                    IsEnabled = isCamera ? decoder.NetworkStatus == NetworkStatus.Ok && decoder.MaintenanceStatus == MaintenanceStatus.Ok : decoderService.OkToDecodeView(decoder, layoutItem?.ViewFrame)
+                    ToolTip = this.decoderService.GetDecoderTooltip(decoder, ToDecoderViewFrames(layoutItem?.ViewFrame)),
+                    IsEnabled = isCamera ? decoder.NetworkStatus == NetworkStatus.Ok && decoder.MaintenanceStatus == MaintenanceStatus.Ok : decoderService.OkToDecodeViews(decoder, ToDecoderViewFrames(layoutItem?.ViewFrame))
                 });
             }
 
             return items;
+        }
+
+        /// <summary>
+        /// The decoder service takes the Views.Data frames: the same view (id and server) from the view cache; null when
+        /// the view is not there.
+        /// </summary>
+        private static Client.Views.Data.ViewFrame ToDecoderViewFrame(ViewFrame viewFrame)
+        {
+            return viewFrame?.Id == null ? null : Client.Views.ViewFrameCreator.TryCreateViewLayoutItem(viewFrame.ServerId, viewFrame.Id.Value)?.ViewFrame;
+        }
+
+        private static IEnumerable<Client.Views.Data.ViewFrame> ToDecoderViewFrames(ViewFrame viewFrame)
+        {
+            var decoderViewFrame = ToDecoderViewFrame(viewFrame);
+            return decoderViewFrame == null ? Enumerable.Empty<Client.Views.Data.ViewFrame>() : new[] { decoderViewFrame };
         }
 
         private void OpenOnDecoder(object parameter)
@@ -266,12 +282,12 @@ namespace Client.Application.ViewNavigation.Private
 			// as after the camera overload cleared layoutItem.
 			if (layoutItem?.ViewFrame != null)
 			{
-				this.decoderService.PresentViewFrame(decoder, layoutItem.ViewFrame);
+				this.decoderService.PresentViewFramesAsync(decoder, ToDecoderViewFrames(layoutItem.ViewFrame)).CrashOnFaulted();
 			}
 			else if (currentCamera != null)
 			{
 				// This assumes the camera has an Id; Value throws if it is null.
-				this.decoderService.PresentCamera(decoder, currentCamera.Id.Value);
+				this.decoderService.PresentViewFramesAsync(decoder, new[] { new Client.Views.Data.CameraViewFrame(currentCamera.ServerId) { Camera = currentCamera, Name = currentCamera.Name } }).CrashOnFaulted();
 			}
         }
 
@@ -318,11 +334,11 @@ namespace Client.Application.ViewNavigation.Private
             // "show on" format.
             items.AddRange(decoders.Select(decoder => new CameraMenuItemViewModel(decoder.Name,
                 new RelayCommand(this.OpenOnDecoder), decoder) {
-                    ToolTip = decoderService.GetDecoderTooltip(decoder, layoutItem?.ViewFrame),
-                    IsEnabled = isCamera ? decoder.NetworkStatus == NetworkStatus.Ok && decoder.MaintenanceStatus == MaintenanceStatus.Ok : decoderService.OkToDecodeView(decoder, layoutItem?.ViewFrame)
+                    ToolTip = decoderService.GetDecoderTooltip(decoder, ToDecoderViewFrames(layoutItem?.ViewFrame)),
+                    IsEnabled = isCamera ? decoder.NetworkStatus == NetworkStatus.Ok && decoder.MaintenanceStatus == MaintenanceStatus.Ok : decoderService.OkToDecodeViews(decoder, ToDecoderViewFrames(layoutItem?.ViewFrame))
                 }));
 
-			return new CameraMenuItemViewModel(Resources.ViewGroupsControl_ShowOnScreen, subItems: items);
+			return new CameraMenuItemViewModel(Resources.ViewGroupsControl_ShowOnScreen, subMenuItems: items);
 		}
 
         private MenuItemViewModel CreateEditCameraNameCommand(CameraModel camera, CommandOptions commandOptions)

@@ -44,6 +44,53 @@ internal class AuditLogService : IAuditLogService
         this.CreateNewSendTaskAsync().CrashOnFaulted();
     }
 
+    public void PostAuditLog(ServerId serverId, DateTime timestamp, int? loggedObjectId, WindowsClientApi.Common.LogHandling.Dtos.LogType logType, params object[] args)
+    {
+        var entry = new WindowsClientApi.Common.LogHandling.Dtos.AddLogObjectDto
+        {
+            Timestamp = timestamp,
+            LoggedObjectId = loggedObjectId,
+            LogType = logType,
+            Args = args
+        };
+
+        this.SendUserTriggedEntryAsync(serverId, entry).CrashOnFaulted();
+    }
+
+    public void PostAuditLog(ServerId serverId, DateTime timestamp, int? loggedObjectId, WindowsClientApi.Common.LogHandling.Dtos.DetailedLogType detailedLogType, WindowsClientApi.Common.LogHandling.Dtos.LogCategoryType logCategoryType, params object[] args)
+    {
+        var entry = new WindowsClientApi.Common.LogHandling.Dtos.AddLogObjectDto
+        {
+            Timestamp = timestamp,
+            LoggedObjectId = loggedObjectId,
+            DetailedLogType = detailedLogType,
+            LogCategoryType = logCategoryType,
+            Args = args
+        };
+
+        this.SendUserTriggedEntryAsync(serverId, entry).CrashOnFaulted();
+    }
+
+    public void PostAuditLog(ServerId serverId, IList<AddLogObject> logObjects)
+    {
+        foreach (var entry in Convert.ToDto(logObjects))
+        {
+            this.SendUserTriggedEntryAsync(serverId, entry).CrashOnFaulted();
+        }
+    }
+
+    private async Task SendUserTriggedEntryAsync(ServerId serverId, WindowsClientApi.Common.LogHandling.Dtos.AddLogObjectDto entry)
+    {
+        try
+        {
+            await this.logFacade.AddUserTriggedEntriesAsync(serverId, new List<WindowsClientApi.Common.LogHandling.Dtos.AddLogObjectDto> { entry });
+        }
+        catch (Exception exception) when (exception.IsNotFatal())
+        {
+            Log.Info("Exception thrown when audit logging. {0}", exception);
+        }
+    }
+
     private void EnqueueItems(ServerId serverId, IEnumerable<AddAuditLogDto> addLogObjects)
     {
         lock (this.logQueueLock)

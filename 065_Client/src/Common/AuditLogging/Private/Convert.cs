@@ -18,6 +18,7 @@ namespace Client.Common.AuditLogging.Private
                 {
                     Timestamp = logObject.TimeStamp,
                     LoggedObjectId = logObject.LoggedObjectId,
+                    LogType = logObject.LogType,
                     DetailedLogType = logObject.DetailedLogType,
                     LogCategoryType = logObject.LogCategoryType,
                     Args = logObject.Args,

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.ClientCommunication.Servers;
 using WindowsClientApi.Common;
-using WindowsClientApi.Common.Logging;
+using WindowsClientApi.Common.LogHandling;
 
 namespace Client.Common.AuditLogging.Private
 {
@@ -23,7 +23,7 @@ namespace Client.Common.AuditLogging.Private
         {
             // Entries are converted to DTOs in a single batch call; an empty list is still sent as
             // one call.
-            await logFacadeRemoteCaller.CallAsync((f => f.AddUserTriggedEntriesAsync(Convert.ToDto(entries)))).OnServer(serverId);
+            await logFacadeRemoteCaller.CallAsync((f => f.AddUserTriggedEntriesAsync(serverId, Convert.ToDto(entries)))).OnServer(serverId);
         }
     }
 }

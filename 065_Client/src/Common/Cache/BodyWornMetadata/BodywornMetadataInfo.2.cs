@@ -37,7 +37,7 @@ namespace Client.Common.Cache.BodywornMetadata
 
         public BodywornMetadataInfo(IRecordingInformationSnapshotService bodywornMetadataSnapshotService,
             BodywornMetadataInfoDto dto)
-            : base(dto.Id, dto.Version, (ServerId)dto.ServerId, new CameraId(dto.CameraId, (ServerId)dto.ServerId), FilterKey, dto.ActivationTime, ThemeImageConstants.AcsBookmarkMark, new Size(7, 9))
+            : base(dto.Id, dto.Version, (ServerId)dto.ServerId, new CameraId(dto.CameraId, (ServerId)dto.ServerId), FilterKey, dto.ActivationTime, ThemeImageConstants.AcsBookmarkMark, new Size(7, 9), Telvonex.UI.Components.Fonts.TimelineIcons.TagIconUnicodeString)
         {
             this.bodywornMetadataSnapshotService = bodywornMetadataSnapshotService;
             ActivationType = dto.ActivationType;
@@ -180,7 +180,7 @@ namespace Client.Common.Cache.BodywornMetadata
             {
                 var snapshot = Get<ImageSource>();
 
-                if (snapshot.IsNull())
+                if (snapshot is null)
                 {
                     UpdateSnapshot();
                 }

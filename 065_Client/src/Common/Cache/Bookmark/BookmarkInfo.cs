@@ -44,6 +44,7 @@ public class BookmarkInfo : TimelineIcon, IFilterable, IEquatable<BookmarkInfo>
 		CreationDate = dto.CreationDate;
 		Time = dto.Time;
 		IsRecordingLocked = dto.RecordingLock;
+		SequenceId = dto.RecordingSequenceId;
 		ToolTipViewType = typeof(BookmarkToolTipView);
 	}
 
@@ -62,6 +63,11 @@ public class BookmarkInfo : TimelineIcon, IFilterable, IEquatable<BookmarkInfo>
 	}
 
 	public static string FilterKey => "Bookmarks";
+
+	/// <summary>
+	/// The recording sequence the bookmark was set in (0 for an export request icon).
+	/// </summary>
+	public int SequenceId { get; }
 
 	public string Name
 	{

@@ -167,7 +167,7 @@ namespace Client.Common.Cache.Cameras
                         // entry was removed is still delivered.
                         if (this.cameraGenerations.TryGetValue(cameraId, out var currentGeneration) && currentGeneration != callbackGeneration)
                         {
-                            Log.Debug<CameraId, long, long>(
+                            Log.Debug(
                           "Discarding stale result for camera {0} (expected gen {1}, current gen {2})",
                           cameraId, callbackGeneration, currentGeneration);
                             return;

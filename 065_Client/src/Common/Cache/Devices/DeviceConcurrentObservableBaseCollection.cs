@@ -163,7 +163,7 @@ public abstract class DeviceConcurrentObservableBaseCollection<T> : ConcurrentOb
                 {
                     // SelectedServerId can be set while LoadAsync runs, so each item is checked
                     // again.
-                    if (deviceModel.ServerId != SelectedServerId)
+                    if (deviceModel.Device.ServerId != SelectedServerId)
                     {
                         return;
                     }

@@ -5,7 +5,6 @@ namespace Client.Common.Cache.WebPagePlugins
 
   using Telvonex.ClientCommunication.Servers;
   using Client.Common.Cache.WebPagePlugins.Data;
-  using Client.Common.Cache.ComponentWebPages;
 
   /// <summary>
   /// A page is identified either by numeric id or by key, always within one server. A key alone may

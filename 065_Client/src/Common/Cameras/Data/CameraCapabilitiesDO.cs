@@ -46,7 +46,7 @@ namespace Client.Common.Cameras.Data
             HasMotionDetection = false;
             HasMicrophone = false;
             HasSpeaker = false;
-            TiltOrientation = TiltOrientationType.Normal;
+            TiltOrientation = TiltOrientationType.NotApplicable;
             // Each instance gets its own collections. A mutable collection given as a default in
             // metadata would be shared by every instance.
             VideoResolutions = new ObservableCollection<string>();

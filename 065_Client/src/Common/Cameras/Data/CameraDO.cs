@@ -170,7 +170,7 @@ namespace Client.Common.Cameras.Data
             {
                 // Reads Device.Address without a null check. The device must have an address
                 // before this property is bound.
-                return HyperLinkFormat.LinkAddress(Device.Address.ToString(), Device.Port);
+                return HyperlinkFormat.LinkAddress(Device.Address.ToString(), Device.Port);
             }
         }
 
@@ -181,7 +181,7 @@ namespace Client.Common.Cameras.Data
         {
             get
             {
-                return HyperLinkFormat.LinkName(Device.Address.ToString(), Device.Port);
+                return HyperlinkFormat.LinkName(Device.Address.ToString(), Device.Port);
             }
         }
 

@@ -83,6 +83,7 @@ namespace Client.Common.Cameras.Data
         public bool HasNoAccess { get => Get<bool>(); set => Set(value); }
         public WindowsClientApi.Common.IdDto SpeakerDeviceId { get => Get<WindowsClientApi.Common.IdDto>(); set => Set(value); }
         public SpeakerSupportDto SpeakerSupport { get => Get<SpeakerSupportDto>(); set => Set(value); }
+        public Client.LiveView.CameraFeatures.CameraFeatureGroup CameraFeatures { get => Get<Client.LiveView.CameraFeatures.CameraFeatureGroup>(); set => Set(value); }
 
         public bool IsDoorStation =>
             Device.ProductType == WindowsClientApi.DeviceHandling.Devices.ProductType.TelvonexNetworkDoorStation;
@@ -230,6 +231,7 @@ namespace Client.Common.Cameras.Data
             SetStatusDescription(Device.MaintenanceStatus, Device.NetworkStatus);
             SpeakerDeviceId = other.SpeakerDeviceId;
             SpeakerSupport = other.SpeakerSupport;
+            CameraFeatures = other.CameraFeatures;
             // Device already holds the other camera's values, so its product type decides the
             // address format. IsVirtualCamera is computed and has no setter that would raise a
             // change notification.

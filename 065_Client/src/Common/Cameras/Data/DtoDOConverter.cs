@@ -131,7 +131,7 @@ namespace Client.Common.Cameras.Data
             return new MinimalCameraViewModel(camera.Id, camera.Version, camera.ServerId, camera.Name);
         }
 
-        public static CameraIdDto ConvertToCameraIdDto(CameraModel camera)
+        public static CameraIdDto ConvertToCameraIdDto(this CameraModel camera)
         {
             // A missing Id is reported against the camera argument.
             if (!camera.Id.HasValue)

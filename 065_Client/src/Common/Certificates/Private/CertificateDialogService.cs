@@ -61,8 +61,8 @@ namespace Client.Common.Certificates.Private
         /// </summary>
         public void ShowErrorDialog(IViewModelBase viewModelBase, string errorMessage, string telemetryString)
         {
-            viewService.ShowMessageBoxWithTelemetry(viewModelBase, message: errorMessage, title: Properties.Resources.Error,
-                telemetryString: telemetryString);
+            viewService.ShowMessageBoxWithTelemetry(viewModelBase, errorMessage, Properties.Resources.Error,
+                System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error, telemetryString);
         }
 
         /// <summary>

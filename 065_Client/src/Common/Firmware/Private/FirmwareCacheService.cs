@@ -100,7 +100,7 @@ namespace Client.Common.Firmware.Private
 
             // Stays empty when the fetch fails non-fatally, so an empty catalogue is still pushed
             // and the server lists are still pulled.
-            IReadOnlyList<FirmwareInfo> firmwares = new List<FirmwareInfo>();
+            IReadOnlyList<Telvonex.Web.Firmware.FirmwareInfo> firmwares = new List<Telvonex.Web.Firmware.FirmwareInfo>();
             // The two InvalidOperationException catches must stay above the general catch.
             // Otherwise a malformed response would be logged and swallowed like an offline failure
             // instead of raising FirmwareFetchException.
@@ -143,9 +143,9 @@ namespace Client.Common.Firmware.Private
                 return; //We are done here
             }
 
-            var latestFirmwares = await firmwareFacade.GetFirmwaresAsync(serverIds, [], ct);
+            var latestFirmwares = await firmwareFacade.GetFirmwaresAsync(serverIds, [], false, ct);
 
-            var dtos = latestFirmwares.SelectMany(dto => dto.Firmwares).ToList();
+            var dtos = latestFirmwares.SelectMany(dto => dto.Firmwares.Select(firmware => ToFirmwareInfoDto(firmware, dto.HardwareIdToModelDictionary))).ToList();
 
             // This is the newest timestamp across all servers. It is null when no server returned
             // a list.
@@ -243,6 +243,19 @@ namespace Client.Common.Firmware.Private
             }
 
             return models;
+        }
+
+        /// <summary>
+        /// The server lists firmware per model; its hardware ids are those the server maps to that
+        /// model. The server record has no catalogue id, track or hash.
+        /// </summary>
+        private static FirmwareInfoDto ToFirmwareInfoDto(WindowsClientApi.DeviceHandling.Firmware.Dtos.FirmwareDto firmware, IDictionary<string, IList<string>> hardwareIdToModels)
+        {
+            var hardwareIds = (hardwareIdToModels ?? new Dictionary<string, IList<string>>())
+                .Where(pair => pair.Value != null && pair.Value.Contains(firmware.CompatibleModel))
+                .Select(pair => pair.Key)
+                .ToList();
+            return new FirmwareInfoDto(firmware.ServerId, firmware.Id, firmware.Version, null, hardwareIds, firmware.FirmwareVersion, firmware.Url?.ToString(), null, null, firmware.StatusDto);
         }
 
         private void OnServerRemoved(object sender, ServersChangedEventArgs e)

@@ -126,7 +126,7 @@ namespace Client.Common.Firmware.Private {
 
                 // The account is stored only after the user entered one, so the next refresh does
                 // not prompt again.
-                progress.Show(TimeSpan.Zero);
+                progress.Show();
                 await firmwareSettingsService.Value.SetTelvonexIdentityAsync(account);
             }
 

@@ -1,5 +1,6 @@
 using Telvonex.UI.Mvvm;
 using Client.Application.Settings;
+using Client.Application.Workspace;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 
@@ -17,11 +18,23 @@ namespace Client.Common.Flyout.Private
         private const int MinimumFlyoutSize = 3;
         private const int MaximumFlyoutSize = 400;
         private readonly IGeneralUserSettings generalUserSettings;
+        private readonly ISelectedWorkspaceService selectedWorkspaceService;
+        private readonly IWorkspaceControlViewModel associatedWorkspace;
 
-        public FlyoutItemViewModel(FlyoutItemViewModelParameters parameters, IGeneralUserSettings generalUserSettings)
+        public FlyoutItemViewModel(FlyoutItemViewModelParameters parameters, IGeneralUserSettings generalUserSettings, ISelectedWorkspaceService selectedWorkspaceService)
         {
             this.generalUserSettings = generalUserSettings;
+            this.selectedWorkspaceService = selectedWorkspaceService;
             this.ResizeCommand = new RelayCommand(this.Resize);
+
+            this.Id = parameters.Id;
+            this.associatedWorkspace = parameters.AssociatedWorkspace;
+            this.IsResizingToLeft = parameters.IsResizingToLeft;
+            this.IsAlwaysPinnedWhenSelected = parameters.IsAlwaysPinnedWhenSelected;
+            if (parameters.IsPinned)
+            {
+                this.IsPinned = true;
+            }
 
             this.Name = parameters.Name;
             this.Tooltip = parameters.Tooltip;
@@ -34,7 +47,14 @@ namespace Client.Common.Flyout.Private
             });
         }
 
+        public FlyoutId Id { get; }
+
         public bool IsResizingToLeft { get; set; }
+
+        public bool IsAssociatedWorkspaceSelected =>
+            this.associatedWorkspace == null || this.selectedWorkspaceService.IsSelected(this.associatedWorkspace);
+
+        public bool IsAlwaysPinnedWhenSelected { get; }
 
         public string Name
         {

@@ -195,11 +195,11 @@ namespace Client.Common.Flyout.Private
 			this.NotifyAllPropertiesChanged();
 		}
 
-		private void OnCloseFlyoutRequested(object sender, Private.CloseFlyoutEventArgs eventArgs)
+		private void OnCloseFlyoutRequested(object sender, EventArgs eventArgs)
 		{
 			// A close request for the pinned flyout also unpins it. Any other request only
 			// deselects.
-			if (this.PinnedFlyoutItem != null && PinnedFlyoutItem.Id == eventArgs.FlyoutId)
+			if (this.PinnedFlyoutItem != null && eventArgs is CloseFlyoutEventArgs closeEventArgs && PinnedFlyoutItem.Id == closeEventArgs.FlyoutId)
 			{
 				CloseFlyout();
 				return;

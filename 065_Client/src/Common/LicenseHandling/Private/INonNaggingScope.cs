@@ -5,7 +5,7 @@ namespace Client.Common.LicenseHandling.Private
     /// <summary>
     /// What callers use of <see cref="NonNaggingScope"/>.
     /// </summary>
-    internal interface INonNaggingScope
+    internal interface INonNaggingScope : System.IDisposable
     {
         void Dispose();
     }

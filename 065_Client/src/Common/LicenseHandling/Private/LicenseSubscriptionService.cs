@@ -137,14 +137,14 @@ namespace Client.Common.LicenseHandling.Private
             SetLicenseStatusAsync(serverId, showSplash).CrashOnFaulted();
             // The token from this server's entry ends the subscription when RemoveSubscription
             // cancels it. Failures remove the entry through HandleServerException.
-            licenseStatusService.SubscribeToLicenseChangesAsync(serverId, licenseStatusSubscription, cancellationToken:cancellationTokenSource.Token).Catch().Exception(e => HandleServerException(serverId, e)).CrashOnFaulted();
+            licenseStatusService.SubscribeToLicenseChangesAsync(serverId, licenseStatusSubscription, useLongPoll: false, ct: cancellationTokenSource.Token).Catch().Exception(e => HandleServerException(serverId, e)).CrashOnFaulted();
         }
 
         private async Task SetLicenseStatusAsync(ServerId serverId, bool showSplash = false)
         {
             try
             {
-                LicenseStatus licenseStatus = await licenseStatusService.GetLicenseStatusAsync(serverId);
+                LicenseStatus licenseStatus = await licenseStatusService.GetLicenseStatusAsync(serverId, System.Threading.CancellationToken.None);
                 NotifySubscribersLicenseStatusUpdate(licenseStatus, showSplash);
             }
             catch (CommunicationException ce)

@@ -115,19 +115,19 @@ namespace Client.Common.LicenseHandlingNew.Private {
         }
 
         public async Task ResyncLicenseStatusAsync(ServerId serverId, CancellationToken ct) {
-            await licenseFacade.ResyncLicenseStatusAsync(serverId, ct);
+            await licenseFacade.ResyncLicenseInformationAsync(serverId, ct);
         }
 
         /// <summary>
         /// The status is re-read after import so the cache and listeners see the imported state.
         /// </summary>
         public async Task ImportLicenseStatusAsync(ServerId serverId, string licenseStatusFileContents, CancellationToken ct) {
-            await licenseFacade.ImportLicenseStatusAsync(serverId, licenseStatusFileContents, ct);
+            await licenseFacade.ImportLicenseFileAsync(serverId, licenseStatusFileContents, ct);
             await UpdateLicenseInformationAsync(serverId);
         }
 
         private async Task<LicenseInformation> FetchLicenseInformationAsync(ServerId serverId, CancellationToken ct) {
-            LicenseInformationDto licenseInformationDto = await licenseFacade.GetLicenseStatusAsync(serverId, ct);
+            WindowsClientApi.Common.LicensingNew.Dtos.LicenseInformationDto licenseInformationDto = await licenseFacade.GetLicenseInformationAsync(serverId, ct);
             LicenseInformation licenseInformation = Convert.ToLicenseInformation(serverId, licenseInformationDto);
             AddOrUpdateLicenseInformationInCache(licenseInformation);
             return licenseInformation;

@@ -9,6 +9,7 @@ using WindowsClientApi.Streaming.MediaStreaming;
 using Telvonex.UI.UIDispatcher;
 using WindowsClientApi.Common;
 using IMediaProfileFacade = WindowsClientApi.Streaming.MediaStreaming.IMediaProfileFacade;
+using TextImageResolutionTypeDto = WindowsClientApi.Streaming.MediaStreaming.TextImageResolution;
 
 namespace Client.Common.MediaStreaming.Private
 {
@@ -140,7 +141,7 @@ namespace Client.Common.MediaStreaming.Private
             if (dto.VideoProfile.Resolution is TextImageResolutionDto text)
                 switch (text.Value)
                 {
-                    case TextImageResolutionTypeDto.Qcif:
+                    case TextImageResolutionTypeDto.QCif:
                         // 176 * 144 = 25344.
                         return 176 * 144;
                     case TextImageResolutionTypeDto.Cif:
@@ -148,7 +149,7 @@ namespace Client.Common.MediaStreaming.Private
                     case TextImageResolutionTypeDto.TwoCif:
                         return 704 * 288;
                     case TextImageResolutionTypeDto.FourCif:
-                    case TextImageResolutionTypeDto.FourCifExpanded:
+                    case TextImageResolutionTypeDto.TwoCifExp:
                         return 704 * 576;
                     case TextImageResolutionTypeDto.D1:
                         return 720 * 576;

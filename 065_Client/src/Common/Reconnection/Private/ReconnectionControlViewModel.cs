@@ -156,8 +156,7 @@ public class ReconnectionControlViewModel : ViewModelBase, IReconnectionControlV
     /// </summary>
     private bool ShouldRestartClient(Version? serverFileVersion, Version? serverProtocolVersion)
     {
-        // Sorting is not needed just to test for any entry.
-        return lastUsedServersService.GetLastUsedServers(sortForRecommendedServer: false).Any()
+        return lastUsedServersService.GetLastUsedServers().Any()
             && serverFileVersion != null && clientSwitchInfo.IsCompatible(serverFileVersion)
             && serverProtocolVersion != null;
     }

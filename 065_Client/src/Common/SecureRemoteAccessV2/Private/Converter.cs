@@ -14,6 +14,8 @@ public static class Converter
 			LimitInMegaBytes = (int)(secureRemoteAccessV2DataUsageDto.LimitInBytes / MegaByte),
 			UsageInMegaBytes = (int)(secureRemoteAccessV2DataUsageDto.UsageInBytes / MegaByte),
 			LimitReached = secureRemoteAccessV2DataUsageDto.LimitReached,
+			// The organization answered with its usage, so the user has access to it.
+			HasAccessToOrganization = true,
 		};
 	}
 }

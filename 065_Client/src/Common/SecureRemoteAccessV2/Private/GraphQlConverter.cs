@@ -8,7 +8,7 @@ namespace Client.Common.SecureRemoteAccessV2.Private
 {
     /// <summary>
     /// Reads a GraphQL response whose data sits under a query-specific path, so it handles only
-    /// Organization and Server as T. Read-only: writing throws.
+    /// Organization, Server and SecureRemoteAccessV2DataUsageDto as T. Read-only: writing throws.
     /// </summary>
     public class GraphQlConverter<T> : JsonConverter<GraphQlResponse<T>>
     {
@@ -75,6 +75,11 @@ namespace Client.Common.SecureRemoteAccessV2.Private
                 return new JArray(receivedData["cameraStationsInOrganization"]["cameraStations"])[0] ?? new JArray();
             }
 
+            if (typeof(T) == typeof(SecureRemoteAccessV2DataUsageDto))
+            {
+                return new JArray(receivedData["organizationDataUsage"]);
+            }
+
             throw new ArgumentException("Converter does not support GraphQlResponse of type T", nameof(receivedJson));
         }
 
@@ -124,6 +129,11 @@ namespace Client.Common.SecureRemoteAccessV2.Private
                 {
                     Name = (string)data["name"]
                 };
+            }
+
+            if (typeof(T) == typeof(SecureRemoteAccessV2DataUsageDto))
+            {
+                return data.ToObject<T>();
             }
 
             throw new ArgumentException("Converter does not support GraphQlResponse of type T", nameof(data));

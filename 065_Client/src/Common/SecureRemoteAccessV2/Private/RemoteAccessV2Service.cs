@@ -62,7 +62,7 @@ namespace Client.Common.SecureRemoteAccessV2.Private
                 remoteServers.Add(
                     new RemoteServerViewModel(
                         new ServerData() { Name = server.Name + "*" },
-                        isReachable: true));
+                        isActive: true));
             }
 
             return remoteServers;

@@ -48,7 +48,7 @@ namespace Client.Common.SecureRemoteAccessV2.Private
         {
             // A second Start while running is ignored, so the first organisation and identifier
             // stay in use until Stop is called.
-            if (isStarted || organizationId.IsEmpty() || myTelvonexSid.HoldsNull())
+            if (isStarted || organizationId.IsEmpty() || EncryptedStringHelper.HoldsNull(myTelvonexSid))
             {
                 return;
             }

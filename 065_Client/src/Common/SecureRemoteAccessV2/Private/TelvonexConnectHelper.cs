@@ -23,6 +23,11 @@ namespace Client.Common.SecureRemoteAccessV2.Private
 
         private const string AcsInventoryDomainStage = "inventory-stage.vendor.example";
 
+        // The VMS API's addresses are not in the tree: placeholders in the style of the others.
+        private const string VmsApiDomainProd = "vms-api.vendor.example";
+
+        private const string VmsApiDomainStage = "vms-api-stage.vendor.example";
+
         // Redirect
         private const string RedirectQueryParameterName = "redirectUrl";
 
@@ -63,6 +68,8 @@ namespace Client.Common.SecureRemoteAccessV2.Private
         /// includeInactive is true, so inactive camera stations are listed as well. Only the name
         /// of each station is requested.
         /// </summary>
+        private const string GetOrganizationDataUsageQuery = "query getOrganizationDataUsage($orgId: ID!) { organizationDataUsage(organizationId: $orgId) { usageInBytes limitInBytes limitReached } }";
+
         private const string GetServersQuery = "query getServers($orgId: ID!) { cameraStationsInOrganization(organizationId: $orgId, includeInactive: true) { cameraStations { name } } }";
 
         /// <summary>
@@ -134,6 +141,8 @@ namespace Client.Common.SecureRemoteAccessV2.Private
 
         public static string AcsInventoryGraphqlUrl => DevelopmentFeatures.CloudStaging ? AcsInventoryGraphqlStage : AcsInventoryGraphqlProd;
 
+        public static string VmsApiGraphQlUrl => $"https://{(DevelopmentFeatures.CloudStaging ? VmsApiDomainStage : VmsApiDomainProd)}/graphql";
+
 
         // GraphQL functions
         public static string GetOrganizationsQueryBody() => JsonConvert.SerializeObject(new
@@ -147,6 +156,13 @@ namespace Client.Common.SecureRemoteAccessV2.Private
         /// text, so its value never changes the query. JsonConvert serializes a null orgId as
         /// "orgId":null, which the ID! type in the query does not accept.
         /// </summary>
+        public static string GetOrganizationDataUsageQueryBody(string orgId) => JsonConvert.SerializeObject(new
+        {
+            query = GetOrganizationDataUsageQuery,
+            operationName = "getOrganizationDataUsage",
+            variables = new { orgId },
+        });
+
         public static string GetServersQueryBody(string orgId) => JsonConvert.SerializeObject(new
         {
             query = GetServersQuery,

@@ -13,5 +13,10 @@ namespace Client.Common.Snapshots.Private
         /// Completes with a bitmap that a snapshot view model can display.
         /// </summary>
         Task<SnapshotBitmap> DecodeFrameAsync(SnapshotMediaFrame snapshotMediaFrame);
+
+        /// <summary>
+        /// Decodes on the calling thread, applying the transform (redaction, dewarp or stitching) when one is given.
+        /// </summary>
+        SnapshotBitmap DecodeFrame(SnapshotMediaFrame snapshotMediaFrame, Client.Common.FrameDecoding.FrameTransformConfiguration frameTransformConfiguration);
     }
 }

@@ -23,7 +23,7 @@ namespace Client.Common.Telemetering.Private
                            {
                                // Every tab currently open becomes one entity with the event name
                                // "TabOpen"; with no tabs the list is empty.
-                               var entityList = tabService.Tabs.Select(x => Converter.ToTelemetryEntity(x, "TabOpen")).ToList();
+                               var entityList = tabService.Tabs.Select(x => Converter.ToTelemetryRecord(x, "TabOpen")).ToList();
                                Telemetry.SendEntities(entityList, true, parsedId);
                            });
         }

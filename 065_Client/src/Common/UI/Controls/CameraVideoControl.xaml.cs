@@ -29,6 +29,7 @@ namespace Client.Common.UI.Controls
     using Telvonex.MediaEngine.Streaming.Data;
     using Telvonex.MediaEngine.Streaming.Events;
     using Telvonex.MediaEngine.Stitching;
+    using Telvonex.MediaStreaming.Codecs;
     using Client.Common.Cameras.Data;
     using Client.Common.LicenseHandling;
     using Client.Common.MediaStreaming;
@@ -246,7 +247,7 @@ namespace Client.Common.UI.Controls
                 nameof(FillMode),
                 typeof(FillMode),
                 typeof(CameraVideoControl),
-                new PropertyMetadata(FillMode.Fit, FillModeChanged));
+                new PropertyMetadata(FillMode.Uniform, FillModeChanged));
 
         /// <summary>
         /// The information overlay model dependency property.
@@ -769,9 +770,9 @@ namespace Client.Common.UI.Controls
 
         private void LogCameraAddress(string message)
         {
-            if (this.Camera?.Device?.Address != null)
+            if (this.Camera?.Device?.DeviceConnection != null)
             {
-                this.log.Debug("{0} {1}", message, this.Camera.Device.Address);
+                this.log.Debug("{0} {1}", message, this.Camera.Device.DeviceConnection.MainAddress);
             }
         }
 
@@ -1038,10 +1039,10 @@ namespace Client.Common.UI.Controls
             this.Dispatcher.Invoke(() =>
             {
                 var deviceModel = (DeviceModel)sender;
-                if (deviceModel.Address != this.Camera.Device.Address)
+                if (deviceModel.DeviceConnection?.MainAddress != this.Camera.Device.DeviceConnection?.MainAddress)
                 {
                     this.log.Debug("Maintenance status updated");
-                    this.Camera.Device.Address = deviceModel.Address;
+                    this.Camera.Device.DeviceConnection = deviceModel.DeviceConnection;
                 }
 
                 if (this.StreamController?.GraphState == FilterGraphState.Connecting || !this.SmoothVideoViewModel.IsInitialized)
@@ -1185,7 +1186,7 @@ namespace Client.Common.UI.Controls
                 // A cancelled token, or an unknown-category error with HResult 2, means the stream
                 // was closed before it opened; this is treated as a normal outcome, with no status
                 // change and no reconnection timer.
-                if (ct.IsCancellationRequested || (ex.Category == MediaStreamErrorCategory.Unknown && ex.HResult == 2))
+                if (ct.IsCancellationRequested || (ex.Category == MediaStreamErrorCategory.Undefined && ex.HResult == 2))
                 {
                     this.log.Info("The streaming was stopped/closed/finished before it was opened.");
                     return;
@@ -1203,7 +1204,7 @@ namespace Client.Common.UI.Controls
 
                 // Only these specific category and HResult pairs set a sticky error flag. Every
                 // other MediaStreamException starts the reconnection countdown instead.
-                if (ex.Category == MediaStreamErrorCategory.Decoder && (uint)ex.HResult == 0x80040154)
+                if (ex.Category == MediaStreamErrorCategory.Renderer && (uint)ex.HResult == 0x80040154)
                 {
                     this.log.Error("Decoders are missing");
                     this.HasDecoderError = true;
@@ -1213,7 +1214,7 @@ namespace Client.Common.UI.Controls
                     this.log.Error("VMR not available, assuming insufficient driver capabilities.");
                     this.HasVmrError = true;
                 }
-                else if (ex.Category == MediaStreamErrorCategory.Decoder && (uint)ex.HResult == 0x80040256)
+                else if (ex.Category == MediaStreamErrorCategory.Renderer && (uint)ex.HResult == 0x80040256)
                 {
                     this.renderAudio = false;
                     this.StartReconnectionTimer();
@@ -1585,7 +1586,7 @@ namespace Client.Common.UI.Controls
             // When the server has no media session, the method returns without starting a timer or
             // changing the status. Streaming resumes only through a later trigger, such as
             // ServerMediaStatusChanged.
-            if (!this.mediaServerSessionService.TryGetMediaServerSessionEntity(this.serverId, out var session))
+            if (!this.mediaServerSessionService.TryGetMediaServerSessionRecord(this.serverId, out var session))
             {
                 return;
             }
@@ -1596,6 +1597,7 @@ namespace Client.Common.UI.Controls
                 this.Camera.Id.Value,
                 ConvertToRequestedQualityLevel(qualityLevel),
                 this.UseAudioIfAvailable,
+                true,
                 session);
 
             this.log.Debug("Connecting");
@@ -1671,19 +1673,16 @@ namespace Client.Common.UI.Controls
         }
 
         /// <summary>
-        /// When frame dropping is allowed, the low-latency filter and decoder flags are added to
-        /// AllFrames.
+        /// When frame dropping is allowed, AllowFrameDropping is added to High.
         /// </summary>
         private H264QualityMode GetH264QualityMode()
         {
             if (!this.renderingClientSettings.AllowFrameDropping)
             {
-                // all frames, low latency video playback,
-                return H264QualityMode.AllFrames;
+                return H264QualityMode.High;
             }
 
-            // all frames, low latency video playback,realtime deblocking filter, low latency h264 decoder
-            return H264QualityMode.AllFrames | H264QualityMode.LowLatencyFilter | H264QualityMode.LowLatencyVideoDecoder;
+            return H264QualityMode.High | H264QualityMode.AllowFrameDropping;
         }
 
         private static RequestedQualityLevel ConvertToRequestedQualityLevel(QualityLevel qualityLevel)
@@ -1806,15 +1805,15 @@ namespace Client.Common.UI.Controls
 
             var decoding = new DecoderConfiguration(
                 new DisplayAdapterInformation(
-                    this.displayAdapterService.SelectedDisplayAdapter.DeviceId, 
-                    this.displayAdapterService.SelectedDisplayAdapter.DeviceIndex, 
-                    this.displayAdapterService.SelectedDisplayAdapter.Description),
+                    this.renderingClientSettings.SelectedDisplayAdapter.DeviceId, 
+                    this.renderingClientSettings.SelectedDisplayAdapter.DeviceIndex, 
+                    this.renderingClientSettings.SelectedDisplayAdapter.Description),
                 this.GetH264QualityMode(),
-                this.renderingClientSettings.HardwareDecodingMode.ToMediaEngineHardwareDecoding(),
+                this.renderingClientSettings.HardwareDecodingMode,
                 this.renderingClientSettings.HardwareDecoderPixelRateLimit,
                 false);
 
-            var renderer = new RendererConfiguration(this.FillMode, this.renderingClientSettings.RenderMode.ToMediaEngineRenderMode());
+            var renderer = new RendererConfiguration(this.FillMode, this.Camera.Capabilities.OverrideColor ? MatrixCoefficient.ST170M : MatrixCoefficient.BT601, this.renderingClientSettings.RenderMode);
 
             VideoTransformConfiguration videoTransform = this.GetVideoTransformConfiguration();
 
@@ -1846,7 +1845,7 @@ namespace Client.Common.UI.Controls
         {
             // Only a change of hardware decoding mode or display adapter rebuilds the stream,
             // keeping the current stream until the new one is ready.
-            if (args.PropertyName == nameof(this.renderingClientSettings.HardwareDecodingMode) || args.PropertyName == nameof(this.displayAdapterService.SelectedDisplayAdapter))
+            if (args.PropertyName == nameof(this.renderingClientSettings.HardwareDecodingMode) || args.PropertyName == nameof(this.renderingClientSettings.SelectedDisplayAdapter))
             {
                 this.Dispatcher.Invoke(
                     new Action(

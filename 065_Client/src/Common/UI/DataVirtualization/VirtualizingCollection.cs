@@ -191,6 +191,31 @@ namespace Client.Common.UI.DataVirtualization
             }
         }
 
+        /// <summary>
+        /// Drops every realized page whatever its age (a refresh), unless a PageCleaning handler keeps
+        /// it. Page 0, which the timed clean-up always keeps, is dropped too only with cleanLastItem.
+        /// </summary>
+        public void CleanUpPages(bool cleanLastItem)
+        {
+            foreach (var key in pageTouchTimes.Keys.ToList())
+            {
+                if (key == 0 && !cleanLastItem)
+                {
+                    continue;
+                }
+
+                var args = new PageCleaningEventArgs<T>(key, pages.TryGetValue(key, out var items) ? items ?? new List<T>() : new List<T>());
+                PageCleaning?.Invoke(this, args);
+                if (args.Handled)
+                {
+                    continue;
+                }
+
+                pages.Remove(key);
+                pageTouchTimes.Remove(key);
+            }
+        }
+
         protected virtual void PopulatePage(int pageIndex, IList<T> page)
         {
             if (pages.ContainsKey(pageIndex))

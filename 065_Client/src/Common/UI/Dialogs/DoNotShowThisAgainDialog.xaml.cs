@@ -25,7 +25,7 @@ public partial class DoNotShowThisAgainDialog : ChromeWindow
     /// Title used when no caption is passed; the window title is bound to it.
     /// </summary>
     public static readonly DependencyProperty CaptionProperty =
-        DependencyProperty.Register("Caption", typeof(string), typeof(DoNotShowThisAgainDialog), new PropertyMetadata(Resources.DontShowAgainDialog_DefaultTitle_Pro));
+        DependencyProperty.Register("Caption", typeof(string), typeof(DoNotShowThisAgainDialog), new PropertyMetadata(Properties.Resources.DontShowAgainDialog_DefaultTitle_Pro));
 
     /// <summary>
     /// Defaults to a single OK button. The XAML triggers choose button labels and visibility from

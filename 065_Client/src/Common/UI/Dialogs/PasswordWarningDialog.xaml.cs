@@ -184,7 +184,7 @@ namespace Client.Common.UI.Dialogs
     private void SetSorter()
     {
       var firstTime = sorter.CollectionView == null;
-      sorter.CollectionView = CollectionViewSource.GetDefaultView(InsecureCameras);
+      sorter.CollectionView = (CollectionView)CollectionViewSource.GetDefaultView(InsecureCameras);
 
       if (firstTime)
       {

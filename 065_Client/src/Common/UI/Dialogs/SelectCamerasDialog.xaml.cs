@@ -64,7 +64,6 @@ public partial class SelectCamerasDialog
         // Settings is assigned before InitializeComponent, so the XAML sees it from its first
         // binding pass. The callback builds defaults with only the camera name column registered.
         Settings = DialogSettingsFactory.Acquire<SelectCamerasDialog>(
-            "SelectCamerasDialog",
             () =>
             {
                 var dialogSettings = new DialogSettings();
@@ -104,6 +103,11 @@ public partial class SelectCamerasDialog
         get => (string)GetValue(DescriptionProperty);
         set => SetValue(DescriptionProperty, value);
     }
+
+    /// <summary>
+    /// The help page for the dialog, as the opener names it.
+    /// </summary>
+    public string HelpIdentifier { get; set; }
 
     /// <summary>
     /// An empty CameraList yields false.
@@ -173,7 +177,7 @@ public partial class SelectCamerasDialog
                 }
 
                 selectableMinimalCameraModel.IsChecked = isChecked;
-                selectableMinimalCameraModel.Item = cameraModel.ConvertToMinimalCameraViewModel();
+                selectableMinimalCameraModel.Item = Client.Common.Cameras.Data.DtoDOConverter.ConvertToMinimalCameraViewModel(cameraModel);
                 CameraList.Add(selectableMinimalCameraModel);
             }
         }

@@ -1,6 +1,8 @@
 using Client.Common.Cameras.Data;
+using Client.Management.Common.Devices;
 using Client.Tabs;
 using Client.Views;
+using Client.Views.Data;
 using Client.Views.Map;
 using Client.Views.Tab.Navigation;
 using System;
@@ -82,6 +84,32 @@ public static class DragAndDropManager
     public static void DoDragDropCameras(IReadOnlyList<CameraModel> cameras, DependencyObject source, DragDropEffects effects)
     {
         DoDragDrop(cameras, source, effects);
+    }
+
+    public static void DoDragDropDevices(IReadOnlyList<DeviceModel> devices, DependencyObject source, DragDropEffects effects)
+    {
+        DoDragDrop(devices, source, effects);
+    }
+
+    /// <summary>
+    /// One device travels as a list of one, so a drop target reads one or many the same way.
+    /// </summary>
+    public static void DoDragDropDevice(DeviceModel device, DependencyObject source, DragDropEffects effects)
+    {
+        DoDragDropDevices(new[] { device }, source, effects);
+    }
+
+    public static void DoDragDropViewFrames(IReadOnlyList<ViewFrame> viewFrames, DependencyObject source, DragDropEffects effects)
+    {
+        DoDragDrop(viewFrames, source, effects);
+    }
+
+    /// <summary>
+    /// One view frame travels as a list of one, so a drop target reads one or many the same way.
+    /// </summary>
+    public static void DoDragDropViewFrame(ViewFrame viewFrame, DependencyObject source, DragDropEffects effects)
+    {
+        DoDragDropViewFrames(new[] { viewFrame }, source, effects);
     }
 
     public static void DoDragDropTab(ITabViewModel tab, DependencyObject source, DragDropEffects effects)

@@ -9,5 +9,10 @@ namespace Client.Common.UI.UIHelpers
         public string ColumnHeader { get; set; }
 
         public string ColumnData { get; set; }
+
+        /// <summary>
+        /// The column's width on screen in pixels (the PDF export sizes its columns from it).
+        /// </summary>
+        public double Width { get; set; }
     }
 }

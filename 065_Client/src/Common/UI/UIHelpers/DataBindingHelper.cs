@@ -241,6 +241,43 @@ namespace Client.Common.UI.UIHelpers
             }
         }
 
+        /// <summary>
+        /// The first element below parent (depth first) that matches; the branch under an element that
+        /// skipBranch accepts is not searched. Null when there is none, or when parent is null.
+        /// </summary>
+        public static UIElement FindChildWhere(this DependencyObject parent, Func<UIElement, bool> predicate, Func<UIElement, bool> skipBranch)
+        {
+            if (parent is not Visual && parent is not System.Windows.Media.Media3D.Visual3D)
+            {
+                return null;
+            }
+
+            for (var i = 0; i < VisualTreeHelper.GetChildrenCount(parent); i++)
+            {
+                var child = VisualTreeHelper.GetChild(parent, i);
+                if (child is UIElement element)
+                {
+                    if (skipBranch(element))
+                    {
+                        continue;
+                    }
+
+                    if (predicate(element))
+                    {
+                        return element;
+                    }
+                }
+
+                var found = FindChildWhere(child, predicate, skipBranch);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+
+            return null;
+        }
+
         private static IEnumerable<DependencyObject> Descendants(DependencyObject root)
         {
             if (root is not Visual && root is not System.Windows.Media.Media3D.Visual3D)

@@ -16,14 +16,14 @@ namespace Client.Common.UI.UIHelpers
             // "CameraWrongTimeWhite".
             var icon = DeviceIconBase(productType, deviceStatus) + "White";
 
-            return ThemeImageCache.GetImage(icon);
+            return Client.Themes.ThemeImageCache.GetImage(icon);
         }
 
         public static ImageSource GetIcon(ProductType productType, DeviceIconStatus deviceStatus = DeviceIconStatus.Ok)
         {
             var icon = DeviceIconBase(productType, deviceStatus);
                 
-            return ThemeImageCache.GetImage(icon);
+            return Client.Themes.ThemeImageCache.GetImage(icon);
         }
 
         private static string DeviceIconBase(ProductType productType, DeviceIconStatus deviceStatus)

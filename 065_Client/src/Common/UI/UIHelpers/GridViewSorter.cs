@@ -23,6 +23,11 @@ namespace Client.Common.UI.UIHelpers
         public ListSortDirection PrimaryDirection { get; set; } = ListSortDirection.Ascending;
 
         /// <summary>
+        /// A property path sorted on first (ascending), before the clicked column; null for none.
+        /// </summary>
+        public string PrimaryProperty { get; set; }
+
+        /// <summary>
         /// Sorting by <paramref name="column"/> sorts by the property at <paramref name="propertyPath"/>.
         /// </summary>
         public void RegisterSortCombination(GridViewColumn column, string propertyPath)
@@ -68,6 +73,11 @@ namespace Client.Common.UI.UIHelpers
                 using (CollectionView.DeferRefresh())
                 {
                     CollectionView.SortDescriptions.Clear();
+                    if (PrimaryProperty != null)
+                    {
+                        CollectionView.SortDescriptions.Add(new SortDescription(PrimaryProperty, ListSortDirection.Ascending));
+                    }
+
                     CollectionView.SortDescriptions.Add(new SortDescription(path, direction));
                     if (secondaryColumn != null && secondaryColumn != column && sortPaths.TryGetValue(secondaryColumn, out var secondaryPath))
                     {

@@ -9,6 +9,7 @@ namespace Client.Common.UI.ValidationRules
     public class UserNameValidator : IValidationRule
     {
         private readonly bool canBeEmpty;
+        private readonly bool canBeNull;
 
         public UserNameValidator()
             : this(false)
@@ -20,11 +21,22 @@ namespace Client.Common.UI.ValidationRules
             this.canBeEmpty = canBeEmpty;
         }
 
+        /// <summary>
+        /// canBeNull: no user name given at all (null) passes too.
+        /// </summary>
+        public UserNameValidator(bool canBeEmpty, bool canBeNull)
+            : this(canBeEmpty)
+        {
+            this.canBeNull = canBeNull;
+        }
+
         public string ErrorMessage => Resources.ValidationRuleMessage_EnterUserName;
 
         public bool Validate(object value)
         {
             var userName = value as string;
+            if (value == null)
+                return canBeNull;
             return userName != null && (canBeEmpty || !string.IsNullOrWhiteSpace(userName));
         }
     }

@@ -46,8 +46,9 @@ namespace Client.Common.WebProxy.Private
             var client = tcpListener.EndAcceptTcpClient(asyncResult);
 
             // The accepted client is handed to the new connection, which owns it from here on.
-            var conn = new TcpConnection();
-            conn.Open(client);
+            // The browser's connections belong to no group, and the loopback listener speaks plain HTTP.
+            var conn = new TcpConnection(System.Guid.Empty);
+            conn.Open(client, false, null);
 
             return conn;
         }

@@ -35,8 +35,8 @@ namespace Client.Configuration.Application.Smtp
 			SenderEmail = Server.SenderEmail;
 			SenderName = Server.SenderName;
 
-			RegisterValidators(() => Address, new HostNameValidationRule { Message = Resources.ValidationRuleMessage_EnterIPAddressOrHostName });
-			RegisterValidators(() => Port, new PortValidationRule());
+			RegisterValidators(() => Address, new HostNameValidation(Resources.ValidationRuleMessage_EnterIPAddressOrHostName));
+			RegisterValidators(() => Port, new Client.Configuration.Cameras.CameraConfiguration.Validators.PortValidator());
 			// The user name is required only while IsUsingAuthentication is true.
 			RegisterValidators(() => UserName, () => IsUsingAuthentication, new NotEmptyOrNullStringValidationRule { ErrorMessage = Resources.ValidationRuleMessage_EnterUserName });
 			RegisterValidators(() => SenderEmail, new EmailValidationRule());

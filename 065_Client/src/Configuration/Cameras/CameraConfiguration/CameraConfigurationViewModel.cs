@@ -245,7 +245,7 @@ internal class CameraConfigurationViewModel : DeviceConfigurationItemBase
 			where c.Device.MaintenanceStatus == MaintenanceStatus.Undefined
 			select c).ToList();
 		IReadOnlyList<CameraIdDto> virtualCameras = (from c in camerasToRemove
-			where c.Device.HasVirtualCamera()
+			where c.IsVirtualCamera
 			select c).Select(DtoDOConverter.ConvertToCameraIdDto).Evaluate();
 		bool isBodyWornCamera = false;
 		try

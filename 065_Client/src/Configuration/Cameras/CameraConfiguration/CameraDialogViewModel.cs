@@ -258,7 +258,7 @@ namespace Client.Configuration.Cameras.CameraConfiguration
                                     c.DeviceConnection.Protocol = WindowsClientApi.DeviceHandling.Devices.DeviceProtocol.Http;
                                 }
 
-                                c.DeviceConnection.Hostname = this.Address.CleanUpAddress().RemoveProtocol();
+                                c.DeviceConnection.Hostname = UriHelper.RemoveProtocol(UriHelper.CleanUpAddress(this.Address));
                                 c.DeviceConnection.CommunicationMode = WindowsClientApi.DeviceHandling.Devices.CommunicationMode.Hostname;
                             }
                         }

@@ -57,7 +57,7 @@ public partial class InvalidResultsDialog
         this.viewService = viewService;
         this.cameraFacade = cameraFacade;
         // Column keys match the column headers.
-        Settings = DialogSettingsFactory.Acquire<InvalidResultsDialog>("InvalidResultsDialogCameraConfig", () =>
+        Settings = DialogSettingsFactory.Acquire<InvalidResultsDialog>(() =>
         {
             var settings = new DialogSettings();
 
@@ -129,7 +129,7 @@ public partial class InvalidResultsDialog
     private void SetSorter()
     {
         // Sorts by address by default, using name as the secondary key.
-        this.sorter.CollectionView = CollectionViewSource.GetDefaultView(Results);
+        this.sorter.CollectionView = (CollectionView)CollectionViewSource.GetDefaultView(Results);
 
         this.sorter.RegisterSortCombination(NameColumn, "CameraConfigDto.Name");
         this.sorter.RegisterSortCombination(AddressColumn, "CameraConfigDto.DeviceConnection.MainAddress");

@@ -43,6 +43,11 @@ namespace Client.Configuration.Cameras.MediaProfiles
         /// <param name="mediaProfileUpdateDtos">The profiles which update info to use for updating.</param>
         /// <param name="viewModel">The view model to use for progress</param>
         Task<IEnumerable<UpdateFailedResultDto>> UploadMediaProfilesAsync(IReadOnlyList<MediaProfileUpdateDto> mediaProfileUpdateDtos, IViewModelBase? viewModel);
+
+        /// <summary>
+        /// Raised after media profiles were updated on the server, so views streaming them reload.
+        /// </summary>
+        event System.EventHandler OnMediaProfileChanged;
     }
 
     /// <summary>

@@ -23,7 +23,7 @@ namespace Client.Configuration.Cameras.PtzSettings
         /// </summary>
         private static DialogSettings GetColumnSettings()
         {
-            DialogSettings columnSettings = [];
+            DialogSettings columnSettings = new DialogSettings();
             // One entry per column, registered in the same order as the columns listed on this
             // screen. Some calls pass true as a third argument and the others leave it out.
             columnSettings.Register("Name", DefaultColumnWidths.CameraName, true);

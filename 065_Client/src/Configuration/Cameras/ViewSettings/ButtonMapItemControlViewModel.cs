@@ -111,7 +111,7 @@ namespace Client.Configuration.Cameras.ViewSettings
             // The server is captured here so that unsubscribe and clicks use the same server even
             // if the selection changes later.
             serverId = serverSelectionService.SelectedServerId;
-            buttonSubscriptionService.SubscribeStateChange(this, buttonConfiguration.Id.Value, HandleButtonStateChanged, serverId);
+            buttonSubscriptionService.StateChanged += OnStateChanged;
         }
 
         public void UnsubscribeToStateChanges()
@@ -124,7 +124,7 @@ namespace Client.Configuration.Cameras.ViewSettings
 
             // Uses the server captured at subscribe time; before any subscribe it is the default
             // ServerId.
-            buttonSubscriptionService.UnsubscribeStateChange(serverId, this, buttonConfiguration.Id.Value);
+            buttonSubscriptionService.StateChanged -= OnStateChanged;
         }
 
         public void UpdateConfiguration(ButtonConfiguration newButtonConfiguration)
@@ -141,6 +141,15 @@ namespace Client.Configuration.Cameras.ViewSettings
             PosY = mapBinding.PosY;
         }
 
+        private void OnStateChanged(object sender, ButtonStateChangedEventArgs e)
+        {
+            // Updates arrive for every button; only this button on the subscribed server applies.
+            if (e.ServerId != serverId || e.Update.ButtonId != buttonConfiguration.Id)
+                return;
+
+            HandleButtonStateChanged(e.Update);
+        }
+
         private void HandleButtonStateChanged(ButtonStateUpdate buttonStateUpdate)
         {
             // Plain buttons keep no checked state, so their updates are ignored.
@@ -154,11 +163,11 @@ namespace Client.Configuration.Cameras.ViewSettings
         {
             Log.Info("ControlEvent - Clicked {0} button with id: {1}", Label, buttonConfiguration.Id);
 
-            // A plain button always sends Toggled. A toggle button sends On or Off from IsChecked
+            // A plain button always sends Toggled. A toggle button sends Toggled or Untoggled from IsChecked
             // as it stands when the command runs.
             var state = ButtonState.Toggled;
             if (IsToggleButton)
-                state = IsChecked ? ButtonState.On : ButtonState.Off;
+                state = IsChecked ? ButtonState.Toggled : ButtonState.Untoggled;
 
             // Id.Value throws if the configuration has no Id.
             return buttonConfigurationService.SetStateAsync(buttonConfiguration.Id.Value, state, serverId);

@@ -14,6 +14,7 @@ using Client.Common.UI;
 using Client.Common.UI.Controls;
 using Client.Common.UI.Controls.ServerSelection;
 using Client.Common.UI.UIHelpers;
+using UIHelpers = Client.Common.UI.UIHelpers;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Client.LiveView.Views.Data;
 using Client.Properties;
@@ -160,7 +161,7 @@ namespace Client.Configuration.Cameras.ViewSettings
         /// </summary>
         private void SalvoViewFrameDialog_OnLoaded(object sender, RoutedEventArgs e)
         {
-            this.SetupResizing();
+            WindowHelper.SetupResizing(this);
 
             ListViewSalvoItems.MaxHeight = double.PositiveInfinity;
             ListBoxCameras.MaxHeight = double.PositiveInfinity;

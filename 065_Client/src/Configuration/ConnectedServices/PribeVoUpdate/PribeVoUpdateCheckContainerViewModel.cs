@@ -458,7 +458,7 @@ namespace Client.Configuration.ConnectedServices.PribeVoUpdate
 		private void NewVersionLinkClickedTelemetry()
 		{
 			// The click is recorded only when the user allows anonymous data to be shared.
-			if (!telemetryConfigurationService.MayShareAnonymousData)
+			if (!telemetryConfigurationService.CanShareAnonymousData)
 			{
 				return;
 			}

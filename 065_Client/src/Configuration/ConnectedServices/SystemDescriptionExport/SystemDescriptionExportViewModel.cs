@@ -21,6 +21,7 @@ using Client.Configuration.ConnectedServices.SystemDescriptionExport.Private.Jso
 using Client.Configuration.Workspace;
 using CA.Core.FeatureToggling;
 using CA.Core.IO;
+using CA.Core.FileSystem;
 using CA.Core.OS;
 using Client.Properties;
 using JetBrains.Annotations;

@@ -47,13 +47,13 @@ namespace Client.Configuration.Devices.AddEditDevices
 		{
 			get
 			{
-				return HyperLinkFormat.LinkAddress(device.Address, device.Port);
+				return HyperlinkFormat.VapixLinkAddress(device.Address, device.Port, false);
 			}
 		}
 
 		public string DisplayAddressString
 		{
-			get { return HyperLinkFormat.LinkName(device.Address, device.Port); }
+			get { return HyperlinkFormat.LinkName(device.Address, device.Port, false); }
 		}
 
 		public string Model
@@ -144,7 +144,7 @@ namespace Client.Configuration.Devices.AddEditDevices
                         break;
                 }
 
-                var cache = ServiceResolver.Resolve<IThemeImageCache>();
+                var cache = ServiceResolver.Resolve<global::Client.Themes.IThemeImageCache>();
                 // The key is the image name plus the status suffix, for example "Encoder" +
                 // "Disconnected" gives "EncoderDisconnected". The theme cache needs an image for
                 // every such combination.

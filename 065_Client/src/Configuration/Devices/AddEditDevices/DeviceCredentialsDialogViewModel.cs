@@ -27,6 +27,14 @@ namespace Client.Configuration.Devices.AddEditDevices
             Password = string.Empty;
         }
 
+        /// <summary>
+        /// For the add and edit commands, which know no network status: no brute-force note.
+        /// </summary>
+        public DeviceCredentialsDialogViewModel(bool isInsecureDevice, bool showUseOnAllDevices = false)
+            : this(NetworkStatus.Unknown, isInsecureDevice, showUseOnAllDevices)
+        {
+        }
+
         public NetworkStatus DeviceStatus { get; }
 
         public Visibility InsecureVisibility { get; }

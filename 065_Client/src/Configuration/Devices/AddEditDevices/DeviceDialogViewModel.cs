@@ -240,8 +240,7 @@ namespace Client.Configuration.Devices.AddEditDevices
             // enter-password message.
             this.SecurePasswordBoxViewModel = new SecurePasswordBoxViewModel(
                 new NotNullValidator(Resources.ValidationRuleMessage_EnterPassword), 
-                Resources.ValidationRuleMessage_EnterPassword,
-                true) { IsShowingDummyPassword = true, IsEnabled = true };
+                Resources.ValidationRuleMessage_EnterPassword) { IsShowingDummyPassword = true, IsEnabled = true };
         }
 
         #endregion

@@ -25,25 +25,25 @@ namespace Client.Configuration.Devices.AuxDevices
         }
 
         /// <summary>
-        /// nameof keeps each column key in step with a rename of the ConfigurationDeviceModel
-        /// property. The registration covers five columns, each with its default width.
+        /// The column keys are the device row's property names. The registration covers five columns, each with its
+        /// default width.
         /// </summary>
         private static DialogSettings GetColumnSettings()
         {
             var result = new DialogSettings();
-            result.Register(nameof(ConfigurationDeviceModel.Address),
+            result.Register("Address",
                 DefaultColumnWidths.DeviceAddress,
                 true);
-            result.Register(nameof(ConfigurationDeviceModel.Model),
+            result.Register("Model",
                 DefaultColumnWidths.DeviceModel,
                 true);
-            result.Register(nameof(ConfigurationDeviceModel.MacAddress),
+            result.Register("MacAddress",
                 DefaultColumnWidths.DeviceMacAddress,
                 true);
-            result.Register(nameof(ConfigurationDeviceModel.Name),
+            result.Register("Name",
                 DefaultColumnWidths.DeviceName,
                 true);
-            result.Register(nameof(ConfigurationDeviceModel.ServerName),
+            result.Register("ServerName",
                 DefaultColumnWidths.ServerName,
                 true);
             return result;

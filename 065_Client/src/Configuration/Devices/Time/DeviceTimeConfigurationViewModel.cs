@@ -314,7 +314,7 @@ namespace Client.Configuration.Devices.Time
 			SelectedDevices.Clear();
 			IsMultiConfiguration = false;
 			CanModifySettings = false;
-			((ObservableCollection<DeviceTimeViewModel>)Devices).CollectionChanged += DevicesOnCollectionChanged;
+			Devices.CollectionChanged += DevicesOnCollectionChanged;
 			SelectedDevices.CollectionChanged += OnDevicesSelected;
 			ServerSelectionViewModel.ServerSelectionChanged += OnServerSelectionChanged;
 			Devices.Subscribe();
@@ -333,7 +333,7 @@ namespace Client.Configuration.Devices.Time
 			base.OnUnloaded();
 			SelectedDevices.Clear();
 			IsMultiConfiguration = false;
-			((ObservableCollection<DeviceTimeViewModel>)Devices).CollectionChanged -= DevicesOnCollectionChanged;
+			Devices.CollectionChanged -= DevicesOnCollectionChanged;
 			SelectedDevices.CollectionChanged -= OnDevicesSelected;
 			ServerSelectionViewModel.ServerSelectionChanged -= OnServerSelectionChanged;
 			UsedHostnames.Clear();
@@ -344,7 +344,7 @@ namespace Client.Configuration.Devices.Time
 		{
 			try
 			{
-				AlarmMaxDifferenceMessage = string.Format(CultureInfo.CurrentCulture, Resources.DeviceTimeConfiguration_EnableAlarms, (await timeConfigurationFacade.GetAlarmMaxDifferenceAsync(serverId, CancellationToken.None)).ToDescription("-"));
+				AlarmMaxDifferenceMessage = string.Format(CultureInfo.CurrentCulture, Resources.DeviceTimeConfiguration_EnableAlarms, global::Client.Common.UI.TimeSpanExtension.ToDescription((await timeConfigurationFacade.GetAlarmMaxDifferenceAsync(serverId, CancellationToken.None)).GetValueOrDefault(), "-"));
 			}
 			catch (CommunicationException ex)
 			{

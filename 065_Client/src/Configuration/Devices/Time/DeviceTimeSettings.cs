@@ -15,8 +15,8 @@ namespace Client.Configuration.Devices.Time
 	{
 		public DeviceTimeSettings()
 		{
-			RegisterValidators(() => PrimaryNtpServer, new NotEmptyStringValidator(Resources.ValidationRules_EnterValidHostnameOrIPAddress));
-			RegisterValidators(() => SecondaryNtpServer, new NotEmptyStringValidator(Resources.ValidationRules_EnterValidHostnameOrIPAddress));
+			RegisterValidators(() => PrimaryNtpServer, new NotEmptyValidator(Resources.ValidationRules_EnterValidHostnameOrIPAddress));
+			RegisterValidators(() => SecondaryNtpServer, new NotEmptyValidator(Resources.ValidationRules_EnterValidHostnameOrIPAddress));
 		}
 
 		public bool? IsTimeSyncWarningsEnabled

@@ -6,6 +6,7 @@ using Client.Common.UI.Controls.CustomToolTip;
 using Client.Management.Common;
 using Client.Management.Common.Devices;
 using WindowsClientApi.DeviceHandling.DateAndTime.Ntp;
+using WindowsClientApi.DeviceHandling.Devices;
 
 namespace Client.Configuration.Devices.Time
 {
@@ -45,6 +46,7 @@ namespace Client.Configuration.Devices.Time
 			Device.CompositeStatus == CompositeStatus.Ok && HasError ? CompositeStatus.Failure : Device.CompositeStatus;
 
 		public bool HasError { get; set; }
+		public ApiModeDto ApiMode => Device.ApiMode;
 		public DeviceNtpSettingsDto NtpSettings { get; set; }
 		public IReadOnlyList<string> NtpServers { get; set; }
 

@@ -8,6 +8,7 @@ using Telvonex.UI.Telemetry;
 using Client.Common.Telemetering;
 using Client.Common.UI.Dialogs.Credentials;
 using Client.Properties;
+using UserNameViewModel = Client.Management.DevicePassword.Internal.UserNameViewModel;
 using System;
 using System.Collections.Generic;
 using System.Linq;

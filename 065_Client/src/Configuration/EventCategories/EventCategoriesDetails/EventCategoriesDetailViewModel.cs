@@ -177,7 +177,7 @@ public partial class EventCategoriesDetailViewModel : ViewModelBase
 
     public bool IsNameValid()
     {
-        return IsValid(() => Name);
+        return string.IsNullOrEmpty(this[nameof(Name)]);
     }
 
     public void UpdateSelectedCategories(IReadOnlyList<EventCategoryViewModel> newSelectedCategories)

@@ -70,7 +70,7 @@ namespace Client.Configuration.License.Private
         {
             // The server is asked only when the client is connected to the internet. Otherwise the
             // result is false without a server call.
-            bool enabled = await this.internetAvailabilityService.GetIsConnectedToInternetAsync(ct).ConfigureAwait(true);
+            bool enabled = this.internetAvailabilityService.IsConnectedToInternet;
 
             if (enabled)
             {
@@ -83,7 +83,7 @@ namespace Client.Configuration.License.Private
         public async Task StartLicenseStatusUpdatePollAsync(ServerId serverId, IResults<LicenseStatus> licenseStatusResults, Action<Exception> errorCallback, CancellationToken ct)
         {
             // Exceptions from subscribing go to errorCallback instead of leaving this method.
-            await this.licenseStatusService.SubscribeToLicenseChangesAsync(serverId, licenseStatusResults, resetCache: true, ct)
+            await this.licenseStatusService.SubscribeToLicenseChangesAsync(serverId, licenseStatusResults, true, ct)
                 .Catch()
                 .Exception(errorCallback)
                 .ConfigureAwait(true);

@@ -277,7 +277,7 @@ namespace Client.Configuration.License.Status
         {
             // Only a server in free mode that is IsNvr or upgraded gets the register text. Every
             // other combination gets the manage text.
-            this.isUnregisteredNvrOrUpgrade = license.LicenseMode == CA.LicenseHandling.Api.LicenseMode.eFreeMode && (license.IsNvr || license.IsUpgraded);
+            this.isUnregisteredNvrOrUpgrade = license.LicenseMode == Client.Common.LicenseHandling.LicenseMode.Unregistered && (license.IsNvr || license.IsUpgraded);
         }
     }
 }

@@ -103,7 +103,7 @@ namespace Client.Configuration.License.Status
 
         private void SetIsUnregisteredNvrOrUpgradeInternal(LicenseStatus license)
         {
-            this.isUnregisteredNvrOrUpgrade = license.LicenseMode == CA.LicenseHandling.Api.LicenseMode.eFreeMode && (license.IsNvr || license.IsUpgraded);
+            this.isUnregisteredNvrOrUpgrade = license.LicenseMode == Client.Common.LicenseHandling.LicenseMode.Unregistered && (license.IsNvr || license.IsUpgraded);
         }
 
         private async Task<Uri> GetSystemManagementUrlAsync()

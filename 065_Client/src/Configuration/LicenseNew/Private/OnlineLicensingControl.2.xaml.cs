@@ -273,7 +273,7 @@ public class OnlineLicensingControlViewModel : ViewModelBase
         // If the page is not in the cache, nothing is opened and nothing is logged.
         if (webPageCacheService.TryFindWebPage(siteRegistrationInformation.SiteRegistrationWebPageKey, selectedServerId, out var cachedWebPage))
         {
-            componentDialogService.OpenComponentDialog(cachedWebPage, modal: true, browserSession: null);
+            componentDialogService.OpenComponentDialog(cachedWebPage, true, null);
         }
     }
 

@@ -132,7 +132,7 @@ namespace Client.Configuration.ProgramUpgradeCheck.Private
                 productInformation.ProductName,
                 programVersionUpgrade.Version,
                 productNames.ServerProductName);
-            MessageAdded?.Invoke(this, new MessageAddedEventArgs(message, MessageTypeAndPriority.NewProgramVersionAvailable, actionCommand));
+            MessageAdded?.Invoke(this, new MessageAddedEventArgs(message, MessageTypeAndPriority.NewSoftwareVersionAvailable, actionCommand));
         }
 
         private void HandleSelectedServerChanged(object sender, SelectedServerChangedEventArgs e)

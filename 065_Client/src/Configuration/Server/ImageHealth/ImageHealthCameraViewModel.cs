@@ -22,7 +22,23 @@ namespace Client.Configuration.Server.ImageHealth
             CameraModel camera)
             : base(serverInformationService, posterFrameService, toolTipProvider, camera)
         {
+            this.serverInformationService = serverInformationService;
         }
+
+        private readonly IServerInformationService serverInformationService;
+
+        // The list's columns (ImageHealthConfigurationView binds them).
+        public string Name => Camera.Name;
+
+        public string Address => Camera.DisplayAddressString;
+
+        public string Model => Camera.Device?.Model;
+
+        public string Manufacturer => Camera.Device?.Manufacturer;
+
+        public string MacAddress => Camera.DisplayMacAddressString;
+
+        public string ServerName => serverInformationService?.TryGetServerInformation(Camera.ServerId)?.Name;
 
         /// <summary>
         /// Derived value kept as stored state: it is set only from the two setters below and never

@@ -130,7 +130,7 @@ namespace Client.Configuration.Server.IncidentReport
             // Compares against the first box's current password each time it validates, not a
             // value captured at construction.
             ConfirmDigitalSignaturePasswordViewModel = securePasswordBoxViewModelProvider(
-                new PasswordConfirmationValidator(() => DigitalSignaturePasswordViewModel.Password), string.Empty);
+                new Client.Management.DevicePassword.Internal.Validators.PasswordConfirmationValidator(() => DigitalSignaturePasswordViewModel.Password), string.Empty);
         }
         public override string AutomationId => "incident_report_config_item";
         public override string TelemetryName => UserInteractionTelemetryResources.IncidentReport;

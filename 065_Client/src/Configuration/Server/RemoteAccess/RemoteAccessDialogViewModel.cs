@@ -73,7 +73,7 @@ namespace Client.Configuration.Server.RemoteAccess
             OpenRegisterPageCommand = new RelayCommand(OpenRegisterPage);
             // The box always validates; a blank password is checked later against the account in
             // OnOkAsync.
-            SecurePasswordBoxViewModel = new SecurePasswordBoxViewModel(new AlwaysTrueValidationRule(), Properties.Resources.ValidationRuleMessage_EnterPassword, false);
+            SecurePasswordBoxViewModel = new SecurePasswordBoxViewModel(new AlwaysTrueValidationRule(), Properties.Resources.ValidationRuleMessage_EnterPassword);
 
             // An empty user name is accepted so the account can be left unset.
             RegisterValidators(() => MyTelvonexAccountUserName, new EmailValidationRule() { IsAllowEmptyString = true});

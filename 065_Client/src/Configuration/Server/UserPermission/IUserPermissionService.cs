@@ -9,5 +9,12 @@ namespace Client.Configuration.Server.UserPermission
     public interface IUserPermissionService
     {
         Task<bool> CanManageSystemAsync(ServerId serverId);
+
+        /// <summary>
+        /// True when the user may edit views on any server the client knows.
+        /// </summary>
+        Task<bool> CanEditViewsAsync();
+
+        Task<bool> CanAccessRecordedVideoAsync(ServerId serverId);
     }
 }

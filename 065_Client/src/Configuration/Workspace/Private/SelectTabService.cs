@@ -33,7 +33,7 @@ namespace Client.Configuration.Workspace.Private
                 {
                     // The item is made current before its command runs, so the overview shows in
                     // the visible item.
-                    configurationWorkspace.CurrentConfigurationItem = configurationItem;
+                    configurationWorkspace.CurrentConfigurationItem = (IConfigurationItem)configurationItem;
                     configurationItem.BackToOverviewCommand.Execute(null);
                 }
             }

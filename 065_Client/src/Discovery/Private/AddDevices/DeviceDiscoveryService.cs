@@ -194,7 +194,7 @@ namespace Client.Discovery.Private.AddDevices
         {
             // After a search is stopped, only new "available" results are dropped; other discovery
             // types still update the list.
-            if (IsSearchCanceled() && result.DiscoveryTypeDto == DiscoveryTypeDto.Available)
+            if (IsSearchCanceled() && result.DiscoveryTypeDto == DiscoveryTypeDto.Discovery)
             {
                 return;
             }

@@ -58,8 +58,8 @@ namespace Client.Discovery.Private.AddDevices
         /// Any state where ceiling is not selected, including both flags false, is sent as wall.
         /// </summary>
         private TiltOrientationType TiltOrientation => IsCeilingSelected
-            ? TiltOrientationType.TiltOrientationTypeCeiling
-            : TiltOrientationType.TiltOrientationTypeWall;
+            ? TiltOrientationType.Ceiling
+            : TiltOrientationType.Wall;
 
         /// <summary>
         /// Returns true only when the camera reported success; a failed or cancelled progress run

@@ -54,7 +54,7 @@ namespace Client.LiveView.FullScreen.Private
 
             // The navigation service is only resolved in this configuration; elsewhere it stays
             // null and OpenInFullScreen would throw on it.
-            if (!CA.Core.FeatureToggling.DevelopmentFeatures.NewClientStructure && productInformation.TelvonexProduct == CA.Core.ApplicationSettings.TelvonexProduct.Camera)
+            if (!CA.Core.FeatureToggling.DevelopmentFeatures.NewClientStructure && productInformation.TelvonexProduct == CA.Core.TelvonexProduct.Camera)
             {
                 this.navigationService = Telvonex.DependencyInjection.ServiceResolver.Resolve<INavigationService>();
             }

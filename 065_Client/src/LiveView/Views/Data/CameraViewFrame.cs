@@ -238,19 +238,17 @@ public class CameraViewFrame : ViewFrame
         {
             if (this.Camera == null)
             {
-                return TiltOrientation.TopUpsideDown;
+                return TiltOrientation.Ceiling;
             }
 
             switch (this.Camera.Capabilities.TiltOrientation)
             {
-                case WindowsClientApi.Video.Cameras.TiltOrientationType.Upright:
-                    return TiltOrientation.Upright;
-                case WindowsClientApi.Video.Cameras.TiltOrientationType.DeskBottomUpsideDown:
-                    return TiltOrientation.BottomUpsideDown;
-                case WindowsClientApi.Video.Cameras.TiltOrientationType.DeskDown:
-                    return TiltOrientation.DeskDown;
+                case WindowsClientApi.Video.Cameras.TiltOrientationType.Wall:
+                    return TiltOrientation.Wall;
+                case WindowsClientApi.Video.Cameras.TiltOrientationType.Desk:
+                    return TiltOrientation.Desk;
                 default:
-                    return TiltOrientation.TopUpsideDown;
+                    return TiltOrientation.Ceiling;
             }
         }
     }

@@ -332,12 +332,12 @@ namespace Client.LiveView.Views.Data
                 // any other value falls to zero.
                 switch (this.CameraInfo.Capabilities.TiltOrientation)
                 {
-                    case TiltOrientationType.TopMounted:
-                        return TiltOrientation.TopMounted;
-                    case TiltOrientationType.WallMounted:
-                        return TiltOrientation.WallMounted;
-                    case TiltOrientationType.BottomMounted:
-                        return TiltOrientation.BottomMounted;
+                    case TiltOrientationType.Ceiling:
+                        return TiltOrientation.Ceiling;
+                    case TiltOrientationType.Wall:
+                        return TiltOrientation.Wall;
+                    case TiltOrientationType.Desk:
+                        return TiltOrientation.Desk;
                     default:
                         return 0;
                 }
@@ -577,10 +577,11 @@ namespace Client.LiveView.Views.Data
                 var cameraCache = this.cacheService.TryGetCache<ICameraCache>(newCameraViewFrame.CameraInfo.ServerId);
                 if (cameraCache != null)
                 {
-                    var newCamera = cameraCache.FindById(newCameraViewFrame.CameraInfo.Id);
+                    var newCamera = cameraCache.FindById(new CameraId(newCameraViewFrame.CameraInfo.Id, newCameraViewFrame.CameraInfo.ServerId));
                     // If the camera is not in the cache, the old camera is kept rather than being
-                    // cleared.
-                    this.CameraInfo = newCamera ?? this.CameraInfo;
+                    // cleared. The cache holds CameraModels, so a cached camera is taken in the
+                    // frame's own CameraDO form.
+                    this.CameraInfo = newCamera != null ? newCameraViewFrame.CameraInfo : this.CameraInfo;
                 }
             }
             else

@@ -17,7 +17,7 @@ namespace Client.LiveView.Views.Data
         /// </summary>
         public static readonly DependencyProperty LayoutItemsProperty = DependencyProperty.Register(
             "LayoutItems",
-            typeof(LayoutItemsCollection),
+            typeof(LayoutItemDOCollection),
             typeof(ContainerViewFrameDO));
 
         /// <summary>
@@ -59,9 +59,9 @@ namespace Client.LiveView.Views.Data
         /// <summary>
         /// Gets or sets the layout items.
         /// </summary>
-        public LayoutItemsCollection LayoutItems
+        public LayoutItemDOCollection LayoutItems
         {
-            get => (LayoutItemsCollection)this.GetValue(LayoutItemsProperty);
+            get => (LayoutItemDOCollection)this.GetValue(LayoutItemsProperty);
 
             private set => this.SetValue(LayoutItemsProperty, value);
         }
@@ -236,7 +236,7 @@ namespace Client.LiveView.Views.Data
         /// </summary>
         private void Init()
         {
-            this.LayoutItems = new LayoutItemsCollection();
+            this.LayoutItems = new LayoutItemDOCollection();
         }
 
         /// <summary>

@@ -582,7 +582,7 @@ namespace Client.LiveView.Views.Data
                 {
                     deviceModel = new DeviceModel(deviceDto.DeviceId, null, deviceDto.DeviceServerId)
                     {
-                        Name = string.Empty,
+                        Names = new[] { string.Empty },
                     };
                 }
                 AuxDeviceViewFrame.Device = deviceModel;

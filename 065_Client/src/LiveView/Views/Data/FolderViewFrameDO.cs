@@ -190,7 +190,7 @@ namespace Client.LiveView.Views.Data
             this.LayoutItems.CollectionChanged += this.LayoutItems_CollectionChanged;
         }
 
-        private static void AddViews(LayoutItemsCollection layoutItems, IList<ViewGroupItem> viewItems)
+        private static void AddViews(LayoutItemDOCollection layoutItems, IList<ViewGroupItem> viewItems)
         {
             foreach (LayoutItemDO childItem in layoutItems)
             {

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Client.Common;
+using GridConfigurationMode = Client.Views.Data.GridConfigurationMode;
 
 namespace Client.LiveView.Views.Data
 {
@@ -22,6 +23,14 @@ namespace Client.LiveView.Views.Data
             // Both constructors call Init so that GridConfig is never null after construction;
             // UpdateGridConfig depends on this.
             this.Init();
+        }
+
+        /// <summary>
+        /// Initializes a new, unsaved instance of the <see cref="GridViewFrame"/> class on a server.
+        /// </summary>
+        public GridViewFrame(ServerId serverId)
+            : this(null, null, serverId)
+        {
         }
 
         /// <summary>

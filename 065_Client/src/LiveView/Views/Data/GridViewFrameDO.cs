@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common.Cameras.Data;
+using GridConfigurationMode = Client.Views.Data.GridConfigurationMode;
 
 #endregion
 
@@ -132,7 +133,7 @@ namespace Client.LiveView.Views.Data
         /// Updates the layout configuration based on the layout items configuration
         /// </summary>
         /// <param name="layoutItems">Layout items to update from</param>
-        public void UpdateGridConfig(LayoutItemsCollection layoutItems)
+        public void UpdateGridConfig(LayoutItemDOCollection layoutItems)
         {
             if (layoutItems == null)
             {

@@ -24,6 +24,28 @@ namespace Client.LiveView.Views.Data
         /// <summary>
         ///  Gets or Sets the viewframe id.
         /// </summary>
+        /// <summary>
+        /// DependencyProperty as the backing store for IsPrivate.
+        /// </summary>
+        public static readonly DependencyProperty IsPrivateProperty =
+            DependencyProperty.Register("IsPrivate", typeof(bool), typeof(ViewGroupItem));
+
+        /// <summary>
+        /// Gets or sets a value indicating whether the view is private.
+        /// </summary>
+        public bool IsPrivate
+        {
+            get
+            {
+                return (bool)GetValue(IsPrivateProperty);
+            }
+
+            set
+            {
+                SetValue(IsPrivateProperty, value);
+            }
+        }
+
         public int Id
         {
             get

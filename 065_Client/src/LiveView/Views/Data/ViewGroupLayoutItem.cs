@@ -34,6 +34,19 @@ namespace Client.LiveView.Views.Data
         }
 
         /// <summary>
+        /// A new item for a frame, e.g. a dynamic split whose layout items were arranged automatically (autoArrange).
+        /// </summary>
+        public ViewGroupLayoutItem(ViewFrame viewFrame, bool autoArrange = false) : this(viewFrame, false, 0)
+        {
+            AutoArrange = autoArrange;
+        }
+
+        /// <summary>
+        /// Gets a value indicating whether the frame's layout items were arranged automatically when the item was made.
+        /// </summary>
+        public bool AutoArrange { get; }
+
+        /// <summary>
         /// This constructor is used only by Clone, to keep the same frame reference and index.
         /// </summary>
         private ViewGroupLayoutItem(int? id, int? version, ServerId serverId, bool viewIsOwned, ViewFrame viewFrame, int viewIndex) : base(id, version, serverId, viewIsOwned)

@@ -101,7 +101,7 @@ namespace Client.LiveView.Views.MapItems
 
             // Clearing the name marks the device as not found in Name and IsDeviceStatusOk until
             // the server is added back.
-            this.ViewFrame.Device.Name = string.Empty;
+            this.ViewFrame.Device.Names = new[] { string.Empty };
             NotifyAllPropertiesChanged();
         }
 

@@ -13,6 +13,7 @@ using Telvonex.MediaEngine.Streaming.Data;
 using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.Customization;
+using Client.LiveView.CameraFeatures.UI;
 using Client.LiveView.OnScreenControl;
 using Client.LiveView.OnScreenControl.UI;
 using Client.LiveView.Ptz;
@@ -62,6 +63,7 @@ namespace Client.LiveView.Views.UI
 
             OnScreenControlWindowViewModel = new OnScreenControlWindowViewModel();
             OnScreenControlOverlayViewModel = new OnScreenControlOverlayViewModel();
+            CameraFeatureWindowViewModel = new CameraFeatureWindowViewModel();
         }
 
         public ICommand NavigateBackCommand
@@ -86,6 +88,21 @@ namespace Client.LiveView.Views.UI
         {
             get { return Get<OnScreenControlWindowViewModel>("OnScreenControlWindowViewModel"); }
             set { Set((OnScreenControlWindowViewModel)value, "OnScreenControlWindowViewModel"); }
+        }
+
+        /// <summary>
+        /// The camera feature services' input window for this frame.
+        /// </summary>
+        public CameraFeatureWindowViewModel CameraFeatureWindowViewModel
+        {
+            get { return Get<CameraFeatureWindowViewModel>("CameraFeatureWindowViewModel"); }
+            set { Set((CameraFeatureWindowViewModel)value, "CameraFeatureWindowViewModel"); }
+        }
+
+        public bool IsContextMenuOpen
+        {
+            get { return Get<bool>("IsContextMenuOpen"); }
+            set { Set(value, "IsContextMenuOpen"); }
         }
 
         public OnScreenControlOverlayViewModel OnScreenControlOverlayViewModel
@@ -241,7 +258,7 @@ namespace Client.LiveView.Views.UI
                 // does not run.
                 if (Camera != null)
                 {
-                    liveViewAuditLog.LiveStreamingStarted(Camera.Name, Camera.ServerId);
+                    liveViewAuditLog.LiveStreamingStarted(Camera.Id, Camera.ServerId);
                 }
                 else
                 {
@@ -256,7 +273,7 @@ namespace Client.LiveView.Views.UI
             {
                 if (Camera != null)
                 {
-                    liveViewAuditLog.LiveStreamingStopped(Camera.Name, Camera.ServerId);
+                    liveViewAuditLog.LiveStreamingStopped(Camera.Id, Camera.ServerId);
                 }
                 else
                 {

@@ -173,7 +173,7 @@ namespace Client.LiveView.Views.UI
         }
 
         /// <summary>
-        /// Returns false when no sequence control with a SequenceViewFrameViewModel is present.
+        /// Returns false when the page shows no sequence (no SequenceViewFrameViewModel).
         /// </summary>
         public bool SalvoNextCamera()
         {
@@ -403,10 +403,10 @@ namespace Client.LiveView.Views.UI
 
         private SequenceViewFrameViewModel GetSequenceViewFrameViewModel()
         {
-            var sequenceViewFrameControl = DataBindingHelper.FindVisualChild<SequenceViewFrameControl>(this);
-            // Null both when no sequence control exists and when its DataContext is some other
-            // type.
-            return sequenceViewFrameControl?.DataContext as SequenceViewFrameViewModel;
+            // Sequence frames have no control class of their own (they are shown through a data
+            // template); the page's frame view model is the sequence's when the page shows one.
+            // Null when the page shows no sequence.
+            return (DataContext as IViewPageViewModel)?.ViewFrameViewModel as SequenceViewFrameViewModel;
         }
 
         private bool HasNavigationHistory()

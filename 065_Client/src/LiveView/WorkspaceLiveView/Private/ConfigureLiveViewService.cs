@@ -63,7 +63,7 @@ namespace Client.LiveView.WorkspaceLiveView.Private
 
                                                                     var mediaProfileCameraDtoCollection =
                                                                         await mediaProfileService.GetCameraMediaProfilesAsync(cameraIds.Select(id => new CameraId(id, serverId)).ToList(), ct);
-                                                                    return mediaProfileCameraDtoCollection.ConvertToStreamConfigurationDoList(serverId);
+                                                                    return new ObservableCollection<StreamConfigurationModel>(AcsDtoDOConverter.ConvertToStreamConfigurationDoList(mediaProfileCameraDtoCollection, serverId));
                                                                 });
         }
     }

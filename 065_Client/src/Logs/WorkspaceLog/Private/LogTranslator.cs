@@ -789,7 +789,7 @@ namespace Client.Logs.WorkspaceLog.Private
                                                                              GetKeyValue(
                                                                                          log,
                                                                                          LogKey
-                                                                                             .LogDescriptionForDatabaseTransactionsHigh));
+                                                                                             .DatabaseTransactions));
                 case LogType.CameraReloaded:
                     return string.Format(
                                                              CultureInfo.CurrentCulture,

@@ -77,16 +77,17 @@ namespace Client.Logs.WorkspaceLog.Private
         /// </summary>
         protected override async Task SearchFunctionAsync(DateTimeInterval searchInterval, IResults<List<LogAndAlarmResult>> results, System.Threading.CancellationToken ct)
         {
-            IRemoteResults<LogSeachResultDto> remoteLogResults = new RemoteResults<LogSeachResultDto>(
-                resultDto =>
+            // The facade searches one server at a time; its log batches carry no server id, so each is tagged with the server searched.
+            Func<ServerId, IRemoteResults<IList<LogObjectDto>>> remoteLogResults = serverId => new RemoteResults<IList<LogObjectDto>>(
+                dtos =>
                 {
                     // The Where predicate writes logModel and the Select right after it reads it,
                     // so this only works because LINQ evaluates both lambdas for one element
                     // before moving on; entries TryCreateLogModel rejects are dropped.
                     LogModel logModel = null;
-                    var filterResult = resultDto.Results.Where(l => TryCreateLogModel(l, out logModel)).Select(l => logModel).ToList();
+                    var filterResult = dtos.Where(l => TryCreateLogModel(l, out logModel)).Select(l => logModel).ToList();
 
-                    var resultObject = new LogAndAlarmResult(filterResult, new List<AlarmModel>(), resultDto.ServerId);
+                    var resultObject = new LogAndAlarmResult(filterResult, new List<AlarmModel>(), serverId);
                     results.Post(new List<LogAndAlarmResult> { resultObject });
                 });
 
@@ -105,13 +106,13 @@ namespace Client.Logs.WorkspaceLog.Private
                     }
                 });
 
-            await logFacade.SearchLogsAndAlarmsFromServerAsync(
-                serverInformationService.GetAllServerIds().Convert(serverId => new ServerIdDto(serverId)),
+            await Task.WhenAll(serverInformationService.GetAllServerIds().Select(serverId => logFacade.SearchLogsFromServerAsync(
+                new ServerIdDto(serverId),
                 searchInterval.StartDateTime,
                 searchInterval.EndDateTime,
-                remoteLogResults,
+                remoteLogResults(serverId),
                 remoteAlarmResults,
-                ct);
+                ct)));
 
             // Waits until every posted batch has been handled, so the search does not count as
             // finished while results are still queued.

@@ -14,7 +14,7 @@ namespace Client.Management.AssignIP.UI
 
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
-            if (!Client.Common.UI.ValidationRules.IPRangeValidationRule.IsValid(value))
+            if (!Telvonex.Net.Range.IPRanges.TryParse(value as string, out _))
                 return new ValidationResult(false, Message);
             return ValidationResult.ValidResult;
         }

@@ -77,6 +77,14 @@ namespace Client.Management.Certificates.Commands
             return GetValidDevices(hasHttpsSupport, true, CheckType.Https);
         }
 
+        /// <summary>
+        /// Devices that support both HTTPS and 802.1X, as the combined certificate serves both.
+        /// </summary>
+        public IReadOnlyList<DeviceViewModel> GetValidDevicesReadyForCombined()
+        {
+            return GetValidDevices(device => hasHttpsSupport(device) && hasDot1xSupport(device), true, CheckType.Dot1X);
+        }
+
         private static IReadOnlyList<InvalidDeviceViewModel> CreateInvalidDeviceViewModels(IEnumerable<DeviceViewModel> invalidDevices, CheckType checkType)
         {
             var invalidDevicesList = new List<InvalidDeviceViewModel>();

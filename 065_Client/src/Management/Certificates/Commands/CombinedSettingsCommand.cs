@@ -36,10 +36,10 @@ namespace Client.Management.Certificates.Commands
             DeviceSelectionCommandParameters deviceSelectionParameters,
             ICertificateManagementRemoteService certificateManagementRemoteService,
             Func<PasswordDialogViewModel> passProvider,
-            IServerSelectionService serverSelectionService,
+            IServerInformationService serverInformationService,
             IPreInstallService preInstallService,
             IInstallCertificateService installCertificateService) :
-            base(viewService, generalUserSettings, deviceSelectionParameters, developmentFeatures, filterService, invalidDeviceService, certificateManagementRemoteService, passProvider, serverSelectionService, preInstallService)
+            base(viewService, generalUserSettings, deviceSelectionParameters, developmentFeatures, filterService, invalidDeviceService, certificateManagementRemoteService, passProvider, serverInformationService, preInstallService)
         {
             this.viewService = viewService;
             this.certificateManagementRemoteService = certificateManagementRemoteService;

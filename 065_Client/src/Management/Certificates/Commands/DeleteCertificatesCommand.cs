@@ -49,10 +49,10 @@ namespace Client.Management.Certificates.Commands
         {
             // Only devices that already have configurations qualify, so devices with nothing to
             // delete are left out.
-            var validDevices = GetValidDevicesWithCertificateSupport(withConfigsExisting: true);
+            var validDevices = GetValidDevicesWithCertificateSupport(true);
             if (!validDevices.Any()) { return; }
 
-            var certificates = await CertificateManagementRemoteService.TryGetCertificatesAsync(Owner, validDevices);
+            var certificates = await CertificateManagementRemoteService.TryGetCertificatesToDeleteAsync(Owner, validDevices);
             // A null result ends the command before any dialog is created.
             if (certificates == null) { return; }
 

@@ -74,7 +74,7 @@ namespace Client.Management.Certificates.Commands
 
             if (isEnable)
             {
-                var devicesReadyToEnable = GetValidDevicesReadyForDot1X();
+                var devicesReadyToEnable = GetValidDevicesWithDot1XSupport();
                 // Distinct server ids of the devices, needed when a passphrase newly entered by
                 // the user must be handled per server.
                 var deviceServerIds = devicesReadyToEnable.Select(d => d.ServerId).Distinct().AsReadOnly();

@@ -3,8 +3,8 @@ namespace Client.Management.Certificates.Commands
     using System.Linq;
     using System.Threading.Tasks;
     using Application.Settings;
-    using WorkspaceCameraManagement.ManagementView.DeviceList;
-    using WorkspaceCameraManagement.ManagementView.DeviceList.Commands;
+    using DeviceManagement.List.DeviceList;
+    using DeviceManagement.List.DeviceList.Commands;
     using Telvonex.UI.Mvvm;
     using Common.InvalidDevices;
     using CA.Core.FeatureToggling;

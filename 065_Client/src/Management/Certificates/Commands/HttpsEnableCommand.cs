@@ -90,7 +90,7 @@ namespace Client.Management.Certificates.Commands
 
             if (isEnable)
             {
-                IReadOnlyList<DeviceViewModel> devicesReadyToEnable = GetValidDevicesReadyForHttps();
+                IReadOnlyList<DeviceViewModel> devicesReadyToEnable = GetValidDevicesWithHttpsSupport();
                 var deviceServerIds = devicesReadyToEnable.Select(d => d.ServerId).Distinct().AsReadOnly();
 
                 if (!devicesReadyToEnable.Any())

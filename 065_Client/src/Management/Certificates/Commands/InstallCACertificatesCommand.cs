@@ -8,8 +8,8 @@ namespace Client.Management.Certificates.Commands
     using System.Linq;
     using System.Windows;
     using Application.Settings;
-    using WorkspaceCameraManagement.ManagementView.DeviceList;
-    using WorkspaceCameraManagement.ManagementView.DeviceList.Commands;
+    using DeviceManagement.List.DeviceList;
+    using DeviceManagement.List.DeviceList.Commands;
     using Telvonex.UI.Mvvm;
     using Common.InvalidDevices;
     using CA.Core.Certificates;
@@ -118,7 +118,7 @@ namespace Client.Management.Certificates.Commands
             // CA certificates are installed without a passphrase, so an empty string is passed.
             var certificateToBeInstalled = new CertificateToBeInstalled(filePath, 
                                                                         System.IO.File.ReadAllBytes( filePath ), 
-                                                                        CertificateTypeDto.CA, 
+                                                                        CertificateType.CACertificate, 
                                                                         string.Empty );
 
             return preInstallService.GetPreInstallInfoCA(validDevices, certificateToBeInstalled);

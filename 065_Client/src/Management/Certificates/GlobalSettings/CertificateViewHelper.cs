@@ -45,13 +45,17 @@ namespace Client.Management.Certificates.GlobalSettings
         private readonly Func<int, IssueCertificateDialogViewModel> issueProvider;
         private readonly ICertificateAuthorityFacade certificateAuthorityFacade;
         private readonly IProgressService progressService;
+        private readonly ICertificateFacade certificateFacade;
+        private readonly ICertificateSettingsFacade certificateSettingsFacade;
 
         public CertificateViewHelper(IManagementUserSettings managementUserSettings, IViewModelBase viewModelBase,
             IViewService viewService, IPreInstallService preInstallService,
             Func<PasswordDialogViewModel> passProvider, Func<int, IssueCertificateDialogViewModel> issueProvider,
             ICertificateAuthorityFacade certificateAuthorityFacade,
-            IProgressService progressService)
+            IProgressService progressService, ICertificateFacade certificateFacade, ICertificateSettingsFacade certificateSettingsFacade)
         {
+            this.certificateSettingsFacade = certificateSettingsFacade;
+            this.certificateFacade = certificateFacade;
             this.managementUserSettings = managementUserSettings;
 
             this.viewModelBase = viewModelBase;
@@ -336,6 +340,90 @@ namespace Client.Management.Certificates.GlobalSettings
         /// Returns null on a cancelled dialog or passphrase, or when a required key is missing. A
         /// non-null result may still hold a failure status.
         /// </summary>
+        /// <summary>
+        /// Asks for the passphrase of a new CA; null when the user cancels.
+        /// </summary>
+        public string AskUserForNewPassPhrase()
+        {
+            return TryGetPassphrase(out var passphrase, true) ? passphrase : null;
+        }
+
+        /// <summary>
+        /// Lets the user pick a CA certificate file; null when cancelled.
+        /// </summary>
+        public PreInstallCertificateViewModel? TryImportCACertificate(bool withPrivateKey)
+        {
+            return SelectCertificate(withPrivateKey);
+        }
+
+        /// <summary>
+        /// Has the server generate a CA certificate under the passphrase; the read certificate and its raw bytes, or
+        /// null when generating or reading it failed.
+        /// </summary>
+        public async Task<Tuple<PreInstallCertificateViewModel, byte[]>> TryGenerateCACertificateAsync(ServerId serverId, string passphrase)
+        {
+            var rawData = await certificateFacade.TryGenerateCACertificateAsync((WindowsClientApi.Common.ServerManagement.ServerIdDto)serverId, passphrase, null);
+            var certificate = rawData == null ? null : TryRetrieveCertificate(null, rawData, true, passphrase, true);
+            return certificate == null ? null : Tuple.Create(certificate, rawData);
+        }
+
+        /// <summary>
+        /// Lets the user pick a CA (PFX) and adds it to the server's certificate store; null when cancelled or refused.
+        /// </summary>
+        public async Task<InstalledCertificateAuthorityDto?> ImportCertificateToStoreAsync(ServerId serverId)
+        {
+            var preinstallResult = SelectCertificate(true);
+            if (preinstallResult == null || preinstallResult.PreInstallResult != CertificatePreInstallResult.Success)
+            {
+                return null;
+            }
+
+            try
+            {
+                return await certificateSettingsFacade.ImportCertificateToStoreAsync(serverId, CreateSetDto(preinstallResult));
+            }
+            catch (Exception ex) when (ex.IsNotFatal())
+            {
+                Log.Warn($"Failed to import certificate to store: {ex}");
+                ShowErrorDialog(Resources.CertificateManagement_CertificateIsInvalid);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Has the server create a self-signed CA in its store; null when it failed.
+        /// </summary>
+        public async Task<InstalledCertificateAuthorityDto?> GenerateCertificateToStoreAsync(ServerId serverId, CreateSelfSignedCaDto request)
+        {
+            try
+            {
+                return await certificateSettingsFacade.GenerateCertificateToStoreAsync(serverId, request);
+            }
+            catch (Exception ex) when (ex.IsNotFatal())
+            {
+                Log.Warn($"Failed to generate certificate in store: {ex}");
+                ShowErrorDialog(Resources.CertificateManagement_CertificateAuthorityGenerationFailed);
+                return null;
+            }
+        }
+
+        /// <summary>
+        /// Saves the store certificate with the thumbprint to a file the user picks.
+        /// </summary>
+        public async Task SaveStoreCertificateToFileAsync(string thumbprint, bool withPrivateKey, ServerId serverId)
+        {
+            var export = await certificateSettingsFacade.GetCertificateFromStoreAsync(serverId, thumbprint, withPrivateKey);
+            SaveCaCertificateToFile(withPrivateKey ? export?.PrivateCertificate : export?.PublicCertificate, withPrivateKey, serverId, export?.PrivatePassphrase);
+        }
+
+        /// <summary>
+        /// Moves a CA kept by an older version into the server's store; null when there is none.
+        /// </summary>
+        public Task<InstalledCertificateAuthorityDto?> TryRecoverMigratedCertificateAuthorityAsync(ServerId serverId)
+        {
+            return certificateSettingsFacade.RecoverMigratedCertificateAuthorityAsync(serverId)!;
+        }
+
         public PreInstallCertificateViewModel? SelectCertificate(bool withPrivateKey)
         {
             var dlgSettings = new OpenFileDialogSettings

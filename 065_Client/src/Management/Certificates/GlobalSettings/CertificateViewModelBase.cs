@@ -149,7 +149,7 @@ namespace Client.Management.Certificates.GlobalSettings
                 Title,
                 MessageBoxButton.OK,
                 MessageBoxImage.Warning,
-                telemetry: UserInteractionTelemetryResources.FailedToApplyConfiguration);
+                dialogTelemetryName: UserInteractionTelemetryResources.FailedToApplyConfiguration);
         }
 
         /// <summary>

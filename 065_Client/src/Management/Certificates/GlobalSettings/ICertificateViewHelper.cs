@@ -20,6 +20,13 @@ namespace Client.Management.Certificates.GlobalSettings {
         void ShowImportedCertificateInvalidErrorDialog();
         void ShowImportedCertificateChainInvalidErrorDialog();
         PreInstallCertificateViewModel SelectCertificate(bool withPrivateKey);
+        string AskUserForNewPassPhrase();
+        Task<WindowsClientApi.DeviceHandling.Certificates.InstalledCertificateAuthorityDto> ImportCertificateToStoreAsync(ServerId serverId);
+        Task<WindowsClientApi.DeviceHandling.Certificates.InstalledCertificateAuthorityDto> GenerateCertificateToStoreAsync(ServerId serverId, WindowsClientApi.DeviceHandling.Certificates.CreateSelfSignedCaDto request);
+        Task SaveStoreCertificateToFileAsync(string thumbprint, bool withPrivateKey, ServerId serverId);
+        Task<WindowsClientApi.DeviceHandling.Certificates.InstalledCertificateAuthorityDto> TryRecoverMigratedCertificateAuthorityAsync(ServerId serverId);
+        PreInstallCertificateViewModel TryImportCACertificate(bool withPrivateKey);
+        Task<System.Tuple<PreInstallCertificateViewModel, byte[]>> TryGenerateCACertificateAsync(ServerId serverId, string passphrase);
 
     }
 }

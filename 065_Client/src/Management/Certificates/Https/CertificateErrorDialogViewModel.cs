@@ -82,7 +82,7 @@ namespace Client.Management.Certificates.Https
             get
             {
                 // Limits the displayed link text to 80 characters.
-                return FormattingTools.SecureAddressLinkFormat.LinkName(this.device.Address.ToString(), 80);
+                return CA.Core.Text.FormattingTools.SecureAddressLinkFormat.LinkName(this.device.Address.ToString(), 80);
             }
         }
 
@@ -293,7 +293,7 @@ namespace Client.Management.Certificates.Https
             Log.Info("ControlEvent - Open camera web page");
             // Uses 0 here, whereas the displayed address uses 80, so the full link address is
             // opened.
-            DeviceListCommands.WebHyperlinkCommand.Execute(FormattingTools.SecureAddressLinkFormat.LinkAddress(this.device.Address.ToString(), 0));
+            DeviceListCommands.WebHyperlinkCommand.Execute(CA.Core.Text.FormattingTools.SecureAddressLinkFormat.LinkAddress(this.device.Address.ToString(), 0));
         }
     }
 }

@@ -53,7 +53,7 @@ namespace Client.Management.Certificates.Install
     {
       // File.ReadAllBytes runs on the calling thread before progress is shown, and any I/O
       // exception escapes without a progress dialog.
-      var certificateToBeInstalled = certificateFilePaths.Convert(path => new CertificateToBeInstalled(path, File.ReadAllBytes(path), certificateType, Password));
+      var certificateToBeInstalled = certificateFilePaths.Convert(path => new CertificateToBeInstalled(path, File.ReadAllBytes(path), Converter.ToInstallCertificateType(certificateType), Password));
       var result = await progressService.ShowProgressWithTelemetryAsync<bool>(this, async (model, ct) =>
       {
         model.Title = Title;

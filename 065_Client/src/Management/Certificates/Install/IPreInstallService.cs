@@ -24,4 +24,8 @@ public interface IPreInstallService
     /// <param name="password">Optional password.</param>
     /// <returns>Result depending on certificate type, status and localization text. Includes a byte[] with the contents of the file.</returns>
     PreInstallCertificateViewModel GetPreInstallInfoCA(string filePath, string password = "");
+
+    PreInstallCertificateViewModel GetPreInstallInfoCA(System.Collections.Generic.IReadOnlyList<DeviceManagement.List.DeviceList.DeviceViewModel> devices, CA.Core.Certificates.CertificateToBeInstalled file);
+
+    System.Threading.Tasks.Task<System.Collections.Generic.IReadOnlyList<PreInstallCertificateViewModel>> GetPreInstallInfoCSAsync(System.Collections.Generic.IReadOnlyList<DeviceManagement.List.DeviceList.DeviceViewModel> devices, System.Collections.Generic.IEnumerable<CA.Core.Certificates.CertificateToBeInstalled> files, System.Threading.CancellationToken ct);
 }

@@ -36,7 +36,7 @@ namespace Client.Management.Certificates.Install
         {
             //We're guaranteed at least one entry or else the dialog wouldn't have been opened
             //All must have the same certificate type, so just check one
-            get { return ResourceHelper.GetInstallTitle(Certificates.First().CertificateType); }
+            get { return ResourceHelper.GetInstallTitle(Client.Management.Certificates.Private.Converter.ToCertificateTypeDto(Certificates.First().CertificateType)); }
         }
 
         /// <summary>

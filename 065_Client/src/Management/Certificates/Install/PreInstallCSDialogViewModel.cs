@@ -26,7 +26,7 @@ namespace Client.Management.Certificates.Install
       get
       {
         // First() throws when the list is empty, so callers must pass at least one certificate.
-        return ResourceHelper.GetInstallTitle(Certificates.First().CertificateType);
+        return ResourceHelper.GetInstallTitle(Client.Management.Certificates.Private.Converter.ToCertificateTypeDto(Certificates.First().CertificateType));
       }
     }
 

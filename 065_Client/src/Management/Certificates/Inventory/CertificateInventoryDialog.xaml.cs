@@ -33,10 +33,10 @@ namespace Client.Management.Certificates.Inventory
         private static DialogSettings GetColumnSettings()
         {
             var columnSettings = new DialogSettings();
-            columnSettings.Register(nameof(CertificateViewModel.DeviceModel), DefaultColumnWidths.DeviceModel);
-            columnSettings.Register(nameof(CertificateViewModel.MacAddress), DefaultColumnWidths.DeviceMacAddress);
-            columnSettings.Register(nameof(CertificateViewModel.DeviceAddress), DefaultColumnWidths.DeviceAddress);
-            columnSettings.Register(nameof(CertificateViewModel.HostName), DefaultColumnWidths.DeviceHostName);
+            columnSettings.Register("DeviceModel", DefaultColumnWidths.DeviceModel);
+            columnSettings.Register("MacAddress", DefaultColumnWidths.DeviceMacAddress);
+            columnSettings.Register("DeviceAddress", DefaultColumnWidths.DeviceAddress);
+            columnSettings.Register("HostName", DefaultColumnWidths.DeviceHostName);
             columnSettings.Register(nameof(CertificateViewModel.IssuedBy), DefaultColumnWidths.CertificateIssuedBy);
             columnSettings.Register(nameof(CertificateViewModel.IssuedTo), DefaultColumnWidths.CertificateIssuedTo);
             columnSettings.Register(nameof(CertificateViewModel.ValidTo), DefaultColumnWidths.CertificateValidTo);

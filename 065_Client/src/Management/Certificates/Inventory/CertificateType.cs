@@ -13,5 +13,6 @@ namespace Client.Management.Certificates.Inventory
         ClientServer,
         SelfSigned,
         Intermediate,
+        Unknown,
     }
 }

@@ -42,7 +42,7 @@ public partial class DeleteDialog : ChromeWindow
         // hidden; all other columns are registered visible.
         columnSettings.Register("Name", DefaultColumnWidths.DeviceName);
         columnSettings.Register("InUse", DefaultColumnWidths.CertificateInUse);
-        columnSettings.Register("MacAddress", DefaultColumnWidths.DeviceMacAddress, isVisible: false);
+        columnSettings.Register("MacAddress", DefaultColumnWidths.DeviceMacAddress, defaultIsVisible: false);
         columnSettings.Register("IpAddress", DefaultColumnWidths.DeviceAddress);
         columnSettings.Register("Hostname", DefaultColumnWidths.DeviceHostName);
         columnSettings.Register("IssuedTo", DefaultColumnWidths.CertificateIssuedTo);

@@ -44,7 +44,8 @@ namespace Client.Management.Certificates.Inventory
 
             HasCertificate = true;
             CertificateId = certificateDto.Id;
-            CertificateType = Converter.ToCertificateType(certificateDto.CertificateType);
+            // The DTO member of the same name; a type this list lacks is Unknown (shown with no type text).
+            CertificateType = Enum.TryParse(certificateDto.CertificateType.ToString(), out CertificateType type) ? type : CertificateType.Unknown;
             IssuedBy = issuer;
             IssuedTo = subject;
             etv = certificateDto.ValidTo;

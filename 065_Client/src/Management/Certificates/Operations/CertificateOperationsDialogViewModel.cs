@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Telvonex.UI;
 using Telvonex.UI.Mvvm;
-using Client.Management.DeviceManagement.List.DeviceList;
+using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
 
 namespace Client.Management.Certificates.Operations
     {

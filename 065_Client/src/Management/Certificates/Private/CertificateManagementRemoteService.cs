@@ -29,16 +29,19 @@ namespace Client.Management.Certificates.Private
     {
         private readonly IProgressService progressService;
         private readonly WcaCert.ICertificateFacade certificateFacade;
+        private readonly WcaCert.IDot1XCertificateFacade dot1XCertificateFacade;
         private readonly WindowsClientApi.Services.Certificates.ICertificateAuthorityFacade certificateAuthorityFacade;
         private readonly IViewModelFactory viewModelFactory;
         private readonly Func<CertificateDeviceParameters, CertificateViewModel, CertificateDeviceViewModel> certificateDeviceProvider;
 
         public CertificateManagementRemoteService(IProgressService progressService, WcaCert.ICertificateFacade certificateFacade,
             WindowsClientApi.Services.Certificates.ICertificateAuthorityFacade certificateAuthorityFacade, IViewModelFactory viewModelFactory,
-            Func<CertificateDeviceParameters, CertificateViewModel, CertificateDeviceViewModel> certificateDeviceProvider)
+            Func<CertificateDeviceParameters, CertificateViewModel, CertificateDeviceViewModel> certificateDeviceProvider,
+            WcaCert.IDot1XCertificateFacade dot1XCertificateFacade)
         {
             this.progressService = progressService;
             this.certificateFacade = certificateFacade;
+            this.dot1XCertificateFacade = dot1XCertificateFacade;
             this.certificateAuthorityFacade = certificateAuthorityFacade;
             this.viewModelFactory = viewModelFactory;
             this.certificateDeviceProvider = certificateDeviceProvider;
@@ -198,6 +201,38 @@ namespace Client.Management.Certificates.Private
             return certificateFacade.GetCASettingsAsync((Walc.ServerIdDto)serverId);
         }
 
+        public Task<WcaCert.CertificateSettingsDto> GetCertificateSettingsAsync(IViewModelBase viewModelHost, Telvonex.ClientCommunication.Servers.ServerId serverId)
+        {
+            viewModelHost.RequiresNotNull();
+            return certificateFacade.GetCertificateSettingsAsync((Walc.ServerIdDto)serverId);
+        }
+
+        public async Task<bool> SetCertificateSettingsAsync(IViewModelBase viewModelHost, Telvonex.ClientCommunication.Servers.ServerId serverId, WcaCert.CertificateSettingsDto settings)
+        {
+            viewModelHost.RequiresNotNull();
+            await certificateFacade.SetCertificateSettingsAsync((Walc.ServerIdDto)serverId, settings, CancellationToken.None);
+            return true;
+        }
+
+        public Task<WcaCert.SecuritySettingsDto> GetSecuritySettingsAsync(IViewModelBase viewModelHost, Telvonex.ClientCommunication.Servers.ServerId serverId)
+        {
+            viewModelHost.RequiresNotNull();
+            return dot1XCertificateFacade.GetSecuritySettingsAsync((Walc.ServerIdDto)serverId);
+        }
+
+        public async Task<bool> SetSecuritySettingsAsync(IViewModelBase viewModelHost, Telvonex.ClientCommunication.Servers.ServerId serverId, WcaCert.SecuritySettingsDto settings)
+        {
+            viewModelHost.RequiresNotNull();
+            await dot1XCertificateFacade.SetSecuritySettingsAsync((Walc.ServerIdDto)serverId, settings, CancellationToken.None);
+            return true;
+        }
+
+        public Task<bool> StartSetDot1XSettingsJobAsync(IViewModelBase viewModelHost, Telvonex.ClientCommunication.Servers.ServerId serverId, WcaCert.Dot1XSettingsDto settings)
+        {
+            viewModelHost.RequiresNotNull();
+            return dot1XCertificateFacade.StartSetDot1XSettingsRootJobAsync((Walc.ServerIdDto)serverId, settings, CancellationToken.None);
+        }
+
         public async Task<bool> StartEnableHttpsJobAsync(IViewModelBase viewModelHost, IEnumerable<DeviceViewModel> devices, bool enable, string certificateAuthorityPassphrase)
         {
             viewModelHost.RequiresNotNull();
@@ -338,6 +373,188 @@ namespace Client.Management.Certificates.Private
                 return true;
 
             }, UserInteractionTelemetryResources.DeleteCertificate);
+        }
+
+        public async Task<bool> StartDeleteCertificatesJobAsync(IViewModelBase viewModelHost, IList<DeviceViewModel> devices, IList<Delete.CertificateViewModel> certificates)
+        {
+            viewModelHost.RequiresNotNull();
+            devices.RequiresNotNull();
+            certificates.RequiresNotNull();
+
+            if (!certificates.Any())
+            {
+                return false;
+            }
+
+            Log.Info("Starting delete certificates job.");
+
+            return await progressService.ShowProgressWithTelemetryAsync(viewModelHost, async (model, ct) =>
+            {
+                model.Title = Resources.CertificateManagement_ViewCertificatesTitle;
+                model.Message = Resources.CertificateManagement_DeleteProgress;
+
+                // One delete DTO per server: that server's devices with the checked certificates held there.
+                var deleteCertificatesDtos = new List<WcaCert.DeleteCertificatesDto>();
+                foreach (var deviceGroup in devices.Select(d => d.DeviceId).GroupBy(device => device.ServerId))
+                {
+                    var certificateIds = certificates.SelectMany(cert => cert.CertificateDtos)
+                        .Where(dto => dto.ServerId == deviceGroup.Key).Select(dto => dto.Id).Distinct().ToList();
+                    if (certificateIds.Any())
+                    {
+                        deleteCertificatesDtos.Add(new WcaCert.DeleteCertificatesDto(deviceGroup.Key, deviceGroup.Select(d => d.Id).ToList(), certificateIds));
+                    }
+                }
+                await certificateFacade.StartDeleteCertificatesRootJobAsync(deleteCertificatesDtos, ct);
+                return true;
+
+            }, UserInteractionTelemetryResources.DeleteCertificate);
+        }
+
+        public async Task<IReadOnlyList<Delete.CertificateViewModel>> TryGetCertificatesToDeleteAsync(IViewModelBase viewModelHost, IReadOnlyList<DeviceViewModel> devices)
+        {
+            viewModelHost.RequiresNotNull();
+            devices.RequiresNotNull();
+
+            if (!devices.Any())
+            {
+                return new List<Delete.CertificateViewModel>();
+            }
+
+            return await progressService.ShowProgressWithTelemetryAsync(viewModelHost, async (model, ct) =>
+            {
+                model.Title = Resources.CertificateManagement_ViewCertificatesTitle;
+                model.Message = Resources.CertificateManagement_RetrieveCertificatesProgress;
+
+                var certificates = await certificateFacade.GetAllCertificatesOnDevicesAsync(devices.Select(device => device.DeviceId).ToList(), ct);
+                return (IReadOnlyList<Delete.CertificateViewModel>)(certificates ?? new List<WcaCert.Dot1XCertificateDto>())
+                    .GroupBy(certificate => certificate.Thumbprint)
+                    .Select(group => new Delete.CertificateViewModel(group.ToList()))
+                    .ToList();
+
+            }, UserInteractionTelemetryResources.RetrievingCertificates);
+        }
+
+        public async Task<IReadOnlyList<DeviceCertificateViewModel>> TryGetAllCertificatesAsync(IViewModelBase viewModelHost, IReadOnlyList<DeviceViewModel> devices)
+        {
+            viewModelHost.RequiresNotNull();
+            devices.RequiresNotNull();
+
+            if (!devices.Any())
+            {
+                return new List<DeviceCertificateViewModel>();
+            }
+
+            return await progressService.ShowProgressWithTelemetryAsync(viewModelHost, async (model, ct) =>
+            {
+                model.Title = Resources.CertificateManagement_ViewCertificatesTitle;
+                model.Message = Resources.CertificateManagement_RetrieveCertificatesProgress;
+
+                var certificatesForDevices = await certificateFacade.GetAllCertificatesOnEachDeviceAsync(devices.Select(device => device.DeviceId).ToList(), ct);
+                var rows = new List<DeviceCertificateViewModel>();
+                foreach (var certificatesForDevice in certificatesForDevices ?? new List<WcaCert.CertificatesForDevicesDto>())
+                {
+                    foreach (var mapping in certificatesForDevice.DeviceCertificateMappings)
+                    {
+                        var device = devices.FirstOrDefault(d => d.DeviceId.Id == mapping.DeviceId && d.DeviceId.ServerId == certificatesForDevice.ServerId);
+                        if (device == null)
+                        {
+                            continue;
+                        }
+
+                        foreach (var certificate in certificatesForDevice.Certificates.Where(c => mapping.CertificateIds.Contains(c.Id)))
+                        {
+                            rows.Add(new DeviceCertificateViewModel(device, new WcaCert.DeviceCertificateDto
+                            {
+                                Id = certificate.Id,
+                                Thumbprint = certificate.Thumbprint,
+                                CertificateType = certificate.CertificateType,
+                                Issuer = certificate.Issuer,
+                                Subject = certificate.Subject,
+                                ValidTo = certificate.ValidTo,
+                                ValidityPeriodStatus = certificate.ValidityPeriodStatus,
+                                Details = certificate.Details?.ToList() ?? new List<WcaCert.CertificateDetailsDto>()
+                            }));
+                        }
+                    }
+                }
+                return (IReadOnlyList<DeviceCertificateViewModel>)rows;
+
+            }, UserInteractionTelemetryResources.RetrievingCertificates);
+        }
+
+        public Task<bool> StartInstallCACertificatesJobAsync(IViewModelBase viewModelHost, IEnumerable<Install.PreInstallCertificateViewModel> certificates)
+        {
+            return StartInstallCertificatesJobAsync(viewModelHost, certificates.ToList(), false, false);
+        }
+
+        public Task<bool> StartInstallCSCertificatesJobAsync(IViewModelBase viewModelHost, IEnumerable<Install.PreInstallCertificateViewModel> certificates)
+        {
+            return StartInstallCertificatesJobAsync(viewModelHost, certificates.ToList(), false, false);
+        }
+
+        public Task<bool> StartEnableCombinedJobAsync(IViewModelBase viewModelHost, IList<Install.PreInstallCertificateViewModel> certificates)
+        {
+            return StartInstallCertificatesJobAsync(viewModelHost, certificates, true, true);
+        }
+
+        public Task<bool> StartEnableCombinedJobUsingCombinedCertAsync(IViewModelBase viewModelHost, IList<Install.PreInstallCertificateViewModel> certificates)
+        {
+            return StartInstallCertificatesJobAsync(viewModelHost, certificates, true, true);
+        }
+
+        public Task<bool> StartEnableDot1XJobUsingClientCertAsync(IViewModelBase viewModelHost, IList<Install.PreInstallCertificateViewModel> certificates)
+        {
+            return StartInstallCertificatesJobAsync(viewModelHost, certificates, false, true);
+        }
+
+        public Task<bool> StartEnableHttpsJobUsingServerCertAsync(IViewModelBase viewModelHost, IList<Install.PreInstallCertificateViewModel> certificates)
+        {
+            return StartInstallCertificatesJobAsync(viewModelHost, certificates, true, false);
+        }
+
+        /// <summary>
+        /// Installs each certificate on its target devices (one request per server), then enables HTTPS and/or 802.1X
+        /// on those devices with the installed certificates (no CA passphrase).
+        /// </summary>
+        private async Task<bool> StartInstallCertificatesJobAsync(IViewModelBase viewModelHost, IList<Install.PreInstallCertificateViewModel> certificates, bool enableHttps, bool enableDot1X)
+        {
+            viewModelHost.RequiresNotNull();
+            certificates.RequiresNotNull();
+
+            if (!certificates.Any())
+            {
+                return false;
+            }
+
+            Log.Info("Starting install certificates job.");
+
+            return await progressService.ShowProgressWithTelemetryAsync(viewModelHost, async (model, ct) =>
+            {
+                model.Title = Resources.CertificateManagement_ViewCertificatesTitle;
+                model.Message = Resources.CertificateManagement_PreInstall_Progress;
+
+                var requests = certificates
+                    .SelectMany(cert => cert.TargetDevices.GroupBy(device => device.DeviceId.ServerId).Select(group => new WcaCert.InstallCertificateRequestDto(
+                        group.Key,
+                        group.Select(device => device.DeviceId.Id).ToList(),
+                        new WcaCert.CertificateFileDto(cert.FilePath, cert.CertificateRawData, Converter.ToCertificateTypeDto(cert.CertificateType), cert.Password))))
+                    .ToList();
+                await certificateFacade.StartInstallCertificatesRootJobAsync(requests, ct);
+
+                var devices = certificates.SelectMany(cert => cert.TargetDevices).Select(device => device.DeviceId).Distinct().ToList();
+                if (enableHttps)
+                {
+                    await certificateFacade.StartEnableDisableHttpsRootJobAsync(devices, true, null, ct);
+                }
+                if (enableDot1X)
+                {
+                    await certificateFacade.StartEnableDisableDot1XRootJobAsync(devices, true, null, ct);
+                }
+
+                // True only means the start requests returned. The jobs run after this call.
+                return true;
+
+            }, UserInteractionTelemetryResources.ReadingCertificates);
         }
     }
 }

@@ -30,6 +30,30 @@ namespace Client.Management.Certificates.Private
             throw Asserter.FailException(Txt.I($"Unknown certificate type: {dto}"));
         }
 
+        internal static CertTypeDto ToCertificateTypeDto(CertificateType certificateType)
+        {
+            switch (certificateType)
+            {
+                case CertificateType.CACertificate: return CertTypeDto.CA;
+                case CertificateType.Client: return CertTypeDto.Client;
+                case CertificateType.Server: return CertTypeDto.Server;
+                case CertificateType.ClientServer: return CertTypeDto.ClientServer;
+            }
+            throw Asserter.FailException(Txt.I($"Unknown certificate type: {certificateType}"));
+        }
+
+        internal static CertificateType ToInstallCertificateType(CertTypeDto dto)
+        {
+            switch (dto)
+            {
+                case CertTypeDto.CA: return CertificateType.CACertificate;
+                case CertTypeDto.Client: return CertificateType.Client;
+                case CertTypeDto.Server: return CertificateType.Server;
+                case CertTypeDto.ClientServer: return CertificateType.ClientServer;
+            }
+            throw Asserter.FailException(Txt.I($"Unknown certificate type: {dto}"));
+        }
+
         internal static ApiMode ToApiMode(this WindowsClientApi.DeviceHandling.Devices.ApiModeDto apiModeDto)
         {
             // Cast by underlying numeric value, not by name, so each ApiModeDto member maps to the

@@ -10,6 +10,7 @@ using Telvonex.Core.Logging;
 using Telvonex.Core.Text;
 
 using CA.Core.FileSystem;
+using CA.Core.IO;
 
 using Client.Application.Jobs;
 using Client.Common;

@@ -142,6 +142,11 @@ namespace Client.Management.Common.Devices
 
         public DeviceFeatureGroup OnScreenControls { get => Get<DeviceFeatureGroup>(); set => Set(value); }
 
+        /// <summary>
+        /// The device's server is a remote access server (set by the camera caches from the server information).
+        /// </summary>
+        public bool IsOnRemoteAccessServer { get => Get<bool>(); set => Set(value); }
+
         public bool IsCamera { get => Get<bool>(); set => Set(value); }
 
         public bool IsPlaceholder

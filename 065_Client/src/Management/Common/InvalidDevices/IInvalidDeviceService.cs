@@ -3,6 +3,7 @@ namespace Client.Management.Common.InvalidDevices;
 using System.Collections.Generic;
 using Telvonex.UI.Mvvm;
 using DeviceManagement.List.DeviceList;
+using CameraManagementDevice = WorkspaceCameraManagement.ManagementView.DeviceList.DeviceViewModel;
 
 /// <summary>
 /// Invalid-device checks and capability tests for the selected devices. Each Show method returns
@@ -75,4 +76,15 @@ public interface IInvalidDeviceService
     /// <param name="model">The device model.</param>
     /// <returns>Status description.</returns>
     string GetStatus(DeviceViewModel model);
+
+    /// <summary>
+    /// The same checks for the devices of the camera management device list.
+    /// </summary>
+    bool ShowInvalidDevices(IViewModelBase owner, IEnumerable<CameraManagementDevice> invalidDevices, bool isCancelable);
+
+    bool ShowInvalidDevicesIfAny(IViewModelBase owner, IEnumerable<CameraManagementDevice> selectedDevices);
+
+    bool IsFullySupported(CameraManagementDevice device);
+
+    bool SupportsUserManagement(CameraManagementDevice device);
 }

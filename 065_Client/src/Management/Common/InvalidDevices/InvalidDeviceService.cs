@@ -1,6 +1,7 @@
 using Telvonex.UI.Mvvm;
 using Client.Management.DeviceManagement.List.DeviceList;
 using WindowsClientApi.DeviceHandling.Devices;
+using CameraManagementDevice = Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.DeviceViewModel;
 
 namespace Client.Management.Common.InvalidDevices
 {
@@ -77,5 +78,31 @@ namespace Client.Management.Common.InvalidDevices
         /// their own status.
         /// </summary>
         public string GetStatus(DeviceViewModel model) => IsFullySupportedVapixOrOnvifDevice(model) ? model.Status : Properties.Resources.CameraManagement_UnsupportedOperation;
+
+        public bool ShowInvalidDevices(IViewModelBase owner, IEnumerable<CameraManagementDevice> invalidDevices, bool isCancelable)
+        {
+            var deviceList = invalidDevices.Select(invalidDevice => new InvalidDeviceViewModel(invalidDevice.Address, invalidDevice.MacAddress, IsFullySupported(invalidDevice) ? invalidDevice.Status : Properties.Resources.CameraManagement_UnsupportedOperation));
+            return ShowInvalidDevices(owner, deviceList, isCancelable);
+        }
+
+        public bool ShowInvalidDevicesIfAny(IViewModelBase owner, IEnumerable<CameraManagementDevice> selectedDevices)
+        {
+            if (selectedDevices is null || !selectedDevices.Any())
+            {
+                return false;
+            }
+
+            var invalidDevices = selectedDevices.Where(device => device.NetworkStatus == NetworkStatus.ApiModeInvalid).ToList();
+
+            if (invalidDevices.Any())
+            {
+                return ShowInvalidDevices(owner, invalidDevices, true);
+            }
+            return true;
+        }
+
+        public bool IsFullySupported(CameraManagementDevice device) => device.ApiMode == ApiModeDto.BASIC_VAPIX && device.ProductType != ProductType.NetworkSwitch;
+
+        public bool SupportsUserManagement(CameraManagementDevice device) => device.ProductType != ProductType.NetworkSwitch && device.ApiMode != ApiModeDto.ONLY_ONVIF;
     }
 }

@@ -121,22 +121,22 @@ internal class DeviceCredentialsAdjustWizardCommand : DeviceSelectionWithoutErro
                 case ActionType.AddUser:
                       // Every command receives the same lazily evaluated query, so the online
                       // filter is applied again each time the command enumerates it.
-                      listCommand = new AddUserCommand(
+                      listCommand = new DevicePassword.AddUserCommand(
                             this.Owner,
-                            () => idDtos);
+                            () => idDtos, null);
                       break;
                 case ActionType.RemoveUser:
-                    listCommand = new RemoveUserCommand(
+                    listCommand = new DevicePassword.RemoveUserCommand(
                         this.Owner,
-                        () => idDtos);
+                        () => idDtos, null);
                     break;
                 case ActionType.SetPassword:
-                    listCommand = new SetPasswordCommand(
+                    listCommand = new DevicePassword.SetPasswordCommand(
                         this.Owner,
-                        () => idDtos);
+                        () => idDtos, null);
                     break;
                 case ActionType.ListUsers:
-                    listCommand = new ListUsersCommand(
+                    listCommand = new DevicePassword.ListUsersCommand(
                         this.Owner,
                         () => idDtos);
                     break;

@@ -78,7 +78,7 @@ namespace Client.Management.DeviceCredentials.Provide
                     var selectedDevices = this.deviceCache?.Devices?.SelectedDevices;
                     if (selectedDevices != null && selectedDevices.Count > 0)
                     {
-                        var command = new EditCredentialsCommand(this.Owner, () => selectedDevices);
+                        var command = new EditCredentialsCommand(this.Owner, () => selectedDevices.Select(d => new WorkspaceCameraManagement.ManagementView.DeviceList.DeviceViewModel(d.Device)));
                         command.Execute(null);
                     }
 
@@ -137,7 +137,7 @@ namespace Client.Management.DeviceCredentials.Provide
                 });
 
             var editDeviceRequest =
-                Client.Configuration.Devices.AddEditDevices.Commands.Converter.ToEditDeviceRequestDtos(devices);
+                Client.Configuration.Devices.AddEditDevices.Commands.UpdateConfigurableDevicesCommand.ToEditDeviceRequestDtos(devices);
 
             var editDeviceResultDtos = await this.progressService.ShowProgressAsync(
                     this.Owner,
@@ -164,7 +164,7 @@ namespace Client.Management.DeviceCredentials.Provide
                         })
                 .WhereCompleted();
 
-            var deviceOperationResultDtos = Client.Configuration.Devices.AddEditDevices.Commands.Converter.ToDeviceOperationResultDtos(editDeviceResultDtos);
+            var deviceOperationResultDtos = Client.Configuration.Devices.AddEditDevices.Commands.UpdateConfigurableDevicesCommand.ToDeviceOperationResultDtos(editDeviceResultDtos);
             this.HandleUpdateResults(deviceOperationResultDtos);
         }
 

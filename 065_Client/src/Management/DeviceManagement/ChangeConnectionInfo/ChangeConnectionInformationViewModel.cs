@@ -126,7 +126,7 @@ namespace Client.Management.DeviceManagement.ChangeConnectionInfo
                 {
                     model.Title = Resources.EditConnectionDialog_ProgressTitle;
 
-                    result = await deviceFacade.EditDevicesAsync(new[] {editDeviceRequestDto}, ct);
+                    result = (await deviceFacade.EditDevicesAsync(new[] {editDeviceRequestDto}, ct)).ToList();
                 }
                 catch (OperationCanceledException)
                 {

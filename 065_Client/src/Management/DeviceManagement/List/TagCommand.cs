@@ -173,7 +173,7 @@ internal class TagCommand : TaggingCommandBase
             if (!devicesOnServer.TryGetValue(serverId, out IList<int> devicesInSelection))
                 devicesInSelection = new List<int>();
             // ToList gives the DTO its own list instead of the one held in the dictionary.
-            tagsToCreate.Add(new DeviceTagDto(serverId, tagName: tagName, deviceIds: devicesInSelection.ToList()));
+            tagsToCreate.Add(new DeviceTagDto(serverId, null, null, tagName, devicesInSelection.ToList()));
         }
 
         return tagsToCreate;

@@ -1,3 +1,4 @@
+using System.Linq;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Logging;
 using Client.Common;
@@ -108,6 +109,6 @@ internal class ReplaceDeviceExecuteViewModel : WizardPageViewModelBase<ReplaceWi
             });
         }
 
-        return replaceCameraViewSelectionInfoDtos.AsReadOnlyList();
+        return replaceCameraViewSelectionInfoDtos.ToReadOnly();
     }
 }

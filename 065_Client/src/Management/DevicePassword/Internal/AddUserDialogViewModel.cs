@@ -251,7 +251,7 @@ namespace Client.Management.DevicePassword.Internal
 
 			// Only this name check also shows a message box. Other name errors just block
 			// validation.
-			if (!IsValid<ProhibitedUserNameValidator>(() => Name))
+			if (this[nameof(Name)] == Resources.ProhibitedUserNameValidator_Error)
 			{
 				// Show a message box
 				viewService.ShowMessageBoxWithTelemetry(this, Resources.ProhibitedUserNameValidator_ExtendedError, Title, MessageBoxButton.OK, MessageBoxImage.Warning, UserInteractionTelemetryResources.UserAlreadyExists);

@@ -143,6 +143,44 @@ namespace Client.Management.DevicePassword.Internal
           }, UserInteractionTelemetryResources.RemovingUser);
     }
 
+    public Task AddUsersAsync(IViewModelBase owner, IEnumerable<UserAndDeviceIdDto> users)
+    {
+      Parameter.RequiresNotNull(owner);
+
+      return progressService.ShowProgressWithTelemetryAsync(owner,
+        async (model, ct) =>
+          {
+            model.Title = Resources.Users_Add_Title;
+            model.Message = Resources.Users_Add;
+            model.AddErrorMessage<Exception>(Resources.Users_Add_Failed);
+
+            // Each entry carries its own user and password, so each device gets its own job.
+            foreach (var user in users)
+            {
+              await deviceUserFacade.StartAddUserJobAsync(new List<IdDto> { new IdDto(user.ServerId, user.DeviceId) }, user.User);
+            }
+          }, UserInteractionTelemetryResources.AddingUser);
+    }
+
+    public Task RemoveUsersAsync(IViewModelBase owner, IEnumerable<UserNameAndDeviceIdDto> users)
+    {
+      Parameter.RequiresNotNull(owner);
+
+      return progressService.ShowProgressWithTelemetryAsync(owner,
+        async (model, ct) =>
+          {
+            model.Title = Resources.User_Remove_Title;
+            model.Message = Resources.User_Remove;
+            model.AddErrorMessage<Exception>(Resources.User_Remove_Failed);
+
+            // Devices that lose the same user name share one job.
+            foreach (var group in users.GroupBy(user => user.UserName))
+            {
+              await deviceUserFacade.StartRemoveUserJobAsync(group.Select(user => new IdDto(user.ServerId, user.DeviceId)).ToList(), group.Key);
+            }
+          }, UserInteractionTelemetryResources.RemovingUser);
+    }
+
     private bool ShowInvalidDevices(IViewModelBase owner, IEnumerable<DeviceUsersDto> invalidDevices, bool isCancelable)
     {
       // Each failed entry becomes a row with its address, MAC address and a device-level error

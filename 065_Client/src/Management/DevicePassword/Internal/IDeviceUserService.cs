@@ -32,6 +32,16 @@ namespace Client.Management.DevicePassword.Internal
         Task RemoveUserAsync(IViewModelBase owner, IEnumerable<IdDto> deviceIds, string userName);
 
         /// <summary>
+        /// Adds a user of its own on each device, one job per user.
+        /// </summary>
+        Task AddUsersAsync(IViewModelBase owner, IEnumerable<UserAndDeviceIdDto> users);
+
+        /// <summary>
+        /// Removes a user of its own from each device, one job per user name.
+        /// </summary>
+        Task RemoveUsersAsync(IViewModelBase owner, IEnumerable<UserNameAndDeviceIdDto> users);
+
+        /// <summary>
         /// Returns one flag per device, which callers may pair with deviceIds by index.
         /// </summary>
         Task<IReadOnlyList<bool>> IsPtzAvailableAsync(IViewModelBase owner, IList<IdDto> deviceIds);

@@ -10,12 +10,13 @@ namespace Client.Management.DevicePassword.Internal
     /// </summary>
     public class UserNameViewModel : Notifier
     {
-        public UserNameViewModel(string userName, bool isNotPresentedOnAllDevices, bool isUsedByServer)
+        public UserNameViewModel(string userName, bool isNotPresentedOnAllDevices, bool isUsedByServer, bool isUsedByTelvonexRecorder = false)
         {
             Parameter.RequiresNotNull(userName);
 
             Name = userName;
             IsUsedByServer = isUsedByServer;
+            IsUsedByTelvonexRecorder = isUsedByTelvonexRecorder;
             IsNotPresentedOnAllDevices = isNotPresentedOnAllDevices;
             // Computed once here, so it always mirrors IsNotPresentedOnAllDevices, which cannot
             // change after construction.
@@ -37,5 +38,7 @@ namespace Client.Management.DevicePassword.Internal
         public bool IsNotPresentedOnAllDevices { get; private set; }
 
         public bool IsUsedByServer { get; private set; }
+
+        public bool IsUsedByTelvonexRecorder { get; private set; }
     }
 }

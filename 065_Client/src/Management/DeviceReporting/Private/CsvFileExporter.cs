@@ -107,7 +107,7 @@ internal class CsvFileExporter : ICsvFileExporter
         {
             string valueString = string.Empty;
             // A null value gives an empty cell.
-            InformationValue value = deviceData.Data[informationType];
+            object value = deviceData.Data[informationType];
 
             if (value != null)
             {
@@ -116,11 +116,11 @@ internal class CsvFileExporter : ICsvFileExporter
                     case InformationType.Status:
                         // Each cast assumes the value subtype matches the information type; a
                         // mismatch throws InvalidCastException.
-                        var deviceStatus = ((InformationDeviceValue) value).DeviceStatus;
+                        var deviceStatus = (DeviceStatusDto) value;
                         valueString = GetStatusText(deviceStatus.NetworkStatus, deviceStatus.MaintenanceStatus);
                         break;
                     case InformationType.Dhcp:
-                        valueString = GetDhcpText(((InformationBoolValue) value).Value);
+                        valueString = GetDhcpText((bool) value);
                         break;
                     case InformationType.Mac:
                     case InformationType.Address:
@@ -134,7 +134,7 @@ internal class CsvFileExporter : ICsvFileExporter
                     case InformationType.Name:
                     case InformationType.Dot1XStatus:
                     case InformationType.HttpsStatus:
-                        valueString = ((InformationStringValue) value).Value ?? string.Empty;
+                        valueString = (string) value ?? string.Empty;
                         break;
                     default:
                         throw Telvonex.Core.Contracts.Asserter.FailException("Trying to export a type that doesn't exist.");

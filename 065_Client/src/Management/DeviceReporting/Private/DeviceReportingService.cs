@@ -105,7 +105,7 @@ internal class DeviceReportingService : IDeviceReportingService
         if (responses == null)
         {
             // Cancelled
-            throw new DeviceReportingException(isUserCancelled: true);
+            throw new DeviceReportingException(wasCanceled: true);
         }
 
         return responses;

@@ -148,7 +148,7 @@ namespace Client.Management.Firmware.Private
             // Downloadable firmware is fetched by id, so a missing id stops the whole batch here
             // rather than sending a request that cannot be served.
             if (upgrade.FirmwareStatus == WindowsClientApi.DeviceHandling.Firmware.Dtos.FirmwareStatusDto.Downloadable && firmwareId == null)
-                throw new FirmwareInfo.FirmwareException("Firmware id is null for firmware with Downloadable status.");
+                throw new FirmwareFileParser.FirmwareException("Firmware id is null for firmware with Downloadable status.");
 
             return new UpgradeDto((Guid)upgrade.ServerId, upgrade.DeviceId, upgrade.FirmwareId, upgrade.Firmware.FirmwareVersion.ToString(),
                                   upgrade.Firmware.FirmwareInfoDto.HardwareIds, upgrade.IsLatestVersionInTrack, upgrade.Firmware.LocalPath,
@@ -171,7 +171,7 @@ namespace Client.Management.Firmware.Private
         {
             return clientFirmwareUpgradeType switch
             {
-                FirmwareUpgradeType.StandardUpgrade => FirmwareUpgradeTypeDto.StandardUpgrade,
+                FirmwareUpgradeType.Standard => FirmwareUpgradeTypeDto.StandardUpgrade,
                 FirmwareUpgradeType.FactoryDefault => FirmwareUpgradeTypeDto.FactoryDefault,
                 _ => throw Asserter.FailException("Unknown upgrade type {0}", clientFirmwareUpgradeType),
             };

@@ -5,6 +5,7 @@ namespace Client.Management.RestorePoint.Private
     using System.Linq.Expressions;
 
     using Telvonex.ClientCommunication.Servers;
+    using Telvonex.UI.Controls.Binding;
     using Telvonex.UI.Controls.Numeric;
     using Telvonex.UI.Mvvm;
     using Telvonex.UI.Mvvm.Validation;

@@ -21,7 +21,7 @@ public class TableColumnManager
 	/// <param name="header">The header for the <see cref="GridViewColumn"/>.</param>
 	/// <param name="defaultWidth">The default width for the <see cref="GridViewColumn"/>.</param>
 	/// <param name="enableLight">If the <see cref="CellViewWithGrayOutOption"/> should ever be light or if it should always be black.</param>
-	public TableColumnManager(int columnIndex, object header, int defaultWidth, bool enableLight)
+	public TableColumnManager(int columnIndex, object header, int defaultWidth, bool enableLight = true)
 	{
 		GridViewColumn = new GridViewColumn
 		{

@@ -357,7 +357,7 @@ namespace Client.Recording.Export.Private
 
 			// Without a media server session nothing is written and the recording is still counted
 			// as OK by the caller.
-			if (!this.mediaServerSessionService.TryGetMediaServerSessionEntity(this.serverId, out var mediaServerSessionEntity))
+			if (!this.mediaServerSessionService.TryGetMediaServerSessionRecord(this.serverId, out var mediaServerSessionEntity))
 			{
 				return;
 			}
@@ -419,7 +419,7 @@ namespace Client.Recording.Export.Private
 			this.auditLogService.PostAuditLog(this.serverId, new List<AddLogObject> { newEntry });
 		}
 
-		private async Task<FilterChainRunner> GetFilterChainRunnerAsync(ExportRecordingViewModel recording, MediaServerSessionEntity mediaServerSessionEntity)
+		private async Task<FilterChainRunner> GetFilterChainRunnerAsync(ExportRecordingViewModel recording, MediaServerSessionRecord mediaServerSessionEntity)
 		{
 			var writer = new AsfWriter(
 						this.telvonexMediaTypeService,
@@ -507,7 +507,7 @@ namespace Client.Recording.Export.Private
 			}
 		}
 
-		private async Task<DataChannelReader> GetDataChannelReaderAsync(MediaServerSessionEntity mediaServerSessionEntity, ExportRecordingViewModel recording)
+		private async Task<DataChannelReader> GetDataChannelReaderAsync(MediaServerSessionRecord mediaServerSessionEntity, ExportRecordingViewModel recording)
 		{
 			var playbackUri = this.GetPlaybackUri(mediaServerSessionEntity, recording);
 			var channel = await this.mediaStreamingService.GetReadChannelAsync(this.serverId, playbackUri, CancellationToken.None);
@@ -515,17 +515,21 @@ namespace Client.Recording.Export.Private
 			return new DataChannelReader((IExtendedDataChannel)channel);
 		}
 
-		private Uri GetPlaybackUri(MediaServerSessionEntity mediaServerSessionEntity, ExportRecordingViewModel recording)
+		private Uri GetPlaybackUri(MediaServerSessionRecord mediaServerSessionEntity, ExportRecordingViewModel recording)
 		{
 			return this.mediaStreamUriService.GetExportPlaybackUri(
+				// The extended recording id names the recorded stream (and so its quality); no metadata, overlays off, audio kept.
 				new PlaybackRequest(
 						this.serverId,
 						recording.RecordingModel.Camera.Id.Value,
-						ConvertToRequestedQualityLevel(recording.RecordingModel.QualityLevel),
-						false,
+						recording.RecordingModel.ExtendedRecordingId.InternalValue,
 						recording.Start,
 						recording.End,
-						mediaServerSessionEntity));
+						false,
+						false,
+						mediaServerSessionEntity,
+						false,
+						true));
 		}
 
 		private static void CleanUpFile(string filePath)
@@ -548,7 +552,7 @@ namespace Client.Recording.Export.Private
 		{
 			switch (qualityLevel)
 			{
-				case QualityLevel.HighestAvailable: return RequestedQualityLevel.HighestAvailable;
+				case QualityLevel.Maximum: return RequestedQualityLevel.HighestAvailable;
 				case QualityLevel.High: return RequestedQualityLevel.High;
 				case QualityLevel.Medium: return RequestedQualityLevel.Medium;
 				case QualityLevel.External: return RequestedQualityLevel.External;

@@ -29,10 +29,13 @@ namespace Client.Recording.Export.Private
                 camera.Name,
                 GetTiltOrientation(camera),
                 triggerName,
+                recording.Start.ToUniversalTime(),
                 recording.End.ToUniversalTime(),
                 camera.Capabilities.SupportsDewarp,
                 dewarpAttributes.NormalizedLensParameters,
-                camera.Capabilities?.TransformTable?.RawTransformTable);
+                camera.Capabilities?.TransformTable?.RawTransformTable,
+                null, // the notes go to the export's note file
+                true);
         }
 
         public static DewarpAttributes GetDewarpAttributes(CameraModel camera)
@@ -50,18 +53,17 @@ namespace Client.Recording.Export.Private
 
         public static uint GetTiltOrientation(CameraModel cameraModel)
         {
-            // The numeric codes are not in enum order: Portrait is 1 and Flipped is 2, so keep
-            // each mapping exactly as written.
+            // The numeric codes are those of DewarpAttributes.AmcTiltOrientation (the file player's order).
             switch (cameraModel.Capabilities.TiltOrientation)
             {
-                case TiltOrientationType.Standard:
-                    return 0;
-                case TiltOrientationType.Flipped:
-                    return 2;
-                case TiltOrientationType.Wide:
-                    return 3;
-                case TiltOrientationType.Portrait:
-                    return 1;
+                case TiltOrientationType.NotApplicable:
+                    return (uint)DewarpAttributes.AmcTiltOrientation.Undefined;
+                case TiltOrientationType.Ceiling:
+                    return (uint)DewarpAttributes.AmcTiltOrientation.Ceiling;
+                case TiltOrientationType.Desk:
+                    return (uint)DewarpAttributes.AmcTiltOrientation.Desk;
+                case TiltOrientationType.Wall:
+                    return (uint)DewarpAttributes.AmcTiltOrientation.Wall;
             }
 
             // An unmapped orientation throws instead of writing a guessed code into the file.

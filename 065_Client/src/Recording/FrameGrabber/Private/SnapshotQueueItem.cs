@@ -1,6 +1,6 @@
 namespace Client.Recording.FrameGrabber.Private
 {
-	using Client.Configuration.Scheduling.Export.Data;
+	using Client.Configuration.Cameras.ScheduledExport.Data;
 
 	/// <summary>
 	/// The item used in the Snapshot Queue.

@@ -231,7 +231,7 @@ namespace Client.Recording.Scrubbing.Private
                 // Delta frames are used above a zoom threshold that doubles from 2500 to 5000 once
                 // 16 or more camera states take part in the round.
                 var useDelta = zoomFactor >= (cameraStates.Count >= 16 ? 5000 : 2500);
-                var encodedSnapshots = await this.recordingSnapshotService.GetEncodedSnapshotsAsync(cameras, SnapshotQualityRequestDto.MediumLow, pos, useDelta, ct);
+                var encodedSnapshots = await this.recordingSnapshotService.GetEncodedSnapshotsAsync(cameras, SnapshotQualityRequestDto.Low, pos, useDelta, ct);
 
                 // If scrubbing stopped while the request was in flight, the results are dropped
                 // instead of delivered.

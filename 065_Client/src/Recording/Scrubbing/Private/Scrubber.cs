@@ -137,7 +137,7 @@ namespace Client.Recording.Scrubbing.Private
             {
                 if (this.performDecoding)
                 {
-                    var snapshot = await this.recordingSnapshotService.GetSnapshotAsync(this.serverId, this.cameraId, SnapshotQualityRequestDto.MediumLow, time, useDeltaFrames, ct);
+                    var snapshot = await this.recordingSnapshotService.GetSnapshotAsync(this.serverId, this.cameraId, SnapshotQualityRequestDto.Low, time, useDeltaFrames, ct);
 
                     if (snapshot != null)
                     {
@@ -147,7 +147,7 @@ namespace Client.Recording.Scrubbing.Private
                 }
                 else
                 {
-                    var snapshot = await this.recordingSnapshotService.GetEncodedSnapshotAsync(this.serverId, this.cameraId, SnapshotQualityRequestDto.MediumLow, time, useDeltaFrames, ct);
+                    var snapshot = await this.recordingSnapshotService.GetEncodedSnapshotAsync(this.serverId, this.cameraId, SnapshotQualityRequestDto.Low, time, useDeltaFrames, ct);
 
                     if (snapshot != null)
                     {

@@ -14,7 +14,7 @@ namespace Client.Recording.Scrubbing.Private
     using Client.Common.FrameDecoding;
     using Client.Common.Snapshots;
     using Client.Common.UI.Controls.TimeLine;
-    using Client.Configuration.Scheduling.Export.Data;
+    using Client.Configuration.Cameras.ScheduledExport.Data;
     using Client.Common.Snapshots.Private.FrameTransform;
     using CameraRecordingsDO = Client.Configuration.Cameras.ScheduledExport.Data.CameraRecordingsDO;
 

@@ -21,7 +21,7 @@ namespace Client.Recording.StreamBuffer.Private
             bool isUsingMemory;
             // If the setting is empty or unparsable, the default depends on the platform: 64-bit
             // processes use memory and 32-bit processes do not.
-            if (!bool.TryParse(Settings.Default.UseMemoryBuffer, out isUsingMemory))
+            if (!bool.TryParse(Properties.Settings.Default.UseMemoryBuffer, out isUsingMemory))
             {
                 return Environment.Is64BitProcess;
             }

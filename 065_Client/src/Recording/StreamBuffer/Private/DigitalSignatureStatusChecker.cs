@@ -61,17 +61,14 @@ namespace Client.Recording.StreamBuffer.Private
 			{
 				switch (mediaFrame.DigitalSignatureValidity)
 				{
-				case DigitalSignatureResult.NotSet:
+				// Undetermined: the frame carries no signature (the media format has no separate unknown result).
+				case DigitalSignatureResult.Undetermined:
 					OnFrameTampered(FrameTamperedCode.NotSet, mediaFrame.StartTime);
 					Log.Info("Digital signature is not set at: " + mediaFrame.StartTime);
 					break;
 				case DigitalSignatureResult.Invalid:
 					OnFrameTampered(FrameTamperedCode.Invalid, mediaFrame.StartTime);
 					Log.Info("Digital signature is invalid at: " + mediaFrame.StartTime);
-					break;
-				case DigitalSignatureResult.Unknown:
-					OnFrameTampered(FrameTamperedCode.Unknown, mediaFrame.StartTime);
-					Log.Info("Digital signature is unknown at: " + mediaFrame.StartTime);
 					break;
 				}
 			}

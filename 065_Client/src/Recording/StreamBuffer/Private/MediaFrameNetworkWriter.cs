@@ -83,7 +83,7 @@ namespace Client.Recording.StreamBuffer.Private
             {
                 try
                 {
-                    var endOfStreamFrame = MediaFrame.CreateEndOfStreamFrame();
+                    var endOfStreamFrame = MediaFrame.CreateEndOfStreamFrame(EndOfStreamDescription.EndOfStream);
                     this.InternalWrite(endOfStreamFrame);
                 }
                 catch (MediaException mediaException)
@@ -127,9 +127,9 @@ namespace Client.Recording.StreamBuffer.Private
 
             // Only unusual formats are logged at debug level, keeping per-frame audio, video and
             // alarm traffic out of the log.
-            if (mediaFrame.MajorFormat != MajorFormat.VideoSource &&
-                mediaFrame.MajorFormat != MajorFormat.AudioSource &&
-                mediaFrame.MajorFormat != MajorFormat.Alarm)
+            if (mediaFrame.MajorFormat != MajorFormat.Video &&
+                mediaFrame.MajorFormat != MajorFormat.Audio &&
+                mediaFrame.MajorFormat != MajorFormat.Event)
             {
                 this.log.Debug("Sending {0} mediaframe", mediaFrame.MajorFormat);
             }
@@ -156,8 +156,8 @@ namespace Client.Recording.StreamBuffer.Private
         private void ThrowIfDecreasingTimestamp(MediaFrame mediaFrame)
         {
             // Media frames that are not audio or video ignore the timestamp.
-            if (mediaFrame.MajorFormat == MajorFormat.VideoSource ||
-                mediaFrame.MajorFormat == MajorFormat.AudioSource)
+            if (mediaFrame.MajorFormat == MajorFormat.Video ||
+                mediaFrame.MajorFormat == MajorFormat.Audio)
             {
                 if (mediaFrame.StartTime < this.latestMediaTimestamp)
                 {
@@ -169,7 +169,7 @@ namespace Client.Recording.StreamBuffer.Private
         private void InternalWrite(MediaFrame mediaFrame)
         {
             this.log.Trace("before write to output {0}", mediaFrame);
-            if (mediaFrame.MajorFormat == MajorFormat.EndOfStreamSource)
+            if (mediaFrame.MajorFormat == MajorFormat.EndOfStream)
             {
                 // Marked before the write, so a failed write still counts the end of stream frame
                 // as written.
@@ -203,7 +203,7 @@ namespace Client.Recording.StreamBuffer.Private
 
                     // Any other socket error, and IO errors without a socket cause, are wrapped in
                     // MediaException for the caller.
-                    throw new MediaException(ioException, "Client connection lost. Socket error: {0}", socketException.SocketErrorCode);
+                    throw new MediaException("Client connection lost. Socket error: {0}", ioException, socketException.SocketErrorCode);
                 }
 
                 throw new MediaException("Client connection lost.", ioException);

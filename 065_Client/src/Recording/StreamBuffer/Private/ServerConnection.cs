@@ -21,7 +21,7 @@ namespace Client.Recording.StreamBuffer.Private
         , "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable"
         , Justification = "Unlinked CancellationTokenSource managed by garbage collector"
         )]
-    internal class ServerConnection : IServerConnection
+    internal class ServerConnection : IServerConnection, IWriteFilter<MediaFrame>
     {
         // 15 seconds read timeout, in milliseconds
         const int ReadTimeout = 15 * 1000;
@@ -144,8 +144,8 @@ namespace Client.Recording.StreamBuffer.Private
                 currentPosition = mediaFrame.StartTime;
             }
 
-            if (mediaFrame.MajorFormat == MajorFormat.VideoHeader ||
-                mediaFrame.MajorFormat == MajorFormat.AudioHeader)
+            // Video and audio headers arrive as media type frames.
+            if (mediaFrame.MajorFormat == MajorFormat.MediaType)
             {
                 Log.Debug("Got header frame, {0}.", mediaFrame.MajorFormat);
             }
@@ -226,12 +226,12 @@ namespace Client.Recording.StreamBuffer.Private
                 if (ex.InnerException is System.ServiceModel.CommunicationException)
                 {
                     Log.Warn("CommunicationException occurred while preparing stream");
-                    preparedStreamResult = new PreparedStreamResultDto(PreparedStreamStatusDto.CommunicationError, ModeDto.Recording);
+                    preparedStreamResult = new PreparedStreamResultDto(PreparedStreamStatusDto.UnknownError, ModeDto.Playback);
                 }
                 else if (ex.InnerException is OperationCanceledException)
                 {
                     Log.Warn("OperationCanceledException occurred while preparing stream");
-                    preparedStreamResult = new PreparedStreamResultDto(PreparedStreamStatusDto.CommunicationError, ModeDto.Recording);
+                    preparedStreamResult = new PreparedStreamResultDto(PreparedStreamStatusDto.UnknownError, ModeDto.Playback);
                 }
                 else
                 {
@@ -255,7 +255,7 @@ namespace Client.Recording.StreamBuffer.Private
                     case PreparedStreamStatusDto.RecordingNotFound:
                         requestStatus = StreamErrorCode.RecordingNotFound;
                         break;
-                    case PreparedStreamStatusDto.Maintenance:
+                    case PreparedStreamStatusDto.IsInMaintenance:
                         requestStatus = StreamErrorCode.Maintenance;
                         break;
                     case PreparedStreamStatusDto.VideoChannelNotLicensed:

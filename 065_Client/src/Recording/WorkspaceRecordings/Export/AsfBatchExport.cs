@@ -25,7 +25,7 @@ using Client.Common.Cache;
 using Client.Common.Cameras.Data;
 using Client.Common.MediaStreaming;
 using Client.Configuration.Rules.RuleHandling.Data;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Recording.Export;
 using Client.Recording.WorkspaceRecordings.Export.Private;
 using WindowsClientApi.Video.Cameras;
@@ -206,7 +206,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
         {
             Log.Info($"Start export to file '{exportRequest.File}'");
 
-            if (!mediaServerSessionService.TryGetMediaServerSessionEntity(
+            if (!mediaServerSessionService.TryGetMediaServerSessionRecord(
                 exportRequest.Recording.Camera.ServerId,
                 out var mediaServerSessionEntity))
             {
@@ -279,7 +279,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
         /// </summary>
         private async Task<FilterChainRunner> GetFilterChainRunnerAsync(
             AsfExportRequest asfExportRequest,
-            MediaServerSessionEntity mediaServerSessionEntity,
+            MediaServerSessionRecord mediaServerSessionEntity,
             Action<double> exportProgress,
             Action<double> totalExportProgress,
             CancellationToken ct)
@@ -353,7 +353,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
         }
 
         private async Task<DataChannelReader> GetDataChannelReaderAsync(
-            MediaServerSessionEntity mediaServerSessionEntity,
+            MediaServerSessionRecord mediaServerSessionEntity,
             AsfExportRequest exportRequest,
             CancellationToken ct)
         {
@@ -376,7 +376,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
         }
 
         private Uri GetPlaybackUri(
-            MediaServerSessionEntity mediaServerSessionEntity,
+            MediaServerSessionRecord mediaServerSessionEntity,
             AsfExportRequest exportRequest,
             ServerId serverId)
         {
@@ -384,19 +384,21 @@ namespace Client.Recording.WorkspaceRecordings.Export
             // interval grouping.
             Parameter.Requires(exportRequest.Recording.Camera.Id.HasValue);
 
-            return mediaStreamUriService.ObsoleteGetHttpPlaybackUri(
-                new PlaybackRequestWithSequenceId(
+            // A server database recording is named by its sequence id as a plain number (ExtendedRecordingIdParser).
+            return mediaStreamUriService.GetExportPlaybackUri(
+                new PlaybackRequest(
                     serverId,
+                    exportRequest.Recording.Camera.Id.Value,
 #pragma warning disable 612
-                    exportRequest.Recording.SequenceId,
+                    exportRequest.Recording.SequenceId.ToString(CultureInfo.InvariantCulture),
 #pragma warning restore 612
                     exportRequest.ExportStart,
                     exportRequest.ExportEnd,
-                    TimeSpan.Zero,
-                    null,
-                    null,
                     false,
-                    mediaServerSessionEntity));
+                    false,
+                    mediaServerSessionEntity,
+                    false,
+                    true));
         }
 
         /// <summary>
@@ -506,26 +508,28 @@ namespace Client.Recording.WorkspaceRecordings.Export
                   cameraDO.Name,
                   GetTiltOrientation(cameraDO),
                   GetTriggerNameAttribute(exportRequest.Recording.RuleInfo),
+                  exportRequest.RecordingStart,
                   exportRequest.RecordingEnd,
                   supportsDewarp,
                   dewarpAttributes.NormalizedLensParameters,
-                  cameraDO.Capabilities?.TransformTable?.RawTransformTable);
+                  cameraDO.Capabilities?.TransformTable?.RawTransformTable,
+                  null,
+                  true);
           }
 
           private static uint GetTiltOrientation(CameraModel cameraModel)
           {
-              // Maps orientations to the numeric codes the ASF attributes expect. The values are
-              // not in enum order; Ceiling90 is 1.
+              // Maps orientations to the numeric codes the ASF attributes expect (DewarpAttributes.AmcTiltOrientation).
               switch (cameraModel.Capabilities.TiltOrientation)
               {
-                  case TiltOrientationType.Default:
-                      return 0u;
+                  case TiltOrientationType.NotApplicable:
+                      return (uint)Client.Recording.Export.DewarpAttributes.AmcTiltOrientation.Undefined;
                   case TiltOrientationType.Wall:
-                      return 2u;
+                      return (uint)Client.Recording.Export.DewarpAttributes.AmcTiltOrientation.Wall;
                   case TiltOrientationType.Ceiling:
-                      return 3u;
-                   case TiltOrientationType.Ceiling90:
-                      return 1u;
+                      return (uint)Client.Recording.Export.DewarpAttributes.AmcTiltOrientation.Ceiling;
+                   case TiltOrientationType.Desk:
+                      return (uint)Client.Recording.Export.DewarpAttributes.AmcTiltOrientation.Desk;
                   default:
                        throw Asserter.FailException(Txt.I($"Unrecognized tile orientation: {cameraModel.Capabilities.TiltOrientation}"));
               }

@@ -35,7 +35,7 @@ using Client.Common.AuditLogging;
 using Client.Common.RenderWindow;
 using Client.Common.UI.Controls;
 using Client.Configuration.Application.Settings.DialogConfiguration;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Properties;
 using Client.Recording.Export;
 using Client.Recording.Settings;

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common.AuditLogging;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Recording.WorkspaceRecordings.Playback.Private;
 using Client.Recording.WorkspaceRecordings.Playback.Process;
 using WindowsClientApi.Common.LogHandling.Dtos;

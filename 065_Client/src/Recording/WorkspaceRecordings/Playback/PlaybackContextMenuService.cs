@@ -47,7 +47,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 
         private CameraMenuItemViewModel CreateNavigateMenuItem()
         {
-            ICommand navigateCommand = new RelayCommand(this.ExecuteNavigate, this.CanNavigate);
+            ICommand navigateCommand = new RelayCommand(ExecuteNavigate, this.CanNavigate);
             var navigateHeader = Resources.Views_Navigate;
 
             // In single view the item turns into Back, which executes the frame's own
@@ -56,7 +56,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
                 && playbackViewFrameViewModel.ViewPageViewModel.IsInSingleViewFunc.Invoke())
             {
                 navigateHeader = Resources.Views_Back;
-                navigateCommand = new RelayCommand(this.ExecuteNavigateBack, this.CanNavigate);
+                navigateCommand = new RelayCommand(ExecuteNavigateBack, this.CanNavigate);
             }
 
             // The frame is the menu item's parameter, which the navigate handlers cast back to a

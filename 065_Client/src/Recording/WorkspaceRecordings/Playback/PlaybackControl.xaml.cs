@@ -27,7 +27,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 	using Client.Common.Cameras.Data;
 	using Client.Common.Cameras.Process;
 	using Client.Common.UI.UIHelpers;
-	using Client.Configuration.Scheduling.Export.Data;
+	using Client.Configuration.Cameras.ScheduledExport.Data;
 	using Client.Configuration.Server.UserPermission;
 	using Client.LiveView.Views.Data;
 	using Client.LiveView.Views.UI;
@@ -802,7 +802,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 		{
 			var cameraId = new CameraId(recording.Camera.Id, recording.Camera.ServerId);
 			var tilt = this.GetTiltOrientation(cameraId);
-			return new PlaybackViewFrame(recording, this.clock, tilt);
+			return new PlaybackViewFrame { CameraRecordings = recording, Clock = this.clock, TiltOrientation = tilt };
 		}
 
 		private void HandlePlaybackFrameNavigating(object sender, System.Windows.Navigation.NavigatingCancelEventArgs e)
@@ -1609,7 +1609,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 				}
 			}
 
-			return TiltOrientationType.None;
+			return TiltOrientationType.NotApplicable;
 		}
 
 		private void DeselectCurrentlySelectedViewFrame()

@@ -34,7 +34,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
     using Client.Common.MediaStreaming;
     using Client.Common.RenderWindow;
     using Client.Common.Snapshots;
-    using Client.Configuration.Scheduling.Export.Data;
+    using Client.Configuration.Cameras.ScheduledExport.Data;
     using Client.LiveView.Ptz;
     using Client.LiveView.Settings;
     using Client.LiveView.Views.UI;
@@ -48,6 +48,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
     using Client.Recording.StreamBuffer;
     using StreamErrorCode = Client.Recording.StreamBuffer.StreamErrorCode;
     using IRenderWindowService = Client.Common.RenderWindow.IRenderWindowService;
+    using UriEncryptionObscureService = Telvonex.MediaEngine.UI.Private.UriEncryptionObscureService;
 
     /// <summary>
     /// Control for displaying a video frame with playback video.
@@ -471,12 +472,12 @@ namespace Client.Recording.WorkspaceRecordings.Playback
         }
 
         /// <summary>
-        /// Gets a func that is used to retrieve and return a dewarping transform.
+        /// Gets a func that is used to retrieve and return the stream's dewarp controller.
         /// </summary>
         /// <value>
-        /// The func that is used to retrieve and return a dewarping transform.
+        /// The func that is used to retrieve and return the stream's dewarp controller.
         /// </value>
-        public Func<ValleRa.IDewarpingTransform> GetDewarpingTransformFunc
+        public Func<IDewarpController> GetDewarpingTransformFunc
         {
             get
             {
@@ -843,12 +844,12 @@ namespace Client.Recording.WorkspaceRecordings.Playback
         /// <returns>Returns the <see cref="StreamConfiguration"/> for the given parameters.</returns>
         private StreamConfiguration GetStreamConfiguration(string source, TimeSpan initialPosition)
         {
-            var displayAdapterInformation = new DisplayAdapterInformation(this.displayAdapterService.SelectedDisplayAdapter.DeviceId, this.displayAdapterService.SelectedDisplayAdapter.DeviceIndex, this.displayAdapterService.SelectedDisplayAdapter.Description);
-            var hardwareDecodingMode = this.renderingClientSettings.HardwareDecodingMode.ToMediaEngineHardwareDecoding();
-            var renderMode = renderingClientSettings.RenderMode.ToMediaEngineRenderMode();
+            var displayAdapterInformation = new DisplayAdapterInformation(this.renderingClientSettings.SelectedDisplayAdapter.DeviceId, this.renderingClientSettings.SelectedDisplayAdapter.DeviceIndex, this.renderingClientSettings.SelectedDisplayAdapter.Description);
+            var hardwareDecodingMode = this.renderingClientSettings.HardwareDecodingMode;
+            var renderMode = renderingClientSettings.RenderMode;
 
             var decoderConfiguration = new DecoderConfiguration(displayAdapterInformation, GetH264QualityMode(), hardwareDecodingMode, this.renderingClientSettings.HardwareDecoderPixelRateLimit, false);
-            var rendererConfiguration = new RendererConfiguration(FillMode.Original, renderMode);
+            var rendererConfiguration = new RendererConfiguration(FillMode.Uniform, Telvonex.MediaStreaming.Codecs.MatrixCoefficient.BT601, renderMode);
 
             var videoTransformConfiguration = useDewarpingTransform
                 ? new VideoTransformConfiguration(new DewarpConfiguration(tiltOrientation, lensProfileNormalized, false))
@@ -898,7 +899,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
             var hresult = mediaStreamException.HResult;
             // A filter error with HResult 2 is treated as the stream being closed before it
             // opened. Nothing is audited, stopped or shown.
-            if (category == MediaStreamErrorCategory.Filter &&
+            if (category == MediaStreamErrorCategory.DirectShow &&
                 hresult == 2)
             {
                 log.Info("The recording was stopped/closed/finished before it was opened.");
@@ -917,7 +918,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 
             // The category and HResult pairs below map to specific status messages. Any other
             // failure shows the generic text unless a stream error message is already displayed.
-            if (mediaStreamException.Category == MediaStreamErrorCategory.Source &&
+            if (mediaStreamException.Category == MediaStreamErrorCategory.SourceFilter &&
                 mediaStreamException.HResult == -2147221164)
             {
                 log.Error("Decoders are missing");
@@ -931,13 +932,13 @@ namespace Client.Recording.WorkspaceRecordings.Playback
                 log.Error("VMR not available, assuming insufficient driver capabilities.");
                 TextBlockStatus.Text = Properties.Resources.CameraVideoControl_RemoteDesktop;
             }
-            else if (mediaStreamException.Category == MediaStreamErrorCategory.Filter &&
+            else if (mediaStreamException.Category == MediaStreamErrorCategory.DirectShow &&
                 hresult == 1)
             {
                 log.Error("No hardware acceleration available, assuming remote desktop.");
                 TextBlockStatus.Text = Properties.Resources.CameraVideoControl_RemoteDesktop;
             }
-            else if (mediaStreamException.Category == MediaStreamErrorCategory.Source
+            else if (mediaStreamException.Category == MediaStreamErrorCategory.SourceFilter
                 && hresult == -2147220906)
             {
                 // This marks the audio hardware as missing. Every later open in this control then
@@ -1153,7 +1154,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
             // Audio is rendered only at speed 1 (see StartRecordingAsync). RenderAudio is fixed in
             // the configuration when the stream opens, so moving to or from speed 1 on a recording
             // with audio needs a reopen.
-            return CurrentRecording.HasAudio && ((StreamController.Configuration.RenderAudio && e.SpeedRatio != 1) ||
+            return CurrentRecording.Recording.HasAudio && ((StreamController.Configuration.RenderAudio && e.SpeedRatio != 1) ||
                                                  (!this.StreamController.Configuration.RenderAudio && e.SpeedRatio == 1));
         }
 
@@ -1184,7 +1185,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 
                     // While waiting, the controller position is not reported; the requested start
                     // is reported instead.
-                    case FilterGraphState.Waiting:
+                    case FilterGraphState.Opening:
                         e.ReportPosition(PlaybackViewFrame, CurrentRecording, openPosition ?? TimeSpan.Zero);
                         break;
                 }
@@ -1393,7 +1394,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
             string playbackUri;
             try
             {
-                playbackUri = GetPlaybackUri(targetRecording, position);
+                playbackUri = GetPlaybackUri(targetRecording);
             }
             catch (System.ServiceModel.CommunicationException e)
             {
@@ -1519,28 +1520,29 @@ namespace Client.Recording.WorkspaceRecordings.Playback
             return true;
         }
 
-        private string GetPlaybackUri(RecordingViewModel targetRecording, TimeSpan position)
+        private string GetPlaybackUri(RecordingViewModel targetRecording)
         {
             Parameter.Requires(targetRecording.Camera.Id != null);
 
-            if (!this.mediaServerSessionService.TryGetMediaServerSessionEntity(targetRecording.ServerId, out var mediaServerSessionEntity))
+            if (!this.mediaServerSessionService.TryGetMediaServerSessionRecord(targetRecording.ServerId, out var mediaServerSessionRecord))
             {
                 // A missing session is raised as a CommunicationException, so StartRecordingAsync
                 // shows the communication failure message.
                 throw new System.ServiceModel.CommunicationException("The server session entity is unavailable.");
             }
 
-            var playbackUri = this.mediaStreamUriService.ObsoleteGetSourceFilterPlaybackUri(
-                new PlaybackRequestWithSequenceId(
+            // The position goes to the player through the stream configuration. A server database recording is
+            // named by its sequence id as a plain number (ExtendedRecordingIdParser). The playback request has no
+            // data/frame rate limits (GetDataRateLimit/GetFrameRateLimit), so the stream is not limited.
+            var playbackUri = this.mediaStreamUriService.GetSourceFilterPlaybackUri(
+                new PlaybackRequest(
                     targetRecording.ServerId,
-                    targetRecording.SequenceId,
-                    targetRecording.StartTime,
-                    targetRecording.EndTime,
-                    position,
-                    GetDataRateLimit(),
-                    GetFrameRateLimit(),
-                    allowCodecPromotion: true,
-                    mediaServerSessionEntity: mediaServerSessionEntity));
+                    targetRecording.Camera.Id.Value,
+                    targetRecording.SequenceId.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                    true,
+                    false,
+                    false,
+                    mediaServerSessionRecord));
             return playbackUri.ToString();
         }
 
@@ -1777,20 +1779,18 @@ namespace Client.Recording.WorkspaceRecordings.Playback
         }
 
         /// <summary>
-        /// Retrieves and returns the dewarping transform object from the AVE.
+        /// Retrieves and returns the dewarp controller of the stream from the media engine.
         /// </summary>
-        /// <returns>The dewarping transform object from the AVE.</returns>
-        private ValleRa.IDewarpingTransform GetDewarpingTransform()
+        /// <returns>The dewarp controller of the stream; null when the stream is not dewarped.</returns>
+        private IDewarpController GetDewarpingTransform()
         {
-            var unknown = StreamController.VideoTransform;
-            if (unknown == IntPtr.Zero)
+            var dewarpController = StreamController.DewarpController;
+            if (dewarpController == null)
             {
                 log.Warn("AVE was not able provide dewarping transform.");
-                return null;
             }
 
-            // The result is null when the COM object does not expose IDewarpingTransform.
-            return Marshal.GetObjectForIUnknown(unknown) as ValleRa.IDewarpingTransform;
+            return dewarpController;
         }
 
         /// <summary>
@@ -1799,7 +1799,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
         /// <returns>Returns the settings quality mode.</returns>
         private H264QualityMode GetH264QualityMode()
         {
-            return this.renderingClientSettings.AllowFrameDropping ? H264QualityMode.Normal : H264QualityMode.DisableFrameDropping;
+            return this.renderingClientSettings.AllowFrameDropping ? H264QualityMode.High | H264QualityMode.AllowFrameDropping : H264QualityMode.High;
         }
 
         /// <summary>

@@ -310,7 +310,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 			NavigateBackCommand = new RelayCommand(NavigateBack);
 			PlaybackViewFrame playbackViewFrame = base.LayoutItem.ViewFrame as PlaybackViewFrame;
 			// Tiles that are not playback frames get no tilt orientation.
-			TiltOrientation = ((playbackViewFrame != null) ? ConvertTiltOrientation(playbackViewFrame.TiltOrientation) : TiltOrientation.None);
+			TiltOrientation = ((playbackViewFrame != null) ? ConvertTiltOrientation(playbackViewFrame.TiltOrientation) : TiltOrientation.NotApplicable);
 		}
 
 		protected override void OnIsSelectedChanged(bool value)
@@ -575,14 +575,14 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 		{
 			switch (tiltOrientation)
 			{
-			case WindowsClientApi.Video.Cameras.TiltOrientationType.Logo:
-				return TiltOrientation.Logo;
-			case WindowsClientApi.Video.Cameras.TiltOrientationType.Connectors:
-				return TiltOrientation.Connectors;
-			case WindowsClientApi.Video.Cameras.TiltOrientationType.Rear:
-				return TiltOrientation.Rear;
+			case WindowsClientApi.Video.Cameras.TiltOrientationType.Ceiling:
+				return TiltOrientation.Ceiling;
+			case WindowsClientApi.Video.Cameras.TiltOrientationType.Desk:
+				return TiltOrientation.Desk;
+			case WindowsClientApi.Video.Cameras.TiltOrientationType.Wall:
+				return TiltOrientation.Wall;
 			default:
-				return TiltOrientation.None;
+				return TiltOrientation.NotApplicable;
 			}
 		}
 

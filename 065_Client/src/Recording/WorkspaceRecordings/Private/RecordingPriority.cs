@@ -10,24 +10,19 @@ namespace Client.Recording.WorkspaceRecordings.Private
         /// </summary>
         public static int GetPriority(RuleInfoViewModel recordingRuleInfo)
         {
-            // A null rule info maps to 0, so it shares the default rank with unlisted rule types.
-            switch (recordingRuleInfo?.RuleType ?? 0)
+            // A null rule info maps to Unknown, so it shares the default rank with unlisted rule types.
+            switch (recordingRuleInfo?.RuleType ?? RuleType.Unknown)
             {
                 case RuleType.Manual:
                     return 50;
 
-                // Evidence marking and video-recording actions rank equally.
-                case RuleType.RuleAction_MarkEvidence:
+                // Recordings by a rule's action (evidence marking, video recording) rank next.
+                case RuleType.Rule:
                     return 40;
 
-                case RuleType.RuleAction_RecordVideo:
-                    return 40;
-
-                case RuleType.TimeProfile:
+                // Time-profile (scheduled) recordings; the contract has no separate on-schedule kind.
+                case RuleType.Scheduled:
                     return 30;
-
-                case RuleType.OnScheduleRecording:
-                    return 20;
 
                 default:
                     return 0;

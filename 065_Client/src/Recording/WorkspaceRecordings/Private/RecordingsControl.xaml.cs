@@ -9,7 +9,7 @@ using Client.Common;
 using Client.Common.Cache;
 using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.LiveView.FullScreen;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.Process;
@@ -705,9 +705,9 @@ namespace Client.Recording.WorkspaceRecordings.Private
         private void OnBookmarkSelected(object sender, BookmarkEventArgs e)
         {
             var recordingsList = new RecordingsList { Ids = new List<int>() };
-            if (e.BookmarkDto.RecordingSequenceId.HasValue)
+            if (e.BookmarkDto.RecordingSequenceId != 0)
             { // If there is a sequence ID we only want to search for that sequence
-                recordingsList.Ids.Add(e.BookmarkDto.RecordingSequenceId.Value);
+                recordingsList.Ids.Add(e.BookmarkDto.RecordingSequenceId);
             }
             recordingsList.DateTime = e.BookmarkDto.Time.ToLocalTime();
 

@@ -177,8 +177,8 @@ namespace Client.Recording.WorkspaceRecordings.Searcher
             OnSearchStarted(new SearchStartedEventArgs(recordingSearchCriteria));
             try
             {
-                var rs = await recordingFacade.LegacyGetRecordingsAsync((ServerIdDto)serverId, recordingIds.ToList());
-                var recordings = rs.Evaluate();
+                var rs = await recordingFacade.GetRecordingsAsync((ServerIdDto)serverId, recordingIds.ToList());
+                var recordings = rs.ToList();
 
                 if (!recordings.Any())
                 {
@@ -308,7 +308,7 @@ namespace Client.Recording.WorkspaceRecordings.Searcher
                 {
                     Log.Debug("Searching with {0} criterias", criterias.Count);
 
-                    await recordingFacade.LegacySearchRecordingsAsync(criterias, remoteResults, localCts.Token);
+                    await recordingFacade.SearchRecordingsAsync(criterias, remoteResults, localCts.Token);
                     localTcs.TrySetResult(recordingSearchResult);
                 }
             }

@@ -3,7 +3,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch
     /// <summary>
     /// What callers use of <see cref="EnableSmartSearchCommand"/>.
     /// </summary>
-    public interface IEnableSmartSearchCommand
+    public interface IEnableSmartSearchCommand : System.Windows.Input.ICommand
     {
         bool CanExecute(object parameter);
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Core.DependencyInjection;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Recording.WorkspaceRecordings.SmartSearch.Private;
 
 namespace Client.Recording.WorkspaceRecordings.SmartSearch

@@ -11,7 +11,7 @@ using Telvonex.Core.Logging;
 using Telvonex.ClientCommunication.Prism;
 using Client.Common;
 using Client.Common.UI.UIHelpers;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Recording.Scrubbing;
 using Client.Recording.WorkspaceRecordings.Playback;
 using Client.Recording.WorkspaceRecordings.Timeline.Private;

@@ -1,6 +1,6 @@
 using System;
 
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using DateTimeIntervalDO = Client.Configuration.Cameras.ScheduledExport.Data.DateTimeIntervalDO;
 
 namespace Client.Recording.WorkspaceRecordings.Timeline

@@ -2,7 +2,7 @@ namespace Client.Recording.WorkspaceRecordings.Timeline
 {
     using System;
 
-    using Client.Configuration.Scheduling.Export.Data;
+    using Client.Configuration.Cameras.ScheduledExport.Data;
 
     /// <summary>
     /// A recording picked on the timeline, and the time it should start playing from.

@@ -20,7 +20,7 @@ using Client.Common.Cache;
 using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;
 using Client.Common.UI.UIHelpers;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Properties;
 using Client.Recording.WorkspaceRecordings.Export;
 using Client.Recording.WorkspaceRecordings.Timeline.Private;

@@ -309,33 +309,30 @@ namespace Client.Recordings.Export.Private
 
         static FilePlayerQuality ToFilePlayerQuality(QualityLevel? recordingQualityLevel)
         {
-            // A null level and any unmapped level fall back to Original.
+            // A null level and any unmapped level fall back to High (the original).
             switch (recordingQualityLevel)
             {
                 case QualityLevel.Full:
-                case QualityLevel.Main:
-                    return FilePlayerQuality.Original;
-                case QualityLevel.Optimal:
                     return FilePlayerQuality.High;
-                case QualityLevel.Basic:
-                    return FilePlayerQuality.Basic;
+                case QualityLevel.Medium:
+                    return FilePlayerQuality.Medium;
+                case QualityLevel.Low:
+                    return FilePlayerQuality.Low;
             }
 
-            return FilePlayerQuality.Original;
+            return FilePlayerQuality.High;
         }
 
         static FilePlayerTiltOrientation GetTiltOrientation(TiltOrientationType tiltOrientationType)
         {
             switch (tiltOrientationType)
             {
-                case TiltOrientationType.Desktop:
+                case TiltOrientationType.Desk:
                     return FilePlayerTiltOrientation.Desk;
                 case TiltOrientationType.Wall:
                     return FilePlayerTiltOrientation.Wall;
                 case TiltOrientationType.Ceiling:
                     return FilePlayerTiltOrientation.Ceiling;
-                case TiltOrientationType.Floor:
-                    return FilePlayerTiltOrientation.Floor;
                 default:
                     // Unknown orientations throw instead of falling back. A default only exists
                     // when no dewarp transform is present.
@@ -395,17 +392,17 @@ namespace Client.Recordings.Export.Private
 
             switch (ruleType)
             {
-                case RuleType.ExternalEventOperator:
+                case RuleType.Manual:
                     return AcsManual;
-                case RuleType.ContinuousRecordingProfile:
+                case RuleType.Continuous:
                     return AcsContinuous;
-                // Both motion profile kinds map to the same trigger.
-                case RuleType.MotionRecordingProfiles:
-                case RuleType.PreDefinedMotionRecordingProfiles:
+                // Both motion kinds map to the same trigger.
+                case RuleType.Motion:
+                case RuleType.MotionDetectionEvent:
                     return AcsMotion;
-                case RuleType.ExternalEventTrigger:
+                case RuleType.External:
                     return AcsExternal;
-                case RuleType.FailoverServer:
+                case RuleType.FailOver:
                     return AcsFailover;
                 default:
                     return string.Empty;

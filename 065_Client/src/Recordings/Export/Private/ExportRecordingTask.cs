@@ -954,7 +954,7 @@ namespace Client.Recordings.Export.Private
         {
             switch (qualityLevel)
             {
-                case QualityLevel.HighestAvailable:
+                case QualityLevel.Maximum:
                     return RequestedQualityLevel.HighestAvailable;
                 case QualityLevel.High:
                     return RequestedQualityLevel.High;

@@ -63,6 +63,7 @@ using Client.Views.Tab.Playback.Settings;
 using MediaContainerFormat = AcsCore.Export.MediaContainerFormat;
 using CoreResources = CA.Core.Properties.ResourceStringExtensions;
 using PasswordConfirmationValidator = Client.Management.DevicePassword.Internal.Validators.PasswordConfirmationValidator;
+using ISmoothVideoViewModel = Client.Common.UI.Controls.Streaming.ISmoothVideoViewModel;
 
 // ReSharper disable once CheckNamespace
 namespace Client.Recordings.Export.Private
@@ -644,8 +645,8 @@ namespace Client.Recordings.Export.Private
                         requestDto.End!.Value,
                         TimelineConverter.ConvertToEventType(requestDto.RuleType),
                         null,
-                        requestDto.EventStart,
-                        requestDto.EventEnd,
+                        requestDto.ExtendedStart,
+                        requestDto.ExtendedEnd,
                         Converter.ToEventModels(requestDto.Events, camera),
                         Converter.ToRecordingModels(requestDto.Recordings, camera));
                 }
@@ -927,7 +928,7 @@ namespace Client.Recordings.Export.Private
             viewModel.ChangeModule(playbackModule);
             viewModel.IsSelected = true;
             viewModel.IsActive = IsActive;
-            viewModel.FillMode = FillMode.Fit;
+            viewModel.FillMode = FillMode.Uniform;
             viewModel.IsPlaybackMode = true;
             viewModel.QualityLevel = firstRequest.QualityLevel ?? default;
 
@@ -1819,7 +1820,7 @@ namespace Client.Recordings.Export.Private
 
         private void OnSelectedVideoRedactionConfigurationPropertyChanged(object? sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == nameof(VideoRedactionConfigurationModel.IsVideoRedacted))
+            if (e.PropertyName == nameof(VideoRedactionConfiguration.IsVideoRedacted))
             {
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(IsVideoRedacted)));
                 updatePreviewStreamBatchHelper.AddRequest();
@@ -1828,7 +1829,7 @@ namespace Client.Recordings.Export.Private
 
         private void OnItemsPropertyChanged(object? sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName != nameof(VideoRedactionConfigurationModel.IsVideoRedacted))
+            if (e.PropertyName != nameof(VideoRedactionConfiguration.IsVideoRedacted))
             {
                 return;
             }
@@ -1872,7 +1873,7 @@ namespace Client.Recordings.Export.Private
             if (RecordingUserSettings.MediaContainerFormat == MediaContainerFormat.MP4)
             {
                 ShowMp4AudioWarning = Requests.Any(r =>
-                                r.AudioTrackDto is { Encoding: not AudioEncodingDto.AAC } && r.IsAudioEnabled);
+                                r.AudioTrackDto is { Encoding: not AudioEncodingDto.Aac } && r.IsAudioEnabled);
             }
             else
             {

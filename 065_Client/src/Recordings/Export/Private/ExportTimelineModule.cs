@@ -102,9 +102,9 @@ namespace Client.Recordings.Export.Private
 			AddSmartSearchResultsToExportListCommand = new RelayCommand(AddSmartSearchResultsToExportList, CanAddSmartSearchResultsToExportList);
 			RemoveFromExportListCommand = new RelayCommand(RemoveFromExportList, CanRemoveFromExportList);
 			ClearExportListCommand = new RelayCommand(ClearExportList, CanClearExportList);
-			OpenExportTabCommand = new RelayCommand(delegate
+			OpenExportTabCommand = new RelayCommand(() =>
 			{
-				openTabService.OpenExportTab(byUser: true, TimelineViewModel.TabGroupId);
+				openTabService.OpenExportTab(autoNavigate: true, TimelineViewModel.TabGroupId);
 			});
 			Icons = new ConcurrentObservableCollection<TimelineIcon>();
 			MenuItems = new ConcurrentObservableCollection<MenuItemViewModel>();
@@ -148,7 +148,7 @@ namespace Client.Recordings.Export.Private
 		{
 			if (camera != null && controller != null)
 			{
-				return controller.GraphState != GraphState.Invalid;
+				return controller.GraphState != Telvonex.MediaEngine.Streaming.Data.FilterGraphState.Closed;
 			}
 			return false;
 		}
@@ -157,7 +157,7 @@ namespace Client.Recordings.Export.Private
 		{
 			// Repeats the CanAddSnapshotToExportList guard, because the method can be called
 			// without that check.
-			if (camera == null || controller == null || controller.GraphState == GraphState.Invalid)
+			if (camera == null || controller == null || controller.GraphState == Telvonex.MediaEngine.Streaming.Data.FilterGraphState.Closed)
 			{
 				return;
 			}
@@ -166,7 +166,7 @@ namespace Client.Recordings.Export.Private
 				// A snapshot request bypasses the timeline range logic. Non-fatal failures while
 				// taking or adding the snapshot are logged, and the export tab is not opened.
 				ExportRequestModel exportRequestModel = exportRequestModelProvider(new ExportRequestParameters(camera, timeOfSnapshot, controller.GetSnapshot()));
-				exportTabViewModel.AddExportRequests(new List<ExportRequestModel> { exportRequestModel });
+				exportTabViewModel.AddExportRequests(new List<ExportRequestModel> { exportRequestModel }, CancellationToken.None);
 				openTabService.OpenExportTab(TimelineViewModel.TabGroupId);
 			}
 			catch (Exception e) when (e.IsNotFatal())
@@ -607,7 +607,7 @@ namespace Client.Recordings.Export.Private
 			{
 				return Enumerable.Empty<ExportRequestModel>();
 			}
-			RecordingModel realRecordingModel = TimelineViewModel.GetRealRecordingModel(recordingModel);
+			RecordingModel realRecordingModel = TimelineViewModel.GetRealRecordingModel(recordingModel, null, null);
 			return CreateExportRequestModels(realRecordingModel.StartInPage, realRecordingModel.EndInPage, new List<CameraModel> { realRecordingModel.Camera });
 		}
 

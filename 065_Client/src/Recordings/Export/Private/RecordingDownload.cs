@@ -142,7 +142,7 @@ namespace Client.Recordings.Export.Private
             // Raw bytes are buffered in 65536-byte chunks before the frame reader parses them.
             var mediaFrameReadFilter = new MediaFrameStreamReader
             {
-                Input = new BufferingDataSpanReader(bufferSize: 65536)
+                Input = new BufferingDataSpanReader(minimumReadBufferLength: 65536)
                 {
                     Input = sourceReadFilter
                 }

@@ -897,7 +897,7 @@ namespace Client.Recordings.ExternalData.Private
             
             // The count text and the timeline are refreshed once per batch, not once per result.
             OnPropertyChanged(new PropertyChangedEventArgs(nameof(ResultCountString)));
-            externalDataTimelineModule.TimelineViewModel.RefreshTimelinePages(refreshTimeLineCaption: false);
+            externalDataTimelineModule.TimelineViewModel.RefreshTimelinePages();
 
             return Task.CompletedTask;
         }

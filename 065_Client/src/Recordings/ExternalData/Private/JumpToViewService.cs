@@ -23,13 +23,13 @@ internal sealed class JumpToViewService : IJumpToViewService
 		// The navigation task is not awaited, so the selection below changes without waiting for
 		// navigation to finish; CrashOnFaulted handles a failure.
 		navigationTabViewModelBase.NavigateAsync(layoutItem).CrashOnFaulted();
-		navigationTabViewModelBase.NavigationViewModel.SelectLayoutItem(layoutItem, mustExist: true);
+		navigationTabViewModelBase.NavigationViewModel.SelectLayoutItem(layoutItem, navigate: false);
 	}
 
 	public void ShowBlankView(NavigationTabViewModelBase navigationTabViewModelBase, string message)
 	{
 		// The status view belongs to no server: its layout item is empty and uses ServerId.Empty.
-		NavigationViewModelBase viewModel = new StatusViewModel(new ViewGroupLayoutItem(null, null, ServerId.Empty), null, navigationTabViewModelBase.TabId)
+		Client.Views.ViewBase viewModel = new StatusViewModel(new ViewGroupLayoutItem(null, null, ServerId.Empty), null, navigationTabViewModelBase.TabId)
 		{
 			Status = message
 		};

@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.DependencyInjection;
 using Client.Common.UI.UIHelpers;
+using ListViewOrder = Client.Common.UI.UIHelpers.ListViewOrder;
 
 namespace Client.Recordings.ExternalEvents.Private
 {

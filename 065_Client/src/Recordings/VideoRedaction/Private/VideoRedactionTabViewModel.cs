@@ -30,6 +30,7 @@ using Telvonex.UI.UIDispatcher;
 namespace Client.Recordings.VideoRedaction.Private;
 
 using Resources = Properties.Resources;
+using ISmoothVideoViewModel = Client.Common.UI.Controls.Streaming.ISmoothVideoViewModel;
 
 /// <summary>
 /// Tab for one export request: plays its camera paused at the export start, holds the timeline
@@ -199,7 +200,7 @@ internal class VideoRedactionTabViewModel : TabViewModelBase, IVideoRedactionTab
 		streamViewModel.IsInteractionDisabled = true;
 		streamViewModel.IsSelected = true;
 		streamViewModel.IsActive = IsActive;
-		streamViewModel.FillMode = FillMode.BestFit;
+		streamViewModel.FillMode = FillMode.Uniform;
 		streamViewModel.IsPlaybackMode = true;
 		// A stream built while the tab is not shown is put in the navigated-from state, so it
 		// stays idle until OnNavigatedTo.
@@ -421,7 +422,7 @@ internal class VideoRedactionTabViewModel : TabViewModelBase, IVideoRedactionTab
 	/// </summary>
 	private void TimelineViewModelOnPropertyChanged(object sender, PropertyChangedEventArgs e)
 	{
-		if (e.PropertyName != nameof(TimelineViewModel.Position) || PlaybackModule.TimelineViewModel.LimitEnd < PlaybackModule.TimelineViewModel.LimitStart)
+		if (e.PropertyName != nameof(ITimelineViewModel.Position) || PlaybackModule.TimelineViewModel.LimitEnd < PlaybackModule.TimelineViewModel.LimitStart)
 			return;
 		
 		if (PlaybackModule.TimelineViewModel.Position > PlaybackModule.TimelineViewModel.LimitEnd)

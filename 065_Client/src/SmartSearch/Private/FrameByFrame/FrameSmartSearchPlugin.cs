@@ -68,7 +68,7 @@ namespace Client.SmartSearch.Private.FrameByFrame
                 var processorCount = Math.Max(1, Environment.ProcessorCount - 1);
                 // Sessions run in parallel, so the progress and result handlers may be called from
                 // several threads at once.
-                await events.ForeachAsync(processorCount, t => this.SearchRecordingAsync(t, configuration, ct), ct);
+                await Sequence.ForeachAsync(events, processorCount, t => this.SearchRecordingAsync(t, configuration, ct), ct);
             }
             catch (Exception ex) when (ex.IsNotFatal())
             {

@@ -140,7 +140,7 @@ namespace Client.Views.Add.Private
                         WebPageId = page.Id
                     };
 
-                    _ = group.Children.Add(ItemHelper.CreateChild(viewFrame, group, this.SortProperty));
+                    group.Children.Add(ItemHelper.CreateChild(viewFrame, group, this.SortProperty));
                 }
             }
         }
@@ -228,7 +228,7 @@ namespace Client.Views.Add.Private
 
                         // The existing item is moved rather than recreated, so its view frame
                         // instance is kept and updated below.
-                        _ = changer.GetOrAddGroupRoot(page.ServerId, this.GetGroupName(page.Group)).Children.Add(item);
+                        changer.GetOrAddGroupRoot(page.ServerId, this.GetGroupName(page.Group)).Children.Add(item);
                     }
 
                     // Update values

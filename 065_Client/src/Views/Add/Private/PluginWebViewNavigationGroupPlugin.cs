@@ -8,7 +8,7 @@ using Client.Views.Tab.Navigation;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using WebPagesEventArgs = Client.Common.Cache.ComponentWebPages.WebPagesEventArgs;
+using WebPagesEventArgs = Client.Common.Cache.WebPagePlugins.WebPagesEventArgs;
 
 namespace Client.Views.Add.Private;
 

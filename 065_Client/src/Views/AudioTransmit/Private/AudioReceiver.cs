@@ -11,7 +11,7 @@ namespace Client.Views.AudioTransmit.Private
     /// Read filter that supplies microphone blocks. Read blocks until data arrives or streaming
     /// ends.
     /// </summary>
-    internal class AudioReceiver : IByteReadFilter
+    internal class AudioReceiver : IByteReadFilter, ISourceFilter
     {
         private readonly WaveFormat microphoneFormat;
         private readonly object syncRoot = new object();

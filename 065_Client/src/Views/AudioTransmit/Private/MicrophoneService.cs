@@ -25,7 +25,7 @@ internal class MicrophoneService : IMicrophoneService
 
     public bool IsMicrophoneAvailable()
     {
-        return WaveIn.DeviceCount > 0;
+        return WaveInEvent.DeviceCount > 0;
     }
 
     public async Task DeliverAudioFromMicrophoneAsync(IWriteFilter<MediaFrame> targetFilter, Action? startedAction, CancellationToken ct)

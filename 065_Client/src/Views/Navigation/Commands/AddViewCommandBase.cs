@@ -61,7 +61,7 @@ namespace Client.Views.Navigation.Commands
             // through the progress display.
             var convertedViewFrame = DtoConverter.Convert(viewFrame);
             return ViewFacade.AddToFolderAsync(convertedViewFrame, parent.Id.Value, ct);
-         }, nameof(AddViewFrameAsync)).ConfigureAwait(true);
+         }).ConfigureAwait(true);
       }
 
       /// <summary>

@@ -160,7 +160,7 @@ namespace Client.Views.Navigation.Playback
                     {
                         e.SetHandled();
                         TimelineViewModel.Position = DateTime.UtcNow;
-                        TimelineViewModel.RefreshTimelinePages(isPositionNow: false);
+                        TimelineViewModel.RefreshTimelinePages();
                     }
                     break;
                 case HotkeyName.PlaybackSpeedUp:
@@ -188,10 +188,10 @@ namespace Client.Views.Navigation.Playback
                         dispatcherService.DispatchOnUIThread(
                         () =>
                         {
-                            if (ExportTimelineModule.AddToExportListCommand.CanExecute(null))
+                            if (ExportTimelineModule.AddRecordingsToExportListCommand.CanExecute(null))
                             {
                                 e.SetHandled();
-                                ExportTimelineModule.AddToExportListCommand.Execute(null);
+                                ExportTimelineModule.AddRecordingsToExportListCommand.Execute(null);
                             }
                         });
                     }

@@ -186,7 +186,7 @@ namespace Client.Views.Navigation.Private
 
 					// The new item takes the old item's position and layout index, so it lands in
 					// the same grid slot.
-					item = new GridLayoutItem(serverId: layoutItem.ServerId)
+					item = new GridLayoutItem(id: null, version: null, serverId: layoutItem.ServerId)
 					{
 						ViewFrame = layoutItem.ViewFrame,
 						Row = oldViewModel.Row,
@@ -198,7 +198,7 @@ namespace Client.Views.Navigation.Private
 				}
 				else
 				{
-					item = new GridLayoutItem(serverId: layoutItem.ServerId)
+					item = new GridLayoutItem(id: null, version: null, serverId: layoutItem.ServerId)
 					{
 						ViewFrame = layoutItem.ViewFrame,
 						Row = oldViewModel.Row,
@@ -213,7 +213,7 @@ namespace Client.Views.Navigation.Private
 			{
 				// Sequences keep the old step's dwell time and order.
 				var oldViewModel = (SequenceLayoutItem) data.ViewToReplace.LayoutItem;
-				item = new SequenceLayoutItem(serverId: layoutItem.ServerId)
+				item = new SequenceLayoutItem(id: null, version: null, serverId: layoutItem.ServerId)
 				{
 					ViewFrame = layoutItem.ViewFrame,
 					DwellTime = oldViewModel.DwellTime,

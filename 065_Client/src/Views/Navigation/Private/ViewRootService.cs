@@ -29,7 +29,7 @@ namespace Client.Views.Navigation.Private
 
         public ViewItemModel Root { get; }
 
-        public bool IsFlushed => viewCacheService.IsFlushed;
+        public bool IsFlushed => viewCacheService.IsAnyServerFlushed();
 
         /// <summary>
         /// Builds the current roots before subscribing, so flushes seen later only patch existing

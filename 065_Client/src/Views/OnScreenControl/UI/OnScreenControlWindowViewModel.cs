@@ -14,7 +14,7 @@ using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.MediaEngine;
 using Telvonex.MediaEngine.Streaming;
 using System.Windows.Input;
-using Client.LiveView.Views.UI;
+using MenuItemViewModelBase = Client.Common.UI.MenuItemViewModel;
 
 namespace Client.Views.OnScreenControl.UI;
 

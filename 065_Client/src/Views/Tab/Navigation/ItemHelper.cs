@@ -21,15 +21,15 @@ namespace Client.Views.Tab.Navigation
         /// </summary>
         public static RootLayoutItem CreateRootLayoutItem(string name, string telemetryName, ServerId serverId, int index)
         {
-            var viewFrame = new RootViewFrame(frameId: null, tabId: null, serverId: serverId, telemetryName: telemetryName)
+            var viewFrame = new RootViewFrame(null, null, serverId, telemetryName)
             {
                 Name = name,
             };
 
             return new RootLayoutItem(
-                frameId: null, 
-                tabId: null, 
-                serverId: serverId)
+                null,
+                null,
+                serverId)
             {
                 LayoutIndex = index,
                 ViewFrame = viewFrame
@@ -92,9 +92,9 @@ namespace Client.Views.Tab.Navigation
             var cameraViewFrame = new CameraViewFrame(camera.ServerId) { Camera = camera, Name = camera.Name };
 
             return new ViewGroupLayoutItem(
-                frameId: null,
-                tabId: null,
-                serverId: cameraViewFrame.ServerId)
+                null,
+                null,
+                cameraViewFrame.ServerId)
             {
                 ViewFrame = cameraViewFrame,
                 LayoutIndex = 0
@@ -106,9 +106,9 @@ namespace Client.Views.Tab.Navigation
             var deviceViewFrame = new DeviceViewFrame(null, null, device.ServerId) { Device = device, Name = device.Name };
 
             return new ViewGroupLayoutItem(
-                frameId: null,
-                tabId: null,
-                serverId: deviceViewFrame.ServerId)
+                null,
+                null,
+                deviceViewFrame.ServerId)
             {
                 ViewFrame = deviceViewFrame,
                 LayoutIndex = 0

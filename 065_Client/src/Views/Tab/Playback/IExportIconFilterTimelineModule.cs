@@ -11,7 +11,7 @@ namespace Client.Views.Tab.Playback
     /// <summary>
     /// What callers use of <see cref="ExportIconFilterTimelineModule"/>.
     /// </summary>
-    public interface IExportIconFilterTimelineModule : IViewModelBase
+    public interface IExportIconFilterTimelineModule : IViewModelBase, ITimelineModule
     {
         ITimelineViewModel TimelineViewModel { get; set; }
 

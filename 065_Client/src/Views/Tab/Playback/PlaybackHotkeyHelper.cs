@@ -181,10 +181,10 @@ namespace Client.Views.Tab.Playback
                         // callback. The event is marked handled only when the add actually runs.
                         dispatcherService.DispatchOnUIThread(() =>
                         {
-                            if (BookmarkControlViewModel.AddCommand.CanExecute())
+                            if (BookmarkControlViewModel.AddCommand.CanExecute(null))
                             {
                                 e.SetHandled();
-                                BookmarkControlViewModel.AddCommand.Execute();
+                                BookmarkControlViewModel.AddCommand.Execute(null);
                             }
                         });
                     }
@@ -255,10 +255,10 @@ namespace Client.Views.Tab.Playback
                     {
                         dispatcherService.DispatchOnUIThread(() =>
                         {
-                            if (ExportTimelineModule.AddRecordingsToExportListCommand.CanExecute())
+                            if (ExportTimelineModule.AddRecordingsToExportListCommand.CanExecute(null))
                             {
                                 e.SetHandled();
-                                ExportTimelineModule.AddRecordingsToExportListCommand.Execute();
+                                ExportTimelineModule.AddRecordingsToExportListCommand.Execute(null);
                             }
                         });
                     }

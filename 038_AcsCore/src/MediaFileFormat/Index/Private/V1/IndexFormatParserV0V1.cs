@@ -38,6 +38,12 @@ namespace AcsCore.MediaFileFormat.Index.Private.V1
     /// section, and it is cleared whenever a new scan or section starts.
     /// </summary>
     private readonly Dictionary<MajorFormat, IndexFrameHeader> lastKnownGopPosition = new Dictionary<MajorFormat, IndexFrameHeader>();
+    /// <summary>
+    /// Where the header last read starts and the section it was read in, for ReadPrevious after a read moved to the
+    /// next section.
+    /// </summary>
+    private long? latestFrameOffset;
+    private IndexSectionHeader latestFrameSectionHeader;
 
     public IndexFormatParserV0V1(BinaryReader reader, uint version)
     {
@@ -226,6 +232,45 @@ namespace AcsCore.MediaFileFormat.Index.Private.V1
     }
 
     /// <summary>
+    /// Steps back one frame header from the stream position (the header before the one last read, or before the
+    /// one a seek stopped at), within its section: the stream is left just after the returned header, so Read goes
+    /// on forward from there. The first header of a section is its media type header, so at the first media frame
+    /// this returns null.
+    /// </summary>
+    public IndexFrameHeader ReadPrevious()
+    {
+      long headerSize = FormatVersion == 1 ? FrameHeaderSizeV1 : FrameHeaderSizeV0;
+      IndexSectionHeader sectionHeader = currentSectionHeader;
+      long lastReadOffset = position - headerSize;
+
+      // After the last header of a section the stream has moved on to the next section: step back from that header.
+      if (latestFrameOffset.HasValue && latestFrameSectionHeader != currentSectionHeader && position == currentSectionHeader.FrameHeadersOffset)
+      {
+        sectionHeader = latestFrameSectionHeader;
+        lastReadOffset = latestFrameOffset.Value;
+      }
+
+      long previousFrameOffset = lastReadOffset - headerSize;
+      if (previousFrameOffset <= sectionHeader.FrameHeadersOffset)
+      {
+        return null;
+      }
+
+      currentSectionHeader = sectionHeader;
+      GoTo(previousFrameOffset);
+      IndexFrameHeader header = InternalRead();
+
+      // Reading a section's last header moves on to the next section; stepping back stays in this one.
+      if (currentSectionHeader != sectionHeader)
+      {
+        currentSectionHeader = sectionHeader;
+        GoTo(previousFrameOffset + headerSize);
+      }
+
+      return header;
+    }
+
+    /// <summary>
     /// Returns the highest last known GOP position for any of the specified file formats.
     /// </summary>
     /// <param name="formats">The file formats to include.</param>
@@ -262,6 +307,7 @@ namespace AcsCore.MediaFileFormat.Index.Private.V1
     {
       try
       {
+        long readOffset = position;
         DateTime time = ReadHeaderTimestamp(reader);
         MajorFormat majorFormat = (MajorFormat)reader.ReadInt32();
         bool isSyncPoint = reader.ReadBoolean();
@@ -283,6 +329,8 @@ namespace AcsCore.MediaFileFormat.Index.Private.V1
           position += FrameHeaderSizeV0;
         }
 
+        IndexSectionHeader readSectionHeader = currentSectionHeader;
+
         // If time is at the end of the last section, move to the next if there's any
         if (time == currentSectionHeader.StopTime && !currentSectionHeader.IsDirty)
         {
@@ -299,6 +347,8 @@ namespace AcsCore.MediaFileFormat.Index.Private.V1
           NextFrameOffset = position,
           PreviousFrameOffset = position - (FormatVersion == 1 ? FrameHeaderSizeV1 : FrameHeaderSizeV0)
         };
+        latestFrameOffset = readOffset;
+        latestFrameSectionHeader = readSectionHeader;
         return header;
       }
       catch (IOException parseException)

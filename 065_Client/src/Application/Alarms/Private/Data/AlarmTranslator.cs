@@ -61,7 +61,7 @@ namespace Client.Application.Alarms.Private.Data
 		/// CameraStatus and RecordingError show the server's text unchanged. The other known types
 		/// fill a localized template with key values, and unlisted types show the Unknown resource.
 		/// </summary>
-		private static string TranslateToDescriptionString(AlarmType alarmType, string description, Func<AlarmKey, string> getKeyValue)
+		internal static string TranslateToDescriptionString(AlarmType alarmType, string description, Func<AlarmKey, string> getKeyValue)
 		{
 			switch (alarmType)
 			{

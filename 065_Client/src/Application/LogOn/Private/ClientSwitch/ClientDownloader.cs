@@ -121,7 +121,7 @@ namespace Client.Application.LogOn.Private.ClientSwitch
             {
                 var response = await httpClient.SendAsync(request, ct);
                 response.EnsureSuccessStatusCode();
-                await response.Content.CopyToAsync(fs, ct);
+                await response.Content.CopyToAsync(fs);
             }
             catch (OperationCanceledException)
             {
@@ -160,7 +160,7 @@ namespace Client.Application.LogOn.Private.ClientSwitch
                 }
                 // Writes at most the array length even if BytesRead claims more, so the slice
                 // never runs past the buffer.
-                await fs.WriteAsync(response.Data.AsMemory(0, Math.Min(response.Data.Length, bytesRead)), ct);
+                await fs.WriteAsync(response.Data, 0, Math.Min(response.Data.Length, bytesRead), ct);
                 isLastChunk = response.IsLastChunk;
                 chunk++;
             }
@@ -171,7 +171,7 @@ namespace Client.Application.LogOn.Private.ClientSwitch
             // The connection is opened before the file is created, so a failed connect never
             // creates the installer file.
             using var clientSwitchConnection = await oldClientSwitchClientService.ConnectToOldRemotingProtocolAsync(serverUri, ct);
-            await using var fs = File.OpenWrite(clientSetupPath);
+            using var fs = File.OpenWrite(clientSetupPath);
             await clientSwitchConnection.DownloadClientInstallerAsync(fs, ct);
         }
     }

@@ -7,5 +7,6 @@ public enum ClientSwitchInstallationResult
 {
 	InstallSuccessful,
 	DotNetInstallSuccessful,
-	InstallFailed
+	InstallFailed,
+	FirewallError
 }

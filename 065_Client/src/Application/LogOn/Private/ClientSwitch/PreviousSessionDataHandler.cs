@@ -102,7 +102,7 @@ namespace Client.Application.LogOn.Private.ClientSwitch
         {
             return new ServerData
             {
-                ServerId = previousServer.ServerId,
+                ServerId = previousServer.ServerId ?? Telvonex.ClientCommunication.Servers.ServerId.Empty,
                 Name = previousServer.FriendlyName ?? string.Empty,
                 Address = previousServer.Address,
                 Port = previousServer.Port,
@@ -111,7 +111,7 @@ namespace Client.Application.LogOn.Private.ClientSwitch
                 Password = stringEncryption.TryDecrypt(previousServer.Password, out var decryptedPassword) ? decryptedPassword : string.Empty,
                 IsSavingCredentials = previousServer.IsSavingCredentials,
                 IsUsingCurrentUser = previousServer.IsUsingCurrentUser,
-                InventoryId = previousServer.InventoryId,
+                InventoryId = previousServer.InventoryId ?? Telvonex.ClientCommunication.Servers.InventoryId.Empty,
                 IsRemoteAccessV2Server = previousServer.IsRemoteAccessV2Server
             };
         }

@@ -130,7 +130,7 @@ namespace Client.Application.LogOn.Private.NewConnection
 				// name. Picking a listed server leaves both equal.
 				if (SelectedRemoteServer == null || SelectedRemoteServer.DisplayName != value)
 				{
-					if (IsValid(() => RemoteServerText))
+					if (this[nameof(RemoteServerText)] == null)
 					{
 						// A listed server with exactly this name is reused. Otherwise the typed
 						// address becomes a new server that logs on as the current user and saves

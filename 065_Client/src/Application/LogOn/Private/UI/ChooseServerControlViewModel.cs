@@ -334,7 +334,7 @@ namespace Client.Application.LogOn.Private.UI
                 // data.
                 if (SelectedRemoteServer == null || SelectedRemoteServer.DisplayName != value)
                 {
-                    if (IsValid(() => RemoteServerText))
+                    if (this[nameof(RemoteServerText)] == null)
                     {
                         // Only remote access V2 servers are matched by typed name or display name;
                         // any other text becomes a new server entry for that address.

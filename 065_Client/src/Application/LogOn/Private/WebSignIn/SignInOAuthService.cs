@@ -67,7 +67,7 @@ namespace Client.Application.LogOn.Private.WebSignIn
 			{
 				Log.Info("Acquiring temporary credentials");
 
-				this.temporaryCredentials = await this.oAuthService.AcquireTemporaryCredentialsAsync(await this.telvonexOAuthEndpointsService.GetTemporaryCredentialsEndpointAsync(CancellationToken.None), GetClientCredentials(), CallbackUrl, CancellationToken.None);
+				this.temporaryCredentials = await this.oAuthService.AcquireTemporaryCredentialsAsync(await this.telvonexOAuthEndpointsService.GetTemporaryCredentialsEndpointAsync(CancellationToken.None), GetClientCredentials(), CallbackUrl.AbsoluteUri, CancellationToken.None);
 
 				return await this.GetTemporaryCredentialsAddressAsync();
 			}
@@ -132,7 +132,7 @@ namespace Client.Application.LogOn.Private.WebSignIn
 			return new Uri
 			(
 				string.Format(CultureInfo.InvariantCulture, AddressFormat, await this.telvonexOAuthEndpointsService.GetAuthorizeEndpointAsync(CancellationToken.None),
-					LanguageCodeHelper.GetFiveLetterLanguageCodeForSra1(language, "_"), this.temporaryCredentials.Token, this.productInformation.ProductVersion, Environment.OSVersion.Version)
+					CA.Core.Localization.LanguageCodeHelper.GetFiveLetterLanguageCode(language, "_"), this.temporaryCredentials.Token, this.productInformation.ProductVersion, Environment.OSVersion.Version)
 			);
 		}
 

@@ -41,11 +41,11 @@ namespace Client.Application.StatusBar.Private.SystemServer
             var servers = serverCache.Servers;
             // This count includes the system server. A reconnecting system server plus one other
             // reconnecting server gives 2.
-            var numberOfReconnectingServers = servers.Count(s => s.ServerStatusDto != ServerStatusDto.Normal);
+            var numberOfReconnectingServers = servers.Count(s => s.ServerStatusDto != ServerStatusDto.Connected);
             // Single throws unless exactly one server has the SystemServer role.
             var systemServer = servers.Single(s => s.ServerRoles.Contains(ServerRoleDto.SystemServer));
 
-            if (systemServer.ServerStatusDto == ServerStatusDto.Normal)
+            if (systemServer.ServerStatusDto == ServerStatusDto.Connected)
             {
                 item.Append(ResourcesExtension.FormatUI(Resources.ConnectionState_Single_Connected, systemServer.Name));
             }

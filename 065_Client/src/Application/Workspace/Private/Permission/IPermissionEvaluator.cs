@@ -5,6 +5,8 @@ namespace Client.Application.Workspace.Private.Permission
     /// </summary>
     public interface IPermissionEvaluator
     {
+        WorkspaceIdentifier WorkspaceIdentifier { get; }
+
         AccessResult Evaluate();
     }
 }

@@ -93,7 +93,7 @@ internal class BookmarkCacheService : AggregatedCacheServiceBase, IBookmarkCache
 		{
 			return;
 		}
-		IReadOnlyList<BookmarkDto> data = await bookmarkFacade.GetBookmarksAsync(serverId, ct);
+		IReadOnlyList<BookmarkDto> data = (await bookmarkFacade.GetBookmarksAsync(serverId, ct)).ToList();
 		// Entries matched by Id are updated in place, keeping the same instances for bound views.
 		// Unmatched entries left in old are removed afterwards.
 		HashSet<BookmarkInfo> old = Bookmarks.Where((BookmarkInfo b) => b.CameraId.ServerId == serverId).ToHashSet();

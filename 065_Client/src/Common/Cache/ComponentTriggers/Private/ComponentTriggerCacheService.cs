@@ -374,7 +374,7 @@ namespace Client.Common.Cache.ComponentTriggers.Private
 
                 if (addedGroup != null)
                 {
-                    ComponentTriggerGroupsChanged?.Invoke(this, new ComponentTriggerGroupsEventArgs(addedGroup));
+                    ComponentTriggerGroupsChanged?.Invoke(this, new ComponentTriggerGroupsEventArgs(new[] { addedGroup }));
                 }
             }
             catch (Exception ex) when (ex.IsNotFatal())
@@ -416,7 +416,7 @@ namespace Client.Common.Cache.ComponentTriggers.Private
 
                 if (addedTrigger != null)
                 {
-                    ComponentTriggersChanged?.Invoke(this, new ComponentTriggersEventArgs(addedTrigger));
+                    ComponentTriggersChanged?.Invoke(this, new ComponentTriggersEventArgs(new[] { addedTrigger }));
                 }
             }
             catch (Exception ex) when (ex.IsNotFatal())
@@ -449,7 +449,7 @@ namespace Client.Common.Cache.ComponentTriggers.Private
 
                 if (updatedGroup != null)
                 {
-                    ComponentTriggerGroupsChanged?.Invoke(this, new ComponentTriggerGroupsEventArgs(updatedGroup));
+                    ComponentTriggerGroupsChanged?.Invoke(this, new ComponentTriggerGroupsEventArgs(new[] { updatedGroup }));
                 }
             }
             catch (Exception ex) when (ex.IsNotFatal())
@@ -483,7 +483,7 @@ namespace Client.Common.Cache.ComponentTriggers.Private
 
                 if (updatedTrigger != null)
                 {
-                    ComponentTriggersChanged?.Invoke(this, new ComponentTriggersEventArgs(updatedTrigger));
+                    ComponentTriggersChanged?.Invoke(this, new ComponentTriggersEventArgs(new[] { updatedTrigger }));
                 }
             }
             catch (Exception ex) when (ex.IsNotFatal())
@@ -514,7 +514,7 @@ namespace Client.Common.Cache.ComponentTriggers.Private
 
                 if (removedGroup != null)
                 {
-                    ComponentTriggerGroupsChanged?.Invoke(this, new ComponentTriggerGroupsEventArgs(removedGroup));
+                    ComponentTriggerGroupsChanged?.Invoke(this, new ComponentTriggerGroupsEventArgs(new[] { removedGroup }));
                 }
             }
             catch (Exception ex) when (ex.IsNotFatal())
@@ -545,7 +545,7 @@ namespace Client.Common.Cache.ComponentTriggers.Private
 
                 if (removedTrigger != null)
                 {
-                    ComponentTriggersChanged?.Invoke(this, new ComponentTriggersEventArgs(removedTrigger));
+                    ComponentTriggersChanged?.Invoke(this, new ComponentTriggersEventArgs(new[] { removedTrigger }));
                 }
             }
             catch (Exception ex) when (ex.IsNotFatal())

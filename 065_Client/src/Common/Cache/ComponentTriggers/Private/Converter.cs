@@ -42,7 +42,7 @@ internal static class Converter
 		// rather than server order. OrderBy is stable, so equal indexes keep their incoming order.
 		// A null list yields an empty list, never null.
 		return dtos?.OrderBy(p => p.OrderIndex).Convert(ConvertDtoToComponentTriggerParameter)
-			?? new List<ComponentTriggerParameterBase>();
+			?? System.Array.Empty<ComponentTriggerParameterBase>();
 	}
 
 	internal static ComponentTriggerParameterBase ConvertDtoToComponentTriggerParameter(ComponentTriggerParameterDto dto)

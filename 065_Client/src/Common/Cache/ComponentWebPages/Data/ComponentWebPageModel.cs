@@ -28,7 +28,7 @@ public class ComponentWebPageModel : DatabaseModel
         ProductionStatus productionStatus,
         WebPageIcon icon,
         PresentationPlace presentationPlace)
-        : base(id: id, serverId: serverId)
+        : base(id: id, version: null, serverId: serverId)
     {
         ComponentId = componentId;
         WebPageKey = webPageKey;

@@ -7,25 +7,25 @@ namespace Client.Common.Cache.ComponentWebPages.Private
     internal static class Converter
     {
         /// <summary>
-        /// Version takes the same value as dbId, the web page id.
+        /// Version takes the same value as the id, the web page id.
         /// </summary>
-        public static ComponentWebPageModel ConvertDtoToWebPageModel(GetWebPageResponseDto dto)
+        public static ComponentWebPageModel ConvertDtoToWebPageModel(this GetWebPageResponseDto dto)
         {
             return new ComponentWebPageModel(
-                id: dto.ComponentId,
-                dbId: dto.WebPageId.WebPageId,
+                componentId: dto.ComponentId,
+                id: dto.WebPageId.WebPageId,
                 serverId: new ServerId(dto.ServerId),
                 webPageKey: dto.WebPageKey.WebPageKey,
                 webPageUri: dto.WebPageUri,
-                helpTopicId: dto.HelpTopicId,
-                messageId: "web_page_" + dto.WebPageKey.WebPageKey.ToString().Replace("-", "_"),
-                name: dto.WebPageName,
+                helpTopic: dto.HelpTopicId,
+                automationId: "web_page_" + dto.WebPageKey.WebPageKey.ToString().Replace("-", "_"),
+                title: dto.WebPageName,
                 toolTip: dto.ToolTip,
                 group: dto.Group,
-                version: dto.WebPageId.WebPageId,
+                displayOrder: 0,
                 productionStatus: dto.ProductionStatus,
                 icon: ConvertDtoToWebPageIcon(dto.Icon),
-                presentationPlace: dto.PresentationPlace);
+                presentationPlace: dto.PresentationPlace) { Version = dto.WebPageId.WebPageId };
         }
 
         private static WebPageIcon ConvertDtoToWebPageIcon(SvgIconDto iconDto)

@@ -30,7 +30,7 @@ namespace Client.Common.Cache.Devices.Private
             NetworkStatus = manageableDevice.NetworkStatus,
             MaintenanceStatus = manageableDevice.MaintenanceStatus,
             DecoderCapabilities = manageableDevice.DecoderCapabilities,
-            OnScreenControls = manageableDevice.OnScreenControls.ConvertToDeviceFeatureGroup(),
+            OnScreenControls = DtoDoConverter.ConvertToDeviceFeatureGroup(manageableDevice.OnScreenControls),
             IsCamera = manageableDevice.IsCamera,
             AuxDeviceVersion = manageableDevice.AuxDeviceVersion,
             ApiMode = manageableDevice.ApiMode

@@ -16,7 +16,7 @@ namespace Client.Common.Cache.EventCategory.Private;
 [SingleInstance]
 public class EventCategoryCacheService : AggregatedCacheServiceBase, IEventCategoryCacheService
 {
-    private readonly Guard<List<EventCategoryDto>> eventCategories = [];
+    private readonly Guard<List<EventCategoryDto>> eventCategories = new();
     private readonly IEventCategoryFacade eventCategoryFacade;
     private readonly IEventMessenger eventMessenger;
     private readonly ICacheService cacheService;

@@ -21,7 +21,7 @@ namespace Client.Common.Cache.ExternalData.Private;
 [SingleInstance]
 internal class ExternalDataSourcesCacheService : AggregatedCacheServiceBase, IExternalDataSourcesCacheService
 {
-    private readonly Guard<List<Data.ExternalDataSource>> externalDataSources = [];
+    private readonly Guard<List<Data.ExternalDataSource>> externalDataSources = new();
     private readonly IServerInformationService serverInformationService;
 
     private readonly IExternalDataManagementFacade externalDataManagementFacade;

@@ -165,7 +165,7 @@ namespace Client.Common.Cache.WebPageFeatures.Private
                     .Where(p => webPageIdFilter(p.Key))
                     .ToDictionary(
                         kvp => kvp.Key,
-                        kvp => kvp.Value.AsReadOnlyList());
+                        kvp => (IReadOnlyList<WebPageFeature>)kvp.Value.ToList());
                 foreach (var keyValuePair in webPageFeaturesFetchedFromDatabase)
                 {
                     if (webPageFeaturesForRemoval.ContainsKey(keyValuePair.Key))
@@ -253,7 +253,7 @@ namespace Client.Common.Cache.WebPageFeatures.Private
             }
         }
 
-        private string CreateLogMessageForWebPageDtos(WebPageIdDto[] dtos)
+        private string CreateLogMessageForWebPageDtos(IReadOnlyList<WebPageIdDto> dtos)
         {
             // Invariant culture keeps the ids in the log independent of the user's locale.
             return $"webPageId: {string.Join(", ", dtos.Select(w => w.WebPageId.ToString(CultureInfo.InvariantCulture)))}";

@@ -15,7 +15,7 @@ namespace Client.Common.Cache.WebPagePlugins.Control
     using Client.Common.UI.Controls.Web.LocalStorage;
     using Client.Common.WebProxy;
     using Client.Tabs.Settings;
-    using Client.Common.Cache.ComponentWebPages;
+    using Telvonex.Core.Threading.CrashOnFaulted;
 
     /// <summary>
     /// Shows one plugin web page in the browser, through a proxy endpoint for the selected server,
@@ -286,7 +286,7 @@ namespace Client.Common.Cache.WebPagePlugins.Control
         {
             // The previous endpoint is closed before any lookup, so a failed lookup leaves no
             // endpoint open.
-            webBrowserEndpointService.CloseEndpoint(Endpoint);
+            webBrowserEndpointService.CloseEndpointAsync(Endpoint).CrashOnFaulted();
 
             if (!webPageCacheService.TryFindWebPage(
                     WebPageKey,
@@ -300,7 +300,7 @@ namespace Client.Common.Cache.WebPagePlugins.Control
             {
                 ServerId = serverId,
                 Uri = pluginWebPageModel.WebPageUri,
-                PluginId = pluginWebPageModel.PluginId
+                ComponentId = pluginWebPageModel.PluginId
             };
 
             endpointId = webBrowserEndpointService.OpenEndpoint(

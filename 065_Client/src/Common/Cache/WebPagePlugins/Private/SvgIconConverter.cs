@@ -89,8 +89,7 @@ namespace Client.Common.Cache.WebPagePlugins.Private
                 if (e is System.ComponentModel.Win32Exception)
                 {
                     CA.Core.Telemetering.Telemetry.Event(TelemetryCategory.Unknown, "WebPageIconConversionError",
-                        new Dictionary<TelemetryProperty, string>() { { TelemetryProperty.Text, e.ToString() } },
-                        justOnce: false, lazy: false);
+                        new Dictionary<TelemetryProperty, string>() { { TelemetryProperty.Text, e.ToString() } });
                 }
 
                 return false;

@@ -16,7 +16,6 @@ using WindowsClientApi.Common;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Services.WebPages;
 using WindowsClientApi.Services.WebPages.Dtos;
-using Client.Common.Cache.ComponentWebPages;
 
 namespace Client.Common.Cache.WebPagePlugins.Private
 {

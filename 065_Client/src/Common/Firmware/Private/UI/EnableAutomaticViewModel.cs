@@ -28,7 +28,7 @@ namespace Client.Common.Firmware.Private.UI {
                 Title = Properties.Resources.EnableAutomaticNotificationService_Message;
             }
 
-            SecurePasswordBoxViewModel = new SecurePasswordBoxViewModel();
+            SecurePasswordBoxViewModel = new SecurePasswordBoxViewModel(false);
             // originalUserName has not been assigned yet at this point, because that happens in
             // the identity block below.
             if (!string.IsNullOrEmpty(originalUserName)) {

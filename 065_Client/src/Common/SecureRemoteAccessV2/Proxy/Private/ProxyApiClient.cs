@@ -386,7 +386,7 @@ namespace Client.Common.SecureRemoteAccessV2.Proxy.Private
         {
             // A port of zero or below can't name a target that was added, so it is rejected up
             // front instead of being sent to the service.
-            if (organizationId.IsEmpty() || targetId.IsEmpty() || port <= 0)
+            if (organizationId.IsEmpty() || targetId.IsEmpty || port <= 0)
             {
                 Log.Warn($"Invalid DELETE target input parameters: (orgId: {organizationId}, targetId: {targetId}, port: {port})");
                 return false;

@@ -37,7 +37,7 @@ internal class ProxyService : IProxyService
 
 	public async Task<ProxyTarget> StartProxyingTargetAsync(OrganizationId organizationId, InventoryId targetId)
 	{
-		if (organizationId.IsEmpty() || targetId.IsEmpty())
+		if (organizationId.IsEmpty() || targetId.IsEmpty)
 		{
 			Log.Warn("Failed to set target, invalid organization or target ID");
 			return null;
@@ -141,7 +141,7 @@ internal class ProxyService : IProxyService
 
 	public bool TryGetActiveTarget(InventoryId inventoryId, out ProxyTarget target)
 	{
-		if (inventoryId.IsEmpty())
+		if (inventoryId.IsEmpty)
 		{
 			target = null;
 			return false;
@@ -194,7 +194,7 @@ internal class ProxyService : IProxyService
 	/// </summary>
 	private async Task<bool> StartTokenLongPollLoopAsync(CancellationToken ct)
 	{
-		var accessToken = await telvonexConnectService.GetAccessTokenAsync(myTelvonexSignInService.SecurityIdentifier?.MyTelvonexSid);
+		var accessToken = await telvonexConnectService.GetAccessTokenAsync(myTelvonexSignInService.SecurityIdentifier);
 		bool success = accessToken != null;
 		if (success)
 		{
@@ -227,7 +227,7 @@ internal class ProxyService : IProxyService
 					return;
 				}
 
-				var accessToken = await telvonexConnectService.GetAccessTokenAsync(myTelvonexSignInService.SecurityIdentifier?.MyTelvonexSid);
+				var accessToken = await telvonexConnectService.GetAccessTokenAsync(myTelvonexSignInService.SecurityIdentifier);
 				success = success && accessToken != null;
 				if (success)
 				{

@@ -141,11 +141,11 @@ namespace Client.Common.SecureRemoteAccessV2.SignIn.Private
         /// Returning true cancels the navigation, so the redirect page itself is never loaded; all
         /// other URLs go through.
         /// </summary>
-        private bool OnBeforeBrowse(IRequest request)
+        private bool OnBeforeBrowse(string url)
         {
             WebBrowserViewModel.SetFocus();
 
-            if (request.Url.StartsWith(TelvonexConnectHelper.RedirectAddressUrl))
+            if (url.StartsWith(TelvonexConnectHelper.RedirectAddressUrl))
             {
                 Log.Info("MyTelvonex sign-in completed, redirect caught");
                 // Cleared before the background work starts so the view can leave the browser page
@@ -174,7 +174,7 @@ namespace Client.Common.SecureRemoteAccessV2.SignIn.Private
 
             // A load that ends on about:blank is read as the page or redirect failing to load,
             // most likely because the client is offline.
-            if (request.Url == "about:blank")
+            if (url == "about:blank")
             {
                 Log.Warn($"Could not load MyTelvonex sign-in page or redirect");
 
@@ -192,13 +192,13 @@ namespace Client.Common.SecureRemoteAccessV2.SignIn.Private
             var desiredCookie = TelvonexConnectHelper.SecurityIdentifierCookieName;
             // Only the first matching cookie is used; if the current name is missing, the older
             // "session.sid" name is tried next.
-            var securityIdentifierCookie = (await WebBrowserViewModel.GetCookiesAsync(desiredCookie)).FirstOrDefault();
+            var securityIdentifierCookie = (await WebBrowserViewModel.GetCookiesAsync(new[] { desiredCookie })).FirstOrDefault();
 
             if (securityIdentifierCookie is null)
             {
                 Log.Debug($"Failed to fetch security identifier ('{desiredCookie}'), searching for legacy cookie");
                 desiredCookie = "session.sid";
-                securityIdentifierCookie = (await WebBrowserViewModel.GetCookiesAsync(desiredCookie)).FirstOrDefault();
+                securityIdentifierCookie = (await WebBrowserViewModel.GetCookiesAsync(new[] { desiredCookie })).FirstOrDefault();
             }
 
             if (securityIdentifierCookie is null)

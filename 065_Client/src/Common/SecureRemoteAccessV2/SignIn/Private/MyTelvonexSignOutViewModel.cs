@@ -184,11 +184,7 @@ namespace Client.Common.SecureRemoteAccessV2.SignIn.Private
 
             // The decrypted identifier is put back as the session cookie so the logout page acts
             // on this session.
-            var cookie = new Cookie
-            {
-                Name = TelvonexConnectHelper.SecurityIdentifierCookieName,
-                Value = securityIdentifier
-            };
+            var cookie = new Cookie(TelvonexConnectHelper.SecurityIdentifierCookieName, securityIdentifier);
 
             if (!WebBrowserViewModel.TrySetCookie(cookie, TelvonexConnectHelper.TelvonexConnectLogoutUrl))
             {

@@ -7,5 +7,6 @@ namespace Client.Common.UI.Controls.CustomToolTip
     /// </summary>
     public interface ICameraToolTipViewModel : IViewModelBase
     {
+        string ServerName { get; }
     }
 }

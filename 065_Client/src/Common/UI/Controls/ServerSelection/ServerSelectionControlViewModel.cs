@@ -154,9 +154,9 @@ public abstract class ServerSelectionControlViewModel : ViewModelBase, IServerSe
         if (serverViewModel != null)
         {
             serverViewModel.IsConnected = e.NewConnectionState == ServerConnectionState.Connected;
-            // Any state other than Connected or ReconnectingFailed clears both flags, which Name
+            // Any state other than Connected or ReconnectionFailed clears both flags, which Name
             // shows as reconnecting.
-            serverViewModel.ReconnectionFailed = e.NewConnectionState == ServerConnectionState.ReconnectingFailed;
+            serverViewModel.ReconnectionFailed = e.NewConnectionState == ServerConnectionState.ReconnectionFailed;
 
             var serverInformation = serverInformationService.TryGetServerInformation(e.ServerId);
             if (serverInformation != null)

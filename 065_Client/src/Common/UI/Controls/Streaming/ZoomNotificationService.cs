@@ -16,6 +16,17 @@ public class ZoomEventArgs : EventArgs
     }
 
     /// <summary>
+    /// The stored zoom service's form: whether the surface has become zoomed in.
+    /// </summary>
+    public ZoomEventArgs(RenderSurfaceId id, bool isZoomedIn)
+    {
+        Id = id;
+        IsZoomedIn = isZoomedIn;
+    }
+
+    public bool IsZoomedIn { get; private set; }
+
+    /// <summary>
     /// Id of zoomed render surface.
     /// </summary>
     public RenderSurfaceId Id { get; private set; }

@@ -46,7 +46,7 @@ namespace Client.Common.UI.Controls.TimeLine
             }
         }
 
-        public static RuleType ConvertToRuleType(EventType? eventType)
+        public static RuleType ConvertToRuleType(this EventType? eventType)
         {
             switch (eventType)
             {
@@ -72,7 +72,7 @@ namespace Client.Common.UI.Controls.TimeLine
             }
         }
 
-        public static IReadOnlyList<EventModel> ToEventModels(IDictionary<int, RecordedEventType> eventTypes, CameraModel camera, IReadOnlyList<RecordedDurationEventDto> cameraEventBlocksDtos, DateTime pageStart, DateTime pageEnd)
+        public static IReadOnlyList<EventModel> ToEventModels(this IDictionary<int, RecordedEventType> eventTypes, CameraModel camera, IReadOnlyList<RecordedDurationEventDto> cameraEventBlocksDtos, DateTime pageStart, DateTime pageEnd)
         {
             // Blocks whose Type has no entry in eventTypes are dropped, so the indexer below never
             // misses. Order is kept.

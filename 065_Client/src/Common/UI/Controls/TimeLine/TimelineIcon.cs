@@ -15,7 +15,7 @@ namespace Client.Common.UI.Controls.TimeLine
         /// This overload passes no id, version or server to DatabaseModel. The overload below
         /// supplies them.
         /// </summary>
-        public TimelineIcon(CameraId cameraId, string filterType, System.DateTime position, ImageSource image, Size imageSize, string iconUnicodeString)
+        public TimelineIcon(CameraId cameraId, string filterType, System.DateTime position, ImageSource image, Size imageSize, string iconUnicodeString = null)
         {
             this.CameraId = cameraId;
             FilterType = filterType;

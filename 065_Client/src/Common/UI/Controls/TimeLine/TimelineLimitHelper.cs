@@ -15,7 +15,7 @@ public static class TimelineLimitHelper
     /// <param name="position">The timeline position to validate.</param>
     /// <param name="end">The current end of the timeline.</param>
     /// <returns>Returns true, if the timeline position is within the timeline limit.</returns>
-    public static bool IsInTimelineLimit(CameraModel camera, DateTime position, DateTime end)
+    public static bool IsInTimelineLimit(this CameraModel camera, DateTime position, DateTime end)
     {
         // A null camera or one without a playback limit puts no restriction on the position.
         if (!(camera?.UserPrivileges.PlaybackTimeLimit.HasValue ?? false))

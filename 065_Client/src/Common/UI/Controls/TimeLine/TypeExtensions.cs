@@ -45,7 +45,7 @@ namespace Client.Common.UI.Controls.TimeLine
                     return Properties.Resources.QualityLevelMedium;
                 case QualityLevel.Low:
                     return Properties.Resources.QualityLevelLow;
-                case QualityLevel.Original:
+                case QualityLevel.External:
                     return Properties.Resources.External;
                 case QualityLevel.Unknown:
                     return string.Empty;

@@ -29,6 +29,16 @@ namespace Client.Common.UI.Controls.TreeView
 
         public IList SelectedItems { get; } = new ObservableCollection<object>();
 
+        protected override DependencyObject GetContainerForItemOverride()
+        {
+            return new MultiSelectTreeViewItem();
+        }
+
+        protected override bool IsItemItsOwnContainerOverride(object item)
+        {
+            return item is MultiSelectTreeViewItem;
+        }
+
         private void OnItemSelected(object sender, RoutedEventArgs e)
         {
             if (!(e.OriginalSource is TreeViewItem item))
@@ -59,9 +69,10 @@ namespace Client.Common.UI.Controls.TreeView
                 selectedContainers.Add(item);
                 SelectedItems.Add(item.DataContext);
                 TreeViewItemBehavior.SetIsItemSelected(item, true);
+                SelectionChanged?.Invoke(this, new EventArgs<MultiSelectTreeViewSelectionAction>(MultiSelectTreeViewSelectionAction.Added));
             }
 
-            SelectionChanged?.Invoke(this, new EventArgs<MultiSelectTreeViewSelectionAction>(MultiSelectTreeViewSelectionAction.User));
+            SelectionChanged?.Invoke(this, new EventArgs<MultiSelectTreeViewSelectionAction>(MultiSelectTreeViewSelectionAction.Selected));
         }
     }
 }

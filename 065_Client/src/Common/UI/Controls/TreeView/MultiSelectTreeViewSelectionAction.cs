@@ -13,6 +13,12 @@ namespace Client.Common.UI.Controls.TreeView
         User,
 
         // The selection is done by internal filtering.
-        Filtering
+        Filtering,
+
+        // An item was added to the selection by the user.
+        Added,
+
+        // The user changed the selection (raised once per change, after Added).
+        Selected
     }
 }

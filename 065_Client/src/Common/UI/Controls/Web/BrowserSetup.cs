@@ -226,7 +226,7 @@ Object.defineProperty(window, '{{targetName}}', {
             }
 
             // The dispatcher receives a read-only view of the same dictionary, not a copy.
-            this.webMessageDispatcher = webMessageDispatcherProvider(allowedOrigin, this.bridgeObjects.AsReadOnly());
+            this.webMessageDispatcher = webMessageDispatcherProvider(allowedOrigin, new System.Collections.ObjectModel.ReadOnlyDictionary<string, object>(this.bridgeObjects));
             if (onDeepLinkRequested != null)
             {
                 this.deepLinkHandler = onDeepLinkRequested;

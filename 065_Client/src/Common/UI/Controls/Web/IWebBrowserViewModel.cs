@@ -32,6 +32,16 @@ namespace Client.Common.UI.Controls.Web
 
         BrowserSetup BrowserSetup { get; }
 
+        /// <summary>
+        /// The page gets the client's theme in its local storage (the browser setup's local storage setting).
+        /// </summary>
+        bool IsSetThemeEnabled { get; set; }
+
+        /// <summary>
+        /// The page gets the client's language in its local storage (the browser setup's local storage setting).
+        /// </summary>
+        bool IsSetLanguageEnabled { get; set; }
+
         ICommand ReloadPageCommand { get; set; }
 
         ICommand OpenDevToolsCommand { get; set; }

@@ -262,7 +262,7 @@ internal sealed class WebView2EnvironmentHolder : IWebView2EnvironmentHolder
 
         if (browserCacheLock is not null)
         {
-            await browserCacheLock.DisposeAsync();
+            browserCacheLock.Dispose();
         }
     }
 
@@ -428,7 +428,7 @@ internal sealed class WebView2EnvironmentHolder : IWebView2EnvironmentHolder
         }
 
         // All locks are in use: fall back to a cache folder named after the process id.
-        int processId = Environment.ProcessId;
+        int processId = System.Diagnostics.Process.GetCurrentProcess().Id;
         // This fallback holds no lock, so its folder is not reserved against later instances.
         string suffix = string.Format(CultureInfo.InvariantCulture, "cache_instance{0}", processId);
         return Path.Combine(cachePath, suffix);

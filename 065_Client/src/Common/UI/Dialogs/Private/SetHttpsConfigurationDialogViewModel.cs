@@ -38,7 +38,7 @@ public class SetHttpsConfigurationDialogViewModel : DialogViewModelBase, ISetHtt
         {
             // The stored setting is used only when it is a defined HttpsOptions value. Any other
             // stored number falls back to HttpsOnly.
-            this.HttpsOptions = Enum.IsDefined(typeof(HttpsOptions), userSettings.HttpsOptions) ? userSettings.HttpsOptions : HttpsOptions.HttpsOnly;
+            this.HttpsOptions = Enum.IsDefined(typeof(HttpsOptions), userSettings.HttpsOptions) ? (HttpsOptions)userSettings.HttpsOptions : HttpsOptions.HttpsOnly;
         }
 
         // WebApi, Hybrid and a mode with numeric value -1 count as supporting HTTPS operations.

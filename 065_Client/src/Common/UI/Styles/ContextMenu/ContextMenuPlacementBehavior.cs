@@ -238,7 +238,7 @@ namespace Client.Common.UI.Styles.ContextMenu
 
             // Only one candidate is offered, so WPF cannot fall back to another position when this
             // one does not fit on screen.
-            return new[] { new CustomPopupPlacement(mousePoint, PopupPrimaryTelvonex.Horizontal) };
+            return new[] { new CustomPopupPlacement(mousePoint, PopupPrimaryAxis.Horizontal) };
         }
 
         /// <summary>

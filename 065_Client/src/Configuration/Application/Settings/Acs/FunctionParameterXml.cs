@@ -19,5 +19,11 @@ namespace Client.Configuration.Application.Settings.Acs
 
         [XmlElement("FunctionId")]
         public int FunctionId { get; set; }
+
+        /// <summary>
+        /// The camera's server (a Guid string); absent in files written before it was stored.
+        /// </summary>
+        [XmlElement("ServerId")]
+        public string ServerId { get; set; }
     }
 }

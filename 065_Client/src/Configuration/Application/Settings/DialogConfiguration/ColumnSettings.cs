@@ -39,5 +39,15 @@ namespace Client.Configuration.Application.Settings.DialogConfiguration
             get => Get<int?>();
             set => Set(value);
         }
+
+        /// <summary>
+        /// A required column can't be hidden.
+        /// </summary>
+        public bool IsRequired { get; set; }
+
+        /// <summary>
+        /// Whether the user may change the column's width.
+        /// </summary>
+        public bool CanResize { get; set; } = true;
     }
 }

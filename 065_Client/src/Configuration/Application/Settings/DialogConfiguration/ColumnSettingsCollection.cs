@@ -29,7 +29,7 @@ namespace Client.Configuration.Application.Settings.DialogConfiguration
         /// </summary>
         public void Register(string name, double defaultWidth, bool defaultIsVisible = true)
         {
-            Parameter.RequiresNotNull(name, new DummyParameter());
+            Parameter.RequiresNotNull(name, nameof(name));
             // This check covers this instance only. WPF also throws if another instance of the
             // same T already registered this name, because the owner type is shared.
             Parameter.Requires(!this.columnConfigurations.ContainsKey(name), "The column {0} is already registered", name);

@@ -10,6 +10,10 @@ namespace Client.Configuration.Application.Settings.DialogConfiguration
 
         public static readonly double ActionName = CommonWidth;
 
+        public static readonly double AddCameraResult = CommonWidth;
+
+        public static readonly double Hotkey = CommonWidth;
+
         public static readonly double ActionRule = CommonWidth;
 
         public static readonly double AggregatedLogsDescription = CommonWidth;
@@ -103,6 +107,8 @@ namespace Client.Configuration.Application.Settings.DialogConfiguration
         public static readonly double DeviceAddress = CommonWidth;
 
         public static readonly double DeviceAddressWithIcon = CommonWidth;
+
+        public static readonly double DeviceAddressWithPort = CommonWidth;
 
         public static readonly double DeviceCount = CommonWidth;
 
@@ -200,7 +206,11 @@ namespace Client.Configuration.Application.Settings.DialogConfiguration
 
         public static readonly double IOPortName = CommonWidth;
 
+        public static readonly double IOPortNumber = CommonWidth;
+
         public static readonly double IOPortReadPrivilege = CommonWidth;
+
+        public static readonly double IOPortState = CommonWidth;
 
         public static readonly double IOPortTypeWithIcon = CommonWidth;
 

@@ -21,12 +21,20 @@ namespace Client.Configuration.Application.Settings.DialogConfiguration
 
         /// <summary>
         /// A column is registered once per dialog; registering the same name again throws.
+        /// Returns this settings object, so registrations can be chained. A required column can't be
+        /// hidden; canResize says whether the user may change its width.
         /// </summary>
-        public void Register(string name, double defaultWidth, bool defaultIsVisible = true)
+        public DialogSettings Register(string name, double defaultWidth, bool defaultIsVisible = true, bool required = false, bool canResize = true)
         {
             Parameter.RequiresNotNull(name);
             Parameter.Requires(!columns.ContainsKey(name), "The column {0} is already registered", name);
-            columns[name] = new ColumnSettings(name, defaultWidth, defaultIsVisible);
+            columns[name] = new ColumnSettings(name, defaultWidth, defaultIsVisible) { IsRequired = required, CanResize = canResize };
+            return this;
+        }
+
+        void IDialogSettings.Register(string name, double defaultWidth, bool defaultIsVisible)
+        {
+            Register(name, defaultWidth, defaultIsVisible);
         }
 
         public void Unregister(ColumnSettings column)

@@ -119,6 +119,38 @@ namespace Client.Configuration.Application.Settings.Servers
             return (ServerData)MemberwiseClone();
         }
 
+        /// <summary>
+        /// The certificate problem of the last log-on attempt, shown by the certificate warning.
+        /// </summary>
+        [field: NonSerialized]
+        [System.Xml.Serialization.XmlIgnore]
+        public Telvonex.ClientCommunication.Connection.CertificateValidationDetails CertificateValidationDetails { get; set; }
+
+        /// <summary>
+        /// Credentials the user chose not to save are forgotten (on log off).
+        /// </summary>
+        public void ClearTemporaryCredentials()
+        {
+            if (!IsSavingCredentials)
+            {
+                UserName = null;
+                Domain = null;
+                Password = null;
+            }
+        }
+
+        /// <summary>
+        /// Equals compares address and port only; this compares every stored value.
+        /// </summary>
+        public bool ContentEquals(ServerData other)
+        {
+            return other != null && Name == other.Name && ServerId == other.ServerId && InventoryId == other.InventoryId
+                && Address == other.Address && Port == other.Port && Domain == other.Domain && UserName == other.UserName
+                && Password == other.Password && IsUsingCurrentUser == other.IsUsingCurrentUser
+                && IsSavingCredentials == other.IsSavingCredentials && IsRemoteAccessServer == other.IsRemoteAccessServer
+                && IsRemoteAccessV2Server == other.IsRemoteAccessV2Server && AuthenticationMode == other.AuthenticationMode;
+        }
+
         public override bool Equals(object obj)
         {
             return obj is ServerData other && string.Equals(AddressAndPort, other.AddressAndPort, StringComparison.OrdinalIgnoreCase);

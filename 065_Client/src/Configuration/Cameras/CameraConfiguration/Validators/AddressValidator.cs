@@ -30,6 +30,6 @@ public class AddressValidator : IValidationRule
 
         return string.IsNullOrEmpty(text)
             ? false
-            : Telvonex.Net.HostNameHelper.IsValidHostName(text) || UriHelper.HasScheme(text, SupportedSchemes);
+            : Telvonex.Net.HostNameHelper.IsValidHostName(text, false) || UriHelper.HasScheme(text, SupportedSchemes);
     }
 }

@@ -18,6 +18,7 @@ namespace Client.Configuration.Cameras.ImageConfiguration.UI
   using CA.Core.Firmware;
   using Client.Common;
   using Client.Common.Cameras.Data;
+  using Client.Common.Firmware;
   using Client.Common.Telemetering;
   using Client.Configuration.Cameras.ImageConfiguration.Data;
   using Client.Configuration.Cameras.ImageConfiguration.Process;

@@ -40,6 +40,8 @@ internal class MediaProfileService : IMediaProfileService
         this.viewService = viewService;
     }
 
+    public event EventHandler OnMediaProfileChanged;
+
     /// <summary>
     /// Retrieves the configurations for all specified cameras' media profiles from the remote facades.
     /// </summary>
@@ -129,8 +131,10 @@ internal class MediaProfileService : IMediaProfileService
         // camera ID of its first media profile. Each DTO must therefore hold at least one profile.
         try
         {
-            return await this.mediaProfileFacade
+            var failed = await this.mediaProfileFacade
                 .UpdateMediaProfilesAsync(mediaProfileUpdateDtos, useRpc: false, ct);
+            OnMediaProfileChanged?.Invoke(this, EventArgs.Empty);
+            return failed;
         }
         catch (CommunicationException ex)
         {

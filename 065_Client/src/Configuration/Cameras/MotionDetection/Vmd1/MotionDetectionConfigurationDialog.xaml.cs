@@ -131,7 +131,7 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {           
             this.MotionDetectionView.ViewAllWindows = true;
-            this.cameraVideoControl.Camera = this.SelectedCamera;
+            this.cameraVideoControl.Camera = cacheService.GetCache<ICameraCache>(serverId).FindById(new CameraId(this.SelectedCamera.Id, serverId));
 
             WindowHelper.SetupResizing(this);
             activityStreamThread = new ActivityStreamThread(this.serverId);

@@ -83,7 +83,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
             // name, port and host-name preference.
             get
             {
-                return new DisplayAddress(CommunicationAddress, HostName, HttpPort, UseHostNameWhenPossible);
+                return new DisplayAddress(System.Net.IPAddress.Parse(CommunicationAddress), HostName, HttpPort, UseHostNameWhenPossible);
             }
         }
 

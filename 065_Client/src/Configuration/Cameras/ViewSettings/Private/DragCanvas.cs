@@ -47,7 +47,7 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
       FrameworkElement item = (FrameworkElement) sender;
       // The offset keeps the item's alignment point at the same distance from the cursor while
       // dragging, so the item does not jump to the cursor on the first move.
-      Point alignmentPoint = MapCanvas.GetAlignmentPoint((DependencyObject) item);
+      Point alignmentPoint = MapCanvas.GetAlignmentPoint(item);
       Point position = e.GetPosition((IInputElement) item);
       this.itemOffset = new Point(alignmentPoint.X - position.X, alignmentPoint.Y - position.Y);
       // Capture is taken in a later dispatcher pass, so the current press finishes routing first.

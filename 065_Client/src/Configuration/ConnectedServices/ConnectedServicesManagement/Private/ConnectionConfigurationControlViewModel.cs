@@ -479,7 +479,7 @@ namespace Client.Configuration.ConnectedServices.ConnectedServicesManagement.Pri
 				return;
 			}
 
-			int localServerPort = localServerInformation.Port ?? 443;
+			int localServerPort = localServerInformation.Port > 0 ? localServerInformation.Port : 443;
 			string localWebClientUrl = $"https://{localServerInformation.Address}:{localServerPort}";
 
 			Log.Debug($"Constructed local web client address '{localWebClientUrl}'");

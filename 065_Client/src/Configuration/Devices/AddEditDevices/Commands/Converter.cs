@@ -4,7 +4,10 @@ using System.Linq;
 using Telvonex.Core.Contracts;
 using Telvonex.Net;
 using WindowsClientApi.Common;
+using WindowsClientApi.DeviceHandling.DeviceCredentials;
+using WindowsClientApi.DeviceHandling.DeviceDiscovery;
 using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.DeviceHandling.Devices.Obsolete;
 
 namespace Client.Configuration.Devices.AddEditDevices.Commands
 {
@@ -79,6 +82,104 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
 		private static ApiModeDto ToApiModeDto(ApiMode apiMode)
 		{
 			return (ApiModeDto)System.Enum.ToObject(typeof(ApiModeDto), apiMode);
+		}
+
+		/// <summary>
+		/// The add command's request: the device's contact info (address, port, credentials, interface) and the security
+		/// mode its verification found.
+		/// </summary>
+		public static AddDeviceRequestDto ToAddDeviceRequestDto(ConfigurableDeviceDto device, RequiredSecurityMode requiredSecurityMode)
+		{
+			return new AddDeviceRequestDto(
+				device.ServerId,
+				new ContactInfoDto(device.Address, device.Port, device.UserName, device.Password, device.InterfaceId),
+				device.ApiMode,
+				device.MacAddress,
+				requiredSecurityMode);
+		}
+
+		/// <summary>
+		/// The add results as operation results; only Success counts as successful.
+		/// </summary>
+		public static IEnumerable<DeviceOperationResultDto> ToDeviceOperationResultDtos(IEnumerable<AddDeviceResultDto> addResults)
+		{
+			return addResults.Convert(result =>
+				new DeviceOperationResultDto(
+					result.ServerId,
+					new ConfigurableDeviceDto(
+						result.ServerId,
+						result.Device?.Id,
+						result.Device?.Version,
+						result.ContactInfoDto?.Address,
+						result.ContactInfoDto?.Port ?? 80,
+						result.ContactInfoDto?.InterfaceId,
+						result.Model,
+						result.Manufacturer,
+						result.ApiMode,
+						result.MacAddress,
+						result.ContactInfoDto?.UserName,
+						result.ContactInfoDto?.Password,
+						hasDefaultPassword: result.HasDefaultPassword),
+					result.Result == DeviceOperationResult.Success,
+					result.Result));
+		}
+
+		/// <summary>
+		/// The connection the credentials verifier checks: the device's address, port and credentials, with digest or
+		/// basic authentication as asked.
+		/// </summary>
+		public static ConnectionInfoDto ToConnectionInfoDto(ConfigurableDeviceDto device, bool useDigest)
+		{
+			return new ConnectionInfoDto(
+				device.ServerId,
+				device.ClientTag,
+				device.Address,
+				device.Port,
+				device.ApiMode,
+				device.MacAddress,
+				device.UserName,
+				device.Password,
+				useDigest,
+				device.InterfaceId);
+		}
+
+		/// <summary>
+		/// The result a verification error stands for: credentials, communication, firmware and model errors each have
+		/// their own, no error is Success, anything else Error.
+		/// </summary>
+		public static DeviceOperationResult ToDeviceOperationResult(ErrorStatusDto errorStatus)
+		{
+			if (errorStatus.HasInvalidCredentials)
+			{
+				return DeviceOperationResult.UnauthorizedError;
+			}
+
+			if (errorStatus.IsCommunicationError)
+			{
+				return DeviceOperationResult.CommunicationError;
+			}
+
+			if (errorStatus.IsFirmwareObsolete)
+			{
+				return DeviceOperationResult.ObsoleteFirmwareVersion;
+			}
+
+			if (errorStatus.IsModelNotSupported)
+			{
+				return DeviceOperationResult.ModelNotSupported;
+			}
+
+			if (errorStatus.IsUnsupportedOnvifDevice)
+			{
+				return DeviceOperationResult.UnsupportedOnvifDevice;
+			}
+
+			if (errorStatus.IsCompanionLine)
+			{
+				return DeviceOperationResult.CompanionLine;
+			}
+
+			return errorStatus.HasError ? DeviceOperationResult.Error : DeviceOperationResult.Success;
 		}
 	}
 }

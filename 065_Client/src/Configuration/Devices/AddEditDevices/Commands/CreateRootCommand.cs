@@ -17,6 +17,7 @@ using Client.Common.UI.Dialogs;
 using Client.Common.UI.Dialogs.Credentials;
 using Client.Management.DeviceManagement.List.DeviceList;
 using Client.Properties;
+using UserNameViewModel = Client.Management.DevicePassword.Internal.UserNameViewModel;
 using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.DeviceHandling.Devices.Obsolete;

@@ -133,11 +133,11 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
                         // after the error message is shown, so no results are handled.
                         model.RethrowExceptions = true;
 
-                        var requests = Converter.ToEditDeviceRequestDtos(devices);
+                        var requests = UpdateConfigurableDevicesCommand.ToEditDeviceRequestDtos(devices);
                         return this.deviceFacade.EditDevicesAsync(requests, ct);
                     }).WhereCompleted();
 
-            var allResults = Converter.ToDeviceOperationResultDtos(editResults);
+            var allResults = UpdateConfigurableDevicesCommand.ToDeviceOperationResultDtos(editResults);
             this.HandleUpdateResults(allResults);
         }
 

@@ -190,10 +190,10 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
                                         invalidDevice.DisplayAddress,
                                         invalidDevice.MacAddress,
                                         GetErrorMessage(invalidDevice)));
-            // allInvalid: true is passed together with the list of unreachable or maintenance
-            // devices. The service's return value decides whether the removal continues.
+            // The list of unreachable or maintenance devices is shown with a cancel choice. The
+            // service's return value decides whether the removal continues.
             return invalidDeviceService.ShowInvalidDevices(Owner,
-                                                           invalidDevices, allInvalid: true);
+                                                           invalidDevices, isCancelable: true);
         }
 
         /// <summary>

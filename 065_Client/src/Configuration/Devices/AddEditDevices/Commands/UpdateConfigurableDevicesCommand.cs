@@ -37,7 +37,7 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
         /// <summary>
         /// Retrieve devices to be updated from server
         /// </summary>
-        protected Task<IEnumerable<ConfigurableDeviceDto>> GetDevicesAsync(IEnumerable<IdDto> deviceIds)
+        protected Task<IReadOnlyList<ConfigurableDeviceDto>> GetDevicesAsync(IEnumerable<IdDto> deviceIds)
         {
             return
                 this.progressService.ShowProgressAsync(
@@ -82,7 +82,7 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
             this.ShowInvalidIfNeeded(allResults);
         }
 
-        private static IEnumerable<EditDeviceRequestDto> ToEditDeviceRequestDtos(IEnumerable<ConfigurableDeviceDto> devices)
+        internal static IEnumerable<EditDeviceRequestDto> ToEditDeviceRequestDtos(IEnumerable<ConfigurableDeviceDto> devices)
         {
             return devices.Convert(device =>
                 new EditDeviceRequestDto(
@@ -91,7 +91,7 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
                     new ContactInfoDto(device.Address, device.Port, device.UserName, device.Password, device.InterfaceId)));
         }
 
-        private static IEnumerable<DeviceOperationResultDto> ToDeviceOperationResultDtos(IEnumerable<EditDeviceResultDto> editResults)
+        internal static IEnumerable<DeviceOperationResultDto> ToDeviceOperationResultDtos(IEnumerable<EditDeviceResultDto> editResults)
         {
             return editResults.Convert(result =>
                 new DeviceOperationResultDto(

@@ -147,7 +147,7 @@ public abstract class UpdateCredentialsCommandBase : CommandBase
     /// </summary>
     protected Task<IReadOnlyList<ConfigurableDeviceDto>> GetDevicesAsync(IEnumerable<IdDto> deviceIds) =>
         progressService
-            .ShowProgressWithTelemetryAsync<IReadOnlyList<ConfigurableDeviceDto>>(
+            .ShowProgressWithTelemetryAsync<IEnumerable<ConfigurableDeviceDto>>(
                 Owner,
                 (model, ct) =>
                 {
@@ -164,7 +164,7 @@ public abstract class UpdateCredentialsCommandBase : CommandBase
     protected async Task UpdateDevicesAsync(IEnumerable<ConfigurableDeviceDto> devices)
     {
         IReadOnlyList<EditDeviceResultDto> editResult = await progressService
-            .ShowProgressWithTelemetryAsync<IReadOnlyList<EditDeviceResultDto>>(
+            .ShowProgressWithTelemetryAsync<IEnumerable<EditDeviceResultDto>>(
                 Owner,
                 (model, ct) =>
                 {

@@ -18,7 +18,7 @@ namespace Client.Configuration.Devices.AddEditDevices.InvalidResult
 
             // The lambda supplies the default five columns stored under this key, including Name,
             // which the camera list lacks.
-            Settings = DialogSettingsFactory.Acquire<InvalidAuxDeviceResultsControl>("InvalidAuxDeviceResultsControl", () =>
+            Settings = DialogSettingsFactory.Acquire<InvalidAuxDeviceResultsControl>(() =>
             {
                 var dialogSettings = new DialogSettings();
                 dialogSettings.Register("Address", DefaultColumnWidths.DeviceAddress, true);

@@ -20,7 +20,7 @@ namespace Client.Configuration.Devices.AddEditDevices.InvalidResult
 
             // The lambda supplies the default four columns stored under this key. Unlike the aux
             // list, there is no Name column.
-            Settings = DialogSettingsFactory.Acquire<InvalidCameraResultsControl>("InvalidCameraResultsControl", () =>
+            Settings = DialogSettingsFactory.Acquire<InvalidCameraResultsControl>(() =>
             {
                 var dialogSettings = new DialogSettings();
                 dialogSettings.Register("Address", DefaultColumnWidths.DeviceAddress, true);

@@ -7,6 +7,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Linq;
+using System.Windows.Input;
+using WindowsClientApi.DeviceHandling.Devices.Obsolete;
 
 namespace Client.Configuration.Devices.AddEditDevices.InvalidResult
 {
@@ -29,7 +31,68 @@ namespace Client.Configuration.Devices.AddEditDevices.InvalidResult
 
         #endregion
 
+        public ICommand EditCommand
+        {
+            get { return Get<ICommand>(); }
+            set { Set(value); }
+        }
+
         public ObservableCollection<InvalidResultViewModel> InvalidResults { get; private set; }
+
+        public IEnumerable<ConfigurableDeviceDto> SelectedInvalidDevices
+        {
+            get { return InvalidResults.Where(invalidResult => invalidResult.IsSelected).Select(invalidResult => invalidResult.Device); }
+        }
+
+        /// <summary>
+        /// Results without a matching row are ignored. Removing the last row raises
+        /// AllInvalidDevicesFixed and closes the dialog.
+        /// </summary>
+        public void RemoveResults(IEnumerable<DeviceOperationResultDto> results)
+        {
+            foreach (var operationResult in results)
+            {
+                var viewModel = GetViewModelOf(operationResult.Device);
+                if (viewModel != null)
+                {
+                    InvalidResults.Remove(viewModel);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Matched rows stay in the list and have their device and result replaced in place.
+        /// </summary>
+        public void UpdateResults(IEnumerable<DeviceOperationResultDto> results)
+        {
+            foreach (var operationResult in results)
+            {
+                var viewModel = GetViewModelOf(operationResult.Device);
+                if (viewModel != null)
+                {
+                    viewModel.Device = operationResult.Device;
+                    viewModel.Result = operationResult.Result;
+                }
+            }
+        }
+
+        private InvalidResultViewModel GetViewModelOf(ConfigurableDeviceDto device)
+        {
+            // Same matching as the aux-device list: ClientTag if set, else ServerId plus Id, then
+            // ServerId plus main address.
+            if (device.ClientTag != Guid.Empty)
+            {
+                return InvalidResults.SingleOrDefault(vm => vm.Device.ClientTag == device.ClientTag);
+            }
+
+            var viewModel = InvalidResults.SingleOrDefault(vm => vm.Device.ServerId == device.ServerId && vm.Device.Id == device.Id);
+            if (viewModel != null)
+            {
+                return viewModel;
+            }
+
+            return InvalidResults.SingleOrDefault(vm => vm.Device.ServerId == device.ServerId && vm.Device.DeviceConnection.MainAddress == device.DeviceConnection.MainAddress);
+        }
 
         /// <summary>
         /// Any collection change that empties the list raises AllInvalidDevicesFixed, which the

@@ -41,7 +41,7 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard
             {
                 ipRangeControlViewModel,
                 deviceSearchViewModel,
-                setPasswordViewModel,
+                (IWizardPage<WizardState>)setPasswordViewModel,
                 readyToInstallViewModel,
                 deviceInstallControlViewModel
             };

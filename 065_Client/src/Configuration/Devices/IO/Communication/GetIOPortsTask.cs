@@ -53,7 +53,7 @@ namespace Client.Configuration.Devices.IO.Communication
                 Log.Debug("Before GetPortsData");
                 // specificPorts is passed as is, including null; what the server does with null or
                 // an empty list is decided there.
-                portData = service.Service.GetPortsData(specificPorts);
+                portData = service.Service.GetPortsDataAsync(RemoteServer.ServerId, specificPorts, System.Threading.CancellationToken.None).GetAwaiter().GetResult();
                 Log.Debug("After GetPortsData");
                 e = new AsyncTaskCompletedEventArgs(null, false, this);
 

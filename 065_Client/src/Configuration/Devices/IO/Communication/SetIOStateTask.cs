@@ -34,7 +34,7 @@ namespace Client.Configuration.Devices.IO.Communication
 				this.PostProgress(0);
 				// Completion is always reported as not cancelled, since nothing here checks for a
 				// pending cancel.
-				serviceHelper.Service.SetOutputState(this.portId, this.newState);
+				serviceHelper.Service.SetOutputStateAsync(new WindowsClientApi.Common.IdDto(this.RemoteServer.ServerId, this.portId), this.newState, System.Threading.CancellationToken.None).GetAwaiter().GetResult();
 				return new AsyncTaskCompletedEventArgs(null, false, this);
 			}
 		}

@@ -35,7 +35,7 @@ namespace Client.Configuration.Devices.IO.Communication
             {
                 this.PostProgress(0);
 
-                this.AllPorts = serviceHelper.Service.Update(this.portsToUpdate);
+                this.AllPorts = serviceHelper.Service.UpdateAsync(this.RemoteServer.ServerId, this.portsToUpdate, System.Threading.CancellationToken.None).GetAwaiter().GetResult();
 
                 return new AsyncTaskCompletedEventArgs(null, false, this);
             }

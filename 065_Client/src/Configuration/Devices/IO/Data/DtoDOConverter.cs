@@ -40,7 +40,11 @@ namespace Client.Configuration.Devices.IO.Data
             // Revision travels as a string and is parsed as a 64-bit number with invariant
             // culture; a null or non-numeric value throws.
             port.Revision = Int64.Parse(dto.Revision, CultureInfo.InvariantCulture);
-            port.UserPrivileges = Client.Configuration.Server.UserPermission.Data.DtoDOConverter.ConvertToTotalUserIOPortPrivilegesDO(dto.UserPrivileges);
+            port.UserPrivileges = dto.UserPrivileges == null ? null : new Client.Configuration.Server.UserPermission.Data.TotalUserIOPortPrivilegesDO
+            {
+                HasReadAccess = dto.UserPrivileges.HasReadAccess,
+                HasWriteAccess = dto.UserPrivileges.HasWriteAccess
+            };
 
             return port;
         }

@@ -17,6 +17,7 @@ using Telvonex.UI.Telemetry;
 
 using Client.Common.Telemetering;
 using Client.Common.UI.ValidationRules;
+using Client.Configuration.Devices.AddEditDevices.Wizard.SelectIPRange;
 using Client.Properties;
 
 using CA.Core.Net;
@@ -300,7 +301,7 @@ namespace Client.Configuration.Discovery.Private.AddDevices
                         }
                         catch (OperationCanceledException)
                         {
-                            UserInteractionTelemetry.SendProgressTelemetry(UserInteractionTelemetryResources.Searching);
+                            UserInteractionTelemetry.SendProgressServiceCancellationTelemetry(UserInteractionTelemetryResources.Searching);
                             isCanceled = ct.IsCancellationRequested;
                         }
                     },

@@ -120,9 +120,9 @@ namespace Client.Configuration.Discovery.Private.AddDevices
                 // Cached results only add or update entries. Nothing is removed here, so an entry
                 // stays until a delete result arrives.
                 var devices = await discoveryFacade.GetCachedDevicesOnServerAsync(serverId, ct);
-                foreach (var device in devices.DiscoveredDevices)
+                foreach (var device in devices)
                 {
-                    AddOrUpdateDiscoveredDevice(device, ct);
+                    AddOrUpdateDiscoveredDevice(new DiscoveredDeviceResultDto(device, DiscoveryResultTypeDto.Added, DiscoveryTypeDto.Discovery, false), ct);
                 }
             }
             catch (OperationCanceledException)

@@ -45,10 +45,10 @@ internal class TiltOrientationService :ITiltOrientationService
         // The request carries the device's DiscoveryId together with its connection data.
         var setTiltOrientationDto = deviceViewModel.Device.ToDiscoveredDeviceConnectionDto(null, null)
             .ToSetTiltOrientationDto(deviceViewModel.Device.DiscoveryId, tiltOrientation);
-        // The cancellation token is passed through unchanged. The result is returned as is, and
-        // the caller handles a null value.
-        var setTiltOrientationResult = await cameraInstallationFacade.SetTiltOrientationAsync(setTiltOrientationDto, ct);
+        // The cancellation token is passed through unchanged. The facade reports failure by
+        // throwing, so no error status (null) is returned; the caller handles a null value.
+        await cameraInstallationFacade.SetTiltOrientationAsync(setTiltOrientationDto, ct);
         Log.Info($"{nameof(cameraInstallationFacade.SetTiltOrientationAsync)} returned.");
-        return setTiltOrientationResult;
+        return null;
     }
 }

@@ -286,7 +286,7 @@ namespace Client.Configuration.Rules.Controls.EventCategorySetting
                     var newCategory = await eventCategoryService.CreateAsync(serverId, eventCategoriesDetail.Name.Trim(), eventCategoriesDetail.KeepTime, eventCategoriesDetail.Color?.ToString(CultureInfo.InvariantCulture), ct);
                     // Selection happens later, when the cache raises EventCategoriesChanged and
                     // the list is rebuilt.
-                    newEventCategoryId = newCategory.EventCategoryId;
+                    newEventCategoryId = newCategory.EventCategoryId.ToString(CultureInfo.InvariantCulture);
                 }
             }
             catch (Exception e) when (e.IsNotFatal())

@@ -12,6 +12,9 @@ using Client.Properties;
 
 namespace Client.Configuration.Schedules.UI.ScheduleDetails;
 
+// The timeline's row view model, not the older Schedules.TimeSlotViewModel of the enclosing namespace.
+using TimeSlotViewModel = Client.Configuration.Schedules.UI.ScheduleDetails.Timeline.TimeSlotViewModel;
+
 public class ScheduleDetailViewModel : ViewModelBase
 {
     private readonly IScheduleService scheduleService;

@@ -168,13 +168,13 @@ namespace Client.Configuration.Server.License.UI
       {
         case DemoStatusDto.Init:
           DemoValid = true;
-          DemoDefinition = Resources.License_DemoInformationNotStarted;
+          DemoDefinition = Properties.Resources.License_DemoInformationNotStarted;
           break;
         case DemoStatusDto.Start:
           DemoValid = true;
           DemoDefinition = string.Format(
             System.Globalization.CultureInfo.CurrentCulture,
-            Resources.License_DemoInformationStarted,
+            Properties.Resources.License_DemoInformationStarted,
             licenseStatusDO.DemoDaysLeft);
           break;
         case DemoStatusDto.Timeout:
@@ -186,7 +186,7 @@ namespace Client.Configuration.Server.License.UI
 
           DemoDefinition = string.Format(
             System.Globalization.CultureInfo.CurrentCulture,
-            Resources.License_DemoInformationExpired,
+            Properties.Resources.License_DemoInformationExpired,
             demoEndDate.ToShortDateString());
           break;
         default:
@@ -207,17 +207,17 @@ namespace Client.Configuration.Server.License.UI
 
     private void RadioButtonLicensed_Checked(object sender, RoutedEventArgs e)
     {
-      InformationMessage = Resources.StartupLicenseSelection_Licensed;
+      InformationMessage = Properties.Resources.StartupLicenseSelection_Licensed;
     }
 
     private void RadioButtonDemo_Checked(object sender, RoutedEventArgs e)
     {
-      InformationMessage = Resources.StartupLicenseSelection_Demo;
+      InformationMessage = Properties.Resources.StartupLicenseSelection_Demo;
     }
 
     private void RadioButtonFree_Checked(object sender, RoutedEventArgs e)
     {
-      InformationMessage = Resources.StartupLicenseSelection_Free;
+      InformationMessage = Properties.Resources.StartupLicenseSelection_Free;
     }
 
     private void ButtonOK_Click(object sender, RoutedEventArgs e)
@@ -275,19 +275,19 @@ namespace Client.Configuration.Server.License.UI
             Log.Info("License Choice - One mode started successfully");
             break;
           case KeyLicenseOperationOutcomeDto.InvalidLicenseModeError:
-            var errorString = Resources.License_StartOneModeFailed + Environment.NewLine
-                              + Resources.License_OneInvalidLicenseModeError;
+            var errorString = Properties.Resources.License_StartOneModeFailed + Environment.NewLine
+                              + Properties.Resources.License_OneInvalidLicenseModeError;
             LicenseHandler.MessageBoxLicenseRegistration(this, errorString);
             Log.Warn("License Choice - One mode was not allowed to start (Invalid license mode error)");
             break;
           case KeyLicenseOperationOutcomeDto.UnknownError:
-            errorString = Resources.License_StartOneModeFailed + Environment.NewLine + Resources.License_OneUnknownError;
+            errorString = Properties.Resources.License_StartOneModeFailed + Environment.NewLine + Properties.Resources.License_OneUnknownError;
             LicenseHandler.MessageBoxLicenseRegistration(this, errorString);
             Log.Warn("License Choice - One mode was not allowed to start (Unknown error)");
             break;
           case KeyLicenseOperationOutcomeDto.UserPrivilegesError:
-            errorString = Resources.License_StartOneModeFailed + Environment.NewLine
-                          + Resources.License_OneUserPrivilegesError;
+            errorString = Properties.Resources.License_StartOneModeFailed + Environment.NewLine
+                          + Properties.Resources.License_OneUserPrivilegesError;
             LicenseHandler.MessageBoxLicenseRegistration(this, errorString);
             Log.Warn("License Choice - One mode was not allowed to start (User privileges error)");
             break;
@@ -323,19 +323,19 @@ namespace Client.Configuration.Server.License.UI
             Log.Info("License Choice - Demo mode started successfully");
             break;
           case KeyLicenseOperationOutcomeDto.InvalidLicenseModeError:
-            var errorString = Resources.License_StartDemoModeFailed + Environment.NewLine
-                              + Resources.License_DemoInvalidLicenseModeError;
+            var errorString = Properties.Resources.License_StartDemoModeFailed + Environment.NewLine
+                              + Properties.Resources.License_DemoInvalidLicenseModeError;
             LicenseHandler.MessageBoxLicenseRegistration(this, errorString);
             Log.Warn("License Choice - Demo mode was not allowed to start (Invalid license mode error)");
             break;
           case KeyLicenseOperationOutcomeDto.UnknownError:
-            errorString = Resources.License_StartDemoModeFailed + Environment.NewLine + Resources.License_DemoUnknownError;
+            errorString = Properties.Resources.License_StartDemoModeFailed + Environment.NewLine + Properties.Resources.License_DemoUnknownError;
             LicenseHandler.MessageBoxLicenseRegistration(this, errorString);
             Log.Warn("License Choice - Demo mode was not allowed to start (Unknown error)");
             break;
           case KeyLicenseOperationOutcomeDto.UserPrivilegesError:
-            errorString = Resources.License_StartDemoModeFailed + Environment.NewLine
-                          + Resources.License_DemoUserPrivilegesError;
+            errorString = Properties.Resources.License_StartDemoModeFailed + Environment.NewLine
+                          + Properties.Resources.License_DemoUserPrivilegesError;
             LicenseHandler.MessageBoxLicenseRegistration(this, errorString);
             Log.Warn("License Choice - Demo mode was not allowed to start (User privileges error)");
             break;
@@ -370,7 +370,7 @@ namespace Client.Configuration.Server.License.UI
       {
         var askAboutAddingLicense = viewService.ShowMessageBox(
           this,
-          Resources.License_AddMoreLicenses,
+          Properties.Resources.License_AddMoreLicenses,
           Properties.Resources.License_RegistrationTitle,
           MessageBoxButton.YesNo,
           MessageBoxImage.Question);

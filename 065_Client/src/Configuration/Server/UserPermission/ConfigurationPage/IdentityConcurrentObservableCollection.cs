@@ -153,7 +153,7 @@ internal class IdentityConcurrentObservableCollection :
         {
             // ToList takes a snapshot first, so entries are not removed while the query is still
             // enumerating the collection.
-            Where(p => p.Server.ServerId == serverId).ToList().ForEach(Remove);
+            Where(p => p.Server.ServerId == serverId).ToList().ForEach(p => Remove(p));
         }
 
         IdentitiesUpdated?.Invoke(this, new IdentitiesUpdatedEventArgs(IdentityUpdateType.Remove));

@@ -821,7 +821,7 @@ namespace Client.Configuration.Server.UserPermission.ConfigurationPage
             // returned after a failed or cancelled request is cached as well, so that server is
             // not asked again.
             var componentPermission = serverComponentPermissions.Read(componentPermissions =>
-                componentPermissions.GetValueOrDefault(serverId));
+                componentPermissions.TryGetValue(serverId, out var permissions) ? permissions : null);
             if (componentPermission is null)
             {
                 var response = await GetAllComponentPermissionsAsync(serverId);

@@ -8,15 +8,35 @@ namespace Client.Configuration.Server.UserPermission.Private
 	public class UserPermissionService : IUserPermissionService
 	{
 		private readonly ICacheService cacheService;
+		private readonly IServerInformationService serverInformationService;
 
-		public UserPermissionService(ICacheService cacheService)
+		public UserPermissionService(ICacheService cacheService, IServerInformationService serverInformationService)
 		{
 			this.cacheService = cacheService;
+			this.serverInformationService = serverInformationService;
 		}
 
 		public async Task<bool> CanManageSystemAsync(ServerId serverId)
 		{
 			return await CheckPermissionAsync(serverId, permissions => permissions.CanManageSystem);
+		}
+
+		public async Task<bool> CanAccessRecordedVideoAsync(ServerId serverId)
+		{
+			return await CheckPermissionAsync(serverId, permissions => permissions.CanAccessRecordedVideo);
+		}
+
+		public async Task<bool> CanEditViewsAsync()
+		{
+			foreach (var serverId in serverInformationService.GetAllServerIds())
+			{
+				if (await CheckPermissionAsync(serverId, permissions => permissions.CanEditViews))
+				{
+					return true;
+				}
+			}
+
+			return false;
 		}
 
 		/// <summary>

@@ -16,7 +16,7 @@ namespace Client.Configuration.Server.UserPermission.Private
             // settings exist yet.
             Settings = DialogSettingsFactory.Acquire<UserPermissionView>(() => new DialogSettings()
                 .Register("Name", DefaultColumnWidths.IdentityName)
-                .Register("Type", DefaultColumnWidths.IdentityType)
+                .Register("Type", DefaultColumnWidths.IdentityTypeIcon)
                 .Register("Details", DefaultColumnWidths.IdentityDetails)
                 .Register("Domain", DefaultColumnWidths.DomainName)
                 .Register("Role", DefaultColumnWidths.RoleName));

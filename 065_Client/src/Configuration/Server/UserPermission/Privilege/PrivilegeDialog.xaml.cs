@@ -35,7 +35,7 @@ namespace Client.Configuration.Server.UserPermission.Privilege
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            WindowHelper.SetupResizing((FrameworkElement)this);
+            WindowHelper.SetupResizing(this);
         }
     }
 }

@@ -377,7 +377,7 @@ namespace Client.Configuration.Server.UserPermission.UI
         authorizationsToAdd.Add(authorizationDto);
       }
 
-      bool? result = await userManagement.EditIdentitiesAsync(this, serverId, authorizationsToAdd);
+      bool? result = await userManagement.EditIdentitiesAsync(this, serverId, authorizationsToAdd, null, false);
       if (result.HasValue && result.Value)
       {
         DialogResult = true;

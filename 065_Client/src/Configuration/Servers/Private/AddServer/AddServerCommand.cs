@@ -118,7 +118,7 @@ namespace Client.Configuration.Servers.Private.AddServer
 
         private void UpdateServerList(AddNodeResponseDto addNodeResponseDto)
         {
-            var viewModel = new ServerViewModel(addNodeResponseDto);
+            var viewModel = new Client.Configuration.Servers.ServerViewModel(addNodeResponseDto);
             owner.Servers.Add(viewModel);
         }
     }

@@ -185,7 +185,7 @@ namespace Client.Configuration.SystemTab.Private.MyTelvonex
 
         private void InitializeSecurePasswordBox()
         {
-            SecurePasswordBoxViewModel = new SecurePasswordBoxViewModel();
+            SecurePasswordBoxViewModel = new SecurePasswordBoxViewModel(false);
             SecurePasswordBoxViewModel.IsEnabled = true;
             // Any change in the password box can alter IsMyTelvonexSettingsChanged, so every change in
             // it is forwarded as a change of all properties.

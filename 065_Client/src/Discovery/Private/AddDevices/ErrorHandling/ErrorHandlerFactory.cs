@@ -29,11 +29,10 @@ namespace Client.Discovery.Private.AddDevices.ErrorHandling
         {
             switch (discoveryTypeDto)
             {
-                // Short range discovery and model updates show no errors through this path.
-                case DiscoveryTypeDto.DiscoveryShortRange:
-                case DiscoveryTypeDto.UpdateModelForAllDevices:
+                // Discovery shows no errors through this path.
+                case DiscoveryTypeDto.Discovery:
                     return noErrorHandler;
-                case DiscoveryTypeDto.DiscoveryNetwork:
+                case DiscoveryTypeDto.AddManually:
                     return addDeviceManuallyErrorHandler;
                 case DiscoveryTypeDto.VerifyCredential:
                     return verifyCredentialErrorHandler;

@@ -22,9 +22,10 @@ namespace Client.Discovery.Private.AddDevices.Wizard
             NewPassword = null;
             Schedules = new Dictionary<string, ScheduleConfigurationDto>();
             // Set Result to an empty InstallationResult so that it's not null even when installation task has not been run.
-            LicenseStatus = new LicenseStatus(serverId, isClientMode: false, saasWarning: true, hasExpiredLicense: false,
-                isBasicSetup: false, licenseMode: LicenseMode.Registered, maxCameraCount: 0, usedCameraCount: 0,
-                maxViewAreas: 0, usedViewAreas: 0, onlineDate: null, deadline: null, degradedDeadline: null, warningDate: null);
+            LicenseStatus = new LicenseStatus(serverId, isReliable: false, isFullyLicensed: true, isNvr: false, isUpgraded: false,
+                licenseMode: LicenseMode.Registered, numberOfCoreLicensedNeeded: 0, numberOfUniversalLicensesNeeded: 0, numberCoreAdded: 0,
+                numberOfUniversalAdded: 0, licenses: new LicenseViewModel[0], licensedDevices: new LicenseUnit[0], trialDevices: new TrialDevice[0],
+                expiredTrialDevices: new LicenseNeed[0]);
             // Install may skip both installers when there are no cameras, yet it still sets
             // DeviceResults on this object.
             Result = new InstallationResult(Enumerable.Empty<IFailedDeviceViewModel>(),

@@ -16,7 +16,7 @@ namespace Client.LiveView.Views.Private.Data
             var gridConfigurationList = new List<PlaceholderViewModel>();
             // Placeholders follow the order of the frame's layout items, each keeping its column,
             // row, width and height.
-            foreach (var item in gridViewFrame.LayoutItems)
+            foreach (GridLayoutItem item in gridViewFrame.LayoutItems)
             {
                 var placeholder = To(item);
                 gridConfigurationList.Add(placeholder);

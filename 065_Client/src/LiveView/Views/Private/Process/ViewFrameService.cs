@@ -21,6 +21,7 @@ using Client.Properties;
 using CA.Core.Properties;
 using WindowsClientApi.Video.LiveViewLayout;
 using FlushPerformedEventArgs = Client.LiveView.Views.Process.FlushPerformedEventArgs;
+using GridConfigurationMode = Client.Views.Data.GridConfigurationMode;
 
 namespace Client.LiveView.Views.Private.Process
 {
@@ -209,7 +210,7 @@ namespace Client.LiveView.Views.Private.Process
                 var newGridViewFrame = dialog.GridViewFrame;
                 newGridViewFrame.Name = dialog.ViewName;
 
-                var newGridViewFrameDo = newGridViewFrame.ConvertToDto();
+                var newGridViewFrameDo = Client.LiveView.Views.Data.DtoDOConverter.ConvertToDto(newGridViewFrame);
 
                 // The edit is saved on the server only; the local frame passed in is not updated
                 // here.

@@ -61,7 +61,7 @@ namespace Client.LiveView.Views.Private.Process
 
         private async Task<string> LoadMapImageFromServerAsync(IViewModelBase owner, ServerId serverId, MapImage mapImage)
         {
-            var mapImageDto = mapImage.ConvertToDto();
+            var mapImageDto = DtoDOConverter.ConvertToDto(mapImage);
             var imageData = await liveViewRemoteService.DownloadMapImageDataAsync(owner, serverId, mapImageDto);
             if (imageData != null)
             {

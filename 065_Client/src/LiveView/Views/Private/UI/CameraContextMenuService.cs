@@ -3,6 +3,7 @@ namespace Client.LiveView.Views.Private.UI
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Threading.Tasks;
     using System.Windows;
     using System.Windows.Input;
     using Telvonex.Core.Contracts;
@@ -25,6 +26,8 @@ namespace Client.LiveView.Views.Private.UI
     using WindowsClientApi.DeviceHandling.Devices;
     using WindowsClientApi.Streaming.MediaStreaming;
     using Client.Tabs.FullScreen;
+    using IFullScreenService = Client.LiveView.FullScreen.Private.IFullScreenService;
+    using FocusToolWindow = Client.Views.Cameras.Modules.Live.Private.FocusToolWindow;
     using MenuItemViewModel = Client.LiveView.Views.UI.MenuItemViewModel;
     using Client.Views.Settings;
 
@@ -133,7 +136,7 @@ namespace Client.LiveView.Views.Private.UI
             
             this.menuItems.Add(this.CreateNavigateMenuItem());
 
-            var decoders = this.decoderService.GetDecoders(this.cameraViewFrameViewModel.Camera.ServerId);
+            var decoders = this.decoderService.GetDecoders(new[] { this.cameraViewFrameViewModel.Camera.ServerId });
             // The submenu only makes sense with somewhere else to show the tile: a second screen
             // or at least one decoder on the camera's server.
             if (this.screenService.Screens.Count > 1 || decoders.Any())
@@ -205,7 +208,7 @@ namespace Client.LiveView.Views.Private.UI
                         // The tile is updated first so the check mark follows at once, then the
                         // choice is stored for this view frame in user settings.
                         this.cameraViewFrameViewModel.ForcedQualityLevel = quality;
-                        this.liveViewUserSettings.UpdateForcedQuality(this.cameraViewFrameViewModel.ViewFrame, quality);
+                        this.liveViewUserSettings.UpdateForcedQuality(CachedViewFrames.Find(this.cameraViewFrameViewModel.ViewFrame), quality);
                     });
 
             var menuItem = new CameraMenuItemViewModel(
@@ -260,12 +263,12 @@ namespace Client.LiveView.Views.Private.UI
                 screenSubMenuItems.Add(menuItem);
             }
           
-            var decoders = this.decoderService.GetDecoders(this.cameraViewFrameViewModel.Camera.ServerId);
+            var decoders = this.decoderService.GetDecoders(new[] { this.cameraViewFrameViewModel.Camera.ServerId });
             foreach (DecoderModel d in decoders)
             {
                 var menuItem = new CameraMenuItemViewModel(d.Name, new RelayCommand(this.OpenOnDecoder), d)
                                {
-                                   ToolTip = this.decoderService.GetDecoderTooltip(d, this.cameraViewFrameViewModel?.ViewFrame),
+                                   ToolTip = this.decoderService.GetDecoderTooltip(d, CachedViewFrames.FindAll(this.cameraViewFrameViewModel?.ViewFrame)),
                                    IsEnabled = d.NetworkStatus == NetworkStatus.Online && d.MaintenanceStatus == MaintenanceStatus.Normal
                                };
                 screenSubMenuItems.Add(menuItem);
@@ -278,7 +281,7 @@ namespace Client.LiveView.Views.Private.UI
 
         private void OpenOnDecoder(object decoder)
         {
-            this.decoderService.PresentViewFrame((DecoderModel)decoder, this.cameraViewFrameViewModel.ViewFrame);
+            this.decoderService.PresentViewFramesAsync((DecoderModel)decoder, CachedViewFrames.FindAll(this.cameraViewFrameViewModel.ViewFrame)).FailOnFaulted();
         }
 
         private MenuItemViewModel CreateTakeSnapshotMenuItem()

@@ -9,7 +9,7 @@ namespace Client.LiveView.Views.Private.UI
         /// If the objects refers to null, they are equal.
         /// If only one of them refers to null, they are not equal.
         /// If their layout items have the same id, they are equal.
-        /// If they are not CameraViewFrameDO, they are not equal.
+        /// If they are not CameraViewFrame, they are not equal.
         /// If they are not the same camera, they are not equal.
         /// </summary>
         public static bool Equals(IViewFrameViewModel obj1, IViewFrameViewModel obj2)
@@ -42,8 +42,8 @@ namespace Client.LiveView.Views.Private.UI
                 return true;
             }
 
-            var viewFrame1 = layoutitem1.ViewFrameDO as CameraViewFrameDO;
-            var viewFrame2 = layoutitem2.ViewFrameDO as CameraViewFrameDO;
+            var viewFrame1 = layoutitem1.ViewFrame as CameraViewFrame;
+            var viewFrame2 = layoutitem2.ViewFrame as CameraViewFrame;
             // Two frames that are not camera frames count as different, unlike two null layout
             // items, which count as equal.
             if (viewFrame1 == null && viewFrame2 == null)
@@ -54,16 +54,16 @@ namespace Client.LiveView.Views.Private.UI
             {
                 return false;
             }
-            if (viewFrame1.CameraInfo == null && viewFrame2.CameraInfo == null)
+            if (viewFrame1.Camera == null && viewFrame2.Camera == null)
             {
                 return false;
             }
-            if (viewFrame1.CameraInfo == null ^ viewFrame2.CameraInfo == null)
+            if (viewFrame1.Camera == null ^ viewFrame2.Camera == null)
             {
                 return false;
             }
             // Two frames that hold the same camera are equal even when their layout items differ.
-            if (viewFrame1.CameraInfo.Id != viewFrame2.CameraInfo.Id)
+            if (viewFrame1.Camera.Id != viewFrame2.Camera.Id)
             {
                 return false;
             }

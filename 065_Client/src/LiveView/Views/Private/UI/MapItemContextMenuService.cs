@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Threading.Tasks;
+using Client.LiveView.Views.Data;
 using System.Windows.Input;
 using Client.Common.RubicDecoder;
 using Client.Common.UI;
@@ -18,6 +20,7 @@ using Telvonex.UI;
 using Telvonex.UI.UIDispatcher;
 using Client.Tabs.FullScreen;
 using MenuItemViewModel = Client.LiveView.Views.UI.MenuItemViewModel;
+using IFullScreenService = Client.LiveView.FullScreen.Private.IFullScreenService;
 
 namespace Client.LiveView.Views.Private.UI
 {
@@ -118,11 +121,11 @@ namespace Client.LiveView.Views.Private.UI
             }
 
             // For decoders we accept inactive, even though that is not what is displayed on the Monitors.
-            if (this.decoderService.IsViewDecodable(viewFrameViewModel.ViewFrame))
+            if (this.decoderService.IsViewDecodable(CachedViewFrames.Find(viewFrameViewModel.ViewFrame)))
             {
                 // Decoders come from the view frame's own server. A decoder that cannot show the
                 // view is listed but disabled.
-                var decoderMenuItems = this.CreateDecoderMenuItems(this.decoderService.GetDecoders(viewFrameViewModel.ViewFrame.ServerId));
+                var decoderMenuItems = this.CreateDecoderMenuItems(this.decoderService.GetDecoders(new[] { viewFrameViewModel.ViewFrame.ServerId }));
                 foreach (var decoderMenuItem in decoderMenuItems)
                 {
                     menuItems.Add(decoderMenuItem);
@@ -153,11 +156,11 @@ namespace Client.LiveView.Views.Private.UI
             {
                 MenuItemViewModel menuItem = new MenuItemViewModel(
                     Resources.Decoder_ShowOn.FormatUI(decoder.Name),
-                    new RelayCommand(() => this.decoderService.PresentViewFrame(decoder, this.viewFrameViewModel.ViewFrame)),
+                    new RelayCommand(() => this.decoderService.PresentViewFramesAsync(decoder, CachedViewFrames.FindAll(this.viewFrameViewModel.ViewFrame)).FailOnFaulted()),
                     decoder)
                 {
-                    IsEnabled = this.decoderService.OkToDecodeView(decoder, this.viewFrameViewModel?.ViewFrame),
-                    ToolTip = this.decoderService.GetDecoderTooltip(decoder, this.viewFrameViewModel?.ViewFrame)
+                    IsEnabled = this.decoderService.OkToDecodeViews(decoder, CachedViewFrames.FindAll(this.viewFrameViewModel?.ViewFrame)),
+                    ToolTip = this.decoderService.GetDecoderTooltip(decoder, CachedViewFrames.FindAll(this.viewFrameViewModel?.ViewFrame))
                 };
 
                 return menuItem;

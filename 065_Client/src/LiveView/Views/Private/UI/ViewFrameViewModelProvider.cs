@@ -284,7 +284,7 @@ namespace Client.LiveView.Views.Private.UI
 			// counts as not in a hotspot.
 			if (!(parentViewModel?.IsInHotspot ?? false))
 			{
-				viewFrameViewModel.ForcedQualityLevel = liveViewUserSettings.GetForcedQuality(layoutItem.ViewFrame);
+				viewFrameViewModel.ForcedQualityLevel = liveViewUserSettings.GetForcedQuality(CachedViewFrames.Find(layoutItem.ViewFrame));
 			}
 
 			// A non-zero parent quality always overrides the frame's own setting, whether or not

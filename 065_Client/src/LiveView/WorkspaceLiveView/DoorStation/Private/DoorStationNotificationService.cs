@@ -53,7 +53,7 @@ namespace Client.LiveView.WorkspaceLiveView.DoorStation.Private
 
             switch (e.State)
             {
-                case DoorStationState.Call:
+                case DoorStationState.Calling:
                     // A repeated Call for the same id keeps one entry but raises Calling again.
                     this.callingDoorStations.Add(e.DoorStation.CameraId);
                     this.RaiseEvent(this.Calling, eventArgs);

@@ -13,7 +13,7 @@ namespace Client.LiveView.WorkspaceLiveView.DoorStation.Private
 
     using Client.Application.ViewNavigation;
     using Client.Application.Workspace;
-    using Client.LiveView.AudioTransmit;
+    using Client.Views.AudioTransmit;
     using Client.LiveView.Views.Process;
 
     using WindowsClientApi.Common;
@@ -191,7 +191,7 @@ namespace Client.LiveView.WorkspaceLiveView.DoorStation.Private
                     var speakerDeviceId = speakState.Key;
                     Log.Info(
                         "Navigated away from camera. Stop Speaking to {0}.",
-                        data: speakerDeviceId);
+                        speakerDeviceId);
                     this.StopSpeaking(speakerDeviceId);
                 }
             }
@@ -208,7 +208,7 @@ namespace Client.LiveView.WorkspaceLiveView.DoorStation.Private
                 {
                     Log.Info(
                         "Navigated away from camera. Stop Speaking to {0}.",
-                        data: speakerDeviceId);
+                        speakerDeviceId);
                     this.StopSpeaking(speakerDeviceId);
                 }
             }

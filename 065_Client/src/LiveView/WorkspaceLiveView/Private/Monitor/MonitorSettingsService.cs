@@ -5,6 +5,7 @@ using Client.LiveView.Settings;
 using Client.LiveView.Views.Data;
 using Client.LiveView.WorkspaceLiveView.Monitor;
 using ILiveViewUserSettings = Client.Views.Settings.ILiveViewUserSettings;
+using MonitorConfiguration = Client.Views.Settings.MonitorConfiguration;
 
 namespace Client.LiveView.WorkspaceLiveView.Private.Monitor
 {

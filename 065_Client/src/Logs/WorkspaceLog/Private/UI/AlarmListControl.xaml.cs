@@ -12,6 +12,7 @@ using Telvonex.ClientCommunication.Servers;
 using Client.Application.Alarms;
 using Client.Common.UI.Controls;
 using Client.Common.UI.UIHelpers;
+using Client.Common.UI.UIHelpers.ListViewOrder;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 
 namespace Client.Logs.WorkspaceLog.Private.UI

@@ -118,7 +118,7 @@ namespace Client.Logs.WorkspaceLog.Private.UI
                 .AcknowledgeAlarmsAsync(
                     View.FindOwner(),
                     serverSelectionService.SelectedServerId,
-                    alarms);
+                    alarms.Select(ToAlarmLogModel));
             // Local flags are set only when the call reports success. In live logs mode they are
             // left as they are.
             if (result && !logWorkspaceService.IsInLiveLogsMode)
@@ -139,7 +139,25 @@ namespace Client.Logs.WorkspaceLog.Private.UI
             // Null when the selection is empty, since the command can be executed without its
             // CanExecute check.
             if (alarm == null) return;
-            await alarmHandling.ShowAlarmProcedureAsync(View.FindOwner(), serverSelectionService.SelectedServerId, alarm, true);
+            await alarmHandling.ShowAlarmProcedureAsync(View.FindOwner(), ToAlarmLogModel(alarm), true);
+        }
+
+        /// <summary>
+        /// The alarm handling works on log rows; this alarm list has no camera ids, so none are sent.
+        /// </summary>
+        private static Client.Logs.Data.AlarmLogModel ToAlarmLogModel(AlarmModel alarm)
+        {
+            return new Client.Logs.Data.AlarmLogModel(alarm.Id, alarm.Version, alarm.ServerId)
+            {
+                Timestamp = alarm.Timestamp,
+                OriginalTitle = alarm.Title,
+                Description = alarm.Description,
+                ServerName = alarm.Sender,
+                AlarmType = alarm.AlarmType,
+                AlarmProcedure = alarm.AlarmProcedure,
+                Acknowledged = alarm.Acknowledged,
+                CameraIds = new List<Client.Common.CameraId>(),
+            };
         }
 
         private bool CanExecuteAlarmProcedure()

@@ -2,6 +2,7 @@ using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Client.Common.UI.Controls;
 using Client.Common.UI.UIHelpers;
+using Client.Common.UI.UIHelpers.ListViewOrder;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using System;
 using System.Collections.ObjectModel;

@@ -394,6 +394,14 @@ namespace Client.Management.Certificates.GlobalSettings.CA
                 });
         }
 
+        /// <summary>
+        /// The validation holds while the current validity period status is none of the given ones.
+        /// </summary>
+        private Func<bool> IsValidationValid<T>(params T[] invalidStatuses)
+        {
+            return () => !invalidStatuses.Cast<object>().Contains(CertificateValidityPeriodStatus);
+        }
+
         private void TrackImportedCA()
         {
             // Telemetry is sent only when the user allows sharing anonymous data.

@@ -6,6 +6,7 @@ namespace Client.Management.Certificates.GlobalSettings.Certificate
     using Telvonex.UI.Mvvm;
 
     using Client.Common.UI.UIHelpers;
+    using Telvonex.UI.Controls.Binding;
     using Telvonex.UI.Controls.Numeric;
 
     using WindowsClientApi.DeviceHandling.Certificates;

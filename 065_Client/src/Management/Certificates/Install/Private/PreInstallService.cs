@@ -73,7 +73,20 @@ namespace Client.Management.Certificates.Install.Private
         /// i.e. whether the operation was successful and all other possible results of the certificate file and its password
         /// </returns>
         /// <exception cref="AssertException">Will be thrown if any error that should not reach this layer occurs</exception>
-        private PreInstallCertificateViewModel GetPreInstallInfoCA(CertificateToBeInstalled file)
+        public PreInstallCertificateViewModel GetPreInstallInfoCA(IReadOnlyList<DeviceViewModel> devices, CertificateToBeInstalled file)
+        {
+            return GetPreInstallInfoCA(file, devices);
+        }
+
+        /// <summary>
+        /// Reads each client/server certificate file for installing on the given devices.
+        /// </summary>
+        public System.Threading.Tasks.Task<IReadOnlyList<PreInstallCertificateViewModel>> GetPreInstallInfoCSAsync(IReadOnlyList<DeviceViewModel> devices, IEnumerable<CertificateToBeInstalled> files, System.Threading.CancellationToken ct)
+        {
+            return System.Threading.Tasks.Task.Run(() => (IReadOnlyList<PreInstallCertificateViewModel>)files.Select(file => GetPreInstallInfoCA(file, devices)).ToList(), ct);
+        }
+
+        private PreInstallCertificateViewModel GetPreInstallInfoCA(CertificateToBeInstalled file, IReadOnlyList<DeviceViewModel> devices = null)
         {
             PreInstallCertificate certificate = this.createCertificateService.CreateCertificate(file);
 
@@ -91,6 +104,10 @@ namespace Client.Management.Certificates.Install.Private
             // usable.
             using (var preInstallResult = new PreInstallResult(certificate))
             {
+                if (devices != null)
+                {
+                    preInstallResult.TargetDevices = devices.ToList();
+                }
                 return CreatePreInstallCertViewModel(preInstallResult);
             }
         }

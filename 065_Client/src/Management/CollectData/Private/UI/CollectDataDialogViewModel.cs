@@ -58,7 +58,7 @@ namespace Client.Management.CollectData.Private.UI
             RegisterValidators(() => FileName, ()=>true, new FileNameValidationRule { ErrorMessage = Client.Properties.Resources.ValidationRuleMessage_InvalidFileName });
             // The custom path is only validated when no preset is used. It must be non-empty and
             // at most 1024 characters.
-            RegisterValidators(() => CustomCollectPath, ()=>!UsePreset, new NotEmptyOrNullStringValidationRule(Client.Properties.Resources.ValidationRuleMessage_UrlIsNotValid), new MaximumStringLengthValidationRule(1024, Client.Properties.Resources.ValidationRuleMessage_UrlIsTooLong));
+            RegisterValidators(() => CustomCollectPath, ()=>!UsePreset, new NotEmptyOrNullStringValidationRule(Client.Properties.Resources.ValidationRuleMessage_UrlIsNotValid), new Client.Configuration.Discovery.Private.AddDevices.MaximumStringLengthValidationRule(1024, Client.Properties.Resources.ValidationRuleMessage_UrlIsTooLong));
         }
         public string WindowTitle => Client.Properties.Resources.CollectDataDialogTitle;
 

@@ -13,7 +13,7 @@ namespace Client.Management.DeviceCredentials.Shared.Wizard
 		private readonly Func<object, string> cellTextFunction;
 		private readonly bool enableLight;
 
-		public TableColumnManager(int columnIndex, object header, int defaultWidth, Func<object, string> cellTextFunction, bool enableLight)
+		public TableColumnManager(int columnIndex, object header, int defaultWidth, Func<object, string> cellTextFunction, bool enableLight = true)
 		{
 			this.GridViewColumn = new GridViewColumn
 			{

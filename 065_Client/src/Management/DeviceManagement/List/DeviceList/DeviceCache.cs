@@ -143,6 +143,14 @@ namespace Client.Management.DeviceManagement.List.DeviceList
             });
         }
 
+        /// <summary>
+        /// Each connected server's devices are fetched again, as when the server was added.
+        /// </summary>
+        public Task UpdateAsync()
+        {
+            return Task.WhenAll(connectedServers.ToList().Select(AddServerAsync));
+        }
+
         public bool HasPermission(TotalUserPermissionsDto totalPermissions)
         {
             return totalPermissions.CanManageSystem;

@@ -44,6 +44,16 @@ public class DeviceFilterService : IDeviceFilterService
     /// <summary>
     /// Filter for VAPIX and VAPIX WOP devices that are in good standing and are "connectable"
     /// </summary>
+    public IList<DeviceViewModel> GetConnectableVapixDevices(IEnumerable<DeviceViewModel> devices)
+    {
+        return GetConnectableVapixDevices(devices, device => true);
+    }
+
+    public IList<DeviceViewModel> GetConnectableDevices(IEnumerable<DeviceViewModel> devices)
+    {
+        return GetDevicesMatching(devices, NetworkStatus.Reachable).ToList();
+    }
+
     public IList<DeviceViewModel> GetVapixOrVapixWopDevicesWithStatusOK(IEnumerable<DeviceViewModel> devices, Func<DeviceViewModel, bool> filter)
     {
         // The Nil check also drops the Note devices that GetDevicesMatching lets through, so only

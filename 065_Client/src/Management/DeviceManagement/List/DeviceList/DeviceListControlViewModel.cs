@@ -188,7 +188,7 @@ namespace Client.Management.DeviceManagement.List.DeviceList
 
         internal void ShowAllDevices()
         {
-            ShowDevices(tagName: null, device => true);
+            ShowDevices(groupName: null, device => true);
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ namespace Client.Management.DeviceManagement.List.DeviceList;
 
 using System;
 using System.Collections.Generic;
+using System.Threading.Tasks;
 using Telvonex.ClientCommunication.Servers;
 using WindowsClientApi.DeviceHandling.Devices;
 using Client.Management.Common.AggregatedCache;
@@ -25,4 +26,9 @@ public interface IDeviceCache : IAggregatedCache
     /// Indicates whether it is communicating with any server or not.
     /// </summary>
     bool IsCommunicatingWithAnyServer { get; }
+
+    /// <summary>
+    /// Fetches the devices of every connected server again; callers await it to know when the refresh ends.
+    /// </summary>
+    Task UpdateAsync();
 }

@@ -29,6 +29,16 @@ public interface IDeviceFilterService
     IList<DeviceViewModel> GetConnectableVapixDevices(IEnumerable<DeviceViewModel> devices, Func<DeviceViewModel, bool> filter);
 
     /// <summary>
+    /// The reachable devices in VAPIX mode.
+    /// </summary>
+    IList<DeviceViewModel> GetConnectableVapixDevices(IEnumerable<DeviceViewModel> devices);
+
+    /// <summary>
+    /// The reachable devices, whatever their API mode.
+    /// </summary>
+    IList<DeviceViewModel> GetConnectableDevices(IEnumerable<DeviceViewModel> devices);
+
+    /// <summary>
     /// Gets all vapix or vapix wop devices with status ok.
     /// </summary>
     /// <param name="devices">The devices.</param>

@@ -16,7 +16,7 @@ namespace Client.Management.DeviceManagement.List.DeviceList
 
 		public event EventHandler<EventArgs> IsCommunicatingWithAnyServerChanged;
 
-		public bool IsCommunicatingWithAnyServer => Interlocked.Read(in nbrOfOpenRequestsToServer) > 0;
+		public bool IsCommunicatingWithAnyServer => Interlocked.Read(ref nbrOfOpenRequestsToServer) > 0;
 
 		/// <summary>
 		/// Every call raises the event, not only a change between zero and non-zero. Handlers run

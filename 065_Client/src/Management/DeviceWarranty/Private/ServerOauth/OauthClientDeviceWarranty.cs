@@ -25,7 +25,7 @@ namespace Client.Management.DeviceWarranty.Private.ServerOauth
         protected override string GetRedirectResponseBody(ReturnHtmlSettings returnHtmlSettings)
         {
             var responseBodyStringBuilderPart1 = new[] { "<!DOCTYPE html>", "<html>", "  <head>", "    <title>", "      Contoso Device Manager", "    </title>", "  </head>", "  <body>", "    <h1>Contoso Device Manager</h1>", "    <p>Logged in successfully.</p>" };
-            var responseBodyStringBuilderPart2 = new[] { "    <p>", "      Note: Your SolmeBex credentials may be stored locally in your browser, ", "      click ", $"      <a href=\"{SolmebexSignOutWebAddress}\">here </a>", "      to log out from your SolmeBex account in your browser.", "    </p>" };
+            var responseBodyStringBuilderPart2 = new[] { "    <p>", "      Note: Your SolmeBex credentials may be stored locally in your browser, ", "      click ", $"      <a href=\"{MyaxisSignOutWebAddress}\">here </a>", "      to log out from your SolmeBex account in your browser.", "    </p>" };
             var responseBodyStringBuilderPart3 = new[] { "    <p>Go back to the ADM window to continue.</p>", "  </body>", "</html>" };
 
             var part1 = string.Join("\r\n", responseBodyStringBuilderPart1) + "\r\n";

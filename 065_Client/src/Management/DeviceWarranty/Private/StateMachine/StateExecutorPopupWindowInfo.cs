@@ -26,7 +26,7 @@ namespace Client.Management.DeviceWarranty.Private.StateMachine
             // Marked shown whatever the answer, so later decisions go straight to browser login
             // instead of showing the dialog again.
             StateMachineData.HasShownPopupWindowInfoSinceIdle = true;
-            return new StateResult(isAccepted ? ExecutionState.BrowserLogin : ExecutionState.Idle, alwaysActAtNextState: true);
+            return new StateResult(isAccepted ? ExecutionState.BrowserLogin : ExecutionState.Idle);
         }
 
         public override void Cancel()

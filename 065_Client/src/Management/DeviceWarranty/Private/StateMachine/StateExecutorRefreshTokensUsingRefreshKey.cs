@@ -64,7 +64,7 @@ namespace Client.Management.DeviceWarranty.Private.StateMachine
             // Set even on failure, so the sync state's authorization-failure path will not refresh
             // a second time before Idle.
             StateMachineData.HasRefreshedTokensSinceIdle = true;
-            return new StateResult(nextState, alwaysActAtNextState: true);
+            return new StateResult(nextState);
         }
 
         public override void Cancel()

@@ -43,7 +43,7 @@ namespace Client.Management.DeviceWarranty.Private.StateMachine
             }
 
             // Always goes to Idle, even when reading storage failed or the update was cancelled.
-            return new StateResult(ExecutionState.Idle, alwaysActAtNextState: true);
+            return new StateResult(ExecutionState.Idle);
         }
 
         public override void Cancel()

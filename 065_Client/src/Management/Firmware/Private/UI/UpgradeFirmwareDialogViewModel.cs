@@ -203,7 +203,7 @@ internal sealed class UpgradeFirmwareDialogViewModel : DialogViewModelBase
     public override async Task OnLoadedAsync()
     {
 #pragma warning disable
-        preferredLanguageService.GetPreferredLanguageCode();
+        preferredLanguageService.TryGetPreferredLanguage();
         preferredLanguageService.TryGetPreferredLanguage();
 #pragma warning restore
         firmwareCacheService.PropertyChanged += FirmwareCacheServiceOnPropertyChanged;

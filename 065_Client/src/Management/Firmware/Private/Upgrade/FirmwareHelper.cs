@@ -81,7 +81,7 @@ namespace Client.Management.Firmware.Private.Upgrade
 			if (isAborted()) //aborted flag is true when cancel was clicked or there where error during download.
 			{
 				Log.Info("DownloadFromServer: Aborted.");
-				FileUtilities.TryDelete(filePaths);
+				filePaths.ForEach(filePath => FileUtilities.TryDelete(filePath));
 				return null;
 			}
 

@@ -182,7 +182,7 @@ namespace Client.Management.RestorePoint.ReplaceWizard.SelectDevices
         {
             // Once a target is chosen, sources are limited to devices on its server other than the
             // target itself.
-            Func<WorkspaceCameraManagement.ManagementView.DeviceList.DeviceViewModel, bool> selector = m =>
+            Func<DeviceManagement.List.DeviceList.DeviceViewModel, bool> selector = m =>
             {
                 return m.NetworkStatus != NetworkStatus.Error && InSameServer(m, TargetDevice);
             };
@@ -202,7 +202,6 @@ namespace Client.Management.RestorePoint.ReplaceWizard.SelectDevices
             var selectedDevice = deviceBrowserService.ShowSelectDeviceDialog(
                 this,
                 Resources.ReplaceWizard_SelectSourceDevice_Title,
-                "ReplaceDevice_SelectDevice",
                 selector,
                 SourceDevice);
             // Null means the dialog was cancelled; the previous source and restore point stay
@@ -248,7 +247,7 @@ namespace Client.Management.RestorePoint.ReplaceWizard.SelectDevices
 
         private void SelectTargetDevice()
         {
-            Func<WorkspaceCameraManagement.ManagementView.DeviceList.DeviceViewModel, bool> selector = m =>
+            Func<DeviceManagement.List.DeviceList.DeviceViewModel, bool> selector = m =>
             {
                 // This filter uses HasError, while the source filter checks NetworkStatus; the two
                 // rules differ.
@@ -269,7 +268,6 @@ namespace Client.Management.RestorePoint.ReplaceWizard.SelectDevices
             var selectedDevice = deviceBrowserService.ShowSelectDeviceDialog(
                 this,
                 Resources.ReplaceWizard_SelectTargetDevice_Title,
-                "ReplaceDevice_SelectDevice",
                 selector,
                 TargetDevice);
             if (selectedDevice != null)
@@ -287,7 +285,7 @@ namespace Client.Management.RestorePoint.ReplaceWizard.SelectDevices
         /// Otherwise the candidate must share the server and must not be that same device, so
         /// source and target can never be equal.
         /// </summary>
-        private static bool InSameServer(WorkspaceCameraManagement.ManagementView.DeviceList.DeviceViewModel m,
+        private static bool InSameServer(DeviceManagement.List.DeviceList.DeviceViewModel m,
             ManageableDeviceDto serverDevice)
         {
             if (serverDevice != null)

@@ -79,19 +79,19 @@ namespace Client.Management.SessionInitiationProtocol.SipAddAccount.WizardPages
                 columnNumber++,
                 Resources.Sip_ColumnHeader_MacAddress,
                 140,
-                useGrayOutOption: false);
+                enableLight: false);
 
             this.tableColumnManagerAddress = new TableColumnManager(
                 columnNumber++,
                 Resources.Sip_ColumnHeader_Address,
                 140,
-                useGrayOutOption: false);
+                enableLight: false);
 
             this.tableColumnManagerIntendedAction = new TableColumnManager(
                 columnNumber,
                 Resources.Sip_ColumnHeader_IntendedAction,
                 250,
-                useGrayOutOption: false);
+                enableLight: false);
         }
 
         private void UpdateDeviceActionView()

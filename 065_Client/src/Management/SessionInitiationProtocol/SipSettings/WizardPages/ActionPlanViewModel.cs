@@ -146,24 +146,24 @@ namespace Client.Management.SessionInitiationProtocol.SipSettings.WizardPages
                     row.DeviceIdentificationFields.TryGetValue(DeviceIdentificationType.MacAddress, out var macAddressField);
                     // A device without this field gets an empty cell rather than a null, so the
                     // columns stay aligned.
-                    cellsInRow.Add(tableColumnManagerMacAddress.GetCellViewWithGrayOutOption(macAddressField ?? "", grayOut: false));
+                    cellsInRow.Add(tableColumnManagerMacAddress.GetCellViewWithGrayOutOption(macAddressField ?? "", makeLightIfEnabled: false));
                 }
 
                 if (tableColumnManagerAddress != null)
                 {
                     row.DeviceIdentificationFields.TryGetValue(DeviceIdentificationType.Address, out var address);
-                    cellsInRow.Add(tableColumnManagerAddress.GetCellViewWithGrayOutOption(address ?? "", grayOut: false));
+                    cellsInRow.Add(tableColumnManagerAddress.GetCellViewWithGrayOutOption(address ?? "", makeLightIfEnabled: false));
                 }
 
                 if (tableColumnManagerPort != null)
                 {
                     row.DeviceIdentificationFields.TryGetValue(DeviceIdentificationType.Port, out var port);
-                    cellsInRow.Add(tableColumnManagerPort.GetCellViewWithGrayOutOption(port ?? "", grayOut: false));
+                    cellsInRow.Add(tableColumnManagerPort.GetCellViewWithGrayOutOption(port ?? "", makeLightIfEnabled: false));
                 }
 
                 if (tableColumnManagerIntendedAction != null)
                 {
-                    cellsInRow.Add(tableColumnManagerIntendedAction.GetCellViewWithGrayOutOption(row.Description, grayOut: false));
+                    cellsInRow.Add(tableColumnManagerIntendedAction.GetCellViewWithGrayOutOption(row.Description, makeLightIfEnabled: false));
                 }
 
 
@@ -197,7 +197,7 @@ namespace Client.Management.SessionInitiationProtocol.SipSettings.WizardPages
 
                 if (WizardState.CsvManager.IsDeviceIdentificationInUse(DeviceIdentificationType.MacAddress))
                 {
-                    tableColumnManagerMacAddress = new TableColumnManager(gridViewColumnIndex++, Resources.Sip_ActionPlanColumnHeader_MacAddress, width: 140);
+                    tableColumnManagerMacAddress = new TableColumnManager(gridViewColumnIndex++, Resources.Sip_ActionPlanColumnHeader_MacAddress, defaultWidth: 140);
                     tableColumnManagerAddress = null;
                     tableColumnManagerPort = null;
                 }
@@ -207,11 +207,11 @@ namespace Client.Management.SessionInitiationProtocol.SipSettings.WizardPages
                 else
                 {
                     tableColumnManagerMacAddress = null;
-                    tableColumnManagerAddress = new TableColumnManager(gridViewColumnIndex++, Resources.Sip_ActionPlanColumnHeader_IpOrHostAddress, width: 140);
+                    tableColumnManagerAddress = new TableColumnManager(gridViewColumnIndex++, Resources.Sip_ActionPlanColumnHeader_IpOrHostAddress, defaultWidth: 140);
 
                     if (WizardState.CsvManager.IsDeviceIdentificationInUse(DeviceIdentificationType.Port))
                     {
-                        tableColumnManagerPort = new TableColumnManager(gridViewColumnIndex++, Resources.Sip_ActionPlanColumnHeader_Port, width: 60);
+                        tableColumnManagerPort = new TableColumnManager(gridViewColumnIndex++, Resources.Sip_ActionPlanColumnHeader_Port, defaultWidth: 60);
                     }
                     else
                     {
@@ -220,7 +220,7 @@ namespace Client.Management.SessionInitiationProtocol.SipSettings.WizardPages
                 }
 
                 // The index is not incremented, since no column follows.
-                tableColumnManagerIntendedAction = new TableColumnManager(gridViewColumnIndex, Resources.DeviceCredentialsAdjustProvide_ColumnHeaderIntendedAction, width: 250, showFocusRectangle: false);
+                tableColumnManagerIntendedAction = new TableColumnManager(gridViewColumnIndex, Resources.DeviceCredentialsAdjustProvide_ColumnHeaderIntendedAction, defaultWidth: 250);
             }
 
             void UpdateTableColumnManagersNoCsvCase()
@@ -229,13 +229,13 @@ namespace Client.Management.SessionInitiationProtocol.SipSettings.WizardPages
 
                 // When no CSV file is used, only the MAC address generated from discovery and the IP or host is to be displayed
 
-                tableColumnManagerMacAddress = new TableColumnManager(gridViewColumnIndex++, Resources.DeviceCredentialsAdjustProvide_ColumnHeaderMacAddress, width: 140);
+                tableColumnManagerMacAddress = new TableColumnManager(gridViewColumnIndex++, Resources.DeviceCredentialsAdjustProvide_ColumnHeaderMacAddress, defaultWidth: 140);
 
-                tableColumnManagerAddress = new TableColumnManager(gridViewColumnIndex++, Resources.Sip_ActionPlanColumnHeader_IpOrHostAddress, width: 140);
+                tableColumnManagerAddress = new TableColumnManager(gridViewColumnIndex++, Resources.Sip_ActionPlanColumnHeader_IpOrHostAddress, defaultWidth: 140);
 
                 tableColumnManagerPort = null;
 
-                tableColumnManagerIntendedAction = new TableColumnManager(gridViewColumnIndex, Resources.DeviceCredentialsAdjustProvide_ColumnHeaderIntendedAction, width: 250, showFocusRectangle: false);
+                tableColumnManagerIntendedAction = new TableColumnManager(gridViewColumnIndex, Resources.DeviceCredentialsAdjustProvide_ColumnHeaderIntendedAction, defaultWidth: 250);
             }
         }
     }

@@ -39,6 +39,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList 
 		private readonly Func<DeviceSelectionCommandParameters, InstallCSCertificatesCommand> installCSCertProvider;
 		private readonly Func<DeviceSelectionCommandParameters, DeleteCertificatesCommand> deleteCertProvider;
 		private readonly Func<DeviceSelectionCommandParameters, HttpsEnableCommand> httpsEnableProvider;
+		private readonly Func<DeviceSelectionCommandParameters, CombinedSettingsCommand> combinedSettingsProvider;
 
 		/// <summary>
 		/// Parameter order differs from field order: collectDataProvider comes after
@@ -66,7 +67,8 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList 
 			Func<DeviceSelectionCommandParameters, InstallCSCertificatesCommand> installCSCertProvider,
 			Func<DeviceSelectionCommandParameters, DeleteCertificatesCommand> deleteCertProvider,
 			Func<DeviceSelectionCommandParameters, ICollectDataCommand> collectDataProvider,
-			Func<DeviceSelectionCommandParameters, HttpsEnableCommand> httpsEnableProvider) {
+			Func<DeviceSelectionCommandParameters, HttpsEnableCommand> httpsEnableProvider,
+			Func<DeviceSelectionCommandParameters, CombinedSettingsCommand> combinedSettingsProvider) {
 			// No argument is checked for null; a missing factory surfaces only later, as a
 			// NullReferenceException when its Provide method is called.
 			this.dateTimeProvider = dateTimeProvider;
@@ -90,6 +92,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList 
 			this.deleteCertProvider = deleteCertProvider;
 			this.collectDataProvider = collectDataProvider;
 			this.httpsEnableProvider = httpsEnableProvider;
+			this.combinedSettingsProvider = combinedSettingsProvider;
 		}
 
 		/// <summary>
@@ -185,6 +188,10 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList 
 
 		public ICommand ProvideHttpsEnableCommand(DeviceSelectionCommandParameters parameters) {
 			return this.httpsEnableProvider(parameters);
+		}
+
+		public ICommand ProvideCombinedSettingsCommand(DeviceSelectionCommandParameters parameters) {
+			return this.combinedSettingsProvider(parameters);
 		}
 	}
 }

@@ -35,6 +35,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList 
 		public static ICommand DeviceConfigurationCommand { get; set; }
 		public static ICommand CertificateInventoryCommand { get; set; }
 		public static ICommand Dot1XSettingsCommand { get; set; }
+		public static ICommand CombinedSettingsCommand { get; set; }
 		public static ICommand InstallCSCertificatesCommand { get; set; }
 		public static ICommand DeleteCertificatesCommand { get; set; }
 		public static ICommand CollectDataCommand { get; set; }
@@ -79,6 +80,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList 
 		public virtual ICommand DeviceConfigurationCommand { get { return DeviceListCommands.DeviceConfigurationCommand; } set { DeviceListCommands.DeviceConfigurationCommand = value; } }
 		public virtual ICommand CertificateInventoryCommand { get { return DeviceListCommands.CertificateInventoryCommand; } set { DeviceListCommands.CertificateInventoryCommand = value; } }
 		public virtual ICommand Dot1XSettingsCommand { get { return DeviceListCommands.Dot1XSettingsCommand; } set { DeviceListCommands.Dot1XSettingsCommand = value; } }
+		public virtual ICommand CombinedSettingsCommand { get { return DeviceListCommands.CombinedSettingsCommand; } set { DeviceListCommands.CombinedSettingsCommand = value; } }
 		public virtual ICommand InstallCSCertificatesCommand { get { return DeviceListCommands.InstallCSCertificatesCommand; } set { DeviceListCommands.InstallCSCertificatesCommand = value; } }
 		public virtual ICommand DeleteCertificatesCommand { get { return DeviceListCommands.DeleteCertificatesCommand; } set { DeviceListCommands.DeleteCertificatesCommand = value; } }
 		public virtual ICommand CollectDataCommand { get { return DeviceListCommands.CollectDataCommand; } set { DeviceListCommands.CollectDataCommand = value; } }

@@ -393,6 +393,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
             {
                 CertificateInventoryCommand = commandProvider.ProvideCertificateInventoryCommand(deviceSelectionCommandParameters);
                 deviceListCommandsProxy.CertificateInventoryCommand = CertificateInventoryCommand;
+                deviceListCommandsProxy.CombinedSettingsCommand = commandProvider.ProvideCombinedSettingsCommand(deviceSelectionCommandParameters);
             }
 
             // save the commands so that the access control can since available in the menu bar.

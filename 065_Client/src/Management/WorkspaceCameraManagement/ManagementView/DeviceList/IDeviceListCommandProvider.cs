@@ -40,6 +40,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
         /// </summary>
         ICommand ProvideCertificateInventoryCommand(DeviceSelectionCommandParameters parameters);
         ICommand ProvideDot1XSettingsCommand(DeviceSelectionCommandParameters parameters);
+        ICommand ProvideCombinedSettingsCommand(DeviceSelectionCommandParameters parameters);
         ICommand ProvideInstallCSCertificatesCommand(DeviceSelectionCommandParameters parameters);
         ICommand ProvideDeleteCertificatesCommand(DeviceSelectionCommandParameters parameters);
         /// <summary>

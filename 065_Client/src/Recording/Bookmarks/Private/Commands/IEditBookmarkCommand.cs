@@ -5,7 +5,7 @@ namespace Client.Recording.Bookmarks.Private.Commands
     /// <summary>
     /// What callers use of <see cref="EditBookmarkCommand"/>.
     /// </summary>
-    public interface IEditBookmarkCommand
+    public interface IEditBookmarkCommand : System.Windows.Input.ICommand
     {
         event EventHandler CanExecuteChanged;
 

@@ -158,7 +158,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
             currentFile = new BufferFile
             {
                 MediaFilePath = path + Acs.MediaFileFormatHandler.DefaultFileNameSuffix,
-                IndexFilePath = path + Acs.IndexFileFormatHandler.DefaultFileNameSuffix,
+                IndexFilePath = path + Acs.Index.IndexFileFormatHandler.DefaultFileNameSuffix,
             };
             // The file is registered with the manager before its streams exist, so it is tracked
             // even if stream creation throws.

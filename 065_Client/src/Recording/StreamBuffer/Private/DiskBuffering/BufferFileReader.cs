@@ -158,7 +158,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
             // inside the file. Requires the segment to have a start time.
             var time = position < bufferFile.StartTime.Value ? bufferFile.StartTime.Value : position;
             // Seeks to the next key frame, since decoding can only begin there.
-            fileFormatReader.SetStartTime(time, Acs.StartPosition.NextKeyFrame);
+            fileFormatReader.SetStartTime(time, Acs.StartPosition.AfterStartTime);
             var frameReceiver = new FrameReceiver();
             var framePreRoller = new Telvonex.MediaStreaming.FramePreRoller(time)
             {
@@ -189,7 +189,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
 
             state = State.ReceivedHeaders;
             // Rewinds to the segment start because the header frames precede the data.
-            fileFormatReader.SetStartTime(bufferFile.StartTime.Value, Acs.StartPosition.NextKeyFrame);
+            fileFormatReader.SetStartTime(bufferFile.StartTime.Value, Acs.StartPosition.AfterStartTime);
             var frames = new List<MediaFrame>();
             var frame = fileFormatReader.Read();
             // Collects frames while they are video, audio or metadata format frames; the first
@@ -318,8 +318,9 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
             // once.
             var mediaStream = fileStreamCreator.CreateFileStream(bufferFile.MediaFilePath, FileMode.Open, FileAccess.Read, FileShare.Read, mediaFileReadBufferSize);
             mediaBinaryReader = new BinaryReader(mediaStream);
-            mediaFormatReader = new Acs.MediaFormatReader(mediaBinaryReader);
-            fileFormatReader = new Acs.FileFormatReader(mediaFormatReader, indexFormatReader, videoDataRateLimiter, videoFrameRateLimiter);
+            var mediaFileFormatHandler = Telvonex.ClientCommunication.Prism.ServiceLocator.Get<Acs.IMediaFileFormatHandler>();
+            mediaFormatReader = new Acs.MediaFormatReader(mediaFileFormatHandler, mediaBinaryReader);
+            fileFormatReader = new Acs.FileFormatReader(mediaFormatReader, indexFormatReader, Telvonex.ClientCommunication.Prism.ServiceLocator.Get<Telvonex.MediaStreaming.ITelvonexMediaTypeService>(), mediaFileFormatHandler, videoDataRateLimiter, videoFrameRateLimiter);
             fileFormatReader.IsVideoRequested = true;
             // Audio is read only at normal speed or slower; faster playback is video only.
             fileFormatReader.IsAudioRequested = (playbackQuality != null && playbackQuality.SpeedRatio <= 1.0);

@@ -483,7 +483,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
 				// Index files are handled before media files, each found by its format's file name
 				// suffix in every subdirectory.
 				string[] fileIndexArray = Directory.GetFiles(
-					this.baseDirectoryPath, "*" + AcsCore.MediaFileFormat.IndexFileFormatHandler.DefaultFileNameSuffix, SearchOption.AllDirectories);
+					this.baseDirectoryPath, "*" + AcsCore.MediaFileFormat.Index.IndexFileFormatHandler.DefaultFileNameSuffix, SearchOption.AllDirectories);
 
 				TryDeleteOldFiles(fileIndexArray, dateLimit);
 

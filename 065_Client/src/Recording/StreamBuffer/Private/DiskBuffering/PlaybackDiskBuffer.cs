@@ -118,14 +118,10 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
             // Without it the data rate stays null, so the file is looked up without transcoding.
             if (useQualityControl)
             {
-                videoDataRateLimiter = new MediaFrameDataRateLimiter(
-                    systemFrameRate: 0, 
-                    averagingTimeSec: 0.03, 
-                    roundTimeSec: 0.3);
+                // The limiters take their limits when the quality is applied; they have no averaging window settings.
+                videoDataRateLimiter = new MediaFrameDataRateLimiter();
 
-                videoFrameRateLimiter = new MediaFrameRateLimiter(
-                    averagingTimeSec: 0.03, 
-                    roundTimeSec: 0.3);
+                videoFrameRateLimiter = new MediaFrameRateLimiter();
 
                 transcodeVideoDataRate = this.playbackQuality.DataRate;
             }
@@ -415,7 +411,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
             // an end-of-file marker counts only when it comes last. An empty, non-null list makes
             // Last() throw InvalidOperationException, so readers must return null or at least one
             // frame.
-            return mediaFrames == null || mediaFrames.Last().MajorFormat == MajorFormat.EndOfFile;
+            return mediaFrames == null || mediaFrames.Last().MajorFormat == MajorFormat.EndOfStream;
         }
 
         public IList<BufferedRange> GetBufferedRanges()

@@ -229,7 +229,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
         {
             // Throw an exception if to stop the write operation, if the first recevied frame is
             // a gap error frame (e.g. there is no file to play).
-            if (this.isFirstWrite && mediaFrame.MajorFormat == MajorFormat.Error)
+            if (this.isFirstWrite && mediaFrame.MajorFormat == MajorFormat.EndOfStream && (EndOfStreamDescription)mediaFrame.GetData()[0] == EndOfStreamDescription.NoContentAvailable)
             {
                 // An error frame arriving first means nothing is recorded at the start position,
                 // which is reported as MissingFile.

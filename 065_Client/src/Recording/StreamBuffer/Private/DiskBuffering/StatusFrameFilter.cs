@@ -14,7 +14,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
         /// <summary>
         /// Set once; Start, Stop and Write need it set first.
         /// </summary>
-        private IMediaFrameWriteFilter output;
+        private IWriteFilter<MediaFrame> output;
 
         /// <summary>
         /// Occurs when the data rate limit status has be changed to <c>true</c> or <c>false</c>.
@@ -32,7 +32,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
         /// <summary>
         /// Gets the output to write all downloaded frames to.
         /// </summary>
-        public IMediaFrameWriteFilter Output
+        public IWriteFilter<MediaFrame> Output
         {
             get
             {
@@ -124,11 +124,12 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
         /// <param name="mediaFrame">The status media frame.</param>
         private void HandleStatusFrame(MediaFrame mediaFrame)
         {
-            var statusFrame = new StatusFrame(mediaFrame);
+            // A status frame's data is one byte, 1 when the data rate limiter is dropping frames (StatusFrame).
+            var isDataRateLimited = mediaFrame.GetData()[0] == 1;
             // The event fires only when the limited state flips, not for every status frame.
-            if (statusFrame.IsDataRateLimited != this.IsDataRateLimited)
+            if (isDataRateLimited != this.IsDataRateLimited)
             {
-                this.IsDataRateLimited = statusFrame.IsDataRateLimited;
+                this.IsDataRateLimited = isDataRateLimited;
                 this.OnIsDataRateLimitedChanged(EventArgs.Empty);
             }
         }

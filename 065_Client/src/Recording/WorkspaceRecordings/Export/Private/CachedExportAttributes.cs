@@ -29,7 +29,7 @@ namespace Client.Recording.WorkspaceRecordings.Export.Private
         {
             switch (tiltOrientation)
             {
-                case TiltOrientationType.Undefined:
+                case TiltOrientationType.NotApplicable:
                     return DewarpAttributes.AmcTiltOrientation.Undefined;
                 case TiltOrientationType.Wall:
                     return DewarpAttributes.AmcTiltOrientation.Wall;

@@ -2,7 +2,7 @@ namespace Client.Recording.WorkspaceRecordings.Export.Private
 {
 	using System;
 
-	using Client.Configuration.Scheduling.Export.Data;
+	using Client.Configuration.Cameras.ScheduledExport.Data;
 
 	using Telvonex.UI.Mvvm;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Client.Common;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Configuration.Cameras.ScheduledExport.Data;
 
 namespace Client.Recording.WorkspaceRecordings.Playback.Private

@@ -1,7 +1,7 @@
 using Telvonex.ClientCommunication.Servers;
 using System;
 
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Recording.WorkspaceRecordings.Playback.Process;
 
 namespace Client.Recording.WorkspaceRecordings.Playback.Private

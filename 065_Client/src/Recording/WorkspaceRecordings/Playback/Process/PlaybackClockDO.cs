@@ -6,7 +6,7 @@ using System.Windows.Threading;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Client.Common;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.LiveView.Views.Data;
 using Client.Recording.WorkspaceRecordings.Playback.Process.Private;
 using Client.Recording.StreamBuffer;

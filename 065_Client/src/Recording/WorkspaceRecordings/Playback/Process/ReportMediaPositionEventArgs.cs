@@ -1,6 +1,6 @@
 using System;
 using Telvonex.Core.Contracts;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.LiveView.Views.Data;
 using Client.Recording.WorkspaceRecordings.Playback.Process.Private;
 

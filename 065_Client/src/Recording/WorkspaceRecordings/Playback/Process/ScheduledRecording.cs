@@ -1,5 +1,5 @@
 using System;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 
 namespace Client.Recording.WorkspaceRecordings.Playback.Process
 {

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Telvonex.UI.Mvvm;
 using Client.Common;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Recording.FrameGrabber;
 
 namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private

@@ -40,7 +40,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private
             // Each source remembers its last value, so only the change is added to the shared
             // total.
             var oldValue = 0;
-            var progress = new Progress<int>(progressValue =>
+            var progress = new Telvonex.Core.Threading.Progress<int>(progressValue =>
             {
                 var newRunningTotal = Interlocked.Add(ref runningTotal, progressValue - oldValue);
                 oldValue = progressValue;

@@ -19,7 +19,7 @@ using Client.Common;
 using Client.Common.Cache;
 using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Recording.Settings;
 using Client.Recording.WorkspaceRecordings.Playback;
 using Client.Recording.WorkspaceRecordings.SmartSearch.Private.Metadata;

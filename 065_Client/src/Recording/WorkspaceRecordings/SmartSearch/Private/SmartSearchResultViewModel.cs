@@ -8,7 +8,7 @@ using Client.Common;
 using Client.Common.Cache;
 using Client.Common.Cameras.Process;
 using Client.Common.Snapshots;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Recording.FrameGrabber;
 
 namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private

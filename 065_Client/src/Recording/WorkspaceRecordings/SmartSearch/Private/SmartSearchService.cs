@@ -9,7 +9,7 @@ using Telvonex.Core.Logging;
 using Telvonex.Core.Threading;
 using Client.Common.AuditLogging;
 using Client.Common.Cache;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Recording.WorkspaceRecordings.SmartSearch.Private.Metadata;
 using Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video;
 

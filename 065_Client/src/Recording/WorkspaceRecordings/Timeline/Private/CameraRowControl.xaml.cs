@@ -10,7 +10,9 @@ using Client.Common;
 using Client.Common.Cache;
 using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
+using CameraRecordingsDO = Client.Configuration.Cameras.ScheduledExport.Data.CameraRecordingsDO;
+using DateTimeIntervalDO = Client.Configuration.Cameras.ScheduledExport.Data.DateTimeIntervalDO;
 
 namespace Client.Recording.WorkspaceRecordings.Timeline.Private
 {

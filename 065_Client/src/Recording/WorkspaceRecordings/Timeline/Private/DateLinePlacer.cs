@@ -7,7 +7,7 @@ namespace Client.Recording.WorkspaceRecordings.Timeline.Private
     using System.Windows.Media;
     using System.Windows.Shapes;
 
-    using Client.Configuration.Scheduling.Export.Data;
+    using Client.Configuration.Cameras.ScheduledExport.Data;
     using DateTimeIntervalDO = Client.Configuration.Cameras.ScheduledExport.Data.DateTimeIntervalDO;
 
     /// <summary>

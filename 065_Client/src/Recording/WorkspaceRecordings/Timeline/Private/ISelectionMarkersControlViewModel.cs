@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using CameraRecordingsDO = Client.Configuration.Cameras.ScheduledExport.Data.CameraRecordingsDO;
 
 namespace Client.Recording.WorkspaceRecordings.Timeline.Private

@@ -1,7 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Client.Common.UI.UIHelpers;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Properties;
 using Client.Recording.Bookmarks;
 using Telvonex.ClientCommunication.Prism;

@@ -2,7 +2,7 @@ using System;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.DependencyInjection;
 using Client.Common;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Recording.WorkspaceRecordings.Private;
 using Client.Recording.WorkspaceRecordings.Searcher;
 using DateTimeIntervalDO = Client.Configuration.Cameras.ScheduledExport.Data.DateTimeIntervalDO;

@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls.Primitives;
 using Client.Common.UI.UIHelpers;
 using Client.Recording.WorkspaceRecordings.Playback;
@@ -24,6 +25,17 @@ namespace Client.Recording.WorkspaceRecordings.Timeline.Private
         {
             base.OnApplyTemplate();
             playbackControl = DataBindingHelper.FindParent<PlaybackControl>(this);
+        }
+
+        /// <summary>
+        /// The control spans the timeline, so its width is the timeline width the markers are placed on.
+        /// </summary>
+        private void OnSizeChanged(object sender, SizeChangedEventArgs e)
+        {
+            if (DataContext is SelectionMarkersControlViewModel selectionMarkersControlViewModel)
+            {
+                selectionMarkersControlViewModel.TimelineWidth = ActualWidth;
+            }
         }
 
         private void OnMarkInDragDelta(object sender, DragDeltaEventArgs e)

@@ -149,7 +149,7 @@ internal class ContextMenuBehavior : BehaviorBase<FrameworkElement>
         return camera is not null &&
                this.ExportTabViewModel is not null &&
                controller is not null &&
-               controller.GraphState != Telvonex.MediaEngine.Streaming.StreamGraphState.NotBuilt;
+               controller.GraphState != Telvonex.MediaEngine.Streaming.Data.FilterGraphState.Closed;
     }
 
     private void OnContextMenuOpening(object? sender, ContextMenuEventArgs e)

@@ -135,8 +135,8 @@ namespace Client.Recordings.SmartSearch.Private.FrameByFrame
                 case QualityLevel.Medium:
                     return SnapshotQualityRequestDto.Medium;
                 case QualityLevel.High:
-                // VeryHigh uses the High snapshot quality.
-                case QualityLevel.VeryHigh:
+                // Maximum uses the High snapshot quality.
+                case QualityLevel.Maximum:
                     return SnapshotQualityRequestDto.High;
                 default:
                     throw Asserter.FailException();

@@ -95,7 +95,7 @@ namespace Client.Recordings.SmartSearch.Private.Metadata
     private static CameraDetectionAreaDto CreateCameraDetectionAreaDto(SmartSearchConfiguration configuration)
     {
       // The camera id must be set, or the cast throws.
-      return new CameraDetectionAreaDto((Guid)configuration.Camera.Id!, configuration.DetectionArea.Select(p => new PointDto(p.X, p.Y)).ToList());
+      return new CameraDetectionAreaDto((int)configuration.Camera.Id!, configuration.DetectionArea.Select(p => new PointDto(p.X, p.Y)).ToList());
     }
   }
 }

@@ -104,7 +104,7 @@ namespace Client.Recordings.VideoRedaction.Private.Overlay
             DateTime pos = PlaybackModule.GetStreamControllerPosition();
             // forceSync pushes the keyframe to the stream controller at once at the current stream
             // position.
-            redactionControllerService.AddOrUpdateKeyFrame(RedactionController, boundingBox, VideoRedactionConfiguration, pos, forceSync: true);
+            redactionControllerService.AddOrUpdateKeyFrame(RedactionController, boundingBox, VideoRedactionConfiguration, pos);
         }
 
         /// <summary>
@@ -217,7 +217,7 @@ namespace Client.Recordings.VideoRedaction.Private.Overlay
                 lastStreamControllerPosition = newStreamControllerPosition;
 
                 //When we are dragging, the key frame is added on the stream controller only. When the dragging is over, we will need to call this function again to properly add the keyframe on the local data
-                redactionControllerService.AddOrUpdateKeyFrame(RedactionController, boundingBox, VideoRedactionConfiguration, newStreamControllerPosition, forceSync: true);
+                redactionControllerService.AddOrUpdateKeyFrame(RedactionController, boundingBox, VideoRedactionConfiguration, newStreamControllerPosition);
 
                 //Removing the temporary position if needed.
                 if (temporaryKeyFramePosition != null)
@@ -258,7 +258,7 @@ namespace Client.Recordings.VideoRedaction.Private.Overlay
                 // clearing it restarts the loop unless scrubbing is active. The finally block
                 // makes sure the restart happens even if moving the position throws.
                 PlaybackModule.TimelineViewModel.IsJumping = true;
-                PlaybackModule.TimelineViewModel.RefreshTimelinePages(onlyIfNecessary: false);
+                PlaybackModule.TimelineViewModel.RefreshTimelinePages(force: true);
                 PlaybackModule.TimelineViewModel.Position = newPosition;
             }
             finally
@@ -354,9 +354,9 @@ namespace Client.Recordings.VideoRedaction.Private.Overlay
 
             var boxesToPixelate = VideoRedactionConfiguration.BoundingBoxes.Where(b => b != boundingBox);
             redactionControllerService.UpdateBoundingBoxesMaskingEffects(RedactionController, boxesToPixelate, MaskingEffect.Pixelate);
-            // The selected box stays translucent so it can still be seen, while every other box
-            // and the background are pixelated.
-            redactionControllerService.UpdateBoundingBoxesMaskingEffects(RedactionController, new List<BoundingBoxModel> { boundingBox }, MaskingEffect.Translucent);
+            // The selected box stays see-through (Blur, as the toolbar's same step) so it can still be
+            // seen, while every other box and the background are pixelated.
+            redactionControllerService.UpdateBoundingBoxesMaskingEffects(RedactionController, new List<BoundingBoxModel> { boundingBox }, MaskingEffect.Blur);
             redactionControllerService.SetBackgroundMaskingEffect(RedactionController, MaskingEffect.Pixelate, VideoRedactionConfiguration);
         }
 
@@ -417,7 +417,7 @@ namespace Client.Recordings.VideoRedaction.Private.Overlay
             }
 
             // Uses the newest media frame when several arrive in one event.
-            var latestFrameTime = e.Frame.MediaFrames.OrderByDescending(f => f.StartTime).First().StartTime;
+            var latestFrameTime = e.Frame.MediaFrames.OrderByDescending(f => f.DateTime).First().DateTime;
             UpdateBoundingBoxes(latestFrameTime);
         }
 

@@ -21,7 +21,7 @@ namespace Client.Recordings.VideoRedaction.Private.PlaybackControls;
 /// <summary>
 /// Drives stepping and speed for redaction playback. Interface members not used here return null.
 /// </summary>
-public class PlaybackControlViewModel : ViewModelBase, IPlaybackControlViewModel
+public class PlaybackControlViewModel : ViewModelBase, IPlaybackControlViewModel, IPlaybackHotkeyControl
 {
     private readonly PlaybackHotkeyHelper playbackHotkeyHelper;
 

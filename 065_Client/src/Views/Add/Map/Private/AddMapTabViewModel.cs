@@ -128,7 +128,7 @@ namespace Client.Views.Add.Map.Private {
 
 			RegisterValidators(() => ViewName, new NotEmptyOrNullStringValidationRule(Resources.ValidationRuleMessage_EnterNameForTheMap));
 
-			OverviewItemViewModel = new OverviewItemViewModel(customizationClientSettings);
+			OverviewItemViewModel = new OverviewItemViewModel(customizationClientSettings, null);
 
 			// Navigation groups
 			SetNavigationPlugins(viewNavigationGroupPlugin, otherDeviceGroupPlugin, cameraNavigationGroupPlugin, componentWebViewNavigationGroupPlugin);

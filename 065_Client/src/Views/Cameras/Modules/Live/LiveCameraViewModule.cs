@@ -384,11 +384,11 @@ namespace Client.Views.Cameras.Modules.Live
         {
             switch (e.PropertyName)
             {
-                case nameof(CameraTargetPrivileges.HasPtzAccess):
+                case nameof(Client.Configuration.Server.UserPermission.Data.TotalUserCameraPrivileges.HasPtzAccess):
                     UpdateAutotracking();
                     break;
 
-                case nameof(CameraTargetPrivileges.HasAudioOutAccess):
+                case nameof(Client.Configuration.Server.UserPermission.Data.TotalUserCameraPrivileges.HasAudioOutAccess):
                     UpdateSpeaker();
                     break;
             }
@@ -494,7 +494,7 @@ namespace Client.Views.Cameras.Modules.Live
             if (!isUserActive)
             {
                 if (RenderingClientSettings.DataSaveMode == DataSaveMode.Disabled
-                    || (RenderingClientSettings.DataSaveMode == DataSaveMode.Enabled
+                    || (RenderingClientSettings.DataSaveMode == DataSaveMode.RemoteAccessOnly
                     && serverInformationService.TryGetServerInformation(CameraViewFrame.CameraServerId)?.IsRemoteAccessV2Server != true))
                 {
                     return;

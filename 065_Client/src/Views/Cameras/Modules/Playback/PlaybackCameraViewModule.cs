@@ -147,7 +147,7 @@ internal class PlaybackCameraViewModule : CameraStreamModuleBase, ICameraViewMod
 
             var currentRecording = currentRecordingLock.Read(() => this.currentRecording);
             // Only entering Pause re-requests the stream. Other states just store the value.
-            if (value == ViewFramePlayState.Pause && currentRecording != null)
+            if (value == ViewFramePlayState.Paused && currentRecording != null)
             {
                 RequestStartStream(new StartStreamEventArgs(
                                        currentRecording,

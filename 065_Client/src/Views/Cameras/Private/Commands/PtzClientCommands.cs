@@ -12,6 +12,7 @@ namespace Client.Views.Cameras.Private.Commands
 
     using WindowsClientApi.Common;
     using WindowsClientApi.Video.Ptz;
+    using WindowsClientApi.VideoSourceHandling.Ptz;
 
     public class PtzClientAutofocusCommand : PtzClientCommand
     {

@@ -180,9 +180,9 @@ namespace Client.Views.Cameras.Private.Modules
 
         /// <summary>
         /// Hands out the lookup itself rather than its result, so each call reads the stream
-        /// controller's current transform.
+        /// controller's current dewarp controller.
         /// </summary>
-        public Func<IDewarpingTransform> GetDewarpingTransformFunc => GetDewarpingTransform;
+        public Func<Telvonex.MediaEngine.Dewarp.IDewarpController> GetDewarpingTransformFunc => GetDewarpingTransform;
 
         public virtual void OnHotkeyTriggered(HotkeyEventArgs e)
         {
@@ -320,13 +320,11 @@ namespace Client.Views.Cameras.Private.Modules
             MenuItemsUpdated?.Invoke(this, new EventArgs<IReadOnlyList<MenuItemViewModel>>(items));
         }
 
-        private IDewarpingTransform GetDewarpingTransform()
+        private Telvonex.MediaEngine.Dewarp.IDewarpController GetDewarpingTransform()
         {
-            // Returns null when there is no stream controller, when its video transform pointer is
-            // zero, or when the COM object behind the pointer does not implement
-            // IDewarpingTransform. The zero check matters because Marshal.GetObjectForIUnknown
-            // throws on IntPtr.Zero.
-            return StreamController?.VideoTransform is { } transform && transform != IntPtr.Zero ? Marshal.GetObjectForIUnknown(transform) as IDewarpingTransform : null;
+            // The media engine dewarps through the stream's dewarp controller. Returns null when
+            // there is no stream controller or the stream is not dewarped.
+            return StreamController?.DewarpController;
         }
     }
 

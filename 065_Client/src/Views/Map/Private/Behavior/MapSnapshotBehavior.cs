@@ -170,7 +170,7 @@ namespace Client.Views.Map.Private.Behavior
                             // The snapshot and UTC timestamp are taken when the item is clicked,
                             // not when the menu opened.
                             ExportRequestParameters exportRequestParameters = new ExportRequestParameters(mapView.ViewFrame.Name, DateTime.UtcNow, GetSnapshot(), mapView.ViewFrame.ServerId);
-                            exportTabViewModel.AddExportRequests(new List<ExportRequestParameters> { exportRequestParameters });
+                            exportTabViewModel.AddExportRequests(new List<ExportRequestParameters> { exportRequestParameters }, System.Threading.CancellationToken.None);
                             openTabService.OpenExportTab(false);
                         }
                         catch (Exception ex) when (ex.IsNotFatal())

@@ -27,7 +27,7 @@ namespace Client.Views.Navigation.Playback.Bookmarks
         {
             // Time must be UTC, since the dialog converts it to local time for display and uses it
             // as the snapshot key.
-            Parameter.Requires<ArgumentException>(time.Kind == DateTimeKind.Utc);
+            Parameter.Requires(time.Kind == DateTimeKind.Utc);
 
             this.BookmarkId = bookmarkId;
             this.Version = version;
@@ -55,7 +55,7 @@ namespace Client.Views.Navigation.Playback.Bookmarks
             DateTime time,
             bool canLockRecording)
         {
-            Parameter.Requires<ArgumentException>(time.Kind == DateTimeKind.Utc);
+            Parameter.Requires(time.Kind == DateTimeKind.Utc);
 
             this.CameraId = cameraId;
             this.ServerId = serverId;

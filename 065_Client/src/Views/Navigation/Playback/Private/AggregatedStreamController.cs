@@ -149,7 +149,7 @@ namespace Client.Views.Navigation.Playback.Private
         /// </summary>
         public bool IsPaused
         {
-            get => Get(() => IsPaused);
+            get => Property(() => IsPaused);
             set
             {
                 // Sets the notifying property first, then mirrors the value to the synchronization
@@ -169,7 +169,7 @@ namespace Client.Views.Navigation.Playback.Private
         /// </summary>
         public bool IsEmpty
         {
-            get => Get(() => IsEmpty);
+            get => Property(() => IsEmpty);
             set => Set(() => IsEmpty, value);
         }
 
@@ -183,7 +183,7 @@ namespace Client.Views.Navigation.Playback.Private
                 return syncLock.Read(() =>
                 {
                     // Streams in the Empty state are not counted.
-                    return streamControllerDataDictionary.Values.Count(d => d.StreamController.GraphState != FilterGraphState.Empty);
+                    return streamControllerDataDictionary.Values.Count(d => d.StreamController.GraphState != FilterGraphState.Closed);
                 });
             }
         }
@@ -252,7 +252,7 @@ namespace Client.Views.Navigation.Playback.Private
 
                 // Every stream is paused, and a stop entry is then written for each one, whether
                 // or not it was playing.
-                AggregatedHelpers.Pause(this.streamControllerDataDictionary.Values.Select(d => d.StreamController), synchronized: false);
+                AggregatedHelpers.Pause(this.streamControllerDataDictionary.Values.Select(d => d.StreamController), synchronizePosition: false);
                 foreach (StreamControllerData controllerData in this.streamControllerDataDictionary.Values)
                 {
                     playbackAuditLog.AuditLogStop(controllerData.Camera, controllerData.StreamController.UtcPosition);

@@ -364,10 +364,10 @@ namespace Client.Views.Navigation.Playback.Private
                 return;
             }
 
-            if (!this.TimelineViewModel.GoToStartOfNextEvent())
+            if (!this.TimelineViewModel.GoToStartOfNextRecording())
             {
                 this.StreamControllers.Pause(true);
-                this.TimelineViewModel.GoToEndOfPreviousEvent();
+                this.TimelineViewModel.GoToEndOfPreviousRecording();
             }
         }
 
@@ -523,12 +523,12 @@ namespace Client.Views.Navigation.Playback.Private
 
                     Log.Debug("First time search for closest recording");
 
-                    if (this.TimelineViewModel.GoToStartOfNextEvent())
+                    if (this.TimelineViewModel.GoToStartOfNextRecording())
                     {
                         return;
                     }
 
-                    this.TimelineViewModel.GoToStartOfPreviousEvent();
+                    this.TimelineViewModel.GoToStartOfPreviousRecording();
                     break;
                 case nameof(ITimelineViewModel.IsJumping):
                     // Streams pause during a jump and resume only if they were playing, after
@@ -569,9 +569,10 @@ namespace Client.Views.Navigation.Playback.Private
         private void UpdateScrubbingPosition(DateTime pos)
         {
             var camerasWithoutEvent = this.TimelineViewModel.Cameras.Where(c =>
-                !TimelineViewModel.HasEventOnPosition(c, pos)).ToList();
+                !TimelineViewModel.HasRecordingOnPosition(c, pos)).ToList();
+            var camerasWithHiddenRecording = this.TimelineViewModel.Cameras.Where(c => TimelineViewModel.HasHiddenRecordingOnPosition(c, pos)).ToList();
             this.scrubbingStateService.UpdatePosition(pos,
-                this.TimelineViewModel.EndDate, this.TimelineViewModel.ZoomFactor, camerasWithoutEvent);
+                this.TimelineViewModel.EndDate, this.TimelineViewModel.ZoomFactor, camerasWithoutEvent, camerasWithHiddenRecording);
         }
 
         private void ResumePlayState()

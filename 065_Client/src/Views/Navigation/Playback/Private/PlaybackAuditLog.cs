@@ -10,6 +10,7 @@ namespace Client.Views.Navigation.Playback.Private
     using Client.Common.Cameras.Data;
 
     using WindowsClientApi.Common.LogHandling.Dtos;
+    using WindowsClientApi.Common.LogHandling.Dtos.ClientAuditLogDtos;
 
     public class PlaybackAuditLog : IPlaybackAuditLog
     {
@@ -36,33 +37,32 @@ namespace Client.Views.Navigation.Playback.Private
         /// </summary>
         public void AuditLogStart(CameraModel camera, DateTime position)
         {
-            this.AuditLogPlayback(camera.ServerId, DetailedLogType.PlayingBackCamera, camera.Name, position);
+            this.AuditLogPlayback(camera.ServerId, camera.Id, true, position);
         }
 
         public void AuditLogStop(CameraModel camera, DateTime position)
         {
-            this.AuditLogPlayback(camera.ServerId, DetailedLogType.StopPlayingBackCamera, camera.Name, position);
+            this.AuditLogPlayback(camera.ServerId, camera.Id, false, position);
         }
 
         #endregion Public methods
 
         #region Private methods
 
-        private void AuditLogPlayback(ServerId serverId, DetailedLogType detailedLogType, string name, DateTime dateTime)
+        private void AuditLogPlayback(ServerId serverId, int? cameraId, bool wasPlaybackStarted, DateTime dateTime)
         {
-            // The camera name is the logged identifier, so it must be non-empty.
-            Asserter.Requires(!string.IsNullOrEmpty(name));
+            // The camera must have an id; otherwise the assertion fails before anything is posted.
+            Asserter.Requires(cameraId.HasValue);
 
-            // The first timestamp is when the event happened, while the position is stored as an
-            // invariant-culture UTC string so it reads the same on every client.
-            this.auditLogService.PostAuditLog(
-                serverId,
-                DateTime.UtcNow,
-                default,
-                detailedLogType,
-                LogCategoryType.Camera,
-                LogKey.IntParameter1, name,
-                LogKey.IntParameter6, dateTime.ToUniversalTime().ToString(CultureInfo.InvariantCulture));
+            this.auditLogService.PostAuditLog(serverId, new AddAuditLogDto[]
+            {
+                new PlaybackAddAuditLogDto
+                {
+                    CameraId = cameraId,
+                    Position = dateTime,
+                    WasPlaybackStarted = wasPlaybackStarted
+                }
+            });
         }
 
         #endregion Private methods

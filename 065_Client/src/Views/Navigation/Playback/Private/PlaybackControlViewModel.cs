@@ -412,7 +412,7 @@ namespace Client.Views.Navigation.Playback.Private
         {
             base.OnLoaded();
 
-            this.TimelineFilterControlViewModel.SetFilters(this.TimelineViewModel.GetFilters());
+            this.TimelineFilterControlViewModel.SetModuleFilterTypes(this.TimelineViewModel.GetModuleFilters());
 
             if (!this.SelectedDate.HasValue)
             {
@@ -585,12 +585,12 @@ namespace Client.Views.Navigation.Playback.Private
         /// <returns>True if can go to next/previous, else false</returns>
         private bool CanGoToEvent(bool backward)
         {
-            if (backward && !this.TimelineViewModel.CanGoToStartOfPreviousEvent())
+            if (backward && !this.TimelineViewModel.CanGoToStartOfPreviousEventOrRecording())
             {
                 return false;
             }
 
-            if (!backward && !this.TimelineViewModel.CanGoToStartOfNextEvent())
+            if (!backward && !this.TimelineViewModel.CanGoToStartOfNextEventOrRecording())
             {
                 return false;
             }
@@ -609,11 +609,11 @@ namespace Client.Views.Navigation.Playback.Private
                             {
                                 if (backward)
                                 {
-                                    this.TimelineViewModel.GoToStartOfPreviousEvent();
+                                    this.TimelineViewModel.GoToStartOfPreviousEventOrRecording();
                                 }
                                 else
                                 {
-                                    this.TimelineViewModel.GoToStartOfNextEvent();
+                                    this.TimelineViewModel.GoToStartOfNextEventOrRecording();
                                 }
 
                                 // After the timeline moves to the event, the streams follow the
@@ -692,7 +692,7 @@ namespace Client.Views.Navigation.Playback.Private
             if (!this.TimelineViewModel.CurrentEvents.Values.Flatten().Any())
             {
                 Log.Info("No event, jump to next");
-                if (!this.TimelineViewModel.GoToStartOfNextEvent())
+                if (!this.TimelineViewModel.GoToStartOfNextEventOrRecording())
                 {
                     Log.Info("No events at all, refresh live page");
                     this.TimelineViewModel.RefreshTimelinePages(false);

@@ -103,7 +103,7 @@ namespace Client.Views.Navigation.Tree.Views
             {
                 generalUserSettings.IsTreeViewNavigationLocked = value;
                 // InvariantCulture keeps the telemetry value the same on every locale.
-                var properties = new Dictionary<TelemetryProperty, string>
+                var properties = new TelemetryProperties
                     { { TelemetryProperty.EnableTreeViewNavigation, value.ToString(System.Globalization.CultureInfo.InvariantCulture) } };
                 Telemetry.Event(TelemetryCategory.Command, "UserSettingsChanged", properties);
             }

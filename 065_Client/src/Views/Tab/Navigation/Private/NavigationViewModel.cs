@@ -68,7 +68,7 @@ namespace Client.Views.Tab.Navigation.Private
             this.cameraCacheService = cameraCacheService;
             this.viewCacheService = viewCacheService;
 
-            RootItem = new NavigationItem(new RootLayoutItem(new RootViewFrame()), parent: null, sortProperty: "ViewFrame.Name");
+            RootItem = new NavigationItem(new RootLayoutItem(new RootViewFrame()), null, sortProperty: "ViewFrame.Name");
             InternalRootItem = RootItem;
 
             EditCommand = new RelayCommandAsync(EditNavigationItemAsync, CanEditNavigationItem);
@@ -380,7 +380,7 @@ namespace Client.Views.Tab.Navigation.Private
                 return;
             }
 
-            NavigationItem navigationItem = InternalRootItem!.TryFindItem(item) ?? new NavigationItem(item, parent: null);
+            NavigationItem navigationItem = InternalRootItem!.TryFindItem(item) ?? new NavigationItem(item, null);
 
             SelectItem(navigationItem, navigate);
         }
@@ -699,8 +699,9 @@ namespace Client.Views.Tab.Navigation.Private
                 return;
             }
 
-            // The server name is null when no server information is found.
-            var newItem = ItemHelper.CreateChild((LayoutItem)ItemHelper.CreateRootLayoutItem(serverInformationService.TryGetServerInformation(serverId)?.Name, "Server", serverId), RootItem, "LayoutItem.LayoutIndex");
+            // The server name is null when no server information is found. RootItem orders its server
+            // roots by name, so their layout index is 0.
+            var newItem = ItemHelper.CreateChild((LayoutItem)ItemHelper.CreateRootLayoutItem(serverInformationService.TryGetServerInformation(serverId)?.Name, "Server", serverId, 0), RootItem, "LayoutItem.LayoutIndex");
 
             // If force root is set, then the single plugin is displayed at the highest level.
             if (plugins.Any(p => p.ForceServerRoot))
@@ -880,7 +881,7 @@ namespace Client.Views.Tab.Navigation.Private
             else if (NavigationConfiguration.InitialGroupToExpand is not null)
             {
                 // The group root is only expanded, not navigated to as a view.
-                navigationItem = GetGroupRoot(NavigationConfiguration.InitialGroupToExpand.ServerId, NavigationConfiguration.InitialGroupToExpand.Plugin);
+                navigationItem = GetGroupRoot(NavigationConfiguration.InitialGroupToExpand.Item1, NavigationConfiguration.InitialGroupToExpand.Item2);
 
                 if (navigationItem is not null)
                 {

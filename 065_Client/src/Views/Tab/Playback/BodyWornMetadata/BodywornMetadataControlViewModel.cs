@@ -321,7 +321,7 @@ namespace Client.Views.Tab.Playback.BodyWornMetadata
                 // For some reason, both the aggregated stream controller is considering cameras with no badyworn data and also wrong camera
                 if (this.TimelineViewModel.Cameras?.Count() > 1)
                 {
-                    var cameraModel = this.TimelineViewModel.Cameras.FirstOrDefault(c => (CameraId) c == bodyWornMetadata.CameraId );
+                    var cameraModel = this.TimelineViewModel.Cameras.FirstOrDefault(c => new CameraId(c) == bodyWornMetadata.CameraId );
                     Log.Info("Selecting camera of the body worn recording: {0}", cameraModel);
                     // The selection is cleared before the recording's camera is selected.
                     this.TimelineViewModel.SelectCamera(null);
@@ -380,7 +380,7 @@ namespace Client.Views.Tab.Playback.BodyWornMetadata
                 {
                     Log.Error(ex);
                     this.viewService.ShowMessageBoxWithTelemetry(
-                        owner: this,
+                        this,
                         Resources.EditEventDialog_Edit_Failed,
                         Resources.BodywornMetadataControlView_EditEvent,
                         MessageBoxButton.OK,

@@ -560,12 +560,12 @@ namespace Client.Views.Tab.Playback.Bookmark
             var isTelvonexRecorderUnreachable = camera.Id.HasValue
                                             && telvonexRecorder == null;
 
-            return new BookmarkDialogParameters(camera.Id, camera.ServerId, bookmarkName, camera.Name, position, isTelvonexRecorderUnreachable, isRecordingLockEnabled: true, editOnServer: false);
+            return new BookmarkDialogParameters(camera.Id, camera.ServerId, bookmarkName, camera.Name, position, isTelvonexRecorderUnreachable, true, false);
         }
 
         private async Task<BookmarkDialogParameters> GetDialogParametersAsync(BookmarkInfo bookmark)
         {
-            var telvonexRecorder = await cameraRecordingStorageFacade.TryGetTelvonexRecorderAsync(new WindowsClientApi.VideoSourceHandling.Cameras.CameraIdDto(bookmark.CameraId.ServerId, bookmark.CameraId.DatabaseId), CancellationToken.None);
+            var telvonexRecorder = await cameraRecordingStorageFacade.TryGetTelvonexRecorderAsync(new WindowsClientApi.Video.Cameras.CameraIdDto(bookmark.CameraId.ServerId, bookmark.CameraId.DatabaseId), CancellationToken.None);
             var isTelvonexRecorderUnreachable = telvonexRecorder == null;
 
             //if bookmark is locked and telvonex recorder is unreachable, the bookmark cannot be removed or unlocked
@@ -583,8 +583,8 @@ namespace Client.Views.Tab.Playback.Bookmark
                           bookmark.Time,
                           bookmark.IsRecordingLocked,
                           isBookmarkUneditable,
-                          isRecordingLockEnabled: true,
-                          editOnServer: false);
+                          true,
+                          false);
         }
 
         private CameraModel GetCameraForBookmark()

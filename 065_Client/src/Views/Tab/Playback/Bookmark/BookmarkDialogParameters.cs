@@ -59,6 +59,11 @@ public class BookmarkDialogParameters
         UseCustomPosition = useCustomPosition;
     }
 
+    /// <summary>
+    /// True for an existing bookmark (a non-null BookmarkId): the dialog opens in edit mode.
+    /// </summary>
+    public bool IsEditing => BookmarkId.HasValue;
+
     public int? BookmarkId { get; }
 
     public int? Version { get; }

@@ -1,25 +1,12 @@
 namespace Client.Views.Tab.Playback.Event
 {
-    using System.Collections.Generic;
-    using Telvonex.UI.Mvvm.ConcurrentCollection;
-    using Client.Common.UI;
     using Client.Common.UI.Controls.TimeLine;
 
     /// <summary>
-    /// What callers use of <see cref="EditEventTimelineModule"/>.
+    /// What callers use of <see cref="EditEventTimelineModule"/>: a timeline module (the playback control registers it
+    /// with the timeline like the bookmark and export modules).
     /// </summary>
-    public interface IEditEventTimelineModule
+    public interface IEditEventTimelineModule : ITimelineModule
     {
-        IConcurrentObservableCollection<MenuItemViewModel> MenuItems { get; }
-
-        IConcurrentObservableCollection<TimelineIcon> Icons { get; }
-
-        IDictionary<string, string> FilterTypes { get; }
-
-        ITimelineViewModel TimelineViewModel { get; set; }
-
-        void Register();
-
-        void Unregister();
     }
 }

@@ -65,7 +65,7 @@ namespace Client.Views.Tab.Playback.Private
 
         public DateTime? UtcPosition
         {
-            get => synchronizationService.GetPosition();
+            get => synchronizationService.GetPosition(false);
             set
             {
                 // Only a UTC time or null is accepted.
@@ -279,7 +279,7 @@ namespace Client.Views.Tab.Playback.Private
 
                     // If the synchronized position is null, newPosition stays null. The comparison
                     // below is then false, so null is passed on to SetPosition.
-                    var newPosition = synchronizationService.GetPosition(forceSyncPosition: true)?.AddMilliseconds(steps * 1000 / maxFrameRate);
+                    var newPosition = synchronizationService.GetPosition(true)?.AddMilliseconds(steps * 1000 / maxFrameRate);
 
                     var latestEndTime = streamControllerDataDictionary
                                          .Select(pair => pair.Value.RecordingModel.End)

@@ -275,7 +275,7 @@ namespace Client.Views.Tab.Playback.Private
                         (View?.Element as AggregatedTimelineView)?.InvalidateMeasure();
                         dispatcherService.BeginDispatchOnUIThread(() => { GoToPosition(position.AddMilliseconds(-1)); }, DispatcherPriority.ContextIdle);
                     }, DispatcherPriority.Loaded);
-                    TimelineViewModel.RefreshTimelinePages(forceOverrideLastRecordingEnd: false);
+                    TimelineViewModel.RefreshTimelinePages(force: false);
                 }
             }
         }

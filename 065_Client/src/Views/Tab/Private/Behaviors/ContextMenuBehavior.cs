@@ -226,9 +226,9 @@ namespace Client.Views.Tab.Private.Behaviors
                 {
                     var decoderItem = new MenuItemViewModel(
                         header: decoder.Name,
-                        inputGestureText: UserInteractionTelemetryResources.ShowOnDecoder,
-                        onClickHandler: _ => OpenOnDecoder(decoder, viewFrame, ct),
-                        toolTip: decoderService.GetDecoderTooltip(decoder, [viewFrame]));
+                        telemetryName: UserInteractionTelemetryResources.ShowOnDecoder,
+                        execute: _ => OpenOnDecoder(decoder, viewFrame, ct),
+                        toolTipText: decoderService.GetDecoderTooltip(decoder, [viewFrame]));
                     
                     screenOutItem.Items.Add(decoderItem);
                 }

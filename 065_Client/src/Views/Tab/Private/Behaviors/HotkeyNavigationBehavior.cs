@@ -63,7 +63,7 @@ namespace Client.Views.Tab.Private.Behaviors
             {
                 if (!ShouldNavigate())
                 {
-                    log.Trace(() => $"Hotkey '{e.Name}' ignored: ShouldNavigate=false", nameof(OnHotkeyTriggered));
+                    log.Trace(() => $"Hotkey '{e.Name}' ignored: ShouldNavigate=false");
                     return;
                 }
 

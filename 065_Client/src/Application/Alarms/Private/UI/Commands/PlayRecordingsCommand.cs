@@ -18,13 +18,13 @@ namespace Client.Application.Alarms.Private.UI.Commands
         private readonly IRecordingActionService recordingActionService;
         private readonly IViewService viewService;
         private readonly IViewModelBase hostViewModel;
-        private readonly IAlarmLogService alarmLogService;
+        private readonly Private.IAlarmLogService alarmLogService;
 
         public PlayRecordingsCommand(
             IRecordingActionService recordingActionService,
             IViewService viewService,
             IViewModelBase hostViewModel,
-            IAlarmLogService alarmLogService)
+            Private.IAlarmLogService alarmLogService)
         {
             this.recordingActionService = recordingActionService;
             this.viewService = viewService;

@@ -49,7 +49,7 @@ namespace Client.Application.DiagnosticsReport.Private.Process.Plugins
           // expected.
           Asserter.Requires(screenshotFileName != null);
 
-          await this.fileSystemOperations.CopyFileAsync(screenshotFilePath, Path.Combine(reportParameters.DestinationFolder, screenshotFileName), copyOnlyFilesModifiedInCopySource: false, ct: ct);
+          await this.fileSystemOperations.CopyFileAsync(screenshotFilePath, Path.Combine(reportParameters.DestinationFolder, screenshotFileName), overwrite: false, ct: ct);
         }
       }
       finally

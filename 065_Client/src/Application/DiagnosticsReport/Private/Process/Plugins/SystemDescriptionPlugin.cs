@@ -37,7 +37,7 @@ namespace Client.Application.DiagnosticsReport.Private.Process.Plugins
 
       Telvonex.Core.Contracts.Asserter.Requires(fileName != null);
 
-      return this.fileSystemOperations.CopyFileAsync(sourceFilePath, Path.Combine(reportParameters.DestinationFolder, fileName), copyOnlyFilesModifiedInCopySource: false, ct: ct);
+      return this.fileSystemOperations.CopyFileAsync(sourceFilePath, Path.Combine(reportParameters.DestinationFolder, fileName), overwrite: false, ct: ct);
     }
   }
 }

@@ -86,9 +86,9 @@ namespace Client.Application.StatusBar.Private.SystemServer.Acm
 
         private bool HasAnyErrors()
         {
-            // Any server whose status is not ConnectionSuccessful counts as an error, and that
+            // Any server whose status is not Connected counts as an error, and that
             // includes servers that are still connecting.
-            var hasServerError = this.serverCache.Servers.Any(server => server.ServerStatusDto != ServerConnectionStatusDto.ConnectionSuccessful);
+            var hasServerError = this.serverCache.Servers.Any(server => server.ServerStatusDto != WindowsClientApi.Common.ServerManagement.Dtos.ServerStatusDto.Connected);
             // Devices in maintenance still count here, unlike in the device status text, so a
             // device with an error that is in maintenance still shows the error icon.
             var hasDeviceError = this.deviceCache.Devices.Any(device => device.HasDeviceError);
@@ -193,7 +193,7 @@ namespace Client.Application.StatusBar.Private.SystemServer.Acm
         {
             Log.Info("ControlEvent - navigate to server management");
 
-            this.configurationPageService.GoToConfigurationPage(ConfigureItemSortOrder.ConnectionStatus);
+            this.configurationPageService.GoToConfigurationPage(ConfigureItemId.ConnectionStatus);
         }
     }
 }

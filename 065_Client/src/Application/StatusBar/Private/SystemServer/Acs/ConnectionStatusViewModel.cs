@@ -67,7 +67,7 @@ namespace Client.Application.StatusBar.Private.SystemServer.Acs
 		private void OpenServerManagement()
 		{
 			Log.Info("ControlEvent - navigate to server management");
-            configurationPageService.GoToConfigurationPage(ConfigureItemSortOrder.ConnectionStatus);
+            configurationPageService.GoToConfigurationPage(ConfigureItemId.ConnectionStatus);
 		}
 	}
 }

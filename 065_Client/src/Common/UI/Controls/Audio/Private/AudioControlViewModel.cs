@@ -29,7 +29,7 @@ using Timer = System.Timers.Timer;
 
 namespace Client.Common.UI.Controls.Audio.Private
 {
-    public class AudioControlViewModel : ViewModelBase, IAudioControlViewModel
+    public class AudioControlViewModel : ViewModelBase, IAudioControlViewModel, Client.Common.UI.Controls.CameraViewButtons.ICameraViewButtonControlViewModel
     {
         /// <summary>
         /// Minutes and seconds only, so for example 75 s shows as 01:15. Times of an hour or more
@@ -444,7 +444,7 @@ namespace Client.Common.UI.Controls.Audio.Private
 
         private void UserPrivilegesOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName != nameof(ICameraUserPrivileges.HasAudioOutAccess))
+            if (e.PropertyName != nameof(Client.Configuration.Server.UserPermission.Data.TotalUserCameraPrivileges.HasAudioOutAccess))
             {
                 return;
             }

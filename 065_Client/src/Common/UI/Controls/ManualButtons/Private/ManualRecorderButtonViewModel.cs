@@ -261,7 +261,7 @@ namespace Client.Common.UI.Controls.ManualButtons.Private
             {
                 // Null means the camera does not record to an Telvonex recorder, so the enabled state
                 // is left as set on load.
-                var storageIdDto = await cameraRecordingStorageService.TryGetTelvonexRecorderAsync(Camera.ConvertToCameraIdDto(), System.Threading.CancellationToken.None);
+                var storageIdDto = await cameraRecordingStorageService.TryGetTelvonexRecorderAsync(Client.Common.Cameras.Data.DtoDOConverter.ConvertToCameraIdDto(Camera), System.Threading.CancellationToken.None);
 
                 if (storageIdDto != null)
                 {

@@ -161,8 +161,8 @@ namespace Client.Common.UI.Controls.ManualButtons.Private
 
             if (IsToggleButton)
             {
-                // Checked sends On and unchecked sends Off.
-                state = IsChecked ? ButtonState.On : ButtonState.Off;
+                // Checked sends Toggled and unchecked sends Untoggled.
+                state = IsChecked ? ButtonState.Toggled : ButtonState.Untoggled;
             }
 
             try

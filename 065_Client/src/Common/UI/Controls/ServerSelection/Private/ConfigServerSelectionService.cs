@@ -98,7 +98,7 @@ namespace Client.Common.UI.Controls.ServerSelection.Private
             }
 
             viewModel.IsConnected = serverInformationService.IsConnected(details.ServerId);
-            viewModel.IsRemoteAccessServer = details.IsRemoteAccessServer;
+            viewModel.IsRemoteAccessV2Server = details.IsRemoteAccessV2Server;
         }
 
         private void OnServerRemoved(object sender, ServersChangedEventArgs e)

@@ -220,7 +220,7 @@ namespace Client.Common.UI.Controls.Speaker.Private
             doorStationNotificationService.Canceled += DoorStationIdleOrCanceled;
 
             speakerHotkeyService.AnswerCallRequested += OnAnswerCallRequested;
-            speakerHotkeyService.DeclineCallRequested += OnDeclineCallRequested;
+            speakerHotkeyService.IgnoreCallRequested += OnDeclineCallRequested;
             speakerHotkeyService.EndCallsRequested += OnEndCallsRequested;
             hotkeyService.HotkeyTriggered += OnHotkeyTriggered;
             hotkeyService.HotkeyReleased += OnHotkeyReleased;
@@ -246,7 +246,7 @@ namespace Client.Common.UI.Controls.Speaker.Private
             doorStationNotificationService.Canceled -= DoorStationIdleOrCanceled;
 
             speakerHotkeyService.AnswerCallRequested -= OnAnswerCallRequested;
-            speakerHotkeyService.DeclineCallRequested -= OnDeclineCallRequested;
+            speakerHotkeyService.IgnoreCallRequested -= OnDeclineCallRequested;
             speakerHotkeyService.EndCallsRequested -= OnEndCallsRequested;
             hotkeyService.HotkeyTriggered -= OnHotkeyTriggered;
             hotkeyService.HotkeyReleased -= OnHotkeyReleased;
@@ -353,7 +353,8 @@ namespace Client.Common.UI.Controls.Speaker.Private
         {
             Log.Info("ControlEvent - Decline Incoming Call from {0}", CameraId);
             liveViewAuditLog.CallDecline(CameraId);
-            doorStationNotificationService.CancelIncomingCall(CameraId);
+            doorStationNotificationService.TryGetCallId(CameraId, out string callId);
+            doorStationNotificationService.IgnoreIncomingCall(CameraId, callId);
         }
 
         private async Task StartSpeakingAsync()

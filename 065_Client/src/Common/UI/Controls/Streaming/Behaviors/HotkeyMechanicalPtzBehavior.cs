@@ -206,7 +206,7 @@ public class HotkeyMechanicalPtzBehavior : BehaviorBase<FrameworkElement>
             }
             case HotkeyName.AutoFocus:
             {
-                ptzService.TryAutofocusAsync(Camera).CrashOnFaulted();
+                ptzService.TryAutofocusAsync(Camera, WindowsClientApi.Video.Ptz.OnOff.On).CrashOnFaulted();
                 e.SetHandled();
                 break;
             }

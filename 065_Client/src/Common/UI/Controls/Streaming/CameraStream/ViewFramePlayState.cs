@@ -18,5 +18,18 @@ public enum ViewFramePlayState
     /// <summary>
     /// The video is stopped
     /// </summary>
-    Stopped
+    Stopped,
+
+    // The frame shows no stream (the playback module asks for one again).
+    None,
+
+    /// <summary>
+    /// The frame shows a snapshot instead of a stream (e.g. a view with more cameras than may stream at once).
+    /// </summary>
+    Snapshot,
+
+    /// <summary>
+    /// The frame can't be played: it is what causes an error (e.g. too many cameras).
+    /// </summary>
+    CausingError
 }

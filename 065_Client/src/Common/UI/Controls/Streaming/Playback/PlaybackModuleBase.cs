@@ -463,12 +463,12 @@ namespace Client.Common.UI.Controls.Streaming.Playback
                     break;
                 case HotkeyName.TimelineZoomIn:
                     e.SetHandled();
-                    hotkeyContinuousService.DoWhileAsync(e.Name, TimelineViewModel.StepZoomIn)
+                    hotkeyContinuousService.DoWhileAsync(e.Name, TimelineViewModel.StepZoomIn, 75)
                        .CrashOnFaulted();
                     break;
                 case HotkeyName.TimelineZoomOut:
                     e.SetHandled();
-                    hotkeyContinuousService.DoWhileAsync(e.Name, TimelineViewModel.StepZoomOut)
+                    hotkeyContinuousService.DoWhileAsync(e.Name, TimelineViewModel.StepZoomOut, 75)
                        .CrashOnFaulted();
                     break;
                 case HotkeyName.RefreshTimeline:

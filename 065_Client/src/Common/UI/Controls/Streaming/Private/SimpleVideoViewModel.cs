@@ -95,10 +95,7 @@ public class SimpleVideoViewModel : ViewModelBase, ISimpleVideoViewModel
                 View?.Element != null &&
                 View.Element is FrameworkElement viewParent)
             {
-                // The caller's priority is passed on only while the view is visible with a stream.
-                // Otherwise null is passed.
-                renderWindowService.UpdatePositionAndSize(RenderSurfaceId, viewParent,
-                    (Visibility != Visibility.Visible || StreamController == null) ? null : dispatcherPriority);
+                renderWindowService.UpdatePositionAndSize(RenderSurfaceId, viewParent);
             }
         }, System.Windows.Threading.DispatcherPriority.Render);
     }

@@ -144,7 +144,7 @@ namespace Client.Common.UI.Controls.TimeLine.Private
         /// Order matters. A set LimitEnd always means past, then IsInFuture always means future,
         /// then EndOfEvents decides, and only then the current UTC time.
         /// </summary>
-        public static Pen GetPen(Page.TimelinePageViewModel model, DateTime time, Pen future, Pen past)
+        public static Pen GetPen(TimelinePageViewModel model, DateTime time, Pen future, Pen past)
         {
             if (model.State.LimitEnd != null)
                 return past;
@@ -158,7 +158,7 @@ namespace Client.Common.UI.Controls.TimeLine.Private
         /// <summary>
         /// localTime is converted to UTC before both comparisons.
         /// </summary>
-        public static Brush GetBrush(Page.TimelinePageViewModel model, DateTime localTime, Brush future, Brush past)
+        public static Brush GetBrush(TimelinePageViewModel model, DateTime localTime, Brush future, Brush past)
         {
             if (model.State.LimitEnd != null)
                 return past;

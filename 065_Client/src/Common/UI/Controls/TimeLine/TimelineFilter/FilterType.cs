@@ -9,5 +9,15 @@ namespace Client.Common.UI.Controls.TimeLine.TimelineFilter
         Icon = 0,
         EventType,
         EventCategory,
+
+        // The filter kinds the timeline filter list and the export page show (FilterTypeExtensions).
+        SmartSearch,
+        Bookmarks,
+        External,
+        FailOver,
+        Event,
+        Motion,
+        Manual,
+        Continuous,
     }
 }

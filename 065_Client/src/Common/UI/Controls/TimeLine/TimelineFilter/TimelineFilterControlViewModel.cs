@@ -149,7 +149,7 @@ namespace Client.Common.UI.Controls.TimeLine.TimelineFilter
             CheckFilterType(changeToIsChecked, filterType);
             if (SelectedFilterTypes.Contains(filterType))
             {
-                SelectedFilterTypes.ForEach(f => CheckFilterType(changeToIsChecked, f));
+                SelectedFilterTypes.ToList().ForEach(f => CheckFilterType(changeToIsChecked, f));
             }
 
             UpdateFilterStates();

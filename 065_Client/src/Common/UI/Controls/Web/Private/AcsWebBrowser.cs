@@ -730,13 +730,13 @@ namespace Client.Common.UI.Controls.Web.Private
                 return;
             }
 
-            // The outcome depends on the classification. TeardownAbort is logged as a warning and
+            // The outcome depends on the classification. TeardownRace is logged as a warning and
             // leaves the environment alone. EnvironmentUnusable also drops the shared environment
             // so the next attempt rebuilds it. Every other failure only reports this instance as
             // unusable.
             WebView2FailureKind failureKind = failureClassifier.Classify(exception);
             
-            if (failureKind == WebView2FailureKind.TeardownAbort)
+            if (failureKind == WebView2FailureKind.TeardownRace)
             {
                 Log.Warn(
                     $"WebView2 {stage} was aborted by the runtime for instance #{instanceId}. " +

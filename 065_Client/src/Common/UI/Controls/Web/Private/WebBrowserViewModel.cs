@@ -102,6 +102,18 @@ class WebBrowserViewModel :
 
     public BrowserSetup BrowserSetup { get; }
 
+    public bool IsSetThemeEnabled
+    {
+        get => BrowserSetup.LocalStorageSettings.IsSetThemeEnabled;
+        set => BrowserSetup.LocalStorageSettings.IsSetThemeEnabled = value;
+    }
+
+    public bool IsSetLanguageEnabled
+    {
+        get => BrowserSetup.LocalStorageSettings.IsSetLanguageEnabled;
+        set => BrowserSetup.LocalStorageSettings.IsSetLanguageEnabled = value;
+    }
+
     public ICommand ReloadPageCommand { get; set; }
 
     public ICommand OpenDevToolsCommand { get; set; }

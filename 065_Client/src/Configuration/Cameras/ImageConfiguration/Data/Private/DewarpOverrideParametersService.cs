@@ -9,6 +9,7 @@ namespace Client.Configuration.Cameras.ImageConfiguration.Data.Private
 	using Telvonex.UI.Telemetry;
 	using Telvonex.UI.UIDispatcher;
 
+	using Client.Common.Telemetering;
 	using Client.Properties;
 
 	using WindowsClientApi.Video.Cameras;

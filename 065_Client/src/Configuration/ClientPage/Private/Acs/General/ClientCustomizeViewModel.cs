@@ -198,7 +198,7 @@ namespace Client.Configuration.ClientPage.Private.Acs.General
         public bool MayShareAnonymousData
         {
             // Reads the service, not the value stored by Set.
-            get { return telemetryConfigurationService.MayShareAnonymousData; }
+            get { return telemetryConfigurationService.CanShareAnonymousData; }
             set
             {
                 Set(value);

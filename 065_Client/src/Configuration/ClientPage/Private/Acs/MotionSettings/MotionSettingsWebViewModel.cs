@@ -7,6 +7,7 @@ using Client.Common.UI;
 using Client.Common.UI.Controls.Web;
 using Client.Common.UI.Controls.Web.LocalStorage;
 using Client.Common.WebProxy;
+using CA.Core.WebProxy.ProxyEndpointListener;
 using Client.Configuration.Rules;
 using Client.DeviceWeb;
 using Client.Properties;

@@ -120,7 +120,7 @@ namespace Client.Configuration.ClientPage.Private.Acs.Streaming
         }
 
         /// <summary>
-        /// Reads true only for the Bandwidth preference. Clearing it always writes NoMaxFrameRate
+        /// Reads true only for the Bandwidth preference. Clearing it always writes Quality
         /// rather than restoring an earlier preference.
         /// </summary>
         public bool IsLowBandwithMode
@@ -132,7 +132,7 @@ namespace Client.Configuration.ClientPage.Private.Acs.Streaming
             set
             {
                 RenderingClientSettings.OptimizationPreference = value ? OptimizationPreference.Bandwidth
-                                                                            : OptimizationPreference.NoMaxFrameRate;
+                                                                            : OptimizationPreference.Quality;
                 Set(value);
             }
         }
@@ -191,12 +191,12 @@ namespace Client.Configuration.ClientPage.Private.Acs.Streaming
         {
             get
             {
-                return displayAdapterService.SelectedDisplayAdapter.DeviceId;
+                return RenderingClientSettings.SelectedDisplayAdapter.DeviceId;
             }
             set
             {
-                // An id not present in DisplayAdapters hands null to the service.
-                displayAdapterService.SelectedDisplayAdapter = DisplayAdapters.FirstOrDefault(d => d.DeviceId == value);
+                // An id not present in DisplayAdapters stores null in the settings.
+                RenderingClientSettings.SelectedDisplayAdapter = DisplayAdapters.FirstOrDefault(d => d.DeviceId == value);
                 Set(value);
             }
         }
@@ -254,8 +254,9 @@ namespace Client.Configuration.ClientPage.Private.Acs.Streaming
         /// </summary>
         private void UpdateHardwareDecodingStatus()
         {
-            // Snapshot of the service's adapters for this pass.
-            var availableAdapters = new ObservableCollection<DisplayAdapter>(displayAdapterService.DisplayAdapters);
+            // Snapshot of the media engine's adapters for this pass.
+            var availableAdapters = new ObservableCollection<DisplayAdapter>(displayAdapterService.GetDisplayAdapterInformation()
+                .Select(a => new DisplayAdapter { DeviceId = a.DeviceId, DeviceIndex = a.DeviceIndex, Description = a.DeviceDescription }));
 
             // ToList copies first, because removing from the collection while enumerating it would
             // throw.

@@ -45,7 +45,7 @@ namespace Client.Configuration.ClientPage.Private.Acs.UserSettings
       SoundFilePath = DefaultMediaPath();
       SoundFileViewModel = new FileBrowserControlViewModel
       {
-        Filter = $"{Resources.FileFilter_All_Files}|*.*",
+        Filter = $"{Properties.Resources.FileFilter_All_Files}|*.*",
         FilePath = SoundFilePath
       };
 

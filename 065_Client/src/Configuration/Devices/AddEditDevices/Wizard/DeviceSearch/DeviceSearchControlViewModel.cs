@@ -1,5 +1,6 @@
 using Client.Configuration.Cameras.SetupWizard.Private;
 using CA.Core.Remoting;
+using CredentialsDialog = Client.Configuration.Cameras.SetupWizard.Private.AddCameras.CredentialsDialog;
 namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch
 {
     using System;

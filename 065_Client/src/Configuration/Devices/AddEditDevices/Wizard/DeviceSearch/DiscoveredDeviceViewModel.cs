@@ -162,7 +162,9 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch
             this.Device.MaxPasswordLength = this.Device.MaxPasswordLength == 0 ? updatedDevice.MaxPasswordLength : this.Device.MaxPasswordLength;
 
             this.Device.ErrorStatusDto.IsCommunicationError = updatedDevice.ErrorStatusDto.IsCommunicationError;
-            this.Device.ErrorStatusDto.IsTrustError = updatedDevice.ErrorStatusDto.IsTrustError;
+            this.Device.ErrorStatusDto.IsCertificateError = updatedDevice.ErrorStatusDto.IsCertificateError;
+            this.Device.ErrorStatusDto.IsCertificateAuthorityExpired = updatedDevice.ErrorStatusDto.IsCertificateAuthorityExpired;
+            this.Device.ErrorStatusDto.IsCertificateNameMismatch = updatedDevice.ErrorStatusDto.IsCertificateNameMismatch;
             // Once credentials were entered, a rediscovery never brings back the credential error
             // it reported.
             this.Device.ErrorStatusDto.CredentialStatus = this.isCredentialsSet

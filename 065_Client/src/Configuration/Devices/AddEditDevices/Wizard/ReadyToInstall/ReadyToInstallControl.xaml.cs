@@ -33,10 +33,10 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.ReadyToInstall
 
 			// The column names registered here are the keys the saved column settings are matched
 			// by.
-			settings.Register("Address", DefaultColumnWidths.DeviceAddressWithIcon, isEdited: true);
-			settings.Register("Port", DefaultColumnWidths.DevicePort, isEdited: true);
-			settings.Register("MacAddress", DefaultColumnWidths.DeviceMacAddress, isEdited: true);
-			settings.Register("Model", DefaultColumnWidths.DeviceModel, isEdited: true);
+			settings.Register("Address", DefaultColumnWidths.DeviceAddressWithIcon, true);
+			settings.Register("Port", DefaultColumnWidths.DevicePort, true);
+			settings.Register("MacAddress", DefaultColumnWidths.DeviceMacAddress, true);
+			settings.Register("Model", DefaultColumnWidths.DeviceModel, true);
 
 			return settings;
 		}

@@ -33,9 +33,11 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard
             Maps = new List<SiteDesignerMapDto>();
             ConfigurationFailures = new List<ConfigurationResult.ConfigurationFailure>();
             this.userSettings = userSettings;
-            // Starts as a registered license that allows only video cameras, with every count at
-            // zero, until real status is assigned.
-            LicenseStatus = new LicenseStatus(serverId, isVideoRecordingAvailable: false, isRightToUseOfVideoCamerasAvailable: true, isRightToUseOfNonVideoCamerasAvailable: false, isRightToUseOfExternalOperatorClientsAvailable: false, LicenseMode.Registered, videoRecordingLicenseCount: 0, videoRecordingLicenseUsedCount: 0, externalOperatorClientLicenseCount: 0, externalOperatorClientLicenseUsedCount: 0, null, null, null, null);
+            // Starts as a registered license with every count at zero, until real status is assigned.
+            LicenseStatus = new LicenseStatus(serverId, isReliable: false, isFullyLicensed: true, isNvr: false, isUpgraded: false,
+                licenseMode: LicenseMode.Registered, numberOfCoreLicensedNeeded: 0, numberOfUniversalLicensesNeeded: 0, numberCoreAdded: 0,
+                numberOfUniversalAdded: 0, licenses: new LicenseViewModel[0], licensedDevices: new LicenseUnit[0], trialDevices: new TrialDevice[0],
+                expiredTrialDevices: new LicenseNeed[0]);
             // An empty result, so pages counting added or failed devices see zero before
             // installation runs.
             Result = new InstallationResult(Enumerable.Empty<IFailedDeviceViewModel>(), Enumerable.Empty<IFailedDeviceViewModel>(), Enumerable.Empty<AddCameraResultDto>());

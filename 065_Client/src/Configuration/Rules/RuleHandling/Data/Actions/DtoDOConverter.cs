@@ -178,7 +178,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
             {
                 Title = action.Title,
                 Description = action.AlarmDescription,
-                AlarmProcedure = action.AlarmProcedure.ToAlarmProcedureDto()
+                AlarmProcedure = Client.Application.Alarms.DtoDOConverter.ToAlarmProcedureDto(action.AlarmProcedure)
             };
         }
 
@@ -363,7 +363,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
             // this server.
             var cacheService = ServiceLocator.Get<ICacheService>();
             var cameraCache = cacheService.GetCache<ICameraCache>(server);
-            var cameraDO = cameraCache.FindById(cameraId);
+            var cameraDO = cameraCache.FindById(new CameraId(cameraId, server));
             if (cameraDO == null)
             {
                 return null;
@@ -383,6 +383,38 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
                 IsCameraEnabled = cameraDO.IsEnabled,
                 QualityLevel = qualityLevel
             };
+        }
+
+        /// <summary>
+        /// The DO keeps the older VideoFormatDto (Mjpeg, Mpeg4 and H264 keep their names in VideoEncodingDto; any
+        /// other maps to H264) and goes through the stream model's conversion.
+        /// </summary>
+        private static VideoProfileDto ToVideoProfileDto(this StreamConfigurationDO source)
+        {
+            return MediaConverter.ToVideoProfileDto(new StreamConfigurationModel
+            {
+                VideoEncoding = source.VideoFormat == WindowsClientApi.Streaming.MediaStreaming.Obsolete.VideoFormatDto.Mjpeg ? VideoEncodingDto.Mjpeg
+                    : source.VideoFormat == WindowsClientApi.Streaming.MediaStreaming.Obsolete.VideoFormatDto.Mpeg4 ? VideoEncodingDto.Mpeg4 : VideoEncodingDto.H264,
+                TargetFrameRate = source.TargetFrameRate,
+                VideoResolution = source.VideoResolution,
+                VideoCompression = source.VideoCompression
+            });
+        }
+
+        /// <summary>
+        /// Any encoding not listed, including ones added later, maps to H264.
+        /// </summary>
+        private static WindowsClientApi.Streaming.MediaStreaming.Obsolete.VideoFormatDto ToVideoFormatDto(this VideoEncodingDto videoEncoding)
+        {
+            switch (videoEncoding)
+            {
+                case VideoEncodingDto.Mpeg4:
+                    return WindowsClientApi.Streaming.MediaStreaming.Obsolete.VideoFormatDto.Mpeg4;
+                case VideoEncodingDto.Mjpeg:
+                    return WindowsClientApi.Streaming.MediaStreaming.Obsolete.VideoFormatDto.Mjpeg;
+                default:
+                    return WindowsClientApi.Streaming.MediaStreaming.Obsolete.VideoFormatDto.H264;
+            }
         }
         #endregion
     }

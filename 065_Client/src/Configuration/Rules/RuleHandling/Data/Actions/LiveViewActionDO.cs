@@ -1,6 +1,7 @@
 using Client.Common;
 using System;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Windows;
@@ -91,12 +92,12 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
                 if (CameraId != null)
                 {
                     ICameraCache cache = cacheService.GetCache<ICameraCache>(ServerId);
-                    CameraDO cameraDO = cache.FindById(CameraId);
+                    CameraModel cameraDO = cache.FindById(new Client.Common.CameraId(CameraId, ServerId));
                     if (cameraDO != null)
                     {
                         // The preset is named only if the camera still lists it; otherwise the
                         // plain camera text is used.
-                        if (SelectedPtzPreset != null && cameraDO.PtzPresetNames.Contains(SelectedPtzPreset))
+                        if (SelectedPtzPreset != null && cameraDO.PtzPresets.Any(preset => preset.Name == SelectedPtzPreset))
                         {
                             // Regex.Unescape turns escape sequences written in the resource text,
                             // such as "\n", into real characters before formatting.
@@ -120,15 +121,15 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
                 else if (ViewId != null)
                 {
                     IViewCache cache = cacheService.GetCache<IViewCache>(ServerId);
-                    ViewFrameDO viewFrame = cache.GetViewFrameById(ViewId.Value);
+                    ViewFrame viewFrame = cache.GetViewFrameById(ViewId.Value);
 
                     if (viewFrame != null)
                     {
-                        LayoutItemDO item = cache.ViewRoot.FindLayoutItemByViewFrameId((int) ViewId);
+                        LayoutItem item = cache.GetLayoutItemByViewFrameId((int) ViewId);
                         description.Append(string.Format(CultureInfo.CurrentCulture,
                                                          Regex.Unescape(
                                                              Resources.LiveViewActionDO_Description_WithGoToView),
-                                                         item.ViewFrameDO.Name));
+                                                         item.ViewFrame.Name));
                     }
                     else
                     {

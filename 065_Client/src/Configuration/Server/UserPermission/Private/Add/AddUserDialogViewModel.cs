@@ -191,7 +191,7 @@ namespace Client.Configuration.Server.UserPermission.Private.Add
             }
 
             // A null result, such as when the edit dialog is cancelled, counts as a failed OK.
-            bool? result = await userManagement.EditIdentitiesAsync(View.FindOwner(), serverId, dtos);
+            bool? result = await userManagement.EditIdentitiesAsync(View.FindOwner(), serverId, dtos, null, false);
             return result.GetValueOrDefault();
         }
 

@@ -46,7 +46,7 @@ namespace Client.Configuration.Server.UserPermission.Private.Edit
 
             // Containment uses PtzPriorityListItem.Equals, which converts the PtzPriority to an
             // item first, so a stored 3 is found and not added twice.
-            PtzPriority? priority = privileges.PtzPriority?.Value;
+            PtzPriority priority = privileges.PtzPriority?.Value is uint level ? new PtzPriority(level) : null;
             if (priority != null && !this.PtzPriorityLevelCollection.Contains(priority))
             {
                 this.PtzPriorityLevelCollection.Add(priority);
@@ -100,7 +100,7 @@ namespace Client.Configuration.Server.UserPermission.Private.Edit
 
         public PtzPriorityListItem PriorityLevel
         {
-            get { return this.privileges.PtzPriority?.Value; }
+            get { return new PtzPriority(this.privileges.PtzPriority?.Value); }
             set { this.SetPtzPriority(value); }
         }
 
@@ -260,7 +260,7 @@ namespace Client.Configuration.Server.UserPermission.Private.Edit
         private void SetPtzPriority(PtzPriorityListItem priority)
         {
             // The explicit conversion throws on non-numeric text other than the None text.
-            this.privileges.PtzPriority.Value = (PtzPriority)priority;
+            this.privileges.PtzPriority.Value = ((PtzPriority)priority).PtzPriorityLevel;
             // Keeps a typed level, for example 7, selectable in the list after it is set.
             if (!this.PtzPriorityLevelCollection.Contains(priority))
             {

@@ -133,10 +133,10 @@ namespace Client.Configuration.Servers.Private.AddEditServer.UI
                 if (this.SelectedRemoteServer == null || this.SelectedRemoteServer.DisplayName != value)
                 {
                     // Invalid text clears the selection rather than keeping a stale server.
-                    if (this.IsValid(() => this.RemoteServerText))
+                    if (string.IsNullOrEmpty(this[nameof(this.RemoteServerText)]))
                     {
                         var serverData = new Client.Configuration.Application.Settings.Servers.ServerData { AddressAndPort = value };
-                        var remoteServerViewModel = new RemoteServerViewModel(serverData, waitingForServerData: true);
+                        var remoteServerViewModel = new RemoteServerViewModel(serverData, true);
 
                         this.SelectedRemoteServer = remoteServerViewModel;
                     }

@@ -14,10 +14,7 @@ namespace Client.Configuration.Servers.Private.AddServer.UI
         {
             // The validator accepts a host name or IP address, optionally followed by a port, and
             // shows the localized message when the text fails.
-            var serverAddressValidator = new HostNameValidation(Resources.ValidationRuleMessage_EnterIPAddressOrHostName)
-            {
-                IsAllowingPort = true
-            };
+            var serverAddressValidator = new HostNameValidation(Resources.ValidationRuleMessage_EnterIPAddressOrHostName, isAllowingPort: true);
 
             // Validation is keyed on the property expression, so renaming ServerAddressText means
             // updating this lambda too.

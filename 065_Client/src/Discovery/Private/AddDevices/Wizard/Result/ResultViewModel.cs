@@ -60,6 +60,10 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Result
 
         public override bool CanNavigateToNext => false;
 
+        public override WizardCancelButtonText CancelButtonText => WizardCancelButtonText.Close;
+
+        public override event System.EventHandler<System.EventArgs> NavigateToNext;
+
         /// <summary>
         /// For example, 3 of 5 devices installed before cancelling fills the message with 3 and 5.
         /// </summary>
@@ -122,7 +126,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Result
                     if (unsuccessfullyAddedDevice.Result != DeviceOperationResult.Success)
                     {
                         // Any device result other than Success is listed as not added.
-                        UnsuccessfulDevices.Add(new FailedDeviceViewModel(unsuccessfullyAddedDevice.Name, unsuccessfullyAddedDevice.DisplayAddress, unsuccessfullyAddedDevice.MacAddress, unsuccessfullyAddedDevice.Model, unsuccessfullyAddedDevice.Result, new InstallationErrorCodes(notAddedRelatedToUnknown: true)) { ResultType = ResultType.NotAdded });
+                        UnsuccessfulDevices.Add(new FailedDeviceViewModel(unsuccessfullyAddedDevice.Name, unsuccessfullyAddedDevice.DisplayAddress, unsuccessfullyAddedDevice.MacAddress, unsuccessfullyAddedDevice.Model, unsuccessfullyAddedDevice.Result, new InstallationErrorCodes(false, cameraNotAdded: true, false, false, false, false, false, false, false)) { ResultType = ResultType.NotAdded });
                     }
                 }
 
@@ -164,7 +168,6 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Result
 
             // Needs installedDevices, so it must run after the count above.
             ApplyLicenseInformation(wizardState);
-            CancelButtonText = WizardCancelButtonText.Close;
             // Forces WPF to re-query the commands so the disabled navigation and the Close button
             // appear at once.
             commandManager.InvalidateRequerySuggested();
@@ -191,7 +194,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Result
 
             // Registration takes precedence over the licence count. It applies only in evaluation
             // mode, and only for an NVR or an upgraded installation.
-            RegistrationNeeded = wizardState.LicenseStatus.LicenseMode == EffectiveLicenseModeDto.Evaluation && (wizardState.LicenseStatus.IsNvr || wizardState.LicenseStatus.IsUpgraded);
+            RegistrationNeeded = wizardState.LicenseStatus.LicenseMode == Client.Common.LicenseHandling.LicenseMode.Unregistered && (wizardState.LicenseStatus.IsNvr || wizardState.LicenseStatus.IsUpgraded);
             if (RegistrationNeeded)
             {
                 ShowLicenseText = true;
@@ -217,17 +220,17 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Result
         {
             Log.Info("ControlEvent - Manage licenses clicked, opening license dialog.");
 
-            configurationPageService.GoToConfigurationPage(ConfigureItemSortOrder.LicenseStatus);
+            configurationPageService.GoToConfigurationPage(ConfigureItemId.LicenseManagement);
             // Moving next from the last page closes the wizard after the license page has been
             // opened.
-            NextCommand.Execute(null);
+            NavigateToNext?.Invoke(this, System.EventArgs.Empty);
         }
 
         [SuppressMessage("Microsoft.Design", "CA1801", Justification = "Required by interface")]
         private void ManageLicenseLater(object parameter)
         {
             Log.Info("ControlEvent - Manage licenses later clicked, closing camera wizard.");
-            NextCommand.Execute(null);
+            NavigateToNext?.Invoke(this, System.EventArgs.Empty);
         }
     }
 }

@@ -112,9 +112,9 @@ namespace Client.Management.Acap.Private.UI.AddLicenses
 
             acapId = id;
 
-            // Devices is only rebuilt for Open licenses. A skipped page keeps whatever list it had
-            // before.
-            if (wizardState.LicenseType == ApplicationLicenseType.Open)
+            // Devices is only rebuilt when the user chose to register licenses. A skipped page keeps
+            // whatever list it had before.
+            if (wizardState.LicenseType == LicenseType.Register)
             {
                 var viewModels = wizardState.AllSelectedDevices
                     .Select(device => new DeviceLicenseViewModel(device.DeviceId, device.Address, device.MacAddress, device.LicenseKeyFilePath));

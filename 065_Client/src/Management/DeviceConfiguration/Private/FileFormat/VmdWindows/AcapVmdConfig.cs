@@ -9,14 +9,14 @@ namespace Client.Management.DeviceConfiguration.Private.FileFormat.VmdWindows
     /// </summary>
     internal class AcapVmdConfig
     {
-        public AcapVmdConfig(SupportedAcapDto acap, string config, IReadOnlyList<string> names)
+        public AcapVmdConfig(SupportedAcapDto vmdVersion, string config, IReadOnlyList<string> names)
         {
-            this.Acap = acap;
+            this.VmdVersion = vmdVersion;
             this.Config = config;
             this.Names = names;
         }
 
-        public SupportedAcapDto Acap { get; private set; }
+        public SupportedAcapDto VmdVersion { get; private set; }
 
         public string Config { get; private set; }
 

@@ -108,10 +108,10 @@ internal class NumberInputParameterViewModel : ParameterViewModelBase
             {
                 if (i > 0)
                 {
-                    parameterInterval.Append(CultureInfo.CurrentCulture, $", ");
+                    parameterInterval.Append(", ");
                 }
 
-                parameterInterval.Append(CultureInfo.InvariantCulture, $"{this.ValueRanges[i].Min}");
+                parameterInterval.Append(System.FormattableString.Invariant($"{this.ValueRanges[i].Min}"));
 
                 if (this.ValueRanges[i].Max != this.ValueRanges[i].Min)
                 {

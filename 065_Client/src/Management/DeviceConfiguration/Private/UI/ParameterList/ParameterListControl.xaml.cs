@@ -19,7 +19,7 @@ internal partial class ParameterListControl
         this.InitializeComponent();
         // CreateDialogSettings supplies the default Name and Value column registrations to the
         // factory.
-        this.Settings = DialogSettingsFactory.Acquire<ParameterListControl>(this.CreateDialogSettings);
+        this.Settings = DialogSettingsFactory.Acquire<ParameterListControl>(CreateDialogSettings);
     }
 
     private IDialogSettings Settings

@@ -77,7 +77,7 @@ namespace Client.Management.DeviceManagement.List.DeviceList.Commands
             // false reply from the invalid-devices dialog cancels the whole command.
             var connectableDevices = filterService.GetConnectableVapixOrVapixWopOrOnvifDevices(SelectedDevices);
             var invalidDevices = SelectedDevices.Except(connectableDevices);
-            if (!invalidDeviceService.ShowInvalidDevices(Owner, invalidDevices, anyValidDevices: connectableDevices.Any()))
+            if (!invalidDeviceService.ShowInvalidDevices(Owner, invalidDevices, isCancelable: connectableDevices.Any()))
             {
                 return;
             }
@@ -243,15 +243,15 @@ namespace Client.Management.DeviceManagement.List.DeviceList.Commands
         /// </summary>
         private Task<IReadOnlyList<AssignIPSettingsDto>> GetAssignIPSettingsAsync(ServerId serverId, IEnumerable<ManageableDeviceDto> devices)
         {
-            return this.progressService.ShowProgressWithTelemetryAsync(
+            return this.progressService.ShowProgressWithTelemetryAsync<IReadOnlyList<AssignIPSettingsDto>>(
                 this.Owner,
-                (model, ct) =>
+                async (model, ct) =>
                 {
                     model.Title = Resources.CameraManagement_AssignIP_Title;
                     model.Message = Resources.CameraManagement_AssignIP_RetrievingIPSettingsFromServer;
                     model.AddErrorMessage<Exception>(Resources.CameraManagement_AssingIP_FailedToGetIPSettings);
                     // Id! assumes every device has an Id. A missing one throws on Value.
-                    return this.assignIPAddressFacade.GetAssignIPSettingsAsync(devices.Select(d => new IdDto((Guid)serverId, d.Id!.Value)).ToList(), ct);
+                    return (await this.assignIPAddressFacade.GetAssignIPSettingsAsync(devices.Select(d => new IdDto((Guid)serverId, d.Id!.Value)).ToList(), ct)).ToList();
                 }, UserInteractionTelemetryResources.RetrieveIpSettingsFromDevice);
         }
     }

@@ -102,15 +102,14 @@ namespace Client.Management.DeviceManagement.List.Tags.Commands
                     .ToList()
                     .Select(serverId => new DeviceTagDto(
                             serverId,
-                            dbId: null,
-                            tenantId: null,
+                            null,
+                            null,
                             name,
                             new List<int>()))
                     .ToList();
 
                 return this.deviceTagFacade.CreateAsync(tagsToCreate, ct);
-            }).ShowWithTelemetryAsync(
-                UserInteractionTelemetryResources.CreateTag);
+            }, UserInteractionTelemetryResources.CreateTag);
         }
 
         private string? GetNewTagName(IEnumerable<string> existingNames)

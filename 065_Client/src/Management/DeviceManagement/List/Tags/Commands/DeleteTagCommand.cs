@@ -121,8 +121,7 @@ namespace Client.Management.DeviceManagement.List.Tags.Commands
                     .ToList();
 
                 return this.deviceTagFacade.DeleteAsync(tagIds, ct);
-            }).ShowWithTelemetryAsync(
-                UserInteractionTelemetryResources.RemoveTag);
+            }, UserInteractionTelemetryResources.RemoveTag);
         }
 
         private static IEnumerable<IdDto> ToIdDtos(IEnumerable<DeviceTagDto> tags)

@@ -55,7 +55,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.
         {
             // The id selector is evaluated lazily by the dialog command; Id.Value relies on Update
             // having required an id.
-            DevicePassword.AddUserCommand addUserMenuItem = new DevicePassword.AddUserCommand(Owner, () => devices.Select(device => new IdDto(device.ServerId, device.Id.Value)));
+            DevicePassword.AddUserCommand addUserMenuItem = new DevicePassword.AddUserCommand(Owner, () => devices.Select(device => new IdDto(device.ServerId, device.Id.Value)), null);
             addUserMenuItem.Execute(null);
         }
     }

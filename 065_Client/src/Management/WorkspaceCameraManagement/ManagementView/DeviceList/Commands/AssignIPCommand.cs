@@ -209,7 +209,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.
 
                 // The progress view's cancellation token is passed on, so a cancel can stop the
                 // job from starting.
-                return assignIPAddressFacade.StartAssignIPJobAsync(serverId, devices.ConvertToDeviceIPSettingsDtoList(), ct);
+                return assignIPAddressFacade.StartAssignIPJobAsync(serverId, Client.Common.Cameras.Data.DtoDOConverter.ConvertToDeviceIPSettingsDtoList(devices), ct);
             });
         }
 

@@ -28,7 +28,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.
 
             // The token goes to the remote caller; awaiting WhenAll rethrows the first failure
             // once every server's task has completed.
-            Task[] relevantServersTasks = reloadFacadeCaller.CallAsync(f => f.ReloadAsync(reloadDeviceDtos), ct).OnRelevantServers();
+            Task[] relevantServersTasks = reloadFacadeCaller.CallAsync(f => f.ReloadAsync(reloadDeviceDtos, ct), ct).OnRelevantServers();
             await Task.WhenAll(relevantServersTasks);
         }
 

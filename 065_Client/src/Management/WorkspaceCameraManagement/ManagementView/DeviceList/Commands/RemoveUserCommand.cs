@@ -53,7 +53,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.
         {
             // Ids are built lazily by the delegate, so the device sequence is enumerated only when
             // the inner command asks for it.
-            var action = new Client.Management.DevicePassword.RemoveUserCommand(Owner, () => devices.Select(device => new IdDto(device.ServerId, device.Id.Value)));
+            var action = new Client.Management.DevicePassword.RemoveUserCommand(Owner, () => devices.Select(device => new IdDto(device.ServerId, device.Id.Value)), null);
             action.Execute(null);
         }
     }

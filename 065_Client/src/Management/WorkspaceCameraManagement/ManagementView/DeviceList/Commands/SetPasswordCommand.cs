@@ -53,7 +53,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.
         {
             // Ids are built lazily by the delegate; each IdDto pairs the server id with the device
             // id, and Id.Value assumes the id is set.
-            var action = new Client.Management.DevicePassword.SetPasswordCommand(Owner, () => devices.Select(device => new IdDto(device.ServerId, device.Id.Value)));
+            var action = new Client.Management.DevicePassword.SetPasswordCommand(Owner, () => devices.Select(device => new IdDto(device.ServerId, device.Id.Value)), null);
             action.Execute(null);
         }
     }

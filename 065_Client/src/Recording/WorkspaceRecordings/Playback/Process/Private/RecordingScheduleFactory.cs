@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Configuration.Cameras.ScheduledExport.Data;
 
 namespace Client.Recording.WorkspaceRecordings.Playback.Process.Private

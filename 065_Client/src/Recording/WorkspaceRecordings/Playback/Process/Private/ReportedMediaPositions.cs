@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
 using Telvonex.Core.Contracts;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 
 namespace Client.Recording.WorkspaceRecordings.Playback.Process.Private
 {

@@ -11,6 +11,7 @@ using Client.Common;
 
 using WindowsClientApi.Common;
 using WindowsClientApi.Video.Metadata;
+using WindowsClientApi.VideoSourceHandling.Metadata;
 
 namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Metadata
 {

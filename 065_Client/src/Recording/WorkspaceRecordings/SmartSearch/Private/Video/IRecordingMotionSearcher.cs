@@ -1,4 +1,4 @@
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Telvonex.Core.Contracts;
 using Telvonex.Core.Threading;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 
 namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
 {

@@ -88,7 +88,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
 
         private void ProgressReporter(object sender, MotionSearchProgressEventArgs e)
         {
-            ((IProgressProducer<int>)this.imageSearchJob.Progress).Report(e.ProgressValue);
+            this.imageSearchJob.Progress.Report(e.ProgressValue);
         }
 
         private void MotionDetectedHandler(object sender, MotionSearchResultEventArgs e)

@@ -1,5 +1,5 @@
 using Telvonex.Core.Threading;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;

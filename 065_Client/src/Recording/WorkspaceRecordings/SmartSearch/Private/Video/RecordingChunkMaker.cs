@@ -1,4 +1,4 @@
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,7 +9,7 @@ using Telvonex.Core.Contracts;
 using Telvonex.Core.Logging;
 using Client.Common;
 using Client.Common.Snapshots;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using Telvonex.ClientCommunication.Servers;
 
 namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video

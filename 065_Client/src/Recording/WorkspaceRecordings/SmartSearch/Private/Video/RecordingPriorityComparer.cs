@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Client.Configuration.Scheduling.Export.Data;
+using Client.Configuration.Cameras.ScheduledExport.Data;
 using WindowsClientApi.Services.RuleHandling;
 
 namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
@@ -16,17 +16,16 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
 		/// </summary>
 		private static readonly IList<RuleType> Priority = new List<RuleType>
 		{
-			RuleType.AlwaysRecord, 
-			RuleType.RecordWhenMotionInOtherDevice, 
-			RuleType.OnMotionRecord, 
-			RuleType.OnAnyEventRecord, 
-			RuleType.None
+			RuleType.Continuous, 
+			RuleType.Motion, 
+			RuleType.Event, 
+			RuleType.Unknown
 		};
 
 		public int Compare(RecordingViewModel x, RecordingViewModel y)
 		{
-			RuleType xRuleType = x.RuleInfo == null ? RuleType.None : x.RuleInfo.RuleType;
-			RuleType yRuleType = y.RuleInfo == null ? RuleType.None : y.RuleInfo.RuleType;
+			RuleType xRuleType = x.RuleInfo == null ? RuleType.Unknown : x.RuleInfo.RuleType;
+			RuleType yRuleType = y.RuleInfo == null ? RuleType.Unknown : y.RuleInfo.RuleType;
 
 			int priority = Priority.IndexOf(xRuleType) - Priority.IndexOf(yRuleType);
 			// Among equal priorities the recording that ends later sorts first. Returning 0 for

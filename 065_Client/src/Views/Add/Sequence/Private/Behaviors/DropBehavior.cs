@@ -195,7 +195,7 @@ namespace Client.Views.Add.Sequence.Private.Behaviors
 			sequence.ViewFrame.LayoutItems.Remove(model.LayoutItem);
 			sequence.SelectedChildren.Add(data.CreatedView);
 			// The new view starts paused when it has more cameras than MaxNumberOfCameras.
-			data.CreatedView.PlayState = data.CreatedView.NumberOfCameras > SequenceHelper.MaxNumberOfCameras ? ViewFramePlayState.PAUSED : ViewFramePlayState.RUNNING;
+			data.CreatedView.PlayState = data.CreatedView.NumberOfCameras > SequenceHelper.MaxNumberOfCameras ? ViewFramePlayState.Paused : ViewFramePlayState.Playing;
 		}
 
 		private static void OnDropInsert(DragEventArgs e, EditSequenceViewModel sequence, ViewBase model, AddSequenceTabViewModel tab, bool isAfter)

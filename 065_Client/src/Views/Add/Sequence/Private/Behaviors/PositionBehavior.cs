@@ -9,6 +9,7 @@ namespace Client.Views.Add.Sequence.Private.Behaviors
     using Client.Common.Extensions;
     using Client.Common.UI.Controls.Streaming.CameraStream;
     using Client.Common.UI.UIHelpers;
+    using ViewBase = Client.Views.ViewBase;
 
     /// <summary>
     /// Sets the play state of each sequence view by whether its container currently overlaps the
@@ -146,7 +147,7 @@ namespace Client.Views.Add.Sequence.Private.Behaviors
 
             // Both scrolling and resizing change which views overlap the panel, so positions are
             // refreshed and play states recomputed.
-            vm.RefreshPositionAndSize(priority: System.Windows.Threading.DispatcherPriority.Render);
+            vm.RefreshPositionAndSize(dispatcherPriority: System.Windows.Threading.DispatcherPriority.Render);
             this.UpdatePlaystate();
         }
 
@@ -157,7 +158,7 @@ namespace Client.Views.Add.Sequence.Private.Behaviors
                 return;
             }
 
-            vm.RefreshPositionAndSize(priority: System.Windows.Threading.DispatcherPriority.Render);
+            vm.RefreshPositionAndSize(dispatcherPriority: System.Windows.Threading.DispatcherPriority.Render);
             this.UpdatePlaystate();
         }
 

@@ -6,6 +6,7 @@ using Telvonex.UI.Mvvm;
 using Client.Common.Cameras.Data;
 using Client.Common.UI.Controls.Streaming.Live.MechanicalPtz;
 using WindowsClientApi.VideoSourceHandling.Ptz;
+using OnOff = WindowsClientApi.Video.Ptz.OnOff;
 using Client.LiveView.Ptz.Private;
 using IPtzService = Client.Common.UI.Controls.Streaming.Live.MechanicalPtz.IPtzService;
 
@@ -48,7 +49,7 @@ namespace Client.Views.Cameras.Modules.Live.Private
         /// </summary>
         private void SetAutofocus(object parameter)
         {
-            ptzService.TryAutofocusAsync(Camera, OnOff.OFF).CrashOnFaulted();
+            ptzService.TryAutofocusAsync(Camera, OnOff.Off).CrashOnFaulted();
         }
     }
 }

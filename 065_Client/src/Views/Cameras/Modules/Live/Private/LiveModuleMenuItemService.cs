@@ -305,7 +305,7 @@ namespace Client.Views.Cameras.Modules.Live.Private
             }
 
             presetMenuItem.Items.Add(new MenuItemViewModel(Resources.LiveView_Tools_RefreshPtzPresets, UserInteractionTelemetryResources.PresetsRefreshPreset,
-                _ => ptzService.TryListPresetsAsync(camera).CrashOnFaulted(),
+                _ => ptzService.ListPresetsAsync(camera).CrashOnFaulted(),
                 _ => IsMechanicalPtz(),
                 Resources.RefreshThePresetList));
 

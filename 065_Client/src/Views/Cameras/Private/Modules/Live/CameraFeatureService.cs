@@ -155,7 +155,7 @@ namespace Client.Views.Cameras.Private.Modules.Live
             }
 
             // An empty or unmatched user list gives false, so the feature is hidden.
-            return users.Contains(UserTypeDto.Administrator) && this.userPermissionCache.Permissions.CanManageSystem;
+            return users.Contains(UserTypeDto.Admin) && this.userPermissionCache.Permissions.CanManageSystem;
         }
 
         /// <summary>

@@ -196,7 +196,7 @@ namespace Client.Views.Cameras.Private.Modules.Live
                 return this.userPermissionCache.Permissions.CanEditViews;
             }
 
-            return users.Contains(UserTypeDto.Management) && this.userPermissionCache.Permissions.CanManageSystem;
+            return users.Contains(UserTypeDto.Admin) && this.userPermissionCache.Permissions.CanManageSystem;
         }
 
         /// <summary>

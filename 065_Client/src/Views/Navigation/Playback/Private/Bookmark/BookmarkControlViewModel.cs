@@ -330,7 +330,7 @@ namespace Client.Views.Navigation.Playback.Private.Bookmark
                     Time = bookmarkParameters.Time,
                     Description = dialogViewModel.Description,
                     Name = dialogViewModel.Name,
-                    RecordingSequenceId = bookmarkParameters.SequenceId,
+                    RecordingSequenceId = bookmarkParameters.SequenceId ?? 0,
                     RecordingLock = dialogViewModel.RecordingLock
                 };
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Data;
+using WindowsClientApi.Services.EventCategories;
 
 namespace Client.Views.Tab.Playback.BodyWornMetadata.Converters
 {

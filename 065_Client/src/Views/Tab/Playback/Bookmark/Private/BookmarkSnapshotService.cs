@@ -84,7 +84,7 @@ internal class BookmarkSnapshotService : IRecordingInformationSnapshotService
         var snapshotData = await recordingSnapshotService.GetSnapshotAsync(
             serverId,
             cameraId.Value,
-            SnapshotQualityRequestDto.Normal,
+            SnapshotQualityRequestDto.Medium,
             time,
             forward: true,
             ensureIFrame: true,

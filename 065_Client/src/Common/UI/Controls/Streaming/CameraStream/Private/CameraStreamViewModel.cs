@@ -342,6 +342,8 @@ internal class CameraStreamViewModel : ViewModelBase, ICameraStreamViewModel
           break;
 
         case ViewFramePlayState.Stopped:
+        case ViewFramePlayState.Snapshot:
+        case ViewFramePlayState.CausingError:
           CloseStream();
           break;
 
@@ -893,7 +895,7 @@ internal class CameraStreamViewModel : ViewModelBase, ICameraStreamViewModel
     // The video stays shown only if it already was, the caller asked to keep the existing stream,
     // and a controller exists whose graph is not Closed. Otherwise it is hidden until the new
     // stream opens.
-    IsVideoShowing = IsVideoShowing && isKeepingExistingStreamOpen && SmoothVideoViewModel.StreamController != null && SmoothVideoViewModel.StreamController.GraphState != StreamGraphState.Closed;
+    IsVideoShowing = IsVideoShowing && isKeepingExistingStreamOpen && SmoothVideoViewModel.StreamController != null && SmoothVideoViewModel.StreamController.GraphState != Telvonex.MediaEngine.Streaming.Data.FilterGraphState.Closed;
 
     // The caller's audio flag defaults to true. Audio also needs the user's audio access and a
     // default audio output device.

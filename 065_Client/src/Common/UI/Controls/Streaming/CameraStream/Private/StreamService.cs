@@ -502,16 +502,17 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
             ct.ThrowIfCancellationRequested();
             Log.Debug("Starting stream {0}", session.Camera);
             DisplayAdapterInformation displayAdapter = new DisplayAdapterInformation(
-                this.displayAdapterService.SelectedDisplayAdapter.DeviceId,
-                this.displayAdapterService.SelectedDisplayAdapter.DeviceIndex,
-                this.displayAdapterService.SelectedDisplayAdapter.Description);
+                this.renderingClientSettings.SelectedDisplayAdapter.DeviceId,
+                this.renderingClientSettings.SelectedDisplayAdapter.DeviceIndex,
+                this.renderingClientSettings.SelectedDisplayAdapter.Description);
 
-            Telvonex.MediaEngine.Streaming.Data.HardwareDecodingMode hardwareDecoding = this.renderingClientSettings.HardwareDecodingMode.ToMediaEngineHardwareDecoding();
+            Telvonex.MediaEngine.Streaming.Data.HardwareDecodingMode hardwareDecoding = this.renderingClientSettings.HardwareDecodingMode;
             DecoderConfiguration decoderConfiguration = new DecoderConfiguration(
                 displayAdapter,
                 this.GetH264QualityMode(),
                 hardwareDecoding,
-                this.renderingClientSettings.HardwareDecoderPixelRateLimit);
+                this.renderingClientSettings.HardwareDecoderPixelRateLimit,
+                false);
             // OverrideColor selects ST170M instead of BT601 for colour conversion.
             MatrixCoefficient colorConversion = session.Camera.Capabilities.OverrideColor
                                                     ? MatrixCoefficient.ST170M
@@ -615,7 +616,7 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
                 // A cancellation reported by the media engine is treated like a local cancel:
                 // false is returned with no message and no retry.
                 if (ct.IsCancellationRequested
-                    || (mse.Category == MediaStreamErrorCategory.Command
+                    || (mse.Category == MediaStreamErrorCategory.Undefined
                         && mse.HResult == OperationCanceledHResult))
                 {
                     Log.Info("The streaming was stopped/closed/finished before it was opened: {0}", session.Camera);
@@ -625,19 +626,19 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
                 Log.Warn("Failed to open video source: {0}: {1}.", session.Camera, mse);
                 // Decoder and display failures show a message and start no retry timer, because a
                 // reconnect would fail the same way.
-                if (mse.Category == MediaStreamErrorCategory.Capabilities
+                if (mse.Category == MediaStreamErrorCategory.Renderer
                     && mse.HResult == ManagerInitFailedHResult)
                 {
                     Log.Error("Decoders are missing: {0}", session.Camera);
                     this.MessageChanged?.Invoke(this, new MessageEventArgs(Resources.CameraVideoControl_MissingDecoders, true));
                 }
-                else if (mse.Category == MediaStreamErrorCategory.VideoDisplay
+                else if (mse.Category == MediaStreamErrorCategory.Renderer
                          && (mse.HResult == ManagerInitFailedHResult || mse.HResult == SecureDisplayErrorHResult))
                 {
                     Log.Error("VMR not available, assuming insufficient driver capabilities: {0}", session.Camera);
                     this.MessageChanged?.Invoke(this, new MessageEventArgs(Resources.CameraVideoControl_RemoteDesktop, true));
                 }
-                else if (mse.Category == MediaStreamErrorCategory.Capabilities && mse.HResult == VideoOnlyHResult)
+                else if (mse.Category == MediaStreamErrorCategory.Renderer && mse.HResult == VideoOnlyHResult)
                 {
                     // Restart in video only mode
                     session.RenderAudio = false;
@@ -719,16 +720,16 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
         }
 
         /// <summary>
-        /// When frame dropping is allowed, deblocking is disabled on top of full quality.
+        /// When frame dropping is allowed, AllowFrameDropping is added to High.
         /// </summary>
         private H264QualityMode GetH264QualityMode()
         {
             if (!this.renderingClientSettings.AllowFrameDropping)
             {
-                return H264QualityMode.FullQuality;
+                return H264QualityMode.High;
             }
 
-            return H264QualityMode.FullQuality | H264QualityMode.DeblockDisabled;
+            return H264QualityMode.High | H264QualityMode.AllowFrameDropping;
         }
 
         private Telvonex.MediaEngine.Streaming.Data.RenderMode GetRenderMode()

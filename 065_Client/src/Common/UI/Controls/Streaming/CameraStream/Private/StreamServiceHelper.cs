@@ -30,14 +30,14 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
     internal static class StreamServiceHelper
     {
         /// <summary>
-        /// Only these three connection-loss codes trigger a reconnect. Every other graph event,
+        /// Only the engine's two stream-failure codes (DirectShow EC_ERRORABORT and EC_STREAM_ERROR_STOPPED) trigger a reconnect. Every other graph event,
         /// including unknown codes, returns false.
         /// </summary>
         public static bool ShouldReconnect(GraphEventCode code)
         {
             return code switch
             {
-                GraphEventCode.CONNECTION_DEAD or GraphEventCode.MAIN_CONNECTION_DEAD or GraphEventCode.UNEXPECTED_DISCONNECT => true,
+                GraphEventCode.ErrorAbort or GraphEventCode.StreamErrorStopped => true,
                 _ => false
             };
         }
@@ -77,7 +77,7 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
                     // is 0, and the double division gives non-finite components.
                     int num = (int)videoDewarpTransform.OpticalCenterY * 2;
                     Vector3D radialDistortion = new Vector3D(videoDewarpTransform.RadialDistortionX, videoDewarpTransform.RadialDistortionY, videoDewarpTransform.RadialDistortionZ) / num;
-                    return new VideoTransformConfiguration(new DewarpConfiguration(tiltOrientation, radialDistortion, ptzControlEnabled: true, dewarpPtzState));
+                    return new VideoTransformConfiguration(new DewarpConfiguration(tiltOrientation, radialDistortion, true, dewarpPtzState));
                 }
             }
 
@@ -233,10 +233,9 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
         {
             return tiltOrientationType switch
             {
-                TiltOrientationType.Desktop => TiltOrientation.Desktop,
+                TiltOrientationType.Desk => TiltOrientation.Desk,
                 TiltOrientationType.Ceiling => TiltOrientation.Ceiling,
-                TiltOrientationType.Wall0 => TiltOrientation.Wall0,
-                TiltOrientationType.Wall90 => TiltOrientation.Wall90,
+                TiltOrientationType.Wall => TiltOrientation.Wall,
                 _ => throw new ArgumentOutOfRangeException("tiltOrientationType"),
             };
         }

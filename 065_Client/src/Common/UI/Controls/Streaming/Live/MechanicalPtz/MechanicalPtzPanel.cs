@@ -11,6 +11,7 @@ using Telvonex.MediaEngine.Streaming.Data;
 using Telvonex.MediaEngine.UI;
 using Client.Common.Cameras.Data;
 using WindowsClientApi.VideoSourceHandling.Ptz;
+using WindowsClientApi.Video.Ptz;
 using Client.Views.Cameras.Private.Modules.Live;
 using CanBeNullAttribute = JetBrains.Annotations.CanBeNullAttribute;
 
@@ -294,7 +295,7 @@ namespace Client.Common.UI.Controls.Streaming.Live.MechanicalPtz
             {
                 case ModifierKeys.Shift:
                     // A positive delta focuses far here and closes the iris below.
-                    ptzService.TryMoveAsync(Camera!, e.Delta > 0 ? Direction.FarFocus : Direction.NearFocus).CrashOnFaulted();
+                    ptzService.TryMoveAsync(Camera!, e.Delta > 0 ? Direction.FocusFar : Direction.FocusNear).CrashOnFaulted();
                     break;
                 case ModifierKeys.Control:
                     ptzService.TryMoveAsync(Camera!, e.Delta > 0 ? Direction.IrisClose : Direction.IrisOpen).CrashOnFaulted();

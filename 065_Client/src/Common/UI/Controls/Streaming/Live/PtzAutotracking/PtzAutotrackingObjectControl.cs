@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Telvonex.Core.Threading.CrashOnFaulted;
-using Client.Common.UI.Controls.PtzAutotracking.Private;
+using Client.Common.UI.Controls.Streaming.Live.PtzAutotracking.Private;
 using Client.Common.UI.Converters;
 using WindowsClientApi.VideoSourceHandling.PtzAutotracking;
 

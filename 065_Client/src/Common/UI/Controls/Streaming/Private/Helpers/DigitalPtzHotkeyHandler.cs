@@ -104,27 +104,27 @@ namespace Client.Common.UI.Controls.Streaming.Private.Helpers
           // PanAndTilt takes the vertical step first and the horizontal step second. Tilt down is
           // (1,0), tilt up (-1,0), pan right (0,1), pan left (0,-1). Each case passes its own
           // hotkey name to DoWhileAsync.
-          this.hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzPanLeft, () => this.digitalPtzService.PanAndTilt(0, -1, this.associatedObject)).CrashOnFaulted();
+          this.hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzPanLeft, () => this.digitalPtzService.PanAndTilt(0, -1, this.associatedObject), 16).CrashOnFaulted();
           break;
         case HotkeyName.PtzPanRight:
           e.SetHandled();
-          this.hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzPanRight, () => this.digitalPtzService.PanAndTilt(0, 1, this.associatedObject)).CrashOnFaulted();
+          this.hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzPanRight, () => this.digitalPtzService.PanAndTilt(0, 1, this.associatedObject), 16).CrashOnFaulted();
           break;
         case HotkeyName.PtzTiltDown:
           e.SetHandled();
-          this.hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzTiltDown, () => this.digitalPtzService.PanAndTilt(1, 0, this.associatedObject)).CrashOnFaulted();
+          this.hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzTiltDown, () => this.digitalPtzService.PanAndTilt(1, 0, this.associatedObject), 16).CrashOnFaulted();
           break;
         case HotkeyName.PtzTiltUp:
           e.SetHandled();
-          this.hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzTiltUp, () => this.digitalPtzService.PanAndTilt(-1, 0, this.associatedObject)).CrashOnFaulted();
+          this.hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzTiltUp, () => this.digitalPtzService.PanAndTilt(-1, 0, this.associatedObject), 16).CrashOnFaulted();
           break;
         case HotkeyName.PtzZoomIn:
           e.SetHandled();
-          this.hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzZoomIn, () => this.digitalPtzService.ZoomIn(this.associatedObject)).CrashOnFaulted();
+          this.hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzZoomIn, () => this.digitalPtzService.ZoomIn(this.associatedObject), 16).CrashOnFaulted();
           break;
         case HotkeyName.PtzZoomOut:
           e.SetHandled();
-          this.hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzZoomOut, () => this.digitalPtzService.ZoomOut(this.associatedObject)).CrashOnFaulted();
+          this.hotkeyContinuousService.DoWhileAsync(HotkeyName.PtzZoomOut, () => this.digitalPtzService.ZoomOut(this.associatedObject), 16).CrashOnFaulted();
           break;
         case HotkeyName.PtzRestoreZoom:
           // Restore is a single action, so it is invoked once and not through the continuous

@@ -42,6 +42,9 @@ internal interface IDigitalPtzService
     void ZoomLinear(FrameworkElement element, Point center, double zoomFactor);
 
 
+    void ZoomCenter(FrameworkElement element, double zoomFactor);
+
+
     void RestoreZoom();
 
 

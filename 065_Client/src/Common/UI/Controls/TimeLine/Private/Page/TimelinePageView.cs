@@ -721,6 +721,43 @@ internal partial class TimelinePageView : FrameworkElement
         }
     }
 
+    /// <summary>
+    /// Draws the row's duration events as bars in their filter colour, faded like the recordings
+    /// for cameras outside a selection. The pass with drawHidden false draws the visible events,
+    /// the pass with true the hidden ones, whose rectangles are collected for the padlocks.
+    /// </summary>
+    private void DrawDurationEvents(DrawingContext drawingContext, double startY, TimeLineRowModel row,
+        TimelinePageViewModel model, bool isCameraSelected, bool isAnyCameraSelected, bool drawHidden,
+        List<Rect> hiddenRects)
+    {
+        foreach (var durationEvent in row.FilteredEvents)
+        {
+            if (durationEvent.IsHidden != drawHidden || !durationEvent.IsOverlappingRange(drawingAreaStart, drawingAreaEnd))
+            {
+                continue;
+            }
+
+            var rect = GetRectangle(durationEvent.Start, durationEvent.End, startY, RecordingHeight, model);
+            if (rect == Rect.Empty)
+            {
+                continue;
+            }
+
+            // Record the position of this EventModel for click hit-testing.
+            eventPositions[durationEvent] = rect;
+            debugRenderedDurationEventCount++;
+
+            var color = durationEvent.GetFilteredColor(model.TimelineFilter);
+            var brush = isCameraSelected || !isAnyCameraSelected ? GetBrush(color) : GetFadedBrush(color);
+            drawingContext.DrawRectangle(brush, null, rect);
+
+            if (drawHidden)
+            {
+                hiddenRects.Add(rect);
+            }
+        }
+    }
+
     private void DrawExportExclusion(DrawingContext drawingContext, double startY, TimeLineRowModel row,
         TimelinePageViewModel model)
     {

@@ -156,8 +156,7 @@ namespace Client.Common.UI.Controls.TimeLine.Private.ToolTip
                 try
                 {
                     var snapshot = await recordingSnapshotService.GetSnapshotAsync(model.ServerId, model.Id.Value,
-                        SnapshotQualityRequestDto.ExtremelyHigh, dateTime, allowSynchroPlayback: true,
-                        findPreviousOrClosestRecording: true, cts.Token);
+                        SnapshotQualityRequestDto.ExtremelyHigh, dateTime, ct: cts.Token);
 
                     // A result is dropped if the camera changed meanwhile or the request was
                     // cancelled.

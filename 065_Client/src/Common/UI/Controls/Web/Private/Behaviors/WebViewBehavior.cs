@@ -613,8 +613,8 @@ namespace Client.Common.UI.Controls.Web.Private.Behaviors
             }
 
             var response = failurePolicy.Decide(
-                isFailedBrowserSelected: failedBrowser is not null && webBrowser == failedBrowser,
-                hasViewLoaded: panel.IsLoaded,
+                isCurrentBrowser: failedBrowser is not null && webBrowser == failedBrowser,
+                isViewLoaded: panel.IsLoaded,
                 setupState: setupState);
 
             switch (response)

@@ -290,7 +290,7 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
       return stringBuilder.ToString();
     }
 
-    private bool IsCertificatePinned(X509Certificate2 x509, string requestUri) => x509 != null && Uri.TryCreate(requestUri, UriKind.Absolute, out Uri result) && this.certificatePinningService.Validate((X509Certificate) x509, new DnsEndPoint(result.Host, result.Port), SslPolicyErrors.RemoteCertificateChainErrors).Status == Telvonex.ClientCommunication.Connection.Private.CertificateValidation.CertificateValidationStatus.Validated;
+    private bool IsCertificatePinned(X509Certificate2 x509, string requestUri) => x509 != null && Uri.TryCreate(requestUri, UriKind.Absolute, out Uri result) && this.certificatePinningService.Validate((X509Certificate) x509, new DnsEndPoint(result.Host, result.Port), SslPolicyErrors.RemoteCertificateChainErrors).Status == Telvonex.ClientCommunication.Connection.Private.CertificateValidation.CertificateValidationStatus.Valid;
 
     private void ProvideCredentials(CoreWebView2BasicAuthenticationRequestedEventArgs args, ITabViewModel tab) => ProvideCredentials((IPendingAuthenticationChallenge) new PendingAuthenticationChallenge(args), tab);
 

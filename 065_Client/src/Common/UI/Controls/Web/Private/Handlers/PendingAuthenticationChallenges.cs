@@ -94,7 +94,7 @@ internal sealed class PendingAuthenticationChallenges
         var key = CreateKey(first.Uri, first.Challenge);
         // Removing before answering means a second Answer for the same group finds nothing and
         // returns without touching any request twice.
-        if (!pending.Remove(key, out var grouped))
+        if (!pending.TryGetValue(key, out var grouped) || !pending.Remove(key))
         {
             return;
         }

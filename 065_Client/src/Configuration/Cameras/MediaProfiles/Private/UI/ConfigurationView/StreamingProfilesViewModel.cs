@@ -1929,8 +1929,7 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
                 acsMicrophones,
                 audioManagerMicrophones,
                 IsActiveAudioManagerIntegration,
-                SelectedMicrophone,
-                supportsNoSelection: true);
+                SelectedMicrophone);
 
             if (viewService.ShowDialog<SelectAudioSourceDialog>(this, dialogViewModel) == true)
             {
@@ -1966,9 +1965,8 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
                 audioManagerSpeakers,
                 IsActiveAudioManagerIntegration,
                 SelectedSpeaker,
-                supportsNoSelection: true,
-                targetTreeItems: filteredTargetTreeItems,
-                targetIds: SelectedAudioManagerTargetIds);
+                audioManagerTargetTreeItems: filteredTargetTreeItems,
+                preSelectedTargetIds: SelectedAudioManagerTargetIds);
 
             OnPropertyChanged(nameof(dialogViewModel));
 

@@ -12,6 +12,8 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration
 /// </summary>
 internal class ConfigurationResultViewModel : WizardPageViewModelBase<WizardState>, IConfigurationResultViewModel
 {
+    public override WizardCancelButtonText CancelButtonText => WizardCancelButtonText.Close;
+
     private readonly ICommandManagerService commandManager;
 
     public ConfigurationResultViewModel(ICommandManagerService commandManager)
@@ -53,7 +55,6 @@ internal class ConfigurationResultViewModel : WizardPageViewModelBase<WizardStat
         // An empty failure list means every device succeeded.
         HasFailedConfigurations = FailedConfigurations.Count > 0;
 
-        CancelButtonText = WizardCancelButtonText.Close;
         // Makes WPF re-query CanExecute so the changed button state shows at once.
         commandManager.InvalidateRequerySuggested();
 

@@ -300,7 +300,7 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Install
                 Telemetry.Event(TelemetryCategory.SiteDesigner, "SiteDesignerProjectInstalled", new TelemetryProperties
                 {
                     { TelemetryProperty.Value3, wizardState.Maps.Count().ToString(CultureInfo.InvariantCulture) },
-                    { TelemetryProperty.Value4, wizardState.Maps.Sum(map => map?.MapItems?.Count ?? 0).ToString(CultureInfo.InvariantCulture) }
+                    { TelemetryProperty.Value4, wizardState.Maps.Sum(map => map?.MapItems?.Count() ?? 0).ToString(CultureInfo.InvariantCulture) }
                 });
             }
         }

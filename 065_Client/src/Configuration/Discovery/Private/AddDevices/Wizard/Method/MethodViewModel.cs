@@ -18,6 +18,8 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Method
     /// </summary>
     internal class MethodViewModel : WizardPageViewModelBase<WizardState>, IMethodViewModel
     {
+        public override WizardCancelButtonText CancelButtonText => WizardCancelButtonText.Close;
+
         // Overlay text used for defaults.
         private const string DefaultOverlayText = @"%F %T";
         private readonly IDispatcherService dispatcherService;
@@ -32,7 +34,6 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Method
             this.dispatcherService = dispatcherService;
             // Assigning through the property also fills the preview before the timer starts.
             this.OverlayText = DefaultOverlayText;
-            CancelButtonText = WizardCancelButtonText.Close;
         }
 
         public override string Title => Resources.MethodViewModel_Title;

@@ -16,6 +16,8 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Result
     /// </summary>
     internal class ResultViewModel : WizardPageViewModelBase<WizardState>, IResultViewModel
     {
+        public override WizardCancelButtonText CancelButtonText => WizardCancelButtonText.Close;
+
         private readonly ICommandManagerService commandManager;
 
         private int configuredDevices;
@@ -122,7 +124,6 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Result
                                      + wizardState.Result.DeviceResults.Count(d => d.Result == DeviceOperationResult.Success);
             this.totalDevices = wizardState.Cameras.Count() + wizardState.Devices.Count();
 
-            CancelButtonText = WizardCancelButtonText.Close;
             // Makes command bindings re-query, so the buttons pick up the new navigation state.
             this.commandManager.InvalidateRequerySuggested();
 

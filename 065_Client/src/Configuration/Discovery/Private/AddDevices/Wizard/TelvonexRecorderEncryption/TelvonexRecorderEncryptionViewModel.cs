@@ -5,6 +5,7 @@ using Client.Common.UI.Controls.RevealablePasswordBoxControl;
 using Client.Common.UI.Dialogs.Credentials;
 using Client.Common.UI.ValidationRules;
 using Client.Common.UI.Wizard;
+using Client.Configuration.Devices.AddEditDevices.Wizard.SetPassword;
 using Client.Common.Telemetering;
 using Client.Properties;
 using WindowsClientApi.DeviceHandling.Devices;

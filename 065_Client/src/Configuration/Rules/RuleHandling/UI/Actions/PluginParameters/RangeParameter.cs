@@ -64,9 +64,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.PluginParameters
 
 		public bool ValidateView()
 		{
-			// A null selection fails validation before the bindings are checked; the model is not
-			// updated here.
-			return SelectedValue != null && DataBindingHelper.ValidateAndUpdate(updateModel: false, View.Element);
+			// A null selection fails validation before the bindings are checked.
+			return SelectedValue != null && DataBindingHelper.ValidateAndUpdate(false, View.Element);
 		}
 	}
 }

@@ -219,14 +219,14 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.Quick
                 if (wizardState.Cameras.Any(deviceViewModel => deviceViewModel.Device.SupportsMotion)
                     && !RecordingTypes.ContainsKey(Resources.ConfigurationViewModel_Motion))
                 {
-                    RecordingTypes.Add(Resources.ConfigurationViewModel_Motion, RecordingType.MotionTriggered);
+                    RecordingTypes.Add(Resources.ConfigurationViewModel_Motion, RecordingType.Motion);
                 }
 
                 // Continuous and None are added together, so checking both keys prevents
                 // duplicate-key exceptions on a second visit.
                 if (!RecordingTypes.ContainsKey(Resources.ConfigurationViewModel_Continuous) && !RecordingTypes.ContainsKey(Resources.ConfigurationViewModel_None))
                 {
-                    RecordingTypes.Add(Resources.ConfigurationViewModel_Continuous, RecordingType.ContinuousWithAudio);
+                    RecordingTypes.Add(Resources.ConfigurationViewModel_Continuous, RecordingType.Continuous);
                     RecordingTypes.Add(Resources.ConfigurationViewModel_None, RecordingType.None);
                 }
 
@@ -271,7 +271,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.Quick
             {
                 // Api2019 cameras default to continuous recording; otherwise no recording.
                 var desiredRecordingType = wizardState.Cameras.Any(deviceViewModel => deviceViewModel.Device.ApiMode == Telvonex.Net.ApiMode.Api2019)
-                    ? RecordingType.ContinuousWithAudio
+                    ? RecordingType.Continuous
                     : RecordingType.None;
                 recordIndex = this.RecordingTypes.IndexOf(p => p.Value == desiredRecordingType);
             }

@@ -9,7 +9,7 @@ internal class PtzCommandHandler : IDisposable
     {
         Cts = new CancellationTokenSource();
         // With one concurrent slot, each camera runs its PTZ commands strictly one after another.
-        Throttler = new TaskThrottler(maxConcurrent: 1);
+        Throttler = new TaskThrottler(maxConcurrency: 1);
         Timer = new CameraTimer(camera);
     }
 

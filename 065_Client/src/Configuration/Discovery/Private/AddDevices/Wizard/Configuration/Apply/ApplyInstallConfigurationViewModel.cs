@@ -412,7 +412,7 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration
 
         private async Task<bool> ConfigureStreamingProfilesAsync(CameraIdDto cameraIdDto, StreamingProfilesConfiguration streamingProfileConfiguration, CameraMediaProfilesDto profiles, CancellationToken ct)
         {
-            IReadOnlyList<MediaProfileConfigurationsDto> configurations = await mediaProfileFacade.GetMediaProfileConfigurationsAsync(new[] { cameraIdDto.AsIdDto() }, ct);
+            IReadOnlyList<MediaProfileConfigurationsDto> configurations = (await mediaProfileFacade.GetMediaProfileConfigurationsAsync(cameraIdDto.ServerId, ct, new[] { cameraIdDto.CameraId })).ToList();
             MediaProfileConfigurationsDto camera = configurations.FirstOrDefault();
 
             // Null means the profile fetch failed or returned nothing, which counts as a step
@@ -500,7 +500,7 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration
                 null);
 
             // Any failed entry fails the step. A null result is treated as success.
-            IReadOnlyList<UpdateFailedResultDto> failedResults = await mediaProfileFacade.UpdateMediaProfilesAsync(new[] { update }, true, ct);
+            IReadOnlyList<UpdateFailedResultDto> failedResults = (await mediaProfileFacade.UpdateMediaProfilesAsync(new[] { update }, true, ct))?.ToList();
             if (failedResults != null && failedResults.Count > 0)
             {
                 Log.Warn($"Failed to update media profiles for camera {cameraIdDto}. Failed camera IDs: {string.Join(", ", failedResults.Select(r => r.CameraId))}");
@@ -514,12 +514,88 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration
         {
             // A null or empty ID, or one that was never added, gives null, which keeps the
             // camera's existing schedule.
-            if (siteDesignerScheduleID.IsValueNullOrEmpty() || !siteDesignerSchedules.TryGetValue(siteDesignerScheduleID, out ScheduleDto scheduleDto))
+            if (string.IsNullOrEmpty(siteDesignerScheduleID) || !siteDesignerSchedules.TryGetValue(siteDesignerScheduleID, out ScheduleDto scheduleDto))
             {
                 return null;
             }
 
             return scheduleDto;
+        }
+
+        /// <summary>
+        /// The rule refers to the added schedule by its id; null (no schedule) stays null.
+        /// </summary>
+        private static WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto ToScheduleConfigurationDto(ScheduleDto schedule)
+        {
+            return schedule == null ? null : new WindowsClientApi.Services.RuleHandling.Schedule.ScheduleConfigurationDto(schedule.Id, null) { Name = schedule.Name };
+        }
+
+        /// <summary>
+        /// Puts the site plan's settings for the camera over the user defaults: retention (whole days),
+        /// name, description, audio, and the motion and continuous streaming profiles with their
+        /// schedules. A profile is taken only when the plan gives encoding, resolution, compression and
+        /// frame rate. Continuous recording uses the high quality level; motion recording uses it too when
+        /// there is no continuous profile or both are equal, and the medium level otherwise. Average bitrate applies to the
+        /// continuous profile only.
+        /// </summary>
+        private static void ApplySiteDesignerConfiguration(
+            SiteDesignerCamera siteDesignerCamera,
+            StorageConfiguration storageConfiguration,
+            StreamingProfilesConfiguration streamingProfileConfiguration,
+            RecordingMethodConfiguration recordingMethodConfiguration,
+            CameraConfiguration cameraConfiguration,
+            IDictionary<string, ScheduleDto> siteDesignerSchedules)
+        {
+            storageConfiguration.RetentionTime = siteDesignerCamera.RetentionTime.Days > 0 ? TimeSpan.FromDays(siteDesignerCamera.RetentionTime.Days) : null;
+            cameraConfiguration.DisplayName = siteDesignerCamera.Name;
+            cameraConfiguration.Description = siteDesignerCamera.Description;
+            streamingProfileConfiguration.LiveAudio = siteDesignerCamera.LiveViewAudioEnabled;
+            streamingProfileConfiguration.RecordAudio = siteDesignerCamera.RecordingAudioEnabled;
+
+            StreamingProfileConfiguration continuous = null;
+            if (siteDesignerCamera.ContinuousVideoEncoding.HasValue && siteDesignerCamera.ContinuousResolution != null &&
+                siteDesignerCamera.ContinuousCompression != null && siteDesignerCamera.ContinuousFrameRate != null)
+            {
+                continuous = new StreamingProfileConfiguration
+                {
+                    Encoding = siteDesignerCamera.ContinuousVideoEncoding,
+                    Resolution = siteDesignerCamera.ContinuousResolution,
+                    Compression = siteDesignerCamera.ContinuousCompression,
+                    FrameRate = siteDesignerCamera.ContinuousFrameRate,
+                    AverageBitrateConfiguration = siteDesignerCamera.ContinuousAverageBitrateEnabled != null && siteDesignerCamera.ContinuousEstimatedBandwidth != null
+                        ? new AverageBitrateConfiguration
+                        {
+                            IsEnabled = siteDesignerCamera.ContinuousAverageBitrateEnabled == true,
+                            MaxStorageSpace = AcsCore.VapixMediaStreaming.AverageBitrateHelper.CalculateMaxStorageSpace(siteDesignerCamera.ContinuousEstimatedBandwidth.Value, siteDesignerCamera.RetentionTime)
+                        }
+                        : null
+                };
+                streamingProfileConfiguration.StreamingProfiles[QualityLevel.High] = continuous;
+                recordingMethodConfiguration.Continuous.QualityLevel = QualityLevel.High;
+            }
+
+            if (siteDesignerCamera.MotionVideoEncoding.HasValue && siteDesignerCamera.MotionResolution != null &&
+                siteDesignerCamera.MotionCompression != null && siteDesignerCamera.MotionFrameRate != null)
+            {
+                var motion = new StreamingProfileConfiguration
+                {
+                    Encoding = siteDesignerCamera.MotionVideoEncoding,
+                    Resolution = siteDesignerCamera.MotionResolution,
+                    Compression = siteDesignerCamera.MotionCompression,
+                    FrameRate = siteDesignerCamera.MotionFrameRate
+                };
+
+                var motionLevel = continuous == null || new StreamingProfileConfigurationComparer().Equals(motion, continuous) ? QualityLevel.High : QualityLevel.Medium;
+                if (!streamingProfileConfiguration.StreamingProfiles.ContainsKey(motionLevel))
+                {
+                    streamingProfileConfiguration.StreamingProfiles[motionLevel] = motion;
+                }
+
+                recordingMethodConfiguration.MotionDetection.QualityLevel = motionLevel;
+            }
+
+            recordingMethodConfiguration.Continuous.Schedule = GetScheduleOrDefault(siteDesignerSchedules, siteDesignerCamera.ContinuousScheduleId);
+            recordingMethodConfiguration.MotionDetection.Schedule = GetScheduleOrDefault(siteDesignerSchedules, siteDesignerCamera.MotionScheduleId);
         }
 
         private async Task ConfigureDeviceNameAsync(IdDto deviceIdDto, string name, CancellationToken ct)
@@ -811,7 +887,7 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration
                 if (cameraRecordingSettingsDto.ObjectDetection != null)
                 {
                     cameraRecordingSettingsDto.ObjectDetection.IsEnabled = recordingMethodConfiguration.ObjectDetection.IsEnabled;
-                    cameraRecordingSettingsDto.ObjectDetection.Schedule = recordingMethodConfiguration.ObjectDetection.Schedule ?? cameraRecordingSettingsDto.ObjectDetection.Schedule;
+                    cameraRecordingSettingsDto.ObjectDetection.Schedule = ToScheduleConfigurationDto(recordingMethodConfiguration.ObjectDetection.Schedule) ?? cameraRecordingSettingsDto.ObjectDetection.Schedule;
 
                     if (recordingMethodConfiguration.ObjectDetection.QualityLevel.HasValue)
                     {
@@ -829,7 +905,7 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration
                 if (cameraRecordingSettingsDto.MotionDetection != null)
                 {
                     cameraRecordingSettingsDto.MotionDetection.IsEnabled = recordingMethodConfiguration.MotionDetection.IsEnabled;
-                    cameraRecordingSettingsDto.MotionDetection.Schedule = recordingMethodConfiguration.MotionDetection.Schedule ?? cameraRecordingSettingsDto.MotionDetection.Schedule;
+                    cameraRecordingSettingsDto.MotionDetection.Schedule = ToScheduleConfigurationDto(recordingMethodConfiguration.MotionDetection.Schedule) ?? cameraRecordingSettingsDto.MotionDetection.Schedule;
 
                     if (recordingMethodConfiguration.MotionDetection.QualityLevel.HasValue)
                     {
@@ -849,7 +925,7 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration
                 if (cameraRecordingSettingsDto.Continuous != null)
                 {
                     cameraRecordingSettingsDto.Continuous.IsEnabled = recordingMethodConfiguration.Continuous.IsEnabled;
-                    cameraRecordingSettingsDto.Continuous.Schedule = recordingMethodConfiguration.Continuous.Schedule ?? cameraRecordingSettingsDto.Continuous.Schedule;
+                    cameraRecordingSettingsDto.Continuous.Schedule = ToScheduleConfigurationDto(recordingMethodConfiguration.Continuous.Schedule) ?? cameraRecordingSettingsDto.Continuous.Schedule;
 
                     if (recordingMethodConfiguration.Continuous.QualityLevel.HasValue)
                     {

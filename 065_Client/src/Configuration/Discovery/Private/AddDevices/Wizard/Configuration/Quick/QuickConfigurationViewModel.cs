@@ -106,7 +106,7 @@ internal class QuickConfigurationViewModel : WizardPageViewModelBase<WizardState
 
         // Defaults and remembered settings are applied only when arriving forward, so coming back
         // keeps the user's edits.
-        if (direction != WizardDirection.GoToNextPage) return;
+        if (direction != WizardDirection.Forward) return;
 
         // A null setting means unlimited. 90 days is still filled in so a value shows if unlimited
         // is unticked. A stored zero also falls back to 90.

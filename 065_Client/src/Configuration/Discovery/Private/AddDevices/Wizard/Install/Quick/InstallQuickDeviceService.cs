@@ -13,7 +13,6 @@ using Telvonex.ClientCommunication;
 using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Services.StorageManagement.StorageIdentification;
 using WindowsClientApi.Video.CameraInstallation;
-using RecordingTypeDto = WindowsClientApi.Video.CameraInstallation.RecordingType;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Install.Quick
 {

@@ -1,5 +1,4 @@
 using WindowsClientApi.Video.CameraInstallation;
-using RecordingTypeDto = WindowsClientApi.Video.CameraInstallation.RecordingType;
 using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Servers;
 using CA.Core.Remoting;
@@ -27,6 +26,8 @@ using WindowsClientApi.Video.CameraInstallation;
 using WindowsClientApi;
 using Client.Common.FileTransferring;
 using AverageBitrateHelper = AcsCore.VapixMediaStreaming.AverageBitrateHelper;
+using MapImageConfigurationDto = WindowsClientApi.Video.LiveViewLayout.MapImageConfigurationDto;
+using MapItemDefaultValues = Client.Views.Data.MapItemDefaultValues;
 
 namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Install.SiteDesigner
 {

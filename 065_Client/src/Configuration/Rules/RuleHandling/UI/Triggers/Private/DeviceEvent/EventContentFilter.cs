@@ -85,7 +85,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.DeviceEven
 
             return commonFilterProperties.Value.Concat(advancedFilterProperties.Value)
                                          .Where(FilterPropertyHasValue)
-                                         .Select(p => new ContentFilterModel(p.Property, GetFilterPropertyValue(p.Value), p.IsState));
+                                         .Select(p => new ContentFilterModel(p.Description.Signature, GetFilterPropertyValue(p.Value), p.IsState));
         }
 
         public IList<PropertyGridRow> GetCommonPropertyGridRows()

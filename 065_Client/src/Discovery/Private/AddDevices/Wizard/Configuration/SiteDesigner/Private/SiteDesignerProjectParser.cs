@@ -225,7 +225,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.
                         // "always" gives an entry with no schedule id; "off" adds nothing.
                         if (String.Equals(schedule.Id, AlwaysId, StringComparison.OrdinalIgnoreCase))
                         {
-                            recordingTypes.Add(RecordingType.AlwaysMotion, null);
+                            recordingTypes.Add(RecordingType.Motion, null);
                             continue;
                         }
 
@@ -235,13 +235,13 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.
                         }
 
                         // Dictionary.Add throws if a camera lists the same action twice.
-                        recordingTypes.Add(RecordingType.AlwaysMotion, schedule.Id);
+                        recordingTypes.Add(RecordingType.Motion, schedule.Id);
                         break;
 
                     case SiteDesignerRecordingAction.Continuous:
                         if (String.Equals(schedule.Id, AlwaysId, StringComparison.OrdinalIgnoreCase))
                         {
-                            recordingTypes.Add(RecordingType.AlwaysRecord, null);
+                            recordingTypes.Add(RecordingType.Continuous, null);
                             continue;
                         }
 
@@ -250,7 +250,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.
                             continue;
                         }
 
-                        recordingTypes.Add(RecordingType.AlwaysRecord, schedule.Id);
+                        recordingTypes.Add(RecordingType.Continuous, schedule.Id);
                         break;
                 }
             }
@@ -283,7 +283,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.
             if (!Int32.TryParse(camera.DayRecordingPercentage, out var dayRecordingPercentage) &&
                 !Int32.TryParse(project.DefaultDayRecordingPercentage, out dayRecordingPercentage))
             {
-                return RecordingType.AlwaysMotion;
+                return RecordingType.Motion;
             }
 
             switch (dayRecordingPercentage)
@@ -292,10 +292,10 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.
                     return RecordingType.None;
                     
                 case 100:
-                    return RecordingType.AlwaysRecord;
+                    return RecordingType.Continuous;
 
                 default:
-                    return RecordingType.AlwaysMotion;
+                    return RecordingType.Motion;
             }
         }
 
@@ -322,8 +322,8 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.
                             Resources.SiteDesignerProjectParser_Schedule_0_,
                             schedule.Id)
                         : schedule.Name,
-                    RecurrenceType = RecurrenceTypeDto.None,
-                    ScheduleType = ScheduleTypeDto.FixedDateAndTime
+                    RecurrenceType = RecurrenceTypeDto.Undefined,
+                    ScheduleType = ScheduleTypeDto.Custom
                 };
 
                 // This check runs after the DTO is built, so skipped schedules still cost one

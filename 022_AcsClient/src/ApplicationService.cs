@@ -292,11 +292,9 @@ internal class ApplicationService : IApplicationService {
 		// phrase a CommunicationException.
 		AddProgressErrorMessages();
 
-		myTelvonexSignInService.Initialize();
-
 		Log.Info("Showing Main Window");
 		// The window must exist before deep-link hooks can attach to it.
-		viewService.ShowMainWindow<AcsMainWindow>(acsMainWindowViewModel);
+		viewService.Show<AcsMainWindow>(acsMainWindowViewModel);
 		Log.Info("Application started");
 
 		// When no window was created, no message hook is added and the command-line deep link is
@@ -329,7 +327,6 @@ internal class ApplicationService : IApplicationService {
 		hotkeyCameraViewService.Start();
 		clientCommandsReceiver.Start();
 		clientJobScheduler.Start();
-		ptzService.Start();
 		iconCacheService.Start();
 		deepLinkActionService.Start();
 		deepLinkService.Start();
@@ -368,7 +365,7 @@ internal class ApplicationService : IApplicationService {
 		acsMainWindowContentSelector.Stop();
 		postLogOnService.StopListeningForServerEvents();
 		periodicSaveSettingsService.Stop();
-		ptzService.Stop();
+		ptzService.Dispose();
 		foreach (var cacheService in cacheServices) {
 			cacheService.Stop();
 		}

@@ -230,7 +230,7 @@ internal static class Program
                 application.ApplicationService = container.Resolve<IApplicationService>();
 
                 Log.Info("Install Exception handler");
-                container.Resolve<ExceptionHandler>().InstallExceptionHandler();
+                container.Resolve<Client.Application.ApplicationWindow.ExceptionHandler>().InstallExceptionHandler();
 
                 UserInteractionTelemetry.ExternalHandler = container.Resolve<CustomUIComponentHandler>();
                 UserInteractionTelemetry.InteractionTriggered += HandleUserInteraction;
@@ -306,7 +306,7 @@ internal static class Program
         remotingWhitelist.AddWhitelistedException(msg => new WindowsClientApi.Common.UserSearch.EntraAuthenticationException(msg));
         remotingWhitelist.AddWhitelistedException(msg => new WindowsClientApi.DeviceHandling.Certificates.CertificateException(msg));
         remotingWhitelist.AddWhitelistedException(msg => new WindowsClientApi.Services.ClientInstaller.ClientDownloadException(msg));
-        remotingWhitelist.AddWhitelistedException(msg => new WindowsClientApi.Services.InstallationVerifier.ConcurrentJobException(msg));
+        remotingWhitelist.AddWhitelistedException(_ => new WindowsClientApi.Services.InstallationVerifier.ConcurrentJobException());
         remotingWhitelist.AddWhitelistedException(_ => new WindowsClientApi.Services.InstallationVerifier.NoValidDevicesException());
         remotingWhitelist.AddWhitelistedException(_ => new WindowsClientApi.Services.InstallationVerifier.UnsupportedPlatformException());
         remotingWhitelist.AddWhitelistedException(msg => new WindowsClientApi.Services.Views.ViewException(msg));
@@ -382,7 +382,7 @@ internal static class Program
         builder.RegisterAsSingleInstance<ViewService>();
         builder.RegisterAsSingleInstance<DispatcherService>();
         builder.RegisterAsSingleInstance<WindowsClientApi.Common.Versions.ProtocolVersion>();
-        builder.RegisterAsSingleInstance<Client.Common.RenderWindow.Private.DisplayAdapterService>();
+        // Telvonex.MediaEngine's DisplayAdapterService (internal, scanned) is marked [SingleInstance] there
 
         builder.RegisterAsSingleInstance<ThemeSelectorService>();
 
@@ -429,7 +429,7 @@ internal static class Program
     /// a debug build with no debugger attached throws to stop; otherwise it logs an error and
     /// construction keeps waiting.
     /// </summary>
-    private static void SubscribeToConstructionTimeout([NotNull] string name, TimeSpan time)
+    private static void SubscribeToConstructionTimeout([JetBrains.Annotations.NotNull] string name, TimeSpan time)
     {
         Log.Warn("Waiting for {0} to be activated. Elapsed time so far: {1}", name, time);
 
@@ -438,7 +438,7 @@ internal static class Program
             return;
         }
 
-        if (Environments.Build.IsDebug && !Debugger.IsAttached)
+        if (CA.Core.Environments.Build.IsDebug && !Debugger.IsAttached)
         {
             // Break into the debugger post-mortem
             Log.Fatal("Breaking because of construction timeout of {0}. Elapsed time so far: {1}", name, time);

@@ -20,7 +20,9 @@ using System.ServiceModel;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Markup;
-using CA.Core.Web.Firmware;
+using Telvonex.Web.Firmware;
+using Client.Application.Settings;
+using Client.Common.UI.Controls.ServerSelection.Private;
 using Client.Application.Hotkey;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
@@ -45,7 +47,7 @@ namespace FensaRia
         private readonly IViewService viewService;
         private readonly IMainWindowViewModel acmMainWindowViewModel;
         private readonly IApplicationArgumentsService applicationArgumentsService;
-        private readonly IHelpService helpService;
+        private readonly IGlobalHelpCommandSetUp helpService;
         private readonly ILegacyHelpService legacyHelpService;
         private readonly IApplicationSettingsService applicationSettingsService;
         private readonly IPostLogOnService postLogOnService;
@@ -68,7 +70,7 @@ namespace FensaRia
             IViewService viewService,
             IMainWindowViewModel acmMainWindowViewModel,
             IApplicationArgumentsService applicationArgumentsService,
-            IHelpService helpService,
+            IGlobalHelpCommandSetUp helpService,
             ILegacyHelpService legacyHelpService,
             IMainWindowContentSelector contentSelector,
             IApplicationSettingsService applicationSettingsService,
@@ -196,13 +198,13 @@ namespace FensaRia
 
             // The Help command text comes from resources, so it follows the UI language chosen at
             // startup.
-            ApplicationCommands.Help.Text = Client.Properties.Resources.ApplicationCommands_Help;
+            ApplicationCommands.Help.Text = Client.Properties.Resources.Help;
         }
 
         private static void InitProxy()
         {
             // The proxy is applied before any service that talks to a server is started.
-            ConfigureProxy.Configure(ClientProxySettings.GetSettings());
+            ConfigureProxy.Configure();
         }
     }
 }

@@ -24,6 +24,7 @@ using CA.Core.RegistryUpgrade;
 using CA.Core.Reflection;
 using CA.Core.Telemetring;
 using CA.Core.Threading;
+using Telvonex.Core.DependencyInjection;
 using Client.Application.ApplicationShutdown;
 using Client.Application.ApplicationWindow;
 using Client.Application.Help;
@@ -63,11 +64,11 @@ namespace FensaRia
         [STAThread]
         internal static void Main()
         {
-            using (var instanceService = new SingleInstanceService(UniqueApplicationId))
+            using (var instanceService = new SingleInstanceService(UniqueApplicationId, new CA.Core.FileSystem.FileVersionUtilities()))
             {
                 // If another copy is already running, this process returns before touching
                 // settings, logs or telemetry.
-                if (instanceService.TryShowCurrentInstance())
+                if (instanceService.BlockedByOtherInstance())
                 {
                     return;
                 }
@@ -113,7 +114,7 @@ namespace FensaRia
 
                         //Initialize installation based "settings" settings. If not called it will fail on _first_ startup
                         // ReSharper disable once RedundantNameQualifier
-                        InstallSettingsProvider.SetProvider(Client.Properties.Settings.Default, new UpgradableSettingsProvider());
+                        InstallSettingsProvider.SetProvider(Client.Properties.Settings.Default, new UpgradableSettingsProvider(SettingsService.Get<IProductInformation>(), SettingsService.Get<ILocations>()));
                         container.Resolve<Func<string, IApplicationShutdownService>>()(AcmConfig.ApplicationSettings.AcmIpcInfo.GlobalClientShutdownEventName); //Need to call here to make sure it's set up
 
                         InitializeThreadPoolMonitor();
@@ -265,7 +266,7 @@ namespace FensaRia
             builder.Register<AcmPostLogOnService>();
             builder.Register<AcmHelpSettings>();
             builder.Register<UserPermissionCache>();
-            builder.Register<SerializerConfiguration>();
+            // (no SerializerConfiguration: the remoting layer, Telvonex.Remoting, needs none; 022 registers none)
 
             var productInformation = new AcmProductInformation(TelvonexProductType.B2B);
             builder.RegisterAsSingleInstance<IProductInformation>(productInformation);

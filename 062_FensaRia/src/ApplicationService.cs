@@ -18,7 +18,7 @@ namespace FensaRia
 	using Client.Configuration.Application.ServerLists;
 	using Client.Management.Common.AggregatedCache;
 	using CA.Core.FeatureToggling;
-	using Client.Application.ApplicationWindow.Private.Mimeto;
+	using Client.Application.ApplicationWindow.Private.Acm;
 	using Client.Properties;
 	using Telvonex.Core.Logging;
 	using CA.Core.RegistryUpgrade;
@@ -28,9 +28,10 @@ namespace FensaRia
 	{
 		private readonly IProgressErrorMessageService progressErrorMessageService;
 		private readonly IViewService viewService;
-		private readonly IMimetoMainWindowViewModel mimetoMainWindowViewModel;
+		private readonly IAcmMainWindowViewModel mimetoMainWindowViewModel;
 		private readonly IApplicationArgumentsService applicationArgumentsService;
-		private readonly IHelpService helpService;
+		private readonly IGlobalHelpCommandSetUp helpService;
+		private readonly ILegacyHelpService legacyHelpService;
 		private readonly IApplicationSettingsService applicationSettingsService;
 		private readonly IMainWindowSettingsService mainWindowSettingsService;
 		private readonly IPostLogOnService postLogOnService;
@@ -39,16 +40,17 @@ namespace FensaRia
 		private readonly INotificationAreaService notificationAreaService;
 		private readonly ICacheInitializerAdapter cacheInitializerAdapter;
 		private readonly IUserSettingsService userSettingsService;
-		private readonly IMimetoMainWindowContentSelector contentSelector;
+		private readonly IAcmMainWindowContentSelector contentSelector;
 		private readonly IDevelopmentFeatures developmentFeatures;
 
 		public ApplicationService(
 			IProgressErrorMessageService progressErrorMessageService,
 			IViewService viewService,
-			IMimetoMainWindowViewModel mimetoMainWindowViewModel,
+			IAcmMainWindowViewModel mimetoMainWindowViewModel,
 			IApplicationArgumentsService applicationArgumentsService,
-			IHelpService helpService,
-			IMimetoMainWindowContentSelector contentSelector,
+			IGlobalHelpCommandSetUp helpService,
+			ILegacyHelpService legacyHelpService,
+			IAcmMainWindowContentSelector contentSelector,
 			IApplicationSettingsService applicationSettingsService,
 			IMainWindowSettingsService mainWindowSettingsService,
 			IPostLogOnService postLogOnService,
@@ -64,6 +66,7 @@ namespace FensaRia
 			this.mimetoMainWindowViewModel = mimetoMainWindowViewModel;
 			this.applicationArgumentsService = applicationArgumentsService;
 			this.helpService = helpService;
+			this.legacyHelpService = legacyHelpService;
 			this.applicationSettingsService = applicationSettingsService;
 			this.mainWindowSettingsService = mainWindowSettingsService;
 			this.postLogOnService = postLogOnService;
@@ -95,7 +98,7 @@ namespace FensaRia
 			InitLanguage();
 			InitProxy();
 
-			this.helpService.RegisterHelpCommandHandler();
+			this.helpService.RegisterHelpCommand();
 
 			// Content must be assigned before the view model reaches the notification area or the
 			// window, or both would start with no content.
@@ -107,7 +110,7 @@ namespace FensaRia
 			this.userSettingsService.Start();
 			this.notificationAreaService.Initialize(this.mimetoMainWindowViewModel);
 			this.aggregatedCacheService.Initialize();
-			this.automaticCheckForNewFirmwareService.Initialize();
+			this.automaticCheckForNewFirmwareService.Start();
 			this.AddProgressErrorMessages();
 
 			// The cache initializer only runs when the SystemServer development feature is on;
@@ -121,7 +124,7 @@ namespace FensaRia
 			Log.Info("Showing Main Window");
 			// Only called once all services are initialized, so bindings in the window see ready
 			// state.
-			this.viewService.Show<MimetoMainWindow>(this.mimetoMainWindowViewModel);
+			this.viewService.Show<AcmMainWindow>(this.mimetoMainWindowViewModel);
 			Log.Info("Application started");
 		}
 
@@ -132,7 +135,7 @@ namespace FensaRia
 		/// </summary>
 		public void Stop()
 		{
-			this.helpService.SaveSettings();
+			this.legacyHelpService.SaveSettings();
 			this.userSettingsService.Stop();
 
 			Log.Info("Save main window properties");
@@ -161,14 +164,13 @@ namespace FensaRia
 				typeof(FrameworkElement),
 				new FrameworkPropertyMetadata(System.Windows.Markup.XmlLanguage.GetLanguage(System.Globalization.CultureInfo.CurrentCulture.IetfLanguageTag)));
 
-			ApplicationCommands.Help.Text = Resources.ApplicationCommands_Help;
+			ApplicationCommands.Help.Text = Resources.Help;
 		}
 
 		private static void InitProxy()
 		{
-			// Reads the proxy settings registered as IClientProxySettings in
-			// Program.RegisterSettings, so that registration must come first.
-			ConfigureProxy.Configure(Client.Configuration.Application.Settings.ClientProxySettings.GetSettings());
+			// Takes the system (IE) proxy as the process-wide default.
+			ConfigureProxy.Configure();
 		}
 	}
 }

@@ -21,16 +21,17 @@ namespace FensaRia
 	using Client.Application.Alarms;
 	using Client.Application.ApplicationShutdown;
 	using Client.Application.ApplicationWindow;
-	using Client.Application.ApplicationWindow.Private.Mimeto;
+	using Client.Application.ApplicationWindow.Private.Acm;
 	using Client.Application.Help;
 	using Client.Application.LogOn;
 	using Client.Application.LogOn.Services;
 	using Client.Application.Settings;
-	using Client.Application.Workspace.Private.Mimeto;
+	using Client.Application.Workspace.Private.Acm;
 	using Client.Application.Workspace.Private.Permission;
 	using Client.Common;
+	using Telvonex.Core.DependencyInjection;
 	using Client.Configuration.Application.Settings;
-	using Client.Configuration.SystemTab.Private.Mimeto;
+	using Client.Configuration.SystemTab.Private.Acm;
 	using Client.Configuration.Workspace.Private;
 	using Client.Logs.WorkspaceLog.Private.UI;
 	using Client.Properties;
@@ -41,7 +42,6 @@ namespace FensaRia
 	using CA.Core.Diagnostics;
 	using CA.Core.Threading;
 	using Microsoft.Practices.Composite.Events;
-	using Telvonex.UI.UIDispatcher.ViewModel;
 	using CA.Core.RegistryAccess;
 	using CA.Core.Localization;
 	using Client.Configuration.Server.UserPermission;
@@ -64,8 +64,7 @@ namespace FensaRia
 			// false: the splash does not close itself; it is closed explicitly just before Run.
 			spSplashScreen.Show(false);
 
-			// Register to server settings changes
-			ClientSettings.RegisterChangedEvent();
+			// (no ClientSettings.RegisterChangedEvent: an older client's step no part holds; 028's start has none)
 
 			// Settings must be registered before the ILocations lookup below, which supplies the
 			// log folder, so logging can only be activated afterwards.
@@ -99,7 +98,7 @@ namespace FensaRia
 
 				// Must come after the registry upgrade and before Settings.Default is first loaded
 				// in ApplicationService.Start.
-				InstallSettingsProvider.SetProvider(Settings.Default, new UpgradableSettingsProvider());
+				InstallSettingsProvider.SetProvider(Settings.Default, new UpgradableSettingsProvider(SettingsService.Get<IProductInformation>(), SettingsService.Get<ILocations>()));
 
 				var appShutdownService = container.Resolve<Func<string, IApplicationShutdownService>>();
 				// The factory is called with the global shutdown event name so the client can be
@@ -189,12 +188,12 @@ namespace FensaRia
 				typeof(ConcurrentObservableCollection<>),
 
 				// Do not bind down - cast because MainWindowContent property is bound as MimetoMainWindow 
-				typeof(MimetoMainWindow)
+				typeof(AcmMainWindow)
 				);
 
 			// Types marked AcsOnly are left out of this client's container.
 			container.AddIsExcluded(t => Reflect.HasAttribute(t, typeof(AcsOnlyAttribute)));
-			MutuallyExclusiveClasses.Exclude(container);
+			// (no MutuallyExclusiveClasses.Exclude: an older client's step no part holds; 028's start has none)
 
 			container.RegisterAllTypesInAssemblies(
 				"CA.Core",
@@ -223,28 +222,28 @@ namespace FensaRia
 			container.RegisterAsSingleInstance<ClientLanguageRegistryAccessor>();
 
 			// Register component configuration objects
-			container.Register<MimetoAlarmControlSettings>();
-			container.Register<MimetoCameraManagementControlViewModelParameters>();
-			container.Register<MimetoCacheInitializer>();
-			container.Register<MimetoHelpSettings>();
-			container.Register<MimetoAlarmListControlParameters>();
-			container.Register<MimetoMenuProvider>();
-			container.Register<MimetoPostLogOnService>();
+			container.Register<AcmAlarmControlSettings>();
+			container.Register<AcmCameraManagementControlViewModelParameters>();
+			container.Register<AcmCacheInitializer>();
+			container.Register<AcmHelpSettings>();
+			container.Register<AcmAlarmListControlParameters>();
+			container.Register<AcmMenuProvider>();
+			container.Register<AcmPostLogOnService>();
 			container.Register<ShowAboutBoxCommand>();
 			container.Register<UserPermissionCache>();
-			container.Register<MimetoWorkspaceProvider>();
-			container.Register<MimetoWorkspacePermissionService>();
-			container.Register<MimetoWorkspaceContainerControlViewModel>();
-			container.Register<MimetoWorkspaceControlProvider>();
-			container.Register<MimetoWorkspaceProvider>();
-			container.Register<MimetoConfigurationProvider>();
-			container.Register<MimetoSystemControlViewModel>();
-			container.Register<MimetoMainWindowViewModel>();
+			container.Register<AcmWorkspaceProvider>();
+			container.Register<AcmWorkspacePermissionService>();
+			container.Register<AcmWorkspaceContainerControlViewModel>();
+			container.Register<AcmWorkspaceControlProvider>();
+			container.Register<AcmWorkspaceProvider>();
+			// (no configuration provider: Client leaves its older-generation AcmConfigurationProvider out, nothing resolves it)
+			container.Register<AcmSystemControlViewModel>();
+			container.Register<AcmMainWindowViewModel>();
 
 			// Settings.Default is handed out as it is, not built by the container, so every
 			// consumer shares the one instance.
 			container.RegisterProvider(() => Settings.Default);
-			container.Register<MimetoWorkspacePanelSettings>();
+			container.Register<AcmWorkspacePanelSettings>();
 
 			FacadeInterfaceRegistration.RegisterRemoteInterfaces(container);
 		}

@@ -23,7 +23,7 @@ namespace AcsClient.Common
     {
         // Divides by 1024^3, so 1610612736 bytes gives 1.5 and prints as "1.50".
         double fractionGb = (double)size / 1073741824.0;
-        return string.Format(CultureInfo.CurrentCulture, "{0} {1}", GetFractionString(fractionGb), Client.Properties.Resources.GigaByte);
+        return string.Format(CultureInfo.CurrentCulture, "{0} {1}", GetFractionString(fractionGb), Client.Properties.Resources.RecordingSettingsControl_Gigabyte);
     }
 
     private static string GetFractionString(double d)

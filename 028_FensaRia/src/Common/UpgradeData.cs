@@ -17,7 +17,7 @@ namespace FensaRia.Common
 
                 // Old versions are deleted only after Save, so the migrated values are written
                 // first.
-                UpgradableSettingsProvider.DeleteOldVersions(Settings.Default.Context);
+                new Client.Application.Settings.UpgradableSettingsProvider(SettingsService.Get<IProductInformation>(), SettingsService.Get<ILocations>()).DeleteOldVersions(Settings.Default.Context);
             }
         }
     }

@@ -1,4 +1,6 @@
 using System.Runtime.CompilerServices;
 
-// the ACS client start takes Client's internal proxy and session services in its ApplicationService
+// the client starts take Client's internal services (ACS: proxy and session services; ACM: the shutdown service)
 [assembly: InternalsVisibleTo("AcsClient")]
+[assembly: InternalsVisibleTo("AdmClient")]
+[assembly: InternalsVisibleTo("FensaRia")]

@@ -7,6 +7,7 @@ namespace Telvonex.MediaEngine.Services.DisplayAdapter.Private
     /// <summary>
     /// This is the implementation of the IDisplayAdapterService interface.
     /// </summary>
+    [Telvonex.Core.DependencyInjection.SingleInstance]
     internal class DisplayAdapterService : IDisplayAdapterService
     {
         /// <summary>

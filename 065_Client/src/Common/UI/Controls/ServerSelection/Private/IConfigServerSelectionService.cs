@@ -13,5 +13,9 @@ namespace Client.Common.UI.Controls.ServerSelection.Private
         event EventHandler<SelectedServerChangedEventArgs> PreferredServerChanged;
 
         void UpdatePreferredServer(ServerId serverId);
+
+        void Start();
+
+        void Stop();
     }
 }

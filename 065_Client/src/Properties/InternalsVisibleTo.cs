@@ -4,3 +4,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("AcsClient")]
 [assembly: InternalsVisibleTo("AdmClient")]
 [assembly: InternalsVisibleTo("FensaRia")]
+[assembly: InternalsVisibleTo("Client.Tests")]

@@ -1,0 +1,124 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using Client.Configuration.Rules.RuleHandling.Data;
+using Client.Configuration.Rules.RuleHandling.Data.Actions;
+using Client.Configuration.Rules.RuleHandling.Data.Triggers;
+using Client.Configuration.Schedules;
+using Client.Configuration.Schedules.Models;
+using Client.Configuration.Schedules.Private;
+using Client.Configuration.Storage.Management.Data;
+using Client.Configuration.Storage.Management.UI;
+using Telvonex.ClientCommunication.Servers;
+using Telvonex.UI.Mvvm.ConcurrentCollection;
+using WindowsClientApi.Services.RuleHandling;
+using WindowsClientApi.Services.RuleHandling.Actions;
+using WindowsClientApi.Services.RuleHandling.Triggers;
+using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.Services.StorageManagement;
+using Xunit;
+using RuleConverter = Client.Configuration.Rules.RuleHandling.Data.DtoModelConverter;
+
+namespace Client.Tests
+{
+    public class ConfigurationTests
+    {
+        private static TimeRangeModel Range(int startHour, int endHour)
+        {
+            return new TimeRangeModel { StartTime = TimeSpan.FromHours(startHour), EndTime = TimeSpan.FromHours(endHour) };
+        }
+
+        [Fact]
+        public void DatePickerRefusesADateRangeTheScheduleAlreadyHasAndDragsTheEndAlong()
+        {
+            var existing = new DayTimeSlotModel { StartDate = new DateTime(2026, 12, 24), EndDate = new DateTime(2026, 12, 26) };
+            var slots = new ConcurrentObservableCollection<TimeSlotModel>(new TimeSlotModel[] { existing });
+            var dialog = new DatePickerDialogViewModel("Edit", new DayTimeSlotModel { StartDate = new DateTime(2026, 12, 24, 8, 0, 0), EndDate = new DateTime(2026, 12, 26, 17, 0, 0) }, slots);
+
+            Assert.False(dialog.OkCommand.CanExecute(null));
+
+            dialog.StartDate = new DateTime(2026, 12, 28);
+
+            Assert.Equal(new DateTime(2026, 12, 28), dialog.EndDate);
+            Assert.True(dialog.OkCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void AddingTimeRangesMergesOverlappingAndTouchingOnesAndRefusesAnEmptyRange()
+        {
+            var row = new ConcurrentObservableCollection<TimeRangeModel>(new[] { Range(8, 10), Range(14, 16) });
+
+            TimeRangeHelper.AddOrMergeTimeRanges(row, new ConcurrentObservableCollection<TimeRangeModel>(new[] { Range(9, 11), Range(11, 12) }));
+
+            Assert.Equal(new[] { "08:00:00-12:00:00", "14:00:00-16:00:00" }, row.OrderBy(r => r.StartTime).Select(r => r.StartTime + "-" + r.EndTime));
+            Assert.Throws<ArgumentException>(() => TimeRangeHelper.AddOrMergeTimeRanges(row, new ConcurrentObservableCollection<TimeRangeModel>(new[] { Range(18, 18) })));
+        }
+
+        [Fact]
+        public void TimelineCountsAPartQuarterAsAWholeCellAndSplitsOnlyWhereCoverageChanges()
+        {
+            var early = new TimeRangeModel { StartTime = TimeSpan.FromMinutes(60), EndTime = TimeSpan.FromMinutes(80) };
+            var late = new TimeRangeModel { StartTime = TimeSpan.FromMinutes(90), EndTime = TimeSpan.FromMinutes(120) };
+
+            var cells = TimeRangeHelper.CreateTimelineCells(TimeRangeHelper.CreateTimeRangeCells(new[] { early, late })).ToList();
+
+            Assert.Equal(new[] { "00:00:00-01:00:00:0", "01:00:00-02:00:00:2", "02:00:00-1.00:00:00:0" }, cells.Select(c => c.StartTime + "-" + c.EndTime + ":" + c.TimeRanges.Count));
+        }
+
+        [Fact]
+        public void StorageUsageComputesTheLimitAndWarnsWhenMaxUseLeavesTooLittleFree()
+        {
+            // RaidDegraded has no status text of its own (the client's Resources are not embedded, see the report)
+            var storage = new StorageModel(1, 1, new ServerId(Guid.NewGuid())) { DiskStatus = DiskStatus.RaidDegraded, Capacity = 1000, Free = 300, MaxUsePercent = 90, RecordingsSize = 500 };
+            var usage = new StorageUsageViewModel { StorageModel = storage };
+
+            Assert.Equal(900UL, usage.RecordingsLimit);
+            Assert.Equal(200UL, usage.OtherDataSizeInBytes);
+            Assert.True(usage.ShowRecommendedMaxUsePercentInfo);
+
+            usage.MaxUsePercent = 70;
+
+            Assert.Equal(700UL, storage.RecordingsLimit);
+            Assert.Equal(700UL, usage.RecordingsLimit);
+            Assert.False(usage.ShowRecommendedMaxUsePercentInfo);
+        }
+
+        [Fact]
+        public async Task ARulesTriggerAndActionGoToTheFacadeAndComeBackFromTheServersAnswer()
+        {
+            // RuleService.UpdateRulesAsync sends ConvertToRuleDtoList to IRuleFacade.UpdateAndGetRulesAsync and converts the
+            // answer back; RuleService itself can't load under Mono (TestHttpNotificationAsync takes a WPF Window).
+            var serverId = new ServerId(Guid.NewGuid());
+            var rule = new RuleModel(null, null, serverId) { Name = "Night alarm", IsEnabled = true };
+            rule.Triggers.Add(new AlwaysActiveTriggerModel(null, null, serverId));
+            rule.Actions.Add(new AlarmActionModel(null, null, serverId) { Title = "Intruder" });
+
+            RuleDto sent = Assert.Single(RuleConverter.ConvertToRuleDtoList(new[] { rule }));
+            Assert.Equal("Night alarm", sent.Name);
+            Assert.IsType<AlwaysActiveTriggerDto>(Assert.Single(sent.Triggers));
+            Assert.Equal("Intruder", Assert.IsType<AlarmActionDto>(Assert.Single(sent.Actions)).Title);
+
+            sent.Id = 7;
+            var answer = new[] { sent };
+            RuleModel saved = Assert.Single(await RuleConverter.ConvertToRuleModelListAndRefreshAsync(answer, answer));
+
+            Assert.Equal(7, saved.Id);
+            Assert.IsType<AlwaysActiveTriggerModel>(Assert.Single(saved.Triggers));
+            Assert.Equal("Intruder", Assert.IsType<AlarmActionModel>(Assert.Single(saved.Actions)).Title);
+            Assert.False(saved.BadConfiguration);
+        }
+
+        [Fact]
+        public async Task AStoredRuleWithoutActionComesBackBadlyConfigured()
+        {
+            var stored = new RuleDto(Guid.NewGuid(), 3, 1) { Name = "No action" };
+            stored.Triggers.Add(new AlwaysActiveTriggerDto(4, 1));
+            var answer = new[] { stored };
+
+            RuleModel loaded = Assert.Single(await RuleConverter.ConvertToRuleModelListAndRefreshAsync(answer, answer));
+
+            Assert.Single(loaded.Triggers);
+            Assert.True(loaded.BadConfiguration);
+        }
+    }
+}

@@ -32,6 +32,25 @@ namespace Client.Common.MediaStreaming
         }
 
         /// <summary>
+        /// Playback in a player that limits the stream's data rate (bytes per second) and frame rate; null: no limit.
+        /// </summary>
+        public PlaybackRequest(
+            ServerId serverId,
+            int cameraId,
+            string extendedRecordingId,
+            uint? dataRateLimit,
+            double? frameRateLimit,
+            bool useAudioIfAvailable,
+            bool useFramePrerolling,
+            bool showOverlays,
+            MediaServerSessionRecord mediaServerSessionRecord)
+            : this(serverId, cameraId, extendedRecordingId, useAudioIfAvailable, useFramePrerolling, showOverlays, mediaServerSessionRecord)
+        {
+            this.DataRateLimit = dataRateLimit;
+            this.FrameRateLimit = frameRateLimit;
+        }
+
+        /// <summary>
         /// Export of the span from start to end.
         /// </summary>
         public PlaybackRequest(
@@ -61,6 +80,10 @@ namespace Client.Common.MediaStreaming
         public DateTime? Start { get; }
 
         public DateTime? End { get; }
+
+        public uint? DataRateLimit { get; }
+
+        public double? FrameRateLimit { get; }
 
         public bool UseAudioIfAvailable { get; }
 

@@ -73,6 +73,16 @@ namespace Client.Common.MediaStreaming.Private
                 query.Add("end", ToDateText(request.End.Value));
             }
 
+            if (request.DataRateLimit.HasValue)
+            {
+                query.Add("dataRateLimit", request.DataRateLimit.Value);
+            }
+
+            if (request.FrameRateLimit.HasValue)
+            {
+                query.Add("frameRateLimit", request.FrameRateLimit.Value);
+            }
+
             query.Add("audio", request.UseAudioIfAvailable);
             query.Add("prerolling", request.UseFramePrerolling);
             query.Add("overlays", request.ShowOverlays);

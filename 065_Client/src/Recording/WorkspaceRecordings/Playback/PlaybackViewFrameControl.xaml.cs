@@ -1532,13 +1532,14 @@ namespace Client.Recording.WorkspaceRecordings.Playback
             }
 
             // The position goes to the player through the stream configuration. A server database recording is
-            // named by its sequence id as a plain number (ExtendedRecordingIdParser). The playback request has no
-            // data/frame rate limits (GetDataRateLimit/GetFrameRateLimit), so the stream is not limited.
+            // named by its sequence id as a plain number (ExtendedRecordingIdParser).
             var playbackUri = this.mediaStreamUriService.GetSourceFilterPlaybackUri(
                 new PlaybackRequest(
                     targetRecording.ServerId,
                     targetRecording.Camera.Id.Value,
                     targetRecording.SequenceId.ToString(System.Globalization.CultureInfo.InvariantCulture),
+                    GetDataRateLimit(),
+                    GetFrameRateLimit(),
                     true,
                     false,
                     false,

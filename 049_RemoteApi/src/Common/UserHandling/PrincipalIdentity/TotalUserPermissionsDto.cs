@@ -92,7 +92,9 @@ namespace WindowsClientApi.Common.UserHandling.PrincipalIdentity
                 CanManageUsers = CanManageUsers ? CanManageUsers : permissions.CanManageUsers,
                 CanSetIO = CanSetIO ? CanSetIO : permissions.CanSetIO,
                 CanExportRecordings = CanExportRecordings ? CanExportRecordings : permissions.CanExportRecordings,
-                CanCreateIncidentReport = CanCreateIncidentReport ? CanCreateIncidentReport : permissions.CanCreateIncidentReport
+                CanCreateIncidentReport = CanCreateIncidentReport ? CanCreateIncidentReport : permissions.CanCreateIncidentReport,
+                CanAccessDataSearch = CanAccessDataSearch ? CanAccessDataSearch : permissions.CanAccessDataSearch,
+                CanTakeSnapshot = CanTakeSnapshot ? CanTakeSnapshot : permissions.CanTakeSnapshot
             };
         }
 

@@ -91,6 +91,7 @@ namespace Telvonex.DependencyInjection
         {
             var excludeAcmOnly = !isExcludedRules.Any(rule => rule(typeof(AcsOnlyProbe)));
 
+            var namingTheirService = new List<Type>();
             foreach (var assembly in scannedAssemblies)
             {
                 foreach (var type in assembly.GetTypes())
@@ -100,9 +101,17 @@ namespace Telvonex.DependencyInjection
                     if (excludeAcmOnly && type.IsDefined(typeof(AcmOnlyAttribute), false))
                         continue;
 
-                    RegisterType(type, IsSingleInstance(type));
+                    if (type.GetCustomAttribute<SingleInstanceAttribute>(false)?.ServiceType != null)
+                        namingTheirService.Add(type);
+                    else
+                        RegisterType(type, IsSingleInstance(type));
                 }
             }
+
+            // A class that names its service ([SingleInstance(typeof(IService))]) is what that service resolves to,
+            // also where another scanned class implements it: it is registered after them.
+            foreach (var type in namingTheirService)
+                RegisterType(type, true);
 
             // Explicit registrations come after the scan, so they take precedence.
             foreach (var registration in registrations)

@@ -10,7 +10,10 @@ namespace Telvonex.Core.DependencyInjection
         {
         }
 
-        /// <summary>Names the service the one instance is handed out as (the container registers it as its interfaces).</summary>
+        /// <summary>
+        /// Names the service the one instance is handed out as: the container registers it as its interfaces, ahead of
+        /// any other scanned class that implements the service.
+        /// </summary>
         public SingleInstanceAttribute(Type serviceType)
         {
             ServiceType = serviceType;

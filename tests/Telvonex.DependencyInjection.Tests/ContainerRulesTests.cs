@@ -54,6 +54,20 @@ namespace Telvonex.DependencyInjection.Tests
     {
     }
 
+    public interface ISettings
+    {
+    }
+
+    // Declared first, so without the rule the class below, scanned after it, would be what ISettings resolves to.
+    [SingleInstance(typeof(ISettings))]
+    internal class NamedSettings : ISettings
+    {
+    }
+
+    internal class OtherSettings : ISettings
+    {
+    }
+
     public interface IPlugin
     {
     }
@@ -114,6 +128,8 @@ namespace Telvonex.DependencyInjection.Tests
 
             Assert.Same(container.Resolve<Garage>(), container.Resolve<Garage>());
             Assert.NotSame(container.Resolve<IEngine>(), container.Resolve<IEngine>());
+            // A single instance that names its service is what the service resolves to, whatever else implements it.
+            Assert.IsType<NamedSettings>(container.Resolve<ISettings>());
         }
 
         [Fact]

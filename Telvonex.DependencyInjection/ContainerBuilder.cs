@@ -14,8 +14,9 @@ namespace Telvonex.DependencyInjection
     /// <summary>
     /// Collects registrations and builds the container. Scanned classes are registered as themselves and as the
     /// interfaces they implement; [SingleInstance] classes are made once, the others anew for each resolve.
-    /// Types the program names with ExcludedTypes (or derived from them) and types an AddIsExcluded rule picks are
-    /// left out. The product the program says decides between [AcsOnly] and [AcmOnly]: a program that excludes
+    /// Types the program names with ExcludedTypes are not handed out by the scan: a named class is left out, and no
+    /// class is registered as a named interface (it stays registered as itself and its other interfaces; classes
+    /// derived from a named class stay too). Types an AddIsExcluded rule picks are left out. The product the program says decides between [AcsOnly] and [AcmOnly]: a program that excludes
     /// [AcsOnly] types is ACM; otherwise [AcmOnly] types are left out.
     /// </summary>
     public class ContainerBuilder
@@ -134,7 +135,7 @@ namespace Telvonex.DependencyInjection
             if (type.IsGenericTypeDefinition)
             {
                 // An open generic class serves only the open generic interfaces that take its own type parameters.
-                var services = ServiceInterfaces(type)
+                var services = ScannedServiceInterfaces(type)
                     .Where(i => i.IsGenericType && i.GetGenericArguments().SequenceEqual(type.GetGenericArguments()))
                     .Select(i => i.GetGenericTypeDefinition())
                     .ToArray();
@@ -144,7 +145,7 @@ namespace Telvonex.DependencyInjection
                 return;
             }
 
-            var registration = builder.RegisterType(type).AsSelf().As(ServiceInterfaces(type).ToArray()).FindConstructorsWith(ConstructorFinder.Instance);
+            var registration = builder.RegisterType(type).AsSelf().As(ScannedServiceInterfaces(type).ToArray()).FindConstructorsWith(ConstructorFinder.Instance);
             if (singleInstance)
                 registration.SingleInstance();
         }
@@ -160,29 +161,14 @@ namespace Telvonex.DependencyInjection
                 && i.Namespace != "System.Collections.Generic");
         }
 
-        private bool IsExcluded(Type type)
+        private IEnumerable<Type> ScannedServiceInterfaces(Type type)
         {
-            foreach (var excluded in excludedTypes)
-            {
-                if (IsOrDerivesFrom(type, excluded))
-                    return true;
-            }
-
-            return isExcludedRules.Any(rule => rule(type));
+            return ServiceInterfaces(type).Where(i => !excludedTypes.Any(excluded => Matches(i, excluded)));
         }
 
-        private static bool IsOrDerivesFrom(Type type, Type excluded)
+        private bool IsExcluded(Type type)
         {
-            if (Matches(type, excluded))
-                return true;
-
-            for (var baseType = type.BaseType; baseType != null; baseType = baseType.BaseType)
-            {
-                if (Matches(baseType, excluded))
-                    return true;
-            }
-
-            return type.GetInterfaces().Any(i => Matches(i, excluded));
+            return excludedTypes.Any(excluded => Matches(type, excluded)) || isExcludedRules.Any(rule => rule(type));
         }
 
         private static bool Matches(Type type, Type excluded)

@@ -72,7 +72,11 @@ namespace Telvonex.DependencyInjection.Tests
     {
     }
 
-    internal class Plugin : IPlugin
+    internal class PluginBase
+    {
+    }
+
+    internal class Plugin : PluginBase, IPlugin
     {
     }
 
@@ -133,13 +137,14 @@ namespace Telvonex.DependencyInjection.Tests
         }
 
         [Fact]
-        public void Excluded_types_and_what_implements_them_are_not_registered()
+        public void Excluded_types_are_not_handed_out_but_what_implements_or_derives_from_them_is()
         {
-            using var container = BuildFromThisAssembly(b => b.ExcludedTypes(typeof(IPlugin)));
+            using var container = BuildFromThisAssembly(b => b.ExcludedTypes(typeof(IPlugin), typeof(PluginBase)));
 
             var error = Assert.Throws<ResolveException>(() => container.Resolve<IPlugin>());
             Assert.Contains(typeof(IPlugin).FullName, error.Message);
-            Assert.Throws<ResolveException>(() => container.Resolve<Plugin>());
+            Assert.Throws<ResolveException>(() => container.Resolve<PluginBase>());
+            Assert.IsType<Plugin>(container.Resolve<Plugin>());
         }
 
         [Fact]

@@ -1,10 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Telvonex.Core.DependencyInjection;
 using Telvonex.Themes.ThemeImage;
 
 namespace Telvonex.Themes
 {
+    /// <summary>
+    /// One instance: the program makes it at start with the client's image cache (Func factory), and the windows that
+    /// ask for the theme service later get that one.
+    /// </summary>
+    [SingleInstance]
     public class ThemeService : IThemeService
     {
         private readonly IThemeImageCache themeImageCache;

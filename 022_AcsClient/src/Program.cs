@@ -366,6 +366,7 @@ internal static class Program
             "Telvonex.UI",
             "Telvonex.UI.PIAIcons",
             "Telvonex.UI.Components",
+            "Telvonex.Themes",
             "Telvonex.SystemReport",
             "Telvonex.Telemetry",
             "CA.Core",

@@ -14,6 +14,12 @@ namespace Telvonex.Themes.ThemeImage
             this.Name = name;
         }
 
+        /// <summary>The client's cache, where no name is given (the ACS client's window asks for the theme service directly).</summary>
+        public ThemeImageCache()
+            : this("Client")
+        {
+        }
+
         public string Name { get; }
 
         /// <summary>

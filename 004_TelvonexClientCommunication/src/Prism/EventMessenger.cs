@@ -17,6 +17,12 @@ namespace Telvonex.ClientCommunication.Prism
             this.eventAggregator = eventAggregator;
         }
 
+        /// <summary>Where no aggregator is registered (the ACS client registers none), the messenger keeps its own.</summary>
+        public EventMessenger()
+            : this(new EventAggregator())
+        {
+        }
+
         public void Publish<TEventMessage>(TEventMessage eventMessage)
         {
             GetEvent<TEventMessage>().Publish(eventMessage);

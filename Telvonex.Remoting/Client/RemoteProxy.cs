@@ -1,54 +1,31 @@
 using System;
 using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
+using Telvonex.Remoting.Common;
 
 namespace Telvonex.Remoting.Client
 {
     /// <summary>
     /// Transparent proxy of a service contract: hands every call to the <see cref="RemotingClient"/>.
+    /// Public and unsealed: DispatchProxy derives the proxy type from it in an assembly of its own.
     /// </summary>
-    internal sealed class RemoteProxy : RealProxy
+    public class RemoteProxy : DispatchProxy
     {
-        private readonly RemotingClient client;
-        private readonly Type contract;
+        private RemotingClient client;
+        private Type contract;
 
-        public RemoteProxy(Type contract, RemotingClient client)
-            : base(contract)
+        internal static object Create(Type contract, RemotingClient client)
         {
-            this.contract = contract;
-            this.client = client;
+            var proxy = ProxyFactory.Create<RemoteProxy>(contract);
+            proxy.contract = contract;
+            proxy.client = client;
+            return proxy;
         }
 
-        public override IMessage Invoke(IMessage msg)
+        public override string ToString() => "Proxy of " + contract.FullName;
+
+        protected override object Invoke(MethodInfo method, object[] args)
         {
-            var call = (IMethodCallMessage)msg;
-            var method = (MethodInfo)call.MethodBase;
-
-            if (method.DeclaringType == typeof(object))
-            {
-                switch (method.Name)
-                {
-                    case nameof(GetType):
-                        return new ReturnMessage(contract, null, 0, call.LogicalCallContext, call);
-                    case nameof(GetHashCode):
-                        return new ReturnMessage(GetHashCode(), null, 0, call.LogicalCallContext, call);
-                    case nameof(Equals):
-                        return new ReturnMessage(ReferenceEquals(GetTransparentProxy(), call.Args[0]), null, 0, call.LogicalCallContext, call);
-                    case nameof(ToString):
-                        return new ReturnMessage("Proxy of " + contract.FullName, null, 0, call.LogicalCallContext, call);
-                }
-            }
-
-            try
-            {
-                var result = client.Invoke(contract, method, call.Args);
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
-            catch (Exception ex)
-            {
-                return new ReturnMessage(ex, call);
-            }
+            return client.Invoke(contract, method, args);
         }
     }
 }

@@ -70,7 +70,7 @@ namespace Telvonex.Remoting.Client
             }
         }
 
-        public object CreateProxy(Type contract) => new RemoteProxy(contract, this).GetTransparentProxy();
+        public object CreateProxy(Type contract) => RemoteProxy.Create(contract, this);
 
         public void AddResolver(IResolver resolver)
         {

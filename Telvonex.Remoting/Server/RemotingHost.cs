@@ -7,13 +7,12 @@ using System.Net;
 using System.Net.Security;
 using System.Net.Sockets;
 using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Security.Authentication;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using System.Threading.Tasks;
 using Telvonex.Core.Logging;
+using Telvonex.Remoting.Common;
 using Telvonex.Remoting.Wcf.Verifier;
 using Telvonex.Remoting.Wire;
 
@@ -172,7 +171,7 @@ namespace Telvonex.Remoting.Server
                 }
                 else if (itemType != null)
                 {
-                    args[i] = new QueuedResults(type, itemType, call, i).GetTransparentProxy();
+                    args[i] = QueuedResults.Create(type, itemType, call, i);
                     hasReceiver = true;
                 }
                 else
@@ -332,57 +331,39 @@ namespace Telvonex.Remoting.Server
         /// <summary>
         /// The server's stand-in for a client's result receiver: queues each posted item for the
         /// next poll. Waiting for posted items to be delivered (WhenPostedAsync) returns at once.
+        /// Public and unsealed: DispatchProxy derives the proxy type from it in an assembly of its own.
         /// </summary>
-        internal sealed class QueuedResults : RealProxy
+        public class QueuedResults : DispatchProxy
         {
-            private readonly Type itemType;
-            private readonly RunningCall call;
-            private readonly int index;
+            private Type itemType;
+            private RunningCall call;
+            private int index;
 
-            public QueuedResults(Type receiverType, Type itemType, RunningCall call, int index)
-                : base(receiverType)
+            internal static object Create(Type receiverType, Type itemType, RunningCall call, int index)
             {
-                this.itemType = itemType;
-                this.call = call;
-                this.index = index;
+                var results = ProxyFactory.Create<QueuedResults>(receiverType);
+                results.itemType = itemType;
+                results.call = call;
+                results.index = index;
+                return results;
             }
 
-            public override IMessage Invoke(IMessage msg)
-            {
-                var methodCall = (IMethodCallMessage)msg;
-                var method = (MethodInfo)methodCall.MethodBase;
-                if (method.DeclaringType == typeof(object))
-                {
-                    return new ReturnMessage(InvokeObjectMethod(method, methodCall.Args), null, 0, methodCall.LogicalCallContext, methodCall);
-                }
+            public override string ToString() => $"Remote result receiver {index} of a call";
 
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
                 if (method.Name == Parameters.PostMethodName)
                 {
-                    call.Add(index, Parameters.Serialize(itemType, methodCall.Args[0]));
-                    return new ReturnMessage(null, null, 0, methodCall.LogicalCallContext, methodCall);
+                    call.Add(index, Parameters.Serialize(itemType, args[0]));
+                    return null;
                 }
 
                 if (method.ReturnType == typeof(Task))
                 {
-                    return new ReturnMessage(Task.CompletedTask, null, 0, methodCall.LogicalCallContext, methodCall);
+                    return Task.CompletedTask;
                 }
 
-                return new ReturnMessage(new NotSupportedException($"{method.Name} on a remote result receiver"), methodCall);
-            }
-
-            private object InvokeObjectMethod(MethodInfo method, object[] args)
-            {
-                switch (method.Name)
-                {
-                    case nameof(Equals):
-                        return ReferenceEquals(GetTransparentProxy(), args[0]);
-                    case nameof(GetHashCode):
-                        return GetHashCode();
-                    case nameof(GetType):
-                        return GetProxiedType();
-                    default:
-                        return $"Remote result receiver {index} of a call";
-                }
+                throw new NotSupportedException($"{method.Name} on a remote result receiver");
             }
         }
     }

@@ -115,7 +115,7 @@ namespace FensaRia
                         //Initialize installation based "settings" settings. If not called it will fail on _first_ startup
                         // ReSharper disable once RedundantNameQualifier
                         InstallSettingsProvider.SetProvider(Client.Properties.Settings.Default, new UpgradableSettingsProvider(SettingsService.Get<IProductInformation>(), SettingsService.Get<ILocations>()));
-                        container.Resolve<Func<string, IApplicationShutdownService>>()(AcmConfig.ApplicationSettings.AcmIpcInfo.GlobalClientShutdownEventName); //Need to call here to make sure it's set up
+                        container.Resolve<Func<string, IApplicationShutdownService>>()(AcmConfig.ApplicationSettings.AcmIpcInfo.GlobalClientShutdownEventName).Start(); //Need to call here to make sure it's set up
 
                         InitializeThreadPoolMonitor();
                         InitializeResourceMonitor();
@@ -261,6 +261,7 @@ namespace FensaRia
             // These are registered as single instances so every consumer shares one event
             // aggregator, dispatcher and view service.
             builder.RegisterAsSingleInstance<EventAggregator>();
+            builder.RegisterAsSingleInstance<WindowsClientApi.Common.Versions.ProtocolVersion>();
             builder.RegisterAsSingleInstance<EventMessenger>();
             builder.RegisterAsSingleInstance<ViewService>();
             builder.RegisterAsSingleInstance<DispatcherService>();

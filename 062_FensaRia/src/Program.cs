@@ -103,7 +103,7 @@ namespace FensaRia
 				var appShutdownService = container.Resolve<Func<string, IApplicationShutdownService>>();
 				// The factory is called with the global shutdown event name so the client can be
 				// told to close from outside the process; the returned service is not kept here.
-				appShutdownService(MimetoIpcInfo.GlobalClientShutdownEventName);
+				appShutdownService(MimetoIpcInfo.GlobalClientShutdownEventName).Start();
 
 				InitializeThreadPoolMonitor();
 				InitializeResourceMonitor();
@@ -202,10 +202,17 @@ namespace FensaRia
 				"Telvonex.Firmware",
 				"Telvonex.Net",
 				"Telvonex.Web",
+				"Telvonex.RemoteAccess",
+				"Telvonex.MediaEngine",
+				"Telvonex.MediaStreaming",
+				"Telvonex.SystemReport",
 				"Telvonex.UI",
+				"Telvonex.UI.PIAIcons",
+				"Telvonex.UI.Components",
 				"Telvonex.Themes",
 				"Client",
 				"ClientService",
+				"AdmConfig",
 
 				// For MIMETO:
 				"MimetoConfig",
@@ -213,6 +220,7 @@ namespace FensaRia
 				);
 
 			container.RegisterAsSingleInstance<EventAggregator>();
+			container.RegisterAsSingleInstance<WindowsClientApi.Common.Versions.ProtocolVersion>();
 			container.RegisterAsSingleInstance<EventMessenger>();
 			container.RegisterAsSingleInstance<ViewService>();
 			container.RegisterAsSingleInstance<DispatcherService>();

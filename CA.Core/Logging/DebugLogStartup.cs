@@ -8,11 +8,17 @@ namespace CA.Core.Logging
     {
         public const string ConfigurationFileName = "log4net.config";
 
+        /// <summary>
+        /// The configuration ActivateLogging activated (null before), which IDebugLogStartup hands out.
+        /// </summary>
+        internal static IDebugLogConfiguration ActivatedConfiguration { get; private set; }
+
         public static void ActivateLogging(string logFolder)
         {
-            Log4NetConfigurationTemplate.GetConfigurationTemplate(ConfigurationFileName, TelvonexEnvironment.ProductDataPath)
-                .Resolve(logFolder)
-                .Activate();
+            var configuration = Log4NetConfigurationTemplate.GetConfigurationTemplate(ConfigurationFileName, TelvonexEnvironment.ProductDataPath)
+                .Resolve(logFolder);
+            configuration.Activate();
+            ActivatedConfiguration = new DebugLogConfiguration(configuration);
         }
     }
 }

@@ -46,6 +46,12 @@ namespace WindowsClientApi.Common.LogHandling
         Task<IList<LogDto>> SearchLogsFromServerAsync(IList<ServerIdDto> serverIds, DateTime startTime, DateTime endTime, string filter, bool searchAlarms, bool searchAudits, bool searchEvents, int page, int pageSize, CancellationToken ct);
 
         /// <summary>
+        /// The newest entries of the servers, at most maxLogs log entries and maxAlarms alarms of each, into the
+        /// separate result channels: what a live log list starts with.
+        /// </summary>
+        Task SearchLiveLogsFromServerAsync(IList<ServerIdDto> serverIds, IRemoteResults<IList<LogObjectDto>> logRemoteResults, IRemoteResults<IList<AlarmDto>> alarmRemoteResults, int maxLogs, int maxAlarms, CancellationToken ct);
+
+        /// <summary>
         /// The number of entries <see cref="SearchLogsFromServerAsync(IList{ServerIdDto}, DateTime, DateTime, string, bool, bool, bool, int, int, CancellationToken)"/>
         /// finds, one count per server.
         /// </summary>

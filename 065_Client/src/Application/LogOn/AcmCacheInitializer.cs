@@ -12,7 +12,7 @@ namespace Client.Application.LogOn
     /// Registers and starts the per-server permission caches after logon, and stops and removes
     /// them at logoff.
     /// </summary>
-    public class AcmCacheInitializer : ICacheInitializer
+    public class AcmCacheInitializer : ICacheInitializer, Private.ICacheInitializer
     {
         private readonly ICacheService cacheService;
         private readonly IDispatcherService dispatcherService;

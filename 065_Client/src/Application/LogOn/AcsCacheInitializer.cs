@@ -15,7 +15,7 @@ namespace Client.Application.LogOn
     /// The ACS caches of one server: user permissions, cameras and views (the views read the server's camera cache).
     /// Log-on ends only once the permissions have been read.
     /// </summary>
-    public class AcsCacheInitializer : ICacheInitializer
+    public class AcsCacheInitializer : ICacheInitializer, Private.ICacheInitializer
     {
         private readonly ICacheService cacheService;
         private readonly IDispatcherService dispatcherService;

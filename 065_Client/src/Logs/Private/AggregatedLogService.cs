@@ -22,6 +22,8 @@ using WindowsClientApi.Common.AlarmHandling;
 using WindowsClientApi.Common.LogHandling;
 using WindowsClientApi.Common.LogHandling.Dtos;
 using WindowsClientApi.Common.ServerManagement;
+// the converter of the log entry generation LogBaseService builds on (Client.Application.Alarms has one too)
+using DtoModelConverter = Client.Logs.WorkspaceLog.DtoModelConverter;
 
 /// <summary>
 /// A service used by the log viewer.
@@ -119,14 +121,14 @@ public class AggregatedLogService : LogBaseService<ILogModel>, IAggregatedLogSer
     {
         // Each server result batch is filtered and converted on arrival and posted at once, so
         // search results appear incrementally rather than after all servers answer.
-        var logSearchResultListsResults = new RemoteResults<LogSeachResultDto>(resultDto =>
+        var logSearchResultListsResults = new RemoteResults<IList<LogObjectDto>>(logObjectDtos =>
         {
             // The Where predicate writes logModel through its out parameter and the following
             // Select reads it; this relies on LINQ evaluating Where then Select per element, so
             // the pair must stay in this order and unbuffered.
             ILogModel logModel = null;
             var resultList =
-                resultDto.Results
+                logObjectDtos
                     .Where(l => TryCreateEventAuditLogModel(l, out logModel))
                     .Select(l => logModel)
                     .ToList();
@@ -148,7 +150,7 @@ public class AggregatedLogService : LogBaseService<ILogModel>, IAggregatedLogSer
                 results.Post(resultList);
             });
 
-        await logFacade.SearchLogsAndAlarmsFromServerAsync(serverInformationService.GetAllServerIds().Convert(serverId => new ServerIdDto(serverId)), searchInterval.StartDateTime, searchInterval.EndDateTime, logSearchResultListsResults, alarmDtoListResults, ct);
+        await Task.WhenAll(serverInformationService.GetAllServerIds().Select(serverId => logFacade.SearchLogsFromServerAsync(new ServerIdDto(serverId), searchInterval.StartDateTime, searchInterval.EndDateTime, logSearchResultListsResults, alarmDtoListResults, ct)));
 
         // Waits until every posted batch has been handled, so SearchAsync does not report
         // completion while results are still being delivered.
@@ -163,11 +165,11 @@ public class AggregatedLogService : LogBaseService<ILogModel>, IAggregatedLogSer
     {
         try
         {
-            var logSearchResultListsResults = new RemoteResults<LogSeachResultDto>(resultDto =>
+            var logSearchResultListsResults = new RemoteResults<IList<LogObjectDto>>(logObjectDtos =>
             {
                 ILogModel logModel = null;
                 var resultList =
-                    resultDto.Results
+                    logObjectDtos
                         .Where(l => TryCreateEventAuditLogModel(l, out logModel))
                         .Select(l => logModel)
                         .ToList();

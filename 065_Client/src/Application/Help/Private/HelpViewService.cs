@@ -35,7 +35,9 @@ namespace Client.Application.Help.Private
                 // applied again here before any text is created.
                 localizationService.InitializeLanguageSettings();
                 var window = new T { DataContext = viewModel };
-                viewModel.CloseCommand = new RelayCommand(window.Close);
+                // the window is joined to its view model as the view service does (the view model's View, through which
+                // its own CloseCommand closes the window and CloseOnOwnThread/ActivateOnOwnThread find it)
+                ViewServiceBehaviors.SetIsConnectedToViewModel(window, true);
                 window.Show();
                 
                 // Captured by both handlers: the Exit handler sets it on the main UI thread and

@@ -7,7 +7,7 @@ using Telvonex.UI.Mvvm;
 
 namespace Client.Application.Workspace.AlarmsAndTasks
 {
-	public class WorkspacePanelViewModel : ViewModelBase, IWorkspacePanelViewModel
+	public class WorkspacePanelViewModel : ViewModelBase, IWorkspacePanelViewModel, Client.Application.AlarmsAndTasks.IWorkspacePanelViewModel
 	{
 	    /// <summary>
 	    /// Index of the task tab within the panel's tabs; opening a task switches to it.

@@ -7,7 +7,7 @@ using Client.Application.Workspace;
 
 namespace Client.Common.Flyout.Private
 {
-	internal class WorkspaceFlyoutBarViewModel : ViewModelBase, IWorkspaceFlyoutBarViewModel
+	internal class WorkspaceFlyoutBarViewModel : ViewModelBase, IWorkspaceFlyoutBarViewModel, Flyout.IWorkspaceFlyoutBarViewModel
 	{
 		private readonly IWorkspaceService workspaceService;
 		private readonly ISelectedWorkspaceService selectedWorkspaceService;

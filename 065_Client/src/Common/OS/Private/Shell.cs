@@ -9,7 +9,7 @@ namespace Client.Common.OS.Private
     /// <summary>
     ///     Handles functionality related to OS shell.
     /// </summary>
-    internal class Shell : IShell
+    internal class Shell : IShell, Configuration.Application.ServerLists.Private.Utility.IShell
     {
         internal const string DefaultArguments = "";
 

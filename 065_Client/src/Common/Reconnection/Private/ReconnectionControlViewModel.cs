@@ -12,7 +12,7 @@ using Client.Properties;
 
 namespace Client.Common.Reconnection.Private;
 
-public class ReconnectionControlViewModel : ViewModelBase, IReconnectionControlViewModel
+public class ReconnectionControlViewModel : ViewModelBase, IReconnectionControlViewModel, Reconnection.IReconnectionControlViewModel
 {
     private const string MoreInformationPage = "https://www.vendor.example/products/support-and-documentation";
 

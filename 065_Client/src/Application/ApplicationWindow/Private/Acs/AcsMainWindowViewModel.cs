@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
-using Client.Tabs.FullScreen;
+using Client.Tabs.Main.FullScreen;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.UI.Mvvm;
 using Telvonex.Themes;
@@ -19,11 +19,11 @@ namespace Client.Application.ApplicationWindow.Private.Acs
         private readonly IApplicationSettingsService applicationSettingsService;
         private readonly Common.Settings.ISettingsService settingsService;
         private readonly IViewService viewService;
-        private readonly IFullScreenService fullScreenService;
+        private readonly IMainWindowFullScreenService fullScreenService;
         private readonly IThemeService themeService;
         private readonly IProductInformation productInformation;
 
-        public AcsMainWindowViewModel(IApplicationSettingsService applicationSettingsService, Common.Settings.ISettingsService settingsService, IViewService viewService, IFullScreenService fullScreenService, IThemeService themeService, IProductInformation productInformation)
+        public AcsMainWindowViewModel(IApplicationSettingsService applicationSettingsService, Common.Settings.ISettingsService settingsService, IViewService viewService, IMainWindowFullScreenService fullScreenService, IThemeService themeService, IProductInformation productInformation)
         {
             this.applicationSettingsService = applicationSettingsService;
             this.settingsService = settingsService;

@@ -13,7 +13,7 @@ namespace Client.Application.StatusBar.Private.SystemServer
 {
     using ResourcesExtension = CA.Core.Properties.ResourcesExtension;
     [SingleInstance]
-    internal class ConnectionDescriptionService : IConnectionDescriptionService
+    internal class ConnectionDescriptionService : IConnectionDescriptionService, ApplicationWindow.IConnectionDescriptionService
     {
         private readonly IServerCacheInternal serverCache;
 

@@ -12,7 +12,7 @@ namespace Client.Application.Workspace.Private.Acm
     /// user settings.
     /// </summary>
     [SingleInstance]
-    public class AcmWorkspacePanelSettings : IWorkspacePanelSettings
+    public class AcmWorkspacePanelSettings : IWorkspacePanelSettings, Workspace.AlarmsAndTasks.IWorkspacePanelSettings
     {
         private readonly IGeneralUserSettings generalUserSettings;
 

@@ -12,7 +12,7 @@ namespace Client.Application.Workspace.Private.Acs
     /// user settings.
     /// </summary>
     [SingleInstance]
-    public class AcsWorkspacePanelSettings : IWorkspacePanelSettings
+    public class AcsWorkspacePanelSettings : IWorkspacePanelSettings, Workspace.AlarmsAndTasks.IWorkspacePanelSettings
     {
         private readonly IGeneralUserSettings generalUserSettings;
 

@@ -6,7 +6,7 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd2
     /// Holds one message and whether it is visible; a message shown as "always show" is sticky
     /// until explicitly overridden.
     /// </summary>
-    public class MessageTextControlViewModel : ViewModelBase, IMessageTextControlViewModel
+    public class MessageTextControlViewModel : ViewModelBase, IMessageTextControlViewModel, AcapVmd.IMessageTextControlViewModel
     {
         private bool alwaysShow = false;
 

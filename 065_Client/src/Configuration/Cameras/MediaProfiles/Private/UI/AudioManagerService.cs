@@ -17,10 +17,7 @@ public class AudioManagerService : IAudioManagerService
     private readonly IAudioManagerFacade audioManagerFacade;
     private readonly IServerInformationService serverInformationService;
     
-    /// <summary>
-    /// The constructor is protected, so instances come only through a derived type.
-    /// </summary>
-    protected AudioManagerService(IAudioManagerFacade audioManagerFacade, IServerInformationService serverInformationService)
+    public AudioManagerService(IAudioManagerFacade audioManagerFacade, IServerInformationService serverInformationService)
     {
         this.audioManagerFacade = audioManagerFacade;
         this.serverInformationService = serverInformationService;

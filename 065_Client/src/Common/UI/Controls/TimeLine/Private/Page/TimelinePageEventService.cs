@@ -15,7 +15,7 @@ namespace Client.Common.UI.Controls.TimeLine.Private.Page
     }
 
     [SingleInstance]
-    internal class TimelinePageEventService : ITimelinePageEventService
+    internal class TimelinePageEventService : ITimelinePageEventService, TimeLine.ITimelinePageEventService
     {
         public event EventHandler PageUpdated;
 

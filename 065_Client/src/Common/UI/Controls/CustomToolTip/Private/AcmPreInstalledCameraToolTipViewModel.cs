@@ -1,0 +1,21 @@
+namespace Client.Common.UI.Controls.CustomToolTip.Private
+{
+    using Telvonex.Core.DependencyInjection;
+    using Telvonex.UI.Mvvm;
+    using Client.Configuration.Discovery;
+
+    /// <summary>
+    /// The tooltip of a discovered camera that is not installed yet, in the ACM discovery list; the view binds to
+    /// the discovered device (name, address, model, snapshot).
+    /// </summary>
+    [AcmOnly]
+    public class AcmPreInstalledCameraToolTipViewModel : ViewModelBase, IPreInstalledCameraToolTipViewModel
+    {
+        public AcmPreInstalledCameraToolTipViewModel(IDiscoveredDeviceViewModel discoveredDevice)
+        {
+            DiscoveredDevice = discoveredDevice;
+        }
+
+        public IDiscoveredDeviceViewModel DiscoveredDevice { get; }
+    }
+}

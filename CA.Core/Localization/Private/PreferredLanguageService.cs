@@ -58,14 +58,9 @@ namespace CA.Core.Localization.Private
                 return false;
             }
 
-            try
-            {
-                return string.Equals(CultureInfo.GetCultureInfo(name).Name, name, StringComparison.OrdinalIgnoreCase);
-            }
-            catch (CultureNotFoundException)
-            {
-                return false;
-            }
+            // Only a culture the system knows: with ICU, GetCultureInfo makes up a culture for any dashed name.
+            return CultureInfo.GetCultures(CultureTypes.SpecificCultures)
+                .Any(culture => string.Equals(culture.Name, name, StringComparison.OrdinalIgnoreCase));
         }
     }
 }

@@ -350,7 +350,7 @@ internal static class Program
     {
         // These types are kept out of the assembly scan, so resolving them from the container is
         // not possible unless registered elsewhere.
-        builder.ExcludedTypes(typeof(IRenderService), typeof(IStreamController), typeof(AsyncVirtualizingCollection<>), typeof(VirtualizingCollection<>), typeof(AggregatedFetchHelper<,>), typeof(IConcurrentObservableCollection<>), typeof(ConcurrentObservableCollection<>), typeof(System.Threading.Tasks.Sources.IValueTaskSource<bool>));
+        builder.ExcludedTypes(typeof(IRenderService), typeof(IStreamController), typeof(AsyncVirtualizingCollection<>), typeof(VirtualizingCollection<>), typeof(AggregatedFetchHelper<,>), typeof(IConcurrentObservableCollection<>), typeof(ConcurrentObservableCollection<>), typeof(System.Threading.Tasks.Sources.IValueTaskSource<bool>), typeof(Client.Common.Snapshots.PosterFrame));
 
         // If there's any service that AcsClient is creating that is using mvvm or any other kind of feature that will require not running on a ui thread. Make sure such dependant service is registered with a lazy resolver (by passing it as a lambda or resolving it when needed).
         builder.RegisterAllTypesInAssemblies(

@@ -231,7 +231,8 @@ namespace FensaRia
                 typeof(ConcurrentObservableCollection<>),
                 typeof(AsyncVirtualizingCollection<>),
                 typeof(VirtualizingCollection<>),
-                typeof(AcmMainWindow));
+                typeof(AcmMainWindow),
+                typeof(Client.Common.Snapshots.PosterFrame));
 
             // Types marked with AcsOnlyAttribute are kept out of the container.
             builder.AddIsExcluded(t => Reflect.HasAttribute(t, typeof(AcsOnlyAttribute)));

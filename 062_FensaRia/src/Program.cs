@@ -188,7 +188,8 @@ namespace FensaRia
 				typeof(ConcurrentObservableCollection<>),
 
 				// Do not bind down - cast because MainWindowContent property is bound as MimetoMainWindow 
-				typeof(AcmMainWindow)
+				typeof(AcmMainWindow),
+				typeof(Client.Common.Snapshots.PosterFrame)
 				);
 
 			// Types marked AcsOnly are left out of this client's container.

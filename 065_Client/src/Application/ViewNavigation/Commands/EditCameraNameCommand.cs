@@ -26,7 +26,7 @@ namespace Client.Application.ViewNavigation.Commands
     {
         private readonly ICameraNameService cameraNameService;
         private readonly IViewService viewService;
-        private readonly Func<string, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider;
+        private readonly Func<CameraModel, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider;
         private readonly IProgressService progressService;
 
         public EditCameraNameCommand(
@@ -36,7 +36,7 @@ namespace Client.Application.ViewNavigation.Commands
             ILiveViewRemoteService liveViewRemoteService,
             IViewService viewService,
             ICameraNameService cameraNameService,
-            Func<string, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider,
+            Func<CameraModel, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider,
             IProgressService progressService) 
             : base(commandOptions, serverSelectionService, cacheService, liveViewRemoteService, viewService)
         {
@@ -68,7 +68,7 @@ namespace Client.Application.ViewNavigation.Commands
             // The edit is made on a clone so the shown camera stays unchanged if the dialog is
             // cancelled or the request fails.
             CameraModel clonedCamera = (CameraModel)camera.Clone();
-            CameraViewFrameDialogViewModel dialogViewModel = this.cameraViewFrameDialogViewModelProvider.Invoke(clonedCamera.Name);
+            CameraViewFrameDialogViewModel dialogViewModel = this.cameraViewFrameDialogViewModelProvider.Invoke(clonedCamera);
 
             // The dialog is owned by the window here, where the map command passes the host view
             // model instead.

@@ -42,7 +42,7 @@ namespace Client.Application.ViewNavigation.Commands
         private readonly DialogServerSelectionViewModelProvider serverSelectionViewModelProvider;
         private readonly ICameraNameService cameraNameService;
         private readonly IViewService viewService;
-        private readonly Func<string, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider;
+        private readonly Func<CameraModel, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider;
         private readonly Func<IGroupViewFrameDialogViewModel> groupViewModelProvider;
         private readonly IProgressService progressService;
 
@@ -66,7 +66,7 @@ namespace Client.Application.ViewNavigation.Commands
             IViewFrameService viewFrameService,
             DialogServerSelectionViewModelProvider serverSelectionViewModelProvider,
             ICameraNameService cameraNameService,
-            Func<string, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider,
+            Func<CameraModel, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider,
             Func<IGroupViewFrameDialogViewModel> groupViewModelProvider,
             IProgressService progressService)
             : base(commandOptions, serverSelectionService, cacheService, liveViewRemoteService, viewService)
@@ -167,7 +167,7 @@ namespace Client.Application.ViewNavigation.Commands
         {
             // The dialog works on a clone, so cancelling leaves the cached view frame untouched.
             var editCameraViewFrame = (CameraViewFrame)cameraViewFrame.Clone();
-            var cameraViewFrameDialogViewModel = this.cameraViewFrameDialogViewModelProvider.Invoke(editCameraViewFrame.Name);
+            var cameraViewFrameDialogViewModel = this.cameraViewFrameDialogViewModelProvider.Invoke(editCameraViewFrame.Camera);
             
             var dialogResult = this.viewService.ShowDialog<EditCameraViewFrameDialog>(
                 Owner, 

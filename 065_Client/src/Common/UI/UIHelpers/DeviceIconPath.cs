@@ -8,9 +8,9 @@ namespace Client.Common.UI.UIHelpers
     /// Builds theme image keys from a device type and status, e.g. Encoder with Disconnected gives
     /// "EncoderDisconnected", or "EncoderDisconnectedWhite" for the white variant.
     /// </summary>
-    public static class DeviceIconPath
+    public class DeviceIconPath : IDeviceIconPath
     {
-        public static ImageSource GetWhiteIcon(ProductType productType, DeviceIconStatus deviceStatus = DeviceIconStatus.Ok)
+        public ImageSource GetWhiteIcon(ProductType productType, DeviceIconStatus deviceStatus = DeviceIconStatus.Ok)
         {
             // The "White" suffix always comes after the status, so white keys look like
             // "CameraWrongTimeWhite".
@@ -19,7 +19,7 @@ namespace Client.Common.UI.UIHelpers
             return Client.Themes.ThemeImageCache.GetImage(icon);
         }
 
-        public static ImageSource GetIcon(ProductType productType, DeviceIconStatus deviceStatus = DeviceIconStatus.Ok)
+        public ImageSource GetIcon(ProductType productType, DeviceIconStatus deviceStatus = DeviceIconStatus.Ok)
         {
             var icon = DeviceIconBase(productType, deviceStatus);
                 

@@ -25,11 +25,11 @@ namespace Client.Views.Navigation.Commands {
     /// </summary>
     public class EditCameraNameCommand : CommandBase {
         private readonly ICameraNameService cameraNameService;
-        private readonly Func<string, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider;
+        private readonly Func<CameraModel, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider;
         private readonly IProgressService progressService;
 
         public EditCameraNameCommand( CommandOptions commandOptions, IViewCacheService viewCache, ICameraCacheService cameraCache, IViewFacade viewFacade, IViewService viewService,
-            ICameraNameService cameraNameService, ICacheService cacheService, Func<string, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider, IProgressService progressService )
+            ICameraNameService cameraNameService, ICacheService cacheService, Func<CameraModel, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider, IProgressService progressService )
             : base( commandOptions, viewCache, cameraCache, viewFacade, viewService, cacheService ) {
             this.cameraViewFrameDialogViewModelProvider = cameraViewFrameDialogViewModelProvider;
             this.cameraNameService = cameraNameService;
@@ -73,7 +73,7 @@ namespace Client.Views.Navigation.Commands {
             var clonedCamera = (CameraModel)camera.Clone();
 
 
-            var viewModel = cameraViewFrameDialogViewModelProvider( clonedCamera.Name );
+            var viewModel = cameraViewFrameDialogViewModelProvider( clonedCamera );
             var result = this.ViewService.ShowDialog<EditCameraViewFrameDialog>( this.Owner, viewModel );
 
             if( result == true ) {

@@ -11,6 +11,7 @@ using Client.Common;
 using Client.Common.Cache;
 using Client.Common.Cache.Cameras;
 using Client.Common.Cache.Views;
+using Client.Common.Cameras.Data;
 using Client.Configuration.Cameras.ViewSettings;
 using Client.Configuration.Server.UserPermission;
 using Client.Properties;
@@ -30,7 +31,7 @@ namespace Client.Views.Navigation.Commands {
     /// </summary>
     public class EditViewCommand : EditRemoveViewCommandBase {
         private readonly ICameraNameService cameraNameService;
-        private readonly Func<string, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider;
+        private readonly Func<CameraModel, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider;
         private readonly Func<IGroupViewFrameDialogViewModel> groupViewModelProvider;
         private readonly IProgressService progressService;
         private readonly Func<FolderViewFrame, LayoutItem, IAddGridTabViewModel> gridTabProvider;
@@ -39,7 +40,7 @@ namespace Client.Views.Navigation.Commands {
         private readonly ITabService tabService;
 
         public EditViewCommand( CommandOptions commandOptions, IViewCacheService viewCache, ICameraCacheService cameraCache, IViewFacade viewFacade, IViewService viewService,
-            ICameraNameService cameraNameService, ICacheService cacheService, Func<string, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider,
+            ICameraNameService cameraNameService, ICacheService cacheService, Func<CameraModel, CameraViewFrameDialogViewModel> cameraViewFrameDialogViewModelProvider,
             Func<IGroupViewFrameDialogViewModel> groupViewModelProvider, IProgressService progressService, ITabService tabService,
             Func<FolderViewFrame, LayoutItem, IAddGridTabViewModel> gridTabProvider, Func<FolderViewFrame, LayoutItem, IAddMapTabViewModel> mapTabProvider,
             Func<FolderViewFrame, LayoutItem, IAddSequenceTabViewModel> sequenceTabProvider )
@@ -125,7 +126,7 @@ namespace Client.Views.Navigation.Commands {
 
             var newCameraViewFrame = (CameraViewFrame)cameraViewFrame.Clone();
 
-            var viewModel = cameraViewFrameDialogViewModelProvider( newCameraViewFrame.Name );
+            var viewModel = cameraViewFrameDialogViewModelProvider( newCameraViewFrame.Camera );
             var result = this.ViewService.ShowDialog<EditCameraViewFrameDialog>( this.Owner, viewModel );
 
             if( result == true ) {

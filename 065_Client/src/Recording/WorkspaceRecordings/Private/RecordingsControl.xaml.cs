@@ -31,7 +31,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Collections.Generic;
-using Client.Tabs.FullScreen;
+using Client.LiveView.FullScreen.Private;
 
 namespace Client.Recording.WorkspaceRecordings.Private
 {

@@ -2,6 +2,7 @@ using Client.Application.Alarms.Private.UI;
 
 namespace Client.Application.Alarms
 {
+    [Telvonex.Core.DependencyInjection.AcmOnly]
     public class AcmAlarmControlSettings : IAlarmControlSettings
     {
         /// <summary>

@@ -16,6 +16,7 @@ namespace Client.Application.Help
     /// <summary>
     /// Specialization of the help system in order to support the camera management application.
     /// </summary>
+    [Telvonex.Core.DependencyInjection.AcmOnly]
     public class AcmHelpSettings : IHelpSettings
     {
         /// <summary>

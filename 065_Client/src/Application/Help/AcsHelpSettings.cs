@@ -14,6 +14,7 @@ namespace Client.Application.Help
     /// One instance for the whole application.
     /// </summary>
     [SingleInstance]
+    [Telvonex.Core.DependencyInjection.AcsOnly]
     public class AcsHelpSettings : IHelpSettings
     {
         private const string HelpFolderName = "help";

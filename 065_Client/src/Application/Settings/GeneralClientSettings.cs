@@ -6,6 +6,7 @@ namespace Client.Application.Settings;
 
 [SingleInstance]
 [XmlRoot("General")]
+[Telvonex.Core.DependencyInjection.AcsOnly]
 public class GeneralClientSettings : ClientSettingsBase, IGeneralClientSettings
 {
   /// <summary>

@@ -1,7 +1,7 @@
 using Telvonex.Core.DependencyInjection;
 using Client.Application.Settings;
 using Client.Application.Workspace;
-using Client.Tabs.FullScreen;
+using Client.LiveView.FullScreen.Private;
 using System;
 #pragma warning disable 1591 // Xml Comments
 namespace Client.Application.ViewNavigation

@@ -8,7 +8,7 @@ using Client.Application.Workspace;
 using Client.Common.UI.Controls.CameraList;
 using Client.Configuration.Server.UserPermission;
 using Client.LiveView;
-using Client.Tabs.FullScreen;
+using Client.LiveView.FullScreen.Private;
 using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
 using Client.LiveView.WorkspaceLiveView.Monitor;

@@ -3,6 +3,7 @@ namespace Client.Management.DeviceManagement;
 /// <summary>
 /// All four optional device list columns are shown.
 /// </summary>
+[Telvonex.Core.DependencyInjection.AcsOnly]
 public class AcsCameraManagementControlViewModelParameters : ICameraManagementControlViewModelParameters
 {
     public bool IsCameraNamesColumnVisible => true;

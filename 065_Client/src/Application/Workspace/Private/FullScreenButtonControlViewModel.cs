@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Input;
 using Telvonex.UI.Mvvm;
-using Client.Tabs.FullScreen;
+using Client.LiveView.FullScreen.Private;
 using Client.Themes.Svg;
 using FullscreenButtons = Client.Properties.Resources;
 

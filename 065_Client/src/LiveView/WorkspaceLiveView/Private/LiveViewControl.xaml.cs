@@ -18,7 +18,7 @@ using Client.LiveView.Views.Data;
 using Client.LiveView.Views.UI;
 using System.Windows.Controls;
 using System.Diagnostics.CodeAnalysis;
-using Client.Tabs.FullScreen;
+using Client.LiveView.FullScreen.Private;
 
 namespace Client.LiveView.WorkspaceLiveView.Private
 {

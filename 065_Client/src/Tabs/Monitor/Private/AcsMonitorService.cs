@@ -22,6 +22,7 @@ namespace Client.Tabs.Monitor.Private
     /// windows occupy. It also handles the focus-cycling hotkey.
     /// </summary>
     [SingleInstance]
+    [Telvonex.Core.DependencyInjection.AcsOnly]
     class AcsMonitorService : IMonitorService, IHotkeyPlugin
     {
         readonly IMonitorViewService monitorViewService;

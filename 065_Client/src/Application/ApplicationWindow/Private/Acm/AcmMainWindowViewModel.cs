@@ -20,6 +20,7 @@ namespace Client.Application.ApplicationWindow.Private.Acm
     /// main window state.
     /// </summary>
     [SingleInstance]
+    [Telvonex.Core.DependencyInjection.AcmOnly]
     public class AcmMainWindowViewModel : WindowViewModelBase, IAcmMainWindowViewModel, IMainWindow
     {
         private readonly IApplicationSettingsService applicationSettingsService;

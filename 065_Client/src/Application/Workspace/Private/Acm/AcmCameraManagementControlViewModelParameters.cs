@@ -8,6 +8,7 @@ namespace Client.Application.Workspace.Private.Acm
     /// Camera list options for this edition. Every value is the opposite of
     /// AcsCameraManagementControlViewModelParameters.
     /// </summary>
+    [Telvonex.Core.DependencyInjection.AcmOnly]
     public class AcmCameraManagementControlViewModelParameters : ICameraManagementControlViewModelParameters
     {
         public bool CanEditDevices => true;

@@ -12,6 +12,7 @@ namespace Client.Application.Workspace.Private.Acm
     /// Menus for this edition: the application menu plus a single workspace menu for camera
     /// management.
     /// </summary>
+    [Telvonex.Core.DependencyInjection.AcmOnly]
     public class AcmMenuProvider : IMenuProvider
     {
         private readonly Lazy<IAcmApplicationMenuViewModel> applicationMenuViewModel;

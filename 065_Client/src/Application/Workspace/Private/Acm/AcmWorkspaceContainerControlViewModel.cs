@@ -15,6 +15,7 @@ namespace Client.Application.Workspace.Private.Acm
     /// reconnection, notification counter and workspace panel. This class adds no full screen
     /// handling, unlike the other edition's container.
     /// </summary>
+    [Telvonex.Core.DependencyInjection.AcmOnly]
     public class AcmWorkspaceContainerControlViewModel
         : WorkspaceContainerControlViewModel
         , IAcmWorkspaceContainerControlViewModel

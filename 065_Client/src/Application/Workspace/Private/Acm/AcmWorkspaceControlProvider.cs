@@ -13,6 +13,7 @@ namespace Client.Application.Workspace.Private.Acm
     /// Maps this edition's three workspace view model types to their controls. Live view and
     /// recordings are not registered here.
     /// </summary>
+    [Telvonex.Core.DependencyInjection.AcmOnly]
     public class AcmWorkspaceControlProvider : WorkspaceControlProvider
     {
         public AcmWorkspaceControlProvider(

@@ -12,6 +12,7 @@ namespace Client.Application.Workspace.Private.Acm
     /// user settings.
     /// </summary>
     [SingleInstance]
+    [Telvonex.Core.DependencyInjection.AcmOnly]
     public class AcmWorkspacePanelSettings : IWorkspacePanelSettings, Workspace.AlarmsAndTasks.IWorkspacePanelSettings
     {
         private readonly IGeneralUserSettings generalUserSettings;

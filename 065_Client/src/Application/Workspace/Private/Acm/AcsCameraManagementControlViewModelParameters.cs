@@ -8,6 +8,7 @@ namespace Client.Application.Workspace.Private.Acm
     /// Camera list options for this edition: devices are read-only, name and manufacturer columns
     /// are shown, and the other options are off.
     /// </summary>
+    [Telvonex.Core.DependencyInjection.AcsOnly]
     public class AcsCameraManagementControlViewModelParameters : ICameraManagementControlViewModelParameters
     {
         public bool CanEditDevices => false;

@@ -12,6 +12,7 @@ namespace Client.Application.Workspace.Private.Acs
     /// Menus for this edition: only an application menu, so WorkspaceMenuViewModels is always
     /// empty.
     /// </summary>
+    [Telvonex.Core.DependencyInjection.AcsOnly]
     public class AcsMenuProvider : IMenuProvider
     {
         /// <summary>

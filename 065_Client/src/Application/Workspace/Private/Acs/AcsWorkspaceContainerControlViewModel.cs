@@ -13,7 +13,7 @@ using Client.Application.Workspace.AlarmsAndTasks;
 using Client.Application.Workspace.Private.Permission;
 using Client.Common.Reconnection;
 using Client.Common.UI.UIHelpers;
-using Client.Tabs.FullScreen;
+using Client.LiveView.FullScreen.Private;
 
 namespace Client.Application.Workspace.Private.Acs
 {
@@ -23,6 +23,7 @@ namespace Client.Application.Workspace.Private.Acs
     /// status parts, the workspace panel and navigation trees, and collapses side areas while live
     /// video is full screen.
     /// </summary>
+    [Telvonex.Core.DependencyInjection.AcsOnly]
     public class AcsWorkspaceContainerControlViewModel
         : WorkspaceContainerControlViewModel
     {

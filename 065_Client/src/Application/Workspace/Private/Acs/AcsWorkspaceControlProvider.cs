@@ -15,6 +15,7 @@ namespace Client.Application.Workspace.Private.Acs
     /// Maps each workspace view model type of this edition to its control. All five workspaces are
     /// registered, in the same order as in AcsWorkspaceProvider.
     /// </summary>
+    [Telvonex.Core.DependencyInjection.AcsOnly]
     public class AcsWorkspaceControlProvider : WorkspaceControlProvider
     {
         public AcsWorkspaceControlProvider(

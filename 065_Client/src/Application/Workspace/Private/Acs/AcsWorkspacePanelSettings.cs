@@ -12,6 +12,7 @@ namespace Client.Application.Workspace.Private.Acs
     /// user settings.
     /// </summary>
     [SingleInstance]
+    [Telvonex.Core.DependencyInjection.AcsOnly]
     public class AcsWorkspacePanelSettings : IWorkspacePanelSettings, Workspace.AlarmsAndTasks.IWorkspacePanelSettings
     {
         private readonly IGeneralUserSettings generalUserSettings;

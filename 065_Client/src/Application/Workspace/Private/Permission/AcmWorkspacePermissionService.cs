@@ -13,6 +13,7 @@ namespace Client.Application.Workspace.Private.Permission
     /// later.
     /// </summary>
     [SingleInstance]
+    [Telvonex.Core.DependencyInjection.AcmOnly]
     public class AcmWorkspacePermissionService : IWorkspacePermissionService
     {
         public AcmWorkspacePermissionService()

@@ -13,6 +13,7 @@ namespace Client.Application.Workspace.Private.Permission
     /// Permission service backed by the permissions cache and the per-workspace evaluators.
     /// </summary>
     [SingleInstance]
+    [Telvonex.Core.DependencyInjection.AcsOnly]
     public class AcsWorkspacePermissionService : IWorkspacePermissionService
     {
         private readonly IWorkspacePermissionsCache workspacePermissionsCache;

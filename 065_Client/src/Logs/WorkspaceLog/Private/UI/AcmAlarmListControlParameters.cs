@@ -6,6 +6,7 @@ namespace Client.Logs.WorkspaceLog.Private.UI
     /// Both flags are false, so the alarm procedure and recording commands stay disabled whatever
     /// is selected.
     /// </summary>
+    [Telvonex.Core.DependencyInjection.AcmOnly]
     public class AcmAlarmListControlParameters : IAlarmListControlParameters
     {
         public bool IsAlarmProcedureSupported => false;

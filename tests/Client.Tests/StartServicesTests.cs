@@ -249,53 +249,6 @@ namespace Client.Tests
             var settings = Fake<IDefaultCameraConfigurationUserSettings>.Create((name, args) => name == "get_Storage" ? chosen() : null);
             return new RecordingStorageService(facade, information, settings);
         }
-
-        /// <summary>The client's resources answering each key with its own name.</summary>
-        private sealed class KeyNameResources : ResourceManager
-        {
-            public override string GetString(string name) => name;
-
-            public override string GetString(string name, CultureInfo culture) => name;
-        }
-
-        /// <summary>
-        /// An interface answered by a function of the member's name and arguments; members it gives no answer for
-        /// return their type's default (a finished task for tasks).
-        /// </summary>
-        private sealed class Fake<T> : RealProxy
-        {
-            private readonly Func<string, object[], object> answer;
-
-            private Fake(Func<string, object[], object> answer) : base(typeof(T))
-            {
-                this.answer = answer;
-            }
-
-            public static T Create(Func<string, object[], object> answer = null) => (T)new Fake<T>(answer).GetTransparentProxy();
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                try
-                {
-                    var result = answer?.Invoke(call.MethodName, call.Args) ?? Default(((MethodInfo)call.MethodBase).ReturnType);
-                    return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-                }
-                catch (Exception e)
-                {
-                    return new ReturnMessage(e, call);
-                }
-            }
-
-            private static object Default(Type type)
-            {
-                if (type == typeof(void))
-                    return null;
-                if (type == typeof(Task))
-                    return Task.FromResult(0);
-                return type.IsValueType ? Activator.CreateInstance(type) : null;
-            }
-        }
     }
 
     /// <summary>

@@ -126,7 +126,8 @@ namespace Client.Tests
             Assert.Equal(2, logs.Count);
 
             messenger.Raise(new LogEntryDtoEventArgs(Audit(2, "second")));
-            await WaitFor(() => logs.Count == 2 && logs.First().Description == "second");
+            // One snapshot: Count and the first entry read apart could straddle the insert that the trim follows.
+            await WaitFor(() => logs.ToList() is var snapshot && snapshot.Count == 2 && snapshot[0].Description == "second");
 
             Assert.Equal(new[] { "second", "first" }, logs.Select(l => l.Description).ToArray());
         }

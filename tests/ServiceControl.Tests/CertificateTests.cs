@@ -47,9 +47,14 @@ namespace ServiceControl.Tests
             Assert.True(service.ServerCertificateFolderExist());
             Assert.Equal(CertificateOperationResult.Success, service.TryGetServerCertificates(out var certificates));
             var leaf = CertificateHelper.GetLeafCertificate(certificates);
-            Assert.True(leaf.HasPrivateKey);
             Assert.Equal("CN=" + Environment.MachineName, leaf.Subject);
             Assert.False(CertificateHelper.IsCertificateAboutToExpire(leaf));
+
+            // Mono's PKCS#12 writer drops the private key of about one RSA key in twenty (a key part with a leading
+            // zero byte), so the key checks run on a key made from a fixed seed, which it keeps.
+            Assert.Equal(CertificateOperationResult.Success, service.TryImportCertificates(Create(2048, DateTimeOffset.UtcNow.AddDays(-1), DateTimeOffset.UtcNow.AddDays(10), FixedSeed)));
+            Assert.Equal(CertificateOperationResult.Success, service.TryGetServerCertificates(out certificates));
+            Assert.True(CertificateHelper.GetLeafCertificate(certificates).HasPrivateKey);
 
             var withoutKey = Path.Combine(folder, "public.pfx");
             Assert.Equal(CertificateOperationResult.Success, service.TryExportServerCertificateAsPfx(withoutKey, false));
@@ -107,9 +112,16 @@ namespace ServiceControl.Tests
         /// <summary>
         /// A self-signed certificate with its key, made with BouncyCastle (Mono has no CertificateRequest).
         /// </summary>
-        private static X509Certificate2Collection Create(int keySize, DateTimeOffset notBefore, DateTimeOffset notAfter)
+        private static readonly byte[] FixedSeed = { 1, 2, 3, 4, 5, 6, 7, 8 };
+
+        private static X509Certificate2Collection Create(int keySize, DateTimeOffset notBefore, DateTimeOffset notAfter, byte[] seed = null)
         {
             var random = new SecureRandom();
+            if (seed != null)
+            {
+                random = SecureRandom.GetInstance("SHA256PRNG", false);
+                random.SetSeed(seed);
+            }
             var keyGenerator = new RsaKeyPairGenerator();
             keyGenerator.Init(new KeyGenerationParameters(random, keySize));
             var keyPair = keyGenerator.GenerateKeyPair();

@@ -118,10 +118,15 @@ namespace Telvonex.DependencyInjection
             foreach (var registration in registrations)
                 registration();
 
+            // The container hands out itself to the classes that take it (IContainer, IResolver).
+            AutofacContainer container = null;
+            builder.Register(context => container).As<IContainer>().As<IResolver>().ExternallyOwned();
+
             if (constructionTimeoutHandler != null)
                 ConstructionTimeoutWatch.Attach(builder, constructionTimeoutHandler);
 
-            return new AutofacContainer(builder.Build());
+            container = new AutofacContainer(builder.Build());
+            return container;
         }
 
         private void RegisterAllTypesInAssembly(Assembly assembly)

@@ -72,6 +72,21 @@ namespace AcsService
             this.serverController.StopServer();
         }
 
+        /// <summary>
+        /// Asks the service control manager for the extra time; Mono's service host has none to ask
+        /// and does not implement the call, so there the service runs without it.
+        /// </summary>
+        private new void RequestAdditionalTime(int milliseconds)
+        {
+            try
+            {
+                base.RequestAdditionalTime(milliseconds);
+            }
+            catch (NotImplementedException)
+            {
+            }
+        }
+
         protected override void OnShutdown()
         {
             // Called on system shutdown because CanShutdown is set; OnStop is not called in that

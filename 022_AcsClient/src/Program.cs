@@ -11,7 +11,6 @@ using Telvonex.ClientCommunication;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.Core.Logging;
 using Telvonex.DependencyInjection;
-using Telvonex.MediaEngine.Services.Rendering;
 using Telvonex.MediaEngine.Streaming;
 using Telvonex.Remoting.Client;
 using Telvonex.UI.UIDispatcher;
@@ -350,7 +349,9 @@ internal static class Program
     {
         // These types are kept out of the assembly scan, so resolving them from the container is
         // not possible unless registered elsewhere.
-        builder.ExcludedTypes(typeof(IRenderService), typeof(IStreamController), typeof(AsyncVirtualizingCollection<>), typeof(VirtualizingCollection<>), typeof(AggregatedFetchHelper<,>), typeof(IConcurrentObservableCollection<>), typeof(ConcurrentObservableCollection<>), typeof(System.Threading.Tasks.Sources.IValueTaskSource<bool>), typeof(Client.Common.Snapshots.PosterFrame));
+        builder.ExcludedTypes(typeof(IStreamController), typeof(AsyncVirtualizingCollection<>), typeof(VirtualizingCollection<>), typeof(AggregatedFetchHelper<,>), typeof(IConcurrentObservableCollection<>), typeof(ConcurrentObservableCollection<>), typeof(System.Threading.Tasks.Sources.IValueTaskSource<bool>), typeof(Client.Common.Snapshots.PosterFrame));
+        // Event arguments are no services (Telvonex.Net's WS-Discovery ones take System.ServiceModel.Discovery types, which .NET lacks).
+        builder.AddIsExcluded(type => typeof(EventArgs).IsAssignableFrom(type));
 
         // If there's any service that AcsClient is creating that is using mvvm or any other kind of feature that will require not running on a ui thread. Make sure such dependant service is registered with a lazy resolver (by passing it as a lambda or resolving it when needed).
         builder.RegisterAllTypesInAssemblies(
@@ -361,6 +362,7 @@ internal static class Program
             "Telvonex.MediaEngine.UI",
             "Telvonex.MediaStreaming",
             "Telvonex.Net",
+            "Telvonex.Vapix",
             "Telvonex.Web",
             "Telvonex.RemoteAccess",
             "Telvonex.UI",
@@ -373,6 +375,7 @@ internal static class Program
             "ClientService",
             "Client",
             "AcsConfig",
+            "AcsCore",
             "Shared.VideoProcessing",
             "AcsClient"
         );

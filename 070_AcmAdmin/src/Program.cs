@@ -108,6 +108,8 @@ namespace AcmAdmin
 
             builder.RegisterAsSingleInstance<AcmAdminConfiguration>();
             builder.Register<AcmServerStatusEventConfig>();
+            // The tools tab's system report command asks 087's theme service, which takes the theme selector.
+            builder.RegisterAsSingleInstance<Telvonex.UI.Components.ThemeSelectorService>();
 
             // Created once outside the container, so every resolve returns the same instance bound
             // to the global shutdown event name.
@@ -188,6 +190,7 @@ namespace AcmAdmin
             SettingsService.Register<IProductInformation>(productInformation);
             SettingsService.Register<IClientProxySettings>(new ClientRegistryAccessor());
             SettingsService.Register<ILocations>(locations);
+            SettingsService.Register<IDatabaseInformation>(new AcmDatabaseInformation(productInformation));
             SettingsService.Register<IServerAdminSettings>(new ServerRegistryAccessor(false));
             SettingsService.Register<IServerDefaultValues>(new AcmServerDefaultValues(locations));
         }

@@ -18,7 +18,7 @@ namespace Lannetor.Component;
 /// The component's start: HTTPS on 127.0.0.1 at the ACS base port + 38 with the ACS web server
 /// certificate, the registrations of Config/ServiceRegistrations, the database made ready, then
 /// the api/* routes and WebSockets. "GenerateConfigurationSheetContent" writes the configuration
-/// sheet and exits.
+/// sheet once the database is ready and exits.
 /// </summary>
 public class Program
 {
@@ -54,12 +54,12 @@ public class Program
         builder.Services.AddScoped<IBffShortcutService, BffShortcutService>();
 
         var app = builder.Build();
+        // The sheet reads the database too, so its connection string is set from the broker first.
+        await DatabaseRegistrator.CreateDbIfNotExistsAsync(app);
         if (args.Contains(ComponentConfiguration.GenerateConfigurationSheetContent))
         {
             return await GenerateConfigurationSheetContent.GenerateHtmlAsync(app, CancellationToken.None);
         }
-
-        await DatabaseRegistrator.CreateDbIfNotExistsAsync(app);
 
         app.UseRequestLocalization();
         app.UseCors("ComponentFrontend");

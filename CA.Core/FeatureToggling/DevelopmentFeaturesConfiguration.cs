@@ -8,7 +8,8 @@ namespace CA.Core.FeatureToggling
 {
     /// <summary>
     /// Sets development toggles from the command line: a toggle of the product given as name or name=true/false
-    /// (with or without leading dashes) is switched on or off for this process.
+    /// (with or without leading dashes) is switched on or off for this process. No argument switches a licence
+    /// warning off (IgnoreLicenseWarnings).
     /// </summary>
     public static class DevelopmentFeaturesConfiguration
     {
@@ -21,6 +22,7 @@ namespace CA.Core.FeatureToggling
         public static void Apply(IEnumerable<string> args, TelvonexProductType telvonexProductType)
         {
             var available = new HashSet<string>(DevelopmentFeaturesHelper.GetAvailable(telvonexProductType), StringComparer.OrdinalIgnoreCase);
+            available.Remove(nameof(DevelopmentFeatures.IgnoreLicenseWarnings));
             foreach (var arg in args ?? Enumerable.Empty<string>())
             {
                 var word = arg.TrimStart('-', '/');

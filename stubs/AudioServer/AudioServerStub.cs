@@ -3,7 +3,15 @@
 // (CONNECT -> CONNECTED, SUBSCRIBE id/destination, MESSAGE frames with a JSON-RPC payload).
 // The server always reports itself unlicensed. POST /stub/notify/{topic} {"action":..,"data":..}
 // sends a notification to the subscribers of that topic.
+// The v1.1 routes the component calls keep what they are given, in memory: targets, volume
+// controllers and audio files are put in by POST /stub/{targets|volumeControllers|audioFiles}
+// (a JSON object with its "id", as the server would list it); GET lists them, PATCH a target sets
+// "enabled", PATCH a volume controller sets "volumeOffset" or "muted", offsetVolume adds to the
+// offset (422 with messageParams [max, min] outside the controller's limits), toggleMute flips
+// "muted". Audio sessions (WS) and one-shot plays of audio files (HTTP) are made by POST, listed and
+// deleted; ws/send keeps the audio a session is sent, ws/recv sends it back, ws/sendrecv echoes.
 using System.Collections.Concurrent;
+using System.Globalization;
 using System.Net;
 using System.Net.WebSockets;
 using System.Security.Cryptography;
@@ -84,6 +92,123 @@ public static class AudioServerStub
                 subscribers.TryRemove(socket, out _);
             }
         });
+        var store = new ConcurrentDictionary<string, ConcurrentDictionary<string, JsonObject>>(StringComparer.Ordinal);
+        ConcurrentDictionary<string, JsonObject> Collection(string name) => store.GetOrAdd(name, _ => new ConcurrentDictionary<string, JsonObject>());
+        var sessionAudio = new ConcurrentDictionary<string, List<byte[]>>();
+        var sessionCount = 0;
+        IResult List(string name) => Results.Json(Collection(name).Values.Select(item => item.DeepClone()).ToList());
+        IResult Found(string name, string id, Action<JsonObject> change)
+        {
+            if (!Collection(name).TryGetValue(id, out var item))
+            {
+                return Results.NotFound();
+            }
+
+            lock (item)
+            {
+                change(item);
+                return Results.Json(item.DeepClone());
+            }
+        }
+
+        foreach (var name in new[] { "targets", "volumeControllers", "audioFiles" })
+        {
+            app.MapPost("/stub/" + name, (JsonObject item) =>
+            {
+                Collection(name)[item["id"]!.GetValue<string>()] = item;
+                return Results.Json(item);
+            });
+            app.MapGet("/api/v1.1/" + name, () => List(name));
+        }
+
+        app.MapGet("/api/v1.1/targets/{id}", (string id) => Found("targets", id, _ => { }));
+        app.MapPatch("/api/v1.1/targets/{id}", (string id, JsonObject change) => Found("targets", id, target => target["enabled"] = change["enabled"]!.GetValue<bool>()));
+        app.MapPatch("/api/v1.1/volumeControllers/{id}", (string id, JsonObject change) => change.ContainsKey("volumeOffset")
+            ? SetVolumeOffset(Collection("volumeControllers"), id, _ => double.Parse(change["volumeOffset"]!.ToString(), CultureInfo.InvariantCulture))
+            : Found("volumeControllers", id, controller => controller["muted"] = change["muted"]!.GetValue<bool>()));
+        app.MapPost("/api/v1.1/volumeControllers/{id}/offsetVolume", (string id, JsonObject change) =>
+            SetVolumeOffset(Collection("volumeControllers"), id, offset => offset + double.Parse(change["volumeOffset"]!.ToString(), CultureInfo.InvariantCulture)));
+        app.MapPost("/api/v1.1/volumeControllers/{id}/toggleMute", (string id) => Found("volumeControllers", id, controller => controller["muted"] = !(controller["muted"]?.GetValue<bool>() ?? false)));
+
+        JsonObject NewSession(string type, JsonNode? targets, JsonNode? prio) => new()
+        {
+            ["id"] = "as_" + Interlocked.Increment(ref sessionCount).ToString(CultureInfo.InvariantCulture),
+            ["type"] = type,
+            ["targets"] = targets?.DeepClone() ?? new JsonArray(),
+            ["prio"] = prio?.DeepClone(),
+        };
+        app.MapGet("/api/v1.1/audioSessions", () => List("audioSessions"));
+        app.MapPost("/api/v1.1/audioSessions", (JsonObject request) =>
+        {
+            var session = NewSession(request["type"]?.GetValue<string>() ?? "WS", request["targets"], request["prio"]);
+            if (request["duplexDevice"] is JsonObject duplexDevice)
+            {
+                session["duplexDevice"] = duplexDevice.DeepClone();
+            }
+
+            Collection("audioSessions")[session["id"]!.GetValue<string>()] = session;
+            return Results.Json(session);
+        });
+        app.MapPost("/api/v1.1/audioSessions/oneshotPlayAudioFiles", (JsonObject request) =>
+        {
+            var missing = request["fileIds"]?.AsArray().Select(id => id!.GetValue<string>()).Where(id => !Collection("audioFiles").ContainsKey(id)).ToList() ?? [];
+            if (missing.Count > 0)
+            {
+                return Results.Json(new { error = new { message = "unknown audio files", messageParams = missing } }, statusCode: StatusCodes.Status422UnprocessableEntity);
+            }
+
+            var session = NewSession("HTTP", request["targets"], request["prio"]);
+            session["fileIds"] = request["fileIds"]?.DeepClone();
+            session["repeat"] = request["repeat"]?.DeepClone();
+            Collection("audioSessions")[session["id"]!.GetValue<string>()] = session;
+            return Results.Json(session);
+        });
+        app.MapDelete("/api/v1.1/audioSessions/{id}", (string id) =>
+        {
+            sessionAudio.TryRemove(id, out _);
+            return Collection("audioSessions").TryRemove(id, out _) ? Results.NoContent() : Results.NotFound();
+        });
+        app.Map("/api/v1.1/audioSessions/{id}/ws/{mode}", async (HttpContext context, string id, string mode) =>
+        {
+            if (!context.WebSockets.IsWebSocketRequest || !Collection("audioSessions").ContainsKey(id))
+            {
+                context.Response.StatusCode = context.WebSockets.IsWebSocketRequest ? StatusCodes.Status404NotFound : StatusCodes.Status400BadRequest;
+                return;
+            }
+
+            using var socket = await context.WebSockets.AcceptWebSocketAsync();
+            var audio = sessionAudio.GetOrAdd(id, _ => []);
+            if (mode == "recv")
+            {
+                byte[][] chunks;
+                lock (audio) chunks = audio.ToArray();
+                foreach (var chunk in chunks)
+                {
+                    await socket.SendAsync(chunk, WebSocketMessageType.Binary, true, context.RequestAborted);
+                }
+
+                await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "end of session audio", CancellationToken.None);
+                return;
+            }
+
+            var buffer = new byte[8192];
+            while (socket.State == WebSocketState.Open)
+            {
+                var result = await socket.ReceiveAsync(buffer, context.RequestAborted);
+                if (result.MessageType == WebSocketMessageType.Close)
+                {
+                    await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "bye", CancellationToken.None);
+                    return;
+                }
+
+                var chunk = buffer[..result.Count];
+                lock (audio) audio.Add(chunk);
+                if (mode == "sendrecv")
+                {
+                    await socket.SendAsync(chunk, WebSocketMessageType.Binary, result.EndOfMessage, context.RequestAborted);
+                }
+            }
+        });
         app.MapPost("/stub/notify/{topic}", async (string topic, JsonObject body) =>
         {
             var payload = new JsonObject
@@ -106,6 +231,29 @@ public static class AudioServerStub
             return Results.Json(new { sent });
         });
         return app;
+    }
+
+    /// <summary>Sets a volume controller's offset from its current one; outside its limits 422 with messageParams [max, min].</summary>
+    private static IResult SetVolumeOffset(ConcurrentDictionary<string, JsonObject> controllers, string id, Func<double, double> offset)
+    {
+        if (!controllers.TryGetValue(id, out var controller))
+        {
+            return Results.NotFound();
+        }
+
+        lock (controller)
+        {
+            var max = controller["maxPositiveVolumeOffset"]?.GetValue<double>() ?? double.MaxValue;
+            var min = controller["maxNegativeVolumeOffset"]?.GetValue<double>() ?? double.MinValue;
+            var value = offset(controller["volumeOffset"]?.GetValue<double>() ?? 0);
+            if (value > max || value < min)
+            {
+                return Results.Json(new { error = new { message = "volume offset out of range", messageParams = new[] { max, min } } }, statusCode: StatusCodes.Status422UnprocessableEntity);
+            }
+
+            controller["volumeOffset"] = value;
+            return Results.Json(controller.DeepClone());
+        }
     }
 
     private static async Task ServeStompAsync(WebSocket socket, ConcurrentDictionary<string, string> topics, CancellationToken ct)

@@ -78,7 +78,7 @@ namespace AcmService.Tests
             });
 
             var backup = Assert.Single(backups);
-            Assert.Equal("ADM", backup.Key);
+            Assert.Equal("adm.fdb", backup.Key);
             Assert.Equal("database content", File.ReadAllText(backup.Value));
             Assert.False(File.Exists(olderBackup));
             Assert.Single(Directory.GetFiles(backupFolder));

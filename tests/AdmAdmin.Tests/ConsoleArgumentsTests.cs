@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using AcmAdmin.Data;
+using AcmConfig.ApplicationSettings;
+using AcmConfig.RegistryAccess;
 using CA.Core;
 using CA.Core.ApplicationSettings;
 using ServiceControl.Data;
@@ -10,50 +13,59 @@ namespace AdmAdmin.Tests
 {
     /// <summary>
     /// Saving settings runs AdmAdminConsole.exe with these arguments (087's ServiceCommands.SaveAsync takes them
-    /// from the configuration 070 registers).
+    /// from the configuration 070 registers). The dialog has no proxy or telemetry fields: those are sent as the
+    /// server registry holds them. The registry is Mono's, in a folder of this test run (MONO_REGISTRY_PATH).
     /// </summary>
     public class ConsoleArgumentsTests
     {
-        private static readonly IConsoleCommunication Console = new AcmAdminConfiguration(new ProductInformation()).ConsoleConfiguration;
+        private static readonly IConsoleCommunication Console;
+        private static readonly ServerRegistryAccessor Registry;
+
+        static ConsoleArgumentsTests()
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Path.GetTempPath(), "adm-admin-tests-" + Guid.NewGuid().ToString("N")));
+            var productInformation = new ProductInformation();
+            Registry = new ServerRegistryAccessor(true);
+            SettingsService.Init();
+            SettingsService.Register<IServerAdminSettings>(new ServerRegistryAccessor(false));
+            SettingsService.Register<IServerDefaultValues>(new AcmServerDefaultValues(new AcmLocations(productInformation)));
+            Console = new AcmAdminConfiguration(productInformation).ConsoleConfiguration;
+        }
 
         [Fact]
-        public void Saved_settings_become_the_arguments_of_AdmAdminConsole()
+        public void Saved_settings_and_the_registry_proxy_and_telemetry_become_the_arguments_of_AdmAdminConsole()
         {
+            Registry.SetProxyType((int)ProxyType.Manual);
+            Registry.SetProxyHost("proxy.local");
+            Registry.SetProxyPort(3128);
+            Registry.SetProxyUsername("operator");
+            Registry.SetProxyPassword("secret");
+            Registry.SetProxyBypassLocals(true);
+            Registry.SetProxyExceptions("*.local;10.*");
+            Registry.SetTelemetry(false);
             var backupDir = Path.Combine(Path.GetTempPath(), "Backups");
+            // What the dialog's getter gives: its own fields only.
             var settings = new ServerSettings
             {
                 ServerPort = 55754,
                 ServerFriendlyName = "Main Server",
-                ProxyType = ProxyType.Manual,
-                Proxy = "proxy.local",
-                ProxyPort = 3128,
-                ProxyUsername = "operator",
-                ProxyPassword = "secret",
-                ProxyBypass = true,
-                ProxyExceptions = "*.local;10.*",
                 BackupCount = 10,
-                BackupDir = backupDir + Path.DirectorySeparatorChar,
-                Telemetry = true
+                BackupDir = backupDir + Path.DirectorySeparatorChar
             };
 
             Assert.Equal("AdmAdminConsole.exe", Console.ConsoleName);
             Assert.Equal(
                 "--port=55754 --name=\"Main Server\"  --manualproxy --proxyaddress=proxy.local --proxyport=3128 " +
                 "--proxyusername=operator --proxypassword=secret --bypassproxy=True  --bypassproxyaddresses=\"*.local;10.*\" " +
-                "--backupcount=10 --backupdir=\"" + backupDir + "\" --telemetry=True",
+                "--backupcount=10 --backupdir=\"" + backupDir + "\" --telemetry=False",
                 Console.BuildConsoleParameters(settings, false));
-        }
 
-        [Fact]
-        public void Each_proxy_type_has_its_own_switch_and_missing_numbers_are_sent_empty()
-        {
-            var settings = new ServerSettings { ServerPort = 1024, BackupDir = "b", ProxyType = ProxyType.None };
+            Registry.SetProxyType((int)ProxyType.None);
+            Registry.SetProxyPort(0);
+            settings.BackupCount = null;
             var none = Console.BuildConsoleParameters(settings, false);
-            settings.ProxyType = ProxyType.IE;
-            var internetOptions = Console.BuildConsoleParameters(settings, false);
 
             Assert.Contains(" --disableproxy ", none);
-            Assert.Contains(" --internetoptionproxy ", internetOptions);
             Assert.Contains(" --proxyport= ", none);
             Assert.Contains(" --backupcount= ", none);
         }

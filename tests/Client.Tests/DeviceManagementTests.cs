@@ -32,6 +32,8 @@ using Client.Management.Restart.Private;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.ClientCommunication.Servers;
+using Telvonex.Remoting;
+using Telvonex.Remoting.Common;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
@@ -94,9 +96,9 @@ namespace Client.Tests
                 asked = new List<string> { ((ServerIdDto)args[0]).ServerId.ToString(), (string)args[1], args[2].ToString(), (string)args[3] };
                 return Task.FromResult<IList<string>>(new List<string> { "10.0.0.200", "10.0.0.10", "10.0.0.9" });
             });
-            var caller = new FakeRemoteCaller<IAssignIPAddressFacade>(facade);
+            var servers = new ConnectedServers();
 
-            var free = await new AssignIpAddressFacadeCaller(caller).FindFreeAddressesAsync(ServerA, "10.0.0.2-10.0.0.254", 2, "255.255.255.0", CancellationToken.None);
+            var free = await new AssignIpAddressFacadeCaller(servers.Caller(facade)).FindFreeAddressesAsync(ServerA, "10.0.0.2-10.0.0.254", 2, "255.255.255.0", CancellationToken.None);
             var lowest = free.OrderBy(address => address, new IPAddressComparer()).Take(2).ToList();
             var sent = Client.Common.Cameras.Data.DtoDOConverter.ConvertToDeviceIPSettingsDtoList(new List<SetIPSettings>
             {
@@ -104,7 +106,7 @@ namespace Client.Tests
                 new SetIPSettings(8, false, lowest[1], "255.255.255.0", "10.0.0.1"),
             });
 
-            Assert.Equal(new[] { ServerA }, caller.Servers);
+            Assert.Equal(new[] { ServerA }, servers.Called);
             Assert.Equal(new[] { ((Guid)ServerA).ToString(), "10.0.0.2-10.0.0.254", "2", "255.255.255.0" }, asked);
             Assert.Equal(new[] { "10.0.0.9", "10.0.0.10" }, lowest);
             Assert.Equal(new[] { 7, 8 }, sent.Select(dto => dto.DeviceId));
@@ -252,17 +254,18 @@ namespace Client.Tests
         public async Task Restart_StartsTheJobOnEveryRelevantServer_AndRefusesAnEmptySelection()
         {
             var restarted = new List<IdDto>();
-            var caller = new FakeRemoteCaller<IRestartFacade>(Fake<IRestartFacade>.Create((name, args) =>
+            var servers = new ConnectedServers();
+            var service = new RestartService(servers.Caller(Fake<IRestartFacade>.Create((name, args) =>
             {
                 restarted.AddRange((IEnumerable<IdDto>)args[0]);
                 return Task.FromResult(0);
-            }), ServerA, ServerB);
-            var service = new RestartService(caller);
+            })));
             var devices = new[] { new IdDto((Guid)ServerA, 4) };
 
             await service.RestartDevicesAsync(devices);
 
             Assert.Equal(new[] { devices[0], devices[0] }, restarted);
+            Assert.Equal(new[] { ServerA, ServerB }, servers.Called);
             await Assert.ThrowsAsync<ArgumentException>(() => service.RestartDevicesAsync(new IdDto[0]));
             Assert.Equal(2, restarted.Count);
         }
@@ -415,56 +418,32 @@ namespace Client.Tests
             }
         }
 
-        /// <summary>Calls the facade for the server asked, or for each relevant server, and notes the servers.</summary>
-        private sealed class FakeRemoteCaller<TFacade> : IRemoteCaller<TFacade>
+        /// <summary>
+        /// The client's remote caller over a remoting client that runs each call here and notes the server whose
+        /// address it was sent to; ServerA and ServerB are connected.
+        /// </summary>
+        private sealed class ConnectedServers
         {
-            private readonly TFacade facade;
-            private readonly ServerId[] relevantServers;
-
-            public FakeRemoteCaller(TFacade facade, params ServerId[] relevantServers)
+            private readonly Dictionary<ServerId, RemoteUri> addresses = new Dictionary<ServerId, RemoteUri>
             {
-                this.facade = facade;
-                this.relevantServers = relevantServers;
-            }
+                [ServerA] = new RemoteUri(new Uri("net.tcp://127.0.0.1:55756/"), null, null),
+                [ServerB] = new RemoteUri(new Uri("net.tcp://127.0.0.1:55757/"), null, null),
+            };
 
-            public List<ServerId> Servers { get; } = new List<ServerId>();
+            public List<ServerId> Called { get; } = new List<ServerId>();
 
-            public IRemoteCall<TResult> CallAsync<TResult>(Func<TFacade, Task<TResult>> call, CancellationToken ct = default) => new Call<TResult>(this, () => call(facade));
-
-            public IRemoteCall CallAsync(Func<TFacade, Task> call, CancellationToken ct = default) => new Call<int>(this, async () => { await call(facade); return 0; });
-
-            public IRemoteCall<TResult> CallAsync<TResult>(Func<TFacade, WindowsClientApi.Common.RemoteAsync.CancellableTaskDto<TResult>> call, CancellationToken ct = default) => throw new NotSupportedException();
-
-            public IRemoteCall<TResult> CallAsync<TResult>(Func<TFacade, WindowsClientApi.Common.RemoteAsync.TaskDto<TResult>> call, CancellationToken ct = default) => throw new NotSupportedException();
-
-            public IRemoteCall CallAsync(Func<TFacade, WindowsClientApi.Common.RemoteAsync.TaskDto> call, CancellationToken ct = default) => throw new NotSupportedException();
-
-            private sealed class Call<TResult> : IRemoteCall<TResult>, IRemoteCall
+            public RemoteCaller<TFacade> Caller<TFacade>(TFacade facade)
             {
-                private readonly FakeRemoteCaller<TFacade> caller;
-                private readonly Func<Task<TResult>> run;
-
-                public Call(FakeRemoteCaller<TFacade> caller, Func<Task<TResult>> run)
+                var remotingClient = Fake<IRemotingClient>.Create((name, args) =>
                 {
-                    this.caller = caller;
-                    this.run = run;
-                }
-
-                public Task<TResult> OnServer(ServerId serverId)
-                {
-                    caller.Servers.Add(serverId);
-                    return run();
-                }
-
-                public Task<TResult> OnCurrentServer() => throw new NotSupportedException();
-
-                public Task<TResult>[] OnRelevantServers() => caller.relevantServers.Select(OnServer).ToArray();
-
-                Task IRemoteCall.OnServer(ServerId serverId) => OnServer(serverId);
-
-                Task IRemoteCall.OnCurrentServer() => OnCurrentServer();
-
-                Task[] IRemoteCall.OnRelevantServers() => OnRelevantServers();
+                    Called.Add(addresses.Single(address => ReferenceEquals(address.Value, args[1])).Key);
+                    return ((Delegate)args[0]).DynamicInvoke();
+                });
+                var connections = Fake<IRemoteServerConnectionService>.Create((name, args) =>
+                    name == nameof(IRemoteServerConnectionService.GetActiveServers) ? addresses.Keys.ToList()
+                    : name == nameof(IRemoteServerConnectionService.TryGetRemoteServerConnection) ? Fake<IRemoteServerConnection>.Create((member, _) => member == "get_RemoteUri" ? addresses[(ServerId)args[0]] : null)
+                    : null);
+                return new RemoteCaller<TFacade>(facade, remotingClient, connections, Fake<IServerSelectionService>.Create(), new EventMessenger());
             }
         }
     }

@@ -170,6 +170,20 @@ namespace Client.Tests
             Assert.Equal(2UL, (await service.GetRecordingStoragesAsync(new ServerId(Server), CancellationToken.None, true)).Single().Free);
         }
 
+        // ---- add device: each discovered row's factory makes the row's tooltip ----
+
+        [Fact]
+        public void AddDeviceRow_ToolTipFactory_MakesTheAcsToolTipOfThatRow()
+        {
+            var builder = new Telvonex.DependencyInjection.ContainerBuilder();
+            builder.Register<Client.Common.UI.Controls.CustomToolTip.Private.AcsPreInstalledCameraToolTipViewModel>();
+            var row = Fake<IDiscoveredDeviceViewModel>.Create();
+
+            var toolTip = builder.Build().Resolve<Func<IDiscoveredDeviceViewModel, Client.Common.UI.Controls.CustomToolTip.IPreInstalledCameraToolTipViewModel>>()(row);
+
+            Assert.Same(row, ((Client.Common.UI.Controls.CustomToolTip.Private.AcsPreInstalledCameraToolTipViewModel)toolTip).DiscoveredDevice);
+        }
+
         // ---- alarm toolbar: the alarm list and its selection ----
 
         [Fact]

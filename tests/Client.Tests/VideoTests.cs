@@ -91,6 +91,50 @@ namespace Client.Tests
         }
 
         [Fact]
+        public async Task MediaStreaming_ExportReadsThePlaybackBody_AndAudioIsPostedAsItIsWritten()
+        {
+            var listenerSocket = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            listenerSocket.Start();
+            var port = ((System.Net.IPEndPoint)listenerSocket.LocalEndpoint).Port;
+            listenerSocket.Stop();
+            using (var listener = new System.Net.HttpListener())
+            {
+                listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+                listener.Start();
+                var server = Task.Run(async () =>
+                {
+                    var download = await listener.GetContextAsync();
+                    var frames = System.Text.Encoding.ASCII.GetBytes("frames of rec 1");
+                    download.Response.OutputStream.Write(frames, 0, frames.Length);
+                    download.Response.Close();
+                    var upload = await listener.GetContextAsync();
+                    var audio = new StreamReader(upload.Request.InputStream).ReadToEnd();
+                    return new[] { download.Request.HttpMethod, download.Request.QueryString["mode"], upload.Request.HttpMethod, upload.Request.QueryString["mode"], audio };
+                });
+                var connections = ConnectionService(connected: true, port: port);
+                var uris = new MediaStreamUriService(connections);
+                var streaming = new MediaStreamingService(connections);
+                var session = new MediaServerSessionRecord("s1", null);
+                var request = new PlaybackRequest(Server, 7, "1", DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow, false, false, session, false, false);
+
+                var read = new List<byte>();
+                var channel = await streaming.GetReadChannelAsync(Server, uris.GetExportPlaybackUri(request), System.Threading.CancellationToken.None);
+                var reader = new Telvonex.MediaStreaming.DataStreaming.DataChannelReader((Telvonex.MediaStreaming.DataStreaming.IExtendedDataChannel)channel);
+                for (var bytes = reader.Read(); bytes != null; bytes = reader.Read())
+                    read.AddRange(bytes);
+                channel.Dispose();
+                using (var upload = await streaming.GetWriteChannelAsync(Server, uris.GetHttpAudioTransmitUri(Server, new WindowsClientApi.Common.IdDto((Guid)Server, 3), session), System.Threading.CancellationToken.None))
+                {
+                    await upload.WriteAsync(System.Text.Encoding.ASCII.GetBytes("pcm1"), System.Threading.CancellationToken.None);
+                    await upload.WriteAsync(System.Text.Encoding.ASCII.GetBytes("pcm2"), System.Threading.CancellationToken.None);
+                }
+
+                Assert.Equal("frames of rec 1", System.Text.Encoding.ASCII.GetString(read.ToArray()));
+                Assert.Equal(new[] { "GET", "playback", "POST", "audiotransmit", "pcm1pcm2" }, await server);
+            }
+        }
+
+        [Fact]
         public void LiveViewUri_QualityTextsAreTheServersValues()
         {
             var service = new MediaStreamUriService(ConnectionService(connected: true));
@@ -139,10 +183,10 @@ namespace Client.Tests
             return new SettingsService(new ISettings[] { settings }, files, files, upgrader, new ThrowingErrorHandler());
         }
 
-        private static IRemoteServerConnectionService ConnectionService(bool connected)
+        private static IRemoteServerConnectionService ConnectionService(bool connected, int port = 8787)
         {
             var connection = Fake<IRemoteServerConnection>.Create((name, args) =>
-                name == "get_Address" ? "127.0.0.1" : name == "get_ServerStreamingPort" ? (object)8787 : null);
+                name == "get_Address" ? "127.0.0.1" : name == "get_ServerStreamingPort" ? (object)port : null);
             return Fake<IRemoteServerConnectionService>.Create((name, args) =>
                 name == "TryGetRemoteServerConnection" && connected && (ServerId)args[0] == Server ? connection : null);
         }

@@ -72,6 +72,39 @@ public class NotificationJobTests
         await webSocketService.StopAsync(CancellationToken.None);
     }
 
+    [Fact]
+    public async Task VolumeOffset_ThroughTheComponentsClient_IsKeptByTheAudioServer_AndBeyondTheLimitsAnswersTheAllowedInterval()
+    {
+        using var certificate = CreateCertificate();
+        var pfx = Path.Combine(Path.GetTempPath(), $"audio-stub-{Guid.NewGuid():N}.pfx");
+        await File.WriteAllBytesAsync(pfx, certificate.Export(X509ContentType.Pfx, ""));
+        var port = FreePort();
+        await using var audioServer = AudioServer.AudioServerStub.Build(port, pfx, "admin", "secret");
+        await audioServer.StartAsync();
+        using var http = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true });
+        var controller = new { id = "vc_1", niceName = "Hall", allowMute = true, volumeOffset = 0.0, muted = false, targets = new[] { "zon_2" }, contentClasses = Array.Empty<object>(), maxPositiveVolumeOffset = 6, maxNegativeVolumeOffset = -30 };
+        (await http.PostAsJsonAsync($"https://127.0.0.1:{port}/stub/volumeControllers", controller)).EnsureSuccessStatusCode();
+
+        var services = new ServiceCollection();
+        services.AddLogging();
+        services.AddSingleton<ITelemetryAggregationService, TelemetryAggregationService>();
+        services.AddSingleton<ITelemetryService, TelemetryService>();
+        services.AddSingleton<ISettingsService>(new FixedSettings(new AamSettingsDto { Url = $"https://127.0.0.1:{port}", Username = "admin", Password = "secret", CertificateThumbprint = certificate.Thumbprint }));
+        services.AddScoped<CertificateService>();
+        services.ConfigureHttpClients();
+        await using var provider = services.BuildServiceProvider(true);
+        await using var scope = provider.CreateAsyncScope();
+        var client = scope.ServiceProvider.GetRequiredService<Lannetor.Component.Core.VolumeControllers.Client.IVolumeControllerClient>();
+
+        var applied = await client.SetVolumeControllerOffsetAsync("vc_1", new() { VolumeOffset = "2.5" }, CancellationToken.None);
+        var refused = await client.SetVolumeControllerOffsetAsync("vc_1", new() { VolumeOffset = "4" }, CancellationToken.None);
+
+        Assert.True(applied.Success);
+        Assert.False(refused.Success);
+        Assert.Equal(("6", "-30"), (refused.MaxValue, refused.MinValue));
+        Assert.Equal(2.5, Assert.Single(await client.GetVolumeControllersAsync(CancellationToken.None)).VolumeOffset);
+    }
+
     private static X509Certificate2 CreateCertificate()
     {
         using var key = RSA.Create(2048);

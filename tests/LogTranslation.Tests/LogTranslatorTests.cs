@@ -80,5 +80,23 @@ namespace LogTranslation.Tests
 
             Assert.Contains("audio", translated);
         }
+
+        [Fact]
+        public void StreamingProfileChangeListsOldAndNewValues()
+        {
+            var keys = new Dictionary<LogKey, string>
+            {
+                { LogKey.SourceName, "Cam1" },
+                { LogKey.VideoStreamingProfileResolutionFrom, "1280x720" },
+                { LogKey.VideoStreamingProfileResolutionTo, "1920x1080" },
+                { LogKey.VideoStreamingProfileFpsTo, "30" },
+            };
+
+            var text = logTranslator.ToDescription(keys, DetailedLogType.VideoStreamingProfileChangeHigh);
+
+            Assert.Contains("Cam1", text);
+            Assert.Contains("Resolution: 1280x720 to 1920x1080", text);
+            Assert.Contains("Frame rate: Unknown to 30", text);
+        }
     }
 }

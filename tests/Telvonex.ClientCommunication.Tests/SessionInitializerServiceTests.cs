@@ -8,10 +8,12 @@ using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 using AcsServerHost;
+using CA.Core;
 using CA.Core.ApplicationSettings;
 using CA.Core.FeatureToggling;
 using CA.Core.FileSystem;
 using CA.Core.Net;
+using CA.Core.Reflection;
 using Moq;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.ClientCommunication.Connection.Exceptions;
@@ -20,6 +22,8 @@ using Telvonex.ClientCommunication.Connection.Private.CertificateValidation;
 using Telvonex.ClientCommunication.Connection.Private.EventHandling;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
+using Telvonex.Core.DependencyInjection;
+using Telvonex.DependencyInjection;
 using Telvonex.Remoting.Client;
 using Telvonex.Remoting.Common;
 using WindowsClientApi.Common.Remoting;
@@ -84,6 +88,37 @@ namespace Telvonex.ClientCommunication.Tests
             await WaitUntilAsync(() => server.Sessions.Count == 0);
         }
 
+        /// <summary>
+        /// The ACM client (028/062) joins the session code with its own registrations: ACM's server defaults, which
+        /// refuse the reverse proxy offset ACM has no use for.
+        /// </summary>
+        [Fact]
+        public async Task AcmClientLogsOnThroughItsOwnRegistrations()
+        {
+            // (AcmProductInformation reads the entry assembly's version, which a test host lacks: its names as AdmConfig gives them)
+            var productInformation = Mock.Of<IProductInformation>(p => p.CompanyName == "Telvonex Communications" && p.ProductName == "TELVONEX Device Manager" && p.TelvonexProduct == TelvonexProduct.Acm);
+
+            var builder = new ContainerBuilder();
+            builder.AddIsExcluded(t => Reflect.HasAttribute(t, typeof(AcsOnlyAttribute)));
+            builder.RegisterAllTypesInAssemblies("Telvonex.Remoting", "Telvonex.ClientCommunication", "CA.Core", "AdmConfig");
+            builder.RegisterAsSingleInstance<ProtocolVersion>();
+            builder.RegisterAsSingleInstance<IProductInformation>(productInformation);
+            builder.RegisterAsSingleInstance<IClientInformationService>(new TestClientInformation());
+            // (the client assembly's server name lookup; pinning asks it only for names, not for 127.0.0.1)
+            builder.RegisterAsSingleInstance(Mock.Of<IServerNameLookupService>());
+            builder.RegisterAsSingleInstance(FileVersionUtilities());
+            FacadeInterfaceRegistration.RegisterRemoteInterfaces(builder);
+
+            using (var container = builder.Build())
+            {
+                ServiceResolver.SetDefaultResolver(container);
+                var session = await container.Resolve<ISessionInitializerService>().ConnectAsync(ContactData(Password), ServerId.Empty, CancellationToken.None);
+
+                Assert.Equal((ServerId)server.ServerId, session.ServerId);
+                Assert.Equal(1, server.Sessions.Count);
+            }
+        }
+
         [Fact]
         public async Task WrongPasswordIsRefused()
         {
@@ -121,19 +156,13 @@ namespace Telvonex.ClientCommunication.Tests
             serverDefaults.SetupGet(d => d.DefaultRemotingBasePort).Returns(55756);
             serverDefaults.SetupGet(d => d.DefaultRemotingTcpPortOffset).Returns(2);
             serverDefaults.SetupGet(d => d.ReverseProxyPortFallbackOffset).Returns(3);
-            var fileVersion = new Mock<IFileVersionInfo>();
-            fileVersion.Setup(f => f.ToFileVersion()).Returns(new Version(0, 0, 0));
-            var fileVersionUtilities = new Mock<IFileVersionUtilities>();
-
-            fileVersionUtilities.Setup(f => f.GetInfoForEntryAssembly()).Returns(fileVersion.Object);
-
             return new SessionInitializerService(
                 sessionFacade,
                 Facade<IVersionFacade>(),
                 Facade<IServerInformationFacade>(),
                 new TestClientInformation(),
                 new SessionProvider(sessionFacade, new ServerEventReceiver(Facade<IEventSubscriptionFacade>()), remotingClient, () => new ServerEventMessenger(messenger)),
-                fileVersionUtilities.Object,
+                FileVersionUtilities(),
                 new ProtocolVersion(),
                 remotingClient,
                 serverDefaults.Object,
@@ -142,7 +171,20 @@ namespace Telvonex.ClientCommunication.Tests
                     () => new IgnoreCertificateValidator(),
                     protocol => new PinnedCertificateValidator(pinning, developmentFeatures, Mock.Of<IServerNameLookupService>())),
                 new ServicePrincipalNameService(new ServicePrincipalNamesWrapper(), Mock.Of<IDnsWrapper>()),
-                developmentFeatures);
+                developmentFeatures,
+                Mock.Of<IProductInformation>());
+        }
+
+        /// <summary>
+        /// The client's file version; the test host has no entry assembly to read it from.
+        /// </summary>
+        private static IFileVersionUtilities FileVersionUtilities()
+        {
+            var fileVersion = new Mock<IFileVersionInfo>();
+            fileVersion.Setup(f => f.ToFileVersion()).Returns(new Version(0, 0, 0));
+            var fileVersionUtilities = new Mock<IFileVersionUtilities>();
+            fileVersionUtilities.Setup(f => f.GetInfoForEntryAssembly()).Returns(fileVersion.Object);
+            return fileVersionUtilities.Object;
         }
 
         private ServerContactData ContactData(string password) =>

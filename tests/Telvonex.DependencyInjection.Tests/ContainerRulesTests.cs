@@ -104,6 +104,25 @@ namespace Telvonex.DependencyInjection.Tests
         }
     }
 
+    // Like the service-control programs' App: the parameterless constructor is only there for generated code.
+    internal class ContainerUser
+    {
+        public ContainerUser(IContainer container, IResolver resolver)
+        {
+            Container = container;
+            Resolver = resolver;
+        }
+
+        public ContainerUser()
+        {
+            throw new NotSupportedException();
+        }
+
+        public IContainer Container { get; }
+
+        public IResolver Resolver { get; }
+    }
+
     public class ContainerRulesTests
     {
         private static IContainer BuildFromThisAssembly(Action<ContainerBuilder> configure = null)
@@ -165,6 +184,17 @@ namespace Telvonex.DependencyInjection.Tests
             var handlers = container.Resolve<System.Collections.Generic.IEnumerable<IHandler>>();
 
             Assert.Equal(new[] { typeof(FirstHandler), typeof(SecondHandler) }, System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Select(handlers, h => h.GetType()), t => t.Name));
+        }
+
+        [Fact]
+        public void A_class_that_takes_the_container_gets_the_built_container()
+        {
+            using var container = BuildFromThisAssembly();
+
+            var user = container.Resolve<ContainerUser>();
+
+            Assert.Same(container, user.Container);
+            Assert.Same(container, user.Resolver);
         }
 
         [Fact]

@@ -3884,13 +3884,13 @@ namespace Client.Properties {
 
         public static string EditViewCommand_Camera_name_cannot_be_updated {
             get {
-                return ResourceManager.GetString("EditViewCommand_Camera_name_cannot_be_updated", resourceCulture);
+                return ResourceManager.GetString("EditViewCommand_Camera_Name_Cannot_Be_Updated", resourceCulture);
             }
         }
 
         public static string EditViewCommand_Changing_camera_name {
             get {
-                return ResourceManager.GetString("EditViewCommand_Changing_camera_name", resourceCulture);
+                return ResourceManager.GetString("EditViewCommand_Changing_Camera_Name", resourceCulture);
             }
         }
 

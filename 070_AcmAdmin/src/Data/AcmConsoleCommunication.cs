@@ -1,6 +1,9 @@
 using System;
 using System.Globalization;
 using System.IO;
+using AcmConfig.ApplicationSettings;
+using AcmConfig.RegistryAccess;
+using CA.Core.ApplicationSettings;
 using CA.Core.Text;
 using ServiceControl.Data;
 using Telvonex.Net;
@@ -37,6 +40,7 @@ namespace AcmAdmin.Data
         /// </summary>
         public string BuildConsoleParameters(ServerSettings serverSettings, bool rebootRequired)
         {
+            ReadProxyAndTelemetry(serverSettings);
             return string.Format(CultureInfo.InvariantCulture,
                                  @"{0}={1} {2}=""{3}""  {4} {5}={6} {7}={8} {9}={10} {11}={12} {13}={14}  {15}=""{16}"" {17}={18} {19}=""{20}"" {21}={22}",
                                  PortArg,
@@ -62,6 +66,25 @@ namespace AcmAdmin.Data
                                  serverSettings.BackupDir.TrimEnd(Path.DirectorySeparatorChar),
                                  TelemetryArg,
                                  serverSettings.Telemetry);
+        }
+
+        /// <summary>
+        /// The service control dialog (087) has no proxy or telemetry fields, so these go to the console as the
+        /// server registry holds them (what AdmAdminConsole wrote last), else as the defaults.
+        /// </summary>
+        private static void ReadProxyAndTelemetry(ServerSettings serverSettings)
+        {
+            var registry = (ServerRegistryAccessor)SettingsService.Get<IServerAdminSettings>();
+            var defaults = (AcmServerDefaultValues)SettingsService.Get<IServerDefaultValues>();
+
+            serverSettings.ProxyType = (ProxyType)(registry.GetProxyType() ?? defaults.DefaultProxyType);
+            serverSettings.Proxy = registry.GetProxyHost() ?? defaults.DefaultProxyHost;
+            serverSettings.ProxyPort = registry.GetProxyPort();
+            serverSettings.ProxyUsername = registry.GetProxyUsername() ?? defaults.DefaultProxyUsername;
+            serverSettings.ProxyPassword = registry.GetProxyPassword() ?? defaults.DefaultProxyPassword;
+            serverSettings.ProxyBypass = registry.GetProxyBypassLocals() ?? defaults.DefaultProxyBypass;
+            serverSettings.ProxyExceptions = registry.GetProxyExceptions() ?? defaults.DefaultProxyExceptions;
+            serverSettings.Telemetry = registry.GetTelemetry() ?? defaults.DefaultTelemetry;
         }
 
         /// <summary>

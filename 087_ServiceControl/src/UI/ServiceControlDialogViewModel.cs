@@ -67,16 +67,29 @@ namespace ServiceControl.UI
 		/// port text, so validation must pass before this is read. The internal reverse-proxy port
 		/// is the HTTP port plus the configured offset: port 8080 with offset 1 gives 8081.
 		/// </summary>
-		private ServerSettings ServerSettings => new ServerSettings
+		private ServerSettings ServerSettings
 		{
-			ServerFriendlyName = GeneralControlViewModel.ServerName,
-			ServerPort = int.Parse(GeneralControlViewModel.ServerHttpPort, CultureInfo.InvariantCulture),
-			ReverseProxyPort = int.Parse(GeneralControlViewModel.ReverseProxyPort, CultureInfo.InvariantCulture),
-			ReverseProxyPortInternal = int.Parse(GeneralControlViewModel.ServerHttpPort, CultureInfo.InvariantCulture) + serverConfiguration.GetReverseProxyPortInternalOffset(),
-			BackupCount = DatabaseControlViewModel.DaysToKeepBackup,
-			BackupDir = DatabaseControlViewModel.BrowseViewModel.Path,
-			IsFirewallConfigured = GeneralControlViewModel.IsFirewallConfigured
-		};
+			get
+			{
+				var settings = new ServerSettings
+				{
+					ServerFriendlyName = GeneralControlViewModel.ServerName,
+					ServerPort = int.Parse(GeneralControlViewModel.ServerHttpPort, CultureInfo.InvariantCulture),
+					BackupCount = DatabaseControlViewModel.DaysToKeepBackup,
+					BackupDir = DatabaseControlViewModel.BrowseViewModel.Path
+				};
+
+				// Only a product with a reverse proxy (not ACM) has these settings.
+				if (GeneralControlViewModel.ShowReverseProxyPortSetting)
+				{
+					settings.ReverseProxyPort = int.Parse(GeneralControlViewModel.ReverseProxyPort, CultureInfo.InvariantCulture);
+					settings.ReverseProxyPortInternal = settings.ServerPort + serverConfiguration.GetReverseProxyPortInternalOffset();
+					settings.IsFirewallConfigured = GeneralControlViewModel.IsFirewallConfigured;
+				}
+
+				return settings;
+			}
+		}
 
 		/// <summary>
 		/// A changed base port needs the database service restarted, not just the main service.
@@ -167,16 +180,22 @@ namespace ServiceControl.UI
 
 		private ServerSettings FetchServerSettings()
 		{
-			return new ServerSettings
+			var settings = new ServerSettings
 			{
 				BackupCount = serverConfiguration.DetermineBackupCount(),
 				BackupDir = serverConfiguration.DetermineBackupDirectory(),
 				ServerFriendlyName = serverConfiguration.DetermineServerFriendlyName(),
-				ServerPort = serverConfiguration.DetermineServerPortNumber(),
-				ReverseProxyPort = serverConfiguration.DetermineReverseProxyPortNumber(),
-				ReverseProxyPortInternal = serverConfiguration.DetermineReverseProxyPortInternalNumber(),
-				IsFirewallConfigured = serverConfiguration.DetermineIsFirewallConfigured()
+				ServerPort = serverConfiguration.DetermineServerPortNumber()
 			};
+
+			if (GeneralControlViewModel.ShowReverseProxyPortSetting)
+			{
+				settings.ReverseProxyPort = serverConfiguration.DetermineReverseProxyPortNumber();
+				settings.ReverseProxyPortInternal = serverConfiguration.DetermineReverseProxyPortInternalNumber();
+				settings.IsFirewallConfigured = serverConfiguration.DetermineIsFirewallConfigured();
+			}
+
+			return settings;
 		}
 
 		private void SaveExecuted(bool wasSuccessful)

@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using CA.Core;
 using CA.Core.ApplicationSettings;
 using CA.Core.FeatureToggling;
@@ -26,10 +28,19 @@ namespace Server.Services.CommandLine
         public CommandLineService(IProductInformation productInformation)
         {
             this.productInformation = productInformation;
-            this.options = new CommandLineOptions(Environment.GetCommandLineArgs().Skip(1).ToArray());
+            this.options = new CommandLineOptions(ProgramArguments());
             this.options.SetOpts(ServerOptions);
             this.options.SetOpts(DevelopmentFeaturesConfiguration.GetAcceptableCommandLineArgs(productInformation.TelvonexProductType));
             this.options.Parse();
+        }
+
+        /// <summary>The arguments after the program's own path; Mono's service host puts its own path and options before it.</summary>
+        private static string[] ProgramArguments()
+        {
+            var args = Environment.GetCommandLineArgs();
+            var programFile = Path.GetFileName(Assembly.GetEntryAssembly().Location);
+            var programIndex = Array.FindIndex(args, arg => arg.EndsWith(programFile, StringComparison.OrdinalIgnoreCase));
+            return args.Skip(Math.Max(programIndex, 0) + 1).ToArray();
         }
 
         public bool IsDefined(string name)

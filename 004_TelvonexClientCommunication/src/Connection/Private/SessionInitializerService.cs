@@ -61,6 +61,7 @@ namespace Telvonex.ClientCommunication.Connection.Private
         private readonly int deprecatedHttpPort;
         private readonly int deprecatedTcpPort;
         private readonly int defaultApiGatewayFallbackPort;
+        private readonly bool routeViaApiGateway;
 
         public SessionInitializerService(
             ISessionFacade sessionFacade,
@@ -74,7 +75,8 @@ namespace Telvonex.ClientCommunication.Connection.Private
             IServerDefaultValues serverDefaultValues,
             ICertificateValidatorCreator certificateValidatorCreator,
             IServicePrincipalNameService servicePrincipalNameService,
-            IDevelopmentFeatures developmentFeatures)
+            IDevelopmentFeatures developmentFeatures,
+            IProductInformation productInformation)
         {
             this.sessionFacade = sessionFacade;
             this.versionFacade = versionFacade;
@@ -89,7 +91,12 @@ namespace Telvonex.ClientCommunication.Connection.Private
             this.developmentFeatures = developmentFeatures;
             deprecatedHttpPort = serverDefaultValues.DefaultRemotingBasePort;
             deprecatedTcpPort = deprecatedHttpPort + serverDefaultValues.DefaultRemotingTcpPortOffset;
-            defaultApiGatewayFallbackPort = serverDefaultValues.DefaultRemotingBasePort + serverDefaultValues.ReverseProxyPortFallbackOffset;
+            // The API gateway is the server's reverse proxy, which ACM has not (its server defaults refuse the offset)
+            routeViaApiGateway = productInformation.TelvonexProduct != TelvonexProduct.Acm && developmentFeatures.RouteViaApiGateway;
+            if (routeViaApiGateway)
+            {
+                defaultApiGatewayFallbackPort = serverDefaultValues.DefaultRemotingBasePort + serverDefaultValues.ReverseProxyPortFallbackOffset;
+            }
 
             clientInformation = clientInformationService.GetClientInformation();
         }
@@ -182,11 +189,11 @@ namespace Telvonex.ClientCommunication.Connection.Private
             List<ConnectionAttempt> list = new List<ConnectionAttempt>();
             if (serverContactData.Port != null)
             {
-                list.Add(new ConnectionAttempt(ProtocolType.Tcp, serverContactData.Port.GetValueOrDefault(), developmentFeatures.RouteViaApiGateway));
+                list.Add(new ConnectionAttempt(ProtocolType.Tcp, serverContactData.Port.GetValueOrDefault(), routeViaApiGateway));
                 return list;
             }
 
-            if (developmentFeatures.RouteViaApiGateway)
+            if (routeViaApiGateway)
             {
                 list.Add(new ConnectionAttempt(ProtocolType.Tcp, DefaultApiGatewayPort, true));
                 list.Add(new ConnectionAttempt(ProtocolType.Tcp, defaultApiGatewayFallbackPort, true));

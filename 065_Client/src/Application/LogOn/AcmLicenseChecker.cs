@@ -7,6 +7,7 @@ namespace Client.Application.LogOn
     /// <summary>
     /// Every log-on result is treated as licensed, without looking at it.
     /// </summary>
+    [Telvonex.Core.DependencyInjection.AcmOnly]
     public class AcmLicenseChecker : ILicenseChecker
     {
         public Task<bool> CheckHasLicenseAsync(LogOnResult logOnResult)

@@ -20,6 +20,7 @@ namespace Client.Application.LogOn
     /// <summary>
     /// An implementation of ILicenseChecker used by ACS.
     /// </summary>
+    [Telvonex.Core.DependencyInjection.AcsOnly]
     public class AcsLicenseChecker : ILicenseChecker
     {
         private readonly ICacheService cacheService;

@@ -47,16 +47,28 @@ namespace ServiceControl.UI.Commands
             setValues.Invoke(DefaultServerSettings);
         }
 
-        private static Data.ServerSettings DefaultServerSettings =>
-            new Data.ServerSettings
+        private static Data.ServerSettings DefaultServerSettings
+        {
+            get
             {
-                BackupCount = ServerDefaultValues.DefaultBackupCount,
-                BackupDir = ServerDefaultValues.DefaultDatabaseBackupDir,
-                ServerFriendlyName = ServerDefaultValues.DefaultFriendlyName,
-                ServerPort = ServerDefaultValues.DefaultRemotingBasePort,
-                ReverseProxyPort = ServerDefaultValues.DefaultReverseProxyPort,
-                ReverseProxyPortInternal = ServerDefaultValues.DefaultReverseProxyPortInternal,
-                IsFirewallConfigured = ServerDefaultValues.IsFirewallConfigured
-            };
+                var settings = new Data.ServerSettings
+                {
+                    BackupCount = ServerDefaultValues.DefaultBackupCount,
+                    BackupDir = ServerDefaultValues.DefaultDatabaseBackupDir,
+                    ServerFriendlyName = ServerDefaultValues.DefaultFriendlyName,
+                    ServerPort = ServerDefaultValues.DefaultRemotingBasePort
+                };
+
+                // ACM's server has no reverse proxy and leaves the firewall alone (its defaults refuse both).
+                if (SettingsService.Get<IProductInformation>().TelvonexProductType != CA.Core.TelvonexProductType.Acm)
+                {
+                    settings.ReverseProxyPort = ServerDefaultValues.DefaultReverseProxyPort;
+                    settings.ReverseProxyPortInternal = ServerDefaultValues.DefaultReverseProxyPortInternal;
+                    settings.IsFirewallConfigured = ServerDefaultValues.IsFirewallConfigured;
+                }
+
+                return settings;
+            }
+        }
     }
 }

@@ -20,6 +20,8 @@ namespace ServiceControl.UI.General
         public GeneralControlViewModel(IIncomingPortsSettings incomingPortsSettings, IServiceControlHelpService serviceControlHelpService)
         {
             this.incomingPortsSettings = incomingPortsSettings;
+            // ACM's server has no reverse proxy and leaves the firewall alone (its settings refuse both).
+            ShowReverseProxyPortSetting = SettingsService.Get<IProductInformation>().TelvonexProductType != CA.Core.TelvonexProductType.Acm;
             ShowFullPortListCommand = new RelayCommand(() =>
             {
                 serviceControlHelpService.ShowHelpTopic(PortListTopic);
@@ -128,7 +130,11 @@ namespace ServiceControl.UI.General
         {
             var maxServerPort = 65535 - incomingPortsSettings.ComponentInternalPortsOffsetEnd;
             RegisterValidators(() => ServerHttpPort, new NotEmptyStringValidation(Resources.Validation_NotEmptyPort), new PortValidation(maxServerPort, 1024));
-            RegisterValidators(() => ReverseProxyPort, new NotEmptyStringValidation(Resources.Validation_NotEmptyPort), new PortValidation(65535, 1));
+            if (ShowReverseProxyPortSetting)
+            {
+                RegisterValidators(() => ReverseProxyPort, new NotEmptyStringValidation(Resources.Validation_NotEmptyPort), new PortValidation(65535, 1));
+            }
+
             RegisterValidators(() => ServerName, new NotEmptyStringValidation(Resources.Validation_NotEmptyServerName));
         }
     }

@@ -68,14 +68,19 @@ namespace SystemReport.Private.Plugins
             foreach (var value in key.GetValueNames())
             {
                 var type = key.GetValueKind(value);
-                // Every value is cast to int. Values that are not DWORDs throw here, which fails
-                // the whole plugin run.
-                var result = (int)key.GetValue(value);
+                // A DWORD is written as eight hex digits, as in a .reg file; any other value as its text.
+                var result = key.GetValue(value) switch
+                {
+                    int dword => dword.ToString("x8", CultureInfo.InvariantCulture),
+                    byte[] binary => BitConverter.ToString(binary),
+                    string[] lines => string.Join(",", lines),
+                    var other => Convert.ToString(other, CultureInfo.InvariantCulture),
+                };
 
                 builder.Append(Environment.NewLine);
 
                 builder.Append(
-                    string.Format(CultureInfo.InvariantCulture, "\"{0}\"={1}:{2}", value, type.ToString().ToLowerInvariant(), result.ToString("x8", CultureInfo.InvariantCulture)));
+                    string.Format(CultureInfo.InvariantCulture, "\"{0}\"={1}:{2}", value, type.ToString().ToLowerInvariant(), result));
                 }
 
             foreach (var subKey in key.GetSubKeyNames())

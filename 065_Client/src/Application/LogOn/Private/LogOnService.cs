@@ -69,6 +69,7 @@ internal class LogOnService : ILogOnService
     private readonly IMyTelvonexSignInService myTelvonexSignInService;
     private readonly IProxyService proxyService;
     private readonly IRemoteAccessV2Service remoteAccessV2Service;
+    private readonly ILicenseChecker licenseChecker;
     private readonly object syncCts = new();
     private CancellationTokenSource logOnAttemptsCts = new();
     private static readonly int TcpPortOffset = 2;
@@ -98,7 +99,8 @@ internal class LogOnService : ILogOnService
         IMyTelvonexSignInService myTelvonexSignInService,
         IProxyService proxyService,
         IRemoteAccessV2Service remoteAccessV2Service,
-        IOauthErrorPropagator oauthErrorPropagator)
+        IOauthErrorPropagator oauthErrorPropagator,
+        ILicenseChecker licenseChecker)
     {
         this.userSettingsService = userSettingsService;
         this.remoteServerConnectionService = remoteServerConnectionService;
@@ -111,6 +113,7 @@ internal class LogOnService : ILogOnService
         this.myTelvonexSignInService = myTelvonexSignInService;
         this.proxyService = proxyService;
         this.remoteAccessV2Service = remoteAccessV2Service;
+        this.licenseChecker = licenseChecker;
         defaultHttpPort = serverDefaultValues.DefaultRemotingBasePort;
         // A base port of 1000 gives a default TCP port of 1002.
         defaultTcpPort = defaultHttpPort + TcpPortOffset;
@@ -517,9 +520,23 @@ internal class LogOnService : ILogOnService
 
                         await cacheInitializer.AddAndStartCachesAsync(serverId);
 
-                        Log.Info("Log on to server with id {0} completed", serverId);
+                        // The licence check reads the server's caches; a server without a licence mode chosen is
+                        // signed off again, before anyone hears of it.
+                        if (!await licenseChecker.CheckHasLicenseAsync(logOnResult))
+                        {
+                            await remoteServerConnection.DisconnectAsync();
+                            await cacheInitializer.StopAndRemoveCachesAsync(serverId);
+                            remoteServerConnectionService.Remove(serverId);
+                            logOnResult = new LogOnResult(serverId, LogOnResultCode.NoLicenseChosen, serverConnectData.Address, serverConnectData.Port,
+                                remoteServerConnection.ChosenPort, remoteServerConnection.CommunicationType, remoteServerConnection.FailedConnectionAttempts.Select(attempt => attempt.Item2).ToList(),
+                                string.Empty, string.Empty, null, null, serverConnectData.InventoryId, serverConnectData.IsRemoteAccessV2Server);
+                        }
+                        else
+                        {
+                            Log.Info("Log on to server with id {0} completed", serverId);
 
-                        await remoteServerConnectionService.NotifyServerAddedAsync(serverId);
+                            await remoteServerConnectionService.NotifyServerAddedAsync(serverId);
+                        }
                     }
                     catch (AlreadyConnectedException e)
                     {

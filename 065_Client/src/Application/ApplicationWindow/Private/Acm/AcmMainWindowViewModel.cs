@@ -21,7 +21,7 @@ namespace Client.Application.ApplicationWindow.Private.Acm
     /// </summary>
     [SingleInstance]
     [Telvonex.Core.DependencyInjection.AcmOnly]
-    public class AcmMainWindowViewModel : WindowViewModelBase, IAcmMainWindowViewModel, IMainWindow
+    public class AcmMainWindowViewModel : WindowViewModelBase, IAcmMainWindowViewModel, IMainWindowViewModel, IMainWindow
     {
         private readonly IApplicationSettingsService applicationSettingsService;
         private readonly ISettingsService settingsService;
@@ -67,6 +67,12 @@ namespace Client.Application.ApplicationWindow.Private.Acm
         {
             get { return Get<WindowState>(); }
             set { Set(value); }
+        }
+
+        WindowState IMainWindowViewModel.State
+        {
+            get { return WindowState; }
+            set { WindowState = value; }
         }
 
         public Window Window => View.FindOwner();

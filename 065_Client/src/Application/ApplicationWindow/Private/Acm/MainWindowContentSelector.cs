@@ -15,13 +15,15 @@ namespace Client.Application.ApplicationWindow.Private.Acm
     /// workspace view or, behind a feature flag, the main tab.
     /// </summary>
     [UsedImplicitly]
-    public class MainWindowContentSelector : IAcmMainWindowContentSelector
+    [Telvonex.Core.DependencyInjection.AcmOnly]
+    public class MainWindowContentSelector : IAcmMainWindowContentSelector, global::Client.Application.ApplicationWindow.IMainWindowContentSelector
     {
         private readonly IMainTabViewModel mainTabViewModel;
         private readonly IAcmMainWindowViewModel acmMainWindowViewModel;
         private readonly ILogOnControlViewModel logOnControl;
         private readonly Lazy<IWorkspaceContainerControlViewModel> workspaceContainerControlViewModel;
         private readonly ISelectedWorkspaceService selectedWorkspaceService;
+        private readonly IServerSelectionService serverSelectionService;
 
         public MainWindowContentSelector(
             IMainTabViewModel mainTabViewModel,
@@ -36,13 +38,24 @@ namespace Client.Application.ApplicationWindow.Private.Acm
             this.logOnControl = logOnControl;
             this.workspaceContainerControlViewModel = workspaceContainerControlViewModel;
             this.selectedWorkspaceService = selectedWorkspaceService;
-            // Subscribed for the lifetime of this object and never removed.
+            this.serverSelectionService = serverSelectionService;
+            // Subscribed until Stop.
             serverSelectionService.SelectedServerChanged += HandleSelectedServerChanged;
             // The window starts on the log-on view until a server is selected.
             InitialContent = logOnControl;
         }
 
         public IViewModelBase InitialContent { get; private set; }
+
+        public void Start()
+        {
+            acmMainWindowViewModel.MainWindowContent = InitialContent;
+        }
+
+        public void Stop()
+        {
+            serverSelectionService.SelectedServerChanged -= HandleSelectedServerChanged;
+        }
 
         private void ShowLogOn()
         {

@@ -13,6 +13,7 @@ using CA.Core.ApplicationSettings;
 namespace Client.Application.ApplicationWindow.Private.Acs
 {
     [SingleInstance]
+    [AcsOnly]
     public class AcsMainWindowViewModel
         : WindowViewModelBase, IAcsMainWindowViewModel, IMainWindowViewModel, IMainWindow
     {

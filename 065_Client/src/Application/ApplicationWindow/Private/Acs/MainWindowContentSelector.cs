@@ -15,6 +15,7 @@ namespace Client.Application.ApplicationWindow.Private.Acs
     /// Chooses the main window content: log-on with no server selected, otherwise tabs or
     /// workspaces depending on NewClientStructure.
     /// </summary>
+    [Telvonex.Core.DependencyInjection.AcsOnly]
     public class MainWindowContentSelector : IAcsMainWindowContentSelector, global::Client.Application.ApplicationWindow.IMainWindowContentSelector
     {
         private readonly IMainTabViewModel mainTabViewModel;

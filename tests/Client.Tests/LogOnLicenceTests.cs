@@ -1,0 +1,70 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using CA.Core.ApplicationSettings;
+using Client.Application.LogOn;
+using Client.Application.LogOn.Private;
+using Client.Common.Settings;
+using Telvonex.ClientCommunication.Servers;
+using Telvonex.Net.Cookie;
+using WindowsClientApi.Common.Remoting;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// What the ACS start does after log-on under Mono: a server without a licence is signed off again.
+    /// </summary>
+    public class LogOnLicenceTests
+    {
+        private static readonly ServerId Server = new ServerId(new Guid("aaaaaaaa-0000-0000-0000-000000000001"));
+
+        // ---- log-on: the licence check decides whether a signed-on server stays ----
+
+        [Fact]
+        public async Task LogOn_ServerWithoutLicence_IsSignedOffAgain_AndReportedAsNoLicenceChosen()
+        {
+            var calls = new List<string>();
+            var connection = Fake<IRemoteServerConnection>.Create((name, args) =>
+            {
+                calls.Add(name);
+                return name == "get_ServerId" ? Server
+                    : name == "get_FailedConnectionAttempts" ? new List<(CommunicationType, int)>()
+                    : (object)null;
+            });
+            var connections = Fake<IRemoteServerConnectionService>.Create((name, args) =>
+            {
+                calls.Add(name);
+                return name == nameof(IRemoteServerConnectionService.GetAllRemoteServerConnections) ? new List<IRemoteServerConnection>() : null;
+            });
+            var caches = Fake<Client.Application.LogOn.Private.ICacheInitializer>.Create((name, args) =>
+            {
+                calls.Add(name);
+                return null;
+            });
+            var licence = true;
+            var service = new LogOnService(Fake<IUserSettingsService>.Create(), connections, data => connection, caches, null, null, null,
+                Fake<IServerDefaultValues>.Create(), null, null, null, null, Fake<IOauthErrorPropagator>.Create(),
+                Fake<ILicenseChecker>.Create((name, args) => Task.FromResult(licence)));
+            var server = new ServerConnectData("127.0.0.1", null, null, Server, default(InventoryId), false, default(ServerAuthenticationMode), false);
+
+            var licensed = await service.LogOnAsync(server, CancellationToken.None);
+            var licensedCalls = calls.ToList();
+            calls.Clear();
+            licence = false;
+            var unlicensed = await service.LogOnAsync(server, CancellationToken.None);
+
+            Assert.Equal(LogOnResultCode.Success, licensed.ResultCode);
+            Assert.Contains(nameof(IRemoteServerConnectionService.NotifyServerAddedAsync), licensedCalls);
+            Assert.DoesNotContain("DisconnectAsync", licensedCalls);
+            Assert.Equal(LogOnResultCode.NoLicenseChosen, unlicensed.ResultCode);
+            Assert.Equal(Server, unlicensed.ServerId);
+            Assert.Contains("DisconnectAsync", calls);
+            Assert.Contains(nameof(Client.Application.LogOn.Private.ICacheInitializer.StopAndRemoveCachesAsync), calls);
+            Assert.Contains(nameof(IRemoteServerConnectionService.Remove), calls);
+            Assert.DoesNotContain(nameof(IRemoteServerConnectionService.NotifyServerAddedAsync), calls);
+        }
+    }
+}

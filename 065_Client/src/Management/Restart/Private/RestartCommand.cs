@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Telvonex.UI.Controls.Progress;
 using Telvonex.UI.Mvvm;
 using Client.Application.Settings;
-using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands;
+using Client.Management.DeviceManagement.List.DeviceList.Commands;
 using Client.Properties;
 
 namespace Client.Management.Restart.Private

@@ -10,6 +10,7 @@ using Client.Management.Firmware;
 using Client.Management.RestorePoint;
 using Client.Management.Restart;
 using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.Commands;
+using DeviceManagementSelection = Client.Management.DeviceManagement.List.DeviceList.Commands.DeviceSelectionCommandParameters;
 
 namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList {
 	/// <inheritdoc cref="IDeviceListCommandProvider"/>
@@ -21,25 +22,25 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList 
 		private readonly Func<DeviceSelectionCommandParameters, DateTimeCommand> dateTimeProvider;
 		private readonly Func<DeviceSelectionCommandParameters, AssignIPCommand> assignIPProvider;
 		private readonly Func<DeviceSelectionCommandParameters, ReloadCommand> reloadProvider;
-		private readonly Func<DeviceSelectionCommandParameters, IRestartCommand> restartProvider;
+		private readonly Func<DeviceManagementSelection, IRestartCommand> restartProvider;
 		private readonly Func<DeviceSelectionCommandParameters, FactoryResetCommand> factoryResetProvider;
 		private readonly Func<DeviceSelectionCommandParameters, SetPasswordCommand> setPasswordProvider;
 		private readonly Func<DeviceSelectionCommandParameters, AddUserCommand> addUserProvider;
 		private readonly Func<DeviceSelectionCommandParameters, RemoveUserCommand> removeUserProvider;
 		private readonly Func<DeviceSelectionCommandParameters, ListUsersCommand> listUsersProvider;
-		private readonly Func<DeviceSelectionCommandParameters, IUpgradeFirmwareCommand> upgradeFirmwareProvider;
-		private readonly Func<DeviceSelectionCommandParameters, ICollectDataCommand> collectDataProvider;
-		private readonly Func<DeviceSelectionCommandParameters, IInstallApplicationCommand> acapProvider;
+		private readonly Func<DeviceManagementSelection, IUpgradeFirmwareCommand> upgradeFirmwareProvider;
+		private readonly Func<DeviceManagementSelection, ICollectDataCommand> collectDataProvider;
+		private readonly Func<DeviceManagementSelection, IInstallApplicationCommand> acapProvider;
 		private readonly Func<DeviceSelectionCommandParameters, ICreateRestorePointCommand> createRestorePointProvider;
-		private readonly Func<DeviceSelectionCommandParameters, ISaveConfigurationCommand> saveConfigurationProvider;
-		private readonly Func<DeviceSelectionCommandParameters, IDeviceConfigurationCommand> deviceConfigProvider;
+		private readonly Func<DeviceManagementSelection, ISaveConfigurationCommand> saveConfigurationProvider;
+		private readonly Func<DeviceManagementSelection, IDeviceConfigurationCommand> deviceConfigProvider;
 		private readonly Func<DeviceSelectionCommandParameters, IRestoreDeviceCommand> restoreDeviceProvider;
-		private readonly Func<DeviceSelectionCommandParameters, CertificateInventoryCommand> certInventoryProvider;
-		private readonly Func<DeviceSelectionCommandParameters, Dot1XEnableCommand> dot1XSettingsProvider;
-		private readonly Func<DeviceSelectionCommandParameters, InstallCSCertificatesCommand> installCSCertProvider;
-		private readonly Func<DeviceSelectionCommandParameters, DeleteCertificatesCommand> deleteCertProvider;
-		private readonly Func<DeviceSelectionCommandParameters, HttpsEnableCommand> httpsEnableProvider;
-		private readonly Func<DeviceSelectionCommandParameters, CombinedSettingsCommand> combinedSettingsProvider;
+		private readonly Func<DeviceManagementSelection, CertificateInventoryCommand> certInventoryProvider;
+		private readonly Func<DeviceManagementSelection, Dot1XEnableCommand> dot1XSettingsProvider;
+		private readonly Func<DeviceManagementSelection, InstallCSCertificatesCommand> installCSCertProvider;
+		private readonly Func<DeviceManagementSelection, DeleteCertificatesCommand> deleteCertProvider;
+		private readonly Func<DeviceManagementSelection, HttpsEnableCommand> httpsEnableProvider;
+		private readonly Func<DeviceManagementSelection, CombinedSettingsCommand> combinedSettingsProvider;
 
 		/// <summary>
 		/// Parameter order differs from field order: collectDataProvider comes after
@@ -50,25 +51,25 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList 
 			Func<DeviceSelectionCommandParameters, DateTimeCommand> dateTimeProvider,
 			Func<DeviceSelectionCommandParameters, AssignIPCommand> assignIPProvider,
 			Func<DeviceSelectionCommandParameters, ReloadCommand> reloadProvider,
-			Func<DeviceSelectionCommandParameters, IRestartCommand> restartProvider,
+			Func<DeviceManagementSelection, IRestartCommand> restartProvider,
 			Func<DeviceSelectionCommandParameters, FactoryResetCommand> factoryResetProvider,
 			Func<DeviceSelectionCommandParameters, SetPasswordCommand> setPasswordProvider,
 			Func<DeviceSelectionCommandParameters, AddUserCommand> addUserProvider,
 			Func<DeviceSelectionCommandParameters, RemoveUserCommand> removeUserProvider,
 			Func<DeviceSelectionCommandParameters, ListUsersCommand> listUsersProvider,
-			Func<DeviceSelectionCommandParameters, IUpgradeFirmwareCommand> upgradeFirmwareProvider,
-			Func<DeviceSelectionCommandParameters, IInstallApplicationCommand> acapProvider,
+			Func<DeviceManagementSelection, IUpgradeFirmwareCommand> upgradeFirmwareProvider,
+			Func<DeviceManagementSelection, IInstallApplicationCommand> acapProvider,
 			Func<DeviceSelectionCommandParameters, ICreateRestorePointCommand> createRestorePointProvider,
-			Func<DeviceSelectionCommandParameters, ISaveConfigurationCommand> saveConfigurationProvider,
-			Func<DeviceSelectionCommandParameters, IDeviceConfigurationCommand> deviceConfigProvider,
+			Func<DeviceManagementSelection, ISaveConfigurationCommand> saveConfigurationProvider,
+			Func<DeviceManagementSelection, IDeviceConfigurationCommand> deviceConfigProvider,
 			Func<DeviceSelectionCommandParameters, IRestoreDeviceCommand> restoreDeviceProvider,
-			Func<DeviceSelectionCommandParameters, CertificateInventoryCommand> certInventoryProvider,
-			Func<DeviceSelectionCommandParameters, Dot1XEnableCommand> dot1XSettingsProvider,
-			Func<DeviceSelectionCommandParameters, InstallCSCertificatesCommand> installCSCertProvider,
-			Func<DeviceSelectionCommandParameters, DeleteCertificatesCommand> deleteCertProvider,
-			Func<DeviceSelectionCommandParameters, ICollectDataCommand> collectDataProvider,
-			Func<DeviceSelectionCommandParameters, HttpsEnableCommand> httpsEnableProvider,
-			Func<DeviceSelectionCommandParameters, CombinedSettingsCommand> combinedSettingsProvider) {
+			Func<DeviceManagementSelection, CertificateInventoryCommand> certInventoryProvider,
+			Func<DeviceManagementSelection, Dot1XEnableCommand> dot1XSettingsProvider,
+			Func<DeviceManagementSelection, InstallCSCertificatesCommand> installCSCertProvider,
+			Func<DeviceManagementSelection, DeleteCertificatesCommand> deleteCertProvider,
+			Func<DeviceManagementSelection, ICollectDataCommand> collectDataProvider,
+			Func<DeviceManagementSelection, HttpsEnableCommand> httpsEnableProvider,
+			Func<DeviceManagementSelection, CombinedSettingsCommand> combinedSettingsProvider) {
 			// No argument is checked for null; a missing factory surfaces only later, as a
 			// NullReferenceException when its Provide method is called.
 			this.dateTimeProvider = dateTimeProvider;
@@ -96,8 +97,10 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList 
 		}
 
 		/// <summary>
-		/// Every Provide method forwards the parameters unchanged and returns whatever the factory
-		/// builds, exposed only as ICommand.
+		/// Every Provide method returns whatever the factory builds, exposed only as ICommand. The commands written on
+		/// the device management list's selection (restart, upgrade, apps, data collection, certificates, device
+		/// configuration and saving it) get this
+		/// selection as that list's (ToDeviceManagement); the others get the parameters unchanged.
 		/// </summary>
 		public ICommand ProvideDateTimeCommand(DeviceSelectionCommandParameters parameters) {
 			return this.dateTimeProvider(parameters);
@@ -115,7 +118,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList 
 			// Restart, upgrade, apps, restore points, save configuration, device configuration,
 			// restore and data collection are built through interfaces, while the other factories
 			// return concrete command types.
-			return this.restartProvider(parameters);
+			return this.restartProvider(parameters.ToDeviceManagement());
 		}
 
 		public ICommand ProvideFactoryResetCommand(DeviceSelectionCommandParameters parameters) {
@@ -139,11 +142,11 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList 
 		}
 
 		public ICommand ProvideUpgradeCommand(DeviceSelectionCommandParameters parameters) {
-			return this.upgradeFirmwareProvider(parameters);
+			return this.upgradeFirmwareProvider(parameters.ToDeviceManagement());
 		}
 
 		public ICommand ProvideInstallApplicationCommand(DeviceSelectionCommandParameters parameters) {
-			return this.acapProvider(parameters);
+			return this.acapProvider(parameters.ToDeviceManagement());
 		}
 
 		public ICommand ProvideCreateRestorePointCommand(DeviceSelectionCommandParameters parameters) {
@@ -151,11 +154,11 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList 
 		}
 
 		public ICommand ProvideSaveConfigurationCommand(DeviceSelectionCommandParameters parameters) {
-			return this.saveConfigurationProvider(parameters);
+			return this.saveConfigurationProvider(parameters.ToDeviceManagement());
 		}
 
 		public ICommand ProvideDeviceConfigurationCommand(DeviceSelectionCommandParameters parameters) {
-			return this.deviceConfigProvider(parameters);
+			return this.deviceConfigProvider(parameters.ToDeviceManagement());
 		}
 
 		public ICommand ProvideRestoreCommand(DeviceSelectionCommandParameters parameters) {
@@ -163,19 +166,19 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList 
 		}
 
 		public ICommand ProvideCertificateInventoryCommand(DeviceSelectionCommandParameters parameters) {
-			return this.certInventoryProvider(parameters);
+			return this.certInventoryProvider(parameters.ToDeviceManagement());
 		}
 
 		public ICommand ProvideDot1XSettingsCommand(DeviceSelectionCommandParameters parameters) {
-			return this.dot1XSettingsProvider(parameters);
+			return this.dot1XSettingsProvider(parameters.ToDeviceManagement());
 		}
 
 		public ICommand ProvideInstallCSCertificatesCommand(DeviceSelectionCommandParameters parameters) {
-			return this.installCSCertProvider(parameters);
+			return this.installCSCertProvider(parameters.ToDeviceManagement());
 		}
 
 		public ICommand ProvideDeleteCertificatesCommand(DeviceSelectionCommandParameters parameters) {
-			return this.deleteCertProvider(parameters);
+			return this.deleteCertProvider(parameters.ToDeviceManagement());
 		}
 
 		/// <summary>
@@ -183,15 +186,15 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList 
 		/// collectDataProvider.
 		/// </summary>
 		public ICommand CollectDataCommands(DeviceSelectionCommandParameters parameters) {
-			return this.collectDataProvider(parameters);
+			return this.collectDataProvider(parameters.ToDeviceManagement());
 		}
 
 		public ICommand ProvideHttpsEnableCommand(DeviceSelectionCommandParameters parameters) {
-			return this.httpsEnableProvider(parameters);
+			return this.httpsEnableProvider(parameters.ToDeviceManagement());
 		}
 
 		public ICommand ProvideCombinedSettingsCommand(DeviceSelectionCommandParameters parameters) {
-			return this.combinedSettingsProvider(parameters);
+			return this.combinedSettingsProvider(parameters.ToDeviceManagement());
 		}
 	}
 }

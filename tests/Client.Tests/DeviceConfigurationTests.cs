@@ -229,32 +229,6 @@ namespace Client.Tests
             return new GetDeviceConfigurationResultDto(new IdDto(Server, id), GetDeviceConfigurationResultCodeDto.Ok, configuration);
         }
 
-        private sealed class HostViewModel : ViewModelBase
-        {
-        }
-
-        /// <summary>Runs the progress work at once and lets its failures through.</summary>
-        private sealed class RunningProgressService : IProgressService
-        {
-            private static readonly IProgressViewModel Model = Fake<IProgressViewModel>.Create();
-
-            public Task ShowProgressAsync(Func<IProgressViewModel, CancellationToken, Task> work) => work(Model, CancellationToken.None);
-
-            public Task ShowProgressAsync(TimeSpan delay, Func<IProgressViewModel, CancellationToken, Task> work) => work(Model, CancellationToken.None);
-
-            public Task<T> ShowProgressAsync<T>(Func<IProgressViewModel, CancellationToken, Task<T>> work) => work(Model, CancellationToken.None);
-
-            public Task<T> ShowProgressAsync<T>(TimeSpan delay, Func<IProgressViewModel, CancellationToken, Task<T>> work) => work(Model, CancellationToken.None);
-
-            public Task ShowProgressAsync(object owner, Func<IProgressViewModel, CancellationToken, Task> work) => work(Model, CancellationToken.None);
-
-            public Task ShowProgressAsync(object owner, TimeSpan delay, Func<IProgressViewModel, CancellationToken, Task> work) => work(Model, CancellationToken.None);
-
-            public Task<T> ShowProgressAsync<T>(object owner, Func<IProgressViewModel, CancellationToken, Task<T>> work) => work(Model, CancellationToken.None);
-
-            public Task<T> ShowProgressAsync<T>(object owner, TimeSpan delay, Func<IProgressViewModel, CancellationToken, Task<T>> work) => work(Model, CancellationToken.None);
-        }
-
         /// <summary>The client's progress service, noting the error it would show in a message box.</summary>
         private sealed class ReportingProgressService : ProgressService
         {

@@ -77,9 +77,5 @@ namespace Client.Tests
             device.ChangeServerId(Server);
             return device;
         }
-
-        private sealed class HostViewModel : ViewModelBase
-        {
-        }
     }
 }

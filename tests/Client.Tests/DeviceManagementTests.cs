@@ -369,33 +369,6 @@ namespace Client.Tests
                 new List<SupportedAcapDto>(), installed);
         }
 
-        /// <summary>The view model a progress dialog is shown over.</summary>
-        private sealed class HostViewModel : ViewModelBase
-        {
-        }
-
-        /// <summary>Runs the progress work at once, with a progress view model that takes whatever it is told.</summary>
-        private sealed class RunningProgressService : IProgressService
-        {
-            private static readonly IProgressViewModel Model = Fake<IProgressViewModel>.Create();
-
-            public Task ShowProgressAsync(Func<IProgressViewModel, CancellationToken, Task> work) => work(Model, CancellationToken.None);
-
-            public Task ShowProgressAsync(TimeSpan delay, Func<IProgressViewModel, CancellationToken, Task> work) => work(Model, CancellationToken.None);
-
-            public Task<T> ShowProgressAsync<T>(Func<IProgressViewModel, CancellationToken, Task<T>> work) => work(Model, CancellationToken.None);
-
-            public Task<T> ShowProgressAsync<T>(TimeSpan delay, Func<IProgressViewModel, CancellationToken, Task<T>> work) => work(Model, CancellationToken.None);
-
-            public Task ShowProgressAsync(object owner, Func<IProgressViewModel, CancellationToken, Task> work) => work(Model, CancellationToken.None);
-
-            public Task ShowProgressAsync(object owner, TimeSpan delay, Func<IProgressViewModel, CancellationToken, Task> work) => work(Model, CancellationToken.None);
-
-            public Task<T> ShowProgressAsync<T>(object owner, Func<IProgressViewModel, CancellationToken, Task<T>> work) => work(Model, CancellationToken.None);
-
-            public Task<T> ShowProgressAsync<T>(object owner, TimeSpan delay, Func<IProgressViewModel, CancellationToken, Task<T>> work) => work(Model, CancellationToken.None);
-        }
-
         /// <summary>A UI dispatcher that runs the work on the calling thread.</summary>
         private sealed class InlineDispatcher : RealProxy
         {

@@ -4,7 +4,10 @@ using System.Reflection;
 using System.Resources;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using System.Threading;
 using System.Threading.Tasks;
+using Telvonex.UI.Controls.Progress;
+using Telvonex.UI.Mvvm;
 
 namespace Client.Tests
 {
@@ -58,5 +61,32 @@ namespace Client.Tests
         public override string GetString(string name) => name;
 
         public override string GetString(string name, CultureInfo culture) => name;
+    }
+
+    /// <summary>The view model a progress dialog is shown over.</summary>
+    internal sealed class HostViewModel : ViewModelBase
+    {
+    }
+
+    /// <summary>Runs the progress work at once, with a progress view model that takes whatever it is told.</summary>
+    internal sealed class RunningProgressService : IProgressService
+    {
+        private static readonly IProgressViewModel Model = Fake<IProgressViewModel>.Create();
+
+        public Task ShowProgressAsync(Func<IProgressViewModel, CancellationToken, Task> work) => work(Model, CancellationToken.None);
+
+        public Task ShowProgressAsync(TimeSpan delay, Func<IProgressViewModel, CancellationToken, Task> work) => work(Model, CancellationToken.None);
+
+        public Task<T> ShowProgressAsync<T>(Func<IProgressViewModel, CancellationToken, Task<T>> work) => work(Model, CancellationToken.None);
+
+        public Task<T> ShowProgressAsync<T>(TimeSpan delay, Func<IProgressViewModel, CancellationToken, Task<T>> work) => work(Model, CancellationToken.None);
+
+        public Task ShowProgressAsync(object owner, Func<IProgressViewModel, CancellationToken, Task> work) => work(Model, CancellationToken.None);
+
+        public Task ShowProgressAsync(object owner, TimeSpan delay, Func<IProgressViewModel, CancellationToken, Task> work) => work(Model, CancellationToken.None);
+
+        public Task<T> ShowProgressAsync<T>(object owner, Func<IProgressViewModel, CancellationToken, Task<T>> work) => work(Model, CancellationToken.None);
+
+        public Task<T> ShowProgressAsync<T>(object owner, TimeSpan delay, Func<IProgressViewModel, CancellationToken, Task<T>> work) => work(Model, CancellationToken.None);
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows;
 using Microsoft.Win32;
 using Telvonex.Core.DependencyInjection;
+using Telvonex.Core.Threading.CrashOnFaulted;
 
 namespace Telvonex.UI.Mvvm
 {
@@ -142,8 +143,18 @@ namespace Telvonex.UI.Mvvm
             if (viewModel is ViewModelBase viewModelBase)
             {
                 viewModelBase.View = new ElementView(window);
-                window.Loaded += (s, e) => viewModelBase.OnLoaded();
-                window.Closed += (s, e) => viewModelBase.OnUnloaded();
+                // Both forms run: a view model does its load work in OnLoaded or in OnLoadedAsync (a dialog that
+                // starts its job when shown, such as database maintenance).
+                window.Loaded += (s, e) =>
+                {
+                    viewModelBase.OnLoaded();
+                    viewModelBase.OnLoadedAsync().CrashOnFaulted();
+                };
+                window.Closed += (s, e) =>
+                {
+                    viewModelBase.OnUnloaded();
+                    viewModelBase.OnUnloadedAsync().CrashOnFaulted();
+                };
             }
 
             this.openWindows.Add(window);

@@ -905,6 +905,12 @@ namespace ServiceControl.Properties {
             }
         }
         
+        public static string Ok {
+            get {
+                return ResourceManager.GetString("Ok", resourceCulture);
+            }
+        }
+        
         public static string PortBlocked_Notification_Multiple_Body {
             get {
                 return ResourceManager.GetString("PortBlocked_Notification_Multiple_Body", resourceCulture);
@@ -1034,6 +1040,18 @@ namespace ServiceControl.Properties {
         public static string ServerStatusEvent_IncomingPortsBlocked {
             get {
                 return ResourceManager.GetString("ServerStatusEvent_IncomingPortsBlocked", resourceCulture);
+            }
+        }
+        
+        public static string ServiceControlDialog_DefaultValues {
+            get {
+                return ResourceManager.GetString("ServiceControlDialog_DefaultValues", resourceCulture);
+            }
+        }
+        
+        public static string ServiceControlDialog_ModifySettings {
+            get {
+                return ResourceManager.GetString("ServiceControlDialog_ModifySettings", resourceCulture);
             }
         }
         
@@ -1268,6 +1286,12 @@ namespace ServiceControl.Properties {
         public static string ToolsControl_ThirdParty {
             get {
                 return ResourceManager.GetString("ToolsControl_ThirdParty", resourceCulture);
+            }
+        }
+        
+        public static string ToolsControl_Title {
+            get {
+                return ResourceManager.GetString("ToolsControl_Title", resourceCulture);
             }
         }
         

@@ -1,4 +1,0 @@
-using System.Windows;
-
-// Default styles of this assembly's own controls (NumericUpDownControl, NotificationControl) are in Themes/Generic.xaml.
-[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]

@@ -9,6 +9,7 @@ using Lannetor.Component.Core.Zone.Dto;
 using Lannetor.Component.Core.Zone.Services;
 using Lannetor.Component.Telemetry;
 using Lannetor.Component.Telemetry.Aggregation;
+using Lannetor.Component.Core.Shared.Utils;
 using Lannetor.Component.WebSockets;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
@@ -68,6 +69,14 @@ public class RequestRuleTests
         Assert.Equal("00000001", values["nc"]);
         Assert.Equal("5ccc069c403ebaf9f0171e9517f40e41", values["opaque"]);
         Assert.Equal("a, b", LanneTorConnectHeaderScopedProvider.ParseParameters("realm=\"a, b\", stale=false")["realm"]);
+    }
+
+    [Fact]
+    public void LogTexts_PlaceTheArgumentsTheirCallersPass()
+    {
+        Assert.Equal("Started playing announcement Welcome on Lobby, Hall", LocalizationUtils.GetStringInEnglishOrDefault("StartedPlayingAnnouncementXOnY", ["Welcome", "Lobby, Hall"]));
+        Assert.Equal("Lost connection to 2 devices [A, B]", LocalizationUtils.GetStringInEnglishOrDefault("LostConnectionToXDevicesY", [2, "[A, B]"]));
+        Assert.Equal("Updated volume on volume controller Hall to 3", LocalizationUtils.GetStringInEnglishOrDefault("UpdatedVolumeOnVolumeControllerXToY", ["Hall", 3]));
     }
 
     private sealed class NoZones : IZoneService

@@ -39,6 +39,7 @@ namespace Client.Themes
         private readonly IClientRegistryAccessor registryAccessor;
         private readonly ITelemetryConfigurationService telemetryConfigurationService;
         private readonly IResourceDictionaryProxy resourceDictionaryProxy;
+        private readonly Telvonex.Themes.IThemeService themeService;
         private readonly IReadOnlyList<IThemeBase> themes;
         private string assemblyName;
 
@@ -65,10 +66,15 @@ namespace Client.Themes
         /// <param name="resourceDictionaryProxy">
         ///     The proxy for managing resource dictionaries, replacing resource dictionaries as needed.
         /// </param>
+        /// <param name="themeService">
+        ///     The theme of the themed images (Themes/&lt;theme&gt;/&lt;file&gt;), kept to the theme set here.
+        /// </param>
         public ThemeSwitchService(IThemeSelectorService themeSelectorService,
             IClientRegistryAccessor registryAccessor, IEnumerable<IThemeBase> themes,
-            ITelemetryConfigurationService telemetryConfigurationService, IResourceDictionaryProxy resourceDictionaryProxy)
+            ITelemetryConfigurationService telemetryConfigurationService, IResourceDictionaryProxy resourceDictionaryProxy,
+            Telvonex.Themes.IThemeService themeService)
         {
+            this.themeService = themeService;
             this.themeSelectorService = themeSelectorService;
             this.registryAccessor = registryAccessor;
             // Sorted by Order, so GetThemes and the first-theme fallback follow display order.
@@ -87,6 +93,7 @@ namespace Client.Themes
                 currentAssemblyName);
 
             themeSelectorService.Initialize(themeDirectoryPath);
+            themeService.Init(themes.Select(t => t.ThemeResources).Append(DefaultThemeName).ToList());
 
             // SetTheme selects the selector theme whose Name equals ThemeResources; with no match,
             // SelectedTheme becomes null.
@@ -163,6 +170,7 @@ namespace Client.Themes
             }
      
             Log.Info($"Theme set to {themeName}");
+            themeService.CurrentTheme = themeName;
 
             var themeFileFullPath = string.Format(CultureInfo.InvariantCulture, ThemesDirectoryFullPathFormat, assemblyName, themeName);
             resourceDictionaryProxy.SetApplicationResourceSourceAndAddResourceDictionary(new Uri(themeFileFullPath));

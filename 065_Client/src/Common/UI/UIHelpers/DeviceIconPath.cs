@@ -5,8 +5,8 @@ using WindowsClientApi.DeviceHandling.Devices;
 namespace Client.Common.UI.UIHelpers
 {
     /// <summary>
-    /// Builds theme image keys from a device type and status, e.g. Encoder with Disconnected gives
-    /// "EncoderDisconnected", or "EncoderDisconnectedWhite" for the white variant.
+    /// Builds theme image names from a device type and status, e.g. Encoder with Disconnected gives
+    /// "EncoderDisconnected.png", or "EncoderDisconnectedWhite.png" for the white variant.
     /// </summary>
     public class DeviceIconPath : IDeviceIconPath
     {
@@ -16,14 +16,14 @@ namespace Client.Common.UI.UIHelpers
             // "CameraWrongTimeWhite".
             var icon = DeviceIconBase(productType, deviceStatus) + "White";
 
-            return Client.Themes.ThemeImageCache.GetImage(icon);
+            return Client.Themes.ThemeImageCache.GetImage(icon + ".png");
         }
 
         public ImageSource GetIcon(ProductType productType, DeviceIconStatus deviceStatus = DeviceIconStatus.Ok)
         {
             var icon = DeviceIconBase(productType, deviceStatus);
                 
-            return Client.Themes.ThemeImageCache.GetImage(icon);
+            return Client.Themes.ThemeImageCache.GetImage(icon + ".png");
         }
 
         private static string DeviceIconBase(ProductType productType, DeviceIconStatus deviceStatus)

@@ -96,6 +96,8 @@ namespace Telvonex.BrividorRecordingService.Tests
             var perSecond = measurables["receive_rate"].List.Split(',').Select(s => double.Parse(s.Split(':')[1], CultureInfo.InvariantCulture)).ToList();
             var kilobits = frames * frame.Length * 8 / 1000;
             Assert.InRange(perSecond.Sum(), kilobits - 0.051 * perSecond.Count, kilobits + 0.051 * perSecond.Count);
+            // The writer leaves one buffer usage sample for each frame it takes (the blocks themselves are gone by now).
+            Assert.InRange(measurables["storage_buffer_usage"].List.Split(',').Length, 1, frames);
             // One block file while recording; the block writer deletes its blocks when the stream closes.
             Assert.Single(blocksWhileRecording);
             Assert.Empty(BlockFiles());

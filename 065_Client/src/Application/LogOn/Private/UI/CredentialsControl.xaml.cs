@@ -24,5 +24,15 @@ namespace Client.Application.LogOn.Private.UI
 			else if (this.otherUserUserRadioButton.IsChecked == true)
 				this.userNameTextBox.Focus();
 		}
+
+		/// <summary>
+		/// Hands the typed password to the view model, which writes it into the chosen servers'
+		/// data on log on; the box is new (empty) each time the page is shown.
+		/// </summary>
+		private void PasswordBox_OnPasswordChanged(object sender, RoutedEventArgs e)
+		{
+			if (this.DataContext is CredentialsControlViewModel viewModel)
+				viewModel.Password = this.passwordBox.Password;
+		}
 	}
 }

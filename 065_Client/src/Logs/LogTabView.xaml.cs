@@ -37,6 +37,8 @@ public partial class LogTabView
         {
             viewModel.SelectedItems.Add(item);
         }
+
+        System.Windows.Input.CommandManager.InvalidateRequerySuggested();
     }
 
     private void OnMouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)

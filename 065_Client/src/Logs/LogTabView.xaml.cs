@@ -41,14 +41,6 @@ public partial class LogTabView
         System.Windows.Input.CommandManager.InvalidateRequerySuggested();
     }
 
-    private void OnMouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
-    {
-        if (DataContext is LogTabViewModel viewModel && viewModel.OpenDetailsCommand.CanExecute(ListViewLogs.SelectedItem))
-        {
-            viewModel.OpenDetailsCommand.Execute(ListViewLogs.SelectedItem);
-        }
-    }
-
     /// <summary>
     /// Registers each log column with a default width. Two columns borrow another column's width
     /// constant: LogGroup uses Category's and Windows uses DomainAndUserNames'.

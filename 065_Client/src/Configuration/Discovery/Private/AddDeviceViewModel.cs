@@ -37,6 +37,7 @@ using WindowsClientApi.DeviceHandling.Devices;
 /// View model for the DiscoveryConfigurationItem.
 /// </summary>
 [SingleInstance]
+[AcmOnly]
 internal class AddDeviceViewModel : DeviceConfigurationItemBase, IDiscoveryViewModel, IHelpTopic
 {
     private static readonly TimeSpan SimulatedSearchDuration = TimeSpan.FromSeconds(30);

@@ -2,7 +2,7 @@ namespace Client.Common.UI.Controls.CustomToolTip.Private
 {
     using Telvonex.Core.DependencyInjection;
     using Telvonex.UI.Mvvm;
-    using Client.Configuration.Discovery;
+    using Client.Discovery.Private;
 
     /// <summary>
     /// The tooltip of a discovered camera that is not installed yet, in the ACS discovery list; the view binds to

@@ -22,6 +22,16 @@ namespace Client.Discovery.Private
         public CredentialsDialog()
         {
             this.InitializeComponent();
+
+            // The password box hands the typed password to the view model; it is kept nowhere else.
+            var passwordBox = (System.Windows.Controls.PasswordBox)this.FindName("passwordBox");
+            passwordBox.PasswordChanged += (sender, e) =>
+            {
+                if (this.DataContext is ICredentialsDialogViewModel viewModel)
+                {
+                    viewModel.Password = passwordBox.Password;
+                }
+            };
         }
 
         /// <summary>

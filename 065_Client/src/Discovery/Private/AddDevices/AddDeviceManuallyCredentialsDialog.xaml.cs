@@ -12,5 +12,16 @@ namespace Client.Discovery.Private.AddDevices
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// Hands the typed password to the view model; it is kept nowhere else.
+        /// </summary>
+        private void OnPasswordChanged(object sender, System.Windows.RoutedEventArgs e)
+        {
+            if (DataContext is IAddDeviceManuallyCredentialsDialogViewModel viewModel)
+            {
+                viewModel.Password = ((System.Windows.Controls.PasswordBox)sender).Password;
+            }
+        }
     }
 }

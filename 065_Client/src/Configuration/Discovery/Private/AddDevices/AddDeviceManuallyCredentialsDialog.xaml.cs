@@ -8,12 +8,23 @@ namespace Client.Configuration.Discovery.Private.AddDevices
     public partial class AddDeviceManuallyCredentialsDialog : ChromeWindow
     {
         /// <summary>
-        /// Code-behind only initializes the XAML; the dialog gets its view model from the caller,
-        /// so user name and password come only from what is bound to DataContext.
+        /// The dialog gets its view model from the caller; the user name is bound, the password is handed over
+        /// by OnPasswordChanged.
         /// </summary>
         public AddDeviceManuallyCredentialsDialog()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Hands the typed password to the view model; it is kept nowhere else.
+        /// </summary>
+        private void OnPasswordChanged(object sender, System.Windows.RoutedEventArgs e)
+        {
+            if (DataContext is AddDeviceManuallyCredentialsDialogViewModel viewModel)
+            {
+                viewModel.Password = ((System.Windows.Controls.PasswordBox)sender).Password;
+            }
         }
     }
 }

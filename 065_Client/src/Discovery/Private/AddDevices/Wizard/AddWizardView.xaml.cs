@@ -18,5 +18,26 @@ namespace Client.Discovery.Private.AddDevices.Wizard
         }
 
         #endregion Constructors
+
+        /// <summary>
+        /// Hands the password page's typed passwords to its view model; they are kept nowhere else.
+        /// </summary>
+        private void OnPasswordChanged(object sender, System.Windows.RoutedEventArgs e)
+        {
+            var passwordBox = (System.Windows.Controls.PasswordBox)sender;
+            if (passwordBox.DataContext is not Password.SetPasswordViewModel viewModel)
+            {
+                return;
+            }
+
+            if (Equals(passwordBox.Tag, "Confirm"))
+            {
+                viewModel.ConfirmPassword = passwordBox.Password;
+            }
+            else
+            {
+                viewModel.Password = passwordBox.Password;
+            }
+        }
     }
 }

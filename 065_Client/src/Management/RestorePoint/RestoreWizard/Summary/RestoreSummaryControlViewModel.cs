@@ -157,7 +157,7 @@ namespace Client.Management.RestorePoint.RestoreWizard.Summary
         {
             get
             {
-                return SelectedDeviceWithRestorePoint == null || SelectedDeviceWithRestorePoint.StatusCodeDto != RestorePointDiffResultCodeDto.SuccessfulRestore ? Visibility.Collapsed : Visibility.Visible;
+                return SelectedDeviceWithRestorePoint == null || SelectedDeviceWithRestorePoint.StatusCodeDto != RestorePointDiffResultCodeDto.Ok ? Visibility.Collapsed : Visibility.Visible;
             }
         }
 
@@ -168,7 +168,7 @@ namespace Client.Management.RestorePoint.RestoreWizard.Summary
         {
             get
             {
-                return SelectedDeviceWithRestorePoint == null || SelectedDeviceWithRestorePoint.StatusCodeDto == RestorePointDiffResultCodeDto.SuccessfulRestore ? Visibility.Collapsed : Visibility.Visible;
+                return SelectedDeviceWithRestorePoint == null || SelectedDeviceWithRestorePoint.StatusCodeDto == RestorePointDiffResultCodeDto.Ok ? Visibility.Collapsed : Visibility.Visible;
             }
         }
 
@@ -214,7 +214,7 @@ namespace Client.Management.RestorePoint.RestoreWizard.Summary
                 string headerText;
                 switch (SelectedDeviceWithRestorePoint.StatusCodeDto)
                 {
-                    case RestorePointDiffResultCodeDto.SuccessfulRestore:
+                    case RestorePointDiffResultCodeDto.Ok:
                         return null;
                     case RestorePointDiffResultCodeDto.DeviceCommunicationError:
                         headerText = Resources.RestoreWizard_Summary_CommunicationError;

@@ -28,6 +28,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
             // Subscribed after InitializeComponent, because the columns declared in XAML only
             // exist from then on.
             this.DeviceListGridView.Columns.CollectionChanged += DeviceListGridView_CollectionChanged;
+            this.DataContextChanged += (sender, e) => ApplyFilter(e.OldValue, e.NewValue);
         }
 
         public static IDialogSettings Settings => settings;
@@ -121,6 +122,57 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
 
             // Has the order behaviour apply the new visibility and order to the grid.
             this.listViewOrderBehavior.UpdateColumns();
+        }
+
+        /// <summary>
+        /// Hands the rows the user selects to the shared selection the device commands run on.
+        /// </summary>
+        private void DeviceList_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var selectedItems = (DataContext as DeviceListControlViewModel)?.SelectedItems;
+            if (selectedItems == null)
+            {
+                return;
+            }
+
+            foreach (var item in e.RemovedItems)
+            {
+                selectedItems.Remove(item);
+            }
+
+            foreach (var item in e.AddedItems)
+            {
+                if (!selectedItems.Contains(item))
+                {
+                    selectedItems.Add(item);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Filters the shown devices with the view model's filter (all devices, devices with warnings or a tag's
+        /// devices), again each time the filter changes.
+        /// </summary>
+        private void ApplyFilter(object oldViewModel, object newViewModel)
+        {
+            if (oldViewModel is DeviceListControlViewModel oldList)
+            {
+                oldList.PropertyChanged -= OnViewModelPropertyChanged;
+            }
+
+            if (newViewModel is DeviceListControlViewModel newList)
+            {
+                newList.PropertyChanged += OnViewModelPropertyChanged;
+                System.Windows.Data.CollectionViewSource.GetDefaultView(newList.Devices).Filter = newList.Filter;
+            }
+        }
+
+        private void OnViewModelPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName == nameof(DeviceListControlViewModel.Filter) && sender is DeviceListControlViewModel list)
+            {
+                System.Windows.Data.CollectionViewSource.GetDefaultView(list.Devices).Filter = list.Filter;
+            }
         }
 
         private void DeviceListGridView_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)

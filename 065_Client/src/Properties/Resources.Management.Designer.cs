@@ -6,5 +6,23 @@ namespace Client.Properties {
             }
         }
 
+        public static string CertificateWizard_ChooseCertificateType_CAInAdm {
+            get {
+                return ResourceManager.GetString("CertificateWizard_ChooseCertificateType_CAInAdm", resourceCulture);
+            }
+        }
+
+        public static string CertificateWizard_ChooseCertificateType_GeneratedCA {
+            get {
+                return ResourceManager.GetString("CertificateWizard_ChooseCertificateType_GeneratedCA", resourceCulture);
+            }
+        }
+
+        public static string CertificateWizard_ChooseCertificateType_ExternalCA {
+            get {
+                return ResourceManager.GetString("CertificateWizard_ChooseCertificateType_ExternalCA", resourceCulture);
+            }
+        }
+
     }
 }

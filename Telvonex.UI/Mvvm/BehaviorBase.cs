@@ -1,42 +1,29 @@
-using System;
 using System.Windows;
-using System.Windows.Media.Animation;
+using System.Windows.Interactivity;
 
 namespace Telvonex.UI.Mvvm
 {
     /// <summary>
     /// A behaviour attached to one element: Initialize runs when it is attached, Uninitialize when
-    /// it is detached.
+    /// it is detached. It is a behaviour of the interactivity library, so XAML attaches it in
+    /// i:Interaction.Behaviors (xmlns:i="http://schemas.microsoft.com/expression/2010/interactivity").
     /// </summary>
-    public abstract class BehaviorBase<T> : Animatable where T : DependencyObject
+    public abstract class BehaviorBase<T> : Behavior<T> where T : DependencyObject
     {
-        public T AssociatedObject { get; private set; }
+        public new T AssociatedObject => base.AssociatedObject;
 
-        public void Attach(DependencyObject dependencyObject)
+        protected override void OnAttached()
         {
-            if (ReferenceEquals(dependencyObject, this.AssociatedObject))
-            {
-                return;
-            }
-
-            if (this.AssociatedObject != null)
-            {
-                throw new InvalidOperationException("The behavior is already attached to another element.");
-            }
-
-            this.AssociatedObject = (T)dependencyObject;
             this.Initialize();
         }
 
-        public void Detach()
+        protected override void OnDetaching()
         {
-            if (this.AssociatedObject == null)
+            // Detach runs Uninitialize only for a behaviour that is attached.
+            if (this.AssociatedObject != null)
             {
-                return;
+                this.Uninitialize();
             }
-
-            this.Uninitialize();
-            this.AssociatedObject = null;
         }
 
         protected virtual void Initialize()
@@ -45,11 +32,6 @@ namespace Telvonex.UI.Mvvm
 
         protected virtual void Uninitialize()
         {
-        }
-
-        protected override Freezable CreateInstanceCore()
-        {
-            return (Freezable)Activator.CreateInstance(this.GetType());
         }
     }
 }

@@ -177,9 +177,9 @@ namespace Client.Tests
         {
             var builder = new Telvonex.DependencyInjection.ContainerBuilder();
             builder.Register<Client.Common.UI.Controls.CustomToolTip.Private.AcsPreInstalledCameraToolTipViewModel>();
-            var row = Fake<IDiscoveredDeviceViewModel>.Create();
+            var row = Fake<Client.Discovery.Private.IDiscoveredDeviceViewModel>.Create();
 
-            var toolTip = builder.Build().Resolve<Func<IDiscoveredDeviceViewModel, Client.Common.UI.Controls.CustomToolTip.IPreInstalledCameraToolTipViewModel>>()(row);
+            var toolTip = builder.Build().Resolve<Func<Client.Discovery.Private.IDiscoveredDeviceViewModel, Client.Common.UI.Controls.CustomToolTip.IPreInstalledCameraToolTipViewModel>>()(row);
 
             Assert.Same(row, ((Client.Common.UI.Controls.CustomToolTip.Private.AcsPreInstalledCameraToolTipViewModel)toolTip).DiscoveredDevice);
         }

@@ -1,7 +1,13 @@
+using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Resources;
 using Client.Application.DiagnosticsReport.Private.Process;
 using Client.Properties;
+using Telvonex.Themes.ThemeImage;
 using Xunit;
 
 namespace Client.Tests
@@ -40,6 +46,41 @@ namespace Client.Tests
 
             Assert.Contains("Servers", html);
             Assert.Contains("127.0.0.1", html);
+        }
+
+        [Fact]
+        public void EachThemeImageTheCodeNamesIsBuiltIntoTheClientForEveryThemeAProgramSets()
+        {
+            var client = typeof(Resources).Assembly;
+            var parts = new HashSet<string>();
+            using (var reader = new ResourceReader(client.GetManifestResourceStream("Client.g.resources")))
+            {
+                var entry = reader.GetEnumerator();
+                while (entry.MoveNext())
+                {
+                    parts.Add((string)entry.Key);
+                }
+            }
+
+            Type[] types;
+            try
+            {
+                types = client.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+
+            // (DeviceIconPath's names can't be read here: Mono can't load a type whose members return WPF images.)
+            var names = types.Where(t => t.IsSubclassOf(typeof(ThemeImageExtension)))
+                .Select(t => (string)t.GetField("ImageFileName").GetValue(null)).ToList();
+
+            Assert.True(names.Count >= 166);
+            foreach (var theme in new[] { "Acs.Light", "Generic", "Telvonex.Blue", "BlueDark", "BlueLight", "YellowDark", "YellowLight" })
+            {
+                Assert.All(names, name => Assert.Contains(("Themes/" + theme + "/" + name).ToLowerInvariant(), parts));
+            }
         }
     }
 

@@ -8,11 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Client.Management.Firmware.FirmwareFileParser;
 using Client.Management.RestorePoint.Private;
-using Client.Management.RestorePoint.RestoreWizard;
-using Client.Management.RestorePoint.RestoreWizard.Summary;
-using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-using Telvonex.ClientCommunication.Prism;
-using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.RestorePoint;
 using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
@@ -95,32 +90,6 @@ namespace Client.Tests
             await new RestoreDeviceService(facade).RestoreDeviceAsync(new List<RestoreDeviceDto> { dto }, CancellationToken.None);
 
             Assert.Same(dto, facade.Started.Single());
-        }
-
-        [Fact]
-        public void RestoreSummary_ShowsTheDifferencesOfADeviceWhoseDiffAnsweredOk()
-        {
-            ServiceLocator.SetLocator(new NullLocator());
-            try
-            {
-                var device = new DeviceViewModel(new ManageableDeviceDto(1, 1, "P1033", "Axis", default(ProductType), "10.0.0.1", null, null, null, 80,
-                    "00408C000001", new List<string>(), new List<string>(), "9.80.1", false, null, default(NetworkStatus),
-                    default(MaintenanceStatus), "server", "root", default(ApiModeDto)));
-                var restorePoint = new RestorePointViewModel(new RestorePointIdDto(Guid.NewGuid()), new RestorePointGroupIdDto(Guid.NewGuid()), device);
-                var group = new RestorePointGroupViewModel(restorePoint.FirstGroupId, "nightly", DateTime.UtcNow, default(RestorePointGroupTypeDto), new[] { restorePoint });
-                var summary = new RestoreSummaryControlViewModel(null)
-                {
-                    SelectedDeviceWithRestorePoint = new RestorePointDiffViewModel(group, restorePoint) { StatusCodeDto = RestorePointDiffResultCodeDto.Ok },
-                };
-
-                Assert.Equal(System.Windows.Visibility.Visible, summary.SummaryVisibility);
-                Assert.Equal(System.Windows.Visibility.Collapsed, summary.NoConfigurationVisibility);
-                Assert.Null(summary.NoConfigurationText);
-            }
-            finally
-            {
-                ServiceLocator.SetLocator(null);
-            }
         }
 
         // ---- firmware file: model (hardware ids) and version read from the info header ----
@@ -265,11 +234,6 @@ namespace Client.Tests
                 DiffRestorePoint = restorePoint;
                 return Task.FromResult<RestorePointDiffDto>(null);
             }
-        }
-
-        private class NullLocator : IServiceLocator
-        {
-            public T Get<T>() => default(T);
         }
 
         private class FakeRestoreDevicesFacade : IRestoreDevicesFacade

@@ -24,5 +24,20 @@ namespace Client.Application.LogOn
             this.RadioButtonRemoteServer.IsChecked = true;
             FocusManager.SetFocusedElement(this, this.ComboBoxServers);
         }
+
+        /// <summary>
+        /// The two options set the view model's log-on type (its checked flags are read-only).
+        /// </summary>
+        private void RadioButtonLocalServer_Checked(object sender, RoutedEventArgs e)
+        {
+            if (this.DataContext is Private.NewConnection.NewConnectionDialogViewModel viewModel)
+                viewModel.LogOnType = Private.UI.LogOnType.LocalServer;
+        }
+
+        private void RadioButtonRemoteServer_Checked(object sender, RoutedEventArgs e)
+        {
+            if (this.DataContext is Private.NewConnection.NewConnectionDialogViewModel viewModel)
+                viewModel.LogOnType = Private.UI.LogOnType.RemoteServer;
+        }
     }
 }

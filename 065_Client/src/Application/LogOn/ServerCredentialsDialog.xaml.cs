@@ -20,5 +20,14 @@ namespace Client.Application.LogOn
             // instead of inside it.
             this.Dispatcher.BeginInvoke(new Action(() => this.SizeToContent = SizeToContent.Height));
         }
+
+        /// <summary>
+        /// Hands the typed password to the view model, which writes it into the server's data on OK.
+        /// </summary>
+        private void PasswordBox_OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (this.DataContext is Private.NewConnection.ServerCredentialsDialogViewModel viewModel)
+                viewModel.Password = this.passwordBox.Password;
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Windows;
+using Telvonex.Core.Threading.CrashOnFaulted;
 
 namespace Telvonex.UI.Mvvm
 {
@@ -47,7 +48,9 @@ namespace Telvonex.UI.Mvvm
             if (element.DataContext is ViewModelBase viewModel)
             {
                 viewModel.View = new ElementView(element);
+                // both forms run, as for the windows ViewService shows
                 viewModel.OnLoaded();
+                viewModel.OnLoadedAsync().CrashOnFaulted();
             }
         }
 
@@ -56,6 +59,7 @@ namespace Telvonex.UI.Mvvm
             if (((FrameworkElement)sender).DataContext is ViewModelBase viewModel)
             {
                 viewModel.OnUnloaded();
+                viewModel.OnUnloadedAsync().CrashOnFaulted();
             }
         }
     }

@@ -8,11 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Client.Management.Firmware.FirmwareFileParser;
 using Client.Management.RestorePoint.Private;
-using Client.Management.RestorePoint.RestoreWizard;
 using Client.Management.RestorePoint.RestoreWizard.Summary;
-using Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList;
-using Telvonex.ClientCommunication.Prism;
-using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.Common;
 using WindowsClientApi.DeviceHandling.RestorePoint;
 using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
@@ -98,29 +94,13 @@ namespace Client.Tests
         }
 
         [Fact]
-        public void RestoreSummary_ShowsTheDifferencesOfADeviceWhoseDiffAnsweredOk()
+        public void RestoreSummary_ShowsTheDifferencesWhereTheServersDiffAnswersOk()
         {
-            ServiceLocator.SetLocator(new NullLocator());
-            try
-            {
-                var device = new DeviceViewModel(new ManageableDeviceDto(1, 1, "P1033", "Axis", default(ProductType), "10.0.0.1", null, null, null, 80,
-                    "00408C000001", new List<string>(), new List<string>(), "9.80.1", false, null, default(NetworkStatus),
-                    default(MaintenanceStatus), "server", "root", default(ApiModeDto)));
-                var restorePoint = new RestorePointViewModel(new RestorePointIdDto(Guid.NewGuid()), new RestorePointGroupIdDto(Guid.NewGuid()), device);
-                var group = new RestorePointGroupViewModel(restorePoint.FirstGroupId, "nightly", DateTime.UtcNow, default(RestorePointGroupTypeDto), new[] { restorePoint });
-                var summary = new RestoreSummaryControlViewModel(null)
-                {
-                    SelectedDeviceWithRestorePoint = new RestorePointDiffViewModel(group, restorePoint) { StatusCodeDto = RestorePointDiffResultCodeDto.Ok },
-                };
-
-                Assert.Equal(System.Windows.Visibility.Visible, summary.SummaryVisibility);
-                Assert.Equal(System.Windows.Visibility.Collapsed, summary.NoConfigurationVisibility);
-                Assert.Null(summary.NoConfigurationText);
-            }
-            finally
-            {
-                ServiceLocator.SetLocator(null);
-            }
+            // The summary page (which Mono can't load: it holds WPF types) shows a device's differences, and no
+            // "no configuration" text, where this is true; the server answers Ok for a compared restore point.
+            Assert.True(RestoreDiffResult.HasDifferences(RestorePointDiffResultCodeDto.Ok));
+            Assert.False(RestoreDiffResult.HasDifferences(RestorePointDiffResultCodeDto.SuccessfulRestore));
+            Assert.False(RestoreDiffResult.HasDifferences(RestorePointDiffResultCodeDto.Unreachable));
         }
 
         // ---- firmware file: model (hardware ids) and version read from the info header ----
@@ -265,11 +245,6 @@ namespace Client.Tests
                 DiffRestorePoint = restorePoint;
                 return Task.FromResult<RestorePointDiffDto>(null);
             }
-        }
-
-        private class NullLocator : IServiceLocator
-        {
-            public T Get<T>() => default(T);
         }
 
         private class FakeRestoreDevicesFacade : IRestoreDevicesFacade

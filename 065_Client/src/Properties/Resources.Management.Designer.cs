@@ -24,5 +24,71 @@ namespace Client.Properties {
             }
         }
 
+        public static string SelectLicenseTypeControl_RegisterLicense {
+            get {
+                return ResourceManager.GetString("SelectLicenseTypeControl_RegisterLicense", resourceCulture);
+            }
+        }
+
+        public static string SelectLicenseTypeControl_NoLicenseOrRegisterLater {
+            get {
+                return ResourceManager.GetString("SelectLicenseTypeControl_NoLicenseOrRegisterLater", resourceCulture);
+            }
+        }
+
+        public static string GenerateCaWizard_Organization {
+            get {
+                return ResourceManager.GetString("GenerateCaWizard_Organization", resourceCulture);
+            }
+        }
+
+        public static string GenerateCaWizard_Unit {
+            get {
+                return ResourceManager.GetString("GenerateCaWizard_Unit", resourceCulture);
+            }
+        }
+
+        public static string GenerateCaWizard_Country {
+            get {
+                return ResourceManager.GetString("GenerateCaWizard_Country", resourceCulture);
+            }
+        }
+
+        public static string GenerateCaWizard_City {
+            get {
+                return ResourceManager.GetString("GenerateCaWizard_City", resourceCulture);
+            }
+        }
+
+        public static string GenerateCaWizard_Ocsp {
+            get {
+                return ResourceManager.GetString("GenerateCaWizard_Ocsp", resourceCulture);
+            }
+        }
+
+        public static string GenerateCaWizard_Crl {
+            get {
+                return ResourceManager.GetString("GenerateCaWizard_Crl", resourceCulture);
+            }
+        }
+
+        public static string GenerateCaWizard_EncryptionMethod {
+            get {
+                return ResourceManager.GetString("GenerateCaWizard_EncryptionMethod", resourceCulture);
+            }
+        }
+
+        public static string GenerateCaWizard_Rsa4096 {
+            get {
+                return ResourceManager.GetString("GenerateCaWizard_Rsa4096", resourceCulture);
+            }
+        }
+
+        public static string GenerateCaWizard_Rsa2048 {
+            get {
+                return ResourceManager.GetString("GenerateCaWizard_Rsa2048", resourceCulture);
+            }
+        }
+
     }
 }

@@ -157,7 +157,7 @@ namespace Client.Management.RestorePoint.RestoreWizard.Summary
         {
             get
             {
-                return SelectedDeviceWithRestorePoint == null || SelectedDeviceWithRestorePoint.StatusCodeDto != RestorePointDiffResultCodeDto.Ok ? Visibility.Collapsed : Visibility.Visible;
+                return SelectedDeviceWithRestorePoint == null || !RestoreDiffResult.HasDifferences(SelectedDeviceWithRestorePoint.StatusCodeDto) ? Visibility.Collapsed : Visibility.Visible;
             }
         }
 
@@ -168,7 +168,7 @@ namespace Client.Management.RestorePoint.RestoreWizard.Summary
         {
             get
             {
-                return SelectedDeviceWithRestorePoint == null || SelectedDeviceWithRestorePoint.StatusCodeDto == RestorePointDiffResultCodeDto.Ok ? Visibility.Collapsed : Visibility.Visible;
+                return SelectedDeviceWithRestorePoint == null || RestoreDiffResult.HasDifferences(SelectedDeviceWithRestorePoint.StatusCodeDto) ? Visibility.Collapsed : Visibility.Visible;
             }
         }
 
@@ -278,5 +278,14 @@ namespace Client.Management.RestorePoint.RestoreWizard.Summary
         public override void AppendToWizardData(WizardState wizardState, WizardDirection direction)
         {
         }
+    }
+
+    /// <summary>
+    /// The server compared the restore point with the device (its difference answer is Ok): the summary shows the
+    /// differences. Kept apart from the view model, which loads WPF types, so the comparison can be tested.
+    /// </summary>
+    internal static class RestoreDiffResult
+    {
+        internal static bool HasDifferences(RestorePointDiffResultCodeDto statusCode) => statusCode == RestorePointDiffResultCodeDto.Ok;
     }
 }

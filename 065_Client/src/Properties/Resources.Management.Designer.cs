@@ -90,5 +90,29 @@ namespace Client.Properties {
             }
         }
 
+        public static string DateTimeSettingsDialog_SyncWithNtp {
+            get {
+                return ResourceManager.GetString("DateTimeSettingsDialog_SyncWithNtp", resourceCulture);
+            }
+        }
+
+        public static string DateTimeSettingsDialog_SetManually {
+            get {
+                return ResourceManager.GetString("DateTimeSettingsDialog_SetManually", resourceCulture);
+            }
+        }
+
+        public static string DateTimeSettingsDialog_TimeZone {
+            get {
+                return ResourceManager.GetString("DateTimeSettingsDialog_TimeZone", resourceCulture);
+            }
+        }
+
+        public static string DateTimeSettingsDialog_UseDst {
+            get {
+                return ResourceManager.GetString("DateTimeSettingsDialog_UseDst", resourceCulture);
+            }
+        }
+
     }
 }

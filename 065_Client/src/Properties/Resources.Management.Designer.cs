@@ -114,5 +114,35 @@ namespace Client.Properties {
             }
         }
 
+        public static string SetConfigurationDialog_Path {
+            get {
+                return ResourceManager.GetString("SetConfigurationDialog_Path", resourceCulture);
+            }
+        }
+
+        public static string SetConfigurationDialog_Content {
+            get {
+                return ResourceManager.GetString("SetConfigurationDialog_Content", resourceCulture);
+            }
+        }
+
+        public static string SetConfigurationDialog_ContentType {
+            get {
+                return ResourceManager.GetString("SetConfigurationDialog_ContentType", resourceCulture);
+            }
+        }
+
+        public static string SetConfigurationDialog_Post {
+            get {
+                return ResourceManager.GetString("SetConfigurationDialog_Post", resourceCulture);
+            }
+        }
+
+        public static string FirmwareRollbackDialog_Message {
+            get {
+                return ResourceManager.GetString("FirmwareRollbackDialog_Message", resourceCulture);
+            }
+        }
+
     }
 }

@@ -23,6 +23,25 @@ namespace Client.Management.ExportImport.Internal.Export
         }
 
         /// <summary>
+        /// The passphrase boxes hand what the user types to the view model's passphrase properties.
+        /// </summary>
+        private void PassPhraseChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is DeviceExportDialogViewModel viewModel)
+            {
+                viewModel.PassPhrase = ((System.Windows.Controls.PasswordBox)sender).Password;
+            }
+        }
+
+        private void ConfirmPassPhraseChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is DeviceExportDialogViewModel viewModel)
+            {
+                viewModel.ConfirmPassPhrase = ((System.Windows.Controls.PasswordBox)sender).Password;
+            }
+        }
+
+        /// <summary>
         /// The height is applied after loading, so the view model's DesiredHeight overrides the
         /// XAML size.
         /// </summary>

@@ -144,5 +144,17 @@ namespace Client.Properties {
             }
         }
 
+        public static string DeleteDialog_InUse {
+            get {
+                return ResourceManager.GetString("DeleteDialog_InUse", resourceCulture);
+            }
+        }
+
+        public static string CertificateOperationsDialog_Title {
+            get {
+                return ResourceManager.GetString("CertificateOperationsDialog_Title", resourceCulture);
+            }
+        }
+
     }
 }

@@ -17,5 +17,16 @@ namespace Client.Management.Certificates.Install
             InitializeComponent();
         }
 
+        /// <summary>
+        /// Hands the passphrase the user types to the view model's password.
+        /// </summary>
+        private void OnPasswordChanged(object sender, System.Windows.RoutedEventArgs e)
+        {
+            if (DataContext is CertificatePasswordDialogViewModel viewModel)
+            {
+                viewModel.Password = PasswordBox.Password;
+            }
+        }
+
     }
 }

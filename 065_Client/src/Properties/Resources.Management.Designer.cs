@@ -156,5 +156,41 @@ namespace Client.Properties {
             }
         }
 
+        public static string CertificateAuthorityView_IssueCertificate {
+            get {
+                return ResourceManager.GetString("CertificateAuthorityView_IssueCertificate", resourceCulture);
+            }
+        }
+
+        public static string CertificateAuthorityView_ValidDays {
+            get {
+                return ResourceManager.GetString("CertificateAuthorityView_ValidDays", resourceCulture);
+            }
+        }
+
+        public static string CertificateStoreView_Backup {
+            get {
+                return ResourceManager.GetString("CertificateStoreView_Backup", resourceCulture);
+            }
+        }
+
+        public static string CertificateStoreView_Select {
+            get {
+                return ResourceManager.GetString("CertificateStoreView_Select", resourceCulture);
+            }
+        }
+
+        public static string CertificateStoreView_HttpsSigning {
+            get {
+                return ResourceManager.GetString("CertificateStoreView_HttpsSigning", resourceCulture);
+            }
+        }
+
+        public static string CertificateStoreView_Dot1XSigning {
+            get {
+                return ResourceManager.GetString("CertificateStoreView_Dot1XSigning", resourceCulture);
+            }
+        }
+
     }
 }

@@ -192,5 +192,29 @@ namespace Client.Properties {
             }
         }
 
+        public static string CASettingsDialog_Manual {
+            get {
+                return ResourceManager.GetString("CASettingsDialog_Manual", resourceCulture);
+            }
+        }
+
+        public static string CASettingsDialog_Intermediate {
+            get {
+                return ResourceManager.GetString("CASettingsDialog_Intermediate", resourceCulture);
+            }
+        }
+
+        public static string CASettingsDialog_Root {
+            get {
+                return ResourceManager.GetString("CASettingsDialog_Root", resourceCulture);
+            }
+        }
+
+        public static string CASettingsDialog_RememberPassPhrase {
+            get {
+                return ResourceManager.GetString("CASettingsDialog_RememberPassPhrase", resourceCulture);
+            }
+        }
+
     }
 }

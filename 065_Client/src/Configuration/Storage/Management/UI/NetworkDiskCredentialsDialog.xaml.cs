@@ -12,4 +12,16 @@ public partial class NetworkDiskCredentialsDialog : ChromeWindow
     {
         InitializeComponent();
     }
+
+    /// <summary>
+    /// Hands the typed password to the view model, which tests the share with it (a user name needs a password);
+    /// it is kept nowhere else.
+    /// </summary>
+    private void OnPasswordChanged(object sender, System.Windows.RoutedEventArgs e)
+    {
+        if (DataContext is NetworkDiskCredentialsViewModel viewModel)
+        {
+            viewModel.Password = PasswordBox.Password;
+        }
+    }
 }

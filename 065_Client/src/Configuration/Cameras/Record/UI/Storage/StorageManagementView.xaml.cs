@@ -47,6 +47,15 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
       listViewOrderBehavior.UpdateColumns();
     }
 
+    // A PasswordBox does not bind; the share's password goes to the view model as it is typed.
+    private void OnPasswordChanged(object sender, RoutedEventArgs e)
+    {
+      if (DataContext is StorageManagementViewModel viewModel)
+      {
+        viewModel.Password = passwordBox.Password;
+      }
+    }
+
     private void OnLoaded(object sender, RoutedEventArgs e)
     {
       // Loaded can fire more than once, for example when the view is moved in the tree; the flag

@@ -44,6 +44,23 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void ATimelineRowCopiesItsRangesAndPastesClonesIntoAnotherRow()
+        {
+            var monday = new WeekTimeSlotModel { DayOfWeek = DayOfWeek.Monday };
+            monday.TimeRanges.Add(Range(8, 10));
+            var tuesday = new WeekTimeSlotModel { DayOfWeek = DayOfWeek.Tuesday };
+            var mondayRow = new Client.Configuration.Schedules.UI.ScheduleDetails.Timeline.TimeSlotViewModel(null, null, null, null, monday, null);
+            var tuesdayRow = new Client.Configuration.Schedules.UI.ScheduleDetails.Timeline.TimeSlotViewModel(null, null, null, null, tuesday, null);
+
+            mondayRow.CopyTimeRangesMenuCommand.Execute(null);
+            tuesdayRow.PasteTimeRangesMenuCommand.Execute(null);
+
+            Assert.Equal(TimeSpan.FromHours(8), tuesday.TimeRanges.Single().StartTime);
+            Assert.NotSame(monday.TimeRanges.Single(), tuesday.TimeRanges.Single());
+            Assert.NotEmpty(tuesdayRow.AllTimelineCells);
+        }
+
+        [Fact]
         public void AddingTimeRangesMergesOverlappingAndTouchingOnesAndRefusesAnEmptyRange()
         {
             var row = new ConcurrentObservableCollection<TimeRangeModel>(new[] { Range(8, 10), Range(14, 16) });

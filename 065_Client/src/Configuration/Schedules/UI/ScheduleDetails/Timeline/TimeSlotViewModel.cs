@@ -14,13 +14,48 @@ namespace Client.Configuration.Schedules.UI.ScheduleDetails.Timeline;
 /// Handles one row of the schedule timeline. Every change to the slot's ranges must be followed by
 /// UpdateAllTimelineCells, or the timeline shows stale cells.
 /// </summary>
-public class TimeSlotViewModel(
-    IDispatcherService dispatcherService,
-    IViewService viewService,
-    Func<string, DayTimeSlotModel, IConcurrentObservableCollection<TimeSlotModel>, DatePickerDialogViewModel>
-        datePickerDialogViewModelProvider,
-    Func<string, bool, TimeRangePickerDialogViewModel> timeRangePickerDialogViewModelProvider) : ViewModelBase
+public class TimeSlotViewModel : ViewModelBase
 {
+    private readonly IDispatcherService dispatcherService;
+    private readonly IViewService viewService;
+    private readonly Func<string, DayTimeSlotModel, IConcurrentObservableCollection<TimeSlotModel>, DatePickerDialogViewModel>
+        datePickerDialogViewModelProvider;
+    private readonly Func<string, bool, TimeRangePickerDialogViewModel> timeRangePickerDialogViewModelProvider;
+
+    /// <summary>
+    /// One row of the schedule detail: the slot it edits and the detail it belongs to come from the detail's
+    /// provider. The edit, delete and click commands act on the ranges under the mouse (HoveredTimeRanges).
+    /// </summary>
+    public TimeSlotViewModel(
+        IDispatcherService dispatcherService,
+        IViewService viewService,
+        Func<string, DayTimeSlotModel, IConcurrentObservableCollection<TimeSlotModel>, DatePickerDialogViewModel>
+            datePickerDialogViewModelProvider,
+        Func<string, bool, TimeRangePickerDialogViewModel> timeRangePickerDialogViewModelProvider,
+        TimeSlotModel timeSlotModel,
+        ScheduleDetailViewModel scheduleDetailViewModel)
+    {
+        this.dispatcherService = dispatcherService;
+        this.viewService = viewService;
+        this.datePickerDialogViewModelProvider = datePickerDialogViewModelProvider;
+        this.timeRangePickerDialogViewModelProvider = timeRangePickerDialogViewModelProvider;
+        TimeSlotModel = timeSlotModel;
+        ScheduleDetailViewModel = scheduleDetailViewModel;
+        HoveredTimeRanges = new ConcurrentObservableCollection<TimeRangeModel>();
+        AllTimelineCells = new ConcurrentObservableCollection<TimelineCellModel>();
+
+        AddTimeRangeCommand = new RelayCommand(() => AddTimeRange());
+        EditTimeRangeCommand = new RelayCommand(() => EditTimeRange(HoveredTimeRanges));
+        CopyTimeRangesMenuCommand = new RelayCommand(CopyTimeRanges);
+        PasteTimeRangesMenuCommand = new RelayCommand(PasteTimeRanges);
+        EditTimeRangeMenuCommand = new RelayCommand(() => EditTimeRange(HoveredTimeRanges));
+        DeleteTimeRangeMenuCommand = new RelayCommand(() => DeleteTimeRange(HoveredTimeRanges));
+        DeleteDayScheduleCommand = new RelayCommand(DeleteDaySchedule);
+        ClickTimeRangeCommand = new RelayCommand(() => ClickTimeRange(HoveredTimeRanges));
+        DoubleClickTimeRangeCommand = new RelayCommand(DoubleClickTimeRange);
+        EditDateRangeCommand = new RelayCommand(EditDateRange);
+    }
+
     public static double WeekDayColumnWidth { get; } = 100.0;
     public static double DateColumnWidth    { get; } = 210.0;
     public static double TimelineColumnWidth { get; } = 625.0;
@@ -32,17 +67,17 @@ public class TimeSlotViewModel(
     internal static readonly System.Collections.Generic.IList<TimeRangeModel> TimeRangeModelsClipboard =
         new System.Collections.Generic.List<TimeRangeModel>();
 
-    public ICommand AddTimeRangeCommand { get; } = null!;
+    public ICommand AddTimeRangeCommand { get; }
 
-    public ICommand EditTimeRangeCommand        { get; } = null!;
-    public ICommand CopyTimeRangesMenuCommand   { get; } = null!;
-    public ICommand PasteTimeRangesMenuCommand  { get; } = null!;
-    public ICommand EditTimeRangeMenuCommand    { get; } = null!;
-    public ICommand DeleteTimeRangeMenuCommand  { get; } = null!;
-    public ICommand DeleteDayScheduleCommand    { get; } = null!;
-    public ICommand ClickTimeRangeCommand       { get; } = null!;
-    public ICommand DoubleClickTimeRangeCommand { get; } = null!;
-    public ICommand EditDateRangeCommand        { get; } = null!;
+    public ICommand EditTimeRangeCommand        { get; }
+    public ICommand CopyTimeRangesMenuCommand   { get; }
+    public ICommand PasteTimeRangesMenuCommand  { get; }
+    public ICommand EditTimeRangeMenuCommand    { get; }
+    public ICommand DeleteTimeRangeMenuCommand  { get; }
+    public ICommand DeleteDayScheduleCommand    { get; }
+    public ICommand ClickTimeRangeCommand       { get; }
+    public ICommand DoubleClickTimeRangeCommand { get; }
+    public ICommand EditDateRangeCommand        { get; }
 
     public TimeSlotModel TimeSlotModel
     {

@@ -48,6 +48,26 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.SetPassword
             return settings;
         }
 
+        /// <summary>
+        /// Hands the typed password and its confirmation to the view model; they are kept nowhere else.
+        /// </summary>
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is not SetPasswordControlViewModel viewModel)
+            {
+                return;
+            }
+
+            if (sender == this.passwordBox)
+            {
+                viewModel.NewPassword = this.passwordBox.Password;
+            }
+            else
+            {
+                viewModel.ConfirmedNewPassword = this.confirmPasswordBox.Password;
+            }
+        }
+
         private void SetPasswordChecked(object sender, RoutedEventArgs e)
         {
             // Focus moves to the password box only when neither password box has focus, so typing

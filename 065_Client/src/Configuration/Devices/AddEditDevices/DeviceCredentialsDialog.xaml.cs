@@ -16,6 +16,17 @@ namespace Client.Configuration.Devices.AddEditDevices
         /// <summary>
         /// Sizing is set after load so the window fits its finished content.
         /// </summary>
+        /// <summary>
+        /// Hands the typed password to the view model; it is kept nowhere else.
+        /// </summary>
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is DeviceCredentialsDialogViewModel viewModel)
+            {
+                viewModel.Password = ((System.Windows.Controls.PasswordBox)sender).Password;
+            }
+        }
+
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             SizeToContent = SizeToContent.WidthAndHeight;

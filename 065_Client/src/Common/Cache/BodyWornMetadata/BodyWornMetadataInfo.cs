@@ -70,6 +70,7 @@ namespace Client.Common.Cache.BodyWornMetadata
             this.AuditTrail = dto.AuditTrail;
             this.Bookmarks = dto.Bookmarks;
 
+            this.ToolTipViewType = typeof(BodyWornMetadataToolTipView);
             this.TogglePopupCommand = new RelayCommand(() => this.IsPopupOpen = !this.IsPopupOpen);
 
             // This must run after the categories and event type are assigned, because FillColor
@@ -101,6 +102,7 @@ namespace Client.Common.Cache.BodyWornMetadata
             this.EventCategories = timelineIconDto.EventCategories;
             this.AuditTrail = timelineIconDto.AuditTrail;
 
+            this.ToolTipViewType = typeof(BodyWornMetadataToolTipView);
             this.TogglePopupCommand = new RelayCommand(() => this.IsPopupOpen = !this.IsPopupOpen);
 
             this.UpdateColor();

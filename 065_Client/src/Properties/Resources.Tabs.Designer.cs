@@ -1,6 +1,13 @@
 namespace Client.Properties {
-    // Strings the tab and common dialogs read (the camera settings web dialog's step forward, the web page views' notice).
+    // Strings the tab and common dialogs read (the camera settings web dialog's step forward, the web page views' notice, the
+    // extended edition dialogs' download link).
     public partial class Resources {
+        
+        public static string DownloadInstaller {
+            get {
+                return ResourceManager.GetString("DownloadInstaller", resourceCulture);
+            }
+        }
         
         public static string Next {
             get {

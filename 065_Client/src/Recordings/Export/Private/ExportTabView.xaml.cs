@@ -66,5 +66,22 @@ namespace Client.Recordings.Export.Private
                 vm.RecordingUserSettings.ExportPreviewWidth = this.PreviewColumn.ActualWidth;
             }
         }
+
+        // The export password goes to the view model only; the password boxes keep it nowhere else.
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (this.DataContext is ExportTabViewModel vm)
+            {
+                vm.Password = this.PasswordBox.Password;
+            }
+        }
+
+        private void OnConfirmedPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (this.DataContext is ExportTabViewModel vm)
+            {
+                vm.ConfirmedPassword = this.ConfirmedPasswordBox.Password;
+            }
+        }
     }
 }

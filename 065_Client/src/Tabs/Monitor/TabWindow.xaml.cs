@@ -8,7 +8,7 @@ namespace Client.Tabs.Monitor
     public partial class TabWindow : MediaChromeWindow
     {
         /// <summary>
-        /// Built from TabWindow.xaml, which adds no content to MediaChromeWindow.
+        /// Built from TabWindow.xaml: the tabs of the screen (TabWindowModel.TabNavigationViewModel).
         /// </summary>
         public TabWindow()
         {

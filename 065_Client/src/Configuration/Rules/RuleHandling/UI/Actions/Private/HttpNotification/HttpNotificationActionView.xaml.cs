@@ -19,5 +19,17 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.HttpNotific
             InitializeComponent();
         }
         #endregion
+
+        /// <summary>
+        /// Hands the typed password to the view model's password box model; a typed password replaces the stored one.
+        /// </summary>
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is HttpNotificationActionViewModel viewModel && viewModel.SecurePasswordViewModel != null)
+            {
+                viewModel.SecurePasswordViewModel.IsShowingDummyPassword = false;
+                viewModel.SecurePasswordViewModel.Password = ((PasswordBox)sender).Password;
+            }
+        }
     }
 }

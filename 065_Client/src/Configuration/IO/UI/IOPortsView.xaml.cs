@@ -1,4 +1,6 @@
 using System.Windows.Controls;
+using System.Windows.Data;
+using Client.Common.UI.Controls;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 
 namespace Client.Configuration.IO.UI
@@ -13,6 +15,19 @@ namespace Client.Configuration.IO.UI
         /// <summary>
         /// Built once per type, from the column layout below.
         /// </summary>
+        /// <summary>
+        /// Filters the port list with the view model's predicate on the search text.
+        /// </summary>
+        private void OnSearchTextChanged(object sender, TextEventArgs e)
+        {
+            if (DataContext is IOPortsViewModel viewModel && CameraListView.ItemsSource != null)
+            {
+                var view = CollectionViewSource.GetDefaultView(CameraListView.ItemsSource);
+                view.Filter = viewModel.FilterOnPredicate;
+                view.Refresh();
+            }
+        }
+
         public static IDialogSettings Settings { get; } = DialogSettingsFactory.Acquire<IOPortsView>(GetColumnSettings);
 
         private static DialogSettings GetColumnSettings()

@@ -14,5 +14,17 @@ namespace Client.Configuration.Application.Smtp
 		{
 			InitializeComponent();
 		}
+
+		/// <summary>
+		/// Hands the typed password to the view model's password box model.
+		/// </summary>
+		private void OnPasswordChanged(object sender, System.Windows.RoutedEventArgs e)
+		{
+			if (DataContext is SmtpServerDialogViewModel viewModel && viewModel.PasswordViewModel != null)
+			{
+				viewModel.PasswordViewModel.IsShowingDummyPassword = false;
+				viewModel.PasswordViewModel.Password = ((System.Windows.Controls.PasswordBox)sender).Password;
+			}
+		}
 	}
 }

@@ -1,5 +1,6 @@
 using Client.Common.UI.UIHelpers.ListViewOrder;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
@@ -97,6 +98,17 @@ public partial class ExternalDataTabView : UserControl
         // after it unloads.
         serverInformationService.ServerAdded -= HandleNumberOfServersChanged;
         serverInformationService.ServerRemoved -= HandleNumberOfServersChanged;
+    }
+
+    /// <summary>
+    /// Hands the sources the user picks to the view model's SelectedDataSources, which the search and the live filter use.
+    /// </summary>
+    private void OnDataSourcesSelectionChanged(object sender, SelectionChangedEventArgs e)
+    {
+        if (DataContext is ExternalDataTabViewModel viewModel)
+        {
+            viewModel.SelectedDataSources = DataSourcesListBox.SelectedItems.Cast<Client.Common.UI.Controls.MultiSelectComboBox.IMultiSelectComboBoxItemModel>().ToList();
+        }
     }
 
     private static DialogSettings CreateDialogSettings()

@@ -1,5 +1,5 @@
 namespace Client.Properties {
-    // Strings the camera configuration pages read (the PTZ page's go-to-preset button, the image settings' dewarp parameters).
+    // Strings the camera configuration pages read (the PTZ page's go-to-preset button, the image settings' dewarp parameters, the map view dialog's import button and views tab).
     public partial class Resources {
         
         public static string PtzPresetsView_GoTo {
@@ -41,6 +41,18 @@ namespace Client.Properties {
         public static string ImageSettingsControl_OpticalCenterY {
             get {
                 return ResourceManager.GetString("ImageSettingsControl_OpticalCenterY", resourceCulture);
+            }
+        }
+        
+        public static string MapViewFrameDialog_ImportMap {
+            get {
+                return ResourceManager.GetString("MapViewFrameDialog_ImportMap", resourceCulture);
+            }
+        }
+        
+        public static string MapViewFrameDialog_Views {
+            get {
+                return ResourceManager.GetString("MapViewFrameDialog_Views", resourceCulture);
             }
         }
     }

@@ -1,5 +1,7 @@
 using System.CodeDom.Compiler;
 using System.Windows.Controls;
+using System.Windows.Input;
+using Client.LiveView.WorkspaceLiveView.Private.ImageEnhancement;
 
 namespace Client.LiveView.WorkspaceLiveView.ImageEnhancement
 {
@@ -11,8 +13,7 @@ namespace Client.LiveView.WorkspaceLiveView.ImageEnhancement
     #region Constructor
 
     /// <summary>
-    /// The markup declares no content, so the control renders empty until elements are added to the
-    /// XAML.
+    /// The markup holds the enhancement check box and level slider of the camera frame.
     /// </summary>
     public ImageEnhancementTool()
     {
@@ -22,5 +23,18 @@ namespace Client.LiveView.WorkspaceLiveView.ImageEnhancement
     }
 
     #endregion Constructor
+
+    /// <summary>
+    /// Runs the view model's MouseLeftButtonUpCommand when the left mouse button is released on the
+    /// tool (its check box or slider included).
+    /// </summary>
+    private void OnPreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+    {
+      var command = (DataContext as IImageEnhancementToolViewModel)?.MouseLeftButtonUpCommand;
+      if (command != null && command.CanExecute(null))
+      {
+        command.Execute(null);
+      }
+    }
   }
 }

@@ -82,6 +82,12 @@ namespace Client.Recording.WorkspaceRecordings.Private
             viewFrameService = ServiceLocator.Get<IViewFrameService>();
             viewService = ServiceLocator.Get<IViewService>();
 
+            // The search panel, the smart search panel and the bookmark button get their view
+            // models and command from the service locator, as the workspace's view model holds none.
+            searchControl.DataContext = recordingSearchControlViewModel;
+            smartSearchContent.Content = ServiceLocator.Get<ISmartSearchControlViewModel>();
+            addBookmarkButton.Command = ServiceLocator.Get<IAddBookmarkCommand>();
+
             ServiceLocator.Get<IEventMessenger>().Subscribe<PlaybackRequest>(HandlePlaybackRequest);
 
             // An empty handler means ContentChanged is never null when raised.
@@ -321,6 +327,11 @@ namespace Client.Recording.WorkspaceRecordings.Private
         /// it was playing before. This happens on every path, including the refusal messages.
         /// Nothing happens if the main window is not active.
         /// </summary>
+        private void OnExportClick(object sender, RoutedEventArgs e)
+        {
+            ExecuteExportRecordings(sender, null);
+        }
+
         public void ExecuteExportRecordings(object sender, ExecutedRoutedEventArgs e)
         {
             Log.Info("ControlEvent - start export");

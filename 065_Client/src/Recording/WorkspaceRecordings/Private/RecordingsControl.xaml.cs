@@ -372,6 +372,11 @@ namespace Client.Recording.WorkspaceRecordings.Private
         /// selected yet. It is not resumed afterwards. The permission check comes before the
         /// position check, so the export-denied message takes precedence.
         /// </summary>
+        private void OnToggleSelectionMarkersClick(object sender, RoutedEventArgs e)
+        {
+            ExecuteToggleSelectionMarkers(sender, null);
+        }
+
         public void ExecuteToggleSelectionMarkers(object sender, ExecutedRoutedEventArgs e)
         {
             var playbackControl = GetActivePlaybackControl();

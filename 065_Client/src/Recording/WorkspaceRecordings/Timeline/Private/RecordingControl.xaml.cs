@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Client.Common.UI.UIHelpers;
@@ -32,21 +33,25 @@ namespace Client.Recording.WorkspaceRecordings.Timeline.Private
         private static void SetMenu(ContextMenu contextMenu, CameraRowControl cameraRowControl)
         {
             // Items are built on the first opening and then kept, so the export handler stays tied
-            // to the row found that first time.
-            if (contextMenu.Items.Count > 0)
+            // to the row found that first time. A menu that already holds an export item (the
+            // row's template gives one) gets only the bookmark item.
+            if (contextMenu.Items.OfType<MenuItem>().Any(menuItem => menuItem.Command is IAddBookmarkCommand))
             {
                 return;
             }
 
-            var exportItem = new MenuItem();
-            exportItem.Header = Properties.Resources.ExportRecordingContextMenuItem;
-            // Without a parent row the export item still appears but does nothing when clicked.
-            if (cameraRowControl != null)
+            if (contextMenu.Items.Count == 0)
             {
-                exportItem.Click += cameraRowControl.OnExportMenuItemClicked;
-            }
+                var exportItem = new MenuItem();
+                exportItem.Header = Properties.Resources.ExportRecordingContextMenuItem;
+                // Without a parent row the export item still appears but does nothing when clicked.
+                if (cameraRowControl != null)
+                {
+                    exportItem.Click += cameraRowControl.OnExportMenuItemClicked;
+                }
 
-            contextMenu.Items.Add(exportItem);
+                contextMenu.Items.Add(exportItem);
+            }
 
             var item = new MenuItem();
             item.Header = Properties.Resources.BookmarkContextMenuItem;

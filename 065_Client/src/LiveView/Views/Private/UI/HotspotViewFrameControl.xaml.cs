@@ -14,9 +14,18 @@ namespace Client.LiveView.Views.Private.UI
     /// </summary>
     public partial class HotspotViewFrameControl : UserControl, IViewFrameControl
     {
+        /// <summary>
+        /// The hotspot's current page view model (bound to HotspotViewFrameViewModel.CurrentHotspotViewPageViewModel);
+        /// each change navigates HotspotFrame to a fresh HotspotViewPage that shows it.
+        /// </summary>
+        public static readonly DependencyProperty CurrentHotspotViewPageViewModelProperty =
+            DependencyProperty.Register("CurrentHotspotViewPageViewModel", typeof(IHotspotViewPageViewModel), typeof(HotspotViewFrameControl),
+                new PropertyMetadata(OnCurrentViewFrameViewModelChanged));
+
         public HotspotViewFrameControl()
         {
             this.InitializeComponent();
+            this.SetBinding(CurrentHotspotViewPageViewModelProperty, new System.Windows.Data.Binding("CurrentHotspotViewPageViewModel"));
         }
 
         /// <summary>
@@ -41,6 +50,12 @@ namespace Client.LiveView.Views.Private.UI
 
                 return null;
             }
+        }
+
+        public IHotspotViewPageViewModel CurrentHotspotViewPageViewModel
+        {
+            get { return (IHotspotViewPageViewModel)GetValue(CurrentHotspotViewPageViewModelProperty); }
+            set { SetValue(CurrentHotspotViewPageViewModelProperty, value); }
         }
 
         public HotspotViewFrameViewModel HotspotViewFrame

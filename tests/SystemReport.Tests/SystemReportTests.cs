@@ -48,7 +48,7 @@ namespace SystemReport.Tests
             var service = CreateService(databases);
             var zip = Path.Combine(folder, "AcsSystemReport.zip");
             var progress = new List<int>();
-            var results = new Results<int>(progress.Add);
+            var results = new Results<int>(value => { lock (progress) progress.Add(value); });
 
             await service.GenerateReportAsync(zip, "server", new[] { typeof(GeneralComputerInformation), typeof(DatabaseInformationAttribute) }, results, CancellationToken.None);
             await service.GenerateReportAsync(zip, "client", new[] { typeof(GeneralComputerInformation) }, results, CancellationToken.None);
@@ -63,7 +63,7 @@ namespace SystemReport.Tests
                 Assert.Contains("Machine: " + Environment.MachineName, new StreamReader(archive.GetEntry("client/computer.txt").Open()).ReadToEnd());
             }
 
-            Assert.Equal(100, progress.Last());
+            Assert.Equal(100, progress.Max());
         }
 
         [Fact]
@@ -72,10 +72,13 @@ namespace SystemReport.Tests
             var report = new global::SystemReport.Private.SystemReportService(CreateService(folder));
             var zip = Path.Combine(folder, "report.zip");
             var progress = new List<int>();
+            // Results posts each value to the thread pool: the values are read once all are handled, in order of size.
+            var results = new Results<int>(value => { lock (progress) progress.Add(value); });
 
-            await report.GenerateReportAsync(zip, false, new Results<int>(progress.Add), CancellationToken.None);
+            await report.GenerateReportAsync(zip, false, results, CancellationToken.None);
+            await results.WhenPostedAsync(CancellationToken.None);
 
-            Assert.Equal(new[] { 50, 50, 100, 100 }, progress);
+            Assert.Equal(new[] { 50, 50, 100, 100 }, progress.OrderBy(value => value));
             using (var archive = ZipFile.OpenRead(zip))
             {
                 Assert.Equal(new[] { "client/computer.txt", "server/computer.txt" }, archive.Entries.Select(entry => entry.FullName).OrderBy(name => name, StringComparer.Ordinal));

@@ -18,30 +18,6 @@ public partial class LogTabView
     }
 
     /// <summary>
-    /// A list view's selected items can't be bound, so the selection is handed to the view model's
-    /// SelectedItems here; the acknowledge, recording, procedure and details commands act on it.
-    /// </summary>
-    private void OnSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
-    {
-        if (DataContext is not LogTabViewModel viewModel)
-        {
-            return;
-        }
-
-        foreach (var item in e.RemovedItems)
-        {
-            viewModel.SelectedItems.Remove(item);
-        }
-
-        foreach (var item in e.AddedItems)
-        {
-            viewModel.SelectedItems.Add(item);
-        }
-
-        System.Windows.Input.CommandManager.InvalidateRequerySuggested();
-    }
-
-    /// <summary>
     /// Registers each log column with a default width. Two columns borrow another column's width
     /// constant: LogGroup uses Category's and Windows uses DomainAndUserNames'.
     /// </summary>

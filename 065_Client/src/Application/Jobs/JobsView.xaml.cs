@@ -33,30 +33,6 @@ namespace Client.Application.Jobs
             InitializeComponent();
         }
 
-        /// <summary>
-        /// A list view's selected items can't be bound, so the selection is handed to the view
-        /// model's SelectedItems here; its open, cancel, retry and clear commands act on it.
-        /// </summary>
-        void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            if (!(DataContext is JobsViewModel viewModel))
-            {
-                return;
-            }
-
-            foreach (var item in e.RemovedItems)
-            {
-                viewModel.SelectedItems.Remove(item);
-            }
-
-            foreach (var item in e.AddedItems)
-            {
-                viewModel.SelectedItems.Add(item);
-            }
-
-            System.Windows.Input.CommandManager.InvalidateRequerySuggested();
-        }
-
         void OnLoaded(object sender, RoutedEventArgs e)
         {
             // Loaded can fire again when the control is re-added to the tree; the flag keeps the

@@ -70,35 +70,6 @@ namespace Client.Application.Tasks
             this.listViewOrderBehavior.UpdateColumns();
         }
 
-        /// <summary>
-        /// TasklistControl loaded eventhandler.
-        /// </summary>
-        /// <param name="sender">The event sender.</param>
-        /// <param name="e">The event arguments.</param>
-        /// <summary>
-        /// A list view's selected items can't be bound, so the selection is handed to the view
-        /// model's SelectedItems here; its show, cancel and clear commands act on it.
-        /// </summary>
-        private void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            if (!(this.DataContext is TaskListControlViewModel viewModel))
-            {
-                return;
-            }
-
-            foreach (var item in e.RemovedItems)
-            {
-                viewModel.SelectedItems.Remove(item);
-            }
-
-            foreach (var item in e.AddedItems)
-            {
-                viewModel.SelectedItems.Add(item);
-            }
-
-            System.Windows.Input.CommandManager.InvalidateRequerySuggested();
-        }
-
         private void TasklistControlLoaded(object sender, RoutedEventArgs e)
         {
             // Loaded can fire more than once, for example when the control is re-parented; the

@@ -19,27 +19,6 @@ public partial class CameraConfigurationView : global::System.Windows.Controls.U
 	}
 
 	/// <summary>
-	/// Hands the list's selection to the page, whose edit and remove commands act on the selected cameras.
-	/// </summary>
-	private void OnCamerasSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
-	{
-		if (DataContext is not CameraConfigurationViewModel { SelectedCameras: { } selection })
-		{
-			return;
-		}
-
-		foreach (var item in e.RemovedItems)
-		{
-			selection.Remove(item);
-		}
-
-		foreach (var item in e.AddedItems)
-		{
-			selection.Add(item);
-		}
-	}
-
-	/// <summary>
 	/// The keys name the persisted widths, and renaming one drops a saved width. The icon column
 	/// has no entry.
 	/// </summary>

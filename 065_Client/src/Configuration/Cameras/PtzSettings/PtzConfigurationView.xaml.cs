@@ -18,28 +18,6 @@ namespace Client.Configuration.Cameras.PtzSettings
         }
 
         /// <summary>
-        /// Hands the presets chosen in the list to the view model's SelectedPresets, which its
-        /// go-to and remove commands read.
-        /// </summary>
-        private void PresetsListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            if (DataContext is not PtzConfigurationViewModel viewModel)
-            {
-                return;
-            }
-
-            foreach (var item in e.RemovedItems)
-            {
-                viewModel.SelectedPresets.Remove(item);
-            }
-
-            foreach (var item in e.AddedItems)
-            {
-                viewModel.SelectedPresets.Add(item);
-            }
-        }
-
-        /// <summary>
         /// Builds the default column list handed to DialogSettingsFactory.Acquire. It must be
         /// static because the static Settings initializer passes it before any instance exists.
         /// </summary>

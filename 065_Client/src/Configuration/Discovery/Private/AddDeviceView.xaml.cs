@@ -22,28 +22,6 @@ namespace Client.Configuration.Discovery.Private
         }
 
         /// <summary>
-        /// Hands the list's selection to the page, which adds the selected devices (or all installable ones when none
-        /// is selected).
-        /// </summary>
-        private void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            if (DataContext is not AddDeviceViewModel viewModel)
-            {
-                return;
-            }
-
-            foreach (var item in e.RemovedItems)
-            {
-                viewModel.SelectedItems.Remove(item);
-            }
-
-            foreach (var item in e.AddedItems)
-            {
-                viewModel.SelectedItems.Add(item);
-            }
-        }
-
-        /// <summary>
         /// Set once, when the type is first used, and shared by every instance. The factory
         /// receives the builder as a delegate, so the factory decides when CreateDialogSettings
         /// runs.

@@ -32,29 +32,6 @@ public partial class SchedulesView : UserControl
         RebindShowHideColumnButtonToSelectedTab();
     }
 
-    /// <summary>
-    /// Hands each list's selection to the page: the main list's to SelectedSchedules, the override list's to
-    /// SelectedOverrideSchedules. The page shows the detail of the selection and deletes it.
-    /// </summary>
-    private void OnSchedulesSelectionChanged(object sender, SelectionChangedEventArgs e)
-    {
-        if (DataContext is not SchedulesViewModel viewModel)
-        {
-            return;
-        }
-
-        var selection = sender == MainSchedulesListView ? viewModel.SelectedSchedules : viewModel.SelectedOverrideSchedules;
-        foreach (var item in e.RemovedItems)
-        {
-            selection.Remove(item);
-        }
-
-        foreach (var item in e.AddedItems)
-        {
-            selection.Add(item);
-        }
-    }
-
     private void OnUnloaded(object sender, RoutedEventArgs e)
     {
         SchedulesTabControl.SelectionChanged -= OnSchedulesTabControlSelectionChanged;

@@ -32,25 +32,4 @@ public partial class ComponentsConfigurationView
     {
         InitializeComponent();
     }
-
-    /// <summary>
-    /// Hands the list's selection to the page, whose commands act on the selected components.
-    /// </summary>
-    private void OnComponentsSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
-    {
-        if (DataContext is not ComponentsConfigurationViewModel viewModel)
-        {
-            return;
-        }
-
-        foreach (ComponentViewModel item in e.RemovedItems)
-        {
-            viewModel.SelectedComponents.Remove(item);
-        }
-
-        foreach (ComponentViewModel item in e.AddedItems)
-        {
-            viewModel.SelectedComponents.Add(item);
-        }
-    }
 }

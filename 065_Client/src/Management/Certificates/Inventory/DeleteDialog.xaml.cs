@@ -52,30 +52,6 @@ public partial class DeleteDialog : ChromeWindow
         return columnSettings;
     }
 
-    /// <summary>
-    /// Hands the rows the user selects to the view model's selection, which the delete and details buttons use.
-    /// </summary>
-    private void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
-    {
-        if (DataContext is not ViewCertificatesViewModel viewModel)
-        {
-            return;
-        }
-
-        foreach (CertificateDeviceViewModel item in e.RemovedItems)
-        {
-            viewModel.SelectedItems.Remove(item);
-        }
-
-        foreach (CertificateDeviceViewModel item in e.AddedItems)
-        {
-            if (!viewModel.SelectedItems.Contains(item))
-            {
-                viewModel.SelectedItems.Add(item);
-            }
-        }
-    }
-
     private void ListViewItem_MouseDoubleClick(object sender, MouseButtonEventArgs e)
     {
         // Acts only when the sender is a group item and the DataContext is a

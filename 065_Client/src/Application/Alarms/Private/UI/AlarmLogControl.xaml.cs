@@ -169,32 +169,6 @@ namespace Client.Application.Alarms.Private.UI
             listViewOrderBehavior.UpdateColumns();
         }
 
-        /// <summary>
-        /// A list view's selected items can't be bound, so the selection is handed to the view
-        /// model's SelectedItems here; its acknowledge, remove, recording and procedure commands act
-        /// on it.
-        /// </summary>
-        private void OnSelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
-        {
-            var viewModel = DataContext as AlarmLogControlViewModel;
-            if (viewModel == null)
-            {
-                return;
-            }
-
-            foreach (var item in e.RemovedItems)
-            {
-                viewModel.SelectedItems.Remove(item);
-            }
-
-            foreach (var item in e.AddedItems)
-            {
-                viewModel.SelectedItems.Add(item);
-            }
-
-            System.Windows.Input.CommandManager.InvalidateRequerySuggested();
-        }
-
         private void ShowAlarmProcedure(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
             (DataContext as AlarmLogControlViewModel)?.AlarmProcedureCommand.Execute((sender as GraphicButton)?.CommandParameter);

@@ -48,31 +48,6 @@ namespace Client.Management.DeviceManagement.List.DeviceList
             InitializeComponent();
         }
 
-        /// <summary>
-        /// Hands the rows the user selects to the shared selection the device commands run on.
-        /// </summary>
-        private void DeviceList_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            var selectedItems = (DataContext as DeviceListControlViewModel)?.SelectedItems;
-            if (selectedItems == null)
-            {
-                return;
-            }
-
-            foreach (var item in e.RemovedItems)
-            {
-                selectedItems.Remove(item);
-            }
-
-            foreach (var item in e.AddedItems)
-            {
-                if (!selectedItems.Contains(item))
-                {
-                    selectedItems.Add(item);
-                }
-            }
-        }
-
         #endregion
 
         #region Static fields

@@ -125,31 +125,6 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
         }
 
         /// <summary>
-        /// Hands the rows the user selects to the shared selection the device commands run on.
-        /// </summary>
-        private void DeviceList_SelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            var selectedItems = (DataContext as DeviceListControlViewModel)?.SelectedItems;
-            if (selectedItems == null)
-            {
-                return;
-            }
-
-            foreach (var item in e.RemovedItems)
-            {
-                selectedItems.Remove(item);
-            }
-
-            foreach (var item in e.AddedItems)
-            {
-                if (!selectedItems.Contains(item))
-                {
-                    selectedItems.Add(item);
-                }
-            }
-        }
-
-        /// <summary>
         /// Filters the shown devices with the view model's filter (all devices, devices with warnings or a tag's
         /// devices), again each time the filter changes.
         /// </summary>

@@ -15,30 +15,5 @@ namespace Client.Views.Tab.Playback.BodyWornMetadata
         {
             InitializeComponent();
         }
-
-        /// <summary>
-        /// Hands the recordings the user selects to the view model's SelectedItems, which go-to and edit-event act on.
-        /// </summary>
-        private void OnMetadataSelectionChanged(object sender, SelectionChangedEventArgs e)
-        {
-            var selectedItems = (DataContext as BodyWornMetadataControlViewModel)?.SelectedItems;
-            if (selectedItems == null)
-            {
-                return;
-            }
-
-            foreach (var item in e.RemovedItems)
-            {
-                selectedItems.Remove(item);
-            }
-
-            foreach (var item in e.AddedItems)
-            {
-                if (!selectedItems.Contains(item))
-                {
-                    selectedItems.Add(item);
-                }
-            }
-        }
     }
 }

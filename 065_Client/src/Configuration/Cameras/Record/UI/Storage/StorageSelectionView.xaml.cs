@@ -17,27 +17,6 @@ public partial class StorageSelectionView : UserControl
         this.InitializeComponent();
     }
 
-    /// <summary>
-    /// Hands the list's selection to the page, which sets the storage of the selected cameras.
-    /// </summary>
-    private void OnCamerasSelectionChanged(object sender, SelectionChangedEventArgs e)
-    {
-        if (DataContext is not StorageSelectionViewModel viewModel)
-        {
-            return;
-        }
-
-        foreach (var item in e.RemovedItems)
-        {
-            viewModel.SelectedCameras.Remove(item);
-        }
-
-        foreach (var item in e.AddedItems)
-        {
-            viewModel.SelectedCameras.Add(item);
-        }
-    }
-
 
     /// <summary>
     /// Keys are plain strings. nameof(Name) is "Name", the control's own Name property.

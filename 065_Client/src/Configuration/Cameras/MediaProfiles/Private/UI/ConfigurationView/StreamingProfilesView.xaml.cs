@@ -19,27 +19,6 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
 			InitializeComponent();
 		}
 
-		/// <summary>
-		/// Hands the list's selection to the page, which shows and applies the profiles of the selected cameras.
-		/// </summary>
-		private void OnCamerasSelectionChanged(object sender, SelectionChangedEventArgs e)
-		{
-			if (DataContext is not StreamingProfilesViewModel viewModel)
-			{
-				return;
-			}
-
-			foreach (var item in e.RemovedItems)
-			{
-				viewModel.SelectedCameras.Remove(item);
-			}
-
-			foreach (var item in e.AddedItems)
-			{
-				viewModel.SelectedCameras.Add(item);
-			}
-		}
-
 		private static DialogSettings GetColumnSettings()
 		{
 			var dialogSettings = new DialogSettings();

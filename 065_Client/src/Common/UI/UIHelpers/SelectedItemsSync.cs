@@ -2,11 +2,11 @@ using System.Collections;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Client.Configuration.Rules
+namespace Client.Common.UI.UIHelpers
 {
     /// <summary>
-    /// Hands a list box's multiple selection to a view model's selection collection (the rule list's
-    /// SelectedRules, a rule's SelectedTriggers and SelectedActions), which the commands read.
+    /// Hands a list box's (or list view's) selection to a view model's selection collection, which the view model's
+    /// commands read (a list's selected items can't be bound): SelectedItemsSync.Target="{Binding SelectedItems}".
     /// </summary>
     public static class SelectedItemsSync
     {
@@ -49,6 +49,8 @@ namespace Client.Configuration.Rules
                     target.Add(item);
                 }
             }
+
+            System.Windows.Input.CommandManager.InvalidateRequerySuggested();
         }
     }
 }

@@ -198,6 +198,7 @@ namespace AcmConfig.ApplicationSettings
         public string ServerLogsFolderPathCurrentVersion => throw new NotSupportedException("Application doesn't support server logs.");
         public string DatabaseConnectionInfoFilePath => throw new NotSupportedException("Application doesn't support a database connection info file.");
         public string ServiceControlLogsFolderPathCurrentVersion => throw new NotSupportedException("Application doesn't support service control.");
-        public string SystemReportFilesPath => throw new NotSupportedException("Application doesn't support system report files.");
+        /// <summary>The service control runs the system report program (AdmSystemReport.exe) from its own folder.</summary>
+        public string SystemReportFilesPath => ApplicationAssemblyDirectory;
     }
 }

@@ -56,6 +56,12 @@ namespace Client.Logs.WorkspaceLog.Private.UI {
             this.EventControl.Logs = logWorkspaceService;
             this.AlarmControl.Logs = logWorkspaceService;
 
+            // Each list is the view of its list view model, which exports the rows the list shows
+            // (the alarm list's also acknowledges its selected alarms).
+            this.AuditControl.DataContext = ServiceLocator.Get<AuditListControlViewModel>();
+            this.EventControl.DataContext = ServiceLocator.Get<EventListControlViewModel>();
+            this.AlarmControl.DataContext = ServiceLocator.Get<AlarmListControlViewModel>();
+
             // Children start in live mode; the call at the end then moves them to the service's
             // actual mode.
             this.AuditControl.SwitchViewMode(true);
@@ -65,6 +71,12 @@ namespace Client.Logs.WorkspaceLog.Private.UI {
             // Set before any search event can arrive, because the handlers dereference it without
             // a null check.
             LogSearchResults = new LogSearchResults();
+            // The lists show these collections in search mode.
+            this.AlarmControl.AlarmList = LogSearchResults.AlarmLog;
+            this.EventControl.EventList = LogSearchResults.EventLog;
+            this.AuditControl.AuditList = LogSearchResults.AuditLog;
+            // Its view model switches the service to live mode when it is made, and searches.
+            this.LogSearchControl.DataContext = ServiceLocator.Get<LogSearchControlViewModel>();
             // Dispatched asynchronously, so the children may briefly show live mode until the UI
             // thread runs it.
             this.SwitchViewMode(logWorkspaceService.IsInLiveLogsMode);

@@ -9,6 +9,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Input;
 using Client.Application.Alarms;
 using Client.Application.Alarms.Private.UI;
 using Client.Application.Jobs;
@@ -17,15 +18,19 @@ using Client.Application.LogOn;
 using Client.Application.LogOn.Private;
 using Client.Application.LogOn.Private.UI;
 using Client.Application.LogOn.Services;
+using Client.Application.Settings;
 using Client.Application.StatusBar.Private;
 using Client.Common.Cache;
 using Client.Common.Cache.Permission.Private;
+using Client.Common.NotificationArea;
+using Client.Common.NotificationArea.Private;
 using Client.Configuration.Application.Settings.Servers;
 using Client.Configuration.Server.UserPermission;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
+using Telvonex.UI.Mvvm;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.AlarmHandling;
 using WindowsClientApi.Common.Jobs;
@@ -392,6 +397,54 @@ namespace Client.Tests
             Assert.Equal(0, raised);
         }
 
+        // ---- notification area ----
+
+        [Fact]
+        public void NotificationArea_ShowsTheFirstOfTheQueue_HidingShowsTheNext_AndTheUserSettingTurnsItOffAndOn()
+        {
+            var enabled = true;
+            var settingEvents = new Events();
+            var settings = Fake<IGeneralUserSettings>.Create(settingEvents.Or((name, args) => name == "get_IsNotificationAreaEnabled" ? (object)enabled : null));
+            var firmware = new MessageSource();
+            var software = new MessageSource();
+            var service = new NotificationAreaService(new INotificationMessageService[] { firmware, software });
+            service.Initialize(new HostViewModel());
+            var area = new NotificationAreaControlViewModel(settings, service);
+            var upgrades = 0;
+
+            // a message queued before the area is loaded is shown once it is, with its action
+            firmware.Add("new firmware", MessageTypeAndPriority.NewFirmwareVersionAvailable, new RelayCommand(() => upgrades++));
+            Assert.False(area.ShowNotification);
+            area.OnLoaded();
+            Assert.True(area.ShowNotification);
+            Assert.Equal("new firmware", area.Message);
+            area.MessageExecuteCommand.Execute(null);
+            Assert.Equal(1, upgrades);
+
+            // one of higher priority takes its place; hiding it brings the first back, hiding that one empties the area
+            software.Add("new software", MessageTypeAndPriority.NewSoftwareVersionAvailable, new RelayCommand(() => { }));
+            Assert.Equal("new software", area.Message);
+            area.HideCommand.Execute(null);
+            Assert.Equal("new firmware", area.Message);
+            Assert.True(area.ShowNotification);
+
+            enabled = false;
+            settingEvents.Raise("PropertyChanged", new PropertyChangedEventArgs(nameof(IGeneralUserSettings.IsNotificationAreaEnabled)));
+            Assert.False(area.ShowNotification);
+            enabled = true;
+            settingEvents.Raise("PropertyChanged", new PropertyChangedEventArgs(nameof(IGeneralUserSettings.IsNotificationAreaEnabled)));
+            Assert.True(area.ShowNotification);
+
+            area.HideCommand.Execute(null);
+            Assert.False(area.ShowNotification);
+
+            // a source taking back the message shown hides it too
+            firmware.Add("new firmware", MessageTypeAndPriority.NewFirmwareVersionAvailable, new RelayCommand(() => upgrades++));
+            Assert.True(area.ShowNotification);
+            firmware.Remove(MessageTypeAndPriority.NewFirmwareVersionAvailable);
+            Assert.False(area.ShowNotification);
+        }
+
         // ---- helpers ----
 
         private static T Counted<T>(T value, ref int calls)
@@ -563,6 +616,22 @@ namespace Client.Tests
                 flushed = true;
                 events.Raise("FlushPerformed", EventArgs.Empty);
             }
+        }
+
+        /// <summary>A notification source whose messages the test adds and takes back.</summary>
+        private sealed class MessageSource : INotificationMessageService
+        {
+            public event EventHandler<MessageAddedEventArgs> MessageAdded;
+
+            public event EventHandler<MessageRemovedEventArgs> MessageRemoved;
+
+            public void Initialize(IViewModelBase o)
+            {
+            }
+
+            public void Add(string message, MessageTypeAndPriority type, ICommand action) => MessageAdded?.Invoke(this, new MessageAddedEventArgs(message, type, action));
+
+            public void Remove(MessageTypeAndPriority type) => MessageRemoved?.Invoke(this, new MessageRemovedEventArgs(type));
         }
 
         /// <summary>Events of a fake: add_/remove_ calls keep the handlers, Raise calls them.</summary>

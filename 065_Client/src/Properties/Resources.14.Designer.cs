@@ -38,7 +38,7 @@ namespace Client.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to A new firmware is available for {0}.
+        ///   Looks up a localized string similar to A new firmware is available for one device.
         /// </summary>
         public static string NotificationAreaControlViewModel_DeviceWithNewFirmware {
             get {

@@ -4,6 +4,7 @@ using Client.Application.ApplicationWindow;
 using Client.Common.Reconnection;
 using Client.Application.StatusBar;
 using Client.Common.Flyout;
+using Client.Common.NotificationArea;
 using Client.Application.Settings;
 using Client.Application.Alarms;
 using Client.Application.Workspace.AlarmsAndTasks;
@@ -44,6 +45,7 @@ namespace Client.Application.Workspace.Private.Acm
             IWorkspacePanelSettings workspacePanelSettings,
             IReconnectionControlViewModel reconnectionControlViewModel,
             INotificationCounterControlViewModel notificationCounterControlViewModel,
+            INotificationAreaControlViewModel notificationAreaControlViewModel,
             IGeneralUserSettings generalUserSettings) 
             : base(selectedWorkspaceService, workspaceNavigationControlViewModel, menuControlViewModel, workspaceControlService, generalUserSettings)
         {
@@ -54,6 +56,7 @@ namespace Client.Application.Workspace.Private.Acm
             this.workspacePanelSettings = workspacePanelSettings;
             this.reconnectionControlViewModel = reconnectionControlViewModel;
             this.notificationCounterControlViewModel = notificationCounterControlViewModel;
+            NotificationAreaControlViewModel = notificationAreaControlViewModel;
         }
 
         public IWorkspaceToolBarControlViewModel WorkspaceToolBarControlViewModel => workspaceToolBarControlViewModel;
@@ -72,5 +75,7 @@ namespace Client.Application.Workspace.Private.Acm
             workspacePanelViewModel ?? (workspacePanelViewModel = workspacePanelProvider.Invoke(new WorkspacePanelParameters(workspacePanelSettings)));
 
         public INotificationCounterControlViewModel NotificationCounterControlViewModel => notificationCounterControlViewModel;
+
+        public INotificationAreaControlViewModel NotificationAreaControlViewModel { get; private set; }
     }
 }

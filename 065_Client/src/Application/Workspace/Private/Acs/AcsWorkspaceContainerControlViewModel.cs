@@ -11,6 +11,7 @@ using Client.Application.StatusBar;
 using Client.Application.ViewNavigation;
 using Client.Application.Workspace.AlarmsAndTasks;
 using Client.Application.Workspace.Private.Permission;
+using Client.Common.NotificationArea;
 using Client.Common.Reconnection;
 using Client.Common.UI.UIHelpers;
 using Client.LiveView.FullScreen.Private;
@@ -61,6 +62,7 @@ namespace Client.Application.Workspace.Private.Acs
             ILicenseStatusViewModel licenseStatusViewModel,
             IRemoteAccessUsageStatusViewModel remoteAccessUsageStatusViewModel,
             INotificationCounterControlViewModel notificationCounterControlViewModel,
+            INotificationAreaControlViewModel notificationAreaControlViewModel,
             IFullScreenService fullScreenService,
             ITopToolBarViewModel topToolBarViewModel,
             IGeneralUserSettings generalUserSettings,
@@ -70,6 +72,7 @@ namespace Client.Application.Workspace.Private.Acs
         {
             TopToolBarViewModel = topToolBarViewModel;
             this.notificationCounterControlViewModel = notificationCounterControlViewModel;
+            NotificationAreaControlViewModel = notificationAreaControlViewModel;
             this.fullScreenService = fullScreenService;
             this.reconnectionControlViewModel = reconnectionControlViewModel;
             this.accessDeniedControlViewModel = accessDeniedControlViewModel;
@@ -116,6 +119,8 @@ namespace Client.Application.Workspace.Private.Acs
         public IRemoteAccessUsageStatusViewModel RemoteAccessUsageStatusViewModel => remoteAccessUsageStatusViewModel;
 
         public INotificationCounterControlViewModel NotificationCounterControlViewModel => notificationCounterControlViewModel;
+
+        public INotificationAreaControlViewModel NotificationAreaControlViewModel { get; private set; }
 
         public double ControllerAreasMaxHeight
         {

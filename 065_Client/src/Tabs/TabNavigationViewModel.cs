@@ -33,6 +33,7 @@ namespace Client.Tabs
 		private readonly ICustomizationClientSettings clientSettings;
 		private readonly Func<ITabViewModel, TabNavigationItem> tabItemProvider;
 		private ITabNavigationItem previousTab;
+		private System.Windows.Window window;
 
 		public TabNavigationViewModel(
 			IDispatcherService dispatcherService,
@@ -177,6 +178,12 @@ namespace Client.Tabs
 			// Builds the items from the shared list as it stands at load time.
 			OnTabReset(this, EventArgs.Empty);
 			UpdateWebPageMenuItems();
+
+			// The strip and its tabs are active while the window showing them is.
+			window = View.FindOwner();
+			window.Activated += OnWindowActivationChanged;
+			window.Deactivated += OnWindowActivationChanged;
+			IsActive = window.IsActive;
 		}
 
 		public override void OnUnloaded()
@@ -192,6 +199,8 @@ namespace Client.Tabs
 			webPageCacheService.WebPagesAdded -= OnWebPagesChanged;
 			webPageCacheService.WebPagesUpdated -= OnWebPagesChanged;
 			webPageCacheService.WebPagesRemoved -= OnWebPagesChanged;
+			window.Activated -= OnWindowActivationChanged;
+			window.Deactivated -= OnWindowActivationChanged;
 
 			// Leaves the current tab so it is not still marked as navigated-to while the strip is
 			// unloaded.
@@ -425,5 +434,7 @@ namespace Client.Tabs
 		}
 
 		private void OnWebPagesChanged(object sender, WebPagesEventArgs e) => UpdateWebPageMenuItems();
+
+		private void OnWindowActivationChanged(object sender, EventArgs e) => IsActive = window.IsActive;
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Input;
 using Telvonex.ClientCommunication.Servers;
+using Telvonex.Core.DependencyInjection;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Client.Application.ApplicationWindow.Acs;
@@ -16,6 +17,7 @@ namespace Client.Tabs.Main.Private;
 /// This is the application menu. It is rebuilt on every open, so server-dependent items follow the
 /// current server list. Permission-gated items are re-evaluated when the permissions change.
 /// </summary>
+[AcsOnly]
 internal class AcsMainMenuViewModel : ViewModelBase, IMainMenuViewModel
 {
     private readonly IUserPermissionsCacheService permissionsCacheService;

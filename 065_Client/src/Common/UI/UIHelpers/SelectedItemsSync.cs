@@ -32,14 +32,21 @@ namespace Client.Common.UI.UIHelpers
         private static void OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             var target = GetTarget((DependencyObject)sender);
-            if (target == null)
+            // SelectionChanged bubbles: a combo box in one of the list's rows is not the list's selection
+            if (target == null || e.OriginalSource != sender)
             {
                 return;
             }
 
-            foreach (var item in e.RemovedItems)
+            // Items the list no longer shows as selected go, also those the view model put there itself (a
+            // preselection the list never showed), so the target holds what the user sees selected.
+            var selectedItems = ((ListBox)sender).SelectedItems;
+            for (var i = target.Count - 1; i >= 0; i--)
             {
-                target.Remove(item);
+                if (!selectedItems.Contains(target[i]))
+                {
+                    target.RemoveAt(i);
+                }
             }
 
             foreach (var item in e.AddedItems)

@@ -30,5 +30,25 @@ namespace Client.Management.DevicePassword.Internal
 			// Set focus to name text box
 			FocusManager.SetFocusedElement(FocusManager.GetFocusScope(this), nameTextBox);
 		}
+
+		/// <summary>
+		/// Hands the typed password to the view model, which validates it and adds the user with it;
+		/// it is kept nowhere else.
+		/// </summary>
+		private void OnPasswordChanged(object sender, RoutedEventArgs e)
+		{
+			if (DataContext is AddUserDialogViewModel viewModel)
+			{
+				viewModel.Password = PasswordBox.Password;
+			}
+		}
+
+		private void OnConfirmPasswordChanged(object sender, RoutedEventArgs e)
+		{
+			if (DataContext is AddUserDialogViewModel viewModel)
+			{
+				viewModel.ConfirmPassword = ConfirmPasswordBox.Password;
+			}
+		}
 	}
 }

@@ -56,7 +56,8 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.
             // The id selector is evaluated lazily by the dialog command; Id.Value relies on Update
             // having required an id.
             DevicePassword.AddUserCommand addUserMenuItem = new DevicePassword.AddUserCommand(Owner, () => devices.Select(device => new IdDto(device.ServerId, device.Id.Value)), null);
-            addUserMenuItem.Execute(null);
+            // The filter keeps only VAPIX devices: not ONVIF.
+            addUserMenuItem.Execute(false);
         }
     }
 }

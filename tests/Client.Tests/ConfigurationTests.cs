@@ -1,6 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using CA.Core.FeatureToggling;
+using Client.Application.Workspace;
+using Client.Common.Cache.Permission;
+using Client.Configuration.Tab;
+using Client.Configuration.Tab.Private;
+using Client.Configuration.Workspace;
 using Client.Configuration.Rules.RuleHandling.Data;
 using Client.Configuration.Rules.RuleHandling.Data.Actions;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
@@ -11,6 +18,8 @@ using Client.Configuration.Storage.Management.Data;
 using Client.Configuration.Storage.Management.UI;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
+using Telvonex.UI.UIDispatcher;
+using Client.Tabs;
 using WindowsClientApi.Services.RuleHandling;
 using WindowsClientApi.Services.RuleHandling.Actions;
 using WindowsClientApi.Services.RuleHandling.Triggers;
@@ -123,6 +132,41 @@ namespace Client.Tests
             Assert.IsType<AlwaysActiveTriggerModel>(Assert.Single(saved.Triggers));
             Assert.Equal("Intruder", Assert.IsType<AlarmActionModel>(Assert.Single(saved.Actions)).Title);
             Assert.False(saved.BadConfiguration);
+        }
+
+        [Fact]
+        public void GoingToAConfigurationPage_InTheWorkspaceStart_SelectsTheConfigurationWorkspaceAndItsPageOfThatName()
+        {
+            var addDevices = Fake<Client.Configuration.Workspace.IConfigurationItem>.Create((name, args) =>
+                name == "get_Order" ? ConfigureItemSortOrder.DeviceDiscovery : name == "HasAccess" ? (object)true : null);
+            var items = new Telvonex.UI.Mvvm.ConcurrentObservableCollection.ConcurrentObservableCollection<Client.Configuration.Workspace.IConfigurationItem>(new[] { addDevices });
+            var selected = new List<object>();
+            var configuration = Fake<IConfigurationControlViewModel>.Create((name, args) =>
+            {
+                if (name == "set_SelectedItem")
+                {
+                    selected.Add(args[0]);
+                }
+                return name == "get_ConfigurationItems" ? items : null;
+            });
+            var workspaces = new List<WorkspaceIdentifier>();
+            var openedTabs = 0;
+            var service = new ConfigurationPageService(
+                Fake<IDispatcherService>.Create((name, args) => { ((Action)args[0])(); return Task.FromResult(0); }),
+                Fake<ITabService>.Create(),
+                Fake<IOpenTabService>.Create((name, args) => { openedTabs++; return null; }),
+                Fake<IUserPermissionsCacheService>.Create((name, args) => name == "get_IsPermissionsFlushed" ? (object)true : null),
+                Fake<IDevelopmentFeatures>.Create(),
+                Fake<ISelectedWorkspaceService>.Create((name, args) => { workspaces.Add((WorkspaceIdentifier)args[0]); return true; }),
+                Fake<IWorkspaceService>.Create((name, args) => name == "get_Workspaces" ? new IWorkspaceControlViewModel[] { configuration } : null));
+
+            service.ShowAddDevicesPage();
+            service.GoToConfigurationPage(ConfigureItemId.LicenseManagement);
+
+            // both calls select the configuration workspace; only the add-devices page is in it
+            Assert.Equal("Configuration Configuration", string.Join(" ", workspaces));
+            Assert.Same(addDevices, Assert.Single(selected));
+            Assert.Equal(0, openedTabs);
         }
 
         [Fact]

@@ -6,6 +6,9 @@ using Client.Common.Cache.Permission;
 using Client.Common.UI.Controls.ServerSelection;
 using Client.Tabs;
 using System.Windows.Threading;
+using CA.Core.FeatureToggling;
+using Client.Application.Workspace;
+using Client.Configuration.Workspace;
 
 namespace Client.Configuration.Tab.Private
 {
@@ -20,18 +23,27 @@ namespace Client.Configuration.Tab.Private
         private readonly ITabService tabService;
         private readonly IOpenTabService openTabService;
         private readonly IUserPermissionsCacheService permissionsCacheService;
+        private readonly IDevelopmentFeatures developmentFeatures;
+        private readonly ISelectedWorkspaceService selectedWorkspaceService;
+        private readonly IWorkspaceService workspaceService;
         private ConfigureItemId? savedNavigation;
 
         public ConfigurationPageService(
             IDispatcherService dispatcherService,
             ITabService tabService,
             IOpenTabService openTabService,
-            IUserPermissionsCacheService permissionsCacheService)
+            IUserPermissionsCacheService permissionsCacheService,
+            IDevelopmentFeatures developmentFeatures,
+            ISelectedWorkspaceService selectedWorkspaceService,
+            IWorkspaceService workspaceService)
         {
             this.dispatcherService = dispatcherService;
             this.tabService = tabService;
             this.openTabService = openTabService;
             this.permissionsCacheService = permissionsCacheService;
+            this.developmentFeatures = developmentFeatures;
+            this.selectedWorkspaceService = selectedWorkspaceService;
+            this.workspaceService = workspaceService;
         }
 
         public void GoToConfigurationPage(ConfigureItemId navigationId, ServerId? serverToSelect = null)
@@ -89,6 +101,13 @@ namespace Client.Configuration.Tab.Private
         {
             dispatcherService.BeginDispatchOnUIThread(() =>
             {
+                // The workspace start (NewClientStructure off) shows no tabs.
+                if (!developmentFeatures.NewClientStructure)
+                {
+                    GoToConfigurationWorkspacePage(navigationId);
+                    return;
+                }
+
                 // OpenConfiguration runs first so the tab exists in Tabs. If its items are not
                 // loaded yet, the lookup finds nothing and the request is dropped.
                 openTabService.OpenConfiguration();
@@ -109,6 +128,29 @@ namespace Client.Configuration.Tab.Private
                     TrySetSelectedServer(configurationItem, (ServerId)serverToSelectOrNull);
                 }
             }, DispatcherPriority.ContextIdle); // Note: Timers can be updated on this priority, so it must be lower
+        }
+
+        /// <summary>
+        /// Selects the configuration workspace, then (once it has loaded and filled its items) its page. The workspace's
+        /// pages carry a ConfigureItemSortOrder named like their ConfigureItemId.
+        /// </summary>
+        private void GoToConfigurationWorkspacePage(ConfigureItemId navigationId)
+        {
+            selectedWorkspaceService.SelectWorkspaceByIdentifier(WorkspaceIdentifier.Configuration);
+            var configuration = workspaceService.Workspaces.FirstOrDefault(w => w is IConfigurationControlViewModel) as IConfigurationControlViewModel;
+
+            dispatcherService.BeginDispatchOnUIThread(() =>
+            {
+                var item = configuration?.ConfigurationItems?.FirstOrDefault(i => i.Order.ToString() == navigationId.ToString());
+
+                // When the page is missing or not permitted, the current selection stays.
+                if (!(item?.HasAccess(permissionsCacheService.TotalPermissions) ?? false))
+                {
+                    return;
+                }
+
+                configuration.SelectedItem = item;
+            }, DispatcherPriority.ContextIdle);
         }
 
         private static void TrySetSelectedServer(IConfigurationItem configurationItem, ServerId serverId)

@@ -60,7 +60,7 @@ namespace Client.Configuration.Application.ServerLists.UI
         }
 
         /// <summary>
-        /// Losing focus ends editing. The Name binding commits on LostFocus.
+        /// Losing focus ends editing. Enter takes the typed name over first (EditFinishedCommand).
         /// </summary>
         private void EditTextBox_LostFocus(object sender, RoutedEventArgs e)
         {

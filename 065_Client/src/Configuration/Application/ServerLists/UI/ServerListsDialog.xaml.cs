@@ -35,12 +35,11 @@ namespace Client.Configuration.Application.ServerLists.UI
             e.Handled = true;
         }
 
+        /// <summary>
+        /// Every row is a saved list, the last one too, so any row may stay selected.
+        /// </summary>
         private void ServerLists_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // The last list can never stay selected; selection moves to the one before. With a
-            // single item, the selection clears to -1.
-            if (ServerLists.SelectedIndex == ServerLists.Items.Count - 1)
-                ServerLists.SelectedIndex--;
         }
 
         /// <summary>

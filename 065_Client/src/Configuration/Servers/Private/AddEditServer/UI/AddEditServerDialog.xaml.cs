@@ -6,6 +6,7 @@ namespace Client.Configuration.Servers.Private.AddEditServer.UI
     using System.Windows;
     using Client.Application.ServerDiscovery;
     using Client.Common.RenderWindow;
+    using Telvonex.UI.Mvvm;
 
     public partial class AddEditServerDialog
     {
@@ -20,6 +21,19 @@ namespace Client.Configuration.Servers.Private.AddEditServer.UI
         {
             this.SizeToContent = SizeToContent.Height;
             this.TextBoxHostName.Focus();
+
+            // OK closes through the view model's DialogResultCommand, set here because WPF only
+            // accepts DialogResult once the window is shown as a dialog.
+            ((WindowViewModelBase)this.DataContext).DialogResultCommand = new RelayCommand(result => this.DialogResult = (bool)result);
+        }
+
+        /// <summary>
+        /// Hands the typed password to the view model, which keeps it for the server's data.
+        /// </summary>
+        private void PasswordBox_OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (this.DataContext is AddEditServerDialogViewModel viewModel)
+                viewModel.Password = this.passwordBox.Password;
         }
 
         /// <summary>

@@ -19,6 +19,12 @@ namespace Telvonex.UI.Mvvm
         public bool? ShowDialog<TView>(object owner, object viewModel) where TView : Window, new()
         {
             var window = this.CreateWindow<TView>(owner, viewModel);
+            // A view model that ends its dialog through DialogResultCommand (wizards, OK/Cancel) ends this window.
+            if (viewModel is WindowViewModelBase windowViewModel && windowViewModel.DialogResultCommand == null)
+            {
+                windowViewModel.DialogResultCommand = new RelayCommand(result => window.DialogResult = (bool)result);
+            }
+
             return window.ShowDialog();
         }
 

@@ -1,7 +1,6 @@
 using Client.Common.RenderWindow;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using System.Windows;
-using Telvonex.UI.Mvvm;
 
 namespace Client.Application.InstallationVerifier
 {
@@ -19,15 +18,6 @@ namespace Client.Application.InstallationVerifier
         public InstallationVerifierDialog()
         {
             InitializeComponent();
-        }
-
-        /// <summary>
-        /// Close ends the dialog through the view model's DialogResultCommand, set here because WPF only accepts
-        /// DialogResult once the window is shown as a dialog.
-        /// </summary>
-        private void OnLoaded(object sender, RoutedEventArgs e)
-        {
-            ((WindowViewModelBase)DataContext).DialogResultCommand = new RelayCommand(result => DialogResult = (bool)result);
         }
 
         private static DialogSettings CreateDialogSettings()

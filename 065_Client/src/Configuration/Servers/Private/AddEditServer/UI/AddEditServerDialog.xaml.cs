@@ -6,7 +6,6 @@ namespace Client.Configuration.Servers.Private.AddEditServer.UI
     using System.Windows;
     using Client.Application.ServerDiscovery;
     using Client.Common.RenderWindow;
-    using Telvonex.UI.Mvvm;
 
     public partial class AddEditServerDialog
     {
@@ -21,10 +20,6 @@ namespace Client.Configuration.Servers.Private.AddEditServer.UI
         {
             this.SizeToContent = SizeToContent.Height;
             this.TextBoxHostName.Focus();
-
-            // OK closes through the view model's DialogResultCommand, set here because WPF only
-            // accepts DialogResult once the window is shown as a dialog.
-            ((WindowViewModelBase)this.DataContext).DialogResultCommand = new RelayCommand(result => this.DialogResult = (bool)result);
         }
 
         /// <summary>

@@ -16,6 +16,7 @@ using Client.LiveView.Views.Process;
 using Client.Recording.Bookmarks;
 using Client.Recording.Recordings;
 using Client.Recording.WorkspaceRecordings.Playback;
+using Client.Recording.WorkspaceRecordings.Playback.Private.Expandables;
 using Client.Recording.WorkspaceRecordings.Searcher;
 using Client.Recording.WorkspaceRecordings.SearchPanel;
 using Client.Recording.WorkspaceRecordings.SmartSearch;
@@ -82,11 +83,13 @@ namespace Client.Recording.WorkspaceRecordings.Private
             viewFrameService = ServiceLocator.Get<IViewFrameService>();
             viewService = ServiceLocator.Get<IViewService>();
 
-            // The search panel, the smart search panel and the bookmark button get their view
-            // models and command from the service locator, as the workspace's view model holds none.
+            // The search panel, the smart search panel, the bookmark buttons and the bookmarks list get
+            // their view models and command from the service locator, as the workspace's view model holds none.
             searchControl.DataContext = recordingSearchControlViewModel;
             smartSearchContent.Content = ServiceLocator.Get<ISmartSearchControlViewModel>();
             addBookmarkButton.Command = ServiceLocator.Get<IAddBookmarkCommand>();
+            bookmarksButton.DataContext = ServiceLocator.Get<ExpandableToolBarViewModel>();
+            bookmarksControl.DataContext = ServiceLocator.Get<BookmarksControlViewModel>();
 
             ServiceLocator.Get<IEventMessenger>().Subscribe<PlaybackRequest>(HandlePlaybackRequest);
 

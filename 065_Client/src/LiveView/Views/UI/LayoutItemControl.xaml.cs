@@ -2,7 +2,9 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using Telvonex.Core.Logging;
+using Client.Common.DragAndDrop;
 using Client.Common.UI.UIHelpers;
 using Client.LiveView.Views.Data;
 using Client.Recording.WorkspaceRecordings.Playback;
@@ -173,6 +175,40 @@ namespace Client.LiveView.Views.UI
                     ShowRemovedText();
                 }
             }
+        }
+
+        /// <summary>
+        /// Hands a view dropped on this frame to its view model as the DropCommandParameters its drop
+        /// commands expect: a dragged frame (a tile) to DropViewFrameViewModelCommand, a dragged view
+        /// (view navigation) to DropViewCommand. A frame inside a grid takes the drop first; its grid
+        /// then swaps or replaces the cells.
+        /// </summary>
+        private void OnDrop(object sender, DragEventArgs e)
+        {
+            var viewModel = DataContext as ViewFrameViewModel;
+            if (viewModel == null)
+            {
+                return;
+            }
+
+            var isCtrlKeyPressed = Keyboard.Modifiers.HasFlag(ModifierKeys.Control);
+            DropCommandParameters parameters;
+            if (e.Data.GetData(typeof(IViewFrameViewModel)) is IViewFrameViewModel viewFrameViewModel)
+            {
+                parameters = new DropCommandParameters(viewFrameViewModel, e.GetPosition(this), isCtrlKeyPressed);
+                viewModel.DropViewFrameViewModelCommand.Execute(parameters);
+            }
+            else if (e.Data.GetData(typeof(ViewDropData)) is ViewDropData viewDropData)
+            {
+                parameters = new DropCommandParameters(viewDropData, e.GetPosition(this), isCtrlKeyPressed);
+                viewModel.DropViewCommand.Execute(parameters);
+            }
+            else
+            {
+                return;
+            }
+
+            e.Handled = parameters.IsHandled;
         }
 
         /// <summary>

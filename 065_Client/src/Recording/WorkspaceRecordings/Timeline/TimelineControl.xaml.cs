@@ -19,11 +19,13 @@ using Client.Common;
 using Client.Common.Cache;
 using Client.Common.Cameras.Data;
 using Client.Common.Cameras.Process;
+using Client.Common.DragAndDrop;
 using Client.Common.UI.UIHelpers;
 using Client.Configuration.Cameras.ScheduledExport.Data;
 using Client.Properties;
 using Client.Recording.WorkspaceRecordings.Export;
 using Client.Recording.WorkspaceRecordings.Timeline.Private;
+using Client.LiveView.Views.UI;
 using JetBrains.Annotations;
 using CameraRecordingsDO = Client.Configuration.Cameras.ScheduledExport.Data.CameraRecordingsDO;
 using DateTimeIntervalDO = Client.Configuration.Cameras.ScheduledExport.Data.DateTimeIntervalDO;
@@ -608,6 +610,26 @@ namespace Client.Recording.WorkspaceRecordings.Timeline
                 Log.Info("ControlEvent - Recording double clicked on {0}, Start time: {1}, End time: {2}", cameraName, startTime, stopTime);
 
                 return;
+            }
+        }
+
+        /// <summary>
+        /// Hands a view dropped on the timeline to the view model's DropCommand as the
+        /// DropCommandParameters it expects: a camera is added to the search, another view is navigated to.
+        /// </summary>
+        private void OnDrop(object sender, DragEventArgs e)
+        {
+            var viewModel = DataContext as TimelineControlViewModel;
+            if (viewModel == null || !(e.Data.GetData(typeof(ViewDropData)) is ViewDropData viewDropData))
+            {
+                return;
+            }
+
+            var parameters = new DropCommandParameters(viewDropData, e.GetPosition(this), Keyboard.Modifiers.HasFlag(ModifierKeys.Control));
+            if (viewModel.DropCommand.CanExecute(parameters))
+            {
+                viewModel.DropCommand.Execute(parameters);
+                e.Handled = true;
             }
         }
 

@@ -5,10 +5,13 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using Client.Application.Alarms.Private.Process;
+using Client.Application.Workspace;
 using Client.Common;
 using Client.Common.Telemetering;
 using Client.Properties;
 using Client.Tabs;
+using Telvonex.ClientCommunication.Prism;
+using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Logging;
 using Telvonex.UI.Mvvm;
@@ -33,6 +36,9 @@ namespace Client.Application.Alarms.Private.UI
         private readonly IViewService viewService;
         private readonly Alarms.IAlarmLogService alarmLogService;
         private readonly IAlarmNavigationService alarmNavigationService;
+        private readonly IEventMessenger eventMessenger;
+        private readonly CA.Core.FeatureToggling.IDevelopmentFeatures developmentFeatures;
+        private readonly IWorkspaceService workspaceService;
 
         public AlarmLogControlViewModel(
             IRecordingActionService recordingActionService,
@@ -42,7 +48,10 @@ namespace Client.Application.Alarms.Private.UI
             IAlarmProcedureDisplay alarmProcedureDisplay,
             IDispatcherService dispatcherService,
             IAlarmConcurrentObservableCollection alarmConcurrentObservableCollection,
-            IOpenTabService openTabService)
+            IOpenTabService openTabService,
+            IEventMessenger eventMessenger,
+            CA.Core.FeatureToggling.IDevelopmentFeatures developmentFeatures,
+            IWorkspaceService workspaceService)
         {
             this.recordingActionService = recordingActionService;
             this.viewService = viewService;
@@ -51,6 +60,9 @@ namespace Client.Application.Alarms.Private.UI
             this.alarmProcedureDisplay = alarmProcedureDisplay;
             this.dispatcherService = dispatcherService;
             this.openTabService = openTabService;
+            this.eventMessenger = eventMessenger;
+            this.developmentFeatures = developmentFeatures;
+            this.workspaceService = workspaceService;
             Alarms = alarmConcurrentObservableCollection;
             SelectedItems = new ObservableCollection<object>();
             NavigateFromAlarmCommand = new RelayCommand(NavigateFromAlarm);
@@ -114,12 +126,32 @@ namespace Client.Application.Alarms.Private.UI
                 .Distinct()
                 .ToList();
 
-            // A false result is reported to the user as a missing recording, with the
-            // no-permission telemetry tag.
-            if (!recordingActionService.OpenActionTab(cameras))
+            // The workspace start shows no tabs: where it holds the recordings workspace, that
+            // workspace plays the alarms' recordings. A false result is reported to the user as a
+            // missing recording, with the no-permission telemetry tag.
+            var isRecordingsWorkspaceStart = !developmentFeatures.NewClientStructure && workspaceService.Workspaces.Any(w => w.Identifier == WorkspaceIdentifier.Recordings);
+            if (!(isRecordingsWorkspaceStart ? PlayRecordingsInWorkspace(GetAlarms(parameter)) : recordingActionService.OpenActionTab(cameras)))
             {
                 viewService.ShowMessageBoxWithTelemetry(this, Resources.RecordingIsNotAvailable, Resources.AlarmLogControlViewModel_GotoRecordings, MessageBoxButton.OK, MessageBoxImage.Information, UserInteractionTelemetryResources.NoPermissionToViewRecording);
             }
+        }
+
+        /// <summary>
+        /// Sends the recordings workspace its playback request, as the log workspace's alarm list
+        /// does: the alarms' recordings on the first alarm's server, from the earliest alarm time.
+        /// False when the alarms name no recordings.
+        /// </summary>
+        private bool PlayRecordingsInWorkspace(IList<AlarmLogItemViewModel> alarms)
+        {
+            var ids = alarms.Where(a => a.Alarm.SequenceIds != null).SelectMany(a => a.Alarm.SequenceIds).Distinct().ToList();
+            if (!ids.Any())
+            {
+                return false;
+            }
+
+            var recordings = new Client.Recording.Recordings.RecordingsList { Ids = ids, DateTime = alarms.Min(a => a.Alarm.Timestamp).ToLocalTime() };
+            eventMessenger.Publish(new Client.Recording.Recordings.PlaybackRequest((ServerId)alarms.First().Alarm.ServerId, recordings));
+            return true;
         }
 
         /// <summary>

@@ -11,6 +11,9 @@ using Client.Common.MediaStreaming.Private;
 using Client.Common.Settings;
 using Client.Common.Settings.Private;
 using Client.Views.Settings;
+using Client.Views.Cameras.Modules.Live.Private;
+using Client.Common.UI.Controls.Streaming.Live.MechanicalPtz;
+using WindowsClientApi.Video.Ptz;
 using Telvonex.ClientCommunication.Servers;
 using Xunit;
 
@@ -19,7 +22,7 @@ namespace Client.Tests
     /// <summary>
     /// Client video: the live view layout settings loaded (upgraded from old files) and saved, and the stream
     /// addresses (live view, export) the client asks the server's media streaming for, and the model version rule of
-    /// an imported site plan.
+    /// an imported site plan, and the autofocus button of a tab's camera view.
     /// </summary>
     public class VideoTests : IDisposable
     {
@@ -170,6 +173,21 @@ namespace Client.Tests
 
             // Older/newer majors log a text of the client's resources, which the sources don't hold (no .resx).
             Assert.Null((await Assert.ThrowsAsync<VersionException>(() => SiteDesignerProjectParser.ParseResponseAsync(string.Format(Json, "x.1")))).IsSiteDesignerVersionOld);
+        }
+
+        [Fact]
+        public void AutofocusCommand_OfTheTabCameraView_TurnsAutofocusOn()
+        {
+            var sent = new List<OnOff>();
+            var ptz = Fake<IPtzService>.Create((name, args) =>
+            {
+                sent.Add((OnOff)args[1]);
+                return Task.FromResult(true);
+            });
+
+            new FocusControlViewModel(ptz).SetAutofocusCommand.Execute(null);
+
+            Assert.Equal(OnOff.On, Assert.Single(sent));
         }
 
         private SettingsService CreateSettingsService(LiveViewUserSettings settings)

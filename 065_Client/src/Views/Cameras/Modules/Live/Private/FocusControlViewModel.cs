@@ -49,7 +49,7 @@ namespace Client.Views.Cameras.Modules.Live.Private
         /// </summary>
         private void SetAutofocus(object parameter)
         {
-            ptzService.TryAutofocusAsync(Camera, OnOff.Off).CrashOnFaulted();
+            ptzService.TryAutofocusAsync(Camera, OnOff.On).CrashOnFaulted();
         }
     }
 }

@@ -82,7 +82,8 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
       // Clamping to 0..1 keeps a dragged item on the map even if the cursor leaves the canvas.
       relativeCanvasPosition.X = System.Math.Max(0.0, System.Math.Min(1.0, relativeCanvasPosition.X));
       relativeCanvasPosition.Y = System.Math.Max(0.0, System.Math.Min(1.0, relativeCanvasPosition.Y));
-      MapCanvas.SetCanvasPosition(element, relativeCanvasPosition);
+      // SetCurrentValue keeps the item's binding of the position, so the dragged position reaches its view model.
+      element.SetCurrentValue(MapCanvas.CanvasPositionProperty, relativeCanvasPosition);
       this.InvalidateArrange();
     }
   }

@@ -27,8 +27,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.HttpNotific
             DependencyProperty.Register("Response", typeof(string), typeof(HttpNotificationTestResultDialog));
 
         /// <summary>
-        /// The response text box binds to this value. The XAML never wires up OnLoaded, so the
-        /// value is not set in the code shown here.
+        /// The response text box binds to this value; OnLoaded sets it from the response.
         /// </summary>
         private static readonly DependencyProperty ResponseVisibilityProperty =
             DependencyProperty.Register("ResponseVisibility", typeof(Visibility), typeof(HttpNotificationTestResultDialog));

@@ -4518,6 +4518,48 @@ namespace Client.Properties {
             }
         }
 
+        public static string HealthMonitoringView_AcceptTermsOfUse {
+            get {
+                return ResourceManager.GetString("HealthMonitoringView_AcceptTermsOfUse", resourceCulture);
+            }
+        }
+
+        public static string HealthMonitoringView_AdditionalTermsOfUse {
+            get {
+                return ResourceManager.GetString("HealthMonitoringView_AdditionalTermsOfUse", resourceCulture);
+            }
+        }
+
+        public static string HealthMonitoringView_CompleteActivation {
+            get {
+                return ResourceManager.GetString("HealthMonitoringView_CompleteActivation", resourceCulture);
+            }
+        }
+
+        public static string HealthMonitoringView_Disable {
+            get {
+                return ResourceManager.GetString("HealthMonitoringView_Disable", resourceCulture);
+            }
+        }
+
+        public static string HealthMonitoringView_Enable {
+            get {
+                return ResourceManager.GetString("HealthMonitoringView_Enable", resourceCulture);
+            }
+        }
+
+        public static string HealthMonitoringView_GeneralTermsOfUse {
+            get {
+                return ResourceManager.GetString("HealthMonitoringView_GeneralTermsOfUse", resourceCulture);
+            }
+        }
+
+        public static string HealthMonitoringView_GoToTelvonexConnect {
+            get {
+                return ResourceManager.GetString("HealthMonitoringView_GoToTelvonexConnect", resourceCulture);
+            }
+        }
+
         public static string Help_Title {
             get {
                 return ResourceManager.GetString("Help_Title", resourceCulture);

@@ -111,6 +111,30 @@ public partial class ExternalDataTabView : UserControl
         }
     }
 
+    /// <summary>
+    /// An image field of a result shown in a list: its picture is fetched (in batches) while it is loaded.
+    /// </summary>
+    private void OnImageLoaded(object sender, RoutedEventArgs e)
+    {
+        if (DataContext is ExternalDataTabViewModel viewModel
+            && ((FrameworkElement)sender).DataContext is KeyValuePair<string, IExternalDataFieldValue> { Value: FieldValue.ExternalDataImageFieldValue imageFieldValue })
+        {
+            viewModel.ImageLoadedCommand.Execute(imageFieldValue);
+        }
+    }
+
+    /// <summary>
+    /// An image field scrolled out or removed: its pending fetch is dropped.
+    /// </summary>
+    private void OnImageUnloaded(object sender, RoutedEventArgs e)
+    {
+        if (DataContext is ExternalDataTabViewModel viewModel
+            && ((FrameworkElement)sender).DataContext is KeyValuePair<string, IExternalDataFieldValue> { Value: FieldValue.ExternalDataImageFieldValue imageFieldValue })
+        {
+            viewModel.ImageUnloadedCommand.Execute(imageFieldValue);
+        }
+    }
+
     private static DialogSettings CreateDialogSettings()
     {
         var settings = new DialogSettings();

@@ -194,8 +194,8 @@ namespace AcmConfig.ApplicationSettings
         public string Log4NetConfigPath => throw new NotSupportedException("Application doesn't support a log4net configuration path.");
         public string PostgreSqlDataPath => throw new NotSupportedException("Application doesn't support PostgreSQL.");
         public string PostgreSqlInstallationPath => throw new NotSupportedException("Application doesn't support PostgreSQL.");
-        public string ServerDatabasesFilePath => throw new NotSupportedException("Application doesn't support a databases file.");
-        public string ServerLogsFolderPathCurrentVersion => throw new NotSupportedException("Application doesn't support server logs.");
+        public string ServerDatabasesFilePath => UnversionedServerApplicationPath;
+        public string ServerLogsFolderPathCurrentVersion => ServerDebugLogFolderPathCurrentVersion;
         public string DatabaseConnectionInfoFilePath => throw new NotSupportedException("Application doesn't support a database connection info file.");
         public string ServiceControlLogsFolderPathCurrentVersion => throw new NotSupportedException("Application doesn't support service control.");
         /// <summary>The service control runs the system report program (AdmSystemReport.exe) from its own folder.</summary>

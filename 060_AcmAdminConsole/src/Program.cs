@@ -52,6 +52,10 @@ namespace AcmAdminConsole
         private const string ShortRestartCommand = "r";
         private const string LongRestartCommand = "restart";
 
+        private const string StartDatabaseCommand = "startdatabase";
+        private const string StopDatabaseCommand = "stopdatabase";
+        private const string RestartDatabaseCommand = "restartdatabase";
+
         private const string TelemetryCommand = "telemetry";
         private const string PortCommand = "port";
         private const string ServerFriendlyNameCommand = "name";
@@ -102,6 +106,9 @@ namespace AcmAdminConsole
                     LongStopCommand,
                     ShortRestartCommand,
                     LongRestartCommand,
+                    StartDatabaseCommand,
+                    StopDatabaseCommand,
+                    RestartDatabaseCommand,
                     TelemetryCommand + "=",
                     PortCommand + "=",
                     ServerFriendlyNameCommand + "=",
@@ -298,7 +305,7 @@ namespace AcmAdminConsole
                 newProcess.Start();
             }
 
-            if (line.IsDefined(ShortStartCommand) || line.IsDefined(LongStartCommand))
+            if (line.IsDefined(ShortStartCommand) || line.IsDefined(LongStartCommand) || line.IsDefined(StartDatabaseCommand))
             {
                 performUsage = false;
                 if (!Service.Start())
@@ -308,7 +315,7 @@ namespace AcmAdminConsole
                 }
             }
 
-            if (line.IsDefined(ShortStopCommand) || line.IsDefined(LongStopCommand))
+            if (line.IsDefined(ShortStopCommand) || line.IsDefined(LongStopCommand) || line.IsDefined(StopDatabaseCommand))
             {
                 performUsage = false;
                 if (!Service.Stop())
@@ -318,7 +325,7 @@ namespace AcmAdminConsole
                 }
             }
 
-            if (line.IsDefined(ShortRestartCommand) || line.IsDefined(LongRestartCommand))
+            if (line.IsDefined(ShortRestartCommand) || line.IsDefined(LongRestartCommand) || line.IsDefined(RestartDatabaseCommand))
             {
                 performUsage = false;
                 // Restart is independent of start and stop, so giving all three runs stop and

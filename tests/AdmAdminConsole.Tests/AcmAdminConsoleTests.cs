@@ -57,6 +57,26 @@ namespace AcmAdminConsole.Tests
             }
         }
 
+        /// <summary>
+        /// ACM's database runs in the server's own service, so the service control's database buttons act on it as the
+        /// server's options do (here Mono has no service manager, and both fail alike).
+        /// </summary>
+        [Theory]
+        [InlineData("--startdatabase", "--start")]
+        [InlineData("--stopdatabase", "--stop")]
+        [InlineData("--restartdatabase", "--restart")]
+        public void DatabaseServiceOptions_ActOnTheServerService(string databaseOption, string serverOption)
+        {
+            using (var machine = new MachineSandbox())
+            {
+                var database = machine.RunConsole(databaseOption);
+                var server = machine.RunConsole(serverOption);
+
+                Assert.DoesNotContain("Unknown option", database.Error);
+                Assert.Equal(server, database);
+            }
+        }
+
         [Theory]
         [InlineData("--nosuchoption", "Unknown option")]
         [InlineData("--telemetry=on", "Could not set Telemetry.")]

@@ -7,7 +7,7 @@ namespace Telvonex.UI.Mvvm
 {
     /// <summary>
     /// A command from an asynchronous delegate. While one run is in progress the command can't
-    /// execute again; a fault is logged, not lost.
+    /// execute again (unless CanExecuteWhileExecuting is set); a fault is logged, not lost.
     /// </summary>
     public class RelayCommandAsync : IAsyncCommand
     {
@@ -69,9 +69,14 @@ namespace Telvonex.UI.Mvvm
 
         public bool IsHiddenOnDisabled { get; set; }
 
+        /// <summary>
+        /// Lets a run start while another is in progress (a button that turns into Cancel).
+        /// </summary>
+        public bool CanExecuteWhileExecuting { get; set; }
+
         public bool CanExecute(object parameter)
         {
-            return !this.IsExecuting && (this.canExecute == null || this.canExecute(parameter));
+            return (!this.IsExecuting || this.CanExecuteWhileExecuting) && (this.canExecute == null || this.canExecute(parameter));
         }
 
         public async void Execute(object parameter)

@@ -59,6 +59,29 @@ namespace Telvonex.UI.Tests
         }
 
         [Fact]
+        public async Task RelayCommandAsync_CanExecuteWhileExecuting_RunsAgainWhileRunning()
+        {
+            // As the system report window's (090) Generate button, which turns into Cancel while its report runs.
+            var release = new TaskCompletionSource<bool>();
+            var runs = 0;
+            var command = new RelayCommandAsync(async () =>
+            {
+                if (++runs == 1)
+                {
+                    await release.Task;
+                }
+            }) { CanExecuteWhileExecuting = true };
+
+            var first = command.ExecuteAsync(null);
+            Assert.True(command.CanExecute(null));
+            await command.ExecuteAsync(null);
+
+            Assert.Equal(2, runs);
+            release.SetResult(true);
+            await first;
+        }
+
+        [Fact]
         public async Task DialogOk_ClosesWithTrueOnlyWhenOnOkAgrees()
         {
             var results = new System.Collections.Generic.List<object>();

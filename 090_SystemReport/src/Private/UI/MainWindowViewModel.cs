@@ -38,7 +38,7 @@ namespace SystemReport.Private.UI
             this.productInformation = productInformation;
             this.fileSystemOperations = fileSystemOperations;
 
-            GenerateReportCommand = new RelayCommandAsync(ExecuteAsync);
+            GenerateReportCommand = new RelayCommandAsync(ExecuteAsync) { CanExecuteWhileExecuting = true };
             BrowserControlViewModel = new FolderBrowserControlViewModel(viewService);
 
             SetDefaultValues();

@@ -51,7 +51,7 @@ namespace AdmSystemReport.Application
         private static void RegisterAssemblies(ContainerBuilder applicationBuilder)
         {
             applicationBuilder.ExcludedTypes(typeof(IConcurrentObservableCollection<>), typeof(ConcurrentObservableCollection<>), typeof(IStoppablePartialResult<>));
-            // The device manager keeps no PostgreSQL cluster and no databases file (AcmLocations): the two plug-ins
+            // The device manager keeps no PostgreSQL cluster and no DatabasePathInformation of its own: the two plug-ins
             // that read them are left out; its database file is the product's DatabaseFilePath.
             applicationBuilder.AddIsExcluded(type => type.HasAttribute<DatabaseInformationAttribute>() || type.HasAttribute<DatabaseClusterInformationAttribute>());
 

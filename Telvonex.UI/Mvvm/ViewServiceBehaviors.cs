@@ -34,6 +34,11 @@ namespace Telvonex.UI.Mvvm
             {
                 element.Loaded += OnLoaded;
                 element.Unloaded += OnUnloaded;
+
+                if (element.IsLoaded)
+                {
+                    OnLoaded(element, new RoutedEventArgs());
+                }
             }
             else
             {

@@ -6,6 +6,7 @@ using System.Windows.Threading;
 using Client.Common.UI.UIHelpers.ListViewOrder;
 using Client.Configuration.Application.Settings.DialogConfiguration;
 using Microsoft.Xaml.Behaviors;
+using Telvonex.UI.Mvvm;
 
 namespace Client.Configuration.Schedules.UI;
 
@@ -25,6 +26,7 @@ public partial class SchedulesView : UserControl
         var viewModel = (SchedulesViewModel)DataContext;
         viewModel.MainSchedulesTab = MainSchedulesTab;
         viewModel.OverrideSchedulesTab = OverrideSchedulesTab;
+        ViewServiceBehaviors.SetIsConnectedToViewModel(this, true);
         // Loaded can fire again after an unload, so the handler is detached before attaching to
         // avoid running it twice.
         SchedulesTabControl.SelectionChanged -= OnSchedulesTabControlSelectionChanged;

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Navigation;
 using Telvonex.Core.Logging;
+using Telvonex.UI.Mvvm;
 using Client.LiveView.Views.UI;
 
 namespace Client.LiveView.Views.Private.UI
@@ -117,6 +118,11 @@ namespace Client.LiveView.Views.Private.UI
                 // The designers need ViewFrameViewModel and HotspotFrame is effectively just a wrapper for our View
                 throw new InvalidOperationException("DataContext should be set when it is not sent as extra data.");
             }
+        }
+
+        private void OnLoaded(object sender, RoutedEventArgs e)
+        {
+            ViewServiceBehaviors.SetIsConnectedToViewModel(this, true);
         }
 
         private void OnMouseDown(object sender, MouseButtonEventArgs e)

@@ -24,6 +24,36 @@ public class ScheduleDetailViewModel : ViewModelBase
     private readonly Func<ScheduleDetailViewModelParameters, ScheduleDetailViewModel> overrideScheduleDetailViewModelProvider;
     private readonly Func<ScheduleDetailViewModel, string, OverrideScheduleEditorDialogViewModel> overrideScheduleEditorDialogViewModelProvider;
 
+    public ScheduleDetailViewModel(IScheduleService scheduleService,
+                                   IViewService viewService,
+                                   ScheduleDetailViewModelParameters parameters,
+                                   Func<TimeSlotModel, ScheduleDetailViewModel, TimeSlotViewModel> timeSlotViewModelProvider,
+                                   Func<string, DayTimeSlotModel, IConcurrentObservableCollection<TimeSlotModel>, DatePickerDialogViewModel> datePickerDialogViewModelProvider,
+                                   Func<ScheduleDetailViewModelParameters, ScheduleDetailViewModel> overrideScheduleDetailViewModelProvider,
+                                   Func<ScheduleDetailViewModel, string, OverrideScheduleEditorDialogViewModel> overrideScheduleEditorDialogViewModelProvider)
+    {
+        this.scheduleService = scheduleService;
+        this.viewService = viewService;
+        this.timeSlotViewModelProvider = timeSlotViewModelProvider;
+        this.datePickerDialogViewModelProvider = datePickerDialogViewModelProvider;
+        this.overrideScheduleDetailViewModelProvider = overrideScheduleDetailViewModelProvider;
+        this.overrideScheduleEditorDialogViewModelProvider = overrideScheduleEditorDialogViewModelProvider;
+        IsSchedulesConfigurationTab = parameters.IsSchedulesConfigurationTab;
+        IsMainSchedulesTab = parameters.IsMainSchedulesTab;
+        ScheduleModel = parameters.ScheduleModel;
+        AllOverrideSchedules = parameters.AllOverrideSchedules;
+        SelectedLinkedOverrides = new ObservableCollection<object>();
+        TimeSlotViewModels = new ConcurrentObservableCollection<TimeSlotViewModel>();
+
+        AddDateRangeCommand = new RelayCommand(AddDateRange);
+        LinkOverrideScheduleCommand = new RelayCommand(LinkOverrideSchedule, CanLinkOverrideSchedule);
+        RemoveLinkedOverridesCommand = new RelayCommand(RemoveLinkedOverrides, () => SelectedLinkedOverrides.Any());
+        NewOverrideScheduleCommand = new RelayCommandAsync(NewOverrideScheduleAsync, () => ScheduleModel is not null);
+        EditOverrideScheduleCommand = new RelayCommandAsync(EditOverrideScheduleAsync, CanEditOverrideSchedule);
+
+        InitializeTimeSlotViewModels();
+    }
+
     public ICommand AddDateRangeCommand { get; }
 
     public ICommand LinkOverrideScheduleCommand { get; }

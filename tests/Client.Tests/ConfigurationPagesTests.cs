@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Client.Configuration.Rules.Scheduling.UI;
+using Client.Configuration.Schedules;
+using Client.Configuration.Schedules.Models;
+using Client.Configuration.Schedules.UI.ScheduleDetails;
+using Telvonex.ClientCommunication.Servers;
+using Telvonex.UI.Mvvm;
+using Xunit;
+using ScheduleDetailViewModel = Client.Configuration.Schedules.UI.ScheduleDetails.ScheduleDetailViewModel;
+using TimeSlotViewModel = Client.Configuration.Schedules.UI.ScheduleDetails.Timeline.TimeSlotViewModel;
+
+namespace Client.Tests
+{
+    /// <summary>The --NewClientStructure configuration tab's pages: what their lists and switches hand the server.</summary>
+    public class ConfigurationPagesTests
+    {
+        private readonly ServerId server = new ServerId(Guid.NewGuid());
+
+        // ---- schedules: the detail that the pages' Func<ScheduleDetailViewModelParameters, ScheduleDetailViewModel> builds ----
+
+        [Fact]
+        public async Task ScheduleDetail_TakesTheParametersItsFactoryHandsIt_ShowsTheSchedule_LinksAndRemovesOverrides_AndTheEditorTakesOk()
+        {
+            var week = new ScheduleModel(3, server) { Name = "Office hours", ScheduleType = ScheduleType.Main, TimeSlotType = TimeSlotType.Week };
+            SchedulesHelper.AddMissingWeekTimeSlots(week);
+            var holidays = new ScheduleModel(9, server) { Name = "Holidays", ScheduleType = ScheduleType.Override, TimeSlotType = TimeSlotType.Day };
+
+            // Autofac's Func<ScheduleDetailViewModelParameters, ScheduleDetailViewModel> calls this constructor; the schedule
+            // and view services can't be made under Mono (their interfaces name WPF's Window), and these steps use neither.
+            var detail = new ScheduleDetailViewModel(null, null, new ScheduleDetailViewModelParameters(false, true, week, new List<ScheduleModel> { holidays }),
+                (slot, owner) => new TimeSlotViewModel(null, null, null, null, slot, owner), null, null, null);
+
+            Assert.Equal("Office hours", detail.ScheduleModel.Name);
+            Assert.Equal(7, detail.TimeSlotViewModels.Count);
+            Assert.Same(detail, detail.TimeSlotViewModels.First().ScheduleDetailViewModel);
+
+            detail.SelectedOverrideSchedule = Assert.Single(detail.AvailableOverrideSchedules);
+            detail.LinkOverrideScheduleCommand.Execute(null);
+            var link = Assert.Single(detail.ScheduleModel.Overrides);
+            detail.SelectedLinkedOverrides.Add(link); // as the view's list hands over its selection
+            Assert.True(detail.EditOverrideScheduleCommand.CanExecute(null));
+            detail.RemoveLinkedOverridesCommand.Execute(null);
+            Assert.Empty(detail.ScheduleModel.Overrides);
+
+            var editor = new ScheduleEditorDialogViewModel(detail);
+            bool? result = null;
+            editor.DialogResultCommand = new RelayCommand(value => result = (bool)value);
+            await ((IAsyncCommand)editor.OkCommand).ExecuteAsync(null);
+            Assert.True(result);
+        }
+    }
+}

@@ -2,12 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Client.Configuration.ConnectedServices.CloudManagement.Private;
 using Client.Configuration.Rules.Scheduling.UI;
 using Client.Configuration.Schedules;
 using Client.Configuration.Schedules.Models;
 using Client.Configuration.Schedules.UI.ScheduleDetails;
+using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
+using WindowsClientApi.Common.LicensingNew;
+using WindowsClientApi.Common.LogHandling;
+using WindowsClientApi.Common.LogHandling.Dtos;
+using WindowsClientApi.Services.Cloud.Settings;
 using Xunit;
 using ScheduleDetailViewModel = Client.Configuration.Schedules.UI.ScheduleDetails.ScheduleDetailViewModel;
 using TimeSlotViewModel = Client.Configuration.Schedules.UI.ScheduleDetails.Timeline.TimeSlotViewModel;
@@ -50,6 +56,38 @@ namespace Client.Tests
             editor.DialogResultCommand = new RelayCommand(value => result = (bool)value);
             await ((IAsyncCommand)editor.OkCommand).ExecuteAsync(null);
             Assert.True(result);
+        }
+
+        // ---- cloud management: automatic licensing and inventory sync check boxes ----
+
+        [Fact]
+        public void CloudManagement_AutomaticLicensingOff_ForcesOffline_AndInventorySyncSendsItsNewState()
+        {
+            var forcedOffline = new TaskCompletionSource<bool>();
+            var inventorySync = new TaskCompletionSource<bool>();
+            var audited = new List<DetailedLogType>();
+            var licensing = Fake<ILicenseConnectivityFacade>.Create((name, args) => name == "ToggleForceOfflineAsync" ? Task.FromResult(forcedOffline.TrySetResult((bool)args[1])) : null);
+            var settings = Fake<IInventorySyncSettingsFacade>.Create((name, args) => name == "SetIsEnabledAsync" ? Task.FromResult(inventorySync.TrySetResult(((InventorySyncEnabledSettingsDto)args[1]).InventorySyncEnabled)) : null);
+            var logs = Fake<ILogFacade>.Create((name, args) =>
+            {
+                audited.AddRange(((IList<AddLogObjectDto>)args[1]).Select(entry => entry.DetailedLogType));
+                return null;
+            });
+            var cloud = new CloudInformationControlViewModel(Fake<Client.ComponentDialog.IComponentDialogService>.Create(),
+                Fake<Client.Common.SiteRegistration.ISiteRegistrationService>.Create(), Fake<Client.Common.Cache.ComponentWebPages.IWebPageCacheService>.Create(),
+                new Client.Common.LicenseHandlingNew.Private.ConnectivityStatusService(licensing, Fake<IEventMessenger>.Create()),
+                new Client.Common.InventorySync.Private.InventorySyncSettingsService(settings),
+                new Client.Common.AuditLogging.Private.AuditLogService(logs, Fake<IServerInformationService>.Create()));
+
+            cloud.IsLicenseManagementConnected = false; // the check boxes' TwoWay bindings, before their commands run
+            cloud.ForceOfflineCommand.Execute(null);
+            cloud.IsInventorySyncEnabled = true;
+            cloud.ToggleInventorySyncCommand.Execute(null);
+
+            // both commands send from the thread pool
+            Assert.True(forcedOffline.Task.Wait(TimeSpan.FromSeconds(10)) && forcedOffline.Task.Result);
+            Assert.True(inventorySync.Task.Wait(TimeSpan.FromSeconds(10)) && inventorySync.Task.Result);
+            Assert.Equal(new[] { "LicenseAutomaticLicensingDisabled", "InventorySyncSettingEnabled" }, audited.Select(type => type.ToString()));
         }
     }
 }

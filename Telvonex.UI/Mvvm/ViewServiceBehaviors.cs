@@ -34,6 +34,7 @@ namespace Telvonex.UI.Mvvm
             {
                 element.Loaded += OnLoaded;
                 element.Unloaded += OnUnloaded;
+                element.DataContextChanged += OnDataContextChanged;
 
                 if (element.IsLoaded)
                 {
@@ -44,6 +45,7 @@ namespace Telvonex.UI.Mvvm
             {
                 element.Loaded -= OnLoaded;
                 element.Unloaded -= OnUnloaded;
+                element.DataContextChanged -= OnDataContextChanged;
             }
         }
 
@@ -57,6 +59,24 @@ namespace Telvonex.UI.Mvvm
                 viewModel.OnLoaded();
                 viewModel.OnLoadedAsync().CrashOnFaulted();
             }
+        }
+
+        // A template shown again for another view model of its type keeps its elements and takes the new
+        // DataContext: the old view model is told it is unloaded, the new one that it is loaded.
+        private static void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            if (!((FrameworkElement)sender).IsLoaded)
+            {
+                return;
+            }
+
+            if (e.OldValue is ViewModelBase oldViewModel)
+            {
+                oldViewModel.OnUnloaded();
+                oldViewModel.OnUnloadedAsync().CrashOnFaulted();
+            }
+
+            OnLoaded(sender, new RoutedEventArgs());
         }
 
         private static void OnUnloaded(object sender, RoutedEventArgs e)

@@ -47,8 +47,8 @@ public class ScheduleDetailViewModel : ViewModelBase
 
         AddDateRangeCommand = new RelayCommand(AddDateRange);
         LinkOverrideScheduleCommand = new RelayCommand(LinkOverrideSchedule, CanLinkOverrideSchedule);
-        RemoveLinkedOverridesCommand = new RelayCommand(RemoveLinkedOverrides, () => SelectedLinkedOverrides.Any());
-        NewOverrideScheduleCommand = new RelayCommandAsync(NewOverrideScheduleAsync, () => ScheduleModel is not null);
+        RemoveLinkedOverridesCommand = new RelayCommand(RemoveLinkedOverrides);
+        NewOverrideScheduleCommand = new RelayCommandAsync(NewOverrideScheduleAsync);
         EditOverrideScheduleCommand = new RelayCommandAsync(EditOverrideScheduleAsync, CanEditOverrideSchedule);
 
         InitializeTimeSlotViewModels();

@@ -409,6 +409,12 @@ namespace Client.Properties {
             }
         }
 
+        public static string ForceOfflineControl_ForceOffline {
+            get {
+                return ResourceManager.GetString("ForceOfflineControl_ForceOffline", resourceCulture);
+            }
+        }
+
         public static string Fourth {
             get {
                 return ResourceManager.GetString("Fourth", resourceCulture);

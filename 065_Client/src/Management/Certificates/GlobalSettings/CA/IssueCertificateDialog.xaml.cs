@@ -18,5 +18,16 @@ namespace Client.Management.Certificates.GlobalSettings.CA
             // The subject common name field gets keyboard focus first.
             FocusManager.SetFocusedElement(FocusManager.GetFocusScope(this), SubjectCommonNameTextBox);
         }
+
+        /// <summary>
+        /// Hands the typed password to the view model; it is kept nowhere else.
+        /// </summary>
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is IssueCertificateDialogViewModel viewModel)
+            {
+                viewModel.Password = PasswordBox.Password;
+            }
+        }
     }
 }

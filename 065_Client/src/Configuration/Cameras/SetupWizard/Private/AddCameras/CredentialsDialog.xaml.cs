@@ -14,5 +14,16 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.AddCameras
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// Hands the typed password to the view model; it is kept nowhere else.
+        /// </summary>
+        private void OnPasswordChanged(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is Devices.AddEditDevices.Wizard.DeviceSearch.CredentialsDialogViewModel viewModel)
+            {
+                viewModel.Password = ((System.Windows.Controls.PasswordBox)sender).Password;
+            }
+        }
     }
 }

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.Telemetry;
+using Client.Common.Cameras.Data;
 using Client.Common.Telemetering;
 using Client.Properties;
 
@@ -12,6 +13,14 @@ public class AddPtzPresetDialogViewModel : DialogViewModelBase, IAddPtzPresetDia
 {
     private readonly IViewService viewService;
     private readonly Func<string, bool> presetExistsFunc;
+
+    public AddPtzPresetDialogViewModel(IViewService viewService, CameraModel camera, Func<string, bool> presetExistsFunc)
+    {
+        this.viewService = viewService;
+        this.presetExistsFunc = presetExistsFunc;
+        PresetNameMaxLength = camera.PtzPresetMaxLength;
+        OkCommand = new RelayCommand(TryToCreatePtzPreset);
+    }
 
     public string PresetName
     {

@@ -428,6 +428,8 @@ namespace Client.Configuration.Cameras.OsdSettings
             private set => Set(value);
         }
 
+        public ICommand SaveCommand => saveCommand ??= new RelayCommandAsync(SaveAsync);
+
         public ICommand CancelCommand => cancelCommand ??= new RelayCommand(Cancel);
 
         private void ConfigureValidators()

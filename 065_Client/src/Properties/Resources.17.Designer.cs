@@ -817,6 +817,12 @@ namespace Client.Properties {
             }
         }
         
+        public static string SelectAudioSourceDialog_AudioManager {
+            get {
+                return ResourceManager.GetString("SelectAudioSourceDialog_AudioManager", resourceCulture);
+            }
+        }
+        
         public static string SelectAudioSourceDialog_AudioOutputColumn {
             get {
                 return ResourceManager.GetString("SelectAudioSourceDialog_AudioOutputColumn", resourceCulture);

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
 using Telvonex.Core.Threading;
 using Client.Common.RenderWindow;
 using Client.Common.UI.Controls.TreeView;
@@ -31,6 +32,25 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
 
         private void OnTreeSelectionChanged(object sender, EventArgs<MultiSelectTreeViewSelectionAction> e)
         {
+            // The tree's selection (its own get-only SelectedItems) is handed to SelectedTargets, which OK reads, the
+            // way the tree makes it: a click starts it anew, a Ctrl+click adds its item or takes it out.
+            if (DataContext is SelectAudioSourceDialogViewModel selection)
+            {
+                var targets = selection.SelectedTargets;
+                var clicked = audioManagerTargetTreeView.SelectedItem as AudioManagerTargetTreeItemViewModel;
+                if (e.Data == MultiSelectTreeViewSelectionAction.Added)
+                {
+                    if ((Keyboard.Modifiers & ModifierKeys.Control) != ModifierKeys.Control)
+                        targets.Clear();
+                    if (clicked != null && !targets.Contains(clicked))
+                        targets.Add(clicked);
+                }
+                else if (clicked != null && !audioManagerTargetTreeView.SelectedItems.Contains(clicked))
+                {
+                    targets.Remove(clicked);
+                }
+            }
+
             // Only additions cascade. Removing a parent leaves its children selected, so a
             // deselection is never undone by re-adding the children.
             if (e.Data == MultiSelectTreeViewSelectionAction.Added && DataContext is SelectAudioSourceDialogViewModel viewModel)

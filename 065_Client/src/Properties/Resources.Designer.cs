@@ -213,6 +213,15 @@ namespace Client.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Swaying objects filter.
+        /// </summary>
+        public static string AcapVmd_ConfigDialog_SwayingObjectsFilter {
+            get {
+                return ResourceManager.GetString("AcapVmd_ConfigDialog_SwayingObjectsFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Update failed.
         /// </summary>
         public static string AcapVmd_Failed_Update {

@@ -13,7 +13,7 @@ namespace Client.Views.Cameras.DoorStation.Private
     /// ringing.
     /// </summary>
     [SingleInstance]
-    internal class SpeakerHotkeyService : ISpeakerHotkeyService
+    internal class SpeakerHotkeyService : ISpeakerHotkeyService, IHotkeyPlugin
     {
         private readonly IDispatcherService dispatcherService;
         private readonly List<IncomingCall> incomingCalls;

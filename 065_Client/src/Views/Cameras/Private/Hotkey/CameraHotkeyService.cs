@@ -12,7 +12,7 @@ namespace Client.Views.Cameras.Private.Hotkey
     /// whether a subscriber handled the key, and returns false when nobody is subscribed.
     /// </summary>
     [SingleInstance]
-    internal class CameraHotkeyService : ICameraHotkeyService
+    internal class CameraHotkeyService : ICameraHotkeyService, IHotkeyPlugin
     {
         #region Public Constructors
 

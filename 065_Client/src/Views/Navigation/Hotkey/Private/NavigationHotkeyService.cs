@@ -12,7 +12,7 @@ using Client.Application.Hotkey.Settings;
 /// One shared instance, so every navigation tab receives the same hotkey events.
 /// </summary>
 [SingleInstance]
-internal class NavigationHotkeyService : INavigationHotkeyService
+internal class NavigationHotkeyService : INavigationHotkeyService, IHotkeyPlugin
 {
     public event EventHandler<HotkeyEventArgs> HotKeyTriggered;
 

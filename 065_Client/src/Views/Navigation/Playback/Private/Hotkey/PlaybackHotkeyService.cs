@@ -11,7 +11,7 @@ namespace Client.Views.Navigation.Playback.Private.Hotkey
     /// twice throws in Dictionary.Add.
     /// </summary>
     [SingleInstance]
-    internal class PlaybackHotkeyService : IPlaybackHotkeyService
+    internal class PlaybackHotkeyService : IPlaybackHotkeyService, IHotkeyPlugin
     {
         public PlaybackHotkeyService()
         {

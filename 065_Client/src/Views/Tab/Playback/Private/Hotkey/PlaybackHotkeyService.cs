@@ -11,7 +11,7 @@ namespace Client.Views.Tab.Playback.Private.Hotkey
     /// every subscriber.
     /// </summary>
     [SingleInstance]
-    internal class PlaybackHotkeyService : IPlaybackHotkeyService
+    internal class PlaybackHotkeyService : IPlaybackHotkeyService, IHotkeyPlugin
     {
         public PlaybackHotkeyService()
         {

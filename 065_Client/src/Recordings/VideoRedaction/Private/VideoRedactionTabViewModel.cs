@@ -223,6 +223,7 @@ internal class VideoRedactionTabViewModel : TabViewModelBase, IVideoRedactionTab
 		});
 
 		PlaybackControlViewModel.PropertyChanged += OnPlaybackControlPropertyChanged;
+		VideoRedactionConfiguration.Subscribe();
 		VideoRedactionConfiguration.PropertyChanged += OnVideoRedactionConfigurationPropertyChanged;
 		// Called once by hand to attach to the current selection's key frames and fill the
 		// timeline icons.
@@ -242,6 +243,7 @@ internal class VideoRedactionTabViewModel : TabViewModelBase, IVideoRedactionTab
 		base.OnTabRemoved();
 	
 		PlaybackControlViewModel.PropertyChanged -= OnPlaybackControlPropertyChanged;
+		VideoRedactionConfiguration.UnSubscribe();
 		VideoRedactionConfiguration.PropertyChanged -= OnVideoRedactionConfigurationPropertyChanged;
 		Recording.PropertyChanged -= OnExportRequestModelChanged;
 		if (VideoRedactionConfiguration.SelectedBoundingBox is { } selectedBoundingBox)

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Client.Common.UI.Controls.CustomToolTip;
 using Client.Common.UI.Controls.CustomToolTip.Private;
+using Client.Configuration.Tab;
 using Telvonex.Core.DependencyInjection;
 using Xunit;
 
@@ -30,6 +32,19 @@ namespace Client.Tests
                 typeof(AcsPreInstalledCameraToolTipViewModel).GetConstructors().Single().GetParameters().Single().ParameterType);
             Assert.Equal(RowHandedToToolTip(typeof(Client.Configuration.Discovery.Private.DiscoveredDeviceViewModel)),
                 typeof(AcmPreInstalledCameraToolTipViewModel).GetConstructors().Single().GetParameters().Single().ParameterType);
+        }
+
+        [Fact]
+        public void TheAcsAddDevicesPage_IsListedAmongTheConfigurationTabsPages()
+        {
+            // registered as the container's scan registers it; the configuration tab (--NewClientStructure) lists every
+            // IStandardConfigurationItem the container has, and AcsPostLogOnService's "no cameras: add devices" selects
+            // the one whose NavigationId is DeviceDiscovery. (The page itself can't be made under Mono: its server
+            // selection's ControlVisibility is a WPF Visibility.)
+            var builder = new Telvonex.DependencyInjection.ContainerBuilder();
+            builder.Register<Client.Discovery.Private.AddDeviceViewModel>();
+
+            Assert.Single(builder.Build().Resolve<IEnumerable<Lazy<IStandardConfigurationItem>>>());
         }
     }
 }

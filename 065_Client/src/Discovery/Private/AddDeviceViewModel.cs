@@ -27,10 +27,15 @@ namespace Client.Discovery.Private
     using IDeviceDiscoveryService = Client.Discovery.Private.AddDevices.IDeviceDiscoveryService;
     using IDiscoveryViewModel = Client.Configuration.Discovery.IDiscoveryViewModel;
     using ConfigureItemSortOrder = Client.Configuration.Tab.ConfigureItemSortOrder;
+    using ConfigureItemId = Client.Configuration.Tab.ConfigureItemId;
+    using IStandardConfigurationItem = Client.Configuration.Tab.IStandardConfigurationItem;
+    using ProductionStatus = WindowsClientApi.Common.ProductionStatus;
+    using UserInteractionTelemetryResources = Client.Common.Telemetering.UserInteractionTelemetryResources;
 
     /// <summary>
     /// Single page instance shared across visits; the discovery service keeps its device list
-    /// between loads, so OnLoaded decides whether a new search is needed.
+    /// between loads, so OnLoaded decides whether a new search is needed. It is the add-devices page of both ACS
+    /// starts: the configuration workspace's (Order) and the configuration tab's (NavigationId).
     /// </summary>
     [SingleInstance]
     [AcsOnly]
@@ -38,7 +43,7 @@ namespace Client.Discovery.Private
         "Microsoft.Design",
         "CA1001:TypesThatOwnDisposableFieldsShouldBeDisposable",
         Justification = "Don't dispose cancellation token sources.")]
-    internal class AddDeviceViewModel : DeviceConfigurationItemBase, IDiscoveryViewModel
+    internal class AddDeviceViewModel : DeviceConfigurationItemBase, IDiscoveryViewModel, IStandardConfigurationItem
     {
         public bool IsSearching
         {
@@ -111,6 +116,26 @@ namespace Client.Discovery.Private
 
         public override ConfigureItemSortOrder Order => ConfigureItemSortOrder.DeviceDiscovery;
 
+        public string HelpTopic => "add-devices";
+
+        public string AutomationId => "add_devices_config_item";
+
+        public string TelemetryName => UserInteractionTelemetryResources.AddDevice;
+
+        public ProductionStatus ProductionStatus => ProductionStatus.Undefined;
+
+        public string IconTemplateKey => this.IconTemplate;
+
+        public ConfigureItemId NavigationId => ConfigureItemId.DeviceDiscovery;
+
+        public int WebPageOrderId => 0;
+
+        public bool IsNavigatedTo { get; private set; }
+
+        public bool IsActive { get; set; }
+
+        public Guid TabId { get; set; }
+
         public IConfigServerSelectionControlViewModel ServerSelectionViewModel
         {
             get => this.Get<IConfigServerSelectionControlViewModel>();
@@ -162,6 +187,18 @@ namespace Client.Discovery.Private
                 // Start the discovery
                 this.SearchAsync().FailOnFaulted();
             }
+        }
+
+        public void OnNavigatedTo(bool initial) => this.IsNavigatedTo = true;
+
+        public Task<bool> OnNavigatingFromAsync(bool isForced = false) => Task.FromResult(true);
+
+        public void OnNavigatedFrom(bool initial) => this.IsNavigatedTo = false;
+
+        public Task<bool> OnTabRemovingAsync(bool isForced = false) => Task.FromResult(true);
+
+        public void OnTabRemoved()
+        {
         }
 
         public override void OnUnloaded()

@@ -4,6 +4,7 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.UIDispatcher;
 using Client.Application.Workspace;
 using Client.Common.Cache;
+using Client.Common.Cache.Permission;
 using Client.Configuration.Server.UserPermission;
 
 namespace Client.Application.LogOn
@@ -18,18 +19,21 @@ namespace Client.Application.LogOn
         private readonly IDispatcherService dispatcherService;
         private readonly Lazy<IWorkspacePermissionsCache> workspacePermissionsCache;
         private readonly Func<ServerId, IUserPermissionCache> userPermissionCacheProvider;
+        private readonly Lazy<IUserPermissionsCacheService> userPermissionsCacheService;
 
         public AcmCacheInitializer(
             ICacheService cacheService,
             IDispatcherService dispatcherService,
             Lazy<IWorkspacePermissionsCache> workspacePermissionsCache,
-            Func<ServerId, IUserPermissionCache> userPermissionCacheProvider
+            Func<ServerId, IUserPermissionCache> userPermissionCacheProvider,
+            Lazy<IUserPermissionsCacheService> userPermissionsCacheService
         )
         {
             this.cacheService = cacheService;
             this.dispatcherService = dispatcherService;
             this.workspacePermissionsCache = workspacePermissionsCache;
             this.userPermissionCacheProvider = userPermissionCacheProvider;
+            this.userPermissionsCacheService = userPermissionsCacheService;
         }
 
         public async System.Threading.Tasks.Task AddAndStartCachesAsync(ServerId serverId)
@@ -47,9 +51,10 @@ namespace Client.Application.LogOn
 
             cacheService.StartCaches(serverId);
 
-            // The shared workspace permissions cache is created lazily on first use and started
+            // The shared permission caches are created lazily on first use and started
             // again for each server that is added.
             workspacePermissionsCache.Value.Start();
+            userPermissionsCacheService.Value.Start();
 
             // The method completes only after the user permission cache has filled once, so
             // callers can read permissions as soon as it returns.

@@ -3,11 +3,14 @@ using System.Threading.Tasks;
 using System.Windows.Threading;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.UIDispatcher;
+using Client.Application.Workspace;
 using Client.Common;
 using Client.Common.Cache;
+using Client.Common.Cache.Permission;
 using Client.Common.Cameras;
 using Client.Configuration.Server.UserPermission;
 using Client.LiveView.Views.Private.Process;
+using Client.LiveView.Views.Process;
 
 namespace Client.Application.LogOn
 {
@@ -22,19 +25,25 @@ namespace Client.Application.LogOn
         private readonly Func<ServerId, UserPermissionCache> userPermissionCacheProvider;
         private readonly Func<ServerId, CameraCache> cameraCacheProvider;
         private readonly Func<ICameraCache, ServerId, ViewCache> viewCacheProvider;
+        private readonly Lazy<IWorkspacePermissionsCache> workspacePermissionsCache;
+        private readonly Lazy<IUserPermissionsCacheService> userPermissionsCacheService;
 
         public AcsCacheInitializer(
             ICacheService cacheService,
             IDispatcherService dispatcherService,
             Func<ServerId, UserPermissionCache> userPermissionCacheProvider,
             Func<ServerId, CameraCache> cameraCacheProvider,
-            Func<ICameraCache, ServerId, ViewCache> viewCacheProvider)
+            Func<ICameraCache, ServerId, ViewCache> viewCacheProvider,
+            Lazy<IWorkspacePermissionsCache> workspacePermissionsCache,
+            Lazy<IUserPermissionsCacheService> userPermissionsCacheService)
         {
             this.cacheService = cacheService;
             this.dispatcherService = dispatcherService;
             this.userPermissionCacheProvider = userPermissionCacheProvider;
             this.cameraCacheProvider = cameraCacheProvider;
             this.viewCacheProvider = viewCacheProvider;
+            this.workspacePermissionsCache = workspacePermissionsCache;
+            this.userPermissionsCacheService = userPermissionsCacheService;
         }
 
         public async Task AddAndStartCachesAsync(ServerId serverId)
@@ -43,14 +52,16 @@ namespace Client.Application.LogOn
             await dispatcherService.DispatchOnUIThreadAsync(
                 () =>
                 {
-                    cacheService.AddCache(serverId, userPermissionCacheProvider(serverId));
+                    cacheService.AddCache<IUserPermissionCache>(serverId, userPermissionCacheProvider(serverId));
                     var cameraCache = cameraCacheProvider(serverId);
-                    cacheService.AddCache(serverId, cameraCache);
-                    cacheService.AddCache(serverId, viewCacheProvider(cameraCache, serverId));
+                    cacheService.AddCache<ICameraCache>(serverId, cameraCache);
+                    cacheService.AddCache<IViewCache>(serverId, viewCacheProvider(cameraCache, serverId));
                 },
                 DispatcherPriority.Background);
 
             cacheService.StartCaches(serverId);
+            workspacePermissionsCache.Value.Start();
+            userPermissionsCacheService.Value.Start();
 
             await cacheService.GetCache<IUserPermissionCache>(serverId).WaitForFirstFlushAsync();
         }

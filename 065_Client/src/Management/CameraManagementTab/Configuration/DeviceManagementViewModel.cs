@@ -1,3 +1,4 @@
+using System;
 using Telvonex.Core.DependencyInjection;
 using Client.Configuration.Tab;
 using Client.Configuration.Workspace;
@@ -10,9 +11,9 @@ namespace Client.Management.CameraManagementTab.Configuration
     [AcsOnly]
     public class DeviceManagementViewModel : DeviceConfigurationItemBase
     {
-        public DeviceManagementViewModel(ICameraManagementControlViewModel cameraManagementControlViewModel, IFlyoutBarViewModel flyoutBarViewModel)
+        public DeviceManagementViewModel(Func<bool /* isAcm */, ICameraManagementControlViewModel> cameraManagementControlViewModelProvider, IFlyoutBarViewModel flyoutBarViewModel)
         {
-            this.CameraManagementControlViewModel = cameraManagementControlViewModel;
+            this.CameraManagementControlViewModel = cameraManagementControlViewModelProvider(false);
             this.FlyoutBarViewModel = flyoutBarViewModel;
 
             // Shares the control's panel items with the bar, and marks each to resize toward the

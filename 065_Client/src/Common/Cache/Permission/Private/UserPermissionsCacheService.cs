@@ -117,10 +117,10 @@ namespace Client.Common.Cache.Permission.Private
             // Starts from an empty total and merges each server's permissions in list order. With
             // no servers the total stays empty.
             totalPermissions = caches.Aggregate(totalPermissions, (current, cache) => current.MergePermissions(cache.Permissions));
-            TotalPermissions = totalPermissions;
-            // This is set after TotalPermissions, so TotalPermissionsChanged handlers still see
-            // the previous value.
+            // This is set before TotalPermissions, so TotalPermissionsChanged handlers already see
+            // the new value.
             IsPermissionsFlushed = caches.Any(c => c.HasBeenFlushed);
+            TotalPermissions = totalPermissions;
         }
     }
 }

@@ -20,17 +20,26 @@ using Client.Application.LogOn.Private.UI;
 using Client.Application.LogOn.Services;
 using Client.Application.Settings;
 using Client.Application.StatusBar.Private;
+using Client.Application.Workspace.Private;
+using Client.Application.Workspace.Private.Permission;
+using Client.Application.Workspace.Private.Permission.Evaluators;
 using Client.Common.Cache;
 using Client.Common.Cache.Permission.Private;
+using Client.Common.Cache.Private;
 using Client.Common.NotificationArea;
 using Client.Common.NotificationArea.Private;
 using Client.Configuration.Application.Settings.Servers;
 using Client.Configuration.Server.UserPermission;
+using Client.Configuration.Workspace;
+using Client.Management.CameraManagementTab.Configuration;
+using Client.Management.CameraManagementTab.Flyout.Private;
+using Client.Management.WorkspaceCameraManagement;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.Threading;
 using Telvonex.Core.Threading.CrashOnFaulted;
 using Telvonex.UI.Mvvm;
+using Telvonex.UI.UIDispatcher;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.AlarmHandling;
 using WindowsClientApi.Common.Jobs;
@@ -223,6 +232,58 @@ namespace Client.Tests
             Assert.True(totals.TotalPermissions.CanAccessLiveVideo);
             Assert.False(totals.TotalPermissions.CanManageUsers);
             Assert.True(totals.IsPermissionsFlushed);
+        }
+
+        [Fact]
+        public async Task LogOn_StartsThePermissionCaches_SoOnceThePermissionsArriveRecordingsOpensAndTheConfigurationListFills()
+        {
+            var server = new ServerId(Guid.NewGuid());
+            var dispatcher = Fake<IDispatcherService>.Create((name, args) =>
+            {
+                (args.FirstOrDefault() as Action)?.Invoke();
+                return null;
+            });
+            var serverEvents = new Events();
+            var servers = Fake<IServerInformationService>.Create(serverEvents.Or((name, args) => null));
+            var selectionEvents = new Events();
+            var selection = Fake<IServerSelectionService>.Create(selectionEvents.Or((name, args) => name == "get_SelectedServerId" ? (object)server : null));
+            var cacheService = new CacheService(Fake<IRemoteServerConnectionService>.Create((name, args) => Fake<IRemoteServerConnection>.Create((n, a) => null)));
+            // the server's user permission cache stands in: a real one flushes only on a WPF dispatcher (BaseCache reads Application.Current)
+            var serverPermissions = new PermissionCache(Permissions(p => { p.CanManageSystem = true; p.CanAccessRecordedVideo = true; }), flushed: false);
+            var workspacePermissions = new WorkspacePermissionsCache(servers, selection, cacheService, dispatcher);
+            var totals = new UserPermissionsCacheService(servers, cacheService, dispatcher);
+            // AcsCacheInitializer starts the permission caches alike, but its camera and view caches can't load under Mono
+            // (CameraCache's AccessibleCameras is a PresentationFramework CollectionView)
+            var initializer = new AcmCacheInitializer(cacheService, dispatcher,
+                new Lazy<Client.Application.Workspace.IWorkspacePermissionsCache>(() => workspacePermissions),
+                id => serverPermissions.Proxy,
+                new Lazy<Client.Common.Cache.Permission.IUserPermissionsCacheService>(() => totals));
+            bool? flushedWhenTotalChanged = null;
+            totals.TotalPermissionsChanged += (s, e) => flushedWhenTotalChanged = totals.IsPermissionsFlushed;
+
+            // the ACS workspaces: a button is accessible once AcsWorkspacePermissionService finds the permissions flushed and
+            // the workspace's evaluator grants it (the service itself can't load under Mono: Client.Properties.Settings holds a
+            // WindowState); the configuration workspace lists the pages the permissions allow
+            var recordings = new AcsRecordingsPermissionEvaluator(workspacePermissions);
+            var cameraManagement = Fake<ICameraManagementControlViewModel>.Create((name, args) => name == "get_Flyouts" ? new Client.Common.Flyout.IFlyoutItemViewModel[0] : null);
+            var deviceManagement = new DeviceManagementViewModel(isAcm => cameraManagement, new FlyoutBarViewModel(null));
+            var configuration = new ConfigurationControlViewModel(dispatcher, new Lazy<IEnumerable<IConfigurationItem>>(() => new IConfigurationItem[] { deviceManagement }), workspacePermissions);
+            configuration.OnLoaded();
+
+            // log-on: the server's caches start, the server is added and selected, then its permissions arrive
+            await initializer.AddAndStartCachesAsync(server);
+            serverEvents.Raise("ServerAdded", new ServersChangedEventArgs(new[] { server }));
+            selectionEvents.Raise("SelectedServerChanging", new SelectedServerChangedEventArgs(ServerId.Empty, server));
+            Assert.False(workspacePermissions.IsPermissionsFlushed);
+            Assert.Empty(configuration.ConfigurationItems);
+            serverPermissions.Flush();
+
+            Assert.True(workspacePermissions.IsPermissionsFlushed);
+            var recordingsAccess = recordings.Evaluate();
+            Assert.Equal(new[] { Access.Granted, Access.Granted }, new[] { recordingsAccess.Access, recordingsAccess.AggregatedAccess });
+            Assert.Same(deviceManagement, Assert.Single(configuration.ConfigurationItems));
+            // the tab start opens its initial tabs on this event once the permissions are flushed
+            Assert.True(flushedWhenTotalChanged);
         }
 
         // ---- alarms ----
@@ -606,7 +667,8 @@ namespace Client.Tests
                 this.permissions = permissions;
                 this.flushed = flushed;
                 Proxy = Fake<IUserPermissionCache>.Create(events.Or((name, args) =>
-                    name == "get_HasBeenFlushed" ? this.flushed : (object)(this.flushed ? this.permissions : TotalUserPermissionsDto.NoPermissions)));
+                    name == "get_HasBeenFlushed" ? this.flushed
+                    : name == "get_Permissions" ? (object)(this.flushed ? this.permissions : TotalUserPermissionsDto.NoPermissions) : null));
             }
 
             public IUserPermissionCache Proxy { get; }

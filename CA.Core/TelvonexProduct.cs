@@ -11,6 +11,6 @@ namespace CA.Core
         Camera,
         Recorder,
         PhysicalSecurity,
-        Telvonex1
+        Telvonex1 = Camera
     }
 }

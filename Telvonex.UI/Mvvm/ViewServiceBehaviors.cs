@@ -49,11 +49,17 @@ namespace Telvonex.UI.Mvvm
             }
         }
 
+        // The view model an element has loaded and not yet unloaded: each is loaded once per visit, also when the
+        // element is switched on or takes its view model while it is already loaded.
+        private static readonly DependencyProperty LoadedViewModelProperty = DependencyProperty.RegisterAttached(
+            "LoadedViewModel", typeof(ViewModelBase), typeof(ViewServiceBehaviors), new PropertyMetadata(null));
+
         private static void OnLoaded(object sender, RoutedEventArgs e)
         {
             var element = (FrameworkElement)sender;
-            if (element.DataContext is ViewModelBase viewModel)
+            if (element.DataContext is ViewModelBase viewModel && element.GetValue(LoadedViewModelProperty) != viewModel)
             {
+                element.SetValue(LoadedViewModelProperty, viewModel);
                 viewModel.View = new ElementView(element);
                 // both forms run, as for the windows ViewService shows
                 viewModel.OnLoaded();
@@ -65,24 +71,19 @@ namespace Telvonex.UI.Mvvm
         // DataContext: the old view model is told it is unloaded, the new one that it is loaded.
         private static void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if (!((FrameworkElement)sender).IsLoaded)
+            if (((FrameworkElement)sender).IsLoaded)
             {
-                return;
+                OnUnloaded(sender, null);
+                OnLoaded(sender, null);
             }
-
-            if (e.OldValue is ViewModelBase oldViewModel)
-            {
-                oldViewModel.OnUnloaded();
-                oldViewModel.OnUnloadedAsync().CrashOnFaulted();
-            }
-
-            OnLoaded(sender, new RoutedEventArgs());
         }
 
         private static void OnUnloaded(object sender, RoutedEventArgs e)
         {
-            if (((FrameworkElement)sender).DataContext is ViewModelBase viewModel)
+            var element = (FrameworkElement)sender;
+            if (element.GetValue(LoadedViewModelProperty) is ViewModelBase viewModel)
             {
+                element.ClearValue(LoadedViewModelProperty);
                 viewModel.OnUnloaded();
                 viewModel.OnUnloadedAsync().CrashOnFaulted();
             }

@@ -10,8 +10,8 @@ using System.Threading.Tasks;
 namespace Telvonex.Telemetry
 {
     /// <summary>
-    /// Queues events and exceptions stamped with the context while enabled, lets at most
-    /// MessageLimiterMaxMessages through per MessageLimiterOvertimeSpan, and on flush appends the
+    /// Queues events and exceptions stamped with the context while enabled (from creation until
+    /// Disable), lets at most MessageLimiterMaxMessages through per MessageLimiterOvertimeSpan, and on flush appends the
     /// queue as JSON lines to the outbox file of the instrumentation key
     /// (TELVONEX_TELEMETRY_DIR, else the temp folder), from where the uploader takes them.
     /// </summary>
@@ -29,7 +29,7 @@ namespace Telvonex.Telemetry
             this.context = context ?? throw new ArgumentNullException(nameof(context));
         }
 
-        public bool IsEnabled { get; private set; }
+        public bool IsEnabled { get; private set; } = true;
 
         public string OutboxPath
         {

@@ -119,6 +119,25 @@ public class CollectorServiceTests
         Assert.False((await acsCommunication.GetSystemInformationAsync(CancellationToken.None)).IsOk);
     }
 
+    /// <summary>
+    /// With sharing allowed, a send puts the collector's heartbeat into the telemetry outbox: the instance its factory
+    /// creates passes items on without an Enable call.
+    /// </summary>
+    [Fact]
+    public async Task Telemetry_SendQueuesTheHeartbeatIntoTheOutbox()
+    {
+        var outbox = Path.Combine(Path.GetTempPath(), $"collector-telemetry-{Guid.NewGuid():N}");
+        Environment.SetEnvironmentVariable("TELVONEX_TELEMETRY_DIR", outbox);
+        await using var provider = CreateServices(29000);
+        provider.GetRequiredService<ITelemetrySettingsService>().UpdateWithSettings(new TelemetrySettingsModel(true, "session-1", "user-1", "Test"));
+
+        Assert.True(await provider.GetRequiredService<ITelemetryService>().SendTelemetryEventsAndExceptionsAsync(CancellationToken.None));
+
+        Environment.SetEnvironmentVariable("TELVONEX_TELEMETRY_DIR", null);
+        Assert.Contains("OpenTelemetryCollectorHeartBeat", File.ReadAllText(Assert.Single(Directory.GetFiles(outbox))));
+        Directory.Delete(outbox, true);
+    }
+
     private static ServiceProvider CreateServices(int basePort, Guid? apiKey = null, string? certificate = null)
     {
         var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?>

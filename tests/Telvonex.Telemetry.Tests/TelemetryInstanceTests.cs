@@ -16,14 +16,15 @@ public class TelemetryInstanceTests : IDisposable
     }
 
     [Fact]
-    public async Task Flush_WritesEnabledEventsStampedWithTheContext()
+    public async Task Flush_WritesTheEventsOfANewInstanceStampedWithTheContext_NotThoseWhileDisabled()
     {
+        // 082, 083 and 086 create the instance and never call Enable: a new instance passes items on.
         var instance = new TelemetryInstance(new Context(max: 150));
-        instance.Event("Config", "ignored while disabled");
-        instance.Enable();
         instance.Event("Config", "Connected", new Dictionary<string, string> { ["AamSiteId"] = "site-1" });
-
         Assert.True(await instance.FlushAsync(CancellationToken.None));
+        instance.Disable();
+        instance.Event("Config", "ignored while disabled");
+        await instance.FlushAsync(CancellationToken.None);
 
         var items = File.ReadAllLines(instance.OutboxPath).Select(line => JsonSerializer.Deserialize<TelemetryItem>(line)!).ToList();
         var item = Assert.Single(items);
@@ -50,10 +51,11 @@ public class TelemetryInstanceTests : IDisposable
     {
         var instance = new TelemetryInstance(new Context(max: 150));
         instance.Disable(onlyIfEnabledByOptIn: true);
-        Assert.False(instance.IsEnabled);
-        instance.Enable(onlyIfDisabledByOptOut: true);
         Assert.True(instance.IsEnabled);
         instance.Disable();
+        instance.Enable(onlyIfDisabledByOptOut: true);
+        Assert.True(instance.IsEnabled);
+        instance.Disable(onlyIfEnabledByOptIn: true);
         Assert.False(instance.IsEnabled);
     }
 

@@ -5,6 +5,9 @@ namespace CA.Core
     {
         None,
         Client,
+        // the client under the name its argument parser uses (the client's toggles); declared after Client, so a
+        // Client value still reads "Client" (folder names)
+        SOM = Client,
         Server,
         Service,
         Installer,
@@ -18,7 +21,6 @@ namespace CA.Core
         AcmAdminConsole,
         CameraStation,
         Release,
-        SOM,
         B2B,
         AccessControl,
         Unknown

@@ -73,6 +73,19 @@ namespace Client.Tests
             CrashOnFaultedTaskExtensions.TaskFaulted -= faulted;
         }
 
+        // ---- start arguments ----
+
+        [Fact]
+        public void Arguments_TheClientsDevelopmentSwitchesAreKnownToItsArgumentParser()
+        {
+            var arguments = new Client.Application.ApplicationArgument.Private.ApplicationArgumentsService(null);
+
+            arguments.RegisterArguments(new[] { "--NewClientStructure", "SingleInstance=false" });
+
+            Assert.True(arguments.CommandLineOptions.IsDefined("NewClientStructure"));
+            Assert.Equal("false", arguments.CommandLineOptions.GetOptionArg("SingleInstance"));
+        }
+
         // ---- log-on ----
 
         [Fact]

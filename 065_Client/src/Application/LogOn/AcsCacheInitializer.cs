@@ -9,20 +9,22 @@ using Client.Common.Cache;
 using Client.Common.Cache.Permission;
 using Client.Common.Cameras;
 using Client.Configuration.Server.UserPermission;
+using Client.Configuration.Server.UserPermission.Private;
 using Client.LiveView.Views.Private.Process;
 using Client.LiveView.Views.Process;
 
 namespace Client.Application.LogOn
 {
     /// <summary>
-    /// The ACS caches of one server: user permissions, cameras and views (the views read the server's camera cache).
+    /// The ACS caches of one server: user permissions with the licence status (one cache, found as IUserPermissionCache
+    /// and IAcsUserPermissionCache), cameras and views (the views read the server's camera cache).
     /// Log-on ends only once the permissions have been read.
     /// </summary>
     public class AcsCacheInitializer : ICacheInitializer, Private.ICacheInitializer
     {
         private readonly ICacheService cacheService;
         private readonly IDispatcherService dispatcherService;
-        private readonly Func<ServerId, UserPermissionCache> userPermissionCacheProvider;
+        private readonly Func<ServerId, AcsUserPermissionCache> userPermissionCacheProvider;
         private readonly Func<ServerId, CameraCache> cameraCacheProvider;
         private readonly Func<ICameraCache, ServerId, ViewCache> viewCacheProvider;
         private readonly Lazy<IWorkspacePermissionsCache> workspacePermissionsCache;
@@ -31,7 +33,7 @@ namespace Client.Application.LogOn
         public AcsCacheInitializer(
             ICacheService cacheService,
             IDispatcherService dispatcherService,
-            Func<ServerId, UserPermissionCache> userPermissionCacheProvider,
+            Func<ServerId, AcsUserPermissionCache> userPermissionCacheProvider,
             Func<ServerId, CameraCache> cameraCacheProvider,
             Func<ICameraCache, ServerId, ViewCache> viewCacheProvider,
             Lazy<IWorkspacePermissionsCache> workspacePermissionsCache,
@@ -52,7 +54,9 @@ namespace Client.Application.LogOn
             await dispatcherService.DispatchOnUIThreadAsync(
                 () =>
                 {
-                    cacheService.AddCache<IUserPermissionCache>(serverId, userPermissionCacheProvider(serverId));
+                    var userPermissionCache = userPermissionCacheProvider(serverId);
+                    cacheService.AddCache<IUserPermissionCache>(serverId, userPermissionCache);
+                    cacheService.AddCache<IAcsUserPermissionCache>(serverId, userPermissionCache);
                     var cameraCache = cameraCacheProvider(serverId);
                     cacheService.AddCache<ICameraCache>(serverId, cameraCache);
                     cacheService.AddCache<IViewCache>(serverId, viewCacheProvider(cameraCache, serverId));

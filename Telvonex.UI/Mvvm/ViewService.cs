@@ -19,8 +19,9 @@ namespace Telvonex.UI.Mvvm
         public bool? ShowDialog<TView>(object owner, object viewModel) where TView : Window, new()
         {
             var window = this.CreateWindow<TView>(owner, viewModel);
-            // A view model that ends its dialog through DialogResultCommand (wizards, OK/Cancel) ends this window.
-            if (viewModel is WindowViewModelBase windowViewModel && windowViewModel.DialogResultCommand == null)
+            // A view model that ends its dialog through DialogResultCommand (wizards, OK/Cancel) ends this window,
+            // also when it is shown again.
+            if (viewModel is WindowViewModelBase windowViewModel)
             {
                 windowViewModel.DialogResultCommand = new RelayCommand(result => window.DialogResult = (bool)result);
             }

@@ -13,9 +13,9 @@ namespace Client.Common.UI.Wizard.Private;
 /// Leads the user through the wizard pages in their order. Next validates the page when the page asks for it,
 /// lets it refuse the move, writes its data to the state and shows the next page that is not skipped; after the
 /// last page the wizard is complete. Back writes the page data and shows the previous page that is not skipped.
-/// A page whose <see cref="IWizardPage{TState}.ApplyDataBeforeShown"/> is true gets the state before its skip
-/// flag is read, any other page right after it is shown. The pages' own navigate and cancel events do the same
-/// as the buttons.
+/// A page whose <see cref="IWizardPage{TState}.ApplyDataBeforeShown"/> is true gets the state before it is shown,
+/// any other page right after it is shown (an install page shows its progress); either skips itself from there.
+/// The pages' own navigate and cancel events do the same as the buttons.
 /// </summary>
 public class WizardControlViewModel<TState> : ViewModelBase, IWizardControlViewModel<TState>
 {
@@ -143,7 +143,7 @@ public class WizardControlViewModel<TState> : ViewModelBase, IWizardControlViewM
 
     /// <summary>
     /// Shows the first page from <paramref name="index"/> on, in the direction given, that is not skipped.
-    /// False when there is none; the current page then stays.
+    /// False when there is none.
     /// </summary>
     private async Task<bool> ShowPageAsync(int index, WizardDirection direction)
     {
@@ -165,6 +165,12 @@ public class WizardControlViewModel<TState> : ViewModelBase, IWizardControlViewM
             if (!page.ApplyDataBeforeShown)
             {
                 await page.ApplyWizardDataToPageAsync(WizardState, direction);
+                if (page.IsSkipped)
+                {
+                    // It hands on what it holds as Next does (the restore points past a skipped time warning).
+                    page.AppendToWizardData(WizardState, direction);
+                    continue;
+                }
             }
 
             CommandManager.InvalidateRequerySuggested();

@@ -1,10 +1,11 @@
 // Stand-in for the ACS server (003_AcsService + the missing Server.* core): the server side of the
-// client's log-on (version, server information, session) and of server events.
+// client's log-on (version, server information, session), of server events and of the alarm list.
 using System;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
 using Telvonex.Remoting.Server;
 using WindowsClientApi.Common;
+using WindowsClientApi.Common.AlarmHandling;
 using WindowsClientApi.Common.Remoting;
 using WindowsClientApi.Common.Versions;
 
@@ -23,11 +24,13 @@ namespace AcsServerHost
             Dto.ServerGuid = serverId;
             Events = new ServerEvents();
             Sessions = new SessionFacade(serverName, account.UserName);
+            Alarms = new AlarmFacade(serverId);
             host = new RemotingHost(endPoint, certificate, caller => IsAccount(caller, account));
             host.Register<IVersionFacade>(new VersionFacade());
             host.Register<ISessionFacade>(Sessions);
             host.Register<IServerInformationFacade>(new ServerInformationFacade(serverName));
             host.Register<IEventSubscriptionFacade>(new EventSubscriptionFacade(Events));
+            host.Register<IAlarmFacade>(Alarms);
         }
 
         public Guid ServerId { get; }
@@ -35,6 +38,8 @@ namespace AcsServerHost
         public ServerEvents Events { get; }
 
         public SessionFacade Sessions { get; }
+
+        public AlarmFacade Alarms { get; }
 
         public int Port => host.Port;
 

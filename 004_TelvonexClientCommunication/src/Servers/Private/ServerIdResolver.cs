@@ -1,15 +1,16 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Telvonex.Remoting.Common;
 using Telvonex.Remoting.Plugins;
-using WindowsClientApi.Common.ServerManagement;
+using WindowsClientApi.Common;
 
 namespace Telvonex.ClientCommunication.Servers.Private
 {
     /// <summary>
-    /// Sends a facade call that names its server by a <see cref="ServerIdDto"/> argument to that
-    /// server's current connection.
+    /// Sends a facade call to the current connection of the server that the ServerId of its first
+    /// <see cref="Dto"/> argument names (a ServerIdDto, IdDto or any other Dto, or the first Dto of a list argument).
     /// </summary>
     internal class ServerIdResolver : IResolver, IServerIdRoutable
     {
@@ -24,13 +25,13 @@ namespace Telvonex.ClientCommunication.Servers.Private
 
         public IReadOnlyList<RemoteCall> Resolve(MethodCall methodCall)
         {
-            var serverIdDto = methodCall.Arguments.OfType<ServerIdDto>().FirstOrDefault();
-            if (serverIdDto == null)
+            var dto = methodCall.Arguments.Select(a => a as Dto ?? (a as IEnumerable)?.OfType<Dto>().FirstOrDefault()).FirstOrDefault(d => d != null);
+            if (dto == null)
             {
                 return NoRemoteCalls;
             }
 
-            var remoteUri = GetRemoteUri((ServerId)serverIdDto.ServerId);
+            var remoteUri = GetRemoteUri((ServerId)dto.ServerId);
             return remoteUri == null ? NoRemoteCalls : new[] { new RemoteCall(methodCall, remoteUri) };
         }
 

@@ -16,7 +16,8 @@ namespace Telvonex.Remoting
         T Call<T>(Func<T> call, RemoteUri remoteUri, CancellationToken ct);
 
         /// <summary>
-        /// Forgets the server at <paramref name="remoteUri"/> and stops the calls still running on it.
+        /// Forgets the server at <paramref name="remoteUri"/> and stops the calls still running through this
+        /// uri (one connection; calls of other connections to the same server go on).
         /// </summary>
         void Disconnect(RemoteUri remoteUri);
 

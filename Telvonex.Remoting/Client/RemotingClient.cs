@@ -64,7 +64,7 @@ namespace Telvonex.Remoting.Client
         public void Disconnect(RemoteUri remoteUri)
         {
             knownServers.TryRemove(Authority(remoteUri), out _);
-            foreach (var running in runningCalls.Where(c => Authority(c.Value) == Authority(remoteUri)).ToList())
+            foreach (var running in runningCalls.Where(c => ReferenceEquals(c.Value, remoteUri)).ToList())
             {
                 running.Key.Cancel();
             }

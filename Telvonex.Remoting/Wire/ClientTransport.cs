@@ -14,7 +14,8 @@ namespace Telvonex.Remoting.Wire
     /// Sends one request to a server and reads its response over a TLS connection of its own
     /// (scheme net.tcp). The server's certificate is checked by the uri's
     /// <see cref="CustomCertificateValidator"/>; failures surface as <see cref="CommunicationException"/>,
-    /// with the validator's own exception as the inner exception when it refused.
+    /// with the validator's own exception as the inner exception when it refused, and a server that can't be
+    /// reached as <see cref="EndpointNotFoundException"/> (what the log-on and the server list tell "no contact" by).
     /// </summary>
     internal static class ClientTransport
     {
@@ -42,7 +43,7 @@ namespace Telvonex.Remoting.Wire
                 catch (Exception ex) when (ex is SocketException || ex is ObjectDisposedException || ex is InvalidOperationException)
                 {
                     ct.ThrowIfCancellationRequested();
-                    throw new CommunicationException($"Could not connect to {uri.Host}:{uri.Port}: {ex.Message}", ex);
+                    throw new EndpointNotFoundException($"Could not connect to {uri.Host}:{uri.Port}: {ex.Message}", ex);
                 }
 
                 Exception validatorException = null;

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using System.Threading;
@@ -14,6 +15,7 @@ using CA.Core.FeatureToggling;
 using CA.Core.FileSystem;
 using CA.Core.Net;
 using CA.Core.Reflection;
+using CA.Core.Telemetering;
 using Moq;
 using Telvonex.ClientCommunication.Connection;
 using Telvonex.ClientCommunication.Connection.Exceptions;
@@ -22,10 +24,13 @@ using Telvonex.ClientCommunication.Connection.Private.CertificateValidation;
 using Telvonex.ClientCommunication.Connection.Private.EventHandling;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
+using Telvonex.UI.UIDispatcher;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.DependencyInjection;
 using Telvonex.Remoting.Client;
 using Telvonex.Remoting.Common;
+using WindowsClientApi.Common;
+using WindowsClientApi.Common.AlarmHandling;
 using WindowsClientApi.Common.Remoting;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Common.ServerManagement.Dtos;
@@ -117,6 +122,94 @@ namespace Telvonex.ClientCommunication.Tests
                 Assert.Equal((ServerId)server.ServerId, session.ServerId);
                 Assert.Equal(1, server.Sessions.Count);
             }
+        }
+
+        /// <summary>
+        /// The ACS client's registrations: a log-on's connection in the connection service, and facade calls that name
+        /// their server only by the Dtos they pass (the alarm list's IdDto, the acknowledged alarms' list) reach that
+        /// server through the container's remoting client and its ServerIdResolver.
+        /// </summary>
+        [Fact]
+        public async Task CallsNamingTheirServerByTheirDtosReachItsConnection()
+        {
+            var raised = server.Alarms.Raise("Door forced");
+            var serverDefaults = new Mock<IServerDefaultValues>();
+            serverDefaults.SetupGet(d => d.DefaultRemotingBasePort).Returns(55756);
+            serverDefaults.SetupGet(d => d.DefaultRemotingTcpPortOffset).Returns(2);
+
+            var builder = new ContainerBuilder();
+            builder.RegisterAllTypesInAssemblies("Telvonex.Remoting", "Telvonex.ClientCommunication", "CA.Core");
+            builder.RegisterAsSingleInstance<ProtocolVersion>();
+            builder.RegisterAsSingleInstance(Mock.Of<IProductInformation>(p => p.TelvonexProduct == TelvonexProduct.Acs));
+            builder.RegisterAsSingleInstance<IClientInformationService>(new TestClientInformation());
+            builder.RegisterAsSingleInstance(Mock.Of<IServerNameLookupService>());
+            builder.RegisterAsSingleInstance(FileVersionUtilities());
+            builder.RegisterAsSingleInstance(serverDefaults.Object);
+            builder.RegisterAsSingleInstance(developmentFeatures);
+            builder.RegisterAsSingleInstance(Mock.Of<IDispatcherService>());
+            // (the telemetry settings live in AcsConfig's registry paths)
+            builder.RegisterAsSingleInstance(Mock.Of<ITelemetryConfigurationService>());
+            FacadeInterfaceRegistration.RegisterRemoteInterfaces(builder);
+
+            using (var container = builder.Build())
+            {
+                ServiceResolver.SetDefaultResolver(container);
+                var connection = container.Resolve<Func<ServerConnectData, IRemoteServerConnection>>()(new ServerConnectData(
+                    "127.0.0.1", server.Port, new NetworkCredential(User, Password), ServerId.Empty, InventoryId.Empty, false, ServerAuthenticationMode.Default, false));
+                await connection.ConnectAsync(CancellationToken.None);
+                container.Resolve<IRemoteServerConnectionService>().Add(connection);
+                var alarmFacade = container.Resolve<IAlarmFacade>();
+
+                var alarms = (await alarmFacade.GetLatestUnacknowledgedAsync(new IdDto(server.ServerId, 100), CancellationToken.None)).ToList();
+                Assert.Equal(raised.Id, Assert.Single(alarms).Id);
+                await alarmFacade.AcknowledgeAlarmsAsync(alarms, CancellationToken.None);
+                Assert.True(raised.Acknowledged);
+
+                await connection.DisconnectAsync();
+            }
+        }
+
+        /// <summary>
+        /// The server list's check of a server the client is connected to fails (here: a wrong password) and drops its
+        /// own connection; the session's event listening on the same server goes on.
+        /// </summary>
+        [Fact]
+        public async Task FailedCheckOfAConnectedServerLeavesItsSessionListening()
+        {
+            var service = CreateService();
+            var session = await service.ConnectAsync(ContactData(Password), ServerId.Empty, CancellationToken.None);
+
+            using (var sessionCts = new CancellationTokenSource())
+            {
+                var running = session.RunSessionAsync(new CancellationTokenSource(), sessionCts.Token);
+                await WaitUntilAsync(() => server.Events.SubscriberCount == 1);
+
+                await Assert.ThrowsAsync<CredentialsMismatchException>(() => service.GetServerInformationAsync(ContactData("wrong"), session.ServerId, CancellationToken.None));
+
+                // (a stopped listening ends the session within milliseconds)
+                await Task.WhenAny(running, Task.Delay(1000));
+                Assert.False(running.IsCompleted);
+                server.Events.Publish(new ServerStatusChangedEventArgsDto(new ServerIdDto(server.ServerId), ServerStatusDto.Ok, ServerStatusDto.NoContact));
+                Assert.True(messenger.Published.TryTake(out _, 10000));
+                sessionCts.Cancel();
+                await Assert.ThrowsAnyAsync<OperationCanceledException>(() => running);
+            }
+        }
+
+        /// <summary>
+        /// A server that refuses the connection is "no contact" to the log-on and the server list: System.ServiceModel's
+        /// EndpointNotFoundException, neither a timeout nor an unresolved name inside (LogOnService, ServerInformationRetriever).
+        /// </summary>
+        [Fact]
+        public async Task RefusedConnectionIsEndpointNotFound()
+        {
+            var contactData = ContactData(Password);
+            server.Dispose();
+
+            var ex = await Assert.ThrowsAsync<EndpointNotFoundException>(
+                () => CreateService().ConnectAsync(contactData, ServerId.Empty, CancellationToken.None));
+
+            Assert.IsType<SocketException>(ex.InnerException);
         }
 
         [Fact]

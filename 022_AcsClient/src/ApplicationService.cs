@@ -43,6 +43,7 @@ using Client.Common.UI.Controls.Web;
 using Client.Common.WebProxy;
 using Client.Configuration.Application.ServerLists;
 using Client.Configuration.Rules.RuleHandling;
+using Client.LiveView.WorkspaceLiveView.Monitor;
 using Client.Logs;
 using Client.Properties;
 using Client.Recordings.ExternalData;
@@ -112,6 +113,7 @@ internal class ApplicationService : IApplicationService {
 	private readonly IDeepLinkService deepLinkService;
 	private readonly IDeepLinkActionService deepLinkActionService;
 	private readonly ILiveViewActionService liveViewActionService;
+	private readonly IMonitorStartupService monitorStartupService;
 	private readonly IEventTypeCacheService eventTypeCacheService;
 	private readonly IEventCategoryCacheService eventCategoryCacheService;
 	private readonly IPlaybackService playbackService;
@@ -167,6 +169,7 @@ internal class ApplicationService : IApplicationService {
 		IDeepLinkService deepLinkService,
 		IDeepLinkActionService deepLinkActionService,
 		ILiveViewActionService liveViewActionService,
+		IMonitorStartupService monitorStartupService,
 		IReadOnlyList<IAggregatedCacheService> cacheServices,
 		IEventTypeCacheService eventTypeCacheService,
 		IEventCategoryCacheService eventCategoryCacheService,
@@ -221,6 +224,7 @@ internal class ApplicationService : IApplicationService {
 		this.deepLinkService = deepLinkService;
 		this.deepLinkActionService = deepLinkActionService;
 		this.liveViewActionService = liveViewActionService;
+		this.monitorStartupService = monitorStartupService;
 		this.cacheServices = cacheServices;
 		this.eventTypeCacheService = eventTypeCacheService;
 		this.eventCategoryCacheService = eventCategoryCacheService;
@@ -333,6 +337,7 @@ internal class ApplicationService : IApplicationService {
 		playbackService.Start();
 		telemetryService.Start();
 		liveViewActionService.Start();
+		monitorStartupService.Start();
 		hotkeyHotspotService.Start();
 		eventTypeCacheService.Start();
 		eventCategoryCacheService.Start();

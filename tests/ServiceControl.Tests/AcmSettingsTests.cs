@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using AcmConfig.ApplicationSettings;
@@ -9,6 +10,7 @@ using ServiceControl.Data;
 using ServiceControl.Database;
 using ServiceControl.UI.Commands;
 using ServiceControl.UI.General;
+using Telvonex.Core.Threading;
 using Telvonex.DependencyInjection;
 using Xunit;
 
@@ -17,7 +19,7 @@ namespace ServiceControl.Tests
     /// <summary>
     /// The ACM server control (070) over 087's dialog: ACM's settings refuse the reverse proxy and firewall values
     /// (045), so the dialog's General tab and its default values leave them out for ACM; the tools tab's database
-    /// maintainer looks in the ACM server's folders.
+    /// maintainer is handed the ACM server's database folder.
     /// </summary>
     public class AcmSettingsTests
     {
@@ -43,20 +45,39 @@ namespace ServiceControl.Tests
         }
 
         [Fact]
-        public async Task The_database_maintainer_looks_in_the_acm_servers_database_folder_and_reports_what_it_finds()
+        public async Task The_database_maintainer_is_handed_the_folder_the_acm_server_keeps_its_database_in()
         {
             var productInformation = new ProductInformation();
+            var maintainer = new RecordingMaintenance();
             var builder = new ContainerBuilder();
-            // 070's scan without its WPF assemblies (PresentationFramework can't be loaded here).
+            // 070's scan without its WPF assemblies (PresentationFramework can't be loaded here); of ServiceControl the
+            // service the Tools tab's database maintainer runs, and a maintainer that records the folder it is handed.
             builder.RegisterAllTypesInAssemblies("CA.Core", "AdmConfig", "DatabaseMaintenance");
             builder.RegisterAsSingleInstance<IProductInformation>(productInformation);
+            builder.Register<DatabaseMaintenanceService>();
+            builder.RegisterAsSingleInstance<IMaintenance>(maintainer);
             var container = builder.Build();
-            var locations = container.Resolve<ILocations>();
-            var service = new DatabaseMaintenanceService(locations, container.Resolve<IMaintenance>());
 
-            // The folder the ACM server keeps ADM.FDB in; none of the maintainer's ACS database names are there.
-            Assert.Equal(Path.GetDirectoryName(new AcmServerDefaultValues(locations).DefaultMainDatabasePath), locations.ServerDatabasesFilePath);
-            Assert.Empty(await service.GetMaintenanceInfosAsync());
+            await container.Resolve<IDatabaseMaintenanceService>().GetMaintenanceInfosAsync();
+
+            // The folder the ACM server keeps ADM.FDB in.
+            Assert.Equal(Path.GetDirectoryName(new AcmServerDefaultValues(container.Resolve<ILocations>()).DefaultMainDatabasePath), maintainer.DatabasePath);
+        }
+
+        private sealed class RecordingMaintenance : IMaintenance
+        {
+            public string DatabasePath { get; private set; }
+
+            public Task<IReadOnlyList<MaintenanceInfo>> GetMaintenanceInfosAsync(MaintenanceParameters parameters)
+            {
+                DatabasePath = parameters.DatabasePath;
+                return Task.FromResult<IReadOnlyList<MaintenanceInfo>>(new MaintenanceInfo[0]);
+            }
+
+            public Task<MaintenanceResult> PerformMaintenanceAsync(MaintenanceInfo maintenanceInfo, IPartialResult<MaintenanceProgress> partialResult)
+            {
+                throw new System.NotSupportedException();
+            }
         }
 
         private sealed class ProductInformation : IProductInformation

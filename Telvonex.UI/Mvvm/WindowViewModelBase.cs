@@ -8,13 +8,19 @@ namespace Telvonex.UI.Mvvm
     /// </summary>
     public abstract class WindowViewModelBase : ViewModelBase, IWindowViewModelBase
     {
+        protected WindowViewModelBase()
+        {
+            this.CloseCommand = new RelayCommand(() => this.Close());
+        }
+
         /// <summary>
         /// Set by a view that closes itself with a dialog result; Close goes through it when set.
         /// </summary>
         public ICommand DialogResultCommand { get; set; }
 
         /// <summary>
-        /// The command the window's close button runs; a view model that offers one sets it.
+        /// The command the window's close button (and the view model's own code) runs: it closes the window; a view model
+        /// that closes otherwise sets its own.
         /// </summary>
         public ICommand CloseCommand { get; protected set; }
 

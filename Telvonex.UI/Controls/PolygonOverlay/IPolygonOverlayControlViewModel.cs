@@ -38,7 +38,24 @@ namespace Telvonex.UI.Controls.PolygonOverlay
 
         int NumberOfExcludedAreas { get; set; }
 
+        /// <summary>
+        /// The polygon whose point the user selected (IncludePolygon or one of ExcludePolygons) and that point's index.
+        /// </summary>
+        IList<Point> SelectedPolygon { get; set; }
+
+        int SelectedPointIndex { get; set; }
+
         ICommand RemoveSelectedPointCommand { get; }
+
+        /// <summary>
+        /// A point the user dragged to its new place (raises PolygonChanged).
+        /// </summary>
+        void MovePoint(IList<Point> polygon, int index, Point point);
+
+        /// <summary>
+        /// A point the user added on an edge; raises ReachedMaxPointLimit instead when the polygon has its most points.
+        /// </summary>
+        void InsertPoint(IList<Point> polygon, int index, Point point);
 
         void InitializePolygons(IEnumerable<Point> includePolygon, IEnumerable<IEnumerable<Point>> excludePolygons);
 

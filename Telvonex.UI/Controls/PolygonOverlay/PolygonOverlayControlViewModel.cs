@@ -10,13 +10,17 @@ namespace Telvonex.UI.Controls.PolygonOverlay
 
     /// <summary>
     /// One include polygon and the exclude polygons over a video. The view selects a point (SelectedPolygon,
-    /// SelectedPointIndex) and removes it; a polygon keeps at least <see cref="MinNumberOfPoints"/> points. Of the
-    /// exclude polygons the first NumberOfExcludedAreas are shown.
+    /// SelectedPointIndex), moves it, inserts points and removes the selected one; a polygon keeps between
+    /// <see cref="MinNumberOfPoints"/> and <see cref="MaxNumberOfPoints"/> points. Of the exclude polygons the first
+    /// NumberOfExcludedAreas are shown.
     /// </summary>
     public class PolygonOverlayControlViewModel : ViewModelBase, IPolygonOverlayControlViewModel
     {
         /// <summary>The fewest points a polygon has: a triangle.</summary>
         public const int MinNumberOfPoints = 3;
+
+        /// <summary>The most points the overlay lets a polygon have.</summary>
+        public const int MaxNumberOfPoints = 20;
 
         private List<Point> includePolygon = new List<Point>();
         private List<List<Point>> excludePolygons = new List<List<Point>>();
@@ -94,6 +98,24 @@ namespace Telvonex.UI.Controls.PolygonOverlay
         public void SetMotionState(bool isMotionDetected)
         {
             IsMotionDetected = isMotionDetected;
+        }
+
+        public void MovePoint(IList<Point> polygon, int index, Point point)
+        {
+            polygon[index] = point;
+            OnPolygonChanged();
+        }
+
+        public void InsertPoint(IList<Point> polygon, int index, Point point)
+        {
+            if (polygon.Count >= MaxNumberOfPoints)
+            {
+                ReachedMaxPointLimit?.Invoke(this, EventArgs.Empty);
+                return;
+            }
+
+            polygon.Insert(index, point);
+            OnPolygonChanged();
         }
 
         private void RemoveSelectedPoint()

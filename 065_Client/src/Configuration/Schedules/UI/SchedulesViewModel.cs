@@ -30,6 +30,9 @@ using MessageBox = System.Windows.MessageBox;
 
 namespace Client.Configuration.Schedules.UI;
 
+// The page's detail (the view's DataTemplate, the constructor taking the parameters), not the older Schedules.ScheduleDetailViewModel of the enclosing namespace.
+using ScheduleDetailViewModel = Client.Configuration.Schedules.UI.ScheduleDetails.ScheduleDetailViewModel;
+
 /// <summary>
 /// Lists the main and override schedules of the selected server for editing. The UI edits clones of
 /// the schedules last fetched from the server, and unsaved changes are found by comparing those

@@ -15,7 +15,6 @@ using Telvonex.UI.Mvvm;
 using Client.Configuration.Schedules.Models;
 using Client.Configuration.Schedules.UI;
 using Client.Configuration.Schedules.UI.ScheduleDetails;
-using ScheduleDetailViewModel = Client.Configuration.Schedules.UI.ScheduleDetails.ScheduleDetailViewModel;
 using Client.Common.UI.ValidationRules;
 using System.Windows.Data;
 using System.ComponentModel;
@@ -24,6 +23,8 @@ namespace Client.Configuration.Rules.Scheduling.UI
 {
     // inside the namespace: the schedules page's IScheduleService, not Rules.Scheduling.IScheduleService of the parent namespace
     using Client.Configuration.Schedules;
+    // and the current detail, not the older Schedules.ScheduleDetailViewModel that the using above brings in
+    using ScheduleDetailViewModel = Client.Configuration.Schedules.UI.ScheduleDetails.ScheduleDetailViewModel;
 
     public partial class ScheduleControl : UserControl
     {

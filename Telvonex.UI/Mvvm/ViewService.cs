@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using System.Windows.Threading;
 using Microsoft.Win32;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.Core.Threading.CrashOnFaulted;
@@ -9,15 +10,23 @@ namespace Telvonex.UI.Mvvm
 {
     /// <summary>
     /// WPF windows for view models: the view model becomes the window's DataContext, is told when
-    /// the window loads/unloads, and its window is remembered until closed.
+    /// the window loads/unloads, and its window is remembered until closed. A window is shown on the UI thread, also when
+    /// a caller asks from a worker thread (the what's-new splash is shown from Task.Run).
     /// </summary>
     [SingleInstance]
     public class ViewService : IViewService
     {
         private readonly List<Window> openWindows = new List<Window>();
 
+        private static Dispatcher UIDispatcher => Application.Current?.Dispatcher;
+
         public bool? ShowDialog<TView>(object owner, object viewModel) where TView : Window, new()
         {
+            if (UIDispatcher?.CheckAccess() == false)
+            {
+                return UIDispatcher.Invoke(() => this.ShowDialog<TView>(owner, viewModel));
+            }
+
             var window = this.CreateWindow<TView>(owner, viewModel);
             // A view model that ends its dialog through DialogResultCommand (wizards, OK/Cancel) ends this window.
             if (viewModel is WindowViewModelBase windowViewModel && windowViewModel.DialogResultCommand == null)
@@ -35,6 +44,12 @@ namespace Telvonex.UI.Mvvm
 
         public void Show<TView>(object owner, object viewModel) where TView : Window, new()
         {
+            if (UIDispatcher?.CheckAccess() == false)
+            {
+                UIDispatcher.Invoke(() => this.Show<TView>(owner, viewModel));
+                return;
+            }
+
             this.CreateWindow<TView>(owner, viewModel).Show();
         }
 

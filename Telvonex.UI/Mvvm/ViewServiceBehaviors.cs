@@ -68,12 +68,15 @@ namespace Telvonex.UI.Mvvm
         }
 
         // A template shown again for another view model of its type keeps its elements and takes the new
-        // DataContext: the old view model is told it is unloaded, the new one that it is loaded.
+        // DataContext: the old view model is told it is unloaded, the new one that it is loaded. An old view model
+        // that switches its element off as it unloads (LiveView's ViewFrameViewModel) leaves it switched on for the
+        // new one, so each later swap also loads and unloads.
         private static void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             if (((FrameworkElement)sender).IsLoaded)
             {
                 OnUnloaded(sender, null);
+                SetIsConnectedToViewModel((FrameworkElement)sender, true);
                 OnLoaded(sender, null);
             }
         }

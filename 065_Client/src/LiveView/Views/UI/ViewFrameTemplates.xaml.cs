@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Input;
+using Telvonex.UI.Mvvm;
 using Client.LiveView.Views.MapItems;
 
 namespace Client.LiveView.Views.UI
@@ -10,6 +11,13 @@ namespace Client.LiveView.Views.UI
     /// </summary>
     public partial class ViewFrameTemplates
     {
+        // A view frame view model switches its element off when it unloads (ViewFrameViewModel.OnUnloaded), so each
+        // frame switches it on again when it loads, as CameraViewFrameControl does.
+        private void ViewFrame_Loaded(object sender, RoutedEventArgs e)
+        {
+            ViewServiceBehaviors.SetIsConnectedToViewModel((DependencyObject)sender, true);
+        }
+
         private void MapItem_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
             ((MapItemViewModelBase)((FrameworkElement)sender).DataContext).NavigateCommand.Execute(e);

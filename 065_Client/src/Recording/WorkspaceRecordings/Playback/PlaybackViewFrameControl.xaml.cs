@@ -628,6 +628,8 @@ namespace Client.Recording.WorkspaceRecordings.Playback
             // DataContext must be a ViewFrameViewModel whose ViewFrame is a PlaybackViewFrame;
             // otherwise the casts throw.
             var viewModel = (ViewFrameViewModel)DataContext;
+            // The view model switches the connection off when it unloads, so each visit switches it on again.
+            Telvonex.UI.Mvvm.ViewServiceBehaviors.SetIsConnectedToViewModel(this, true);
             PlaybackViewFrame = (PlaybackViewFrame)viewModel.ViewFrame;
             ScrubbingViewModel.CameraId = PlaybackViewFrame.CameraId;
 

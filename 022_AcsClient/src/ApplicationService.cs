@@ -87,6 +87,7 @@ internal class ApplicationService : IApplicationService {
 	private readonly IJoystickService joystickService;
 	private readonly IJogService jogService;
 	private readonly IKeypadService keypadService;
+	private readonly Lazy<Client.Application.Hotkeys.IHotkeyService> hotkeyService;
 	private readonly IAutomaticCheckForNewFirmwareService automaticCheckForNewFirmwareService;
 	private readonly IFirmwareCacheService firmwareCacheService;
 	private readonly INotificationAreaService notificationAreaService;
@@ -142,6 +143,7 @@ internal class ApplicationService : IApplicationService {
 		IJoystickService joystickService,
 		IJogService jogService,
 		IKeypadService keypadService,
+		Lazy<Client.Application.Hotkeys.IHotkeyService> hotkeyService,
 		IAutomaticCheckForNewFirmwareService automaticCheckForNewFirmwareService,
 		IFirmwareCacheService firmwareCacheService,
 		INotificationAreaService notificationAreaService,
@@ -196,6 +198,7 @@ internal class ApplicationService : IApplicationService {
 		this.joystickService = joystickService;
 		this.jogService = jogService;
 		this.keypadService = keypadService;
+		this.hotkeyService = hotkeyService;
 		this.automaticCheckForNewFirmwareService = automaticCheckForNewFirmwareService;
 		this.firmwareCacheService = firmwareCacheService;
 		this.notificationAreaService = notificationAreaService;
@@ -324,6 +327,9 @@ internal class ApplicationService : IApplicationService {
 		joystickService.Start();
 		jogService.Start();
 		keypadService.Start();
+		// The default start's hot keys (its own guard returns in the tab start). Lazy: its handlers take the live view
+		// control, an element that must not exist before InitLanguage above.
+		hotkeyService.Value.Start();
 		hotkeyCameraViewService.Start();
 		clientCommandsReceiver.Start();
 		clientJobScheduler.Start();

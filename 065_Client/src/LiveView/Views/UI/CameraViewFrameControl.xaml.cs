@@ -40,8 +40,10 @@ namespace Client.LiveView.Views.UI
             DependencyProperty.Register("PlayState", typeof(ViewFramePlayState), typeof(CameraViewFrameControl),
                 new PropertyMetadata(PlayStateChanged));
 
+        // The overlay's speaker answers its hot keys in the selected frame only.
         public static readonly DependencyProperty IsSelectedProperty =
-            DependencyProperty.Register("IsSelected", typeof(bool), typeof(CameraViewFrameControl));
+            DependencyProperty.Register("IsSelected", typeof(bool), typeof(CameraViewFrameControl),
+                new PropertyMetadata((d, e) => ((CameraViewFrameControl)d).OverlayControl.SpeakerControlViewModel.IsSelectedAndActive = (bool)e.NewValue));
 
         public static readonly DependencyProperty IsSelectedForMouseEventsProperty = 
             DependencyProperty.Register("IsSelectedForMouseEvents", typeof(bool), typeof(CameraViewFrameControl));
@@ -268,6 +270,11 @@ namespace Client.LiveView.Views.UI
             savedContextMenu = ContextMenu;
             this.viewModel = (CameraViewFrameViewModel)this.DataContext;
             ViewServiceBehaviors.SetIsConnectedToViewModel(this, true);
+            // The overlay's speaker talks push to talk where the camera's speaker only offers that or the user chose it
+            // for every duplex speaker.
+            this.OverlayControl.SpeakerControlViewModel.UsePushToTalk = this.viewModel.Camera.SpeakerSupport == SpeakerSupportDto.PushToTalk ||
+                this.viewModel.Camera.SpeakerSupport == SpeakerSupportDto.BidirectionalPushToTalk ||
+                ServiceLocator.Get<Client.Views.Settings.ILiveViewUserSettings>().UsePushToTalkForAllDuplex;
             this.viewModel.AuditLogStart();
             this.viewModel.CanTakeSnapshotFunc = () => this.CanTakeSnapshot();
             this.viewModel.TakeSnapshotFunc = (openFolder) => this.TakeSnapshot(openFolder);
@@ -420,6 +427,9 @@ namespace Client.LiveView.Views.UI
 
             // Recording icon should now be active since we should be in playback mode
             this.CameraInfoUpdated(null, null);
+
+            // The overlay's speaker can talk once the stream is open.
+            this.OverlayControl.SpeakerControlViewModel.IsCameraStreaming = true;
 
             // Git re-evaluate the settings icon
             CommandManager.InvalidateRequerySuggested();

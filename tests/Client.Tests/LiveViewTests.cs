@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using Client.Common;
+using Client.Common.UI.Controls.ManualButtons;
+using Client.Common.UI.Controls.ManualButtons.Private;
+using Client.Configuration.Rules.ButtonHandling;
+using Telvonex.ClientCommunication.Servers;
+using Telvonex.DependencyInjection;
+using Telvonex.UI.UIDispatcher;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The ACS client's default start, live view: the rule buttons of a tile's overlay.
+    /// </summary>
+    public class LiveViewTests
+    {
+        private static readonly ServerId Server = new ServerId(new Guid("dddddddd-0000-0000-0000-000000000004"));
+
+        [Fact]
+        public void RuleButtons_TheOverlaysButtonsListTheCamerasButtonsOnceLoaded_AndAToggleButtonSendsTheStateItIsSwitchedTo()
+        {
+            var gate = new ButtonConfiguration(7, Server, 1, "Gate", null, true, "Close", ButtonState.Untoggled);
+            var sent = new List<string>();
+            var buttonService = Fake<IButtonConfigurationService>.Create((name, args) =>
+            {
+                if (name == "GetCameraButtons")
+                    return (int)args[0] == 3 ? new[] { gate } : new ButtonConfiguration[0];
+                if (name == "SetStateAsync")
+                    sent.Add(args[0] + " " + args[1] + " " + args[2]);
+                return null;
+            });
+            // registered as the container's scan registers them; OverlayViewControl takes its buttons from the container
+            var builder = new ContainerBuilder();
+            builder.Register<ManualButtonsContainerViewModel>();
+            builder.Register<ManualTriggerButtonViewModel>();
+            builder.RegisterProvider(() => buttonService);
+            builder.RegisterProvider(() => Fake<IButtonSubscriptionService>.Create());
+            builder.RegisterProvider(() => Fake<IServerInformationService>.Create());
+            builder.RegisterProvider(() => Fake<IDispatcherService>.Create());
+            var overlayButtons = builder.Build().Resolve<IManualButtonsContainerViewModel>();
+
+            // the overlay's camera (ManualRecorderCamera), then its connected template loads: the class the template shows
+            overlayButtons.CameraId = new CameraId(3, Server);
+            overlayButtons.OnLoaded();
+            var button = Assert.Single(Assert.IsType<ManualButtonsContainerViewModel>(overlayButtons).Buttons);
+
+            // the toggle button switches IsChecked (TwoWay) before it runs the command
+            button.IsChecked = true;
+            button.ButtonCommand.Execute(null);
+
+            Assert.Equal("Gate", button.Label);
+            Assert.Equal(new[] { "7 Toggled " + Server }, sent);
+        }
+    }
+}

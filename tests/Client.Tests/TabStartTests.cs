@@ -1,11 +1,30 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CA.Core.PluginDependencies;
 using Client.Application.Hotkey;
 using Client.Application.Hotkey.Settings;
+using Client.Common.AuditLogging;
+using Client.Common.Cache.Permission;
+using Client.Common.MediaStreaming;
+using Client.Common.MediaStreaming.Private;
+using Client.Common.UI.Controls.CameraViewButtons;
+using Client.Common.UI.Controls.ManualButtons;
+using Client.Common.UI.Controls.Streaming;
+using Client.Common.UI.Controls.Streaming.Live.PtzAutotracking;
 using Client.Common.UI.Customization;
+using Client.Common.UserActivityMonitoring;
+using Client.Tabs;
+using Client.Views.Cameras;
+using Client.Views.Cameras.Modules.Live;
+using Client.Views.Cameras.Modules.Live.Private;
+using Client.Views.OnScreenControl;
+using Client.Views.OnScreenControl.UI;
+using Client.Views.Settings;
 using Client.Views.Tab.Playback;
+using Telvonex.ClientCommunication.Servers;
 using Telvonex.DependencyInjection;
+using Telvonex.MediaEngine.Services.Rendering;
 using Telvonex.UI.Mvvm;
 using Telvonex.UI.UIDispatcher;
 using Xunit;
@@ -13,7 +32,8 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The ACS client's tab start (--NewClientStructure): the tabs' hot keys.
+    /// The ACS client's tab start (--NewClientStructure): the tabs' hot keys; the camera views' live module and its
+    /// data-save-mode notices.
     /// </summary>
     public class TabStartTests
     {
@@ -49,6 +69,66 @@ namespace Client.Tests
 
             Assert.True(handled);
             Assert.Equal(1, played);
+        }
+    
+        [Fact]
+        public void ACameraOfAView_FindsTheLiveModuleAmongThePluginsTheContainerHandsIt()
+        {
+            var container = CameraViewContainer();
+
+            // what CameraViewModel takes and starts each camera of a view in (First(m => m is LiveCameraViewModule));
+            // CameraViewModel and its stream view model can't load under Mono (their Visibility is PresentationCore's)
+            var modules = container.Resolve<IPlugins<ICameraViewModule>>().Ordered;
+
+            Assert.Single(modules.OfType<LiveCameraViewModule>());
+        }
+
+        [Fact]
+        public void ALiveModulesDataSaveModeNotice_ReachesTheListenersOfTheServiceTheContainerHandsThem()
+        {
+            var container = CameraViewContainer();
+            var notices = new List<DataSaveModeEventArgs>();
+            container.Resolve<IDataSaveModeNotificationService>().DataSaveModeStateChanged += (sender, e) => notices.Add(e);
+            var surface = (RenderSurfaceId)7;
+
+            // as LiveCameraViewModule.UpdateDataSaveMode tells the instance it was given (that path itself needs a stream
+            // controller, which can't load under Mono: IStreamController.GetSnapshot returns a PresentationCore type)
+            container.Resolve<IDataSaveModeNotificationService>().Notify(surface, true);
+
+            var notice = Assert.Single(notices);
+            Assert.Equal(surface, notice.Id);
+            Assert.True(notice.IsActive);
+        }
+
+        /// <summary>
+        /// The live module and the data-save-mode service registered as the container's scan registers them (CA.Core's
+        /// plugins too), the services the module takes as stand-ins.
+        /// </summary>
+        private static IContainer CameraViewContainer()
+        {
+            var builder = new ContainerBuilder();
+            builder.RegisterAllTypesInAssemblyOf<Plugins<object>>();
+            builder.Register<LiveCameraViewModule>();
+            builder.Register<OnScreenControlWindowViewModel>();
+            builder.Register<DataSaveModeNotificationService>();
+            builder.RegisterProvider(() => Fake<IDispatcherService>.Create());
+            builder.RegisterProvider(() => Fake<IRenderingClientSettings>.Create());
+            builder.RegisterProvider(() => Fake<IManualButtonsContainerViewModel>.Create());
+            builder.RegisterProvider(() => Fake<ICameraViewButtonControlViewModel>.Create());
+            builder.RegisterProvider(() => Fake<IPtzAutotrackingControlViewModel>.Create());
+            builder.RegisterProvider(() => Fake<ILiveViewUserSettings>.Create());
+            builder.RegisterProvider(() => Fake<IManualRecorderButtonViewModel>.Create());
+            builder.RegisterProvider(() => Fake<ILiveModuleMenuItemService>.Create());
+            builder.RegisterProvider(() => Fake<IOnScreenControlMenuItemService>.Create());
+            builder.RegisterProvider(() => Fake<ILiveViewAuditLog>.Create());
+            builder.RegisterProvider(() => Fake<IUserPermissionsCacheService>.Create());
+            builder.RegisterProvider(() => Fake<ICustomizationClientSettings>.Create());
+            builder.RegisterProvider(() => Fake<IExclusivelyListeningNotificationService>.Create());
+            builder.RegisterProvider(() => Fake<IZoomNotificationService>.Create());
+            builder.RegisterProvider(() => Fake<IUserActivityMonitoringService>.Create());
+            builder.RegisterProvider(() => Fake<IServerInformationService>.Create());
+            builder.RegisterProvider(() => Fake<ITabService>.Create());
+            return builder.Build();
         }
     }
 }

@@ -40,7 +40,8 @@ namespace Client.Views.Cameras.Modules.Live
     /// </summary>
     public class LiveCameraViewModule :
         LiveModuleBase,
-        ILiveCameraViewModule
+        ILiveCameraViewModule,
+        Cameras.ILiveCameraViewModule
     {
         private readonly IDispatcherService dispatcherService;
         private readonly ILiveViewUserSettings liveViewUserSettings;

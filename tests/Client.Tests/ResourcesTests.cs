@@ -5,6 +5,9 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
+using AcsConfig.ApplicationSettings;
+using CA.Core;
+using CA.Core.ApplicationSettings;
 using Client.Application.DiagnosticsReport.Private.Process;
 using Client.Properties;
 using Telvonex.Themes.ThemeImage;
@@ -14,7 +17,8 @@ namespace Client.Tests
 {
     /// <summary>
     /// The client's strings, bitmap and configuration sheet template read through its Resources class, as the program
-    /// reads them. Run apart from the parallel tests: two test classes swap in a key-name resource manager meanwhile.
+    /// reads them, and the file player the export copies. Run apart from the parallel tests: two test classes swap in a
+    /// key-name resource manager meanwhile.
     /// </summary>
     [Collection(ResourcesCollection.Name)]
     public class ResourcesTests
@@ -80,6 +84,21 @@ namespace Client.Tests
             foreach (var theme in new[] { "Acs.Light", "Generic", "Telvonex.Blue", "BlueDark", "BlueLight", "YellowDark", "YellowLight" })
             {
                 Assert.All(names, name => Assert.Contains(("Themes/" + theme + "/" + name).ToLowerInvariant(), parts));
+            }
+        }
+
+        [Fact]
+        public void TheFilePlayerAnExportCopiesIsFoundUnderTheAcsClientsFileName()
+        {
+            // As the export's CopyFilePlayer looks it up (First() throws when no resource ends with the name)
+            ILocations locations = new AcsLocations(Fake<IProductInformation>.Create(), null);
+            var client = Assembly.Load("Client");
+
+            var resource = client.GetManifestResourceNames().First(r => r.EndsWith(locations.TelvonexPlayerFileName, StringComparison.OrdinalIgnoreCase));
+
+            using (var stream = client.GetManifestResourceStream(resource))
+            {
+                Assert.NotNull(stream);
             }
         }
     }

@@ -87,6 +87,8 @@ namespace FensaRia
 				ServiceResolver.SetDefaultResolver(container);
 				ServiceLocator.SetLocator(new ContainerServiceLocator(container));
 				RegistryHelper.Initialize(false);
+				// The UI thread's dispatcher, for the lists that report their changes on it (as 028's start).
+				container.Resolve<IDispatcherService>().Initialize();
 				// Culture is set before any service or window reads localized resources.
 				Resources.Culture = container.Resolve<ILocalizationService>().InitializeLanguageSettings();
 

@@ -15,9 +15,14 @@ namespace Telvonex.UI.UIDispatcher
 
         public Dispatcher CurrentDispatcher => this.dispatcher ?? Application.Current?.Dispatcher ?? Dispatcher.CurrentDispatcher;
 
+        /// <summary>
+        /// The dispatcher Initialize took, for the lists made without a dispatcher service (ConcurrentObservableCollection).
+        /// </summary>
+        internal static Dispatcher UIDispatcher { get; private set; }
+
         public void Initialize()
         {
-            this.dispatcher = Dispatcher.CurrentDispatcher;
+            UIDispatcher = this.dispatcher = Dispatcher.CurrentDispatcher;
         }
 
         public bool CheckAccess()

@@ -1,14 +1,84 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
+using System.Windows.Threading;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
+using Telvonex.UI.UIDispatcher;
 using Xunit;
 
 namespace Telvonex.UI.Tests
 {
     public class ConcurrentObservableCollectionTests
     {
+        /// <summary>
+        /// The UI thread: a dispatcher thread whose dispatcher DispatcherService.Initialize takes, as the starts do,
+        /// before the first test of this class runs.
+        /// </summary>
+        private static readonly Dispatcher UI;
+
+        static ConcurrentObservableCollectionTests()
+        {
+            UI = StartUIThread();
+        }
+
+        [Fact]
+        public async Task Change_OnAnotherThread_IsReportedOnTheUIThread_BeforeTheCallReturns()
+        {
+            var collection = new ConcurrentObservableCollection<int>();
+            var reports = new List<string>();
+            collection.CollectionChanged += (s, e) => reports.Add($"{e.Action} at {e.NewStartingIndex} of {collection.Count}, UI thread: {UI.CheckAccess()}");
+
+            await Task.Run(() =>
+            {
+                collection.Add(1);
+                collection.Add(2);
+                Assert.Equal(2, reports.Count);
+            });
+
+            Assert.Equal(new[] { "Add at 0 of 1, UI thread: True", "Add at 1 of 2, UI thread: True" }, reports);
+        }
+
+        /// <summary>
+        /// A caller's SyncLock.Write block on a worker (as the components page's refresh) while the UI thread changes
+        /// the list: the UI thread's change waits for the block, and the block's own change is still made and reported.
+        /// </summary>
+        [Fact]
+        public async Task WriteBlockOnAWorker_HoldsOffTheUIThreadsChange_AndItsOwnChangeGoesThrough()
+        {
+            var collection = new ConcurrentObservableCollection<int>();
+            var counts = new List<int>();
+            collection.CollectionChanged += (s, e) => counts.Add(collection.Count);
+            var uiAdded = new ManualResetEventSlim();
+            var heldOff = false;
+
+            var worker = Task.Run(() =>
+            {
+                collection.SyncLock.AcquireWriterLock(Timeout.Infinite);
+                try
+                {
+                    UI.BeginInvoke(DispatcherPriority.Normal, new System.Action(() =>
+                    {
+                        collection.Add(1);
+                        uiAdded.Set();
+                    }));
+                    heldOff = !uiAdded.Wait(200) && collection.Count == 0;
+                    collection.Add(2);
+                }
+                finally
+                {
+                    collection.SyncLock.ReleaseWriterLock();
+                }
+            });
+
+            Assert.Same(worker, await Task.WhenAny(worker, Task.Delay(5000)));
+            Assert.True(heldOff);
+            Assert.True(uiAdded.Wait(5000));
+            Assert.Equal(new[] { 1, 2 }, counts);
+            Assert.Equal(new[] { 1, 2 }, collection.ToArray());
+        }
+
         [Fact]
         public void Changes_AreReportedOnePerCall()
         {
@@ -50,6 +120,20 @@ namespace Telvonex.UI.Tests
             await adding;
             Assert.Equal(2000, collection.Count);
             Assert.True(sums >= 499500);
+        }
+
+        private static Dispatcher StartUIThread()
+        {
+            var started = new TaskCompletionSource<Dispatcher>();
+            var thread = new Thread(() =>
+            {
+                new DispatcherService().Initialize();
+                started.SetResult(Dispatcher.CurrentDispatcher);
+                Dispatcher.Run();
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            return started.Task.Result;
         }
     }
 }

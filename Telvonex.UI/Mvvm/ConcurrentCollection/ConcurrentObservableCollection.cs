@@ -4,14 +4,17 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Linq;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using System.Windows.Threading;
 using Telvonex.UI.UIDispatcher;
 
 namespace Telvonex.UI.Mvvm.ConcurrentCollection
 {
     /// <summary>
-    /// The items are kept in a list under a lock; every change raises CollectionChanged (and
-    /// Count/Item[] PropertyChanged) through the dispatcher when one is given, else on the
-    /// changing thread. Several items in one change are reported as one Reset.
+    /// The items are kept in a list under a lock; every change is made and raises CollectionChanged (and
+    /// Count/Item[] PropertyChanged) on the UI thread, before the changing call returns (see Change).
+    /// Several items in one change are reported as one Reset.
     /// </summary>
     public class ConcurrentObservableCollection<T> : IConcurrentObservableCollection<T>, IList
     {
@@ -86,14 +89,12 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
 
             set
             {
-                T old;
-                lock (this.SyncRoot)
+                this.Change(() =>
                 {
-                    old = this.items[index];
+                    var old = this.items[index];
                     this.items[index] = value;
-                }
-
-                this.Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, old, index));
+                    return new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Replace, value, old, index);
+                });
             }
         }
 
@@ -105,14 +106,12 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
 
         public virtual void Add(T item)
         {
-            int index;
-            lock (this.SyncRoot)
+            this.Change(() =>
             {
-                index = this.items.Count;
+                var index = this.items.Count;
                 this.items.Add(item);
-            }
-
-            this.Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, index));
+                return new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, index);
+            });
         }
 
         public virtual void AddRange(IEnumerable<T> items)
@@ -122,12 +121,11 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
 
         public void Insert(int index, T item)
         {
-            lock (this.SyncRoot)
+            this.Change(() =>
             {
                 this.items.Insert(index, item);
-            }
-
-            this.Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, index));
+                return new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, item, index);
+            });
         }
 
         /// <summary>
@@ -142,79 +140,69 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
                 return;
             }
 
-            lock (this.SyncRoot)
+            this.Change(() =>
             {
                 this.items.InsertRange(index < 0 ? this.items.Count : index, added);
-            }
-
-            this.RaiseReset();
+                return Reset();
+            });
         }
 
         public virtual bool Remove(T item)
         {
-            int index;
-            lock (this.SyncRoot)
+            var removed = false;
+            this.Change(() =>
             {
-                index = this.items.IndexOf(item);
+                var index = this.items.IndexOf(item);
 
                 if (index < 0)
                 {
-                    return false;
+                    return null;
                 }
 
                 this.items.RemoveAt(index);
-            }
-
-            this.Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index));
-            return true;
+                removed = true;
+                return new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index);
+            });
+            return removed;
         }
 
         public void RemoveAt(int index)
         {
-            T item;
-            lock (this.SyncRoot)
+            this.Change(() =>
             {
-                item = this.items[index];
+                var item = this.items[index];
                 this.items.RemoveAt(index);
-            }
-
-            this.Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index));
+                return new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, item, index);
+            });
         }
 
         public void RemoveRange(int index, int count)
         {
-            lock (this.SyncRoot)
+            this.Change(() =>
             {
                 this.items.RemoveRange(index, count);
-            }
-
-            this.RaiseReset();
+                return Reset();
+            });
         }
 
         public int RemoveAll(Predicate<T> match)
         {
-            int removed;
-            lock (this.SyncRoot)
+            var removed = 0;
+            this.Change(() =>
             {
                 removed = this.items.RemoveAll(match);
-            }
-
-            if (removed > 0)
-            {
-                this.RaiseReset();
-            }
-
+                return removed > 0 ? Reset() : null;
+            });
             return removed;
         }
 
         public virtual void Clear()
         {
-            lock (this.SyncRoot)
+            this.Change(() =>
             {
                 this.items.Clear();
-            }
-
-            this.RaiseReset();
+                return Reset();
+            });
         }
 
         public void Replace(T oldItem, T newItem)
@@ -234,36 +222,32 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
         public void Replace(IEnumerable<T> items)
         {
             var replacement = items.ToList();
-            lock (this.SyncRoot)
+            this.Change(() =>
             {
                 this.items.Clear();
                 this.items.AddRange(replacement);
-            }
-
-            this.RaiseReset();
+                return Reset();
+            });
         }
 
         public void Move(int oldIndex, int newIndex)
         {
-            T item;
-            lock (this.SyncRoot)
+            this.Change(() =>
             {
-                item = this.items[oldIndex];
+                var item = this.items[oldIndex];
                 this.items.RemoveAt(oldIndex);
                 this.items.Insert(newIndex, item);
-            }
-
-            this.Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, item, newIndex, oldIndex));
+                return new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, item, newIndex, oldIndex);
+            });
         }
 
         public void Sort(Comparison<T> comparison)
         {
-            lock (this.SyncRoot)
+            this.Change(() =>
             {
                 this.items.Sort(comparison);
-            }
-
-            this.RaiseReset();
+                return Reset();
+            });
         }
 
         public void ForEach(Action<T> action)
@@ -349,7 +333,7 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
 
         public void Refresh()
         {
-            this.RaiseReset();
+            this.Change(Reset);
         }
 
         /// <summary>
@@ -396,20 +380,82 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
             this.PropertyChanged?.Invoke(this, e);
         }
 
-        private void RaiseReset()
+        private static NotifyCollectionChangedEventArgs Reset()
         {
-            this.Raise(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            return new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
         }
 
-        private void Raise(NotifyCollectionChangedEventArgs e)
+        /// <summary>
+        /// Every change is made and reported here: on the UI thread (the given dispatcher's, else the one
+        /// DispatcherService.Initialize took; with neither, the calling thread), under the write lock of SyncLock
+        /// that callers' Read/Write blocks take, so a view reads the list as each report says. Another thread
+        /// waits until the UI thread has made its change (a failure is thrown back to it) and meanwhile lends
+        /// the UI thread its own hold on SyncLock (a caller's Write block), so neither waits for the other.
+        /// Reading members take SyncRoot only, which is never held while anyone waits.
+        /// </summary>
+        private void Change(Func<NotifyCollectionChangedEventArgs> change)
         {
-            if (this.dispatcherService == null || this.dispatcherService.CheckAccess())
+            var dispatcher = this.dispatcherService?.CurrentDispatcher ?? DispatcherService.UIDispatcher;
+            if (dispatcher != null && !dispatcher.CheckAccess())
             {
-                this.OnCollectionChanged(e);
+                Exception failure = null;
+                var done = new ManualResetEventSlim();
+                var hold = this.SyncLock.ReleaseLock();
+                try
+                {
+                    // Queued and waited for as Dispatcher.Invoke does (Mono's WindowsBase never returns from that);
+                    // a dispatcher that has shut down runs nothing, and then nothing is waited for.
+                    var operation = dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
+                    {
+                        try
+                        {
+                            this.Change(change);
+                        }
+                        catch (Exception e)
+                        {
+                            failure = e;
+                        }
+                        finally
+                        {
+                            done.Set();
+                        }
+                    }));
+                    operation.Aborted += (sender, e) => done.Set();
+                    if (operation.Status != DispatcherOperationStatus.Aborted)
+                    {
+                        done.Wait();
+                    }
+                }
+                finally
+                {
+                    this.SyncLock.RestoreLock(ref hold);
+                }
+
+                if (failure != null)
+                {
+                    ExceptionDispatchInfo.Capture(failure).Throw();
+                }
+
+                return;
             }
-            else
+
+            this.SyncLock.AcquireWriterLock(Timeout.Infinite);
+            try
             {
-                this.dispatcherService.BeginDispatchOnUIThread(() => this.OnCollectionChanged(e));
+                NotifyCollectionChangedEventArgs e;
+                lock (this.SyncRoot)
+                {
+                    e = change();
+                }
+
+                if (e != null)
+                {
+                    this.OnCollectionChanged(e);
+                }
+            }
+            finally
+            {
+                this.SyncLock.ReleaseWriterLock();
             }
         }
     }

@@ -7,7 +7,9 @@ namespace Telvonex.Core.Threading
 {
     /// <summary>
     /// Runs at most maxConcurrency tasks at once. Work that has to wait is started by priority
-    /// (highest first), in arrival order within one priority.
+    /// (highest first), in arrival order within one priority, in the synchronization context it was
+    /// queued from (the UI thread's when queued there), as work that need not wait starts on the
+    /// queuing thread.
     /// </summary>
     public class TaskThrottler
     {
@@ -59,6 +61,7 @@ namespace Telvonex.Core.Threading
 
         private void Enqueue(TaskPriority priority, Action start)
         {
+            var context = SynchronizationContext.Current;
             lock (syncRoot)
             {
                 if (running < maxConcurrency)
@@ -69,7 +72,7 @@ namespace Telvonex.Core.Threading
                 {
                     if (!waiting.TryGetValue(priority, out var queue))
                         waiting[priority] = queue = new Queue<Action>();
-                    queue.Enqueue(start);
+                    queue.Enqueue(context == null ? start : () => context.Post(_ => start(), null));
                     return;
                 }
             }

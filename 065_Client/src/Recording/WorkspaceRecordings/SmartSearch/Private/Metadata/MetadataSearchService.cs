@@ -39,7 +39,8 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Metadata
 				progress?.Report(ConvertToPercent(p.Progress));
 			});
 
-			IRemoteResults<MetadataSmartSearchPartialResultDto> remoteResults = new CA.Core.Remoting.RemoteResults<MetadataSmartSearchPartialResultDto>(p =>
+			// Made on the caller's (UI) thread, so each result is handed to it there: the results list is bound.
+			IRemoteResults<MetadataSmartSearchPartialResultDto> remoteResults = new CA.Core.Remoting.RemoteResultsUI<MetadataSmartSearchPartialResultDto>(p =>
 			{
 				// Each partial result is forwarded as soon as it arrives, before the whole search
 				// completes.

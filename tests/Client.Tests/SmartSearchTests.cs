@@ -1,0 +1,135 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Threading;
+using Client.Configuration.Cameras.ScheduledExport.Data;
+using Client.Recording.WorkspaceRecordings.SmartSearch;
+using Client.Recording.WorkspaceRecordings.SmartSearch.Private;
+using Client.Recording.WorkspaceRecordings.SmartSearch.Private.Metadata;
+using Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video;
+using Telvonex.ClientCommunication.Servers;
+using WindowsClientApi.Common;
+using WindowsClientApi.Video.Metadata;
+using Xunit;
+
+namespace Client.Tests
+{
+    /// <summary>
+    /// The default start's smart search (Recordings), started on the UI thread: the image search hands every chunk's
+    /// trigger times to the aggregator there, which reports the clips to the bound result list, and the metadata search
+    /// hands the server's results to it there.
+    /// </summary>
+    public class SmartSearchTests
+    {
+        /// <summary>One UI thread for the tests (Mono's WindowsBase runs one dispatcher per process).</summary>
+        private static readonly Dispatcher UI = StartUIThread();
+
+        [Fact]
+        public async Task ImageSearch_ChunksThatWaitedForTheirTurn_AreHandedOnOnTheUIThread()
+        {
+            var onUIThread = new List<bool>();
+            var aggregator = Fake<IIntervalAggregator>.Create((name, args) =>
+            {
+                if (name == "AddTriggerTimes")
+                {
+                    onUIThread.Add(UI.CheckAccess());
+                }
+
+                return null;
+            });
+            var session = Fake<IImageMotionSearchSession>.Create((name, args) =>
+                name == "SearchAsync" ? Task.Run(() => (IList<DateTime>)new List<DateTime>()) : null);
+            var jobs = new[] { Job(0), Job(1), Job(2) };
+            var service = new ImageMotionSearchService(
+                Fake<IImageMotionSearchSplitter>.Create((name, args) => jobs), a => session, (camera, results) => aggregator, 1);
+            var parameters = new MotionSearchParameters(Configuration(), new RecordingViewModel[0], Interval());
+
+            await OnUIThread(() => service.SearchAsync(parameters, null, null, CancellationToken.None));
+
+            Assert.Equal(new[] { true, true, true }, onUIThread);
+        }
+
+        [Fact]
+        public async Task MetadataSearch_ResultsPostedFromThePollThread_AreHandedOnOnTheUIThread()
+        {
+            var onUIThread = new List<bool>();
+            var facade = Fake<IMetadataSmartSearchFacade>.Create((name, args) => Task.Run(() =>
+                ((IRemoteResults<MetadataSmartSearchPartialResultDto>)args[2]).Post(
+                    new MetadataSmartSearchPartialResultDto(1, 0.5, new MetadataSmartSearchResultDto(DateTime.Today, DateTime.Today.AddMinutes(1))))));
+            var service = new MetadataSearchService(facade);
+            var partialResult = new Telvonex.Core.Threading.Progress<SmartSearchResult>(result => onUIThread.Add(UI.CheckAccess()));
+
+            await OnUIThread(() => service.SearchAsync(Configuration(), Interval(), partialResult, null, CancellationToken.None));
+
+            Assert.Equal(new[] { true }, onUIThread);
+        }
+
+        private static SmartSearchConfiguration Configuration()
+        {
+            return new SmartSearchConfiguration { CameraId = 1, ServerId = new ServerId(Guid.NewGuid()) };
+        }
+
+        private static SearchInterval Interval()
+        {
+            return new SearchInterval(DateTime.Today, DateTime.Today.AddHours(1), DateTime.Today);
+        }
+
+        /// <summary>Starts the search on the UI thread, as the search command does, and waits for its end.</summary>
+        private static async Task OnUIThread(Func<Task> search)
+        {
+            var searched = new TaskCompletionSource<bool>();
+            UI.BeginInvoke(DispatcherPriority.Normal, new Action(async () =>
+            {
+                try
+                {
+                    await search();
+                    searched.SetResult(true);
+                }
+                catch (Exception e)
+                {
+                    searched.SetException(e);
+                }
+            }));
+
+            Assert.Same(searched.Task, await Task.WhenAny(searched.Task, Task.Delay(10000)));
+            await searched.Task;
+        }
+
+        private static ImageMotionSearchJob Job(long index)
+        {
+            return new ImageMotionSearchJob(index, DateTime.Today, new RecordingViewModel[0], null);
+        }
+
+        /// <summary>A UI thread: a running dispatcher with a synchronization context that posts to it, as WPF's.</summary>
+        private static Dispatcher StartUIThread()
+        {
+            var started = new TaskCompletionSource<Dispatcher>();
+            var thread = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new PostingContext(Dispatcher.CurrentDispatcher));
+                started.SetResult(Dispatcher.CurrentDispatcher);
+                Dispatcher.Run();
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            return started.Task.Result;
+        }
+
+        /// <summary>WPF's DispatcherSynchronizationContext posts so; Mono's WindowsBase has none that runs.</summary>
+        private sealed class PostingContext : SynchronizationContext
+        {
+            private readonly Dispatcher dispatcher;
+
+            public PostingContext(Dispatcher dispatcher)
+            {
+                this.dispatcher = dispatcher;
+            }
+
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                dispatcher.BeginInvoke(DispatcherPriority.Normal, d, state);
+            }
+        }
+    }
+}

@@ -14,6 +14,10 @@ using Telvonex.Core.Threading;
 using Telvonex.DependencyInjection;
 using Xunit;
 
+// One test at a time: run beside the certificate and status tests, Mono's assembly loading crashed the test host now
+// and then (seen here).
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ServiceControl.Tests
 {
     /// <summary>

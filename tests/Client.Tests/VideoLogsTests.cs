@@ -176,8 +176,10 @@ namespace Client.Tests
             var hits = new List<SmartSearchResult>();
             var progress = new List<int>();
 
-            await new MetadataSearchService(facade).SearchAsync(configuration, new SearchInterval(T(0), T(60), T(30)),
-                new Results<SmartSearchResult>(hits.Add), new Results<int>(progress.Add), CancellationToken.None);
+            // started off the test's synchronization context, so the hits are handed on at once (on the UI thread's context
+            // they are posted to it: SmartSearchTests)
+            await Task.Run(() => new MetadataSearchService(facade).SearchAsync(configuration, new SearchInterval(T(0), T(60), T(30)),
+                new Results<SmartSearchResult>(hits.Add), new Results<int>(progress.Add), CancellationToken.None));
 
             Assert.Equal(5, sent.CameraDetectionArea.CameraId);
             Assert.Equal(new[] { "-1;1", "0.5;-0.25" }, sent.CameraDetectionArea.DetectionArea.Select(p => FormattableString.Invariant($"{p.X};{p.Y}")).ToArray());

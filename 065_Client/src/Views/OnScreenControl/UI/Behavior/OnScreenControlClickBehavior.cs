@@ -86,7 +86,7 @@ namespace Client.Views.OnScreenControl.UI.Behavior
             var model = AssociatedObject.FindDataContextParent<OnScreenControlWindowViewModel>();
 
             // Clicks are ignored unless the active parameter is a coordinate picker.
-            if (!(model?.CurrentViewModel is CoordinateParameterViewModel currentViewModel))
+            if (!(model?.CurrentViewModel is Parameters.CoordinateParameterViewModel currentViewModel))
             {
                 return;
             }

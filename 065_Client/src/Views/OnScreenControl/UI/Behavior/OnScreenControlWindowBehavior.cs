@@ -92,7 +92,7 @@ namespace Client.Views.OnScreenControl.UI.Behavior
 
             // The window is hidden while a point is picked so it does not cover the video. Setting
             // the flag re-centers it for the next parameter.
-            if (newViewModel is CoordinateParameterViewModel)
+            if (newViewModel is Parameters.CoordinateParameterViewModel)
             {
                 onScreenControlWindow.Visibility = Visibility.Hidden;
 

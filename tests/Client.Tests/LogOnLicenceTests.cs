@@ -8,6 +8,7 @@ using Client.Application.LogOn;
 using Client.Application.LogOn.Private;
 using Client.Common.Settings;
 using Telvonex.ClientCommunication.Servers;
+using Telvonex.DependencyInjection;
 using Telvonex.Net.Cookie;
 using WindowsClientApi.Common.Remoting;
 using Xunit;
@@ -15,7 +16,8 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// What the ACS start does after log-on under Mono: a server without a licence is signed off again.
+    /// What the ACS start does after log-on under Mono: a server without a licence is signed off again; a log-on by host
+    /// name on the UI thread ends.
     /// </summary>
     public class LogOnLicenceTests
     {
@@ -65,6 +67,29 @@ namespace Client.Tests
             Assert.Contains(nameof(Client.Application.LogOn.Private.ICacheInitializer.StopAndRemoveCachesAsync), calls);
             Assert.Contains(nameof(IRemoteServerConnectionService.Remove), calls);
             Assert.DoesNotContain(nameof(IRemoteServerConnectionService.NotifyServerAddedAsync), calls);
+        }
+
+        // ---- log-on by host name (the default server "localhost"), started on the UI thread as the log-on page does ----
+
+        [Fact]
+        public async Task LogOn_ByHostNameOnTheUIThread_Completes()
+        {
+            var connection = Fake<IRemoteServerConnection>.Create((name, args) => name == "get_ServerId" ? Server
+                : name == "get_FailedConnectionAttempts" ? new List<(CommunicationType, int)>() : (object)null);
+            var connections = Fake<IRemoteServerConnectionService>.Create((name, args) =>
+                name == nameof(IRemoteServerConnectionService.GetAllRemoteServerConnections) ? new List<IRemoteServerConnection>() : null);
+            // the contact data factory as the client's container scan registers it
+            var builder = new ContainerBuilder();
+            builder.RegisterAllTypesInAssemblyOf<IServerContactDataFactory>();
+            var service = new LogOnService(Fake<IUserSettingsService>.Create(), connections, data => connection, Fake<Client.Application.LogOn.Private.ICacheInitializer>.Create(),
+                null, null, builder.Build().Resolve<IServerContactDataFactory>(), Fake<IServerDefaultValues>.Create(), null, null, null, null,
+                Fake<IOauthErrorPropagator>.Create(), Fake<ILicenseChecker>.Create((name, args) => Task.FromResult(true)));
+            LogOnResult result = null;
+
+            await SmartSearchTests.OnUIThread(async () => result = await service.LogOnAsync(new ServerConnectData(
+                "localhost", null, null, ServerId.Empty, default(InventoryId), false, default(ServerAuthenticationMode), false), CancellationToken.None));
+
+            Assert.Equal(LogOnResultCode.Success, result.ResultCode);
         }
     }
 }

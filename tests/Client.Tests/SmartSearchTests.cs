@@ -23,7 +23,7 @@ namespace Client.Tests
     public class SmartSearchTests
     {
         /// <summary>One UI thread for the tests (Mono's WindowsBase runs one dispatcher per process).</summary>
-        private static readonly Dispatcher UI = StartUIThread();
+        internal static readonly Dispatcher UI = StartUIThread();
 
         [Fact]
         public async Task ImageSearch_ChunksThatWaitedForTheirTurn_AreHandedOnOnTheUIThread()
@@ -75,8 +75,8 @@ namespace Client.Tests
             return new SearchInterval(DateTime.Today, DateTime.Today.AddHours(1), DateTime.Today);
         }
 
-        /// <summary>Starts the search on the UI thread, as the search command does, and waits for its end.</summary>
-        private static async Task OnUIThread(Func<Task> search)
+        /// <summary>Starts the search (or log-on) on the UI thread, as the search command (the log-on page) does, and waits for its end.</summary>
+        internal static async Task OnUIThread(Func<Task> search)
         {
             var searched = new TaskCompletionSource<bool>();
             UI.BeginInvoke(DispatcherPriority.Normal, new Action(async () =>

@@ -23,7 +23,7 @@ namespace Telvonex.ClientCommunication.Servers.Private
             ct.ThrowIfCancellationRequested();
             var ipAddress = serverConnectData.IsRemoteAccessV2Server
                 ? IPAddress.Loopback
-                : await ResolveAsync(serverConnectData.Address);
+                : await ResolveAsync(serverConnectData.Address).ConfigureAwait(false);
             ct.ThrowIfCancellationRequested();
 
             return new ServerContactData(
@@ -44,7 +44,7 @@ namespace Telvonex.ClientCommunication.Servers.Private
 
             try
             {
-                var addresses = await Dns.GetHostAddressesAsync(address);
+                var addresses = await Dns.GetHostAddressesAsync(address).ConfigureAwait(false);
                 var resolved = addresses.FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork) ?? addresses.FirstOrDefault();
                 if (resolved == null)
                 {

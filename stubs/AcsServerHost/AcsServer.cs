@@ -1,5 +1,6 @@
 // Stand-in for the ACS server (003_AcsService + the missing Server.* core): the server side of the
-// client's log-on (version, server information, session), of server events and of the alarm list.
+// client's log-on (version, server information, session), of server events, of the alarm list and of the PTZ
+// autotracking target.
 using System;
 using System.Net;
 using System.Security.Cryptography.X509Certificates;
@@ -8,6 +9,7 @@ using WindowsClientApi.Common;
 using WindowsClientApi.Common.AlarmHandling;
 using WindowsClientApi.Common.Remoting;
 using WindowsClientApi.Common.Versions;
+using WindowsClientApi.VideoSourceHandling.PtzAutotracking;
 
 namespace AcsServerHost
 {
@@ -31,6 +33,7 @@ namespace AcsServerHost
             host.Register<IServerInformationFacade>(new ServerInformationFacade(serverName));
             host.Register<IEventSubscriptionFacade>(new EventSubscriptionFacade(Events));
             host.Register<IAlarmFacade>(Alarms);
+            host.Register<IPtzAutotrackingFacade>(Autotracking);
         }
 
         public Guid ServerId { get; }
@@ -40,6 +43,8 @@ namespace AcsServerHost
         public SessionFacade Sessions { get; }
 
         public AlarmFacade Alarms { get; }
+
+        public PtzAutotrackingFacade Autotracking { get; } = new PtzAutotrackingFacade();
 
         public int Port => host.Port;
 

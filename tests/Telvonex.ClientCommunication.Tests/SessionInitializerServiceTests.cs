@@ -35,6 +35,8 @@ using WindowsClientApi.Common.Remoting;
 using WindowsClientApi.Common.ServerManagement;
 using WindowsClientApi.Common.ServerManagement.Dtos;
 using WindowsClientApi.Common.Versions;
+using WindowsClientApi.Video.Cameras;
+using WindowsClientApi.VideoSourceHandling.PtzAutotracking;
 using Xunit;
 
 namespace Telvonex.ClientCommunication.Tests
@@ -126,8 +128,8 @@ namespace Telvonex.ClientCommunication.Tests
 
         /// <summary>
         /// The ACS client's registrations: a log-on's connection in the connection service, and facade calls that name
-        /// their server only by the Dtos they pass (the alarm list's IdDto, the acknowledged alarms' list) reach that
-        /// server through the container's remoting client and its ServerIdResolver.
+        /// their server only by the Dtos they pass (the alarm list's IdDto, the acknowledged alarms' list, the autotracking
+        /// target's CameraIdDto, which is no Dto) reach that server through the container's remoting client and its ServerIdResolver.
         /// </summary>
         [Fact]
         public async Task CallsNamingTheirServerByTheirDtosReachItsConnection()
@@ -164,6 +166,8 @@ namespace Telvonex.ClientCommunication.Tests
                 Assert.Equal(raised.Id, Assert.Single(alarms).Id);
                 await alarmFacade.AcknowledgeAlarmsAsync(alarms, CancellationToken.None);
                 Assert.True(raised.Acknowledged);
+                await container.Resolve<IPtzAutotrackingFacade>().SetPtzAutotrackingTargetAsync(new CameraIdDto(server.ServerId, 7), 3, CancellationToken.None);
+                Assert.Equal(3, server.Autotracking.Targets[7]);
 
                 await connection.DisconnectAsync();
             }

@@ -8,7 +8,8 @@ namespace CA.Core
     /// Command line options in the form name, name=value, --name[=value], -n or /name. SetOpts declares the
     /// names: "name" is a flag, "name=" needs an argument (given after '=' or as the next word), "name=?" may
     /// have one. Names compare without case. Parse throws CommandLineOptionException for an undeclared name, a
-    /// missing argument or an argument given to a flag.
+    /// missing argument or an argument given to a flag. A link (scheme://...) is no option and is passed over: the
+    /// client reads its deep link from the command line itself.
     /// </summary>
     public class CommandLineOptions
     {
@@ -50,6 +51,9 @@ namespace CA.Core
                 var separator = word.IndexOf('=');
                 var name = separator < 0 ? word : word.Substring(0, separator);
                 var value = separator < 0 ? null : word.Substring(separator + 1);
+
+                if (name.Contains("://"))
+                    continue;
 
                 if (!declared.TryGetValue(name, out var kind))
                     throw new CommandLineOptionException($"Unknown option '{args[i]}'");

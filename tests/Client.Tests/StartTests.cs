@@ -86,6 +86,16 @@ namespace Client.Tests
             Assert.Equal("false", arguments.CommandLineOptions.GetOptionArg("SingleInstance"));
         }
 
+        [Fact]
+        public void Arguments_TheDeepLinkTheProtocolRegistrationPasses_IsLeftToTheDeepLinkService()
+        {
+            var arguments = new Client.Application.ApplicationArgument.Private.ApplicationArgumentsService(null);
+
+            arguments.RegisterArguments(new[] { "--NewClientStructure", Client.Application.DeepLinks.DeepLinkConfiguration.Protocol + "://open?serverId=1&cameraId=2" });
+
+            Assert.True(arguments.CommandLineOptions.IsDefined("NewClientStructure"));
+        }
+
         // ---- log-on ----
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using CA.Core.PluginDependencies;
@@ -14,6 +15,7 @@ using Client.Common.UI.Controls.Streaming;
 using Client.Common.UI.Controls.Streaming.Live.PtzAutotracking;
 using Client.Common.UI.Customization;
 using Client.Common.UserActivityMonitoring;
+using Client.Common.UserActivityMonitoring.Private;
 using Client.Tabs;
 using Client.Views.Cameras;
 using Client.Views.Cameras.Modules.Live;
@@ -33,7 +35,7 @@ namespace Client.Tests
 {
     /// <summary>
     /// The ACS client's tab start (--NewClientStructure): the tabs' hot keys; the camera views' live module and its
-    /// data-save-mode notices.
+    /// data-save-mode notices and the user activity they follow.
     /// </summary>
     public class TabStartTests
     {
@@ -100,9 +102,25 @@ namespace Client.Tests
             Assert.True(notice.IsActive);
         }
 
+        [Fact]
+        public void TheUserActivityServiceTheLiveModuleTakes_ReportsInactivityAfterTheIdleTimeAndActivityAtTheNextInput()
+        {
+            var service = (UserActivityMonitoringService)CameraViewContainer().Resolve<IUserActivityMonitoringService>();
+            var states = new BlockingCollection<bool>();
+            service.UserActivityChanged += (sender, e) => states.Add(e.Data);
+
+            Assert.True(states.TryTake(out var active, TimeSpan.FromSeconds(10)));
+            Assert.False(active);
+            // as the UI thread's InputManager.PreProcessInput hands it each input (PresentationCore can't load under Mono)
+            service.OnUserInput();
+
+            Assert.True(states.TryTake(out active));
+            Assert.True(active);
+        }
+
         /// <summary>
-        /// The live module and the data-save-mode service registered as the container's scan registers them (CA.Core's
-        /// plugins too), the services the module takes as stand-ins.
+        /// The live module, the data-save-mode and the user-activity services registered as the container's scan registers
+        /// them (CA.Core's plugins too), the other services the module takes as stand-ins.
         /// </summary>
         private static IContainer CameraViewContainer()
         {
@@ -111,8 +129,9 @@ namespace Client.Tests
             builder.Register<LiveCameraViewModule>();
             builder.Register<OnScreenControlWindowViewModel>();
             builder.Register<DataSaveModeNotificationService>();
+            builder.Register<UserActivityMonitoringService>();
             builder.RegisterProvider(() => Fake<IDispatcherService>.Create());
-            builder.RegisterProvider(() => Fake<IRenderingClientSettings>.Create());
+            builder.RegisterProvider(() => Fake<IRenderingClientSettings>.Create((name, args) => name == "get_UserInteractionIdleTimeInSeconds" ? 1u : (object)null));
             builder.RegisterProvider(() => Fake<IManualButtonsContainerViewModel>.Create());
             builder.RegisterProvider(() => Fake<ICameraViewButtonControlViewModel>.Create());
             builder.RegisterProvider(() => Fake<IPtzAutotrackingControlViewModel>.Create());
@@ -125,7 +144,6 @@ namespace Client.Tests
             builder.RegisterProvider(() => Fake<ICustomizationClientSettings>.Create());
             builder.RegisterProvider(() => Fake<IExclusivelyListeningNotificationService>.Create());
             builder.RegisterProvider(() => Fake<IZoomNotificationService>.Create());
-            builder.RegisterProvider(() => Fake<IUserActivityMonitoringService>.Create());
             builder.RegisterProvider(() => Fake<IServerInformationService>.Create());
             builder.RegisterProvider(() => Fake<ITabService>.Create());
             return builder.Build();

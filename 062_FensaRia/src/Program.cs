@@ -196,7 +196,7 @@ namespace FensaRia
 
 			// Types marked AcsOnly are left out of this client's container.
 			container.AddIsExcluded(t => Reflect.HasAttribute(t, typeof(AcsOnlyAttribute)));
-			// (no MutuallyExclusiveClasses.Exclude: an older client's step no part holds; 028's start has none)
+			MutuallyExclusiveClasses.Exclude(container);
 
 			container.RegisterAllTypesInAssemblies(
 				"CA.Core",

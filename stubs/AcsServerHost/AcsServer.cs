@@ -23,7 +23,7 @@ namespace AcsServerHost
             ServerId = serverId;
             Dto.ServerGuid = serverId;
             Events = new ServerEvents();
-            Sessions = new SessionFacade(serverName, account.UserName);
+            Sessions = new SessionFacade(serverName, account.UserName, serverId);
             Alarms = new AlarmFacade(serverId);
             host = new RemotingHost(endPoint, certificate, caller => IsAccount(caller, account));
             host.Register<IVersionFacade>(new VersionFacade());

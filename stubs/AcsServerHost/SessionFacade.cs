@@ -21,11 +21,13 @@ namespace AcsServerHost
         private readonly ConcurrentDictionary<string, string> sessions = new ConcurrentDictionary<string, string>();
         private readonly string serverName;
         private readonly string accountName;
+        private readonly Guid serverId;
 
-        public SessionFacade(string serverName, string accountName)
+        public SessionFacade(string serverName, string accountName, Guid serverId)
         {
             this.serverName = serverName;
             this.accountName = accountName;
+            this.serverId = serverId;
         }
 
         /// <summary>
@@ -38,7 +40,10 @@ namespace AcsServerHost
             var sessionId = Guid.NewGuid().ToString("N");
             sessions[sessionId] = RemotingContext.Caller.UserName;
             Console.WriteLine($"Log-on: {RemotingContext.Caller.UserName} from {clientInformation?.MachineName} ({communicationType}), session {sessionId}");
-            return Task.FromResult(new LogOnDto(sessionId, AccountSid, serverName) { ServerUtcTime = DateTime.UtcNow });
+            var logOn = new LogOnDto(sessionId, AccountSid, serverName) { ServerUtcTime = DateTime.UtcNow };
+            // this server's id, not the process's Dto.ServerGuid: a test may run two servers in one process
+            logOn.ChangeServerId(serverId);
+            return Task.FromResult(logOn);
         }
 
         public Task LogOffAsync(ServerIdDto serverId, CancellationToken ct) => LogOffCaller();

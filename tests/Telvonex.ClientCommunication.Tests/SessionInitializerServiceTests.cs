@@ -133,31 +133,10 @@ namespace Telvonex.ClientCommunication.Tests
         public async Task CallsNamingTheirServerByTheirDtosReachItsConnection()
         {
             var raised = server.Alarms.Raise("Door forced");
-            var serverDefaults = new Mock<IServerDefaultValues>();
-            serverDefaults.SetupGet(d => d.DefaultRemotingBasePort).Returns(55756);
-            serverDefaults.SetupGet(d => d.DefaultRemotingTcpPortOffset).Returns(2);
 
-            var builder = new ContainerBuilder();
-            builder.RegisterAllTypesInAssemblies("Telvonex.Remoting", "Telvonex.ClientCommunication", "CA.Core");
-            builder.RegisterAsSingleInstance<ProtocolVersion>();
-            builder.RegisterAsSingleInstance(Mock.Of<IProductInformation>(p => p.TelvonexProduct == TelvonexProduct.Acs));
-            builder.RegisterAsSingleInstance<IClientInformationService>(new TestClientInformation());
-            builder.RegisterAsSingleInstance(Mock.Of<IServerNameLookupService>());
-            builder.RegisterAsSingleInstance(FileVersionUtilities());
-            builder.RegisterAsSingleInstance(serverDefaults.Object);
-            builder.RegisterAsSingleInstance(developmentFeatures);
-            builder.RegisterAsSingleInstance(Mock.Of<IDispatcherService>());
-            // (the telemetry settings live in AcsConfig's registry paths)
-            builder.RegisterAsSingleInstance(Mock.Of<ITelemetryConfigurationService>());
-            FacadeInterfaceRegistration.RegisterRemoteInterfaces(builder);
-
-            using (var container = builder.Build())
+            using (var container = AcsClientContainer())
             {
-                ServiceResolver.SetDefaultResolver(container);
-                var connection = container.Resolve<Func<ServerConnectData, IRemoteServerConnection>>()(new ServerConnectData(
-                    "127.0.0.1", server.Port, new NetworkCredential(User, Password), ServerId.Empty, InventoryId.Empty, false, ServerAuthenticationMode.Default, false));
-                await connection.ConnectAsync(CancellationToken.None);
-                container.Resolve<IRemoteServerConnectionService>().Add(connection);
+                var connection = await LogOnAsync(container, server);
                 var alarmFacade = container.Resolve<IAlarmFacade>();
 
                 var alarms = (await alarmFacade.GetLatestUnacknowledgedAsync(new IdDto(server.ServerId, 100), CancellationToken.None)).ToList();
@@ -166,6 +145,50 @@ namespace Telvonex.ClientCommunication.Tests
                 Assert.True(raised.Acknowledged);
 
                 await connection.DisconnectAsync();
+            }
+        }
+
+        /// <summary>
+        /// Two servers logged on at once (the log-on page's server list, the servers dialog's Connect): the ACS client's
+        /// connection service of the default (legacy) mode holds a connection for each, and each call reaches its own server.
+        /// </summary>
+        [Fact]
+        public async Task TwoServersLoggedOnAtOnceEachCallReachesItsOwnServer()
+        {
+            using (var second = StartServer("server-b.pfx", 0))
+            using (var container = AcsClientContainer())
+            {
+                var servers = new[] { server, second };
+                var raised = servers.Select(s => s.Alarms.Raise("Door forced at " + s.Port)).ToList();
+                var connections = new[] { await LogOnAsync(container, server), await LogOnAsync(container, second) };
+                var alarmFacade = container.Resolve<IAlarmFacade>();
+
+                foreach (var i in new[] { 0, 1 })
+                {
+                    var alarms = await alarmFacade.GetLatestUnacknowledgedAsync(new IdDto(servers[i].ServerId, 100), CancellationToken.None);
+                    Assert.Equal(raised[i].Title, Assert.Single(alarms).Title);
+                    await connections[i].DisconnectAsync();
+                }
+            }
+        }
+
+        /// <summary>
+        /// The IsSystemServer start switch gives the container that mode's connection service (one communication server).
+        /// </summary>
+        [Fact]
+        public void SystemServerModeGetsItsOwnConnectionService()
+        {
+            DevelopmentFeaturesConfiguration.Apply(new[] { "--IsSystemServer" }, TelvonexProductType.Client);
+            try
+            {
+                using (var container = AcsClientContainer())
+                {
+                    Assert.IsType<Servers.Private.SystemServer.RemoteServerConnectionAdapterService>(container.Resolve<IRemoteServerConnectionService>());
+                }
+            }
+            finally
+            {
+                DevelopmentFeaturesConfiguration.Apply(new[] { "--IsSystemServer=false" }, TelvonexProductType.Client);
             }
         }
 
@@ -266,6 +289,46 @@ namespace Telvonex.ClientCommunication.Tests
                 new ServicePrincipalNameService(new ServicePrincipalNamesWrapper(), Mock.Of<IDnsWrapper>()),
                 developmentFeatures,
                 Mock.Of<IProductInformation>());
+        }
+
+        /// <summary>
+        /// The ACS client's registrations (022's RegisterTypes) of the parts these tests use, in the default mode.
+        /// </summary>
+        private IContainer AcsClientContainer()
+        {
+            var serverDefaults = new Mock<IServerDefaultValues>();
+            serverDefaults.SetupGet(d => d.DefaultRemotingBasePort).Returns(55756);
+            serverDefaults.SetupGet(d => d.DefaultRemotingTcpPortOffset).Returns(2);
+
+            var builder = new ContainerBuilder();
+            MutuallyExclusiveClasses.Exclude(builder);
+            builder.RegisterAllTypesInAssemblies("Telvonex.Remoting", "Telvonex.ClientCommunication", "CA.Core");
+            builder.RegisterAsSingleInstance<ProtocolVersion>();
+            builder.RegisterAsSingleInstance(Mock.Of<IProductInformation>(p => p.TelvonexProduct == TelvonexProduct.Acs));
+            builder.RegisterAsSingleInstance<IClientInformationService>(new TestClientInformation());
+            builder.RegisterAsSingleInstance(Mock.Of<IServerNameLookupService>());
+            builder.RegisterAsSingleInstance(FileVersionUtilities());
+            builder.RegisterAsSingleInstance(serverDefaults.Object);
+            builder.RegisterAsSingleInstance(developmentFeatures);
+            builder.RegisterAsSingleInstance(Mock.Of<IDispatcherService>());
+            // (the telemetry settings live in AcsConfig's registry paths)
+            builder.RegisterAsSingleInstance(Mock.Of<ITelemetryConfigurationService>());
+            FacadeInterfaceRegistration.RegisterRemoteInterfaces(builder);
+            var container = builder.Build();
+            ServiceResolver.SetDefaultResolver(container);
+            return container;
+        }
+
+        /// <summary>
+        /// LogOnService's steps for a server: its connection, connected, then added to the connection service.
+        /// </summary>
+        private static async Task<IRemoteServerConnection> LogOnAsync(IContainer container, AcsServer acsServer)
+        {
+            var connection = container.Resolve<Func<ServerConnectData, IRemoteServerConnection>>()(new ServerConnectData(
+                "127.0.0.1", acsServer.Port, new NetworkCredential(User, Password), ServerId.Empty, InventoryId.Empty, false, ServerAuthenticationMode.Default, false));
+            await connection.ConnectAsync(CancellationToken.None);
+            container.Resolve<IRemoteServerConnectionService>().Add(connection);
+            return connection;
         }
 
         /// <summary>

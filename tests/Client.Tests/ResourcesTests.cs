@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
@@ -100,6 +101,17 @@ namespace Client.Tests
             {
                 Assert.NotNull(stream);
             }
+        }
+
+        [Fact]
+        public void TheFilePlayerStandsInTheProgramsFolder_WhereTheTabStartsExportCopiesItFrom()
+        {
+            // ExportRecordingTask.CopyFilePlayer reads it from the entry assembly's folder, the program's base folder
+            // (the test runner has no entry assembly here): Client's build puts it beside each program built on it
+            // (022_AcsClient, as these tests)
+            ILocations locations = new AcsLocations(Fake<IProductInformation>.Create(), null);
+
+            Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, locations.TelvonexPlayerFileName)));
         }
     }
 

@@ -11,7 +11,7 @@ namespace Telvonex.Telemetry
 {
     /// <summary>
     /// Queues events and exceptions stamped with the context while enabled (from creation until
-    /// Disable), lets at most MessageLimiterMaxMessages through per MessageLimiterOvertimeSpan, and on flush appends the
+    /// Disable; a new instance counts as enabled by opt-in, so Disable(onlyIfEnabledByOptIn) turns it off), lets at most MessageLimiterMaxMessages through per MessageLimiterOvertimeSpan, and on flush appends the
     /// queue as JSON lines to the outbox file of the instrumentation key
     /// (TELVONEX_TELEMETRY_DIR, else the temp folder), from where the uploader takes them.
     /// </summary>
@@ -22,7 +22,7 @@ namespace Telvonex.Telemetry
         private readonly List<TelemetryItem> queue = new List<TelemetryItem>();
         private readonly Queue<DateTimeOffset> sentTimes = new Queue<DateTimeOffset>();
         private bool disabledByOptOut;
-        private bool enabledByOptIn;
+        private bool enabledByOptIn = true;
 
         public TelemetryInstance(ITelemetryContext context)
         {

@@ -135,6 +135,23 @@ public sealed class DbConsoleTests : IDisposable
     }
 
     [Fact]
+    public async Task Without_consent_neither_the_parameters_nor_the_error_reach_the_telemetry_outbox()
+    {
+        var outbox = Path.Combine(folder, "telemetry");
+        Environment.SetEnvironmentVariable("TELVONEX_TELEMETRY_DIR", outbox);
+        try
+        {
+            Assert.Contains("ERROR: Could not connect", await RunAsync("backup", "--database", "postgres", "--host", "no-such-host.invalid"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TELVONEX_TELEMETRY_DIR", null);
+        }
+
+        Assert.False(Directory.Exists(outbox));
+    }
+
+    [Fact]
     public async Task A_running_monitor_stops_the_run_after_connecting()
     {
         var output = await RunAsync(true, "backup", "--database", "postgres", "--output-directory", folder);

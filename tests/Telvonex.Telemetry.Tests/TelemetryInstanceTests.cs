@@ -47,16 +47,14 @@ public class TelemetryInstanceTests : IDisposable
     }
 
     [Fact]
-    public void EnableAndDisable_OnlyIfSetByTheOtherChoice()
+    public void EnableAndDisable_WithTheOptFlags_FollowTheConsent()
     {
+        // 084 turns a new instance off without consent (Disable(onlyIfEnabledByOptIn)) and on with it.
         var instance = new TelemetryInstance(new Context(max: 150));
         instance.Disable(onlyIfEnabledByOptIn: true);
-        Assert.True(instance.IsEnabled);
-        instance.Disable();
+        Assert.False(instance.IsEnabled);
         instance.Enable(onlyIfDisabledByOptOut: true);
         Assert.True(instance.IsEnabled);
-        instance.Disable(onlyIfEnabledByOptIn: true);
-        Assert.False(instance.IsEnabled);
     }
 
     private sealed class Context(int max) : ITelemetryContext

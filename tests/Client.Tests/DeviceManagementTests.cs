@@ -14,6 +14,8 @@ using CA.Core.Localization;
 using Client.Application.Settings;
 using Client.Common.Firmware;
 using Client.Common.Network;
+using Client.Common.UI.UIHelpers;
+using Client.Common.UI.Wizard.Private;
 using Client.Management.Acap.Private.UI;
 using Client.Management.Acap.Private.UI.SelectInstallBehavior;
 using Client.Management.AssignIP;
@@ -29,6 +31,12 @@ using Client.Management.DeviceManagement.List.Tags;
 using Client.Management.DevicePassword;
 using Client.Management.Firmware.Private.UI;
 using Client.Management.Restart.Private;
+using Client.Management.RestorePoint.Private;
+using Client.Management.RestorePoint.RestoreWizard.RetrieveDiff;
+using Client.Management.RestorePoint.RestoreWizard.SelectTime;
+using Client.Management.RestorePoint.RestoreWizard.Summary;
+using Client.Management.RestorePoint.RestoreWizard.TimeWarning;
+using Client.Management.RestorePoint.SummaryTable;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.RemoteAsync;
 using Telvonex.ClientCommunication.Servers;
@@ -49,16 +57,20 @@ using WindowsClientApi.DeviceHandling.Devices;
 using WindowsClientApi.DeviceHandling.DeviceTags;
 using WindowsClientApi.DeviceHandling.Firmware.Dtos;
 using WindowsClientApi.DeviceHandling.Restart;
+using WindowsClientApi.DeviceHandling.RestorePoint;
+using WindowsClientApi.DeviceHandling.RestorePoint.Dtos;
 using WindowsClientApi.DeviceHandling.UserHandling;
 using Xunit;
+using RestoreWizard = Client.Management.RestorePoint.RestoreWizard;
 
 namespace Client.Tests
 {
     /// <summary>
     /// The client's device management jobs under Mono: addresses for an assigned range, the firmware offered per
     /// model, uploaded HTTPS certificates installed, tags kept per server, device passwords, the manual date limits,
-    /// restart, collected data packed, camera applications. The client has no .resx, so while these tests run its
-    /// Resources answer each key with its name; they run apart from the parallel tests for that reason.
+    /// restart, collected data packed, camera applications, the restore wizard's pages. The client has no .resx, so
+    /// while these tests run its Resources answer each key with its name; they run apart from the parallel tests for
+    /// that reason (and the restore test sets the service locator).
     /// </summary>
     [Collection(DeviceManagementCollection.Name)]
     public class DeviceManagementTests : IDisposable
@@ -321,6 +333,55 @@ namespace Client.Tests
 
             Assert.Equal(new[] { "Install", "Downgrade" }, fallback.Select(a => a.Action.ToString()));
             Assert.All(fallback, action => Assert.Equal(new Version(1, 9), action.InstallVersion));
+        }
+
+        // ---- restore: each visit of the wizard's time warning decides its skip on the time chosen then ----
+
+        [Fact]
+        public async Task RestoreWizard_BackPastTheSkippedTimeWarning_AnotherTime_Next_TheDiffIsAskedForTheNewTimesPoints()
+        {
+            var dto = Device(7, "7A5", "9.80.1");
+            dto.ChangeServerId(ServerA);
+            var device = new Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.DeviceViewModel(dto);
+            RestoreWizard.RestorePointGroupViewModel Group(string name, int days) => new RestoreWizard.RestorePointGroupViewModel(new RestorePointGroupIdDto(Guid.NewGuid()), name,
+                DateTime.UtcNow.AddDays(days), default(RestorePointGroupTypeDto), new[] { new RestoreWizard.RestorePointViewModel(new RestorePointIdDto(Guid.NewGuid()), null, device) });
+            var older = Group("before upgrade", -1);
+            var newer = Group("after upgrade", 0);
+            var asked = new List<RestorePointIdDto>();
+            var down = (Exception)Activator.CreateInstance(Type.GetType(
+                "System.ServiceModel.CommunicationException, System.ServiceModel, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089", true), "down");
+            var facade = Fake<IRestorePointFacade>.Create((n, args) => { asked = ((IList<RestorePointIdDto>)args[0]).ToList(); throw down; });
+            var builder = new Telvonex.DependencyInjection.ContainerBuilder();
+            builder.Register<DeviceIconPath>();
+            ServiceLocator.SetLocator(new Locator(builder.Build()));
+            try
+            {
+                var selectTime = new SelectTimeControlViewModel();
+                var wizard = new RestoreWizard.RestoreDeviceWizardDialogViewModel(selectTime, new TimeWarningControlViewModel(), new RetrieveRestoreDiffControlViewModel(new RestorePointService(facade)),
+                    new RestoreSummaryControlViewModel(new SummaryTableControlViewModel()), new WizardControlViewModelProvider<RestoreWizard.WizardState>(),
+                    new RestoreWizard.WizardState(new[] { older, newer }, new[] { device })).WizardControlViewModel;
+
+                // the device has a point at each time: no time warning, the page skips itself
+                selectTime.SelectedRestorePointGroup = older;
+                await ((IAsyncCommand)wizard.NextCommand).ExecuteAsync(null);
+                Assert.Equal(older.RestorePoints.Single().RestorePointId, asked.Single());
+                await ((IAsyncCommand)wizard.BackCommand).ExecuteAsync(null);
+                Assert.Same(selectTime, wizard.CurrentWizardPage);
+                selectTime.SelectedRestorePointGroup = newer;
+                await ((IAsyncCommand)wizard.NextCommand).ExecuteAsync(null);
+            }
+            finally
+            {
+                ServiceLocator.SetLocator(null);
+            }
+
+            Assert.Equal(newer.RestorePoints.Single().RestorePointId, asked.Single());
+        }
+
+        // as the client starts set it: the container for the view models that ask the service locator
+        private sealed class Locator(Telvonex.DependencyInjection.IResolver resolver) : IServiceLocator
+        {
+            public T Get<T>() => resolver.Resolve<T>();
         }
 
         private static FirmwareInfoModel Firmware(string version, string track, bool isLatest, params string[] hardwareIds)

@@ -156,7 +156,7 @@ public class WizardControlViewModel<TState> : ViewModelBase, IWizardControlViewM
                 await page.ApplyWizardDataToPageAsync(WizardState, direction);
             }
 
-            if (page.IsSkipped)
+            if (page.ApplyDataBeforeShown && page.IsSkipped)
             {
                 continue;
             }

@@ -10,8 +10,9 @@ namespace Telvonex.UI.Mvvm
 {
     /// <summary>
     /// WPF windows for view models: the view model becomes the window's DataContext, is told when
-    /// the window loads/unloads, and its window is remembered until closed. A window is shown on the UI thread, also when
-    /// a caller asks from a worker thread (the what's-new splash is shown from Task.Run).
+    /// the window loads/unloads, and its window is remembered until closed. A window is shown and activated on the UI thread,
+    /// also when a caller asks from a worker thread (the what's-new splash is shown from Task.Run; service control's
+    /// single-instance listener brings its dialog forward).
     /// </summary>
     [SingleInstance]
     public class ViewService : IViewService
@@ -68,6 +69,11 @@ namespace Telvonex.UI.Mvvm
 
         public bool Activate(object viewModel)
         {
+            if (UIDispatcher?.CheckAccess() == false)
+            {
+                return UIDispatcher.Invoke(() => this.Activate(viewModel));
+            }
+
             var window = this.openWindows.FirstOrDefault(w => ReferenceEquals(w.DataContext, viewModel));
 
             if (window == null)

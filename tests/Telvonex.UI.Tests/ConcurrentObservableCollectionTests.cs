@@ -79,6 +79,44 @@ namespace Telvonex.UI.Tests
             Assert.Equal(new[] { 1, 2 }, collection.ToArray());
         }
 
+        /// <summary>
+        /// A caller's own lock around its changes on the UI thread and on a worker (ACM add devices: cached devices
+        /// added on the UI thread, subscription results on the poll thread): both finish, and each report agrees
+        /// with the list the UI thread reads.
+        /// </summary>
+        [Fact]
+        public async Task ChangesUnderACallersLock_OnTheUIThreadAndAWorker_BothFinish()
+        {
+            var collection = new ConcurrentObservableCollection<int>();
+            var callersLock = new object();
+            int shown = 0, disagreements = 0;
+            collection.CollectionChanged += (s, e) =>
+            {
+                shown = e.Action == NotifyCollectionChangedAction.Add ? shown + 1 : collection.Count;
+                disagreements += shown == collection.Count && UI.CheckAccess() ? 0 : 1;
+            };
+            var workerHolds = new ManualResetEventSlim();
+            System.Action<int> add = sign => Enumerable.Range(1, 50).ToList().ForEach(i =>
+            {
+                lock (callersLock)
+                {
+                    workerHolds.Set();
+                    collection.Add(sign * i);
+                }
+            });
+
+            var both = Task.WhenAll(OnUIThread(() =>
+            {
+                workerHolds.Wait();
+                add(1);
+            }), Task.Run(() => add(-1)));
+
+            Assert.Same(both, await Task.WhenAny(both, Task.Delay(20000)));
+            await OnUIThread(() => { });
+            Assert.Equal(100, shown);
+            Assert.Equal(0, disagreements);
+        }
+
         [Fact]
         public void Changes_AreReportedOnePerCall()
         {
@@ -120,6 +158,17 @@ namespace Telvonex.UI.Tests
             await adding;
             Assert.Equal(2000, collection.Count);
             Assert.True(sums >= 499500);
+        }
+
+        private static Task OnUIThread(System.Action action)
+        {
+            var done = new TaskCompletionSource<bool>();
+            UI.BeginInvoke(DispatcherPriority.Normal, new System.Action(() =>
+            {
+                action();
+                done.SetResult(true);
+            }));
+            return done.Task;
         }
 
         private static Dispatcher StartUIThread()

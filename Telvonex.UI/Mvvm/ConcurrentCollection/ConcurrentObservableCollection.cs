@@ -13,14 +13,16 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
 {
     /// <summary>
     /// The items are kept in a list under a lock; every change is made and raises CollectionChanged (and
-    /// Count/Item[] PropertyChanged) on the UI thread, before the changing call returns (see Change).
-    /// Several items in one change are reported as one Reset.
+    /// Count/Item[] PropertyChanged) on the UI thread, before the changing call returns, unless the UI thread is held
+    /// waiting while the change is asked for (see Change). Several items in one change are reported as one Reset.
     /// </summary>
     public class ConcurrentObservableCollection<T> : IConcurrentObservableCollection<T>, IList
     {
         private readonly List<T> items;
 
         private readonly IDispatcherService dispatcherService;
+
+        private bool resetOwed;
 
         public ConcurrentObservableCollection()
             : this(Enumerable.Empty<T>())
@@ -390,16 +392,21 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
         /// DispatcherService.Initialize took; with neither, the calling thread), under the write lock of SyncLock
         /// that callers' Read/Write blocks take, so a view reads the list as each report says. Another thread
         /// waits until the UI thread has made its change (a failure is thrown back to it) and meanwhile lends
-        /// the UI thread its own hold on SyncLock (a caller's Write block), so neither waits for the other.
+        /// the UI thread its own hold on SyncLock (a caller's Write block), so neither waits for the other. When the
+        /// UI thread has not begun the change and is itself waiting (in a caller's code, for a lock the other thread
+        /// holds around its change, as add devices' list does), the other thread makes the change itself, so what it
+        /// reads next holds it, and the UI thread reports it as a Reset in its next report.
         /// Reading members take SyncRoot only, which is never held while anyone waits.
         /// </summary>
         private void Change(Func<NotifyCollectionChangedEventArgs> change)
         {
             var dispatcher = this.dispatcherService?.CurrentDispatcher ?? DispatcherService.UIDispatcher;
+            var reportLater = false;
             if (dispatcher != null && !dispatcher.CheckAccess())
             {
                 Exception failure = null;
                 var done = new ManualResetEventSlim();
+                var taken = 0;
                 var hold = this.SyncLock.ReleaseLock();
                 try
                 {
@@ -409,7 +416,7 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
                     {
                         try
                         {
-                            this.Change(change);
+                            this.Change(Interlocked.Exchange(ref taken, 1) == 0 ? change : () => null);
                         }
                         catch (Exception e)
                         {
@@ -421,9 +428,14 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
                         }
                     }));
                     operation.Aborted += (sender, e) => done.Set();
-                    if (operation.Status != DispatcherOperationStatus.Aborted)
+                    // Looked at every 50 ms: a UI thread that has not begun the change and waits leaves it to this thread.
+                    while (operation.Status != DispatcherOperationStatus.Aborted && !done.Wait(50))
                     {
-                        done.Wait();
+                        if ((dispatcher.Thread.ThreadState & ThreadState.WaitSleepJoin) != 0 && Interlocked.Exchange(ref taken, 1) == 0)
+                        {
+                            reportLater = true;
+                            break;
+                        }
                     }
                 }
                 finally
@@ -436,7 +448,10 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
                     ExceptionDispatchInfo.Capture(failure).Throw();
                 }
 
-                return;
+                if (!reportLater)
+                {
+                    return;
+                }
             }
 
             this.SyncLock.AcquireWriterLock(Timeout.Infinite);
@@ -446,6 +461,18 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
                 lock (this.SyncRoot)
                 {
                     e = change();
+                }
+
+                if (reportLater)
+                {
+                    this.resetOwed = true;
+                    return;
+                }
+
+                if (this.resetOwed)
+                {
+                    this.resetOwed = false;
+                    e = Reset();
                 }
 
                 if (e != null)

@@ -11,8 +11,9 @@ namespace Telvonex.Telemetry
 {
     /// <summary>
     /// Queues events and exceptions stamped with the context while enabled (from creation until
-    /// Disable; a new instance counts as enabled by opt-in, so Disable(onlyIfEnabledByOptIn) turns it off), lets at most MessageLimiterMaxMessages through per MessageLimiterOvertimeSpan, and on flush appends the
-    /// queue as JSON lines to the outbox file of the instrumentation key
+    /// Disable; a new instance counts as enabled by opt-in, so Disable(onlyIfEnabledByOptIn) turns
+    /// it off), lets at most MessageLimiterMaxMessages through per MessageLimiterOvertimeSpan, and
+    /// on flush appends the queue as JSON lines to the outbox file of the instrumentation key
     /// (TELVONEX_TELEMETRY_DIR, else the temp folder), from where the uploader takes them.
     /// </summary>
     public class TelemetryInstance : ITelemetryInstance

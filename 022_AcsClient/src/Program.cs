@@ -352,7 +352,6 @@ internal static class Program
         builder.ExcludedTypes(typeof(IStreamController), typeof(AsyncVirtualizingCollection<>), typeof(VirtualizingCollection<>), typeof(AggregatedFetchHelper<,>), typeof(IConcurrentObservableCollection<>), typeof(ConcurrentObservableCollection<>), typeof(System.Threading.Tasks.Sources.IValueTaskSource<bool>), typeof(Client.Common.Snapshots.PosterFrame));
         // Event arguments are no services (Telvonex.Net's WS-Discovery ones take System.ServiceModel.Discovery types, which .NET lacks).
         builder.AddIsExcluded(type => typeof(EventArgs).IsAssignableFrom(type));
-        // Only this mode's classes: [OnlyLegacyMode] or [OnlySystemServerMode] ones, as the development features say.
         CA.Core.FeatureToggling.MutuallyExclusiveClasses.Exclude(builder);
 
         // If there's any service that AcsClient is creating that is using mvvm or any other kind of feature that will require not running on a ui thread. Make sure such dependant service is registered with a lazy resolver (by passing it as a lambda or resolving it when needed).

@@ -236,7 +236,6 @@ namespace FensaRia
 
             // Types marked with AcsOnlyAttribute are kept out of the container.
             builder.AddIsExcluded(t => Reflect.HasAttribute(t, typeof(AcsOnlyAttribute)));
-            // The other mode's classes ([OnlyLegacyMode] or [OnlySystemServerMode]) are kept out too.
             MutuallyExclusiveClasses.Exclude(builder);
 
             builder.RegisterAllTypesInAssemblies(

@@ -248,7 +248,7 @@ namespace FensaRia
 			container.Register<AcmWorkspaceControlProvider>();
 			container.Register<AcmWorkspaceProvider>();
 			// (no configuration provider: Client leaves its older-generation AcmConfigurationProvider out, nothing resolves it)
-			// (no AcmSystemControlViewModel: the scan of "Client" registers it, as in 028's start; a second one listed System twice)
+			// (no AcmSystemControlViewModel: the scan of "Client" registers it, as in 028's start)
 			container.Register<AcmMainWindowViewModel>();
 
 			// Settings.Default is handed out as it is, not built by the container, so every

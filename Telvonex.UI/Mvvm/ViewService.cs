@@ -10,9 +10,9 @@ namespace Telvonex.UI.Mvvm
 {
     /// <summary>
     /// WPF windows for view models: the view model becomes the window's DataContext, is told when
-    /// the window loads/unloads, and its window is remembered until closed. A window is shown and activated on the UI thread,
-    /// also when a caller asks from a worker thread (the what's-new splash is shown from Task.Run; service control's
-    /// single-instance listener brings its dialog forward).
+    /// the window loads/unloads, and its window is remembered until closed. A window or message box is shown and a window
+    /// activated on the UI thread, also when a caller asks from a worker thread (the what's-new splash is shown from Task.Run;
+    /// service control's single-instance listener brings its dialog forward; a media profile update reports its failures).
     /// </summary>
     [SingleInstance]
     public class ViewService : IViewService
@@ -96,6 +96,11 @@ namespace Telvonex.UI.Mvvm
 
         public MessageBoxResult ShowMessageBox(object owner, string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon, MessageBoxResult defaultResult)
         {
+            if (UIDispatcher?.CheckAccess() == false)
+            {
+                return UIDispatcher.Invoke(() => this.ShowMessageBox(owner, messageBoxText, caption, button, icon, defaultResult));
+            }
+
             var window = this.FindOwnerWindow(owner);
             return window != null
                 ? MessageBox.Show(window, messageBoxText, caption, button, icon, defaultResult)

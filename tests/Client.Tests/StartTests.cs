@@ -76,13 +76,14 @@ namespace Client.Tests
         // ---- start arguments ----
 
         [Fact]
-        public void Arguments_TheClientsDevelopmentSwitchesAreKnownToItsArgumentParser()
+        public void Arguments_TheClientsDevelopmentSwitchesAndProfilesAreKnownToItsArgumentParser()
         {
             var arguments = new Client.Application.ApplicationArgument.Private.ApplicationArgumentsService(null);
 
-            arguments.RegisterArguments(new[] { "--NewClientStructure", "SingleInstance=false" });
+            arguments.RegisterArguments(new[] { "--NewClientStructure", "SingleInstance=false", "SystemServer", "--HealthMonitoring", "--ConfigWorkspace", "--CertificateManagement" });
 
             Assert.True(arguments.CommandLineOptions.IsDefined("NewClientStructure"));
+            Assert.True(arguments.CommandLineOptions.IsDefined("SystemServer"));
             Assert.Equal("false", arguments.CommandLineOptions.GetOptionArg("SingleInstance"));
         }
 

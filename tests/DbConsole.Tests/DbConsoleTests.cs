@@ -124,30 +124,25 @@ public sealed class DbConsoleTests : IDisposable
     }
 
     [Fact]
-    public async Task Unknown_database_and_unreachable_host_end_in_an_error_line_without_a_backup()
+    public async Task Unknown_database_and_unreachable_host_end_in_an_error_line_without_a_backup_or_telemetry()
     {
         var missing = await RunAsync("backup", "--database", "dbconsole_missing", "--output-directory", folder);
         Assert.Contains("ERROR: Database does not exist: 'dbconsole_missing'", missing);
         Assert.Empty(Directory.GetDirectories(folder));
 
-        var unreachable = await RunAsync("backup", "--database", "postgres", "--host", "no-such-host.invalid");
-        Assert.Contains("ERROR: Could not connect to database service:", unreachable);
-    }
-
-    [Fact]
-    public async Task Without_consent_neither_the_parameters_nor_the_error_reach_the_telemetry_outbox()
-    {
         var outbox = Path.Combine(folder, "telemetry");
         Environment.SetEnvironmentVariable("TELVONEX_TELEMETRY_DIR", outbox);
         try
         {
-            Assert.Contains("ERROR: Could not connect", await RunAsync("backup", "--database", "postgres", "--host", "no-such-host.invalid"));
+            var unreachable = await RunAsync("backup", "--database", "postgres", "--host", "no-such-host.invalid");
+            Assert.Contains("ERROR: Could not connect to database service:", unreachable);
         }
         finally
         {
             Environment.SetEnvironmentVariable("TELVONEX_TELEMETRY_DIR", null);
         }
 
+        // neither the parameters nor the error reach the telemetry outbox
         Assert.False(Directory.Exists(outbox));
     }
 

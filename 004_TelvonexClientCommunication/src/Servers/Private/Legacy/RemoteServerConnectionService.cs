@@ -109,7 +109,7 @@ namespace Telvonex.ClientCommunication.Servers.Private.Legacy
             }
             remoteServerConnection.StateChanged += HandleStateChanged;
 
-            OnServerAdded(new ServersChangedEventArgs(new[] {serverId}));
+            RaiseEvent(ServerAdded, new ServersChangedEventArgs(new[] {serverId}));
             serverChangeObserver.NotifyServerAdded(serverId);
             return Task.CompletedTask;
         }
@@ -130,7 +130,7 @@ namespace Telvonex.ClientCommunication.Servers.Private.Legacy
             {
                 remoteServerConnection.StateChanged -= HandleStateChanged;
             }
-            OnServersRemoving(new ServersChangedEventArgs(serverIds.ToList()));
+            RaiseEvent(ServerRemoving, new ServersChangedEventArgs(serverIds.ToList()));
             serverChangeObserver.NotifyServersRemoving(serverIds, remainingServers);
         }
 
@@ -140,34 +140,14 @@ namespace Telvonex.ClientCommunication.Servers.Private.Legacy
             {
                 Asserter.Requires(!remoteServers.ContainsKey(serverId), "Call remove() first");
             }
-            OnServersRemoved(new ServersChangedEventArgs(new[] {serverId}));
-        }
-
-        protected virtual void OnServerAdded(ServersChangedEventArgs e)
-        {
-            RaiseEvent(ServerAdded, e);
-        }
-
-        protected virtual void OnServersRemoving(ServersChangedEventArgs e)
-        {
-            RaiseEvent(ServerRemoving, e);
-        }
-
-        protected virtual void OnServersRemoved(ServersChangedEventArgs e)
-        {
-            RaiseEvent(ServerRemoved, e);
-        }
-
-        protected virtual void OnServerConnectionStateChanged(ServerConnectionStateChangedEventArgs e)
-        {
-            RaiseEvent(ServerConnectionStateChanged, e);
+            RaiseEvent(ServerRemoved, new ServersChangedEventArgs(new[] {serverId}));
         }
 
         private void HandleStateChanged(object sender, ServerConnectionStateChangedEventArgs e)
         {
             Log.Info("Connection state changed {0}=>{1}, ServerId={2}.",
                 e.PreviousState, e.CurrentState, e.ServerId);
-            OnServerConnectionStateChanged(e);
+            RaiseEvent(ServerConnectionStateChanged, e);
         }
 
         private void RaiseEvent<T>(EventHandler<T> eventHandler, T eventArgs) where T : EventArgs

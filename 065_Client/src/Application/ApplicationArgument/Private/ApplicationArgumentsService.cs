@@ -36,6 +36,8 @@ namespace Client.Application.ApplicationArgument.Private
             var options = new CommandLineOptions(args);
             // Every option is registered through SetOpts before Parse runs.
             options.SetOpts(DevelopmentFeaturesConfiguration.GetAcceptableCommandLineArgs(TelvonexProductType.SOM));
+            // The development profiles that the clients' IDevelopmentFeatures and MutuallyExclusiveClasses read themselves.
+            options.SetOpts("SystemServer", "HealthMonitoring", "ConfigWorkspace", "CertificateManagement");
             options.SetOpts("switched");
             options.SetOpts("addressAndPort=");
             options.SetOpts("isUsingCurrentUser=");

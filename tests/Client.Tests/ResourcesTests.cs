@@ -77,7 +77,7 @@ namespace Client.Tests
                 types = e.Types.Where(t => t != null).ToArray();
             }
 
-            // (DeviceIconPath's names can't be read here: Mono can't load a type whose members return WPF images.)
+            // (DeviceIconPath's names, built from a device's type and status, are not among these.)
             var names = types.Where(t => t.IsSubclassOf(typeof(ThemeImageExtension)))
                 .Select(t => (string)t.GetField("ImageFileName").GetValue(null)).ToList();
 

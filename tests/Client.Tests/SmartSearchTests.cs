@@ -23,7 +23,7 @@ namespace Client.Tests
     public class SmartSearchTests
     {
         /// <summary>One UI thread for the tests (Mono's WindowsBase runs one dispatcher per process).</summary>
-        internal static readonly Dispatcher UI = StartUIThread();
+        private static readonly Dispatcher UI = StartUIThread();
 
         [Fact]
         public async Task ImageSearch_ChunksThatWaitedForTheirTurn_AreHandedOnOnTheUIThread()
@@ -75,7 +75,7 @@ namespace Client.Tests
             return new SearchInterval(DateTime.Today, DateTime.Today.AddHours(1), DateTime.Today);
         }
 
-        /// <summary>Starts the search (or log-on) on the UI thread, as the search command (the log-on page) does, and waits for its end.</summary>
+        /// <summary>Starts the search (or log-on, or dispatched work) on the UI thread, as the search command (the log-on page, the dispatcher) does, and waits for its end.</summary>
         internal static async Task OnUIThread(Func<Task> search)
         {
             var searched = new TaskCompletionSource<bool>();

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using CA.Core.PluginDependencies;
 using Client.Application.Hotkey;
 using Client.Application.Hotkey.Settings;
@@ -79,7 +81,7 @@ namespace Client.Tests
             var container = CameraViewContainer();
 
             // what CameraViewModel takes and starts each camera of a view in (First(m => m is LiveCameraViewModule));
-            // CameraViewModel and its stream view model can't load under Mono (their Visibility is PresentationCore's)
+            // CameraViewModel can't be made under Mono: the ISaveSnapshotService it takes names PresentationFramework's Window
             var modules = container.Resolve<IPlugins<ICameraViewModule>>().Ordered;
 
             Assert.Single(modules.OfType<LiveCameraViewModule>());
@@ -111,18 +113,57 @@ namespace Client.Tests
 
             Assert.True(states.TryTake(out var active, TimeSpan.FromSeconds(10)));
             Assert.False(active);
-            // as the UI thread's InputManager.PreProcessInput hands it each input (PresentationCore can't load under Mono)
+            // as the UI thread's InputManager.PreProcessInput hands it each input (the PresentationCore beside the tests has no
+            // InputManager)
             service.OnUserInput();
 
             Assert.True(states.TryTake(out active));
             Assert.True(active);
         }
 
+        [Fact]
+        public async Task TheUserActivityServiceOfATileBuiltOnAPoolThread_IsMadeWhileTheUIThreadWaitsForItFromTheContainer()
+        {
+            var asked = new ManualResetEventSlim();
+            // DispatcherService's calls as WPF runs them on the UI thread (under Mono it can't: its CurrentDispatcher names
+            // PresentationFramework's Application); a failure (the hook's: no InputManager here) stays in the task, and
+            // DispatchOnUIThread's wait ends within 10 s
+            var container = CameraViewContainer(Fake<IDispatcherService>.Create((name, args) =>
+            {
+                asked.Set();
+                var run = SmartSearchTests.OnUIThread(() =>
+                {
+                    ((Action)args[0])();
+                    return Task.CompletedTask;
+                });
+                if (name == "DispatchOnUIThread")
+                {
+                    run.Wait();
+                }
+
+                return run;
+            }));
+
+            // once the tile's resolve makes the service (holding the container's lock for single instances), the UI thread
+            // resolves it too, as a view made there does
+            var ui = SmartSearchTests.OnUIThread(() =>
+            {
+                asked.Wait(10000);
+                container.Resolve<IUserActivityMonitoringService>();
+                return Task.CompletedTask;
+            });
+            // as ViewModelService builds a view's tiles on pool threads: the modules each CameraViewModel takes
+            var tile = Task.Run(() => container.Resolve<IPlugins<ICameraViewModule>>().Ordered);
+
+            await ui;
+            Assert.Single((await tile).OfType<LiveCameraViewModule>());
+        }
+
         /// <summary>
         /// The live module, the data-save-mode and the user-activity services registered as the container's scan registers
         /// them (CA.Core's plugins too), the other services the module takes as stand-ins.
         /// </summary>
-        private static IContainer CameraViewContainer()
+        private static IContainer CameraViewContainer(IDispatcherService dispatcher = null)
         {
             var builder = new ContainerBuilder();
             builder.RegisterAllTypesInAssemblyOf<Plugins<object>>();
@@ -130,7 +171,7 @@ namespace Client.Tests
             builder.Register<OnScreenControlWindowViewModel>();
             builder.Register<DataSaveModeNotificationService>();
             builder.Register<UserActivityMonitoringService>();
-            builder.RegisterProvider(() => Fake<IDispatcherService>.Create());
+            builder.RegisterProvider(() => dispatcher ?? Fake<IDispatcherService>.Create());
             builder.RegisterProvider(() => Fake<IRenderingClientSettings>.Create((name, args) => name == "get_UserInteractionIdleTimeInSeconds" ? 1u : (object)null));
             builder.RegisterProvider(() => Fake<IManualButtonsContainerViewModel>.Create());
             builder.RegisterProvider(() => Fake<ICameraViewButtonControlViewModel>.Create());

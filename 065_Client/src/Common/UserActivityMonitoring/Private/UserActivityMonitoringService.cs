@@ -27,8 +27,9 @@ namespace Client.Common.UserActivityMonitoring.Private
             this.dispatcherService = dispatcherService;
             this.renderingClientSettings = renderingClientSettings;
             idleTimer = new Timer(state => OnIdle(), null, IdleTime, Timeout.InfiniteTimeSpan);
-            // InputManager.Current is the calling thread's.
-            dispatcherService.DispatchOnUIThread(() => InputManager.Current.PreProcessInput += OnPreProcessInput);
+            // InputManager.Current is the calling thread's. Queued, not waited for: the container holds its lock for
+            // single instances while this is made, and the UI thread may be waiting for that lock.
+            dispatcherService.BeginDispatchOnUIThread(() => InputManager.Current.PreProcessInput += OnPreProcessInput);
         }
 
         public event EventHandler<EventArgs<bool>> UserActivityChanged;

@@ -1,12 +1,23 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Threading.Tasks;
+using CA.Core.RegistryAccess;
+using CA.Core.Telemetering;
+using Client.Common.ClientRegistry;
+using Client.Common.UI;
 using Client.Configuration.ConnectedServices.CloudManagement.Private;
 using Client.Configuration.Rules.Scheduling.UI;
 using Client.Configuration.Schedules;
 using Client.Configuration.Schedules.Models;
 using Client.Configuration.Schedules.UI.ScheduleDetails;
+using Client.Configuration.Tab;
+using Client.Themes;
+using Telvonex.DependencyInjection;
+using Telvonex.UI.Components;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
@@ -20,10 +31,60 @@ using TimeSlotViewModel = Client.Configuration.Schedules.UI.ScheduleDetails.Time
 
 namespace Client.Tests
 {
-    /// <summary>The --NewClientStructure configuration tab's pages: what their lists and switches hand the server.</summary>
+    /// <summary>The --NewClientStructure configuration tab: its menu, and what its pages choose or hand the server.</summary>
     public class ConfigurationPagesTests
     {
         private readonly ServerId server = new ServerId(Guid.NewGuid());
+
+        // ---- the menu: ConfigurationTabViewModel lists every IStandardConfigurationItem the container hands it ----
+
+        [Fact]
+        public void Menu_ListsOnePtzConfigurationPage()
+        {
+            // the pages can't be made under Mono (their services name WPF types), so NavigationId is read from instances no
+            // constructor ran on
+            var ptzPages = ClientClasses<IStandardConfigurationItem>("Client.Configuration")
+                .Where(t => ((IConfigurationItem)FormatterServices.GetUninitializedObject(t)).NavigationId == ConfigureItemId.PtzPresets);
+
+            Assert.Equal(typeof(Client.Configuration.Cameras.PtzSettings.PtzConfigurationViewModel), Assert.Single(ptzPages));
+        }
+
+        // ---- Client -> General: the theme (a ComboBox over ClientCustomizeViewModel.Themes, SelectedValuePath RegistryKey) ----
+
+        [Fact]
+        public void Theme_EachChoiceIsListedOnce_AndSelectsAThemeTheSelectorHas()
+        {
+            // the themes and the switch service registered as the container's scan registers them (Client's type order)
+            var builder = new ContainerBuilder();
+            foreach (var theme in ClientClasses<IThemeBase>("Client.Themes"))
+                typeof(ContainerBuilder).GetMethod(nameof(ContainerBuilder.Register)).MakeGenericMethod(theme).Invoke(builder, null);
+            builder.Register<ThemeSwitchService>();
+            var selectorThemes = new ObservableCollection<Theme>();
+            var selected = default(Theme);
+            // ThemeSelectorService refuses a theme not in its Themes ("Theme not in collection"); it can't run under Mono
+            builder.RegisterProvider(() => Fake<IThemeSelectorService>.Create((name, args) =>
+            {
+                if (name == "set_SelectedTheme")
+                    selected = (Theme)args[0];
+                return name == "get_Themes" ? selectorThemes : null;
+            }));
+            builder.RegisterProvider(() => Fake<IClientRegistryAccessor>.Create());
+            builder.RegisterProvider(() => Fake<IRegistryAccessorFactory>.Create((name, args) => Fake<IRegistryAccessor>.Create()));
+            builder.RegisterProvider(() => Fake<ITelemetryConfigurationService>.Create());
+            builder.RegisterProvider(() => Fake<IResourceDictionaryProxy>.Create());
+            builder.RegisterProvider(() => Fake<Telvonex.Themes.IThemeService>.Create());
+            var themes = builder.Build().Resolve<IThemeSwitchService>();
+            _ = System.IO.Packaging.PackUriHelper.UriSchemePack; // WPF's registration of pack:// URIs
+            themes.InitializeStartTheme("AcsClient"); // as 022's Program.InitTheme
+
+            Assert.Equal(new[] { "System", "Light", "Dark" }, themes.GetThemes().Select(t => t.RegistryKey));
+            foreach (var choice in new[] { "Light", "Dark", "System" })
+            {
+                // the page's choice, through ClientCustomizeViewModel.SelectedTheme (and the next start's InitTheme)
+                themes.SetTheme(choice);
+                Assert.Contains(selected, selectorThemes);
+            }
+        }
 
         // ---- schedules: the detail that the pages' Func<ScheduleDetailViewModelParameters, ScheduleDetailViewModel> builds ----
 
@@ -88,6 +149,37 @@ namespace Client.Tests
             Assert.True(forcedOffline.Task.Wait(TimeSpan.FromSeconds(10)) && forcedOffline.Task.Result);
             Assert.True(inventorySync.Task.Wait(TimeSpan.FromSeconds(10)) && inventorySync.Task.Result);
             Assert.Equal(new[] { "LicenseAutomaticLicensingDisabled", "InventorySyncSettingEnabled" }, audited.Select(type => type.ToString()));
+        }
+
+        /// <summary>
+        /// Client's classes of a namespace that implement T, in the assembly's type order, as the container's scan registers
+        /// them (the scan can't run under Mono: other classes name PresentationFramework types, and some can't load).
+        /// </summary>
+        private static IEnumerable<Type> ClientClasses<T>(string inNamespace)
+        {
+            Type[] types;
+            try
+            {
+                types = typeof(IStandardConfigurationItem).Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = e.Types.Where(t => t != null).ToArray();
+            }
+
+            return types.Where(t => (t.Namespace ?? "").StartsWith(inNamespace, StringComparison.Ordinal) && Implements<T>(t));
+        }
+
+        private static bool Implements<T>(Type type)
+        {
+            try
+            {
+                return type.IsClass && !type.IsAbstract && typeof(T).IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
         }
     }
 }

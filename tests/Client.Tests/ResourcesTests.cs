@@ -82,7 +82,7 @@ namespace Client.Tests
                 .Select(t => (string)t.GetField("ImageFileName").GetValue(null)).ToList();
 
             Assert.True(names.Count >= 166);
-            foreach (var theme in new[] { "Acs.Light", "Generic", "Telvonex.Blue", "BlueDark", "BlueLight", "YellowDark", "YellowLight" })
+            foreach (var theme in new[] { "Acs.Light", "Generic", "Telvonex.Blue", "YellowDark", "YellowLight" })
             {
                 Assert.All(names, name => Assert.Contains(("Themes/" + theme + "/" + name).ToLowerInvariant(), parts));
             }

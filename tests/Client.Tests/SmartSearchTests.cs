@@ -75,25 +75,28 @@ namespace Client.Tests
             return new SearchInterval(DateTime.Today, DateTime.Today.AddHours(1), DateTime.Today);
         }
 
-        /// <summary>Starts the search (or log-on, or dispatched work) on the UI thread, as the search command (the log-on page, the dispatcher) does, and waits for its end.</summary>
-        internal static async Task OnUIThread(Func<Task> search)
+        /// <summary>
+        /// Starts the work on the UI thread, as the search command, the log-on page and the dispatcher do, and waits for
+        /// its end.
+        /// </summary>
+        internal static async Task OnUIThread(Func<Task> work)
         {
-            var searched = new TaskCompletionSource<bool>();
+            var done = new TaskCompletionSource<bool>();
             UI.BeginInvoke(DispatcherPriority.Normal, new Action(async () =>
             {
                 try
                 {
-                    await search();
-                    searched.SetResult(true);
+                    await work();
+                    done.SetResult(true);
                 }
                 catch (Exception e)
                 {
-                    searched.SetException(e);
+                    done.SetException(e);
                 }
             }));
 
-            Assert.Same(searched.Task, await Task.WhenAny(searched.Task, Task.Delay(10000)));
-            await searched.Task;
+            Assert.Same(done.Task, await Task.WhenAny(done.Task, Task.Delay(10000)));
+            await done.Task;
         }
 
         private static ImageMotionSearchJob Job(long index)

@@ -148,7 +148,7 @@ namespace Client.Tests
             // resolves it too, as a view made there does
             var ui = SmartSearchTests.OnUIThread(() =>
             {
-                asked.Wait(10000);
+                Assert.True(asked.Wait(10000));
                 container.Resolve<IUserActivityMonitoringService>();
                 return Task.CompletedTask;
             });

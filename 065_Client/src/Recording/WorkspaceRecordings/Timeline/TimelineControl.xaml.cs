@@ -823,13 +823,5 @@ namespace Client.Recording.WorkspaceRecordings.Timeline
         {
             ScrollViewer.ScrollToVerticalOffset(e.NewValue);
         }
-
-        /// <summary>
-        /// Keeps the scroll bar's thumb on the rows when they scroll by wheel or keyboard.
-        /// </summary>
-        private void ScrollViewer_OnScrollChanged(object sender, ScrollChangedEventArgs e)
-        {
-            VerticalScrollBar.Value = ScrollViewer.VerticalOffset;
-        }
     }
 }

@@ -5,3 +5,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("AdmClient")]
 [assembly: InternalsVisibleTo("FensaRia")]
 [assembly: InternalsVisibleTo("Client.Tests")]
+[assembly: InternalsVisibleTo("Client.Settings.Tests")]

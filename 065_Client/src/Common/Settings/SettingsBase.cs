@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 
@@ -12,7 +13,8 @@ namespace Client.Common.Settings
     /// <summary>
     /// Base of the settings groups: values kept by name (PropertyChanged when one differs), read from and
     /// written to an element with XmlSerializer. Loading copies the stored values onto this instance, so
-    /// the single instance the container hands out stays the one in use.
+    /// the single instance the container hands out stays the one in use. The element's children this class does not
+    /// read (another generation's class of the same element name) are written back as they were read.
     /// </summary>
     public abstract class SettingsBase : ISettings
     {
@@ -34,6 +36,9 @@ namespace Client.Common.Settings
 
         [XmlIgnore]
         public bool HasBeenLoaded { get; private set; }
+
+        [XmlAnyElement]
+        public XmlElement[] OtherElements { get; set; }
 
         public void Load(XElement element)
         {

@@ -36,13 +36,12 @@ namespace Client.Discovery.Private
         }
 
         /// <summary>
-        /// Stored through XmlNullableTimeSpan because the value is nullable and has no direct XML
-        /// form.
+        /// An XmlNullableTimeSpan because the value is nullable and has no direct XML form.
         /// </summary>
-        [XmlElement("KeepForDays", typeof(XmlNullableTimeSpan))]
-        public TimeSpan? KeepForDays
+        [XmlElement("KeepForDays")]
+        public XmlNullableTimeSpan KeepForDays
         {
-            get => this.Get<TimeSpan?>();
+            get => this.Get<XmlNullableTimeSpan>();
             set => this.Set(value);
         }
 

@@ -1,6 +1,7 @@
 namespace Client.Discovery.Private
 {
     using System;
+    using Client.Common.Settings.Xml;
     using WindowsClientApi.Video.CameraInstallation;
 
     /// <summary>
@@ -10,7 +11,7 @@ namespace Client.Discovery.Private
     {
         RecordingType RecordingType { get; set; }
 
-        TimeSpan? KeepForDays { get; set; }
+        XmlNullableTimeSpan KeepForDays { get; set; }
 
         string Storage { get; set; }
     }

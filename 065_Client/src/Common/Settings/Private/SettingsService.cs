@@ -7,7 +7,9 @@ namespace Client.Common.Settings.Private
 {
     /// <summary>
     /// Loads every settings group from the file of its key (upgrading old elements first) and saves
-    /// them back, one file write per key.
+    /// them back, one file write per key. A group is written only when its element differs from the one it read or
+    /// last wrote: a class that shares its element with another generation's (the other start's) class does not
+    /// write the values it read over the other's changes.
     /// </summary>
     [SingleInstance]
     internal class SettingsService : ISettingsService
@@ -21,6 +23,8 @@ namespace Client.Common.Settings.Private
         private readonly ISettingsUpgrader upgrader;
 
         private readonly ISettingsErrorHandler errorHandler;
+
+        private readonly Dictionary<ISettings, string> storedElements = new Dictionary<ISettings, string>();
 
         public SettingsService(IReadOnlyList<ISettings> settings, ISettingsLoaderProvider loaderProvider, ISettingsSaverProvider saverProvider, ISettingsUpgrader upgrader, ISettingsErrorHandler errorHandler)
         {
@@ -42,7 +46,9 @@ namespace Client.Common.Settings.Private
                     Run(() =>
                     {
                         var element = loader?.ReadElement(setting);
-                        setting.Load(loader == null ? null : upgrader.Upgrade(setting, element, loader.RootElement));
+                        var upgraded = loader == null ? null : upgrader.Upgrade(setting, element, loader.RootElement);
+                        setting.Load(upgraded);
+                        storedElements[setting] = upgraded == element ? setting.Save().ToString() : null;
                     });
                 }
             }
@@ -70,7 +76,12 @@ namespace Client.Common.Settings.Private
                     {
                         foreach (var setting in group)
                         {
-                            saver.Save(setting);
+                            var element = setting.Save().ToString();
+                            if (!storedElements.TryGetValue(setting, out var stored) || stored != element)
+                            {
+                                saver.Save(setting);
+                                storedElements[setting] = element;
+                            }
                         }
                     }
                 });

@@ -79,7 +79,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.Quick
                 // settings, which keep null.
                 if (UnlimitedKeepForDays)
                 {
-                    this.userSettings.KeepForDays = null;
+                    this.userSettings.KeepForDays = (TimeSpan?)null;
                 }
                 else
                 {
@@ -102,7 +102,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.Quick
                 // assignment does that.
                 if (value)
                 {
-                    this.userSettings.KeepForDays = null;
+                    this.userSettings.KeepForDays = (TimeSpan?)null;
                 }
             }
         }
@@ -235,7 +235,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.Quick
                 // No saved retention means unlimited; 90 days is only the value shown if the user
                 // turns the limit on. Unlimited is set first so the 90 days is not written to
                 // settings.
-                if (!this.userSettings.KeepForDays.HasValue)
+                if (!((TimeSpan?)this.userSettings.KeepForDays).HasValue)
                 {
                     this.UnlimitedKeepForDays = true;
                     this.KeepForDays = TimeSpan.FromDays(90);
@@ -243,7 +243,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.Quick
                 else
                 {
                     this.UnlimitedKeepForDays = false;
-                    this.KeepForDays = this.userSettings.KeepForDays.Value;
+                    this.KeepForDays = ((TimeSpan?)this.userSettings.KeepForDays).Value;
                 }
 
                 // The list holds only "Automatic" until a fetch succeeds, so a failed or empty

@@ -128,9 +128,10 @@ namespace Client.Views.Tab.Playback.Settings
         }
 
         /// <summary>
-        /// A copy of the timeline filters used when serializing.
+        /// A copy of the timeline filters used when serializing. Its keys (event type names among them) are stored apart
+        /// from the default start's TimelineFilter of the same element, which holds FilterType values only.
         /// </summary>
-        [XmlElement("TimelineFilter")]
+        [XmlElement("TimelineFilterKeys")]
         public List<string> SavedTimelineFilter
         {
             get { return Get<List<string>>(nameof(SavedTimelineFilter)); }

@@ -266,8 +266,8 @@ namespace Client.Tests
     }
 
     /// <summary>
-    /// The start service tests swap the client's resource manager for the time they run, so they run
-    /// apart from the tests that run in parallel.
+    /// The start service and hot-key tests swap the client's resource manager for the time they run (the hot-key tests
+    /// also switch the tab start on), so they run apart from the tests that run in parallel.
     /// </summary>
     [CollectionDefinition(Name, DisableParallelization = true)]
     public class StartServicesCollection

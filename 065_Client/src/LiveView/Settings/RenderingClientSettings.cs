@@ -176,15 +176,10 @@ namespace Client.LiveView.Settings
             HardwareDecoderPixelRateLimit = -1;
             IsKeepingStreamsOpenOnInactiveTabs = false;
             ShowVideoInDoorStationPopup = true;
-            // The hotkey flips the overlay and returns the new value as the handled result, so a
-            // press that turns the overlay off returns false.
-            Hotkeys = new Dictionary<HotkeyName, Func<object, bool>>
-            {
-                {
-                    HotkeyName.InformationOverlayToggle, o =>
-                        ShowRenderInformationOverlay = !ShowRenderInformationOverlay
-                },                
-            };
+            // No hot key of its own: in the workspace start Ctrl+I flips ShowRenderInformationOverlay
+            // through the Hot keys dialog's function (ApplicationHotkeysFunctions.InformationOverlay),
+            // and the tab start's overlay key is Views/Settings/RenderingClientSettings'.
+            Hotkeys = new Dictionary<HotkeyName, Func<object, bool>>();
         }
 
         /// <summary>

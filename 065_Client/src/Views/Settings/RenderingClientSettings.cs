@@ -43,10 +43,14 @@ namespace Client.Views.Settings
             DataSaveMode = DataSaveMode.RemoteAccessOnly;
             UserInteractionIdleTimeInSeconds = 300;
             // Each hotkey maps to a handler that changes the overlay visibility and returns true.
-            Hotkeys = new Dictionary<HotkeyName, Func<object, bool>> {
-                { HotkeyName.InformationOverlayToggle, ToggleInformationOverlay },
-                { HotkeyName.InformationDebugOverlayToggle, ToggleInformationDebugOverlay },
-            };
+            // Only the tab start binds them: its views' streams and timelines read this setting, while
+            // the workspace start's Ctrl+I is the Hot keys dialog's InformationOverlay function.
+            Hotkeys = new Dictionary<HotkeyName, Func<object, bool>>();
+            if (CA.Core.FeatureToggling.DevelopmentFeatures.NewClientStructure)
+            {
+                Hotkeys.Add(HotkeyName.InformationOverlayToggle, ToggleInformationOverlay);
+                Hotkeys.Add(HotkeyName.InformationDebugOverlayToggle, ToggleInformationDebugOverlay);
+            }
         }
 
         #region IHotkeyPlugin Members

@@ -60,11 +60,13 @@ namespace Client.LiveView.FullScreen.Private
             }
 
             // The hotkey toggles full screen and returns whether full screen is allowed in the
-            // selected workspace, which the caller can read as handled.
-            this.Hotkeys = new Dictionary<HotkeyName, Func<object, bool>>
+            // selected workspace, which the caller can read as handled. Only the workspace start
+            // binds it: the tab start's full screen is MainWindowFullScreenService's.
+            this.Hotkeys = new Dictionary<HotkeyName, Func<object, bool>>();
+            if (!CA.Core.FeatureToggling.DevelopmentFeatures.NewClientStructure)
             {
-                { HotkeyName.FullScreenToggle, o => { this.ToggleFullScreen(); return this.IsFullScreenAllowed; } }
-            };
+                this.Hotkeys.Add(HotkeyName.FullScreenToggle, o => { this.ToggleFullScreen(); return this.IsFullScreenAllowed; });
+            }
         }
 
         public IDictionary<HotkeyName, Func<object, bool>> Hotkeys { get; }

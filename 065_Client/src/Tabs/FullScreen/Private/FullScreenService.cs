@@ -86,9 +86,9 @@ public class FullScreenService : IFullScreenService
             window.BorderThickness = new System.Windows.Thickness(0, 0, 0, 0);
         }
 
-        // A saved position of (0,0) counts as nothing saved, so the current monitor's origin and
-        // working area are used instead.
-        if (savedPosition.X == 0 && savedPosition.Y == 0)
+        // A saved size of 0 x 0 counts as nothing saved (no OpenFullScreen before), so the current
+        // monitor's origin and working area are used instead.
+        if (savedSize.Width == 0 && savedSize.Height == 0)
         {
             windowScreen = FormsScreen.FromHandle(hwnd);
             savedPosition = new WpfPoint(windowScreen.Bounds.X, windowScreen.Bounds.Y);

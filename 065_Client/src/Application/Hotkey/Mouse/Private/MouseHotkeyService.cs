@@ -9,12 +9,15 @@ namespace Client.Application.Hotkey.Mouse.Private
         public MouseHotkeyService()
         {
             // Maps each mouse hotkey to its click. Both handlers ignore their argument and always
-            // return true, so a mouse hotkey always counts as handled.
-            Hotkeys = new Dictionary<HotkeyName, Func<object, bool>>
+            // return true, so a mouse hotkey always counts as handled. Only the tab start binds
+            // them: in the workspace start the joystick's mouse buttons are HotkeyJoystickHandler's
+            // (ApplicationHotkeysFunctions' MouseLeftButtonClick and MouseRightButtonClick).
+            Hotkeys = new Dictionary<HotkeyName, Func<object, bool>>();
+            if (CA.Core.FeatureToggling.DevelopmentFeatures.NewClientStructure)
             {
-                { HotkeyName.RightMouseButtonPressed, RightMousePress },
-                { HotkeyName.LeftMouseButtonPressed, LeftMousePress }
-            };
+                Hotkeys.Add(HotkeyName.RightMouseButtonPressed, RightMousePress);
+                Hotkeys.Add(HotkeyName.LeftMouseButtonPressed, LeftMousePress);
+            }
         }
         public IDictionary<HotkeyName, Func<object, bool>> Hotkeys { get; }
 

@@ -32,10 +32,13 @@ public class MainWindowFullScreenService : IMainWindowFullScreenService, IHotkey
         this.dispatcherService = dispatcherService;
         this.customizationClientSettings = customizationClientSettings;
         this.fullScreenServiceProvider = fullScreenServiceProvider;
-        Hotkeys = new Dictionary<HotkeyName, Func<object, bool>>
+        // Only the tab start binds the key: the workspace start's full screen is the LiveView
+        // FullScreenService's.
+        Hotkeys = new Dictionary<HotkeyName, Func<object, bool>>();
+        if (CA.Core.FeatureToggling.DevelopmentFeatures.NewClientStructure)
         {
-            { HotkeyName.FullScreenToggle, _ => ToggleFullScreen() }
-        };
+            Hotkeys.Add(HotkeyName.FullScreenToggle, _ => ToggleFullScreen());
+        }
     }
 
     public event EventHandler<EventArgs> FullScreenOpened;

@@ -8,8 +8,6 @@ using DefaultCameraSettings = Client.Discovery.Private.DefaultCameraConfiguratio
 using TabDefaultCameraSettings = Client.Configuration.Discovery.Private.DefaultCameraConfigurationUserSettings;
 using LiveViewRendering = Client.LiveView.Settings.RenderingClientSettings;
 using ViewsRendering = Client.Views.Settings.RenderingClientSettings;
-using TabRecording = Client.Views.Tab.Playback.Settings.AcsRecordingUserSettings;
-using DefaultRecording = Client.Recording.Settings.RecordingUserSettings;
 
 namespace Client.Settings.Tests
 {
@@ -64,20 +62,6 @@ namespace Client.Settings.Tests
                 Assert.Equal(Client.Views.Settings.OptimizationPreference.Bandwidth, streaming.OptimizationPreference);
                 Assert.Equal(Client.Views.Settings.DataSaveMode.Disabled, streaming.DataSaveMode);
                 Assert.False(liveView.ShowVideoInDoorStationPopup);
-            });
-        }
-
-        [Fact]
-        public void TabStartsEventTypeFilter_LeavesTheDefaultStartsRecordingSettingsLoadable()
-        {
-            // the default start's recordings workspace, then the tab start's timeline filter hides an event type
-            Start<TabRecording, DefaultRecording>((_, recording) => recording.MaxPlaybackVideoStreams = 9);
-            Start<TabRecording, DefaultRecording>((tab, _) => tab.TimelineFilter.Add("DoorForcedOpen"));
-
-            Start<TabRecording, DefaultRecording>((tab, recording) =>
-            {
-                Assert.Equal(9, recording.MaxPlaybackVideoStreams);
-                Assert.Contains("DoorForcedOpen", tab.TimelineFilter);
             });
         }
 

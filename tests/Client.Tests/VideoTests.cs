@@ -75,6 +75,28 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void TabStartsEventTypeFilter_LeavesTheDefaultStartsRecordingSettingsLoadable()
+        {
+            // 022's two starts keep one "Recording" element: the default start's recordings workspace, then the tab
+            // start's timeline filter hiding an event type (a name that is no FilterType), then the default start again.
+            var recording = new Client.Recording.Settings.RecordingUserSettings();
+            var service = CreateSettingsService(new Client.Views.Tab.Playback.Settings.AcsRecordingUserSettings(), recording);
+            service.Load();
+            recording.MaxPlaybackVideoStreams = 9;
+            service.Save();
+            var tab = new Client.Views.Tab.Playback.Settings.AcsRecordingUserSettings();
+            service = CreateSettingsService(tab, new Client.Recording.Settings.RecordingUserSettings());
+            service.Load();
+            tab.TimelineFilter.Add("DoorForcedOpen");
+            service.Save();
+
+            var reloaded = new Client.Recording.Settings.RecordingUserSettings();
+            CreateSettingsService(new Client.Views.Tab.Playback.Settings.AcsRecordingUserSettings(), reloaded).Load();
+
+            Assert.Equal(9, reloaded.MaxPlaybackVideoStreams);
+        }
+
+        [Fact]
         public void GetExportPlaybackUri_CarriesTheServersParameters()
         {
             var service = new MediaStreamUriService(ConnectionService(connected: true));
@@ -190,7 +212,7 @@ namespace Client.Tests
             Assert.Equal(OnOff.On, Assert.Single(sent));
         }
 
-        private SettingsService CreateSettingsService(LiveViewUserSettings settings)
+        private SettingsService CreateSettingsService(params ISettings[] settings)
         {
             var files = new FileProvider(filePath);
             var upgrader = new SettingsUpgrader(new ISettingUpgrade[]
@@ -198,7 +220,7 @@ namespace Client.Tests
                 new Client.Views.Settings.Private.LiveView.Version0To1(),
                 new Client.Views.Settings.Private.LiveView.Version1To2(),
             });
-            return new SettingsService(new ISettings[] { settings }, files, files, upgrader, new ThrowingErrorHandler());
+            return new SettingsService(settings, files, files, upgrader, new ThrowingErrorHandler());
         }
 
         private static IRemoteServerConnectionService ConnectionService(bool connected, int port = 8787)

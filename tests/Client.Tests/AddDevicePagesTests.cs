@@ -3,8 +3,16 @@ using System.Collections.Generic;
 using System.Linq;
 using Client.Common.UI.Controls.CustomToolTip;
 using Client.Common.UI.Controls.CustomToolTip.Private;
+using Client.Common.UI.Wizard;
+using Client.Configuration.Devices.AddEditDevices.Wizard;
+using Client.Configuration.Devices.AddEditDevices.Wizard.DeviceInstall;
+using Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch;
+using Client.Configuration.Devices.AddEditDevices.Wizard.ReadyToInstall;
+using Client.Configuration.Devices.AddEditDevices.Wizard.SelectIPRange;
 using Client.Configuration.Tab;
+using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
+using Telvonex.UI.Mvvm;
 using Xunit;
 
 namespace Client.Tests
@@ -45,6 +53,33 @@ namespace Client.Tests
             builder.Register<Client.Discovery.Private.AddDeviceViewModel>();
 
             Assert.Single(builder.Build().Resolve<IEnumerable<Lazy<IStandardConfigurationItem>>>());
+        }
+
+        [Fact]
+        public void TheAddDevicesWizard_TakesItsOwnSetPasswordPage_AsTheContainerHandsIt()
+        {
+            // both set-password pages registered as the scan of "Client" registers them, in Client.dll's type order (Mono
+            // can't scan all of it); the page is the one the container hands for the service DeviceWizardDialogViewModel's
+            // constructor names (its IViewService left null: Mono can't make one), and the wizard is made over it as
+            // DeviceSearchCommand's Func makes it, its other pages and services standing in
+            var builder = new Telvonex.DependencyInjection.ContainerBuilder();
+            builder.Register<Client.Configuration.Devices.AddEditDevices.Wizard.SetPassword.SetPasswordControlViewModel>();
+            builder.Register<Client.Configuration.Cameras.SetupWizard.Private.SetPasswordControlViewModel>();
+            var wizard = typeof(DeviceWizardDialogViewModel).GetConstructors().Single();
+            var service = wizard.GetParameters().Single(p => p.Name == "setPasswordViewModel").ParameterType;
+            var page = ((Delegate)builder.Build().Resolve(typeof(Func<,>).MakeGenericType(typeof(IViewService), service))).DynamicInvoke(new object[] { null });
+            IWizardPage<WizardState>[] pages = null;
+            var provider = Fake<IWizardControlViewModelProvider<WizardState>>.Create((name, args) =>
+            {
+                pages = ((IEnumerable<IWizardPage<WizardState>>)args[1]).ToArray();
+                return null;
+            });
+
+            wizard.Invoke(new object[] { Fake<IServerInformationService>.Create(), provider, Fake<IIPRangeControlViewModel>.Create(),
+                Fake<IDeviceSearchControlViewModel>.Create(), page, Fake<IReadyToInstallControlViewModel>.Create(),
+                Fake<IDeviceInstallControlViewModel>.Create(), new DeviceWizardDialogParameters(ServerId.Empty, false) });
+
+            Assert.IsType<Client.Configuration.Devices.AddEditDevices.Wizard.SetPassword.SetPasswordControlViewModel>(pages[2]);
         }
     }
 }

@@ -16,8 +16,8 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// What the ACS start does after log-on under Mono: a server without a licence is signed off again; a log-on by host
-    /// name on the UI thread ends.
+    /// What the ACS start does after log-on under Mono: a server without a licence is signed off again; the tab start's
+    /// licence splash gets its own view model; a log-on by host name on the UI thread ends.
     /// </summary>
     public class LogOnLicenceTests
     {
@@ -67,6 +67,35 @@ namespace Client.Tests
             Assert.Contains(nameof(Client.Application.LogOn.Private.ICacheInitializer.StopAndRemoveCachesAsync), calls);
             Assert.Contains(nameof(IRemoteServerConnectionService.Remove), calls);
             Assert.DoesNotContain(nameof(IRemoteServerConnectionService.NotifyServerAddedAsync), calls);
+        }
+
+        // ---- --NewClientStructure's licence splash: the view model SplashService shows LicenseSplashWindow over ----
+
+        [Fact]
+        public void LicenceSplash_SplashServiceIsHandedItsOwnGenerationsViewModel_WhichFindsNoLicenceToAskFor()
+        {
+            // Func<ILicenseSplashViewModel> as SplashService's constructor names it; both splashes' view models registered as
+            // the scan of "Client" registers them, in Client.dll's type order (Mono can't scan all of it)
+            var builder = new ContainerBuilder();
+            builder.Register<Client.Common.LicenseHandlingNew.Private.LicenseSplashViewModel>();
+            builder.Register<Client.Common.LicenseHandling.LicenseSplashViewModel>();
+            builder.Register<Client.Common.LicenseHandling.Private.LicenseSplashDialogParameters>();
+            builder.RegisterProvider(() => Fake<Client.Common.LicenseHandling.ITrialCalculator>.Create());
+            builder.RegisterProvider(() => Fake<Client.Common.LicenseHandlingNew.ILicenseInformationService>.Create((name, args) =>
+                name == "get_LicenseInformation" ? new List<Client.Common.LicenseHandlingNew.LicenseInformation>() : null));
+            builder.RegisterProvider(() => Fake<Client.Common.IProductNames>.Create());
+            builder.RegisterProvider(() => Fake<Client.Configuration.Tab.IConfigurationPageService>.Create());
+            builder.RegisterProvider(() => Fake<Client.Common.Cache.ICacheService>.Create());
+            builder.RegisterProvider(() => Fake<ILocations>.Create());
+            var provider = typeof(Client.Common.LicenseHandlingNew.Private.SplashService).GetConstructors().Single().GetParameters()
+                .Single(p => p.Name == "licenseSplashViewModelProvider").ParameterType;
+
+            var splash = ((Func<object>)builder.Build().Resolve(provider))();
+            var viewModel = Assert.IsType<Client.Common.LicenseHandlingNew.Private.LicenseSplashViewModel>(splash);
+            viewModel.OnLoaded();
+
+            Assert.True(viewModel.AlreadyFullyLicensed);
+            Assert.False(viewModel.ShowLicenseSplashAdmin || viewModel.ShowLicenseSplashNonAdmin);
         }
 
         // ---- log-on by host name (the default server "localhost"), started on the UI thread as the log-on page does ----

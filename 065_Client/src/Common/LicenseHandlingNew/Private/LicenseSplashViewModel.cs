@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Input;
-using Client.Common.LicenseHandling;
 
 namespace Client.Common.LicenseHandlingNew.Private
 {
@@ -53,16 +52,6 @@ namespace Client.Common.LicenseHandlingNew.Private
         }
 
         public string ProductName
-        {
-            get => this.Get<string>();
-            set => this.Set(value);
-        }
-
-        /// <summary>
-        /// What the splash tells about the licences needed (the splash contract's text); this splash shows its state
-        /// flags instead, so nothing sets it here.
-        /// </summary>
-        public string LicenseNeedText
         {
             get => this.Get<string>();
             set => this.Set(value);

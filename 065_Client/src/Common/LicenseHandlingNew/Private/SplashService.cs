@@ -14,7 +14,6 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Windows;
 using Telvonex.Core.Threading.CrashOnFaulted;
-using Client.Common.LicenseHandling;
 
 namespace Client.Common.LicenseHandlingNew.Private
 {

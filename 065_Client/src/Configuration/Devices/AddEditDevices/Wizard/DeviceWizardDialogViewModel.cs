@@ -1,4 +1,3 @@
-using Client.Configuration.Cameras.SetupWizard.Private;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm;
 using Client.Common.UI.Wizard;
@@ -41,7 +40,7 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard
             {
                 ipRangeControlViewModel,
                 deviceSearchViewModel,
-                (IWizardPage<WizardState>)setPasswordViewModel,
+                setPasswordViewModel,
                 readyToInstallViewModel,
                 deviceInstallControlViewModel
             };

@@ -1,4 +1,3 @@
-using Client.Configuration.Cameras.SetupWizard.Private;
 namespace Client.Configuration.Devices.AddEditDevices.Wizard.SetPassword
 {
 	using System.Collections.ObjectModel;

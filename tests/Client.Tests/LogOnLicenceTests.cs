@@ -17,7 +17,8 @@ namespace Client.Tests
 {
     /// <summary>
     /// What the ACS start does after log-on under Mono: a server without a licence is signed off again; the tab start's
-    /// licence splash gets its own view model; a log-on by host name on the UI thread ends.
+    /// licence splash gets its own view model, and the System page's account section its own verifier; a log-on by host name
+    /// on the UI thread ends.
     /// </summary>
     public class LogOnLicenceTests
     {
@@ -96,6 +97,26 @@ namespace Client.Tests
 
             Assert.True(viewModel.AlreadyFullyLicensed);
             Assert.False(viewModel.ShowLicenseSplashAdmin || viewModel.ShowLicenseSplashNonAdmin);
+        }
+
+        // ---- the default start's configuration workspace -> System page: the verifier its My account section checks with ----
+
+        [Fact]
+        public void SystemPagesAccount_IsHandedItsOwnGenerationsVerifier()
+        {
+            // both account verifiers registered as the scan of "Client" registers them, in Client.dll's type order; the service
+            // is the one SystemTab's MyTelvonexAccountViewModel's constructor names
+            var builder = new ContainerBuilder();
+            builder.Register<Client.Configuration.SystemTab.Private.MyTelvonex.MyTelvonexAccountVerifier>();
+            builder.Register<Client.Configuration.Application.MyTelvonex.Private.MyTelvonexAccountVerifier>();
+            builder.RegisterProvider(() => Fake<WindowsClientApi.Common.MyTelvonex.IMyTelvonexFacade>.Create());
+            builder.RegisterProvider(() => Fake<WindowsClientApi.Common.RemoteAccess.IRemoteAccessFacade>.Create());
+            builder.RegisterProvider(() => Fake<Telvonex.Web.IDeviceSignInService>.Create());
+            builder.RegisterProvider(() => Fake<IProductInformation>.Create());
+            var service = typeof(Client.Configuration.SystemTab.Private.MyTelvonex.MyTelvonexAccountViewModel).GetConstructors().Single()
+                .GetParameters().Single(p => p.Name == "myTelvonexAccountVerifier").ParameterType;
+
+            Assert.IsType<Client.Configuration.SystemTab.Private.MyTelvonex.MyTelvonexAccountVerifier>(builder.Build().Resolve(service));
         }
 
         // ---- log-on by host name (the default server "localhost"), started on the UI thread as the log-on page does ----

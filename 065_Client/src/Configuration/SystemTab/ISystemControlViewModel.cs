@@ -22,7 +22,5 @@ namespace Client.Configuration.SystemTab {
         InvalidCredentials,
         NoContact,
         RemoteAccessEnabled,
-        // The name the account verifier gives Ok.
-        Success = Ok,
     }
 }

@@ -1,4 +1,3 @@
-using Client.Configuration.SystemTab;
 using System;
 using System.Linq.Expressions;
 using System.ServiceModel;

@@ -1,4 +1,3 @@
-using Client.Configuration.SystemTab;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,4 +1,3 @@
-using Client.Configuration.SystemTab;
 #region Using Directives
 
 using System;

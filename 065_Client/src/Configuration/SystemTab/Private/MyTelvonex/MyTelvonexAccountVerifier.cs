@@ -45,7 +45,7 @@ namespace Client.Configuration.SystemTab.Private.MyTelvonex
             if (result == MyTelvonexAccountResult.NoContact && serverId != Telvonex.ClientCommunication.Servers.ServerId.Empty)
             {
                 Log.Debug(@"Could not sign in from the client, trying to sign in from the server");
-                result = Client.Configuration.Application.MyTelvonex.Private.Converter.ToMyTelvonexAccountResult(await myTelvonexFacade.CheckMyTelvonexCredentialsAsync(serverId, userName, password, ct));
+                result = (await myTelvonexFacade.CheckMyTelvonexCredentialsAsync(serverId, userName, password, ct)).ToMyTelvonexAccountResult();
             }
             return result;
         }

@@ -16,9 +16,9 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// What the ACS start does after log-on under Mono: a server without a licence is signed off again; the tab start's
-    /// licence splash gets its own view model, and the System page's account section its own verifier; a log-on by host name
-    /// on the UI thread ends.
+    /// What the ACS start does after log-on under Mono: a server without a licence is signed off again; both ACS starts'
+    /// licence splash gets its own view model, which announces what its load found, and the System page's account section
+    /// its own verifier; a log-on by host name on the UI thread ends.
     /// </summary>
     public class LogOnLicenceTests
     {
@@ -70,33 +70,51 @@ namespace Client.Tests
             Assert.DoesNotContain(nameof(IRemoteServerConnectionService.NotifyServerAddedAsync), calls);
         }
 
-        // ---- --NewClientStructure's licence splash: the view model SplashService shows LicenseSplashWindow over ----
+        // ---- both ACS starts' licence splash: the view model SplashService shows LicenseSplashWindow over ----
 
-        [Fact]
-        public void LicenceSplash_SplashServiceIsHandedItsOwnGenerationsViewModel_WhichFindsNoLicenceToAskFor()
+        [Theory]
+        [InlineData(false, false, false, false)]
+        [InlineData(true, true, false, true)]
+        public void LicenceSplash_SplashServicesViewModel_AnnouncesTheFlagsItsWindowShows_OnceLoaded(
+            bool expiredLicenceOfAServerTheUserManages, bool admin, bool nonAdmin, bool unlicensedNow)
         {
             // Func<ILicenseSplashViewModel> as SplashService's constructor names it; both splashes' view models registered as
             // the scan of "Client" registers them, in Client.dll's type order (Mono can't scan all of it)
+            var licences = new List<Client.Common.LicenseHandlingNew.LicenseInformation>();
+            if (expiredLicenceOfAServerTheUserManages)
+            {
+                licences.Add(new Client.Common.LicenseHandlingNew.LicenseInformation(Server, Client.Common.LicenseHandlingNew.LicenseStatus.Unlicensed, null, "org"));
+            }
+
+            var permissions = Fake<Client.Configuration.Server.UserPermission.IUserPermissionCache>.Create((name, args) =>
+                name == "get_Permissions" ? new WindowsClientApi.Common.UserHandling.PrincipalIdentity.TotalUserPermissionsDto { CanManageSystem = true } : null);
             var builder = new ContainerBuilder();
             builder.Register<Client.Common.LicenseHandlingNew.Private.LicenseSplashViewModel>();
             builder.Register<Client.Common.LicenseHandling.LicenseSplashViewModel>();
             builder.Register<Client.Common.LicenseHandling.Private.LicenseSplashDialogParameters>();
             builder.RegisterProvider(() => Fake<Client.Common.LicenseHandling.ITrialCalculator>.Create());
             builder.RegisterProvider(() => Fake<Client.Common.LicenseHandlingNew.ILicenseInformationService>.Create((name, args) =>
-                name == "get_LicenseInformation" ? new List<Client.Common.LicenseHandlingNew.LicenseInformation>() : null));
+                name == "get_LicenseInformation" ? licences : null));
             builder.RegisterProvider(() => Fake<Client.Common.IProductNames>.Create());
             builder.RegisterProvider(() => Fake<Client.Configuration.Tab.IConfigurationPageService>.Create());
-            builder.RegisterProvider(() => Fake<Client.Common.Cache.ICacheService>.Create());
+            builder.RegisterProvider(() => Fake<Client.Common.Cache.ICacheService>.Create((name, args) => name == "GetCache" ? permissions : null));
             builder.RegisterProvider(() => Fake<ILocations>.Create());
             var provider = typeof(Client.Common.LicenseHandlingNew.Private.SplashService).GetConstructors().Single().GetParameters()
                 .Single(p => p.Name == "licenseSplashViewModelProvider").ParameterType;
+            var viewModel = Assert.IsType<Client.Common.LicenseHandlingNew.Private.LicenseSplashViewModel>(((Func<object>)builder.Build().Resolve(provider))());
+            // the window's bindings read the flags when ViewService sets its DataContext, before Window.Loaded calls OnLoaded
+            var shown = new Dictionary<string, bool>
+            {
+                [nameof(viewModel.ShowLicenseSplashAdmin)] = viewModel.ShowLicenseSplashAdmin,
+                [nameof(viewModel.ShowLicenseSplashNonAdmin)] = viewModel.ShowLicenseSplashNonAdmin,
+                [nameof(viewModel.IsUnlicensedNow)] = viewModel.IsUnlicensedNow,
+            };
+            viewModel.PropertyChanged += (sender, e) => shown[e.PropertyName] = (bool)viewModel.GetType().GetProperty(e.PropertyName).GetValue(viewModel);
 
-            var splash = ((Func<object>)builder.Build().Resolve(provider))();
-            var viewModel = Assert.IsType<Client.Common.LicenseHandlingNew.Private.LicenseSplashViewModel>(splash);
             viewModel.OnLoaded();
 
-            Assert.True(viewModel.AlreadyFullyLicensed);
-            Assert.False(viewModel.ShowLicenseSplashAdmin || viewModel.ShowLicenseSplashNonAdmin);
+            Assert.Equal(new[] { admin, nonAdmin, unlicensedNow },
+                new[] { shown[nameof(viewModel.ShowLicenseSplashAdmin)], shown[nameof(viewModel.ShowLicenseSplashNonAdmin)], shown[nameof(viewModel.IsUnlicensedNow)] });
         }
 
         // ---- the default start's configuration workspace -> System page: the verifier its My account section checks with ----

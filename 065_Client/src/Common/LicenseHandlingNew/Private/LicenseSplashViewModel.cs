@@ -122,6 +122,8 @@ namespace Client.Common.LicenseHandlingNew.Private
                                LicenseInformationHelper.SoftUnlicensedLicenses(this.licenseInformationService.LicenseInformation)
                                    .Any();
             }
+
+            this.OnPropertiesChanged(() => this.ShowLicenseSplashAdmin, () => this.ShowLicenseSplashNonAdmin, () => this.IsUnlicensedNow);
         }
 
         private void CloseDialog()

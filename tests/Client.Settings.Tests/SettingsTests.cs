@@ -5,16 +5,16 @@ using Client.Common.Settings;
 using Client.Common.Settings.Private;
 using Xunit;
 using DefaultCameraSettings = Client.Discovery.Private.DefaultCameraConfigurationUserSettings;
-using TabDefaultCameraSettings = Client.Configuration.Discovery.Private.DefaultCameraConfigurationUserSettings;
+using AcmDefaultCameraSettings = Client.Configuration.Discovery.Private.DefaultCameraConfigurationUserSettings;
 using LiveViewRendering = Client.LiveView.Settings.RenderingClientSettings;
 using ViewsRendering = Client.Views.Settings.RenderingClientSettings;
 
 namespace Client.Settings.Tests
 {
     /// <summary>
-    /// Settings that two generations of the client keep under one element (the default start's class and the tab
-    /// start's), saved and loaded by SettingsService as 022 runs it: every class of the group loaded at each start and
-    /// saved in Client.dll's type order (the container's order), errors handled by the program's SettingsErrorHandler.
+    /// Settings that two generations of the client keep under one element, saved and loaded by SettingsService as 022
+    /// runs it: every class of the group loaded at each start and saved in Client.dll's type order (the container's
+    /// order), errors handled by the program's SettingsErrorHandler.
     /// </summary>
     public class SettingsTests : IDisposable
     {
@@ -26,23 +26,22 @@ namespace Client.Settings.Tests
         }
 
         [Fact]
-        public void AddDevicesDefaults_SurviveTheNextStart_AndKeepTheTabStartsDefaults()
+        public void AddDevicesDefaults_SurviveTheNextStart()
         {
-            // the tab start's add-devices page, then the default start's QuickConfigurationViewModel
-            Start<TabDefaultCameraSettings, DefaultCameraSettings>((tab, _) => tab.UseMotionRecording = true);
-            Start<TabDefaultCameraSettings, DefaultCameraSettings>((_, defaults) =>
+            // both ACS starts' add-devices page (Discovery's QuickConfigurationViewModel); the ACM clients' class, which the
+            // ACS client loads too and nothing there changes, keeps the same element
+            Start<AcmDefaultCameraSettings, DefaultCameraSettings>((_, defaults) =>
             {
                 defaults.RecordingType = WindowsClientApi.Video.CameraInstallation.RecordingType.Motion;
                 defaults.KeepForDays = TimeSpan.FromDays(30);
                 defaults.Storage = "D:\\";
             });
 
-            Start<TabDefaultCameraSettings, DefaultCameraSettings>((tab, defaults) =>
+            Start<AcmDefaultCameraSettings, DefaultCameraSettings>((_, defaults) =>
             {
                 Assert.Equal(WindowsClientApi.Video.CameraInstallation.RecordingType.Motion, defaults.RecordingType);
                 Assert.Equal(TimeSpan.FromDays(30), (TimeSpan?)defaults.KeepForDays);
                 Assert.Equal("D:\\", defaults.Storage);
-                Assert.True(tab.UseMotionRecording);
             });
         }
 

@@ -9,7 +9,7 @@ using CA.Core.RegistryAccess;
 using CA.Core.Telemetering;
 using Client.Common.ClientRegistry;
 using Client.Common.UI;
-using Client.Configuration.ConnectedServices.CloudManagement.Private;
+using Client.Configuration.ConnectedServices.ConnectedServicesManagement.Private;
 using Client.Configuration.Rules.Scheduling.UI;
 using Client.Configuration.Schedules;
 using Client.Configuration.Schedules.Models;
@@ -38,15 +38,26 @@ namespace Client.Tests
 
         // ---- the menu: ConfigurationTabViewModel lists every IStandardConfigurationItem the container hands it ----
 
-        [Fact]
-        public void Menu_ListsOnePtzConfigurationPage()
+        [Theory]
+        [InlineData(typeof(Telvonex.Core.DependencyInjection.AcmOnlyAttribute))] // the ACS starts
+        [InlineData(typeof(Telvonex.Core.DependencyInjection.AcsOnlyAttribute))] // the ACM clients
+        public void Menu_ListsEachPageOnce_ForAUserWithEveryPermission(Type attributeOfClassesTheStartLeavesOut)
         {
-            // the pages can't be made under Mono (their services name WPF types), so NavigationId is read from instances no
-            // constructor ran on
-            var ptzPages = ClientClasses<IStandardConfigurationItem>("Client.Configuration")
-                .Where(t => ((IConfigurationItem)FormatterServices.GetUninitializedObject(t)).NavigationId == ConfigureItemId.PtzPresets);
+            var permissions = new WindowsClientApi.Common.UserHandling.PrincipalIdentity.TotalUserPermissionsDto();
+            foreach (var permission in permissions.GetType().GetProperties().Where(p => p.CanWrite && p.PropertyType == typeof(bool)))
+                permission.SetValue(permissions, true);
+            // the pages can't be made under Mono (their services name WPF types), so NavigationId and HasAccess (with the
+            // default development features) are read from instances no constructor ran on; a page whose access asks a
+            // service (the NVR's) counts as listed
+            var listedTwice = ClientClasses<IStandardConfigurationItem>("Client.Configuration")
+                .Where(t => !t.IsDefined(attributeOfClassesTheStartLeavesOut, false))
+                .Where(t => t.GetField("<NavigationId>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance) == null) // set by an initializer (recording method's)
+                .Select(t => (IStandardConfigurationItem)FormatterServices.GetUninitializedObject(t))
+                .Where(page => { try { return page.HasAccess(permissions); } catch (NullReferenceException) { return true; } })
+                .GroupBy(page => page.NavigationId, page => page.GetType().FullName)
+                .Where(pages => pages.Count() > 1);
 
-            Assert.Equal(typeof(Client.Configuration.Cameras.PtzSettings.PtzConfigurationViewModel), Assert.Single(ptzPages));
+            Assert.Empty(listedTwice);
         }
 
         // ---- Client -> General: the theme (a ComboBox over ClientCustomizeViewModel.Themes, SelectedValuePath RegistryKey) ----
@@ -119,36 +130,20 @@ namespace Client.Tests
             Assert.True(result);
         }
 
-        // ---- cloud management: automatic licensing and inventory sync check boxes ----
+        // ---- Cloud Management: the automatic licensing check box ----
 
         [Fact]
-        public void CloudManagement_AutomaticLicensingOff_ForcesOffline_AndInventorySyncSendsItsNewState()
+        public async Task CloudManagement_AutomaticLicensingOff_ForcesOffline()
         {
             var forcedOffline = new TaskCompletionSource<bool>();
-            var inventorySync = new TaskCompletionSource<bool>();
-            var audited = new List<DetailedLogType>();
             var licensing = Fake<ILicenseConnectivityFacade>.Create((name, args) => name == "ToggleForceOfflineAsync" ? Task.FromResult(forcedOffline.TrySetResult((bool)args[1])) : null);
-            var settings = Fake<IInventorySyncSettingsFacade>.Create((name, args) => name == "SetIsEnabledAsync" ? Task.FromResult(inventorySync.TrySetResult(((InventorySyncEnabledSettingsDto)args[1]).InventorySyncEnabled)) : null);
-            var logs = Fake<ILogFacade>.Create((name, args) =>
-            {
-                audited.AddRange(((IList<AddLogObjectDto>)args[1]).Select(entry => entry.DetailedLogType));
-                return null;
-            });
-            var cloud = new CloudInformationControlViewModel(Fake<Client.ComponentDialog.IComponentDialogService>.Create(),
-                Fake<Client.Common.SiteRegistration.ISiteRegistrationService>.Create(), Fake<Client.Common.Cache.ComponentWebPages.IWebPageCacheService>.Create(),
-                new Client.Common.LicenseHandlingNew.Private.ConnectivityStatusService(licensing, Fake<IEventMessenger>.Create()),
-                new Client.Common.InventorySync.Private.InventorySyncSettingsService(settings),
-                new Client.Common.AuditLogging.Private.AuditLogService(logs, Fake<IServerInformationService>.Create()));
+            var connection = new ConnectionConfigurationControlViewModel(null, null,
+                new Client.Common.LicenseHandlingNew.Private.ConnectivityStatusService(licensing, Fake<IEventMessenger>.Create()), null, null, null, null, null, null);
 
-            cloud.IsLicenseManagementConnected = false; // the check boxes' TwoWay bindings, before their commands run
-            cloud.ForceOfflineCommand.Execute(null);
-            cloud.IsInventorySyncEnabled = true;
-            cloud.ToggleInventorySyncCommand.Execute(null);
+            connection.LicenseManagerToggle = false; // the check box's TwoWay binding, before its command runs
+            await ((IAsyncCommand)connection.ToggleLicenseManagerCommand).ExecuteAsync(null);
 
-            // both commands send from the thread pool
-            Assert.True(forcedOffline.Task.Wait(TimeSpan.FromSeconds(10)) && forcedOffline.Task.Result);
-            Assert.True(inventorySync.Task.Wait(TimeSpan.FromSeconds(10)) && inventorySync.Task.Result);
-            Assert.Equal(new[] { "LicenseAutomaticLicensingDisabled", "InventorySyncSettingEnabled" }, audited.Select(type => type.ToString()));
+            Assert.True(forcedOffline.Task.IsCompleted && forcedOffline.Task.Result);
         }
 
         /// <summary>

@@ -177,7 +177,7 @@ namespace Client.LiveView.Settings
             IsKeepingStreamsOpenOnInactiveTabs = false;
             ShowVideoInDoorStationPopup = true;
             // No hot key of its own: in the workspace start Ctrl+I flips ShowRenderInformationOverlay
-            // through the Hot keys dialog's function (ApplicationHotkeysFunctions.InformationOverlay),
+            // (which nothing reads) through the Hot keys dialog's function (ApplicationHotkeysFunctions.InformationOverlay),
             // and the tab start's overlay key is Views/Settings/RenderingClientSettings'.
             Hotkeys = new Dictionary<HotkeyName, Func<object, bool>>();
         }

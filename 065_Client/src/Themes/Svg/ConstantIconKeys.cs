@@ -7,10 +7,6 @@ namespace Client.Themes.Svg
     /// </summary>
     public static class ConstantIconKeys
     {
-        public static string TelvonexBlueDarkThemeIconTemplate { get; } = nameof(TelvonexBlueDarkThemeIconTemplate);
-
-        public static string TelvonexBlueLightThemeIconTemplate { get; } = nameof(TelvonexBlueLightThemeIconTemplate);
-
         public static string TelvonexYellowLightThemeIconTemplate { get; } = nameof(TelvonexYellowLightThemeIconTemplate);
 
         public static string TelvonexYellowDarkThemeIconTemplate { get; } = nameof(TelvonexYellowDarkThemeIconTemplate);

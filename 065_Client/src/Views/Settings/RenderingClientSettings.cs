@@ -43,8 +43,9 @@ namespace Client.Views.Settings
             DataSaveMode = DataSaveMode.RemoteAccessOnly;
             UserInteractionIdleTimeInSeconds = 300;
             // Each hotkey maps to a handler that changes the overlay visibility and returns true.
-            // Only the tab start binds them: its views' streams and timelines read this setting, while
-            // the workspace start's Ctrl+I is the Hot keys dialog's InformationOverlay function.
+            // Only the tab start binds them: its stream metric logger (Visible) and timelines' frame timer
+            // (DebugVisible) read this setting, no view draws an overlay; the workspace start's Ctrl+I is
+            // the Hot keys dialog's InformationOverlay function.
             Hotkeys = new Dictionary<HotkeyName, Func<object, bool>>();
             if (CA.Core.FeatureToggling.DevelopmentFeatures.NewClientStructure)
             {

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using Client.Common.UI.Controls.CustomToolTip;
 using Client.Common.UI.Controls.CustomToolTip.Private;
 using Client.Common.UI.Wizard;
@@ -14,6 +16,7 @@ using Telvonex.ClientCommunication.Servers;
 using Telvonex.Core.DependencyInjection;
 using Telvonex.UI.Mvvm;
 using Xunit;
+using AcmWizardState = Client.Configuration.Discovery.Private.AddDevices.Wizard.WizardState;
 
 namespace Client.Tests
 {
@@ -80,6 +83,53 @@ namespace Client.Tests
                 Fake<IDeviceInstallControlViewModel>.Create(), new DeviceWizardDialogParameters(ServerId.Empty, false) });
 
             Assert.IsType<Client.Configuration.Devices.AddEditDevices.Wizard.SetPassword.SetPasswordControlViewModel>(pages[2]);
+        }
+
+        [Fact]
+        public async Task TheAcmAddDevicesWizard_AfterInstallingCameras_ItsMethodPagesButtonReadsNext()
+        {
+            // the default start's ACM configuration -> Add devices page -> Add: the wizard as AddDeviceViewModel's Func makes it,
+            // its pages as the container's scan registers them (the others answered by stand-ins: the install page moves on,
+            // the rest skip themselves); AddWizardView's Next button reads CurrentWizardPage.NextButtonText, as a binding does
+            var builder = new Telvonex.DependencyInjection.ContainerBuilder();
+            builder.Register<Client.Configuration.Discovery.Private.AddDevices.Wizard.AddWizardViewModel>();
+            builder.Register<Client.Configuration.Discovery.Private.AddDevices.Wizard.Method.MethodViewModel>();
+            builder.Register<Client.Common.UI.Wizard.Private.WizardControlViewModelProvider<AcmWizardState>>();
+            foreach (var page in typeof(Client.Configuration.Discovery.Private.AddDevices.Wizard.AddWizardViewModel).GetConstructors().Single().GetParameters()
+                .Select(p => p.ParameterType).Where(t => t.Name != "IMethodViewModel" && typeof(IWizardPage<AcmWizardState>).IsAssignableFrom(t)))
+            {
+                typeof(AddDevicePagesTests).GetMethod(nameof(StandInPage), BindingFlags.NonPublic | BindingFlags.Static).MakeGenericMethod(page)
+                    .Invoke(null, new object[] { builder, page.Name == "IInstallViewModel" });
+            }
+            builder.RegisterProvider(() => Fake<IServerInformationService>.Create());
+            builder.RegisterProvider(() => Fake<Telvonex.UI.UIDispatcher.IDispatcherService>.Create());
+            var state = new AcmWizardState(null, ServerId.Empty);
+            var provider = typeof(Client.Configuration.Discovery.Private.AddDeviceViewModel).GetConstructors().Single().GetParameters()
+                .Single(p => p.Name == "addWizardProvider").ParameterType;
+            var dialog = ((Func<AcmWizardState, Client.Configuration.Discovery.Private.AddDevices.Wizard.IAddWizardViewModel>)builder.Build().Resolve(provider))(state);
+            var wizard = ((Client.Configuration.Discovery.Private.AddDevices.Wizard.AddWizardViewModel)dialog).WizardControlViewModel;
+            var shown = new List<object>();
+            ((System.ComponentModel.INotifyPropertyChanged)wizard).PropertyChanged += (sender, e) =>
+            {
+                if (e.PropertyName == "CurrentWizardPage")
+                    shown.Add(wizard.CurrentWizardPage.NextButtonText);
+            };
+
+            // the install has added a camera; Next
+            state.Result.CamerasSuccessfullyAdded.Add(new WindowsClientApi.Video.CameraInstallation.AddCameraResultDto("10.0.0.1", "Camera", null, null, default));
+            await ((IAsyncCommand)wizard.NextCommand).ExecuteAsync(null);
+
+            Assert.IsType<Client.Configuration.Discovery.Private.AddDevices.Wizard.Method.MethodViewModel>(wizard.CurrentWizardPage);
+            Assert.Equal(WizardNextButtonText.Next, shown.Last());
+        }
+
+        // A page of the wizard that the test passes by: it skips itself, or (the install page) lets Next move on.
+        private static void StandInPage<T>(Telvonex.DependencyInjection.ContainerBuilder builder, bool movesOn)
+        {
+            T page = default;
+            page = Fake<T>.Create((name, args) => name == "Equals" ? ReferenceEquals(page, args[0]) : name == "get_IsSkipped" ? !movesOn
+                : name == "get_CanNavigateToNext" ? true : name == "OnNavigatingToNextAsync" ? Task.FromResult(true) : (object)null);
+            builder.RegisterProvider(() => page);
         }
     }
 }

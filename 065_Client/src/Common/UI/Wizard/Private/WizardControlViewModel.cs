@@ -171,6 +171,9 @@ public class WizardControlViewModel<TState> : ViewModelBase, IWizardControlViewM
                     page.AppendToWizardData(WizardState, direction);
                     continue;
                 }
+
+                // The header and buttons read the page when it was shown: again, now that it has its data.
+                OnPropertiesChanged(nameof(CurrentWizardPage), nameof(ShowNextButton));
             }
 
             CommandManager.InvalidateRequerySuggested();

@@ -57,6 +57,10 @@ public class NotificationWebWebSocketService : INotificationWebSocketService
     /// <returns>A task representing the asynchronous operation.</returns>
     public async Task StartAsync(NotificationWebSocketConfigurationDto configuration, CancellationToken cancellationToken)
     {
+        if (cts != null)
+        {
+            await StopAsync(CancellationToken.None);
+        }
         cts = new CancellationTokenSource();
         // Linked source so that both StopAsync (through cts) and the caller's token end the
         // connect, receive loop and subscriptions.
@@ -129,9 +133,11 @@ public class NotificationWebWebSocketService : INotificationWebSocketService
     /// <returns>A task representing the asynchronous operation.</returns>
     public async Task StopAsync(CancellationToken cancellationToken)
     {
+        var semaphoreHeld = false;
         try
         {
             await semaphore.WaitAsync(cancellationToken);
+            semaphoreHeld = true;
             
             // Cancelling first lets the receive loop end, so the await below returns.
             cts?.Cancel();
@@ -161,8 +167,11 @@ public class NotificationWebWebSocketService : INotificationWebSocketService
         }
         finally
         {
-            // Runs even when the wait above was cancelled.
-            semaphore.Release();
+            // Released only when the wait above succeeded.
+            if (semaphoreHeld)
+            {
+                semaphore.Release();
+            }
         }
     }
     #endregion Methods

@@ -128,15 +128,24 @@ public class StompMessageHandler : IStompMessageHandler
 	{
 		// Buffer size can be adjusted as needed
 		byte[] buffer = new byte[4096];
+		using var stream = new MemoryStream();
+		bool endOfMessage;
 
-		var result = await socket.ReceiveAsync(buffer, ct);
-		if (result.MessageType == WebSocketMessageType.Close)
+		do
 		{
-			await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "Closing", ct);
-			return string.Empty;
-		}
+			var result = await socket.ReceiveAsync(buffer, ct);
+			if (result.MessageType == WebSocketMessageType.Close)
+			{
+				await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "Closing", ct);
+				return string.Empty;
+			}
 
-		return Encoding.UTF8.GetString(buffer, 0, result.Count);
+			stream.Write(buffer, 0, result.Count);
+			endOfMessage = result.EndOfMessage;
+		}
+		while (!endOfMessage);
+
+		return Encoding.UTF8.GetString(stream.ToArray());
 	}
 
 	private async Task HandleMessage(string message, CancellationToken ct)
@@ -162,6 +171,11 @@ public class StompMessageHandler : IStompMessageHandler
 		catch (OperationCanceledException)
 		{
 			logger.LogDebug("Receive message task cancelled by token");
+		}
+		catch (Exception exception) when (exception is JsonException or IndexOutOfRangeException)
+		{
+			logger.LogWarning(exception, "Malformed STOMP message: {Message}", message);
+			telemetryService.SendException(TelemetryCategory.NotificationWebSocketMessageHandling, exception);
 		}
 	}
 }

@@ -94,6 +94,7 @@ namespace AcsService
                     Console.ForegroundColor = previousEvent.Color;
                     Console.CursorLeft = 0;
                     Console.Write(new string(' ', Console.WindowWidth)); // Reset last event message in case the new message has fewer characters.
+                    Console.CursorTop = previousEvent.CursorY;
                     Console.CursorLeft = 0;
 
                     Console.Write(message);

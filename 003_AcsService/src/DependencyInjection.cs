@@ -80,6 +80,8 @@ namespace AcsService
             catch (Exception aex) when (aex.IsNotFatal())
             {
                 Log.Fatal("Problem loading types. {0}", aex);
+
+                throw;
             }
         }
     }

@@ -35,7 +35,7 @@ internal class CertificatePinningService : ICertificatePinningService
         string serverName = LookupServerNameOrDefault(endPoint);
         CertificateValidationDetails certificateDetails = new(certificate, endPoint, serverName, sslPolicyErrors);
 
-        return new CertificateValidationResult(ValidateAgainstKnownHashes(certificateDetails), certificateDetails);
+        return new CertificateValidationResult(ValidateAgainstKnownHashes(certificateDetails, endPoint), certificateDetails);
     }
 
     public IReadOnlyDictionary<string, string> GetAll()
@@ -71,7 +71,7 @@ internal class CertificatePinningService : ICertificatePinningService
         }
     }
 
-    CertificateValidationStatus ValidateAgainstKnownHashes(CertificateValidationDetails certificateDetails)
+    CertificateValidationStatus ValidateAgainstKnownHashes(CertificateValidationDetails certificateDetails, DnsEndPoint endPoint)
     {
         if (certificateDetails.Sha256Hash is null)
         {
@@ -80,7 +80,7 @@ internal class CertificatePinningService : ICertificatePinningService
 
         lock (syncRoot)
         {
-            if (pinnedCertificateHashes.Values.Contains(certificateDetails.Sha256Hash))
+            if (pinnedCertificateHashes.TryGetValue(endPoint.ToAddressAndPort(), out var pinnedHash) && pinnedHash == certificateDetails.Sha256Hash)
             {
                 Log.Debug("Certificate matches pinned certificate");
 

@@ -191,7 +191,7 @@ namespace Telvonex.ClientCommunication.Servers.Private.Legacy
 				// An unexpected exception in the monitor task is treated as a crash, not left
 				// unobserved.
 				monitorSessionTask.CrashOnFaulted();
-			}, ct);
+			});
 		}
 
 		public async Task DisconnectAsync()
@@ -205,11 +205,11 @@ namespace Telvonex.ClientCommunication.Servers.Private.Legacy
 			{
 				// Cancelling first lets the monitor loop and any reconnect delay stop before the
 				// task is awaited.
-				connectionCts.Cancel();
+				connectionCts?.Cancel();
 			});
 			try
 			{
-				await monitorSessionTask;
+				await (monitorSessionTask ?? Task.CompletedTask);
 			}
 			catch (OperationCanceledException)
 			{

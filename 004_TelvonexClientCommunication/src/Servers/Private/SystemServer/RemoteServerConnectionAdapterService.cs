@@ -327,10 +327,9 @@ namespace Telvonex.ClientCommunication.Servers.Private.SystemServer
                 }
             }
 
-            // Iterates the event's list, not serverIds, because serverIds is changed inside the
-            // loop; the communication server is looked up here too and gets unsubscribed if it was
-            // in the event.
-            foreach (var id in e.ServerIds)
+            // Iterates a copy of serverIds, because serverIds is changed inside the loop; the
+            // communication server was filtered out above and stays subscribed.
+            foreach (var id in serverIds.ToList())
             {
                 Log.Info("Removing device server {0}", id);
                 IRemoteServerConnection remoteServerConnection;

@@ -249,6 +249,12 @@ namespace Telvonex.ClientCommunication.Servers.Private.SystemServer
 						{
 							Log.Debug("Updating status of server {0}", listServerDto);
 
+							if (!cachedServer.ClientCachesStarted && listServerDto.ServerStatusDto == ServerStatusDto.Connected)
+							{
+								this.OnServersAdding(new[] { cachedServer.ServerId });
+								this.OnServersAdded(new[] { cachedServer.ServerId });
+							}
+
 							cachedServer.UpdateStatus(listServerDto.ServerStatusDto);
 							updatedStatusServers.Add(serverId);
 						}
@@ -366,6 +372,7 @@ namespace Telvonex.ClientCommunication.Servers.Private.SystemServer
 							// Reaching this with a missing id means the batch is inconsistent with
 							// the cache; server stays null after a failed lookup.
 							Asserter.Fail("Tried to remove non-existing server {0} from the cache", serverId);
+							continue;
 						}
 
 						if (server.ClientCachesStarted)

@@ -239,12 +239,13 @@ namespace Telvonex.Firmware.FirmwareInfo.Private
 
         private static IList<HardwareId> ParseHardwareIds(string ids)
         {
-            // Empty segments from "::" or padding are dropped; v1/v2 fields keep their NULs, which
-            // Trim does not remove.
+            // Empty segments from "::" or padding are dropped; NUL padding of v1/v2 fields is
+            // trimmed along with whitespace.
             return ids
                 .Split(':')
-                .Where(id => !string.IsNullOrWhiteSpace(id.Trim()))
-                .Select(id => new HardwareId(id.Trim()))
+                .Select(id => id.Trim().Trim(NullTerminator).Trim())
+                .Where(id => !string.IsNullOrWhiteSpace(id))
+                .Select(id => new HardwareId(id))
                 .ToList();
         }
 

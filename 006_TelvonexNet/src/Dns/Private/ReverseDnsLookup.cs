@@ -54,7 +54,16 @@ namespace Telvonex.Net.Dns.Private
                 {
                     // A name is first resolved forward, and only its first address is
                     // reverse-looked-up.
-                    var ipAddresses = System.Net.Dns.GetHostAddresses(hostNameOrAddress);
+                    IPAddress[] ipAddresses;
+                    try
+                    {
+                        ipAddresses = System.Net.Dns.GetHostAddresses(hostNameOrAddress);
+                    }
+                    catch (System.Net.Sockets.SocketException e)
+                    {
+                        Log.Debug("Reverse DNS lookup failed: Address={0}, Exception='{1}'", hostNameOrAddress, e.Message);
+                        return string.Empty;
+                    }
                     if (ipAddresses.Length == 0)
                     {
                         return string.Empty;

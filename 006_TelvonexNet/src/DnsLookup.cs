@@ -23,10 +23,10 @@ namespace Telvonex.Net
             try
             {
                 // Only this lookup honours ct. The local host lookup below blocks and ignores it.
-                var hostEntry = await Dns.GetHostEntryAsync(hostName).WithCancellation(ct);
+                var hostEntry = await System.Net.Dns.GetHostEntryAsync(hostName).WithCancellation(ct);
                 entry = hostEntry;
                 entry.AddressList = IPAddressValidator.FilterOutIPv6(entry.AddressList).ToArray();
-                entryLocalhost = Dns.GetHostEntry(Dns.GetHostName());
+                entryLocalhost = System.Net.Dns.GetHostEntry(System.Net.Dns.GetHostName());
                 entryLocalhost.AddressList = IPAddressValidator.FilterOutIPv6(entryLocalhost.AddressList).ToArray();
             }
             catch (SocketException socketException)

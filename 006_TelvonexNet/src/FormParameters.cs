@@ -72,7 +72,7 @@ namespace Telvonex.Net
                         string.Format(CultureInfo.InvariantCulture, "{0}={1}&", new object[2]
                         {
                             QuoteUrlPath(parameter.Key, true),
-                            QuoteUrlPath(parameter.Value, true)
+                            QuoteUrlPath(parameter.Value ?? string.Empty, true)
                         })
                     );
             }

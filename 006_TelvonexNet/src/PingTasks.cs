@@ -61,7 +61,7 @@ namespace Telvonex.Net
 
             var task = new EventBasedAsyncTask<PingReply>(state);
 
-            var ping = new Ping();
+            var ping = new System.Net.NetworkInformation.Ping();
             // Cancelling the token asks the Ping to cancel. The registration is disposed together
             // with the Ping.
             var ctr = cancellationToken.Register(() => ping.SendAsyncCancel());
@@ -86,7 +86,7 @@ namespace Telvonex.Net
             return task.Task;
         }
 
-        private static void SendAsync<T>(Ping ping, T address, int timeout, byte[] buffer, PingOptions options, object userToken)
+        private static void SendAsync<T>(System.Net.NetworkInformation.Ping ping, T address, int timeout, byte[] buffer, PingOptions options, object userToken)
         {
             // This implementation is ugly but solves the missing overloads for generic pinging
             // Instead of having separate methods for IPAddress and string

@@ -111,7 +111,7 @@ namespace Telvonex.Net.Range.Private
 
     public IEnumerator<IPAddress> GetEnumerator()
     {
-      return new IPAddressEnumerator(subRanges);
+      return new IPAddressEnumerator(Parse(ToString()).subRanges);
     }
 
     #endregion
@@ -262,8 +262,8 @@ namespace Telvonex.Net.Range.Private
     private class IPAddressEnumerator : IEnumerator<IPAddress>
     {
       /// <summary>
-      /// The SubRange objects belong to the range itself, so two enumerators running at once, or
-      /// Reset, change each other's position.
+      /// Each enumerator gets its own copy of the SubRange objects, so enumerators running at once
+      /// do not change each other's position.
       /// </summary>
       private readonly SubRange[] subRanges;
 

@@ -31,10 +31,10 @@ namespace Telvonex.Net.Ssdp.Private.Client.Presence
 				return false;
 			}
 
-			// The queue is oldest first, so this takes the run of failures at the start of the
-			// history that comes before any success.
+			// The queue is oldest first, so it is reversed to take the run of failures at the end
+			// of the history that comes after the latest success, newest first.
 			var failedEventsWithOutErrors =
-				downloadFailSuccesses.TakeWhile(e => e.Type == PolicyEventType.DownloadFailed);
+				downloadFailSuccesses.Reverse().TakeWhile(e => e.Type == PolicyEventType.DownloadFailed);
 
 			// Fewer than three consecutive failures never blocks.
 			if (failedEventsWithOutErrors.Count() < DownloadFailThreadhold)
@@ -42,7 +42,7 @@ namespace Telvonex.Net.Ssdp.Private.Client.Presence
 				return false;
 			}
 
-			var firstEventWithoutErrors = failedEventsWithOutErrors.First();
+			var firstEventWithoutErrors = failedEventsWithOutErrors.Last();
 
 			// The block lasts ten minutes from the first failure of the run; for example failures
 			// at 0, 1 and 2 minutes keep it in force until the 10 minute mark.

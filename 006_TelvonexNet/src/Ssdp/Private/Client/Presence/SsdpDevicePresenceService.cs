@@ -86,9 +86,9 @@ namespace Telvonex.Net.Ssdp.Private.Client.Presence
 		{
 			Log.Debug("Starting active search");
 
-			// Handlers are raised by the search client and may add to this list while the search
+			// Handlers are raised by the search client and may add to this collection while the search
 			// runs; it is awaited only after the search ends and the handler is detached.
-			var childTasks = new List<Task>();
+			var childTasks = new ConcurrentBag<Task>();
 
 			// Avoid using Func<> to keep the totaly type structure look down.
 			EventHandler<SsdpDeviceNotifyEventArgs> activeSearchOnDeviceFound =

@@ -298,12 +298,18 @@ namespace Telvonex.Net.Upnp
                 r.ContentLength = b.Length;
 
                 // The body must be written after ContentLength is set and before GetResponse.
-                r.GetRequestStream().Write(b, 0, b.Length);
+                using (Stream reqStream = r.GetRequestStream())
+                {
+                    reqStream.Write(b, 0, b.Length);
+                }
 
                 // Handle and parse the response, throw an exception regarding failure on the router's part if it fails
                 var resDoc = new XmlDocument { XmlResolver = null };
-                Stream resStream = r.GetResponse().GetResponseStream();
-                resDoc.Load(resStream);
+                using (WebResponse res = r.GetResponse())
+                using (Stream resStream = res.GetResponseStream())
+                {
+                    resDoc.Load(resStream);
+                }
                 return resDoc;
             }
             catch (WebException ex)
@@ -412,7 +418,10 @@ namespace Telvonex.Net.Upnp
                     // Any missing field also ends the loop, so a single malformed entry silently
                     // stops the listing at that point.
                     string enabledS = SelectSingleNode(doc, "//NewEnabled/text()", docManager);
-                    string descriptionS = SelectSingleNode(doc, "//NewPortMappingDescription/text()", docManager);
+                    XmlNode descriptionNode = doc.SelectSingleNode("//NewPortMappingDescription", docManager);
+                    string descriptionS = descriptionNode != null
+                        ? descriptionNode.InnerText
+                        : SelectSingleNode(doc, "//NewPortMappingDescription/text()", docManager);
                     string leaseTimeS = SelectSingleNode(doc, "//NewLeaseDuration/text()", docManager);
                     string protocolS = SelectSingleNode(doc, "//NewProtocol/text()", docManager);
 

@@ -329,6 +329,10 @@ namespace Telvonex.Net.Vapix.LocalStorage
                     {
                         Telvonex.Core.Logging.Log.Warn("Failed to parse disk XML: " + ex.Message);
                     }
+                    catch (System.OverflowException ex)
+                    {
+                        Telvonex.Core.Logging.Log.Warn("Failed to parse disk XML: " + ex.Message);
+                    }
                 }
             }
             catch (XmlException ex)
@@ -408,10 +412,11 @@ namespace Telvonex.Net.Vapix.LocalStorage
                 return null;
             }
 
-            // Everything from the first '+' onward is dropped so the time is kept as written, not
-            // shifted. For example, "2020-01-01T10:00+02:00" is parsed as 10:00. A negative offset
-            // has no '+' and is not removed.
-            int index = text.IndexOf("+", System.StringComparison.Ordinal);
+            // Everything from the first '+' or '-' after the time starts is dropped so the time is
+            // kept as written, not shifted. For example, "2020-01-01T10:00+02:00" is parsed as 10:00.
+            // A negative offset such as "-05:00" is removed the same way.
+            int timeStart = text.IndexOf(':');
+            int index = timeStart < 0 ? text.IndexOf("+", System.StringComparison.Ordinal) : text.IndexOfAny(new[] { '+', '-' }, timeStart);
             string extractedLocalTime = index < 0 ? text : text.Substring(0, index);
 
             return ParseDateTime(extractedLocalTime, vapixResponse, System.Globalization.DateTimeStyles.None);

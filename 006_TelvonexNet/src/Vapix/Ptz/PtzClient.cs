@@ -437,7 +437,7 @@ namespace Telvonex.Net.Vapix.Ptz
         /// </summary>
         private void PtzRequestAsync(Telvonex.Vapix.VapixVideoSource device, System.Collections.Specialized.NameValueCollection cgiParameters, System.Action<System.Exception, bool, object> completedHandler, object userToken)
         {
-            // The handler receives this wrapper as its userState, not the caller's token.
+            // The handler receives the caller's token from this wrapper as its userState.
             var state = new UserState(completedHandler, userToken);
 
             // The continuation runs on completion whether the request succeeded or failed. A
@@ -446,7 +446,7 @@ namespace Telvonex.Net.Vapix.Ptz
                 .ContinueWith(t =>
                 {
                     // t.Exception is null on success, so the handler sees a null error.
-                    completedHandler(t.Exception, false, state);
+                    completedHandler(t.Exception, false, state.UserToken);
                 });
         }
 

@@ -32,9 +32,20 @@ namespace Telvonex.Net.Web
             // Any non-GET method gets 403 with an HTML message, whether or not the page exists.
             if (context.Request.HttpMethod != "GET")
             {
-                context.Response.StatusCode = 403;
+                try
+                {
+                    context.Response.StatusCode = 403;
 
-                SendErrorResponse("This web server only implements GET.");
+                    SendErrorResponse("This web server only implements GET.");
+                }
+                catch (IOException e)
+                {
+                    Log.Warn("Problem processing non-GET request {0}", e);
+                }
+                catch (HttpListenerException e)
+                {
+                    Log.Warn("Problem processing non-GET request {0}", e);
+                }
 
                 Log.Info("Sending 403 - server only implements GET.");
                 return;

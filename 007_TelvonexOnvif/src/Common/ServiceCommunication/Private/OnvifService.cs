@@ -73,13 +73,13 @@ namespace Telvonex.Onvif.Common.ServiceCommunication.Private
         
         private Task CallActionAsync(OnvifDevice device, Action<T> action, Uri url, IReadOnlyList<EndpointReferenceParameter> referenceParameters, TimeSpan sendTimeout, CancellationToken ct)
         {
-            // The action is wrapped as a function returning null so both paths share
-            // CallInternalAsync. That path must not hit the null check that raises "Response is
-            // missing".
+            // The action is wrapped as a function returning a placeholder object so both paths
+            // share CallInternalAsync. That path must not hit the null check that raises "Response
+            // is missing".
             Func<T, object?> callFunction = i =>
             {
                 action(i);
-                return null;
+                return new object();
             };
 
             return Task.Factory
@@ -113,8 +113,8 @@ namespace Telvonex.Onvif.Common.ServiceCommunication.Private
                     {
                         var returnValue = HandleClientCall(function, service);
                         Log.Debug($"Call to {url} success: {returnValue}");
-                        // A null result counts as an error response. The action path also returns
-                        // null from its wrapper, so it ends here too.
+                        // A null result counts as an error response. The action path returns a
+                        // placeholder object from its wrapper, so it does not end here.
                         return returnValue ?? throw new OnvifResponseException("Response is missing");
                     }
                 }

@@ -15,7 +15,7 @@ namespace Telvonex.Onvif.Events
         {
             // Without fault detail nodes both limits keep their defaults: null timeout and a
             // message limit of zero.
-            var nodes = fex?.Detail.Nodes.ToList();
+            var nodes = fex?.Detail?.Nodes?.ToList();
             if (nodes == null)
             {
                 return;

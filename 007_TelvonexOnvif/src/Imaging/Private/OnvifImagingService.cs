@@ -361,12 +361,11 @@ namespace Telvonex.Onvif.Imaging.Private
             return token;
         }
         /// <summary>
-        /// The Media service address is passed for imaging calls as well, so both share one
-        /// endpoint.
+        /// The Imaging service address is used for imaging calls.
         /// </summary>
         private Task<Uri> GetServiceUrlAsync(OnvifDevice device, CancellationToken ct)
         {
-            return onvifUrlService.GetServiceUrlAsync(device, ServiceType.Media, ct);
+            return onvifUrlService.GetServiceUrlAsync(device, ServiceType.Imaging, ct);
         }
     }
 }

@@ -94,7 +94,7 @@ namespace Telvonex.Onvif.Media
 
         public static VideoRateControl ToVideoRateControl(VideoRateLimit source)
         {
-            return new VideoRateControl
+            return source == null ? null : new VideoRateControl
             {
                 FrameRateLimit = (int)Math.Ceiling(source.FrameRateLimit),
                 EncodingInterval = source.EncodingInterval,

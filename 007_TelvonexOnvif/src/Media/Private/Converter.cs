@@ -98,8 +98,8 @@ namespace Telvonex.Onvif.Media.Private
     }
 
     /// <summary>
-    /// Null means the device offers no MPEG-4 options. The supported profile list is not
-    /// null-checked, and one unknown profile fails the whole conversion.
+    /// Null means the device offers no MPEG-4 options. A missing supported profile list yields
+    /// null, and one unknown profile fails the whole conversion.
     /// </summary>
     public static Mpeg4Options ToMpeg4Options(Telvonex.Onvif.Api.Mpeg4Options source)
     {
@@ -107,7 +107,7 @@ namespace Telvonex.Onvif.Media.Private
       {
         return new Mpeg4Options(ToIntRange(source.EncodingIntervalRange), ToIntRange(source.FrameRateRange),
           ToIntRange(source.GovLengthRange),
-          source.Mpeg4ProfilesSupported.Select(ToMpeg4Profile).ToArray(), ToVideoResolutions(source.ResolutionsAvailable));
+          source.Mpeg4ProfilesSupported?.Select(ToMpeg4Profile).ToArray(), ToVideoResolutions(source.ResolutionsAvailable));
       }
       return null;
     }
@@ -173,7 +173,7 @@ namespace Telvonex.Onvif.Media.Private
     }
 
     /// <summary>
-    /// Unlike the MPEG-4 converter, a missing supported-profile list yields null here rather than
+    /// As in the MPEG-4 converter, a missing supported-profile list yields null here rather than
     /// throwing.
     /// </summary>
     public static H264Options ToH264Options(Telvonex.Onvif.Api.H264Options source)

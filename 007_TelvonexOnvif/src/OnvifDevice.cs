@@ -80,7 +80,7 @@ namespace Telvonex.Onvif
                             CultureInfo.InvariantCulture,
                             "{0}://{1}:{2}/",
                             Uri.UriSchemeHttps,
-                            this.Address,
+                            FormatHost(this.Address),
                             this.Port));
                 }
 
@@ -89,9 +89,22 @@ namespace Telvonex.Onvif
                         CultureInfo.InvariantCulture,
                         "{0}://{1}:{2}/",
                         Uri.UriSchemeHttp,
-                        this.Address,
+                        FormatHost(this.Address),
                         this.Port));
             }
+        }
+
+        /// <summary>
+        /// Encloses an IPv6 literal in square brackets for use as a URI host.
+        /// </summary>
+        private static string FormatHost(string address)
+        {
+            if (address != null && address.Contains(":") && !address.StartsWith("[", StringComparison.Ordinal))
+            {
+                return "[" + address + "]";
+            }
+
+            return address;
         }
 
         /// <inheritdoc/>

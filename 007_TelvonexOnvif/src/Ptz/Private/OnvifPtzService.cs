@@ -278,9 +278,13 @@ namespace Telvonex.Onvif.Ptz.Private
 
             if (profiles.Count != 0)
             {
-                // The first profile that has a PTZ configuration is used; if none has one, profile
-                // is null and a null profile id is passed on.
+                // The first profile that has a PTZ configuration is used; if none has one, no move
+                // is sent.
                 var profile = profiles.FirstOrDefault(x => x.PtzConfiguration != null);
+                if (profile == null)
+                {
+                    return;
+                }
                 Log.Info(
                     "Sending Absolute PTZ Move coordinates: " +
                     "Pan to {0}, Tilt to {1}, Zoom to {2}, Pan-Tilt Speed to {3}, Zoom Speed to {4}",

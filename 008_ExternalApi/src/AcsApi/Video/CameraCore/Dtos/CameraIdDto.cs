@@ -17,10 +17,9 @@ namespace ExternalApi.AcsApi.Video.CameraCore.Dtos
         public override bool Equals(object obj) => Equals(obj as CameraIdDto);
 
         /// <summary>
-        /// Uses the case-sensitive string hash, so ids that differ only in case can hash apart
-        /// despite being equal.
+        /// Uses a case-insensitive string hash, so ids that differ only in case hash alike.
         /// </summary>
-        public override int GetHashCode() => Id?.GetHashCode() ?? 0;
+        public override int GetHashCode() => Id == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Id);
 
         protected bool Equals(CameraIdDto other) => other != null && string.Equals(Id, other.Id, StringComparison.OrdinalIgnoreCase);
     }

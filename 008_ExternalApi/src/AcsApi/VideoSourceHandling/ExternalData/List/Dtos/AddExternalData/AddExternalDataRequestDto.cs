@@ -61,7 +61,7 @@ namespace ExternalApi.AcsApi.VideoSourceHandling.ExternalData.List.Dtos.AddExter
 
         private static ExternalDataFieldValueDto ConvertToExternalDataFieldValueDto(object value)
         {
-            // A null value stays null; strings become Text and doubles become Number.
+            // A null value stays null; strings and booleans become Text, doubles and longs become Number.
             switch (value)
             {
                 case null:
@@ -69,7 +69,10 @@ namespace ExternalApi.AcsApi.VideoSourceHandling.ExternalData.List.Dtos.AddExter
                 case string _:
                     return new ExternalDataFieldValueDto(ExternalDataFieldValueTypeDto.Text, value.ToString());
                 case double _:
+                case long _:
                     return new ExternalDataFieldValueDto(ExternalDataFieldValueTypeDto.Number, value.ToString());
+                case bool b:
+                    return new ExternalDataFieldValueDto(ExternalDataFieldValueTypeDto.Text, b ? "true" : "false");
                 default:
                     // Any other value is treated as JSON text describing a typed field, such as a
                     // link object.

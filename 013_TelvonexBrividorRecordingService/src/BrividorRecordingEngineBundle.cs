@@ -26,16 +26,17 @@ namespace Telvonex.BrividorRecordingService
             NativeMethods.SetConsoleCtrlHandler(ctrlHandler, true);
             recordingEngineService.Start(false);
 
-            // Polled every five seconds, so a stop request or service completion can take up to
-            // that long to act on.
+            // Polled every five seconds, so service completion can take up to that long to act
+            // on; a stop request wakes the loop at once.
             while (!userRequestExit && !recordingEngineService.IsDone())
             {
                 Console.WriteLine("{0}, Running...", DateTime.Now);
-                Thread.Sleep(5000);
+                exitRequested.WaitOne(5000);
             }
 
             // Reached on both user exit and service completion.
             recordingEngineService.Stop(false);
+            serviceStopped.Set();
             Console.WriteLine("Stopped");
         }
 
@@ -53,6 +54,10 @@ namespace Telvonex.BrividorRecordingService
         }
 
         static bool userRequestExit;
+
+        static readonly ManualResetEvent exitRequested = new ManualResetEvent(false);
+
+        static readonly ManualResetEvent serviceStopped = new ManualResetEvent(false);
 
         /// <summary>
         /// Held in a static field so the delegate outlives the native registration; a collected
@@ -87,6 +92,14 @@ namespace Telvonex.BrividorRecordingService
                     Console.WriteLine("User is logging off");
                     break;
 
+            }
+
+            exitRequested.Set();
+            if (ctrlType == CtrlTypes.CtrlCloseEvent || ctrlType == CtrlTypes.CtrlLogoffEvent
+                || ctrlType == CtrlTypes.CtrlShutdownEvent)
+            {
+                // The process ends once this returns, so hold it until the service has stopped.
+                serviceStopped.WaitOne();
             }
 
             // Returning true marks the event handled, so Ctrl+C and Ctrl+Break do not kill the

@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Security.Cryptography.X509Certificates;
 
 namespace ClientService.Private
@@ -17,6 +18,12 @@ namespace ClientService.Private
             catch (Exception e) when (e.IsNotFatal())
             {
                 EventLogWriter.Warn("No digital signature found " + e.Message);
+                return false;
+            }
+
+            if (!IsFileIntegrityValid(filePath))
+            {
+                EventLogWriter.Warn("Digital signature does not match file content");
                 return false;
             }
 
@@ -85,6 +92,62 @@ namespace ClientService.Private
 
             EventLogWriter.Warn("Chain Not Valid (certificate is probably self-signed or no longer valid)");
             return false;
+        }
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        private struct WinTrustFileInfo
+        {
+            public uint CbStruct;
+            public string FilePath;
+            public IntPtr File;
+            public IntPtr KnownSubject;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct WinTrustData
+        {
+            public uint CbStruct;
+            public IntPtr PolicyCallbackData;
+            public IntPtr SipClientData;
+            public uint UiChoice;
+            public uint RevocationChecks;
+            public uint UnionChoice;
+            public IntPtr FileInfo;
+            public uint StateAction;
+            public IntPtr StateData;
+            public IntPtr UrlReference;
+            public uint ProvFlags;
+            public uint UiContext;
+        }
+
+        [DllImport("wintrust.dll", CharSet = CharSet.Unicode)]
+        private static extern int WinVerifyTrust(IntPtr hwnd, ref Guid pgActionId, ref WinTrustData pWvtData);
+
+        private static bool IsFileIntegrityValid(string filePath)
+        {
+            var fileInfo = new WinTrustFileInfo { CbStruct = (uint)Marshal.SizeOf(typeof(WinTrustFileInfo)), FilePath = filePath };
+            var fileInfoPtr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(WinTrustFileInfo)));
+            Marshal.StructureToPtr(fileInfo, fileInfoPtr, false);
+            try
+            {
+                // UI none, revocation none, file union choice, no revocation check by provider
+                var data = new WinTrustData
+                {
+                    CbStruct = (uint)Marshal.SizeOf(typeof(WinTrustData)),
+                    UiChoice = 2,
+                    RevocationChecks = 0,
+                    UnionChoice = 1,
+                    FileInfo = fileInfoPtr,
+                    ProvFlags = 0x10
+                };
+                var action = new Guid("00AAC56B-CD44-11d0-8CC2-00C04FC295EE");
+                return WinVerifyTrust(IntPtr.Zero, ref action, ref data) == 0;
+            }
+            finally
+            {
+                Marshal.DestroyStructure(fileInfoPtr, typeof(WinTrustFileInfo));
+                Marshal.FreeHGlobal(fileInfoPtr);
+            }
         }
 
         private static readonly string TrustedPublisher = "CN=Example Publisher Ltd, O=Example Publisher Ltd, L=Exampleville, C=SE";

@@ -3,6 +3,7 @@ namespace ClientService.Private
     using System;
     using System.Diagnostics;
     using System.Globalization;
+    using System.IO;
 
     internal static class InstallHandler
     {
@@ -27,18 +28,26 @@ namespace ClientService.Private
                 var useUac = parts.Length > 3 && bool.TryParse(parts[3], out bool parsedUseUac) ? parsedUseUac : false;
 #pragma warning restore CA1806 // Do not ignore method results
 
-                if (shouldVerifyFile && !FileSignature.IsValidSignature(filePath))
+                using (var verifiedFile = shouldVerifyFile ? new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read) : null)
                 {
-                    return MessageCodes.ErrorSignatureResponse + "Signature failed to be verified " + filePath;
-                }
+                    if (shouldVerifyFile && !FileSignature.IsValidSignature(filePath))
+                    {
+                        return MessageCodes.ErrorSignatureResponse + "Signature failed to be verified " + filePath;
+                    }
 
-                if (isMsi)
-                {
-                    arguments = string.Format(CultureInfo.InvariantCulture, arguments, filePath);
-                    filePath = MsiExec;
-                }
+                    if (isMsi)
+                    {
+                        if (shouldVerifyFile && arguments.IndexOf("{0}", StringComparison.Ordinal) < 0)
+                        {
+                            return MessageCodes.ErrorSignatureResponse + "Install arguments do not reference " + filePath;
+                        }
 
-                return RunProcess(filePath, arguments, useUac);
+                        arguments = string.Format(CultureInfo.InvariantCulture, arguments, filePath);
+                        filePath = MsiExec;
+                    }
+
+                    return RunProcess(filePath, arguments, useUac);
+                }
             }
             catch (Exception e) when (e.IsNotFatal())
             {

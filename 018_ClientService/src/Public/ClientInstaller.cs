@@ -12,7 +12,11 @@ namespace ClientService.Public
         {
             var response = "INSTALL: " + filePath + ";" + arguments + ";" + isMsi;
             Log.Debug("Request: " + response);
-            FileSignature.IsValidSignature(filePath);
+            if (!FileSignature.IsValidSignature(filePath))
+            {
+                Log.Warn("File signature is not valid: " + filePath);
+                throw new InvalidOperationException("File signature is not valid: " + filePath);
+            }
 
             CheckServiceStatus();
 

@@ -112,11 +112,15 @@ namespace Telvonex.ImageEnhancer.Algorithms
 
         /// <summary>
         /// Standard equalization: (cdf[v] - cdf[min]) / (count - cdf[min]) * 255. Example:
-        /// cdf[v]=600, cdf[min]=100, count=1100 gives 500/1000*255 = 127.5, rounded to 128. Divides
-        /// by zero when every pixel has the same value.
+        /// cdf[v]=600, cdf[min]=100, count=1100 gives 500/1000*255 = 127.5, rounded to 128. A channel
+        /// with the same value in every pixel keeps its value.
         /// </summary>
         public static byte TransformValue(int value, int[] equalization, int minValue, int pixelCount)
         {
+            if (pixelCount == equalization[minValue])
+            {
+                return (byte)value;
+            }
             var transformValue = (double)(equalization[value] - equalization[minValue]) / (pixelCount - equalization[minValue]) * 255;
             return (byte)Math.Round(transformValue);
         }
@@ -127,6 +131,10 @@ namespace Telvonex.ImageEnhancer.Algorithms
         /// </summary>
         public static byte TransformValue(int value, int[] equalization, int minValue, int pixelCount, double level)
         {
+            if (pixelCount == equalization[minValue])
+            {
+                return (byte)value;
+            }
             var transformValue = (double)(equalization[value] - equalization[minValue]) / (pixelCount - equalization[minValue]) * 255;
             // Levels outside 0..1 can push the result past 0..255, and the byte cast then does not
             // clamp it.

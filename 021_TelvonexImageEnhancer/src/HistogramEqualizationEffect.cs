@@ -137,15 +137,20 @@ namespace Telvonex.ImageEnhancer
         public BitmapSource GetSnapshot()
         {
             var data = GetImageData(Source, false, 0);
-            // The table is computed here only when the constructor never built one because the
-            // source was empty.
-            if (equalization.BlueEqualization == null)
+            // The table is computed here from the full-resolution data when the constructor never
+            // built one because the source was empty, or when the stored one came from a subsample.
+            var snapshotEqualization = this.equalization;
+            if (snapshotEqualization.BlueEqualization == null || IsSubsample)
             {
                 var histogram = HistogramEqualization.CreateHistogram(data);
-                this.equalization = HistogramEqualization.CreateEqualization(histogram);
+                snapshotEqualization = HistogramEqualization.CreateEqualization(histogram);
+                if (this.equalization.BlueEqualization == null)
+                {
+                    this.equalization = snapshotEqualization;
+                }
             }
 
-            HistogramEqualization.TransformRawData(data, this.equalization, Level);
+            HistogramEqualization.TransformRawData(data, snapshotEqualization, Level);
             return CreateBitmap(data);
         }
 
@@ -239,7 +244,7 @@ namespace Telvonex.ImageEnhancer
             var image = sender as Image;
             if (image != null)
             {
-                updateTimer.IsEnabled = image.IsVisible;
+                updateTimer.IsEnabled = image.IsVisible && Source.Width > 0 && Source.Height > 0;
             }
         }
 

@@ -38,6 +38,8 @@ internal partial class App : Application {
 	/// </summary>
 	private void OnExit(object sender, ExitEventArgs e) {
 		ApplicationService.StopOnUIThread();
-		_ = Task.Run(() => ApplicationService.StopAsync()).CrashOnFaulted();
+		var stopTask = Task.Run(() => ApplicationService.StopAsync());
+		_ = stopTask.CrashOnFaulted();
+		stopTask.ContinueWith(_ => { }, TaskScheduler.Default).Wait();
 	}
 }

@@ -40,9 +40,8 @@ namespace DeviceCommunication.Service.SessionInitiationProtocol
             }
             
             SipConfigurationData? sipConfigurationData = null;
-            // Only NotSupportedException and JsonException are caught. A reply that parses to null
-            // makes the null-forgiving dereference throw NullReferenceException, which is not
-            // caught here.
+            // A reply that cannot be parsed, or that parses to null or lacks parts, is logged and
+            // leaves the configuration unset.
             try
             {
                 sipConfigurationData =
@@ -51,6 +50,14 @@ namespace DeviceCommunication.Service.SessionInitiationProtocol
                             response.Body)!.SipConfiguration);
             }
             catch (NotSupportedException ex)
+            {
+                Log.Error($"Failed to parse SIP configuration for device at {deviceConnectInfo.Address}\r\n{ex}");
+            }
+            catch (NullReferenceException ex)
+            {
+                Log.Error($"Failed to parse SIP configuration for device at {deviceConnectInfo.Address}\r\n{ex}");
+            }
+            catch (ArgumentNullException ex)
             {
                 Log.Error($"Failed to parse SIP configuration for device at {deviceConnectInfo.Address}\r\n{ex}");
             }
@@ -98,8 +105,8 @@ namespace DeviceCommunication.Service.SessionInitiationProtocol
             try
             {
                 sipAccounts = JsonSerializer.Deserialize<GetSipAccountsResponseJson>(
-                        response.Body)!
-                    .SipAccountJson.Select(x => SipDataConverters.ToSipAccountData(x)).ToList();
+                        response.Body)
+                    ?.SipAccountJson?.Select(x => SipDataConverters.ToSipAccountData(x)).ToList();
             }
             catch (NotSupportedException ex)
             {

@@ -322,9 +322,9 @@ namespace SetupActions
             }
             var oldInstallPath = args[1].Replace("\"", string.Empty, StringComparison.Ordinal);
             var newPath = args[2].Replace("\"", string.Empty, StringComparison.Ordinal);
-            // Comparison is ordinal and case-sensitive, so the same folder written with different
-            // casing or a trailing slash is treated as different and deleted.
-            if (string.Equals(oldInstallPath, newPath, StringComparison.Ordinal))
+            // Comparison ignores case and trailing separators, so the same folder written with
+            // different casing or a trailing slash is treated as the same and kept.
+            if (string.Equals(oldInstallPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar), newPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar), StringComparison.OrdinalIgnoreCase))
             {
                 Log.Info("Old installation path is the same as the new one.");
                 return 0;

@@ -289,6 +289,7 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.CameraStation
                     throw CameraStationFaultException.UnauthorizedAccess(e.Message);
                 }
                 var candidateVo = GetCameraVO(session, SourceToken);
+                ThrowIfInaccessible(candidateVo);
                 candidate = new ValueObjectReference<CameraVO> (candidateVo);
             }
 
@@ -483,7 +484,8 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.CameraStation
             var removeResult = cameraManagementService.RemoveCamerasAsync(removeRequests, CancellationToken.None).Result.Single();
             if (removeResult.ResultCode != RemoveCameraResultCode.Ok)
             {
-                return;
+                Log.Warn("Failed to remove camera {0}, error code: {1}", camera.Id, removeResult.ResultCode);
+                throw CameraStationFaultException.CameraConfigurationError("Failed to delete camera.");
             }
             var cameraName = string.IsNullOrEmpty(removeResult.Camera.Name) ? removeResult.Camera.CameraId.ToString() : removeResult.Camera.Name;
             loggerService.AddAuditAsync(remoteSession, DetailedLogType.DeleteCamera, LogCategoryType.Action, LogKey.Parameter0, cameraName).FailOnFaulted();

@@ -162,9 +162,9 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.CameraStation
                     }
                 }
                 
-                if (Skip > 0 && Skip <= ports.Count)
+                if (Skip > 0)
                 {
-                    for (var index = 0; index < Skip; index++)
+                    for (var index = 0; index < Skip && ports.Count > 0; index++)
                     {
                         ports.RemoveAt(0);
                     }

@@ -128,9 +128,10 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.CameraStation
                 throw CameraStationFaultException.InternalDeviceError(e.Message);
             }
 
-            if (Skip > 0 && Skip <= alarms.Count)
+            var total = alarms.Count;
+            if (Skip > 0)
             {
-                for (var index = 0; index < Skip; index++)
+                for (var index = 0; index < Skip && alarms.Count > 0; index++)
                 {
                     alarms.RemoveAt(0);
                 }
@@ -145,9 +146,9 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.CameraStation
             }
 
             list.AlarmInformation = alarms.ToArray();
-            list.Total = list.AlarmInformation.Length;
-            list.Taken = list.Total;
-            list.Skipped = Skip >= 0 ? Skip : 0;
+            list.Total = total;
+            list.Taken = list.AlarmInformation.Length;
+            list.Skipped = Skip >= 0 ? Math.Min(Skip, total) : 0;
 
             return list;
         }
@@ -160,7 +161,7 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.CameraStation
             var remoteSession = GetCurrentSessionInfoOrThrow();
             try
             {
-                AlarmService.AcknowledgeAlarmsAsync(remoteSession, alarmIds);
+                AlarmService.AcknowledgeAlarmsAsync(remoteSession, alarmIds).GetAwaiter().GetResult();
             }
             catch (Exception e) when (e.IsNotFatal())
             {

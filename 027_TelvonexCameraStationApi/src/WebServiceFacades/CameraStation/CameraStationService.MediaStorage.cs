@@ -203,8 +203,8 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.CameraStation
                     }
                     else if (Take <= databaseBookmarksList.Count)
                     {
-                        bookmarks = databaseBookmarksList.ToList();
-                        csBookmarkList.Skipped = 0;
+                        bookmarks = databaseBookmarksList.Skip(Skip).Take(Take).ToList();
+                        csBookmarkList.Skipped = Skip >= 0 ? Skip : 0;
                     }
                     else if (Skip > databaseBookmarksList.Count)
                     {

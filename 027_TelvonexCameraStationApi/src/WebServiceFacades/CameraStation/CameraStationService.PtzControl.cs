@@ -67,7 +67,7 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.CameraStation
 
             try
             {
-                PtzService.GoToPresetAsync(cameraId, Preset, CancellationToken.None).Wait();
+                PtzService.GoToPresetAsync(cameraId, Preset, CancellationToken.None).GetAwaiter().GetResult();
             }
             catch (Telvonex.Net.Vapix.VapixApiException e)
             {

@@ -166,7 +166,7 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.Common {
 				100 - sequenceVO.RecordedMediaConfiguration.VideoCompression;
 			attributes.VideoAttributes = new VideoAttributes {
 				Framerate = sequenceVO.RecordedMediaConfiguration.TargetFrameRate,
-				Quality = Convert.ToSingle(videoQuality < 100 ? 0 : videoQuality),
+				Quality = Convert.ToSingle(videoQuality < 0 ? 0 : videoQuality),
 				Encoding = VideoEncodingMapping(sequenceVO.RecordedMediaConfiguration.VideoFormat)
 			};
 			attributes.AudioAttributes = new AudioAttributes {

@@ -130,6 +130,11 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.Storage
                     throw CameraStationFaultException.InternalDeviceError("Duration has wrong format: "+ Duration);
                 }
 
+                if (duration < TimeSpan.Zero)
+                {
+                    throw CameraStationFaultException.InternalDeviceError("Duration has wrong format: "+ Duration);
+                }
+
                 var name = string.IsNullOrEmpty(cameraVO.Name)
                     ? cameraVO.Id.ToString(CultureInfo.InvariantCulture)
                     : cameraVO.Name;
@@ -242,7 +247,14 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.Storage
         {
             Log.Debug("Stop external recording; sleep for {0}", duration.ToString());
             // Blocks a dedicated thread for the whole duration.
-            Thread.Sleep(duration);
+            var maxStep = TimeSpan.FromMilliseconds(int.MaxValue);
+            var remaining = duration;
+            while (remaining > TimeSpan.Zero)
+            {
+                var step = remaining > maxStep ? maxStep : remaining;
+                Thread.Sleep(step);
+                remaining -= step;
+            }
 
             try
             {

@@ -35,7 +35,7 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.Storage
     [Transient]
     [ServiceBehavior(
         Name = "Storage",
-        IncludeExceptionDetailInFaults = true,
+        IncludeExceptionDetailInFaults = false,
         Namespace = "http://www.telvonex.com/webservice",
         InstanceContextMode = InstanceContextMode.PerCall
         )]

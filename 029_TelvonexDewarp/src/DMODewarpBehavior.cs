@@ -34,6 +34,8 @@ namespace Telvonex.Dewarp
 
         private bool isAnimatingEffectLevel;
         private bool hasOpened;
+        private AnimationClock effectLevelClock;
+        private AnimationClock ptzClock;
 
         private static readonly DependencyProperty PTZPositionProperty
             = DependencyProperty.Register("PTZPosition", typeof (Vector3D), typeof (DMODewarpBehavior),
@@ -300,7 +302,8 @@ namespace Telvonex.Dewarp
         {
             isAnimatingEffectLevel = true;
             dewarpingService.IsDewarpEnabled = true; // Start dewarp immediately, so we can get a video frame with dewarp on.
-            BeginAnimation(EffectLevelProperty, DewarpOnAnimation);
+            effectLevelClock = DewarpOnAnimation.CreateClock();
+            ApplyAnimationClock(EffectLevelProperty, effectLevelClock);
         }
 
         private void StartDewarpOffAnimation()
@@ -309,19 +312,23 @@ namespace Telvonex.Dewarp
             // Stops any running PTZ animation so it cannot move the view while the effect fades
             // out.
             BeginAnimation(PTZPositionProperty, null);
-            BeginAnimation(EffectLevelProperty, DewarpOffAnimation);
+            ptzClock = null;
+            effectLevelClock = DewarpOffAnimation.CreateClock();
+            ApplyAnimationClock(EffectLevelProperty, effectLevelClock);
         }
 
         private void StartPTZAnimation(double pan, double tilt, double fieldOfView)
         {
             ConfigurePTZAnimation(new Vector3D(pan, tilt, fieldOfView));
-            BeginAnimation(PTZPositionProperty, PTZAnimation);
+            ptzClock = PTZAnimation.CreateClock();
+            ApplyAnimationClock(PTZPositionProperty, ptzClock);
         }
         
         private void OnEffectLevelAnimationCompleted(object sender, EventArgs e)
         {
             // Values are compared exactly against the animation end points; only a fully completed
             // fade changes the enabled state or DewarpData.
+            if (sender == null || sender != effectLevelClock) return;
             isAnimatingEffectLevel = false;
             var animatedEffectLevel = (double) GetValue(EffectLevelProperty);
 
@@ -344,6 +351,7 @@ namespace Telvonex.Dewarp
         /// </summary>
         private void OnPTZAnimationCompleted(object sender, EventArgs e)
         {
+            if (sender == null || sender != ptzClock) return;
             CreateDewarpData();
         }
 

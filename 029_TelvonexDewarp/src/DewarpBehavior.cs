@@ -339,7 +339,12 @@ namespace Telvonex.Dewarp
         private static void DisableKeyboardCapturingPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var disableKeyboardCapturing = (bool)e.NewValue;
-            ((DewarpBehavior)d).ToggleKeyboardCapturing(disableKeyboardCapturing);
+            var behavior = (DewarpBehavior)d;
+            // Before attachment there is no element yet; OnLoaded applies the setting later.
+            if (behavior.ElementToDewarp != null)
+            {
+                behavior.ToggleKeyboardCapturing(disableKeyboardCapturing);
+            }
         }
 
         private void ToggleKeyboardCapturing(bool isDisabled)

@@ -101,6 +101,7 @@ namespace Telvonex.Dewarp.Private
             // applied without animation. A real rotation of exactly zero is also treated this way.
             if (this.RotationData == default(Vector3D))
             {
+                this.BeginAnimation(RotationDataProperty, null);
                 this.SetValue(RotationDataProperty, newDewarpData.RotationData);
             }
             else

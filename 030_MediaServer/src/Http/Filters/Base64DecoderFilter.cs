@@ -63,10 +63,10 @@ namespace MediaServer.Http.Filters
             while (offsetCopy < remaining)
             {
                 int read = this.input.Read(base64Buffer, offsetCopy, remaining - offsetCopy);
-                // End of input discards any characters already collected and reports zero bytes.
+                // End of input stops collecting; the characters gathered so far are decoded.
                 if (read == 0)
                 {
-                    return 0;
+                    break;
                 }
 
                 read = RemoveNewLineCharacters(base64Buffer, offsetCopy, read);

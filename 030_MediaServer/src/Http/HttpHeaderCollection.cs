@@ -13,7 +13,7 @@ namespace MediaServer.Http
         /// <summary>    
         /// The headers collection.
         /// </summary>
-        private readonly OrderedDictionary headers = new OrderedDictionary();
+        private readonly OrderedDictionary headers = new OrderedDictionary(StringComparer.OrdinalIgnoreCase);
 
         
         /// <summary>

@@ -129,6 +129,7 @@ namespace MediaServer.Http
             catch (SocketException ex)
             {
                 Log.Warn("Failed to accept rtsp over http client connection: {0}", ex);
+                listener.BeginAccept(this.ClientConnected, listener);
                 return;
             }
             catch (ObjectDisposedException)
@@ -165,20 +166,20 @@ namespace MediaServer.Http
             catch (System.IO.IOException)
             {
                 Log.Warn("Media stream connection timed out");
-                // The constructor threw, so request is always null here and nothing is closed.
-                request?.Close();
+                // The constructor threw, so request is always null here; the socket is closed directly.
+                workerSocket.Close();
                 return;
             }
             catch (TimeoutException)
             {
                 Log.Warn("Accumulated time for reading line timed out");
-                request?.Close();
+                workerSocket.Close();
                 return;
             }
             catch (FormatException)
             {
                 Log.Warn("Not Http call");
-                request?.Close();
+                workerSocket.Close();
                 return;
             }
 
@@ -195,7 +196,14 @@ namespace MediaServer.Http
                 catch (Exception ex) when (ex.IsNotFatal())
                 {
                     Log.Warn($"Failed to handle request with path: {request.Path}. Message: {ex.Message}");
-                    SendErrorResponse(request);
+                    try
+                    {
+                        SendErrorResponse(request);
+                    }
+                    catch (Exception sendEx) when (sendEx.IsNotFatal())
+                    {
+                        Log.Warn("Failed to send error response: {0}", sendEx.Message);
+                    }
                 }
             }
             else

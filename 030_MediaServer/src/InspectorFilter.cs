@@ -26,6 +26,7 @@ namespace MediaServer
         private string friendlyName = string.Empty;
         private static string outputFileName = @"c:\RtspLog.txt";
         private static MyFileStream fs = null;
+        private static int instanceCount = 0;
 
         /// <summary>
         /// The first filter created deletes any earlier log file and opens a fresh one; later
@@ -35,6 +36,7 @@ namespace MediaServer
         {
             lock (SyncRoot)
             {
+                instanceCount++;
                 if (fs == null)
                 {
                     File.Delete(outputFileName);
@@ -50,6 +52,7 @@ namespace MediaServer
         {
             lock (SyncRoot)
             {
+                instanceCount++;
                 if (fs == null)
                 {
                     File.Delete(outputFileName);
@@ -62,14 +65,14 @@ namespace MediaServer
         }
 
         /// <summary>
-        /// Finalizing any one filter closes the shared stream for all of them; the next constructor
+        /// Finalizing the last remaining filter closes the shared stream; the next constructor
         /// or object Log call reopens it and deletes the file again.
         /// </summary>
         ~InspectorFilter()
         {
             lock (SyncRoot)
             {
-                if (fs != null)
+                if (--instanceCount == 0 && fs != null)
                 {
                     fs.Close();
                     fs = null;
@@ -115,17 +118,19 @@ namespace MediaServer
         }
 
         /// <summary>
-        /// The log step runs after the wrapped read and uses the whole buffer, not just the result
-        /// bytes that were read.
+        /// The log step runs after the wrapped read and uses only the result bytes that were read
+        /// at the given offset.
         /// </summary>
         public int Read(byte[] buffer, int offset, int length)
         {
             int result = input.Read(buffer, offset, length);
+            var chunk = new byte[Math.Max(0, result)];
+            Array.Copy(buffer, offset, chunk, 0, chunk.Length);
             lock (SyncRoot)
             {
                 // A leading '$' marks an RTSP interleaved frame; bytes 2 and 3 hold its big-endian
                 // payload length, e.g. 0x01 0x2C gives 300.
-                interleavedData = buffer.Length > 1 && buffer[0] == '$';
+                interleavedData = chunk.Length > 1 && chunk[0] == '$';
 
 
                 // Interleaved frames always get their own header; text only gets one when the name
@@ -140,9 +145,9 @@ namespace MediaServer
                 {
                     if (interleavedData)
                     {
-                        if (buffer.Length > 3)
+                        if (chunk.Length > 3)
                         {
-                            int length_ = (buffer[2] << 8) | buffer[3];
+                            int length_ = (chunk[2] << 8) | chunk[3];
                             fs.Write(string.Format(CultureInfo.InvariantCulture, "Interleaved Data Length: {0}\r\n",
                                 length_));
                         }
@@ -154,12 +159,12 @@ namespace MediaServer
 
                     // Binary frames are logged as hex and capped at 100 bytes so video payloads do
                     // not flood the file.
-                    fs.Write(ToHexString(buffer, Math.Min(MAX_INTERLEAVED_PACKAGE_LOG_SIZE, buffer.Length)));
+                    fs.Write(ToHexString(chunk, Math.Min(MAX_INTERLEAVED_PACKAGE_LOG_SIZE, chunk.Length)));
                 }
                 else
                 {
                     // Text traffic is written raw, as it would appear on the wire.
-                    fs.Write(buffer, 0, buffer.Length);
+                    fs.Write(chunk, 0, chunk.Length);
                 }
 
                 fs.Flush();

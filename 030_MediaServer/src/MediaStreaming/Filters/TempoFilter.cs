@@ -84,7 +84,17 @@ namespace MediaServer.MediaStreaming.Filters
 
             set
             {
-                this.speed = Math.Max(0.01, value);
+                lock (this.syncRoot)
+                {
+                    if (this.filterState == FilterState.Running && this.startTime != DateTime.MinValue)
+                    {
+                        var now = DateTime.UtcNow;
+                        this.firstFrameTimeStamp += TimeSpan.FromMilliseconds((now - this.startTime).TotalMilliseconds * this.speed);
+                        this.startTime = now;
+                    }
+
+                    this.speed = Math.Max(0.01, value);
+                }
             }
         }
 

@@ -121,8 +121,12 @@ namespace MediaServer.MediaStreaming.MjpegOverHttp
                 return;
             }
 
-            // Only the flag is set; the filter thread is not stopped here, so callers must call
-            // Stop before Dispose.
+            // The filter thread is interrupted here, so disposing also ends streaming.
+            if (disposing && this.filterThread != null)
+            {
+                this.filterThread.Interrupt();
+            }
+
             this.disposed = true;
         }
 

@@ -71,14 +71,14 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
         }
 
         /// <summary>
-        /// Throws if called before SetupFilters has created the parser; PreparePlay guards against
-        /// missing audio information, but this getter does not.
+        /// Throws if called before SetupFilters has created the parser; like PreparePlay, it
+        /// returns 0 when audio information is missing.
         /// </summary>
         public override uint AudioSampleFrequency
         {
             get
             {
-                return this.headerFrameParser.AudioInformation.SampleFrequency;
+                return this.headerFrameParser.AudioInformation == null ? (uint)0 : this.headerFrameParser.AudioInformation.SampleFrequency;
             }
         }
 

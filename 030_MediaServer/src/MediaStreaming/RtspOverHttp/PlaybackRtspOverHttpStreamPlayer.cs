@@ -170,7 +170,12 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
             }
             catch (Exception ex) when (ex.IsNotFatal())
             {
-                Log.Debug($"Could not start playback for {recordingId}");
+                Log.Warn($"Could not start playback for {recordingId}: {ex.Message}");
+                hasErrorOccurred = true;
+                if (!isGettingSdpData)
+                {
+                    SendByePacket();
+                }
             }
         }
 
@@ -238,6 +243,11 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
             // playback.
             isGettingSdpData = true;
             Start();
+            if (hasErrorOccurred)
+            {
+                isGettingSdpData = false;
+                return null;
+            }
 
             try
             {
@@ -261,9 +271,9 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
             splitter.AddOutput(MajorFormat.Audio, mediaFrameOutput);
             splitter.AddOutput(MajorFormat.Video, mediaFrameOutput);
 
-            // The session duration comes from recordingStopTime, which is NoStopTime for a
-            // recording still in progress.
-            sessionDescription = SdpDescriptionBuilder.BuildSdpSessionDescription(serverAddress, recordingStopTime - recordingStartTime);
+            // The session duration comes from MaxStopTime, which for a recording still in
+            // progress is measured up to the time the player was created.
+            sessionDescription = SdpDescriptionBuilder.BuildSdpSessionDescription(serverAddress, TimeSpan.FromSeconds(MaxStopTime));
             sessionDescription.SessionName = "Playback Media Presentation";
             sessionDescription.AddMediaDescription(headerFrameParser.BuildVideoDescription());
             if (hasAudioAccess)

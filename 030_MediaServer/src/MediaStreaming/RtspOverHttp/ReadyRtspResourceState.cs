@@ -87,7 +87,7 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
                 }
 
                 rtspResponse.Headers.Range = "npt=" + rangeHeader;
-                rtspResponse.Headers.Add("RTP-Info", this.BuildRtpInfo(startTime.GetValueOrDefault(), request));
+                rtspResponse.Headers.Add("RTP-Info", this.BuildRtpInfo(this.StateObject.MediaFrameStreamPlayer.StartTime, request));
                 this.SetPull(request);
                 this.SetSpeed(request);
                 // The OK response is queued before the player starts, so the client sees the reply

@@ -60,8 +60,8 @@ namespace MediaServer.RtpJpeg
 
         /// <summary>
         /// Walks the markers up to SOS and leaves offset at the start of the scan data. SOF sets
-        /// the size and type; DQT collects tables. Unknown markers skip only their two marker
-        /// bytes.
+        /// the size and type; DQT collects tables. Other markers skip their whole segment;
+        /// markers without a length field skip nothing more, and EOI skips two bytes.
         /// </summary>
         private void ParseJpegHeaderAndReadQuantTables(byte[] jpegImage,
                                                        ref int offset, 
@@ -105,7 +105,10 @@ namespace MediaServer.RtpJpeg
                         restartMarker = true; //Abort parsing here, all headers found
                         break;
                     default:
-                        offset += 2;
+                        if (marker == JpegMarkerEoi)
+                            offset += 2;
+                        else if (marker != JpegMarkerSoi && (marker < 0xD0 || marker > 0xD7) && marker != 0x01)
+                            offset += RtpJpegPayHeaderSize(jpegImage, offset);
                         break;
                 }
             }
@@ -201,8 +204,8 @@ namespace MediaServer.RtpJpeg
         }
 
         /// <summary>
-        /// Reads a DQT segment as one table after its 3-byte prefix (the 2 length bytes and the
-        /// precision/id byte). A segment that holds several tables is kept as one block.
+        /// Reads each table of a DQT segment. The segment starts with 2 length bytes, and each
+        /// table follows its own precision/id byte.
         /// </summary>
         private static void RtpJpegPayReadQuantTable(byte[] data,
                                                      int offset,
@@ -214,31 +217,36 @@ namespace MediaServer.RtpJpeg
             {
                 throw new MediaException("Invalid JPEG quantization table segment length: " + size);
             }
-            var precision = data[offset + 2];
-            if ((precision & 0x10) != 0)
+            var end = offset + size;
+            var pos = offset + 2;
+            while (pos < end)
             {
-                // A table with precision bit 0x10 sets the bit for its own index. A table without
-                // it clears all the bits set so far.
-                quantHeader.Precision |= (byte)(1 << quantizerTables.Count);
-            }
-            else
-            {
-                quantHeader.Precision = 0;
-            }
-            size -= QuantPrefixLen;
+                var precision = data[pos];
+                if ((precision & 0x10) != 0)
+                {
+                    // A table with precision bit 0x10 sets the bit for its own index. A table without
+                    // it clears all the bits set so far.
+                    quantHeader.Precision |= (byte)(1 << quantizerTables.Count);
+                }
+                else
+                {
+                    quantHeader.Precision = 0;
+                }
+                var tableSize = Math.Min((precision & 0x10) != 0 ? 128 : 64, end - pos - 1);
 
-            var quantizerTable = new byte[size];
-            // The cast to byte wraps a table size above 255 before it is added to the 16-bit
-            // Length.
-            quantHeader.Length += (byte)size;
-            quantizerTables.Add(quantizerTable);
-            if(data.Length < offset + QuantPrefixLen + size || quantizerTable.Length < size)
-            {
-                var msg = Txt.I($"Data Length: {data.Length}, Data Offset: {offset + QuantPrefixLen} | ", $"Dest Length: {quantizerTable.Length} | Copy Length: {size}");
-                Log.Debug(msg);
-                throw new MediaException("ReadQuantTable copy operation out of bounds: " + msg);
+                var quantizerTable = new byte[tableSize];
+                // The table size is added to the 16-bit Length.
+                quantHeader.Length += (ushort)tableSize;
+                quantizerTables.Add(quantizerTable);
+                if(data.Length < pos + 1 + tableSize || quantizerTable.Length < tableSize)
+                {
+                    var msg = Txt.I($"Data Length: {data.Length}, Data Offset: {pos + 1} | ", $"Dest Length: {quantizerTable.Length} | Copy Length: {tableSize}");
+                    Log.Debug(msg);
+                    throw new MediaException("ReadQuantTable copy operation out of bounds: " + msg);
+                }
+                Buffer.BlockCopy(data, pos + 1, quantizerTable, 0, tableSize);
+                pos += 1 + tableSize;
             }
-            Buffer.BlockCopy(data, offset + QuantPrefixLen, quantizerTable, 0, size);
         }
 
         /// <summary>

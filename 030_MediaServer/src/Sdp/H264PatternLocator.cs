@@ -25,6 +25,7 @@ namespace MediaServer.Sdp
       // byte rather than skipping ahead. An offset at or past the end returns -1.
       for (var i = offset; i < source.Length; i++)
       {
+        matchIndex = 0;
         for (var j = i; j < source.Length; j++)
         {
           if (source[j] == pattern[matchIndex])

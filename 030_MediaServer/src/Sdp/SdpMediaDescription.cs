@@ -88,10 +88,10 @@ namespace MediaServer.Sdp
             var cloned = new SdpMediaDescription();
             cloned.mediaNameAddress = (SdpMediaNameAddress)MediaNameAddress.Clone();
 
-            // Always true because the getter creates a bandwidth, so every clone gets a b= line.
-            if (Bandwidth != null)
+            // Uses the field so a missing bandwidth stays missing in both original and clone.
+            if (bandwidth != null)
             {
-                cloned.bandwidth = (SdpBandwidth)Bandwidth.Clone();
+                cloned.bandwidth = (SdpBandwidth)bandwidth.Clone();
             }
 
             foreach (var attribute in AttributeCollection)

@@ -92,8 +92,8 @@ namespace MediaServer.Sdp
                 throw new ArgumentNullException("line");
             }
 
-            // Media type is lower-cased and protocol upper-cased before lookup, so input case does
-            // not matter apart from "Udp".
+            // Media type is lower-cased and protocol upper-cased before lookup ("Udp" is mapped to its
+            // mixed-case form), so input case does not matter.
             line = Regex.Replace(line, @"^m=", string.Empty);
 
             // Only the first format token is kept; "m=video 0 RTP/AVP 96 97" yields format "96".
@@ -108,8 +108,9 @@ namespace MediaServer.Sdp
             MediaType = SdpStringBuilder.ToMediaType(
                 parsedMediaNameAndTransport.Groups["Media"].Value.ToLower(CultureInfo.InvariantCulture));
             TransportPort = parsedMediaNameAndTransport.Groups["Port"].Value;
+            string proto = parsedMediaNameAndTransport.Groups["Proto"].Value.ToUpper(CultureInfo.InvariantCulture);
             TransportProtocol = SdpStringBuilder.ToTransportProtocolType(
-                parsedMediaNameAndTransport.Groups["Proto"].Value.ToUpper(CultureInfo.InvariantCulture));
+                proto == "UDP" ? "Udp" : proto);
             MediaFormatDescription = parsedMediaNameAndTransport.Groups["Fmt"].Value;
         }
     }

@@ -127,10 +127,10 @@ namespace MediaServer.Sdp
                 throw new ArgumentNullException("sdpOriginData");
             }
 
-            // The address must look like IPv4 even when IP6 is given, so IPv6 origin lines fail to
-            // parse.
+            // The address is the next run of non-whitespace characters, so IPv4, IPv6 and host
+            // names are accepted.
             const string format =
-                @"(?<UserName>[^ ]*) (?<SessionId>[^ ]*) (?<SessionVersion>[^ ]*) (?<NetworkType>IN) (?<AddressType>(IP4)|(IP6)) (?<UnicastAddress>\d{1,3}.\d{1,3}.\d{1,3}.\d{1,3})";
+                @"(?<UserName>[^ ]*) (?<SessionId>[^ ]*) (?<SessionVersion>[^ ]*) (?<NetworkType>IN) (?<AddressType>(IP4)|(IP6)) (?<UnicastAddress>\S+)";
 
             // Unanchored, so a leading "o=" is tolerated and any text after the address is
             // ignored.

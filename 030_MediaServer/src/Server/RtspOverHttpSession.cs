@@ -251,6 +251,16 @@ namespace MediaServer.Server
                 {
                     log.Error($"PumpDataFromResourceToClient: {ex}");
                     EmergencyStop();
+                    try
+                    {
+                        postRequest.Close();
+                        getResponse.Close();
+                        resource.Dispose();
+                    }
+                    catch (Exception closeEx) when (closeEx.IsNotFatal())
+                    {
+                        log.Error($"PumpDataFromResourceToClient close failed: {closeEx}");
+                    }
                 }
                 // Set even after a failure, so Stopped is always the final state.
                 state = SessionState.Stopped;

@@ -93,10 +93,10 @@ namespace MediaServer.Services
 
             Log.Debug("Prepare live stream from {0}.", cameraVO.Name);
 
-            // With audio access and no audio in the configuration, audio stays off; in every other
-            // case, including no audio access, all audio is requested. Analytics are always
+            // Without audio access, or with no audio in the configuration, audio stays off;
+            // otherwise all audio is requested. Analytics are always
             // dropped.
-            if (hasAudioAccess && mediaRequestConfiguration.AudioRequest == AudioRequest.None)
+            if (!hasAudioAccess || mediaRequestConfiguration.AudioRequest == AudioRequest.None)
             {
                 mediaRequestConfiguration = new VapixMediaStreamConfiguration(mediaRequestConfiguration.VideoConfiguration, AudioRequest.None, AnalyticsRequest.None, mediaRequestConfiguration.IsFailoverRecordingRequested, null);
             }

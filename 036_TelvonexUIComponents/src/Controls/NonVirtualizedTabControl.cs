@@ -80,6 +80,7 @@ namespace Telvonex.UI.Components.Controls
                 case NotifyCollectionChangedAction.Reset:
                     // Reset throws away every presenter together with its content's visual state.
                     itemsHolder.Children.Clear();
+                    CreateChildren();
                     break;
 
                 case NotifyCollectionChangedAction.Add:
@@ -177,6 +178,7 @@ namespace Telvonex.UI.Components.Controls
             // Unsubscribes after the first generation; after that, OnSelectionChanged keeps
             // visibility current.
             ItemContainerGenerator.StatusChanged -= ItemContainerGenerator_StatusChanged;
+            CreateChildren();
             UpdateSelectedItem();
         }
 
@@ -227,6 +229,11 @@ namespace Telvonex.UI.Components.Controls
                 return;
             }
 
+            if (contentPresenter != null)
+            {
+                itemsHolder.Children.Remove(contentPresenter);
+            }
+
             // Find the data item
             TabItem tabItem = item as TabItem;
 
@@ -247,7 +254,10 @@ namespace Telvonex.UI.Components.Controls
             };
 
             // Remember the ContentPresenter so that we can delete it in case the item is removed
-            container.Tag = contentPresenter;
+            if (container != null)
+            {
+                container.Tag = contentPresenter;
+            }
 
             itemsHolder.Children.Add(contentPresenter);
         }

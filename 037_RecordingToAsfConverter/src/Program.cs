@@ -151,7 +151,7 @@ namespace RecordingToAsfConverter
           Output = new AsfWriter(telvonexMediaTypeService, outputFilePath, null, null)
         };
         converter.Start();
-        using (var inputFileStream = new FileStream(inputFilePath, FileMode.Open))
+        using (var inputFileStream = new FileStream(inputFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
         using (var inputFileReader = new BinaryReader(inputFileStream))
         {
           var mediaFormatReader = new MediaFormatReader(mediaFileFormatHandler, inputFileReader)

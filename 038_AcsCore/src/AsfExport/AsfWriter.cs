@@ -168,7 +168,8 @@ namespace AcsCore.AsfExport
             }
 
             // Per-file timing state is cleared so a restarted writer does not compare against the
-            // previous file. The frame queue is not cleared here.
+            // previous file. The frame queue is cleared as well.
+            this.frameQueue.Clear();
             this.firstFrameTime = null;
             this.mediaTypeFrame = null;
             this.lastVideoTime = null;
@@ -280,7 +281,7 @@ namespace AcsCore.AsfExport
                 {
                     // With audio disabled, the media type handed to BeginRecord describes video
                     // only, so the file has no audio stream.
-                    if (!this.exportAttributes.IsAudioEnabled)
+                    if (this.exportAttributes != null && !this.exportAttributes.IsAudioEnabled)
                     {
                         mediaFrame = this.RemoveAudioFromMediaFrame(mediaFrame);
                     }
@@ -300,7 +301,7 @@ namespace AcsCore.AsfExport
                 {
                     // Audio frames are dropped when audio is disabled, matching the video-only
                     // media type.
-                    if (!this.exportAttributes.IsAudioEnabled)
+                    if (this.exportAttributes != null && !this.exportAttributes.IsAudioEnabled)
                     {
                         break;
                     }
@@ -309,8 +310,9 @@ namespace AcsCore.AsfExport
                     break;
                 }
 
-                // These formats carry nothing for the ASF file. Metadata also falls through to the
-                // default and throws, though it can set the start time.
+                // These formats carry nothing for the ASF file. Metadata is ignored here, though it
+                // can set the start time.
+                case MajorFormat.Metadata:
                 case MajorFormat.Nothing:
                 case MajorFormat.Catalog:
                 case MajorFormat.Log:

@@ -117,7 +117,9 @@ namespace AcsCore.Export.Asf
             }
 
             // Per-recording timing is cleared so a restarted writer does not reuse the previous
-            // run's start time. The frame queue and video information are not cleared here.
+            // run's start time. Frames still queued from the previous run are dropped. Video
+            // information is not cleared here.
+            this.frameQueue.Clear();
             this.firstFrameTime = null;
             this.mediaTypeFrame = null;
             this.lastVideoTime = null;
@@ -230,6 +232,7 @@ namespace AcsCore.Export.Asf
                     WriteAudio(mediaFrame);
                     break;
                 case MajorFormat.Metadata:
+                case MajorFormat.Text:
                 // These formats are accepted but not written to the file.
                 case MajorFormat.Event:
                 case MajorFormat.LoggingInformation:

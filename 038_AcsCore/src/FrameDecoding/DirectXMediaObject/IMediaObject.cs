@@ -10,7 +10,8 @@ namespace AcsCore.FrameDecoding.DirectXMediaObject
     /// The method order must match the native vtable exactly, because COM dispatches by slot
     /// position, not by name.
     /// </summary>
-    [Guid("D8AD0F58-5494-4102-97C5-EC798E59BCF4"),
+    [ComImport,
+     Guid("D8AD0F58-5494-4102-97C5-EC798E59BCF4"),
      InterfaceType(ComInterfaceType.InterfaceIsIUnknown),
      Obfuscation(Exclude = true)]
     public interface IMediaObject

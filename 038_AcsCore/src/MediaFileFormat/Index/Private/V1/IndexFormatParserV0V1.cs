@@ -331,6 +331,8 @@ namespace AcsCore.MediaFileFormat.Index.Private.V1
 
         IndexSectionHeader readSectionHeader = currentSectionHeader;
 
+        long frameEndPosition = position;
+
         // If time is at the end of the last section, move to the next if there's any
         if (time == currentSectionHeader.StopTime && !currentSectionHeader.IsDirty)
         {
@@ -345,7 +347,7 @@ namespace AcsCore.MediaFileFormat.Index.Private.V1
           MediaSize = mediaSize,
           IsSyncPoint = isSyncPoint,
           NextFrameOffset = position,
-          PreviousFrameOffset = position - (FormatVersion == 1 ? FrameHeaderSizeV1 : FrameHeaderSizeV0)
+          PreviousFrameOffset = frameEndPosition - (FormatVersion == 1 ? FrameHeaderSizeV1 : FrameHeaderSizeV0)
         };
         latestFrameOffset = readOffset;
         latestFrameSectionHeader = readSectionHeader;

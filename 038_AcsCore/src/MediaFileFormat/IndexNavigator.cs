@@ -158,9 +158,8 @@ namespace AcsCore.MediaFileFormat
             log.Debug("Load section using start time {0}, start position: {1}", time.ToDetailedString(), StartPositionConverter.ToText(startPosition));
 
             startTime = time;
-            // This is true only for BeforeOrAtStartTime, which the precondition above does not
-            // accept.
-            isStartTimeIncluded = startPosition == StartPosition.BeforeOrAtStartTime;
+            // This is true only for AtStartTime.
+            isStartTimeIncluded = startPosition == StartPosition.AtStartTime;
 
             // Null when no section covers the time. The navigator then becomes Idle and
             // GetNextFrame returns null.

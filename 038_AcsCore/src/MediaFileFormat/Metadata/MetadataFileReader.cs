@@ -359,10 +359,9 @@ namespace AcsCore.MediaFileFormat.Metadata
 
                 try
                 {
-                    // Looks up the file covering the last frame time. SetStartTime below skips
-                    // frames already returned, though frames at exactly that time are returned
-                    // again.
-                    metadataStream = metadataStreamSearcher.GetMetadataStream(latestFrameTime);
+                    // Looks up the file covering the time just after the last frame. SetStartTime
+                    // below skips frames already returned, including frames at exactly that time.
+                    metadataStream = metadataStreamSearcher.GetMetadataStream(latestFrameTime.AddTicks(1));
                 }
                 catch (IOException e)
                 {
@@ -377,7 +376,7 @@ namespace AcsCore.MediaFileFormat.Metadata
 
                 LoadFileReader(metadataStream);
 
-                metadataFormatReader.SetStartTime(latestFrameTime);
+                metadataFormatReader.SetStartTime(latestFrameTime.AddTicks(1));
 
                 return metadataFormatReader.GetFrame();
             }

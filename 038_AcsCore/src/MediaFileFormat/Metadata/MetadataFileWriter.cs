@@ -187,6 +187,8 @@ namespace AcsCore.MediaFileFormat.Metadata
 
         private void DisposeManagedResources()
         {
+            recordingStreamProvider.RenewalRequested -= OnRecordingStreamProviderOnRenewalRequested;
+
             if (metadataBinaryWriter != null)
             {
                 metadataBinaryWriter.Dispose();
@@ -284,11 +286,20 @@ namespace AcsCore.MediaFileFormat.Metadata
         }
 
         /// <summary>
-        /// Runs on the provider's thread without taking syncRoot.
+        /// Runs on the provider's thread and takes syncRoot.
         /// </summary>
         private void OnRecordingStreamProviderOnRenewalRequested(object sender, RenewalRequestEventArgs e)
         {
-            BreakFiles();
+            lock (syncRoot)
+            {
+                if (state != State.Started)
+                {
+                    log.Debug("Ignoring renewal because state is {0}", state);
+                    return;
+                }
+
+                BreakFiles();
+            }
         }
 
         /// <summary>

@@ -461,9 +461,15 @@ namespace AcsCore.MediaFileFormat
                 // One discontinuity marker at the join between files is skipped, so the caller
                 // receives the next real frame.
                 MediaFrame nextFrame = this.fileFormatReader.Read();
-                if (nextFrame.MajorFormat == MajorFormat.Discontinuity)
+                if (nextFrame != null && nextFrame.MajorFormat == MajorFormat.Discontinuity)
                 {
                     nextFrame = this.fileFormatReader.Read();
+                }
+
+                if (nextFrame == null)
+                {
+                    this.LoadFileReaders(null);
+                    return MediaFrame.CreateEndOfStreamFrame(EndOfStreamDescription.NoMoreContentAvailable);
                 }
 
                 return nextFrame;
@@ -494,7 +500,7 @@ namespace AcsCore.MediaFileFormat
                 this.CloseFileReaders();
                 this.state = State.Stopped;
                 this.currentStartTime = DateTime.MinValue;
-                this.currentStopTime = DateTime.MinValue;
+                this.currentStopTime = DateTime.MaxValue.ToUniversalTime();
             }
         }
 

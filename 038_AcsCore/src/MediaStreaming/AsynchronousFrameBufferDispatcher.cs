@@ -86,7 +86,14 @@ namespace AcsCore.MediaStreaming
                 }
 
                 // wait for completion to allow frames in buffer to be output
-                await completion;
+                try
+                {
+                    await completion;
+                }
+                catch (OperationCanceledException) when (!doFlushOnStop)
+                {
+                    // buffered frames are dropped when not flushing on stop
+                }
             }
             finally
             {

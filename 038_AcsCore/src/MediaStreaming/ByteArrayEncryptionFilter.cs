@@ -51,12 +51,14 @@ namespace AcsCore.MediaStreaming
         public void Start()
         {
             log.Debug("Start");
+            output.Start();
         }
 
         /// <inheritdoc />
         public void Stop()
         {
             log.Debug("Stop");
+            output.Stop();
         }
 
         /// <summary>

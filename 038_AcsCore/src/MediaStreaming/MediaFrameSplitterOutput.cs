@@ -132,7 +132,7 @@ namespace AcsCore.MediaStreaming
 
             // The size checked includes the incoming frame, but the count does not. For example, 5
             // queued frames totalling 1000 bytes plus a 200-byte frame are checked as (5, 1200).
-            if (isBufferOverflown(frameCount, (ulong)FrameSize + frame.Data.Length))
+            if (isBufferOverflown(frameCount, (ulong)(FrameSize + frame.Data.Length)))
             {
                 hasBufferOverflown = true;
                 return false;

@@ -48,17 +48,17 @@ namespace AcsCore.ProxyEndpointListener
 
             var hostNameLower = hostName.ToLower(CultureInfo.InvariantCulture);
 
-            // The special names skip DNS because the listener maps them to loopback or any
-            // address. A name that does not resolve makes GetHostEntry throw here, outside the try
-            // block.
-            if (hostNameLower != "localhost" && hostNameLower != "loopback" && hostNameLower != "any" && Dns.GetHostEntry(hostName).AddressList?.Length < 1)
-            {
-                Log.Warn($"Failed to resolve hostname ({hostName}) when opening tcp listener.");
-                return false;
-            }
-
             try
             {
+                // The special names skip DNS because the listener maps them to loopback or any
+                // address. A name that does not resolve makes GetHostEntry throw, which the catch
+                // blocks below report as a failed open.
+                if (hostNameLower != "localhost" && hostNameLower != "loopback" && hostNameLower != "any" && Dns.GetHostEntry(hostName).AddressList?.Length < 1)
+                {
+                    Log.Warn($"Failed to resolve hostname ({hostName}) when opening tcp listener.");
+                    return false;
+                }
+
                 tcpListener = tcpListenerProvider(id, certificate, hostName, portNumber);
                 tcpListener.Start();
                 // The listener itself is passed as state; the callback reads the field instead.
@@ -70,16 +70,19 @@ namespace AcsCore.ProxyEndpointListener
             catch (SocketException e)
             {
                 Log.Warn($"A socket exception occurred while opening tcp listener: {e.ErrorCode}, {e.Message}");
+                tcpListener = null;
                 return false;
             }
             catch (InvalidOperationException e)
             {
                 Log.Warn($"Failed to open endpoint: {e.Message}");
+                tcpListener = null;
                 return false;
             }
             catch (Exception e) when (e.IsNotFatal())
             {
                 Log.Warn($"Failed to open tcp listener: {e.Message}");
+                tcpListener = null;
                 return false;
             }
 

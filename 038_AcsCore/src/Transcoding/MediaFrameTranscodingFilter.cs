@@ -133,7 +133,7 @@ namespace AcsCore.Transcoding
                         break;
                     }
 
-                    if (!isMediaTypeSent)
+                    if (transcodingConfiguration != null && !isMediaTypeSent)
                     {
                         log.Warn("Audio frame arrived before header and was dropped.");
                         return;
@@ -154,7 +154,7 @@ namespace AcsCore.Transcoding
 
         /// <summary>
         /// If the header has no video type, or any media call fails, the failure is only logged and
-        /// the decoder or encoder fields may stay null. The next video frame then fails in
+        /// the decoder or encoder fields may stay null. Later video frames are then not sent by
         /// TranscodeAndWriteFrame.
         /// </summary>
         private void InitializeVideoProcessing(MediaFrame mediaFrame)
@@ -198,6 +198,11 @@ namespace AcsCore.Transcoding
         private void TranscodeAndWriteFrame(MediaFrame mediaFrame)
         {
             Framewrk.Parameter.Requires(mediaFrame.MajorFormat == MajorFormat.Video);
+
+            if (frameDecoder == null || frameProcessor == null || frameEncoder == null)
+            {
+                return;
+            }
 
             try
             {

@@ -294,11 +294,12 @@ namespace AcsCore.VapixMediaStreaming
                         ". Use VapixMediaConfiguration.DefaultVideoKeyFrameInterval.");
                 case VideoEncoding.H264:
                 case VideoEncoding.H265:
+                case VideoEncoding.AV1:
                     queryParts.Add(
                         MediaUrlParameters.VideoKeyFrameIntervalParameter,
                         encodingConfiguration.KeyFrameInterval.Value);
                     break;
-                // MJPEG and AV1 with a key frame interval end up here and throw.
+                // MJPEG with a key frame interval ends up here and throws.
                 default:
                     throw new GeneralMediaException($"Unknown video encoding: {encodingConfiguration.Encoding}");
             }

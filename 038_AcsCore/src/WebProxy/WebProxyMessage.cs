@@ -243,9 +243,9 @@ namespace AcsCore.WebProxy
                     // Response
                     Method = null;
                     RelativePath = null;
-                    // Takes the last word of the status line, so with "HTTP/1.1 200 OK" it holds
-                    // "OK", not "200".
-                    ResponseStatus = firstRow.Split(' ').LastOrDefault();
+                    // Takes the second word of the status line, so with "HTTP/1.1 200 OK" it holds
+                    // "200".
+                    ResponseStatus = firstRow.Split(' ').Skip(1).FirstOrDefault();
                 }
 
                 // Remove first row

@@ -165,12 +165,15 @@ namespace LantaRia
         {
             WorkItem workItem = this.CreateWorkItem( work, callback, WorkItemGroup.Undefined, userState, parameters );
 
+            List<WorkItem> droppedItems = new List<WorkItem>();
+
             try
             {
                 Monitor.Enter( this.syncRoot );
 
-                // Drops every pending item without completing it; waiters on dropped items are
-                // never signalled.
+                // Drops every pending item; dropped items are completed as canceled once the
+                // lock is released.
+                droppedItems.AddRange( this.workItems );
                 this.workItems.Clear();
 
                 this.workItems.AddLast( workItem );
@@ -178,6 +181,24 @@ namespace LantaRia
             finally
             {
                 Monitor.Exit( this.syncRoot );
+            }
+
+            foreach ( WorkItem droppedItem in droppedItems )
+            {
+                droppedItem.isCanceled = true;
+                droppedItem.SetCompletedEvent();
+
+                if ( droppedItem.callback != null )
+                {
+                    if ( droppedItem.callingContext != null )
+                    {
+                        droppedItem.callingContext.Post( PostItemCallback, droppedItem );
+                    }
+                    else
+                    {
+                        PostItemCallback( droppedItem );
+                    }
+                }
             }
 
             this.workItemEvent.Set();

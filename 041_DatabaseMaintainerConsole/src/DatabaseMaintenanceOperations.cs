@@ -53,11 +53,18 @@ public class DatabaseMaintenanceOperations
             }
         }
 
-        var result = await MaintainDatabasesAsync(product, partialResult);
-        if (wasRunning)
+        int result;
+        try
         {
-            // The restart result is not checked, so a failed start does not change the exit code.
-            await ServiceControlService.StartServiceAsync(serviceName, ServiceTimeout);
+            result = await MaintainDatabasesAsync(product, partialResult);
+        }
+        finally
+        {
+            if (wasRunning)
+            {
+                // The restart result is not checked, so a failed start does not change the exit code.
+                await ServiceControlService.StartServiceAsync(serviceName, ServiceTimeout);
+            }
         }
 
         return result;

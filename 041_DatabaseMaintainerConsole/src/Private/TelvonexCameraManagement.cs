@@ -9,7 +9,7 @@ namespace DatabaseMaintainerConsole.Private
         /// Server data folder, kept apart from DataDirectory. Each path is rebuilt from
         /// TelvonexApplicationDataDirectory on every access.
         /// </summary>
-        private static string ServerDataDirectory => Path.Combine(TelvonexApplicationDataDirectory, "TELVONEX Camera Management Server");
+        public override string ServerDataDirectory => Path.Combine(TelvonexApplicationDataDirectory, "TELVONEX Camera Management Server");
 
         /// <summary>
         /// The main database file sits in the server folder, not under DataDirectory.

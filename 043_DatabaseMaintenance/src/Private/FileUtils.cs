@@ -88,10 +88,33 @@ namespace DatabaseMaintenance.Private
             {
                 try
                 {
-                    // File.Move throws if the destination exists; File.Delete does nothing when it
-                    // is absent.
-                    File.Delete(destinationFilePath);
-                    File.Move(sourceFilePath, destinationFilePath);
+                    // File.Move throws if the destination exists, so an existing one is set aside
+                    // and put back if the move does not succeed.
+                    string backupFilePath = null;
+                    if (File.Exists(destinationFilePath))
+                    {
+                        backupFilePath = destinationFilePath + "." + Guid.NewGuid().ToString("N");
+                        File.Move(destinationFilePath, backupFilePath);
+                    }
+
+                    try
+                    {
+                        File.Move(sourceFilePath, destinationFilePath);
+                    }
+                    catch
+                    {
+                        if (backupFilePath != null)
+                        {
+                            File.Move(backupFilePath, destinationFilePath);
+                        }
+
+                        throw;
+                    }
+
+                    if (backupFilePath != null)
+                    {
+                        File.Delete(backupFilePath);
+                    }
                 }
                 catch (Exception ex) when (ex.IsNotFatal())
                 {

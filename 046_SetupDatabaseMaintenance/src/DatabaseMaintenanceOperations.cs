@@ -45,9 +45,9 @@ namespace SetupDatabaseMaintenance
                 return 1;
             }
 
-            // A null handler means progress reports are dropped; this helper has no UI to show
+            // An empty handler means progress reports are dropped; this helper has no UI to show
             // them.
-            var progress = new Progress<MaintenanceProgress>(null);
+            var progress = new Progress<MaintenanceProgress>(_ => { });
             foreach (var maintenanceInfo in maintenanceInfos)
             {
             // The awaited result, not an exception, tells which step failed; the steps run as

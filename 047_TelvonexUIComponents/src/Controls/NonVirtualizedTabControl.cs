@@ -69,6 +69,7 @@ public class NonVirtualizedTabControl : TabControl
     {
       case NotifyCollectionChangedAction.Reset:
         itemsHolder.Children.Clear();
+        CreateChildren();
         break;
 
       case NotifyCollectionChangedAction.Add:
@@ -143,9 +144,11 @@ public class NonVirtualizedTabControl : TabControl
     if (ItemContainerGenerator.Status != GeneratorStatus.ContainersGenerated)
       return;
 
-    // This handler runs once; OnItemsChanged and OnSelectionChanged keep visibility current after
-    // that.
+    // This handler runs once per subscription and creates presenters that waited for containers;
+    // OnItemsChanged and OnSelectionChanged keep visibility current after that.
     ItemContainerGenerator.StatusChanged -= ItemContainerGenerator_StatusChanged;
+    if (itemsHolder != null)
+      CreateChildren();
     UpdateSelectedItem();
   }
 
@@ -188,9 +191,15 @@ public class NonVirtualizedTabControl : TabControl
 
     // either a TabItem or a UIElement. The former if we're bound, the latter if we're not.
     var tabItem = item as TabItem;
-    // For a data item the generated container must already exist, because its Tag is written
-    // below.
+    // For a data item whose container is not generated yet, creation waits for the generator,
+    // because the container's Tag is written below.
     var container = tabItem ?? (FrameworkElement) ItemContainerGenerator.ContainerFromItem(item);
+    if (container == null)
+    {
+      ItemContainerGenerator.StatusChanged -= ItemContainerGenerator_StatusChanged;
+      ItemContainerGenerator.StatusChanged += ItemContainerGenerator_StatusChanged;
+      return;
+    }
 
     // The presenter and container point at each other through Tag. UpdateSelectedItem reads
     // presenter.Tag, and the item automation peer reads container.Tag.

@@ -23,7 +23,7 @@ public sealed class SharedResourceDictionary : ResourceDictionary
 				throw new ArgumentException("Must be set to valid uri");
 			}
 
-			source = new Uri(value.OriginalString);
+			source = new Uri(value.OriginalString, UriKind.RelativeOrAbsolute);
 
 			// The first dictionary set to a URI loads it and registers itself. Later ones merge
 			// that instance instead of loading the file again. Keys are upper-cased, so URIs

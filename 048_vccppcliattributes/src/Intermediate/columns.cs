@@ -828,12 +828,13 @@ namespace MediaEngine_Intermediate_DisplayAdapterInformation
 
         private void ReleaseProvider()
         {
-            // The pointer is not nulled after deletion, so a second Dispose would destroy and free
-            // it twice.
+            // The pointer is nulled after deletion, so a second Dispose skips the destroy and
+            // free.
             if (m_provider != null)
             {
                 Module1.Q_D3DInformationProvider_Destroy(m_provider);
                 Module1.delete((void*)m_provider, (ulong)40);
+                m_provider = null;
             }
 
             GC.KeepAlive(this);

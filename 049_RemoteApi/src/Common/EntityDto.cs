@@ -18,9 +18,9 @@ namespace WindowsClientApi.Common
         }
 
         [DataMember]
-        public int Id { get; }
+        public int Id { get; private set; }
 
         [DataMember]
-        public int Version { get; }
+        public int Version { get; private set; }
     }
 }

@@ -3,6 +3,7 @@ using System.Runtime.Serialization;
 
 namespace WindowsClientApi.Common.NodeManagement.Dtos
 {
+    [DataContract]
     public class NodeAddedDto
     {
         /// <summary>

@@ -3,8 +3,9 @@ using System.Runtime.Serialization;
 namespace WindowsClientApi.Common.UserHandling
 {
     /// <summary>
-    /// Playback limits for an identity; this class carries no DataContract attribute.
+    /// Playback limits for an identity.
     /// </summary>
+    [DataContract]
     public class PlaybackPrivilegesDto : Dto
     {
         [DataMember]
@@ -20,9 +21,8 @@ namespace WindowsClientApi.Common.UserHandling
         public ChangeAwareDto<bool?> IsIncidentReportEnabled { get; set; }
 
         /// <summary>
-        /// IsExportPrevented is not part of the change check, so editing only that flag reports no
-        /// changes.
+        /// True when any of the playback settings has changed.
         /// </summary>
-        public bool HasAnyChanges => IsPlaybackLimited.ValueChanged || PlaybackLimit.ValueChanged;
+        public bool HasAnyChanges => IsPlaybackLimited.ValueChanged || PlaybackLimit.ValueChanged || IsExportPrevented.ValueChanged || IsIncidentReportEnabled.ValueChanged;
     }
 }

@@ -25,12 +25,12 @@ namespace WindowsClientApi.DeviceHandling.Acap
         /// Device software name
         /// </summary>
         [DataMember]
-        public string Name { get; }
+        public string Name { get; private set; }
 
         /// <summary>
         /// Device software version
         /// </summary>
         [DataMember]
-        public string Version { get; }
+        public string Version { get; private set; }
     }
 }

@@ -8,6 +8,7 @@ namespace WindowsClientApi.DeviceHandling.Acap
     /// <summary>
     /// Data Transfer Object describing an Acap data handle (File handle).
     /// </summary>
+    [DataContract]
     public class AcapFileHandleDto
     {
         /// <summary>
@@ -20,19 +21,20 @@ namespace WindowsClientApi.DeviceHandling.Acap
             // Any marks a file that can be used on every architecture, so matching it to a device
             // needs no exact DeviceArchitectureDto match.
             Architecture = architecture;
-            // This class has no DataContract, and its properties have no DataMember, though
-            // InstallJobDataDto serializes a list of it.
+            // This class is a DataContract, since InstallJobDataDto serializes a list of it.
             Handle = handle;
         }
 
         /// <summary>
         /// The target architecture of the device software
         /// </summary>
+        [DataMember]
         public AcapArchitectureDto Architecture { get; private set; }
 
         /// <summary>
         /// Handle to device software data.
         /// </summary>
+        [DataMember]
         public Guid Handle { get; private set; }
     }
 

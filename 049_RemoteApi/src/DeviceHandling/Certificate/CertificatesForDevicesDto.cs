@@ -21,9 +21,9 @@ namespace WindowsClientApi.DeviceHandling.Certificate
         }
 
         [DataMember]
-        public IReadOnlyList<DeviceCertificateMappingDto> DeviceCertificateMappings { get; }
+        public IReadOnlyList<DeviceCertificateMappingDto> DeviceCertificateMappings { get; private set; }
 
         [DataMember]
-        public IReadOnlyList<Dot1XCertificateDto> Certificates { get; }
+        public IReadOnlyList<Dot1XCertificateDto> Certificates { get; private set; }
     }
 }

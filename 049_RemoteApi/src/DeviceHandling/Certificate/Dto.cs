@@ -19,22 +19,23 @@ namespace WindowsClientApi.DeviceHandling.Certificate
         }
 
         [DataMember]
-        public string CertFilePath { get; }
+        public string CertFilePath { get; private set; }
         /// <summary>
         /// The whole file content travels inside the message, so its size counts toward the
         /// service's message size limits.
         /// </summary>
         [DataMember]
-        public byte[] RawFile { get; }
+        public byte[] RawFile { get; private set; }
         [DataMember]
-        public CertificateTypeDto CertificateType { get; }
+        public CertificateTypeDto CertificateType { get; private set; }
         [DataMember]
-        public string Password { get; }
+        public string Password { get; private set; }
     }
 
     /// <summary>
     /// Pairs one certificate file with the ids of the devices that should receive it.
     /// </summary>
+    [DataContract]
     public class InstallCertificateRequestDto : Dto
     {
         public InstallCertificateRequestDto(CertificateFileDto certificate, System.Collections.Generic.IReadOnlyList<int> targetDevices)

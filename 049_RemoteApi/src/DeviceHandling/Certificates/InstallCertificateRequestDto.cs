@@ -8,6 +8,7 @@ namespace WindowsClientApi.DeviceHandling.Certificates
     /// <summary>
     /// Data Transfer Object for installing a certificate on a camera.
     /// </summary>
+    [DataContract]
     public class InstallCertificateRequestDto : Dto
     {
         /// <summary>
@@ -26,12 +27,12 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         /// Ids of the Devices on which to install a certificate.
         /// </summary>
         [DataMember]
-        public IReadOnlyList<int> Devices { get; }
+        public IReadOnlyList<int> Devices { get; private set; }
 
         /// <summary>
         /// Certificate associated with request for installation
         /// </summary>
         [DataMember]
-        public CertificateFileDto Certificate { get; }
+        public CertificateFileDto Certificate { get; private set; }
     }
 }

@@ -23,22 +23,22 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         }
 
         [DataMember]
-        public CACertificateModeDto CACertificateModeDto { get; }
+        public CACertificateModeDto CACertificateModeDto { get; private set; }
 
         [DataMember]
-        public byte[] CACertificate { get; }
+        public byte[] CACertificate { get; private set; }
 
         [DataMember]
-        public string CACertificateDisplayName { get; }
+        public string CACertificateDisplayName { get; private set; }
 
         [DataMember]
-        public bool RememberPassphrase { get; }
+        public bool RememberPassphrase { get; private set; }
 
         /// <summary>
         /// Holds the passphrase as plain text, alongside the flag that says whether it should be
         /// remembered.
         /// </summary>
         [DataMember]
-        public string Passphrase { get; }
+        public string Passphrase { get; private set; }
     }
 }

@@ -52,9 +52,10 @@ namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.ActionRules
         public IList<string> ScheduleIds { get; private set; }
 
         /// <summary>
-        /// This property is not marked as a data member, so it is not serialized and arrives null
-        /// after deserialization.
+        /// This property is marked as a data member, so it is serialized and may be null
+        /// only when no timeout is configured.
         /// </summary>
+        [DataMember]
         public int? ActivationTimeout { get; private set; }
     }
 }

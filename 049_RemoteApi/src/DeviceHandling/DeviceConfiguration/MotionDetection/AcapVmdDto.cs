@@ -16,7 +16,7 @@ namespace WindowsClientApi.DeviceHandling.DeviceConfiguration.MotionDetection
         }
 
         [DataMember]
-        public SupportedAcapDto VmdVersion { get; }
+        public SupportedAcapDto VmdVersion { get; private set; }
 
         [DataMember]
         public String Configuration { get; private set; }

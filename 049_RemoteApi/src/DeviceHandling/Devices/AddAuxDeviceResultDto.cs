@@ -21,14 +21,14 @@ public class AddAuxDeviceResultDto(
     : AddDeviceResultDto(result, device, contactInfoDto, apiMode, macAddress, model, manufacturer, hasDefaultPassword)
 {
     /// <summary>
-    /// Get-only auto-properties have a backing field the DataContract serializer can still set on
+    /// A private setter lets the DataContract serializer set the value on
     /// read.
     /// </summary>
     [DataMember]
-    public EntityDto AuxDevice { get; } = auxDevice;
+    public EntityDto AuxDevice { get; private set; } = auxDevice;
     /// <summary>
     /// Shadows nothing in the base; Name is only sent with this result type.
     /// </summary>
     [DataMember]
-    public string Name { get; } = name;
+    public string Name { get; private set; } = name;
 }

@@ -231,53 +231,53 @@ namespace WindowsClientApi.DeviceHandling.Devices.Obsolete {
         }
 
         [DataMember]
-        public string Model { get; }
+        public string Model { get; private set; }
 
         [DataMember]
-        public string Manufacturer { get; }
+        public string Manufacturer { get; private set; }
 
         [DataMember]
-        public ProductType ProductType { get; }
+        public ProductType ProductType { get; private set; }
 
         [DataMember]
-        public string Address { get; }
+        public string Address { get; private set; }
 
         [DataMember]
-        public string HostName { get; }
+        public string HostName { get; private set; }
 
         [DataMember]
-        public int Port { get; }
+        public int Port { get; private set; }
 
         [DataMember]
-        public string UserName { get; }
+        public string UserName { get; private set; }
 
         [DataMember]
-        public string Password { get; }
+        public string Password { get; private set; }
 
         /// <summary>
         /// The list is stored as passed and is not copied, so a caller that keeps a mutable list
         /// can still change it after construction.
         /// </summary>
         [DataMember]
-        public IReadOnlyList<VideoViewDto> VideoViews { get; }
+        public IReadOnlyList<VideoViewDto> VideoViews { get; private set; }
 
         [DataMember]
-        public int VideoSourceCount { get; }
+        public int VideoSourceCount { get; private set; }
 
         [DataMember]
-        public int ViewCount { get; }
+        public int ViewCount { get; private set; }
 
         [DataMember]
-        public string MacAddress { get; }
+        public string MacAddress { get; private set; }
 
         [DataMember]
-        public NetworkSettingsDto NetworkSettings { get; }
+        public NetworkSettingsDto NetworkSettings { get; private set; }
 
         [DataMember]
-        public string FirmwareVersion { get; }
+        public string FirmwareVersion { get; private set; }
 
         [DataMember]
-        public string LinkAddress { get; }
+        public string LinkAddress { get; private set; }
 
         /// <summary>
         /// Unlike the other members, the two status properties have setters, so the status can be

@@ -171,8 +171,9 @@ namespace WindowsClientApi.DeviceHandling.Firmware.Dtos
 
         public override int GetHashCode()
         {
-            return (((FirmwareId.HasValue ? FirmwareId.Value.GetHashCode() : 0) * 397) ^ (HardwareIds != null ? HardwareIds.GetHashCode() : 0)) * 397 ^
-                (FirmwareVersion != null ? FirmwareVersion.GetHashCode() : 0);
+            // Equals may match records by firmware id alone or by version and hardware ids, so no
+            // member is shared by every pair of equal records; a constant keeps equal records together.
+            return 0;
         }
     }
 }

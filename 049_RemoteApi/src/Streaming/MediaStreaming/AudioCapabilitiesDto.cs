@@ -3,9 +3,10 @@ using System.Runtime.Serialization;
 namespace WindowsClientApi.Streaming.MediaStreaming
 {
     /// <summary>
-    /// Unlike its neighbours this class has no [DataContract], so the serializer ignores the
+    /// Like its neighbours this class has [DataContract], so the serializer honours the
     /// [DataMember] attributes here.
     /// </summary>
+    [DataContract]
     public class AudioCapabilitiesDto
     {
         public AudioCapabilitiesDto(bool hasCameraMicrophone, bool hasCameraSpeaker)

@@ -28,7 +28,7 @@ namespace WindowsClientApi.Streaming.MediaStreaming
             VideoAnalyticsDto videoAnalytics)
         {
             // Runs before the fields are set, so the stored profiles always name a token present
-            // in videoCapabilities, unless a profile, its token or videoCapabilities is null.
+            // in videoCapabilities, unless a profile, its token or videoCapabilities is null, or videoCapabilities is empty.
             EnsureVideoEncoderTokenExists(videoCapabilities?.VideoEncoderCapabilities, ref highCameraMediaProfileDto, ref mediumCameraMediaProfileDto, ref lowCameraMediaProfileDto);
 
 
@@ -143,18 +143,17 @@ namespace WindowsClientApi.Streaming.MediaStreaming
 
         /// <summary>
         /// A profile whose token is not a key of videoCapabilities gets a copy with the first key
-        /// put in, which is logged with its capabilities. A null profile, token or capability map
-        /// leaves it as it is.
+        /// put in, which is logged with its capabilities. A null profile, token or capability map, or an
+        /// empty map, leaves it as it is.
         /// </summary>
         private static void EnsureVideoEncoderTokenExists(ref CameraMediaProfileDto cameraMediaProfileDto, IDictionary<string, VideoEncoderCapabilitiesDto> videoCapabilities)
         {
-            if (cameraMediaProfileDto?.VideoEncoderToken != null && videoCapabilities != null && !videoCapabilities.Keys.Contains(cameraMediaProfileDto.VideoEncoderToken))
+            if (cameraMediaProfileDto?.VideoEncoderToken != null && videoCapabilities != null && videoCapabilities.Count > 0 && !videoCapabilities.Keys.Contains(cameraMediaProfileDto.VideoEncoderToken))
             {
                 Log.Warn(
                     "'{0}' is not among the video encoder instance IDs from the camera capabilities: {1}",
                     cameraMediaProfileDto.VideoEncoderToken, string.Join(", ", videoCapabilities.Keys));
-                // First() throws when videoCapabilities is empty; which key comes first is up to
-                // the dictionary's enumeration order.
+                // Which key comes first is up to the dictionary's enumeration order.
                 var validVideoEncoderToken = videoCapabilities.Keys.First();
                 cameraMediaProfileDto = cameraMediaProfileDto.With(videoEncoderToken: validVideoEncoderToken);
                 // Relies on VideoProfile being set, since GetMediaProfileText reads it without a

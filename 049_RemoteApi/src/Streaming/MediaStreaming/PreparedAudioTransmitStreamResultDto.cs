@@ -19,9 +19,9 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         }
 
         [DataMember]
-        public Guid ConnectionId { get; }
+        public Guid ConnectionId { get; private set; }
 
         [DataMember]
-        public EncryptionKeyDto EncryptionKey { get; }
+        public EncryptionKeyDto EncryptionKey { get; private set; }
     }
 }

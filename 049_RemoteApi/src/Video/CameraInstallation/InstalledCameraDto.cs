@@ -16,12 +16,12 @@ namespace WindowsClientApi.Video.CameraInstallation {
 		}
 
 		/// <summary>
-		/// Get-only members can only be set in the constructor.
+		/// Members can only be set in the constructor and by the serializer.
 		/// </summary>
 		[DataMember]
-		public int CameraId { get; }
+		public int CameraId { get; private set; }
 
         [DataMember]
-		public string CameraName { get; }
+		public string CameraName { get; private set; }
     }
 }

@@ -46,33 +46,33 @@ namespace WindowsClientApi.Video.CameraInstallation
         }
 
         [DataMember]
-        public IList<StreamingProfileParametersDto> StreamingProfiles { get; }
+        public IList<StreamingProfileParametersDto> StreamingProfiles { get; private set; }
 
         [DataMember]
-        public AverageBitrateParametersDto AverageBitrate { get; }
+        public AverageBitrateParametersDto AverageBitrate { get; private set; }
 
         [DataMember]
-        public bool? LiveViewAudioEnabled { get; }
+        public bool? LiveViewAudioEnabled { get; private set; }
 
         [DataMember]
-        public int? ZipStrength { get; }
+        public int? ZipStrength { get; private set; }
 
         [DataMember]
-        public ZipStreamProfileName? ZipStreamProfile { get; }
+        public ZipStreamProfileName? ZipStreamProfile { get; private set; }
 
         [DataMember]
-        public VideoEncodingDto? Encoding { get; }
+        public VideoEncodingDto? Encoding { get; private set; }
 
         [DataMember]
-        public NumericImageResolutionDto Resolution { get; }
+        public NumericImageResolutionDto Resolution { get; private set; }
 
         [DataMember]
-        public int? Compression { get; }
+        public int? Compression { get; private set; }
 
         [DataMember]
-        public int? FrameRate { get; }
+        public int? FrameRate { get; private set; }
 
         [DataMember]
-        public bool? HasAudio { get; }
+        public bool? HasAudio { get; private set; }
     }
 }

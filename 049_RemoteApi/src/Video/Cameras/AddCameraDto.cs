@@ -54,9 +54,9 @@ namespace WindowsClientApi.Video.Cameras
         public string Password { get; private set; }
 
         /// <summary>
-        /// InterfaceId has no DataMember attribute, so it is not serialized and is lost on the
-        /// receiving side.
+        /// InterfaceId is a data member, so it is serialized with the rest of the request.
         /// </summary>
+        [DataMember]
         public string InterfaceId { get; private set; }
     }
 }

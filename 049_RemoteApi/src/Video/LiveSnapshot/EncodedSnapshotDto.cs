@@ -22,12 +22,12 @@ namespace WindowsClientApi.Video.LiveSnapshot
         }
 
         [DataMember]
-        public int CameraId { get; }
+        public int CameraId { get; private set; }
 
         [DataMember]
-        public byte[] MediaType { get; }
+        public byte[] MediaType { get; private set; }
 
         [DataMember]
-        public MediaFrameDto MediaFrame { get; }
+        public MediaFrameDto MediaFrame { get; private set; }
     }
 }

@@ -138,6 +138,11 @@ namespace WindowsClientApi.Video.LiveViewLayout
                 return false;
             }
 
+            if (!Id.HasValue || !layoutItemDto.Id.HasValue)
+            {
+                return ReferenceEquals(this, layoutItemDto);
+            }
+
             return (Id.Equals(layoutItemDto.Id));
         }
 

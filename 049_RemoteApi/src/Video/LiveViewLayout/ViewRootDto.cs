@@ -31,7 +31,7 @@ namespace WindowsClientApi.Video.LiveViewLayout
         /// <returns></returns>
         public override object Clone()
         {
-            ViewRootDto clonedViewRootDto = new ViewRootDto(new Nullable<int>(this.Id.Value), new Nullable<int>(this.Version.Value), this.Name);
+            ViewRootDto clonedViewRootDto = new ViewRootDto(this.Id, this.Version, this.Name);
             CopyLayoutItems(clonedViewRootDto);
             clonedViewRootDto.IsPrivate = IsPrivate;
             return clonedViewRootDto;

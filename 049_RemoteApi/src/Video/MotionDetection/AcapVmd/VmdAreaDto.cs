@@ -3,6 +3,7 @@ namespace WindowsClientApi.Video.MotionDetection.AcapVmd
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
+    [DataContract]
     public class VmdAreaDto
     {
         /// <summary>

@@ -4,6 +4,7 @@ namespace WindowsClientApi.Video.MotionDetection
 
     using WindowsClientApi.Video.MotionDetection.AcapVmd;
 
+    [DataContract]
     public class VmdConfigurationDto
     {
         /// <summary>

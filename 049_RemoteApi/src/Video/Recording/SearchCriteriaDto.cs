@@ -29,18 +29,18 @@ namespace WindowsClientApi.Video.Recording
         }
 
         [DataMember]
-        public IReadOnlyList<IdDto> Cameras { get; }
+        public IReadOnlyList<IdDto> Cameras { get; private set; }
 
         /// <summary>
         /// UTC time
         /// </summary>
         [DataMember]
-        public DateTime StartTime { get; }
+        public DateTime StartTime { get; private set; }
 
         /// <summary>
         /// UTC time
         /// </summary>
         [DataMember]
-        public DateTime EndTime { get; }
+        public DateTime EndTime { get; private set; }
     }
 }

@@ -18,7 +18,7 @@ namespace WindowsClientApi.Video.Recording
         }
 
         [DataMember]
-        public VideoEncodingDto Encoding { get; }
+        public VideoEncodingDto Encoding { get; private set; }
 
         // The track's size and frame rate, read by the export list to tell whether the track can be
         // transcoded; a server that sends neither leaves them null.

@@ -5,8 +5,8 @@ namespace WindowsClientApi.Video.Snapshots
   using Common;
 
   /// <summary>
-  /// Properties are get-only, so they are filled by the constructor; DataContract deserialization
-  /// writes the backing fields directly.
+  /// Properties have private setters, so they are filled by the constructor; DataContract deserialization
+  /// uses the private setters.
   /// </summary>
   [DataContract]
   public class EncodedSnapshotDto : Dto
@@ -22,13 +22,13 @@ namespace WindowsClientApi.Video.Snapshots
     }
 
     [ DataMember ]
-    public int CameraId { get; }
+    public int CameraId { get; private set; }
 
     [ DataMember ]
-    public byte[ ] MediaType { get; }
+    public byte[ ] MediaType { get; private set; }
 
     [ DataMember ]
-    public MediaFrameDto MediaFrame { get; }
+    public MediaFrameDto MediaFrame { get; private set; }
   }
 
   [DataContract]

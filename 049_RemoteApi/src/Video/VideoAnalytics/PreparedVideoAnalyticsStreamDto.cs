@@ -7,8 +7,8 @@ using WindowsClientApi.Streaming.MediaStreaming;
 namespace WindowsClientApi.Video.VideoAnalytics
 {
     /// <summary>
-    /// Getter-only properties have no setter, so a DataContractSerializer cannot fill them back in
-    /// when reading; they carry values only when this object is written out.
+    /// Properties have private setters, so a DataContractSerializer can fill them back in
+    /// when reading as well as write them out.
     /// </summary>
     [DataContract]
 
@@ -22,9 +22,9 @@ namespace WindowsClientApi.Video.VideoAnalytics
         }
 
         [DataMember]
-        public Guid ConnectionId { get; }
+        public Guid ConnectionId { get; private set; }
 
         [DataMember]
-        public EncryptionKeyDto EncryptionKey { get; }
+        public EncryptionKeyDto EncryptionKey { get; private set; }
     }
 }

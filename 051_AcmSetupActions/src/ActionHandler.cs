@@ -121,7 +121,7 @@ namespace AcmSetupActions
 
         private int InstallService()
         {
-            if (args.Length < 2)
+            if (args.Length < 3)
             {
                 return ReportError("No arguments for service path into SetupActions", args);
             }

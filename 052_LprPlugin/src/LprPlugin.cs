@@ -138,8 +138,17 @@ namespace Lpr.Plugin
                 }
                 catch (Exception ex)
                 {
+                    configuration.SessionId = Guid.Empty;
                     logger.LogInformation(configuration.ToString());
                     logger.LogError(ex, "ExecuteAsync while loop failed.");
+
+                    try
+                    {
+                        await Task.Delay(TimeSpan.FromSeconds(seconds: 30), ct);
+                    }
+                    catch (OperationCanceledException)
+                    {
+                    }
                 }
             }
         }

@@ -66,8 +66,8 @@ namespace Admin.Components.StatusReceiving.Private
         }
 
         /// <summary>
-        /// Keeps receiving until the receiver returns null, which ends the loop after logging a
-        /// warning.
+        /// Keeps receiving; when the receiver returns null, a warning is logged and the message is
+        /// skipped.
         /// </summary>
         private async Task StartReceivingEventsAsync()
         {
@@ -86,7 +86,7 @@ namespace Admin.Components.StatusReceiving.Private
                     Log.Warn("Unknown message received, ignore");
                 }
             }
-            while (lastStatusEvent != null);
+            while (true);
         }
 
         /// <summary>

@@ -155,9 +155,10 @@ namespace Admin.UI
             if (WindowsVersion.IsUacOS && !UacUtilities.HasAdminPrivileges())
             {
                 Log.Info("Restarting the application as administrator.");
-                // The method does not return here, so the checks below still run in this instance
-                // after the restart is asked for.
+                // This instance stops here once the restart is asked for, so the checks below run
+                // only in the elevated instance.
                 RunDatabaseMaintenanceAsAdministrator();
+                return;
             }
 
             MaintenanceInformation maintenanceInformation;

@@ -82,9 +82,15 @@ namespace Admin.UI.DatabaseMaintenance
         /// </summary>
         public override async Task OnLoadedAsync()
         {
-            await StartDatabaseMaintenanceAsync();
-            IsFinished = true;
-            ProgressValue = 100.0;
+            try
+            {
+                await StartDatabaseMaintenanceAsync();
+            }
+            finally
+            {
+                IsFinished = true;
+                ProgressValue = 100.0;
+            }
         }
 
         private async Task StartDatabaseMaintenanceAsync()
@@ -99,31 +105,36 @@ namespace Admin.UI.DatabaseMaintenance
                 return;
             }
 
-            // Null means the databases could not be found or reached. Null or an empty list skips
-            // maintenance, but the restart below still happens.
-            var maintenanceInfos = await GetMaintenanceInfosAsync();
-            if (maintenanceInfos != null && maintenanceInfos.Any())
+            try
             {
-                // The sum of all database sizes is checked against free disk space in one go, not
-                // per database.
-                var totalDatabasesSize = maintenanceInfos.Sum(x => x.DatabaseSize);
-                if (await DiskHasEnoughSpaceAsync(totalDatabasesSize))
+                // Null means the databases could not be found or reached. Null or an empty list skips
+                // maintenance, but the restart below still happens.
+                var maintenanceInfos = await GetMaintenanceInfosAsync();
+                if (maintenanceInfos != null && maintenanceInfos.Any())
                 {
-                    // The per-database estimates are added up and shown to the user in the run
-                    // question.
-                    var totalEstimatedMaxTime = maintenanceInfos.Sum(x => x.EstimatedMaxTime);
-                    if (ShouldMaintenanceBeRun(totalEstimatedMaxTime))
+                    // The sum of all database sizes is checked against free disk space in one go, not
+                    // per database.
+                    var totalDatabasesSize = maintenanceInfos.Sum(x => x.DatabaseSize);
+                    if (await DiskHasEnoughSpaceAsync(totalDatabasesSize))
                     {
-                        await RunDatabaseMaintenanceAsync(maintenanceInfos);
+                        // The per-database estimates are added up and shown to the user in the run
+                        // question.
+                        var totalEstimatedMaxTime = maintenanceInfos.Sum(x => x.EstimatedMaxTime);
+                        if (ShouldMaintenanceBeRun(totalEstimatedMaxTime))
+                        {
+                            await RunDatabaseMaintenanceAsync(maintenanceInfos);
+                        }
                     }
                 }
             }
-
-            // Reached after every outcome once the stop has succeeded, including cancellation and
-            // failure, so the service is always brought back.
-            if (wasRunning)
+            finally
             {
-                await StartServiceAsync();
+                // Reached after every outcome once the stop has succeeded, including cancellation and
+                // failure, so the service is always brought back.
+                if (wasRunning)
+                {
+                    await StartServiceAsync();
+                }
             }
         }
 

@@ -73,9 +73,12 @@ namespace Admin.UI.UpgradeNotification
 
         private void OnMouseDown(object sender, MouseButtonEventArgs e)
         {
-            // DragMove lets the popup be dragged by any mouse press. It throws if the left button
+            // DragMove lets the popup be dragged by a left mouse press. It throws if the left button
             // is not down.
-            DragMove();
+            if (e.ChangedButton == MouseButton.Left && e.LeftButton == MouseButtonState.Pressed)
+            {
+                DragMove();
+            }
         }
     }
 }

@@ -35,9 +35,14 @@ namespace AcmAdminConsole
         {
             try
             {
-                // A missing service makes AcmService null, so the call throws
-                // NullReferenceException, which these catches do not handle.
-                AcmService.Start();
+                // A missing service makes AcmService null, which counts as a failed start.
+                var acmService = AcmService;
+                if (acmService == null)
+                {
+                    return false;
+                }
+
+                acmService.Start();
                 return true;
             }
             catch (InvalidOperationException e)
@@ -58,7 +63,9 @@ namespace AcmAdminConsole
         /// <returns>True if successful</returns>
         public static bool Stop()
         {
-            return ServiceHelper.StopService(AcmService);
+            // A missing service counts as a failed stop, as it does for Start.
+            var acmService = AcmService;
+            return acmService != null && ServiceHelper.StopService(acmService);
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace Telvonex.BRIVIDOR.RecordingEngineAMP
                 try
                 {
                     // Stop previous test if active
-                    if (IsRunning())
+                    if (monitorList.Any((m) => m.IsRunning))
                     {
                         // Stop takes syncRoot again; this works because C# locks are reentrant on
                         // the same thread. The report it returns is discarded.

@@ -38,6 +38,11 @@ namespace Telvonex.BRIVIDOR.RecordingEngineAMP.Reports
         internal DateTime StartTime { get; set; }
 
         /// <summary>
+        /// The last raw reading passed to AddDiff.
+        /// </summary>
+        private Sample lastRawSample;
+
+        /// <summary>
         /// Add a difference to the existing sample values.
         /// </summary>
         /// <param name="sample">Sample</param>
@@ -46,9 +51,11 @@ namespace Telvonex.BRIVIDOR.RecordingEngineAMP.Reports
             // Nothing is added while the list is empty.
             if (this.Count > 0)
             {
-                Sample diff = new Sample(sample.Time, sample.Value - this.Last().Value);
+                Sample previous = this.lastRawSample ?? this.Last();
+                Sample diff = new Sample(sample.Time, sample.Value - previous.Value);
                 diff.Time = sample.Time;
-                diff.Value = sample.Value - this.Last().Value;
+                diff.Value = sample.Value - previous.Value;
+                this.lastRawSample = new Sample(sample.Time, sample.Value);
                 this.Add(diff);
             }
         }

@@ -43,7 +43,7 @@ namespace Telvonex.BRIVIDOR.RecordingEngineAMP.Storage
 
             // Picks the first performance-counter disk name the path starts with; UNC paths match
             // none, so network storage is never monitored.
-            diskName = DiskNames.Where(name => path.StartsWith(name)).FirstOrDefault();
+            diskName = path == null ? null : DiskNames.Where(name => path.StartsWith(name)).FirstOrDefault();
             if (string.IsNullOrEmpty(diskName) == false)
             {
                 try

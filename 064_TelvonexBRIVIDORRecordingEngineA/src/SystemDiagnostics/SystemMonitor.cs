@@ -93,9 +93,10 @@ namespace Telvonex.BRIVIDOR.RecordingEngineAMP.SystemDiagnostics
                 if (IsRunning)
                 {
                     // Reset drops any earlier signal, so WaitOne returns only after a fresh
-                    // Measure completes.
+                    // Measure completes, or after two measurement intervals (1000 ms each)
+                    // pass without one.
                     measureEvent.Reset();
-                    measureEvent.WaitOne();
+                    measureEvent.WaitOne(2 * 1000);
                 }
 
                 // Stop measurements

@@ -180,6 +180,15 @@ namespace Telvonex.BRIVIDOR.RecordingEngineAMP.Util
                 catch (Exception e)
                 {
                     Log.Warn("Resource monitor exception: " + e);
+                    try
+                    {
+                        Thread.Sleep(measurePeriodMs);
+                    }
+                    catch (ThreadInterruptedException)
+                    {
+                        Log.Debug("Resource monitor stopped by interruption");
+                        break;
+                    }
                 }
             }
         }

@@ -10,6 +10,8 @@ namespace Client.Application.Alarms.Private.UI
     {
         private readonly IAlarmConcurrentObservableCollection alarmConcurrentObservableCollection;
 
+        private bool newAlarmArrived;
+
         /// <summary>
         /// Initializes a new instance of the <see cref="NotificationCounterControlViewModel" /> class.
         /// </summary>
@@ -74,6 +76,7 @@ namespace Client.Application.Alarms.Private.UI
         /// </summary>
         private void OnAlarmCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            newAlarmArrived = e.Action == NotifyCollectionChangedAction.Add;
             UpdateAllProperties();
         }
 
@@ -86,10 +89,14 @@ namespace Client.Application.Alarms.Private.UI
             // Counts only unacknowledged alarms and shows "0" when there are none.
             CounterText = alarmList.Count(alarm => !alarm.IsAcknowledged).ToString(CultureInfo.InvariantCulture);
 
-            // Toggled so observers see a rise on every update, including loads and
-            // acknowledgements. The stored value always ends false.
-            HasNewAlarm = true;
-            HasNewAlarm = false;
+            // Toggled so observers see a rise when a new alarm has arrived. The stored value
+            // always ends false.
+            if (newAlarmArrived)
+            {
+                newAlarmArrived = false;
+                HasNewAlarm = true;
+                HasNewAlarm = false;
+            }
         }
     }
 }

@@ -28,10 +28,10 @@ namespace Client.Application.ApplicationWindow
     {
         /// <summary>
         /// Crashes within 10 seconds of StartTime never auto-restart, which avoids a crash-restart
-        /// loop. StartTime is static, so it is taken when the type is first used.
+        /// loop. StartTime is the start time of the current process.
         /// </summary>
         private static readonly TimeSpan MinRunBeforeAutoRestartTime = TimeSpan.FromSeconds(10);
-        private static readonly DateTime StartTime = DateTime.UtcNow;
+        private static readonly DateTime StartTime = Process.GetCurrentProcess().StartTime.ToUniversalTime();
 
         private readonly IFileVersionUtilities fileVersionUtilities;
 

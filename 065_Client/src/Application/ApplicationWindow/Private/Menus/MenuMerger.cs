@@ -50,7 +50,10 @@ namespace Client.Application.ApplicationWindow.Private.Menus
 
                         MenuMergeBehavior.SetWorkspaceType(item, ownerType);
 
-                        menuItem.DataContext = workspaceMenu.DataContext;
+                        if (item is FrameworkElement element)
+                        {
+                            element.DataContext = workspaceMenu.DataContext;
+                        }
 
                         // A root bound to a CompositeCollection has its items generated from that
                         // source, so children must be added there.

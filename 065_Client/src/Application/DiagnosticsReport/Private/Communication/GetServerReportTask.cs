@@ -592,6 +592,11 @@ namespace Client.Application.DiagnosticsReport.Private.Communication
                 serverReport.AbortUpdate();
             }
 
+            if (serverReport != null)
+            {
+                serverReport.Close();
+            }
+
             // Always tries to delete the file, including a download that is only partly written.
             FileUtilities.TryDelete(path);
         }

@@ -68,7 +68,15 @@ namespace Client.Application.DiagnosticsReport.Private.Process.Plugins
       this.renderingClientSettings.RenderInformationOverlayVisibility = RenderInformationOverlayVisibility.DebugVisible;
       // The one-second delay gives the UI time to draw the overlay. Cancelling during the delay
       // ends the step before any screen is captured.
-      await Task.Delay(1000, ct); // Give the UI thread a chance render the information overlay before we take a screenshot
+      try
+      {
+        await Task.Delay(1000, ct); // Give the UI thread a chance render the information overlay before we take a screenshot
+      }
+      catch (OperationCanceledException)
+      {
+        this.renderingClientSettings.RenderInformationOverlayVisibility = oldInformationOverlayVisibility;
+        throw;
+      }
 
       // Take a screenshot of each screen in AllScreens[] and save it as a PNG file in the temporary folder.
       for (var i = 0; i < Screen.AllScreens.Length; i++)

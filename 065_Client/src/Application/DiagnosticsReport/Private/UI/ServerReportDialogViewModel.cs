@@ -171,7 +171,18 @@ namespace Client.Application.DiagnosticsReport.Private.UI
         {
             // Checks the drive or share root first, so an unreachable root gives a no-access
             // message instead of an offer to create the folder.
-            string pathRoot = Directory.GetDirectoryRoot(this.FolderPath);
+            string pathRoot;
+            try
+            {
+                pathRoot = Directory.GetDirectoryRoot(this.FolderPath);
+            }
+            catch (ArgumentException ex)
+            {
+                Log.Warn("Invalid folder path: {0} ", ex);
+                this.viewService.ShowMessageBox(this, Resources.IOPath_InvalidPath, this.WindowTitle, MessageBoxButton.OK, MessageBoxImage.Error);
+                return false;
+            }
+
             if (!Directory.Exists(pathRoot))
             {
                 this.viewService.ShowMessageBox(this, Resources.IOPath_NoAccess, this.WindowTitle, MessageBoxButton.OK, MessageBoxImage.Error);

@@ -140,7 +140,17 @@ namespace Client.Application.DiagnosticsReport.Private.UI
         {
             // The root is checked first, so a missing drive is reported as no access instead of
             // offering to create the folder.
-            var rootFolder = Directory.GetDirectoryRoot(this.FolderPath);
+            string rootFolder;
+            try
+            {
+                rootFolder = Directory.GetDirectoryRoot(this.FolderPath);
+            }
+            catch (ArgumentException ex)
+            {
+                Log.Warn($"Invalid folder path: {ex} ");
+                _ = this.viewService.ShowMessageBoxWithTelemetry(this, Resources.IOPath_InvalidPath, this.WindowTitle, MessageBoxButton.OK, MessageBoxImage.Error, UserInteractionTelemetryResources.InvalidPath);
+                return false;
+            }
 
             if (!Directory.Exists(rootFolder))
             {

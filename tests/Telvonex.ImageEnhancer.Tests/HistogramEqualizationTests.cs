@@ -55,5 +55,17 @@ namespace Telvonex.ImageEnhancer.Tests
             Assert.Equal(89, HistogramEqualization.TransformValue(50, cdf, 10, 1100, 0.5));
             Assert.Equal(50, HistogramEqualization.TransformValue(50, cdf, 10, 1100, 0.0));
         }
+
+        [Fact]
+        public void FrameOfOneGrey_KeepsItsValues()
+        {
+            var data = Image(60, 60, 60);
+            var equalization = HistogramEqualization.CreateEqualization(HistogramEqualization.CreateHistogram(data));
+
+            HistogramEqualization.TransformRawData(data, equalization, 0.5);
+
+            Assert.Equal(new byte[] { 60, 60, 60, 200, 60, 60, 60, 200, 60, 60, 60, 200 }, data.PixelData);
+            Assert.Equal(60, HistogramEqualization.TransformValue(60, equalization.RedEqualization, equalization.MinimumRed, 3));
+        }
     }
 }

@@ -222,9 +222,9 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.CameraStation
                 {
                     bookmarks = GetBookmarksFromFilter(session, Filter);
                     csBookmarkList.Total = bookmarks.Count;
-                    if (Skip > 0 && Skip <= bookmarks.Count)
+                    if (Skip > 0)
                     {
-                        for (var index = 0; index < Skip; index++)
+                        for (var index = 0; index < Skip && bookmarks.Count > 0; index++)
                         {
                             bookmarks.RemoveAt(0);
                         }

@@ -72,7 +72,7 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.CameraStation
     [Transient]
     [ServiceBehavior(Name = "CameraStation",
     InstanceContextMode = InstanceContextMode.PerCall,
-    IncludeExceptionDetailInFaults = true,
+    IncludeExceptionDetailInFaults = false,
     Namespace = "http://www.telvonex.com/webservice")]
     public partial class CameraStationService : WebServiceFacade,
         CameraStation.CameraManagement,

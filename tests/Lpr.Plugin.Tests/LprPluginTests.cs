@@ -152,6 +152,21 @@ namespace Lpr.Plugin.Tests
             Assert.Single(externalData.Posted);
         }
 
+        [Fact]
+        public async Task A_poll_that_throws_is_not_retried_at_once_and_the_session_is_dropped()
+        {
+            var configuration = new Configuration.Configuration();
+            var events = new ThrowingPollDeviceEvents(configuration);
+            var plugin = new LprPlugin(configuration, new AcceptingServices(), NullLogger<LprPlugin>.Instance, new AcceptingServices(), events, new FakeExternalData(), new AcceptingServices());
+
+            await plugin.StartAsync(CancellationToken.None);
+            await Task.Delay(500);
+            await plugin.StopAsync(CancellationToken.None);
+
+            Assert.Equal(1, events.Polls);
+            Assert.Equal(Guid.Empty, configuration.SessionId);
+        }
+
         private static DeviceEvent Plate(string state, string carId, string text, DateTime time, string deviceId = "cam1") =>
             new DeviceEvent
             {
@@ -174,6 +189,38 @@ namespace Lpr.Plugin.Tests
             public Guid? GetRegistryGuid(string keyName) => null;
             public int? GetRegistryInt(string keyName) => keyName == "PortNumberBase" ? PortNumberBase : null;
             public string GetRegistryString(string keyName) => string.Empty;
+        }
+
+        private sealed class ThrowingPollDeviceEvents : IDeviceEventService
+        {
+            private readonly Configuration.Configuration configuration;
+            public ThrowingPollDeviceEvents(Configuration.Configuration configuration) => this.configuration = configuration;
+            public int Polls { get; private set; }
+
+            public Task<bool> GetDeviceEventsSessionIdAsync(CancellationToken ct)
+            {
+                configuration.SessionId = Guid.NewGuid();
+                return Task.FromResult(true);
+            }
+
+            public async Task GetLongPollingDeviceEventsAsync(CancellationToken ct)
+            {
+                await Task.Yield();
+                Polls++;
+                throw new InvalidOperationException("poll failed");
+            }
+        }
+
+        private sealed class AcceptingServices : IConfigurationService, ICertificateService, ILicensePlateEventService
+        {
+            public Configuration.Configuration GetACSServerConfiguration() => new Configuration.Configuration();
+            public bool ValidateServerConfiguration(Configuration.Configuration configuration) => true;
+            public bool ProxyEnvironmentVariablesIsSet() => false;
+            public bool TryGetCertificate() => true;
+            public bool ValidateCertificate(object sender, X509Certificate certificate, X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors) => true;
+            public List<string> GetIPAddressesFromCertificate(X509Certificate2 certificate) => new List<string> { "127.0.0.1" };
+            public Task SendLicensePlateDataAsync(IEnumerable<DeviceEvent> licensePlateData, CancellationToken ct) => Task.CompletedTask;
+            public Task<bool> SubscribeToLicensePlateEventsAsync(IEnumerable<DeviceEvent> deviceChangeEvents, CancellationToken ct) => Task.FromResult(true);
         }
 
         private sealed class FakeExternalData : IExternalDataService

@@ -108,7 +108,7 @@ namespace Telvonex.Onvif.Media
         }
 
         /// <summary>
-        /// The nested ranges may come back null, but a missing profile list makes Select throw.
+        /// The nested ranges may come back null; a missing profile list gives an empty one.
         /// </summary>
         public static Onvif.Media.Mpeg4Options ToMpeg4Options(Api.Mpeg4Options source)
         {
@@ -117,7 +117,7 @@ namespace Telvonex.Onvif.Media
                     ToIntRange(source.EncodingIntervalRange),
                     ToIntRange(source.FrameRateRange),
                     ToIntRange(source.GovLengthRange),
-                    source.Mpeg4ProfilesSupported.Select(ToMpeg4Profile).ToArray(),
+                    source.Mpeg4ProfilesSupported?.Select(ToMpeg4Profile).ToArray() ?? new Mpeg4Profile[0],
                     ToVideoResolutions(source.ResolutionsAvailable));
         }
 

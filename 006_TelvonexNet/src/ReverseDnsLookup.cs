@@ -44,7 +44,17 @@ namespace Telvonex.Net
                     {
                         // A host name is first resolved forward, and only the first address
                         // returned is reverse-resolved.
-                        IPAddress[] dnsIpAddresses = Dns.GetHostAddresses(hostNameOrAddress);
+                        IPAddress[] dnsIpAddresses;
+                        try
+                        {
+                            dnsIpAddresses = System.Net.Dns.GetHostAddresses(hostNameOrAddress);
+                        }
+                        catch (System.Net.Sockets.SocketException e)
+                        {
+                            Log.Debug("Reverse DNS lookup failed: Address={0}, Exception='{1}'", hostNameOrAddress, e.Message);
+                            return string.Empty;
+                        }
+
                         if (dnsIpAddresses.Length == 0)
                         {
                             // An empty string means "no name found"; callers never get null from

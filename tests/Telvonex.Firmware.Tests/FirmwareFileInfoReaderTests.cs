@@ -17,7 +17,7 @@ namespace Telvonex.Firmware.Tests
 
         private static readonly FirmwareFileInfoReader Reader = new FirmwareFileInfoReader(new JffsidParserService());
 
-        // Version 4 fields are padded with NULs; the reader trims only spaces from version 1 and 2 fields.
+        // Version 4 fields are padded with NULs; version 1 and 2 fields with spaces or NULs.
         private static byte[] Field(string text, int length, char padding = '\0')
         {
             return Encoding.ASCII.GetBytes(text.PadRight(length, padding));
@@ -67,6 +67,14 @@ namespace Telvonex.Firmware.Tests
 
             Assert.Equal("9.80.3", info.FirmwareVersion);
             Assert.Equal(new[] { "P1033", "Q6075" }, info.HardwareIds.Select(id => id.ToString()));
+        }
+
+        [Fact]
+        public async Task Version1Header_WithNulPaddedHardwareIds_GivesThePlainIds()
+        {
+            var info = await Read(Header(1, 3, new byte[32], Field("P1033", 8), Field("", 32), Field("9.80.3", 32, ' ')));
+
+            Assert.Equal(new[] { "P1033" }, info.HardwareIds.Select(id => id.ToString()));
         }
 
         [Fact]

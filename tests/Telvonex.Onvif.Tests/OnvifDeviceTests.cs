@@ -77,6 +77,49 @@ namespace Telvonex.Onvif.Tests
             await Assert.ThrowsAsync<OnvifResponseException>(() => service.GetNtpAsync(Camera("pass"), CancellationToken.None));
         }
 
+        [Fact]
+        public void AnIPv6AddressIsBracketedInTheBaseUrl()
+        {
+            var device = new OnvifDevice(OnvifProtocolMode.Http, "fe80::1", 8080, new NetworkCredential("root", "pass"));
+
+            Assert.Equal("[fe80::1]", device.BaseUrl.Host);
+            Assert.Equal(8080, device.BaseUrl.Port);
+        }
+
+        [Fact]
+        public async Task AnOperationWithoutResultCompletes()
+        {
+            // A device service that lists itself in its capabilities and acknowledges any other call.
+            var probe = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+                listener.Start();
+                _ = Task.Run(async () =>
+                {
+                    while (true)
+                    {
+                        var context = await listener.GetContextAsync();
+                        var request = new System.IO.StreamReader(context.Request.InputStream).ReadToEnd();
+                        var body = request.Contains("GetCapabilities")
+                            ? $"<tds:GetCapabilitiesResponse><tds:Capabilities><tt:Device><tt:XAddr>http://127.0.0.1:{port}/onvif/device_service</tt:XAddr></tt:Device></tds:Capabilities></tds:GetCapabilitiesResponse>"
+                            : "<tds:SetRelayOutputStateResponse/>";
+                        var reply = System.Text.Encoding.UTF8.GetBytes("<s:Envelope xmlns:s=\"http://www.w3.org/2003/05/soap-envelope\" xmlns:tds=\"http://www.onvif.org/ver10/device/wsdl\" " +
+                            $"xmlns:tt=\"http://www.onvif.org/ver10/schema\"><s:Body>{body}</s:Body></s:Envelope>");
+                        context.Response.ContentType = "application/soap+xml; charset=utf-8";
+                        context.Response.OutputStream.Write(reply, 0, reply.Length);
+                        context.Response.Close();
+                    }
+                });
+                var device = new OnvifDevice(OnvifProtocolMode.Http, "127.0.0.1", port, new NetworkCredential("root", "pass"));
+
+                await container.Resolve<IOnvifDeviceService>().SetRelayOutputStateAsync(device, new RelayOutputId("1"), RelayLogicalState.Active, CancellationToken.None);
+            }
+        }
+
         private sealed class RejectingHttpsValidation : IHttpsValidationService
         {
             public bool ValidateCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors) => false;

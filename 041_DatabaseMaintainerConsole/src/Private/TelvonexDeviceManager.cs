@@ -5,7 +5,7 @@ namespace DatabaseMaintainerConsole.Private
 {
     internal class TelvonexDeviceManager : TelvonexProduct
     {
-        private static string ServerDataDirectory => Path.Combine(TelvonexApplicationDataDirectory, "TELVONEX Device Manager Server");
+        public override string ServerDataDirectory => Path.Combine(TelvonexApplicationDataDirectory, "TELVONEX Device Manager Server");
 
         /// <summary>
         /// The database file lives in the server folder, separate from DataDirectory below.

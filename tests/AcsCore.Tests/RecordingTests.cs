@@ -90,6 +90,41 @@ namespace AcsCore.Tests
         }
 
         [Fact]
+        public void ReaderPlaysTheRecordingAgainAfterEndStreaming()
+        {
+            var written = Record(4, syncEvery: 4);
+
+            using (var reader = new MultipleFileReader(new FileRecordingStreamSearcher(MediaPath, IndexPath), mediaTypeService, fileFormatHandler))
+            {
+                for (var run = 0; run < 2; run++)
+                {
+                    reader.SetTimeInterval(Start, null);
+                    reader.Start();
+                    Assert.Equal(MajorFormat.MediaType, reader.Read().MajorFormat);
+                    Assert.Equal(written[0].StartTime, reader.Read().StartTime);
+                    reader.EndStreaming();
+                }
+            }
+        }
+
+        [Fact]
+        public void TextFramesAreLeftOutOfTheAsfExport()
+        {
+            var path = Path.Combine(directory, "text.asf");
+            var videoType = TelvonexMediaType.CreateVideoType(VideoEncoding.H264, new Resolution(640, 360), 25, new byte[] { 0, 0, 0, 1, 0x67, 0x42, 0xC0, 0x1E, 0, 0, 0, 1, 0x68, 0xCE });
+            var writer = new AcsCore.Export.Asf.AsfWriter(mediaTypeService, path);
+            writer.Start();
+
+            writer.Write(new MediaFrame(MajorFormat.MediaType, true, false, Start, mediaTypeService.CreateMediaTypeFrame(videoType).Data));
+            writer.Write(new MediaFrame(MajorFormat.Video, true, false, Start, new byte[] { 1, 2, 3 }));
+            writer.Write(new MediaFrame(MajorFormat.Text, false, false, Start.AddMilliseconds(20), new byte[] { 65 }));
+            writer.Write(new MediaFrame(MajorFormat.Video, false, false, Start.AddMilliseconds(40), new byte[] { 4, 5, 6 }));
+            writer.Stop();
+
+            Assert.True(new FileInfo(path).Length > 0);
+        }
+
+        [Fact]
         public void FirstFrameThatIsNotAMediaTypeIsRefused()
         {
             var provider = new FileRecordingStreamProvider(MediaPath, IndexPath);

@@ -32,6 +32,17 @@ namespace AcsCore.Tests
         }
 
         [Fact]
+        public void Av1LiveUrlCarriesTheKeyFrameInterval()
+        {
+            var video = new VideoConfiguration(new VideoView(0), new VideoEncodingConfiguration(VideoEncoding.AV1, keyFrameInterval: 32));
+
+            var url = VapixRtspUrlBuilder.GetLiveUrl(new VapixMediaStreamConfiguration(video, null, AudioRequest.AudioRequired), Camera());
+
+            Assert.Contains("videocodec=av1", url.Query);
+            Assert.Contains("videokeyframeinterval=32", url.Query);
+        }
+
+        [Fact]
         public void MjpegUrlRefusesOtherEncodings()
         {
             var video = new VideoConfiguration(new VideoView(0), new VideoEncodingConfiguration(VideoEncoding.H264));

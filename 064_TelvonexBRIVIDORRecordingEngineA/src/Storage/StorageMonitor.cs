@@ -113,9 +113,9 @@ namespace Telvonex.BRIVIDOR.RecordingEngineAMP.Storage
                 if (IsRunning)
                 {
                     // Reset clears a signal left from an earlier measurement so the wait needs a
-                    // new one.
+                    // new one, or two measurement intervals (1000 ms each) without one.
                     measureEvent.Reset();
-                    measureEvent.WaitOne();
+                    measureEvent.WaitOne(2 * 1000);
                 }
 
                 Stop();

@@ -99,6 +99,29 @@ namespace MediaServer.Tests
             Assert.Equal(filter.RtpHeaderSsrc, ReadUInt32(bye, 8));
         }
 
+        [Fact]
+        public void JpegFrameSendsEachTableOfOneDqtSegmentAndSkipsWholeSegments()
+        {
+            var output = new CollectingFilter();
+            var filter = new MediaFrameToRtspWriteFilter(output);
+            filter.Init(Start, 0, 90000, 97, 26, AudioEncoding.None, VideoEncoding.MotionJpeg);
+            var luma = Enumerable.Range(1, 64).Select(i => (byte)i).ToArray();
+            var chroma = Enumerable.Range(101, 64).Select(i => (byte)i).ToArray();
+            var scan = new byte[] { 0x12, 0x34, 0x56, 0xFF, 0xD9 };
+            var jpeg = new byte[] { 0xFF, 0xD8, 0xFF, 0xE1, 0x00, 0x06, 0xFF, 0xDA, 0x00, 0x02 } // SOI, APP1 holding FF DA
+                .Concat(new byte[] { 0xFF, 0xDB, 0x00, 0x84, 0x00 }).Concat(luma).Concat(new byte[] { 0x01 }).Concat(chroma)
+                .Concat(new byte[] { 0xFF, 0xC0, 0x00, 0x11, 0x08, 0x00, 0xF0, 0x01, 0x40, 0x03, 0x01, 0x21, 0x00, 0x02, 0x11, 0x01, 0x03, 0x11, 0x01 })
+                .Concat(new byte[] { 0xFF, 0xDA, 0x00, 0x0C, 0x03, 0x01, 0x00, 0x02, 0x11, 0x03, 0x11, 0x00, 0x3F, 0x00 })
+                .Concat(scan).ToArray();
+
+            filter.Write(new MediaFrame(MajorFormat.Video, true, false, Start, jpeg));
+
+            var payload = Assert.Single(output.Packets).GetBytes().Skip(4 + 12).ToArray();
+            Assert.Equal(new byte[] { 40, 30 }, payload.Skip(6).Take(2).ToArray()); // 320x240 in 8-pixel blocks
+            Assert.Equal(128, (payload[10] << 8) | payload[11]);
+            Assert.Equal(luma.Concat(chroma).Concat(scan).ToArray(), payload.Skip(12).ToArray());
+        }
+
         private static uint ReadUInt32(byte[] data, int offset) =>
             (uint)((data[offset] << 24) | (data[offset + 1] << 16) | (data[offset + 2] << 8) | data[offset + 3]);
 

@@ -57,6 +57,12 @@ namespace MediaServer.Tests
         }
 
         [Fact]
+        public void UdpMediaLineParses()
+        {
+            Assert.Equal(TransportProtocolType.Udp, new SdpMediaNameAddress("m=audio 49230 udp 0").TransportProtocol);
+        }
+
+        [Fact]
         public void VideoEncodingWithoutRtpMappingGivesNoVideoTrack()
         {
             var mediaTypeService = ServiceResolver.Resolve<ITelvonexMediaTypeService>();

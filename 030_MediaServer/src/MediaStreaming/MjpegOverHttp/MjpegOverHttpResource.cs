@@ -110,8 +110,8 @@ namespace MediaServer.MediaStreaming.MjpegOverHttp
                 {
                     if (this.livePlayer != null)
                     {
-                        // Disposing the player only marks it disposed; streaming ends only after
-                        // Stop.
+                        // Disposing the player also interrupts its filter thread, so streaming
+                        // ends.
                         this.livePlayer.Dispose();
                     }
                 }

@@ -69,8 +69,8 @@ namespace MediaServer.Sdp
         }
 
         /// <summary>
-        /// "Udp" is matched with this exact casing, but the media-line parser upper-cases the
-        /// protocol first, so a parsed "udp" becomes "UDP" and is rejected.
+        /// "Udp" is written with this exact casing; the media-line parser maps a parsed "udp" of
+        /// any case to it.
         /// </summary>
         public static string AsString(this TransportProtocolType transportProtocol)
         {

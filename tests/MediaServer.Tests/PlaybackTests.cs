@@ -88,6 +88,23 @@ namespace MediaServer.Tests
             }
         }
 
+        [Fact]
+        public void DescribeOfARecordingInProgressGivesItsLengthSoFar()
+        {
+            var recording = new RecordingVO { StartTime = Start, StopTime = RecordingVO.NoStopTime };
+            var file = new FileVO { Id = 1, StartTime = Start, StopTime = Start.AddSeconds(1) };
+            var player = new PlaybackRtspOverHttpStreamPlayer(new RecordingService(MediaPath, IndexPath), new RecordingRepository(recording, file), new Database(), new TimeService(), new RecordingId(7), false);
+            using (var resource = new PlaybackResource(player))
+            {
+                resource.Write(Request("DESCRIBE", "rtsp://127.0.0.1/7d1f/", 1));
+
+                var describe = (RtspResponse)ReadWithin(resource);
+                Assert.Equal("200", describe.StatusCode);
+                Assert.Equal(string.Format(System.Globalization.CultureInfo.InvariantCulture, "npt=0.000-{0:0.###}", player.MaxStopTime),
+                    SdpSessionDescription.Parse(describe.SdpData.ToString()).AttributeCollection.ValueAttributes["range"].Value);
+            }
+        }
+
         private static RtspRequest Request(string method, string url, int cseq)
         {
             var request = new RtspRequest { Method = method, RequestUri = new RtspUri(url) };

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Globalization;
+using System.IO;
 
 namespace ClientService
 {
@@ -25,18 +26,26 @@ namespace ClientService
                 bool isMsi = parameters.Length > 2 && bool.TryParse(parameters[2], out isMsi) ? isMsi : false;
                 bool useUac = parameters.Length > 3 && bool.TryParse(parameters[3], out useUac) ? useUac : false;
 
-                if (shouldVerifyFile && !FileSignature.IsValidSignature(setupPath))
+                using (var verifiedFile = shouldVerifyFile ? new FileStream(setupPath, FileMode.Open, FileAccess.Read, FileShare.Read) : null)
                 {
-                    return "ERROR:  SIGNATURE: Signature failed to be verified " + setupPath;
-                }
+                    if (shouldVerifyFile && !FileSignature.IsValidSignature(setupPath))
+                    {
+                        return "ERROR:  SIGNATURE: Signature failed to be verified " + setupPath;
+                    }
 
-                if (isMsi)
-                {
-                    arguments = string.Format(CultureInfo.InvariantCulture, arguments, setupPath);
-                    setupPath = MsiExec;
-                }
+                    if (isMsi)
+                    {
+                        if (shouldVerifyFile && arguments.IndexOf("{0}", StringComparison.Ordinal) < 0)
+                        {
+                            return "ERROR:  SIGNATURE: Install arguments do not reference " + setupPath;
+                        }
 
-                return RunProcess(setupPath, arguments, useUac);
+                        arguments = string.Format(CultureInfo.InvariantCulture, arguments, setupPath);
+                        setupPath = MsiExec;
+                    }
+
+                    return RunProcess(setupPath, arguments, useUac);
+                }
             }
             catch (Exception e) when (e.IsNotFatal())
             {

@@ -27,7 +27,12 @@ namespace ClientService.Private
             var request = InstallRequest + filePath + ";" + arguments;
             Log.Debug("Request: " + request);
 
-            FileSignature.IsValidSignature(filePath);
+            if (!FileSignature.IsValidSignature(filePath))
+            {
+                Log.Error("File signature is not valid: " + filePath);
+                throw new InvalidOperationException("File signature is not valid: " + filePath);
+            }
+
             var response = this.SendRequest(request);
 
             Log.Debug($"Response: '{response}'");

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.ServiceProcess;
@@ -139,8 +140,8 @@ namespace SetupActions
 
         /// <summary>
         /// Returns 0 only when the file exists, carries an Authenticode certificate whose subject
-        /// contains the expected publisher name, and that certificate chains for code signing; any
-        /// other outcome returns 1.
+        /// contains the expected publisher name, that certificate chains for code signing, and the
+        /// file's content matches its signature; any other outcome returns 1.
         /// </summary>
         private static int ValidateSignedFile(string filePath)
         {
@@ -155,7 +156,7 @@ namespace SetupActions
                 var certificate = X509Certificate.CreateFromSignedFile(filePath);
                 // The ordinal substring test on the subject is case-sensitive and accepts any
                 // subject that merely contains the name.
-                if(certificate.Subject.Contains("Contoso Ltd", StringComparison.Ordinal) && HasValidCodeSigningChain(certificate))
+                if(certificate.Subject.Contains("Contoso Ltd", StringComparison.Ordinal) && HasValidCodeSigningChain(certificate) && IsFileIntegrityValid(filePath))
                 {
                     return 0;
                 }
@@ -183,6 +184,57 @@ namespace SetupActions
                 | X509VerificationFlags.IgnoreCertificateAuthorityRevocationUnknown
                 | X509VerificationFlags.IgnoreEndRevocationUnknown;
             return chain.Build(signingCertificate);
+        }
+
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
+        private struct WinTrustFileInfo
+        {
+            public uint CbStruct;
+            public string FilePath;
+            public IntPtr File;
+            public IntPtr KnownSubject;
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct WinTrustData
+        {
+            public uint CbStruct;
+            public IntPtr PolicyCallbackData;
+            public IntPtr SipClientData;
+            public uint UiChoice;
+            public uint RevocationChecks;
+            public uint UnionChoice;
+            public IntPtr FileInfo;
+            public uint StateAction;
+            public IntPtr StateData;
+            public IntPtr UrlReference;
+            public uint ProvFlags;
+            public uint UiContext;
+        }
+
+        [DllImport("wintrust.dll", CharSet = CharSet.Unicode)]
+        private static extern int WinVerifyTrust(IntPtr hwnd, ref Guid pgActionId, ref WinTrustData pWvtData);
+
+        /// <summary>
+        /// Checks only that the file's content matches its signature (WTD_HASH_ONLY_FLAG); the
+        /// certificate and its chain are checked above.
+        /// </summary>
+        private static bool IsFileIntegrityValid(string filePath)
+        {
+            var fileInfoPtr = Marshal.AllocHGlobal(Marshal.SizeOf<WinTrustFileInfo>());
+            Marshal.StructureToPtr(new WinTrustFileInfo { CbStruct = (uint)Marshal.SizeOf<WinTrustFileInfo>(), FilePath = filePath }, fileInfoPtr, false);
+            try
+            {
+                // UI none, revocation none, file union choice, hash only
+                var data = new WinTrustData { CbStruct = (uint)Marshal.SizeOf<WinTrustData>(), UiChoice = 2, UnionChoice = 1, FileInfo = fileInfoPtr, ProvFlags = 0x200 };
+                var action = new Guid("00AAC56B-CD44-11d0-8CC2-00C04FC295EE");
+                return WinVerifyTrust(IntPtr.Zero, ref action, ref data) == 0;
+            }
+            finally
+            {
+                Marshal.DestroyStructure<WinTrustFileInfo>(fileInfoPtr);
+                Marshal.FreeHGlobal(fileInfoPtr);
+            }
         }
 
         private static int StartService()

@@ -46,6 +46,15 @@ namespace SetupActions.Tests
         }
 
         [Fact]
+        public void CleanUpPrevAcs_KeepsTheNewFolder_WhenTheOldPathEndsInASeparator()
+        {
+            var current = Directory.CreateDirectory(Path.Combine(root, "current"));
+
+            Assert.Equal(0, Run("CleanUpPrevAcs", current.FullName + Path.DirectorySeparatorChar, current.FullName));
+            Assert.True(Directory.Exists(current.FullName));
+        }
+
+        [Fact]
         public void ValidateWindowsMediaFormat_WithoutWmvcore_AnswersByBitness()
         {
             Assert.Equal(Environment.Is64BitOperatingSystem ? -1 : -2, Run("ValidateWindowsMediaFormat"));

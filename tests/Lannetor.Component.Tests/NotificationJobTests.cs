@@ -22,8 +22,11 @@ namespace Lannetor.Component.Tests;
 
 public class NotificationJobTests
 {
-    [Fact]
-    public async Task VolumeControllerNotification_FromTheAudioServer_IsPublishedOnTheBus()
+    // 800 target ids make the STOMP frame well over the 4096-byte receive buffer.
+    [Theory]
+    [InlineData(1)]
+    [InlineData(800)]
+    public async Task VolumeControllerNotification_FromTheAudioServer_IsPublishedOnTheBus(int targetCount)
     {
         using var certificate = CreateCertificate();
         var pfx = Path.Combine(Path.GetTempPath(), $"audio-stub-{Guid.NewGuid():N}.pfx");
@@ -51,10 +54,11 @@ public class NotificationJobTests
 
         await webSocketService.StartAsync(new NotificationWebSocketConfigurationDto { WebSocketUri = new Uri($"https://127.0.0.1:{port}"), CertificateValidationEnabled = false }, CancellationToken.None);
         using var http = new HttpClient(new HttpClientHandler { ServerCertificateCustomValidationCallback = (_, _, _, _) => true });
+        var targets = Enumerable.Range(1, targetCount).Select(i => $"zon_{i}").ToArray();
         var notification = new
         {
             action = "updated",
-            data = new { id = "vc_1", niceName = "Hall", allowMute = true, volumeOffset = -3.5, muted = false, targets = new[] { "zon_2" }, contentClasses = Array.Empty<object>(), maxPositiveVolumeOffset = 6, maxNegativeVolumeOffset = -30 },
+            data = new { id = "vc_1", niceName = "Hall", allowMute = true, volumeOffset = -3.5, muted = false, targets, contentClasses = Array.Empty<object>(), maxPositiveVolumeOffset = 6, maxNegativeVolumeOffset = -30 },
         };
         var sent = 0;
         for (var i = 0; i < 50 && sent == 0; i++)
@@ -69,6 +73,7 @@ public class NotificationJobTests
         var published = harness.Published.Select<UpdatedVolumeControllersMessage>().Single().Context.Message;
         Assert.Equal("vc_1", Assert.Single(published.VolumeControllers).Id);
         Assert.Equal(-3.5, published.VolumeControllers[0].VolumeOffset);
+        Assert.Equal(targets, published.VolumeControllers[0].Targets);
         await webSocketService.StopAsync(CancellationToken.None);
     }
 

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Security;
 using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
@@ -265,6 +266,16 @@ namespace Telvonex.ClientCommunication.Tests
             var ex = Assert.Throws<CommunicationException>(() => remotingClient.Call(() => versionFacade.ProtocolVersion, uri, CancellationToken.None));
             var refusal = Assert.IsType<CertificateFirstTrustException>(ex.InnerException);
             Assert.Equal(Sha256(LoadCertificate("server-b.pfx")), refusal.CertificateValidationDetails.Sha256Hash);
+        }
+
+        [Fact]
+        public void CertificatePinnedForOneServerIsNotTrustedOnAnother()
+        {
+            var certificate = LoadCertificate("server-a.pfx");
+            pinning.AddOrReplace(new DnsEndPoint("127.0.0.1", server.Port), Sha256(certificate));
+
+            Assert.Equal(CertificateValidationStatus.Valid, pinning.Validate(certificate, new DnsEndPoint("127.0.0.1", server.Port), SslPolicyErrors.None).Status);
+            Assert.Equal(CertificateValidationStatus.Untrusted, pinning.Validate(certificate, new DnsEndPoint("127.0.0.2", server.Port), SslPolicyErrors.None).Status);
         }
 
         public void Dispose() => server.Dispose();

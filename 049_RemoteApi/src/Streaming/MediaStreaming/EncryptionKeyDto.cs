@@ -15,9 +15,9 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         }
 
         [DataMember]
-        public byte[] Key { get; }
+        public byte[] Key { get; private set; }
 
         [DataMember]
-        public byte[] Nonce { get; }
+        public byte[] Nonce { get; private set; }
     }
 }

@@ -50,21 +50,21 @@ namespace WindowsClientApi.DeviceHandling.Devices {
         }
 
         [DataMember]
-        public DeviceOperationResult Result { get; }
+        public DeviceOperationResult Result { get; private set; }
         [DataMember]
-        public EntityDto Device { get; }
+        public EntityDto Device { get; private set; }
         [DataMember]
-        public ContactInfoDto ContactInfoDto { get; }
+        public ContactInfoDto ContactInfoDto { get; private set; }
         [DataMember]
-        public ApiModeDto ApiMode { get; }
+        public ApiModeDto ApiMode { get; private set; }
         [DataMember]
-        public string MacAddress { get; }
+        public string MacAddress { get; private set; }
         [DataMember]
-        public string Model { get; }
+        public string Model { get; private set; }
         [DataMember]
-        public string Manufacturer { get; }
+        public string Manufacturer { get; private set; }
         [DataMember]
-        public bool HasDefaultPassword { get; }
+        public bool HasDefaultPassword { get; private set; }
 
         // What the newer add-device wizard's result page shows for a device that was not added.
         [DataMember]

@@ -29,24 +29,24 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         /// Gets the File name
         /// </summary>
         [DataMember]
-        public string CertFilePath { get; }
+        public string CertFilePath { get; private set; }
 
         /// <summary>
         /// Gets the raw file bytes.
         /// </summary>
         [DataMember]
-        public byte[] RawFile { get; }
+        public byte[] RawFile { get; private set; }
 
         /// <summary>
         /// Gets the certificate type.
         /// </summary>
         [DataMember]
-        public CertificateTypeDto CertificateType { get; }
+        public CertificateTypeDto CertificateType { get; private set; }
 
         /// <summary>
         /// Gets the certificate Password
         /// </summary>
         [DataMember]
-        public string Password { get; }
+        public string Password { get; private set; }
     }
 }

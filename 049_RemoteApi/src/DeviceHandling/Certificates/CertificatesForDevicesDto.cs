@@ -28,12 +28,12 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         /// List of <see cref="DeviceCertificateMappingDto"/> containing associations between Devices and Certificates.
         /// </summary>
         [DataMember]
-        public IReadOnlyList<DeviceCertificateMappingDto> DeviceCertificateMappings { get; }
+        public IReadOnlyList<DeviceCertificateMappingDto> DeviceCertificateMappings { get; private set; }
 
         /// <summary>
         /// List of installed certificates.
         /// </summary>
         [DataMember]
-        public IReadOnlyList<Dot1XCertificateDto> Certificates { get; }
+        public IReadOnlyList<Dot1XCertificateDto> Certificates { get; private set; }
     }
 }

@@ -7,6 +7,7 @@ namespace WindowsClientApi.DeviceHandling.Certificates
     /// <summary>
     /// Data Transfer Object for device certificates
     /// </summary>
+    [DataContract]
     public class DeviceCertificateMappingDto : Dto
     {
         /// <summary>
@@ -14,8 +15,6 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         /// </summary>
         public DeviceCertificateMappingDto(int deviceId, IEnumerable<int> certificateIds)
         {
-            // There is no DataContract on this class, so the DataMember marks depend on how the
-            // base Dto is serialized.
             DeviceId = deviceId;
             // The sequence is stored unevaluated; a lazy query would be run again each time it is
             // enumerated or serialized.
@@ -26,12 +25,12 @@ namespace WindowsClientApi.DeviceHandling.Certificates
         /// Device id associated with the collection of certificates
         /// </summary>
         [DataMember]
-        public int DeviceId { get; }
+        public int DeviceId { get; private set; }
 
         /// <summary>
         /// Collection of certificate ids
         /// </summary>
         [DataMember]
-        public IEnumerable<int> CertificateIds { get; }
+        public IEnumerable<int> CertificateIds { get; private set; }
     }
 }

@@ -3,6 +3,7 @@ namespace WindowsClientApi.DeviceHandling.Certificate
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
+    [DataContract]
     public class DeviceCertificateMappingDto
     {
         /// <summary>

@@ -11,6 +11,7 @@ namespace WindowsClientApi.DeviceHandling.Certificate
     /// Describes one stored 802.1X certificate, either a CA or a device certificate, as the
     /// CertificateType value says.
     /// </summary>
+    [DataContract]
     public class Dot1XCertificateDto : Dto
     {
         public Dot1XCertificateDto(
@@ -46,10 +47,6 @@ namespace WindowsClientApi.DeviceHandling.Certificate
             UsedBy = usedBy;
         }
 
-        /// <summary>
-        /// The class itself has no DataContract attribute in this file, so whether these DataMember
-        /// marks take effect depends on the Dto base class.
-        /// </summary>
         [DataMember]
         public int Id { get; set; }
 

@@ -49,43 +49,43 @@ namespace WindowsClientApi.Streaming.MediaStreaming
         }
 
         [DataMember]
-        public int CameraId { get; }
+        public int CameraId { get; private set; }
 
         [DataMember]
-        public string CameraName { get;}
+        public string CameraName { get; private set; }
         
         [DataMember]
-        public string DeviceModel { get; }
+        public string DeviceModel { get; private set; }
 
         [DataMember]
-        public int? MicrophoneDeviceId { get; }
+        public int? MicrophoneDeviceId { get; private set; }
 
         [DataMember]
-        public int? SpeakerDeviceId { get; }
+        public int? SpeakerDeviceId { get; private set; }
         [DataMember]
-        public VideoCapabilitiesDto VideoCapabilities { get; }
+        public VideoCapabilitiesDto VideoCapabilities { get; private set; }
 
         [DataMember]
-        public AudioCapabilitiesDto AudioCapabilities { get; }
+        public AudioCapabilitiesDto AudioCapabilities { get; private set; }
 
         [DataMember]
-        public CameraMediaProfileDto HighCameraMediaProfileDto { get; }
+        public CameraMediaProfileDto HighCameraMediaProfileDto { get; private set; }
 
         [DataMember]
-        public CameraMediaProfileDto MediumCameraMediaProfileDto { get; }
+        public CameraMediaProfileDto MediumCameraMediaProfileDto { get; private set; }
 
 
         [DataMember]
-        public CameraMediaProfileDto LowCameraMediaProfileDto { get; }
+        public CameraMediaProfileDto LowCameraMediaProfileDto { get; private set; }
 
         [DataMember]
-        public bool LiveViewAudio { get; }
+        public bool LiveViewAudio { get; private set; }
 
         [DataMember]
-        public bool RecordAudio { get; }
+        public bool RecordAudio { get; private set; }
 
         [DataMember]
-        public VideoAnalyticsDto VideoAnalytics { get; }
+        public VideoAnalyticsDto VideoAnalytics { get; private set; }
 
         /// <summary>
         /// The audio source of the microphone device; null for the device's only or default one.

@@ -17,6 +17,6 @@ namespace WindowsClientApi.Video.Recording
         }
 
         [DataMember]
-        public AudioEncodingDto Encoding { get; }
+        public AudioEncodingDto Encoding { get; private set; }
     }
 }

@@ -25,22 +25,22 @@ namespace WindowsClientApi.Video.Recording
         }
 
         [DataMember]
-        public IdDto CameraId { get; }
+        public IdDto CameraId { get; private set; }
 
         [DataMember]
-        public DateTime? Start { get; }
+        public DateTime? Start { get; private set; }
 
         [DataMember]
-        public DateTime? End { get; }
+        public DateTime? End { get; private set; }
 
         [DataMember]
-        public QualityLevel? QualityLevel { get; }
+        public QualityLevel? QualityLevel { get; private set; }
 
         [DataMember]
-        public VideoTrackDto VideoTrack { get; }
+        public VideoTrackDto VideoTrack { get; private set; }
 
         [DataMember]
-        public AudioTrackDto AudioTrack { get; }
+        public AudioTrackDto AudioTrack { get; private set; }
 
         /// <summary>
         /// The id of the recording this media belongs to, as the server writes it.

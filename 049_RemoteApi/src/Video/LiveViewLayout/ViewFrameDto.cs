@@ -115,6 +115,11 @@ namespace WindowsClientApi.Video.LiveViewLayout
                 return false;
             }
 
+            if (!Id.HasValue || !viewFrameDto.Id.HasValue)
+            {
+                return ReferenceEquals(this, viewFrameDto);
+            }
+
             return (Id.Equals(viewFrameDto.Id));
         }
 

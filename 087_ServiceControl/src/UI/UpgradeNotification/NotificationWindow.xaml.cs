@@ -66,11 +66,14 @@ namespace ServiceControl.UI.UpgradeNotification
         }
 
         /// <summary>
-        /// Lets the popup be dragged by any mouse press on it.
+        /// Lets the popup be dragged by a left mouse press on it; DragMove throws for any other button.
         /// </summary>
         private void OnMouseDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            DragMove();
+            if (e.ChangedButton == System.Windows.Input.MouseButton.Left)
+            {
+                DragMove();
+            }
         }
     }
 }

@@ -65,7 +65,8 @@ namespace AcsAdminConsole
 
 	    public static bool Stop()
 	    {
-	        return ServiceHelper.StopService(AcsService);
+	        var service = AcsService;
+	        return service != null && ServiceHelper.StopService(service);
 	    }
 
 		public static bool Restart()

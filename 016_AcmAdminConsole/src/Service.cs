@@ -54,9 +54,9 @@ namespace AcmAdminConsole
 
         public static bool Stop()
         {
-            // A missing service is passed on as null, so StopService decides the outcome in that
-            // case.
-            return ServiceHelper.StopService(AcmService);
+            // A missing service counts as a failed stop, as it does for Start.
+            var service = AcmService;
+            return service != null && ServiceHelper.StopService(service);
         }
 
         /// <summary>

@@ -62,9 +62,15 @@ namespace ServiceControl.UI.DatabaseMaintenance
         /// </summary>
         public override async Task OnLoadedAsync()
         {
-            await StartDatabaseMaintenanceAsync();
-            IsFinished = true;
-            ProgressValue = 100;
+            try
+            {
+                await StartDatabaseMaintenanceAsync();
+            }
+            finally
+            {
+                IsFinished = true;
+                ProgressValue = 100;
+            }
         }
 
         private async Task StartDatabaseMaintenanceAsync()
@@ -83,25 +89,30 @@ namespace ServiceControl.UI.DatabaseMaintenance
                 }
             }
 
-            // Null here means the database could not be found or reached; the reason has already
-            // been written to the output.
-            var maintenanceInfos = await GetMaintenanceInfosAsync();
-
-            // Each check runs only if the previous one passed, so the user is asked to confirm
-            // only after the disk space check succeeds.
-            if (maintenanceInfos != null &&
-                maintenanceInfos.Any() &&
-                await DiskHasEnoughSpaceAsync(maintenanceInfos.Sum(x => x.DatabaseSize)) &&
-                ShouldMaintenanceBeRun(maintenanceInfos.Sum(x => x.EstimatedMaxTime)))
+            try
             {
-                await RunDatabaseMaintenanceAsync(maintenanceInfos);
+                // Null here means the database could not be found or reached; the reason has already
+                // been written to the output.
+                var maintenanceInfos = await GetMaintenanceInfosAsync();
+
+                // Each check runs only if the previous one passed, so the user is asked to confirm
+                // only after the disk space check succeeds.
+                if (maintenanceInfos != null &&
+                    maintenanceInfos.Any() &&
+                    await DiskHasEnoughSpaceAsync(maintenanceInfos.Sum(x => x.DatabaseSize)) &&
+                    ShouldMaintenanceBeRun(maintenanceInfos.Sum(x => x.EstimatedMaxTime)))
+                {
+                    await RunDatabaseMaintenanceAsync(maintenanceInfos);
+                }
             }
-
-            // Restart happens after any outcome past the stop, including cancel or failure, once
-            // the service had been stopped.
-            if (wasRunning)
+            finally
             {
-                await StartServiceAsync();
+                // Restart happens after any outcome past the stop, including cancel or failure, once
+                // the service had been stopped.
+                if (wasRunning)
+                {
+                    await StartServiceAsync();
+                }
             }
         }
 

@@ -114,6 +114,12 @@ namespace Client.Application.Hotkey.HotkeyTab.Behaviors
 
             dispatcherService.DispatchOnUIThread(() =>
             {
+                // A pattern without a conflict clears any conflict recorded for an earlier pattern.
+                if (conflictedHotkey == null && AssociatedObject.DataContext is HotkeyViewModel vm)
+                {
+                    vm.ConflictedHotkey = null;
+                }
+
                 // A single jog button is a whole pattern, so it is always reported as complete,
                 // even when it conflicts.
                 AssociatedObject.UpdateRenamePattern(pattern, true, errorMessage);

@@ -95,7 +95,7 @@ namespace Client.Application.Hotkey.HotkeyTab.Behaviors
 			{
 				if (inputKeys.Any())
 				{
-					inputKeys.Remove(inputKeys.Last());
+					inputKeys.RemoveAt(inputKeys.Count - 1);
 				}
 
 				UpdateTextBoxRenamePattern();
@@ -124,16 +124,17 @@ namespace Client.Application.Hotkey.HotkeyTab.Behaviors
 			if (conflictedHotkey != null)
 			{
 				errorMessage = string.Format(System.Globalization.CultureInfo.CurrentCulture, Resources.Hotkey_Validation_ConflictedPattern_ErrorMessage, hotkeyNameService.GetActionName(conflictedHotkey));
-				// Both writes are dispatched to the UI thread. The conflict lookup above runs on
-				// the calling thread.
-				dispatcherService.DispatchOnUIThread(() =>
-				{
-					if (this.AssociatedObject.DataContext is HotkeyViewModel hotkeyViewModel)
-					{
-						hotkeyViewModel.ConflictedHotkey = conflictedHotkey;
-					}
-				});
 			}
+
+			// Both writes are dispatched to the UI thread. The conflict lookup above runs on
+			// the calling thread.
+			dispatcherService.DispatchOnUIThread(() =>
+			{
+				if (this.AssociatedObject.DataContext is HotkeyViewModel hotkeyViewModel)
+				{
+					hotkeyViewModel.ConflictedHotkey = conflictedHotkey;
+				}
+			});
 
 			dispatcherService.DispatchOnUIThread(() =>
 			{

@@ -174,7 +174,7 @@ public class HotkeyTabViewModel : TabViewModelBase
 
             if (hotkeyViewModel is null)
             {
-                return;
+                continue;
             }
 
             hotkeyViewModel.Unsubscribe();
@@ -223,6 +223,11 @@ public class HotkeyTabViewModel : TabViewModelBase
     {
         // Hotkeys whose action name is the no-permission text are left out of the tab.
         var hotkeyList = hotkeySettings.WorkingHotkeys.Select(hotkeyModel => this.hotkeyViewModelProvider.Invoke(hotkeyModel)).Where(h => h.ActionName != Properties.Resources.Hotkey_NoPermission);
+        foreach (var h in this.HotkeyList)
+        {
+            h.Unsubscribe();
+        }
+
         this.HotkeyList.Clear();
         this.HotkeyList.AddRange(hotkeyList);
 

@@ -242,8 +242,8 @@ internal class KeyboardService : IKeyboardService, IHotkeyDevicePlugin
         log.Debug(() => "Hotkey No unique match, starting delay timer for additional key strokes");
         // Restarting makes each accepted key extend the wait, so keys pressed within the delay of
         // each other join one combination.
-        triggerTimer.Stop();
-        triggerTimer.Start();
+        triggerTimer?.Stop();
+        triggerTimer?.Start();
     }
 
     private void OnPreviewKeyUp(object sender, KeyEventArgs e)

@@ -48,6 +48,11 @@ internal class KeypadService : IKeypadService, IHotkeyDevicePlugin
     /// delayed clear does not wipe the keys just typed.
     /// </summary>
     private bool isShowingOldMessage;
+    /// <summary>
+    /// Hotkey fired at once on key down, kept until its key is released. Accessed under the lock
+    /// on pushedKeys.
+    /// </summary>
+    private HotkeyModel immediateHotkey;
 
     public KeypadService(IEnumerable<IHotkeyPlugin> hotkeyPlugins, IHotkeyService hotkeyService, IHotkeySettings hotkeySettings, IDispatcherService dispatcherService, ICustomizationClientSettings clientSettings, IProductInformation productInformation)
     {
@@ -91,12 +96,12 @@ internal class KeypadService : IKeypadService, IHotkeyDevicePlugin
 
     public void Stop()
     {
-        TelvonexKeypad.KeyDown -= OnKeypadKeyDown;
-        TelvonexKeypad.KeyUp -= OnKeypadKeyUp;
         // Null when Start returned early or Stop already ran, so Stop may be called more than
         // once.
         if (triggerTimer is not null)
         {
+            TelvonexKeypad.KeyDown -= OnKeypadKeyDown;
+            TelvonexKeypad.KeyUp -= OnKeypadKeyUp;
             triggerTimer.Elapsed -= TriggerTimerOnElapsed;
             triggerTimer.Dispose();
             triggerTimer = null;
@@ -133,6 +138,13 @@ internal class KeypadService : IKeypadService, IHotkeyDevicePlugin
             // of a longer sequence sends nothing.
             if(pushedKeys.Count > 1)
                 return;
+            if (pushedKeys.Count == 0)
+            {
+                if (immediateHotkey != null)
+                    Release(immediateHotkey);
+                immediateHotkey = null;
+                return;
+            }
         }
         var pushedHotkeys = GetPushedKeypadHotkeys();
         // Only the first matching hotkey gets a release.
@@ -177,6 +189,7 @@ internal class KeypadService : IKeypadService, IHotkeyDevicePlugin
                         // cannot fire the same sequence a second time.
                         ClearPushedKeys(500);
                         triggerTimer.Stop();
+                        immediateHotkey = pushedHotkeys.First();
                         Trigger(pushedHotkeys.First());
                         return;
                     }

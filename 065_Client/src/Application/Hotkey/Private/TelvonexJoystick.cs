@@ -217,25 +217,34 @@ public static class TelvonexJoystick
                 continue;
             }
 
-            // NonExclusive with Background reads input while the window lacks focus and leaves the
-            // device usable by other programs.
-            joystickDevice.SetCooperativeLevel(actWindow, CooperativeLevel.NonExclusive | CooperativeLevel.Background);
-
-            foreach (DeviceObjectInstance deviceObject in joystickDevice.GetObjects())
+            try
             {
-                if (HasPropertyOf(deviceObject, DeviceObjectTypeFlags.Telvonex))
-                {
-                    // Every telvonex is rescaled to -1000..1000, so dead zone, threshold and overlap
-                    // are in these units. For example, a dead zone of 250 is a quarter of full
-                    // deflection.
-                    joystickDevice.GetObjectPropertiesById(deviceObject.ObjectId).Range = new InputRange(
-                        MinValue,
-                        MaxValue
-                    );
-                }
-            }
+                // NonExclusive with Background reads input while the window lacks focus and leaves the
+                // device usable by other programs.
+                joystickDevice.SetCooperativeLevel(actWindow, CooperativeLevel.NonExclusive | CooperativeLevel.Background);
 
-            joystickDevice.Acquire();
+                foreach (DeviceObjectInstance deviceObject in joystickDevice.GetObjects())
+                {
+                    if (HasPropertyOf(deviceObject, DeviceObjectTypeFlags.Telvonex))
+                    {
+                        // Every telvonex is rescaled to -1000..1000, so dead zone, threshold and overlap
+                        // are in these units. For example, a dead zone of 250 is a quarter of full
+                        // deflection.
+                        joystickDevice.GetObjectPropertiesById(deviceObject.ObjectId).Range = new InputRange(
+                            MinValue,
+                            MaxValue
+                        );
+                    }
+                }
+
+                joystickDevice.Acquire();
+            }
+            catch (SharpDXException ex)
+            {
+                Log.Error($"Failed to set up joystick {ex}");
+                joystickDevice.Dispose();
+                continue;
+            }
             var joystickState = new TelvonexJoystickState();
             var telvonexJoystickDevice = new TelvonexJoystickDevice(
                 joystickDevice,
@@ -249,7 +258,10 @@ public static class TelvonexJoystick
                 spaceMouseInput = new SpaceMouseInput(mainWindow);
             }
 
-            JoystickDevices.Add(telvonexJoystickDevice);
+            lock (JoystickDevicesLock)
+            {
+                JoystickDevices.Add(telvonexJoystickDevice);
+            }
         }
     }
 
@@ -271,24 +283,27 @@ public static class TelvonexJoystick
         {
             faultyJoysticks.Clear();
 
-            foreach (TelvonexJoystickDevice telvonexJoystickDevice in JoystickDevices)
+            lock (JoystickDevicesLock)
             {
-                try
+                foreach (TelvonexJoystickDevice telvonexJoystickDevice in JoystickDevices)
                 {
-                    telvonexJoystickDevice.JoystickDevice.Poll();
-                    joystickPollWorker?.ReportProgress(0, telvonexJoystickDevice);
-                }
-                catch (SharpDXException ex)
-                {
-                    faultyJoysticks.Add(telvonexJoystickDevice);
-                    Log.Info("Joystick poll failed {0}", ex);
-                    joystickPollWorker?.ReportProgress(0);
-                }
-                catch (NullReferenceException ex)
-                {
-                    faultyJoysticks.Add(telvonexJoystickDevice);
-                    Log.Info("Joystick error {0}", ex);
-                    joystickPollWorker?.ReportProgress(0);
+                    try
+                    {
+                        telvonexJoystickDevice.JoystickDevice.Poll();
+                        joystickPollWorker?.ReportProgress(0, telvonexJoystickDevice);
+                    }
+                    catch (SharpDXException ex)
+                    {
+                        faultyJoysticks.Add(telvonexJoystickDevice);
+                        Log.Info("Joystick poll failed {0}", ex);
+                        joystickPollWorker?.ReportProgress(0);
+                    }
+                    catch (NullReferenceException ex)
+                    {
+                        faultyJoysticks.Add(telvonexJoystickDevice);
+                        Log.Info("Joystick error {0}", ex);
+                        joystickPollWorker?.ReportProgress(0);
+                    }
                 }
             }
 
@@ -305,10 +320,13 @@ public static class TelvonexJoystick
 
             // Faulty devices are removed after the pass so that JoystickDevices is not changed
             // while it is being enumerated.
-            foreach (TelvonexJoystickDevice faultyJoystick in faultyJoysticks)
+            lock (JoystickDevicesLock)
             {
-                faultyJoystick.JoystickDevice.Dispose();
-                JoystickDevices.Remove(faultyJoystick);
+                foreach (TelvonexJoystickDevice faultyJoystick in faultyJoysticks)
+                {
+                    faultyJoystick.JoystickDevice.Dispose();
+                    JoystickDevices.Remove(faultyJoystick);
+                }
             }
         }
     }
@@ -317,12 +335,15 @@ public static class TelvonexJoystick
     {
         Log.Info("Dispose");
         // Disposes every acquired device and empties the list.
-        foreach (TelvonexJoystickDevice telvonexJoystickDevice in JoystickDevices)
+        lock (JoystickDevicesLock)
         {
-            telvonexJoystickDevice.JoystickDevice.Dispose();
-        }
+            foreach (TelvonexJoystickDevice telvonexJoystickDevice in JoystickDevices)
+            {
+                telvonexJoystickDevice.JoystickDevice.Dispose();
+            }
 
-        JoystickDevices.Clear();
+            JoystickDevices.Clear();
+        }
     }
 
     private static void ProcessJoystickState(object? sender, ProgressChangedEventArgs eventArgs)
@@ -649,6 +670,8 @@ public static class TelvonexJoystick
     private static readonly List<string> SpecialJoysticks = ["SpaceMouse"];
 
     private static readonly IList<TelvonexJoystickDevice> JoystickDevices = [];
+
+    private static readonly object JoystickDevicesLock = new();
 
     /// <summary>
     /// One slot per TelvonexIndex member.

@@ -106,9 +106,8 @@ namespace Client.Application.Hotkeys
                                               Hotkeys = GetHotkeys(deviceType),
                                               Owner = owner
                                           };
-            // ShowDialog() always returns a value once the window closes, so the stored hotkeys
-            // are replaced whether or not the dialog was confirmed.
-            if (configurationDialog.ShowDialog().HasValue)
+            // The stored hotkeys are replaced only when the dialog was confirmed.
+            if (configurationDialog.ShowDialog() == true)
             {
                 // All hotkeys of this device are removed before the edited set is added. Entries
                 // are keyed by PatternId (pattern plus workspace), so for a duplicate key the
@@ -297,41 +296,16 @@ namespace Client.Application.Hotkeys
 
         /// <summary>
         /// Merges consecutive hotkeys with the same function and parameter into one row, with one
-        /// column per device. The input must not be empty: Last() and First() throw on an empty
+        /// column per device. The input must not be empty: First() throws on an empty
         /// sequence. Every group reaching this method has at least one hotkey.
         /// </summary>
         private static void AddHotkeys(
             IEnumerable<HotkeyDO> selectedHotkeys, ObservableCollection<HotkeyDisplayDO> hotkeys)
         {
-            // A row for the last hotkey is added first, ahead of the loop, so that hotkey shows in
-            // its own row as well as the grouped one.
-            var lastHotkey = selectedHotkeys.Last();
             var currentHotkey = new HotkeyDisplayDO();
-            currentHotkey.Action = lastHotkey.DisplayName;
-            currentHotkey.Workspace = lastHotkey.HotkeyFunction.Workspace;
-            switch (lastHotkey.DeviceType)
-            {
-                case HotkeyDeviceType.Keyboard:
-                    currentHotkey.KeyboardHotkey = lastHotkey.KeyPattern.Pattern;
-                    break;
-                case HotkeyDeviceType.Joystick:
-                    currentHotkey.JoystickHotkey = lastHotkey.KeyPattern.Pattern;
-                    break;
-                case HotkeyDeviceType.Keypad:
-                    currentHotkey.KeypadHotkey = lastHotkey.KeyPattern.Pattern;
-                    break;
-                case HotkeyDeviceType.JogShuttle:
-                    currentHotkey.JogShuttleHotkey = lastHotkey.KeyPattern.Pattern;
-                    break;
-                default:
-                    throw new NotSupportedException("The selected device is not supported.");
-            }
-
-            hotkeys.Add(currentHotkey);
-            currentHotkey = new HotkeyDisplayDO();
 
             // Every new row is added when the function or parameter changes. The final row is
-            // filled but never added to hotkeys.
+            // added after the loop.
             var functionId = selectedHotkeys.First().HotkeyFunction.FunctionId;
             var currentParameter = selectedHotkeys.First().FunctionParameter;
             foreach (var hotkey in selectedHotkeys)
@@ -341,7 +315,7 @@ namespace Client.Application.Hotkeys
                     hotkeys.Add(currentHotkey);
                     currentHotkey = new HotkeyDisplayDO();
                     functionId = hotkey.HotkeyFunction.FunctionId;
-                    currentParameter = selectedHotkeys.First().FunctionParameter;
+                    currentParameter = hotkey.FunctionParameter;
                 }
 
                 if (hotkey.HotkeyFunction.HasParameter)
@@ -349,7 +323,7 @@ namespace Client.Application.Hotkeys
                     object value = null;
                     if (hotkey.FunctionParameter is ViewGroupItem || hotkey.FunctionParameter is Common.Cameras.Data.CameraModel)
                     {
-                        value = hotkey.FunctionParameter;
+                        value = currentParameter;
                     }
 
                     // Plain parameters compare with Equals, view items with CompareTo, and cameras
@@ -397,6 +371,8 @@ namespace Client.Application.Hotkeys
                         throw new NotSupportedException("The selected device is not supported.");
                 }
             }
+
+            hotkeys.Add(currentHotkey);
         }
 
         #endregion

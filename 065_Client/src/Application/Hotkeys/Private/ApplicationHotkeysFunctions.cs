@@ -569,15 +569,15 @@ namespace Client.Application.Hotkeys.Private
                 return false;
             }
 
-            var cache = this.cacheService.GetCache<ICameraCache>(this.serverSelectionService.SelectedServerId);
-
             // If the hotkey is not linked to a server, we use the default selected server.
             if (cameraId.ServerId == ServerId.Empty)
             {
                 cameraId = new CameraId(cameraId.DatabaseId, this.serverSelectionService.SelectedServerId);
             }
 
-            var cameraModel = cache.FindById(cameraId);
+            var cache = this.cacheService.TryGetCache<ICameraCache>(cameraId.ServerId);
+
+            var cameraModel = cache?.FindById(cameraId);
 
             if (cameraModel == null)
             {

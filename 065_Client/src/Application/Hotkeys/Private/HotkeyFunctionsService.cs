@@ -133,9 +133,8 @@ namespace Client.Application.Hotkeys.Private
                 return;
             }
 
-            // Defaults with a null KeyPattern are not filtered out here, unlike in
-            // LoadDefaultHotkeys.
-            foreach (HotkeyDO hotkey in hotkeys.Where(hotkey => !IsHotkeyAssigned(hotkey)))
+            // Defaults with a null KeyPattern are skipped here, as in LoadDefaultHotkeys.
+            foreach (HotkeyDO hotkey in hotkeys.Where(hotkey => hotkey.KeyPattern != null && !IsHotkeyAssigned(hotkey)))
             {
                 hotkeyClientSettings.Hotkeys.Add(hotkey.KeyPattern.PatternId, hotkey);
             }

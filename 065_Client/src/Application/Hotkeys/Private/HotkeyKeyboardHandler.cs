@@ -143,6 +143,7 @@ namespace Client.Application.Hotkeys.Private
                 this.keyPatternHandler.Clear();
                 this.keyPatternHandler.AddKey(KeyNameHelper.GetKeyName(Key.LeftCtrl), HotkeyDeviceType.Keyboard, false);
                 Log.Debug("Executed key pattern. Handled key event {0}.", e);
+                e.Handled = true;
             }
         }
 

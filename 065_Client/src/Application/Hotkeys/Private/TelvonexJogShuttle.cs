@@ -27,7 +27,8 @@ namespace Client.Application.Hotkeys.Private
       var jogshuttleState = new TelvonexJogShuttleState();
       jogshuttleState.SetButtonCommand(buttonIndex);
       Log.Debug("TelvonexJogShuttle_ButtonDown {0}", buttonIndex);
-      JogShuttleUpdate(null, new JogShuttleEventArgs(jogshuttleState));
+      if (JogShuttleUpdate != null)
+        JogShuttleUpdate(null, new JogShuttleEventArgs(jogshuttleState));
     }
 
     private static void TelvonexJogShuttle_ButtonUp(int jogdialid, int buttonIndex)
@@ -61,7 +62,8 @@ namespace Client.Application.Hotkeys.Private
       var jogshuttleState = new TelvonexJogShuttleState();
       jogshuttleState.JogWheel = moveValue;
       jogshuttleState.IsJogWheelMoveDetected = true;
-      JogShuttleUpdate(null, new JogShuttleEventArgs(jogshuttleState));
+      if (JogShuttleUpdate != null)
+        JogShuttleUpdate(null, new JogShuttleEventArgs(jogshuttleState));
     }
 
     /// <summary>
@@ -72,7 +74,8 @@ namespace Client.Application.Hotkeys.Private
       var jogshuttleState = new TelvonexJogShuttleState();
       jogshuttleState.ShuttleWheel = moveValue;
       jogshuttleState.IsShuttleWheelMoveDetected = true;
-      JogShuttleUpdate(null, new JogShuttleEventArgs(jogshuttleState));
+      if (JogShuttleUpdate != null)
+        JogShuttleUpdate(null, new JogShuttleEventArgs(jogshuttleState));
     }
 
   }

@@ -244,7 +244,10 @@ namespace Client.Application.Hotkeys
                 
                 var telvonexJoystickDevice = new TelvonexJoystickDevice(joystickDevice, new TelvonexJoystickState());
 
-                JoystickDevices.Add(telvonexJoystickDevice);
+                lock (JoystickDevices)
+                {
+                    JoystickDevices.Add(telvonexJoystickDevice);
+                }
             }
         }
 
@@ -263,6 +266,7 @@ namespace Client.Application.Hotkeys
             {
                 failedDevices.Clear();
 
+                lock (JoystickDevices)
                 foreach (var joystickDevice in JoystickDevices)
                 {
                     try
@@ -306,6 +310,7 @@ namespace Client.Application.Hotkeys
 
                 // Failed devices are disposed and removed only here, after the foreach has
                 // finished.
+                lock (JoystickDevices)
                 foreach (var failedDevice in failedDevices)
                 {
                     failedDevice.JoystickDevice.Dispose();
@@ -319,12 +324,15 @@ namespace Client.Application.Hotkeys
         {
             Log.Info("Dispose");
 
-            foreach (var joystickDevice in JoystickDevices)
+            lock (JoystickDevices)
             {
-                joystickDevice.JoystickDevice.Dispose();
-            }
+                foreach (var joystickDevice in JoystickDevices)
+                {
+                    joystickDevice.JoystickDevice.Dispose();
+                }
 
-            JoystickDevices.Clear();
+                JoystickDevices.Clear();
+            }
         }
 
         /// <summary>

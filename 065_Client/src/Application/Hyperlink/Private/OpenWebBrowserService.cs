@@ -16,7 +16,7 @@ namespace Client.Application.Hyperlink.Private
             {
                 Log.Info($"ControlEvent - Opening webpage ({address}) in browser.");
                 var uriAddress = new UriBuilder(address);
-                Process.Start(uriAddress.Uri.AbsoluteUri);
+                Process.Start(new ProcessStartInfo(uriAddress.Uri.AbsoluteUri) { UseShellExecute = true });
             } 
             catch (UriFormatException error) 
             {

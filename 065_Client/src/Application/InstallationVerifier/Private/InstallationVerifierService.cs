@@ -127,11 +127,11 @@ internal class InstallationVerifierService : IInstallationVerifierService
         return 0;
     }
 
-    public Task<bool> HasMultipleNetworkInterfacesAsync(ServerId serverId)
+    public async Task<bool> HasMultipleNetworkInterfacesAsync(ServerId serverId)
     {
         try
         {
-            return installationVerifierFacade.HasMultipleNetworkInterfacesAsync(serverId);
+            return await installationVerifierFacade.HasMultipleNetworkInterfacesAsync(serverId);
         }
         catch (System.ServiceModel.CommunicationException e)
         {
@@ -139,6 +139,6 @@ internal class InstallationVerifierService : IInstallationVerifierService
         }
 
         // The fallback here is true, not false.
-        return Task.FromResult(true);
+        return true;
     }
 }

@@ -17,7 +17,7 @@ namespace Client.Application.LogOn.CertificateValidation.Private
         private readonly IClipboardService clipboardService;
         private TaskCompletionSource<bool> taskCompletionSource;
 
-        protected CertificateWarningViewModel(ViewService viewService, IClipboardService clipboardService)
+        public CertificateWarningViewModel(ViewService viewService, IClipboardService clipboardService)
         {
             this.viewService = viewService;
             this.clipboardService = clipboardService;

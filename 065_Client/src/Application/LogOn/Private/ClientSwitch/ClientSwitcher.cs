@@ -200,7 +200,7 @@ namespace Client.Application.LogOn.Private.ClientSwitch
 
                 if (argumentVersion > 1 && previousServersPath is not null)
                 {
-                    targetArguments += " --previousServersPath=" + previousServersPath;
+                    targetArguments += " --previousServersPath=\"" + previousServersPath + "\"";
                 }
 
                 var logOnId = serverToLogOnTo.ServerId;

@@ -20,6 +20,7 @@ namespace Client.Application.LogOn.Private.NewConnection
 			ErrorMessageToolTip = errorMessageToolTip;
 			UserNameAndDomain = serverData.UserNameAndDomain;
 			IsSavingCredentials = serverData.IsSavingCredentials;
+			IsUsingCurrentUser = serverData.IsUsingCurrentUser;
 
 			// The user name is checked only when supplied credentials are chosen.
 			RegisterValidators(

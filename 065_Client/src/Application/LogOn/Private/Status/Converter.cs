@@ -136,8 +136,8 @@ namespace Client.Application.LogOn.Private.Status
         }
 
         /// <summary>
-        /// protocolVersionMismatch only matters for ReconnectionFailed. Any non-null version turns
-        /// that state into ProtocolVersionMismatch; the version value itself is never read.
+        /// protocolVersionMismatch only matters for the two reconnection failures. Any non-null version
+        /// turns them into ProtocolVersionMismatch; the version value itself is never read.
         /// </summary>
         internal static ServerStatusCode ToServerStatusCode(ServerConnectionState state, Version protocolVersionMismatch = null)
         {
@@ -152,6 +152,7 @@ namespace Client.Application.LogOn.Private.Status
                 case ServerConnectionState.Disconnecting:
                     return ServerStatusCode.Disconnecting;
                 case ServerConnectionState.ReconnectionFailed:
+                case ServerConnectionState.DisconnectedReconnectionFailure:
                     return protocolVersionMismatch != null ? ServerStatusCode.ProtocolVersionMismatch : ServerStatusCode.ReconnectionFailed;
                 case ServerConnectionState.LogOnStarting:
                     return ServerStatusCode.LogOnStarting;

@@ -240,7 +240,7 @@ namespace Client.Application.LogOn.Private.Status
 		private void HandleConnectionStateChanged(object sender, ServerConnectionStateChangedEventArgs e)
 		{
 			if (e.NewConnectionState == ServerConnectionState.DisconnectedReconnectionFailure &&
-				e.PreviousConnectionState != ServerConnectionState.DisconnectedLogOnFailure)
+				e.PreviousConnectionState == ServerConnectionState.DisconnectedLogOnFailure)
 			{
 				// Ignore this state change when there is more specific description to be used for the
 				// particular LogOn error we are handling
@@ -254,6 +254,10 @@ namespace Client.Application.LogOn.Private.Status
 
 			var statusCode = Converter.ToServerStatusCode(e);
 			var serverInformation = serverInformationService.TryGetServerInformation(e.ServerId);
+			if (serverInformation is null)
+			{
+				return;
+			}
 			var key = Converter.ToServerAddressAndPort(serverInformation);
 
 			string? errorDetails = null;

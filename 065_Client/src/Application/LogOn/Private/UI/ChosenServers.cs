@@ -51,8 +51,8 @@ namespace Client.Application.LogOn.Private.UI
 
 		public ServerData GetSingleServerData()
 		{
-			// Throws unless there is exactly one entry. An empty last-used collection fails here
-			// even though IsSingleServer returns true for it.
+			// Throws unless there is exactly one entry. An empty last-used collection fails here;
+			// IsSingleServer returns false for it.
 			return ServerData.Single();
 		}
 
@@ -66,7 +66,7 @@ namespace Client.Application.LogOn.Private.UI
 				case LogOnType.ServerList:
 					return false;
 				case LogOnType.LastUsedServers:
-					return ServerData.Count() <= 1;
+					return ServerData.Count() == 1;
 				default:
 					// The parameterless constructor leaves LogOnType as Unknown, so this throws
 					// for such an instance.

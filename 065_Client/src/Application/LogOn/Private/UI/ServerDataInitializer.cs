@@ -147,7 +147,7 @@ namespace Client.Application.LogOn.Private.UI
                 }
                 else
                 {
-                    options.GetOptionArg("password");
+                    password = options.GetOptionArg("password");
                 }
             }
 

@@ -103,6 +103,9 @@ namespace Client.Application.LogOn.Private.WebSignIn
             WebBrowser.LoadError += OnLoadError;
             WebBrowser.LoadingStateChanged += OnLoadingStateChanged;
 
+            if (Address != null)
+                WebBrowser.Address = Address;
+
             AssociatedObject.Children.Add(WebBrowser);
         }
 
@@ -124,7 +127,8 @@ namespace Client.Application.LogOn.Private.WebSignIn
                 WebBrowserBehavior behavior = (WebBrowserBehavior)sender;
                 try
                 {
-                    behavior.WebBrowser.Address = newUri;
+                    if (behavior.WebBrowser != null)
+                        behavior.WebBrowser.Address = newUri;
                 }
                 catch (ObjectDisposedException)
                 {

@@ -22,7 +22,7 @@ internal class MdnsReceiver
     private readonly INetworkInterfaceMonitor networkInterfaceMonitor;
     private readonly IServerDefaultValues serverDefaultValues;
     private readonly IServerDiscoveryNames serverDiscoveryNames;
-    private readonly MulticastService multicastService;
+    private MulticastService multicastService;
     private ServiceDiscovery? serviceDiscovery;
     private IList<NetworkInterfaceWithAddresses> localNetworkInterfaces;
     private readonly object syncRoot = new ();
@@ -94,6 +94,7 @@ internal class MdnsReceiver
             this.multicastService.NetworkInterfaceDiscovered -= this.HandleNetworkInterfaceDiscovered;
             this.multicastService.Stop();
             this.multicastService.Dispose();
+            this.multicastService = new MulticastService();
 
             this.serviceDiscovery!.ServiceInstanceDiscovered -= this.HandleServiceInstanceDiscovered;
             this.serviceDiscovery.Dispose();

@@ -50,9 +50,9 @@ internal class RemoteServerList : IRemoteServerList
         DiscoveredServers = new ObservableCollection<RemoteServerViewModel>();
         RemoteServers = new ObservableCollection<RemoteServerViewModel>();
 
-        // Only protocol versions strictly above OldestCompatibleProtocol pass, so a server at
-        // exactly that version is hidden. Every custom filter is combined with this one.
-        supportedVersionsFilter = server => server.ProtocolVersion > AcsVersions.OldestCompatibleProtocol;
+        // Only protocol versions at or above OldestCompatibleProtocol pass. Every custom filter is
+        // combined with this one.
+        supportedVersionsFilter = server => server.ProtocolVersion >= AcsVersions.OldestCompatibleProtocol;
         serverFilter = supportedVersionsFilter;
     }
 
@@ -93,10 +93,10 @@ internal class RemoteServerList : IRemoteServerList
     {
         lock (syncRootRemoteServers)
         {
-            // Recent connections are built with isDiscoveredServer: true, so later merges may
-            // overwrite their address and port, and a Leave with the same ServerId removes them.
+            // Recent connections are built with isDiscoveredServer: false, so later merges keep
+            // their own hostname and port, and a Leave with the same ServerId does not remove them.
             var recentConnectionServerList = serverListService.RecentConnectionsList
-                .Select(server => new RemoteServerViewModel(server, isDiscoveredServer: true))
+                .Select(server => new RemoteServerViewModel(server, isDiscoveredServer: false))
                 .Where(server => !server.ServerData.IsUsingLocalServer)
                 .Where(server => !string.IsNullOrEmpty(server.Name))
                 .Where(server => serverFilter(server))
@@ -382,9 +382,14 @@ internal class RemoteServerList : IRemoteServerList
         // shown earlier.
         if (!serverFilter(discoveredServerViewModel))
         {
-            if (index != -1)
+            lock (syncRootDiscoveredServers)
             {
-                DiscoveredServers.RemoveAt(index);
+                var currentIndex = DiscoveredServers.IndexOf(server => server.ServerData.ServerId == discoveredServer.ServerId);
+
+                if (currentIndex != -1)
+                {
+                    DiscoveredServers.RemoveAt(currentIndex);
+                }
             }
 
             TryRemoveDiscoveredServersFromRemoteServers(discoveredServer.ServerId);

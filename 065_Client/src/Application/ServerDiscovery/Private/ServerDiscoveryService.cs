@@ -23,6 +23,7 @@ internal class ServerDiscoveryService : IServerDiscoveryService
     private readonly object syncRoot = new();
     private readonly ITimeSource timeSource;
     private readonly IList<IResults<DiscoveredServer>> partialResultList;
+    private int activeSessionCount;
 
     public ServerDiscoveryService(ITimeSource timeSource, IDiscoveredServersCache discoveredServersCache, IMdnsReceiver mdnsReceiver)
     {
@@ -62,7 +63,8 @@ internal class ServerDiscoveryService : IServerDiscoveryService
 
             lock (syncRoot)
             {
-                StartMdns();
+                if (activeSessionCount == 0) StartMdns();
+                activeSessionCount++;
             }
 
             try
@@ -77,13 +79,13 @@ internal class ServerDiscoveryService : IServerDiscoveryService
             }
             finally
             {
-                // Done in finally so the handler is always detached, even if the wait ends with an
-                // exception.
-                StopMdns();
-
+                // Done in finally so the last session always detaches the handler, even if the wait
+                // ends with an exception.
                 lock (syncRoot)
                 {
                     partialResultList.Remove(partialResult);
+                    activeSessionCount--;
+                    if (activeSessionCount == 0) StopMdns();
                 }
 
                 Log.Info("Finished server discovery.");

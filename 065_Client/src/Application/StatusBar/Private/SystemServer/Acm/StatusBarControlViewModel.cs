@@ -167,16 +167,15 @@ namespace Client.Application.StatusBar.Private.SystemServer.Acm
             // gives 3 running.
             var runningJobs = activeJobs - failedJobs;
 
-            // The singular text depends on the running count, but the plural text shows
-            // activeJobs; for example, 3 active with 2 waiting gives the one-task text plus a
-            // waiting count of 2.
+            // The singular and plural texts both use the running count; for example, 3 active
+            // with 2 waiting gives the one-task text plus a waiting count of 2.
             if (runningJobs == 1)
             {
                 result.Append(Client.Properties.Resources.StatusBar_One_Task);
             }
             else
             {
-                result.AppendFormat(CultureInfo.CurrentCulture, Client.Properties.Resources.StatusBar_Tasks, activeJobs);
+                result.AppendFormat(CultureInfo.CurrentCulture, Client.Properties.Resources.StatusBar_Tasks, runningJobs);
             }
 
             if (failedJobs > 0)

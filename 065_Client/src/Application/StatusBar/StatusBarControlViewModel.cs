@@ -184,15 +184,14 @@ namespace Client.Application.StatusBar
             // Example: 4 unfinished jobs with 1 waiting gives 3 running.
             var taskRunningCount = taskCount - waitingForInputTaskCount;
 
-            // The singular choice uses the running count, but the plural format shows the full
-            // unfinished count.
+            // The singular choice and the plural format both use the running count.
             if (taskRunningCount == 1)
             {
                 sb.Append(Resources.StatusBar_One_Task);
             }
             else
             {
-                sb.AppendFormat(CultureInfo.CurrentCulture, Resources.StatusBar_Tasks, taskCount);
+                sb.AppendFormat(CultureInfo.CurrentCulture, Resources.StatusBar_Tasks, taskRunningCount);
             }
 
             if (waitingForInputTaskCount > 0)

@@ -291,14 +291,16 @@ namespace Client.Application.Tasks
 
 		private bool CanCancelTasks()
 		{
-			return SelectedItems.Cast<TaskViewModel>().Any(task =>
-			{
-				// A task is cancellable only if this client has a permission cache for the job's
-				// server and that user can manage the system; a missing cache means no cancel.
-				IUserPermissionCache cache = cacheService.TryGetCache<IUserPermissionCache>((ServerId)task.Task.ServerId);
+			return SelectedItems.Cast<TaskViewModel>().Any(CanCancelTask);
+		}
 
-				return cache != null && task.IsRunning && cache.Permissions.CanManageSystem;
-			});
+		private bool CanCancelTask(TaskViewModel task)
+		{
+			// A task is cancellable only if this client has a permission cache for the job's
+			// server and that user can manage the system; a missing cache means no cancel.
+			IUserPermissionCache cache = cacheService.TryGetCache<IUserPermissionCache>((ServerId)task.Task.ServerId);
+
+			return cache != null && task.IsRunning && cache.Permissions.CanManageSystem;
 		}
 
 		private bool CanClearTasks()
@@ -401,7 +403,7 @@ namespace Client.Application.Tasks
 
 				LogTaskOperation("ControlEvent - Show task progress dialog", task);
 
-				var taskViewModel = new TaskProgressDialogViewModel(task.Id, CanCancelTasks)
+				var taskViewModel = new TaskProgressDialogViewModel(task.Id, () => Tasks.Any(t => t.Id == task.Id && CanCancelTask(t)))
 				{
 					IsTitleShowingServerName = serverInformationService.HasMoreThanOneServer
 				};

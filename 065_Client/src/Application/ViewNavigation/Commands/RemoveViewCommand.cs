@@ -80,7 +80,8 @@ namespace Client.Application.ViewNavigation.Commands
             PageTelemetry.CommandExecuted(this);
 
             Log.Info("ControlEvent - Remove view");
-            var layoutItem = parameter as LayoutItem;
+            var layoutItem = parameter as LayoutItem ??
+                (parameter is TreeViewItemViewModel ? ((TreeViewItemViewModel)parameter).LayoutItem : null);
             // The parameter is checked both as a single item and as a list, and each branch runs
             // on its own. A null or empty list simply returns.
             var layoutItems = parameter as IList<LayoutItem>;

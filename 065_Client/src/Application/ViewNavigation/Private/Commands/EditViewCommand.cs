@@ -80,11 +80,12 @@ namespace Client.Application.ViewNavigation.Private.Commands
         public override bool CanExecute(object parameter)
         {
             // Check if the type to edit is a known view frame type.
-            return parameter is CameraViewFrameDO
+            return base.CanExecute(parameter)
+                   && (parameter is CameraViewFrameDO
                    || parameter is GridViewFrameDO
                    || parameter is SalvoViewFrameDO
                    || parameter is MapViewFrameDO
-                   || parameter is WebpageViewFrameDO;
+                   || parameter is WebpageViewFrameDO);
         }
 
 

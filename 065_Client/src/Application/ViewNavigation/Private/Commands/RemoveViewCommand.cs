@@ -36,7 +36,7 @@ namespace Client.Application.ViewNavigation.Private.Commands
 
         public override bool CanExecute(object parameter)
         {
-            return parameter != null;
+            return parameter != null && base.CanExecute(parameter);
         }
 
         private async Task ExecuteAsync(object parameter)

@@ -10,8 +10,8 @@ namespace Client.Application.ViewNavigation.Private
     public class ContextMenuBehavior : BehaviorBase<ContextMenu>
     {
         /// <summary>
-        /// Stays true until the first Opened event, so the first opening is never cancelled even
-        /// when the menu is empty.
+        /// Stays true until the first Opened event, so the first opening is cancelled when the
+        /// menu is empty.
         /// </summary>
         private bool firstTimeOpened = true;
 
@@ -44,10 +44,10 @@ namespace Client.Application.ViewNavigation.Private
              * If the right click happened during or after the first display of the menu, the menu needs to
              * be shown for the results to appear.
              */
-            if (!firstTimeOpened && !AssociatedObject.HasItems)
+            if (firstTimeOpened && !AssociatedObject.HasItems)
             {
-                // Closing and marking the event handled cancels an empty menu on every opening
-                // after the first.
+                // Closing and marking the event handled cancels an empty menu on its first
+                // opening.
                 AssociatedObject.IsOpen = false;
                 e.Handled = true;
             }

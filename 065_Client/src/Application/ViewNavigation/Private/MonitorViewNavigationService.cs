@@ -134,7 +134,7 @@ namespace Client.Application.ViewNavigation.Private
                 layoutItem = this.SelectedLayoutItem;
                 if (!this.Views.Any(view => view.LayoutItem.Equals(this.SelectedLayoutItem)))
                 {
-                    layoutItem = orderdLayoutItemCollection.FirstOrDefault();
+                    layoutItem = this.Views.Select(view => view.LayoutItem).FirstOrDefault();
                 }
             }
 
@@ -238,8 +238,8 @@ namespace Client.Application.ViewNavigation.Private
 
         public void NavigateToFirst()
         {
-            // Indexing assumes at least one icon; an empty list throws.
-            if (this.Views[0] == this.SelectedItem)
+            // With no icons there is nothing to navigate to.
+            if (this.Views.Count == 0 || this.Views[0] == this.SelectedItem)
             {
                 return;
             }
@@ -249,7 +249,7 @@ namespace Client.Application.ViewNavigation.Private
 
         public void NavigateToLast()
         {
-            if (this.Views[this.Views.Count - 1] == this.SelectedItem)
+            if (this.Views.Count == 0 || this.Views[this.Views.Count - 1] == this.SelectedItem)
             {
                 return;
             }
@@ -397,8 +397,8 @@ namespace Client.Application.ViewNavigation.Private
             var groupViewFrame = layoutItem.Parent as GroupViewFrame;
             if (groupViewFrame != null)
             {
-                // Sets the group item before ShowGroup; ShowGroup then overwrites it with
-                // SelectedLayoutItem.
+                // Sets the group item before ShowGroup; ShowGroup then sets it again from the
+                // group's own layout item.
                 this.SelectedGroupLayoutItem = this.viewCache.GetLayoutItemByViewFrameId(groupViewFrame.Id.Value);
                 this.ShowGroup(groupViewFrame, layoutItem);
                 return;
@@ -418,8 +418,8 @@ namespace Client.Application.ViewNavigation.Private
                 return;
             }
 
-            // The item selected when the group is opened becomes the selected group.
-            this.SelectedGroupLayoutItem = this.SelectedLayoutItem;
+            // The layout item of the opened group becomes the selected group.
+            this.SelectedGroupLayoutItem = this.viewCache.GetLayoutItemByViewFrameId(groupViewFrame.Id.Value);
             this.ClearViews();
 
             IOrderedEnumerable<LayoutItem> orderdLayoutItemCollection = groupViewFrame.LayoutItems.OrderBy(item => item.LayoutIndex);

@@ -33,8 +33,8 @@ namespace Client.Application.ViewNavigation.Private
             }
 
             LayoutItem verifyItem = this.monitorViewNavigationService.SelectedGroupLayoutItem;
-            // The group's ViewFrame is read without a null check, unlike the main window icon.
-            if (verifyItem != null)
+            // The group's ViewFrame is checked for null, as in the main window icon.
+            if (verifyItem != null && verifyItem.ViewFrame != null)
             {
                 this.ToolTip = string.Format(
                                     CultureInfo.CurrentCulture,

@@ -342,6 +342,9 @@ namespace Client.Application.ViewNavigation.Private {
 
         private void ShowScreenDropTarget(DragEventArgs e) {
             object viewDropData = e.Data.GetData(typeof (ViewDropData));
+            if (viewDropData == null) {
+                return;
+            }
             DataObject viewDataObject = new DataObject(viewDropData);
             dropViewOnScreenService.ShowDropAreas(viewDataObject);
         }

@@ -9,10 +9,5 @@ namespace Client.Application.Workspace.Private
     {
         ICommand OpenContextMenuCommand { get; set; }
         ICommand CloseContextMenuCommand { get; set; }
-
-        /// <summary>
-        /// The element that had the keyboard focus before Alt moved it to the menu button.
-        /// </summary>
-        System.Windows.IInputElement PreviousFocusElement { get; set; }
     }
 }

@@ -13,6 +13,7 @@ namespace Client.Application.Workspace.Private {
     public class MenuButtonBehavior : BehaviorBase<FrameworkElement> {
         #region Fields
         private IMenuButtonControlViewModel viewModel;
+        private IInputElement previousFocusElement;
         #endregion
         #region Protected methods
         protected override void Initialize() {
@@ -43,10 +44,10 @@ namespace Client.Application.Workspace.Private {
             MenuButtonControl menuButton = DataBindingHelper.FindChild<MenuButtonControl>(source, null);
             // Throws if no MenuButtonControl is found under the window.
             if (menuButton.menuButton.IsFocused) {
-                Keyboard.Focus(viewModel.PreviousFocusElement);
+                Keyboard.Focus(previousFocusElement);
             }
             else {
-                viewModel.PreviousFocusElement = Keyboard.FocusedElement;
+                previousFocusElement = Keyboard.FocusedElement;
                 menuButton.menuButton.Focus();
             }
             e.Handled = true;

@@ -29,8 +29,6 @@ namespace Client.Application.Workspace.Private
 
         public ICommand CloseContextMenuCommand { get; set; }
 
-        public System.Windows.IInputElement PreviousFocusElement { get; set; }
-
         private void OpenContextMenu()
         {
             this.AcsApplicationMenuViewModel.IsOpen = true;

@@ -19,7 +19,12 @@ public sealed class AndLinkedCancellationTokenSource : IDisposable
         foreach (var token in tokens)
         {
             // A duplicate token makes Add throw.
-            registrations.Add(token, token.Register(CancelCallback));
+            registrations.Add(token, default(CancellationTokenRegistration));
+        }
+
+        foreach (var token in tokens)
+        {
+            registrations[token] = token.Register(CancelCallback);
         }
     }
     

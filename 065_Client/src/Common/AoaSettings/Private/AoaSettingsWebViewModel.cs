@@ -49,7 +49,7 @@ namespace Client.Common.AoaSettings.Private {
 
 			AoaSettingsWebParameters firstCamera = parameters.FirstOrDefault();
 			Title = firstCamera?.Title ?? "No cameras";
-			relativeScenarioUri = firstCamera?.RelativeScenarioUri ?? new Uri(string.Empty);
+			relativeScenarioUri = firstCamera?.RelativeScenarioUri ?? new Uri(string.Empty, UriKind.Relative);
 
 			foreach (var parameter in parameters) {
 				CameraList.Add(parameter);
@@ -59,7 +59,9 @@ namespace Client.Common.AoaSettings.Private {
 			WebBrowserViewModels = new ConcurrentObservableCollection<IWebBrowserViewModel> { null, null };
 			BackCommand = new RelayCommand(NavigateBack, () => SelectedCameraIndex > 0);
 			NextCommand = new RelayCommand(NavigateNext, () => SelectedCameraIndex < CameraList.Count() - 1);
-			SelectedCameraIndex = 0;
+			if (CameraList.Count() > 0) {
+				SelectedCameraIndex = 0;
+			}
 		}
 
 		public IWebBrowserViewModel WebBrowserViewModel {
@@ -85,8 +87,8 @@ namespace Client.Common.AoaSettings.Private {
 		public int SelectedCameraIndex {
 			get => Get<int>();
 			set {
-				NavigateToIndex(value);
 				Title = CameraList[value].Title;
+				NavigateToIndex(value);
 				// Set runs last because NavigateToIndex reads SelectedCameraIndex as the old index
 				// to detect a single step forward.
 				Set(value);

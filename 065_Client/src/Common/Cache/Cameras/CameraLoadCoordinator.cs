@@ -114,9 +114,14 @@ namespace Client.Common.Cache.Cameras
             }
             finally
             {
-                // Only fires if loading was already active before this call; a call that started
-                // from idle relies on the per-camera callback to report completion.
-                if (wasLoading && !this.IsAnyLoading)
+                foreach (var (id, gen) in idsWithGenerations)
+                {
+                    this.RemoveIfCurrent(id, gen);
+                }
+
+                // Fires when loading has ended after this call took part in it; a per-camera
+                // callback may already have reported the same transition.
+                if ((wasLoading || idsWithGenerations.Count > 0) && !this.IsAnyLoading)
                 {
                     this.LoadingStateChanged?.Invoke(false);
                 }
@@ -152,7 +157,14 @@ namespace Client.Common.Cache.Cameras
         {
             // Waiting is cancellable; a cancelled wait throws before the try, so Release is not
             // called for a slot never taken.
-            await this.serverLoadSemaphore.WaitAsync(ct);
+            try
+            {
+                await this.serverLoadSemaphore.WaitAsync(ct);
+            }
+            catch (OperationCanceledException)
+            {
+                return;
+            }
             try
             {
                 await this.loadFunc(cameras, loadedModel =>
@@ -163,9 +175,9 @@ namespace Client.Common.Cache.Cameras
                     var callbackGeneration = generations.FirstOrDefault(x => x.Id == cameraId).Generation;
 
                     {
-                        // A missing entry does not count as stale, so a result arriving after its
-                        // entry was removed is still delivered.
-                        if (this.cameraGenerations.TryGetValue(cameraId, out var currentGeneration) && currentGeneration != callbackGeneration)
+                        // A missing entry counts as stale, so a result arriving after its
+                        // entry was removed is discarded.
+                        if (!this.cameraGenerations.TryGetValue(cameraId, out var currentGeneration) || currentGeneration != callbackGeneration)
                         {
                             Log.Debug(
                           "Discarding stale result for camera {0} (expected gen {1}, current gen {2})",
@@ -196,7 +208,7 @@ namespace Client.Common.Cache.Cameras
                 foreach (var camera in cameras)
                 {
                     var cameraId = new CameraId(camera);
-                    this.cameraGenerations.TryRemove(cameraId, out _);
+                    this.RemoveIfCurrent(cameraId, generations.FirstOrDefault(x => x.Id == cameraId).Generation);
                 }
             }
             catch (Exception ex) when (ex.IsNotFatal())
@@ -206,7 +218,7 @@ namespace Client.Common.Cache.Cameras
                 foreach (var camera in cameras)
                 {
                     var cameraId = new CameraId(camera);
-                    this.cameraGenerations.TryRemove(cameraId, out _);
+                    this.RemoveIfCurrent(cameraId, generations.FirstOrDefault(x => x.Id == cameraId).Generation);
                     this.CameraLoadFailed?.Invoke(cameraId, ex);
                 }
             }
@@ -214,6 +226,12 @@ namespace Client.Common.Cache.Cameras
             {
                 this.serverLoadSemaphore.Release();
             }
+        }
+
+        private bool RemoveIfCurrent(CameraId id, long generation)
+        {
+            return ((ICollection<KeyValuePair<CameraId, long>>)this.cameraGenerations)
+                .Remove(new KeyValuePair<CameraId, long>(id, generation));
         }
     }
 }

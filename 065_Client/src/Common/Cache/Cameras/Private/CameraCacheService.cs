@@ -311,6 +311,7 @@ internal class CameraCacheService : AggregatedCacheServiceBase, ICameraCacheServ
         base.OnServerAdded(serverId);
 
         List<KeyValuePair<CameraId, CameraModel>> removedCameras;
+        var restoredCameras = new List<CameraModel>();
         lock (this.cameraDictionary)
         {
             this.isCleared = false;
@@ -325,12 +326,13 @@ internal class CameraCacheService : AggregatedCacheServiceBase, ICameraCacheServ
                 {
                     cameraInfo.Value.IsPlaceholder = false;
                     this.cameraDictionary.Add(cameraInfo.Key, cameraInfo.Value);
+                    restoredCameras.Add(cameraInfo.Value);
                 }
             }
         }
 
-        if (removedCameras.Any())
-            CamerasAdded?.Invoke(this, new CamerasAddedEventArgs(removedCameras.Select(p => p.Value).ToList()));
+        if (restoredCameras.Any())
+            CamerasAdded?.Invoke(this, new CamerasAddedEventArgs(restoredCameras));
     }
 
     /// <summary>

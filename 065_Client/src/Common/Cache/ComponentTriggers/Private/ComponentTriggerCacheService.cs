@@ -95,14 +95,14 @@ namespace Client.Common.Cache.ComponentTriggers.Private
 
         public IReadOnlyList<ComponentTrigger> GetComponentTriggers(Func<ComponentTrigger, bool> filter = null)
         {
-            // A filter builds a new list under the read guard; with no filter the guarded list
-            // instance itself is returned.
-            return componentTriggers.Read(triggers => filter != null ? triggers.Where(filter).ToList() : triggers);
+            // A filter builds a new list under the read guard; with no filter a copy of the
+            // guarded list is returned.
+            return componentTriggers.Read(triggers => filter != null ? triggers.Where(filter).ToList() : triggers.ToList());
         }
 
         public IReadOnlyList<ComponentTriggerGroup> GetComponentTriggerGroups(Func<ComponentTriggerGroup, bool> filter = null)
         {
-            return componentTriggerGroups.Read(groups => filter != null ? groups.Where(filter).ToList() : groups);
+            return componentTriggerGroups.Read(groups => filter != null ? groups.Where(filter).ToList() : groups.ToList());
         }
 
         /// <summary>

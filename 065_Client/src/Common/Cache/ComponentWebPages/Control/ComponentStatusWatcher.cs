@@ -109,8 +109,8 @@ namespace Client.Common.Cache.ComponentWebPages.Control
             // Unit summaries use the server ID as ComponentId. Those should refresh
             // the selected unit-server choices, while server-wide summaries have an
             // empty ComponentId and should not refresh a component choices list.
-            if (!string.IsNullOrEmpty(updatedComponentId)
-                && !string.Equals(updatedComponentId, watchedComponentId, StringComparison.Ordinal))
+            if (string.IsNullOrEmpty(updatedComponentId)
+                || !string.Equals(updatedComponentId, watchedComponentId, StringComparison.Ordinal))
             {
                 return;
             }

@@ -167,7 +167,10 @@ public class ComponentWebPageViewModel : ViewModelBase, IComponentWebPageViewMod
         {
             ServerSelectionViewModel.RefreshControlVisibilityAndUpdateServerSelection();
 
-            ServerSelectionViewModel.TrySetSelectedServer(InitialServerId);
+            if (ServerSelectionViewModel.SelectedServerId != InitialServerId)
+            {
+                ServerSelectionViewModel.TrySetSelectedServer(InitialServerId);
+            }
         });
     }
 

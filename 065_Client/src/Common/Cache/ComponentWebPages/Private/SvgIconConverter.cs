@@ -21,7 +21,7 @@ using Color = System.Drawing.Color;
 namespace Client.Common.Cache.ComponentWebPages.Private;
 
 /// <summary>
-/// Results are cached by SVG text for the life of the instance, and nothing here removes entries.
+/// Results are cached by SVG text and placeholder colour for the life of the instance, and nothing here removes entries.
 /// </summary>
 [SingleInstance]
 internal class SvgIconConverter : ISvgIconConverter
@@ -56,7 +56,7 @@ internal class SvgIconConverter : ISvgIconConverter
 			return true;
 		}
 
-		if (cachedSvgConvertedIcons.TryGetValue(webPageIcon.SvgData, out var cachedIcon))
+		if (cachedSvgConvertedIcons.TryGetValue(GetCacheKey(webPageIcon), out var cachedIcon))
 		{
 			xamlIcon = cachedIcon;
 			return true;
@@ -101,7 +101,7 @@ internal class SvgIconConverter : ISvgIconConverter
 
 		// Counted only on a successful add, so a concurrent duplicate is not counted twice. Sizes
 		// are UTF-16: a 100-char SVG and 400-char XAML add 1000.
-		if (cachedSvgConvertedIcons.TryAdd(webPageIcon.SvgData, xamlIcon))
+		if (cachedSvgConvertedIcons.TryAdd(GetCacheKey(webPageIcon), xamlIcon))
 		{
 			byteCounter += webPageIcon.SvgData.Length * sizeof(char);
 			byteCounter += xamlIcon.Length * sizeof(char);
@@ -109,6 +109,12 @@ internal class SvgIconConverter : ISvgIconConverter
 		}
 
 		return true;
+	}
+
+	private static string GetCacheKey(WebPageIcon webPageIcon)
+	{
+		var placeHolderColor = webPageIcon.PlaceHolderColor;
+		return $"{placeHolderColor?.Length ?? -1}:{placeHolderColor}{webPageIcon.SvgData}";
 	}
 
 	private static bool ValidateXml(WebPageIcon webPageIcon)

@@ -238,11 +238,12 @@ public abstract class DeviceConcurrentObservableBaseCollection<T> : ConcurrentOb
 
     private void OnDevicesChanged(object? sender, DevicesEventArgs e)
     {
+        var changedDevices = e.Devices.Where(IsAccessible).ToList();
         taskThrottler.Run(async () =>
         {
             // Changed devices take the same path as loads, so a changed device not yet listed is
             // added.
-            await UpdateDevicesAsync(e.Devices.ToList());
+            await UpdateDevicesAsync(changedDevices);
         }).CrashOnFaulted();
     }
 

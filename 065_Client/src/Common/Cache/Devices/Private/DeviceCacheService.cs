@@ -472,6 +472,15 @@ namespace Client.Common.Cache.Devices.Private
                         device!.Update(deviceModel, null, true);
                         updatedDevices.Add(device);
                     }
+                    else if (placeholderDictionary.TryGetValue(deviceId, out DeviceModel? placeholder))
+                    {
+                        // A placeholder handed out earlier is filled in place and promoted.
+                        deviceModel.PiaIcon = piaIconService.TryGetIconBitmap(deviceModel.Model, out BitmapImage placeholderIcon) ? placeholderIcon : null;
+                        placeholder.Update(deviceModel, null, true);
+                        placeholder.IsPlaceholder = false;
+                        placeholderDictionary.Remove(deviceId);
+                        modifiedDevices.Add(placeholder);
+                    }
                     else
                     {
                         deviceModel.PiaIcon = piaIconService.TryGetIconBitmap(deviceModel.Model, out BitmapImage icon) ? icon : null;

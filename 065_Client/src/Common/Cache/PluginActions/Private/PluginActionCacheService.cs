@@ -73,9 +73,9 @@ namespace Client.Common.Cache.PluginActions.Private
 
         public IReadOnlyList<PluginAction> GetPluginActions(Func<PluginAction, bool> filter = null)
         {
-            // Without a filter the guarded list itself is returned rather than a copy, so callers
+            // Without a filter a copy of the whole guarded list is returned, so callers do not
             // see later changes to it.
-            return this.pluginActions.Read(actions => filter != null ? actions.Where(filter).ToList() : actions);
+            return this.pluginActions.Read(actions => filter != null ? actions.Where(filter).ToList() : actions.ToList());
         }
 
         #endregion Public

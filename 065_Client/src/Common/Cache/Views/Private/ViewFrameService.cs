@@ -77,7 +77,7 @@ namespace Client.Common.Cache.Views.Private
         /// </summary>
         public RootViewFrame? CreateRootViewFrame(IReadOnlyList<ViewFrameDto> dtos)
         {
-            List<ViewFrame> viewFrames = dtos.Select(Convert).ToList();
+            List<ViewFrame> viewFrames = dtos.Select(Convert).OfType<ViewFrame>().ToList();
             Connect(dtos, viewFrames);
 
             // Only the first root is returned. Any later root frames are still connected but not

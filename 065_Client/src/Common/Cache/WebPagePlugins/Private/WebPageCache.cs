@@ -183,8 +183,9 @@ namespace Client.Common.Cache.WebPagePlugins.Private
 
 		private void ReceivedWebPageRemovedFromServer(WebPageKeyDto webPageKeyDto)
 		{
-			// Removal notices for keys not in the cache are ignored.
-			if (webPages.TryGetValue(webPageKeyDto.WebPageKey, out var foundedWebPage))
+			// Removal notices for keys not in the cache, or from a server that does not offer the
+			// page, are ignored.
+			if (webPages.TryGetValue(webPageKeyDto.WebPageKey, out var foundedWebPage) && foundedWebPage.ConnectedServers.Contains((ServerId)webPageKeyDto.ServerId))
 			{
 				ServerId serverId = (ServerId)webPageKeyDto.ServerId;
 				RemoveWebPageOrWebPageServer(foundedWebPage, serverId, out var isServerRemove);
@@ -201,12 +202,15 @@ namespace Client.Common.Cache.WebPagePlugins.Private
 
 		/// <summary>
 		/// Diffs by page key only: a page whose key is unchanged but whose content changed is
-		/// neither removed nor re-added. A failed fetch yields an empty list, which removes every
-		/// page this server offered.
+		/// neither removed nor re-added. A failed fetch yields null, and the cache is left as it is.
 		/// </summary>
 		private async Task CompareWebPagesAndSendWebPagesEventsAsync(ServerId serverId)
 		{
 			List<WebPageModel> list = await GetWebPagesFromFacadeAsync(new ServerId[1] { serverId });
+			if (list == null)
+			{
+				return;
+			}
 			List<WebPageModel> newWebPages = list;
 			lock (syncLock)
 			{
@@ -327,8 +331,8 @@ namespace Client.Common.Cache.WebPagePlugins.Private
 				List<GetWebPageRequestDto> requestDtos = serverIds.Select((ServerId s) => new GetWebPageRequestDto((Guid)s)).ToList();
 				IReadOnlyList<GetWebPageResponseDto> list = await webPageFacade.GetWebPagesAsync(requestDtos, CancellationToken.None);
 				IReadOnlyList<GetWebPageResponseDto> newWebPages = list;
-				// Any failure returns the empty list, and the caller cannot tell it from a server
-				// that really has no pages.
+				// Any failure returns null, so the caller can tell it from a server that really has
+				// no pages.
 				webPageList = newWebPages.Select(Converter.ConvertDtoToWebPageModel).ToList();
 				Log.Debug($"Web pages received from servers:\r\n{JsonConvert.SerializeObject(webPageList.Select((WebPageModel wp) => new
 				{
@@ -339,6 +343,7 @@ namespace Client.Common.Cache.WebPagePlugins.Private
 			catch (Exception exception) when (exception.IsNotFatal())
 			{
 				Log.Warn("Failed to get webPages from server: {0}", exception);
+				webPageList = null;
 			}
 			return webPageList;
 		}

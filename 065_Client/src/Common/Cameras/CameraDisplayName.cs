@@ -135,12 +135,20 @@ namespace Client.Common.Cameras
         }
 
         /// <summary>
-        /// Hashes the raw name while Equals ignores case and leading zeros, so equal values can
-        /// hash differently.
+        /// Hashes the components the same way CompareTo compares them, so equal values hash
+        /// alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return this.name.GetHashCode();
+            unchecked
+            {
+                var components = this.Components;
+                var comparer = StringComparer.Create(CultureInfo.CurrentCulture, true);
+                var hash = comparer.GetHashCode(components.Item1);
+                hash = (hash * 397) ^ components.Item2.GetHashCode();
+                hash = (hash * 397) ^ (components.Item3 == null ? 0 : comparer.GetHashCode(components.Item3));
+                return hash;
+            }
         }
 
         private static int Compare(int? first, int? second)

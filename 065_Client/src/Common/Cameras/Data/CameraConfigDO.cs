@@ -529,6 +529,7 @@ namespace Client.Common.Cameras.Data
             // must pair like types.
             var other = (CameraConfigDO)dependencyObject;
             bool isUpdated = base.UpdateObject(other);
+            this.DeviceId = other.DeviceId;
             this.Name = other.Name;
             this.Description = other.Description;
             this.Model = other.Model;
@@ -536,7 +537,9 @@ namespace Client.Common.Cameras.Data
             // recomputed here and again after NetworkSettings is assigned.
             this.Address = other.Address;
             this.HostName = other.HostName;
+            this.UseHostNameWhenPossible = other.UseHostNameWhenPossible;
             this.Port = other.Port;
+            this.InterfaceId = other.InterfaceId;
             this.UserName = other.UserName;
             this.Password = other.Password;
             // Setting these flags fires UpdateStatus, which overwrites Status; Status is then
@@ -544,6 +547,7 @@ namespace Client.Common.Cameras.Data
             // one.
             this.IsCredentialsInvalid = other.IsCredentialsInvalid;
             this.IsFirmwareObsolete = other.IsFirmwareObsolete;
+            this.IsCommunicationError = other.IsCommunicationError;
             this.VideoView = other.VideoView;
             this.VideoSourceCount = other.VideoSourceCount;
             this.MacAddress = other.MacAddress;

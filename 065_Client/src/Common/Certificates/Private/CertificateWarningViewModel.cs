@@ -48,14 +48,14 @@ namespace Client.Common.Certificates.Private
 
         private void Abort()
         {
-            // Must come after IsWarningIgnoredAsync. Otherwise the source is null. A second click
-            // throws, because SetResult can only be called once.
-            taskCompletionSource.SetResult(false);
+            // Has no effect before IsWarningIgnoredAsync, or once the result has already been set,
+            // because the result can only be set once.
+            taskCompletionSource?.TrySetResult(false);
         }
 
         private void AcceptCertificate()
         {
-            taskCompletionSource.SetResult(true);
+            taskCompletionSource?.TrySetResult(true);
         }
 
         private void ShowCertificateValidationHelp()

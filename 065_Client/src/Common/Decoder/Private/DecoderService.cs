@@ -310,7 +310,7 @@ internal class DecoderService : IDecoderService
         {
             filteredDecoders.AddRange(devicePrivilegeCacheService.GetDeviceIdsWithAccess()
                 .SelectMany(deviceId => decoders, (deviceId, decoder) => new { deviceId, decoder })
-                .Where(a => a.decoder.DeviceId.Id == a.deviceId.DatabaseId)
+                .Where(a => a.decoder.Capabilities.IsMuschaDevice && a.decoder.DeviceId.Id == a.deviceId.DatabaseId)
                 .Select(a => a.decoder));
 
             filteredDecoders.AddRange(decoders.Where(decoder => !decoder.Capabilities.IsMuschaDevice));

@@ -251,6 +251,8 @@ public class FileTransfer : IFileTransfer
 
             callback?.Invoke(state, byteCount);
         }
+
+        await _fileStreamingFacade.EndDownloadAsync((ServerIdDto)serverId, fileHandle, ct);
     }
 
     /// <summary>

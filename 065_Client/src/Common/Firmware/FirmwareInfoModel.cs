@@ -101,6 +101,8 @@ public sealed class FirmwareInfoModel : Notifier
             return;
         }
 
+        var incomingStatus = firmware.FirmwareStatus;
+
         // The DTO is replaced only the first time an incoming one has a FirmwareId. After that,
         // only status and download path are merged below.
         if (!this.FirmwareInfoDto.FirmwareId.HasValue && firmware.FirmwareId.HasValue)
@@ -119,7 +121,7 @@ public sealed class FirmwareInfoModel : Notifier
             this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(this.Name)));
         }
 
-        switch (firmware.FirmwareStatus)
+        switch (incomingStatus)
         {
             case FirmwareStatusDto.FirmwareOnDevice:
                 // A downloaded file takes precedence over on-device status, but the server is

@@ -91,8 +91,14 @@ namespace Client.Common.Firmware.FirmwareListFetch
                 if (!response.IsSuccessStatusCode)
                 {
                     // if the API happens to give as an error content which can be deserialized, log it as a warning.
-                    JsonErrorContent errorContent = JsonConvert.DeserializeObject<JsonErrorContent>(responseString);
-                    Log.Warn($"Get firmwares failed\npath: {errorContent?.Path}\nstatus: {errorContent?.Status}\nerror: {errorContent?.Error}\nmessage: {errorContent?.Message}\nexception: {errorContent?.Exception}\n");
+                    try
+                    {
+                        JsonErrorContent errorContent = JsonConvert.DeserializeObject<JsonErrorContent>(responseString);
+                        Log.Warn($"Get firmwares failed\npath: {errorContent?.Path}\nstatus: {errorContent?.Status}\nerror: {errorContent?.Error}\nmessage: {errorContent?.Message}\nexception: {errorContent?.Exception}\n");
+                    }
+                    catch (JsonException)
+                    {
+                    }
                 }
                 // Non-success always ends in HttpRequestException after the warning.
                 response.EnsureSuccessStatusCode();

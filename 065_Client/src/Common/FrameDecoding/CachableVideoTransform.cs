@@ -31,9 +31,9 @@ namespace Client.Common.FrameDecoding
 
         public void Release()
         {
-            // Locks on the transform object itself, not DewarpingTransformLock, so this does not
-            // wait for a SynchronizedVideoTransform holder.
-            lock (DewarpingTransform)
+            // Locks on DewarpingTransformLock, so this waits for any SynchronizedVideoTransform
+            // holder to finish.
+            lock (DewarpingTransformLock)
             {
                 // Drops every runtime reference to the COM object; any later use of
                 // DewarpingTransform fails.

@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Telvonex.Core.Logging;
 
 namespace Client.Common.OS;
@@ -24,9 +25,9 @@ public static class ClientProcess
                 Log.Info("Starting client");
 
                 var commandLineArgs = Environment.GetCommandLineArgs();
-                // Skips element 0, which is the executable path itself. The rest are joined with
-                // single spaces.
-                var arguments = string.Join(" ", commandLineArgs.Skip(1));
+                // Skips element 0, which is the executable path itself. The rest are quoted, so an
+                // argument with spaces stays one argument.
+                var arguments = string.Join(" ", commandLineArgs.Skip(1).Select(Quote));
                 Process.Start(path, arguments);
                 return true;
             }
@@ -41,5 +42,14 @@ public static class ClientProcess
         }
 
         return false;
+    }
+
+    /// <summary>
+    /// Backslashes before a quote or the closing quote are doubled and quotes escaped, so the
+    /// started process reads the argument back unchanged.
+    /// </summary>
+    private static string Quote(string argument)
+    {
+        return "\"" + Regex.Replace(Regex.Replace(argument, @"(\\*)""", @"$1$1\"""), @"(\\+)\z", @"$1$1") + "\"";
     }
 }

@@ -58,12 +58,16 @@ namespace Client.Common.RamPasswordEncryption
                     {                        
                         Telvonex.Core.Logging.Log.Debug(ex.Message);
                     }
+                    catch (Exception ex)
+                    {
+                        Telvonex.Core.Logging.Log.Debug(ex.Message);
+                    }
                 });
                 worker.Start();
                 worker.Join();
             }
 
-            // Null means the check timed out or was cancelled, reported as a verification failure
+            // Null means the check timed out, was cancelled or failed, reported as a verification failure
             // rather than a mismatch.
             if (passwordValidationResults == null)
             {

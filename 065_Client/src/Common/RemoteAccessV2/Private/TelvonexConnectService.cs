@@ -54,7 +54,7 @@ namespace Client.Common.RemoteAccessV2.Private
 
         /// <summary>
         /// Pending SendAsync calls end with OperationCanceledException, which the Get methods treat
-        /// as a cancellation and report no telemetry for. The client stays null after this.
+        /// as a cancellation and report no telemetry for. A new client replaces the disposed one.
         /// </summary>
         public void Cancel()
         {
@@ -62,9 +62,9 @@ namespace Client.Common.RemoteAccessV2.Private
             telvonexConnectClient?.CancelPendingRequests();
 
             telvonexConnectClient?.Dispose();
-            telvonexConnectClient = null;
+            telvonexConnectClientHandler = new HttpClientHandler() { UseCookies = false };
 
-            telvonexConnectClientHandler = null;
+            telvonexConnectClient = new HttpClient(telvonexConnectClientHandler, true);
         }
 
         /// <summary>

@@ -15,6 +15,7 @@ namespace Client.Common.RenderWindow
 	{
 		private readonly IRenderWindowService renderWindowService;
 		private Window ownerWindow;
+		private DispatcherOperation pendingAttach;
 
 		public AttachRenderWindowBehavior()
 		{
@@ -87,7 +88,7 @@ namespace Client.Common.RenderWindow
 			// setting the window parent makes the GetWindowRect (which is used to resize the window to the 
 			// size and position of the control to which we are attached), fail - therefore we update the 
 			// parent in the next UI cycle.
-			this.Dispatcher.BeginInvoke( new Action( () => 
+			this.pendingAttach = this.Dispatcher.BeginInvoke( new Action( () => 
 				this.renderWindowService.AttachRenderWindow( 
 					new RenderWindowGeometryParameters(
 						this.AssociatedObject, 
@@ -101,6 +102,8 @@ namespace Client.Common.RenderWindow
 		{
 			// The attach is queued, so an unload can come before it has run. Detach is only called
 			// when the owner window really has a render window attached.
+			this.pendingAttach?.Abort();
+			this.pendingAttach = null;
 			if( this.ownerWindow == null
 				|| !this.renderWindowService.IsRenderWindowAttached( this.ownerWindow ) )
 			{

@@ -176,7 +176,7 @@ namespace Client.Common.RenderWindow
 						return;
 					}
 
-					this.UpdateVideoSurfaceSize( this.StreamController.DestinationRectangle );
+					this.UpdateVideoSurfaceSizeAsync().FailOnFaulted();
 				} );
 		}
 

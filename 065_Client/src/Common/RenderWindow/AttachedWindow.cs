@@ -82,6 +82,7 @@ namespace Client.Common.RenderWindow {
                 }
                 // Handlers must come off the old panel before the field changes, or they stay
                 // attached to a panel this window no longer follows.
+                UnregisterFollow();
                 UnregisterLoaded();
                 this.elementToFollow = value;
                 RegisterLoaded();

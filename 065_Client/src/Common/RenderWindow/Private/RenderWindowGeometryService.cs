@@ -352,12 +352,14 @@ namespace Client.Common.RenderWindow.Private
                 return null;
             }
 
+            pos = renderWindow.PointFromScreen( pos );
+
             if ( placeholder.FlowDirection == FlowDirection.RightToLeft )
             {
                 pos.Offset( -placeholder.ActualWidth, 0 );
             }
             // Surface position is relative to the render window and in device pixels.
-            pos = DpiExtension.PointToPixel( renderWindow, renderWindow.PointFromScreen( pos ) );
+            pos = DpiExtension.PointToPixel( renderWindow, pos );
 
             RenderSurfaceId id = renderService.CreateRenderSurface( pos, size );
             Log.Debug( "Render Surface Attached: {0}", id );
@@ -420,7 +422,7 @@ namespace Client.Common.RenderWindow.Private
                 return;
             }
 
-            // Unlike AttachVideo, converts to render-window space before the right-to-left offset;
+            // Like AttachVideo, converts to render-window space before the right-to-left offset;
             // both offset by ActualWidth in points.
             pos = renderWindow.PointFromScreen( pos );
 

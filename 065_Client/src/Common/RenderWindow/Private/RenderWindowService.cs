@@ -158,6 +158,10 @@ namespace Client.Common.RenderWindow.Private
         public void DetachVideo(RenderSurfaceId id)
         {
             RenderWindowData data = FindRenderWindowData(id);
+            if (data == null)
+            {
+                return;
+            }
             data.RenderSurfaceIds.Remove(id);
             data.RenderWindowGeometryService.DetachVideo(id);
 

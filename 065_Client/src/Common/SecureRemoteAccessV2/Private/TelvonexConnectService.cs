@@ -54,16 +54,13 @@ namespace Client.Common.SecureRemoteAccessV2.Private
         public void Cancel()
         {
             Log.Debug("Canceling ongoing Telvonex Connect request...");
-            // After this the client is null. Later requests hit the null reference inside their
-            // try blocks, so they return null or an empty list and record an UnknownError instead
-            // of throwing to the caller.
+            // Pending requests are canceled and the client is disposed, then replaced by a new
+            // one so later requests can still be made.
             telvonexConnectClient?.CancelPendingRequests();
             telvonexConnectClient?.Dispose();
-            // After this the client is null. Later requests hit the null reference inside their
-            // try blocks, so they return null or an empty list and record an UnknownError instead
-            // of throwing to the caller.
-            telvonexConnectClient = null;
-            telvonexConnectClientHandler = null;
+            // The new client is built the same way as in the constructor.
+            telvonexConnectClientHandler = new HttpClientHandler() { UseCookies = false };
+            telvonexConnectClient = new HttpClient(telvonexConnectClientHandler, true);
         }
 
         public async Task<AccessToken> GetAccessTokenAsync(EncryptedString securityIdentifier)

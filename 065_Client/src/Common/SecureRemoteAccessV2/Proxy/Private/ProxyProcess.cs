@@ -70,6 +70,8 @@ internal class ProxyProcess
 		{
 			Log.Warn($"P2P Proxy process did not start when requested: {e}");
 			startProcessTelemetry.Add(TelemetryProperty.ExceptionDetail, e.ToString());
+			process.Dispose();
+			process = null;
 			// The finally block still runs after this return, so the failed start is reported to
 			// telemetry.
 			return false;

@@ -104,14 +104,14 @@ namespace Client.Common.SecureRemoteAccessV2.SignIn.Private
                 {
                     try
                     {
-                        viewService.ShowMessageBoxWithTelemetry(mainWindowViewModel, Resources.MyTelvonex_SecurityIdentifierExpirationWarningText, Resources.MyTelvonex_SecurityIdentifierExpirationWarningTitle, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning, Common.Telemetering.UserInteractionTelemetryResources.MyTelvonexSecurityIdentifierExpirationWarning);
+                        System.Windows.Application.Current.Dispatcher.Invoke(() => viewService.ShowMessageBoxWithTelemetry(mainWindowViewModel, Resources.MyTelvonex_SecurityIdentifierExpirationWarningText, Resources.MyTelvonex_SecurityIdentifierExpirationWarningTitle, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Warning, Common.Telemetering.UserInteractionTelemetryResources.MyTelvonexSecurityIdentifierExpirationWarning));
                     }
                     catch (InvalidOperationException e)
                     {
                         Log.Info($"Failed to open message box: {e}");
-                        // When the message box cannot be opened, the loop retries immediately,
-                        // because the trigger time has already passed and no delay is applied.
-                        continue;
+                        // When the message box cannot be opened, the warning is skipped rather
+                        // than retried, because the trigger time has already passed.
+                        break;
                     }
 
                     break;

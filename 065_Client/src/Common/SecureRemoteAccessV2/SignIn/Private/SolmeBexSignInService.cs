@@ -116,7 +116,9 @@ namespace Client.Common.SecureRemoteAccessV2.SignIn.Private
 			{
 				SolmeBexSid = identifier,
 				OrganizationName = selectedOrganization.Name,
-				OrganizationId = selectedOrganization.Arn.TrimStart("arn:organization".ToCharArray())
+				OrganizationId = selectedOrganization.Arn.StartsWith("arn:organization:", StringComparison.Ordinal)
+					? selectedOrganization.Arn.Substring("arn:organization:".Length)
+					: selectedOrganization.Arn
 			};
 
 			// The in-memory account changes only after it was saved, so memory and settings stay

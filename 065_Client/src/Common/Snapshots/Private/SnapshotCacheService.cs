@@ -131,9 +131,12 @@ namespace Client.Common.Snapshots.Private
 
         private void OnServerRemoving(object sender, Telvonex.ClientCommunication.Servers.ServersChangedEventArgs args)
         {
-            // Evaluate forces the lazy Select to run so that each server's dictionary is really
-            // removed. This handler does not take the lock.
-            args.ServerIds.Select(cache.Remove).Evaluate();
+            lock (cache)
+            {
+                // Evaluate forces the lazy Select to run so that each server's dictionary is really
+                // removed. This handler takes the lock like the other methods.
+                args.ServerIds.Select(cache.Remove).Evaluate();
+            }
         }
 
         private void OnCameraDeleted(object sender, CamerasDeletedEventArgs args)

@@ -46,6 +46,11 @@ namespace Client.Common.UI.Behaviors.CollapseRowHeight
 
         private void ApplyState()
         {
+            if (AssociatedObject == null)
+            {
+                return;
+            }
+
             if (AssociatedObject.IsLoaded)
             {
                 ApplyWithAnimation();
@@ -73,7 +78,7 @@ namespace Client.Common.UI.Behaviors.CollapseRowHeight
         private double GetHeight()
         {
             // Caps the animation target, e.g. Height 300 with MaxHeight 200 animates to 200.
-            return AssociatedObject.Height.Value > MaxHeight ? MaxHeight : AssociatedObject.Height.Value;
+            return MaxHeight > 0 && AssociatedObject.Height.Value > MaxHeight ? MaxHeight : AssociatedObject.Height.Value;
         }
 
         private void ApplyInstantly()
@@ -117,9 +122,15 @@ namespace Client.Common.UI.Behaviors.CollapseRowHeight
 
         private void ResetMaxHeight()
         {
+            if (AssociatedObject == null)
+            {
+                return;
+            }
+
             // SetCurrentValue changes the value without replacing a binding or local value on the
             // row.
-            AssociatedObject.SetCurrentValue(RowDefinition.MaxHeightProperty, IsExpanded ? MaxHeight : 0.0034);
+            AssociatedObject.SetCurrentValue(RowDefinition.MaxHeightProperty,
+                IsExpanded ? (MaxHeight > 0 ? MaxHeight : double.PositiveInfinity) : 0.0034);
         }
     }
 }

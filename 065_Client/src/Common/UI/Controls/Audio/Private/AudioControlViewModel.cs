@@ -231,7 +231,7 @@ namespace Client.Common.UI.Controls.Audio.Private
                 CommandManager.InvalidateRequerySuggested();
                 // When the stream comes back for a door station call that was already accepted,
                 // speaking resumes at once, so the answered call regains its audio path.
-                if (value && this.doorStationNotificationService.IsCallAccepted(this.CameraId))
+                if (value && !this.IsSpeaking && this.doorStationNotificationService.IsCallAccepted(this.CameraId))
                 {
                     this.SpeakCommand.Execute(null);
                 }
@@ -667,9 +667,9 @@ namespace Client.Common.UI.Controls.Audio.Private
         {
             this.StopTimer();
 
-            // This undoes only the OverrideMute(false) set when a door station call was answered.
-            // The push-to-talk mute is restored by the delayed task in StopSpeaking.
-            if (this.IsDoorStation)
+            // This undoes the OverrideMute(false) set when a door station call was answered, and
+            // the push-to-talk mute, also when the session ends before the key is released.
+            if (this.IsDoorStation || this.UsePushToTalk)
             {
                 this.CameraViewFrame.RestoreOverrideMute();
             }
@@ -706,17 +706,17 @@ namespace Client.Common.UI.Controls.Audio.Private
                 this.cts?.Cancel();
                 this.cts?.Dispose();
                 this.cts = new CancellationTokenSource();
+                var token = this.cts.Token;
 
                 Task.Run(async () =>
                 {
                     // If the delay is cancelled, Task.Delay throws before the mute is restored or
-                    // speaking is stopped, so the pending stop is dropped. The delay reads
-                    // this.cts.Token when it runs, not the token captured when the task was
-                    // queued.
-                    await Task.Delay(this.liveViewUserSettings.PushToTalkReleaseDelayInMilliseconds, this.cts.Token);
+                    // speaking is stopped, so the pending stop is dropped. The delay uses the
+                    // token captured when the task was queued.
+                    await Task.Delay(this.liveViewUserSettings.PushToTalkReleaseDelayInMilliseconds, token);
                     this.CameraViewFrame.RestoreOverrideMute();
                     this.speakerService.StopSpeaking(this.SpeakerDeviceId);
-                }, this.cts.Token).FailOnFaulted();
+                }, token).FailOnFaulted();
             }
             else
             {

@@ -1726,6 +1726,20 @@ namespace Client.Common.UI.Controls
             DisplayStateMonitor.DisplayStateChanged += this.DisplayStateChanged;
             this.IsVisibleChanged += this.CameraVideoControlIsVisibleChanged;
 
+            if (this.Camera != null)
+            {
+                this.Camera.CameraDeleted -= this.CameraDeleted;
+                this.Camera.Updated -= this.CameraUpdated;
+                this.Camera.Device.MaintenanceStatusUpdated -= this.MaintenanceStatusUpdated;
+                this.Camera.Device.NetworkStatusUpdated -= this.NetworkStatusUpdated;
+                this.Camera.Device.Updated -= this.DeviceUpdated;
+                this.Camera.CameraDeleted += this.CameraDeleted;
+                this.Camera.Updated += this.CameraUpdated;
+                this.Camera.Device.MaintenanceStatusUpdated += this.MaintenanceStatusUpdated;
+                this.Camera.Device.NetworkStatusUpdated += this.NetworkStatusUpdated;
+                this.Camera.Device.Updated += this.DeviceUpdated;
+            }
+
             this.SetStatusText();
             this.IsShowingPosterFrame = true;
             if (!this.customizationClientSettings.HideCameraConnectingLabel)

@@ -398,11 +398,12 @@ namespace Client.Common.UI.Controls.Dockable
             // the collapse timing.
             var isRevealing = inset > 0;
             var current = child.Margin;
-            // Only the edge facing the panel is replaced; the other three sides keep the child's
-            // current margin, which may be mid-animation.
+            var natural = (Thickness)child.GetAnimationBaseValue(FrameworkElement.MarginProperty);
+            // Only the edge facing the panel changes, to the child's own margin plus the inset; the
+            // other three sides keep the child's current margin, which may be mid-animation.
             var target = AssociatedObject.Placement == PlacementMode.Bottom
-                ? new Thickness(current.Left, current.Top, current.Right, inset)
-                : new Thickness(current.Left, inset, current.Right, current.Bottom);
+                ? new Thickness(current.Left, current.Top, current.Right, natural.Bottom + inset)
+                : new Thickness(current.Left, natural.Top + inset, current.Right, current.Bottom);
 
             var anim = new ThicknessAnimation()
             {

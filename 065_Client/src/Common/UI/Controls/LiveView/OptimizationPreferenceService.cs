@@ -29,9 +29,9 @@ namespace Client.Common.UI.Controls.LiveView
         {
             get
             {
-                // Reading it while it is Unspecified fails the assertion. Settings or the setter
+                // Reading it while it is Undefined fails the assertion. Settings or the setter
                 // must supply a real value first.
-                Asserter.Requires(activeOptimizationPreference != OptimizationPreference.Unspecified, "Undefined optimization preference");
+                Asserter.Requires(activeOptimizationPreference != OptimizationPreference.Undefined, "Undefined optimization preference");
 
                 return activeOptimizationPreference;
             }

@@ -148,15 +148,14 @@ namespace Client.Common.UI.Controls.LiveView
 
         public async Task<IStreamController> TryPlayStreamAsync(StreamConfiguration configuration, FillMode fillMode, CancellationToken ct)
         {
-            try
+            ISimpleVideoViewModel nextChild;
+            // The lock is held only around the synchronous parts and never across the await, so
+            // CloseStream, Clear and UpdateVisibility may run while OpenStreamAsync is pending.
+            lock (this.streamLock)
             {
-                // Monitor is used instead of lock because lock cannot contain an await. The lock
-                // stays held across OpenStreamAsync, so CloseStream, Clear and UpdateVisibility
-                // wait until the open has finished.
-                Monitor.Enter(this.streamLock);
                 // If the visible child is already playing, the hidden one is used. Otherwise the
                 // visible child is reused directly.
-                var nextChild = this.GetNextChild();
+                nextChild = this.GetNextChild();
                 if (nextChild == null)
                 {
                     Telvonex.Core.Logging.Log.Error("No available children to start stream on");
@@ -167,11 +166,23 @@ namespace Client.Common.UI.Controls.LiveView
                 // Marks the child as busy so a pending delayed close does not tear it down while
                 // it opens.
                 nextChild.IsStreamOpening = true;
-                var streamController = await nextChild.OpenStreamAsync(configuration);
+            }
+
+            var streamController = await nextChild.OpenStreamAsync(configuration);
+
+            lock (this.streamLock)
+            {
                 if (streamController == null)
                 {
                     Telvonex.Core.Logging.Log.Warn("Unable to open stream");
                     nextChild.IsStreamOpening = false;
+                    return null;
+                }
+
+                if (!nextChild.IsStreamOpening)
+                {
+                    // The child was closed or cleared while the stream was opening.
+                    nextChild.CloseStream();
                     return null;
                 }
 
@@ -199,10 +210,6 @@ namespace Client.Common.UI.Controls.LiveView
                 streamController.Play();
                 this.StreamController = streamController;
                 return this.StreamController;
-            }
-            finally
-            {
-                Monitor.Exit(this.streamLock);
             }
         }
 

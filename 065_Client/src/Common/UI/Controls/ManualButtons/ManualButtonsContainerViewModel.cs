@@ -30,6 +30,7 @@ namespace Client.Common.UI.Controls.ManualButtons
         /// </summary>
         private readonly object syncRoot = new object();
         private readonly ObservableCollection<ManualTriggerButtonViewModel> buttons = new ObservableCollection<ManualTriggerButtonViewModel>();
+        private ServerId subscribedServerId = ServerId.Empty;
         #endregion Private fields
 
         public ManualButtonsContainerViewModel(IButtonConfigurationService buttonConfigurationService, IButtonSubscriptionService buttonSubscriptionService, IServerSelectionService serverSelectionService, IDispatcherService dispatcherService, Func<ButtonConfiguration, ManualTriggerButtonViewModel> buttonHandlingProvider)
@@ -86,10 +87,9 @@ namespace Client.Common.UI.Controls.ManualButtons
             }
             if (CameraId > 0)
             {
-                // Unsubscribes from the server selected now; if the selection changed since
-                // PopulateButtons, this is a different server from the one subscribed to.
-                this.buttonSubscriptionService.UnsubscribeConfigurationChange(this.serverSelectionService.SelectedServerId, this);
-                this.buttonSubscriptionService.UnsubscribeCameraBindingChange(this.serverSelectionService.SelectedServerId, this, CameraId);
+                // Unsubscribes from the server that PopulateButtons subscribed to.
+                this.buttonSubscriptionService.UnsubscribeConfigurationChange(this.subscribedServerId, this);
+                this.buttonSubscriptionService.UnsubscribeCameraBindingChange(this.subscribedServerId, this, CameraId);
                 this.Buttons.CollectionChanged -= this.ButtonsChanged;
             }
         }
@@ -111,6 +111,7 @@ namespace Client.Common.UI.Controls.ManualButtons
             // even when the camera starts with none.
             this.buttonSubscriptionService.SubscribeConfigurationChange(this, this.HandleButtonConfigurationChanged, this.serverSelectionService.SelectedServerId);
             this.buttonSubscriptionService.SubscribeCameraBindingChange(this, CameraId, this.HandleButtonAssociationChanged, this.serverSelectionService.SelectedServerId);
+            this.subscribedServerId = this.serverSelectionService.SelectedServerId;
 
             if (!buttonConfigurations.Any())
             {

@@ -265,6 +265,13 @@ namespace Client.Common.UI.Controls.ManualButtons.Private
 
                 if (button is null)
                 {
+                    // A configuration still awaiting its binding is replaced, so the button shows the latest one.
+                    if (configuration.Id is int id && pendingButtonConfigs.TryGetValue(id, out ButtonConfiguration pendingConfig) && pendingConfig is not null)
+                    {
+                        pendingButtonConfigs[id] = configuration;
+                        return;
+                    }
+
                     Log.Info($"Could not update button with id {configuration.Id} because it could not be found.");
                     return;
                 }

@@ -282,7 +282,7 @@ namespace Client.Common.UI.Controls.ManualButtons.Private
         private void UpdateRecordingButtonVisibility()
         {
             // Visible only when all three conditions hold.
-            IsRecordingButtonVisible = Camera.UserPrivileges.HasManualRecordingAccess &&
+            IsRecordingButtonVisible = (Camera.UserPrivileges?.HasManualRecordingAccess ?? false) &&
                                        canRecordVideo &&
                                        Camera.IsManualRecordingRuleEnabled;
         }

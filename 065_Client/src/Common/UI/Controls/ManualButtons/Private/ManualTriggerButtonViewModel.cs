@@ -165,6 +165,12 @@ namespace Client.Common.UI.Controls.ManualButtons.Private
                 state = IsChecked ? ButtonState.Toggled : ButtonState.Untoggled;
             }
 
+            if (!ButtonId.HasValue)
+            {
+                Log.Info("Can't set button state, button has no Id");
+                return;
+            }
+
             try
             {
                 // Requires the configuration to have an Id.

@@ -167,14 +167,19 @@ public abstract class ServerSelectionControlViewModel : ViewModelBase, IServerSe
     }
 
     /// <summary>
-    /// Appends one entry per id without checking for ids already listed, and leaves the selection
-    /// as it is.
+    /// Appends one entry per id whose information is available, without checking for ids already
+    /// listed, and leaves the selection as it is.
     /// </summary>
     private void HandleServerAdded(object? sender, ServersChangedEventArgs e)
     {
         foreach (var serverId in e.ServerIds)
         {
             var serverInformation = serverInformationService.TryGetServerInformation(serverId);
+            if (serverInformation == null)
+            {
+                continue;
+            }
+
             var viewModel = CreateServerViewModel(serverInformation);
             ServerViewModels.Add(viewModel);
         }

@@ -146,7 +146,7 @@ namespace Client.Common.UI.Controls.Speaker.Private
                 CommandManager.InvalidateRequerySuggested();
 
                 // A call accepted before the stream came up is joined as soon as streaming starts.
-                if (value && doorStationNotificationService.IsCallAccepted(CameraId))
+                if (value && !IsSpeaking && doorStationNotificationService.IsCallAccepted(CameraId))
                 {
                     SpeakCommand.Execute(null);
                 }

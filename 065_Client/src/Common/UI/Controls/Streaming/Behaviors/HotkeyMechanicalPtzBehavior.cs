@@ -116,7 +116,7 @@ public class HotkeyMechanicalPtzBehavior : BehaviorBase<FrameworkElement>
 
     private void OnUnloaded(object sender, RoutedEventArgs routedEventArgs)
     {
-        // Ends any running pan/tilt/zoom loop. Its finally block sends a zoom stop.
+        // Ends any running pan/tilt/zoom loop. Its finally block sends the stops.
         CancelPtzOperations();
 
         hotkeyService.HotkeyTriggered -= OnHotkeyTriggered;
@@ -169,7 +169,8 @@ public class HotkeyMechanicalPtzBehavior : BehaviorBase<FrameworkElement>
                 cts?.Dispose();
                 cts = new CancellationTokenSource();
 
-                Task.Run(() => DoPtzActionAsync(cts.Token)).CrashOnFaulted();
+                var token = cts.Token;
+                Task.Run(() => DoPtzActionAsync(token)).CrashOnFaulted();
                 break;
             }
             case HotkeyName.PtzRestoreZoom:
@@ -311,8 +312,13 @@ public class HotkeyMechanicalPtzBehavior : BehaviorBase<FrameworkElement>
         finally
         {
             // Cleared so the next directional hotkey can start a new loop. The zoom stop is sent
-            // on every exit path, including cancellation.
+            // on every exit path, including cancellation, and pan/tilt is stopped if still moving.
             isExecuting = false;
+            if (oldPanSpeed != 0 || oldTiltSpeed != 0)
+            {
+                ptzService.TryContinuousPanAndTiltAsync(Camera, 0, 0).CrashOnFaulted();
+            }
+
             Stop(Camera);
         }
     }

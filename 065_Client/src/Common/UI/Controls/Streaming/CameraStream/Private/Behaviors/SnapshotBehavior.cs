@@ -113,6 +113,7 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private.Behaviors
 
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
+            DependencyPropertyDescriptor.FromProperty(Image.SourceProperty, typeof(Image)).RemoveValueChanged(base.AssociatedObject, OnSourceUpdated);
             DependencyPropertyDescriptor.FromProperty(Image.SourceProperty, typeof(Image)).AddValueChanged(base.AssociatedObject, OnSourceUpdated);
             if (base.AssociatedObject.Source != null)
             {

@@ -807,7 +807,7 @@ internal class CameraStreamViewModel : ViewModelBase, ICameraStreamViewModel
 
   public void SetIsSelected(bool isSelected)
   {
-    ActiveModule.SetIsSelected(isSelected);
+    ActiveModule?.SetIsSelected(isSelected);
     SnapshotViewModel.IsSelected = isSelected;
     Set(isSelected, nameof(IsSelected));
   }
@@ -1041,7 +1041,10 @@ internal class CameraStreamViewModel : ViewModelBase, ICameraStreamViewModel
     switch (e.PropertyName)
     {
       case nameof(ISmoothVideoViewModel.IsInitialized):
-        ActiveModule.IsInitialized = SmoothVideoViewModel.IsInitialized;
+        if (ActiveModule != null)
+        {
+          ActiveModule.IsInitialized = SmoothVideoViewModel.IsInitialized;
+        }
 
         // This is the retry for a start deferred by StartStream.
         if (SmoothVideoViewModel.IsInitialized && waitingForStartStream)

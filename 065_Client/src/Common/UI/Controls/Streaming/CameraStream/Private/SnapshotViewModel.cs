@@ -315,7 +315,7 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
             // replaces it when it arrives.
             UpdatePosterFrameFromCache();
 
-            await Task.Run(() => UpdatePosterFrameFromServerAsync(ct), ct);
+            await Task.Run(() => UpdatePosterFrameFromServerAsync(ct));
         }
 
         public void UpdatePosterFrame(IStreamController? streamController)

@@ -403,12 +403,22 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
                         }
                         catch (OperationCanceledException)
                         {
-                            // A cancelled open detaches the handlers this call attached. Other
-                            // exceptions leave them attached.
+                            // A cancelled open detaches the handlers this call attached, unless a
+                            // newer open has started and owns them. Other exceptions leave them
+                            // attached.
                             Log.Debug("Cancelling starting of stream for {0}", session.Camera);
-                            device.MaintenanceStatusUpdated -= this.OnMaintenanceStatusUpdated;
-                            device.NetworkStatusUpdated -= this.NetworkStatusUpdated;
-                            session.Camera.PropertyChanged -= this.CameraOnPropertyChanged;
+                            bool newerOpenStarted;
+                            lock (this.ctsSyncLock)
+                            {
+                                newerOpenStarted = this.cts != null;
+                            }
+
+                            if (!newerOpenStarted)
+                            {
+                                device.MaintenanceStatusUpdated -= this.OnMaintenanceStatusUpdated;
+                                device.NetworkStatusUpdated -= this.NetworkStatusUpdated;
+                                session.Camera.PropertyChanged -= this.CameraOnPropertyChanged;
+                            }
                         }
                         catch (Exception e) when (e.IsNotFatal())
                         {

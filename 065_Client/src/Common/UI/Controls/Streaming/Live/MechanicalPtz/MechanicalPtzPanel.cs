@@ -167,6 +167,7 @@ namespace Client.Common.UI.Controls.Streaming.Live.MechanicalPtz
                 if (VideoSurfaceGeometry.ContainsPoint(streamController, position, this))
                 {
                     TryMoveToPosition(streamController, e.GetTouchPoint(this).Position);
+                    e.Handled = true;
                 }
             }
         }
@@ -203,7 +204,7 @@ namespace Client.Common.UI.Controls.Streaming.Live.MechanicalPtz
         protected override void OnMouseUp(MouseButtonEventArgs e)
         {
             base.OnMouseUp(e);
-            if (!IsVisible || !IsLoaded || !Camera!.Capabilities.HasPtzMoveToCenter || areaZoomRectangle == null)
+            if (!IsVisible || !IsLoaded || areaZoomRectangle == null)
             {
                 return;
             }
@@ -231,7 +232,7 @@ namespace Client.Common.UI.Controls.Streaming.Live.MechanicalPtz
             {
                 // An uncaptured release after a left press is a click. Center on it if it lies on
                 // the video.
-                if (isMouseButtonPressed && e.ChangedButton == MouseButton.Left)
+                if (isMouseButtonPressed && e.ChangedButton == MouseButton.Left && Camera!.Capabilities.HasPtzMoveToCenter)
                 {
                     if (StreamController is { } streamController)
                     {

@@ -19,10 +19,10 @@ namespace Client.Common.UI.Controls.Streaming.Live.MechanicalPtz.Private
             return availableSpaces;
          }
 
-         // The configuration's default absolute pan/tilt space is preferred; the space named by
-         // the limits' own URI is the fallback. The limits are read as coordinates of whichever
+         // The space named by the limits' own URI is preferred; the configuration's default
+         // absolute pan/tilt space is the fallback. The limits are read as coordinates of whichever
          // space is found.
-         Space2DDescriptionDto sourceSpace = FindSpace(availableSpaces, configuration.DefaultAbsolutePantTiltPositionSpace) ?? FindSpace(availableSpaces, currentRange.URI);
+         Space2DDescriptionDto sourceSpace = FindSpace(availableSpaces, currentRange.URI) ?? FindSpace(availableSpaces, configuration.DefaultAbsolutePantTiltPositionSpace);
          // Non-finite limits would produce NaN or infinite ranges, so the spaces are returned
          // unchanged.
          if (sourceSpace?.XRange == null || sourceSpace.YRange == null || !IsFinite(currentRange.XRange.Min) || !IsFinite(currentRange.XRange.Max) || !IsFinite(currentRange.YRange.Min) || !IsFinite(currentRange.YRange.Max))

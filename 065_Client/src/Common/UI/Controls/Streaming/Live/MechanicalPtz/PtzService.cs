@@ -28,9 +28,9 @@ namespace Client.Common.UI.Controls.Streaming.Live.MechanicalPtz
 
         /// <summary>
         /// Linked into every command's token. Deleting any camera cancels it, which cancels all
-        /// pending and later commands on this instance, because it is never recreated.
+        /// pending commands on this instance; a new source then serves later commands.
         /// </summary>
-        private readonly CancellationTokenSource cts = new CancellationTokenSource();
+        private CancellationTokenSource cts = new CancellationTokenSource();
         /// <summary>
         /// A limit of one makes commands queue rather than overlap, so a stop (speed 0) sent after
         /// a move is issued after it.
@@ -455,10 +455,10 @@ namespace Client.Common.UI.Controls.Streaming.Live.MechanicalPtz
         }
 
         /// <summary>
-        /// Cancels commands for all cameras, not just the deleted ones. Once cancelled, the token
-        /// stays cancelled for the lifetime of this service.
+        /// Cancels commands for all cameras, not just the deleted ones. A new source replaces the
+        /// cancelled one, so later commands are not affected.
         /// </summary>
-        private void OnCameraDeleted(object sender, CamerasDeletedEventArgs e) => cts.Cancel();
+        private void OnCameraDeleted(object sender, CamerasDeletedEventArgs e) => Interlocked.Exchange(ref cts, new CancellationTokenSource()).Cancel();
 
         private static IdDto GetCameraId(CameraModel camera)
         {

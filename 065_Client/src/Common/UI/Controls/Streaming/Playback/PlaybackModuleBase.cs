@@ -837,7 +837,7 @@ namespace Client.Common.UI.Controls.Streaming.Playback
             RecordingModel bestRecording = RecordingHelper.GetBestRecordingOrDefault(accessDeniedForPosition ? new List<RecordingModel>() : e.Recordings.ToList(), GetQuality());
             if (bestRecording == null)
             {
-                Log.Warn("{0} events, 0 recordings at {1} for {2}, setting next recording to null", e.Events.Count, e.TriggerPosition.LogFormat(), CameraViewFrame);
+                Log.Warn("{0} events, 0 recordings at {1} for {2}, setting next recording to null", e.Events?.Count ?? 0, e.TriggerPosition.LogFormat(), CameraViewFrame);
             }
             else
             {

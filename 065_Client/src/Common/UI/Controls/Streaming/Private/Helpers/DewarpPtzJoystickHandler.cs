@@ -73,7 +73,7 @@ namespace Client.Common.UI.Controls.Streaming.Private.Helpers
       this.hotkeyJoystickHandler.JoystickError += this.OnJoystickError;
 
       // Covers a handler enabled before it was initialized.
-      if (this.isEnabled)
+      if (this.isEnabled && this.updateLoopTimer == null)
       {
         this.updateLoopTimer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(TickInterval) };
         this.updateLoopTimer.Tick += this.OnUpdateLoopTick;

@@ -90,7 +90,7 @@ namespace Client.Common.UI.Controls.Streaming.Private.Helpers
       var touchPoint2 = touchSet[1].Value.GetTouchPoint(this.associatedObject).Position;
 
       var displacementVec = new Vector(touchPoint2.X - touchPoint1.X, touchPoint2.Y - touchPoint1.Y);
-      this.zoomCenterPoint = Vector.Add(Vector.Multiply(0.5, displacementVec), touchPoint1);
+      this.zoomCenterPoint = this.associatedObject.PointToPixel(Vector.Add(Vector.Multiply(0.5, displacementVec), touchPoint1));
       this.touchPointDisplacementLength = displacementVec.Length;
     }
 
@@ -176,11 +176,6 @@ namespace Client.Common.UI.Controls.Streaming.Private.Helpers
     {
       var touchDeviceId = e.TouchDevice.Id;
 
-      if (!this.IsEnabled)
-      {
-        return;
-      }
-
       if (!this.activeTouchDevices.ContainsKey(touchDeviceId))
       {
         return;
@@ -195,6 +190,13 @@ namespace Client.Common.UI.Controls.Streaming.Private.Helpers
       if (this.activeTouchDevices.Count > 0)
       {
         // The gesture ends only when the last tracked finger lifts.
+        return;
+      }
+
+      if (!this.IsEnabled)
+      {
+        this.isDragging = false;
+        this.isZooming  = false;
         return;
       }
 

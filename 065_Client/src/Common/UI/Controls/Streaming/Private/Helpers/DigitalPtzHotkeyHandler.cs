@@ -129,7 +129,7 @@ namespace Client.Common.UI.Controls.Streaming.Private.Helpers
         case HotkeyName.PtzRestoreZoom:
           // Restore is a single action, so it is invoked once and not through the continuous
           // service.
-          Dispatcher.CurrentDispatcher.Invoke(() => { this.digitalPtzService.RestoreZoom(); });
+          this.dispatcherService.DispatchOnUIThread(() => { this.digitalPtzService.RestoreZoom(); });
           e.SetHandled();
           break;
       }

@@ -580,7 +580,7 @@ internal class DigitalPtzService : IDigitalPtzService
                         break;
                     }
 
-                    operation();
+                    await zoomMovementTimer.Dispatcher.InvokeAsync(operation, DispatcherPriority.Normal, ct);
                     await Task.Delay(triggerTime, ct);
                 }
             }

@@ -230,8 +230,8 @@ namespace Client.Common.UI.Controls.Streaming.Private
           }
 
           // Subscribes before Play so the transition to Playing cannot be missed. A stream already
-          // playing is swapped at once.
-          if (controller.GraphState != FilterGraphState.Playing)
+          // paused or playing is swapped at once.
+          if (controller.GraphState != FilterGraphState.Playing && controller.GraphState != FilterGraphState.Paused)
           {
             controller.StateChanged += StreamControllerOnStateChanged;
           }

@@ -45,7 +45,7 @@ namespace Client.Common.UI.Controls.Streaming.Private
                 Point relativeCenter = new Point(center.X / size.Width, center.Y / size.Height);
                 // The previous step is read before the new one is added; the comparison after the
                 // lock needs it.
-                cachedZoom = cached.LastOrDefault();
+                cachedZoom = cached.LastOrDefault(z => z.ZoomLevel.HasValue);
 
                 cached.Add(new StoredZoom(relativeCenter, zoomLevel));
                 if (!zoomLevel.HasValue)

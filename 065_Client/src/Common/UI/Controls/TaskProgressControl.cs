@@ -93,6 +93,8 @@ namespace Client.Common.UI.Controls
             var localTask = Task;
             if (null == localTask)
             {
+                Text = null;
+                IsInProgress = false;
                 return;
             }
 

@@ -60,7 +60,7 @@ namespace Client.Common.UI.Controls.TimeLine
             var eventTypeCategoryId = 0; // Using 0 since no real event category have negative id.
             // The event type's key comes first, then each category key. For example, type "Motion"
             // with categories keyed "A" and "B" gives ["Motion", "A", "B"].
-            FilterTypes = new List<string> { RecordedEventType.FilterKey }.Concat(EventCategories.Select(e => e.FilterKey)).ToList();
+            FilterTypes = new List<string> { RecordedEventType.FilterKey }.Concat(EventCategories?.Select(e => e.FilterKey) ?? Enumerable.Empty<string>()).ToList();
             // Categories with a colour go first. Within those, real categories come before the
             // synthetic entry, then longer KeepTime, then name. Those without a colour go last.
             SortedEventCategories = EventCategories?

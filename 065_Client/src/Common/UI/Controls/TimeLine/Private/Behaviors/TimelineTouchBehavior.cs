@@ -137,6 +137,13 @@ internal class TimelineTouchBehavior : BehaviorBase<FrameworkElement>
         var first = touchPoints.ElementAt(0).GetTouchPoint(AssociatedObject).Position;
         var second = touchPoints.ElementAt(1).GetTouchPoint(AssociatedObject).Position;
         var currentTouchPointDisplacementLength = Math.Abs(second.X - first.X);
+        // A zero spacing gives no ratio to measure against, so it becomes the new baseline.
+        if (touchPointDisplacementLength == 0)
+        {
+            touchPointDisplacementLength = currentTouchPointDisplacementLength;
+            return;
+        }
+
         var displacementLengthDifference = currentTouchPointDisplacementLength - touchPointDisplacementLength;
         // Above 1 when the fingers spread, below 1 when they pinch, e.g. 100 to 120 gives 1.2.
         var currentZoomLengthRatio = currentTouchPointDisplacementLength / touchPointDisplacementLength;

@@ -18,12 +18,12 @@ namespace Client.Common.UI.Controls.TimeLine.Private.Page
 
         /// <summary>
         /// Merges pages from several servers. Their events are concatenated, NextEvent is the
-        /// earliest and PreviousEvent the latest. Null dates sort first, so a null NextEvent on any
-        /// page wins. Empty input yields null for both.
+        /// earliest and PreviousEvent the latest. Null dates are ignored unless every page has
+        /// null. Empty input yields null for both.
         /// </summary>
         public static PageDto AggregatePages(IEnumerable<PageDto> serverPages)
         {
-            DateTime? nextEvent = serverPages.OrderBy(p => p.NextEvent).FirstOrDefault()?.NextEvent;
+            DateTime? nextEvent = serverPages.Min(p => p.NextEvent);
             DateTime? prevEvent = serverPages.OrderBy(p => p.PreviousEvent).LastOrDefault()?.PreviousEvent;
             return new PageDto
             {

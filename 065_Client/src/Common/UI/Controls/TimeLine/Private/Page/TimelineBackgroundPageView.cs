@@ -272,7 +272,7 @@ namespace Client.Common.UI.Controls.TimeLine.Private.Page
         private void OnTimelineChanged()
         {
             var model = DataContext as TimelinePageViewModel;
-            if (model == null || !TimelinePosition.HasValue || !TimelineSize.HasValue)
+            if (model == null || !TimelinePosition.HasValue || !TimelineSize.HasValue || width <= 0)
                 return;
 
             var span = TimeSpan.FromHours((double)TimelineSize.Value / width * TimelineHelper.HourRange * 0.5);

@@ -612,6 +612,7 @@ internal partial class TimelinePageView : FrameworkElement
     {
         DateTime? mergedStart = null;
         DateTime? mergedEnd = null;
+        DateTime? mergedRealEnd = null;
         var mergedIsHidden = false;
         var visibleRects = new List<Rect>();
         var hiddenRects = new List<Rect>();
@@ -643,23 +644,27 @@ internal partial class TimelinePageView : FrameworkElement
             {
                 mergedStart = recording.StartInPage;
                 mergedEnd = recording.EndInPage;
+                mergedRealEnd = recording.End;
                 mergedIsHidden = recording.IsHidden;
             }
             else if (recording.IsHidden != mergedIsHidden ||
                      // Materialize downloaded blocks have contiguous StartInPage/EndInPage but are not
                      // contiguous in real time, so merging them can hide unavailable source recordings.
                      // Keep their drawn boundaries, while still hit-testing each RecordingModel separately.
+                     (recording.Start - mergedRealEnd) > GetMergeThreshold() ||
                      (recording.StartInPage - mergedEnd!.Value) > GetMergeThreshold())
             {
                 FlushRecordingRange(mergedStart.Value, mergedEnd.Value, startY, mergedIsHidden,
                     visibleRects, hiddenRects, model);
                 mergedStart = recording.StartInPage;
                 mergedEnd = recording.EndInPage;
+                mergedRealEnd = recording.End;
                 mergedIsHidden = recording.IsHidden;
             }
             else
             {
                 mergedEnd = ExportHelper.MaxOf(recording.EndInPage, mergedEnd);
+                mergedRealEnd = recording.End > mergedRealEnd ? recording.End : mergedRealEnd;
             }
         }
 

@@ -98,6 +98,7 @@ namespace Client.Common.UI.Controls.TimeLine.Private.ToolTip
         {
             base.OnUnloaded();
             cts?.Dispose();
+            cts = new CancellationTokenSource();
         }
 
         public void Update(IList<object> tooltipItems, CameraModel cameraModel, DateTime dateTime)

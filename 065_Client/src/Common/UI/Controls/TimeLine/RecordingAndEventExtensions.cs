@@ -227,7 +227,7 @@ public static class RecordingAndEventExtensions
     /// </summary>
     internal static DateTime? GetPreviousRecordingEnd(this VirtualizingCollection<TimelinePageViewModel> pages, TimelinePageViewModel currentPage)
     {
-        if (currentPage.Rows.Select(r => r.Recordings.Where(e => e.End == null)).Any())
+        if (currentPage.Rows.Any(r => r.Recordings.Any(e => e.End == null)))
         {
             return null;
         }

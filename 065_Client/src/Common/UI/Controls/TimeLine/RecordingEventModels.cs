@@ -175,7 +175,7 @@ namespace Client.Common.UI.Controls.TimeLine
             return Equals((RecordingEventModelBase)obj);
         }
 
-        public override int GetHashCode() => End.GetHashCode();
+        public override int GetHashCode() => Camera?.GetHashCode() ?? 0;
 
         public override string ToString()
         {
@@ -311,8 +311,8 @@ namespace Client.Common.UI.Controls.TimeLine
 
         public override int GetHashCode()
         {
-            // A null EventType hashes as 0.
-            return (((int?)EventType ?? 0) * 397 ^ Start.GetHashCode()) * 397 ^ End.GetHashCode();
+            // EventType is left out, since a null EventType matches any type.
+            return Start.GetHashCode() * 397 ^ End.GetHashCode();
         }
     }
 }

@@ -70,13 +70,19 @@ internal class WebMessageDispatcher
 
     public void UpdateAllowedOrigin(Uri? pageUri)
     {
-        // Relative URIs and schemes other than http or https keep the previous allowed origin.
+        // Relative URIs, schemes other than http or https, and pages off the local proxy (not
+        // loopback) keep the previous allowed origin.
         if (pageUri is null || !pageUri.IsAbsoluteUri)
         {
             return;
         }
 
         if (pageUri.Scheme != Uri.UriSchemeHttps && pageUri.Scheme != Uri.UriSchemeHttp)
+        {
+            return;
+        }
+
+        if (!pageUri.IsLoopback)
         {
             return;
         }

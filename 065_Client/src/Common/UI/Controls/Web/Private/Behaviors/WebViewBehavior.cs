@@ -421,8 +421,14 @@ namespace Client.Common.UI.Controls.Web.Private.Behaviors
                     return;
                 }
 
+                var openedBrowser = webBrowser;
                 Dispatcher.BeginInvoke(new Action(() =>
                 {
+                    if (webBrowser is null || webBrowser != openedBrowser)
+                    {
+                        return;
+                    }
+
                     if (!HasFixedNavigationBar)
                     {
                         popupHistory.Add(webBrowser.Address);

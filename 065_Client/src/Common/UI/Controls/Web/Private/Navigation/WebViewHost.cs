@@ -119,8 +119,19 @@ internal class WebViewHost
 
     private async Task UpdateThemeInjectionScriptAsync()
     {
-        if (!this.target.IsReady || !this.IsThemeInjectionEnabled)
+        if (!this.target.IsReady)
         {
+            return;
+        }
+
+        if (!this.IsThemeInjectionEnabled)
+        {
+            if (this.themeInjectionScriptId is not null)
+            {
+                this.target.RemoveScriptToExecuteOnDocumentCreated(this.themeInjectionScriptId);
+                this.themeInjectionScriptId = null;
+            }
+
             return;
         }
 

@@ -46,7 +46,7 @@ namespace Client.Common.UI.Controls.Web.Private
                 "if(window!==window.top){return;}" +
                 "var post=window.chrome.webview.postMessage.bind(window.chrome.webview);" +
                 "document.addEventListener('mousedown',function(e){" +
-                "if(!e.isTrusted||e.button>1){return;}" +
+                "if(!e.isTrusted||e.button>4){return;}" +
 
                 // 1 when a touch produced this event.
                 "var t=(e.sourceCapabilities&&e.sourceCapabilities.firesTouchEvents)?1:0;" +

@@ -50,16 +50,16 @@ internal class WebView2SecuritySettings : IWebView2SecuritySettings
     /// <inheritdoc/>
     public void ApplyHardenedSettings(CoreWebView2 core)
     {
-        // Each switch turns off a browser feature the embedded site could otherwise use to store
-        // credentials, open devtools, trigger browser shortcuts or change zoom and navigation by
-        // gesture.
+        // Each switch other than reputation checking turns off a browser feature the embedded site
+        // could otherwise use to store credentials, open devtools, trigger browser shortcuts or
+        // change zoom and navigation by gesture.
         core.Settings.IsPasswordAutosaveEnabled = false;
         core.Settings.IsGeneralAutofillEnabled = false;
         core.Settings.IsStatusBarEnabled = false;
         core.Settings.AreBrowserAcceleratorKeysEnabled = false;
         core.Settings.IsSwipeNavigationEnabled = false;
         core.Settings.IsPinchZoomEnabled = false;
-        core.Settings.IsReputationCheckingRequired = false;
+        core.Settings.IsReputationCheckingRequired = true;
         core.Settings.AreDevToolsEnabled = false;
     }
 

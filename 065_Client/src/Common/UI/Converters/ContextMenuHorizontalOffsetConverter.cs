@@ -14,6 +14,11 @@ namespace Client.Common.UI.Converters
     /// </summary>
     public object Convert(object[] values, Type targetType, object parameter, System.Globalization.CultureInfo culture)
     {
+      if (!(values[0] is double) || !(values[1] is double) || !(values[2] is bool))
+      {
+        return DependencyProperty.UnsetValue;
+      }
+
       var rightToLeft = (bool)values[2];
 
       if (!rightToLeft)

@@ -145,6 +145,9 @@ public partial class AlarmProcedureDialog : ChromeWindow
         // instead of the browser.
         if (this.AlarmProcedure != null && this.localFilePath != null)
         {
+            this.TextBlockNoProcedure.Visibility = Visibility.Hidden;
+            this.Browser.Visibility = Visibility.Visible;
+
             // Navigation failures are only logged, and the dialog stays open.
             try
             {

@@ -120,7 +120,7 @@ namespace Client.Common.UI.Dialogs
         return;
       }
 
-      // Requests are deduplicated by device id, so each device gets only one request.
+      // Requests are deduplicated by server and device id, so each device gets only one request.
       var passwordWasSet = await SetPasswordAsync(ToDistinctDeviceIdDtos(SelectedCameras));
 
       if (passwordWasSet)
@@ -129,7 +129,7 @@ namespace Client.Common.UI.Dialogs
         // replaces the old one, which resets the sorter's view.
         var selectedCameraIds = SelectedCameras.Select(camera => camera.DeviceId.Value);
         InsecureCameras = new ObservableCollection<InsecureDeviceViewModel>(
-        InsecureCameras.Where(camera => !selectedCameraIds.Contains(camera.DeviceId.Value)));
+        InsecureCameras.Where(camera => !(camera.DeviceId.HasValue && selectedCameraIds.Contains(camera.DeviceId.Value))));
 
         // Closes the dialog with a positive result once every listed device has been handled.
         if (!InsecureCameras.Any())
@@ -196,13 +196,13 @@ namespace Client.Common.UI.Dialogs
     }
 
     /// <summary>
-    /// Distinct compares DeviceId values only, so two servers sharing an id collapse into one
-    /// entry.
+    /// Distinct compares ServerId and DeviceId values, so devices on different servers sharing an
+    /// id stay separate entries.
     /// </summary>
     private static IEnumerable<IdDto> ToDistinctDeviceIdDtos(IEnumerable<InsecureDeviceViewModel> cameras)
     {
       return cameras
-        .Distinct((camera1, camera2) => camera1.DeviceId.Value == camera2.DeviceId.Value)
+        .Distinct((camera1, camera2) => Equals(camera1.ServerId, camera2.ServerId) && camera1.DeviceId.Value == camera2.DeviceId.Value)
         .Select(camera => new IdDto((Guid)camera.ServerId, camera.DeviceId.Value))
         .ToArray();
     }

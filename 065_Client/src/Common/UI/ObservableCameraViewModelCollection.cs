@@ -112,7 +112,7 @@ namespace Client.Common.UI
 
           break;
         case NotifyCollectionChangedAction.Remove:
-          for (var i = args.OldStartingIndex; i < args.OldStartingIndex + args.OldItems.Count; i++)
+          for (var i = args.OldStartingIndex + args.OldItems.Count - 1; i >= args.OldStartingIndex; i--)
           {
             // Removes at the same index as the source. This assumes the indexes of the two lists
             // match one to one.

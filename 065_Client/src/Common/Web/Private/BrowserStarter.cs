@@ -15,7 +15,7 @@ namespace Client.Common.Web.Private
             {
                 // Passing the URL as a file name lets the shell open it in the user's default
                 // browser.
-                System.Diagnostics.Process.Start(address.ToString());
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(address.ToString()) { UseShellExecute = true });
                 return true;
             }
             catch (Exception e) when (e.IsNotFatal())

@@ -14,12 +14,11 @@ namespace Client.Common.WebProxy.Private
         private readonly TcpListener tcpListener;
 
         /// <summary>
-        /// Binds to the first address localhost resolves to, which may be IPv6 or IPv4 depending on
-        /// the machine.
+        /// Binds to the IPv4 loopback address, matching the address the browser is given.
         /// </summary>
         public WebBrowserTcpListener(int port)
         {
-            tcpListener = new TcpListener(Dns.GetHostEntry("localhost").AddressList[0], port);
+            tcpListener = new TcpListener(IPAddress.Loopback, port);
         }
 
         public bool? ServerIsBound => tcpListener.Server?.IsBound;

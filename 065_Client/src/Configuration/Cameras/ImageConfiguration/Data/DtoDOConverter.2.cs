@@ -45,10 +45,10 @@ namespace Client.Configuration.Cameras.ImageConfiguration.Data
         {
             // Capabilities must be converted before settings, because the stored strings are
             // looked up among the capability entries. A stored value with no matching entry
-            // becomes null. This dereferences WhiteBalance and ImageRotation, so both capabilities
-            // must be present.
-            var whiteBalance = GetSelectableString(source.WhiteBalance, capabilities.WhiteBalance.SelectableStrings);
-            var imageRotation = GetSelectableString(source.ImageRotation, capabilities.ImageRotation.SelectableStrings);
+            // becomes null. A missing WhiteBalance or ImageRotation capability also leaves its
+            // selection null.
+            var whiteBalance = GetSelectableString(source.WhiteBalance, capabilities.WhiteBalance?.SelectableStrings);
+            var imageRotation = GetSelectableString(source.ImageRotation, capabilities.ImageRotation?.SelectableStrings);
 
             return new ImageSettingsModel
             {

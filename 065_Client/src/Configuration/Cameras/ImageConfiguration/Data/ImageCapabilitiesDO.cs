@@ -23,7 +23,7 @@ namespace Client.Configuration.Cameras.ImageConfiguration.Data
             DependencyProperty.Register("Contrast", typeof(IntegerCapabilityDO), typeof(ImageCapabilitiesDO));
 
         public static readonly DependencyProperty DynamicContrastLevelProperty =
-            DependencyProperty.Register("DynamicContrastLevel", typeof(IntegerCapabilityDO), typeof(IntegerCapabilityDO));
+            DependencyProperty.Register("DynamicContrastLevel", typeof(IntegerCapabilityDO), typeof(ImageCapabilitiesDO));
 
         /// <summary>
         /// Rotation and white balance are picked from a list of SelectableStringDO entries rather

@@ -169,6 +169,7 @@ namespace Client.Configuration.Cameras.ImageConfiguration.Data
 			// Brightness.MaxValue on one shows on the other.
 			return new ImageCapabilitiesModel
 				{
+					AutoRotation = AutoRotation,
 					Brightness = Brightness,
 					ColorLevel = ColorLevel,
 					Contrast = Contrast,
@@ -178,6 +179,7 @@ namespace Client.Configuration.Cameras.ImageConfiguration.Data
 					IsBacklightCompensationEnabled = IsBacklightCompensationEnabled,
 					IsDynamicContrastEnabled = IsDynamicContrastEnabled,
 					IsMirrorImageEnabled = IsMirrorImageEnabled,
+					IsAdvancedDewarpSettingsEnabled = IsAdvancedDewarpSettingsEnabled,
 					Sharpness = Sharpness,
 					WhiteBalance = WhiteBalance
 				};

@@ -444,14 +444,14 @@ namespace Client.Configuration.Cameras.ImageConfiguration.UI
     /// </summary>
     private void Import()
     {
-      _ = Task.Run(this.ImportDewarpAsync).CrashOnFaulted();
-      
       this.RadialDistortionX = string.Empty;
       this.RadialDistortionY = string.Empty;
       this.RadialDistortionZ = string.Empty;
       this.TiltOrientation = string.Empty;
       this.OpticalCenterX = string.Empty;
       this.OpticalCenterY = string.Empty;
+
+      _ = this.ImportDewarpAsync().CrashOnFaulted();
     }
 
     /// <summary>
@@ -581,6 +581,7 @@ namespace Client.Configuration.Cameras.ImageConfiguration.UI
       var newCapabilities = (ImageCapabilitiesModel)this.Capabilities.Clone();
       var newSettings = new ImageSettingsModel
       {
+        AutoRotation = this.AutoRotation,
         Brightness = this.Brightness,
         ColorLevel = this.ColorLevel,
         Contrast = this.Contrast,

@@ -237,7 +237,7 @@ public class MediaProfileViewModel : Notifier, IComparable
         }
 
         // Reached when the resolution types are neither of the two known subclasses.
-        return CompareFrameRate(other);
+        return other.Resolution is null ? 1 : CompareFrameRate(other);
     }
 
     private int CompareFrameRate(MediaProfileViewModel other)

@@ -70,9 +70,17 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private
                     viewService.ShowDialog<MediaProfilesDialog>(window, viewModel);
                 }
             }
+            catch (OperationCanceledException e)
+            {
+                Log.Info("Cancelled showing Media Profiles Dialog. {0}", e);
+            }
+            catch (CommunicationException e)
+            {
+                Log.Warn("CommunicationException when getting media profiles! Server id: {0}, exception: {1}", serverId, e);
+            }
             catch (AggregateException e)
             {
-                // Only AggregateException is handled here. Cancellation and communication failures
+                // Cancellation and communication failures, direct or wrapped in AggregateException,
                 // are logged and no dialog is opened, while every other type still propagates.
                 if (e.InnerException is OperationCanceledException)
                 {

@@ -564,7 +564,8 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
                                    configuration.LowCameraMediaProfileDto
                 let encoderToken = mediaProfile?.VideoEncoderToken
                                    where string.IsNullOrEmpty(encoderToken) ||
-                                         configuration.VideoCapabilities?.VideoEncoderCapabilities?[encoderToken] == null
+                                         configuration.VideoCapabilities?.VideoEncoderCapabilities?.ContainsKey(encoderToken) != true ||
+                                         configuration.VideoCapabilities.VideoEncoderCapabilities[encoderToken] == null
                                    select configuration;
             return !badVideoEncoderConfigurations.Any();
         }

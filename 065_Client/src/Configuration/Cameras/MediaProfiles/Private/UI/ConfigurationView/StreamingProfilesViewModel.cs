@@ -634,7 +634,7 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
                     var shouldPreserveState = isOnvifOnlySelectionWithAnalytics && originalConfiguration != null && HasMediaProfileModifications();
                     IsVideoAnalyticsEnabled = hasVideoAnalytics;
                     IncludeVideoAnalytics = shouldPreserveState
-                        ? originalConfiguration?.IncludeVideoAnalytics 
+                        ? IncludeVideoAnalytics
                         : isOnvifOnlySelectionWithAnalytics
                             ? GetCommonCurrentOnvifIncludeAnalytics(mediaProfileConfigurations)
                             : GetCommonCurrentIncludeAnalytics(mediaProfileConfigurations);
@@ -719,7 +719,7 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
             var isExternalMicrophone = StreamingProfilesAudioHelper.IsExternalAudioSourceSelected(SelectedMicrophone);
             var useOnlyExternalMicrophone = mediaProfileConfigurationsDtos.Any(configuration => configuration?.RecordingExternalAudioIsSupported ?? false);
             MicrophoneUsageItems.Clear();
-            MicrophoneUsageItems.AddRange(StreamingProfilesAudioHelper.GetMicrophoneUsages(isExternalMicrophone, useOnlyExternalMicrophone, IsMultiSelected && mediaProfileConfigurationsDtos.All(c => c.RecordAudio || c.LiveViewAudio)));
+            MicrophoneUsageItems.AddRange(StreamingProfilesAudioHelper.GetMicrophoneUsages(isExternalMicrophone, useOnlyExternalMicrophone, IsMultiSelected && mediaProfileConfigurationsDtos.All(c => c is not null && (c.RecordAudio || c.LiveViewAudio))));
         }
 
         /// <summary>
@@ -1339,9 +1339,9 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI.ConfigurationVie
                                                       .Select(c => c.MediaProfileConfigurationsDto)
                                                       .ToList();
 
-            ShowRemovableOverlaysWarning = selectedProfiles.Any(p => IsProfileIncompatibleWithRemovableOverlay(p.LowCameraMediaProfileDto.VideoProfile, LowProfile!) ||
-                                                                     IsProfileIncompatibleWithRemovableOverlay(p.MediumCameraMediaProfileDto.VideoProfile, MediumProfile!) ||
-                                                                     IsProfileIncompatibleWithRemovableOverlay(p.HighCameraMediaProfileDto.VideoProfile, HighProfile!));
+            ShowRemovableOverlaysWarning = selectedProfiles.Any(p => (p.LowCameraMediaProfileDto?.VideoProfile is not null && IsProfileIncompatibleWithRemovableOverlay(p.LowCameraMediaProfileDto.VideoProfile, LowProfile!)) ||
+                                                                     (p.MediumCameraMediaProfileDto?.VideoProfile is not null && IsProfileIncompatibleWithRemovableOverlay(p.MediumCameraMediaProfileDto.VideoProfile, MediumProfile!)) ||
+                                                                     (p.HighCameraMediaProfileDto?.VideoProfile is not null && IsProfileIncompatibleWithRemovableOverlay(p.HighCameraMediaProfileDto.VideoProfile, HighProfile!)));
         }
 
         private bool IsProfileIncompatibleWithRemovableOverlay(VideoProfileDto dto, MediaProfileControlViewModel mediaProfile)

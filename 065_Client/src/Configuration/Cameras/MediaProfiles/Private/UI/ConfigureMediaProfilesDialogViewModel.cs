@@ -394,11 +394,11 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI
 
         private bool IsAnyCameraPreventingAudio()
         {
-            if (HighProfile != null && !HighProfile.SelectedVideoEncodingPreventsAudio) return true;
-            if (MediumProfile != null && !MediumProfile.SelectedVideoEncodingPreventsAudio) return true;
+            if (HighProfile != null && HighProfile.SelectedVideoEncodingPreventsAudio) return true;
+            if (MediumProfile != null && MediumProfile.SelectedVideoEncodingPreventsAudio) return true;
 
             // Each profile is checked only if it exists.
-            return LowProfile != null && !LowProfile.SelectedVideoEncodingPreventsAudio;
+            return LowProfile != null && LowProfile.SelectedVideoEncodingPreventsAudio;
         }
 
         private int GetDeviceIdForCamera(int cameraId)

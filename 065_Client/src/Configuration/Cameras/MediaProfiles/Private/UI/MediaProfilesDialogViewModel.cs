@@ -283,10 +283,9 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI
             if (firstProfile == null)
                 return AllProfilesAreNull(mediaProfiles);
 
-            var capabilities = mediaProfiles.Select(
-                profile => profile.MediaEncodingCapabilities).ToList();
             return NoProfilesAreNull(mediaProfiles)
-                && CapabilitiesAreIdentical(capabilities);
+                && CapabilitiesAreIdentical(mediaProfiles.Select(
+                profile => profile.MediaEncodingCapabilities).ToList());
         }
 
         private static bool CapabilitiesAreIdentical(IList<MediaEncodingCapabilitiesDto> capabilities)
@@ -488,12 +487,11 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI
                 profile.CameraId == id));
             var camerasToRefresh = cameraIds.Distinct().ToList();
 
-            // Edit is disabled during the refresh, but afterwards it is set to true without
-            // re-checking the selection, so Edit can become available even when the capabilities
-            // differ.
+            // Edit is disabled during the refresh and re-evaluated against the selection
+            // afterwards.
             canExecuteEdit = false;
             await RefreshMediaProfileConfigurationsAsync(camerasToRefresh);
-            canExecuteEdit = true;
+            canExecuteEdit = CanExecuteEditMediaProfiles();
         }
     }
 }

@@ -198,9 +198,12 @@ namespace Client.Configuration.Cameras.MotionDetection.LegacyVmd
         public override void OnUnloaded()
         {
             StreamViewModel?.OnNavigatedFrom(false);
-            _dispatcherTimer.Stop();
-            _dispatcherTimer.Tick -= TickEventHandler;
-            _activityStreamThread.Stop();
+            if (_dispatcherTimer != null)
+            {
+                _dispatcherTimer.Stop();
+                _dispatcherTimer.Tick -= TickEventHandler;
+            }
+            _activityStreamThread?.Stop();
             _serverInformationService.ServerConnectionStateChanged -= ServerConnectionStateChanged;
 
             base.OnUnloaded();

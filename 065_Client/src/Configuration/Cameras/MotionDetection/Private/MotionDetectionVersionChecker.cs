@@ -79,6 +79,13 @@ namespace Client.Configuration.Cameras.MotionDetection.Private
                     QualityLevel.Low
                 }
             },
+            {
+                QualityLevel.Low,
+                new List<QualityLevel>
+                {
+                    QualityLevel.Low
+                }
+            },
         };
 
         public MotionDetectionVersionChecker(

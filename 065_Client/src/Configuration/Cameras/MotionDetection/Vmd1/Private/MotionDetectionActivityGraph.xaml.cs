@@ -48,11 +48,11 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
 
         /// <summary>
         /// Keeps the number of samples fixed so the graph scrolls: the oldest is dropped as each
-        /// new one is added. When the list is empty it only grows by one.
+        /// new one is added. Until the list fills the width again it only grows.
         /// </summary>
         public void AddSample(int value)
         {
-            if (this.Samples.Count > 0)
+            if (this.Samples.Count > 0 && this.Samples.Count >= this.ActualWidth)
             {
                 this.Samples.RemoveAt(0);
             }

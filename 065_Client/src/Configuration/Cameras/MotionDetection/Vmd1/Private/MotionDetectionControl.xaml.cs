@@ -674,8 +674,9 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
         /// </summary>
         private void PerformUpdate()
         {
-            // Shows every window regardless of ViewAllWindows.
-            ShowAllWindows();
+            // Shows the windows according to ViewAllWindows.
+            this.UpdateLayout();
+            UpdateWindowsVisibility();
         }
 
         /// <summary>

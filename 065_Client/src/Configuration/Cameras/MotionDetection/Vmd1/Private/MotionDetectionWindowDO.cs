@@ -35,7 +35,7 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
         /// <summary>
         /// DependencyProperty for binding the Window property.
         /// </summary>
-        public static readonly DependencyProperty WindowProperty = DependencyProperty.Register("MotionDetectionWindow", typeof(MotionDetectionWindow), typeof(MotionDetectionWindowDO));
+        public static readonly DependencyProperty WindowProperty = DependencyProperty.Register("Window", typeof(MotionDetectionWindow), typeof(MotionDetectionWindowDO));
 
         /// <summary>
         /// DependencyProperty for binding the Name property.
@@ -97,8 +97,8 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
         /// </summary>
         public MotionDetectionWindow Window
         {
-            // The dependency property is registered as MotionDetectionWindow, but the CLR property
-            // and the control's XAML bindings use the name Window.
+            // The dependency property is registered as Window, matching the CLR property
+            // and the control's XAML bindings.
             get { return (MotionDetectionWindow)this.GetValue(WindowProperty); }
             set { this.SetValue(WindowProperty, value); }
         }

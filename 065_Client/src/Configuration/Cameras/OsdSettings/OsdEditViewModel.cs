@@ -724,14 +724,8 @@ namespace Client.Configuration.Cameras.OsdSettings
                 return colorOptions.AvailableColors[0];
             }
 
-            // Free mode returns white for both font and background, ignoring fallbackColor. The
-            // background fallback of black is used only when options are missing or in Limited
-            // mode with an empty list.
-            if (colorOptions is not null && colorOptions.ColorModeDto == OsdColorModeDto.Free)
-            {
-                return DefaultFontColor;
-            }
-
+            // Free mode, missing options and Limited mode with an empty list all use the
+            // fallbackColor given for the font or the background.
             return fallbackColor;
         }
 

@@ -41,7 +41,7 @@ public class AbsolutePtzMoveViewModel : WindowViewModelBase
 
         // Spherical is offered only when the node reports a second pan/tilt space, which the
         // setter reads at index 1.
-        if (ptzNode.AbsolutePanTiltPositionSpace.Length > 1)
+        if (ptzNode.AbsolutePanTiltPositionSpace?.Length > 1)
         {
             CoordinateSystems = new ObservableCollection<string>(new[] {Resources.Generic, Resources.Spherical});
         }
@@ -73,12 +73,12 @@ public class AbsolutePtzMoveViewModel : WindowViewModelBase
 
             // Compared with the localized display string; any other selection uses pan/tilt space
             // 0.
-            if (value.Equals(Resources.Spherical, StringComparison.InvariantCulture) && ptzNode.AbsolutePanTiltPositionSpace.Length > 1)
+            if (value.Equals(Resources.Spherical, StringComparison.InvariantCulture) && ptzNode.AbsolutePanTiltPositionSpace?.Length > 1)
             {
                 PositionXRange = ToDisplayString(ptzNode.AbsolutePanTiltPositionSpace[1].XRange.Min, ptzNode.AbsolutePanTiltPositionSpace[1].XRange.Max);
                 PositionYRange = ToDisplayString(ptzNode.AbsolutePanTiltPositionSpace[1].YRange.Min, ptzNode.AbsolutePanTiltPositionSpace[1].YRange.Max);
             }
-            else
+            else if (ptzNode.AbsolutePanTiltPositionSpace?.Length > 0)
             {
                 PositionXRange = ToDisplayString(ptzNode.AbsolutePanTiltPositionSpace[0].XRange.Min, ptzNode.AbsolutePanTiltPositionSpace[0].XRange.Max);
                 PositionYRange = ToDisplayString(ptzNode.AbsolutePanTiltPositionSpace[0].YRange.Min, ptzNode.AbsolutePanTiltPositionSpace[0].YRange.Max);

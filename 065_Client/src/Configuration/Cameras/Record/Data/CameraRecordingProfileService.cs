@@ -81,12 +81,13 @@ internal sealed class CameraRecordingProfileService : ICameraRecordingProfileSer
 
 		var whenPostedTask = remoteResults.WhenPostedAsync(ct);
 		// Both tasks share ct, so cancellation can end either one first. If the delay wins after
-		// cancellation, the code still treats it as a timeout.
+		// cancellation, the cancellation is rethrown rather than reported as a timeout.
 		var timeoutTask = Task.Delay(TimeSpan.FromMinutes(10), ct);
 		var completedTask = await Task.WhenAny(whenPostedTask, timeoutTask).ConfigureAwait(false);
 
 		if (completedTask == timeoutTask)
 		{
+			ct.ThrowIfCancellationRequested();
 			int receivedCount;
 			lock (results)
 			{

@@ -125,13 +125,18 @@ namespace Client.Configuration.Cameras.Record.Private.Converters
         {
             var cameraDto = new CameraRecordingStorageDto(cameraDO.Id, cameraDO.Version)
             {
-                AddedDiskNumber = cameraDO.Disk.AddedDiskNumber,
                 Camera = null,
-                DiskConfigurationId = cameraDO.Disk.Id,
                 KeepTime = cameraDO.KeepTime,
                 HasFailoverRecording = cameraDO.HasFailoverRecording,
                 IsFailoverRecordingEnabled = cameraDO.IsFailoverRecordingEnabled
             };
+
+            // A camera whose disk was not found at load keeps the default disk fields.
+            if (cameraDO.Disk != null)
+            {
+                cameraDto.AddedDiskNumber = cameraDO.Disk.AddedDiskNumber;
+                cameraDto.DiskConfigurationId = cameraDO.Disk.Id;
+            }
 
             return cameraDto;
         }

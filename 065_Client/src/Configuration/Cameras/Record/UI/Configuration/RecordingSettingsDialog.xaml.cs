@@ -192,7 +192,7 @@ namespace Client.Configuration.Cameras.Record.UI.Configuration
 
             // The first row is preselected only when every camera is configurable. Otherwise
             // nothing is selected, so no edit command is enabled at start.
-            if (RecordingSettings.All(c => c.IsConfigurable))
+            if (RecordingSettings != null && RecordingSettings.All(c => c.IsConfigurable))
             {
                 ListViewRecordingSettings.SelectedIndex = 0;
             }
@@ -335,7 +335,7 @@ namespace Client.Configuration.Cameras.Record.UI.Configuration
         private static bool IsMultiConfigurationAllowed(IEnumerable<StreamConfigurationDO> profiles)
         {
             // A null result from the media profile query turns multi-configuration off.
-            if (profiles == null)
+            if (profiles == null || !profiles.Any())
             {
                 return false;
             }

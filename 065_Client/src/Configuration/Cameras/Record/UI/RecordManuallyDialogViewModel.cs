@@ -39,6 +39,7 @@ namespace Client.Configuration.Cameras.Record.UI
         private readonly IViewService viewService;
         private readonly IStorageInformationService storageInformationService;
         private readonly IRuleService ruleService;
+        private int cameraListLoadGeneration;
 
         public RecordManuallyDialogViewModel(
             ICameraCacheService cameraCacheService,
@@ -132,6 +133,7 @@ namespace Client.Configuration.Cameras.Record.UI
         {
             Log.Debug("Populating camera list.");
             // Set to false only after every camera has been added.
+            var loadGeneration = System.Threading.Interlocked.Increment(ref this.cameraListLoadGeneration);
             this.CameraListLoading = true;
             this.Cameras?.Clear();
             // Selection is cleared together with the list, so no selected item refers to a removed
@@ -156,12 +158,20 @@ namespace Client.Configuration.Cameras.Record.UI
                 // and shows Setup.
                 var storage = cameraRecordingStorages.FirstOrDefault(c => c.CameraId == camera.Id)?.Storage;
                 var isStorageAvailable = await this.IsStorageAvailableAsync(storage);
+                if (loadGeneration != System.Threading.Volatile.Read(ref this.cameraListLoadGeneration))
+                {
+                    return;
+                }
+
                 var status = SetRecordingCameraStatus(camera, isStorageAvailable);
                 var recordingCamera = new RecordManuallyCameraModel(camera.Id, camera.Version, camera.ServerId, this.toolTipProvider, camera, status, storage);
                 this.Cameras.Add(recordingCamera);
             }
 
-            this.CameraListLoading = false;
+            if (loadGeneration == System.Threading.Volatile.Read(ref this.cameraListLoadGeneration))
+            {
+                this.CameraListLoading = false;
+            }
         }
 
         private async System.Threading.Tasks.Task<System.Collections.Generic.IReadOnlyList<CameraRecordingStorageModel>> GetCameraRecordingStoragesAsync(
@@ -413,8 +423,9 @@ namespace Client.Configuration.Cameras.Record.UI
                 this.PopulateCameraListAsync().CrashOnFaulted();
             }
 
-            // Any state other than Connected empties the list.
-            if (e.NewConnectionState != Telvonex.ClientCommunication.Servers.ServerConnectionState.Connected)
+            // Any state other than Connected empties the list, unless the selected server is still connected.
+            if (e.NewConnectionState != Telvonex.ClientCommunication.Servers.ServerConnectionState.Connected &&
+                this.serverInformationService.GetConnectionState(this.ServerSelectionViewModel.SelectedServerId) != Telvonex.ClientCommunication.Servers.ServerConnectionState.Connected)
             {
                 this.Cameras.Clear();
             }

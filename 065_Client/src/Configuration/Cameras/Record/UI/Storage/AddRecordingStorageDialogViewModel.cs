@@ -200,8 +200,12 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
                 catch (Exception e) when (e.IsNotFatal())
                 {
                     Log.Warn($"Failed to fetch storages from database: {e}");
-                    // If the database query fails, the method returns early and the previous disk
-                    // list and NAS list stay in place.
+                    // If the database query fails, the disk list and NAS list are emptied and the
+                    // method returns early.
+                    LocalDisks = new List<LocalDiskIdentificationModel>();
+                    SelectedLocalDisk = null;
+                    IsHardDriveGroupSelected = false;
+                    nasesAlreadyAdded = new List<NasIdentificationModel>();
                     return;
                 }
 
@@ -210,7 +214,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
                 // is already stored.
                 var validStorages = storages.Where(s => !storagesInDatabase.Select(d => d.RootDirectory).Contains(s.DisplayName)).ToList();
                 serverDiskModels = validStorages.OfType<LocalDiskIdentificationModel>().ToList();
-                nasesAlreadyAdded = validStorages.OfType<NasIdentificationModel>().ToList();
+                nasesAlreadyAdded = storages.OfType<NasIdentificationModel>().ToList();
             }
 
             LocalDisks = serverDiskModels;

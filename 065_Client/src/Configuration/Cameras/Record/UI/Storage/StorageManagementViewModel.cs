@@ -147,10 +147,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
                 // Turning credentials off also clears Password through the ShouldShowCredentials
                 // setter. A disk without a user name therefore never shows the previous disk's
                 // password.
-                if (!IsPasswordProtected)
-                {
-                    this.ShouldShowCredentials = false;
-                }
+                this.ShouldShowCredentials = IsPasswordProtected && this.ShouldShowCredentials;
             }
         }
 
@@ -229,13 +226,12 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
 
         private void OnServerStateChanged(object sender, ServerConnectionStateChangedEventArgs e)
         {
-            // Only a real Connected to Disconnected transition marks the server's disk offline
+            // Only a real Connected to Disconnected transition marks the server's disks offline
             // locally, without a round trip.
             if (e.CurrentState == ServerConnectionState.Disconnected &&
                 e.PreviousState == ServerConnectionState.Connected)
             {
-                var disk = Disks.FirstOrDefault(d => d.ServerId == e.ServerId);
-                if (disk != null)
+                foreach (var disk in Disks.Where(d => d.ServerId == e.ServerId).ToList())
                 {
                     disk.Status = RecordingDiskStatus.Offline;
                 }

@@ -1607,8 +1607,14 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
 
         private IEnumerable<CameraRecordingStorageViewModel> GetCamerasToEnableFallbackOn(List<CameraRecordingStorageViewModel> selectedCameras)
         {
+            // With no disk chosen, each camera keeps its storage and its current fallback state
+            if (SelectedDisk == null)
+            {
+                return selectedCameras.Where(cam => cam.RecordingStorage.IsFallbackRecordingEnabled);
+            }
+
             // Fallback is only applicable for Telvonex Recorder disks
-            if (SelectedDisk?.IsTelvonexRecorder != true)
+            if (SelectedDisk.IsTelvonexRecorder != true)
             {
                 return [];
             }

@@ -75,7 +75,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
 
             // A cancelled check keeps the dialog open, so Result is never read from a cancelled
             // task.
-            if (cancellationTokenSource.IsCancellationRequested)
+            if (cancellationTokenSource.IsCancellationRequested || diskInfoTask.IsFaulted || diskInfoTask.IsCanceled)
             {
                 return false;
             }

@@ -26,10 +26,9 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Summary
 
             switch ((RecordingType) value)
             {
-                // Automatic has no display name here, so the binding target keeps its current
-                // value.
+                // Automatic has no display name here, so the binding target is cleared.
                 case RecordingType.Automatic:
-                    return Binding.DoNothing;
+                    return string.Empty;
                 case RecordingType.Motion:
                     return Resources.RecordingMethodsViewModel_Motion;
                 case RecordingType.Continuous:

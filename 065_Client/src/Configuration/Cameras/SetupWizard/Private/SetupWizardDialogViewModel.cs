@@ -68,14 +68,14 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
             // Every new wizard run starts with stationary recording and the defaults set in
             // SetupWizardState.
             setupWizardState = new SetupWizardState(setupWizardDialogParameters.ServerId, RecordingType.Stationary);
-            // The title uses server.Name without a null check, so the server must be known to the
+            // The title uses server.Name, which is left empty when the server is not known to the
             // information service.
             var server = serverInformationService.TryGetServerInformation(setupWizardDialogParameters.ServerId);
             Title = setupWizardDialogParameters.NoCameraInstalled
                 ? string.Format(System.Globalization.CultureInfo.CurrentCulture,
-                                Resources.AddCameraDialogTitle_NoCameraInstalled, server.Name)
+                                Resources.AddCameraDialogTitle_NoCameraInstalled, server?.Name)
                 : string.Format(System.Globalization.CultureInfo.CurrentCulture, Resources.AddCameraDialogTitle,
-                                server.Name);
+                                server?.Name);
             InitializeWizardPages();
         }
 

@@ -58,15 +58,14 @@ internal class JogService : IJogService, IHotkeyDevicePlugin
 
     public void Stop()
     {
-        // Removing handlers that were never attached has no effect, so Stop is valid after a
-        // failed Start.
-        TelvonexJogShuttle.KeyDown -= OnJogKeyDown;
-        TelvonexJogShuttle.KeyUp -= OnJogKeyUp;
-        TelvonexJogShuttle.JogMoved -= OnJogMoved;
-        TelvonexJogShuttle.ShuttleMoved -= OnShuttleMoved;
-
         try
         {
+            // Removing handlers that were never attached has no effect, so Stop is valid after a
+            // failed Start.
+            TelvonexJogShuttle.KeyDown -= OnJogKeyDown;
+            TelvonexJogShuttle.KeyUp -= OnJogKeyUp;
+            TelvonexJogShuttle.JogMoved -= OnJogMoved;
+            TelvonexJogShuttle.ShuttleMoved -= OnShuttleMoved;
             TelvonexJogShuttle.JogShuttleStop();
         }
         catch (TypeInitializationException e)

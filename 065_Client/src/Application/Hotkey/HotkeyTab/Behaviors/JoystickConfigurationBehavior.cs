@@ -92,10 +92,11 @@ namespace Client.Application.Hotkey.HotkeyTab.Behaviors
 			if (conflictedHotkey != null)
 			{
 				errorMessage = string.Format(CultureInfo.CurrentCulture, Resources.Hotkey_Validation_ConflictedPattern_ErrorMessage, hotkeyNameService.GetActionName(conflictedHotkey));
-				if (this.AssociatedObject.DataContext is HotkeyViewModel hotkeyViewModel)
-				{
-					hotkeyViewModel.ConflictedHotkey = conflictedHotkey;
-				}
+			}
+
+			if (this.AssociatedObject.DataContext is HotkeyViewModel hotkeyViewModel)
+			{
+				hotkeyViewModel.ConflictedHotkey = conflictedHotkey;
 			}
 
 			// The pattern is always marked accepted. A conflict only adds the error message.

@@ -212,11 +212,11 @@ namespace Client.Application.Hotkey.HotkeyTab.Behaviors
 			if (conflictedHotkey != null)
 			{
 				errorMessage = string.Format(CultureInfo.CurrentCulture, Resources.Hotkey_Validation_ConflictedPattern_ErrorMessage, hotkeyNameService.GetActionName(conflictedHotkey));
+			}
 
-				if (this.AssociatedObject.DataContext is HotkeyViewModel hotkeyViewModel)
-				{
-					hotkeyViewModel.ConflictedHotkey = conflictedHotkey;
-				}
+			if (this.AssociatedObject.DataContext is HotkeyViewModel hotkeyViewModel)
+			{
+				hotkeyViewModel.ConflictedHotkey = conflictedHotkey;
 			}
 
 			this.AssociatedObject.UpdateRenamePattern(renamePattern, isPatternAccepted, errorMessage);

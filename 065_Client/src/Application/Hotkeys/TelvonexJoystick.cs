@@ -225,22 +225,31 @@ namespace Client.Application.Hotkeys
 
                 var joystickDevice = new Joystick(directInput, joystickInstance.InstanceGuid);
 
-                // Non-exclusive background access lets other programs use the joystick and keeps
-                // input coming while the window has no focus.
-                joystickDevice.SetCooperativeLevel(parentWindowHandle, CooperativeLevel.NonExclusive | CooperativeLevel.Background);
-
-                foreach (var joystickDeviceObject in joystickDevice.GetObjects())
+                try
                 {
-                    if (HasPropertyOf(joystickDeviceObject, DeviceObjectTypeFlags.Telvonex))
-                    {
-                        // Every telvonex is set to the same range so the dead zone and hysteresis
-                        // values mean the same on every device.
-                        joystickDevice.GetObjectPropertiesById(joystickDeviceObject.ObjectId).Range = new InputRange(MinValue, MaxValue);
-                    }
-                }
+                    // Non-exclusive background access lets other programs use the joystick and keeps
+                    // input coming while the window has no focus.
+                    joystickDevice.SetCooperativeLevel(parentWindowHandle, CooperativeLevel.NonExclusive | CooperativeLevel.Background);
 
-                // The device must be acquired before Poll and GetCurrentState can be used.
-                joystickDevice.Acquire();
+                    foreach (var joystickDeviceObject in joystickDevice.GetObjects())
+                    {
+                        if (HasPropertyOf(joystickDeviceObject, DeviceObjectTypeFlags.Telvonex))
+                        {
+                            // Every telvonex is set to the same range so the dead zone and hysteresis
+                            // values mean the same on every device.
+                            joystickDevice.GetObjectPropertiesById(joystickDeviceObject.ObjectId).Range = new InputRange(MinValue, MaxValue);
+                        }
+                    }
+
+                    // The device must be acquired before Poll and GetCurrentState can be used.
+                    joystickDevice.Acquire();
+                }
+                catch (SharpDXException e)
+                {
+                    Log.Error("Failed to set up joystick {0}", e);
+                    joystickDevice.Dispose();
+                    continue;
+                }
                 
                 var telvonexJoystickDevice = new TelvonexJoystickDevice(joystickDevice, new TelvonexJoystickState());
 

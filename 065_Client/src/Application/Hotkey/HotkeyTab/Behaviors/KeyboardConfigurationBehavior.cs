@@ -81,7 +81,7 @@ namespace Client.Application.Hotkey.HotkeyTab.Behaviors
 			{
 				if (inputKeys.Any())
 				{
-					inputKeys.Remove(inputKeys.Last());
+					inputKeys.RemoveAt(inputKeys.Count - 1);
 				}
 
 				UpdateTextBoxRenamePattern();

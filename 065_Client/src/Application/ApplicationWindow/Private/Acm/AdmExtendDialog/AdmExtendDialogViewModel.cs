@@ -35,13 +35,13 @@ namespace Client.Application.ApplicationWindow.Private.Acm.AdmExtendDialog
         private static void DownloadAdmExtendInstaller(object parameter)
         {
             Log.Info("ControlEvent - Download ADM Extend installer");
-            Process.Start(AdmExtendInstallerPath);
+            Process.Start(new ProcessStartInfo(AdmExtendInstallerPath) { UseShellExecute = true });
         }
 
         private static void OpenAdmExtendProductPage(object parameter)
         {
             Log.Info("ControlEvent - Open ADM Extend product page");
-            Process.Start(AdmExtendProductPage);
+            Process.Start(new ProcessStartInfo(AdmExtendProductPage) { UseShellExecute = true });
         }
     }
 }

@@ -166,7 +166,7 @@ namespace Client.Application.StatusBar.Private.Legacy.Acm
             var result = new StringBuilder();
             var failedJobs = allJobs.Count(job => job.Status == JobStatusDto.Waiting);
             // For example, 4 active with 1 waiting gives 3 running, and the plural text then shows
-            // 4.
+            // 3.
             var runningJobs = activeJobs - failedJobs;
 
             if (runningJobs == 1)
@@ -175,7 +175,7 @@ namespace Client.Application.StatusBar.Private.Legacy.Acm
             }
             else
             {
-                result.AppendFormat(CultureInfo.CurrentCulture, Client.Properties.Resources.StatusBar_Tasks, activeJobs);
+                result.AppendFormat(CultureInfo.CurrentCulture, Client.Properties.Resources.StatusBar_Tasks, runningJobs);
             }
 
             if (failedJobs > 0)

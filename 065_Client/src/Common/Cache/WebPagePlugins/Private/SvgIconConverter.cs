@@ -60,9 +60,9 @@ namespace Client.Common.Cache.WebPagePlugins.Private
                 return true;
             }
 
-            // The raw SVG text is the cache key, so identical markup converts once; the key does
-            // not include PlaceHolderColor.
-            if (cachedSvgConvertedIcons.TryGetValue(webPageIcon.SvgData, out var cachedXamlIcon))
+            // The raw SVG text and PlaceHolderColor are the cache key, so identical markup with the
+            // same colour converts once.
+            if (cachedSvgConvertedIcons.TryGetValue(GetCacheKey(webPageIcon), out var cachedXamlIcon))
             {
                 xamlIcon = cachedXamlIcon;
                 return true;
@@ -112,7 +112,7 @@ namespace Client.Common.Cache.WebPagePlugins.Private
             xamlIcon = ReplaceWithThemeColor(iconWithDynamicColors, webPageIcon.PlaceHolderColor);
             // Only the first thread to store a given SVG counts its bytes, so concurrent
             // conversions of the same icon are not counted twice.
-            if (cachedSvgConvertedIcons.TryAdd(webPageIcon.SvgData, xamlIcon))
+            if (cachedSvgConvertedIcons.TryAdd(GetCacheKey(webPageIcon), xamlIcon))
             {
                 // Counts two bytes per character, matching UTF-16 strings: a 500-character SVG
                 // converted to 1200 characters of XAML adds 3400.
@@ -121,6 +121,12 @@ namespace Client.Common.Cache.WebPagePlugins.Private
                 Log.Debug($"{nameof(cachedSvgConvertedIcons)} length is: {cachedSvgConvertedIcons.Count}. Total bytes: {byteCounter}");
             }
             return true;
+        }
+
+        private static string GetCacheKey(WebPageIcon webPageIcon)
+        {
+            var placeHolderColor = webPageIcon.PlaceHolderColor;
+            return $"{placeHolderColor?.Length ?? -1}:{placeHolderColor}{webPageIcon.SvgData}";
         }
 
         private static bool ValidateXml(WebPageIcon webPageIcon)

@@ -354,8 +354,10 @@ namespace Client.Application.ViewNavigation.Private
         /// </summary>
         public void NavigateToFirst()
         {
-            // This expects at least one view. Unlike the next and previous methods, an empty list
-            // is not checked.
+            // As in the next and previous methods, an empty list does nothing.
+            if (Views == null || Views.Count == 0)
+                return;
+
             Navigate(this.Views[0].LayoutItem);
         }
 
@@ -364,6 +366,9 @@ namespace Client.Application.ViewNavigation.Private
         /// </summary>
         public void NavigateToLast()
         {
+            if (Views == null || Views.Count == 0)
+                return;
+
             Navigate(this.Views[this.Views.Count - 1].LayoutItem);
         }
 

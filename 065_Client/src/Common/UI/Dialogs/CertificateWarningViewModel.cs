@@ -55,17 +55,16 @@ namespace Client.Common.UI.Dialogs
         }
 
         /// <summary>
-        /// Firing a command twice for one wait throws, because SetResult can only run once per
-        /// source.
+        /// Only the first command for one wait counts; a command before any wait has no effect.
         /// </summary>
         private void Abort()
         {
-            taskCompletionSource.SetResult(false);
+            taskCompletionSource?.TrySetResult(false);
         }
 
         private void AcceptCertificate()
         {
-            taskCompletionSource.SetResult(true);
+            taskCompletionSource?.TrySetResult(true);
         }
 
         private void ShowCertificateValidationHelp()

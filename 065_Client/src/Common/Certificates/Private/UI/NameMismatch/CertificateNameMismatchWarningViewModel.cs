@@ -18,10 +18,9 @@ namespace Client.Common.Certificates.Private.UI.NameMismatch
         {
             WarningText = nameMismatchHelper.GetWarningText(certificateValidationDetails);
             ShowCertificateValidationHelpCommand = new RelayCommand(() => nameMismatchHelper.ShowCertificateValidationHelp(this, certificateValidationDetails));
-            // SetResult throws once the task is complete, so only the first of Abort or Ignore may
-            // run.
-            AbortCommand = new RelayCommand(() => hasIgnoredWarningTask.SetResult(false));
-            IgnoreWarningCommand = new RelayCommand(() => hasIgnoredWarningTask.SetResult(true));
+            // Only the first of Abort or Ignore counts; later clicks have no effect.
+            AbortCommand = new RelayCommand(() => hasIgnoredWarningTask.TrySetResult(false));
+            IgnoreWarningCommand = new RelayCommand(() => hasIgnoredWarningTask.TrySetResult(true));
         }
 
         public ICommand AbortCommand { get; }

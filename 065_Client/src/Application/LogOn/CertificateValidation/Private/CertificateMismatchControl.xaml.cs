@@ -45,17 +45,17 @@ namespace Client.Application.LogOn.CertificateValidation.Private
         }
 
         /// <summary>
-        /// SetResult throws if it is called a second time, or before GetResultAsync has been
-        /// called.
+        /// Only the first call per GetResultAsync counts; a call before GetResultAsync has no
+        /// effect.
         /// </summary>
         private void AbortLogin()
         {
-            this.taskCompletionSource.SetResult(false);
+            this.taskCompletionSource?.TrySetResult(false);
         }
 
         private void IgnoreWarning()
         {
-            this.taskCompletionSource.SetResult(true);
+            this.taskCompletionSource?.TrySetResult(true);
         }
     }
 }

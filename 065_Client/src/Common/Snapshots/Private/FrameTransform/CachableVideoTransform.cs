@@ -37,7 +37,7 @@ namespace Client.Common.Snapshots.Private.FrameTransform
         /// </summary>
         public void Release()
         {
-            lock (DewarpingTransform)
+            lock (DewarpingTransformLock)
             {
                 Marshal.FinalReleaseComObject(DewarpingTransform);
             }

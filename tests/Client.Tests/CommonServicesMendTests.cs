@@ -6,10 +6,13 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using AcsConfig.ApplicationSettings;
+using CA.Core.ApplicationSettings;
 using Client.Common.Cameras;
 using Client.Common.FileTransferring;
 using Client.Common.Firmware;
 using Client.Common.Firmware.FirmwareListFetch;
+using Client.Common.SecureRemoteAccessV2.Proxy.Private;
 using Telvonex.ClientCommunication.Servers;
 using WindowsClientApi.Common.FileStreaming;
 using WindowsClientApi.DeviceHandling.Firmware.Dtos;
@@ -97,6 +100,18 @@ namespace Client.Tests
             {
                 server.Close();
             }
+        }
+
+        [Fact]
+        public void ProxyProcess_StoppedAfterAFailedStart_IsNotAlive()
+        {
+            // no p2pproxy.exe beside the tests, so the start fails
+            var proxy = new ProxyProcess(new AcsLocations(Fake<IProductInformation>.Create(), new DynamicPaths()), Fake<IAggregatedProxyTelemetryService>.Create());
+            Assert.False(proxy.Start("credentials", 8080));
+
+            proxy.Stop();
+
+            Assert.False(proxy.Alive());
         }
 
         private static FirmwareInfoDto Firmware(Guid server, int? id, int? firmwareId, string downloadPath, FirmwareStatusDto status)

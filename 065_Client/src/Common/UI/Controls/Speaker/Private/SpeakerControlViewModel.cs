@@ -490,14 +490,14 @@ namespace Client.Common.UI.Controls.Speaker.Private
                 cts?.Cancel();
                 cts?.Dispose();
                 cts = new CancellationTokenSource();
+                var token = cts.Token;
                 Task.Run(async () =>
                 {
-                    // The token is read from the field when the delay starts, so it must still
-                    // belong to this request.
-                    await Task.Delay(liveViewUserSettings.PushToTalkReleaseDelayInMilliseconds, cts.Token);
+                    // The delay uses the token captured when the task was queued.
+                    await Task.Delay(liveViewUserSettings.PushToTalkReleaseDelayInMilliseconds, token);
                     IsAudioMuted = wasAudioMuted;
                     speakerService.StopSpeaking(SpeakerDeviceId);
-                }, cts.Token).FailOnFaulted();
+                }, token).FailOnFaulted();
             }
             else
             {

@@ -452,6 +452,12 @@ namespace Client.Common.UI.Controls.Speaker.Private
         private void EndSpeaking()
         {
             StopTimer();
+            // Restores the push-to-talk mute, also when the session ends before the key is released.
+            if (UsePushToTalk && !IsIncomingCall)
+            {
+                IsAudioMuted = wasAudioMuted;
+            }
+
             if (IsDoorStation)
             {
                 IsAudioMuted = wasMutedBeforeDoorStationCall;

@@ -124,9 +124,14 @@ namespace Client.Common.UI.Controls.ManualButtons
                 buttonState = IsChecked ? ButtonState.Toggled : ButtonState.Untoggled;
             }
 
+            if (!ButtonId.HasValue)
+            {
+                Log.Info("Can't set button state, buttonConfiguration has no Id");
+                return;
+            }
+
             try
             {
-                // Throws if the configuration has no Id, since Value is read without a check.
                 await buttonConfigurationService.SetStateAsync(buttonConfiguration.Id.Value, buttonState, serverId);
             }
             catch(OperationCanceledException)

@@ -248,7 +248,7 @@ namespace Client.Views.Cameras.Private.Snapshot
 
             // The cached frame is shown at once, before the server request in the background.
             UpdatePosterFrameFromCache();
-            await Task.Run(() => UpdatePosterFrameFromServerAsync(ct), ct);
+            await Task.Run(() => UpdatePosterFrameFromServerAsync(ct));
         }
 
         public void UpdatePosterFrame(IStreamController streamController)

@@ -144,7 +144,8 @@ namespace Client.Views.Cameras.Private.Modules.Behaviors
 					cts?.Cancel();
 					cts?.Dispose();
 					cts = new CancellationTokenSource();
-					Task.Run(() => DoPtzActionAsync(cts.Token)).FailOnFaulted();
+					var token = cts.Token;
+					Task.Run(() => DoPtzActionAsync(token)).FailOnFaulted();
 					break;
 
 				case HotkeyName.PtzRestoreZoom:

@@ -123,6 +123,7 @@ namespace Client.Views.Cameras.Private.Modules.Live
 
             Point point = VideoSurfaceGeometry.ToVideoCoordinates(StreamController, e.GetTouchPoint(this).Position, this);
             ptzCommandService.Center(Camera, point, (uint)ActualWidth, (uint)ActualHeight);
+            e.Handled = true;
         }
 
         protected override void OnMouseDown(MouseButtonEventArgs e)
@@ -154,7 +155,7 @@ namespace Client.Views.Cameras.Private.Modules.Live
         {
             base.OnMouseUp(e);
 
-            if (!IsVisible || !IsLoaded || !Camera.Capabilities.HasPtzMoveToCenter || areaZoomRectangle == null)
+            if (!IsVisible || !IsLoaded || areaZoomRectangle == null)
             {
                 return;
             }
@@ -177,7 +178,7 @@ namespace Client.Views.Cameras.Private.Modules.Live
                 areaZoomRectangle.Visibility = Visibility.Hidden;
                 e.Handled = true;
             }
-            else if (isMouseButtonPressed && e.ChangedButton == MouseButton.Left && VideoSurfaceGeometry.ContainsPoint(StreamController, e.GetPosition(this), this))
+            else if (isMouseButtonPressed && e.ChangedButton == MouseButton.Left && Camera.Capabilities.HasPtzMoveToCenter && VideoSurfaceGeometry.ContainsPoint(StreamController, e.GetPosition(this), this))
             {
                 Point point = VideoSurfaceGeometry.ToVideoCoordinates(StreamController, e.GetPosition(this), this);
                 ptzCommandService.Center(Camera, point, (uint)ActualWidth, (uint)ActualHeight);

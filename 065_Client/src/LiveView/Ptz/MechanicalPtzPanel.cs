@@ -201,6 +201,7 @@ namespace Client.LiveView.Ptz
             var coordinates = VideoSurfaceGeometry.ToVideoCoordinates(this.StreamController, e.GetTouchPoint(this).Position, this);
 
             this.ptzCommandService.Center(this.Camera, coordinates, (uint)this.ActualWidth, (uint)this.ActualHeight);
+            e.Handled = true;
         }
 
         protected override void OnMouseDown(MouseButtonEventArgs e)
@@ -230,8 +231,7 @@ namespace Client.LiveView.Ptz
         {
             base.OnMouseUp(e);
 
-            // Cameras without move-to-center return here before the drag cleanup below runs.
-            if (!this.IsVisible || !this.IsLoaded || !this.Camera.Capabilities.HasPtzMoveToCenter || this.areaZoomRectangle == null)
+            if (!this.IsVisible || !this.IsLoaded || this.areaZoomRectangle == null)
             {
                 return;
             }
@@ -255,7 +255,7 @@ namespace Client.LiveView.Ptz
                 this.areaZoomRectangle.Visibility = Visibility.Hidden;
                 e.Handled = true;
             }
-            else if (this.isMouseButtonPressed && e.ChangedButton == MouseButton.Left
+            else if (this.isMouseButtonPressed && e.ChangedButton == MouseButton.Left && this.Camera.Capabilities.HasPtzMoveToCenter
                 && VideoSurfaceGeometry.ContainsPoint(this.StreamController, e.GetPosition(this), this))
             {
                 var coordinates = VideoSurfaceGeometry.ToVideoCoordinates(

@@ -105,6 +105,7 @@ namespace Client.Views.Cameras.Private.Snapshot
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             var dpd = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(Image.SourceProperty, typeof(Image));
+            dpd.RemoveValueChanged(AssociatedObject, OnSourceUpdated);
             dpd.AddValueChanged(AssociatedObject, OnSourceUpdated);
             if (AssociatedObject.Source != null)
             {

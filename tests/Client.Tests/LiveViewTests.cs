@@ -54,5 +54,39 @@ namespace Client.Tests
             Assert.Equal("Gate", button.Label);
             Assert.Equal(new[] { "7 Toggled " + Server }, sent);
         }
+
+        [Fact]
+        public void RuleButtons_AButtonConfiguredAndUpdatedBeforeItsBindingArrives_ShowsTheUpdatedConfiguration()
+        {
+            EventHandler<ButtonConfigurationChangedEventArgs> configurationChanged = null;
+            EventHandler<ButtonBindingChangedEventArgs> bindingChanged = null;
+            var subscriptions = Fake<IButtonSubscriptionService>.Create((name, args) =>
+            {
+                if (name == "add_ConfigurationChanged")
+                    configurationChanged = (EventHandler<ButtonConfigurationChangedEventArgs>)args[0];
+                if (name == "add_BindingChanged")
+                    bindingChanged = (EventHandler<ButtonBindingChangedEventArgs>)args[0];
+                return null;
+            });
+            var builder = new ContainerBuilder();
+            builder.Register<ManualButtonsContainerViewModel>();
+            builder.Register<ManualTriggerButtonViewModel>();
+            builder.RegisterProvider(() => Fake<IButtonConfigurationService>.Create((name, args) => name == "GetCameraButtons" ? new ButtonConfiguration[0] : null));
+            builder.RegisterProvider(() => subscriptions);
+            builder.RegisterProvider(() => Fake<IServerInformationService>.Create());
+            builder.RegisterProvider(() => Fake<IDispatcherService>.Create((name, args) => { (args[0] as Action)?.Invoke(); return null; }));
+            var overlayButtons = builder.Build().Resolve<IManualButtonsContainerViewModel>();
+            overlayButtons.CameraId = new CameraId(3, Server);
+            overlayButtons.OnLoaded();
+
+            // the rule's button is added, then renamed, and only then bound to the overlay's camera
+            configurationChanged(null, new ButtonConfigurationChangedEventArgs(Server, new ButtonConfigurationUpdate(7,
+                new ButtonConfiguration(7, Server, 1, "Gate", null, false, null, ButtonState.Untoggled), ButtonConfigurationAction.Added)));
+            configurationChanged(null, new ButtonConfigurationChangedEventArgs(Server, new ButtonConfigurationUpdate(7,
+                new ButtonConfiguration(7, Server, 2, "Front gate", null, false, null, ButtonState.Untoggled), ButtonConfigurationAction.Updated)));
+            bindingChanged(null, new ButtonBindingChangedEventArgs(Server, new BindingUpdate(new ButtonCameraBinding(7, 3), BindingAction.Add)));
+
+            Assert.Equal("Front gate", Assert.Single(Assert.IsType<ManualButtonsContainerViewModel>(overlayButtons).Buttons).Label);
+        }
     }
 }

@@ -428,9 +428,19 @@ namespace Client.Views.Cameras.Private.Streaming
                         }
                         catch (OperationCanceledException)
                         {
-                            session.Camera.Device.MaintenanceStatusUpdated -= OnMaintenanceStatusUpdated;
-                            session.Camera.Device.NetworkStatusUpdated -= NetworkStatusUpdated;
-                            session.Camera.PropertyChanged -= CameraOnPropertyChanged;
+                            // A newer open owns the handlers once it has started.
+                            bool newerOpenStarted;
+                            lock (ctsSyncLock)
+                            {
+                                newerOpenStarted = cts != null;
+                            }
+
+                            if (!newerOpenStarted)
+                            {
+                                session.Camera.Device.MaintenanceStatusUpdated -= OnMaintenanceStatusUpdated;
+                                session.Camera.Device.NetworkStatusUpdated -= NetworkStatusUpdated;
+                                session.Camera.PropertyChanged -= CameraOnPropertyChanged;
+                            }
                         }
                         catch (Exception ex) when (ex.IsNotFatal())
                         {

@@ -103,9 +103,8 @@ namespace Client.LiveView.Ptz.Private
         public void Initialize()
         {
             this.hotkeyJoystickHandler.JoystickMoved += this.OnJoystickMove;
-            // Enabled before Initialize: the setter already started a timer, so this creates a
-            // second one and overwrites the field.
-            if (this.isEnabled)
+            // Enabled before Initialize: the setter already started the timer.
+            if (this.isEnabled && this.updateLoopTimer == null)
             {
                 this.updateLoopTimer = new Timer(this.OnUpdateLoopTick, null, 0, UpdateLoopIntervalMs);
             }

@@ -133,10 +133,8 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
             this.hotkeyJoystickHandler.JoystickMoved += this.OnJoystickMove;
 
             // In case this object is initialized when the controller is already enabled
-            if (this.isEnabled)
+            if (this.isEnabled && this.updateLoopTimer == null)
             {
-                // Initialize can run after IsEnabled was already set true; if that setter already
-                // created a timer, this replaces the reference without disposing the first one.
                 this.updateLoopTimer = new Timer(this.OnUpdateLoopTick, null, 0, 17); // 60fps
             }
         }

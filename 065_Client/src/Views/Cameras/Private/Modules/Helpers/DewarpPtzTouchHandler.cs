@@ -114,9 +114,7 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
             Point point1 = touchDevices[0].Value.GetTouchPoint(this.associatedObject).Position;
             Point point2 = touchDevices[1].Value.GetTouchPoint(this.associatedObject).Position;
             var distanceVector = new Vector(point2.X - point1.X, point2.Y - point1.Y);
-            // The centre stays in element units while later move lengths are measured in pixels,
-            // so the two are not on the same scale.
-            this.zoomCenterPoint = Vector.Multiply(0.5, distanceVector) + point1;
+            this.zoomCenterPoint = this.associatedObject.PointToPixel(Vector.Multiply(0.5, distanceVector) + point1);
             this.touchPointDisplacementLength = distanceVector.Length;
         }
 
@@ -192,7 +190,7 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
             // Despite its name this holds the touch device id used as the dictionary key.
             var timeStamp = e.TouchDevice.Id;
 
-            if (!this.IsEnabled || !this.activeTouchDevices.ContainsKey(timeStamp))
+            if (!this.activeTouchDevices.Remove(timeStamp) || !this.IsEnabled)
             {
                 return;
             }
@@ -202,7 +200,6 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
             // ExitDragState is sent for every lifted tracked finger, including the second finger
             // of a pinch.
             this.DewarpController?.ExitDragState(this.associatedObject.PointToPixel(touchPoint));
-            this.activeTouchDevices.Remove(timeStamp);
         }
     }
 }

@@ -504,9 +504,7 @@ namespace Client.LiveView.Ptz.Private
                                 return;
                             }
 
-                            operation();
-                            // Runs off the UI thread, so the operation must be able to reach WPF
-                            // elements and the stream controller from a worker thread.
+                            await this.zoomMovementTimer.Dispatcher.InvokeAsync(operation, DispatcherPriority.Normal, ct);
                             await TaskEx.Delay(this.triggerTime, ct);
                         }
                     }

@@ -625,7 +625,7 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
                     {
                         while (!ct.IsCancellationRequested && this.StreamController != null)
                         {
-                            operation();
+                            await this.zoomMovementTimer.Dispatcher.InvokeAsync(operation, DispatcherPriority.Normal, ct);
                             // Each pass waits 5 ms, but timer resolution can make the real rate
                             // well below 200 Hz.
                             await Task.Delay(this.triggerTime, ct);

@@ -43,7 +43,7 @@ namespace Client.Common.UI.Controls.LiveView.Private
                 // Store the center as a fraction of the surface, e.g. (320, 240) on 640x480 gives
                 // (0.5, 0.5). A zero width or height gives Infinity or NaN, not an exception.
                 var zoomCenter = new Point(center.X / size.Width, center.Y / size.Height);
-                previousStoredZoom = storedZoom.LastOrDefault();
+                previousStoredZoom = storedZoom.LastOrDefault(z => z.ZoomLevel.HasValue);
                 storedZoom.Add(new StoredZoom(zoomCenter, zoomLevel));
                 // A step without a level is still recorded, but it raises no event.
                 if (!zoomLevel.HasValue)
@@ -59,8 +59,7 @@ namespace Client.Common.UI.Controls.LiveView.Private
                 return;
             }
 
-            // A null previous level compares false both here and below, so the step after one with
-            // no level never raises an event.
+            // Steps without a level are skipped when the previous step is read.
             if (previousStoredZoom.ZoomLevel <= 1 && zoomLevel > 1)
             {
                 this.ZoomedInChanged?.Invoke(this, new ZoomEventArgs(id, true));

@@ -20,7 +20,7 @@ namespace Client.Configuration.ConnectedServices.HealthMonitoring.Private
 			{
 				// Hands the URI to the shell, which opens it with the default handler for its
 				// scheme.
-				Process.Start(address.ToString());
+				Process.Start(new ProcessStartInfo(address.ToString()) { UseShellExecute = true });
 				return true;
 			}
 			catch (Exception ex) when (ex.IsNotFatal())

@@ -34,15 +34,15 @@ namespace Client.Configuration.Cameras.ImageConfiguration.Data
 		}
 
 		/// <summary>
-		/// capabilities must already be converted and must have WhiteBalance and ImageRotation set,
-		/// because both lists are read here without a null check.
+		/// capabilities must already be converted. A missing WhiteBalance or ImageRotation capability
+		/// leaves its selection null.
 		/// </summary>
 		internal static ImageSettingsModel ConvertToDO(ImageSettingsDto source, ImageCapabilitiesModel capabilities)
 		{
 			// The result is the instance taken from the capability list, not a new object, so the
 			// chosen entry and the list share it. A value that is not in the list yields null.
-			SelectableStringModel whiteBalance = GetSelectableString(source.WhiteBalance, capabilities.WhiteBalance.SelectableStrings);
-			SelectableStringModel imageRotation = GetSelectableString(source.ImageRotation, capabilities.ImageRotation.SelectableStrings);
+			SelectableStringModel whiteBalance = GetSelectableString(source.WhiteBalance, capabilities.WhiteBalance?.SelectableStrings);
+			SelectableStringModel imageRotation = GetSelectableString(source.ImageRotation, capabilities.ImageRotation?.SelectableStrings);
 			return new ImageSettingsModel
 				{
 					AutoRotation = source.AutoRotation,

@@ -47,7 +47,7 @@ namespace Client.Configuration.Cameras.MotionDetection.LegacyVmd.Private
 		/// </summary>
 		public void AddSample(int value)
 		{
-			if (Samples.Count > 0)
+			if (Samples.Count > 0 && Samples.Count >= base.ActualWidth)
 			{
 				Samples.RemoveAt(0);
 			}

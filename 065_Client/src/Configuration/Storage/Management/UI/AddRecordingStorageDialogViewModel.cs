@@ -238,6 +238,10 @@ public class AddRecordingStorageDialogViewModel : DialogViewModelBase
             catch (Exception ex) when (ex.IsNotFatal())
             {
                 Log.Warn($"Failed to fetch storages from database: {ex}");
+                LocalDisks = new List<LocalDiskIdentityModel>();
+                SelectedLocalDisk = null;
+                IsHardDriveGroupSelected = false;
+                nasesAlreadyAdded = new List<NasIdentityModel>();
                 return;
             }
 

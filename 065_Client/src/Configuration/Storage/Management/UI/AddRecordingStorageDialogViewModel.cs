@@ -251,7 +251,7 @@ public class AddRecordingStorageDialogViewModel : DialogViewModelBase
                 .Contains(s.DisplayName)).Convert(StorageIdentityConverter.ToModel).ToList();
             serverDiskModels = serverStorages.OfType<LocalDiskIdentityModel>().ToList();
 
-            nasesAlreadyAdded = serverStorages.OfType<NasIdentityModel>().ToList();
+            nasesAlreadyAdded = storages.Convert(StorageIdentityConverter.ToModel).OfType<NasIdentityModel>().ToList();
         }
 
         LocalDisks = serverDiskModels;

@@ -464,13 +464,12 @@ namespace Client.Configuration.Storage.Management.UI
         private void OnServerStateChanged(object sender, ServerConnectionStateChangedEventArgs e)
         {
             // Only the Connected-to-Unavailable and Unavailable-to-Connected transitions are
-            // handled. On loss, the first listed storage of that server is marked unavailable
+            // handled. On loss, every listed storage of that server is marked unavailable
             // without a refetch, because the server cannot be reached.
             if (e.NewConnectionState == ServerConnectionState.Unavailable && e.PreviousConnectionState == ServerConnectionState.Connected)
             {
                 Log.Debug("Lost server connection");
-                StorageModel storage = Storages.FirstOrDefault(d => d.ServerId == e.ServerId);
-                if (storage != null)
+                foreach (StorageModel storage in Storages.Where(d => d.ServerId == e.ServerId).ToList())
                 {
                     storage.DiskStatus = DiskStatus.Unavailable;
                 }

@@ -72,9 +72,10 @@ internal class CameraRecordingStorageAggregateService : ICameraRecordingStorageA
         var timeoutTask = Task.Delay(TimeSpan.FromMinutes(10), ct);
 
         // If the ten-minute delay finishes first, this throws with the count received so far. A
-        // cancelled token can complete either task, so cancellation may also surface here.
+        // cancelled token can complete either task, so a cancellation is rethrown as such here.
         if (await Task.WhenAny(whenPostedTask, timeoutTask).ConfigureAwait(false) == timeoutTask)
         {
+            ct.ThrowIfCancellationRequested();
             int receivedCount;
             lock (recordingStoragesResult)
             {

@@ -167,11 +167,14 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1
 
         public override void OnUnloaded()
         {
-            // Assumes the deferred work in OnLoaded has already created the timer and the stream
-            // thread.
-            dispatcherTimer.Stop();
-            dispatcherTimer.Tick -= TickEventHandler;
-            this.activityStreamThread.Stop();
+            // The deferred work in OnLoaded may not have created the timer and the stream thread
+            // yet.
+            if (dispatcherTimer != null)
+            {
+                dispatcherTimer.Stop();
+                dispatcherTimer.Tick -= TickEventHandler;
+            }
+            this.activityStreamThread?.Stop();
 
 
             this.serverInformationService.ServerConnectionStateChanged -= ServerConnectionStateChanged;

@@ -285,6 +285,12 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
         buttonState = this.IsChecked ? ButtonState.Toggled : ButtonState.Untoggled;
       }
       
+      if (!this.buttonConfiguration.Id.HasValue)
+      {
+        Log.Info("Can't set button state. buttonConfiguration has no Id");
+        return Task.FromResult(0);
+      }
+
       // Uses serverId set by SubscribeToStateChanges; it is the default value if that was never
       // called.
       return this.buttonConfigurationService.SetStateAsync((int)this.buttonConfiguration.Id, buttonState, this.serverId);

@@ -125,7 +125,7 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
             }
 
             // Make sure we're initialized
-            if (!control.IsLoaded)
+            if (!control.IsLoaded || control.GridConfiguration == null)
             {
                 return;
             }

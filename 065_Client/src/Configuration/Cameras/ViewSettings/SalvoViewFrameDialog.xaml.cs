@@ -998,7 +998,7 @@ namespace Client.Configuration.Cameras.ViewSettings
                 // Despite its name, this flag becomes true when a match is found.
                 var notFoundInCaptureFile = false;
                 var cameraViewFrame = (CameraViewFrame)salvoItem.ViewFrame;
-                var camera = cameraViewFrame.Camera;
+                var camera = cameraViewFrame != null ? cameraViewFrame.Camera : null;
                 if (camera != null)
                 {
                     foreach (var preset in camera.PtzPresets)

@@ -287,7 +287,7 @@ namespace Client.Configuration.ClientPage.Private.Acs.Streaming
             {
                 IsHardwareDecodingModeSelectionEnabled = false;
                 IsDecoderAdapterSelectionEnabled = false;
-                SelectedHardwareDecodingMode = HardwareDecodingMode.Off;
+                RenderingClientSettings.HardwareDecodingMode = HardwareDecodingMode.Off;
                 IsDecodingModeSelectionToolTipEnabled = true;
             }
         }

@@ -497,10 +497,10 @@ namespace Client.Configuration.ClientTab.Private.Acs.General
             }
 
             // On disabling, the current choice is saved and forced off; on re-enabling, it is
-            // restored once. Disabling twice in a row saves the forced false value.
+            // restored once. Disabling again while a choice is held keeps the held choice.
             if (!IsShowInFullScreenEnabled)
             {
-                savedIsShowInFullScreen = LiveViewUserSettings.ShowAsFullScreen;
+                savedIsShowInFullScreen = savedIsShowInFullScreen ?? LiveViewUserSettings.ShowAsFullScreen;
                 LiveViewUserSettings.ShowAsFullScreen = false;
             } 
             else if (savedIsShowInFullScreen != null)

@@ -183,6 +183,7 @@ namespace Client.Configuration.ConnectedServices.CloudManagement
             // does not hinder other configuration items (which would include a status refresh) from
             // working. This is also why we are not awaiting the returned task, as it would hinder
             // the work higher up the hierarchy.
+            CancellationToken cancellationToken;
             lock (cancellationTokenSourceLock)
             {
                 getConnectivityStatusCts?.Cancel();
@@ -190,13 +191,14 @@ namespace Client.Configuration.ConnectedServices.CloudManagement
                 // Only the newest online check keeps a live token; an earlier check still running
                 // is cancelled by the replacement.
                 getConnectivityStatusCts = new CancellationTokenSource();
+                cancellationToken = getConnectivityStatusCts.Token;
             }
 
             _ = Task.Run(async () =>
             {
-                // The field is read again inside the task, so if the source was replaced or
-                // cleared meanwhile this may pick up a newer token or a null field.
-                var systemIsOnline = await internetAvailabilityFacade.GetIsConnectedToInternetAsync(serverId, getConnectivityStatusCts.Token)
+                // The token was taken under the lock, so a later replacement or clearing of the
+                // source does not affect which check this task cancels.
+                var systemIsOnline = await internetAvailabilityFacade.GetIsConnectedToInternetAsync(serverId, cancellationToken)
                                                                      .ConfigureAwait(false);
 
                 // Results come back on a thread-pool thread because of ConfigureAwait(false), not

@@ -193,9 +193,14 @@ namespace Client.Configuration.ConnectedServices.CloudManagement.Private
 
         private void UpdateSiteRegistrationInformation(SiteRegistrationInformationDto siteRegistrationInformationDto)
         {
+            // Null or stale-server replies are ignored, so a reply for an earlier selection cannot
+            // overwrite the status.
+            if (siteRegistrationInformationDto?.ServerId != selectedServerId)
+            {
+                return;
+            }
+
             siteRegistrationInformation = siteRegistrationInformationDto;
-            // A reply with no data, or one for a stale server, is still applied here because it is
-            // not filtered by server id.
             RegistrationStatus = siteRegistrationInformation.RegistrationStatus.ToRegistrationStatus();
         }
 

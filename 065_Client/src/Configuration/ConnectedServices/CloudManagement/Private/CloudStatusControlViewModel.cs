@@ -28,6 +28,7 @@ namespace Client.Configuration.ConnectedServices.CloudManagement.Private
         private SiteRegistrationInformationDto siteRegistrationInformation;
         private bool syncing;
         private bool selectedServerConnected;
+        private int fetchVersion;
 
         /// <summary>
         /// Both flags start true, so the view model reports online and running until the first
@@ -185,14 +186,33 @@ namespace Client.Configuration.ConnectedServices.CloudManagement.Private
 
             // The fetch runs on a thread-pool thread, and the properties below are set from that
             // thread.
+            var fetch = Interlocked.Increment(ref fetchVersion);
+            var serverId = selectedServerId;
             Task.Run(async () =>
             {
-                var siteRegistrationInformationDto = await siteRegistrationService.GetSiteRegistrationInformationAsync(selectedServerId, CancellationToken.None);
-                UpdateSiteRegistrationInformation(siteRegistrationInformationDto);
+                try
+                {
+                    var siteRegistrationInformationDto = await siteRegistrationService.GetSiteRegistrationInformationAsync(serverId, CancellationToken.None);
+                    if (fetch != Volatile.Read(ref fetchVersion))
+                    {
+                        return;
+                    }
 
-                // The spinner is cleared only after the fetch and the update have both completed.
-                syncing = false;
-                UpdateSyncingSpinner();
+                    UpdateSiteRegistrationInformation(siteRegistrationInformationDto);
+                }
+                catch (Exception ex)
+                {
+                    Log.Warn($"Could not fetch site registration information for server {serverId}: {ex}");
+                }
+                finally
+                {
+                    // The spinner is cleared once the latest fetch has finished.
+                    if (fetch == Volatile.Read(ref fetchVersion))
+                    {
+                        syncing = false;
+                        UpdateSyncingSpinner();
+                    }
+                }
             });
         }
 

@@ -78,12 +78,14 @@ namespace Client.Configuration.ConnectedServices.ConnectedServicesManagement.Pri
             // Subscribes before the first fetch and must be paired with OnUnloaded, or a second
             // load adds the same handlers again.
             siteRegistrationService.SiteRegistrationChanged += OnSiteRegistrationChanged;
+            webPageCacheService.FlushPerformed += OnWebPageCacheFlushPerformed;
             eventMessenger.Subscribe<ComponentStatusUpdatedEventArgs>(OnComponentStatusUpdated);
             // Does nothing until a server has been selected.
             UpdateSiteRegistrationInformation();
         }
         public override void OnUnloaded() {
             siteRegistrationService.SiteRegistrationChanged -= OnSiteRegistrationChanged;
+            webPageCacheService.FlushPerformed -= OnWebPageCacheFlushPerformed;
             eventMessenger.Unsubscribe<ComponentStatusUpdatedEventArgs>(OnComponentStatusUpdated);
             base.OnUnloaded();
         }

@@ -437,6 +437,10 @@ namespace Client.Configuration.ConnectedServices.HealthMonitoring
 						}
 				}
 			}
+			catch (OperationCanceledException) when (ct.IsCancellationRequested)
+			{
+				Log.Debug("Health monitoring status update canceled");
+			}
 			catch (Exception ex) when (ex.IsNotFatal())
 			{
 				Log.Warn(ex);

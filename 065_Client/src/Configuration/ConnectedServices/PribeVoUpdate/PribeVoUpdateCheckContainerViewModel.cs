@@ -207,7 +207,12 @@ namespace Client.Configuration.ConnectedServices.PribeVoUpdate
 			if (selectedServerId != ServerId.Empty)
 			{
 				IsEnabled = serverInformationService.IsConnected(selectedServerId);
-				ChangeServer(selectedServerId);
+				// The same server as before the unload is reloaded here, because the unload
+				// cancelled its load and ChangeServer skips a server that is already set.
+				if (selectedServerId == serverId)
+					Update();
+				else
+					ChangeServer(selectedServerId);
 			}
 
 			await progressService.ShowProgressWithTelemetryAsync(this, async (progress, ct) =>
@@ -281,6 +286,8 @@ namespace Client.Configuration.ConnectedServices.PribeVoUpdate
 			// Results of the last check belong to the previous server and must not be shown for
 			// the new one.
 			HasCheckedForUpdates = false;
+			SystemUpdateAvailable = false;
+			OpenSystemUpdateInfoDialogViewModel = null;
 			Update();
 		}
 
@@ -443,8 +450,8 @@ namespace Client.Configuration.ConnectedServices.PribeVoUpdate
 		private void SystemUpdateAvailableHandler(object sender, NewPribeVoVersionEventArgs e)
 		{
 			SystemUpdateAvailable = true;
-			// The dialog command is created only for the first event; later events reuse the
-			// version and links of that first event.
+			// The dialog command is created only for the first event for a server; later events
+			// reuse the version and links of that first event.
 			OpenSystemUpdateInfoDialogViewModel ??= new RelayCommand(() => OpenSystemUpdateInfoDialog(e));
 		}
 

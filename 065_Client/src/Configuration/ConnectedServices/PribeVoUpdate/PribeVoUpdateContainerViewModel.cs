@@ -336,10 +336,11 @@ namespace Client.Configuration.ConnectedServices.PribeVoUpdate
 		{
 			try
 			{
+				var targetServerId = serverId;
 				// Throttling to avoid saving intermediate modifications when someone edits the text.
 				await Task.Delay(1000, ct);
 				ct.ThrowIfCancellationRequested();
-				await updateServiceAgentFacade.ModifyScheduleAsync(serverId, dto, ct);
+				await updateServiceAgentFacade.ModifyScheduleAsync(targetServerId, dto, ct);
 			}
 			catch (OperationCanceledException)
 			{
@@ -364,6 +365,7 @@ namespace Client.Configuration.ConnectedServices.PribeVoUpdate
 			// the page.
 			if (e.NewConnectionState == ServerConnectionState.Connected)
 			{
+				IsEnabled = true;
 				PopulateScheduleAsync().FailOnFaulted();
 				CheckUpdateVersionAsync().FailOnFaulted();
 			}
@@ -448,6 +450,7 @@ namespace Client.Configuration.ConnectedServices.PribeVoUpdate
 				UpdateStatusHeaderIcon = UpdateStatusIcon.Error;
 				UpdateStatusHeaderText = Resources.ProgressErrorMessage_CommunicationError;
 				LatestVersionText = string.Empty;
+				IsStatusLoading = false;
 				return;
 			}
 

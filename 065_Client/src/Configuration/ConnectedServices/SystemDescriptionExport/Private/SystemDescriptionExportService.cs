@@ -63,9 +63,9 @@ namespace Client.Configuration.ConnectedServices.SystemDescriptionExport.Private
                 new ProductData
                 {
                     Model = string.Empty,
-                    Product = ProductDto.Server.ToString(),
+                    Product = ProductDto.Server.ToString().ToLower(),
                     Name = serverDescription.Value.ServerData.Name,
-                    Status = StatusDto.Disconnected.ToString(),
+                    Status = StatusDto.Disconnected.ToString().ToLower(),
                     Serial = string.Empty
                 });    
         }

@@ -54,6 +54,10 @@ namespace Client.Configuration.ConnectedServices.UpgradeFirmware
         /// CheckForNewFirmwares runs only while it is set.
         /// </summary>
         private bool isCheckForFirmwareChanged = false;
+        /// <summary>
+        /// The interval last loaded from the server. It is sent when no listed option matches it.
+        /// </summary>
+        private CheckForUpdatesIntervalDto? loadedInterval = null;
         private ServerId serverId = ServerId.Empty;
 
         public static string Title => Resources.FirmwareUpgradeSettings_Title;
@@ -253,11 +257,15 @@ namespace Client.Configuration.ConnectedServices.UpgradeFirmware
 
         /// <summary>
         /// Debounces saves. Each change cancels the pending save, so three toggles within a second
-        /// send one request with the final values. SelectedUpdateInterval must be set, as its
-        /// Interval is read here.
+        /// send one request with the final values. When SelectedUpdateInterval is not set, the
+        /// interval last loaded from the server is sent.
         /// </summary>
         private void Apply()
         {
+            var selectedInterval = SelectedUpdateInterval?.Interval ?? loadedInterval;
+            if (selectedInterval == null)
+                return;
+
             if (applyCts != null)
             {
                 applyCts.Cancel();
@@ -265,7 +273,7 @@ namespace Client.Configuration.ConnectedServices.UpgradeFirmware
             }
 
             applyCts = new CancellationTokenSource();
-            var firmwareSettingsDto = new FirmwareSettingsDto(SelectedUpdateInterval.Interval, IsParallel, IsCancelOnError, null);
+            var firmwareSettingsDto = new FirmwareSettingsDto((CheckForUpdatesIntervalDto)selectedInterval, IsParallel, IsCancelOnError, null);
             ApplyAsync(serverId, firmwareSettingsDto, applyCts.Token).CrashOnFaulted();
         }
 
@@ -306,6 +314,7 @@ namespace Client.Configuration.ConnectedServices.UpgradeFirmware
                 // Cleared before the values are set, so loaded settings do not count as a user
                 // change.
                 isCheckForFirmwareChanged = false;
+                loadedInterval = result.CheckForUpdatesInterval;
                 // Null when the server's interval is neither Never nor EveryStartUp.
                 var interval = UpdateIntervals.FirstOrDefault(viewModel => viewModel.Interval == result.CheckForUpdatesInterval);
                 // Set by property name instead of the setters, so loading does not schedule an

@@ -220,21 +220,21 @@ namespace Client.Configuration.Devices.AddEditDevices
         {
             var devices = auxDevices.ToList();
 
-            // Decides for the whole batch, not per device: if any one device matches an existing
-            // entry by server id and device id, every device goes to UpdateDevices, which uses
-            // First and throws if one of them is not in the list.
-            bool existingAuxFound = devices.Any(deviceDto => this.AuxDevices.
+            // Decides per device: devices matching an existing entry by server id and device id
+            // go to UpdateDevices, the rest go to AddDevices.
+            var existingAuxFound = devices.ToLookup(deviceDto => this.AuxDevices.
                 FirstOrDefault(device =>
                         device.AuxDevice.ServerId == deviceDto.ServerId &&
                         device.AuxDevice.Id == deviceDto.Id) != null);
 
-            if (existingAuxFound)
+            if (existingAuxFound[true].Any())
             {
-                this.UpdateDevices(devices);
+                this.UpdateDevices(existingAuxFound[true].ToList());
             }
-            else
+
+            if (existingAuxFound[false].Any())
             {
-                this.AddDevices(devices);
+                this.AddDevices(existingAuxFound[false].ToList());
             }
         }
 

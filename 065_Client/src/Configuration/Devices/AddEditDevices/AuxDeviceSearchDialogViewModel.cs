@@ -185,7 +185,7 @@ namespace Client.Configuration.Devices.AddEditDevices
         private void UpdatedIsAllDevicesChecked()
         {
             // With an empty Devices list, All returns true, so the tri-state becomes true.
-            if (Devices.All(device => device.IsChecked))
+            if (Devices.All(device => device.IsChecked || device.HasError))
             {
                 IsAllDevicesChecked = true;
                 return;

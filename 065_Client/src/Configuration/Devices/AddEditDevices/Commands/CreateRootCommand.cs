@@ -77,7 +77,7 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
 		public override bool CanExecute(object parameter)
 		{
 			var viewModel = (DeviceViewModel)parameter;
-			return viewModel.NetworkStatus == NetworkStatus.Up;
+			return viewModel != null && viewModel.NetworkStatus == NetworkStatus.Up;
 		}
 
 		public override void Execute(object parameter)

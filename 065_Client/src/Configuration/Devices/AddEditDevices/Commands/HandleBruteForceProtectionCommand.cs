@@ -20,9 +20,9 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
 
         public override bool CanExecute(object parameter)
         {
-            // The parameter must be a DeviceViewModel. A null or wrong-typed parameter throws
-            // instead of returning false.
-            return ((DeviceViewModel)parameter).NetworkStatus == NetworkStatus.TooManyRequests;
+            // The parameter must be a DeviceViewModel. A null or wrong-typed parameter returns
+            // false.
+            return parameter is DeviceViewModel && ((DeviceViewModel)parameter).NetworkStatus == NetworkStatus.TooManyRequests;
         }
 
         public override void Execute(object parameter)

@@ -140,6 +140,11 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
                     return deviceFacade.RemoveDevicesAsync(idDtos, ct);
                 }).WhereCompleted();
 
+            if (result == null)
+            {
+                return;
+            }
+
             HandleRemoveResults(result);
         }
 

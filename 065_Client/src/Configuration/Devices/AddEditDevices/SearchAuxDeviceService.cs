@@ -75,6 +75,7 @@ namespace Client.Configuration.Devices.AddEditDevices
             // The list is rebuilt per search: cached devices are added first, then devices found
             // by the new discovery are added or merged into them.
             Devices.Clear();
+            searchCancellationTokenSource = null;
 
             await GetCachedAuxDevicesAsync(ct);
             await DiscoverNewAuxDevicesAsync(ct);

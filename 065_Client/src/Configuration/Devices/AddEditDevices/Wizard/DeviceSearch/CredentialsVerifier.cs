@@ -147,12 +147,18 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch
 						                                                         }
 				                                                         } );
 
-				await this.facadeCaller.VerifyCredentialsAsync( connectionInfos, result, ct );
-				// Clears the flag on every device, including those already cleared by the
-				// callback. This step is skipped if the call throws or is cancelled.
-				foreach( IDiscoveredDeviceViewModel device in devicesToUpdate )
+				try
 				{
-					device.IsVerifyingCredentials = false;
+					await this.facadeCaller.VerifyCredentialsAsync( connectionInfos, result, ct );
+				}
+				finally
+				{
+					// Clears the flag on every device, including those already cleared by the
+					// callback. This step also runs if the call throws or is cancelled.
+					foreach( IDiscoveredDeviceViewModel device in devicesToUpdate )
+					{
+						device.IsVerifyingCredentials = false;
+					}
 				}
 				Log.Info( "Finished. Successful: {0}, Total: {1}", successfulCount, devicesToUpdate.Count() );
 

@@ -147,8 +147,9 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch
                     var failedDeviceViewModel = FindMatchingDeviceViewModel(devicesNeedsUserSetup, updatedDevice);
                     if (failedDeviceViewModel != null)
                     {
-                        // A failed device keeps IsSettingCredentials set and only has its
-                        // verifying flag and its error status updated.
+                        // A failed device has its setting and verifying flags cleared and its
+                        // error status updated.
+                        failedDeviceViewModel.IsSettingCredentials = false;
                         failedDeviceViewModel.IsVerifyingCredentials = false;
                         failedDeviceViewModel.UpdateErrorStatus(updatedDevice.ErrorStatusDto);
                     }

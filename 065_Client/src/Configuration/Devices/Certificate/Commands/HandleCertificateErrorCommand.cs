@@ -138,7 +138,7 @@ namespace Client.Configuration.Devices.Certificate.Commands
 
                     // The raw bytes from the facade are wrapped in an X509Certificate so the
                     // dialog can read subject, dates, hash and key.
-                    return new X509Certificate(certificate.RawCertificate);
+                    return certificate == null ? null : new X509Certificate(certificate.RawCertificate);
                 });
         }
 
@@ -161,7 +161,7 @@ namespace Client.Configuration.Devices.Certificate.Commands
                                           deviceId,
                                           ct);
 
-                    return new X509Certificate(certificate.RawCertificate);
+                    return certificate == null ? null : new X509Certificate(certificate.RawCertificate);
                 });
         }
     }

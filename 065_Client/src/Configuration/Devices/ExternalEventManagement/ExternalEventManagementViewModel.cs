@@ -356,10 +356,13 @@ namespace Client.Configuration.Devices.ExternalEventManagement
         // Reloading replaces every model object, so the selection is rebuilt from the new instance
         // that has the same source and server id.
         SelectedItems.Clear();
-        // First throws if the edited source is gone after the reload, for example when its server
-        // failed to answer.
-        var editedSource = ExternalEventSources.First(s => s.SourceId == selectedSource.SourceId && s.ServerId == selectedSource.ServerId);
-        SelectedItems.Add(editedSource);
+        // The edited source may be gone after the reload, for example when its server
+        // failed to answer, and then nothing is selected.
+        var editedSource = ExternalEventSources.FirstOrDefault(s => s.SourceId == selectedSource.SourceId && s.ServerId == selectedSource.ServerId);
+        if (editedSource != null)
+        {
+          SelectedItems.Add(editedSource);
+        }
       }
     }
     #endregion

@@ -15,14 +15,14 @@ namespace Client.Configuration.Devices.IO.Data
         public static readonly DependencyProperty IdProperty = DependencyProperty.Register("Id", typeof(Int32), typeof(IOPortDeviceDO));
 
         /// <summary>
-        /// Address, HostName and HttpPort are registered with IOPortDO as owner type, so their
-        /// names must not collide with properties registered on IOPortDO.
+        /// Address, HostName and HttpPort are registered with IOPortDeviceDO as owner type, so their
+        /// names must not collide with other properties registered on IOPortDeviceDO.
         /// </summary>
-        public static readonly DependencyProperty AddressProperty = DependencyProperty.Register("Address", typeof(string), typeof(IOPortDO));
+        public static readonly DependencyProperty AddressProperty = DependencyProperty.Register("Address", typeof(string), typeof(IOPortDeviceDO));
 
-        public static readonly DependencyProperty HostNameProperty = DependencyProperty.Register("HostName", typeof(string), typeof(IOPortDO));
+        public static readonly DependencyProperty HostNameProperty = DependencyProperty.Register("HostName", typeof(string), typeof(IOPortDeviceDO));
 
-        public static readonly DependencyProperty HttpPortProperty = DependencyProperty.Register("HttpPort", typeof(int), typeof(IOPortDO));
+        public static readonly DependencyProperty HttpPortProperty = DependencyProperty.Register("HttpPort", typeof(int), typeof(IOPortDeviceDO));
 
         public static readonly DependencyProperty NameProperty = DependencyProperty.Register("Name", typeof(string), typeof(IOPortDeviceDO));
 

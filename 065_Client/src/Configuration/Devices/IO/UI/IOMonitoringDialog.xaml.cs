@@ -92,6 +92,7 @@ namespace Client.Configuration.Devices.IO.UI
             // to it is resolved.
             Ports = new ObservableCollection<IOPortDO>();
             InitializeComponent();
+            SetSorter();
         }
 
         public ObservableCollection<IOPortDO> Ports
@@ -180,9 +181,12 @@ namespace Client.Configuration.Devices.IO.UI
 
             viewModel.ServerSelectionChanged += dialog.ServerSelectionChanged;
 
-            // This subscribes a second time on top of the one in ServerSelectionChangedAsync;
-            // Unsubscribe is called once per event type.
-            dialog.SubscribeToServerEvents(dialog.ServerSelectionViewModel.SelectedServerId);
+            // Subscribes only if ServerSelectionChangedAsync has not already subscribed for this
+            // server; Unsubscribe is called once per event type.
+            if (dialog.currentServerId != dialog.ServerSelectionViewModel.SelectedServerId)
+            {
+                dialog.SubscribeToServerEvents(dialog.ServerSelectionViewModel.SelectedServerId);
+            }
         }
 
         private void ServerSelectionChanged(object sender, ServerSelectionChangedEventArgs e)
@@ -236,7 +240,10 @@ namespace Client.Configuration.Devices.IO.UI
         /// </summary>
         private void HandleFlushRequired(IOPortFlushRequiredEventArgs e)
         {
-            HandleFlushRequiredAsync().FailOnFaulted();
+            Dispatcher.BeginInvoke((ThreadStart)delegate
+            {
+                HandleFlushRequiredAsync().FailOnFaulted();
+            });
         }
 
         private async Task HandleFlushRequiredAsync()
@@ -278,10 +285,14 @@ namespace Client.Configuration.Devices.IO.UI
                 
                 // Older revisions are ignored so a late event cannot undo a newer state; an equal
                 // revision is still applied.
-                if (port != null && port.State != e.State && port.Revision <= revision)
+                if (port != null && port.Revision <= revision)
                 {
-                    port.State = e.State;
-                    PortsCollectionView.Refresh();
+                    port.Revision = revision;
+                    if (port.State != e.State)
+                    {
+                        port.State = e.State;
+                        PortsCollectionView.Refresh();
+                    }
                 }
             });
         }
@@ -401,7 +412,12 @@ namespace Client.Configuration.Devices.IO.UI
         private void SetSorter()
         {
             // The sorter is built once, and each new view is attached to it; the view is always
-            // sorted by device first and then by type.
+            // sorted by device first and then by type. Columns exist only after InitializeComponent.
+            if (PortsTypeColumn == null)
+            {
+                return;
+            }
+
             if (portsSorter == null)
             {
                 portsSorter = new GridViewSorter();

@@ -146,7 +146,7 @@ namespace Client.Configuration.Devices.Time
                 case NtpAcsServerDto acsNtpServer:
                     // The ACS model also carries the name of the server that the device belongs
                     // to.
-                    return new NtpAcsServerModel(acsNtpServer.HostName, serverInformationService.TryGetServerInformation(device.ServerId).Name);
+                    return new NtpAcsServerModel(acsNtpServer.HostName, serverInformationService.TryGetServerInformation(device.ServerId)?.Name);
                 default:
                     // Returned for a missing entry, such as a short server list, and for any other
                     // server type.

@@ -346,7 +346,7 @@ namespace Client.Configuration.Devices.Time
 			{
 				AlarmMaxDifferenceMessage = string.Format(CultureInfo.CurrentCulture, Resources.DeviceTimeConfiguration_EnableAlarms, global::Client.Common.UI.TimeSpanExtension.ToDescription((await timeConfigurationFacade.GetAlarmMaxDifferenceAsync(serverId, CancellationToken.None)).GetValueOrDefault(), "-"));
 			}
-			catch (CommunicationException ex)
+			catch (Exception ex) when (ex.IsNotFatal())
 			{
 				Log.Warn(FormattableStringFactory.Create("Failed to retrieve value for {0}: {1}", AlarmMaxDifferenceMessage, ex));
 				// Uses the same "-" placeholder that ToDescription gets when the value is missing.

@@ -450,17 +450,14 @@ internal class AddDeviceViewModel : DeviceConfigurationItemBase, IDiscoveryViewM
 
         this.dispatcherService.BeginDispatchOnUIThread(() =>
         {
-            _ = Task.Run(() =>
+            this.SelectedItems.Clear();
+            foreach (var device in devicesToSelect)
             {
-                this.SelectedItems.Clear();
-                foreach (var device in devicesToSelect)
-                {
-                    this.SelectedItems.Add(device);
-                }
+                this.SelectedItems.Add(device);
+            }
 
-                // The last of the matching devices is the one scrolled into view.
-                this.ScrollIntoView = devicesToSelect.Last();
-            });
+            // The last of the matching devices is the one scrolled into view.
+            this.ScrollIntoView = devicesToSelect.Last();
         });
     }
 

@@ -224,9 +224,16 @@ namespace Client.Configuration.Discovery.Private.AddDevices
                     },
                 UserInteractionTelemetryResources.VerifyingAddress).ConfigureAwait(true);
 
-            // Only a non-null result that lists devices and yields an error message shows the box
-            // and returns false. A null result, or one without devices, returns true.
-            if (result?.DiscoveredDevices.Any() == true && ErrorMessageHelper.TryGetErrorMessage(result, out string errorMessage))
+            // A null result (cancelled, or the failure already shown by the progress) returns false.
+            if (result == null)
+            {
+                return false;
+            }
+
+            // A result without devices, or one that yields an error message, shows the box and
+            // returns false.
+            string errorMessage = Resources.AddManually_Failed;
+            if (!result.DiscoveredDevices.Any() || ErrorMessageHelper.TryGetErrorMessage(result, out errorMessage))
             {
                 viewService.ShowMessageBoxWithTelemetry(
                     this,

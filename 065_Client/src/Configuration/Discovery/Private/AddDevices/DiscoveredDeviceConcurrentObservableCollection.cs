@@ -60,6 +60,8 @@ namespace Client.Configuration.Discovery.Private.AddDevices
             subscriptionCts = new CancellationTokenSource();
             var subscribeCt = subscriptionCts.Token;
 
+            serverInformationService.ServerRemoving -= ServerInformationService_ServerRemoving;
+            generalUserSettings.PropertyChanged -= GeneralUserSettings_PropertyChanged;
             serverInformationService.ServerRemoving += ServerInformationService_ServerRemoving;
             generalUserSettings.PropertyChanged += GeneralUserSettings_PropertyChanged;
 

@@ -30,7 +30,7 @@ internal class AverageBitrateConfigurationComparer : IEqualityComparer<AverageBi
 
     public int GetHashCode(AverageBitrateConfiguration? obj)
     {
-        if (obj == null)
+        if (obj == null || obj.IsEnabled != true)
         {
             return 0;
         }

@@ -307,13 +307,13 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Configuration
                 var timeSlotDtos =
                     new List<WeekTimeSlotDto>
                     {
-                        new(0, DayOfWeek.Monday, schedule.SiteDesignerScheduleData.Monday.Select(GetTimeRange).ToList()),
-                        new(0, DayOfWeek.Tuesday, schedule.SiteDesignerScheduleData.Tuesday.Select(GetTimeRange).ToList()),
-                        new(0, DayOfWeek.Wednesday, schedule.SiteDesignerScheduleData.Wednesday.Select(GetTimeRange).ToList()),
-                        new(0, DayOfWeek.Thursday, schedule.SiteDesignerScheduleData.Thursday.Select(GetTimeRange).ToList()),
-                        new(0, DayOfWeek.Friday, schedule.SiteDesignerScheduleData.Friday.Select(GetTimeRange).ToList()),
-                        new(0, DayOfWeek.Saturday, schedule.SiteDesignerScheduleData.Saturday.Select(GetTimeRange).ToList()),
-                        new(0, DayOfWeek.Sunday, schedule.SiteDesignerScheduleData.Sunday.Select(GetTimeRange).ToList())
+                        new(0, DayOfWeek.Monday, schedule.SiteDesignerScheduleData.Monday.Select(GetTimeRange).Where(tr => tr != null).ToList()),
+                        new(0, DayOfWeek.Tuesday, schedule.SiteDesignerScheduleData.Tuesday.Select(GetTimeRange).Where(tr => tr != null).ToList()),
+                        new(0, DayOfWeek.Wednesday, schedule.SiteDesignerScheduleData.Wednesday.Select(GetTimeRange).Where(tr => tr != null).ToList()),
+                        new(0, DayOfWeek.Thursday, schedule.SiteDesignerScheduleData.Thursday.Select(GetTimeRange).Where(tr => tr != null).ToList()),
+                        new(0, DayOfWeek.Friday, schedule.SiteDesignerScheduleData.Friday.Select(GetTimeRange).Where(tr => tr != null).ToList()),
+                        new(0, DayOfWeek.Saturday, schedule.SiteDesignerScheduleData.Saturday.Select(GetTimeRange).Where(tr => tr != null).ToList()),
+                        new(0, DayOfWeek.Sunday, schedule.SiteDesignerScheduleData.Sunday.Select(GetTimeRange).Where(tr => tr != null).ToList())
                     }.Where(ts => ts.TimeRanges.Any())
                      .ToList();
 

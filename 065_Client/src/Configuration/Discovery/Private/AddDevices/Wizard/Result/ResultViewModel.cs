@@ -81,6 +81,7 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Result
             }
             else
             {
+                HasUnexpectedError = false;
                 // Cleared first so that showing the page again does not list the same failures
                 // twice.
                 this.UnsuccessfulDevices.Clear();
@@ -127,10 +128,7 @@ namespace Client.Configuration.Discovery.Private.AddDevices.Wizard.Result
             // Makes command bindings re-query, so the buttons pick up the new navigation state.
             this.commandManager.InvalidateRequerySuggested();
 
-            if (!HasUnsuccessfulDevices)
-            {
-                this.IsSkipped = true;
-            }
+            this.IsSkipped = !HasUnsuccessfulDevices && !HasUnexpectedError;
 
             return TaskEx.FromIsCompleted();
         }

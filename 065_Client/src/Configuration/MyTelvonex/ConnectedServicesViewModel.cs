@@ -26,6 +26,7 @@ namespace Client.Configuration.MyTelvonex
     {
         private readonly Func<ServerSelectionControlParameters, IConfigServerSelectionControlViewModel> provider;
         private readonly IDispatcherService dispatcherService;
+        private int loadCount;
 
         public ConnectedServicesViewModel(Func<ServerSelectionControlParameters, IConfigServerSelectionControlViewModel> provider,
                                                     Func<MyTelvonexAccountViewModel> telvonexAccountProvider,
@@ -66,11 +67,16 @@ namespace Client.Configuration.MyTelvonex
         public override void OnLoaded()
         {
             base.OnLoaded();
+            var load = ++loadCount;
 
             // Deferred to ContextIdle so the page has finished loading before the selector is
             // built and the sections are told which server to use.
             dispatcherService.BeginDispatchOnUIThread(() =>
             {
+                if (load != loadCount)
+                {
+                    return;
+                }
                 // The selector is created only on the first load and reused on later loads, so the
                 // same instance is the one that gets its handler removed in OnUnloaded.
                 if (ServerSelectionViewModel is null)
@@ -102,10 +108,14 @@ namespace Client.Configuration.MyTelvonex
         public override void OnUnloaded()
         {
             base.OnUnloaded();
+            loadCount++;
 
             // Because the subscription is made in a deferred call, an unload before that call has
             // run finds ServerSelectionViewModel still null.
-            ServerSelectionViewModel.ServerSelectionChanged -= OnServerSelectionChanged;
+            if (ServerSelectionViewModel != null)
+            {
+                ServerSelectionViewModel.ServerSelectionChanged -= OnServerSelectionChanged;
+            }
             MyTelvonexAccountViewModel.AccountChanged -= OnAccountChanged;
         }
 

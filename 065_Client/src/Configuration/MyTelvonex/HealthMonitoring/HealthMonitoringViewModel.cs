@@ -368,6 +368,7 @@ namespace Client.Configuration.MyTelvonex.HealthMonitoring
                         Log.Debug("Health monitoring enabled");
                         IsHealthMonitoringEnabled = true;
                         IsChecked = true;
+                        IsHealthMonitoringExternallyInstalled = false;
                         // Enabled but with no cloud address means the browser step of activation
                         // has not been finished yet.
                         NeedToCompleteActivation = vmsUri == null;

@@ -21,6 +21,7 @@ using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using System.Xml;
 using System.Xml.Linq;
 
 namespace Client.Configuration.ProgramUpgradeCheck.Private
@@ -179,7 +180,17 @@ namespace Client.Configuration.ProgramUpgradeCheck.Private
 
         private static ProgramUpgradeCheckResult TryParseLatestVersion(string rawXml, out ProgramVersionUpgrade programVersionUpgrade)
         {
-            var latestQuickVersion = XElement.Parse(rawXml);
+            XElement latestQuickVersion;
+            try
+            {
+                latestQuickVersion = XElement.Parse(rawXml);
+            }
+            catch (XmlException exception)
+            {
+                Log.Warn("Failed to parse latest version from XML: {0}", exception.Message);
+                programVersionUpgrade = null;
+                return ProgramUpgradeCheckResult.Error;
+            }
 
             // Takes the last Version under the Product element named PribeVo. Any listed
             // version counts as new; it is not compared with the running version.

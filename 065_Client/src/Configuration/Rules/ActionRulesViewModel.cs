@@ -973,16 +973,21 @@ namespace Client.Configuration.Rules
             RuleUpdateResultCodeDto errorCode;
             IReadOnlyList<RuleModel> createOrUpdatedRules;
 
-            if (updateEnabledStateOnly)
+            try
             {
-                (errorCode, createOrUpdatedRules) = await ruleService.SetRulesEnabledStateAsync(rules, serverId, ct);
+                if (updateEnabledStateOnly)
+                {
+                    (errorCode, createOrUpdatedRules) = await ruleService.SetRulesEnabledStateAsync(rules, serverId, ct);
+                }
+                else
+                {
+                    (errorCode, createOrUpdatedRules) = await ruleService.UpdateRulesAsync(rules, serverId, ct);
+                }
             }
-            else
+            finally
             {
-                (errorCode, createOrUpdatedRules) = await ruleService.UpdateRulesAsync(rules, serverId, ct);
+                ShowRuleUpdateProgress(rulesToUpdate, false);
             }
-
-            ShowRuleUpdateProgress(rulesToUpdate, false);
 
             // 0 is RuleUpdateResultCode.Success which did not work here due to differen modules
             if (errorCode != 0)

@@ -125,7 +125,7 @@ namespace Client.Configuration.Rules.ButtonHandling.Private
                     return new List<ButtonCameraBinding>();
                 }
 
-                return cachedBindings.Select(binding => (ButtonCameraBinding)binding);
+                return cachedBindings.Select(binding => (ButtonCameraBinding)binding).ToList();
             }
         }
 
@@ -158,7 +158,7 @@ namespace Client.Configuration.Rules.ButtonHandling.Private
                     return new List<ButtonMapBinding>();
                 }
 
-                return cachedBindings.Select(binding => (ButtonMapBinding)binding);
+                return cachedBindings.Select(binding => (ButtonMapBinding)binding).ToList();
             }
         }
 

@@ -89,11 +89,12 @@ public class ContinuousRecordingSettingsViewModel : RecordingSettingsViewModelBa
 		base.SetConfiguration(cameraModels, schedules);
 		RuleStateViewModel.IsRuleEnabled = GetCommonIsEnabled();
 
-		// Returns before schedules load and before the snapshot, so the original values keep
-		// whatever the earlier load stored.
+		// Returns before schedules load, after taking a snapshot so the original values match
+		// this load.
 		if (RuleStateViewModel.IsConfigurable != true)
 		{
 			AverageBitrateViewModel.SetNotConfigurable();
+			SetCurrentSettingsAsOriginalSettings();
 			return;
 		}
 

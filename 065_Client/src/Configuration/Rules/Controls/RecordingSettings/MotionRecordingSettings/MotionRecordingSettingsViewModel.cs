@@ -299,7 +299,7 @@ public class MotionRecordingSettingsViewModel : RecordingSettingsViewModelBase
                 .Select(c => c.ServerId)
                 .ToList());
 
-            MotionSettingsViewModel.MotionDetectionCompatibleCameras = cameraModels;
+            MotionSettingsViewModel.MotionDetectionCompatibleCameras = cameraRecordModels;
             // Runs after SetConfiguration on the event category view model, which supplies the
             // server list.
             EventCategorySettingViewModel.SelectCommonEventCategory(actionModels);

@@ -184,6 +184,7 @@ namespace Client.Configuration.Rules.Controls.RecordingSettings.ObjectDetectionR
 
             // cancel existing fetch
             fetchConfigurationCts = new CancellationTokenSource();
+            CancellationToken ct = fetchConfigurationCts.Token;
 
             // With no selection, no server call is made and the state reset in SetConfiguration
             // stays as it is.
@@ -199,7 +200,8 @@ namespace Client.Configuration.Rules.Controls.RecordingSettings.ObjectDetectionR
 
                 var configurableCameras = new List<CameraRecordModel>();
 
-                List<CameraRecordModel> configuredCameras = await GetConfiguredCamerasAsync(selectedCameras, fetchConfigurationCts.Token);
+                List<CameraRecordModel> configuredCameras = await GetConfiguredCamerasAsync(selectedCameras, ct);
+                ct.ThrowIfCancellationRequested();
 
                 // The support check runs only for cameras that lack the scenario. If all have it,
                 // none are configurable.
@@ -207,7 +209,8 @@ namespace Client.Configuration.Rules.Controls.RecordingSettings.ObjectDetectionR
                 {
                     // The set difference relies on CameraRecordModel equality.
                     List<CameraRecordModel> nonConfiguredCameras = selectedCameras.Except(configuredCameras).ToList();
-                    configurableCameras = (await GetConfigurableCamerasAsync(nonConfiguredCameras, fetchConfigurationCts.Token)).ToList();
+                    configurableCameras = (await GetConfigurableCamerasAsync(nonConfiguredCameras, ct)).ToList();
+                    ct.ThrowIfCancellationRequested();
                 }
 
                 ConfigurableCameras = configurableCameras;
@@ -286,6 +289,7 @@ namespace Client.Configuration.Rules.Controls.RecordingSettings.ObjectDetectionR
             {
                 var cameras = cameraRecordModels.Select(camera => camera.Camera.ToCameraIdDto()).ToList();
                 IReadOnlyList<(WindowsClientApi.Video.Cameras.CameraIdDto Camera, ObjectDetectionSupportResult Result)> result = await analyticscgFacade.CanAddObjectDetectionScenarioAsync(cameras, ct);
+                ct.ThrowIfCancellationRequested();
 
                 // Cameras are matched on both camera id and server id. First throws if the result
                 // names a camera that was not asked about.

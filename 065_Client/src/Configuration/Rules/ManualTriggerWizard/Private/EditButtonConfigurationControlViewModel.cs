@@ -553,7 +553,7 @@ namespace Client.Configuration.Rules.ManualTriggerWizard.Private
 
         private IList<BindableMapViewModel> GetBoundMaps()
         {
-            if (SelectedMapItem == null)
+            if (IsNoMapItemSelected)
                 return new List<BindableMapViewModel>();
 
             if (!IsMultipleMapItemSelected)

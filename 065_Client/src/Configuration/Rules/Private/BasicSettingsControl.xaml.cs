@@ -686,6 +686,11 @@ namespace Client.Configuration.Rules.Private
         {
             // Each keystroke replaces the filter, which keeps the access check and adds a
             // free-text match on name, manufacturer and model.
+            if (this.ListCollectionView == null)
+            {
+                return;
+            }
+
             this.ListCollectionView.Filter =
                 o =>
                 {

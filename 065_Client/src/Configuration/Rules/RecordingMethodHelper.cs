@@ -190,7 +190,7 @@ internal static class RecordingMethodHelper
             return false;
         }
 
-        if (recordActionModels.All(r => r.CreateBookmarkOnRecord == createBookmarkOnRecord))
+        if (recordActionModels.All(r => r?.CreateBookmarkOnRecord == createBookmarkOnRecord))
         {
             return createBookmarkOnRecord.Value;
         }

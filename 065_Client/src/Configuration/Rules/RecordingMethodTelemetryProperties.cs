@@ -44,12 +44,12 @@ public class RecordingMethodTelemetryProperties
         var objectDetectionActionModel = GetRecordActionModel(cameraRecordModel.RecordingInformation?.ObjectDetectionRecordSetting);
         // Each buffer is null when the rule has no record action. Continuous recording has no
         // entry because only the motion, manual and object detection rules are read.
-        MotionPrebufferTime = motionDetectionRecordActionModel?.PreBuffer.Seconds;
-        ManualPrebufferTime = manualRecordActionModel?.PreBuffer.Seconds;
-        ObjectDetectionPrebufferTime = objectDetectionActionModel?.PreBuffer.Seconds;
-        MotionPostbufferTime = motionDetectionRecordActionModel?.PostBuffer.Seconds;
-        ManualPostbufferTime = manualRecordActionModel?.PostBuffer.Seconds;
-        ObjectDetectionPostbufferTime = objectDetectionActionModel?.PostBuffer.Seconds;
+        MotionPrebufferTime = (int?)motionDetectionRecordActionModel?.PreBuffer.TotalSeconds;
+        ManualPrebufferTime = (int?)manualRecordActionModel?.PreBuffer.TotalSeconds;
+        ObjectDetectionPrebufferTime = (int?)objectDetectionActionModel?.PreBuffer.TotalSeconds;
+        MotionPostbufferTime = (int?)motionDetectionRecordActionModel?.PostBuffer.TotalSeconds;
+        ManualPostbufferTime = (int?)manualRecordActionModel?.PostBuffer.TotalSeconds;
+        ObjectDetectionPostbufferTime = (int?)objectDetectionActionModel?.PostBuffer.TotalSeconds;
         // TotalMinutes is fractional, so a 90 second maximum is reported as 1.5.
         ManualMaxDuration = manualRecordActionModel?.MaxDuration.TotalMinutes;
         // The single rule is wrapped in a one-element array so the helpers that compute a common

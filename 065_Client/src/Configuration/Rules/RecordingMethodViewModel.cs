@@ -436,8 +436,8 @@ internal class RecordingMethodViewModel : RecordingConfigurationItemBase
     }
 
     /// <summary>
-    /// The fetch itself does not take the token. Cancellation is checked only after it returns, and
-    /// then the previous schedules are kept. The loading flags are cleared in every case.
+    /// The fetch itself does not take the token. After it returns, the previous schedules are kept
+    /// only when the page has been unloaded. The loading flags are cleared in every case.
     /// </summary>
     private async Task GetAllSchedulesAsync(CancellationToken ct = default)
     {
@@ -446,9 +446,12 @@ internal class RecordingMethodViewModel : RecordingConfigurationItemBase
         try
         {
             var fetchedSchedules = await this.scheduleService.GetAllSchedulesAsync();
-            if (ct.IsCancellationRequested)
+            lock (this.refreshCtsLock)
             {
-                return;
+                if (this.refreshCts is null)
+                {
+                    return;
+                }
             }
 
             this.schedules = fetchedSchedules.ToList();
@@ -520,8 +523,7 @@ internal class RecordingMethodViewModel : RecordingConfigurationItemBase
     /// <summary>
     /// Each call cancels and replaces refreshCts, so only the latest refresh applies its results.
     /// The same source also supplies the tokens for schedule fetches started by OnServerAdded and
-    /// OnSchedulesUpdated, so a new refresh also cancels a pending schedule result. A null source
-    /// means the page is unloaded, and nothing runs.
+    /// OnSchedulesUpdated. A null source means the page is unloaded, and nothing runs.
     /// </summary>
     private void RefreshCommonProperties(bool debounce)
     {

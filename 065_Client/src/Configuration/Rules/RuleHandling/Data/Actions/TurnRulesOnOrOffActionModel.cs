@@ -38,8 +38,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
 
         /// <summary>
         /// Total delay in seconds, kept in step with the minutes/seconds split. Example: 125 gives
-        /// 2 minutes and 5 seconds. TimeSpan.Minutes only covers 0–59, so the split reflects delays
-        /// under one hour.
+        /// 2 minutes and 5 seconds. DelayInMinutes holds all whole minutes, so it can exceed 59.
         /// </summary>
         public int DelayLength
         {
@@ -51,9 +50,9 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
                 var timeSpan = TimeSpan.FromSeconds(value);
                 // The inequality checks end the mutual updates between the three delay setters.
                 // Without them, each setter would call the others again without end.
-                if (DelayInMinutes != timeSpan.Minutes)
+                if (DelayInMinutes != (int)timeSpan.TotalMinutes)
                 {
-                    DelayInMinutes = timeSpan.Minutes;
+                    DelayInMinutes = (int)timeSpan.TotalMinutes;
                 }
 
                 if (DelayInSeconds != timeSpan.Seconds)
@@ -203,9 +202,10 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
             var description = new StringBuilder();
 
             TimeSpan delaySpan = TimeSpan.FromSeconds(DelayLength);
-            if (delaySpan.Minutes > 0)
+            int minutes = (int)delaySpan.TotalMinutes;
+            if (minutes > 0)
             {
-                description.AppendFormat(CultureInfo.CurrentCulture, delaySpan.Minutes == 1 ? Resources.OneMinute : Resources.NumberOfMinutes, delaySpan.Minutes);
+                description.AppendFormat(CultureInfo.CurrentCulture, minutes == 1 ? Resources.OneMinute : Resources.NumberOfMinutes, minutes);
             }
             if (delaySpan.Seconds > 0)
             {

@@ -151,8 +151,8 @@ namespace Client.Configuration.Rules.RuleHandling.Data
 
             foreach (var trigger in rule.Triggers)
             {
-                // Null triggers from the server are skipped, but the bad-configuration check below
-                // still counts them.
+                // Null triggers from the server are skipped and are not counted by the
+                // bad-configuration check below.
                 if (trigger == null)
                 {
                     continue;
@@ -169,16 +169,18 @@ namespace Client.Configuration.Rules.RuleHandling.Data
             foreach (var action in rule.Actions)
             {
                 var actionDO = Actions.DtoDOConverter.ConvertToActionDO(action);
-                // The action is added even if the conversion returned null, so the DO's action
-                // list may hold nulls.
-                ruleDO.Actions.Add(actionDO);
+                // Actions whose conversion returned null are not added to the DO's action list.
+                if (actionDO != null)
+                {
+                    ruleDO.Actions.Add(actionDO);
+                }
             }
             #endregion
 
             // If a rule has no triggers or actions it means that the rule has an old system trigger type which
             // doesn't exist in this version of the client - then we mark the rule as bad, so that it will
             // be saved as a bad rule upon saving.
-            if (rule.Triggers.Count < 1 || rule.Actions.Count < 1)
+            if (ruleDO.Triggers.Count < 1 || ruleDO.Actions.Count < 1)
             {
                 ruleDO.BadConfiguration = true;
             }

@@ -178,9 +178,9 @@ namespace Client.Configuration.Rules.RuleHandling.Data
         [SuppressMessage("Microsoft.Design", "CA1011:ConsiderPassingBaseTypesAsParameters", Justification = "We want to force the use of a CameraDO object here as the method invokes methods relying on the id property used to belong to a camera object.")]
         public void UpdateFromTemplate(CameraDO camera, RuleDO ruleTemplate, ObservableCollection<StreamConfigurationDO> streamConfigurations, bool updateVideo)
         {
-            // The template schedule is assigned by reference, not cloned, so this rule and the
-            // template share one schedule object afterwards.
-            this.Schedule = ruleTemplate.Schedule;
+            // The template schedule is cloned, so this rule and the template do not share one
+            // schedule object afterwards.
+            this.Schedule = ruleTemplate.Schedule == null ? null : ruleTemplate.Schedule.Clone() as ScheduleConfigurationDO;
             this.IsEnabled = ruleTemplate.IsEnabled;
 
             // Both this rule and the template must hold a RecordActionDO; First throws

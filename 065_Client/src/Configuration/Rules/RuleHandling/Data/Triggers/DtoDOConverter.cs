@@ -165,12 +165,11 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
         internal static IOTriggerDto ConvertToIOTriggerDto(IOTriggerDO trigger) {
             var returnTrigger = new IOTriggerDto(trigger.Id, trigger.Version);
             // The PortId on the DTO comes from the attached port object, not from the DO's own
-            // PortId. The stored PortId is used only when no port is attached, and here it becomes
-            // null.
+            // PortId. The stored PortId is used only when no port is attached.
             if (trigger.Port != null)
                 returnTrigger.PortId = trigger.Port.Id;
             else
-                returnTrigger.PortId = null;
+                returnTrigger.PortId = trigger.PortId;
 
             returnTrigger.TriggerState = trigger.TriggerState;
             returnTrigger.Hysteresis = trigger.Hysteresis;
@@ -262,9 +261,11 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
         }
 
         private static DeviceEventTriggerDO ConvertToDeviceEventTriggerDO(DeviceEventTriggerDto deviceEventTriggerDto) {
-            // Id and Version are not copied onto the DO here. Device becomes a minimal device
+            // Id and Version are copied onto the DO here. Device becomes a minimal device
             // holding only the id, or null when the DTO has no device.
             var returnValue = new DeviceEventTriggerDO(deviceEventTriggerDto.ServerId) {
+                Id = deviceEventTriggerDto.Id,
+                Version = deviceEventTriggerDto.Version,
                 NiceName = deviceEventTriggerDto.NiceName,
                 TopicFilter = deviceEventTriggerDto.TopicFilter,
                 SubscriptionFilter = deviceEventTriggerDto.SubscriptionFilter,

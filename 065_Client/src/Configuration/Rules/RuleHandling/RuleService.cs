@@ -48,6 +48,7 @@ public class RuleService : IRuleService
     /// it.
     /// </summary>
     private ServerId selectedServerId;
+    private readonly object cachedRuleDtosLock = new object();
 
     public RuleService(
         IRuleFacade ruleFacade,
@@ -231,20 +232,23 @@ public class RuleService : IRuleService
             return;
         }
 
-        lock (this.cachedRuleDtos)
+        lock (this.cachedRuleDtosLock)
         {
+            var cacheListCopy = this.cachedRuleDtos.ToList();
             // Each pushed rule replaces the cached rule with the same id, or is appended if there
             // is none.
             foreach (var updatedRule in rulesUpdatedEventArgs.Rules)
             {
-                var cachedRule = this.cachedRuleDtos.FirstOrDefault(r => r.Id == updatedRule.Id);
+                var cachedRule = cacheListCopy.FirstOrDefault(r => r.Id == updatedRule.Id);
                 if (cachedRule != null)
                 {
-                    this.cachedRuleDtos.Remove(cachedRule);
+                    cacheListCopy.Remove(cachedRule);
                 }
 
-                this.cachedRuleDtos.Add(updatedRule);
+                cacheListCopy.Add(updatedRule);
             }
+
+            this.cachedRuleDtos = cacheListCopy;
         }
 
         // The event is raised from the UI thread.

@@ -51,8 +51,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
             AddActionCommand = new RelayCommand(() => OpenAddEditActionDialog(null), () => serverInformationService.IsConnected(Rule?.ServerId ?? ServerId.Empty));
             // Editing needs exactly one selected action and is not offered for multi-configuration
             // rules.
-            EditActionCommand = new RelayCommand(() => OpenAddEditActionDialog((ActionModel)Rule.SelectedActions.FirstOrDefault()), () => !Rule.IsMultiConfiguration && Rule.SelectedActions.Count == 1 && serverInformationService.IsConnected(Rule?.ServerId ?? ServerId.Empty));
-            RemoveActionCommand = new RelayCommand(RemoveAction, () => Rule.SelectedActions.Count > 0 && serverInformationService.IsConnected(Rule?.ServerId ?? ServerId.Empty));
+            EditActionCommand = new RelayCommand(() => OpenAddEditActionDialog((ActionModel)Rule.SelectedActions.FirstOrDefault()), () => Rule != null && !Rule.IsMultiConfiguration && Rule.SelectedActions.Count == 1 && serverInformationService.IsConnected(Rule?.ServerId ?? ServerId.Empty));
+            RemoveActionCommand = new RelayCommand(RemoveAction, () => Rule != null && Rule.SelectedActions.Count > 0 && serverInformationService.IsConnected(Rule?.ServerId ?? ServerId.Empty));
         }
 
         public ICommand AddActionCommand { get; }

@@ -128,9 +128,16 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
             WindowHelper.SetupResizing(this);
 
             PopulateDecoders();
-            // A new ListCollectionView makes its first item current, or null when empty, so views
-            // are filtered against the first listed decoder and not against the one restored
-            // below.
+            // A new ListCollectionView makes its first item current, or null when empty; a stored
+            // decoder found in the list is made current instead, so views are filtered against it.
+            if (DecoderAction.DeviceId != default)
+            {
+                DecoderModel storedDecoder = FindDecoderModel(DecoderAction.DeviceId);
+                if (storedDecoder != null)
+                {
+                    Decoders.MoveCurrentTo(storedDecoder);
+                }
+            }
             PopulateViews((DecoderModel)Decoders.CurrentItem);
 
             // This must run before FetchCachedDecoderAndView so that a stored nonzero timeout

@@ -155,7 +155,11 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
                 if (EmailDelayRadioButton.IsChecked.GetValueOrDefault())
                 {
                     EmailDelayTime emailDelay = (EmailDelayTime)ComboBoxEmailDelayTime.SelectedValue;
-                    emailAction.TimeBetweenEmail = emailDelay.TimeSpan;
+                    // With no selection (a stored delay not in the list), the stored delay is kept.
+                    if (emailDelay != null)
+                    {
+                        emailAction.TimeBetweenEmail = emailDelay.TimeSpan;
+                    }
                 }
                 else
                 {

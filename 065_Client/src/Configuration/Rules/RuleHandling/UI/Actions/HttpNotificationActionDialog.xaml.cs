@@ -573,7 +573,16 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
             // Regex.Unescape turns escape sequences, such as a backslash followed by n, into the
             // real characters. A backslash that starts no valid escape makes it throw an
             // ArgumentException.
-            string decodedResponse = Regex.Unescape(response);
+            // In that case the reply is shown as received.
+            string decodedResponse;
+            try
+            {
+                decodedResponse = Regex.Unescape(response);
+            }
+            catch (ArgumentException)
+            {
+                decodedResponse = response;
+            }
 
             var testResultDialog = new HttpNotificationTestResultDialog
             {

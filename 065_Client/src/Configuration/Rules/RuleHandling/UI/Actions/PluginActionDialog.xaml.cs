@@ -109,9 +109,10 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
             }
 
             // A null PluginId means the new-action path, so the first action is used. Otherwise
-            // Single throws unless exactly one action matches the plugin and action ids.
+            // the action matching the plugin and action ids is used, or the first if none matches.
             var selectedPluginAction = this.PluginId == null ? this.pluginActions.First() :
-                this.pluginActions.Single(pa => pa.PluginId == this.PluginId && pa.PluginActionId == this.SelectedAction);
+                this.pluginActions.SingleOrDefault(pa => pa.PluginId == this.PluginId && pa.PluginActionId == this.SelectedAction) ?? this.pluginActions.First();
+            this.SelectedAction = selectedPluginAction.PluginActionId;
 
             // ToDictionary throws on duplicate action ids within the group.
             this.PluginActionDictionary = this.pluginActions.ToDictionary(pa => pa.PluginActionId, pa => pa.Name);
@@ -170,9 +171,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
 
         private void ActionName_OnSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            // Only actions of the current PluginId are matched, so switching is limited to actions
-            // of one plugin.
-            var selectedPluginAction = this.pluginActions.Single(pa => pa.PluginId == this.PluginId && pa.PluginActionId == this.SelectedAction);
+            // Actions are matched by action id, which is unique within the listed group.
+            var selectedPluginAction = this.pluginActions.Single(pa => pa.PluginActionId == this.SelectedAction);
 
             UpdateViewModelsForSelectedAction(selectedPluginAction);
         }

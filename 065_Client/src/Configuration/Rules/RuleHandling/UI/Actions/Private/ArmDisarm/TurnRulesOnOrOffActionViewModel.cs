@@ -26,10 +26,10 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.ArmDisarm;
 internal class TurnRulesOnOrOffActionViewModel : StandardSelectableActionViewModelBase
 {
     /// <summary>
-    /// Shared by every instance because it is static, so its SelectedRules are overwritten each
-    /// time several rules are chosen.
+    /// Owned by this instance, so its SelectedRules are overwritten each time several rules are
+    /// chosen in this action only.
     /// </summary>
-    private static readonly MultipleRulesSelectedViewModel MultipleRulesItem =
+    private readonly MultipleRulesSelectedViewModel MultipleRulesItem =
         new(Resources.MultipleSelected);
 
     /// <summary>
@@ -95,14 +95,14 @@ internal class TurnRulesOnOrOffActionViewModel : StandardSelectableActionViewMod
             TurnRulesOnOrOffAction.Rules = multipleRulesViewModel.SelectedRules.Where(r => r.Rule.Id.HasValue)
                 .Select(r => r.Rule.Id!.Value).ToList();
         }
-        else if (SelectedRule.Rule.Id.HasValue)
+        else if (SelectedRule?.Rule?.Id.HasValue == true)
         {
             TurnRulesOnOrOffAction.Rules.Add(SelectedRule.Rule.Id.Value);
         }
 
         // Checks the selectable list, not the chosen ids, so the hint only appears when no other
         // rules exist at all.
-        if (!Rules.Any())
+        if (!Rules.Any(r => r is not MultipleRulesSelectedViewModel && !IsEmptyRuleItem(r)))
         {
             viewService.ShowMessageBoxWithTelemetry(this,
                 Regex.Unescape(Resources.NoRulesCreated),
@@ -143,7 +143,7 @@ internal class TurnRulesOnOrOffActionViewModel : StandardSelectableActionViewMod
 
     /// <summary>
     /// Marks the given rules selected, then shows none, one or several: zero picks the empty item,
-    /// one picks that rule, two or more pick the shared multiple item.
+    /// one picks that rule, two or more pick this action's multiple item.
     /// </summary>
     private void SetRulesSelection(IEnumerable<SelectableRuleViewModel> rules)
     {
@@ -193,8 +193,9 @@ internal class TurnRulesOnOrOffActionViewModel : StandardSelectableActionViewMod
 
     private void SetInitialSelectedRule()
     {
-        // A saved id with no matching selectable rule yields null here.
-        SetRulesSelection(TurnRulesOnOrOffAction.Rules.Select(ruleId => Rules.FirstOrDefault(r => r.Rule.Id == ruleId)));
+        // A saved id with no matching selectable rule yields null here and is skipped.
+        SetRulesSelection(TurnRulesOnOrOffAction.Rules.Select(ruleId => Rules.FirstOrDefault(r => r.Rule.Id == ruleId))
+            .Where(r => r != null));
     }
 
     private void ExecuteSelectMultipleRules()

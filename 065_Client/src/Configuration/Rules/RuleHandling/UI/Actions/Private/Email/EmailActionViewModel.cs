@@ -216,7 +216,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Email
             
             // Zero means no pause between mails; this is the value initialization reads back to
             // decide whether the delay box is checked.
-            EmailActionModel.TimeBetweenEmail = IsUsingEmailDelay ? SelectedEmailDelayTime.TimeSpan : TimeSpan.Zero;
+            EmailActionModel.TimeBetweenEmail = IsUsingEmailDelay ? (SelectedEmailDelayTime?.TimeSpan ?? EmailActionModel.TimeBetweenEmail) : TimeSpan.Zero;
 
             return (true, EmailActionModel);
         }
@@ -232,6 +232,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.Email
             
             SelectedRecipientType = RecipientTypeDto.ToAndCc;
             SelectedCameras.Clear();
+            IsAttachingSnapshots = false;
             // Cameras missing from the cache are skipped silently, so an edited action may show
             // fewer cameras than it stores.
             if (EmailActionModel.SnapshotFromCameras.Any())

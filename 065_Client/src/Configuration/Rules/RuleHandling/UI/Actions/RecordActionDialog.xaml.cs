@@ -66,8 +66,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
             set
             {
                 SetValue(RecordActionProperty, value);
-                // Every assignment runs Init. This includes the Action assignments in ExecuteOk,
-                // so buffers, streams and event categories are rebuilt from the new value.
+                // Every assignment runs Init. This includes the final Action assignment in
+                // ExecuteOk, so buffers, streams and event categories are rebuilt from the new value.
                 Init();
             }
         }
@@ -95,9 +95,9 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
         {
             if (Action == null)
             {
-                // Gives Action a value so that Action.Id can be read below. This assignment also
-                // runs Init.
-                Action = new RecordActionModel(null, null, ServerId.Empty);
+                // Gives Action a value so that Action.Id can be read below. The value is stored
+                // directly, so Init does not run and the controls keep their selections.
+                SetValue(RecordActionProperty, new RecordActionModel(null, null, ServerId.Empty));
             }
             // CanExecuteCameraSelected keeps OK disabled until a camera and a profile are
             // selected, so the cast and SelectedProfile are non-null here.

@@ -262,7 +262,8 @@ public partial class TurnRulesOnOrOffActionDialog : ActionDialog
         }
 
         dialog.SetRulesSelection(dialog.TurnRulesOnOrOffAction.Rules
-            .Select(ruleId => dialog.Rules.FirstOrDefault(r => r.Rule.Id == ruleId)));
+            .Select(ruleId => dialog.Rules.FirstOrDefault(r => r.Rule.Id == ruleId))
+            .Where(r => r != null));
     }
 
     /// <summary>

@@ -140,7 +140,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI
                     if (value is not null)
                     {
                         // A new schedule marks the rules dirty even when its Id matches.
-                        if (rule.Schedule.Id != value.Id ||
+                        if (rule.Schedule?.Id != value.Id ||
                             value.IsNewDatabaseModel())
                         {
                             IsDirty = true;

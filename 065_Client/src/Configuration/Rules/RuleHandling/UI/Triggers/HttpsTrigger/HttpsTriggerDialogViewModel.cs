@@ -88,7 +88,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.HttpsTrigger
             string hostname = this.serverInformationService.TryGetServerInformation(this.ServerId)?.Address;
             // A blank name clears the sample URL instead of showing an address without a trigger
             // name.
-            this.SampleUrl = string.IsNullOrWhiteSpace(this.TriggerName) 
+            this.SampleUrl = string.IsNullOrWhiteSpace(this.TriggerName) || string.IsNullOrEmpty(hostname)
                 ? null 
                 : new Uri(
                     string.Format(

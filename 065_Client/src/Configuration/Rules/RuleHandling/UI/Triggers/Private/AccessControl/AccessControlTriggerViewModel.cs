@@ -197,9 +197,12 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.AccessCont
 
         protected override bool OnValidate()
         {
-            // Either target is enough here, so a door chosen under a door type still passes after
-            // switching to AccessDenied, and the copy step then stores a null access point.
-            return (this.SelectedDoor is not null || this.SelectedAccessPoint is not null) && this.SelectedTriggerType is not null;
+            // Only the target that matches the chosen type counts, so a door chosen under a door
+            // type does not pass after switching to AccessDenied.
+            return this.SelectedTriggerType is not null
+                && (this.SelectedTriggerType.AccessControlTriggerType == AccessControlTriggerType.AccessDenied
+                    ? this.SelectedAccessPoint is not null
+                    : this.SelectedDoor is not null);
         }
 
         private AccessControlTriggerTypeViewModel GetSelectedTriggerType()

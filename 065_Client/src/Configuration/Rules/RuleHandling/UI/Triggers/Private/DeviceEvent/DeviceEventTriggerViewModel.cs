@@ -280,10 +280,12 @@ internal class DeviceEventTriggerViewModel : StandardSelectableTriggerViewModelB
 
     private async Task UpdateEventDescriptionsAsync(DeviceViewModel device)
     {
-        // Clearing this before SelectedEvent is reset matters, because setting SelectedEvent
+        // The running subscription belongs to the previous selection, so it is cancelled here.
+        UnsubscribeToEvents();
+        // Clearing this after SelectedEvent is reset matters, because setting SelectedEvent
         // replaces partialResults whenever a trigger exists.
-        partialResults = null; //Avoid capturing event while loading.
         SelectedEvent = null; //Selected event no longer valid.
+        partialResults = null; //Avoid capturing event while loading.
         Events.Clear();
 
         Log.Info("Selected device changed to {0}", device != null ? device.Name : "null");

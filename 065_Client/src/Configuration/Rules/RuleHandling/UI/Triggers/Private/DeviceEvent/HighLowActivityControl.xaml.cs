@@ -59,6 +59,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.DeviceEven
             if (hysteresis.TotalMilliseconds > 0)
             {
                 // Timeout.Infinite makes the timer fire only once.
+                DisposeTimer();
                 hysteresisTimer = new Timer(HysteresisEnded, null, (int)hysteresis.TotalMilliseconds, Timeout.Infinite);
             }
             else
@@ -129,12 +130,17 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.DeviceEven
         /// </summary>
         private void AddLineSegment(LineSegment lineSegment)
         {
-            var previousLineSegment = (LineSegment)PathFigure.Segments.Last();
             PathFigure.Segments.Insert(0, lineSegment);
 
             var duration = TimeSpan.FromMilliseconds(MaxAnimationDistance / 50.0 * 1000);
             var animation = new PointAnimation(new Point(MaxAnimationDistance, lineSegment.Point.Y), duration);
-            animation.Completed += (sender, e) => PathFigure.Segments.Remove(previousLineSegment);
+            animation.Completed += (sender, e) =>
+            {
+                if (PathFigure.Segments.Contains(lineSegment))
+                {
+                    PathFigure.Segments.Remove(PathFigure.Segments.Last());
+                }
+            };
             lineSegment.BeginAnimation(LineSegment.PointProperty, animation);
         }
 

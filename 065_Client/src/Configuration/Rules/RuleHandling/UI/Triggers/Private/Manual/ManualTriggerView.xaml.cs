@@ -137,7 +137,11 @@ public static class ManualTriggerHelper
         // Mark selected cameras as IsBound = true
         if (selectedCamera is MultipleCamerasSelectedViewModel selectedCamerasModel)
             foreach (var camera in selectedCamerasModel.SelectedCameras)
-                selectableCameras.First(c => c.Id == camera.Id).IsBound = true;
+            {
+                CameraViewModel? match = selectableCameras.FirstOrDefault(c => c.Id == camera.Id);
+                if (match is not null)
+                    match.IsBound = true;
+            }
         else
         {
             // A single selection whose id is not in the list binds nothing, leaving every camera

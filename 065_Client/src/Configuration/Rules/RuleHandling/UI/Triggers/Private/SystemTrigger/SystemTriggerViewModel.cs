@@ -90,6 +90,7 @@ internal class SystemTriggerViewModel : StandardSelectableTriggerViewModelBase
         SystemTrigger = systemTriggerModel;
 
         Cameras.Clear();
+        SelectedCameras.Clear();
         // Virtual cameras and cameras on other servers are left out, so they can be neither picked
         // nor stored.
         Cameras.AddRange(cameraCacheService.CameraList.Where(c => c.ServerId == ServerId && !c.IsVirtualCamera));

@@ -31,8 +31,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
             this.AddTriggerCommand = new RelayCommand(this.AddTrigger, () => serverInformationService.IsConnected(this.Rule?.ServerId ?? ServerId.Empty));
             // Editing needs exactly one selected trigger and is not offered for a
             // multi-configuration rule.
-            this.EditTriggerCommand = new RelayCommand(this.EditTrigger, () => !this.Rule.IsMultiConfiguration && this.Rule.SelectedTriggers.Count == 1 && serverInformationService.IsConnected(this.Rule?.ServerId ?? ServerId.Empty));
-            this.RemoveTriggerCommand = new RelayCommand(this.RemoveTrigger, () => this.Rule.SelectedTriggers.Count > 0 && serverInformationService.IsConnected(this.Rule?.ServerId ?? ServerId.Empty));
+            this.EditTriggerCommand = new RelayCommand(this.EditTrigger, () => this.Rule != null && !this.Rule.IsMultiConfiguration && this.Rule.SelectedTriggers.Count == 1 && serverInformationService.IsConnected(this.Rule?.ServerId ?? ServerId.Empty));
+            this.RemoveTriggerCommand = new RelayCommand(this.RemoveTrigger, () => this.Rule != null && this.Rule.SelectedTriggers.Count > 0 && serverInformationService.IsConnected(this.Rule?.ServerId ?? ServerId.Empty));
             this.selectTriggersDialogViewModelProvider = selectTriggersDialogViewModelProvider;
         }
 

@@ -194,6 +194,8 @@ namespace Client.Configuration.Rules.Scheduling.UI
                     break;
             }
 
+            lastDayOfWeek %= 7;
+
             lastDayOfPreviousMonth = GetLastDayOfLastMonth(currentTime).Day;
 
             // Walks backwards from the previous month's last day, giving each cell column i - 1 so

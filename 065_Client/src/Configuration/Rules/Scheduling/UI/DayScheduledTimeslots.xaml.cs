@@ -187,9 +187,9 @@ namespace Client.Configuration.Rules.Scheduling.UI
             // Duration is in seconds and integer division drops any part slot, so 5400 s (90 min)
             // fills 6 slots and a 10-minute range fills none.
             var durationInSlots = (int) (slot.Duration / 60 / (int) slotSizeInMinutes);
-            // The end is exclusive and is not clamped, so a range running past midnight would
-            // index beyond the last slot.
-            int endItemIndex = startItemIndex + durationInSlots;
+            // The end is exclusive and is clamped to the slot count, so a range running past
+            // midnight stops at the last slot.
+            int endItemIndex = Math.Min(startItemIndex + durationInSlots, timeSlotList.Items.Count);
             for (int i = startItemIndex; i < endItemIndex; i++)
             {
                 var item = timeSlotList.Items[i] as ScheduleListBoxItem;

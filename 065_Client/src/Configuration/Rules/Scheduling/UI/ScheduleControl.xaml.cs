@@ -138,7 +138,7 @@ namespace Client.Configuration.Rules.Scheduling.UI
             ScheduleModel alwaysSchedule = GetSchedule(ScheduleType.Always);
 
             // When only Always is allowed, the requested schedule is ignored.
-            if (IsOnlyAlwaysEnabled)
+            if (IsOnlyAlwaysEnabled && alwaysSchedule != null)
             {
                 SelectedSchedule = alwaysSchedule;
                 return;

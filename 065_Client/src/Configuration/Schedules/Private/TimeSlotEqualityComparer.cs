@@ -81,7 +81,7 @@ namespace Client.Configuration.Schedules.Private
         {
             // Hashes are sorted before combining. This keeps the result independent of list order,
             // matching TimeRangesEqual.
-            return timeRanges.Select(timeRange => timeRangeEqualityComparer.GetHashCode(timeRange)).OrderBy(h => h).Aggregate(0, HashCode.Combine);
+            return timeRanges?.Select(timeRange => timeRangeEqualityComparer.GetHashCode(timeRange)).OrderBy(h => h).Aggregate(0, HashCode.Combine) ?? 0;
         }
     }
 }

@@ -227,7 +227,7 @@ namespace Client.Configuration.Schedules
 
                     // Find the main schedules (only these are visible in the UI), and also keep the changes from the UI
                     var mainSchedules = allSchedules.Where(schedule => schedule.ScheduleType == ScheduleType.Main)
-                                                    .Select(s => userChangedSchedules.TryGetValue(s.Id, out var changedSchedule)
+                                                    .Select(s => userChangedSchedules.TryGetValue(s.Id, out var changedSchedule) && changedSchedule.ServerId == serverId
                                                                      ? changedSchedule
                                                                      : (ScheduleModel)s.Clone())
                                                     .ToList();

@@ -356,10 +356,10 @@ namespace Client.Configuration.Scheduling
             UpdateSelectedTimeslots(Thursday, scheduleConfiguration?.Timeslots?.Where(t => t.Weekday.GetValueOrDefault() == DayOfWeek.Thursday));
             UpdateSelectedTimeslots(Friday, scheduleConfiguration?.Timeslots?.Where(t => t.Weekday.GetValueOrDefault() == DayOfWeek.Friday));
             UpdateSelectedTimeslots(Saturday, scheduleConfiguration?.Timeslots?.Where(t => t.Weekday.GetValueOrDefault() == DayOfWeek.Saturday));
-            // Unlike the other days, this compares the nullable Weekday directly, so a slot with
-            // no weekday is not matched here; GetValueOrDefault maps a missing weekday to Sunday,
+            // Like the other days, this uses GetValueOrDefault, so a slot with no weekday is
+            // matched here; GetValueOrDefault maps a missing weekday to Sunday,
             // the default of DayOfWeek.
-            UpdateSelectedTimeslots(Sunday, scheduleConfiguration?.Timeslots?.Where(t => t.Weekday == DayOfWeek.Sunday));
+            UpdateSelectedTimeslots(Sunday, scheduleConfiguration?.Timeslots?.Where(t => t.Weekday.GetValueOrDefault() == DayOfWeek.Sunday));
         }
 
         private void UpdateSelectedTimeslots(DayScheduleViewModel viewModel, IEnumerable<TimeslotModel> timeslots)

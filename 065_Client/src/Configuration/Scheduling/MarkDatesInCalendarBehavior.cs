@@ -88,6 +88,13 @@ namespace Client.Configuration.Scheduling
             }
             // Only scheduled days inside the visible window are marked; null entries are skipped.
             var daysToMark = DaysToMark.Where(d => d != null && daysToUnmark.Contains(d.ActiveDate.Date)).ToList();
+            var datesToRemove = AssociatedObject.SelectedDates
+                .Where(s => daysToUnmark.Contains(s.Date) && !daysToMark.Any(m => m.ActiveDate.Date == s.Date))
+                .ToList();
+            foreach (var date in datesToRemove)
+            {
+                AssociatedObject.SelectedDates.Remove(date);
+            }
             daysToMark.ForEach(d => AssociatedObject.SelectedDates.Add(d.ActiveDate));
         }
     }

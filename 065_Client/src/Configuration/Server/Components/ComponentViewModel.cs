@@ -56,7 +56,11 @@ public class ComponentViewModel : ViewModelBase, IFilterable, IEquatable<Compone
     public Version Version
     {
         get => Get<Version>();
-        set => Set(value);
+        set
+        {
+            Set(value);
+            OnPropertyChanged(nameof(IsBundledVersionMismatch));
+        }
     }
 
     public ComponentStatusDto Status

@@ -162,8 +162,7 @@ namespace Client.Configuration.Server.General.Acm
                 Set(value);
                 restorePointSettingsIsChanged = true;
                 // Toggling the checkbox sends at once, without waiting for the apply command; the
-                // load path also reaches this setter, but it is harmless there because the load
-                // clears the dirty flag afterwards.
+                // load path sets the value with Set and does not reach this setter.
                 ApplyRestorePointSettings();
             }
         }
@@ -285,12 +284,12 @@ namespace Client.Configuration.Server.General.Acm
                 await restorePointConfigurationFacade.GetRestorePointConfigurationAsync((ServerIdDto)serverId, ct);
             MaxNumberOfAutomaticRestorePoints = (uint?)restorePointConfig?.MaxNumberOfAutomaticRestorePoints ??
                                                     MaxNumberOfAutomaticRestorePoints;
-            IsAutomaticRestorePointsEnabled = restorePointConfig?.IsAutomaticRestorePointsEnabled ??
-                                              IsAutomaticRestorePointsEnabled;
+            Set(restorePointConfig?.IsAutomaticRestorePointsEnabled ??
+                IsAutomaticRestorePointsEnabled, nameof(IsAutomaticRestorePointsEnabled));
             maxNumberOfAutomaticRestorePointsOriginal = MaxNumberOfAutomaticRestorePoints;
             isAutomaticRestorePointsEnabledOriginal = IsAutomaticRestorePointsEnabled;
-            // Cleared last for the same reason: the two setters above mark the settings as changed
-            // and may have started an apply.
+            // Cleared last for the same reason: the count setter above marks the settings as
+            // changed.
             restorePointSettingsIsChanged = false;
         }
 

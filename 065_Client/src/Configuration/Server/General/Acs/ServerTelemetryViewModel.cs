@@ -128,6 +128,7 @@ namespace Client.Configuration.Server.General.Acs
             try
             {
                 var currentSetting = await this.serverTelemetryFacade.GetServerTelemetryStatusAsync(serverId, ct);
+                this.lastKnownTelemetryStatus = currentSetting.IsTelemetryEnabled.ToTelemetryStatus();
                 this.IsTelemetryEnabled = currentSetting.IsTelemetryEnabled;
             }
             catch (InvalidOperationException e)

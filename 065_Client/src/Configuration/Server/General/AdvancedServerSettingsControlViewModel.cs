@@ -88,6 +88,11 @@ namespace Client.Configuration.Server.General
         {
             // Set before refreshing so that the fetch targets the new server.
             selectedServerId = serverId;
+            // Rows from the previous server are dropped, so a failed or cancelled fetch cannot
+            // leave them shown under the new server.
+            SelectedModifiedSettings.Clear();
+            ModifiedSettings.Clear();
+            HaveSettingsBeenModified = false;
             await UpdateServerSettingsListAsync(ct);
         }
 

@@ -212,7 +212,7 @@ namespace Client.Configuration.Server.General
                 // Uses the saved (old) location, not the selected one, to find whether the current
                 // folder still holds files. For example, "D:\" and "Recordings" give
                 // "D:\Recordings".
-                var outputPath = Path.Combine(SavedLocalDisk.RootPath, SavedDirectoryName);
+                var outputPath = SavedLocalDisk != null && SavedDirectoryName != null ? Path.Combine(SavedLocalDisk.RootPath, SavedDirectoryName) : null;
                 if (Directory.Exists(outputPath) && Directory.EnumerateFileSystemEntries(outputPath).Any())
                 {
                     // The message box runs on the UI thread and is awaited, so the upload starts

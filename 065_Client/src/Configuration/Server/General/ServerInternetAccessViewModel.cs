@@ -110,7 +110,9 @@ public class ServerInternetAccessViewModel : ViewModelBase
         // Only InvalidOperationException is handled here; other failures reach the caller.
         try
         {
-            this.AllowInternetAccess = await this.internetPermissionFacade.GetAllowInternetAccessAsync(serverId, ct);
+            bool allowed = await this.internetPermissionFacade.GetAllowInternetAccessAsync(serverId, ct);
+            this.lastKnownInternetAccessAllowedStatus = Private.Converter.ToTriStateBoolean(allowed);
+            this.AllowInternetAccess = allowed;
         }
         catch (InvalidOperationException exception)
         {
@@ -126,13 +128,14 @@ public class ServerInternetAccessViewModel : ViewModelBase
 
     private async Task ApplyInternetAccessAllowedSettingAsync(bool isInternetAccessAllowed, CancellationToken ct)
     {
+        var serverId = this.selectedServerId;
         try
         {
             ct.ThrowIfCancellationRequested();
             // Disabled after the cancellation check. The finally block re-enables it after
             // success, failure or cancellation.
             this.InternetPermissionCheckboxEnabled = false;
-            await this.internetPermissionFacade.SetAllowInternetAccessAsync(this.selectedServerId, isInternetAccessAllowed, ct);
+            await this.internetPermissionFacade.SetAllowInternetAccessAsync(serverId, isInternetAccessAllowed, ct);
         }
         catch (OperationCanceledException)
         {
@@ -140,8 +143,14 @@ public class ServerInternetAccessViewModel : ViewModelBase
         }
         catch (Exception ex) when (ex.IsNotFatal())
         {
-            // A failed save is only logged; no message is shown.
+            // A failed save is logged and the checkbox reverted while the same server is shown;
+            // no message is shown.
             Log.Warn("Error when setting the Server's internet access allowed setting to {0}. Exception: {1}", isInternetAccessAllowed, ex);
+            if (this.selectedServerId == serverId)
+            {
+                this.lastKnownInternetAccessAllowedStatus = Private.Converter.ToTriStateBoolean(!isInternetAccessAllowed);
+                this.AllowInternetAccess = !isInternetAccessAllowed;
+            }
         }
         finally
         {

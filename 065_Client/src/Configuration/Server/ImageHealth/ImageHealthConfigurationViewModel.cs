@@ -377,6 +377,7 @@ namespace Client.Configuration.Server.ImageHealth
 
 			CancellationTokenHandler.RenewCancellationTokenSource(ref applyCts);
 			var ct = applyCts.Token;
+			var loadCtsAtApply = loadCts;
 
 			try
 			{
@@ -413,7 +414,7 @@ namespace Client.Configuration.Server.ImageHealth
 						UnderExposureMobileNotificationEnabled = UnderExposureMobileNotification ?? c.ImageHealthUnderExposureMobileNotificationEnabled
 					};
 
-					return (Camera: c, Task: imageHealthService.UpdateCameraSettingsAsync(c.Camera.ServerId, c.Camera.Id.Value, s, ct));
+					return (Camera: c, Settings: s, Task: imageHealthService.UpdateCameraSettingsAsync(c.Camera.ServerId, c.Camera.Id.Value, s, ct));
 				}).ToList();
 
 				// Wait for all camera updates; if any fail, stop here
@@ -423,9 +424,18 @@ namespace Client.Configuration.Server.ImageHealth
 				foreach (var (serverId, deviceId) in devices)
 				{
 					// The start calls are fire-and-forget with no cancellation, so leaving the
-					// page does not abort them. A fault goes to CrashOnFaulted instead of the save
-					// warning box.
-					imageHealthService.StartAcapAsync(serverId, deviceId, CancellationToken.None).CrashOnFaulted();
+					// page does not abort them. A fault is logged and shown in the save warning box.
+					_ = imageHealthService.StartAcapAsync(serverId, deviceId, CancellationToken.None).ContinueWith(t =>
+					{
+						Log.Warn(t.Exception);
+						viewService.ShowMessageBoxWithTelemetry(
+							this,
+							Resources.ImageHealth_FailedToSaveSettings,
+							Title,
+							MessageBoxButton.OK,
+							MessageBoxImage.Warning,
+							UserInteractionTelemetryResources.FailedToSaveImageHealthSettings);
+					}, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
 				}
 
 				// Checked only after the server updates and start calls have been issued, so
@@ -433,24 +443,27 @@ namespace Client.Configuration.Server.ImageHealth
 				ct.ThrowIfCancellationRequested();
 
 				// Update camera view models
-				foreach (var (camera, _) in updateTasks)
+				foreach (var (camera, settings, _) in updateTasks)
 				{
-					// A mixed (null) field is left untouched on each camera, so cameras keep their
+					// A mixed (null) field was sent as each camera's own value, so cameras keep their
 					// individual values and the page stays mixed.
-					ApplyIfSet(BlockRaiseAlarm, v => camera.ImageHealthBlockRaiseAlarmEnabled = v);
-					ApplyIfSet(BlockMobileNotification, v => camera.ImageHealthBlockMobileNotificationEnabled = v);
-					ApplyIfSet(BlurRaiseAlarm, v => camera.ImageHealthBlurRaiseAlarmEnabled = v);
-					ApplyIfSet(BlurMobileNotification, v => camera.ImageHealthBlurMobileNotificationEnabled = v);
-					ApplyIfSet(RedirectRaiseAlarm, v => camera.ImageHealthRedirectRaiseAlarmEnabled = v);
-					ApplyIfSet(RedirectMobileNotification, v => camera.ImageHealthRedirectMobileNotificationEnabled = v);
-					ApplyIfSet(UnderExposureRaiseAlarm, v => camera.ImageHealthUnderExposureRaiseAlarmEnabled = v);
-					ApplyIfSet(UnderExposureMobileNotification, v => camera.ImageHealthUnderExposureMobileNotificationEnabled = v);
+					camera.ImageHealthBlockRaiseAlarmEnabled = settings.BlockRaiseAlarmEnabled;
+					camera.ImageHealthBlockMobileNotificationEnabled = settings.BlockMobileNotificationEnabled;
+					camera.ImageHealthBlurRaiseAlarmEnabled = settings.BlurRaiseAlarmEnabled;
+					camera.ImageHealthBlurMobileNotificationEnabled = settings.BlurMobileNotificationEnabled;
+					camera.ImageHealthRedirectRaiseAlarmEnabled = settings.RedirectRaiseAlarmEnabled;
+					camera.ImageHealthRedirectMobileNotificationEnabled = settings.RedirectMobileNotificationEnabled;
+					camera.ImageHealthUnderExposureRaiseAlarmEnabled = settings.UnderExposureRaiseAlarmEnabled;
+					camera.ImageHealthUnderExposureMobileNotificationEnabled = settings.UnderExposureMobileNotificationEnabled;
 				}
 
 				// The current tri-state values become the new baseline, so the page is clean right
-				// after a successful save.
-				SaveOriginalState();
-				ClearDirty();
+				// after a successful save, unless a newer load has already set its own baseline.
+				if (loadCts == loadCtsAtApply)
+				{
+					SaveOriginalState();
+					ClearDirty();
+				}
 			}
 			catch (OperationCanceledException)
 			{
@@ -497,15 +510,6 @@ namespace Client.Configuration.Server.ImageHealth
 			// The selector runs again on the first item; this is harmless because it only reads a
 			// property.
 			return items.All(x => selector(x) == first) ? first : null;
-		}
-
-		/// <summary>
-		/// Used so a mixed (null) tri-state leaves each camera's own value in place.
-		/// </summary>
-		private static void ApplyIfSet(bool? value, Action<bool> setter)
-		{
-			if (value.HasValue)
-				setter(value.Value);
 		}
 
 		#region Dirty tracking

@@ -53,6 +53,7 @@ namespace Client.Configuration.Server.Plugins
         private CancellationTokenSource refreshTaskCts;
         private CancellationTokenSource pluginCts;
         private Task refreshTask;
+        private readonly object pluginsUpdateLock = new object();
 
         public IConcurrentObservableCollection<PluginViewModel> Plugins { get; } = new ConcurrentObservableCollection<PluginViewModel>();
 
@@ -275,7 +276,10 @@ namespace Client.Configuration.Server.Plugins
                 return;
             }
 
-            UpdatePluginsCollection(pluginsOnAllServers);
+            lock (pluginsUpdateLock)
+            {
+                UpdatePluginsCollection(pluginsOnAllServers);
+            }
         }
 
         /// <summary>
@@ -555,6 +559,7 @@ namespace Client.Configuration.Server.Plugins
             refreshTaskCts?.Cancel();
             refreshTaskCts?.Dispose();
             refreshTaskCts = new CancellationTokenSource();
+            var refreshToken = refreshTaskCts.Token;
 
             refreshTask = Task.Run(
                 async () =>
@@ -562,12 +567,12 @@ namespace Client.Configuration.Server.Plugins
                     // Polls every five seconds until cancelled. The cancellation from the delay
                     // ends the loop as an OperationCanceledException, which StopRefreshTaskAsync
                     // swallows.
-                    while (!refreshTaskCts.IsCancellationRequested)
+                    while (!refreshToken.IsCancellationRequested)
                     {
-                        await GetPluginsAsync(refreshTaskCts.Token);
-                        await Task.Delay(RefreshPluginsInterval, refreshTaskCts.Token);
+                        await GetPluginsAsync(refreshToken);
+                        await Task.Delay(RefreshPluginsInterval, refreshToken);
                     }
-                }, refreshTaskCts.Token);
+                }, refreshToken);
         }
 
         /// <summary>

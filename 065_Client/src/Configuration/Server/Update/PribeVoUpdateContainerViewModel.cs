@@ -490,11 +490,12 @@ namespace Client.Configuration.Server.Update
                 // Waits one second for further edits. A newer ApplySchedule call cancels this
                 // token, and Task.Delay then throws OperationCanceledException, which is swallowed
                 // below.
+                var targetServerId = serverId;
                 await Task.Delay(1000, ct);
                 // Covers cancellation that arrives after the delay has finished but before the
                 // continuation runs.
                 ct.ThrowIfCancellationRequested();
-                await updateServiceAgentFacade.ModifyScheduleAsync(serverId, dto, ct);
+                await updateServiceAgentFacade.ModifyScheduleAsync(targetServerId, dto, ct);
             }
             catch (OperationCanceledException)
             {

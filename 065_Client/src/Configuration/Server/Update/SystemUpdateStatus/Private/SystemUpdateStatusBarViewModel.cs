@@ -110,7 +110,7 @@ internal class SystemUpdateStatusBarViewModel : ViewModelBase, ISystemUpdateStat
         // false.
         var hasPermissions = serverInformationService.GetAllConnectionStates()
             .Where(s => s.Value == ServerConnectionState.Connected)
-            .Any(s => cacheService.GetCache<IUserPermissionCache>(s.Key).Permissions.CanManageSystem);
+            .Any(s => cacheService.TryGetCache<IUserPermissionCache>(s.Key)?.Permissions?.CanManageSystem == true);
 
         // Both conditions must hold. The cached result may come from a server that has since
         // disconnected or whose user can no longer manage the system.

@@ -667,11 +667,14 @@ namespace Client.Configuration.Server.UserPermission.ConfigurationPage
 
         private async Task RefreshUIAfterUpdateForExistingSelectedIdentityAsync()
         {
+            if (SelectedIdentity is null || cts is null)
+                return;
+            var ct = cts.Token;
             var serverIdOfSelectedIdentity = SelectedIdentity.Server.ServerId;
             await RefreshPermissionTabItemsAsync(serverIdOfSelectedIdentity);
             await RefreshComponentPermissionTabItemsAsync(serverIdOfSelectedIdentity);
-            // Requires the page to still be loaded, because cts is null after OnUnloaded.
-            await LoadPermissionsAsync(false, cts.Token);
+            // The token is taken before the awaits, because cts is null after OnUnloaded.
+            await LoadPermissionsAsync(false, ct);
         }
 
         private async Task DeleteIdentityAsync()
@@ -712,6 +715,12 @@ namespace Client.Configuration.Server.UserPermission.ConfigurationPage
                 var response = await userPermissionRequestService.RemoveTrustedIdentitiesAsync(this,
                     toRemove.Server.ServerId,
                     new List<AuthorizationRuleDto> { toRemove.Dto });
+
+                if (response is null)
+                {
+                    ConfigurationAvailable = true;
+                    return;
+                }
 
                 suppressSelectionValidation = true;
                 try

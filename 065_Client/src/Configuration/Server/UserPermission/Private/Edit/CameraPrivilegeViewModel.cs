@@ -227,6 +227,7 @@ namespace Client.Configuration.Server.UserPermission.Private.Edit
                 return;
             }
 
+            bool hadPtzAccess = this.HasPtzAccess;
             this.privileges.Ptz.Value = hasPtzAccess;
             if (hasPtzAccess && !this.HasVideoAccess)
             {
@@ -234,7 +235,10 @@ namespace Client.Configuration.Server.UserPermission.Private.Edit
             }
 
             // Any change to PTZ access, on or off, resets the priority to None.
-            this.PriorityLevel = PtzPriorityListItem.None;
+            if (hadPtzAccess != hasPtzAccess)
+            {
+                this.PriorityLevel = PtzPriorityListItem.None;
+            }
             // Returns early without walking the selection, but still raises change notification
             // for this row.
             if (!shouldNotifySelected || !this.IsSelected)

@@ -122,6 +122,10 @@ namespace Client.Configuration.Server.UserPermission.Privilege
             if (privileges.IsOutput)
             {
                 privileges.WriteAccess.Value = hasWriteAccess;
+                if (hasWriteAccess)
+                {
+                    privileges.ReadAccess.Value = true;
+                }
                 if (shouldNotifySelected && IsSelected)
                 {
                     foreach (IOPrivilegeViewModel ioPrivilegeViewModel in selectedIO())
@@ -139,7 +143,7 @@ namespace Client.Configuration.Server.UserPermission.Privilege
         public void SetHasReadAccess(bool hasReadAccess, bool shouldNotifySelected)
         {
             privileges.ReadAccess.Value = hasReadAccess;
-            // Losing read also removes write; granting write, however, does not switch read on.
+            // Losing read also removes write; granting write switches read on.
             if (!hasReadAccess)
             {
                 SetHasWriteAccess(false, shouldNotifySelected: false);

@@ -329,7 +329,7 @@ namespace Client.Configuration.Server.UserPermission.UI
     private void HandleException(ActiveDirectoryDtoException activeDirectoryDtoException)
     {
       Log.Warn("All results received but domain error was found.");
-      string message = Regex.Unescape(string.Format(CultureInfo.CurrentCulture, Client.Properties.Resources.UserManagement_Failed_DomainSearch, activeDirectoryDtoException.Message));
+      string message = string.Format(CultureInfo.CurrentCulture, Regex.Unescape(Client.Properties.Resources.UserManagement_Failed_DomainSearch), activeDirectoryDtoException.Message);
       viewService.ShowMessageBox(this, message, Client.Properties.Resources.UserManagement_Failed_DomainSearch_Title, MessageBoxButton.OK, MessageBoxImage.Warning);
     }
 

@@ -314,9 +314,19 @@ namespace Client.Configuration.Server.UserPermission.UI
             var allIdentities = GetAllUsers();
             ServerId serverId = ServerSelectionViewModel.SelectedServerId;
 
-            userManagement.EditIdentitiesAsync(this, serverId, selectedIdentities, allIdentities, editable: true);
+            EditIdentitiesAsync(serverId, selectedIdentities, allIdentities).FailOnFaulted();
+        }
 
-            isEditingIdentities = false;
+        private async Task EditIdentitiesAsync(ServerId serverId, IList<AuthorizationRuleDto> selectedIdentities, IList<AuthorizationRuleDto> allIdentities)
+        {
+            try
+            {
+                await userManagement.EditIdentitiesAsync(this, serverId, selectedIdentities, allIdentities, editable: true);
+            }
+            finally
+            {
+                isEditingIdentities = false;
+            }
 
             UpdateLayout();
         }

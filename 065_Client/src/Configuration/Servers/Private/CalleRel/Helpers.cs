@@ -222,9 +222,10 @@ namespace Client.Configuration.Servers.Private.CalleRel
         /// <returns>The element in question or null if no element is found</returns>
         public static FrameworkElement FindFocusedElement(Visual parent)
         {
-            // Only the start element and its ancestors are tested, so a focused descendant of
-            // parent is not found.
-            return SingleFindInTree(parent, new FinderMatchFocused());
+            // Descendants of parent are searched first; if none is focused, the start element and
+            // its ancestors are tested.
+            return SingleFindDownInTree(parent, new FinderMatchFocused())
+                ?? SingleFindInTree(parent, new FinderMatchFocused());
         }
 
         /// <summary>

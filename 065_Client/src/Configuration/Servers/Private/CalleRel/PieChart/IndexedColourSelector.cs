@@ -12,7 +12,7 @@ namespace Client.Configuration.Servers.Private.CalleRel.PieChart
   /// </summary>
   public class IndexedColourSelector : DependencyObject, IColorSelector
   {
-    public static readonly DependencyProperty BrushesProperty = DependencyProperty.Register("BrushesProperty",
+    public static readonly DependencyProperty BrushesProperty = DependencyProperty.Register("Brushes",
       typeof (Brush[]), typeof (IndexedColourSelector),
       new UIPropertyMetadata(null));
 

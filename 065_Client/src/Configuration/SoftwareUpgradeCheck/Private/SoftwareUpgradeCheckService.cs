@@ -109,8 +109,13 @@ namespace Client.Configuration.SoftwareUpgradeCheck.Private
 					Log.Warn("Failed to check for update: {0}", exception.Message);
 					return false;
 				}
+				catch (OperationCanceledException exception) when (!ct.IsCancellationRequested)
+				{
+					Log.Warn("Update check timed out: {0}", exception.Message);
+					return false;
+				}
 
-				// Reached only when the HTTP exchange threw no HttpRequestException. Recording
+				// Reached only when the HTTP exchange neither failed nor timed out. Recording
 				// uses CancellationToken.None so a cancelled check does not skip saving the check
 				// time.
 				try

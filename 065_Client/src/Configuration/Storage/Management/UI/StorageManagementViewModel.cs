@@ -653,7 +653,10 @@ namespace Client.Configuration.Storage.Management.UI
                     if (await userPermissionService.CanManageSystemAsync(serverId))
                     {
                         IReadOnlyList<StorageModel> storageModels = await storageInformationService.GetStoragesAsync(serverId, CancellationToken.None);
-                        allStorageModels.AddRange(storageModels);
+                        lock (allStorageModels)
+                        {
+                            allStorageModels.AddRange(storageModels);
+                        }
                     }
                 }
                 catch (Exception e) when (e.IsNotFatal())

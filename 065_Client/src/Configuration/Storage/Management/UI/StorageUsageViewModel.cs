@@ -285,6 +285,8 @@ namespace Client.Configuration.Storage.Management.UI
             // The handler is removed on unload, so model changes made meanwhile are picked up
             // here.
             UpdateFromModel(StorageModel);
+            TryRemoveStorageModelChangedListener();
+            TryAddStorageModelChangedListener();
         }
 
         /// <inheritdoc/>
@@ -311,7 +313,12 @@ namespace Client.Configuration.Storage.Management.UI
             TotalCapacityInBytes = storageModel?.Capacity;
             // Without a model the max use reads as 0.
             MaxUsePercent = storageModel?.MaxUsePercent ?? 0;
-            ShowBarChart = storageModel != null;
+            // Recorder storages keep the warning and the bar chart hidden, as the model setter's
+            // visibility step leaves them.
+            bool isTelvonexRecorder = storageModel?.IsTelvonexRecorder ?? false;
+            SetShowMaxUsePercentInfo(MaxUsePercent);
+            ShowRecommendedMaxUsePercentInfo = !isTelvonexRecorder && ShowRecommendedMaxUsePercentInfo;
+            ShowBarChart = storageModel != null && !isTelvonexRecorder;
         }
 
         /// <summary>

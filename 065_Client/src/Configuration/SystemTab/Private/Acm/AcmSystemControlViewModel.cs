@@ -87,6 +87,8 @@ namespace Client.Configuration.SystemTab.Private.Acm
         public override async Task OnLoadedAsync()
         {
             this.IsLoading = true;
+            try
+            {
             IList<Task> tasks = new List<Task>();
             tasks.Add(this.LogSettingsViewModel.LoadSettingsAsync());
             tasks.Add(this.RestorePointSettingsViewModel.LoadSettingsAsync());
@@ -97,8 +99,13 @@ namespace Client.Configuration.SystemTab.Private.Acm
 
             // Subscribing only after loading means a reconnect during the first load does not
             // trigger a second overlapping load.
+            this.serverInformationService.ServerConnectionStateChanged -= this.ServerInformationServiceOnServerConnectionStateChanged;
             this.serverInformationService.ServerConnectionStateChanged += this.ServerInformationServiceOnServerConnectionStateChanged;
+            }
+            finally
+            {
             this.IsLoading = false;
+            }
         }
 
         public override void OnUnloaded()
@@ -113,8 +120,8 @@ namespace Client.Configuration.SystemTab.Private.Acm
         }
 
         /// <summary>
-        /// Runs OnLoadedAsync again, which subscribes the handler once more; OnUnloaded removes
-        /// only one subscription.
+        /// Runs OnLoadedAsync again, which keeps a single subscription of the handler; OnUnloaded
+        /// removes it.
         /// </summary>
         private void ServerInformationServiceOnServerConnectionStateChanged(object sender, ServerConnectionStateChangedEventArgs serverConnectionStateChangedEventArgs)
         {

@@ -92,8 +92,9 @@ namespace Client.Configuration.SystemTab.Private.Acs
             };
             await TaskEx.WhenAll(settingsTasks);
 
-            // Subscribing after each load is not matched by an unsubscribe on reload. Every
-            // reconnect calls OnLoadedAsync again, and that adds another handler.
+            // Every reconnect calls OnLoadedAsync again, so any earlier handler is removed
+            // before subscribing to keep a single handler.
+            serverInformationService.ServerConnectionStateChanged -= ServerInformationServiceOnServerConnectionStateChanged;
             serverInformationService.ServerConnectionStateChanged += ServerInformationServiceOnServerConnectionStateChanged;
 
             IsLoading = false;

@@ -200,8 +200,7 @@ namespace Client.Configuration.SystemTab.Private.Firmware
 
                 UpdateIntervals = GetCheckForUpdatesIntervalViewModels();
                 // Null if the stored interval is neither Never nor EveryStartup. That leaves
-                // IsSettingsChanged false and makes SetFirmwareSettingsAsync throw on
-                // SelectedUpdateInterval.Interval.
+                // IsSettingsChanged false until the user picks an interval.
                 SelectedUpdateInterval =
                     UpdateIntervals.FirstOrDefault(
                         viewModel => viewModel.Interval == firmware.CheckForUpdatesInterval);
@@ -310,6 +309,11 @@ namespace Client.Configuration.SystemTab.Private.Firmware
         {
             Log.Info("ControlEvent - Set Firmware Settings");
 
+            if (SelectedUpdateInterval == null)
+            {
+                return;
+            }
+
             IsSavingSettings = true;
 
             var firmwareSettings = new FirmwareSettingsDto(SelectedUpdateInterval.Interval, myTelvonexAccount, IsParallel,
@@ -354,16 +358,16 @@ namespace Client.Configuration.SystemTab.Private.Firmware
         /// </summary>
         private async Task<bool> CheckForNewFirmwaresAsync(FirmwareSettingsDto firmwareSettings)
         {
-            if (currentCheckForUpdatesInterval.Interval == CheckForUpdatesIntervalDto.Never &&
+            if (currentCheckForUpdatesInterval?.Interval == CheckForUpdatesIntervalDto.Never &&
                 SelectedUpdateInterval.Interval != CheckForUpdatesIntervalDto.Never && !HasCheckedForUpdates)
             {
                 await PromptForMyTelvonexAsync(firmwareSettings);
-                if (firmwareSettings.Account == null)
+                if (IsOnline && firmwareSettings.Account == null)
                 {
                     return false;
                 }
 
-                // The account is non-null here, so this test adds nothing beyond the cache check.
+                // In offline mode the account may still be null here, so it is tested with the cache check.
                 // The list is fetched only when nothing is cached.
                 if (firmwareSettings.Account != null && !this.updateFirmwareListService.HasCachedFirmwares())
                 {

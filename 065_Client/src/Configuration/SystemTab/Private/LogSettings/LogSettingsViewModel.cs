@@ -95,6 +95,10 @@ namespace Client.Configuration.SystemTab.Private.LogSettings
         {
             Log.Info("ControlEvent - Set Log Settings");
             
+            if (!Validate())
+            {
+                return;
+            }
             IsSavingDaysToKeepLogs = true;
             // Converting back to int stays in range because validation limits the value to
             // 1..1000.

@@ -227,8 +227,12 @@ namespace Client.Configuration.SystemTab.Private.MyTelvonex
                         ShowWarningMessage(Resources.MyTelvonex_Failed);
                         return false;
 
-                    // Other results, including RemoteAccessEnabled, have no case here and end in
-                    // an assertion failure.
+                    case MyTelvonexAccountResult.RemoteAccessEnabled:
+                        Log.Warn("Remote access enabled");
+                        ShowWarningMessage(Resources.MyTelvonexAccountMsgText_DisableRemoteAccessBeforeEdit);
+                        return false;
+
+                    // Other results have no case here and end in an assertion failure.
                     default:
                         throw Asserter.FailException("Unknown result: {0}", result);
                 }

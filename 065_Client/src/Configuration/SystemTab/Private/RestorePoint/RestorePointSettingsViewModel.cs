@@ -142,10 +142,11 @@ namespace Client.Configuration.SystemTab.Private.RestorePoint
             {
                 Log.Warn(ex);
             }
-
-            // Also reached after a CommunicationException, so the saving indicator is always
-            // cleared for that failure.
-            IsSavingRestorePointsSettings = false;
+            finally
+            {
+                // Always reached, so the saving indicator is cleared after any failure.
+                IsSavingRestorePointsSettings = false;
+            }
         }
     }
 }

@@ -40,7 +40,7 @@ namespace Client.Configuration.SystemTab.Private
         public override async Task OnLoadedAsync()
         {
             // IsLoading stays true until all four loads finish; a failed load makes WhenAll throw,
-            // so the flag is never reset.
+            // and the flag is still reset afterwards.
             IsLoading = true;
             
             var tasks = new List<Task>();
@@ -49,14 +49,19 @@ namespace Client.Configuration.SystemTab.Private
             tasks.Add(MyTelvonexAccountViewModel.LoadSettingsAsync());
             tasks.Add(UpgradeFirmwareSettingsViewModel.LoadSettingsAsync());
             // The four loads run at once; the handler is attached only after all of them finish.
-            await Task.WhenAll(tasks);
+            try
+            {
+                await Task.WhenAll(tasks);
+            }
+            finally
+            {
+                // Removing the handler before adding it keeps one subscription even though this method
+                // runs again on every reconnect.
+                serverInformationService.ServerConnectionStateChanged -= ServerInformationServiceOnServerConnectionStateChanged;
+                serverInformationService.ServerConnectionStateChanged += ServerInformationServiceOnServerConnectionStateChanged;
 
-            // Removing the handler before adding it keeps one subscription even though this method
-            // runs again on every reconnect.
-            serverInformationService.ServerConnectionStateChanged -= ServerInformationServiceOnServerConnectionStateChanged;
-            serverInformationService.ServerConnectionStateChanged += ServerInformationServiceOnServerConnectionStateChanged;
-
-            IsLoading = false;
+                IsLoading = false;
+            }
         }
 
         public override void OnUnloaded()

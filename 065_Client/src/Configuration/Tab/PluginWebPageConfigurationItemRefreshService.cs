@@ -103,7 +103,7 @@ namespace Client.Configuration.Tab
             {
                 // Only the first server's model in each group is shown. Entries match on both key
                 // and server, so if the first server changes, a new entry is added and the old one
-                // is removed on the next refresh.
+                // is removed in the same refresh.
                 var currentPluginWebPageFirstInGroup = currentPluginWebPageGroup.First();
 
                 var existingPluginWebPage = pluginWebPagesShownInList.FirstOrDefault(pluginWebpage =>
@@ -131,10 +131,9 @@ namespace Client.Configuration.Tab
             foreach (var pluginWebPageShownInList in pluginWebPagesShownInList)
             {
                 var pluginWebPage = allCurrentPluginWebPages.FirstOrDefault(pluginWebpage =>
-                    pluginWebpage.WebPageKey == pluginWebPageShownInList.WebPageKey &&
-                    pluginWebpage.ServerId == pluginWebPageShownInList.ServerId);
+                    pluginWebpage.WebPageKey == pluginWebPageShownInList.WebPageKey);
 
-                if (pluginWebPage == null)
+                if (pluginWebPage == null || pluginWebPage.ServerId != pluginWebPageShownInList.ServerId)
                 {
                     Log.Debug($"Removing webpage {pluginWebPageShownInList.WebPageId}, {pluginWebPageShownInList.Title}, {pluginWebPageShownInList.WebPageKey} from disconnected plugin.");
                     // Removing from the live collection is fine here, because the loop walks the

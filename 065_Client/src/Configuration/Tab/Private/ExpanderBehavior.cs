@@ -35,6 +35,8 @@ namespace Client.Configuration.Tab.Private
     /// </summary>
     private static readonly IList<string> ManuallyExpandedGroups = new List<string>();
 
+    private bool isUpdatingExpansion;
+
     public ConfigurationTabViewModel NavigationViewModel
     {
       get => (ConfigurationTabViewModel)GetValue(NavigationViewModelProperty);
@@ -90,7 +92,7 @@ namespace Client.Configuration.Tab.Private
     {
       // An expand while filtering, or before load, is not remembered. Filter expansion must not
       // stick once the filter is cleared.
-      if (!string.IsNullOrWhiteSpace(NavigationViewModel?.Filter) || !AssociatedObject.IsLoaded)
+      if (!string.IsNullOrWhiteSpace(NavigationViewModel?.Filter) || !AssociatedObject.IsLoaded || isUpdatingExpansion)
       {
         return;
       }
@@ -115,9 +117,17 @@ namespace Client.Configuration.Tab.Private
 
           // A group is open if the user opened it, if any non-blank filter is set, or if it holds
           // the current item. Otherwise it is closed.
-          AssociatedObject.IsExpanded = ManuallyExpandedGroups.Contains(GroupName)
-            || !string.IsNullOrWhiteSpace(NavigationViewModel?.Filter)
-            || NavigationViewModel.CurrentConfigurationItem?.Group == GroupName;
+          isUpdatingExpansion = true;
+          try
+          {
+            AssociatedObject.IsExpanded = ManuallyExpandedGroups.Contains(GroupName)
+              || !string.IsNullOrWhiteSpace(NavigationViewModel?.Filter)
+              || NavigationViewModel.CurrentConfigurationItem?.Group == GroupName;
+          }
+          finally
+          {
+            isUpdatingExpansion = false;
+          }
         });
     }
 

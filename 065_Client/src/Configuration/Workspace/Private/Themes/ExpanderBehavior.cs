@@ -18,6 +18,8 @@ namespace Client.Configuration.Workspace.Private.Themes
         /// </summary>
         private static readonly IList<string> ManuallyExpandedGroups = new List<string>();
 
+        private bool isUpdatingExpansion;
+
         private static readonly DependencyProperty NavigationViewModelProperty = DependencyProperty.Register("NavigationViewModel", typeof(IConfigurationControlViewModel), typeof(ExpanderBehavior), new FrameworkPropertyMetadata(NavigationViewModelChanged));
         private static readonly DependencyProperty GroupNameProperty = DependencyProperty.Register("GroupName", typeof(string), typeof(ExpanderBehavior));
 
@@ -74,7 +76,7 @@ namespace Client.Configuration.Workspace.Private.Themes
 
         private void OnExpanded(object sender, RoutedEventArgs e)
         {
-            if (!string.IsNullOrWhiteSpace(NavigationViewModel?.Filter) || !AssociatedObject.IsLoaded)
+            if (isUpdatingExpansion || !string.IsNullOrWhiteSpace(NavigationViewModel?.Filter) || !AssociatedObject.IsLoaded)
             {
                 return;
             }
@@ -98,9 +100,17 @@ namespace Client.Configuration.Workspace.Private.Themes
 
                 // Any one of these three conditions keeps the group open. Otherwise it is
                 // collapsed.
-                AssociatedObject.IsExpanded = ManuallyExpandedGroups.Contains(GroupName)
-                                              || !string.IsNullOrWhiteSpace(NavigationViewModel?.Filter)
-                                              || NavigationViewModel.CurrentConfigurationItem?.Group == GroupName;
+                isUpdatingExpansion = true;
+                try
+                {
+                    AssociatedObject.IsExpanded = ManuallyExpandedGroups.Contains(GroupName)
+                                                  || !string.IsNullOrWhiteSpace(NavigationViewModel?.Filter)
+                                                  || NavigationViewModel.CurrentConfigurationItem?.Group == GroupName;
+                }
+                finally
+                {
+                    isUpdatingExpansion = false;
+                }
             });
         }
 

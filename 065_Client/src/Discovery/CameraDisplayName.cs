@@ -96,10 +96,13 @@ namespace Client.Discovery
             return CompareTo(other) == 0;
         }
         /// <summary>
-        /// The hash comes from the exact-case name while Equals ignores case, so equal instances
-        /// can hash differently in dictionaries.
+        /// The hash comes from the same components and case-insensitive comparison that Equals uses.
         /// </summary>
-        public override int GetHashCode() { return name.GetHashCode(); }
+        public override int GetHashCode()
+        {
+            var components = Components;
+            return CultureInfo.CurrentCulture.CompareInfo.GetSortKey(components.Item1, CompareOptions.IgnoreCase).GetHashCode() ^ components.Item2.GetHashCode();
+        }
 
         private static int Compare(int? first, int? second)
         {

@@ -104,8 +104,9 @@ namespace Client.Discovery.Private
                 model.AddErrorMessage<System.Exception>(Resources.Device_VerifyCredentials_Failed);
 
                 // Cancelling the progress dialog cancels the wait below; if a result already
-                // arrived, SetCanceled throws because the task is already complete.
-                ct.Register(this.taskCompletionSource.SetCanceled);
+                // arrived, the cancellation is ignored because the task is already complete.
+                var completionSource = this.taskCompletionSource;
+                ct.Register(() => completionSource.TrySetCanceled());
 
                 await this.credentialsService.VerifyCredentialsAsync(this.selectedDevice.Device, this.UserName, this.Password, this.IsUpdatingAllCameras, ct);
 

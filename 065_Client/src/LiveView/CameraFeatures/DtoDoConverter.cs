@@ -387,7 +387,7 @@ namespace Client.LiveView.CameraFeatures
         return null;
       }
 
-      // Every shape kind is sent as Polygon, whatever its ParameterType, with the user's
+      // The shape kind follows ParameterType, with the user's
       // coordinates attached.
       var shapeParam = new ShapeParameterDto
       {
@@ -395,7 +395,10 @@ namespace Client.LiveView.CameraFeatures
         DefaultValue = parameter.DefaultValue,
         NiceName = parameter.NiceName,
         Coordinates = parameter.Coordinates,
-        ShapeTypeDto = ShapeTypeDto.Polygon
+        ShapeTypeDto = parameter.ParameterType == ParameterType.Coordinate ? ShapeTypeDto.Coordinate
+          : parameter.ParameterType == ParameterType.Line ? ShapeTypeDto.Line
+          : parameter.ParameterType == ParameterType.Box ? ShapeTypeDto.Box
+          : ShapeTypeDto.Polygon
       };
       return shapeParam;
     }

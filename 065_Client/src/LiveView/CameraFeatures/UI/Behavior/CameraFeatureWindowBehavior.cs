@@ -2,6 +2,7 @@ using Client.Common.UI;
 using Client.Common.UI.UIHelpers;
 using Telvonex.UI.Mvvm;
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 
@@ -29,21 +30,28 @@ namespace Client.LiveView.CameraFeatures.UI.Behavior
 
         private void OnDeactivated(object sender, EventArgs e)
         {
+            // The newly activated window is only known once activation has finished
+            var window = AssociatedObject;
+            window.Dispatcher.BeginInvoke(new Action(() => CancelUnlessInputWindowActivated(window)));
+        }
+
+        private void CancelUnlessInputWindowActivated(Window window)
+        {
             // Navigating to Input window should not close this window through cancel command
-            var activatedWindow = sender as Visual;
-            if (activatedWindow == null || activatedWindow is CameraFeatureInputWindow)
+            Visual activatedWindow = System.Windows.Application.Current?.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive);
+            if (activatedWindow is CameraFeatureInputWindow)
             {
                 return;
             }
 
             // A window inside a CameraFeatureInputWindow also counts as navigating to input and
             // does not cancel.
-            var activatedWindowParent = DataBindingHelper.FindParent<CameraFeatureInputWindow>(activatedWindow);
+            var activatedWindowParent = activatedWindow == null ? null : DataBindingHelper.FindParent<CameraFeatureInputWindow>(activatedWindow);
 
             if (activatedWindowParent == null)
             {
                 // we are leaving so we need to cancel
-                (AssociatedObject.DataContext as CameraFeatureWindowViewModel)?.CancelCommand.Execute(null);
+                (window.DataContext as CameraFeatureWindowViewModel)?.CancelCommand.Execute(null);
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Globalization;
 using Client.Common.UI.ValidationRules;
 
@@ -38,9 +39,9 @@ namespace Client.LiveView.CameraFeatures.UI
             {
                 // A comma is taken as the decimal point, so "2,5" is read as 2.5.
                 var newValue = value.Replace(",", ".");
-                // The step check allows a remainder of up to 0.1; with step 5, 10.05 passes but
-                // 10.5 does not. A failed parse leaves 0 in the parameter.
-                CanNavigateToNext = double.TryParse(newValue, NumberStyles.Float, CultureInfo.InvariantCulture, out selectedValue) && selectedValue <= max && selectedValue >= min && selectedValue % step <= 0.1;
+                // The step check, counted from the minimum, allows up to 0.1 from the nearest step; with minimum 0 and
+                // step 5, 10.05 and 9.95 pass but 10.5 does not. A failed parse leaves 0 in the parameter.
+                CanNavigateToNext = double.TryParse(newValue, NumberStyles.Float, CultureInfo.InvariantCulture, out selectedValue) && selectedValue <= max && selectedValue >= min && Math.Abs(Math.IEEERemainder(selectedValue - min, step)) <= 0.1;
                 ((RangeParameter)Parameter).SelectedValue = selectedValue;
                 Set(value);
             }

@@ -37,20 +37,21 @@ namespace Client.LiveView.CameraFeatures.UI
                 return false;
             }
 
-            // Dots become commas before parsing, so the value is read with the current culture's
+            // Commas become dots before parsing, so the value is read with a dot as the
             // decimal separator.
-            strValue = strValue.Replace(".", ",");
+            strValue = strValue.Replace(",", ".");
 
-            if (!double.TryParse(strValue, out double tmpValue)
+            if (!double.TryParse(strValue, NumberStyles.Float, CultureInfo.InvariantCulture, out double tmpValue)
                 || tmpValue > maximum
                 || tmpValue < minimum)
             {
                 return false;
             }
 
-            // Accepts a remainder up to 0.1, so with step 0.5 the value 2.55 leaves 0.05 and
-            // passes.
-            return !((tmpValue % stepSize) > 0.1);
+            // Counted from the minimum, a value up to 0.1 from a step passes, so with minimum 0 and
+            // step 0.5 the values 2.55 and 2.45 pass.
+            var remainder = (tmpValue - minimum) % stepSize;
+            return !(remainder > 0.1 && (stepSize - remainder) > 0.1);
         }
     }
 }

@@ -449,9 +449,8 @@ namespace Client.LiveView.OnScreenControl
                 return null;
             }
 
-            // ShapeTypeDto is always written as Polygon, whatever the parameter's own
-            // ParameterType is. A Line parameter, for example, comes back as Polygon on a second
-            // conversion.
+            // ShapeTypeDto follows the parameter's own ParameterType; anything else is written as
+            // Polygon.
             return new ShapeParameterDto
             {
                 JsonKey = parameter.JsonKey,
@@ -460,7 +459,10 @@ namespace Client.LiveView.OnScreenControl
                 ParameterName = parameter.ParameterName,
                 DefaultValue = parameter.DefaultValue,
                 NiceName = parameter.NiceName,
-                ShapeTypeDto = ShapeTypeDto.Polygon,
+                ShapeTypeDto = parameter.ParameterType == ParameterType.Coordinate ? ShapeTypeDto.Coordinate
+                    : parameter.ParameterType == ParameterType.Line ? ShapeTypeDto.Line
+                    : parameter.ParameterType == ParameterType.Box ? ShapeTypeDto.Box
+                    : ShapeTypeDto.Polygon,
                 Coordinates = parameter.Coordinates
             };
         }
@@ -559,8 +561,8 @@ namespace Client.LiveView.OnScreenControl
                 return null;
             }
 
-            // Values are not copied into ValueNiceNames on the way out, so only the selected value
-            // and the metadata reach the DTO.
+            // Values are copied into ValueNiceNames on the way out, alongside the selected value
+            // and the metadata.
             return new MultiOptionsParameterDto
             {
                 ParameterName = parameter.ParameterName,
@@ -569,7 +571,8 @@ namespace Client.LiveView.OnScreenControl
                 JsonVariableFormat = parameter.JsonVariableFormat,
                 DefaultValue = parameter.DefaultValue,
                 NiceName = parameter.NiceName,
-                SelectedValue = parameter.SelectedValue
+                SelectedValue = parameter.SelectedValue,
+                ValueNiceNames = ConvertToMultiOptionValueDtos(parameter.Values)
             };
         }
     }

@@ -37,12 +37,12 @@ namespace Client.LiveView.OnScreenControl.UI
             get { return Get<string>(nameof(SelectedValue)); }
             set
             {
-                // Dots become commas before parsing with the current culture, so a decimal comma
-                // is expected; with a culture that uses a dot, "1.5" parses as 15.
-                string selectedValueString = value.Replace(".", ",");
+                // Commas become dots before parsing with the invariant culture, so both "1.5" and
+                // "1,5" parse as 1.5 whatever the current culture is.
+                string selectedValueString = value.Replace(",", ".");
                 // The remainder tolerance is 0.1: with step 0.5, 1.05 passes (remainder 0.05) but
                 // 1.2 fails (remainder 0.2).
-                CanNavigateToNext = double.TryParse(selectedValueString, out selectedValue) && selectedValue <= max && selectedValue >= min && (selectedValue % step) <= 0.1;
+                CanNavigateToNext = double.TryParse(selectedValueString, NumberStyles.Float, CultureInfo.InvariantCulture, out selectedValue) && selectedValue <= max && selectedValue >= min && (selectedValue % step) <= 0.1;
                 ((RangeParameter)Parameter).SelectedValue = selectedValue;
                 Set(value, nameof(SelectedValue));
             }

@@ -29,9 +29,10 @@ namespace Client.LiveView.OnScreenControl.UI
                 return false;
             }
 
-            // Uses the same dot-to-comma replacement as RangeParameterViewModel so both agree.
-            str = str.Replace(".", ",");
-            if (!double.TryParse(str, out var val) || val > maximum || val < minimum)
+            // Uses the same comma-to-dot replacement and invariant parse as RangeParameterViewModel
+            // so both agree.
+            str = str.Replace(",", ".");
+            if (!double.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out var val) || val > maximum || val < minimum)
             {
                 return false;
             }

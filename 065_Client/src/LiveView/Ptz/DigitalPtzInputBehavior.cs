@@ -221,11 +221,16 @@ namespace Client.LiveView.Ptz
         }
 
         /// <summary>
-        /// This has no isInitialized guard, so a change to IsSelected before Initialize
-        /// dereferences null handlers.
+        /// This is guarded by isInitialized, so a change to IsSelected before Initialize
+        /// is applied when Initialize reevaluates the handler enables.
         /// </summary>
         private void OnIsSelectedChanged()
         {
+            if (!isInitialized)
+            {
+                return;
+            }
+
             digitalPtzHotkeyHandler.IsEnabled = IsViewEnabled && IsEnabled && IsSelected;
             digitalPtzJoystickHandler.IsEnabled = IsViewEnabled && IsEnabled && IsSelected;
         }

@@ -77,6 +77,7 @@ namespace Client.LiveView.Ptz.Private
             }
 
             activeTouchDevices.Remove(e.TouchDevice.Id);
+            associatedObject.ReleaseTouchCapture(e.TouchDevice);
 
             if (isDragging || isZooming)
             {
@@ -112,6 +113,7 @@ namespace Client.LiveView.Ptz.Private
             }
 
             activeTouchDevices[e.TouchDevice.Id] = e.TouchDevice;
+            associatedObject.CaptureTouch(e.TouchDevice);
 
             if (activeTouchDevices.Count == 1)
             {

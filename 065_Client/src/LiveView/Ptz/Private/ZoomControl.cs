@@ -290,10 +290,10 @@ namespace Client.LiveView.Ptz.Private
             // on both axes.
             matrix.M22 = LimitZoom(matrix.M11);
 
-            // The cumulative translation, not the delta, is added on every accepted event.
+            // The delta translation is added on every accepted event.
             matrix.Translate(
-                e.CumulativeManipulation.Translation.X,
-                e.CumulativeManipulation.Translation.Y);
+                e.DeltaManipulation.Translation.X,
+                e.DeltaManipulation.Translation.Y);
 
             // Limit the offsets so that we don't pan outside the image content
             matrix.OffsetX = LimitOffset(

@@ -219,7 +219,7 @@ namespace Client.LiveView.Views.Data
 		internal string GetUniqueViewFrameName(string proposedName)
 		{
 			// The new name must differ from the names of the views directly in this container.
-			var allNames = LayoutItems.Select(item => item.ViewFrame.Name);
+			var allNames = LayoutItems.Where(item => item.ViewFrame != null).Select(item => item.ViewFrame.Name);
 			return allNames.GetUniqueNameWithoutParenthesis(proposedName);
 		}
 
@@ -263,7 +263,8 @@ namespace Client.LiveView.Views.Data
 				else if (currentLayoutItem.GetType() != newLayoutItem.GetType())
 				{
 					Log.Warn("Updating layout item of different type but same id!!!");
-					LayoutItems[newLayoutItem.Id.Value] = newLayoutItem;
+					// The old item stays in itemsCopy, so the loop below marks it removed.
+					LayoutItems[LayoutItems.IndexOf(currentLayoutItem)] = (LayoutItem)newLayoutItem.Clone();
 				}
 				else
 				{
@@ -302,7 +303,7 @@ namespace Client.LiveView.Views.Data
 				}
 				if (viewFrame is ContainerViewFrame)
 				{
-					list = ((ContainerViewFrame)item.ViewFrame).GetAllGridCameraLayoutItems(list);
+					list = ((ContainerViewFrame)item.ViewFrame).GetAllCameraLayoutItems(list);
 				}
 			}
 

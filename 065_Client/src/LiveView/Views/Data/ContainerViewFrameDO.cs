@@ -272,9 +272,9 @@ namespace Client.LiveView.Views.Data
                 else if (layoutItem.GetType() != newLayoutItem.GetType())
                 {
                     Log.Warn("Updating layout item of different type but same id!!!");
-                    // This replaces by list position using the item's id as the index, and the old
-                    // item is not taken off the removal list.
-                    this.LayoutItems[newLayoutItem.Id.Value] = newLayoutItem;
+                    // This replaces the old item at its own list position; it stays on the removal
+                    // list, so the loop below marks it removed.
+                    this.LayoutItems[this.LayoutItems.IndexOf(layoutItem)] = newLayoutItem;
                 }
                 else
                 {

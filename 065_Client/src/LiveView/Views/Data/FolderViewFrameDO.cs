@@ -46,8 +46,8 @@ namespace Client.LiveView.Views.Data
         /// <returns> List of <see cref="ViewGroupItem"/> </returns>
         public IList<ViewGroupItem> GetPublicViewGroupItems()
         {
-            // Filters the flattened list from GetAllViewGroupItems, so only direct children of
-            // this folder are considered, each once.
+            // Filters the flattened list from GetAllViewGroupItems, so items in nested folders
+            // are considered too.
             List<ViewGroupItem> viewGroups = new List<ViewGroupItem>(this.GetAllViewGroupItems());
             return viewGroups.FindAll(item => item.IsPrivate == false);
         }
@@ -60,8 +60,7 @@ namespace Client.LiveView.Views.Data
         {
             IList<ViewGroupItem> retval = new List<ViewGroupItem>();
 
-            // Only the immediate layout items are added; AddViews does not descend into nested
-            // folders or grids.
+            // AddViews descends into nested folders, but not into grids.
             AddViews(this.LayoutItems, retval);
 
             return retval;
@@ -197,6 +196,12 @@ namespace Client.LiveView.Views.Data
                 // Throws if a child has no Id yet, because Id.Value is read, or if it has no view
                 // frame.
                 viewItems.Add(new ViewGroupItem() { Id = childItem.Id.Value, Name = childItem.ViewFrameDO.Name, IsPrivate = childItem.ViewFrameDO.IsPrivate });
+
+                FolderViewFrameDO childFolder = childItem.ViewFrameDO as FolderViewFrameDO;
+                if (childFolder != null)
+                {
+                    AddViews(childFolder.LayoutItems, viewItems);
+                }
             }
         }
 

@@ -124,9 +124,9 @@ namespace Client.LiveView.Views.Data
                     return 0;
                 }
 
-                // Width, not Height, is compared with GridHelper.Rows here, and Height is returned
+                // Height is compared with GridHelper.Rows here, and Height is returned
                 // when they match.
-                if (this.Width == GridHelper.Rows)
+                if (this.Height == GridHelper.Rows)
                 {
                     return this.Height;
                 }

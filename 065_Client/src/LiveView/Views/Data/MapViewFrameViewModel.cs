@@ -106,6 +106,7 @@ public class MapViewFrameViewModel : ViewFrameViewModel
     {
         base.OnUnloaded();
 
+        this.Buttons.ToList().ForEach(button => button.UnsubscribeToStateChanges());
         this.Buttons.Clear();
 
         // Configuration change subscriptions are removed unconditionally, while the map binding
@@ -131,7 +132,6 @@ public class MapViewFrameViewModel : ViewFrameViewModel
             // First throws when a configured button has no binding for this map, which aborts
             // loading of all remaining buttons.
             buttonMapItemControlViewModel.SetButtonPositionInMap(buttonMapBindings.First(binding => binding.ButtonConfigurationId == button.Id));
-            buttonMapItemControlViewModel.SubscribeToStateChanges();
             this.Buttons.Add(buttonMapItemControlViewModel);
         }
 
@@ -140,9 +140,8 @@ public class MapViewFrameViewModel : ViewFrameViewModel
         this.buttonSubscriptionService.SubscribeConfigurationChange(this, this.OnButtonConfigurationChanged, this.serverId);
         this.buttonSubscriptionService.SubscribeMapBindingChange(this, this.ViewFrame.Id.Value, this.HandleButtonAssociationChanged, this.serverId);
 
-        // These items are created from the configurations again and only subscribed to state
-        // changes; they are never added to Buttons.
-        buttonConfigurations.Select(b => this.buttonMapItemProvider(b)).ToList().ForEach(AddMapItems);
+        // The items loaded into Buttons are subscribed to state changes here.
+        this.Buttons.ToList().ForEach(AddMapItems);
     }
 
     private async Task LoadMapImageAsync()

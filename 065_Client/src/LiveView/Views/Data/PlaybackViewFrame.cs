@@ -261,10 +261,15 @@ namespace Client.LiveView.Views.Data
         /// <returns>True if any value has been updated</returns>
         protected override bool UpdateObject(DatabaseModel model)
         {
-            // Volume, CameraId, zoom and selection are not copied; only the muted state and the
-            // recordings are copied, and the recordings object is shared by reference.
+            // Selection is not copied, and the recordings object is shared by reference.
             var playbackViewFrame = (PlaybackViewFrame)model;
             var changed = base.UpdateObject(playbackViewFrame);
+            CameraId = playbackViewFrame.CameraId;
+            Volume = playbackViewFrame.Volume;
+            ZoomFactor = playbackViewFrame.ZoomFactor;
+            IsZoomedIn = playbackViewFrame.IsZoomedIn;
+            TiltOrientation = playbackViewFrame.TiltOrientation;
+            Clock = playbackViewFrame.Clock;
             // IsMuted is copied after base.UpdateObject and does not count toward the changed
             // flag.
             IsMuted = playbackViewFrame.IsMuted;

@@ -151,7 +151,7 @@ namespace Client.LiveView.Views.Data
         {
             // A frame with no id has not been stored yet, so it never matches another frame, not
             // even itself.
-            if (this.Id == null)
+            if (this.Id == null || viewFrame == null)
             {
                 return false;
             }

@@ -63,6 +63,7 @@ namespace Client.LiveView.Views.Data
                     {
                         Log.Warn("Updating view frames of different type but same id!!!");
                         this[viewFrameDO.Id.Value] = viewFrameDO;
+                        framesToBeRemoved.Remove(backendFrame);
                     }
                     else
                     {
@@ -86,7 +87,7 @@ namespace Client.LiveView.Views.Data
             foreach (ViewFrameDO viewFrameDO in framesToBeRemoved)
             {
                 // Removal works on the snapshot taken at the start, so this dictionary can be
-                // modified while the loop runs. Frames matched by id of the same type were taken
+                // modified while the loop runs. Frames matched by id were taken
                 // out of that snapshot.
                 Remove(viewFrameDO.Id.Value);
             }

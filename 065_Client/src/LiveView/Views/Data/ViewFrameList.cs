@@ -67,10 +67,10 @@ namespace Client.LiveView.Views.Data
                     if (viewFrame.GetType() != myFrame.GetType())
                     {
                         Log.Warn("Updating view frames of different type but same id!!!");
-                        // A frame with a different type replaces the old one, but the old frame
-                        // stays in the removal list, so the Remove below then deletes this key,
-                        // including the new frame.
+                        // A frame with a different type replaces the old one, and the old frame
+                        // is taken out of the removal list so this key is kept.
                         this[viewFrame.Id.Value] = viewFrame;
+                        list.Remove(myFrame);
                     }
                     else
                     {

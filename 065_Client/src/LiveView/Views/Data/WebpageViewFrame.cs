@@ -93,6 +93,7 @@ namespace Client.LiveView.Views.Data
             WebpageViewFrame webpageViewFrame = (WebpageViewFrame)model;
             var changed = base.UpdateObject(webpageViewFrame);
 
+            changed |= Uri != webpageViewFrame.Uri;
             Uri = webpageViewFrame.Uri;
 
             return changed;

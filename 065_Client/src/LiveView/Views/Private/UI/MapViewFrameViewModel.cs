@@ -79,6 +79,7 @@ namespace Client.LiveView.Views.Private.UI
         public override void OnUnloaded()
         {
             base.OnUnloaded();
+            Buttons.ToList().ForEach(button => button.UnsubscribeToStateChanges());
             Buttons.Clear();
             // Both subscriptions are keyed by this instance and the captured server id, so they
             // must match the ones made in LoadButtons.
@@ -96,7 +97,6 @@ namespace Client.LiveView.Views.Private.UI
                 // Every button returned here must have a binding in the binding list; First throws
                 // if one is missing.
                 buttonMapItem.SetButtonPositionInMap(buttonMapBindingList.First(binding => binding.ButtonConfigurationId == button.Id));
-                buttonMapItem.SubscribeToStateChanges();
                 Buttons.Add(buttonMapItem);
             }
 
@@ -106,12 +106,12 @@ namespace Client.LiveView.Views.Private.UI
             buttonSubscriptionService.SubscribeMapBindingChange(this, ViewFrame.Id.Value,
                 HandleButtonAssociationChanged, serverId);
 
-            // These are new items from the provider that are never added to Buttons; only their
-            // state subscription is started.
-            buttonList.Select(
+            // These are the items already added to Buttons; only their state subscription is
+            // started here.
+            Buttons.Select(
                 b =>
                 {
-                    var newButton = buttonMapItemProvider(b);
+                    var newButton = b;
                     return newButton;
                 }).ToList().ForEach(AddMapItems);
         }

@@ -71,14 +71,17 @@ namespace Client.LiveView.Views.Private.UI
         #region Properties (1)
 
         /// <summary>
-        /// The values are summed without taking syncRoot. A read that runs at the same moment as a
-        /// write from another thread is not covered by the lock.
+        /// The values are summed while holding syncRoot, so a read does not overlap a write from
+        /// another thread.
         /// </summary>
         public int StreamCount
         {
             get
             {
-                return streamCounterDictionary.Values.Sum();
+                lock (syncRoot)
+                {
+                    return streamCounterDictionary.Values.Sum();
+                }
             }
         }
 

@@ -30,6 +30,7 @@ namespace Client.LiveView.Views.Private.UI
         private TimeSpan dwellTime;
         private IMonitorService monitorService;
         private bool wasPausedBeforeMinimize;
+        private bool stoppedByMinimize;
         private SalvoViewFrameViewModel salvoViewFrameViewModel;
 
         /// <summary>
@@ -129,8 +130,7 @@ namespace Client.LiveView.Views.Private.UI
                                     DependencyProperty.Register("PlayState", typeof(ViewFramePlayState), typeof(SalvoViewFrameControl), new PropertyMetadata(PlayStateChanged));
 
         /// <summary>
-        /// True after StopTimer runs. Navigation and window restore use it to decide whether to
-        /// restart the timer.
+        /// True after StopTimer runs. Navigation uses it to decide whether to restart the timer.
         /// </summary>
         public bool IsStreamingPaused { get; set; }
 
@@ -274,11 +274,10 @@ namespace Client.LiveView.Views.Private.UI
 
             if (this.SalvoBuffer != null)
             {
-                // SalvoBuffer.CurrentItem can be null on an empty buffer. This read happens only
-                // after NextItem, which does nothing on an empty buffer.
+                // SalvoBuffer.CurrentItem can be null on an empty buffer.
                 var viewModel = this.SalvoBuffer.CurrentItem;
 
-                if (viewModel.ViewFrame == null)
+                if (viewModel != null && viewModel.ViewFrame == null)
                 {
                     Viewbox.Visibility = Visibility.Visible;
                 }
@@ -437,12 +436,15 @@ namespace Client.LiveView.Views.Private.UI
                 // minimised. Only a salvo not shown there is stopped.
                 if (!allLayoutItems.Contains(this.salvoViewFrameViewModel.LayoutItem))
                 {
+                    this.stoppedByMinimize = !IsStreamingPaused;
                     NewPlayState(ViewFramePlayState.Stopped);
                     return;
                 }
             }
-            else if (IsStreamingPaused)
+            else if (this.stoppedByMinimize)
             {
+                this.stoppedByMinimize = false;
+
                 // Playing sets IsPaused to false. The line after it restores the operator's hold
                 // state from before the minimise.
                 NewPlayState(ViewFramePlayState.Playing);
@@ -487,6 +489,7 @@ namespace Client.LiveView.Views.Private.UI
 
             this.SalvoBuffer.PreviousItem();
             SetSwitchTimer();
+            SetStatusText();
         }
 
         private void ButtonNext_Clicked(object sender, RoutedEventArgs e)
@@ -498,6 +501,7 @@ namespace Client.LiveView.Views.Private.UI
 
             this.SalvoBuffer.NextItem();
             SetSwitchTimer();
+            SetStatusText();
         }
 
         private void ListBoxItem_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)

@@ -242,7 +242,11 @@ namespace Client.LiveView.Views.Private.UI.Sequence
                         if (TimeRemaining > TimeSpan.Zero)
                             TimeRemaining -= refreshTime;
                         else
-                            ChangeCurrentPage(true);
+                            dispatcherService.DispatchOnUIThread(() =>
+                            {
+                                if (!ct.IsCancellationRequested)
+                                    ChangeCurrentPage(true);
+                            });
 
                         // Waits for the UI thread to drain at background priority, so ticks cannot
                         // run ahead of a busy UI.
@@ -322,7 +326,11 @@ namespace Client.LiveView.Views.Private.UI.Sequence
                     Task.Run(async () =>
                     {
                         await Task.Delay(500);
-                        previousPage.PlayState = ViewFramePlayState.Stopped;
+                        dispatcherService.DispatchOnUIThread(() =>
+                        {
+                            if (previousPage != CurrentPage && previousPage != NextPage)
+                                previousPage.PlayState = ViewFramePlayState.Stopped;
+                        });
                     }).FailOnFaulted();
                 }
 

@@ -150,6 +150,7 @@ namespace Client.LiveView.Views.Private.UI
 
 				Browser.IsBrowserInitializedChanged -= OnIsBrowserInitializedChanged;
 
+				webBrowserGrid.Children.Remove(Browser);
 				Browser?.Dispose();
 				Browser = null;
 			}
@@ -209,7 +210,7 @@ namespace Client.LiveView.Views.Private.UI
 			// still counts as being home.
 			if (Browser?.Address == null || WebpageViewFrame == null) return;
 			var current = new Uri(Browser.Address);
-			var home = new Uri(WebpageViewFrame.Uri);
+			if (!Uri.TryCreate(WebpageViewFrame.Uri, UriKind.Absolute, out var home)) return;
 			e.CanExecute = Uri.Compare(
 				current, home,
 				UriComponents.Path | UriComponents.Query | UriComponents.NormalizedHost,

@@ -170,9 +170,9 @@ namespace Client.LiveView.Views.UI
           return this;
         }
 
-        // Select yields null for children without a selection, so FirstOrDefault returns the first
-        // child result and can be null even when a later child holds the selection.
-        return Children.Select(child => child.SelectedViewFrameViewModel).FirstOrDefault();
+        // Select yields null for children without a selection, so the first non-null child result
+        // is returned.
+        return Children.Select(child => child.SelectedViewFrameViewModel).FirstOrDefault(selected => selected != null);
       }
     }
 
@@ -444,9 +444,8 @@ namespace Client.LiveView.Views.UI
         return (TViewFrameViewModel)(object)this;
       }
 
-      // Returns the matching child itself, not the descendant found inside it; the cast throws if
-      // that child is not of the requested type.
-      var result = this.Children.FirstOrDefault(child => child.FirstOrDefaultType<TViewFrameViewModel>() != null);
+      // Returns the first matching descendant found inside the children.
+      var result = this.Children.Select(child => child.FirstOrDefaultType<TViewFrameViewModel>()).FirstOrDefault(match => match != null);
 
       return (TViewFrameViewModel)(object)result;
     }

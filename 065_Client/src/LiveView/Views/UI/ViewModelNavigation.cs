@@ -97,9 +97,8 @@ namespace Client.LiveView.Views.UI
           return;
         }
 
-        // Add throws if the frame already has a stored entry, so a second refresh before the first
-        // completes fails here.
-        DataContextStore.Add(frame, pageControl.DataContext);
+        // Replaces any entry left by an earlier refresh that did not complete.
+        DataContextStore[frame] = pageControl.DataContext;
       }
     }
 
@@ -123,6 +122,7 @@ namespace Client.LiveView.Views.UI
       if (e.ExtraData != null)
       {
         page.DataContext = e.ExtraData;
+        DataContextStore.Remove(frame);
         return;
       }
 
@@ -131,6 +131,7 @@ namespace Client.LiveView.Views.UI
       if (page.DataContext != null)
       {
         SetContentViewModel(frame, page.DataContext);
+        DataContextStore.Remove(frame);
         return;
       }
 
@@ -162,7 +163,7 @@ namespace Client.LiveView.Views.UI
       var uri = GetViewUri(dependencyObject);
       // A fresh GUID query makes every URI distinct, so the frame always creates a new page
       // instead of treating the request as navigation to the current page.
-      var uriWithUniqueQuery = new Uri($"{uri}?{Guid.NewGuid()}");
+      var uriWithUniqueQuery = new Uri($"{uri}?{Guid.NewGuid()}", UriKind.RelativeOrAbsolute);
       frame.Navigate(uriWithUniqueQuery, e.NewValue);
     }
   }

@@ -368,7 +368,7 @@ namespace Client.LiveView.Views.UI
         #endregion
         private void ViewCacheFlushPerformed(object sender, EventArgs e)
         {
-            ViewModel.Refresh();
+            ViewModel?.Refresh();
         }
 
         #region Subscription to ViewCache

@@ -66,7 +66,7 @@ namespace Client.LiveView.WorkspaceLiveView.DoorStation.Private
                 {
                     var speakState = new SpeakState(audioTransmitCancellationTokenSource, isIncomingCall, viewFrameId);
                     // A second start for the same device overwrites the entry. The first call's
-                    // finally block then removes the newer state.
+                    // finally block then leaves the newer state in place.
                     this.speakStates[speakerDeviceId] = speakState;
 
                     Action onStartedAction = () =>
@@ -106,7 +106,12 @@ namespace Client.LiveView.WorkspaceLiveView.DoorStation.Private
                 }
                 finally
                 {
-                    this.speakStates.Remove(speakerDeviceId);
+                    SpeakState currentSpeakState;
+                    if (this.speakStates.TryGetValue(speakerDeviceId, out currentSpeakState)
+                        && currentSpeakState.AudioTransmitCancellationTokenSource == audioTransmitCancellationTokenSource)
+                    {
+                        this.speakStates.Remove(speakerDeviceId);
+                    }
                 }
             }
         }

@@ -555,7 +555,7 @@ namespace Client.LiveView.WorkspaceLiveView.Monitor
             // to subscribe to its events.
             window.DataContext = monitorWindowViewModel;
             AddToMonitorWindowList(window);
-            Navigate(monitorWindowViewModel, ActiveScreen, layoutItem);
+            Navigate(monitorWindowViewModel, monitorWindowViewModel.Screen, layoutItem);
             monitorViewService.Show(window, monitorWindowViewModel.Screen);
         }
 

@@ -95,7 +95,7 @@ namespace Client.LiveView.WorkspaceLiveView.Private
                 return false;
             }
 
-            if (obj.GetHashCode() != GetHashCode())
+            if ((GridCoordinates)obj != this)
             {
                 return false;
             }

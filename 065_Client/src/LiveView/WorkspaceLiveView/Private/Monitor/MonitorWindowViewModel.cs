@@ -191,7 +191,13 @@ namespace Client.LiveView.WorkspaceLiveView.Private.Monitor
         /// </summary>
         public void NavigateToNextCamera()
         {
-            ViewFrame viewFrame = CurrentViewPageViewModel.ViewFrameViewModel.ViewFrame;
+            ViewFrame viewFrame = CurrentViewPageViewModel.ViewFrameViewModel != null ? CurrentViewPageViewModel.ViewFrameViewModel.ViewFrame : null;
+            if (viewFrame == null)
+            {
+                // Nothing shown yet: ServerId is empty, which has no camera cache to step through.
+                return;
+            }
+
             var cameraCache = cacheService.GetCache<ICameraCache>(ServerId);
 
             if (viewFrame != null)
@@ -228,7 +234,13 @@ namespace Client.LiveView.WorkspaceLiveView.Private.Monitor
         /// </summary>
         public void NavigateToPreviousCamera()
         {
-            ViewFrame viewFrame = CurrentViewPageViewModel.ViewFrameViewModel.ViewFrame;
+            ViewFrame viewFrame = CurrentViewPageViewModel.ViewFrameViewModel != null ? CurrentViewPageViewModel.ViewFrameViewModel.ViewFrame : null;
+            if (viewFrame == null)
+            {
+                // Nothing shown yet: ServerId is empty, which has no camera cache to step through.
+                return;
+            }
+
             var cameraCache = cacheService.GetCache<ICameraCache>(ServerId);
 
             if (viewFrame != null)

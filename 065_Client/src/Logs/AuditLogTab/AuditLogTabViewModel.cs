@@ -113,6 +113,8 @@ namespace Client.Logs.AuditLogTab
             this.auditLogService.SearchResultReset += this.OnSearchResultResetFromService;
             this.auditLogService.SearchResults += this.OnSearchResults;
 
+            this.IsInLiveLogsMode = this.LogSearchViewModel.IsInLiveLogsMode;
+
             this.dispatcherService.DispatchOnUIThread(() =>
             {
                 // Replaces the list rather than filling it, since entries that arrived while the

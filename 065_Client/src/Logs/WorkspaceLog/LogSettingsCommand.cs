@@ -74,7 +74,7 @@ namespace Client.Logs.WorkspaceLog
             var logSettings = await deleteLogInterval.GetAsync(owner, serverId());
             // The server id function is called again here and below, so a server switch during the
             // fetch could mix servers.
-            var serverName = serverInformationService.TryGetServerInformation(serverId()).Name;
+            var serverName = serverInformationService.TryGetServerInformation(serverId())?.Name;
             if (logSettings != null)
             {
                 var logSettingDialog = new LogSettingDialog(serverId())

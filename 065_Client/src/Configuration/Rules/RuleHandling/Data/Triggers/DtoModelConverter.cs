@@ -252,11 +252,11 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
         // ToDto and To are deliberately different, due to the port that doesn't exist currently
         internal static IOTriggerDto ConvertToIOTriggerDto(IOTriggerModel trigger)
         {
-            // PortId comes from the resolved Port, not from the model's own PortId. A model whose
-            // Port is still null therefore sends a null PortId even when PortId was set.
+            // PortId comes from the resolved Port. A model whose Port is still null sends its own
+            // stored PortId.
             return new IOTriggerDto(trigger.Id, trigger.Version)
             {
-                PortId = trigger.Port?.Id,
+                PortId = trigger.Port?.Id ?? trigger.PortId,
                 TriggerState = (WindowsClientApi.DeviceHandling.IO.IOStateDto)trigger.TriggerState,
                 Hysteresis = trigger.Hysteresis,
             };

@@ -84,10 +84,10 @@ namespace Client.LiveView.Views.Data
             }
 
             WebpageViewFrameDO webpageViewFrame = (WebpageViewFrameDO)dependencyObject;
-            // The returned flag comes from the base update alone. A changed Uri does not set it.
             bool isModified = base.UpdateObject(webpageViewFrame);
 
-            // The address is copied as it is, including null.
+            // The address is copied as it is, including null; a changed address counts as a change.
+            isModified |= Uri != webpageViewFrame.Uri;
             Uri = webpageViewFrame.Uri;
             return isModified;
         }

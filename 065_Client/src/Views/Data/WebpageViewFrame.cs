@@ -122,6 +122,7 @@ public class WebpageViewFrame : ViewFrame
         var viewFrame = (WebpageViewFrame) model;
         var result = base.UpdateObject(viewFrame, parameter);
 
+        result |= Uri != viewFrame.Uri;
         Uri = viewFrame.Uri;
         WebPageId = viewFrame.WebPageId;
         ProductionStatus = viewFrame.ProductionStatus;

@@ -125,6 +125,7 @@ public class ServerTelemetryViewModel : ViewModelBase
             await Task.WhenAll(telemetrySettingsTask, internetAccessSettingsTask);
             // Awaiting a task that has already completed just yields its result.
             TelemetrySettingsDto telemetrySettings = await telemetrySettingsTask;
+            this.lastKnownShareAnonymousDataStatus = Private.Converter.ToTriStateBoolean(telemetrySettings.MayShareAnonymousData);
             this.MayShareAnonymousData = telemetrySettings.MayShareAnonymousData;
             this.IsInternetAccessAllowed = await internetAccessSettingsTask;
         }

@@ -81,6 +81,11 @@ namespace Client.Configuration.Server.General.Acs
         public async Task UpdateAdvancedServerSettingsAsync(ServerId serverId, CancellationToken ct)
         {
             this.selectedServerId = serverId;
+            // Rows from the previous server are dropped, so a failed or cancelled fetch cannot
+            // leave them shown under the new server.
+            this.SelectedModifiedSettings.Clear();
+            this.ModifiedSettings.Clear();
+            this.HaveSettingsBeenModified = false;
             await this.UpdateServerSettingsListAsync(ct);
         }
 

@@ -110,7 +110,7 @@ namespace Client.Configuration.ConnectedServices.PribeVoUpdate.Private
 
             var serverWithCameraPermissions = serverInformationService.GetAllConnectionStates()
                 .Where(s => s.Value == ServerConnectionState.Connected)
-                .Any(s => cacheService.GetCache<IUserPermissionCache>(s.Key).Permissions.CanManageSystem);
+                .Any(s => cacheService.TryGetCache<IUserPermissionCache>(s.Key)?.Permissions?.CanManageSystem == true);
 
             SystemUpdateAvailable = systemUpdateCheckService.UpdateAvailable && serverWithCameraPermissions;
         }

@@ -119,6 +119,11 @@ namespace Client.Configuration.Server.UserPermission.Private.Edit
             }
 
             this.privileges.WriteAccess.Value = hasWriteAccess;
+            if (hasWriteAccess)
+            {
+                this.privileges.ReadAccess.Value = true;
+            }
+
             if (shouldNotifySelected && this.IsSelected)
             {
                 foreach (var entry in this.selectedIO())

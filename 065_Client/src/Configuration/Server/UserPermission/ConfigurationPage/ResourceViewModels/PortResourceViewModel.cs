@@ -141,6 +141,10 @@ namespace Client.Configuration.Server.UserPermission.ConfigurationPage.ResourceV
             if (this.privileges.IsOutput)
             {
                 this.privileges.WriteAccess.Value = hasWriteAccess;
+                if (hasWriteAccess)
+                {
+                    this.privileges.ReadAccess.Value = true;
+                }
 
                 if (shouldNotifySelected && this.IsSelected)
                 {
@@ -163,8 +167,8 @@ namespace Client.Configuration.Server.UserPermission.ConfigurationPage.ResourceV
         {
             this.privileges.ReadAccess.Value = hasReadAccess;
 
-            // Write without read is never kept: revoking read also revokes write, while granting
-            // read leaves write as it was.
+            // Write without read is never kept: revoking read also revokes write, granting write
+            // grants read, while granting read leaves write as it was.
             if (!hasReadAccess)
             {
                 this.SetHasWriteAccess(false, false);

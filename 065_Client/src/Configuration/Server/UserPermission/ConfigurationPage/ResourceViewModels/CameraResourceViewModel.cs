@@ -176,6 +176,7 @@ namespace Client.Configuration.Server.UserPermission.ConfigurationPage.ResourceV
                 return;
             }
 
+            var hadPtzAccess = this.HasPtzAccess;
             this.privileges.Ptz.Value = hasPtzAccess;
             // Granting a dependent right switches video on. Granting video never calls back here,
             // so there is no loop.
@@ -184,9 +185,12 @@ namespace Client.Configuration.Server.UserPermission.ConfigurationPage.ResourceV
                 this.SetHasVideoAccess(true, false);
             }
 
-            // Any PTZ change resets the priority to 0. This includes a full-access change or loss
-            // of video, even after a Monitor level of 1.
-            this.PriorityLevel = 0;
+            // A PTZ change resets the priority to 0, also through a full-access change or loss of
+            // video, even after a Monitor level of 1; setting PTZ to its current value keeps it.
+            if (hadPtzAccess != hasPtzAccess)
+            {
+                this.PriorityLevel = 0;
+            }
 
             this.PropagateToSelected(camera => camera.SetHasPtzAccess(hasPtzAccess, false), shouldNotifySelected);
         }

@@ -322,7 +322,7 @@ namespace Client.Configuration.Server.UserPermission.Private.Add
             Log.Warn("All results received but domain error was found");
             // Unescaped so escape sequences in the resource text, such as line breaks, show in the
             // message box.
-            string messageBoxText = Regex.Unescape(string.Format(CultureInfo.CurrentCulture, Resources.UserManagement_Failed_DomainSearch, activeDirectoryDtoException.Message));
+            string messageBoxText = string.Format(CultureInfo.CurrentCulture, Regex.Unescape(Resources.UserManagement_Failed_DomainSearch), activeDirectoryDtoException.Message);
             // The message box is opened on the UI thread because this code may run after an await.
             dispatcherService.DispatchOnUIThread(() =>
             {

@@ -152,9 +152,16 @@ namespace Client.Configuration.Discovery.Private.AddDevices
                     new SingleStreamDiscoveryRequestDto(serverId, AddressInformation.Address, AddressInformation.Port, AddressInformation.Username, AddressInformation.Password), ct);
             }, UserInteractionTelemetryResources.VerifyingAddress);
 
-            // A null result or an empty device list returns true. The Any() check also keeps
-            // TryGetErrorMessage from calling First() on an empty list.
-            if (streamResult != null && streamResult.DiscoveredDevices.Any() && TryGetErrorMessage(streamResult, out var errorMessage))
+            // A null result (cancelled, or the failure already shown by the progress) returns false.
+            if (streamResult == null)
+            {
+                return false;
+            }
+
+            // An empty device list, or one that yields an error message, shows the box and returns
+            // false. The Any() check also keeps TryGetErrorMessage from calling First() on an empty list.
+            string errorMessage = Resources.AddManually_Failed;
+            if (!streamResult.DiscoveredDevices.Any() || TryGetErrorMessage(streamResult, out errorMessage))
             {
                 viewService.ShowMessageBoxWithTelemetry(this, errorMessage, Resources.ManualDiscovery_WindowTitle, MessageBoxButton.OK,
                     MessageBoxImage.Information, UserInteractionTelemetryResources.FailedToVerifyAddress);

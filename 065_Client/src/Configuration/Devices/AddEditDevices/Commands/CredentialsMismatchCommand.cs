@@ -18,9 +18,8 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
 
         public override bool CanExecute(object parameter)
         {
-            // The parameter must be a DeviceViewModel; any other type or null throws instead of
-            // returning false.
-            return ((DeviceViewModel)parameter).NetworkStatus == NetworkStatus.CredentialsMismatch;
+            // The parameter must be a DeviceViewModel; any other type or null returns false.
+            return parameter is DeviceViewModel && ((DeviceViewModel)parameter).NetworkStatus == NetworkStatus.CredentialsMismatch;
         }
 
         public override void Execute(object parameter)

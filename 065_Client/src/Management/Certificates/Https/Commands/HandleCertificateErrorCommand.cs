@@ -134,7 +134,7 @@ namespace Client.Management.Certificates.Https.Commands
                     model.AddErrorMessage<Exception>(Properties.Resources.GetCertificate_Failed);
 
                     HttpsCertificateDto dto = await certificateFacade.GetCertificateAsync(deviceId, ct);
-                    return new X509Certificate(dto.RawCertificate);
+                    return dto == null ? null : new X509Certificate(dto.RawCertificate);
                 });
         }
 
@@ -156,7 +156,7 @@ namespace Client.Management.Certificates.Https.Commands
                     model.AddErrorMessage<Exception>(Properties.Resources.GetCertificate_Failed);
 
                     HttpsCertificateDto dto = await certificateFacade.GetUnknownCertificateAsync(deviceId, ct);
-                    return new X509Certificate(dto.RawCertificate);
+                    return dto == null ? null : new X509Certificate(dto.RawCertificate);
                 });
         }
     }

@@ -120,7 +120,7 @@ namespace Client.Management.Certificate.Https.Commands
                 model.AddErrorMessage<Exception>(Resources.GetCertificate_Failed);
 
                 HttpsCertificateDto certificateDto = await this.certificateFacade.GetCertificateAsync(deviceId, ct);
-                return new X509Certificate(certificateDto.RawCertificate);
+                return certificateDto == null ? null : new X509Certificate(certificateDto.RawCertificate);
             });
         }
 
@@ -136,7 +136,7 @@ namespace Client.Management.Certificate.Https.Commands
                 model.AddErrorMessage<Exception>(Resources.GetCertificate_Failed);
 
                 HttpsCertificateDto certificateDto = await this.certificateFacade.GetUnknownCertificateAsync(deviceId, ct);
-                return new X509Certificate(certificateDto.RawCertificate);
+                return certificateDto == null ? null : new X509Certificate(certificateDto.RawCertificate);
             });
         }
     }

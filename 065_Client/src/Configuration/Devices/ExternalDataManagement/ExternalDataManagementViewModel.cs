@@ -248,11 +248,14 @@ internal class ExternalDataManagementViewModel : DeviceConfigurationItemBase
             await PopulateExternalDataSourcesViewAsync();
             SelectedItems.Clear();
             // The reload replaces every model instance, so the old reference is swapped for the
-            // matching new one. First throws if the source is no longer in the reloaded list.
-            SelectedItems.Add(
-                ExternalDataSources.First(s =>
+            // matching new one. If the source is no longer in the reloaded list, nothing is selected.
+            var editedSource = ExternalDataSources.FirstOrDefault(s =>
                     s.SourceId == selectedSource.SourceId &&
-                    s.ServerId == selectedSource.ServerId)); // Add updated model back into the SelectedItems
+                    s.ServerId == selectedSource.ServerId);
+            if (editedSource != null)
+            {
+                SelectedItems.Add(editedSource); // Add updated model back into the SelectedItems
+            }
         }
     }
 

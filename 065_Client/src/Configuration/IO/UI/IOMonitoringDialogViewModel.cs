@@ -157,10 +157,15 @@ namespace Client.Configuration.IO.UI
 
                 // Applies an event only if the port's stored revision is not newer than the
                 // event's. For example, a port refreshed at revision 7 ignores a late event with
-                // revision 5. An event with the state the port already has is skipped.
-                if (port is not null && port.State != (IOState)e.State && port.PortDo.Revision <= eventRevision)
+                // revision 5. An applied event's revision is kept, so an older one arriving later
+                // is ignored too.
+                if (port is not null && port.PortDo.Revision <= eventRevision)
                 {
-                    port.State = (IOState)e.State;
+                    port.PortDo.Revision = eventRevision;
+                    if (port.State != (IOState)e.State)
+                    {
+                        port.State = (IOState)e.State;
+                    }
                 }
             });
         }

@@ -156,7 +156,7 @@ namespace Client.Discovery.Private.AddDevices
                 model.AddErrorMessage<Exception>(Properties.Resources.AddManually_Failed);
                 // Cancelling the progress completes the wait as cancelled. Without this, the await
                 // below would hang forever.
-                ct.Register(resultCompletionSource.SetCanceled);
+                ct.Register(() => resultCompletionSource.TrySetCanceled());
 
                 await discoveryFacade.DiscoverDevicesOnAddressAsync(connectionInfo, ct);
 
@@ -201,7 +201,7 @@ namespace Client.Discovery.Private.AddDevices
                 model.Title = Properties.Resources.AddManually_Title;
                 model.Message = Properties.Resources.Device_VerifyCredentials;
                 model.AddErrorMessage<Exception>(Properties.Resources.Device_VerifyCredentials_Failed);
-                ct.Register(resultCompletionSource.SetCanceled);
+                ct.Register(() => resultCompletionSource.TrySetCanceled());
 
                 await discoveryFacade.DiscoverDevicesOnAddressAndCredentialsAsync(connectionInfo, username, password,
                     useDigest, ct);

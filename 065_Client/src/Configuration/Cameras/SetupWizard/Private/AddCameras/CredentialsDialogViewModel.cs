@@ -150,7 +150,8 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.AddCameras
 
             // Cancellation cancels the completion source so the await below ends instead of
             // waiting for a message that will not arrive.
-            ct.Register(taskCompletionSource.SetCanceled);
+            var completionSource = taskCompletionSource;
+            ct.Register(() => completionSource.TrySetCanceled());
 
             await credentialsService.VerifyCredentialsAsync(
                 selectedCamera.Camera,

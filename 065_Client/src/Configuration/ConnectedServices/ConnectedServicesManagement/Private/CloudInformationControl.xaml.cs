@@ -326,6 +326,12 @@ namespace Client.Configuration.ConnectedServices.ConnectedServicesManagement.Pri
 
         private void UpdateSiteRegistrationInformation(SiteRegistrationInformationDto siteRegistrationInformationDto)
         {
+            // A reply for a server that is no longer selected is dropped.
+            if (siteRegistrationInformationDto?.ServerId != selectedServerId)
+            {
+                return;
+            }
+
             // The stored registration is what later cloud service checks and retries read, so it
             // is set before the status refresh starts.
             siteRegistrationInformation = siteRegistrationInformationDto;

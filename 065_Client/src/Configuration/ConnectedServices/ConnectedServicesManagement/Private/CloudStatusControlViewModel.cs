@@ -122,6 +122,10 @@ namespace Client.Configuration.ConnectedServices.ConnectedServicesManagement.Pri
             UpdateIsCloudServiceRunningAsync().CrashOnFaulted();
         }
         private void UpdateSiteRegistrationInformation(SiteRegistrationInformationDto siteRegistrationInformationDto) {
+            // A reply for a server that is no longer selected is dropped.
+            if (siteRegistrationInformationDto?.ServerId != selectedServerId) {
+                return;
+            }
             siteRegistrationInformation = siteRegistrationInformationDto;
             RegistrationStatus = Convert.ToRegistrationStatus(siteRegistrationInformation.RegistrationStatus);
             OrganizationName = siteRegistrationInformation.OrganizationName;

@@ -189,7 +189,12 @@ namespace Client.Configuration.ConnectedServices.HealthMonitoring
 				// Taken from the connection state so a disconnected server opens disabled;
 				// UpdateAsync sets it back to true once it starts a fetch.
 				IsEnabled = this.serverInformationService.IsConnected(selectedServerId);
-				this.ChangeServer(selectedServerId);
+				// The same server as before the unload is refreshed here, because the unload
+				// cancelled its refresh and ChangeServer skips a server that is already set.
+				if (selectedServerId == serverId)
+					this.Update();
+				else
+					this.ChangeServer(selectedServerId);
 			}
 
 			eventMessenger.Subscribe<TelvonexConnectSystemAddedEventArgs>(OnTelvonexConnectSystemAdded);
@@ -405,6 +410,7 @@ namespace Client.Configuration.ConnectedServices.HealthMonitoring
 							Log.Debug("Health monitoring enabled");
 							IsHealthMonitoringEnabled = true;
 							IsChecked = true;
+							IsHealthMonitoringExternallyInstalled = false;
 							// Enabled without a VMS address means registration in the browser has
 							// not been finished.
 							NeedToCompleteActivation = vmsUri == null;

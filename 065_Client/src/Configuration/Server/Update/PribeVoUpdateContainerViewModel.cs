@@ -690,6 +690,7 @@ namespace Client.Configuration.Server.Update
             {
                 Log.Warn("Failed to check new version: {0}", e);
                 SetUnableToCommunicateWithServerError();
+                IsStatusLoading = false;
                 return;
             }
 

@@ -82,22 +82,27 @@ namespace Client.Configuration.SystemTab.Private.Acs
         public override async Task OnLoadedAsync()
         {
             IsLoading = true;
-            // The three loads run concurrently. A fault in any of them propagates from WhenAll and
-            // leaves IsLoading true.
+            // The three loads run concurrently. A fault in any of them propagates from WhenAll;
+            // the handler and IsLoading are still set afterwards.
             IList<Task> settingsTasks = new List<Task>
             {
                 LogSettingsViewModel.LoadSettingsAsync(),
                 MyTelvonexAccountViewModel.LoadSettingsAsync(),
                 UpgradeFirmwareSettingsViewModel.LoadSettingsAsync()
             };
-            await TaskEx.WhenAll(settingsTasks);
+            try
+            {
+                await TaskEx.WhenAll(settingsTasks);
+            }
+            finally
+            {
+                // Every reconnect calls OnLoadedAsync again, so any earlier handler is removed
+                // before subscribing to keep a single handler.
+                serverInformationService.ServerConnectionStateChanged -= ServerInformationServiceOnServerConnectionStateChanged;
+                serverInformationService.ServerConnectionStateChanged += ServerInformationServiceOnServerConnectionStateChanged;
 
-            // Every reconnect calls OnLoadedAsync again, so any earlier handler is removed
-            // before subscribing to keep a single handler.
-            serverInformationService.ServerConnectionStateChanged -= ServerInformationServiceOnServerConnectionStateChanged;
-            serverInformationService.ServerConnectionStateChanged += ServerInformationServiceOnServerConnectionStateChanged;
-
-            IsLoading = false;
+                IsLoading = false;
+            }
         }
 
         public override void OnUnloaded()

@@ -89,22 +89,21 @@ namespace Client.Configuration.SystemTab.Private.Acm
             this.IsLoading = true;
             try
             {
-            IList<Task> tasks = new List<Task>();
-            tasks.Add(this.LogSettingsViewModel.LoadSettingsAsync());
-            tasks.Add(this.RestorePointSettingsViewModel.LoadSettingsAsync());
-            tasks.Add(this.MyTelvonexAccountViewModel.LoadSettingsAsync());
-            tasks.Add(this.UpgradeFirmwareSettingsViewModel.LoadSettingsAsync());
+                IList<Task> tasks = new List<Task>();
+                tasks.Add(this.LogSettingsViewModel.LoadSettingsAsync());
+                tasks.Add(this.RestorePointSettingsViewModel.LoadSettingsAsync());
+                tasks.Add(this.MyTelvonexAccountViewModel.LoadSettingsAsync());
+                tasks.Add(this.UpgradeFirmwareSettingsViewModel.LoadSettingsAsync());
 
-            await Task.WhenAll(tasks);
-
-            // Subscribing only after loading means a reconnect during the first load does not
-            // trigger a second overlapping load.
-            this.serverInformationService.ServerConnectionStateChanged -= this.ServerInformationServiceOnServerConnectionStateChanged;
-            this.serverInformationService.ServerConnectionStateChanged += this.ServerInformationServiceOnServerConnectionStateChanged;
+                await Task.WhenAll(tasks);
             }
             finally
             {
-            this.IsLoading = false;
+                // Subscribing only after loading means a reconnect during the first load does not
+                // trigger a second overlapping load; a failed load still subscribes.
+                this.serverInformationService.ServerConnectionStateChanged -= this.ServerInformationServiceOnServerConnectionStateChanged;
+                this.serverInformationService.ServerConnectionStateChanged += this.ServerInformationServiceOnServerConnectionStateChanged;
+                this.IsLoading = false;
             }
         }
 

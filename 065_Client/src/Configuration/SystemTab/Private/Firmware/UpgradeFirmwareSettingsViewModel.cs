@@ -345,8 +345,10 @@ namespace Client.Configuration.SystemTab.Private.Firmware
             {
                 Log.Warn(exception);
             }
-
-            IsSavingSettings = false;
+            finally
+            {
+                IsSavingSettings = false;
+            }
 
             NotifyAllPropertiesChanged();
         }

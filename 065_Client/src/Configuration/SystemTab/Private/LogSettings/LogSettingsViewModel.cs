@@ -115,7 +115,10 @@ namespace Client.Configuration.SystemTab.Private.LogSettings
             {
                 Log.Warn(e);
             }
-            IsSavingDaysToKeepLogs = false;
+            finally
+            {
+                IsSavingDaysToKeepLogs = false;
+            }
         }
     }
 }

@@ -147,8 +147,8 @@ namespace Client.Configuration.SystemTab.Private.MyTelvonex
                 return;
             }
             
-            // Saving is cleared again after the try/catch, so a CommunicationException does not
-            // leave the UI stuck in the saving state.
+            // Saving is cleared in the finally, so no failure leaves the UI stuck in the saving
+            // state.
             IsSavingMyTelvonexSettings = true;
             var newMyTelvonexSettings = new MyTelvonexAccountDto(
                 ServerId.CurrentOrBroadcast, UserName, SecurePasswordBoxViewModel.Password);
@@ -167,8 +167,10 @@ namespace Client.Configuration.SystemTab.Private.MyTelvonex
             {
                 Log.Warn(e);
             }
-
-            IsSavingMyTelvonexSettings = false;
+            finally
+            {
+                IsSavingMyTelvonexSettings = false;
+            }
         }
 
         private static void BrowseToRegisterMyTelvonex()

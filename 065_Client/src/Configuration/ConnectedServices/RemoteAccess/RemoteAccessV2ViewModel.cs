@@ -135,11 +135,12 @@ namespace Client.Configuration.ConnectedServices.RemoteAccess
         {
             updateCts?.Cancel();
             updateCts = new CancellationTokenSource();
+            var ct = updateCts.Token;
             Task.Run(async () =>
             {
                 try
                 {
-                    await UpdateAsync(updateCts.Token);
+                    await UpdateAsync(ct);
                 }
                 catch (OperationCanceledException)
                 {

@@ -40,9 +40,9 @@ namespace Client.LiveView.OnScreenControl.UI
                 // Commas become dots before parsing with the invariant culture, so both "1.5" and
                 // "1,5" parse as 1.5 whatever the current culture is.
                 string selectedValueString = value.Replace(",", ".");
-                // The remainder tolerance is 0.1: with step 0.5, 1.05 passes (remainder 0.05) but
-                // 1.2 fails (remainder 0.2).
-                CanNavigateToNext = double.TryParse(selectedValueString, NumberStyles.Float, CultureInfo.InvariantCulture, out selectedValue) && selectedValue <= max && selectedValue >= min && (selectedValue % step) <= 0.1;
+                // Counted from the minimum, a value up to 0.1 from a step passes: with minimum 0
+                // and step 0.5, 1.05 and 0.95 pass but 1.2 fails.
+                CanNavigateToNext = double.TryParse(selectedValueString, NumberStyles.Float, CultureInfo.InvariantCulture, out selectedValue) && selectedValue <= max && selectedValue >= min && System.Math.Abs(System.Math.IEEERemainder(selectedValue - min, step)) <= 0.1;
                 ((RangeParameter)Parameter).SelectedValue = selectedValue;
                 Set(value, nameof(SelectedValue));
             }

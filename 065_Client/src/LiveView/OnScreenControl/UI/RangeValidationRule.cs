@@ -37,9 +37,9 @@ namespace Client.LiveView.OnScreenControl.UI
                 return false;
             }
 
-            // Passes when the remainder against the step is at most 0.1, the same tolerance as the
-            // view model.
-            return !((val % stepSize) > 0.1);
+            // Passes when the value, counted from the minimum, is at most 0.1 from a step, the same
+            // tolerance as the view model.
+            return System.Math.Abs(System.Math.IEEERemainder(val - minimum, stepSize)) <= 0.1;
         }
     }
 }

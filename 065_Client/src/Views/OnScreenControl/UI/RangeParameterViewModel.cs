@@ -45,11 +45,12 @@ namespace Client.Views.OnScreenControl.UI
             get => Get<string>();
             set
             {
-                // This mirrors RangeValidationRule. A remainder up to 0.1 counts as on-step; for
-                // example 10.05 with step 5 passes and 12 does not. The text is parsed with
+                // This mirrors RangeValidationRule. Counted from the minimum, a value up to 0.1 from
+                // a step counts as on-step; for example 10.05 and 9.95 with minimum 0 and step 5
+                // pass and 12 does not. The text is parsed with
                 // invariant culture, so "1,5" does not parse as 1.5.
                 CanNavigateToNext = double.TryParse(value, NumberStyles.Number, CultureInfo.InvariantCulture, out selectedValue) 
-                                    && selectedValue <= max && selectedValue >= min && selectedValue % step <= 0.1;
+                                    && selectedValue <= max && selectedValue >= min && System.Math.Abs(System.Math.IEEERemainder(selectedValue - min, step)) <= 0.1;
                 ((RangeParameter)Parameter).SelectedValue = selectedValue;
                 Set(value);
             }

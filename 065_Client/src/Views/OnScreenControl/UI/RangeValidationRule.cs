@@ -27,9 +27,9 @@ namespace Client.Views.OnScreenControl.UI
                 doubleValue > maximum || doubleValue < minimum)
                 return false;
 
-            // A remainder up to 0.1 is accepted; for example 10.05 with step 5 gives 0.05 and
-            // passes.
-            return !(doubleValue % stepSize > 0.1);
+            // Counted from the minimum, a value up to 0.1 from a step is accepted; for example
+            // 10.05 and 9.95 with minimum 0 and step 5 pass.
+            return System.Math.Abs(System.Math.IEEERemainder(doubleValue - minimum, stepSize)) <= 0.1;
         }
     }
 }

@@ -40,8 +40,9 @@ namespace Client.Views.OnScreenControl.UI.Parameters
             set
             {
                 // Parsing uses the invariant culture, so "2.5" is two and a half and a comma
-                // counts as a thousands separator. Bounds are inclusive. A remainder up to 0.1
-                // passes: with step 2, 8 passes and 7 fails.
+                // counts as a thousands separator. Bounds are inclusive. Counted from the minimum,
+                // a value up to 0.1 from a step passes: with minimum 0 and step 2, 8 passes and 7
+                // fails.
                 CanNavigateToNext = double.TryParse(
                                            value, 
                                            NumberStyles.Number,
@@ -49,7 +50,7 @@ namespace Client.Views.OnScreenControl.UI.Parameters
                                            out selectedValue) 
                                    && selectedValue <= max 
                                    && selectedValue >= min 
-                                   && selectedValue % step <= 0.1;
+                                   && System.Math.Abs(System.Math.IEEERemainder(selectedValue - min, step)) <= 0.1;
                 // On a failed parse TryParse leaves selectedValue at 0, and that 0 is still
                 // written to the parameter.
                 var casted = (RangeParameter)Parameter;

@@ -49,9 +49,9 @@ namespace Client.Views.OnScreenControl.UI.Parameters
                 return false;
             }
 
-            // A remainder up to 0.1 passes: with step 2, 8 passes and 7 fails. A negative number
-            // leaves a negative remainder, which always passes this test.
-            if (number % stepSize > 0.1)
+            // Counted from the minimum, a value up to 0.1 from a step passes: with minimum 0 and
+            // step 2, 8 passes and 7 fails.
+            if (System.Math.Abs(System.Math.IEEERemainder(number - minimum, stepSize)) > 0.1)
             {
                 return false;
             }

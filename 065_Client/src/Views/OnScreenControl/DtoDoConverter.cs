@@ -673,8 +673,7 @@ namespace Client.Views.OnScreenControl
                 return null;
             }
 
-            // The option list is not written back. Only the definition fields and the
-            // SelectedValue are sent.
+            // The option list is written back with the definition fields and the SelectedValue.
             return new MultiOptionsParameterDto
             {
                 ParameterName = parameter.ParameterName,
@@ -684,6 +683,7 @@ namespace Client.Views.OnScreenControl
                 DefaultValue = parameter.DefaultValue,
                 NiceName = parameter.NiceName,
                 SelectedValue = parameter.SelectedValue,
+                ValueNiceNames = ConvertToMultiOptionValueDtos(parameter.Values?.ToList()),
             };
         }
 

@@ -448,13 +448,14 @@ namespace Client.LiveView.CameraFeatures
         return null;
       }
 
-      // Option values are not sent back; only the chosen SelectedValue travels to the service.
+      // Option values are sent back with the chosen SelectedValue.
       var multiParam = new MultiOptionsParameterDto
       {
         ParameterName = parameter.ParameterName,
         DefaultValue = parameter.DefaultValue,
         NiceName = parameter.NiceName,
-        SelectedValue = parameter.SelectedValue
+        SelectedValue = parameter.SelectedValue,
+        ValueNiceNames = ConvertToMultiOptionValueDtos(parameter.Values)
       };
       return multiParam;
     }

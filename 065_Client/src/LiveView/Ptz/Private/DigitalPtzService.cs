@@ -183,7 +183,7 @@ namespace Client.LiveView.Ptz.Private
             {
                 var clampedToVideo = VideoSurfaceGeometry.ClampToVideo(this.StreamController, element.PixelToPoint(this.GetCenter()), element);
 
-                if (clampedToVideo != this.GetCenter())
+                if (clampedToVideo != element.PixelToPoint(this.GetCenter()))
                 {
                     this.MoveTo(element, clampedToVideo, ZoomTranslation.Bouncy, true);
                 }

@@ -280,7 +280,7 @@ internal class DigitalPtzService : IDigitalPtzService
 
         Point mousePoint = element.PixelToPoint(GetCenter());
         Point clampedPoint = streamController.ClampToVideo(mousePoint, element);
-        if (clampedPoint != GetCenter())
+        if (clampedPoint != mousePoint)
         {
             MoveTo(element, clampedPoint, ZoomTranslation.Bouncy, true);
         }

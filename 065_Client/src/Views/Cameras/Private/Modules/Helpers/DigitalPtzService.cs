@@ -270,7 +270,7 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
             else // Fix if there is black to the left, right, above or below the current view.
             {
                 var newCenterPoint = VideoSurfaceGeometry.ClampToVideo(streamControler, element.PixelToPoint(this.GetCenter()), element);
-                var currentCenterPoint = this.GetCenter();
+                var currentCenterPoint = element.PixelToPoint(this.GetCenter());
                 // A new animation only starts when clamping actually moved the center, so a view
                 // that is already in bounds is left still.
                 if (newCenterPoint != currentCenterPoint)

@@ -239,8 +239,13 @@ namespace Client.Views.Cameras.Private.Modules.Behaviors
         /// </summary>
         private void OnIsSelectedChanged()
         {
-            // Not guarded by isInitialized; a selection change before Initialize reaches null
-            // handlers.
+            // A selection change before Initialize is applied when Initialize reevaluates the
+            // handler enables.
+            if (!this.isInitialized)
+            {
+                return;
+            }
+
             this.digitalPtzHotkeyHandler.IsEnabled = this.IsViewEnabled && this.IsEnabled && this.IsSelected;
             this.digitalPtzJoystickHandler.IsEnabled = this.IsViewEnabled && this.IsEnabled && this.IsSelected;
         }

@@ -75,6 +75,7 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
             }
 
             this.activeTouchDevices.Remove(e.TouchDevice.Id);
+            this.associatedObject.ReleaseTouchCapture(e.TouchDevice);
 
             // If one finger stays down after a gesture, drag continues from that finger's
             // position. Otherwise the gesture ends and zoom is clamped back into range.
@@ -117,6 +118,7 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
             }
 
             this.activeTouchDevices[e.TouchDevice.Id] = e.TouchDevice;
+            this.associatedObject.CaptureTouch(e.TouchDevice);
 
             if (this.activeTouchDevices.Count == 1)
             {

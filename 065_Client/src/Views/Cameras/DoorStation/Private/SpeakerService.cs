@@ -44,7 +44,8 @@ namespace Client.Views.Cameras.DoorStation.Private
             // block has removed the state.
             using var audioTransmitCancellationTokenSource = new CancellationTokenSource();
             var speakState = new SpeakState(audioTransmitCancellationTokenSource, isIncomingCall, viewFrameId);
-            // The indexer overwrites any state already held for this device.
+            // The indexer overwrites any state already held for this device; the older call's
+            // finally block then leaves the newer state in place.
             speakStates[speakerDeviceId] = speakState;
 
             try
@@ -82,8 +83,12 @@ namespace Client.Views.Cameras.DoorStation.Private
             }
             finally
             {
-                // Runs on every exit path, so IsSpeaking turns false however the session ends.
-                speakStates.Remove(speakerDeviceId);
+                // Runs on every exit path, so IsSpeaking turns false however the session ends,
+                // unless a newer call for the device has replaced this state.
+                if (speakStates.TryGetValue(speakerDeviceId, out var currentSpeakState) && currentSpeakState == speakState)
+                {
+                    speakStates.Remove(speakerDeviceId);
+                }
             }
         }
 

@@ -19,6 +19,7 @@ namespace Client.Configuration.Tab.Private.Themes
         /// unloading and reloading of the list. Holds each group name at most once.
         /// </summary>
         private static readonly IList<string> ManuallyExpandedGroups = new List<string>();
+        private bool isUpdatingExpansion;
         private static readonly DependencyProperty NavigationViewModelProperty =
             DependencyProperty.Register("NavigationViewModel", typeof(ConfigurationTabViewModel), typeof(ExpanderBehavior), new FrameworkPropertyMetadata(NavigationViewModelChanged));
 
@@ -76,7 +77,7 @@ namespace Client.Configuration.Tab.Private.Themes
         private void OnExpanded(object sender, RoutedEventArgs e)
         {
             // Only bookkeep group contraction/expansion when filter is empty and when user explicitly do it
-            if (!string.IsNullOrWhiteSpace(NavigationViewModel?.Filter) || !AssociatedObject.IsLoaded)
+            if (!string.IsNullOrWhiteSpace(NavigationViewModel?.Filter) || !AssociatedObject.IsLoaded || isUpdatingExpansion)
             {
                 return;
             }
@@ -101,10 +102,18 @@ namespace Client.Configuration.Tab.Private.Themes
                 }
                 // Setting IsExpanded raises Expanded or Collapsed, but while a filter is active
                 // those handlers return early, so filtering never alters the remembered groups.
-                AssociatedObject.IsExpanded =
-                    ManuallyExpandedGroups.Contains(GroupName) ||
-                    !string.IsNullOrWhiteSpace(NavigationViewModel?.Filter) ||
-                    NavigationViewModel.CurrentConfigurationItem?.Group == GroupName;
+                isUpdatingExpansion = true;
+                try
+                {
+                    AssociatedObject.IsExpanded =
+                        ManuallyExpandedGroups.Contains(GroupName) ||
+                        !string.IsNullOrWhiteSpace(NavigationViewModel?.Filter) ||
+                        NavigationViewModel.CurrentConfigurationItem?.Group == GroupName;
+                }
+                finally
+                {
+                    isUpdatingExpansion = false;
+                }
             });
         }
 

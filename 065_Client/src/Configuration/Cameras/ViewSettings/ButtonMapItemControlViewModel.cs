@@ -169,7 +169,12 @@ namespace Client.Configuration.Cameras.ViewSettings
             if (IsToggleButton)
                 state = IsChecked ? ButtonState.Toggled : ButtonState.Untoggled;
 
-            // Id.Value throws if the configuration has no Id.
+            if (!buttonConfiguration.Id.HasValue)
+            {
+                Log.Info("Can't set button state. buttonConfiguration has no Id");
+                return Task.FromResult(0);
+            }
+
             return buttonConfigurationService.SetStateAsync(buttonConfiguration.Id.Value, state, serverId);
         }
     }

@@ -70,8 +70,8 @@ namespace Client.Configuration.Tab
             var componentWebPagesShownInList =
                 configurationItems.OfType<ComponentWebPageConfigurationViewModel>().ToList();
 
-            // Removal runs first and only drops entries that no cached page matches by both key
-            // and server.
+            // Removal runs first and drops entries whose key is gone or now first belongs to
+            // another server.
             RemoveDisconnectedComponentPages(configurationItems, allCurrentComponentWebPages,
                 componentWebPagesShownInList);
             AddNewlyConnectedOrUpdateExistingComponentPages(configurationItems, allCurrentComponentWebPages,
@@ -113,12 +113,11 @@ namespace Client.Configuration.Tab
         {
             foreach (var componentWebPageShownInList in componentWebPagesShownInList)
             {
-                // An entry stays while any cached page matches its key and server, even when that
-                // page is not first in its key group.
+                // An entry stays only while the first cached page with its key is on its server,
+                // the page the add step shows.
                 var componentWebPage = allCurrentComponentWebPages.FirstOrDefault(componentWebPage =>
-                    componentWebPage.WebPageKey == componentWebPageShownInList.WebPageKey &&
-                    componentWebPage.ServerId == componentWebPageShownInList.ServerId);
-                if (componentWebPage is null)
+                    componentWebPage.WebPageKey == componentWebPageShownInList.WebPageKey);
+                if (componentWebPage is null || componentWebPage.ServerId != componentWebPageShownInList.ServerId)
                 {
                     Log.Debug(
                         $"Removing webpage {componentWebPageShownInList.WebPageId}, {componentWebPageShownInList.Title}, {componentWebPageShownInList.WebPageKey} from disconnected component.");

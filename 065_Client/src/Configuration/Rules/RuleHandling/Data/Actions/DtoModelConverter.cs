@@ -392,7 +392,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
         }
 
         /// <summary>
-        /// Only the port's Id is sent. A null Port sends a null PortId.
+        /// Only the port's Id is sent. A null Port sends the stored PortId.
         /// </summary>
         internal static IOActionDto ConvertToIOActionDto(IOActionModel action)
         {
@@ -401,7 +401,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
                     action.Id,
                     action.Version
                 );
-            actionDto.PortId = action.Port != null ? action.Port.Id : (int?)null;
+            actionDto.PortId = action.Port != null ? action.Port.Id : action.PortId;
             actionDto.NewState = (WindowsClientApi.DeviceHandling.IO.IOStateDto)action.NewState;
             actionDto.IsPulse = action.IsPulse;
             actionDto.IsTimedPulse = action.IsTimedPulse;

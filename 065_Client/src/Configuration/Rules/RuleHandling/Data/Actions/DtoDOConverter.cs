@@ -280,11 +280,11 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
 
         internal static IOActionDto ConvertToIOActionDto(IOActionDO action)
         {
-            // Only the port id is sent, not the Port object; with no Port the id is null. PortId
-            // on the DO is not consulted here.
+            // Only the port id is sent, not the Port object; with no Port the DO's own PortId is
+            // sent.
             var ioActionDto = new IOActionDto(action.Id, action.Version)
             {
-                PortId = action.Port != null ? action.Port.Id : null,
+                PortId = action.Port != null ? action.Port.Id : action.PortId,
                 NewState = action.NewState,
                 IsPulse = action.IsPulse,
                 IsTimedPulse = action.IsTimedPulse,

@@ -131,22 +131,26 @@ public class RuleService : IRuleService
                 return (updateResult, null);
             }
 
-            // Changes go to a copy that is swapped in at the end, so a list handed out earlier by
-            // GetCachedRuleDtos is not modified.
-            var cacheListCopy = this.cachedRuleDtos.ToList();
-            // Replaces by id: cached entries matching an updated id are removed, then all updated
-            // rules are appended. Example: cache [1, 2, 3] with updated [2] becomes [1, 3, 2].
-            foreach (var ruleToRemove in cacheListCopy.Where(cached => updatedRuleDtos.Select(updated => updated.Id).Contains(cached.Id)).ToList())
+            lock (this.cachedRuleDtosLock)
             {
-                cacheListCopy.Remove(ruleToRemove);
+                // Changes go to a copy that is swapped in at the end, so a list handed out earlier by
+                // GetCachedRuleDtos is not modified.
+                var cacheListCopy = this.cachedRuleDtos.ToList();
+                // Replaces by id: cached entries matching an updated id are removed, then all updated
+                // rules are appended. Example: cache [1, 2, 3] with updated [2] becomes [1, 3, 2].
+                foreach (var ruleToRemove in cacheListCopy.Where(cached => updatedRuleDtos.Select(updated => updated.Id).Contains(cached.Id)).ToList())
+                {
+                    cacheListCopy.Remove(ruleToRemove);
+                }
+
+                foreach (var ruleToAdd in updatedRuleDtos)
+                {
+                    cacheListCopy.Add(ruleToAdd);
+                }
+
+                this.cachedRuleDtos = cacheListCopy;
             }
 
-            foreach (var ruleToAdd in updatedRuleDtos)
-            {
-                cacheListCopy.Add(ruleToAdd);
-            }
-
-            this.cachedRuleDtos = cacheListCopy;
             // Only the changed rules are converted and returned; the whole merged cache is passed
             // alongside them.
             var updatedModels = await DtoModelConverter.ConvertToRuleModelListAndRefreshAsync(updatedRuleDtos, this.cachedRuleDtos.ToList());

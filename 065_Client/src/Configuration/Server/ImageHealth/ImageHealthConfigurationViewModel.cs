@@ -425,17 +425,7 @@ namespace Client.Configuration.Server.ImageHealth
 				{
 					// The start calls are fire-and-forget with no cancellation, so leaving the
 					// page does not abort them. A fault is logged and shown in the save warning box.
-					_ = imageHealthService.StartAcapAsync(serverId, deviceId, CancellationToken.None).ContinueWith(t =>
-					{
-						Log.Warn(t.Exception);
-						viewService.ShowMessageBoxWithTelemetry(
-							this,
-							Resources.ImageHealth_FailedToSaveSettings,
-							Title,
-							MessageBoxButton.OK,
-							MessageBoxImage.Warning,
-							UserInteractionTelemetryResources.FailedToSaveImageHealthSettings);
-					}, CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
+					_ = imageHealthService.StartAcapAsync(serverId, deviceId, CancellationToken.None).ContinueWith(t => ShowSaveFailed(t.Exception), CancellationToken.None, TaskContinuationOptions.OnlyOnFaulted, TaskScheduler.FromCurrentSynchronizationContext());
 				}
 
 				// Checked only after the server updates and start calls have been issued, so
@@ -471,19 +461,24 @@ namespace Client.Configuration.Server.ImageHealth
 			}
 			catch (Exception ex) when (ex.IsNotFatal())
 			{
-				Log.Warn(ex);
-				viewService.ShowMessageBoxWithTelemetry(
-					this,
-					Resources.ImageHealth_FailedToSaveSettings,
-					Title,
-					MessageBoxButton.OK,
-					MessageBoxImage.Warning,
-					UserInteractionTelemetryResources.FailedToSaveImageHealthSettings);
+				ShowSaveFailed(ex);
 			}
 			finally
 			{
 				IsApplying = false;
 			}
+		}
+
+		private void ShowSaveFailed(Exception exception)
+		{
+			Log.Warn(exception);
+			viewService.ShowMessageBoxWithTelemetry(
+				this,
+				Resources.ImageHealth_FailedToSaveSettings,
+				Title,
+				MessageBoxButton.OK,
+				MessageBoxImage.Warning,
+				UserInteractionTelemetryResources.FailedToSaveImageHealthSettings);
 		}
 
 		/// <summary>

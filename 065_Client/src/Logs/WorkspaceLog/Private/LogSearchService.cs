@@ -44,8 +44,8 @@ namespace Client.Logs.WorkspaceLog.Private
             eventServerId = serverId;
             // Subscriptions are made before awaiting the start so that results streamed early are
             // not lost; the session itself also filters by session id.
-            eventMessenger.Subscribe<LogResultRemotingEventArgs>(session.AddToSearchResult, e => e.ServerId == eventServerId);
-            eventMessenger.Subscribe<SearchStoppedRemotingEventArgs>(session.EndSearch, e => e.ServerId == eventServerId);
+            eventMessenger.Subscribe<LogResultRemotingEventArgs>(session.AddToSearchResult, e => e.ServerId == serverId);
+            eventMessenger.Subscribe<SearchStoppedRemotingEventArgs>(session.EndSearch, e => e.ServerId == serverId);
             try
             {
                 await startSearchTask;

@@ -455,10 +455,11 @@ namespace Client.Logs.WorkspaceLog.Private
                 case LogType.SystemEvent:
                     {
                         var keyValue = GetKeyValue(log, LogKey.LogEventType);
-                        // Convert.ToInt32 throws on text that is not an integer. This includes the
-                        // "-" placeholder returned when the event-type key is absent, so the value
-                        // must be numeric for this case to produce a message.
-                        int enumInt = Convert.ToInt32(keyValue, CultureInfo.InvariantCulture);
+                        // Text that is not an integer, including the "-" placeholder returned when
+                        // the event-type key is absent, leaves the value at 0, which maps to the
+                        // unknown-event text.
+                        int enumInt;
+                        int.TryParse(keyValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out enumInt);
                         // Passing true selects the "on" wording for codes that have separate on
                         // and off texts.
                         var logEventType = RetrieveEventTypeString(log, enumInt, true);
@@ -471,9 +472,10 @@ namespace Client.Logs.WorkspaceLog.Private
                 case LogType.SystemEventClosed:
                     {
                         var keyValue = GetKeyValue(log, LogKey.LogEventType);
-                        // Same parsing rule as the open event: the stored event type must be an
-                        // integer string.
-                        int enumInt = Convert.ToInt32(keyValue, CultureInfo.InvariantCulture);
+                        // Same parsing rule as the open event: a stored event type that is not an
+                        // integer string gives the unknown-event text.
+                        int enumInt;
+                        int.TryParse(keyValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out enumInt);
                         // Passing false selects the "off" wording for the closed form of the
                         // event.
                         var logEventType = RetrieveEventTypeString(log, enumInt, false);

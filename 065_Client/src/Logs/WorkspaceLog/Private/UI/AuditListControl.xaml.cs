@@ -192,7 +192,7 @@ namespace Client.Logs.WorkspaceLog.Private.UI
             // Header.Click bubbles from any header, including the padding header past the last
             // column. That header has no column, so it is ignored.
             var headerClicked = e.OriginalSource as GridViewColumnHeader;
-            if (headerClicked == null)
+            if (headerClicked == null || headerClicked.Column == null)
             {
                 return;
             }

@@ -40,6 +40,11 @@ namespace Client.Logs.WorkspaceLog
         private readonly IEventMessenger eventMessenger;
         private readonly IAlarmFacade alarmFacade;
         private ServerId eventServerId;
+        /// <summary>
+        /// Bumped on every start and disconnect so an alarm fetch from an earlier session is
+        /// discarded when it completes.
+        /// </summary>
+        private int alarmFetchGeneration;
 
         public WorkspaceLogs(IEventMessenger eventMessenger, IAlarmFacade alarmFacade)
         {
@@ -65,6 +70,7 @@ namespace Client.Logs.WorkspaceLog
             eventMessenger.Subscribe<AlarmsChangedEventArgs>(AlarmsChangedEvent, e => e.ServerId == eventServerId);
             // Runs without being awaited; alarms fetched later are appended after any live alarms
             // already inserted at the front.
+            alarmFetchGeneration++;
             GetLatestUnacknowledgedAlarmsAsync(serverId).FailOnFaulted();
         }
 
@@ -75,6 +81,7 @@ namespace Client.Logs.WorkspaceLog
             // are removed.
             eventMessenger.Unsubscribe((Action<LogEntryDtoEventArgs>)LogEntryEvent);
             eventMessenger.Unsubscribe((Action<AlarmsChangedEventArgs>)AlarmsChangedEvent);
+            alarmFetchGeneration++;
             EventLog.Clear();
             AuditLog.Clear();
             AlarmLog.Clear();
@@ -171,10 +178,15 @@ namespace Client.Logs.WorkspaceLog
         {
             try
             {
+                var generation = alarmFetchGeneration;
                 var idDto = new IdDto(serverId, MaxLogEntries);
                 var alarmDtos = await alarmFacade.GetLatestUnacknowledgedAsync(idDto);
                 lock (syncLock)
                 {
+                    if (generation != alarmFetchGeneration)
+                    {
+                        return;
+                    }
                     foreach (var alarmDto in alarmDtos)
                     {
                         alarmLog.Add(Private.DtoDOConverter.ConvertToAlarmDO(alarmDto));

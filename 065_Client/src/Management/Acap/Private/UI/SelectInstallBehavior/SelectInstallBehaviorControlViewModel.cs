@@ -111,11 +111,11 @@ namespace Client.Management.Acap.Private.UI.SelectInstallBehavior
             // Are we back and forth with the same acap type? If so, replicate the previous actions without having to retrieve them again.
             installationAcapType = wizardState.AcapType;
             // Recorded actions are reused only for bundled applications, and only when every
-            // device has recorded actions and at least one of them matches this type. A local file
+            // device has recorded actions and every device has one matching this type. A local file
             // can change under the same type, so it is always queried again.
             if (wizardState.AcapType != AcapType.LocalFile
                 && allSelectedDevices.All(device => device.DeviceInstallActions != null && device.DeviceInstallActions.Any())
-                && allSelectedDevices.Select(device => device.DeviceInstallActions).Any(deviceInstallAction => deviceInstallAction.Any(action => action.AcapType == installationAcapType)))
+                && allSelectedDevices.Select(device => device.DeviceInstallActions).All(deviceInstallAction => deviceInstallAction.Any(action => action.AcapType == installationAcapType)))
             {
                 // Replicate the previous actions, setting if it's a install, overwrite or downgrade.
                 devicesInstallAction = allSelectedDevices.SelectMany(device => device.DeviceInstallActions).Where(x => x.AcapType == installationAcapType).ToList();

@@ -111,9 +111,9 @@ namespace Client.Management.Certificate
         }
 
         /// <summary>
-        /// Any status other than None, both AboutToExpire and Expired, counts as a warning.
+        /// Any status other than Ok, both AboutToExpire and Expired, counts as a warning.
         /// </summary>
-        public bool HasExpirationWarning => ExpirationStatus != CertificateExpirationStatus.None;
+        public bool HasExpirationWarning => ExpirationStatus != CertificateExpirationStatus.Ok;
 
         public ImageSource ExpirationDateIcon
         {

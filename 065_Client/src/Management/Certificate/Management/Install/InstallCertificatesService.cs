@@ -51,6 +51,10 @@ namespace Client.Management.Certificate.Management.Install
         public async Task MatchAndInstallDeviceCertificatesAsync(IViewModelBase owner, IEnumerable<CertificateViewModel> certificates)
         {
             var matchResults = await MatchCertificatesToDevicesAsync(owner, certificates);
+            if (matchResults == null)
+            {
+                return;
+            }
 
             var matchResultCode = matchResults.MatchResultCode;
             var matchResultPairList = matchResults.MatchResultPairs;

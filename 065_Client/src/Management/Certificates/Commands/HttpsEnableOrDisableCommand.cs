@@ -86,8 +86,8 @@ namespace Client.Management.Certificates.Commands
                     return;
                 }
 
-                // Uses the first connected server. First throws if none is connected.
-                var serverId = serverInformationService.GetAllConnectionStates().First(state => state.Value == ServerConnectionState.Connected).Key;
+                // Uses the first connected server that owns a selected device. First throws if none is connected.
+                var serverId = serverInformationService.GetAllConnectionStates().First(state => state.Value == ServerConnectionState.Connected && deviceServerIds.Contains(state.Key)).Key;
                 var passphraseResult = await certificateAuthorityPassphraseHelper.TryGetPassphraseIfNeededAsync(serverId, passProvider.Invoke(), Owner);
 
                 switch (passphraseResult.ResultType)

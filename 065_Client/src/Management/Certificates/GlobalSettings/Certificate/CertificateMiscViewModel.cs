@@ -98,10 +98,11 @@ namespace Client.Management.Certificates.GlobalSettings.Certificate
         {
             // This delay lets rapid edits collapse into one save. Each change renews the token, so
             // a newer edit within the second cancels this pending one.
+            var warningDays = ExpirationWarningDays;
             await Task.Delay(1000, ct);
             ct.ThrowIfCancellationRequested();
 
-            var dto = new CertificateSettingsDto(ExpirationWarningDays);
+            var dto = new CertificateSettingsDto(warningDays);
             await certificateFacade.SetCertificateSettingsAsync(serverId, dto, ct);
         }
 

@@ -191,7 +191,13 @@ namespace Client.Management.Certificates.GlobalSettings
                 // An unloaded view gives up after the first failure and keeps its previous values.
                 if (IsLoaded)
                 {
-                    await Task.Delay(1000, ct);
+                    try
+                    {
+                        await Task.Delay(1000, ct);
+                    }
+                    catch (OperationCanceledException)
+                    {
+                    }
 
                     if (ct.IsCancellationRequested)
                     {

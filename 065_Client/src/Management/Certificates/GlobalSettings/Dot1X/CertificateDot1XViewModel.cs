@@ -247,7 +247,7 @@ namespace Client.Management.Certificates.GlobalSettings.Dot1X
             {
                 var updatedSettings = await ApplySettingsAsync(serverId, ct);
 
-                if (IsLoaded && ServerId == serverId)
+                if (!ct.IsCancellationRequested && IsLoaded && ServerId == serverId)
                 {
                     // Also makes the response the new settingsOriginal.
                     UpdateProperties(updatedSettings);

@@ -124,7 +124,7 @@ namespace Client.Management.Certificates.Private.UI.CertificateWizard.ChooseCert
                 wizardState.CAPassword = passPhrase;
             }
 
-            if (CertificateWizardType == CertificateWizardType.ExistingCA)
+            if (CertificateWizardType == CertificateWizardType.CAInAdm)
             {
                 var isSuccess = TryGetPassPhraseIfNeeded(out var passPhrase, wizardState.CASettings);
                 if (isSuccess == false)

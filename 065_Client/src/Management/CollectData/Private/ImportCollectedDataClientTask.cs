@@ -104,6 +104,7 @@ namespace Client.Management.CollectData.Private
                 {
                     Log.Warn("The zip could not be accessed or did not contain any data.");
                     outputFilePath.TryDelete();
+                    return null;
                 }
                 else if (parameters.OpenDirectoryAfterCompletion)
                 {

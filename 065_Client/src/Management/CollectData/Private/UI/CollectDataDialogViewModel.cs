@@ -121,6 +121,10 @@ namespace Client.Management.CollectData.Private.UI
             {
                 Presets = Presets.Where(preset => (preset.Supports & flag) == flag).ToList();
             } 
+            if (ChosenPreset == null || !Presets.Contains(ChosenPreset))
+            {
+                ChosenPreset = Presets.FirstOrDefault();
+            }
         }
 
         protected override bool OnOk()

@@ -12,6 +12,7 @@ namespace Client.Management.CollectData.Private.Zip
     internal class ZipFile : IZipFile
     {
         private readonly ICSharpCode.SharpZipLib.Zip.ZipFile internalFile;
+        private readonly object updateLock = new object();
 
         public ZipFile(string filePath)
         {
@@ -36,12 +37,18 @@ namespace Client.Management.CollectData.Private.Zip
 
         public void Add(IStaticDataSource source, string fileName)
         {
-            internalFile.Add(source, fileName);
+            lock (updateLock)
+            {
+                internalFile.Add(source, fileName);
+            }
         }
 
         public void BeginUpdate()
         {
-            internalFile.BeginUpdate();
+            lock (updateLock)
+            {
+                internalFile.BeginUpdate();
+            }
         }
 
         /// <summary>

@@ -231,6 +231,7 @@ namespace Client.Management.Common.Devices
 			SerialNumber = dependencyObj.SerialNumber;
 			Model = dependencyObj.Model;
 			VideoSourceCount = dependencyObj.VideoSourceCount;
+			ViewCount = dependencyObj.ViewCount;
 			// NetworkSettings is cloned so the two records do not share one mutable settings
 			// object.
 			NetworkSettings = dependencyObj.NetworkSettings != null ? (NetworkSettingsDO)dependencyObj.NetworkSettings.Clone() : null;
@@ -304,6 +305,7 @@ namespace Client.Management.Common.Devices
 			// over and starts false.
 			newDevice.Password = Password;
 			newDevice.VideoSourceCount = VideoSourceCount;
+			newDevice.ViewCount = ViewCount;
 			newDevice.SerialNumber = SerialNumber;
 			newDevice.FirmwareVersion = FirmwareVersion;
 			newDevice.Name = Name;

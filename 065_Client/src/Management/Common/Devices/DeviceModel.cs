@@ -72,7 +72,7 @@ namespace Client.Management.Common.Devices
         public string DisplayPort
         {
             // An HttpPort of -1 shows as empty text.
-            get => DeviceConnection.HttpPort != -1 ? Get<int>().ToString(CultureInfo.CurrentCulture) : "";
+            get => DeviceConnection.HttpPort != -1 ? DeviceConnection.HttpPort.ToString(CultureInfo.CurrentCulture) : "";
         }
 
         public bool IsPasswordChanged { get; set; }

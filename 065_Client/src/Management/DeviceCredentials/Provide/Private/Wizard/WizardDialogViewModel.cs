@@ -35,14 +35,16 @@ namespace Client.Management.DeviceCredentials.Provide.Private.Wizard
             // with false.
             WizardControlViewModel = wizardProvider.Provide(wizardState, wizardPages, CompleteWizard, CancelWizard);
 
+            WizardState = wizardState;
+
             HelpIdentifier = "DeviceCredentialsProvide";
         }
 
         public IWizardControlViewModel<WizardState> WizardControlViewModel { get; }
 
         /// <summary>
-        /// This property is never assigned here, so it stays null; the state passed to the
-        /// constructor reaches the pages only through the wizard control.
+        /// The state passed to the constructor; it also reaches the pages through the wizard
+        /// control.
         /// </summary>
         public WizardState WizardState { get; }
 

@@ -320,9 +320,9 @@ namespace Client.Management.DeviceManagement.ChangeConnectionInfo
 
             // ParsePort returns -1 when the text is empty or not an integer.
             var port = ParsePort(Port);
-            // Only 443 selects HTTPS; any other port, e.g. 8080, is stored as the HTTP port and
-            // switches the protocol to HTTP.
-            if (port == 443)
+            // Port 443 or a connection already using HTTPS keeps HTTPS; any other port, e.g. 8080,
+            // is stored as the HTTP port and switches the protocol to HTTP.
+            if (port == 443 || editDeviceRequestDto.DeviceConnection.Protocol == DeviceProtocol.Https)
             {
                 editDeviceRequestDto.DeviceConnection.HttpsPort = port;
                 editDeviceRequestDto.DeviceConnection.Protocol = DeviceProtocol.Https;

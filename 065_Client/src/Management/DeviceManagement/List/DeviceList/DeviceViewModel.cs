@@ -88,7 +88,7 @@ namespace Client.Management.DeviceManagement.List.DeviceList
         /// <summary>
         /// Gets device name
         /// </summary>
-        public ComparableName SortableName => new ComparableName(device.CameraNames.First());
+        public ComparableName SortableName => new ComparableName(device.CameraNames.FirstOrDefault() ?? string.Empty);
 
         /// <summary>
         /// Gets device model

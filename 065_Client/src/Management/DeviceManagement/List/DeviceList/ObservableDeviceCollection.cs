@@ -39,6 +39,7 @@ namespace Client.Management.DeviceManagement.List.DeviceList
 		public ObservableDeviceCollection(IEnumerable<DeviceViewModel> collection)
 			: base(collection)
 		{
+			AddToDevicesOnServer(this);
 		}
 
 		#endregion
@@ -130,6 +131,12 @@ namespace Client.Management.DeviceManagement.List.DeviceList
 
 			// Runs after the index update, so lookups are current before the UI is told.
 			ThrottledOnCollectionChangedAsync().CrashOnFaulted();
+		}
+
+		protected override void ClearItems()
+		{
+			RemoveFromDevicesOnServer(this);
+			base.ClearItems();
 		}
 
 		#endregion

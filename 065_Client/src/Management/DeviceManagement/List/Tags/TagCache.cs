@@ -160,6 +160,7 @@ namespace Client.Management.DeviceManagement.List.Tags
                 {
                     if (!connectedServers.Contains(e.ServerId))
                     {
+                        Interlocked.Decrement(ref numberOfPendingChanges);
                         return;
                     }
 

@@ -169,9 +169,9 @@ namespace Client.Management.DeviceManagement.Replace
       foreach (var oldCamera in oldCameras)
       {
         var matchingCamera = newCameras.FirstOrDefault(c => c.VideoView.Token == oldCamera.VideoView.Token);
-        // Old views with no token match take spares in order. Dequeue throws once spares run out,
-        // for example old tokens A,B with new A,A.
-        sortedNewCameras.Add(matchingCamera ?? excessCameras.Dequeue());
+        // Old views with no token match take spares in order. Once spares run out, for example old
+        // tokens A,B with new A,A, they take the first new view not yet placed.
+        sortedNewCameras.Add(matchingCamera ?? (excessCameras.Count > 0 ? excessCameras.Dequeue() : newCameras.First(c => !sortedNewCameras.Contains(c))));
       }
 
       return sortedNewCameras;

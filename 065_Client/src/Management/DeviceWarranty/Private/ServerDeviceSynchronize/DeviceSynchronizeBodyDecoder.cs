@@ -14,7 +14,15 @@ internal static class DeviceSynchronizeBodyDecoder
 	/// </summary>
 	public static DeviceSynchronizeResponseData TryDecodeResponseBody(string responseBody)
 	{
-		ResponseData responseData = JsonConvert.DeserializeObject<ResponseData>(responseBody);
+		ResponseData responseData;
+		try
+		{
+			responseData = JsonConvert.DeserializeObject<ResponseData>(responseBody);
+		}
+		catch (JsonException)
+		{
+			responseData = null;
+		}
 		if (responseData == null)
 		{
 			Log.Error("response data could not be parsed");

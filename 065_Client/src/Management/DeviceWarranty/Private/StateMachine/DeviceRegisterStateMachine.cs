@@ -194,11 +194,12 @@ internal class DeviceRegisterStateMachine : IDeviceRegisterStateMachine
 
 	/// <summary>
 	/// Moves to the next state only on a new, non-null state; null or a state returning itself ends
-	/// the run and leaves currentState where it was.
+	/// the run and returns to Idle.
 	/// </summary>
 	private async Task ExecuteCurrentStateFunctionAsync()
 	{
 		ExecutionState? nextState = null;
+		ExecutionState executedState = currentState;
 		if (!stateExecutors.ContainsKey(currentState))
 		{
 			Log.Error("Illegal state machine");
@@ -245,6 +246,10 @@ internal class DeviceRegisterStateMachine : IDeviceRegisterStateMachine
 		if (nextState != null)
 		{
 			await ExecuteNextStateAsync(nextState.Value);
+		}
+		else if (currentState == executedState)
+		{
+			await ExecuteNextStateAsync(ExecutionState.Idle);
 		}
 	}
 }

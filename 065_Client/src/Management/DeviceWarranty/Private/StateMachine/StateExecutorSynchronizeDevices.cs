@@ -117,9 +117,9 @@ namespace Client.Management.DeviceWarranty.Private.StateMachine
                 cancellationTokenSource = null;
             }
 
-            // Any non-success, including an auth failure that already picked a next state, is
-            // overridden to ResetPending with no delay.
-            if (resultOfSynchronizeDevices != DeviceSynchronizeResult.Success)
+            // Any non-success that has not already picked a next state goes to ResetPending with
+            // no delay.
+            if (resultOfSynchronizeDevices != DeviceSynchronizeResult.Success && nextState == null)
             {
                 nextState = ExecutionState.ResetPending;
                 proposedDelayUntilSynchronizePending = null;

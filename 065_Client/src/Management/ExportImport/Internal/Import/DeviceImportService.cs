@@ -439,7 +439,7 @@ namespace Client.Management.ExportImport.Internal.Import
                 })
                 .ToList();
 
-            state.ImportDevicesWizardDialogViewModel.AssignDeviceAndServerData(deviceList, serverList);
+            state.ImportDevicesWizardDialogViewModel?.AssignDeviceAndServerData(deviceList, serverList);
 
             return true;
         }

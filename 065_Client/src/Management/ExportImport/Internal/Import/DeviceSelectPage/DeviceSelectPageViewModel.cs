@@ -173,6 +173,7 @@ namespace Client.Management.ExportImport.Internal.Import.DeviceSelectPage
                 if (wizardData != null)
                 {
                     wizardData.ServerSelectedIndex = value;
+                    UpdateSelectionType();
                 }
 
                 wizardData?.NotifySelectServerChanged();

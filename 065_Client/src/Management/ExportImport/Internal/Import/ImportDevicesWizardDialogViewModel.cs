@@ -97,7 +97,7 @@ namespace Client.Management.ExportImport.Internal.Import
             get
             {
                 var list = wizardData?.DataDevices
-                               .Where(x => x.IsChecked && x.RowIsSelectable)
+                               ?.Where(x => x.IsChecked && x.RowIsSelectable)
                                .Select(x => x.MacAddress)
                                .ToList()
                     ?? new List<string>();

@@ -114,9 +114,15 @@ namespace Client.Management.Firmware.FirmwareFileParser
             using (var gZipStream = new GZipStream(stream, CompressionMode.Decompress, true))
             {
                 var buffer = new byte[DefaultDecompressSize];
-                // One read is made, so the result holds what that read returned, at most
-                // DefaultDecompressSize bytes.
-                var bytesRead = await gZipStream.ReadAsync(buffer, 0, buffer.Length, ct).ConfigureAwait(false);
+                // Reads repeat until the buffer is full or the stream ends, so the result holds at
+                // most DefaultDecompressSize bytes.
+                var bytesRead = 0;
+                int read;
+                while (bytesRead < buffer.Length &&
+                       (read = await gZipStream.ReadAsync(buffer, bytesRead, buffer.Length - bytesRead, ct).ConfigureAwait(false)) > 0)
+                {
+                    bytesRead += read;
+                }
 
                 return new MemoryStream(buffer, 0, bytesRead);
             }
@@ -129,7 +135,13 @@ namespace Client.Management.Firmware.FirmwareFileParser
             using (var zstdStream = new ZstdSharp.DecompressionStream(stream, leaveOpen: true))
             {
                 var buffer = new byte[DefaultDecompressSize];
-                var bytesRead = await zstdStream.ReadAsync(buffer, 0, buffer.Length, ct).ConfigureAwait(false);
+                var bytesRead = 0;
+                int read;
+                while (bytesRead < buffer.Length &&
+                       (read = await zstdStream.ReadAsync(buffer, bytesRead, buffer.Length - bytesRead, ct).ConfigureAwait(false)) > 0)
+                {
+                    bytesRead += read;
+                }
 
                 return new MemoryStream(buffer, 0, bytesRead);
             }

@@ -149,8 +149,11 @@ namespace Client.Management.Firmware.Private.Upgrade
 		{
 			Guid fileHandle = await fileTransfer.TryUploadFileAsync(serverId, filePath, ct);
 
-			// Tasks add to this shared list concurrently while the caller awaits WhenAll.
-			results.Add(new ImportFirmwareResultDto(filePath, fileHandle));
+			// Tasks add to this shared list under a lock while the caller awaits WhenAll.
+			lock (results)
+			{
+				results.Add(new ImportFirmwareResultDto(filePath, fileHandle));
+			}
 			Log.Info("UploadToServer (imported): FilePath=\"{0}\", Success={1}.", filePath, BoolToYesNo(fileHandle != Guid.Empty));
 		}
 

@@ -120,7 +120,10 @@ namespace Client.Management.Firmware.Private.Upgrade
         {
             var uploadId = await fileTransfer.TryUploadFileAsync(serverId, filePath, ct);
             // Guid.Empty marks a failed upload, as the log line below treats it.
-            results.Add(new ImportFirmwareResultDto(serverId, filePath, uploadId));
+            lock (results)
+            {
+                results.Add(new ImportFirmwareResultDto(serverId, filePath, uploadId));
+            }
 
             Log.Info("UploadToServer (imported): FilePath=\"{0}\", Success={1}.", filePath, BoolToYesNo(uploadId != Guid.Empty));
         }

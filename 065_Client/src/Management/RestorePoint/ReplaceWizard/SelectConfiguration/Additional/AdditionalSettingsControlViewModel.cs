@@ -199,10 +199,10 @@ namespace Client.Management.RestorePoint.ReplaceWizard.SelectConfiguration.Addit
                 restorePointHasFixedMasks,
                 restorePointHasPtzMasks);
 
-            // && binds tighter than ||, so this is (fixed in restore point and device has PTZ) or
-            // (PTZ in restore point and device has fixed). A device supporting both kinds with
-            // masks of either kind also counts as Incompatible.
-            return restorePointHasFixedMasks && deviceSupportsPtzMasks || restorePointHasPtzMasks && deviceSupportsFixedMasks ? PrivacyMaskSupport.Incompatible : PrivacyMaskSupport.Supported;
+            // && binds tighter than ||, so this is (fixed in restore point and device lacks fixed) or
+            // (PTZ in restore point and device lacks PTZ). A device supporting both kinds is never
+            // Incompatible.
+            return restorePointHasFixedMasks && !deviceSupportsFixedMasks || restorePointHasPtzMasks && !deviceSupportsPtzMasks ? PrivacyMaskSupport.Incompatible : PrivacyMaskSupport.Supported;
         }
     }
 }

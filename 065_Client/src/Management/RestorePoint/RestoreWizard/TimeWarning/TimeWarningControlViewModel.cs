@@ -154,6 +154,7 @@ using System.Threading.Tasks;
                 RestorePointsWithDifferentGroup = new List<RestorePointDiffViewModel>();
 
                 AssignRestorePointGroupsToCategories(wizardState.RestorePointGroups, wizardState.DevicesToRestore);
+                NotifyAllPropertiesChanged();
             }
 
             // The page is skipped when every device has a restore point in the selected group or

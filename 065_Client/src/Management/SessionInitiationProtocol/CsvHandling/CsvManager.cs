@@ -81,10 +81,11 @@ namespace Client.Management.SessionInitiationProtocol.CsvHandling
 
         private void UpdateDeviceMappingData()
         {
-            // The old mapping data is kept here, but the setter then builds a fresh mapping from
+            // The old mapping data is cleared here, and the setter then builds a fresh mapping from
             // it.
             if (CsvData == null || columnIndicesForDeviceMapping == null)
             {
+                deviceMappingData = null;
                 csvToDevicesCacheMapping = null;
                 return;
             }

@@ -205,9 +205,9 @@ namespace Client.Management.SessionInitiationProtocol.ParameterInputGuiTypes
                 return;
             }
 
-            // Throws if CsvColumnReferenceLabels is null; this is reached whenever the property
+            // A null CsvColumnReferenceLabels is treated as empty; this is reached whenever the property
             // changes, including when it is cleared.
-            var entries = CsvColumnReferenceLabels.Select(x =>
+            var entries = (CsvColumnReferenceLabels ?? Array.Empty<string>()).Select(x =>
             {
                 var textBlock = new TextBlock { FontWeight = FontWeights.Bold, Text = x + " " };
                 return new ComboBoxItem { Content = textBlock };

@@ -77,7 +77,7 @@ namespace Client.Management.SessionInitiationProtocol.ParameterInputGuiTypes
 
         private void OnComboBoxInputSameValueLostFocus(object sender, RoutedEventArgs args)
         {
-            if (comboBoxInputSameValue.SelectedIndex >= 0)
+            if (ParameterInputStateBool != null && comboBoxInputSameValue.SelectedIndex >= 0)
             {
                 // Written only on LostFocus, so a value picked without focus leaving is not
                 // stored.

@@ -126,7 +126,7 @@ public class ParameterInputPanelDropDown : ParameterInputPanel
 	{
 		// A value of -1 means nothing is selected, and it is not written back. The state is
 		// updated only on lost focus, not on each selection.
-		if (comboBoxInputSameValue.SelectedIndex >= 0)
+		if (comboBoxInputSameValue.SelectedIndex >= 0 && ParameterInputStateDropDown != null)
 		{
 			ParameterInputStateDropDown.IndexForAll = comboBoxInputSameValue.SelectedIndex;
 		}

@@ -55,7 +55,12 @@ namespace Client.Management.SessionInitiationProtocol.ParameterInputGuiTypes
 
         private void OnTextBoxInputSameValueLostFocus(object sender, RoutedEventArgs args)
         {
-            // No null check on the state; focus leaving before a state is set throws.
+            // Focus leaving before a state is set is ignored.
+            if (ParameterInputStateString == null)
+            {
+                return;
+            }
+
             ParameterInputStateString.ValueForAll = PasswordBoxInputSameValue.Password;
         }
     }

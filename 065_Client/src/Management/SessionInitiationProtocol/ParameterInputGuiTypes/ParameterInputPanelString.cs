@@ -58,8 +58,12 @@ namespace Client.Management.SessionInitiationProtocol.ParameterInputGuiTypes
 
         private void OnTextBoxInputSameValueLostFocus(object sender, RoutedEventArgs args)
         {
-            // Throws if the state is null when focus leaves; the box must only be used after a
-            // state is set.
+            // Nothing is stored while no state is set.
+            if (ParameterInputStateString == null)
+            {
+                return;
+            }
+
             ParameterInputStateString.ValueForAll = TextBoxInputSameValue.Text;
         }
     }

@@ -50,21 +50,24 @@ namespace Client.Management.SessionInitiationProtocol.ParameterInputGuiTypes
             var isTextValidInRangeOrNull = Text.Length == 0 || isCurrentTextValidInt && !textAboveMax;
             isTextValid = isTextValidInRangeOrNull && !textBelowMin;
             // Equivalent to isTextValidInRangeOrNull alone; below-minimum text is accepted but
-            // left grey and counted as valid.
+            // left grey and not counted as valid.
             if (isTextValid || isTextValidInRangeOrNull)
             {
                 AcceptInput();
                 // For empty text TryParse leaves 0, so IntegerValue becomes 0 with IsValueValid
-                // true.
+                // false.
                 IntegerValue = curentTextValidInt;
-                IsValueValid = true;
+                IsValueValid = isTextValid && isCurrentTextValidInt;
             }
             else
             {
                 var lastTextChange = args.Changes.LastOrDefault();
                 // Restores the last accepted text and selects where the rejected change happened.
                 DiscardInput(lastTextChange);
-                IsValueValid = false;
+                isTextValid = int.TryParse(Text, out var restoredValue) && restoredValue >= getMinValue()
+                    && restoredValue <= getMaxValue();
+                IsValueValid = isTextValid;
+                UpdateGrayOut();
             }
             onTextBoxChangedIsRunning = false;
         }

@@ -83,7 +83,8 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
                 return;
             }
 
-            var currentDevices = await deviceFacade.GetAllManageableDevicesAllServersAsync(null);
+            string locale = preferedLanguageService?.TryGetPreferredLanguage();
+            var currentDevices = await deviceFacade.GetAllManageableDevicesAllServersAsync(locale);
             // Snapshot taken before dispatching, so every device present now is removed and then
             // the fetched ones are recreated.
             var removeDevices = devices.ToList();

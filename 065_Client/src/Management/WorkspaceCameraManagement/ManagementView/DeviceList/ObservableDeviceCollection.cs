@@ -34,6 +34,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
         public ObservableDeviceCollection(IEnumerable<DeviceViewModel> collection)
             : base(collection)
         {
+            AddToDevicesOnServer(this.ToList());
         }
 
         internal event EventHandler SelectedChanged;
@@ -127,6 +128,13 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
             // Calls during the 500 ms window return early; the single Reset raised at the end
             // covers all of them.
             ThrottledOnCollectionChangedAsync().FailOnFaulted();
+        }
+
+        protected override void ClearItems()
+        {
+            var clearedDevices = this.ToList();
+            base.ClearItems();
+            RemoveFromDevicesOnServer(clearedDevices);
         }
 
         private async Task ThrottledOnCollectionChangedAsync()

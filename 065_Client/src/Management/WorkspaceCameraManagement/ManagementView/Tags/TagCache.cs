@@ -234,23 +234,26 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags
         }
 
         /// <summary>
-        /// Runs on the messenger's thread rather than being dispatched. DeviceIds is replaced with
+        /// Dispatched to the UI thread like the other tree changes. DeviceIds is replaced with
         /// a new list instead of being modified in place.
         /// </summary>
         private void HandleDeviceRemoved(DevicesRemovedEventArgs e)
         {
-            foreach (var id in e.DeviceIds)
+            dispatcherService.DispatchOnUIThreadAsync(() =>
             {
-                foreach (var tag in CustomTagsRootNode.Children.SelectMany(tag => tag.TagIds))
+                foreach (var id in e.DeviceIds)
                 {
-                    if (tag.DeviceIds.Contains(id.Id))
+                    foreach (var tag in CustomTagsRootNode.Children.SelectMany(tag => tag.TagIds))
                     {
-                        List<int> ids = tag.DeviceIds.ToList();
-                        ids.Remove(id.Id);
-                        tag.DeviceIds = ids;
+                        if (tag.DeviceIds.Contains(id.Id))
+                        {
+                            List<int> ids = tag.DeviceIds.ToList();
+                            ids.Remove(id.Id);
+                            tag.DeviceIds = ids;
+                        }
                     }
                 }
-            }
+            }, DispatcherPriority.Background).FailOnFaulted();
         }
 
         /// <summary>

@@ -26,26 +26,26 @@ namespace Client.Recording.Bookmarks.Private
         }
 
         /// <summary>
-        /// Only exceptions thrown while starting the call are caught here; a remote call that fails
-        /// later faults the returned task instead of yielding an empty list.
+        /// Because the call is awaited, failures during the remote call are caught too and yield
+        /// an empty list.
         /// </summary>
-        public Task<IEnumerable<BookmarkDto>> GetBookmarksAsync()
+        public async Task<IEnumerable<BookmarkDto>> GetBookmarksAsync()
         {
             try
             {
-                return remoteCaller.CallAsync(facade => facade.GetBookmarksAsync()).OnCurrentServer();
+                return await remoteCaller.CallAsync(facade => facade.GetBookmarksAsync()).OnCurrentServer();
             }
             catch (CommunicationException ex)
             {
                 Log.Warn("Failed to get bookmarks. {0}", ex);
-                // Synchronous communication or timeout failures give an empty list, never an
+                // Communication or timeout failures give an empty list, never an
                 // exception, so the autocomplete caller always gets a result.
-                return TaskEx.FromResult(Enumerable.Empty<BookmarkDto>());
+                return Enumerable.Empty<BookmarkDto>();
             }
             catch (TimeoutException ex)
             {
                 Log.Warn("Failed to get bookmarks. {0}", ex);
-                return TaskEx.FromResult(Enumerable.Empty<BookmarkDto>());
+                return Enumerable.Empty<BookmarkDto>();
             }
         }
 

@@ -82,7 +82,7 @@ namespace Client.Recording.Bookmarks.Private
         public ReadOnlyObservableCollection<IBookmarkViewModel> Bookmarks { get; private set; }
 
         /// <summary>
-        /// Returns without touching the list when the user lacks recorded-video permission, so a
+        /// Empties the list and returns when the user lacks recorded-video permission, so no
         /// list left from a previous server stays in view.
         /// </summary>
         public async Task RefreshBookmarksAsync()
@@ -92,6 +92,10 @@ namespace Client.Recording.Bookmarks.Private
             if (!canAccessRecordedVideo)
             {
                 Log.Info("User lack permission to view bookmarks.");
+                using (await this.refreshBookmarksAsync.LockAsync(CancellationToken.None))
+                {
+                    this.bookmarks.Clear();
+                }
                 return;
             }
 

@@ -131,12 +131,16 @@ namespace Client.Recording.Bookmarks.Private
             {
                 if (enumerator == null)
                 {
-                    // The ordering is a snapshot taken once, so each pass of the loop moves on to
-                    // the next oldest entry instead of sorting again.
+                    // The ordering is a snapshot taken again only when it runs out, so each pass of
+                    // the loop moves on to the next oldest entry instead of sorting again.
                     enumerator = this.dictionary.Values.OrderBy(d => d.DateCreated).GetEnumerator();
                 }
 
-                enumerator.MoveNext();
+                if (!enumerator.MoveNext())
+                {
+                    enumerator = null;
+                    continue;
+                }
                 SnapshotData removedData;
                 // Size is subtracted only when this call actually removed the entry, so concurrent
                 // removals do not lower the total twice.

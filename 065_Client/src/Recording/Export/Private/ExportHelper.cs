@@ -31,7 +31,7 @@ namespace Client.Recording.Export.Private
                 triggerName,
                 recording.Start.ToUniversalTime(),
                 recording.End.ToUniversalTime(),
-                camera.Capabilities.SupportsDewarp,
+                camera.Capabilities.SupportsDewarp && camera.Capabilities.LensParameters != null,
                 dewarpAttributes.NormalizedLensParameters,
                 camera.Capabilities?.TransformTable?.RawTransformTable,
                 null, // the notes go to the export's note file

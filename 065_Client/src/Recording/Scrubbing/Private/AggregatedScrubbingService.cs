@@ -47,7 +47,10 @@ namespace Client.Recording.Scrubbing.Private
             // already exists; only the first one is kept.
             var state = this.states.GetOrAdd(tabId, new ScrubbingState());
 
-            state.CameraStates.Add(new CameraState(key, camera, action) { IsExpanded = isExpanded });
+            lock (state.CameraStates)
+            {
+                state.CameraStates.Add(new CameraState(key, camera, action) { IsExpanded = isExpanded });
+            }
 
             return key;
         }
@@ -60,20 +63,23 @@ namespace Client.Recording.Scrubbing.Private
                 return;
             }
 
-            var cameraState = state.CameraStates.FirstOrDefault(c => c.Id == key);
-            if (cameraState == null)
+            lock (state.CameraStates)
             {
-                Log.Warn("Camera state:{0} has not been registered for scrubbing", key);
-                return;
-            }
+                var cameraState = state.CameraStates.FirstOrDefault(c => c.Id == key);
+                if (cameraState == null)
+                {
+                    Log.Warn("Camera state:{0} has not been registered for scrubbing", key);
+                    return;
+                }
 
-            state.CameraStates.Remove(cameraState);
+                state.CameraStates.Remove(cameraState);
 
-            // Removing the tab entry here means a later StartScrubbing or UpdateFrame for this tab
-            // only logs a warning until a camera registers again.
-            if (!state.CameraStates.Any())
-            {
-                this.states.TryRemove(tabId, out var _);
+                // Removing the tab entry here means a later StartScrubbing or UpdateFrame for this tab
+                // only logs a warning until a camera registers again.
+                if (!state.CameraStates.Any())
+                {
+                    this.states.TryRemove(tabId, out var _);
+                }
             }
         }
 
@@ -154,18 +160,21 @@ namespace Client.Recording.Scrubbing.Private
 
             // At most one request loop per tab; intermediate positions are overwritten and never
             // fetched, only the latest one.
-            if (state.IsSnapshotRequestOngoing)
+            lock (state)
             {
-                return;
-            }
+                if (state.IsSnapshotRequestOngoing)
+                {
+                    return;
+                }
 
-            state.IsSnapshotRequestOngoing = true;
+                state.IsSnapshotRequestOngoing = true;
+            }
 
             Task.Run(() => this.GetFrameInternalWrapperAsync(pos, state)).FailOnFaulted();
         }
 
         /// <summary>
-        /// The flag must be cleared in finally, otherwise a failed request would block all later
+        /// The flag must be cleared when the request fails, otherwise a failed request would block all later
         /// UpdateFrame calls for the tab.
         /// </summary>
         private async Task GetFrameInternalWrapperAsync(DateTime pos, ScrubbingState state)
@@ -174,9 +183,14 @@ namespace Client.Recording.Scrubbing.Private
             {
                 await this.GetFrameInternalAsync(pos, state);
             }
-            finally
+            catch
             {
-                state.IsSnapshotRequestOngoing = false;
+                lock (state)
+                {
+                    state.IsSnapshotRequestOngoing = false;
+                }
+
+                throw;
             }
         }
 
@@ -184,6 +198,11 @@ namespace Client.Recording.Scrubbing.Private
         {
             if (!state.IsScrubbing)
             {
+                lock (state)
+                {
+                    state.IsSnapshotRequestOngoing = false;
+                }
+
                 return;
             }
 
@@ -192,7 +211,11 @@ namespace Client.Recording.Scrubbing.Private
             var end = state.EndDate;
             var zoomFactor = state.ZoomFactor;
 
-            var cameraStates = state.CameraStates.Where(c => c.IsScrubbing).Where(c => c.Camera.IsInTimelineLimit(pos, end)).ToList();
+            List<CameraState> cameraStates;
+            lock (state.CameraStates)
+            {
+                cameraStates = state.CameraStates.Where(c => c.IsScrubbing).Where(c => c.Camera.IsInTimelineLimit(pos, end)).ToList();
+            }
 
             // When any scrubbing camera is expanded, only expanded cameras get frames; otherwise
             // all scrubbing cameras in range do.
@@ -218,10 +241,19 @@ namespace Client.Recording.Scrubbing.Private
 
             // Repeats with the latest position until it matches the one just served; recursion
             // depth grows with how often the position moved during requests.
-            if (state.LastRequestTime != pos)
+            DateTime next;
+            lock (state)
             {
-                await this.GetFrameInternalAsync(state.LastRequestTime, state);
+                if (state.LastRequestTime == pos)
+                {
+                    state.IsSnapshotRequestOngoing = false;
+                    return;
+                }
+
+                next = state.LastRequestTime;
             }
+
+            await this.GetFrameInternalAsync(next, state);
         }
 
         private async Task UpdateEncodedSnapshotAsync(IReadOnlyCollection<CameraState> cameraStates, IReadOnlyList<IdDto> cameras, DateTime pos, int zoomFactor, CancellationToken ct)
@@ -291,7 +323,16 @@ namespace Client.Recording.Scrubbing.Private
 
         public IList<CameraState> CameraStates { get; }
 
-        public bool IsScrubbing => this.CameraStates.Any(c => c.IsScrubbing);
+        public bool IsScrubbing
+        {
+            get
+            {
+                lock (this.CameraStates)
+                {
+                    return this.CameraStates.Any(c => c.IsScrubbing);
+                }
+            }
+        }
 
         public int ZoomFactor { get; set; }
     }

@@ -96,7 +96,8 @@ namespace Client.Recording.Scrubbing.Private
                 // Recordings whose camera has no id are skipped.
                 recordingViewModels = recordingViewModels.Where(recordingViewModel => recordingViewModel.Camera.Id != null);
 
-                if (this.scrubbers.TryGetValue(cameraId, out var scrubber))
+                IScrubber scrubber = null;
+                if (this.scrubbers?.TryGetValue(cameraId, out scrubber) ?? false)
                 {
                     //Grid camera with recordings and scrubbing
                     var recordingViewModel = recordingViewModels.FirstOrDefault();

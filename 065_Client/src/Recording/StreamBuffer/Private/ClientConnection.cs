@@ -209,6 +209,7 @@ namespace Client.Recording.StreamBuffer.Private
 		private void WriterThreadWorker()
 		{
 			BinaryWriter writer;
+			IPosition streamPosition = null;
 			try
 			{
 				writer = new BinaryWriter(networkStream);
@@ -224,8 +225,8 @@ namespace Client.Recording.StreamBuffer.Private
 				MediaFrameNetworkWriter mediaFrameNetworkWriter = new MediaFrameNetworkWriter(writer, ServiceLocator.Get<IMediaFrameByteFormat>(), true);
 				writer.Write("HTTP/1.0 200 OK\r\n\r\n".ToCharArray());
 				writer.Flush();
-				// Released by FinishedReading below; an exception skips that call.
-				IPosition streamPosition = streamBuffer.RequestTimePosition(startPosition, true);
+				// Released by FinishedReading in the finally block below.
+				streamPosition = streamBuffer.RequestTimePosition(startPosition, true);
 				IList<MediaFrame> headerFrames = streamBuffer.GetHeaderFrames(streamPosition);
 				if (headerFrames != null)
 				{
@@ -262,7 +263,6 @@ namespace Client.Recording.StreamBuffer.Private
 					Log.Warn("No header frames for recording with start time {0:yyyy-MM-dd HH:mm:ss.fffffff}, sending end of stream.", streamPosition.Position);
 					mediaFrameNetworkWriter.Write(MediaFrame.CreateEndOfStreamFrame(EndOfStreamDescription.Success));
 				}
-				streamBuffer.FinishedReading(streamPosition);
 				networkStream.Flush();
 			}
 			catch (ArgumentOutOfRangeException ex2)
@@ -280,6 +280,13 @@ namespace Client.Recording.StreamBuffer.Private
 			catch (ObjectDisposedException ex5)
 			{
 				Log.Debug("Stream disposed by reader/manager. {0}", ex5);
+			}
+			finally
+			{
+				if (streamPosition != null)
+				{
+					streamBuffer.FinishedReading(streamPosition);
+				}
 			}
 			Log.Debug("Writer thread done.");
 		}

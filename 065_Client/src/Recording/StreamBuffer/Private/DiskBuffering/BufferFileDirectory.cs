@@ -249,7 +249,8 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
             }
 
             var index = new BufferIndex { Index = foundIndex.Value };
-            DateTime? startTime = bufferFiles[foundIndex.Value].StartTime;
+            BufferFile foundFile = bufferFiles[foundIndex.Value];
+            DateTime? startTime = foundFile == null ? (DateTime?) null : foundFile.StartTime;
             if (startTime.HasValue)
             {
                 // One tick before the start time, so a position taken from this index falls just
@@ -339,7 +340,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
                 {
                     ++currentIndex;
                 }
-                if (currentIndex == bufferFiles.Length)
+                if (currentIndex >= bufferFiles.Length)
                 {
                     return null;
                 }

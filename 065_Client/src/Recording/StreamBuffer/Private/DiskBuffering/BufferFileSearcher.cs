@@ -60,15 +60,15 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
 
 			WaitForBufferFile(currentFile);
 
-			// An empty file has no next frame, so null is returned instead of moving on.
-			if (!bufferFileCompletion.IsFileCompleted(currentFile, minDataRateLimit) || currentFile.IsEmpty)
+			// An empty file has no next frame, so the search moves on to the next file.
+			if (!bufferFileCompletion.IsFileCompleted(currentFile, minDataRateLimit))
 			{
 				return null;
 			}
 
 			// Uses <= here, unlike the requested-frame search, because the frame at StopTime has
 			// already been read.
-			if (currentFile.StopTime <= currentPosition)
+			if (currentFile.IsEmpty || currentFile.StopTime <= currentPosition)
 			{
 				return GetNextFile(currentFile, minDataRateLimit);
 			}

@@ -519,6 +519,11 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
 				}
 			}
 
+			if (this.isStarted)
+			{
+				this.Stop();
+			}
+
 			// Closing the event makes later Set calls throw ObjectDisposedException, which
 			// TriggerDiskLimitCheck catches.
 			this.diskSpaceMonitorEvent.Close();

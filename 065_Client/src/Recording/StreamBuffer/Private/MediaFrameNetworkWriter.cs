@@ -114,9 +114,12 @@ namespace Client.Recording.StreamBuffer.Private
                 this.ThrowIfDecreasingTimestamp(mediaFrame);
             }
 
-            // Updated for every frame, including formats the order check ignores, so such a frame
-            // can move the reference time.
-            this.latestMediaTimestamp = mediaFrame.StartTime;
+            // Updated only for audio and video frames, the formats the order check covers.
+            if (mediaFrame.MajorFormat == MajorFormat.Video ||
+                mediaFrame.MajorFormat == MajorFormat.Audio)
+            {
+                this.latestMediaTimestamp = mediaFrame.StartTime;
+            }
 
             // After a lost connection frames are dropped silently rather than raising more errors.
             if (this.isReceiverStopped)

@@ -126,11 +126,15 @@ namespace Client.Recording.StreamBuffer.Private
             {
                 if (disposing)
                 {
-                    // Only a response is closed; a stream from ConnectWriteStream is not closed
-                    // here.
+                    // A response is closed; without one the request is aborted to release its
+                    // connection. A stream from ConnectWriteStream is not closed here.
                     if (response != null)
                     {
                         response.Close();
+                    }
+                    else if (webRequest != null)
+                    {
+                        webRequest.Abort();
                     }
                 }            
             }

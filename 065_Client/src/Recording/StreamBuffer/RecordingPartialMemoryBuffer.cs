@@ -477,7 +477,7 @@ namespace Client.Recording.StreamBuffer
                     {
                         bufferEvent = BufferLevel.Low;
                     }
-                    else if (mediaFrame.StartTime - bufferLastAccessTime < this.bufferCriticalDuration)
+                    else if (mediaFrame.StartTime - bufferLastAccessTime < this.bufferCriticalDuration && bufferEvent != BufferLevel.LastAccess)
                     {
                         bufferEvent = BufferLevel.Critical;
                     }

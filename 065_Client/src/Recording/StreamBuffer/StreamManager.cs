@@ -36,7 +36,7 @@ namespace Client.Recording.StreamBuffer
         private readonly Dictionary<RecordingViewModel, IStreamBuffer> recordingBuffers = new Dictionary<RecordingViewModel, IStreamBuffer>();
         private readonly Dictionary<RecordingViewModel, DateTime> previousDigitalSignatureError = new Dictionary<RecordingViewModel, DateTime>();
         private readonly IStreamBufferFactory streamBufferFactory;
-        private readonly Socket serverSocket;
+        private Socket serverSocket;
         private readonly EventHandler<EventArgs> sessionEndedHandler;
         private readonly EventHandler<PositionUpdateEventArgs> sessionPositionHandler;
         private readonly EventHandler<BufferLevelEventArgs> bufferLevelHandler;
@@ -48,6 +48,7 @@ namespace Client.Recording.StreamBuffer
 
         private DateTime previousPrepareBufferingTime;
         private int maximumVideoMemorySize;
+        private bool isServerSocketClosed;
 
         /// <summary>
         /// Both constructors run the memory probe. The over-buffering callback is attached to the
@@ -106,10 +107,19 @@ namespace Client.Recording.StreamBuffer
             lock (this.syncRoot)
             {
                 Log.Info("Starting stream manager.");
+                // A socket closed by Stop cannot listen again, so a new one is bound for this start.
+                if (this.isServerSocketClosed)
+                {
+                    this.serverSocket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                    this.serverSocket.SetSocketOption(SocketOptionLevel.Tcp, SocketOptionName.Debug, true);
+                    this.serverSocket.Bind(new IPEndPoint(IPAddress.Loopback, 0));
+                    this.isServerSocketClosed = false;
+                }
+
                 // Accepting is started inside the lock, so that it cannot interleave with Stop
                 // closing the socket.
                 this.serverSocket.Listen(ConnectionQueueSize);
-                this.serverSocket.BeginAccept(this.AcceptClientConnection, null);
+                this.serverSocket.BeginAccept(this.AcceptClientConnection, this.serverSocket);
             }
 
             lock (this.syncPrepareBufferingTime)
@@ -144,6 +154,7 @@ namespace Client.Recording.StreamBuffer
                 this.recordingBuffers.Clear();
                 this.activeBuffers.Clear();
                 this.serverSocket.Close();
+                this.isServerSocketClosed = true;
             }
 
             // Stop the buffers on a separate thread not to block the caller.
@@ -489,13 +500,24 @@ namespace Client.Recording.StreamBuffer
             var streamBuffer = (IStreamBuffer)sender;
             // The recording is looked up by buffer, so that subscribers receive the recording. An
             // error from a buffer that is no longer mapped raises nothing.
-            foreach (var recordingBuffer in this.recordingBuffers)
+            var isFound = false;
+            var recording = default(RecordingViewModel);
+            lock (this.syncRoot)
             {
-                if (recordingBuffer.Value == streamBuffer)
+                foreach (var recordingBuffer in this.recordingBuffers)
                 {
-                    this.StreamError(this, new StreamErrorEventArgs(e.StreamError, recordingBuffer.Key));
-                    break;
+                    if (recordingBuffer.Value == streamBuffer)
+                    {
+                        recording = recordingBuffer.Key;
+                        isFound = true;
+                        break;
+                    }
                 }
+            }
+
+            if (isFound)
+            {
+                this.StreamError(this, new StreamErrorEventArgs(e.StreamError, recording));
             }
         }
 
@@ -551,10 +573,12 @@ namespace Client.Recording.StreamBuffer
                     }
 
                     IStreamBuffer streamBuffer;
-                    if (match.Success && this.activeBuffers.TryGetValue(match.Groups["streamId"].Value, out streamBuffer))
+                    var isAccepted = false;
+                    lock (this.syncRoot)
                     {
-                        lock (this.syncRoot)
+                        if (match.Success && this.activeBuffers.TryGetValue(match.Groups["streamId"].Value, out streamBuffer))
                         {
+                            isAccepted = true;
                             var connection = new ClientConnection(
                                 streamBuffer,
                                 client,
@@ -573,7 +597,8 @@ namespace Client.Recording.StreamBuffer
                             connection.Start();
                         }
                     }
-                    else
+
+                    if (!isAccepted)
                     {
                         // Requests that do not match the pattern, or whose token is unknown, get a
                         // 404 and the connection is closed.
@@ -619,7 +644,7 @@ namespace Client.Recording.StreamBuffer
         {
             try
             {
-                return this.serverSocket.EndAccept(asyncResult);
+                return ((Socket)asyncResult.AsyncState).EndAccept(asyncResult);
             }
             catch (SocketException exception)
             {
@@ -643,7 +668,7 @@ namespace Client.Recording.StreamBuffer
         {
             try
             { 
-                this.serverSocket.BeginAccept(this.AcceptClientConnection, null);
+                this.serverSocket.BeginAccept(this.AcceptClientConnection, this.serverSocket);
             }
             catch (SocketException exception)
             {

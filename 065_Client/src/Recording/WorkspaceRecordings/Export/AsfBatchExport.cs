@@ -194,9 +194,8 @@ namespace Client.Recording.WorkspaceRecordings.Export
         }
 
         /// <summary>
-        /// Returns silently when the camera's server has no session entity. The request then keeps
-        /// its current status and is left out of the exported intervals, while the batch still
-        /// reports success.
+        /// Fails the request when the camera's server has no session entity. The request is then
+        /// reported as failed and the batch stops with a stream error.
         /// </summary>
         private async Task StartConvertionAsync(
             AsfExportRequest exportRequest,
@@ -210,7 +209,9 @@ namespace Client.Recording.WorkspaceRecordings.Export
                 exportRequest.Recording.Camera.ServerId,
                 out var mediaServerSessionEntity))
             {
-                return;
+                exportRequest.ReportStatus(AsfExportStatus.ExportFailed);
+                throw new CommunicationException(
+                    $"No media server session for export to file '{exportRequest.File}'");
             }
 
             var filterChainRunner = await GetFilterChainRunnerAsync(

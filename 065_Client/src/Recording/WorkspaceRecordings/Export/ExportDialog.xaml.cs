@@ -273,14 +273,12 @@ namespace Client.Recording.WorkspaceRecordings.Export
 		#region Event handlers
 
 		/// <summary>
-		/// Export is enabled unless an export is running or the browse field is empty and
-		/// selectedPath also fails validation. Note that ValidatePath can show message boxes.
+		/// Export is enabled unless an export is running or the browse field is empty.
 		/// </summary>
 		private void CanExecuteExport(object sender, CanExecuteRoutedEventArgs e)
 		{
 			if (folderBrowseControl == null
-				|| (string.IsNullOrEmpty(folderBrowseControl.Path)
-					&& !ValidatePath())
+				|| string.IsNullOrEmpty(folderBrowseControl.Path)
 				|| IsExporting)
 			{
 				e.CanExecute = false;
@@ -704,10 +702,9 @@ namespace Client.Recording.WorkspaceRecordings.Export
 
 				ThreadStart burn = GetBurnDelegate(results, informationString);
 				Dispatcher.BeginInvoke(DispatcherPriority.Normal, burn);
-				// This flag is set after the burn delegate is queued. The delegate later reads and
-				// clears it to suppress the "nothing exported" error box, the same way a user
-				// cancel does.
-				canceling = true;
+				// This flag is cleared after the burn delegate is queued, so the delegate shows the
+				// "nothing exported" error box unless a user cancel sets the flag first.
+				canceling = false;
 			}
 		}
 

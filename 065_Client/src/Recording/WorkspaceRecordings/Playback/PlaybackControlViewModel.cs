@@ -132,11 +132,10 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 
         void UpdateViewFrameSelection()
         {
-            var viewFrameViewModel = this.ViewPageViewModel.ViewFrameViewModel;
+            var viewFrameViewModel = this.ViewPageViewModel != null ? this.ViewPageViewModel.ViewFrameViewModel : null;
             // Writing only when the indexes differ stops the two selection events from bouncing
-            // between timeline and tile. Unlike UpdateTimelineSelection, this reads
-            // ViewPageViewModel without a null check, so a timeline change before a page is set
-            // throws.
+            // between timeline and tile. Like UpdateTimelineSelection, a timeline change before a
+            // page is set is ignored.
             if (viewFrameViewModel != null && viewFrameViewModel.SelectedViewFrameIndex != this.timelineControlViewModel.SelectedIndex)
             {
                 viewFrameViewModel.SelectedViewFrameIndex = this.timelineControlViewModel.SelectedIndex;

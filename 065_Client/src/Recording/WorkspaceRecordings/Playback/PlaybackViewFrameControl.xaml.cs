@@ -578,12 +578,12 @@ namespace Client.Recording.WorkspaceRecordings.Playback
         /// </returns>
         public bool CanTakeSnapshot()
         {
-            var state = StreamController.GraphState;
+            var state = StreamController?.GraphState;
             // Snapshots are allowed only when the graph is stopped, paused or playing, and the
             // camera does not forbid them.
             if (state != FilterGraphState.Stopped && state != FilterGraphState.Paused && state != FilterGraphState.Playing)
             {
-                log.Debug("CanTakeSnapshot - False, state is {0}", StreamController.GraphState);
+                log.Debug("CanTakeSnapshot - False, state is {0}", state);
                 return false;
             }
 
@@ -734,6 +734,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
             if (!IsLoaded)
             {
                 log.Warn("Control is no longer loaded, aborting start stream");
+                streamIsStarting = false;
 
                 return;
             }
@@ -811,6 +812,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
             }
             catch (MediaStreamException mediaStreamException)
             {
+                streamIsStarting = false;
                 Dispatcher.Invoke(() =>
                 {
                     HandleAcsVideoFailedAsync(mediaStreamException).FailOnFaulted();
@@ -819,6 +821,15 @@ namespace Client.Recording.WorkspaceRecordings.Playback
             catch (InvalidOperationException ex)
             {
                 log.Error($"TelvonexVideoElement threw an exception: {ex}");
+                Dispatcher.Invoke(() =>
+                {
+                    PlaybackViewFrame.Clock.BufferingEnded(this);
+                    if (!ErrorHasOccurred)
+                    {
+                        TextBlockStatus.Text = Properties.Resources.Views_PlaybackFailed;
+                        TextBlockStatus.Visibility = Visibility.Visible;
+                    }
+                });
             }
             catch (Exception ex) when (ex.IsNotFatal())
             {
@@ -1401,6 +1412,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
             catch (System.ServiceModel.CommunicationException e)
             {
                 log.Warn($"Failed to get playback URI: {e}");
+                streamIsStarting = false;
                 ErrorHasOccurred = true;
                 TextBlockStatus.Text = Properties.Resources.Stream_AudioVideo_CommunicationFailed;
                 TextBlockStatus.Visibility = Visibility.Visible;

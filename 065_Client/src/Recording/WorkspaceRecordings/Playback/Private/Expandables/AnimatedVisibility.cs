@@ -10,7 +10,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback.Private.Expandables
     {
         /// <summary>
         /// With no default value, the first set to true or false always raises an event. Going from
-        /// a value back to null hits the unboxing cast in OnIsVisibleChanged and throws.
+        /// a value back to null raises no event.
         /// </summary>
         public static readonly DependencyProperty IsVisibleProperty =
             DependencyProperty.RegisterAttached("IsVisible", typeof(bool?), typeof(AnimatedVisibility), new PropertyMetadata(OnIsVisibleChanged));
@@ -75,6 +75,11 @@ namespace Client.Recording.WorkspaceRecordings.Playback.Private.Expandables
         {
             // The cast throws if the property is set on an element that is not a UIElement.
             UIElement element = (UIElement)d;
+
+            if (e.NewValue == null)
+            {
+                return;
+            }
 
             if ((bool)e.NewValue)
             {

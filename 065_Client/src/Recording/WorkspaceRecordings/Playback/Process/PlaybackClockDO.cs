@@ -276,6 +276,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback.Process
                 {
                     log.Trace($"Is buffering");
                     State = PlaybackClockState.Started;
+                    pendingRecordings = null;
                     log.Trace($"Clock state started");
 
                     return false;

@@ -21,11 +21,11 @@ namespace Client.Recording.WorkspaceRecordings.Searcher.Private
         {
             get
             {
-                // The read-only wrapper is a live view of the list, not a copy, so enumerating it
-                // while a batch is added can still fail.
+                // The read-only wrapper is over a copy taken under the lock, so enumerating it
+                // while a batch is added is safe.
                 lock (syncRoot)
                 {
-                    return searchResult.AsReadOnly();
+                    return new List<RecordingDto>(searchResult).AsReadOnly();
                 }
             }
         }        

@@ -385,11 +385,12 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private
                     viewService.ShowMessageBox(this, Resources.RecordingSearch_SearchError, Resources.SmartSearch, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     Log.Error("Smart search failed. {0}", e);
                 }
-
-                // Reset after success or MetadataSearchException; other exceptions skip this,
-                // leaving cts set and blocking later starts.
-                this.IsSearching = false;
-                cts = null;
+                finally
+                {
+                    // Reset however the search ends, so later starts are not blocked.
+                    this.IsSearching = false;
+                    cts = null;
+                }
             }
         }
 
@@ -522,6 +523,10 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private
 
         private void RefreshSensitivitySlider()
         {
+            if (this.smartSearchViewState.Configuration == null || this.smartSearchViewState.Recordings == null)
+            {
+                return;
+            }
             // Metadata recordings hide the slider and ignore the saved user value in favour of the
             // configuration's sensitivity.
             var anyMetadataCamera = this.smartSearchViewState.Recordings.Where(r => r.Camera.Id == this.smartSearchViewState.Configuration.CameraId).Any(r => r.Recording.HasMetadata);

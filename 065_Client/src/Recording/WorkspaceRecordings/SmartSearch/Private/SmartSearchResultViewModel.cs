@@ -88,9 +88,8 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private
         {
             get
             {
-                // Throws if the camera is no longer in the cache, since FindById's result is
-                // dereferenced directly.
-                return this.cameraCache.FindById(this.cameraId).Name;
+                // Returns null if the camera is no longer in the cache.
+                return this.cameraCache.FindById(this.cameraId)?.Name;
             }
         }
 

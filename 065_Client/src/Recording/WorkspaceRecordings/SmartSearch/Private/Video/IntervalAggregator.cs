@@ -20,6 +20,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
         private readonly IPartialResult<SmartSearchResult> partialResult;
         private readonly SortedList<long, IList<DateTime>> pendingReports = new SortedList<long, IList<DateTime>>();
         private long lastReportedSequenceNumber = -1;
+        private readonly object buildLock = new object();
 
         public IntervalAggregator(IIntervalBuilder intervalBuilder, CameraId cameraId, IPartialResult<SmartSearchResult> partialResult)
         {
@@ -39,9 +40,12 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
                 pendingReports.Add(sequenceNumber, triggerTimes);
             }
 
-            // Runs outside the lock and may run on several threads at once; each batch is taken
-            // out under the lock, so no report is handed out twice.
-            BuildIntervals(ct);
+            // Runs under a separate build lock, so batches are taken and processed one at a time,
+            // in order, and no report is handed out twice.
+            lock (buildLock)
+            {
+                BuildIntervals(ct);
+            }
 
         }
 

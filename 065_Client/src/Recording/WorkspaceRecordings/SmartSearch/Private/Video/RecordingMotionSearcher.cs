@@ -149,6 +149,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
 			}
 
 			currentTime = startPosition;
+			lastProgressSent = 0;
 
 			PrepareSearch();
 
@@ -279,6 +280,8 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
 			int cameraId = 0;
 			DateTime resultTime;
 
+			try
+			{
 			while (true)
 			{
 				// Check if searcher should exit
@@ -359,6 +362,19 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
 
 				currentTime = GetNextSampleTime(currentTime);
 			}
+			}
+			catch
+			{
+				lock (syncRoot)
+				{
+					if (!isDisposed)
+					{
+						state = MotionSearchState.Idle;
+						stopped.Set();
+					}
+				}
+				throw;
+			}
 
 			this.FinishMotionSearch(cameraId, resultTime, motionDetected, endOfRecording);
 		}
@@ -381,6 +397,8 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
 
 			SafeDispose(videoFrame1);
 			SafeDispose(videoFrame2);
+			videoFrame1 = null;
+			videoFrame2 = null;
 
 			lock (syncRoot)
 			{

@@ -215,7 +215,7 @@ namespace Client.Recording.WorkspaceRecordings.Timeline.Private
                 if (this.timeInterval.ToLocalTime().Contains(nextTime))
                 {
                     // January is skipped because the year pass already draws that boundary.
-                    if (nextTime.ToLocalTime().Month != 1)
+                    if (nextTime.Month != 1)
                     {
                         var monthTextBlock = new TextBlock();
                         // Above 200 px per month the longer "M" (month and day) pattern is used
@@ -257,12 +257,12 @@ namespace Client.Recording.WorkspaceRecordings.Timeline.Private
                 {
                     // The first of a month is left to the month pass so the two lines do not
                     // overlap.
-                    if (nextTime.ToLocalTime().Day != 1)
+                    if (nextTime.Day != 1)
                     {
                         
                         // Wide days show the month-day pattern; narrow days show only the day
                         // number.
-                        var dayTextBlock = new TextBlock { Text = timeAndWidthFactor > 100 ? nextTime.ToLocalTime().ToString("M", CultureInfo.CurrentCulture) : nextTime.ToLocalTime().Day.ToString(CultureInfo.CurrentCulture) };
+                        var dayTextBlock = new TextBlock { Text = timeAndWidthFactor > 100 ? nextTime.ToString("M", CultureInfo.CurrentCulture) : nextTime.Day.ToString(CultureInfo.CurrentCulture) };
 
                         // clac new point
                         var widthPoint = this.timeInterval.DateTimeToPoint(nextTime.ToUniversalTime(), this.itemCanvas.ActualWidth);

@@ -54,7 +54,7 @@ namespace Client.Recording.WorkspaceRecordings.Timeline.Private
 
                 // Only the first MaxPlaybackVideoStreams items by list position are bolded; later
                 // items are left unchanged, and earlier bolding is never undone.
-                if (itemIndex < this.recordingUserSettings.MaxPlaybackVideoStreams)
+                if (item != null && itemIndex < this.recordingUserSettings.MaxPlaybackVideoStreams)
                 {
                     item.FontWeight = FontWeights.Bold;
                 }

@@ -135,7 +135,7 @@ namespace Client.Recording.WorkspaceRecordings.Timeline
         {
             get
             {
-                if (CameraRecordings.Any())
+                if (CameraRecordings.Any(cameraRecording => cameraRecording.Recordings.Any()))
                 {
                     DateTime minStart;
                     DateTime maxEnd;
@@ -350,16 +350,18 @@ namespace Client.Recording.WorkspaceRecordings.Timeline
         {
             // With no recordings, the range defaults to the current UTC day, from midnight to the
             // next midnight.
-            if (!cameraRecordings.Any())
+            if (!cameraRecordings.Any(cameraRecording => cameraRecording.Recordings.Any()))
             {
                 return new DateTimeIntervalDO { StartTime = DateTime.UtcNow.Date, EndTime = DateTime.UtcNow.Date.AddDays(1) };
             }
 
-            // The inner Min and Max throw if any camera row has an empty Recordings collection.
+            // Camera rows with an empty Recordings collection are skipped.
             var earliestDateTime = cameraRecordings
+                .Where(cameraRecording => cameraRecording.Recordings.Any())
                 .Min(cameraRecording => cameraRecording.Recordings.Min(recording => recording.StartTime));
 
             var latestDateTime = cameraRecordings
+                .Where(cameraRecording => cameraRecording.Recordings.Any())
                 .Max(cameraRecording => cameraRecording.Recordings.Max(recording => recording.EndTime));
 
             return new DateTimeIntervalDO
@@ -372,9 +374,8 @@ namespace Client.Recording.WorkspaceRecordings.Timeline
         private static void GetMinMaxFromRecordings(IList<CameraRecordingsDO> cameraRecordings,
             out DateTime minStart, out DateTime maxEnd)
         {
-            // Callers must pass at least one row. RecordingInterval checks Any() before calling,
-            // but the flattened array can still be empty if every row has no recordings, and Min
-            // would then throw.
+            // Callers must pass at least one row with recordings. RecordingInterval checks this
+            // before calling, because Min would throw on an empty flattened array.
             Asserter.Requires(cameraRecordings.Any());
 
             var viewModelsAsArray = 
@@ -739,9 +740,6 @@ namespace Client.Recording.WorkspaceRecordings.Timeline
         private void ExportRecordings(IEnumerable<CameraRecordingsDO> recordings)
         {
             var cacheService = ServiceLocator.Get<ICacheService>();
-            // A single camera cache is taken from the first row's server. Cameras from any other
-            // server are looked up in this cache too, and First() throws when there are no rows.
-            var cameraCache = cacheService.GetCache<ICameraCache>(recordings.First().Camera.ServerId);
 
             var toExport = new ObservableCollection<RecordingViewModel>();
             var interval = selectionMarkerService.SelectedInterval;
@@ -767,6 +765,7 @@ namespace Client.Recording.WorkspaceRecordings.Timeline
                         // The flag records that at least one recording matched, so an empty result
                         // can be reported as "export not allowed" instead of "no recordings".
                         recordingPrevented = true;
+                        var cameraCache = cacheService.GetCache<ICameraCache>(recording.Camera.ServerId);
                         var cameraId = new CameraId(recording.Camera.Id, recording.Camera.ServerId);
                         if (IsExportAllowed(cameraId, cameraCache))
                         {
@@ -781,6 +780,7 @@ namespace Client.Recording.WorkspaceRecordings.Timeline
                 foreach (var recording in recordingsAtMarker)
                 {
                     recordingPrevented = true;
+                    var cameraCache = cacheService.GetCache<ICameraCache>(recording.Camera.ServerId);
                     var cameraId = new CameraId(recording.Camera.Id, recording.Camera.ServerId);
                     if (IsExportAllowed(cameraId, cameraCache))
                     {

@@ -343,7 +343,7 @@ namespace Client.Recordings.Data
             {
                 // As with OldStart, reading returns the stored value and then replaces it with the
                 // current End.
-                var oldEnd = Get<DateTime>();
+                var oldEnd = Get<DateTime?>();
 
                 // Update the value to support combining recordings when changing end time
                 OldEnd = End;

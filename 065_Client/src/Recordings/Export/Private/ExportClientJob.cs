@@ -435,7 +435,7 @@ namespace Client.Recordings.Export.Private
             MediaServerSessionEntity mediaServerSessionEntity;
             if (!this.mediaServerSessionService.TryGetMediaServerSessionEntity(this.serverId, out mediaServerSessionEntity))
             {
-                return;
+                throw new InvalidOperationException("No media server session is available for the server.");
             }
 
             TranscodingConfiguration encodingConfiguration = ExportHelper.GetTranscodingConfiguration(recording);

@@ -777,7 +777,7 @@ namespace Client.Recordings.Export.Private
         {
             if (!this.mediaServerSessionService.TryGetMediaServerSessionRecord(recording.ServerId, out var mediaServerSessionRecord))
             {
-                return;
+                throw new CommunicationException("No media server session exists for the recording's server.");
             }
 
             TranscodingConfiguration transcodingConfiguration = null;

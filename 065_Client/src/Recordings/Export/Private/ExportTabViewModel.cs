@@ -784,7 +784,7 @@ namespace Client.Recordings.Export.Private
 
             ClearNotificationCount();
 
-            foreach (var openTab in tabService.Tabs.Where(t => t is IVideoRedactionTabViewModel))
+            foreach (var openTab in tabService.Tabs.Where(t => t is IVideoRedactionTabViewModel).ToList())
             {
                 tabService.RemoveTab(openTab);
             }
@@ -1578,7 +1578,7 @@ namespace Client.Recordings.Export.Private
         /// An argument of false saves again to the last path without a dialog. Any other argument,
         /// or having no previous path, opens the save dialog.
         /// </summary>
-        private void SaveExport(object? o)
+        private async void SaveExport(object? o)
         {
             if (o is not false || string.IsNullOrWhiteSpace(lastSaveFilePath))
             {
@@ -1620,7 +1620,7 @@ namespace Client.Recordings.Export.Private
             };
 
             var success = true;
-            progressService.ShowProgressWithTelemetryAsync(this, TimeSpan.Zero, async (model, ct) =>
+            await progressService.ShowProgressWithTelemetryAsync(this, TimeSpan.Zero, async (model, ct) =>
             {
                 try
                 {
@@ -1639,7 +1639,7 @@ namespace Client.Recordings.Export.Private
                     Log.Error($"Save export draft failed unexpectedly. {ex}");
                     success = false;
                 }
-            }, UserInteractionTelemetryResources.SavingExportStateToFile).CrashOnFaulted();
+            }, UserInteractionTelemetryResources.SavingExportStateToFile);
 
             if (!success)
             {

@@ -368,7 +368,9 @@ namespace Client.Recordings.Export.Private
 
 		private bool CanAddEventsToExportList(object parameter)
 		{
-			bool hasExportMarkers = TryGetExportMarkerPositions(out var startMarkerPosition, out var endMarkerPosition);
+			DateTime? startMarkerPosition = null;
+			DateTime? endMarkerPosition = null;
+			bool hasExportMarkers = TimelineViewModel != null && TryGetExportMarkerPositions(out startMarkerPosition, out endMarkerPosition);
 			if (!(parameter is EventModel))
 			{
 				if (!(parameter is IEnumerable<object> source))
@@ -677,6 +679,8 @@ namespace Client.Recordings.Export.Private
 			{
 				if (item.End.HasValue)
 				{
+					item.PropertyChanged -= OnExportRequestModelChanged;
+					item.PropertyChanged += OnExportRequestModelChanged;
 					TimelineViewModel.AddSelection(item.Camera, item.EventType, item.Start, item.End.Value);
 				}
 			}

@@ -58,6 +58,7 @@ namespace Client.Recordings.ExternalData.Private
             catch (System.ServiceModel.CommunicationException e)
             {
                 Log.Warn("Failed to fetch images for pdf report: {0}", e);
+                throw;
             }
             catch (PdfException e)
             {

@@ -745,6 +745,8 @@ namespace Client.Recordings.ExternalData.Private
         {
             try
             {
+                // Results still queued by a previous search are dropped before this one starts.
+                addBatcher.Cancel();
                 ClearExternalData();
                 IsSearching = true;
                 IsMoreThanTenColumns = false;

@@ -137,6 +137,11 @@ namespace Client.Recordings.ExternalData.Private.FieldValue
 
         public int CompareTo(object obj)
         {
+            if (obj is ExternalDataNumberFieldValue number)
+            {
+                return this.NumberValue.CompareTo(number.NumberValue);
+            }
+
             var other = obj?.ToString();
             if (other == null)
             {

@@ -13,15 +13,13 @@ namespace Client.Recordings.ExternalData.Private.Image
     internal static class BitmapExtensions
     {
         /// <summary>
-        /// System.Drawing expects the stream to stay open for the bitmap's lifetime, so later pixel
-        /// access may fail after this using block disposes it.
+        /// System.Drawing expects the stream to stay open for the bitmap's lifetime, so the stream
+        /// is left undisposed and is released together with the bitmap.
         /// </summary>
         public static Bitmap ToBitmap(this byte[] imageData)
         {
-            using (var sr = new MemoryStream(imageData))
-            {
-                return new Bitmap(sr);
-            }
+            var sr = new MemoryStream(imageData);
+            return new Bitmap(sr);
         }
 
         /// <summary>

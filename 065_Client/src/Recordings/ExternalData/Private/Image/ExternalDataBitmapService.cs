@@ -94,11 +94,12 @@ namespace Client.Recordings.ExternalData.Private.Image
             writeableBitmap = null;
 
             // Throws on undecodable data instead of returning null.
-            var convertedImage = imageData.ToBitmap();
-
-            if (convertedImage != null)
+            using (var convertedImage = imageData.ToBitmap())
             {
-                writeableBitmap = this.UpdateOrCreateWritableBitmap(convertedImage);
+                if (convertedImage != null)
+                {
+                    writeableBitmap = this.UpdateOrCreateWritableBitmap(convertedImage);
+                }
             }
 
             return writeableBitmap != null;
@@ -137,6 +138,7 @@ namespace Client.Recordings.ExternalData.Private.Image
             // WriteableBitmap has UI-thread affinity, so creation and pixel writes run on the UI
             // thread.
             var convertedWriteableBitmap = this.dispatcherService.DispatchOnUIThread(() => new WriteableBitmapWithTooltipDimensions(resizedImage.ToWriteableBitmap(writableBitmapToReuse), tooltipWidth, tooltipHeight));
+            resizedImage.Dispose();
             return convertedWriteableBitmap;
         }
 

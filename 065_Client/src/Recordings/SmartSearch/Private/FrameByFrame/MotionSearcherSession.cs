@@ -70,6 +70,7 @@ namespace Client.Recordings.SmartSearch.Private.FrameByFrame
                 // With no open span, this frame becomes the reference and the possible span start.
                 if (isSearchingForEnd == false)
                 {
+                    savedSample?.Dispose();
                     savedSample = sample;
                     isSearchingForEnd = true;
                     start = pos;
@@ -80,10 +81,16 @@ namespace Client.Recordings.SmartSearch.Private.FrameByFrame
                     hasMotion = MotionDetectionHelper.CheckMotion(savedSample, sample, configuration, candidatePoints, hadMotion);
                     isSearchingForEnd = hasMotion;
 
+                    if (!hasMotion)
+                    {
+                        sample?.Dispose();
+                    }
+
                     if (hasMotion)
                     {
                         // The reference moves forward only while motion continues, so each check
                         // compares against the last moving frame.
+                        savedSample.Dispose();
                         savedSample = sample;
                     }
                     else if (hadMotion)
@@ -108,6 +115,8 @@ namespace Client.Recordings.SmartSearch.Private.FrameByFrame
             {
                 AddResult(e, start, pos);
             }
+
+            savedSample?.Dispose();
         }
 
         private System.Threading.Tasks.Task<SnapshotBitmap> GetSnapshotAsync(EventModel e, QualityLevel quality, DateTime pos)

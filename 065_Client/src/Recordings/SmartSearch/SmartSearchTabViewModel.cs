@@ -575,7 +575,7 @@ namespace Client.Recordings.SmartSearch
             // three selected, a click on one of them removes all three, while a click on an
             // unselected result removes only that one.
             var removeMany = SelectedResults.Contains(o) && SelectedResults.Count > 1 || (o == null && SelectedResults.Count > 1);
-            var warningText = removeMany ? Resources.SmartSearchTabViewModel_DeleteWarningOne : Resources.SmartSearchTabViewModel_DeleteWarningMany;
+            var warningText = removeMany ? Resources.SmartSearchTabViewModel_DeleteWarningMany : Resources.SmartSearchTabViewModel_DeleteWarningOne;
             var result = viewService.ShowMessageBoxWithTelemetry(
                 this,
                 warningText,

@@ -146,7 +146,7 @@ namespace Client.Recordings.VideoRedaction.Private.Data
         {
             // IsLoading guards against starting a second fetch while one is pending, since every
             // null read of Snapshot calls here.
-            if (IsLoading)
+            if (IsLoading || Camera == null || recordingSnapshotService == null)
             {
                 return;
             }

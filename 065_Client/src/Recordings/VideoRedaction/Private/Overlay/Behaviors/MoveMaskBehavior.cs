@@ -436,7 +436,7 @@ namespace Client.Recordings.VideoRedaction.Private.Overlay.Behaviors
                 case Shell.ResizeGripDirection.Left:
                     // For left-side grips, width is set first and then position, because the
                     // position clamp reads the new width.
-                    mask.MaskSize.Width = Math.Min(Math.Max(mask.MaskSize.Width - correctedX, minimumMaskSizeWidth), 1- mask.MaskPosition.X);
+                    mask.MaskSize.Width = Math.Min(Math.Max(mask.MaskSize.Width - correctedX, minimumMaskSizeWidth), mask.MaskPosition.X + mask.MaskSize.Width);
                     mask.MaskPosition = new Point(Math.Max(Math.Min(mask.MaskPosition.X + newWidth, 1 - mask.MaskSize.Width), 0), mask.MaskPosition.Y);
                     break;
                 case Shell.ResizeGripDirection.TopRight:
@@ -454,7 +454,7 @@ namespace Client.Recordings.VideoRedaction.Private.Overlay.Behaviors
                 case Shell.ResizeGripDirection.TopLeft:
                 case Shell.ResizeGripDirection.TopRight:
                 case Shell.ResizeGripDirection.Top:
-                    mask.MaskSize.Height = Math.Min(Math.Max(mask.MaskSize.Height - correctedY, minimumMaskSizeHeight), 1- mask.MaskPosition.Y);
+                    mask.MaskSize.Height = Math.Min(Math.Max(mask.MaskSize.Height - correctedY, minimumMaskSizeHeight), mask.MaskPosition.Y + mask.MaskSize.Height);
                     mask.MaskPosition = new Point(mask.MaskPosition.X, Math.Max(Math.Min(mask.MaskPosition.Y + newHeight, 1 - mask.MaskSize.Height), 0)); ;
                     break;
                 case Shell.ResizeGripDirection.Bottom:

@@ -40,6 +40,7 @@ namespace Client.Recordings.VideoRedaction.Private.PlaybackControls
         public override void OnLoaded()
         {
             this.Masks.CollectionChanged += OnMasksChanged;
+            HasMasks = Masks.Any();
         }
 
         public override void OnUnloaded()
@@ -48,8 +49,7 @@ namespace Client.Recordings.VideoRedaction.Private.PlaybackControls
         }
 
         /// <summary>
-        /// HasMasks is only recomputed on collection changes, so it stays false until the first add
-        /// or remove after loading.
+        /// HasMasks is recomputed on load and on every collection change.
         /// </summary>
         private void OnMasksChanged(object sender, NotifyCollectionChangedEventArgs e)
         {

@@ -185,13 +185,13 @@ public class PlaybackControlViewModel : ViewModelBase, IPlaybackControlViewModel
         {
             return;
         }
-        if (position >= TimelineViewModel.EndDate)
+        if (position >= PlaybackModule.TimelineViewModel.EndDate)
         {
-            TimelineViewModel.RefreshTimelinePages(false);
+            PlaybackModule.TimelineViewModel.RefreshTimelinePages(false);
         }
 
         streamController.UtcPosition = position;
-        TimelineViewModel.Position = position;
+        PlaybackModule.TimelineViewModel.Position = position;
     }
     
     private MenuItemViewModel CreateStepForwardMenuItem(int step)

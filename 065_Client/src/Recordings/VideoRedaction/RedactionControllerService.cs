@@ -89,7 +89,7 @@ namespace Client.Recordings.VideoRedaction
                 boundingBox.IsVisible = true;
             }
 
-            redactionController?.AddOrReplaceKeyFrame(boundingBox.Id, time, keyFrame.BoundingBoxPosition.X, keyFrame.BoundingBoxPosition.Y, keyFrame.Size.Width, keyFrame.Size.Height, redrawFrame);
+            redactionController?.AddOrReplaceKeyFrame(boundingBox.Id, keyFrame.Position, keyFrame.BoundingBoxPosition.X, keyFrame.BoundingBoxPosition.Y, keyFrame.Size.Width, keyFrame.Size.Height, redrawFrame);
         }
 
         public void RemoveVideoRedaction(IViewModelBase owner, IRedactionController redactionController, VideoRedactionConfiguration configuration)

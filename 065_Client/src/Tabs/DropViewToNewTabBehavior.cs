@@ -105,10 +105,17 @@ internal class DropViewToNewTabBehavior : BehaviorBase<TabControl>
 
         }
 
-        // It is added to the selected tab's group, then moved after the drop strip's last tab,
-        // which may belong to another group.
+        // It is added to the selected tab's group, then moved after the drop strip's last tab, or
+        // into the drop strip's group when it has no tabs; that group may be another one.
         tabService.AddTab(navigationTab, tabService.SelectedTab.TabGroupId, true);
-        tabService.MoveTab(navigationTab, sourceTabNavigationViewModel.Tabs.Last(), false);
+        if (sourceTabNavigationViewModel.Tabs.Any())
+        {
+            tabService.MoveTab(navigationTab, sourceTabNavigationViewModel.Tabs.Last(), false);
+        }
+        else
+        {
+            tabService.MoveTab(navigationTab, sourceTabNavigationViewModel.TabGroupId);
+        }
 
         e.Handled = true;
     }

@@ -96,8 +96,8 @@ public class FullScreenService : IFullScreenService
         }
 
         NativeMethods.SetWindowPos(hwnd, NativeMethods.HWND_NOTOPMOST,
-            (int)savedPosition.X + offsetX, (int)savedPosition.Y + offsetY, (int)savedSize.Width + offsetX,
-            (int)savedSize.Height + offsetY, Flags);
+            (int)savedPosition.X + offsetX, (int)savedPosition.Y + offsetY, (int)savedSize.Width,
+            (int)savedSize.Height, Flags);
     }
 
     /// <summary>

@@ -187,8 +187,8 @@ internal class AcsMainMenuViewModel : ViewModelBase, IMainMenuViewModel
         }
         else
         {
-            // This branch expects at least one server id; First throws if there are none.
-            var serverId = serverInformationService.GetAllServerIds().First();
+            // With no server ids, the default id is passed to the command.
+            var serverId = serverInformationService.GetAllServerIds().FirstOrDefault();
             var menuItem = CreateMenuItem(
                 Resources.MainMenuViewModel_ServerConfigurationSheet,
                 "help#server_configuration_sheet#menuitem",

@@ -324,7 +324,7 @@ namespace Client.Tabs.Private
 			}
 
 			var cameraViewFolderItem = Views.ViewFrameCreator.CreateLayoutItem(cameras.First().ServerId, cameras);
-			return OpenActionTab(cameraViewFolderItem, isPlaybackMode, pos);
+			return OpenActionTab(cameraViewFolderItem, isPlaybackMode, pos, tabGroupId);
 		}
 
 		public bool OpenActionTab(int viewId, Telvonex.ClientCommunication.Servers.ServerId serverId, bool isPlaybackMode = false, DateTime? pos = null, Guid tabGroupId = default)

@@ -177,7 +177,10 @@ namespace Client.Tabs.Private.CachedTabControls
                     cp.ContentStringFormat = SelectedContentStringFormat ?? ContentStringFormat;
                     cp.Focusable = true;
 
-                    Keyboard.Focus(ti);
+                    if (!cp.IsKeyboardFocusWithin)
+                    {
+                        Keyboard.Focus(ti);
+                    }
                 }
                 else
                 {

@@ -26,6 +26,7 @@ namespace Client.Tabs.Private.CachedTabControls
             if (scrollableTabControl.AddTabButton != null)
             {
                 var peer = new FrameworkElementAutomationPeer(scrollableTabControl.AddTabButton);
+                collection = collection ?? new List<AutomationPeer>();
                 collection.Add(peer);
             }
 

@@ -394,7 +394,7 @@ namespace Client.Tabs
 				switch (e.Name)
 				{
 					case HotkeyName.CloseTab:
-						if (CurrentTab.CloseCommand.CanExecute(null))
+						if (CurrentTab?.CloseCommand.CanExecute(null) == true)
 							CurrentTab.CloseCommand.Execute(null);
 						e.SetHandled();
 						break;

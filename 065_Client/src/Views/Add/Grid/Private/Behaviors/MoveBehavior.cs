@@ -174,6 +174,8 @@ namespace Client.Views.Add.Grid.Private.Behaviors
                             if (r == item.Row && col == item.Column)
                             {
                                 // Nothing has changed
+                                target = null;
+                                DragOverModel.Visibility = Visibility.Hidden;
                                 return;
                             }
                             // Move attempt

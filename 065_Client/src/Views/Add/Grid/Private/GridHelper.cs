@@ -109,6 +109,11 @@ namespace Client.Views.Add.Grid.Private
             // evaluate if any of these are valid
             var best = options.OrderByDescending(s => s.Height * s.Width).FirstOrDefault(s => IsValid(children, conf, toIgnore, (int)pos.X, (int)pos.Y, (int)s.Width, (int)s.Height));
 
+            if (best.Width == 0)
+            {
+                return null;
+            }
+
             if (best.IsEmpty || !forceUniform)
             {
                 return best;
@@ -196,10 +201,15 @@ namespace Client.Views.Add.Grid.Private
             }
 
             // reset all status outside current scope
-            for (var row = columns; row < grid.ViewFrame.RowCount; row++)
+            for (var row = 0; row < grid.ViewFrame.RowCount; row++)
             {
-                for (var column = rows; column < grid.ViewFrame.ColumnCount; column++)
+                for (var column = 0; column < grid.ViewFrame.ColumnCount; column++)
                 {
+                    if (row < columns && column < rows)
+                    {
+                        continue;
+                    }
+
                     var childrenInCell = grid.Children.Where(c => IsDefaultGrid(c) && (c.LayoutItem is GridLayoutItem i) && i.Column <= column && i.Column + i.Width > column && i.Row <= row && (i.Row + i.Height) > row).ToList();
                     if (childrenInCell.Any())
                     {
@@ -340,7 +350,7 @@ namespace Client.Views.Add.Grid.Private
             }
 
             // remove already added default views
-            foreach (var o in grid.Children.Where(c => c.ViewFrame == null))
+            foreach (var o in grid.Children.Where(c => c.ViewFrame == null).ToList())
             {
                 grid.ViewFrame.LayoutItems.Remove(o.LayoutItem);
                 grid.Children.Remove(o);

@@ -96,7 +96,11 @@ namespace Client.Views.Add.Map.Private.Behaviors
                 return;
             }
 
-            var mousePosition = e.GetPosition(image);
+            // Clamped inside the image, so a captured mouse outside it counts as on the edge.
+            var position = e.GetPosition(image);
+            var mousePosition = new Point(
+                Math.Max(0, Math.Min(image.ActualWidth, position.X)),
+                Math.Max(0, Math.Min(image.ActualHeight, position.Y)));
 
             var deltaX = initialMousePosition != null ? (mousePosition.X - initialMousePosition.Value.X) / image.ActualWidth : 0;
             var deltaY = initialMousePosition != null ? (mousePosition.Y - initialMousePosition.Value.Y) / image.ActualHeight : 0;
@@ -105,12 +109,10 @@ namespace Client.Views.Add.Map.Private.Behaviors
             layoutItem.PosX = Math.Max(Math.Min((layoutItem.PosX + deltaX), 1), 0);
             layoutItem.PosY = Math.Max(Math.Min((layoutItem.PosY + deltaY), 1), 0);
 
-            // The start is reset to the current position, clamped inside the image, so each move
-            // applies only the increment. A captured mouse that leaves the image therefore cannot
-            // build up an offset beyond the edge.
-            initialMousePosition = new Point(
-                Math.Max(0, Math.Min(image.ActualWidth, mousePosition.X)),
-                Math.Max(0, Math.Min(image.ActualHeight, mousePosition.Y)));
+            // The start is reset to the clamped current position, so each move applies only the
+            // increment. A captured mouse that leaves the image therefore cannot build up an
+            // offset beyond the edge, nor drift the button while it moves outside.
+            initialMousePosition = mousePosition;
         }
     }
 }

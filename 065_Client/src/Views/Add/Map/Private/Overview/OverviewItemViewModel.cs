@@ -106,7 +106,11 @@ public class OverviewItemViewModel : ViewModelBase
     public bool ShowRecordingIndicatorOptions
     {
         get => Get<bool>();
-        set => Set(value);
+        set
+        {
+            Set(value);
+            this.OnPropertyChanged(new PropertyChangedEventArgs(nameof(this.ShowRecordingIndicatorsVisible)));
+        }
     }
 
     public bool IsIconCardCollapsed

@@ -165,11 +165,11 @@ namespace Client.Views.Add.Sequence.Private.Behaviors
         private void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             // ContextIdle sits below Render and Loaded, so pending layout runs first and
-            // containers for new items exist when play states are computed. On the UI thread this
-            // waits for the handler; from other threads it is queued without blocking.
+            // containers for new items exist when play states are computed. On every thread the
+            // handler is queued without blocking.
             if (this.Dispatcher.CheckAccess())
             {
-                this.Dispatcher.Invoke(this.HandleCollectionChanged, System.Windows.Threading.DispatcherPriority.ContextIdle);
+                _ = this.Dispatcher.BeginInvoke(this.HandleCollectionChanged, System.Windows.Threading.DispatcherPriority.ContextIdle);
                 return;
             }
 

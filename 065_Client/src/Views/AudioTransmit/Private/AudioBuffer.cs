@@ -10,6 +10,7 @@ namespace Client.Views.AudioTransmit.Private
     internal class AudioBuffer
     {
         private readonly Queue<byte[]> audioQueue;
+        private bool released;
 
         public AudioBuffer()
         {
@@ -33,10 +34,10 @@ namespace Client.Views.AudioTransmit.Private
         {
             lock (audioQueue)
             {
-                if (audioQueue.Count == 0)
+                if (audioQueue.Count == 0 && !released)
                 {
-                    // Waits once, woken by Add or Release. After Release the queue is empty and
-                    // null is returned.
+                    // Waits once, woken by Add or Release. Once Release has been called no wait
+                    // happens and null is returned for an empty queue.
                     Monitor.Wait(audioQueue);
                 }
 
@@ -54,6 +55,7 @@ namespace Client.Views.AudioTransmit.Private
             lock (audioQueue)
             {
                 audioQueue.Clear();
+                released = true;
                 // Pulse wakes a single waiter only.
                 Monitor.Pulse(audioQueue);
             }

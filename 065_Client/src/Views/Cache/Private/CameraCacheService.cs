@@ -197,10 +197,9 @@ namespace Client.Views.Cache.Private
             {
                 foreach (var camera in cameraAdded)
                 {
-                    // Add throws on a duplicate key. If the new list holds two cameras with the
-                    // same CameraId, or the same camera was inserted concurrently between the two
-                    // locks, this fails.
-                    this.cameraDictionary.Add(new CameraId(camera), camera);
+                    // The indexer replaces an entry with the same CameraId, for example one the
+                    // new list holds twice or one inserted concurrently between the two locks.
+                    this.cameraDictionary[new CameraId(camera)] = camera;
                 }
                 foreach (var camera in existingCameras)
                 {
@@ -448,10 +447,9 @@ namespace Client.Views.Cache.Private
             {
                 foreach (var serverId in e.ServerIds)
                 {
-                    // Add throws if the server id is already tracked, so a ServerAdded for a
-                    // server not first removed fails here. The flag stays false until a full list
-                    // has been received.
-                    this.isFlushedDictionary.Add(serverId, false);
+                    // A server id that is already tracked is reset here. The flag stays false
+                    // until a full list has been received.
+                    this.isFlushedDictionary[serverId] = false;
                 }
             }
 

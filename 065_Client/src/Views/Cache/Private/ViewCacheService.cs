@@ -203,9 +203,12 @@ namespace Client.Views.Cache.Private
                 bool isFlushed;
                 lock (isFlushedDictionary)
                 {
-                    // The indexer throws KeyNotFoundException if the server was removed, or never
-                    // added, during the await above; that exception is not caught here.
-                    isFlushed = isFlushedDictionary[serverId];
+                    // A server that was removed, or never added, during the await above is
+                    // treated as already flushed, so no default view is created for it.
+                    if (!isFlushedDictionary.TryGetValue(serverId, out isFlushed))
+                    {
+                        isFlushed = true;
+                    }
                 }
 
                 // A default view is created only on the first flush after the server was added,
@@ -225,7 +228,10 @@ namespace Client.Views.Cache.Private
 
                 lock (isFlushedDictionary)
                 {
-                    isFlushedDictionary[serverId] = true;
+                    if (isFlushedDictionary.ContainsKey(serverId))
+                    {
+                        isFlushedDictionary[serverId] = true;
+                    }
                 }
 
                 // This is raised on the pool thread that ran the flush, so handlers that touch UI
@@ -251,9 +257,8 @@ namespace Client.Views.Cache.Private
             // The re-flush check comes after flushInProgress is cleared; otherwise the follow-up
             // flush would see the server as busy and only queue itself again.
             bool needFlush;
-            // flushAgain is written under the flushInProgress lock but read here under its own
-            // lock, so the two sites do not hold the same lock.
-            lock (flushAgain)
+            // flushAgain is written and read under the flushInProgress lock.
+            lock (flushInProgress)
             {
                 needFlush = flushAgain.Contains(serverId);
                 if (needFlush)

@@ -460,8 +460,8 @@ namespace Client.Views.Cameras.Modules.Live.Private
 
         private async Task AddDigitalPtzPresetAsync(IViewModelBase parent)
         {
-            var dialog = addPtzPresetDialogViewModelProvider(viewService, camera, (presetName) => camera.DigitalPtzPresets.Any(p => p.Name == presetName)
-                || camera.PtzPresets.Any(p => p.Name.EncodeFromUnicodeToUtf8() == presetName));
+            var dialog = addPtzPresetDialogViewModelProvider(viewService, camera, (presetName) => camera.DigitalPtzPresets.Any(p => p?.Name == presetName)
+                || camera.DigitalPtzPresets.Any(p => p?.Name?.EncodeFromUnicodeToUtf8() == presetName));
             var result = viewService.ShowDialog<AddPtzPresetDialogView>(parent, dialog);
             if (result == true)
             {
@@ -478,7 +478,8 @@ namespace Client.Views.Cameras.Modules.Live.Private
                     // by id before the new one is added.
                     if (dialog.PresetExists)
                     {
-                        var presetId = camera.DigitalPtzPresets.First(p => p?.Name == dialog.PresetName).Id;
+                        var presetId = camera.DigitalPtzPresets.First(p => p?.Name == dialog.PresetName
+                            || p?.Name?.EncodeFromUnicodeToUtf8() == dialog.PresetName).Id;
                         await ptzSettingsService.RemoveDigitalPresetsAsync(camera, new List<int> { presetId });
                     }
                     await ptzSettingsService.AddDigitalPresetAsync(camera, dialog.PresetName, pan, tilt, zoom, parent);

@@ -64,6 +64,13 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
         {
             if (!this.IsEnabled)
             {
+                if (this.activeTouchDevices.Remove(e.TouchDevice.Id) && this.activeTouchDevices.Count == 0)
+                {
+                    this.isDragging = false;
+                    this.isZooming = false;
+                    this.zoomLengthRatio.Clear();
+                }
+
                 return;
             }
 

@@ -163,7 +163,7 @@ namespace Client.Views.Cameras.Private.Modules.InstantReplay
                 Set(value);
 
                 var recording = currentRecordingLock.Read(() => currentRecording);
-                if (recording != null)
+                if (value && recording != null)
                 {
                     // Once initialized, an existing recording is restarted at the timeline
                     // position at normal speed (1.0), keeping the PTZ state.

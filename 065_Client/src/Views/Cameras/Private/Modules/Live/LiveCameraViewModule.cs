@@ -172,11 +172,10 @@ namespace Client.Views.Cameras.Private.Modules.Live
                 // Pushes the current mute state to the speaker control once, as if IsMuted had
                 // just changed.
                 CameraViewFrameOnPropertyChanged(this, new PropertyChangedEventArgs(nameof(CameraViewFrame.IsMuted)));
+                // The on-screen control service is set up only for a camera present at load time.
+                onScreenControlMenuItemService.SetLiveModule(this, this, CameraViewFrame.Camera);
             }
 
-            // This dereferences CameraViewFrame without a null check, so OnLoaded throws when no
-            // frame is set.
-            onScreenControlMenuItemService.SetLiveModule(this, this, CameraViewFrame.Camera);
             onScreenControlMenuItemService.MenuItemsUpdated += LiveModuleOnMenuItemsUpdated;
             onScreenControlMenuItemService.ResponseRetrieved += LiveModuleOnResponseRetrieved;
             liveModuleMenuItemService.SetOwner(this);

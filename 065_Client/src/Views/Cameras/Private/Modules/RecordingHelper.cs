@@ -26,7 +26,7 @@ namespace Client.Views.Cameras.Private.Modules
             if (recordings.Any(r => r.QualityLevel.Equals(default(QualityLevel))))
             {
                 // could be multiple primary, choose the one with latest date
-                return recordings.OrderByDescending(r => r.Start).FirstOrDefault();
+                return recordings.Where(r => r.QualityLevel.Equals(default(QualityLevel))).OrderByDescending(r => r.Start).FirstOrDefault();
             }
 
             // Otherwise the nearest quality wins, with ties going to the lower level. Example: for

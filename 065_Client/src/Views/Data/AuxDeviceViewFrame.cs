@@ -94,9 +94,8 @@ namespace Client.Views.Data
                 // instance, matched by id and server.
                 var cachedDevice = deviceService.FindById(deviceId);
 
-                // If the device is not in the cache, the existing device is kept and the incoming
-                // one is ignored.
-                this.Device = cachedDevice ?? this.Device;
+                // If the device is not in the cache, the incoming device is used.
+                this.Device = cachedDevice ?? auxDevice.Device;
             }
             else
             {

@@ -634,12 +634,13 @@ namespace Client.Views.Data
             AuxDeviceViewFrame viewFrame = new AuxDeviceViewFrame(deviceDto.Id, deviceDto.Version, deviceDto.ServerId)
             {
                 Name = deviceDto.Name,
-                ViewIndex = deviceDto.ViewIndex
+                ViewIndex = deviceDto.ViewIndex,
+                HasAccess = deviceDto.HasAccess,
+                HasEditAccess = deviceDto.HasEditAccess
 
             };
 
-            // A DeviceId of 0 means no device. Device stays unset, and the event is logged. The
-            // access flags are not copied in either case.
+            // A DeviceId of 0 means no device. Device stays unset, and the event is logged.
             if (deviceDto.DeviceId != 0)
             {
                 DeviceModel device = null;

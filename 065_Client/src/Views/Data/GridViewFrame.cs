@@ -219,7 +219,7 @@ namespace Client.Views.Data
         protected override bool UpdateObject(DatabaseModel model, object parameter)
         {
             var gridViewFrame = (GridViewFrame)model;
-            bool retval = base.UpdateObject(gridViewFrame, null);
+            bool retval = base.UpdateObject(gridViewFrame, parameter);
             Width = gridViewFrame.Width;
             Height = gridViewFrame.Height;
             UpdateGridConfig(LayoutItems);

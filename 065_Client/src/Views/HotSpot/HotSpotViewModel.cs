@@ -455,18 +455,19 @@ public class HotSpotViewModel : ViewBase
 
     private async Task ChangeCurrentViewModelAsync(HotSpotEventArgs e)
     {
+        var semaphore = this.semaphore;
         try
         {
             // This is important to (internally) avoid running this method concurrently, since it
             // is called often and since we await on many things. If you remove this
             // SemaphoreSlim, you will see exceptions around updating the "LayoutItems" collection
             // and the count of it.
-            if (this.semaphore == null)
+            if (semaphore == null)
             {
                 return;
             }
 
-            await this.semaphore.WaitAsync();
+            await semaphore.WaitAsync();
 
             // The info text is hidden on any update, even one without a layout item.
             this.IsShowingInfoText = false;
@@ -532,7 +533,7 @@ public class HotSpotViewModel : ViewBase
             {
                 // OnUnloaded may dispose the semaphore while this method awaits, so release
                 // failures after disposal are ignored.
-                this.semaphore?.Release();
+                semaphore?.Release();
             }
             catch (ObjectDisposedException)
             {
@@ -937,18 +938,19 @@ public class HotSpotViewModel : ViewBase
 
     private async Task RemoveItemFromViewAsync(int viewId, ServerId serverId)
     {
+        var semaphore = this.semaphore;
         try
         {
-            if (this.semaphore == null)
+            if (semaphore == null)
             {
                 return;
             }
 
-            await this.semaphore.WaitAsync();
+            await semaphore.WaitAsync();
 
             // Null from the internal removal means the grid was changed in place and no new view
             // is needed.
-            var view = this.IsPlaybackMode ? this.savedLiveViewBase : this.CurrentViewModel;
+            var view = this.IsPlaybackMode || this.IsChildNavigated ? this.savedLiveViewBase : this.CurrentViewModel;
             var updatedView = await this.RemoveItemFromViewInternalAsync(viewId, serverId, view);
             if (updatedView != null)
             {
@@ -971,7 +973,7 @@ public class HotSpotViewModel : ViewBase
         {
             try
             {
-                this.semaphore?.Release();
+                semaphore?.Release();
             }
             catch (ObjectDisposedException)
             {
@@ -1290,7 +1292,7 @@ public class HotSpotViewModel : ViewBase
             return;
         }
 
-        var incomingViewFrame = e.LayoutItem.ViewFrame;
+        var incomingViewFrame = e.LayoutItem?.ViewFrame;
 
         // Guard against circular references, which causes the tile to be dropped (and notification showed to the user) - in all
         // cases since it is indeed a faulty configuration to go back to a tile that previously has been navigated from.

@@ -180,9 +180,9 @@ namespace Client.Views.Map
                 return;
             }
 
-            // A width of 0 or less does not request a redraw. The metadata has no AffectsRender
+            // A negative width does not request a redraw. The metadata has no AffectsRender
             // flag, so InvalidateVisual is the only redraw trigger here.
-            if (area.CoverageAreaWidth <= 0)
+            if (area.CoverageAreaWidth < 0)
             {
                 return;
             }

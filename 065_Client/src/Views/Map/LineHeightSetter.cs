@@ -31,7 +31,12 @@ namespace Client.Views.Map
         private static void OnFontHeightPropertyChangedCallback(DependencyObject d,
                                                                 DependencyPropertyChangedEventArgs e)
         {
-            // A change made before the TextBlock is loaded sets no height.
+            // A change made before the TextBlock is loaded is applied once it loads.
+            if (d is TextBlock pending && !pending.IsLoaded)
+            {
+                pending.Loaded -= OnTextBlockLoaded;
+                pending.Loaded += OnTextBlockLoaded;
+            }
             if (d is TextBlock depObj && depObj.IsLoaded)
             {
                 _ = GetFontHeight(depObj);
@@ -42,6 +47,13 @@ namespace Client.Views.Map
                 double lineHeight = Math.Ceiling(depObj.FontFamily.LineSpacing * depObj.FontSize);
                 depObj.Height = lineHeight * count;
             }
+        }
+
+        private static void OnTextBlockLoaded(object sender, RoutedEventArgs e)
+        {
+            var textBlock = (TextBlock)sender;
+            textBlock.Loaded -= OnTextBlockLoaded;
+            OnFontHeightPropertyChangedCallback(textBlock, default(DependencyPropertyChangedEventArgs));
         }
     }
 }

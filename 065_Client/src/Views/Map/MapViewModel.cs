@@ -141,8 +141,8 @@ namespace Client.Views.Map
         }
 
         /// <summary>
-        /// Detaches what OnLoaded and LoadButtons attached. Buttons stay in the collection, and a
-        /// later OnLoaded skips them as duplicates.
+        /// Detaches what OnLoaded and LoadButtons attached. Buttons stay in the collection until a
+        /// later OnLoaded rebuilds them.
         /// </summary>
         public override void OnUnloaded()
         {
@@ -164,6 +164,12 @@ namespace Client.Views.Map
             // Both lists are read once, so the loop below works on one snapshot.
             var buttonConfigurations = this.buttonService.GetMapButtons(this.ViewFrame.Id.Value, this.ViewFrame.ServerId).ToList();
             var mapBindings = this.buttonService.GetMapBindings(this.ViewFrame.Id.Value, this.ViewFrame.ServerId).ToList();
+
+            // Buttons kept from an earlier load may be stale, so they are rebuilt from the snapshot.
+            foreach (var staleButton in this.Buttons.ToList())
+            {
+                this.Buttons.Remove(staleButton);
+            }
 
             Log.Debug($"Adding {buttonConfigurations.Count} buttons to map {this.ViewFrame?.Name}.");
 

@@ -261,9 +261,9 @@ namespace Client.Views.Navigation.Basic.Views.Behaviors
                     {
                         // The pointer X is measured against the dragged item's container: to the
                         // right of it means append at the end, otherwise insert at the start.
-                        ListBoxItem dragged = (ListBoxItem)this.AssociatedObject.ItemContainerGenerator.ContainerFromItem(CanDropInViewNavigationPanel(e));
+                        ListBoxItem dragged = this.AssociatedObject.ItemContainerGenerator.ContainerFromItem(CanDropInViewNavigationPanel(e)) as ListBoxItem;
 
-                        if (e.GetPosition(dragged).X > 0)
+                        if (dragged != null && e.GetPosition(dragged).X > 0)
                         {
                             this.targetItem = this.AssociatedObject.ItemContainerGenerator.ContainerFromIndex(count - 1) as FrameworkElement;
                             this.isInFirstHalf = false;

@@ -38,9 +38,9 @@ namespace Client.Views.Navigation.Basic.Views.Behaviors
 
         private void OnPreviewKeyDown(object sender, KeyEventArgs e)
         {
-            // Only an unmodified Up key navigates; Up with Shift or Ctrl keeps the ListBox's
+            // Only an unmodified Enter key navigates; Enter with Shift or Ctrl keeps the ListBox's
             // normal handling.
-            if (e.Key != Key.Up || Keyboard.Modifiers != ModifierKeys.None)
+            if (e.Key != Key.Enter || Keyboard.Modifiers != ModifierKeys.None)
             {
                 return;
             }

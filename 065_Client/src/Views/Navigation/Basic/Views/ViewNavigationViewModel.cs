@@ -226,6 +226,7 @@ namespace Client.Views.Navigation.Basic.Views
             // OnUnloaded detached from it.
             if (permissionCache != null)
             {
+                permissionCache.PermissionsChanged -= OnPermissionsChanged;
                 permissionCache.PermissionsChanged += OnPermissionsChanged;
                 AddViewButtonVisibility = permissionCache.Permissions.CanEditViews ? Visibility.Visible : Visibility.Collapsed;
             }

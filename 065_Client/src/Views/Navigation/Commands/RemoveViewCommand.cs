@@ -179,7 +179,7 @@ namespace Client.Views.Navigation.Commands
             {
                 message = string.Format(CultureInfo.CurrentCulture,
                                         hasActiveViews ? Properties.Resources.Views_RemoveViewFrameMessage_IsViewsInUse : Properties.Resources.Views_RemoveViewFrameMessage,
-                                        layoutItem.ViewFrame.Name);
+                                        layoutItem.ViewFrame?.Name);
             }
 
             if (message != null)
@@ -223,7 +223,7 @@ namespace Client.Views.Navigation.Commands
 
             // ViewFrame must still be readable after removal, since its name and type are logged
             // here.
-            Log.Info("Removed view: {0} of type {1}", layoutItem.ViewFrame.Name, layoutItem.ViewFrame.GetType());
+            Log.Info("Removed view: {0} of type {1}", layoutItem.ViewFrame?.Name, layoutItem.ViewFrame?.GetType());
         }
 
         private async Task RemoveLayoutItemsAsync(IReadOnlyList<LayoutItem> items, CancellationToken ct)
@@ -238,7 +238,7 @@ namespace Client.Views.Navigation.Commands
 
             foreach (var item in items)
             {
-                Log.Info("Removed view: {0} of type {1}", item.ViewFrame.Name, item.ViewFrame.GetType());
+                Log.Info("Removed view: {0} of type {1}", item.ViewFrame?.Name, item.ViewFrame?.GetType());
             }
         }
 
@@ -271,7 +271,7 @@ namespace Client.Views.Navigation.Commands
                 else
                 {
                     // Views without an Id are skipped and never count as in use.
-                    if (layoutItem.ViewFrame.Id.HasValue)
+                    if (layoutItem.ViewFrame?.Id.HasValue == true)
                     {
                         var idDto = new IdDto(layoutItem.ServerId, layoutItem.ViewFrame.Id.Value);
                         ids.Add(idDto);

@@ -114,8 +114,12 @@ namespace Client.Views.Navigation.Playback.Bookmarks.Private
             // cache.
             while (this.IsExceedingLimits(data) && this.dictionary.Count > 0)
             {
-                // Move next should not be false here since we have Count > 0.
-                enumerator.MoveNext();
+                // The sorted copy can run out while other callers add entries, so take a new one.
+                if (!enumerator.MoveNext())
+                {
+                    enumerator = this.dictionary.Values.OrderBy(d => d.DateCreated).GetEnumerator();
+                    continue;
+                }
 
                 if (this.dictionary.TryRemove(enumerator.Current.Key, out _))
                 {

@@ -387,11 +387,11 @@ namespace Client.Views.Navigation.Playback.Export.Private
         {
             Log.Info($"Start export to file '{recording.File}'");
 
-            // Without a media server session for this server the method returns quietly. The
-            // caller then counts the recording as a success even though no file is written.
+            // Without a media server session for this server the method throws, so the caller
+            // counts the recording as failed since no file is written.
             if (!this.mediaServerSessionService.TryGetMediaServerSessionEntity(this.serverId, out var mediaServerSessionEntity))
             {
-                return;
+                throw new InvalidOperationException("No media server session exists for the server.");
             }
 
             var filterChainRunner = await this.GetFilterChainRunnerAsync(recording, mediaServerSessionEntity);

@@ -223,7 +223,7 @@ namespace Client.Views.Navigation.Playback
         /// </summary>
         private void OnShuttleMoved(object sender, JogShuttleEventArgs e)
         {
-            if (!playbackControl.PlaybackRates.Any())
+            if (!playbackControl.IsActive || !playbackControl.PlaybackRates.Any())
             {
                 return;
             }
@@ -272,6 +272,10 @@ namespace Client.Views.Navigation.Playback
 
         private void OnJogMoved(object sender, JogShuttleEventArgs e)
         {
+            if (!playbackControl.IsActive)
+            {
+                return;
+            }
             playbackControl.Step(e.State.JogWheel);
         }
 

@@ -384,7 +384,8 @@ namespace Client.Views.Navigation.Playback.Private
                     this.stepSimulationCts?.Cancel();
                     this.stepSimulationCts?.Dispose();
                     this.stepSimulationCts = new CancellationTokenSource();
-                    CancellationToken ct = this.stepSimulationCts.Token;
+                    CancellationTokenSource cts = this.stepSimulationCts;
+                    CancellationToken ct = cts.Token;
 
                     // Get minimum frame rate within controllers
                     double frameRate = this.streamControllerDataDictionary.Values.Select(s => s.StreamController.Metrics.TargetFrameRate).OrderBy(d => d).FirstOrDefault();
@@ -420,11 +421,13 @@ namespace Client.Views.Navigation.Playback.Private
                             this.isSimulatingStep = false;
                             FilterGraphState state = this.GraphState;
                             this.RaiseFilterGraphStateEvent(state);
-                            // Only reached when no newer step has replaced the source, so this
-                            // disposes the source created for this step.
-                            this.stepSimulationCts?.Cancel();
-                            this.stepSimulationCts?.Dispose();
-                            this.stepSimulationCts = null;
+                            // Disposes the source created for this step, only while no newer
+                            // step has replaced it.
+                            if (Interlocked.CompareExchange(ref this.stepSimulationCts, null, cts) == cts)
+                            {
+                                cts.Cancel();
+                                cts.Dispose();
+                            }
                         }
                         catch (OperationCanceledException)
                         {

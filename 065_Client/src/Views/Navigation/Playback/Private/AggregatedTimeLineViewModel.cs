@@ -244,7 +244,7 @@ namespace Client.Views.Navigation.Playback.Private
                 this.TimelineViewModel.EndDate = DateTime.UtcNow;
                 this.GoToPosition(this.TimelineViewModel.EndDate.AddMinutes(-10));
             }
-            else if (cameras.Any())
+            else if (cameras?.Any() == true)
             {
                 ////Workaround to force recalculate RelativePosition after new timeline page has been loaded.
                 this.dispatcherService.BeginDispatchOnUIThread(() =>

@@ -141,6 +141,7 @@ namespace Client.Views.Navigation.Playback.Private.BodywornMetadata
             var cameras = TimelineViewModel.Cameras?.Where(camera => camera != null).ToList();
             if (cameras == null || !cameras.Any())
             {
+                Icons.Clear();
                 ShowBodywornMetadataIcon = false;
                 return;
             }

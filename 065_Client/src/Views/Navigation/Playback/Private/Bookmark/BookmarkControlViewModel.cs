@@ -242,12 +242,12 @@ namespace Client.Views.Navigation.Playback.Private.Bookmark
         private async Task DeleteBookmarksAsync(BookmarkInfo bookmark)
         {
             List<BookmarkInfo> bookmarksToDelete;
-            // With the list open, the selection decides what is deleted and the parameter is a
-            // fallback; with it closed, the parameter or the bookmark exactly at the position is
-            // used.
+            // With the list open, the selection decides what is deleted, with the parameter and
+            // then the bookmark exactly at the position as fallbacks; with it closed, the
+            // parameter or the bookmark exactly at the position is used.
             if (IsBookmarkListOpen)
             {
-                bookmarksToDelete = (SelectedItems.Any() ? SelectedItems.Cast<BookmarkInfo>().ToList() : new List<BookmarkInfo> { bookmark });
+                bookmarksToDelete = (SelectedItems.Any() ? SelectedItems.Cast<BookmarkInfo>().ToList() : new List<BookmarkInfo> { bookmark ?? Icons.Cast<BookmarkInfo>().FirstOrDefault(b => b.Time == TimelineViewModel?.Position) });
             }
             else
             {

@@ -700,9 +700,8 @@ namespace Client.Views.Navigation.Playback.Private
                 }
             }
 
-            // Only Running counts as playing here, so a graph in AdvancedRate is sent to Play
-            // instead of Pause.
-            if (this.StreamControllers.GraphState == FilterGraphState.Running)
+            // Running and AdvancedRate both count as playing here, so either is sent to Pause.
+            if (this.StreamControllers.GraphState is FilterGraphState.Running or FilterGraphState.AdvancedRate)
             {
                 Log.Info("Pause: {0} streams", this.StreamControllers.Count);
                 this.StreamControllers.Pause(true);

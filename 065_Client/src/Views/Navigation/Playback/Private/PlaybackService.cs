@@ -230,7 +230,11 @@ namespace Client.Views.Navigation.Playback.Private
         /// </summary>
         private void SetCameras(PlaybackTabState state)
         {
-            var cameras = state.Cameras
+            List<CameraModel> snapshot;
+            lock (syncLock)
+                snapshot = state.Cameras.ToList();
+
+            var cameras = snapshot
                 .Distinct((l, r) => new CameraId(l) == new CameraId(r))
                 .Where(c => !c.IsPlaceholder && licenseService.IsDeviceLicensed(c.Device.MacAddress, c.ServerId))
                 .OrderBy(c => c.Name)
@@ -269,13 +273,12 @@ namespace Client.Views.Navigation.Playback.Private
         /// </summary>
         private void OnLicenseStatusChanged(object sender, Telvonex.Core.Threading.EventArgs<LicenseStatus> e)
         {
-            // Locks on states itself, not syncLock, so this does not exclude the methods guarded
-            // by syncLock.
-            lock (states)
+            // Locks on syncLock, so this is excluded from the other methods guarded by syncLock.
+            lock (syncLock)
             {
                 foreach (var state in states.Values)
                 {
-                    if (state.AggregatedTimelineViewModel.IsPlaybackMode)
+                    if (state.AggregatedTimelineViewModel?.IsPlaybackMode == true)
                     {
                         dispatcherService.BeginDispatchOnUIThread(() =>
                         {
@@ -295,7 +298,7 @@ namespace Client.Views.Navigation.Playback.Private
             if (e.PropertyName != nameof(CameraModel.IsPlaceholder))
                 return;
 
-            lock (states)
+            lock (syncLock)
             {
                 foreach (var state in states.Values.Where(s => s.Cameras.Contains(sender as CameraModel)))
                 {

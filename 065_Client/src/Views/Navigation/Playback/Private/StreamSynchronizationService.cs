@@ -253,8 +253,9 @@ namespace Client.Views.Navigation.Playback.Private
                 {
                     // A second buffering stream while already paused, or while streams are
                     // starting, must not pause again or reset the position.
-                    if (isHandlingBuffering || IsAddingStream) return;
+                    if (isHandlingBuffering) return;
                     isHandlingBuffering = true;
+                    if (IsAddingStream) return;
                     AggregatedHelpers.Pause(controllers.Values, true, true);
                     // Realigns streams while they are paused: every active stream more than
                     // Tolerance away from the fastest position is moved there.

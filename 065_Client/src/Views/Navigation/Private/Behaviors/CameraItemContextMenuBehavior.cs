@@ -100,11 +100,11 @@ namespace Client.Views.Navigation.Private.Behaviors
 			var selectionAwareData = AssociatedObject.DataContext as CameraNavigationViewModel;
 			var decoders = new List<DecoderModel>();
 			// With a multi-selection, decoders are gathered once per distinct server, taking the
-			// first selected camera of each server. Every selected item is cast to
-			// CameraItemModel, so a selection holding other types would throw.
+			// first selected camera of each server. Selected items that are not CameraItemModel
+			// are skipped.
 			if (selectionAwareData?.SelectedItems?.Count > 1)
 			{
-				var iter = selectionAwareData.SelectedItems.GroupBy(item => ((CameraItemModel)item).Camera.ServerId).Select(groups => groups.First());
+				var iter = selectionAwareData.SelectedItems.OfType<CameraItemModel>().GroupBy(item => item.Camera.ServerId).Select(groups => groups.First());
 				foreach (var item in iter)
 				{
 					decoders.AddRange(decoderService.GetDecoders(new[] { ((CameraItemModel)item).Camera.ServerId }));

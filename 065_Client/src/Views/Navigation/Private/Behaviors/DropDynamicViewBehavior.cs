@@ -144,7 +144,7 @@ namespace Client.Views.Navigation.Private.Behaviors
 				return;
 			}
 
-			if (this.AssociatedObject == null || !this.AssociatedObject.IsLoaded)
+			if (this.AssociatedObject == null || !this.AssociatedObject.IsLoaded || this.DragOverModel == null)
 			{
 				return;
 			}

@@ -94,7 +94,8 @@ namespace Client.Views.Navigation.Private.Behaviors
             {
                 // The current height is saved before collapsing so showing it again restores the
                 // user's size.
-                this.savedGridLength = gridRow.Height;
+                if (gridRow.Height.Value > 0)
+                    this.savedGridLength = gridRow.Height;
                 // MinHeight is zeroed first, otherwise it would keep the row from shrinking to 0.
                 gridRow.MinHeight = 0;
                 gridRow.Height = new GridLength(0d);
@@ -112,11 +113,13 @@ namespace Client.Views.Navigation.Private.Behaviors
             // A row at zero height is restored on double click, any other row is collapsed.
             if (gridRow.Height.Value <= 0)
             {
+                gridRow.MinHeight = this.MinHeight;
                 gridRow.Height = this.savedGridLength;
             }
             else
             {
                 this.savedGridLength = gridRow.Height;
+                gridRow.MinHeight = 0;
                 gridRow.Height = new GridLength(0d);
             }
         }

@@ -151,6 +151,7 @@ namespace Client.Views.Navigation.Private.Behaviors
 
 		private void OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
 		{
+			mouseClickEnum = MouseClickEnum.None;
 			// Ignore releases over anything other than the selected item, such as empty space or
 			// another item.
 			if ((e.OriginalSource as FrameworkElement)?.DataContext != GetSelectedItem())
@@ -186,6 +187,7 @@ namespace Client.Views.Navigation.Private.Behaviors
 			//and this will fire the event SelectionChanged. Then we do nothing here.
 			if (mouseClickEnum == MouseClickEnum.Right || mouseClickEnum == MouseClickEnum.Left)
 			{
+				mouseClickEnum = MouseClickEnum.None;
 				return;
 			}
 

@@ -60,13 +60,19 @@ namespace Client.Views.Navigation.Private
         public static ViewItemModel FindNextView(ViewItemModel parent)
         {
             ViewItemModel next = null;
+            int offset = 0;
             foreach (ViewItemModel child in parent.Children)
             {
                 int index = FindSelectedIndexInternal(child, out ViewItemModel selected);
                 if (selected != null)
                 {
-                    // The index is relative to this child's subtree, not to the whole of parent.
-                    next = FindItem(index + 1, parent);
+                    // The index is relative to this child's subtree, so the leaves of the earlier
+                    // children are added to it.
+                    next = FindItem(offset + index + 1, parent);
+                }
+                else
+                {
+                    offset += index;
                 }
             }
             return next;
@@ -75,12 +81,17 @@ namespace Client.Views.Navigation.Private
         public static ViewItemModel FindPreviousView(ViewItemModel parent)
         {
             ViewItemModel previous = null;
+            int offset = 0;
             foreach (ViewItemModel child in parent.Children)
             {
                 int index = FindSelectedIndexInternal(child, out ViewItemModel selected);
                 if (selected != null)
                 {
-                    previous = FindItem(index - 1, parent);
+                    previous = FindItem(offset + index - 1, parent);
+                }
+                else
+                {
+                    offset += index;
                 }
             }
             return previous;

@@ -84,10 +84,10 @@ namespace Client.Management.Certificates.Commands
                     return;
                 }
 
-                // Uses the first server whose connection is certified and trusted. First throws if
-                // there is no such server.
+                // Uses the first server whose connection is certified and trusted and that owns a
+                // selected device. First throws if there is no such server.
                 serverId = serverInformationService.GetAllConnectionStates()
-                   .First(state => state.Value == ServerConnectionState.HttpsCertifiedTrusted).Key;
+                   .First(state => state.Value == ServerConnectionState.HttpsCertifiedTrusted && deviceServerIds.Contains(state.Key)).Key;
 
                 var passphraseResult = await certificateAuthorityPassphraseHelper.TryGetPassphraseIfNeededAsync(serverId, passProvider(), Owner);
                 // Canceled and expired-CA results abort the command. Every other result starts the

@@ -63,9 +63,9 @@ namespace Client.Management.Certificates.Commands
                     return;
                 }
 
-                // The passphrase is checked against the first connected server only. First throws
-                // if no server is connected.
-                var serverId = serverInformationService.GetAllConnectionStates().First(state => state.Value == ServerConnectionState.Connected).Key;
+                // The passphrase is checked against the first connected server that owns a selected
+                // device. First throws if none is connected.
+                var serverId = serverInformationService.GetAllConnectionStates().First(state => state.Value == ServerConnectionState.Connected && deviceServerIds.Contains(state.Key)).Key;
                 var passphraseResult = await certificateAuthorityPassphraseHelper.TryGetPassphraseIfNeededAsync(serverId, passProvider.Invoke(), Owner);
 
                 // Canceled or an expired authority ends the command without starting a job.

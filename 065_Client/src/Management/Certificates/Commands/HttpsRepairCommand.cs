@@ -111,9 +111,9 @@ namespace Client.Management.Certificates.Commands
             // Server ids are de-duplicated so each server's passphrase is handled only once.
             var deviceServerIds = devicesWithCertificateError.Select(d => d.ServerId).Distinct().AsReadOnly();
 
-            // The passphrase is checked on the first connected server. This throws if no server is
-            // connected.
-            var focusedServer = serverInformationService.GetAllConnectionStates().First(state => state.Value == ServerConnectionState.Connected).Key;
+            // The passphrase is checked on the first connected server that owns one of these
+            // devices. This throws if none is connected.
+            var focusedServer = serverInformationService.GetAllConnectionStates().First(state => state.Value == ServerConnectionState.Connected && deviceServerIds.Contains(state.Key)).Key;
             // The second argument is true when more than one device has the error.
             var viewModel = new HttpsRepairViewModel(productInformation, devicesWithCertificateError.Count > 1);
             var passphraseResult = await certificateAuthorityPassphraseHelper.TryGetPassphraseIfNeededAsync(focusedServer, new PasswordDialogViewModel(), owner);

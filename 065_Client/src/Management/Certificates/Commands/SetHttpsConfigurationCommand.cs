@@ -135,9 +135,9 @@ public class SetHttpsConfigurationCommand : ICommand
         // Distinct keeps one entry per server, however many devices it hosts.
         ReadOnlyCollection<ServerId> deviceServerIds = (from d in devicesWithCertificateError
                                                         select d.ServerId).Distinct().AsReadOnly();
-        // The passphrase is requested for the first connected server, not for the selected
-        // device's server. First throws if no server is connected.
-        ServerId serverId = serverInformationService.GetAllConnectionStates().First((KeyValuePair<ServerId, ServerConnectionState> state) => state.Value == ServerConnectionState.Connected).Key;
+        // The passphrase is requested for the first connected server that owns one of these
+        // devices. First throws if none is connected.
+        ServerId serverId = serverInformationService.GetAllConnectionStates().First((KeyValuePair<ServerId, ServerConnectionState> state) => state.Value == ServerConnectionState.Connected && deviceServerIds.Contains(state.Key)).Key;
         // These local functions let the dialog open the certificate viewers without knowing the
         // device list. They capture selectedDevice and the snapshot.
         async Task doViewCertificate()

@@ -68,7 +68,7 @@ namespace Client.Management.Certificate.Delete
         }
 
         public CertificateExpirationStatus ExpirationStatus { get { return Client.Management.Certificate.Converter.ToCertificateExpirationStatus(dto.ExpirationStatus); } }
-        public bool HasExpirationWarning { get { return ExpirationStatus != CertificateExpirationStatus.None; } }
+        public bool HasExpirationWarning { get { return ExpirationStatus != CertificateExpirationStatus.Ok; } }
 
         public ImageSource ExpirationIcon
         {

@@ -173,7 +173,7 @@ namespace Client.Management.Certificates.Private.UI.CertificateWizard.BrowseForC
         {
             // Both CA types create or use a CA held in the client, so no file is needed, and
             // disable operations upload nothing.
-            return wizardState.CertificateWizardType == CertificateWizardType.ExistingCA
+            return wizardState.CertificateWizardType == CertificateWizardType.CAInAdm
                    || wizardState.CertificateWizardType == CertificateWizardType.GeneratedCA
                    || wizardState.CertificateOperationType == CertificateOperationType.DisableHttps
                    || wizardState.CertificateOperationType == CertificateOperationType.DisableDot1X

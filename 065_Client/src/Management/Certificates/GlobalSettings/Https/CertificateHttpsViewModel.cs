@@ -133,14 +133,14 @@ namespace Client.Management.Certificates.GlobalSettings.Https
 
         private async Task ApplySettingsAsync(ServerId serverId, CancellationToken ct)
         {
+            // Built from the property values before the wait, so a server switch during it cannot
+            // send the next server's values; a newer toggle renews the token and sends both again.
+            var certificate = new HttpsSettingsDto(IsValidatingCertificate, IsValidatingCertificateAddress);
             // If the token is cancelled during this wait, the apply ends without contacting the
             // server.
             await Task.Delay(1000, ct);
             ct.ThrowIfCancellationRequested();
 
-            // Built from the property values after the wait, so the latest state of both toggles
-            // is sent together.
-            var certificate = new HttpsSettingsDto(IsValidatingCertificate, IsValidatingCertificateAddress);
             await certificateFacade.SetHttpsSettingsAsync(serverId, certificate, ct);
         }
 

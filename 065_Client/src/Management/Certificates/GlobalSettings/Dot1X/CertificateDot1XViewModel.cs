@@ -228,11 +228,10 @@ namespace Client.Management.Certificates.GlobalSettings.Dot1X
 
         private async Task<Dot1XSettingsDto> ApplySettingsAsync(ServerId serverId, CancellationToken ct)
         {
-            await Task.Delay(1000, ct);
-            ct.ThrowIfCancellationRequested();
-
             // SelectedCertBytes is null after the certificate was cleared, and is sent that way.
             var setting = new Dot1XSettingsDto((int)SelectedEapolVersion, SelectedEapIdentityType, CustomEapIdentity, SelectedCertBytes, SelectedCommonNameSyntax);
+            await Task.Delay(1000, ct);
+            ct.ThrowIfCancellationRequested();
 
             // The server returns the resulting settings. On success they replace the local values,
             // including validity status and details.

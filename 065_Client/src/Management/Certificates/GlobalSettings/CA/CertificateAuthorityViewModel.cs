@@ -173,10 +173,10 @@ namespace Client.Management.Certificates.GlobalSettings.CA
         {
             // This delay lets rapid edits collapse into one save. A newer edit renews the token
             // and cancels this pending save.
+            var dto = new ValidDaysSetDto(serverId: serverId, validDays: ValidDays);
             await Task.Delay(1000, ct);
             ct.ThrowIfCancellationRequested();
 
-            var dto = new ValidDaysSetDto(serverId: serverId, validDays: ValidDays);
             // Any status other than Ok counts as failure, and the caller reverts the field.
             return (await certificateAuthorityFacade.SetValidDaysAsync(dto, ct)).Status == ValidDaysSetStatus.Ok;
         }

@@ -39,11 +39,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
         /// asks for it.
         /// </summary>
         public ComparableName Name { get { return new ComparableName(DeviceName.Get(device)); } }
-        /// <summary>
-        /// First throws when CameraNames is empty, so every device must carry at least one camera
-        /// name for this to be read.
-        /// </summary>
-        public ComparableName SortableName { get { return new ComparableName(device.CameraNames.First()); } }
+        public ComparableName SortableName { get { return new ComparableName(device.CameraNames.FirstOrDefault() ?? string.Empty); } }
         public string Model { get { return device.Model; } }
         public string Manufacturer { get { return device.Manufacturer; } }
         public Address Address { get { return new Address(device.Address); } }

@@ -95,8 +95,14 @@ namespace Telvonex.Firmware.FirmwareInfo.Private
             stream.Seek(0, SeekOrigin.Begin);
             GZipStream unpackedStream = new GZipStream(stream, CompressionMode.Decompress);
             var decompressedStream = new byte[DefaultDecompressSize];
-            // A single read may return fewer bytes than asked; the rest of the buffer stays zero.
-            await unpackedStream.ReadAsync(decompressedStream, 0, DefaultDecompressSize, ct);
+            // Reads repeat until the buffer is full or the stream ends; the rest stays zero.
+            var bytesRead = 0;
+            int read;
+            while (bytesRead < DefaultDecompressSize &&
+                   (read = await unpackedStream.ReadAsync(decompressedStream, bytesRead, DefaultDecompressSize - bytesRead, ct)) > 0)
+            {
+                bytesRead += read;
+            }
             return new MemoryStream(decompressedStream);
         }
 

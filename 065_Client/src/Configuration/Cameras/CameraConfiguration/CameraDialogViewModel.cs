@@ -283,9 +283,9 @@ namespace Client.Configuration.Cameras.CameraConfiguration
                     var port = ParseInt(this.Port);
                     if (port != c.DeviceConnection.MainPort)
                     {
-                        // Only 443 switches the camera to HTTPS. Every other port is stored as the
-                        // HTTP port and forces HTTP.
-                        if (port == 443)
+                        // 443, or a camera already using HTTPS, keeps HTTPS. Every other port is
+                        // stored as the HTTP port and forces HTTP.
+                        if (port == 443 || c.DeviceConnection.Protocol == WindowsClientApi.DeviceHandling.Devices.DeviceProtocol.Https)
                         {
                             c.DeviceConnection.HttpsPort = port;
                             c.DeviceConnection.Protocol = WindowsClientApi.DeviceHandling.Devices.DeviceProtocol.Https;

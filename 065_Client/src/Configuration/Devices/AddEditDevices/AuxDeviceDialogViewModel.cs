@@ -183,9 +183,9 @@ namespace Client.Configuration.Devices.AddEditDevices
                     int port = ParseInt(Port);
                     if (port != auxDevice.DeviceConnection.MainPort)
                     {
-                        // Port 443 means HTTPS. Any other port is stored as the HTTP port, and the
-                        // protocol is switched to HTTP.
-                        if (port == 443)
+                        // Port 443, or a device already using HTTPS, keeps HTTPS. Any other port is
+                        // stored as the HTTP port, and the protocol is switched to HTTP.
+                        if (port == 443 || auxDevice.DeviceConnection.Protocol == DeviceProtocol.Https)
                         {
                             auxDevice.DeviceConnection.HttpsPort = port;
                             auxDevice.DeviceConnection.Protocol = DeviceProtocol.Https;

@@ -145,7 +145,7 @@ namespace Client.Management.SessionInitiationProtocol.ParameterInputGuiTypes
             var indexSelected = ComboBoxMethod.SelectedIndex;
 
             // SelectedIndex is -1 when nothing is selected; that case leaves the state unchanged.
-            if (indexSelected >= 0)
+            if (ParameterInputState != null && indexSelected >= 0)
             {
                 ParameterInputState.ValueInputSource = ToOptionalSourceType(ComboBoxMethod.SelectedIndex);
             }
@@ -236,7 +236,7 @@ namespace Client.Management.SessionInitiationProtocol.ParameterInputGuiTypes
         private void OnComboBoxValueFromCsvSelectionLostFocus(object sender, RoutedEventArgs args)
         {
             // Ignores no selection so a stored column index is not overwritten with -1.
-            if (ComboBoxValueFromCsv.SelectedIndex >= 0)
+            if (ParameterInputState != null && ComboBoxValueFromCsv.SelectedIndex >= 0)
             {
                 ParameterInputState.CsvColumnIndexToUse = ComboBoxValueFromCsv.SelectedIndex;
             }

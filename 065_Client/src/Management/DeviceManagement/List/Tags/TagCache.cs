@@ -199,18 +199,21 @@ namespace Client.Management.DeviceManagement.List.Tags
         /// </summary>
         private void HandleDeviceRemoved(DevicesRemovedEventArgs e)
         {
-            foreach (var removedDevice in e.DeviceIds)
+            dispatcherService.DispatchOnUIThreadAsync(() =>
             {
-                foreach (var tag in CustomTagsRootNode.Children.SelectMany(tag => tag.TagIds))
+                foreach (var removedDevice in e.DeviceIds)
                 {
-                    if (tag.DeviceIds.Contains(removedDevice.Id))
+                    foreach (var tag in CustomTagsRootNode.Children.SelectMany(tag => tag.TagIds))
                     {
-                        var newDeviceIds = tag.DeviceIds.ToList();
-                        newDeviceIds.Remove(removedDevice.Id);
-                        tag.DeviceIds = newDeviceIds;
+                        if (tag.DeviceIds.Contains(removedDevice.Id))
+                        {
+                            var newDeviceIds = tag.DeviceIds.ToList();
+                            newDeviceIds.Remove(removedDevice.Id);
+                            tag.DeviceIds = newDeviceIds;
+                        }
                     }
                 }
-            }
+            }, DispatcherPriority.Background).CrashOnFaulted();
         }
 
         /// <summary>

@@ -252,7 +252,7 @@ namespace Client.LiveView.FullScreen.Private
 
             NativeMethods.SetWindowPos(hWnd, new IntPtr(-2),
                 (int)this.savedPosition.X + offsetX, (int)this.savedPosition.Y + offsetY,
-                (int)this.savedSize.Width + offsetX, (int)this.savedSize.Height + offsetY,
+                (int)this.savedSize.Width, (int)this.savedSize.Height,
                 Flags);
         }
     }

@@ -220,15 +220,15 @@ namespace Client.Tabs.Main.FullScreen.Private
                 MainWindow.BorderThickness = new System.Windows.Thickness(0, 0, 0, 0);
             }
 
-            // The offset is added to both the size and the position, so a maximized window returns
+            // The offset is added to the position only, so a maximized window returns
             // to the working area.
             NativeMethods.SetWindowPos(
                 handle,
                 NativeMethods.HWND_NOTOPMOST,
                 (int)savedPosition.X + offsetX,
                 (int)savedPosition.Y + offsetY,
-                (int)savedSize.Width + offsetX,
-                (int)savedSize.Height + offsetY,
+                (int)savedSize.Width,
+                (int)savedSize.Height,
                 Flags);
         }
     }

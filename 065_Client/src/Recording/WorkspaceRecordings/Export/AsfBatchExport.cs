@@ -500,7 +500,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
           private TelvonexExportAttributes GetExportAttributes(AsfExportRequest exportRequest)
           {
               var cameraDO = GetCameraModel(exportRequest);
-              var supportsDewarp = cameraDO.Capabilities.SupportsDewarp;
+              var supportsDewarp = cameraDO.Capabilities.SupportsDewarp && cameraDO.Capabilities.LensParameters != null;
               var dewarpAttributes = GetDewarpAttributes(cameraDO, supportsDewarp);
 
               return new TelvonexExportAttributes(

@@ -29,7 +29,7 @@ namespace Client.Views.Navigation.Playback.Export.Private
                 triggerName,
                 recording.Start.ToUniversalTime(),
                 recording.End.ToUniversalTime(),
-                camera.Capabilities.SupportsDewarp,
+                camera.Capabilities.SupportsDewarp && camera.Capabilities.LensParameters != null,
                 dewarpAttributes.NormalizedLensParameters,
                 camera.Capabilities?.TransformTable?.RawTransformTable,
                 recordingUserSettings.IncludeNotesInExport ? recording.Notes : null);

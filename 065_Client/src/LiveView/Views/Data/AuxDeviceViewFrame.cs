@@ -62,9 +62,9 @@ namespace Client.LiveView.Views.Data
                 IDeviceCacheService deviceCache = ServiceLocator.Get<IDeviceCacheService>();
                 DeviceModel device = deviceCache.FindById(deviceId);
 
-                // If the cache has no entry, the current device is kept rather than cleared; the
-                // returned changed flag ignores this device swap.
-                Device = device ?? Device;
+                // If the cache has no entry, the incoming device is used; the returned changed flag
+                // ignores this device swap.
+                Device = device ?? viewFrame.Device;
             }
             else
             {

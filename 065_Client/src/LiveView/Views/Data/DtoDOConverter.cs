@@ -566,6 +566,8 @@ namespace Client.LiveView.Views.Data
             {
                 Name = deviceDto.Name,
                 ViewIndex = deviceDto.ViewIndex,
+                HasAccess = deviceDto.HasAccess,
+                HasEditAccess = deviceDto.HasEditAccess,
             };
 
             // A DeviceId of 0 means no device, and Device stays unset.

@@ -141,7 +141,7 @@ namespace Client.Views.Map.Themes
         /// </summary>
         private static void OnFovValuesChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
         {
-            if (!(o is CoverageArea fieldOfView) || fieldOfView.CoverageAreaWidth <= 0) return;
+            if (!(o is CoverageArea fieldOfView) || fieldOfView.CoverageAreaWidth < 0) return;
 
             try
             {

@@ -209,9 +209,9 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
 
                 IList<MediaFrame> mediaFrames = this.GetNextFrameInternal(dataPosition);
 
-                // When the current file runs out, playback moves on to the next file once. If that
-                // file is also exhausted or empty, the call returns null as end of stream, rather
-                // than searching further.
+                // When the current file runs out, playback moves on to the next file, passing over
+                // empty ones. If that file is also exhausted, the call returns null as end of
+                // stream, rather than searching further.
                 if (IsEndOfStream(mediaFrames))
                 {
                     mediaFrames = this.GetFramesFromNextFile(dataPosition, bufferFile);
@@ -382,6 +382,11 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
             }
 
             BufferFile nextAdjustedBufferFile = this.bufferFileSearcher.GetNextFile(adjustedBufferFile, transcodeVideoDataRate);
+            // An empty file holds no frames, so the search moves on to the file after it.
+            while (nextAdjustedBufferFile != null && nextAdjustedBufferFile.IsEmpty)
+            {
+                nextAdjustedBufferFile = this.bufferFileSearcher.GetNextFile(nextAdjustedBufferFile, transcodeVideoDataRate);
+            }
 
             IList<MediaFrame> mediaFrames = null;
 

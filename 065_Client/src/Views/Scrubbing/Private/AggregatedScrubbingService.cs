@@ -40,10 +40,13 @@ namespace Client.Views.Scrubbing.Private
         public Guid Register(CameraModel camera, bool isExpanded, Action<EncodedScrubbingFrameEventArgs> action, Guid tabId)
         {
             var key = Guid.NewGuid();
-            // The tab state's camera list is a plain List, so concurrent Register and Unregister
-            // calls on one tab are not synchronised.
+            // The tab state's camera list is a plain List, so it is locked while it changes or a
+            // frame round reads it.
             var tabState = this.states.GetOrAdd(tabId, new ScrubbingState());
-            tabState.CameraStates.Add(new CameraState(key, camera, action) { IsExpanded = isExpanded });
+            lock (tabState.CameraStates)
+            {
+                tabState.CameraStates.Add(new CameraState(key, camera, action) { IsExpanded = isExpanded });
+            }
             return key;
         }
 
@@ -56,20 +59,23 @@ namespace Client.Views.Scrubbing.Private
                 return;
             }
 
-            var cameraState = tabState.CameraStates.FirstOrDefault(c => c.Id == key);
-            if (cameraState == null)
+            lock (tabState.CameraStates)
             {
-                Log.Warn("Camera state:{0} has not been registered for scrubbing", key);
-                return;
-            }
+                var cameraState = tabState.CameraStates.FirstOrDefault(c => c.Id == key);
+                if (cameraState == null)
+                {
+                    Log.Warn("Camera state:{0} has not been registered for scrubbing", key);
+                    return;
+                }
 
-            tabState.CameraStates.Remove(cameraState);
-            // Drops the tab once its last camera is gone, so later calls for that tab log a
-            // warning and return.
-            if (!tabState.CameraStates.Any())
-            {
-                ScrubbingState state;
-                this.states.TryRemove(tabId, out state);
+                tabState.CameraStates.Remove(cameraState);
+                // Drops the tab once its last camera is gone, so later calls for that tab log a
+                // warning and return.
+                if (!tabState.CameraStates.Any())
+                {
+                    ScrubbingState state;
+                    this.states.TryRemove(tabId, out state);
+                }
             }
         }
 
@@ -152,14 +158,18 @@ namespace Client.Views.Scrubbing.Private
             state.EndDate = end;
             state.ZoomFactor = zoomFactor;
 
-            if (state.IsSnapshotRequestOngoing)
+            // The flag is set here and cleared, under the same lock, by the round that finds no
+            // newer position or by the wrapper when a fetch fails, so the next request still runs.
+            lock (state)
             {
-                return;
+                if (state.IsSnapshotRequestOngoing)
+                {
+                    return;
+                }
+
+                state.IsSnapshotRequestOngoing = true;
             }
 
-            // The flag is set here and cleared only in the wrapper's finally block, so a failed
-            // fetch still lets the next request run.
-            state.IsSnapshotRequestOngoing = true;
             Task.Run(() => this.GetFrameInternalWrapperAsync(pos, state)).FailOnFaulted();
         }
 
@@ -169,9 +179,14 @@ namespace Client.Views.Scrubbing.Private
             {
                 await this.GetFrameInternalAsync(pos, state);
             }
-            finally
+            catch
             {
-                state.IsSnapshotRequestOngoing = false;
+                lock (state)
+                {
+                    state.IsSnapshotRequestOngoing = false;
+                }
+
+                throw;
             }
         }
 
@@ -179,6 +194,11 @@ namespace Client.Views.Scrubbing.Private
         {
             if (!state.IsScrubbing)
             {
+                lock (state)
+                {
+                    state.IsSnapshotRequestOngoing = false;
+                }
+
                 return;
             }
 
@@ -186,7 +206,11 @@ namespace Client.Views.Scrubbing.Private
             var zoomFactor = state.ZoomFactor;
             // Only cameras that are scrubbing and whose timeline covers the position between pos
             // and end are fetched.
-            var cameraStates = state.CameraStates.Where(c => c.IsScrubbing).Where(c => c.Camera.IsInTimelineLimit(pos, end)).ToList();
+            List<CameraState> cameraStates;
+            lock (state.CameraStates)
+            {
+                cameraStates = state.CameraStates.Where(c => c.IsScrubbing).Where(c => c.Camera.IsInTimelineLimit(pos, end)).ToList();
+            }
 
             // If any camera is expanded, only expanded cameras are fetched.
             if (cameraStates.Any(c => c.IsExpanded))
@@ -206,12 +230,21 @@ namespace Client.Views.Scrubbing.Private
 
             // Check if the scrubbing position has changed during snapshot exchange
             // if so, call snapshot service again.
-            if (state.LastRequestTime != pos)
+            // Recurses until no newer position arrived during the fetch; each round fetches
+            // only the latest position.
+            DateTime next;
+            lock (state)
             {
-                // Recurses until no newer position arrived during the fetch; each round fetches
-                // only the latest position.
-                await this.GetFrameInternalAsync(state.LastRequestTime, state);
+                if (state.LastRequestTime == pos)
+                {
+                    state.IsSnapshotRequestOngoing = false;
+                    return;
+                }
+
+                next = state.LastRequestTime;
             }
+
+            await this.GetFrameInternalAsync(next, state);
         }
 
         private async Task UpdateEncodedSnapshotAsync(IReadOnlyCollection<CameraState> cameraStates, IReadOnlyList<IdDto> cameras, DateTime pos, int zoomFactor, CancellationToken ct)
@@ -301,7 +334,16 @@ namespace Client.Views.Scrubbing.Private
 
         public IList<CameraState> CameraStates { get; }
 
-        public bool IsScrubbing => this.CameraStates.Any(c => c.IsScrubbing);
+        public bool IsScrubbing
+        {
+            get
+            {
+                lock (this.CameraStates)
+                {
+                    return this.CameraStates.Any(c => c.IsScrubbing);
+                }
+            }
+        }
 
         public int ZoomFactor { get; set; }
     }

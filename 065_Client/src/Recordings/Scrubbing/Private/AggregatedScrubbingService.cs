@@ -46,11 +46,14 @@ namespace Client.Recordings.Scrubbing.Private {
             var id = Guid.NewGuid();
 
             // The tab state is created by the first registration and removed by Unregister once
-            // its last camera is gone.
-            states.GetOrAdd(tabId, new ScrubbingState())
-                .CameraStates.Add(new CameraState(id, camera, action) {
+            // its last camera is gone. The camera list is locked while it changes or a frame
+            // round copies it.
+            var scrubbingState = states.GetOrAdd(tabId, new ScrubbingState());
+            lock (scrubbingState.CameraStates) {
+                scrubbingState.CameraStates.Add(new CameraState(id, camera, action) {
                     IsExpanded = isExpanded
                 });
+            }
 
             return id;
         }
@@ -61,17 +64,19 @@ namespace Client.Recordings.Scrubbing.Private {
                 return;
             }
 
-            var state = scrubbingState.CameraStates.FirstOrDefault(c => c.Id == key);
+            lock (scrubbingState.CameraStates) {
+                var state = scrubbingState.CameraStates.FirstOrDefault(c => c.Id == key);
 
-            if (state is null) {
-                Log.Warn("Camera state:{0} has not been registered for scrubbing", key);
-                return;
-            }
+                if (state is null) {
+                    Log.Warn("Camera state:{0} has not been registered for scrubbing", key);
+                    return;
+                }
 
-            scrubbingState.CameraStates.Remove(state);
+                scrubbingState.CameraStates.Remove(state);
 
-            if (!scrubbingState.CameraStates.Any()) {
-                states.TryRemove(tabId, out _);
+                if (!scrubbingState.CameraStates.Any()) {
+                    states.TryRemove(tabId, out _);
+                }
             }
         }
 
@@ -168,12 +173,15 @@ namespace Client.Recordings.Scrubbing.Private {
             state.ZoomFactor = zoomFactor;
 
             // While a chain is running, later positions only overwrite the stored values and start
-            // no new task.
-            if (state.IsSnapshotRequestOngoing) {
-                return;
+            // no new task. The flag is cleared under the same lock by the pass that ends on the
+            // latest position, so a position stored meanwhile is never left unfetched.
+            lock (state) {
+                if (state.IsSnapshotRequestOngoing) {
+                    return;
+                }
+
+                state.IsSnapshotRequestOngoing = true;
             }
-            
-            state.IsSnapshotRequestOngoing = true;
 
             Task.Run(() => GetFrameInternalWrapperAsync(pos, state, camerasToIgnore, hiddenCameras))
                 .CrashOnFaulted();
@@ -186,10 +194,14 @@ namespace Client.Recordings.Scrubbing.Private {
             IReadOnlyCollection<CameraModel> hiddenCameras) {
             try {
                 await GetFrameInternalAsync(pos, camerasToIgnore, hiddenCameras, state);
-            } finally {
-                // The flag is reset even when the fetch throws, so the next UpdateFrame can start
-                // a new chain.
-                state.IsSnapshotRequestOngoing = false;
+            } catch {
+                // The flag is reset when the fetch throws, so the next UpdateFrame can start a new
+                // chain.
+                lock (state) {
+                    state.IsSnapshotRequestOngoing = false;
+                }
+
+                throw;
             }
         }
 
@@ -200,6 +212,10 @@ namespace Client.Recordings.Scrubbing.Private {
             ScrubbingState state) {
             // This ends the chain once no camera in the tab is flagged as scrubbing.
             if (!state.IsScrubbing) {
+                lock (state) {
+                    state.IsSnapshotRequestOngoing = false;
+                }
+
                 return;
             }
 
@@ -208,7 +224,12 @@ namespace Client.Recordings.Scrubbing.Private {
             var end = state.EndDate;
             var zoomFactor = state.ZoomFactor;
             
-            var cameraStates = state.CameraStates.Where(c =>
+            List<CameraState> registeredStates;
+            lock (state.CameraStates) {
+                registeredStates = state.CameraStates.ToList();
+            }
+
+            var cameraStates = registeredStates.Where(c =>
                     c.IsScrubbing && !camerasToIgnore.Contains(c.Camera) &&
                     !hiddenCameras.Contains(c.Camera) &&
                     TimelineLimitHelper.IsInTimelineLimit(c.Camera, pos, end))
@@ -217,8 +238,8 @@ namespace Client.Recordings.Scrubbing.Private {
             // Clearing runs before the expanded filter and skips hidden cameras. Non-expanded
             // cameras therefore keep their last frame, and hidden ones get access denied instead
             // of an empty frame.
-            ClearIgnoredCameras(state, cameraStates, hiddenCameras);
-            MarkHiddenCamerasAsAccessDenied(state, hiddenCameras);
+            ClearIgnoredCameras(registeredStates, cameraStates, hiddenCameras);
+            MarkHiddenCamerasAsAccessDenied(registeredStates, hiddenCameras);
 
             // If any camera is expanded, frames are fetched only for the expanded cameras.
             if (cameraStates.Any(c => c.IsExpanded)) {
@@ -237,29 +258,41 @@ namespace Client.Recordings.Scrubbing.Private {
 
             // If the position moved during the fetch, this repeats with the newest stored values
             // until a pass ends on the latest position.
-            if (state.LastRequestTime != pos) {
-                await GetFrameInternalAsync(state.LastRequestTime, state.LastCamerasToIgnore,
-                    state.LastHiddenCameras ?? Array.Empty<CameraModel>(), state);
+            DateTime next;
+            IReadOnlyCollection<CameraModel> nextCamerasToIgnore;
+            IReadOnlyCollection<CameraModel> nextHiddenCameras;
+            lock (state) {
+                if (state.LastRequestTime == pos) {
+                    state.IsSnapshotRequestOngoing = false;
+                    return;
+                }
+
+                next = state.LastRequestTime;
+                nextCamerasToIgnore = state.LastCamerasToIgnore;
+                nextHiddenCameras = state.LastHiddenCameras;
             }
+
+            await GetFrameInternalAsync(next, nextCamerasToIgnore,
+                nextHiddenCameras ?? Array.Empty<CameraModel>(), state);
         }
 
         /// <summary>
         /// Sends an empty frame to each registered camera that is neither being fetched nor hidden.
         /// </summary>
         private static void ClearIgnoredCameras(
-            ScrubbingState state,
+            IEnumerable<CameraState> registeredStates,
             List<CameraState> cameraStates,
             IReadOnlyCollection<CameraModel> hiddenCameras) {
-            foreach (var cameraState in state.CameraStates.Where(cs =>
+            foreach (var cameraState in registeredStates.Where(cs =>
                          !cameraStates.Contains(cs) && !hiddenCameras.Contains(cs.Camera))) {
                 cameraState.UpdateScrubbingFrame(new EncodedScrubbingFrameEventArgs(null));
             }
         }
 
         private static void MarkHiddenCamerasAsAccessDenied(
-            ScrubbingState state,
+            IEnumerable<CameraState> registeredStates,
             IReadOnlyCollection<CameraModel> hiddenCameras) {
-            foreach (var cs in state.CameraStates.Where(cs => hiddenCameras.Contains(cs.Camera))) {
+            foreach (var cs in registeredStates.Where(cs => hiddenCameras.Contains(cs.Camera))) {
                 cs.UpdateScrubbingFrame(new EncodedScrubbingFrameEventArgs(null) { IsAccessDenied = true });
             }
         }

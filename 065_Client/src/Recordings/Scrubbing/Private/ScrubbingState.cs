@@ -24,7 +24,13 @@ namespace Client.Recordings.Scrubbing.Private {
         /// <summary>
         /// True while at least one registered camera is flagged as scrubbing.
         /// </summary>
-        public bool IsScrubbing => CameraStates.Any(c => c.IsScrubbing);
+        public bool IsScrubbing {
+            get {
+                lock (CameraStates) {
+                    return CameraStates.Any(c => c.IsScrubbing);
+                }
+            }
+        }
 
         public int ZoomFactor { get; set; }
     }

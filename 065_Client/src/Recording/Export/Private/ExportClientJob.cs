@@ -355,11 +355,11 @@ namespace Client.Recording.Export.Private
 		{
 			Log.Info($"Start export to file '{recording.File}'");
 
-			// Without a media server session nothing is written and the recording is still counted
-			// as OK by the caller.
+			// Without a media server session nothing can be written, so the recording fails with a
+			// communication error.
 			if (!this.mediaServerSessionService.TryGetMediaServerSessionRecord(this.serverId, out var mediaServerSessionEntity))
 			{
-				return;
+				throw new CommunicationException("No media server session exists for the server.");
 			}
 
 			var filterChain = await this.GetFilterChainRunnerAsync(recording, mediaServerSessionEntity);

@@ -80,6 +80,7 @@ namespace Client.SmartSearch.Private.FrameByFrame
                     // The first frame, and the first frame after a motion period ends, only
                     // becomes the reference. The period start is recorded here and no comparison
                     // is made.
+                    savedSample?.Dispose();
                     savedSample = bitmap;
                     isSearchingForEnd = true;
                     start = pos;
@@ -91,11 +92,17 @@ namespace Client.SmartSearch.Private.FrameByFrame
                     hasMotion = MotionDetectionHelper.CheckMotion(savedSample, bitmap, configuration, candidatePoints);
                     isSearchingForEnd = hasMotion;
 
+                    if (!hasMotion)
+                    {
+                        bitmap?.Dispose();
+                    }
+
                     // Search state: Motion end was not detected
                     if (hasMotion)
                     {
                         // While motion continues, the reference moves forward, so each frame is
                         // compared with the one just before it.
+                        savedSample.Dispose();
                         savedSample = bitmap;
                     }
                     // Search state: Motion end was detected, show result
@@ -119,6 +126,8 @@ namespace Client.SmartSearch.Private.FrameByFrame
                 // the scan reached.
                 AddResult(e, start, pos);
             }
+
+            savedSample?.Dispose();
         }
 
         private Task<SnapshotBitmap> GetSnapshotAsync(

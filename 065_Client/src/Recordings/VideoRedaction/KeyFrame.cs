@@ -154,7 +154,7 @@ namespace Client.Recordings.VideoRedaction
         private void UpdateSnapshot()
         {
             // Repeated reads while a fetch is in flight must not start overlapping requests.
-            if (this.IsLoading)
+            if (this.IsLoading || this.Camera == null || this.recordingSnapshotService == null)
             {
                 return;
             }

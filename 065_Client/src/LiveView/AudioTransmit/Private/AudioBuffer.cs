@@ -11,6 +11,7 @@ namespace Client.LiveView.AudioTransmit.Private
     internal class AudioBuffer
     {
         private readonly Queue<byte[]> audioQueue;
+        private bool released;
         public AudioBuffer()
         {
             this.audioQueue = new Queue<byte[]>();
@@ -45,8 +46,8 @@ namespace Client.LiveView.AudioTransmit.Private
             lock (this.audioQueue)
             {
                 // Waits once rather than in a loop, so a wake from Release returns to the caller
-                // instead of blocking again.
-                if (this.audioQueue.Count == 0)
+                // instead of blocking again; once released no wait happens.
+                if (this.audioQueue.Count == 0 && !this.released)
                 {
                     Monitor.Wait(this.audioQueue);
                 }
@@ -72,6 +73,7 @@ namespace Client.LiveView.AudioTransmit.Private
                 // Dropped chunks are never sent; the pulse then lets a blocked TakeNext return
                 // null.
                 this.audioQueue.Clear();
+                this.released = true;
                 Monitor.Pulse(this.audioQueue);
             }
         }

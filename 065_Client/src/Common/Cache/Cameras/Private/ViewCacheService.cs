@@ -261,10 +261,10 @@ namespace Client.Common.Cache.Cameras.Private
                 }
             }
 
-            // flushAgain is checked under its own lock here, but entries are added to it under the
-            // flushInProgress lock.
+            // flushAgain is checked under the flushInProgress lock, the one its entries are added
+            // under.
             bool again;
-            lock (flushAgain)
+            lock (flushInProgress)
             {
                 again = flushAgain.Contains(serverId);
                 if (again)

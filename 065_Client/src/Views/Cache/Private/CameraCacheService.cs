@@ -317,10 +317,16 @@ namespace Client.Views.Cache.Private
             // After the in-progress entry is removed, any flush request that arrived during this
             // run was queued in flushAgain; running one more flush here picks up changes the
             // finished run may have missed. Several requests during one run collapse into a single
-            // rerun.
-            if (this.flushAgain.Contains(serverId))
+            // rerun. flushAgain is read under the flushInProgress lock, the one its entries are
+            // added under.
+            bool needFlush;
+            lock (this.flushInProgress)
             {
-                this.flushAgain.Remove(serverId);
+                needFlush = this.flushAgain.Remove(serverId);
+            }
+
+            if (needFlush)
+            {
                 this.FlushAsync(serverId).FailOnFaulted();
             }
         }

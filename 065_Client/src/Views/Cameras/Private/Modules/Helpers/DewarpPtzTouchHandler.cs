@@ -97,6 +97,9 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
             // Indexing by device id means a repeated TouchDown for the same id replaces the entry
             // instead of growing the count.
             this.activeTouchDevices[e.TouchDevice.Id] = e.TouchDevice;
+            // Capture keeps TouchUp coming for this finger off the element, so its entry is
+            // always removed.
+            this.associatedObject.CaptureTouch(e.TouchDevice);
 
             // One finger starts a drag; the controller gets pixel coordinates, not
             // device-independent units.

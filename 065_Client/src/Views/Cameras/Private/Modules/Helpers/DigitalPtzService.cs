@@ -328,8 +328,7 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
             // SubscribeToKeyUp must come first, because it creates the cts whose token is read as
             // the argument of the next call.
             this.SubscribeToKeyUp();
-            // The loop runs on a thread-pool thread and touches the stream controller and the
-            // element from there, not from the UI thread.
+            // The loop waits on a thread-pool thread but runs each step on the UI thread.
             this.RepeatUntilCanceled(() =>
             {
                 this.Center(this.GetNextPosition(0, -1), element);

@@ -71,7 +71,20 @@ namespace Client.LiveView.Ptz.Private
         /// </summary>
         private void OnTouchUp(object sender, TouchEventArgs e)
         {
-            if (!IsEnabled || !activeTouchDevices.ContainsKey(e.TouchDevice.Id))
+            if (!IsEnabled)
+            {
+                // A finger lifted while disabled is still forgotten, so it never blocks later touches.
+                if (activeTouchDevices.Remove(e.TouchDevice.Id) && activeTouchDevices.Count == 0)
+                {
+                    isDragging = false;
+                    isZooming = false;
+                    zoomLengthRatio.Clear();
+                }
+
+                return;
+            }
+
+            if (!activeTouchDevices.ContainsKey(e.TouchDevice.Id))
             {
                 return;
             }

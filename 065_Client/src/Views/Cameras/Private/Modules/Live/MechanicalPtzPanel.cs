@@ -164,6 +164,8 @@ namespace Client.Views.Cameras.Private.Modules.Live
             if (e.ChangedButton != MouseButton.Left)
             {
                 isMouseButtonPressed = false;
+                // The box is collapsed first, so the capture loss below sends no area zoom.
+                mechanicalAreaZoom.EndPoint = mechanicalAreaZoom.StartPoint;
                 ReleaseMouseCapture();
                 areaZoomRectangle.Visibility = Visibility.Hidden;
                 return;

@@ -214,6 +214,8 @@ namespace Client.Common.UI.Controls.Streaming.Live.MechanicalPtz
             if (e.ChangedButton != MouseButton.Left)
             {
                 isMouseButtonPressed = false;
+                // The box is collapsed first, so the capture loss below sends no area zoom.
+                mechanicalAreaZoom.EndPoint = mechanicalAreaZoom.StartPoint;
                 ReleaseMouseCapture();
                 areaZoomRectangle.Visibility = Visibility.Hidden;
                 return;

@@ -240,6 +240,8 @@ namespace Client.LiveView.Ptz
             if (e.ChangedButton != MouseButton.Left)
             {
                 this.isMouseButtonPressed = false;
+                // The box is collapsed first, so the capture loss below sends no area zoom.
+                this.mechanicalAreaZoom.EndPoint = this.mechanicalAreaZoom.StartPoint;
                 this.ReleaseMouseCapture();
                 this.areaZoomRectangle.Visibility = Visibility.Hidden;
                 return;

@@ -10,9 +10,8 @@ namespace Client.Common.UI.Controls.Streaming.Playback
     public static class RecordingHelper
     {
         /// <summary>
-        /// Picks a recording in this order: exact quality match, else the newest one if any
-        /// recording has no quality level, else the nearest quality level. Empty input returns
-        /// null.
+        /// Picks a recording in this order: exact quality match, else the newest recording with no
+        /// quality level, else the nearest quality level. Empty input returns null.
         /// </summary>
         public static RecordingModel GetBestRecordingOrDefault(this IReadOnlyList<RecordingModel>? recordings, QualityLevel requestedQuality)
         {
@@ -32,7 +31,7 @@ namespace Client.Common.UI.Controls.Streaming.Playback
 
             if (recordings.Any(r => r.QualityLevel == QualityLevel.None))
             {
-                return recordings.OrderByDescending(r => r.Start).FirstOrDefault();
+                return recordings.Where(r => r.QualityLevel == QualityLevel.None).OrderByDescending(r => r.Start).FirstOrDefault();
             }
 
             // Ties on distance go to the lower level. For example, a request for level 3 with

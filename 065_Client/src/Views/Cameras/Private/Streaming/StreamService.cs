@@ -259,9 +259,9 @@ namespace Client.Views.Cameras.Private.Streaming
 
             activeSession.IsPaused = args.IsPaused;
             activeSession.PlaybackRate = args.PlaybackRate;
-            // With no position given, playback resumes from where the current controller is. This
-            // reads currentStreamController, which has to be set at this point.
-            activeSession.Position = args.Position ?? currentStreamController.UtcPosition;
+            // With no position given, playback resumes from where the current controller is, or,
+            // without a controller, from the session's last position.
+            activeSession.Position = args.Position ?? currentStreamController?.UtcPosition ?? activeSession.Position;
 
             // CloseStream clears savedSession; activeSession keeps the values and is passed
             // straight back to the reopen.

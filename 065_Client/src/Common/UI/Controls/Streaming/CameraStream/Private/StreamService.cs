@@ -244,7 +244,7 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
             // The position is read before CloseStream, because CloseStream clears
             // currentStreamController. The local session is reopened because CloseStream also
             // clears savedSession.
-            session.Position = args.Position.HasValue ? args.Position : this.currentStreamController?.UtcPosition;
+            session.Position = args.Position.HasValue ? args.Position : this.currentStreamController?.UtcPosition ?? session.Position;
 
             this.CloseStream();
             Log.Info("Reconnecting to {0}, speed ratio {1}", session.Camera, args.PlaybackRate);

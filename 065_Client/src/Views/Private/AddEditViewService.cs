@@ -256,7 +256,7 @@ namespace Client.Views.Private
 
               foreach (var item in items)
               {
-                  Log.Info("Removed view: {0} of type {1}", item.ViewFrame.Name, item.ViewFrame.GetType());
+                  Log.Info("Removed view: {0} of type {1}", item.ViewFrame?.Name, item.ViewFrame?.GetType());
               }
           });
         }

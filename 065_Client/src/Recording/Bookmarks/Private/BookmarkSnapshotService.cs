@@ -102,12 +102,16 @@ namespace Client.Recording.Bookmarks.Private
                 // the oldest entries get removed first.
                 if (enumerator == null)
                 {
-                    // The sorted snapshot is taken once per cleanup, so entries added by other
-                    // threads meanwhile are not in it.
+                    // The sorted snapshot is taken again when it runs out, since other threads
+                    // can add entries meanwhile.
                     enumerator = dictionary.Values.OrderBy(d => d.DateCreated).GetEnumerator();
                 }
 
-                enumerator.MoveNext();
+                if (!enumerator.MoveNext())
+                {
+                    enumerator = null;
+                    continue;
+                }
                 if (dictionary.TryRemove(enumerator.Current.Key, out SnapshotData removed))
                 {
                     lock (totalSizeLock)

@@ -279,6 +279,10 @@ namespace Client.Views.Tab.Playback
         }
         private void OnShuttleMoved(object sender, JogShuttleEventArgs e)
         {
+            if (!playbackControl.IsActive && !clientSettings.JoystickBackgroundControl)
+            {
+                return;
+            }
             StartSetPlaybackSpeed(e.State.ShuttleWheel);
         }
 
@@ -380,6 +384,10 @@ namespace Client.Views.Tab.Playback
 
         private void OnJogMoved(object sender, JogShuttleEventArgs e)
         {
+            if (!playbackControl.IsActive && !clientSettings.JoystickBackgroundControl)
+            {
+                return;
+            }
             // The jog wheel value goes straight to Step, unchanged.
             playbackControl.Step(e.State.JogWheel);
         }

@@ -266,7 +266,8 @@ namespace Client.Views.Tab.Playback.Private
                     stepSimulationCts?.Cancel();
                     stepSimulationCts?.Dispose();
                     stepSimulationCts = new CancellationTokenSource();
-                    var ct = stepSimulationCts.Token;
+                    var cts = stepSimulationCts;
+                    var ct = cts.Token;
 
                     // The name aside, this is the lowest target frame rate, because OrderBy sorts
                     // ascending. A rate of zero or less, or no streams at all, falls back to 5
@@ -313,9 +314,13 @@ namespace Client.Views.Tab.Playback.Private
                             var graphState = GraphState;
                             RaiseFilterGraphStateEvent(graphState);
 
-                            await (stepSimulationCts?.CancelAsync() ?? Task.CompletedTask);
-                            stepSimulationCts?.Dispose();
-                            stepSimulationCts = null;
+                            // Only the source of this step is disposed; a newer step's source
+                            // is left to that step.
+                            if (Interlocked.CompareExchange(ref stepSimulationCts, null, cts) == cts)
+                            {
+                                await cts.CancelAsync();
+                                cts.Dispose();
+                            }
                         }
                         catch (OperationCanceledException)
                         {

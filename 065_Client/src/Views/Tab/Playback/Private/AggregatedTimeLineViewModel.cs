@@ -267,7 +267,7 @@ namespace Client.Views.Tab.Playback.Private
             }
             else
             {
-                if (cameras.Any())
+                if (cameras?.Any() == true)
                 {
                     dispatcherService.BeginDispatchOnUIThread(() =>
                     {

@@ -150,11 +150,11 @@ namespace Client.Views.Tab.Playback.Private.BodywornMetadata
 
         private async Task RefreshBodywornMetaDataTimelineIconsInternalAsync(CancellationToken ct)
         {
-            // Null cameras are dropped. With no cameras the icon is hidden, but the existing icons
-            // stay as they are.
+            // Null cameras are dropped. With no cameras the icons are cleared and hidden.
             var cameras = TimelineViewModel.Cameras?.Where(camera => camera != null).ToList();
             if (cameras == null || !cameras.Any())
             {
+                Icons.Clear();
                 ShowBodywornMetadataIcon = false;
                 return;
             }

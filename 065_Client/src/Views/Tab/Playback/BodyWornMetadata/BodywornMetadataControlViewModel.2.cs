@@ -166,10 +166,10 @@ namespace Client.Views.Tab.Playback.BodywornMetadata
                 .Select(DtoDOConverter.ConvertToCameraIdDto)
                 .ToList();
 
-            // Without candidate cameras the icon is hidden and existing Icons are left as they
-            // are.
+            // Without candidate cameras the icons are cleared and hidden.
             if (cameras == null || !cameras.Any())
             {
+                Icons.Clear();
                 ShowBodywornMetadataIcon = false;
                 return;
             }

@@ -279,7 +279,7 @@ namespace Client.Views.Tab.Playback.Bookmark
                         SelectedItems?.FirstOrDefault() as BookmarkInfo;
 
             var bookmarksToDelete = IsBookmarkListOpen
-                ? (!SelectedItems.Any() ? new List<BookmarkInfo> { firstBookmark } : SelectedItems.Cast<BookmarkInfo>().ToList())
+                ? (!SelectedItems.Any() ? new List<BookmarkInfo> { firstBookmark ?? Icons.Cast<BookmarkInfo>().FirstOrDefault(b => b.Time == TimelineViewModel?.Position) } : SelectedItems.Cast<BookmarkInfo>().ToList())
                 : (firstBookmark != null
                     ? new List<BookmarkInfo> { firstBookmark }
                     : new List<BookmarkInfo> { Icons.Cast<BookmarkInfo>().FirstOrDefault(b => b.Time == TimelineViewModel?.Position) });

@@ -263,9 +263,12 @@ namespace Client.Views.Tab.Playback.Private
 
         private void SetCameras(PlaybackTabState state)
         {
-            // Snapshot, because other threads can change Cameras under syncLock while this runs
-            // outside it.
-            var cameras = state.Cameras.ToList();
+            // Snapshot taken under syncLock, because other threads change Cameras under it.
+            List<CameraModel> cameras;
+            lock (this.syncLock)
+            {
+                cameras = state.Cameras.ToList();
+            }
 
             Log.Debug($"Amount of cameras before disctinct filtering: {cameras.Count}");
 
@@ -309,7 +312,7 @@ namespace Client.Views.Tab.Playback.Private
 
         private void OnLicenseStatusChanged(object sender, object e)
         {
-            lock (this.states)
+            lock (this.syncLock)
             {
                 foreach (var state in this.states.Values)
                 {
@@ -331,7 +334,7 @@ namespace Client.Views.Tab.Playback.Private
                 return;
             }
 
-            lock (this.states)
+            lock (this.syncLock)
             {
                 var timelines = this.states.Values.Where(s =>
                     s.Cameras.Contains(sender as CameraModel));

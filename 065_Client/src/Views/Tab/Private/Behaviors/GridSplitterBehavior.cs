@@ -75,9 +75,12 @@ namespace Client.Views.Tab.Private.Behaviors
             }
             else
             {
-                // The current height is saved before collapsing, so showing the row again restores
-                // the size the user dragged it to.
-                savedGridLength = gridRowDefinition.Height;
+                // The current height is saved before collapsing, unless the row is already
+                // collapsed, so showing the row again restores the size the user dragged it to.
+                if (gridRowDefinition.Height.Value > 0)
+                {
+                    savedGridLength = gridRowDefinition.Height;
+                }
                 // MinHeight is cleared first because a row's MinHeight takes precedence over a
                 // height of 0.
                 gridRowDefinition.MinHeight = 0;
@@ -95,15 +98,17 @@ namespace Client.Views.Tab.Private.Behaviors
             }
 
             var gridRowDefinition = grid.RowDefinitions[TargetGridRowIndex];
-            // An Auto row has a Value of 1 and counts as shown. A double-click leaves MinHeight
-            // unchanged, so the row collapses only down to MinHeight.
+            // An Auto row has a Value of 1 and counts as shown. MinHeight is cleared on collapse
+            // and restored on show, so the row collapses to zero.
             if (gridRowDefinition.Height.Value <= 0)
             {
+                gridRowDefinition.MinHeight = MinHeight;
                 gridRowDefinition.Height = savedGridLength;
             }
             else
             {
                 savedGridLength = gridRowDefinition.Height;
+                gridRowDefinition.MinHeight = 0;
                 gridRowDefinition.Height = new GridLength(0);
             }
         }

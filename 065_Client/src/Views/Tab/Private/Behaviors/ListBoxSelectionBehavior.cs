@@ -157,6 +157,7 @@ public class ListBoxSelectionBehavior : BehaviorBase<ListBox>
 
     private void OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
     {
+        mouseClickEnum = MouseClickEnum.None;
         if ((e.OriginalSource as FrameworkElement)?.DataContext != GetSelectedItem()) {
             // Ignore clicks in-between the item controls (e.g. empty spaces in between list items),
             // only clicks inside the items should trigger the delayed selection
@@ -192,6 +193,7 @@ public class ListBoxSelectionBehavior : BehaviorBase<ListBox>
     {
         if (mouseClickEnum is MouseClickEnum.Right or MouseClickEnum.Left) {
             // The mouse selection is handled by mouse left button up event, only keyboard selection is handled here
+            mouseClickEnum = MouseClickEnum.None;
             return;
         }
 

@@ -32,6 +32,7 @@ namespace Client.Tests
     /// Device management: a device's connection edit, the device list's index, a replacing device's restore point
     /// settings, the warranty registration after a refused token, and the device import's selection.
     /// </summary>
+    [Collection(DeviceManagementCollection.Name)]
     public class DeviceManagementMendTests : IDisposable
     {
         private static readonly FieldInfo ResourceManagerField =

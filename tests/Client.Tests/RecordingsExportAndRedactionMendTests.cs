@@ -29,6 +29,7 @@ namespace Client.Tests
     /// fails. (The redaction playback's go-to-position needs a stream controller, whose interface names WPF's
     /// BitmapSource, which Mono can't load; it is followed in code.)
     /// </summary>
+    [Collection(DeviceManagementCollection.Name)]
     public class RecordingsExportAndRedactionMendTests : IDisposable
     {
         private static readonly FieldInfo ResourceManagerField =

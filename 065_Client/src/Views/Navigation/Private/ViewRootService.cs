@@ -74,7 +74,7 @@ namespace Client.Views.Navigation.Private
                 ViewItemModel view = parent.Children.FirstOrDefault(c => (c.LayoutItem.Id.HasValue && c.LayoutItem.Id == item.Id) || c.LayoutItem == item);
                 
                 // Hidden items are skipped before index is incremented, so index is the insert
-                // position among visible children only; a model that becomes hidden stays in
+                // position just after the last visible child kept or added; a model that becomes hidden stays in
                 // delete and is removed.
                 if (item.ViewFrame?.HasAccess == false || IsPluginWebViewFrame(item.ViewFrame))
                 {
@@ -97,6 +97,7 @@ namespace Client.Views.Navigation.Private
                     }
                     // What remains in delete afterwards has no matching visible layout item.
                     delete.Remove(view);
+                    index = parent.Children.IndexOf(view);
                 }
                 index++;
             }

@@ -309,7 +309,7 @@ public sealed class NavigationTabViewModel : NavigationTabViewModelBase, INaviga
             // is found first.
             var root = viewCacheService.Roots.FirstOrDefault(r => r.ServerId == InitialLayoutItemId.Item1);
             var layoutItem = root?.FindLayoutItemById(InitialLayoutItemId.Item2);
-            return layoutItem?.ViewFrame.Name ?? Resources.NavigationTabViewModel_DefaultName;
+            return layoutItem?.ViewFrame?.Name ?? Resources.NavigationTabViewModel_DefaultName;
         }
 
         if (InitialCameraId != null)

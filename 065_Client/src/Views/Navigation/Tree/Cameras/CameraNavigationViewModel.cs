@@ -150,7 +150,7 @@ namespace Client.Views.Navigation.Tree.Cameras
                 var nextCameraIndex = indexOfSelected + 1;
                 // Wraps around: with 5 cameras and the last selected (index 4), (4 + 1) % 5 = 0
                 // picks the first.
-                nextCamera = cameras[nextCameraIndex % this.Cameras.Count];
+                nextCamera = cameras.Count == 0 ? null : cameras[nextCameraIndex % cameras.Count];
             }
 
             this.dispatcherService.DispatchOnUIThread(() =>
@@ -187,7 +187,7 @@ namespace Client.Views.Navigation.Tree.Cameras
                     nextCameraIndex = cameras.Count - 1;
                 }
 
-                previousCamera = cameras[nextCameraIndex];
+                previousCamera = cameras.Count == 0 ? null : cameras[nextCameraIndex];
             }
 
             this.dispatcherService.DispatchOnUIThread(() =>

@@ -276,8 +276,8 @@ namespace Client.Views.Navigation.Tree.Views.Behaviors
                 if (SetInternalPosition(currentContainer, e))
                 {
                     UpdateInsertionAdorner(e);
-                    AdjustHighlight();
                 }
+                AdjustHighlight();
                 return false;
             }
 
@@ -373,7 +373,7 @@ namespace Client.Views.Navigation.Tree.Views.Behaviors
             }
 
             var viewItems = GetViewData(e);
-            var isTargetAMemberOfDraggedItems = !currentItem.CanMoveInto(viewItems);
+            var isTargetAMemberOfDraggedItems = currentItem != null && !currentItem.CanMoveInto(viewItems);
             if (isTargetAMemberOfDraggedItems)
             {
                 if (insertionAdorner != null)

@@ -170,7 +170,7 @@ namespace Client.Views.Navigation.Tree.Views
 
                 // Subscribes only while loaded. OnLoaded subscribes otherwise, and OnUnloaded
                 // detaches.
-                if (isLoaded)
+                if (isLoaded && RootItem != null)
                 {
                     RootItem.Children.CollectionChanged += RootOnCollectionChanged;
                 }
@@ -504,7 +504,7 @@ namespace Client.Views.Navigation.Tree.Views
                 return;
             }
 
-            if (RootItem == InternalRootItem && RootItem.Children.Count == 1)
+            if (RootItem.Children.Count == 1 && InternalRootItem != RootItem.Children.First())
             {
                 InternalRootItem = RootItem.Children.First();
                 return;

@@ -148,6 +148,7 @@ namespace Client.Views.OnScreenControl
             hostViewModel = mapViewModel;
             onScreenControlWindowViewModel = mapViewModel.OnScreenControlWindowViewModel;
             device = deviceModel;
+            camera = null;
             if (device != null)
             {
                 device.PropertyChanged += OnPropertyChanged;
@@ -380,7 +381,7 @@ namespace Client.Views.OnScreenControl
 
             if (users.Contains(UserTypeDto.Viewer))
             {
-                return camera.UserPrivileges.HasPtzAccess;
+                return camera?.UserPrivileges.HasPtzAccess == true;
             }
 
             return false;
@@ -414,22 +415,22 @@ namespace Client.Views.OnScreenControl
                 var parameters = new List<ParameterBase>();
                 // The caller only gets here when the MultiOption is the sole user-configurable
                 // parameter, so every other parameter is one of the four JSON kinds below. Each is
-                // sent as a fresh empty instance.
+                // sent as it is.
                 foreach (var parameter in feature.Parameters.Where(p => p.ParameterType != ParameterType.MultiOption))
                 {
                     switch (parameter.ParameterType)
                     {
                         case ParameterType.JsonFixed:
-                            parameters.Add(new JsonFixedParameter());
+                            parameters.Add(parameter);
                             break;
                         case ParameterType.JsonContext:
-                            parameters.Add(new JsonContextParameter());
+                            parameters.Add(parameter);
                             break;
                         case ParameterType.JsonKeyOnly:
-                            parameters.Add(new JsonKeyOnlyParameter());
+                            parameters.Add(parameter);
                             break;
                         case ParameterType.JsonToggleState:
-                            parameters.Add(new JsonToggleStateParameter());
+                            parameters.Add(parameter);
                             break;
                     }
                 }

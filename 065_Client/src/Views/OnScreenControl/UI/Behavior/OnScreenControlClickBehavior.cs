@@ -33,7 +33,7 @@ namespace Client.Views.OnScreenControl.UI.Behavior
         /// </summary>
         private static void AssociatedObject_MouseLeave(object sender, MouseEventArgs e)
         {
-            Mouse.OverrideCursor = Cursors.Arrow;
+            Mouse.OverrideCursor = null;
         }
 
         private static void AssociatedObject_MouseEnter(object sender, MouseEventArgs e)
@@ -43,7 +43,7 @@ namespace Client.Views.OnScreenControl.UI.Behavior
 
         private static void AssociatedObject_Unloaded(object sender, RoutedEventArgs e)
         {
-            Mouse.OverrideCursor = Cursors.Arrow;
+            Mouse.OverrideCursor = null;
         }
 
         protected override void Uninitialize()

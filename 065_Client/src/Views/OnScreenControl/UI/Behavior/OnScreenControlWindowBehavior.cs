@@ -101,6 +101,8 @@ namespace Client.Views.OnScreenControl.UI.Behavior
                 return;
             }
 
+            onScreenControlWindow.Visibility = Visibility.Visible;
+
             // This is the smallest size the user can shrink the window to.
             onScreenControlWindow.MinWidth = 180;
             onScreenControlWindow.MinHeight = 130;

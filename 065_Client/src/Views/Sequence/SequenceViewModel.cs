@@ -657,7 +657,7 @@ namespace Client.Views.Sequence
                 var isNeedToSelect = false;
                 foreach (var camera in e.Cameras)
                 {
-                    if (CameraExistsInPage(camera, CurrentPage))
+                    if (CurrentPage != null && CameraExistsInPage(camera, CurrentPage))
                     {
                         isNeedToSelect = true;
                         break;
@@ -683,7 +683,7 @@ namespace Client.Views.Sequence
             {
                 // The current page wins. Otherwise the first child containing the camera is used,
                 // and the first camera found decides.
-                var page = CameraExistsInPage(camera, CurrentPage) ? CurrentPage : FindPage(camera);
+                var page = CurrentPage != null && CameraExistsInPage(camera, CurrentPage) ? CurrentPage : FindPage(camera);
                 if (page != null)
                 {
                     isSelected = true;
@@ -692,10 +692,15 @@ namespace Client.Views.Sequence
                         break;
                     }
 
+                    var oldNextPage = NextPage;
                     page.PlayState = ViewFramePlayState.Playing;
                     ChangeToPage(page);
                     // The next page is prepared in the direction last used.
                     SetNextPage(forwardDirection);
+                    if (oldNextPage != null && oldNextPage != NextPage && oldNextPage != CurrentPage)
+                    {
+                        oldNextPage.PlayState = ViewFramePlayState.Stopped;
+                    }
                     ResetTimeRemaning();
                     break;
                 }

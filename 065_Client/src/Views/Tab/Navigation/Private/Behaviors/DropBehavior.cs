@@ -218,7 +218,7 @@ public sealed class DropBehavior : BehaviorBase<ItemsControl>, IDragSessionParti
         }
 
         var firstChild = (FrameworkElement)this.AssociatedObject.ItemContainerGenerator.ContainerFromIndex(0);
-        if (DragAndDropHelper.IsBeforePosition(e.GetPosition(firstChild), this.IsHorizontal))
+        if (firstChild != null && DragAndDropHelper.IsBeforePosition(e.GetPosition(firstChild), this.IsHorizontal))
         {
             this.AddOrUpdateAdorner(firstChild, true);
         }

@@ -229,7 +229,7 @@ namespace Client.Views.Tab.Navigation.Private
 
                 OnPropertyChanged(new PropertyChangedEventArgs(nameof(IsAddNavigationItemButtonEnabled)));
 
-                if (!IsTreeMode)
+                if (IsTreeMode)
                 {
                     return;
                 }

@@ -108,6 +108,7 @@ namespace Client.Views.Tab.Private.Behaviors
         {
             if (item == null)
             {
+                MenuItems.Clear();
                 return;
             }
 

@@ -72,6 +72,7 @@ public class ListBoxSelectionBehavior : BehaviorBase<ListBox>
         base.Initialize();
 
         AssociatedObject.PreviewMouseRightButtonDown += OnPreviewMouseRightButtonDown;
+        AssociatedObject.PreviewMouseRightButtonUp += OnPreviewMouseRightButtonUp;
         AssociatedObject.PreviewMouseLeftButtonDown += OnPreviewMouseLeftButtonDown;
         AssociatedObject.PreviewMouseMove += OnPreviewMouseMove;
         AssociatedObject.MouseLeftButtonUp += OnMouseLeftButtonUp;
@@ -89,6 +90,7 @@ public class ListBoxSelectionBehavior : BehaviorBase<ListBox>
         base.Uninitialize();
 
         AssociatedObject.PreviewMouseRightButtonDown -= OnPreviewMouseRightButtonDown;
+        AssociatedObject.PreviewMouseRightButtonUp -= OnPreviewMouseRightButtonUp;
         AssociatedObject.PreviewMouseLeftButtonDown -= OnPreviewMouseLeftButtonDown;
         AssociatedObject.PreviewMouseMove -= OnPreviewMouseMove;
         AssociatedObject.MouseLeftButtonUp -= OnMouseLeftButtonUp;
@@ -173,6 +175,13 @@ public class ListBoxSelectionBehavior : BehaviorBase<ListBox>
     private void OnPreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
     {
         mouseClickEnum = MouseClickEnum.Right;
+    }
+
+    private void OnPreviewMouseRightButtonUp(object sender, MouseButtonEventArgs e)
+    {
+        if (mouseClickEnum == MouseClickEnum.Right) {
+            mouseClickEnum = MouseClickEnum.None;
+        }
     }
 
     private void OnPreviewMouseMove(object sender, MouseEventArgs mouseEventArgs)

@@ -82,7 +82,7 @@ namespace Client.Views
         public virtual bool ShowOverlays
         {
             get => Get<bool>();
-            set => Set(!value);
+            set => Set(value);
         }
 
         public virtual bool IsPlaybackMode
@@ -353,7 +353,8 @@ namespace Client.Views
             IsSelected = view.IsSelected;
             IsEditMode = view.IsEditMode;
             IgnoreForEdit = view.IgnoreForEdit;
-            LayoutItem.LayoutIndex = view.LayoutItem.LayoutIndex;
+            if (LayoutItem is not null && view.LayoutItem is not null)
+                LayoutItem.LayoutIndex = view.LayoutItem.LayoutIndex;
         }
 
         protected virtual void OnViewNavigatedChanged(EventArgs<bool> e)

@@ -101,7 +101,7 @@ public class PluginWebViewModel : WebViewModelBase
         // An address that does not parse leaves EndpointUri null instead of throwing.
         pluginWebPageRequestEditor.EndpointUri = Uri.TryCreate(Endpoint?.Address, UriKind.RelativeOrAbsolute, out var endpointUri) ? endpointUri : null;
         pluginWebPageRequestEditor.AuthorizationKey = Endpoint?.AuthorizationKey ?? Guid.Empty;
-        WebBrowserViewModel.Address = $"{address}{uri.AbsolutePath}{uri.Fragment}";
+        WebBrowserViewModel.Address = $"{address}{uri.AbsolutePath}{uri.Query}{uri.Fragment}";
     }
 
     /// <summary>

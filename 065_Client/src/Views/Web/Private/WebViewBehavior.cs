@@ -115,7 +115,7 @@ namespace Client.Views.Web.Private
         }
       };
 
-      if (AssociatedObject.DataContext is WebViewModel context)
+      if (AssociatedObject.DataContext is WebViewModel context && context.ViewFrame != null)
       {
         webBrowser.Address = context.ViewFrame.Uri;
       }

@@ -80,10 +80,23 @@ namespace Client.Views.Web
             // Subscribed after the first navigation, so the first load does not also fire through
             // these handlers.
             LayoutItem.PropertyChanged += LayoutItemOnPropertyChanged;
-            if (LayoutItem.ViewFrame != null)
+            SubscribeViewFrame();
+        }
+
+        private Action detachViewFrame;
+
+        private void SubscribeViewFrame()
+        {
+            detachViewFrame?.Invoke();
+            detachViewFrame = null;
+            var frame = LayoutItem?.ViewFrame;
+            if (frame == null)
             {
-                LayoutItem.ViewFrame.PropertyChanged += ViewFramePropertyChanged;
+                return;
             }
+
+            frame.PropertyChanged += ViewFramePropertyChanged;
+            detachViewFrame = () => { frame.PropertyChanged -= ViewFramePropertyChanged; };
         }
 
         public override void OnUnloaded()
@@ -96,10 +109,8 @@ namespace Client.Views.Web
             }
 
             LayoutItem.PropertyChanged -= LayoutItemOnPropertyChanged;
-            if (LayoutItem.ViewFrame != null)
-            {
-                LayoutItem.ViewFrame.PropertyChanged -= ViewFramePropertyChanged;
-            }
+            detachViewFrame?.Invoke();
+            detachViewFrame = null;
         }
 
         private Guid endpointId;
@@ -140,7 +151,7 @@ namespace Client.Views.Web
 
             webPageRequestEditor.BrowserEndpointUri = Uri.TryCreate(Endpoint?.Address, UriKind.RelativeOrAbsolute, out var endpointUri) ? endpointUri : null;
             webPageRequestEditor.AuthorizationKey = Endpoint?.AuthorizationKey ?? default(Guid);
-            WebBrowserViewModel.Address = endpointAddress + uri.AbsolutePath + uri.Fragment;
+            WebBrowserViewModel.Address = endpointAddress + uri.AbsolutePath + uri.Query + uri.Fragment;
         }
 
         /// <summary>
@@ -155,14 +166,18 @@ namespace Client.Views.Web
                 {
                     return false;
                 }
-                // Can throw UriFormatException on a relative or malformed address; only
-                // ObjectDisposedException is caught here.
+                // Can throw UriFormatException on a relative or malformed address; such an
+                // address is treated as not navigable.
                 var currentUri = new Uri(WebBrowserViewModel.Address);
                 var uri = new Uri(ViewFrame.Uri);
                 return Uri.Compare(currentUri, uri, UriComponents.Path | UriComponents.Query | UriComponents.NormalizedHost,
                            UriFormat.SafeUnescaped, StringComparison.OrdinalIgnoreCase) != 0;
             }
             catch (ObjectDisposedException)
+            {
+                return false;
+            }
+            catch (UriFormatException)
             {
                 return false;
             }
@@ -207,6 +222,10 @@ namespace Client.Views.Web
 
         private void LayoutItemOnPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (e.PropertyName == nameof(LayoutItem.ViewFrame))
+            {
+                SubscribeViewFrame();
+            }
             if (e.PropertyName != nameof(LayoutItem.ViewFrame) || LayoutItem?.ViewFrame == null)
             {
                 return;

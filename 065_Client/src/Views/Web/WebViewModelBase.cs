@@ -14,6 +14,7 @@ namespace Client.Views.Web
     /// </summary>
     public abstract class WebViewModelBase : ViewBase
     {
+        private WebpageViewFrame subscribedFrame;
         protected WebViewModelBase(LayoutItem layoutItem, ViewBase parent, Guid tabId, IWebBrowserViewModel webBrowserViewModel) : base(layoutItem, parent, tabId)
         {
             WebBrowserViewModel = webBrowserViewModel;
@@ -63,9 +64,10 @@ namespace Client.Views.Web
 
             LayoutItem.PropertyChanged += LayoutItemOnPropertyChanged;
 
-            if (LayoutItem.ViewFrame != null)
+            subscribedFrame = ViewFrame;
+            if (subscribedFrame != null)
             {
-                LayoutItem.ViewFrame.PropertyChanged += ViewFramePropertyChanged;
+                subscribedFrame.PropertyChanged += ViewFramePropertyChanged;
             }
         }
 
@@ -81,9 +83,10 @@ namespace Client.Views.Web
 
             LayoutItem.PropertyChanged -= LayoutItemOnPropertyChanged;
 
-            if (LayoutItem.ViewFrame != null)
+            if (subscribedFrame != null)
             {
-                LayoutItem.ViewFrame.PropertyChanged -= ViewFramePropertyChanged;
+                subscribedFrame.PropertyChanged -= ViewFramePropertyChanged;
+                subscribedFrame = null;
             }
         }
 
@@ -106,6 +109,10 @@ namespace Client.Views.Web
             catch (ObjectDisposedException)
             {
                 // A disposed browser counts as having nowhere to go home from.
+                return false;
+            }
+            catch (UriFormatException)
+            {
                 return false;
             }
         }
@@ -131,7 +138,18 @@ namespace Client.Views.Web
                 return;
             }
 
+            if (subscribedFrame != null)
+            {
+                subscribedFrame.PropertyChanged -= ViewFramePropertyChanged;
+            }
+
             Navigate();
+
+            subscribedFrame = ViewFrame;
+            if (subscribedFrame != null)
+            {
+                subscribedFrame.PropertyChanged += ViewFramePropertyChanged;
+            }
         }
 
         private void ViewFramePropertyChanged(object sender, PropertyChangedEventArgs e)

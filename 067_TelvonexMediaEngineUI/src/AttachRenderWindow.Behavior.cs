@@ -16,6 +16,7 @@ public class AttachRenderWindowBehavior : BehaviorBase<FrameworkElement>
 {
     private readonly IRenderWindowService renderWindowService;
     private Window? ownerWindow;
+    private DispatcherOperation? pendingAttach;
 
     public AttachRenderWindowBehavior()
     {
@@ -64,11 +65,15 @@ public class AttachRenderWindowBehavior : BehaviorBase<FrameworkElement>
         this.ownerWindow = Window.GetWindow(this.AssociatedObject);
         // Deferred to ContextIdle so the attach runs after pending layout and render work for the
         // element.
-        this.Dispatcher.BeginInvoke(() => this.renderWindowService.AttachRenderWindow(new RenderWindowGeometryParameters(this.AssociatedObject, this.ownerWindow, this.Background, this.Margin, this.AutomationId)), DispatcherPriority.ContextIdle);
+        this.pendingAttach = this.Dispatcher.BeginInvoke(() => this.renderWindowService.AttachRenderWindow(new RenderWindowGeometryParameters(this.AssociatedObject, this.ownerWindow, this.Background, this.Margin, this.AutomationId)), DispatcherPriority.ContextIdle);
     }
 
     private void OnUnloaded(object sender, RoutedEventArgs args)
     {
+        // An attach that is still queued is dropped, so it cannot run for an unloaded element.
+        this.pendingAttach?.Abort();
+        this.pendingAttach = null;
+
         // Nothing is detached unless this behavior has a window and the service still reports it
         // as attached, so a repeated Unloaded does nothing.
         if (this.ownerWindow is null || !this.renderWindowService.IsRenderWindowAttached(this.ownerWindow))

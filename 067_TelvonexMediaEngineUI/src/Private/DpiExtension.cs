@@ -27,9 +27,9 @@ public static class DpiExtension
     public static Point PixelToScreen(this Visual visual, Point point)
     {
         var dpi = GetDpi(visual);
+        point.X /= dpi.Width;
+        point.Y /= dpi.Height;
         var screen = visual.PointToScreen(point);
-        screen.X *= dpi.Width;
-        screen.Y *= dpi.Height;
         return screen;
     }
 

@@ -75,18 +75,18 @@ namespace Telvonex.MediaEngine.UI.Private
             {
                 RenderWindowData renderWindowData;
                 var delayed = false;
-                // The delayed map is checked first, so a second call for a parked owner finishes
-                // its close.
-                if (delayedRenderWindowsData.ContainsKey(owner))
+                // The live map is checked first, so a window re-attached while parked is closed;
+                // otherwise a second call for a parked owner finishes its close.
+                if (renderWindowsData.ContainsKey(owner))
+                {
+                    renderWindowData = renderWindowsData[owner];
+                    renderWindowsData.Remove(owner);
+                }
+                else if (delayedRenderWindowsData.ContainsKey(owner))
                 {
                     renderWindowData = delayedRenderWindowsData[owner];
                     delayedRenderWindowsData.Remove(owner);
                     delayed = true;
-                }
-                else if (renderWindowsData.ContainsKey(owner))
-                {
-                    renderWindowData = renderWindowsData[owner];
-                    renderWindowsData.Remove(owner);
                 }
                 else
                 {
@@ -108,7 +108,10 @@ namespace Telvonex.MediaEngine.UI.Private
                 }
                 else
                 {
-                    renderWindowData.RenderWindowGeometryService.PrepareClose();
+                    if (!delayed)
+                    {
+                        renderWindowData.RenderWindowGeometryService.PrepareClose();
+                    }
                     delayedRenderWindowsData.Add(owner, renderWindowData);
                 }
             }
@@ -171,11 +174,13 @@ namespace Telvonex.MediaEngine.UI.Private
                 renderWindowData.RenderWindowGeometryService.DetachVideo(id);
 
                 // There is no render surfaces linked to this renderWindowData; if it is delayed we can delete it
-                if (!renderWindowData.RenderSurfaceIds.Any() && delayedRenderWindowsData.ContainsKey(renderWindowData.Owner))
+                if (!renderWindowData.RenderSurfaceIds.Any() && delayedRenderWindowsData.TryGetValue(renderWindowData.Owner, out var parked) && parked == renderWindowData)
                 {
-                    // Re-entering the lock is fine because C# monitors are reentrant; this call
-                    // takes the delayed branch and closes and disposes the window.
-                    DetachRenderWindow(renderWindowData.Owner);
+                    // Closed here rather than through DetachRenderWindow, which would take a
+                    // window re-attached to the same owner; PrepareClose ran when it was parked.
+                    delayedRenderWindowsData.Remove(renderWindowData.Owner);
+                    renderWindowData.RenderWindowGeometryService.Close();
+                    renderWindowData.RenderWindowGeometryService.Dispose();
                 }
             }
         }

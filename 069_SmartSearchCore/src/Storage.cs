@@ -221,7 +221,11 @@ namespace SmartSearchCore
                         // Creates the whole path and does nothing if it already exists.
                         Directory.CreateDirectory(newLocation);
 
-                        if (File.Exists(srcFile))
+                        if (string.Equals(Path.GetFullPath(srcFile), Path.GetFullPath(destInFile), StringComparison.OrdinalIgnoreCase))
+                        {
+                            logger.LogInformation($"Database already at new location");
+                        }
+                        else if (File.Exists(srcFile))
                         {
                             // File.Move fails when the target exists, so any file already there is
                             // replaced. Delete does not throw for a missing file.

@@ -23,15 +23,15 @@ namespace Telvonex.MediaEngine.Dewarp
         /// <returns>An internal C++ representation of the public <paramref name="tiltOrientation"/> enum.</returns>
         public static int ToInternalTiltOrientation(TiltOrientation tiltOrientation)
         {
-            // Any public value without a case, including Unknown, maps to 0.
+            // Any public value without a case, including NotApplicable, maps to 0.
             switch (tiltOrientation)
             {
                 case TiltOrientation.Wall:
                     return InternalTiltOrientationWall;
                 case TiltOrientation.Ceiling:
                     return InternalTiltOrientationCeiling;
-                // The public name Horizontal corresponds to the internal Desk value 3.
-                case TiltOrientation.Horizontal:
+                // The public name Desk corresponds to the internal Desk value 3.
+                case TiltOrientation.Desk:
                     return InternalTiltOrientationDesk;
                 default:
                     return InternalTiltOrientationUnknown;
@@ -45,8 +45,8 @@ namespace Telvonex.MediaEngine.Dewarp
         /// <returns>The public <see cref="TiltOrientation"/> value that represents <paramref name="internalTiltOrientation"/>.</returns>
         public static TiltOrientation FromInternalTiltOrientation(int internalTiltOrientation)
         {
-            // Unrecognized internal values, such as 4 or -1, map to Unknown instead of throwing,
-            // so a round trip of an unknown value yields Unknown.
+            // Unrecognized internal values, such as 4 or -1, map to NotApplicable instead of throwing,
+            // so a round trip of an unknown value yields NotApplicable.
             switch (internalTiltOrientation)
             {
                 case InternalTiltOrientationWall:
@@ -54,9 +54,9 @@ namespace Telvonex.MediaEngine.Dewarp
                 case InternalTiltOrientationCeiling:
                     return Dewarp.Data.TiltOrientation.Ceiling;
                 case InternalTiltOrientationDesk:
-                    return Dewarp.Data.TiltOrientation.Horizontal;
+                    return Dewarp.Data.TiltOrientation.Desk;
                 default:
-                    return Dewarp.Data.TiltOrientation.Unknown;
+                    return Dewarp.Data.TiltOrientation.NotApplicable;
             }
         }
     }

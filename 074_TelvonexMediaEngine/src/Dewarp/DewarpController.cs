@@ -297,6 +297,11 @@ namespace Telvonex.MediaEngine.Dewarp
         {
             // This uses only the interpolator lock, so it may run after disposal; the timer is
             // stopped by then, so nothing is animated.
+            if (this.dewarpPtzControl == null)
+            {
+                return;
+            }
+
             lock (this.interpolatorLock)
             {
                 this.lastInterpolation = DateTime.Now;
@@ -339,6 +344,7 @@ namespace Telvonex.MediaEngine.Dewarp
 
             this.tiltOrientation = dewarpConfiguration.TiltOrientation;
             var initial = dewarpConfiguration.InitialPtzState;
+            this.internalZoomFactor = initial.Zoom;
 
             this.dewarpPtzControl.EffectLevel = CalculateEffectLevel(initial.Zoom);
             this.dewarpPtzControl.FieldOfView = CalculateFieldOfView(initial.Zoom);
@@ -603,7 +609,7 @@ namespace Telvonex.MediaEngine.Dewarp
         {
             lock (this.dewarpingTransformLock)
             {
-                if (this.isDisposed)
+                if (this.isDisposed || this.dewarpPtzControl == null)
                 {
                     return;
                 }
@@ -622,7 +628,7 @@ namespace Telvonex.MediaEngine.Dewarp
         {
             lock (this.dewarpingTransformLock)
             {
-                return this.isDisposed ? default(T) : work();
+                return this.isDisposed || this.dewarpPtzControl == null ? default(T) : work();
             }
         }
 

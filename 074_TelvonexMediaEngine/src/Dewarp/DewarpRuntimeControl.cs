@@ -586,10 +586,26 @@ namespace Telvonex.MediaEngine.Dewarp
                 {
                     panTiltZoomInterpolator = null;
                 }
-                // These writes run without dewarpingTransformLock.
-                dewarpPtzControl.Pan += panSpeed;
-                dewarpPtzControl.Tilt += tiltSpeed;
-                ZoomInternal(zoomSpeed);
+                // These writes hold dewarpingTransformLock. It is only tried, since Dispose holds
+                // it while waiting for this tick to finish; a busy lock defers to the next tick.
+                if (!Monitor.TryEnter(dewarpingTransformLock))
+                {
+                    return;
+                }
+                try
+                {
+                    if (isDisposed)
+                    {
+                        return;
+                    }
+                    dewarpPtzControl.Pan += panSpeed;
+                    dewarpPtzControl.Tilt += tiltSpeed;
+                    ZoomInternal(zoomSpeed);
+                }
+                finally
+                {
+                    Monitor.Exit(dewarpingTransformLock);
+                }
                 forceRepaint = true;
 
                 // Slow down

@@ -39,7 +39,7 @@ namespace Telvonex.MediaEngine
         }
 
         /// <summary>
-        /// Finalizer fallback so native video windows are still closed if Dispose was never called.
+        /// Finalizer fallback; video elements and windows are only released through Dispose.
         /// </summary>
         ~RenderService()
         {
@@ -200,7 +200,7 @@ namespace Telvonex.MediaEngine
 
         protected virtual void Dispose(bool disposing)
         {
-            if (!disposed)
+            if (!disposed && disposing)
             {
                 // ToList takes a snapshot, so removing entries inside the loop does not change the
                 // sequence being enumerated.

@@ -390,6 +390,8 @@ namespace Telvonex.MediaEngine.Streaming.Private
 
         public void Pause(Boolean synchronizePosition)
         {
+            Action synchronizedPause = null;
+            String synchronizedDescription = null;
             this.WhenNotClosing(desc =>
             {
                 Action pause = () =>
@@ -402,15 +404,21 @@ namespace Telvonex.MediaEngine.Streaming.Private
                     // Refreshing position and properties on the worker right after pausing means
                     // the cached position matches the paused frame when this returns.
                     pause += this.UpdateStreamProperties;
-
-                    // Do work in the worker thread and wait until that's done before returning:
-                    this.directShowDispatcher.DoWorkItem(pause, desc);
+                    synchronizedPause = pause;
+                    synchronizedDescription = desc;
 
                     return;
                 }
 
                 this.EnqueueWorkItem(pause, desc);
             });
+
+            if (synchronizedPause != null)
+            {
+                // Do work in the worker thread and wait until that's done before returning. The
+                // wait happens outside the closing lock, which the worker may need.
+                this.directShowDispatcher.DoWorkItem(synchronizedPause, synchronizedDescription);
+            }
         }
 
         public void Play()
@@ -469,6 +477,8 @@ namespace Telvonex.MediaEngine.Streaming.Private
                 // The controllers wrap the bridge, so they are released before it.
                 this.dewarpRuntimeControl?.Dispose();
                 this.redactionRuntimeControl?.Dispose();
+                this.dewarpRuntimeControl = null;
+                this.redactionRuntimeControl = null;
 
                 Log.Debug("Deallocating graph manager");
 
@@ -790,6 +800,13 @@ namespace Telvonex.MediaEngine.Streaming.Private
             // value never reaches the log.
             var nonceIndex = source.IndexOf("key=", StringComparison.Ordinal);
             var sourceWithoutKey = nonceIndex == -1 ? source : source.Remove(nonceIndex);
+            var tokenIndex = sourceWithoutKey.IndexOf("token", StringComparison.Ordinal);
+            if (tokenIndex != -1)
+            {
+                var tokenEnd = sourceWithoutKey.IndexOf('&', tokenIndex);
+                var rest = tokenEnd == -1 ? String.Empty : sourceWithoutKey.Substring(tokenEnd);
+                sourceWithoutKey = sourceWithoutKey.Substring(0, tokenIndex) + ExtractTokenFromSource(sourceWithoutKey) + rest;
+            }
 
             var cameraName = configuration.CameraName;
 

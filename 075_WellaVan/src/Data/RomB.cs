@@ -76,7 +76,7 @@ namespace WellaVan.Data
 			if (fillBlankSpaces)
 			{
 				map.Add(EmptyCell, 0);
-				map.Add(EmptyCell, 0x20);
+				if (!map.ContainsKey(EmptyCell)) map.Add(EmptyCell, 0x20);
 			}
 			else
 			{

@@ -60,7 +60,7 @@ namespace WellaVan.Data
 			FullContent.AddRange(new string[] { "É", "æ", "Æ", "ô", "ö", "ò", "û", "ù", "ÿ", "Ö", "Ü", "ñ", "Ñ", "ā", "ō", "¿" }); // 144 - 159
 
 			/* 0xa0 - 0xdf 160 to 223 */
-			FullContent.AddRange(new string[] { " ", "◱", "⌜", "⌟", "ヽ", "・", "ヲ", "ァ", "ィ", "ゥ", "ェ", "ォ", "カ", "ユ", "ョ", "ッ" });
+			FullContent.AddRange(new string[] { " ", "◱", "⌜", "⌟", "ヽ", "・", "ヲ", "ァ", "ィ", "ゥ", "ェ", "ォ", "ャ", "ュ", "ョ", "ッ" });
 			FullContent.AddRange(new string[] { "ー", "ア", "イ", "ウ", "エ", "オ", "カ", "キ", "ク", "ケ", "コ", "サ", "シ", "ス", "セ", "ソ" });
 			FullContent.AddRange(new string[] { "タ", "チ", "ツ", "テ", "ト", "ナ", "ニ", "ヌ", "ネ", "ノ", "バ", "ヒ", "フ", "ヘ", "ホ", "マ" });
 			FullContent.AddRange(new string[] { "ミ", "ム", "メ", "モ", "ヤ", "ユ", "ヨ", "ラ", "リ", "ル", "レ", "ロ", "ワ", "ン", "ヾ", "◰" });
@@ -75,7 +75,7 @@ namespace WellaVan.Data
 			if (fillBlankSpaces)
 			{
 				map.Add(EmptyCell, 0xa0);
-				map.Add(EmptyCell, 0x20);
+				if (!map.ContainsKey(EmptyCell)) map.Add(EmptyCell, 0x20);
 			}
 			else
 			{

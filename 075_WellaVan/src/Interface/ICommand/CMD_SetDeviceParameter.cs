@@ -107,11 +107,11 @@ namespace WellaVan.Interface.ICommand
             {                
                 _header.Header = BitConverter.ToUInt32(Encoding.ASCII.GetBytes("ICMD"), 0);
                 _header.Command = 0x00A1;
-                _header.Length = (ushort)0x30; //Header Length + Parameter Length               
+                int keptPayloadCount = Math.Max(0, 64 - 1 - 0x0C - (int)ParameterControlSet.ByteCount);
+                _header.Length = (ushort)(0x0c + ParameterControlSet.ByteCount + keptPayloadCount); //Header Length + Parameter Length + Payload Length
                 _parameterControlSet = ParameterControlSet;
-                // Only the first 48 payload bytes are kept; GetRange throws ArgumentException if
-                // the list holds fewer than 48.
-                _parameterPayload = ParameterPayload.GetRange(0, 48);
+                // Only as many payload bytes are kept as fit below the 64-byte report limit.
+                _parameterPayload = ParameterPayload.GetRange(0, keptPayloadCount);
             }                        
         } //constructor  
 

@@ -318,8 +318,8 @@ namespace WellaVan.Interface.ICommand
                 {
                     Mavic_KeypadParameter _newControlSet = (Mavic_KeypadParameter)CurrentKeypadParameter.Clone();
                     _newControlSet.DisplayContrast = value;
-                    // SetContrast goes out in the same frame as the new contrast value; the other
-                    // setters pass it on as the clone already has it.
+                    // SetContrast goes out in the same frame as the new contrast value; it is
+                    // cleared in the shadow once that frame has gone out.
                     _newControlSet.SetContrast = true;
                     WriteParameter(_newControlSet);
                 }
@@ -590,11 +590,15 @@ namespace WellaVan.Interface.ICommand
                 }
                 // The sent set, not the device's reply, becomes the shadow; this also happens when
                 // the device is not connected and nothing was sent.
+                // Both share the mode bits with DisplayRow, so each is cleared only when set.
+                if (FrameParameter.DisplayClear) FrameParameter.DisplayClear = false;
+                if (FrameParameter.SetContrast) FrameParameter.SetContrast = false;
                 CurrentKeypadParameter = FrameParameter; //Update to Shadow-Copy
                 isBusy = false;
             }
             catch (Exception ex)
             {
+                isBusy = false;
             }
         }
 
@@ -643,6 +647,7 @@ namespace WellaVan.Interface.ICommand
             }
             catch (Exception ex)
             {
+                isBusy = false;
             }
         }
 

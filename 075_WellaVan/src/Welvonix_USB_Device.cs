@@ -942,20 +942,27 @@ namespace WellaVan
         {
             if (_isConnected == false)
             {
-                if (_device != null)
+                if (_device != null && _device.deviceConnected)
                 {
                     // The connected flag is set before subscribing, so the first report delivered
-                    // already passes the check in DataReceived. Connect returns false only when
-                    // the constructor opened no device.
+                    // already passes the check in DataReceived. Connect returns false when no
+                    // device is open.
                     SetConnectionState(true);
                     _device.dataReceived += new HIDInterface.dataReceivedEvent(DataReceived);
                     _rxEnabled = true;
+                    _isConnected = true;
                     SetBusy(false);
                 }
                 else
                 {
                     return false;
                 }
+            }
+            else
+            {
+                // A repeated Connect (Update after a failed write) marks the target connected
+                // again without subscribing twice.
+                SetConnectionState(true);
             }
             return true;
         }
@@ -966,13 +973,14 @@ namespace WellaVan
             {
                 if (_device != null)
                 {
-                    // Clearing the flag under thisLock means a running DataReceived finishes
-                    // first. Any later one sees the target disconnected and raises no events.
+                    // Clearing the flag under thisLock means a running DataReceived dispatches its
+                    // report first. Any later one sees the target disconnected and raises no events.
                     // Disconnect returns true even when no device was opened.
                     SetConnectionState(false);
                     SetBusy(false);
                     _device.dataReceived -= new HIDInterface.dataReceivedEvent(DataReceived);
                     _rxEnabled = false;
+                    _isConnected = false;
                     _device.close();
                 }
             }
@@ -1080,13 +1088,13 @@ namespace WellaVan
         public override event OnDataReceivedEventHandler OnDataReceived;
         private void DataReceived(byte[] Data)
         {
+            // a list of the multicast tasks
+            List<Task> tasks = new List<Task>();
             lock (thisLock)
             {
                 // Reports arriving before Connect or after Disconnect are dropped here.
                 if (_isTargetConnected && _rxEnabled)
                 {
-                    // a list of the multicast tasks
-                    List<Task> tasks = new List<Task>();
 
                     try
                     {
@@ -1139,11 +1147,12 @@ namespace WellaVan
                         return;
                     }
 
-                    // thisLock stays held until every subscriber task has finished. So each report
-                    // is fully handled before the next DataReceived or a Disconnect can enter.
-                    Task.WaitAll(tasks.ToArray());
                 }
             }
+
+            // Subscriber tasks are awaited after thisLock is released, so a subscriber may call
+            // Disconnect while handling a report.
+            Task.WaitAll(tasks.ToArray());
         }
 
         public override event OnDataSendEventHandler OnDataSend;

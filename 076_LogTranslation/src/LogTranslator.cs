@@ -635,9 +635,9 @@ namespace LogTranslation
         {
             descriptions.Add(DetailedLogType.RecordingExportStarted, new LogValue(Properties.Resources.Log_RecordingExportStarted, LogKey.DestinationPath));
             descriptions.Add(DetailedLogType.ExternalRecordingExport, new LogValue(Properties.Resources.Log_ExternalRecordingExport, LogKey.ExportSource, LogKey.Destination, LogKey.CameraName));
-            // The second key is a country code. It goes into the first placeholder of the
+            // The second key is a country code. It goes into the second placeholder of the
             // completed export text.
-            descriptions.Add(DetailedLogType.RecordingExportCompleted, new LogValue(Properties.Resources.Log_RecordingExportCompleted, LogKey.CountryCode, LogKey.DestinationPath));
+            descriptions.Add(DetailedLogType.RecordingExportCompleted, new LogValue(Properties.Resources.Log_RecordingExportCompleted, LogKey.DestinationPath, LogKey.CountryCode));
             descriptions.Add(DetailedLogType.RecordingExportCompletedNoRecordings, new LogValue(Properties.Resources.Log_RecordingExportCompletedNoRecordings));
             descriptions.Add(DetailedLogType.RecordingExportStartedAlreadyStarted, new LogValue(Properties.Resources.Log_RecordingExportAlreadyStarted));
             descriptions.Add(DetailedLogType.RecordingExportFailed, new LogValue(Properties.Resources.Log_RecordingExportFailed, LogKey.DestinationPath));

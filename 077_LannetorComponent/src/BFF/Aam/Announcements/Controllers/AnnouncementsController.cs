@@ -94,18 +94,27 @@ public class AnnouncementsController : ControllerBase
         {
             // Audio starts first; the lookups below only feed the audit entry.
             var sessionId = await _announcementService.PlayAnnouncementsAsync(announcement, ct);
-            _announcementService.TryGetAudioFilesAsync(announcement.FileIds, out List<AudioFileDto>? files);
-            _targetService.TryGetTargetNamesInServerCultureOrDefault(announcement.Targets, out List<string>? targetNames);
-            // A missing header does not stop the request; the audit entry is still sent.
-            Request.Headers.TryGetValue("User-Token", out var token);
-            // CancellationToken.None lets the audit write finish even if the client cancels once
-            // playback has begun.
-            await _auditLoggingService.SendAuditLogAsync(
-                token.ToString(),
-                "StartedPlayingAnnouncementXOnY",
-                "Started playing announcement on target(s)",
-                new object[] { string.Join(", ", files!.Select(file => file.Name)), string.Join(", ", targetNames!) },
-                CancellationToken.None);
+            try
+            {
+                _announcementService.TryGetAudioFilesAsync(announcement.FileIds, out List<AudioFileDto>? files);
+                _targetService.TryGetTargetNamesInServerCultureOrDefault(announcement.Targets, out List<string>? targetNames);
+                // A missing header does not stop the request; the audit entry is still sent.
+                Request.Headers.TryGetValue("User-Token", out var token);
+                // CancellationToken.None lets the audit write finish even if the client cancels once
+                // playback has begun.
+                await _auditLoggingService.SendAuditLogAsync(
+                    token.ToString(),
+                    "StartedPlayingAnnouncementXOnY",
+                    "Started playing announcement on target(s)",
+                    new object[] { string.Join(", ", files!.Select(file => file.Name)), string.Join(", ", targetNames!) },
+                    CancellationToken.None);
+            }
+            catch (Exception ex)
+            {
+                // Playback is already running, so the session id is still returned.
+                _telemetryService.SendException(TelemetryCategory.User, ex);
+                _logger.LogError(ex, "Could not write audit entry for started announcement.");
+            }
 
             return Ok(new AnnouncementSessionModel { SessionId = sessionId });
         }

@@ -21,9 +21,9 @@ namespace Lannetor.Component.BFF.Aam.Settings.Services
 
             try
             {
-                // Incoming data is read only to detect closing; an empty buffer means any content
-                // from the client is discarded.
-                byte[] receiveBuffer = [];
+                // Incoming data is read only to detect closing; any content received into the
+                // buffer from the client is discarded.
+                byte[] receiveBuffer = new byte[1024];
 
                 // The loop ends when the client's close frame arrives or cancellation is
                 // requested.

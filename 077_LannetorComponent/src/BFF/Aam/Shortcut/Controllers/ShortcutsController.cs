@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Localization;
@@ -133,7 +135,7 @@ public class ShortcutsController : ControllerBase
 		var userToken = request.Headers["User-Token"].FirstOrDefault();
 		if(userToken is null && ComponentConfiguration.IsDev) return "DevUser";
 		else if (userToken is null) throw new ShortcutBffException("Missing user token from request");
-		var userId = userToken.GetHashCode().ToString();
+		var userId = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(userToken)));
 		return userId;
 	}
 }

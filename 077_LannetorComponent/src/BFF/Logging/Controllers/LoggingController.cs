@@ -19,30 +19,31 @@ public class LoggingController(
   {
     try
     {
+      var message = log.LogMessage?.ReplaceLineEndings(" ");
       switch (log.LogLevel)
       {
         case LogLevel.Error:
-          logger.LogError(log.LogMessage, "Front end error");
+          logger.LogError("{Label}: {LogMessage}", "Front end error", message);
           break;
         case LogLevel.Information:
-          logger.LogInformation(log.LogMessage, "Front end information");
+          logger.LogInformation("{Label}: {LogMessage}", "Front end information", message);
           break;
         case LogLevel.Trace:
-          logger.LogTrace(log.LogMessage, "Front end trace");
+          logger.LogTrace("{Label}: {LogMessage}", "Front end trace", message);
           break;
         case LogLevel.Debug:
-          logger.LogDebug(log.LogMessage, "Front end debug");
+          logger.LogDebug("{Label}: {LogMessage}", "Front end debug", message);
           break;
         case LogLevel.Warning:
-          logger.LogWarning(log.LogMessage, "Front end warning");
+          logger.LogWarning("{Label}: {LogMessage}", "Front end warning", message);
           break;
         case LogLevel.Critical:
-          logger.LogCritical(log.LogMessage, "Front end critical");
+          logger.LogCritical("{Label}: {LogMessage}", "Front end critical", message);
           break;
         // None and any undefined level end here and get a 400.
         case LogLevel.None:
         default:
-          logger.LogDebug($"Unexpected log. Level: {log.LogLevel}\n\tmessage: {log.LogMessage}", "Front end unknown");
+          logger.LogDebug("{Label}: Unexpected log. Level: {LogLevel}\n\tmessage: {LogMessage}", "Front end unknown", log.LogLevel, message);
           var error = new ErrorResponseModel()
           {
             Message = $"{localizer["CouldNotLogUserInteraction"]} " +

@@ -56,14 +56,16 @@ namespace Lannetor.Component.Bus.Consumers.AcsActions
                     _logger.LogDebug("User requested to stop announcement with CustomActionId {customActionId}, but no matching audio sessions were found.", context.Message.CustomActionId);
                     return;
                 }
-                // Sessions are deleted one at a time. A throw stops the loop, leaves later
-                // sessions undeleted and skips the event log.
+                // Targets are looked up before any session is deleted.
+                var logTask = LogAnnouncementsStoppedAsync(audioSessionIds, context.CancellationToken);
+                // Sessions are deleted one at a time. A throw stops the loop and leaves later
+                // sessions undeleted.
                 foreach (var audioSessionId in audioSessionIds)
                 {
                     _logger.LogInformation("Removing audio session with id {audioSessionId}", audioSessionId);
                     await _audioSessionsService.DeleteSessionAsync(audioSessionId, context.CancellationToken, true);
                 }
-                await LogAnnouncementsStoppedAsync(audioSessionIds, context.CancellationToken);
+                await logTask;
             }
             catch (Exception ex)
             {

@@ -28,7 +28,7 @@ public sealed class AamClient : BaseClient, IAamClient
         try
         {
             // Establish the websocket connection
-            ClientWebSocket edgeProWebSocket = new();
+            using ClientWebSocket edgeProWebSocket = new();
             edgeProWebSocket.Options.SetRequestHeader("Authorization", AuthenticationHeaderValue.Parse(authHeader).ToString());
 
             await edgeProWebSocket.ConnectAsync(new Uri(WebSocketBaseUri + endpoint), client, ct);
@@ -62,9 +62,9 @@ public sealed class AamClient : BaseClient, IAamClient
         {
             if (string.IsNullOrEmpty(authHeader)) throw new ClientException("AuthHeader may not be null or empty string.");
 
-            var lanneTorWebSocket = await ConnectAamWebSocketAsync(endpoint, authHeader, ct);
+            using var lanneTorWebSocket = await ConnectAamWebSocketAsync(endpoint, authHeader, ct);
 
-            var cancellationDelegate = ct.Register(() =>
+            using var cancellationDelegate = ct.Register(() =>
             {
                 logger.LogWarning("Socket will be closed due to cancellation is requested.\n\t{endpoint} | {mode}", endpoint, streamingMode);
                 _ = lanneTorWebSocket.CloseAsync(WebSocketCloseStatus.NormalClosure, string.Empty, CancellationToken.None);

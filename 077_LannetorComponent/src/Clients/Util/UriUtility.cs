@@ -13,8 +13,8 @@ namespace Lannetor.Component.Clients.Util
 
         public static bool IsValidUrl(string url)
         {
-            return CorrectHttpPrefix(url) && LocalHostPattern().IsMatch(url) || ValidUrlPattern().IsMatch(url)
-                || ValidIpPattern().IsMatch(url);
+            return CorrectHttpPrefix(url) && (LocalHostPattern().IsMatch(url) || ValidUrlPattern().IsMatch(url)
+                || ValidIpPattern().IsMatch(url));
         }
 
         [GeneratedRegex(@"^https?://localhost(?::\d{1,5})?$")]

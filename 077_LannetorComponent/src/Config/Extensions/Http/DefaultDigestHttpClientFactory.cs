@@ -52,12 +52,12 @@ public class DefaultDigestHttpClientFactory : IDigestHttpClientFactory
     /// <inheritdoc />
     public HttpClient CreateClient(string name)
     {
-        var scope = serviceProvider.CreateScope();
+        using var scope = serviceProvider.CreateScope();
         var service = scope.ServiceProvider.GetRequiredService<ISettingsService>();
         // The handler is chosen by comparing with the credentials recorded by the previous call.
         // The record is updated only afterwards, in the block below.
         clientHandler = CreateHandler(name);
-        var client = new HttpClient(clientHandler);
+        var client = new HttpClient(clientHandler, disposeHandler: false);
 
         // Client actions run after the handler is attached, in registration order.
         var options = optionsMonitor.Get(name);
@@ -81,7 +81,7 @@ public class DefaultDigestHttpClientFactory : IDigestHttpClientFactory
     {
         ArgumentNullException.ThrowIfNull(name);
        
-        var scope = scopeFactory.CreateScope();
+        using var scope = scopeFactory.CreateScope();
         var service = scope.ServiceProvider.GetRequiredService<ISettingsService>();
 
         // If settings cannot be read, any cached handler for the name is reused unchanged.
@@ -98,6 +98,7 @@ public class DefaultDigestHttpClientFactory : IDigestHttpClientFactory
                 {
                     activeHandlers.TryRemove(name, out _);
                 }
+                activeHandlers.Clear();
             }
         }
         

@@ -71,17 +71,21 @@ public class AlarmLoggingService(IAlarmLoggingClient client, ILanguageService la
             case 1:
             {
                 string deviceName = updatedDevices.First();
-                await SendAlarmLogAsync("LostConnectionToX", "Lost connection to a single device", [ deviceName ], ct);
+                bool sent = await SendAlarmLogAsync("LostConnectionToX", "Lost connection to a single device", [ deviceName ], ct);
+                if (!sent)
+                    logger.LogWarning("Could not send device offline alarm for {DeviceName}", deviceName);
                 break;
             }
             // Send multiple devices offline alarm
             case > 1:
             {
-                await SendAlarmLogAsync(
+                bool sent = await SendAlarmLogAsync(
                     resourceKey: "LostConnectionToXDevicesY", 
                     telemetryMessage: "Lost connection to multiple devices", 
                     parameters: [ updatedDevices.Count, "[" + string.Join(", ", updatedDevices) + "]" ], 
                     ct);
+                if (!sent)
+                    logger.LogWarning("Could not send devices offline alarm for {DeviceCount} devices", updatedDevices.Count);
                 break;
             }
         }

@@ -89,9 +89,9 @@ namespace Lannetor.Component.Core.AcsTriggers.Consumer
     }
 
     /// <summary>
-    /// Every WhilePlaying instance lands in exactly one list. It is Active when its device moved
-    /// into Playing and Inactive otherwise, including when the device is missing from either list
-    /// or its status did not change.
+    /// Every WhilePlaying instance lands in at most one list. It is Active when its device moved
+    /// into Playing and Inactive when it moved out of Playing; it lands in neither when the device
+    /// is missing from either list or its status did not leave or enter Playing.
     /// </summary>
     private static (
       List<TargetPlaybackStateTriggerInstanceDto> Active,
@@ -108,7 +108,9 @@ namespace Lannetor.Component.Core.AcsTriggers.Consumer
       {
         if (TargetPlaybackStateTriggerConsumer.ShouldFire<T>(togglingInstance, targetsBefore, targetsAfter))
           activeInstances.Add(togglingInstance);
-        else
+        else if (targetsBefore.Find(target => target.Id == togglingInstance.TargetId) is T before
+                 && targetsAfter.Find(target => target.Id == togglingInstance.TargetId) is T after
+                 && TargetPlaybackStateTriggerConsumer.MatchesStateChange(TargetPlaybackStateChange.PlaybackStopped, before.Status, after.Status))
           inActiveInstances.Add(togglingInstance);
       }
       return (activeInstances, inActiveInstances);

@@ -51,7 +51,7 @@ namespace Lannetor.Component.Core.AcsTriggers.Consumer
         {
             List<VolumeChangeTriggerInstanceDto> volumeChangeTriggerInstances = _acsTriggersService.GetAllVolumeChangeTriggerInstances();
             // Only rules whose controller appears in the before list are checked.
-            IEnumerable<VolumeChangeTriggerInstanceDto> affectedInstances = volumeChangeTriggerInstances.Where(instance => volumeControllersBefore.Contains(volumeController => MatchesVolumeControllerId(volumeController.Id, instance.VolumeControllerId)));
+            IEnumerable<VolumeChangeTriggerInstanceDto> affectedInstances = volumeChangeTriggerInstances.Where(instance => volumeControllersBefore.Contains(volumeController => MatchesVolumeControllerId(instance.VolumeControllerId, volumeController.Id)));
             List<VolumeChangeTriggerInstanceDto> firableInstances = affectedInstances.Where(instance => ShouldFire(instance, volumeControllersBefore, volumeControllersAfter)).ToList();
 
             if (firableInstances.Count > 0)
@@ -65,8 +65,8 @@ namespace Lannetor.Component.Core.AcsTriggers.Consumer
         {
             // Find returns the first matching controller, so list order decides which one is
             // compared when several match.
-            Core.VolumeControllers.Dto.VolumeControllerDto? volumeControllerBefore = volumeControllersBefore.Find(volumeController => MatchesVolumeControllerId(volumeController.Id, instance.VolumeControllerId));
-            Core.VolumeControllers.Dto.VolumeControllerDto? volumeControllerAfter = volumeControllersAfter.Find(volumeController => MatchesVolumeControllerId(volumeController.Id, instance.VolumeControllerId));
+            Core.VolumeControllers.Dto.VolumeControllerDto? volumeControllerBefore = volumeControllersBefore.Find(volumeController => MatchesVolumeControllerId(instance.VolumeControllerId, volumeController.Id));
+            Core.VolumeControllers.Dto.VolumeControllerDto? volumeControllerAfter = volumeControllersAfter.Find(volumeController => MatchesVolumeControllerId(instance.VolumeControllerId, volumeController.Id));
 
             // A controller missing from either list cannot give a difference, so its rules do not
             // fire.
@@ -90,8 +90,8 @@ namespace Lannetor.Component.Core.AcsTriggers.Consumer
 
         private static bool MatchesVolumeControllerId(string volumeControllerTargetId, string volumeControllerId)
         {
-            // A target id of "-2" matches every controller id, so a controller whose Id is "-2" is
-            // treated as matching any rule's controller.
+            // A target id of "-2" matches every controller id, so a rule targeting "-2" applies to
+            // every controller.
             return volumeControllerTargetId == volumeControllerId || volumeControllerTargetId == "-2";
         }
     }

@@ -174,11 +174,17 @@ public class AudioSessionRepository : IAudioSessionRepository
     public async Task<AudioSession?> GetByIdAsync(string id)
     {
         await DbAccessSemaphore.WaitAsync();
-        var audioSession = await _context.AudioSession
-            .AsNoTracking()
-            .FirstOrDefaultAsync(audioSession => audioSession.Id == id);
-        DbAccessSemaphore.Release();
-        return audioSession;
+        try
+        {
+            var audioSession = await _context.AudioSession
+                .AsNoTracking()
+                .FirstOrDefaultAsync(audioSession => audioSession.Id == id);
+            return audioSession;
+        }
+        finally
+        {
+            DbAccessSemaphore.Release();
+        }
     }
 
     /// <summary>
@@ -187,22 +193,34 @@ public class AudioSessionRepository : IAudioSessionRepository
     public async Task<List<AudioSession>> GetByCustomActionIdAsync(string customActionId)
     {
         await DbAccessSemaphore.WaitAsync();
-        var audioSessions = await _context.AudioSession
-            .AsNoTracking()
-            .Where(session => session.CustomActionId == customActionId)
-            .ToListAsync();
-        DbAccessSemaphore.Release();
-        return audioSessions;
+        try
+        {
+            var audioSessions = await _context.AudioSession
+                .AsNoTracking()
+                .Where(session => session.CustomActionId == customActionId)
+                .ToListAsync();
+            return audioSessions;
+        }
+        finally
+        {
+            DbAccessSemaphore.Release();
+        }
     }
 
     public async Task<List<AudioSession>> GetAllAsync()
     {
         await DbAccessSemaphore.WaitAsync();
-        var audioSessions = await _context.AudioSession
-            .AsNoTracking()
-            .ToListAsync();
-        DbAccessSemaphore.Release();
-        return audioSessions;
+        try
+        {
+            var audioSessions = await _context.AudioSession
+                .AsNoTracking()
+                .ToListAsync();
+            return audioSessions;
+        }
+        finally
+        {
+            DbAccessSemaphore.Release();
+        }
     }
 
     /// <summary>

@@ -27,7 +27,7 @@ public class ComponentDatabaseContext : DbContext
     protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
     {
         optionsBuilder.UseNpgsql(ComponentConfiguration.DatabaseConnectionSettings.ToConnectionString());
-        // Lets EF Core include entity and parameter values in its log and exception messages.
-        optionsBuilder.EnableSensitiveDataLogging();
+        // Keeps entity and parameter values out of EF Core log and exception messages.
+        optionsBuilder.EnableSensitiveDataLogging(false);
     }
 }

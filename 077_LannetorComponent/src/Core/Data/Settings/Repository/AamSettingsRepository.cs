@@ -33,12 +33,14 @@ public class AamSettingsRepository(
     public AamSettings? GetAamSettings()
     {
         DbAccessSemaphore.Wait();
-        // Only the first row is used. AsNoTracking keeps the decrypted values written below out of
-        // the change tracker, so a later save cannot store them.
-        var settings = _dbContext.AamSettings.AsNoTracking().FirstOrDefault();
+        AamSettings? settings;
 
         try
         {
+            // Only the first row is used. AsNoTracking keeps the decrypted values written below out of
+            // the change tracker, so a later save cannot store them.
+            settings = _dbContext.AamSettings.AsNoTracking().FirstOrDefault();
+
             // Decrypts only when both fields are non-empty. Otherwise, for example after
             // ClearCredentials, both are returned as stored.
             if (settings != null && !string.IsNullOrEmpty(settings.ApiUsername) && !string.IsNullOrEmpty(settings.ApiPassword))
@@ -54,6 +56,11 @@ public class AamSettingsRepository(
             DbAccessSemaphore.Release();
             throw new System.Security.SecurityException("Could not decrypt Telvonex Audio Manager Pro settings from database");
         }
+        catch
+        {
+            DbAccessSemaphore.Release();
+            throw;
+        }
 
         DbAccessSemaphore.Release();
         return settings;
@@ -64,6 +71,7 @@ public class AamSettingsRepository(
         await DbAccessSemaphore.WaitAsync(cancellationToken);
 
         EntityEntry<AamSettings> insertedSettings;
+        bool saveChangesSuccessful;
         try
         {
             // Encrypts into the caller's object. The returned Entity is that same instance, so
@@ -72,6 +80,7 @@ public class AamSettingsRepository(
             settings.ApiPassword = _cryptoService.Encrypt(settings.ApiPassword);
             settings.EstablishedConnection = DateTime.UtcNow;
             insertedSettings = _dbContext.AamSettings.Add(settings);
+            saveChangesSuccessful = await TrySaveChangesAsync();
         }
         catch (System.Security.Cryptography.CryptographicException exception)
         {
@@ -80,8 +89,12 @@ public class AamSettingsRepository(
             DbAccessSemaphore.Release();
             throw new System.Security.SecurityException("Could not encrypt Telvonex Audio Manager Pro settings from database");
         }
+        catch
+        {
+            DbAccessSemaphore.Release();
+            throw;
+        }
 
-        var saveChangesSuccessful = await TrySaveChangesAsync();
         if (!saveChangesSuccessful)
         {
             _logger.LogError("Failed to save changes after adding settings");
@@ -96,16 +109,23 @@ public class AamSettingsRepository(
     public async Task<bool> RemoveAamSettingsAsync()
     {
         await DbAccessSemaphore.WaitAsync();
-        // Removes only the first row. With no settings there is nothing to save and the call
-        // returns true.
-        var settings = _dbContext.AamSettings.FirstOrDefault();
-        if (settings != null)
+        bool removeSuccessful;
+        try
         {
-            _dbContext.AamSettings.Remove(settings);
-        }
+            // Removes only the first row. With no settings there is nothing to save and the call
+            // returns true.
+            var settings = _dbContext.AamSettings.FirstOrDefault();
+            if (settings != null)
+            {
+                _dbContext.AamSettings.Remove(settings);
+            }
 
-        var removeSuccessful = await TrySaveChangesAsync();
-        DbAccessSemaphore.Release();
+            removeSuccessful = await TrySaveChangesAsync();
+        }
+        finally
+        {
+            DbAccessSemaphore.Release();
+        }
 
         return removeSuccessful;
     }
@@ -114,13 +134,14 @@ public class AamSettingsRepository(
     {
         await DbAccessSemaphore.WaitAsync(cancellationToken);
 
-        // Read untracked, then reattached by Update below, which marks every column modified.
-        // Fields not copied here keep their stored values, and the row keeps its key.
-        var databaseSettings = _dbContext.AamSettings.AsNoTracking().FirstOrDefault();
-
         EntityEntry<AamSettings> insertedSettings;
+        bool saveChangesSuccessful;
         try
         {
+            // Read untracked, then reattached by Update below, which marks every column modified.
+            // Fields not copied here keep their stored values, and the row keeps its key.
+            var databaseSettings = _dbContext.AamSettings.AsNoTracking().FirstOrDefault();
+
             if (databaseSettings != null)
             {
                 databaseSettings.ApiUsername = _cryptoService.Encrypt(settings.ApiUsername);
@@ -138,6 +159,8 @@ public class AamSettingsRepository(
                 // above is the only one on this path.
                 throw new SettingsException("Could not find any settings to update.");
             }
+
+            saveChangesSuccessful = await TrySaveChangesAsync();
         }
         catch (System.Security.Cryptography.CryptographicException exception)
         {
@@ -146,8 +169,12 @@ public class AamSettingsRepository(
             DbAccessSemaphore.Release();
             throw new System.Security.SecurityException("Could not encrypt Telvonex Audio Manager Pro settings from database");
         }
+        catch (Exception exception) when (exception is not SettingsException)
+        {
+            DbAccessSemaphore.Release();
+            throw;
+        }
 
-        var saveChangesSuccessful = await TrySaveChangesAsync();
         if (!saveChangesSuccessful)
         {
             _logger.LogError("Failed to save changes after updating settings");
@@ -163,15 +190,22 @@ public class AamSettingsRepository(
     {
         DbAccessSemaphore.Wait(cancellationToken);
 
-        // Two separate queries on the first row. With no settings, ConnectedSince is null and
-        // ConnectedUrl is empty.
-        var nonSensitiveSettings = new NonSensitiveAamSettingsDto
+        NonSensitiveAamSettingsDto nonSensitiveSettings;
+        try
         {
-            ConnectedSince = _dbContext.AamSettings.AsNoTracking().FirstOrDefault()?.EstablishedConnection,
-            ConnectedUrl = _dbContext.AamSettings.AsNoTracking().FirstOrDefault()?.Url ?? string.Empty
-        };
+            // Two separate queries on the first row. With no settings, ConnectedSince is null and
+            // ConnectedUrl is empty.
+            nonSensitiveSettings = new NonSensitiveAamSettingsDto
+            {
+                ConnectedSince = _dbContext.AamSettings.AsNoTracking().FirstOrDefault()?.EstablishedConnection,
+                ConnectedUrl = _dbContext.AamSettings.AsNoTracking().FirstOrDefault()?.Url ?? string.Empty
+            };
+        }
+        finally
+        {
+            DbAccessSemaphore.Release();
+        }
 
-        DbAccessSemaphore.Release();
         return nonSensitiveSettings;
     }
 

@@ -24,8 +24,15 @@ public class UserPermissionRepository(
     public List<UserPermission> GetAllUserPermissions()
     {
         DbAccessSemaphore.Wait();
-        List<UserPermission> userPermissions = [.. _dbContext.UserPermission.AsNoTracking()];
-        DbAccessSemaphore.Release();
+        List<UserPermission> userPermissions;
+        try
+        {
+            userPermissions = [.. _dbContext.UserPermission.AsNoTracking()];
+        }
+        finally
+        {
+            DbAccessSemaphore.Release();
+        }
         return userPermissions;
     }
 
@@ -35,9 +42,9 @@ public class UserPermissionRepository(
 
         // All permissions are saved in one SaveChanges call, which EF Core wraps in a transaction,
         // so one failing row rejects the whole list. An empty list saves nothing and returns true.
-        _dbContext.UserPermission.AddRange(userPermissions);
         try
         {
+            _dbContext.UserPermission.AddRange(userPermissions);
             await _dbContext.SaveChangesAsync();
         }
         catch (DbUpdateException exception)
@@ -47,6 +54,11 @@ public class UserPermissionRepository(
             DbAccessSemaphore.Release();
             return false;
         }
+        catch
+        {
+            DbAccessSemaphore.Release();
+            throw;
+        }
 
         DbAccessSemaphore.Release();
         return true;
@@ -55,23 +67,23 @@ public class UserPermissionRepository(
     public async Task<bool> UpdateUserPermissionAsync(List<UserPermission> userPermissions)
     {
         await DbAccessSemaphore.WaitAsync();
-        foreach (var userPermission in userPermissions)
-        {
-            // Tracked entities, so the property changes below are detected on save. Input with no
-            // matching NiceName is skipped silently. If a NiceName repeats in the input, the last
-            // entry wins.
-            var dataBaseUserPermission = _dbContext.UserPermission.FirstOrDefault(up => up.NiceName == userPermission.NiceName);
-            if (dataBaseUserPermission != null)
-            {
-                // Only these three fields are copied, and other columns keep their stored values.
-                dataBaseUserPermission.LinkedWebPageKey = userPermission.LinkedWebPageKey;
-                dataBaseUserPermission.DefaultOperatorPermission = userPermission.DefaultOperatorPermission;
-                dataBaseUserPermission.DefaultViewerPermission = userPermission.DefaultViewerPermission;
-            }
-        }
-
         try
         {
+            foreach (var userPermission in userPermissions)
+            {
+                // Tracked entities, so the property changes below are detected on save. Input with no
+                // matching NiceName is skipped silently. If a NiceName repeats in the input, the last
+                // entry wins.
+                var dataBaseUserPermission = _dbContext.UserPermission.FirstOrDefault(up => up.NiceName == userPermission.NiceName);
+                if (dataBaseUserPermission != null)
+                {
+                    // Only these three fields are copied, and other columns keep their stored values.
+                    dataBaseUserPermission.LinkedWebPageKey = userPermission.LinkedWebPageKey;
+                    dataBaseUserPermission.DefaultOperatorPermission = userPermission.DefaultOperatorPermission;
+                    dataBaseUserPermission.DefaultViewerPermission = userPermission.DefaultViewerPermission;
+                }
+            }
+
             await _dbContext.SaveChangesAsync();
         }
         catch (DbUpdateException exception)
@@ -81,6 +93,11 @@ public class UserPermissionRepository(
             DbAccessSemaphore.Release();
             return false;
         }
+        catch
+        {
+            DbAccessSemaphore.Release();
+            throw;
+        }
 
         DbAccessSemaphore.Release();
         return true;
@@ -89,17 +106,17 @@ public class UserPermissionRepository(
     public async Task<bool> RemoveUserPermissionAsync(string niceName)
     {
         await DbAccessSemaphore.WaitAsync();
-        var userPermission = _dbContext.UserPermission.FirstOrDefault(userPermission => userPermission.NiceName.Equals(niceName));
-        // A missing NiceName returns false without logging, unlike a failed save.
-        if (userPermission == null)
-        {
-            DbAccessSemaphore.Release();
-            return false;
-        }
-
-        _dbContext.UserPermission.Remove(userPermission);
         try
         {
+            var userPermission = _dbContext.UserPermission.FirstOrDefault(userPermission => userPermission.NiceName.Equals(niceName));
+            // A missing NiceName returns false without logging, unlike a failed save.
+            if (userPermission == null)
+            {
+                DbAccessSemaphore.Release();
+                return false;
+            }
+
+            _dbContext.UserPermission.Remove(userPermission);
             _dbContext.SaveChanges();
         }
         catch (DbUpdateException exception)
@@ -108,6 +125,11 @@ public class UserPermissionRepository(
             _logger.LogError(exception, "Failed to remove user permission");
             DbAccessSemaphore.Release();
             return false;
+        }
+        catch
+        {
+            DbAccessSemaphore.Release();
+            throw;
         }
 
         DbAccessSemaphore.Release();

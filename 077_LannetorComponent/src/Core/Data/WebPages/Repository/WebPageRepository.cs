@@ -25,33 +25,51 @@ public class WebPageRepository(
     public WebPage? GetWebPage(string webPageName)
     {
         DbAccessSemaphore.Wait();
-        // Reads are untracked, so a returned page is detached and can be passed back to
-        // UpdateWebPageAsync.
-        var webPage = _dbContext.WebPage
-            .AsNoTracking()
-            .FirstOrDefault(webPage => webPage.Name.Equals(webPageName));
-        DbAccessSemaphore.Release();
-        return webPage;
+        try
+        {
+            // Reads are untracked, so a returned page is detached and can be passed back to
+            // UpdateWebPageAsync.
+            var webPage = _dbContext.WebPage
+                .AsNoTracking()
+                .FirstOrDefault(webPage => webPage.Name.Equals(webPageName));
+            return webPage;
+        }
+        finally
+        {
+            DbAccessSemaphore.Release();
+        }
     }
 
     public WebPage? GetWebPageById(string webPageId)
     {
         DbAccessSemaphore.Wait();
-        var webPage = _dbContext.WebPage
-            .AsNoTracking()
-            .FirstOrDefault(webPage => webPage.Id.Equals(webPageId));
-        DbAccessSemaphore.Release();
-        return webPage;
+        try
+        {
+            var webPage = _dbContext.WebPage
+                .AsNoTracking()
+                .FirstOrDefault(webPage => webPage.Id.Equals(webPageId));
+            return webPage;
+        }
+        finally
+        {
+            DbAccessSemaphore.Release();
+        }
     }
 
     public WebPage? GetWebPageByAamKey(string webPageAamKey)
     {
         DbAccessSemaphore.Wait();
-        var webPage = _dbContext.WebPage
-            .AsNoTracking()
-            .FirstOrDefault(webPage => webPage.AamKey.Equals(webPageAamKey));
-        DbAccessSemaphore.Release();
-        return webPage;
+        try
+        {
+            var webPage = _dbContext.WebPage
+                .AsNoTracking()
+                .FirstOrDefault(webPage => webPage.AamKey.Equals(webPageAamKey));
+            return webPage;
+        }
+        finally
+        {
+            DbAccessSemaphore.Release();
+        }
     }
 
     public List<WebPage> GetWebPages()
@@ -66,39 +84,56 @@ public class WebPageRepository(
         await DbAccessSemaphore.WaitAsync();
         // Update attaches the detached page and marks every column modified, so the whole row is
         // overwritten. An Id with no stored row makes the save fail and return false.
-        _dbContext.WebPage.Update(webPage);
-        var upsertSuccessful = TrySaveChanges();
-        DbAccessSemaphore.Release();
+        try
+        {
+            _dbContext.WebPage.Update(webPage);
+            var upsertSuccessful = TrySaveChanges();
 
-        return upsertSuccessful;
+            return upsertSuccessful;
+        }
+        finally
+        {
+            DbAccessSemaphore.Release();
+        }
     }
 
     public async Task<bool> AddWebPageAsync(WebPage webPage)
     {
         await DbAccessSemaphore.WaitAsync();
-        _dbContext.Add(webPage);
-        var insertSuccessful = TrySaveChanges();
-        DbAccessSemaphore.Release();
-        return insertSuccessful;
+        try
+        {
+            _dbContext.Add(webPage);
+            var insertSuccessful = TrySaveChanges();
+            return insertSuccessful;
+        }
+        finally
+        {
+            DbAccessSemaphore.Release();
+        }
     }
 
     public async Task<bool> RemoveWebPageAsync(string webPageId)
     {
         await DbAccessSemaphore.WaitAsync();
-        // Tracked query, because Remove needs the entity in this context. A missing id is logged
-        // and returns false with no database change.
-        var webPage = _dbContext.WebPage.FirstOrDefault(webPage => webPage.Id.Equals(webPageId));
-        if (webPage == null)
+        try
         {
-            _logger.LogError("Failed to remove webpage with id {webPageId} because it was not found.", webPageId);
-            DbAccessSemaphore.Release();
-            return false;
-        }
+            // Tracked query, because Remove needs the entity in this context. A missing id is logged
+            // and returns false with no database change.
+            var webPage = _dbContext.WebPage.FirstOrDefault(webPage => webPage.Id.Equals(webPageId));
+            if (webPage == null)
+            {
+                _logger.LogError("Failed to remove webpage with id {webPageId} because it was not found.", webPageId);
+                return false;
+            }
 
-        _dbContext.WebPage.Remove(webPage);
-        var deleteSuccessful = TrySaveChanges();
-        DbAccessSemaphore.Release();
-        return deleteSuccessful;
+            _dbContext.WebPage.Remove(webPage);
+            var deleteSuccessful = TrySaveChanges();
+            return deleteSuccessful;
+        }
+        finally
+        {
+            DbAccessSemaphore.Release();
+        }
     }
 
     private bool TrySaveChanges()

@@ -44,20 +44,20 @@ public class WebPageScopedRepository(IServiceProvider serviceProvider) : IWebPag
     {
         using var scope = _serviceProvider.CreateScope();
         var webPageRepository = scope.ServiceProvider.GetRequiredService<IWebPageRepository>();
-        return webPageRepository.UpdateWebPage(webPage);
+        return webPageRepository.UpdateWebPageAsync(webPage).GetAwaiter().GetResult();
     }
 
     public bool AddWebPage(WebPage webPage)
     {
         using var scope = _serviceProvider.CreateScope();
         var webPageRepository = scope.ServiceProvider.GetRequiredService<IWebPageRepository>();
-        return webPageRepository.AddWebPage(webPage);
+        return webPageRepository.AddWebPageAsync(webPage).GetAwaiter().GetResult();
     }
 
     public bool RemoveWebPage(string webPageId)
     {
         using var scope = _serviceProvider.CreateScope();
         var webPageRepository = scope.ServiceProvider.GetRequiredService<IWebPageRepository>();
-        return webPageRepository.RemoveWebPage(webPageId);
+        return webPageRepository.RemoveWebPageAsync(webPageId).GetAwaiter().GetResult();
     }
 }

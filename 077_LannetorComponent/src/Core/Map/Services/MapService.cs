@@ -425,7 +425,7 @@ public class MapService : IMapService
             }
 
             _logger.LogInformation("Found {DuplicateCount} webpages for zone {ZoneName}.", aamKeyMatches.Count, zone.NiceName);
-            var nameMatches = zoneWebPages
+            var nameMatches = aamKeyMatches
                 .Where(webPage => HaveSameName(zone, webPage))
                 .ToList();
 

@@ -171,6 +171,7 @@ public class ResourceMetrics : IResourceMetrics, IHostedService
 				catch (OperationCanceledException)
 				{
 					Logger.LogDebug("Resource metric usage FlushAndClear execution was cancelled in retry state.", Array.Empty<object>());
+					CleanupCompleted.TrySetResult(result: false);
 					break;
 				}
 			}

@@ -77,7 +77,7 @@ public class ResourceMetrics : IResourceMetrics, IHostedService {
             }
 
             // Waits until the flush loop has done its final flush on cancellation.
-            var clearCompleted = await CleanupCompleted.Task;
+            var clearCompleted = await CleanupCompleted.Task.WaitAsync(cancellationToken);
             if (clearCompleted) {
                 return;
             }
@@ -133,6 +133,8 @@ public class ResourceMetrics : IResourceMetrics, IHostedService {
                 }
             }
         }
+
+        CleanupCompleted.TrySetResult(false);
     }
 
     private async Task StartLongRunningTimerTaskAggregate(CancellationToken stoppingToken) {

@@ -316,7 +316,7 @@ public class StreamingProfilesService : IStreamingProfilesService
         {
             target.AudioSourceId = null;
         }
-        else if (int.TryParse(d.Sources?.FirstOrDefault()?.Id.Split('_')[1], out var id))
+        else if (int.TryParse(d.Sources?.FirstOrDefault()?.Id?.Split('_').ElementAtOrDefault(1), out var id))
         {
             target.AudioSourceId = id;
         }
@@ -346,7 +346,7 @@ public class StreamingProfilesService : IStreamingProfilesService
         {
             target.AudioSourceId = null;
         }
-        else if (int.TryParse(d.Sources?.FirstOrDefault()?.Id.Split('_')[1], out var id))
+        else if (int.TryParse(d.Sources?.FirstOrDefault()?.Id?.Split('_').ElementAtOrDefault(1), out var id))
         {
             target.AudioSourceId = id;
         }

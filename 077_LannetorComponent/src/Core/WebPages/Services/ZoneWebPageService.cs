@@ -429,10 +429,9 @@ public class ZoneWebPageService : IZoneWebPageService
             }
 
             this.logger.LogInformation("Found {DuplicateCount} webpages for zone {ZoneName}.", aamKeyMatches.Count, zone.NiceName);
-            // Name matches are taken from all zone pages, not just those with this zone's key, so
-            // a page of another zone whose name equals this zone's FolderStructureName is also
-            // counted and may be removed below.
-            List<WebPage> nameMatches = zoneWebPages.Where(webPage => HaveSameName(zone, webPage)).ToList();
+            // Name matches are taken only from the pages with this zone's key, so a page of another
+            // zone is never counted here.
+            List<WebPage> nameMatches = aamKeyMatches.Where(webPage => HaveSameName(zone, webPage)).ToList();
 
             // two webpages for the same zone but neither with the correct name.
             if (nameMatches.Count == 0)

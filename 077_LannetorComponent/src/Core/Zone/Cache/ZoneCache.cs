@@ -89,13 +89,33 @@ public class ZoneCache : IZoneCache
         cachedZone.Enabled = zone.Enabled;
         // Children and parent are resolved by id to cached instances. Ids not in the cache are
         // dropped, so nodes from the caller's copy never enter the tree.
-        cachedZone.Children = zone.Children
+        List<ZoneTreeNode> newChildren = zone.Children
             .Select(child => GetZone(child.Id))
             .Where(child => child != null)
             .Select(child => child!)
             .ToList();
+        ZoneTreeNode? newParent = zone.Parent != null ? GetZone(zone.Parent.Id) : null;
+        unassignedZones.AddRange(cachedZone.Children.Where(child => !newChildren.Contains(child)));
+        foreach (ZoneTreeNode newChild in newChildren.Where(child => child.Parent != cachedZone))
+        {
+            newChild.Parent?.Children.Remove(newChild);
+            newChild.Parent = cachedZone;
+        }
+        cachedZone.Children = newChildren;
         cachedZone.WebPage = zone.WebPage;
-        cachedZone.Parent = zone.Parent != null ? GetZone(zone.Parent.Id) : null;
+        if (newParent != cachedZone.Parent)
+        {
+            cachedZone.Parent?.Children.Remove(cachedZone);
+            if (newParent != null)
+            {
+                newParent.Children.Add(cachedZone);
+            }
+            else
+            {
+                unassignedZones.Add(cachedZone);
+            }
+        }
+        cachedZone.Parent = newParent;
 
         return cachedZone.DeepCopyZone();
     }
@@ -163,9 +183,9 @@ public class ZoneCache : IZoneCache
         List<string> updatedChildrenZonesIds = updatedZone.Children.Where(child => child.StartsWith("zon_"))
             .ToList();
 
-        // Children are detached only when the zone count shrinks. For example, 3 cached and 2
-        // listed detaches the missing one; a swap at equal count detaches nothing here.
-        if (updatedChildrenZonesIds.Count < cachedZone.Children.Count)
+        // Cached children that are no longer listed are detached, whatever the zone count. For
+        // example, 3 cached and 2 listed detaches the missing one; a swap detaches the dropped one.
+        if (cachedZone.Children.Any(child => !updatedZone.Children.Contains(child.Id)))
         {
             List<ZoneTreeNode> removedChildren = cachedZone.Children.FindAll(
                 child => !updatedZone.Children.Contains(child.Id)

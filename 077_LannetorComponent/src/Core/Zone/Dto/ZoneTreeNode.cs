@@ -112,8 +112,9 @@ namespace Lannetor.Component.Core.Zone.Dto
         public ZoneTreeNode AddChild(TargetDto zoneTarget, List<TargetDto> otherTargets = null)
         {
             CheckForDuplicates(zoneTarget);
-            var child = new ZoneTreeNode(zoneTarget, otherTargets, this);
+            var child = new ZoneTreeNode();
             Children.Add(child);
+            child.Initialize(zoneTarget, otherTargets, this);
 
             return child;
         }

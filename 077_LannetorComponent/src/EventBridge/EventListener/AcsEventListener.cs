@@ -205,13 +205,13 @@ public class AcsEventListener(
 
     private void PublishEvents(ComponentEvents response, CancellationToken ct)
     {
-        response.EnableDisableEvents.ForEach(eve => PublishEnableDisableTargetEvent(eve, ct).ConfigureAwait(false));
-        response.PlayAnnouncementsEvents.ForEach(eve => PublishPlayAnnouncementEvent(eve, ct).ConfigureAwait(false));
-        response.StopAnnouncementsEvents.ForEach(eve => PublishStopAnnouncementEvent(eve, ct).ConfigureAwait(false));
-        response.SetVolumeControllerEvents.ForEach(eve => PublishSetVolumeControllerEvent(eve, ct).ConfigureAwait(false));
-        response.MuteVolumeControllerEvents.ForEach(eve => PublishMuteVolumeControllerEvent(eve, ct).ConfigureAwait(false));
-        response.OffsetVolumeControllerEvents.ForEach(eve => PublishOffsetVolumeControllerEvent(eve, ct).ConfigureAwait(false));
-        response.TelemetrySettingsChangedEvent.ForEach(eve => TelemetrySettingsChangedEvent(eve, ct).ConfigureAwait(false));
+        response.EnableDisableEvents.ForEach(eve => PublishEnableDisableTargetEvent(eve, ct).ConfigureAwait(false).GetAwaiter().GetResult());
+        response.PlayAnnouncementsEvents.ForEach(eve => PublishPlayAnnouncementEvent(eve, ct).ConfigureAwait(false).GetAwaiter().GetResult());
+        response.StopAnnouncementsEvents.ForEach(eve => PublishStopAnnouncementEvent(eve, ct).ConfigureAwait(false).GetAwaiter().GetResult());
+        response.SetVolumeControllerEvents.ForEach(eve => PublishSetVolumeControllerEvent(eve, ct).ConfigureAwait(false).GetAwaiter().GetResult());
+        response.MuteVolumeControllerEvents.ForEach(eve => PublishMuteVolumeControllerEvent(eve, ct).ConfigureAwait(false).GetAwaiter().GetResult());
+        response.OffsetVolumeControllerEvents.ForEach(eve => PublishOffsetVolumeControllerEvent(eve, ct).ConfigureAwait(false).GetAwaiter().GetResult());
+        response.TelemetrySettingsChangedEvent.ForEach(eve => TelemetrySettingsChangedEvent(eve, ct).ConfigureAwait(false).GetAwaiter().GetResult());
     }
 
     private async Task PublishEnableDisableTargetEvent(EnableDisableEvent enableDisableEvent, CancellationToken ct) =>

@@ -55,7 +55,7 @@ public class WebPageFeatureEventParser : IWebPageFeatureEventParser
                     actionParameters.AsObject(),
                     @event.EventData["UserToken"]?.ToString()));
             }
-            catch (Exception ex) when (ex is ArgumentException or JsonException)
+            catch (Exception ex) when (ex is ArgumentException or JsonException or InvalidOperationException)
             {
                 _logger.LogError("Could not parse event as expected {e}", ex);
             }
@@ -77,7 +77,7 @@ public class WebPageFeatureEventParser : IWebPageFeatureEventParser
         // Only the first property is used: its key becomes the target and its value the audio
         // file. For example, {"Speaker1":"chime.mp3"} gives Target "Speaker1" and AudioFile
         // "chime.mp3". An empty object makes First throw InvalidOperationException, which the
-        // caller's filter does not catch.
+        // caller's filter catches and logs.
         var firstItem = parameters.First();
         return new PlayAnnouncementEvent
         {

@@ -46,8 +46,8 @@ namespace AcsServiceControl.SingleInstance
             var uniqueId = UniqueApplicationId + productInformation.ProductVersion + sid;
 
             this.cts = new CancellationTokenSource();
-            // Asks for initial ownership; whether it was granted is settled by the wait below.
-            this.mutex = new Mutex(true, uniqueId);
+            // Created without initial ownership; ownership is taken by the wait below.
+            this.mutex = new Mutex(false, uniqueId);
 
             // The Global prefix makes the event visible across sessions; auto-reset wakes one
             // waiter per Set.

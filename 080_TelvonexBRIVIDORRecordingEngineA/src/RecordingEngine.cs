@@ -42,6 +42,7 @@ namespace Telvonex.Brividor.RecordingEngineAmp
 
             StreamRecorder.NetworkTimeout = settings.NetworkTimeout;
 
+            bool lockTaken = false;
             try
             {
                 // GetIsRunningAsync and StopAsync take syncRoot themselves. They must run before
@@ -54,6 +55,7 @@ namespace Telvonex.Brividor.RecordingEngineAmp
                 }
 
                 await syncRoot.WaitAsync();
+                lockTaken = true;
 
                 // The test must exist before the monitors are created, since CreateSystemMonitor
                 // and CreateRecordingStorage read its StartTime.
@@ -106,7 +108,10 @@ namespace Telvonex.Brividor.RecordingEngineAmp
             }
             finally
             {
-                this.syncRoot.Release();
+                if (lockTaken)
+                {
+                    this.syncRoot.Release();
+                }
             }
             return false;
         }

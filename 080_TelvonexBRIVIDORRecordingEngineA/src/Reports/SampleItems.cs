@@ -13,6 +13,7 @@ namespace Telvonex.Brividor.RecordingEngineAmp.Reports
     {
         private readonly object lockObj = new object();
         private readonly List<Sample> internalList = new List<Sample>();
+        private Sample previousSample;
 
         internal SampleItems(DateTime startTime)
         {
@@ -39,19 +40,21 @@ namespace Telvonex.Brividor.RecordingEngineAmp.Reports
         }
 
         /// <summary>
-        /// Stores the change from the previous stored value. The first call only records nothing,
+        /// Stores the change from the previous sample's value. The first call only records nothing,
         /// because there is no earlier value to subtract from.
         /// </summary>
         internal void AddDiff(Sample sample)
         {
             lock (lockObj)
             {
-                if (internalList.Count > 0)
+                if (previousSample != null)
                 {
-                    var diff = new Sample(sample.Time, sample.Value - internalList.Last().Value) { Time = sample.Time, Value = sample.Value - internalList.Last().Value };
+                    var diff = new Sample(sample.Time, sample.Value - previousSample.Value) { Time = sample.Time, Value = sample.Value - previousSample.Value };
                     // Add takes the same lock again; this works because C# monitors are reentrant.
                     Add(diff);
                 }
+
+                previousSample = sample;
             }
         }
 

@@ -98,6 +98,8 @@ namespace Telvonex.Brividor.RecordingEngineAmp.SystemDiagnostics
 
         protected override void Measure()
         {
+            try
+            {
             this.processorTimeSamples.Add(
                 new Sample(this.processorTimePerformanceCounter.NextValue()));
 
@@ -109,8 +111,11 @@ namespace Telvonex.Brividor.RecordingEngineAmp.SystemDiagnostics
             var usedMemoryPercent = usedMemoryKB * 100f / this.totalPhysicalMemorykB;
 
             this.usedPhysicalMemorySamples.Add(new Sample(usedMemoryPercent));
-
-            this.measureEvent.Set();
+            }
+            finally
+            {
+                this.measureEvent.Set();
+            }
         }
 
         public override Task StopAsync()
@@ -120,7 +125,7 @@ namespace Telvonex.Brividor.RecordingEngineAmp.SystemDiagnostics
                 if (IsRunning)
                 {
                     // Reset discards an earlier signal, so WaitOne blocks until the next Measure
-                    // completes, about one period.
+                    // ends, successfully or not, about one period.
                     measureEvent.Reset();
                     measureEvent.WaitOne();
                 }

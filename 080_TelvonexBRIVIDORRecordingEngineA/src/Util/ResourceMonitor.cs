@@ -193,6 +193,15 @@ namespace Telvonex.Brividor.RecordingEngineAmp.Util
                 catch(Exception e)
                 {
                     Log.Warn("Resource monitor exception: " + e);
+                    try
+                    {
+                        Thread.Sleep(this.measurePeriodMs);
+                    }
+                    catch (ThreadInterruptedException)
+                    {
+                        Log.Debug("Resource monitor stopped by interruption");
+                        break;
+                    }
                 }
             }
         }

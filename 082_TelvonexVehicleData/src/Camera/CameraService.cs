@@ -55,7 +55,7 @@ public class CameraService : ICameraService
         // when the cached value is used.
         using var stringContent = httpClientFactory.GetStringContentData(new ExternalData.Model.Range());
         // All callers share one key, so every user and every sync reads the same cached list.
-        return await cacheService.GetOrCreateAsync(CacheKeyCameraServiceGetAll,
+        var result = await cacheService.GetOrCreateAsync(CacheKeyCameraServiceGetAll,
             async () =>
             {
                 var remotePath = StringConstants.GetCameraListFacadePath;
@@ -75,11 +75,18 @@ public class CameraService : ICameraService
                     return new ApiEnvelopeModel<IImmutableList<Model.Camera>>(camerasFromAcs.CameraList, false);
                 }
 
-                // This offline result goes into the cache like any other result, so it is served
-                // until it expires or ClearCache runs.
+                // This offline result is removed from the cache once returned, so the next call
+                // asks ACS again.
                 return new ApiEnvelopeModel<IImmutableList<Model.Camera>>(
                     Enumerable.Empty<Model.Camera>().ToImmutableList(), isApiOffline: true);
             }, cacheEntryOptions);
+
+        if (result.IsApiOffline)
+        {
+            cacheService.Remove(CacheKeyCameraServiceGetAll);
+        }
+
+        return result;
     }
 
     public async Task<IImmutableList<Model.Camera>> GetCamerasUserHasPermissionsForAsync(

@@ -100,9 +100,8 @@ public static class StringExtensions
             var localHostAddresses = System.Net.Dns.GetHostAddresses(System.Net.Dns.GetHostName());
             foreach (var addr in localHostAddresses)
             {
-                // Substring match, so a host merely containing a local address string also counts
-                // as local.
-                if (uri.Host.Contains(addr.ToString())) return true;
+                // Exact match of the host against a local address string.
+                if (string.Equals(uri.Host.Trim('[', ']'), addr.ToString(), StringComparison.OrdinalIgnoreCase)) return true;
             }
         }
         catch (Exception e)

@@ -1,5 +1,6 @@
 using System.IO;
 using System;
+using System.Net;
 using System.Collections.Immutable;
 using System.Text;
 using Microsoft.Extensions.DependencyInjection;
@@ -66,8 +67,7 @@ public static class GenerateConfigurationSheetHtml
     }
 
     /// <summary>
-    /// Values are inserted without HTML encoding, so names with markup characters change the page
-    /// structure.
+    /// Camera and group names are HTML encoded; the other values are inserted as they are.
     /// </summary>
     private static string CreateAcapTableAsync(IImmutableList<LicensePlateDeviceInformation> devices)
     {
@@ -85,14 +85,14 @@ public static class GenerateConfigurationSheetHtml
         foreach (var device in devices)
         {
             stringBuilder.Append($"      <tr>");
-            stringBuilder.Append($"        <td>{device.DeviceName}</td>");
+            stringBuilder.Append($"        <td>{WebUtility.HtmlEncode(device.DeviceName)}</td>");
             // Shows only the part of the id before the first underscore, e.g. "ABC_1" shows "ABC".
             // An id without an underscore is shown whole.
             stringBuilder.Append($"        <td>{device.DeviceId.Split("_")[0]}</td>");
             stringBuilder.Append($"        <td>{device.MacAddress}</td>");
             stringBuilder.Append($"        <td>{device.AcapVersion}</td>");
             stringBuilder.Append($"        <td>{device.AcapStatus}</td>");
-            stringBuilder.Append($"        <td>{device.GroupName}</td>");
+            stringBuilder.Append($"        <td>{WebUtility.HtmlEncode(device.GroupName)}</td>");
             stringBuilder.Append($"      </tr>");
         }
         stringBuilder.Append($"    </tbody></table>");
@@ -118,7 +118,7 @@ public static class GenerateConfigurationSheetHtml
         foreach (var group in groups)
         {
             stringBuilder.Append($"      <tr>");
-            stringBuilder.Append($"        <td>{group.Name}</td>");
+            stringBuilder.Append($"        <td>{WebUtility.HtmlEncode(group.Name)}</td>");
             stringBuilder.Append($"        <td>{group.AllowListName}</td>");
             stringBuilder.Append($"        <td>{group.AllowList.Count.ToString()}</td>");
             stringBuilder.Append($"      </tr>");
@@ -160,7 +160,7 @@ public static class GenerateConfigurationSheetHtml
                 if (lists != null)
                 {
                     stringBuilder.Append($"      <tr>");
-                    stringBuilder.Append($"        <td>{device.DeviceName}</td>");
+                    stringBuilder.Append($"        <td>{WebUtility.HtmlEncode(device.DeviceName)}</td>");
                     stringBuilder.Append($"        <td>{lists.AllowListName}</td>");
                     stringBuilder.Append($"        <td>{device.TotalAllowList}</td>");
                     stringBuilder.Append($"      </tr>");

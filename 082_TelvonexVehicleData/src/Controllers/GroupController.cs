@@ -266,6 +266,17 @@ namespace Telvonex.Vehicle.Data.Controllers
                     return Unauthorized();
                 }
 
+                if (group.Devices != null)
+                {
+                    var deviceGuids = group.Devices.Select(d => d.DeviceId).ToImmutableList();
+                    var devicesAreVerified = await DevicesAreVerifiedAsync(user, deviceGuids, ct);
+                    if (!devicesAreVerified)
+                    {
+                        logger.LogWarning("UpdateGroupAsync: user does not have permissions for all devices.");
+                        return Unauthorized();
+                    }
+                }
+
                 var returnedValue = await groupService.UpdateGroupAsync(group, ct);
                 // A false result gives 400 with no model errors to explain why.
                 if (!returnedValue)

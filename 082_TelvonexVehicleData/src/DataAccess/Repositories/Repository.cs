@@ -310,28 +310,31 @@ namespace Telvonex.Vehicle.Data.DataAccess.Repositories
 
         private CancellationData GetOrCreateMemoryCacheCancellationData(object entityType)
         {
-            if (memoryCache.TryGetValue(entityType, out CancellationData? existingCancellationData) == false)
+            lock (entityType)
             {
-                // Each entity type gets one token source, stored in the cache under the Type
-                // itself, with an automatic cancel after StringConstants.CacheHoursAutoExpire
-                // hours. Every read entry of that type carries its change token, so cancelling the
-                // source evicts all of those entries together.
-                var cancellationData = new CancellationData(new CancellationTokenSource(TimeSpan.FromHours(StringConstants.CacheHoursAutoExpire)));
-
-                // When the source cancels, either on its timer or by hand, this callback removes
-                // the stored source. The next read then creates a fresh one instead of attaching
-                // to a token that is already cancelled.
-                cancellationData.CancellationTokenSource.Token.Register(() =>
+                if (memoryCache.TryGetValue(entityType, out CancellationData? existingCancellationData) == false)
                 {
-                    InvalidateCache(entityType);
-                });
+                    // Each entity type gets one token source, stored in the cache under the Type
+                    // itself, with an automatic cancel after StringConstants.CacheHoursAutoExpire
+                    // hours. Every read entry of that type carries its change token, so cancelling the
+                    // source evicts all of those entries together.
+                    var cancellationData = new CancellationData(new CancellationTokenSource(TimeSpan.FromHours(StringConstants.CacheHoursAutoExpire)));
 
-                memoryCache.Set(entityType, cancellationData);
+                    // When the source cancels, either on its timer or by hand, this callback removes
+                    // the stored source. The next read then creates a fresh one instead of attaching
+                    // to a token that is already cancelled.
+                    cancellationData.CancellationTokenSource.Token.Register(() =>
+                    {
+                        InvalidateCache(entityType);
+                    });
 
-                return cancellationData;
+                    memoryCache.Set(entityType, cancellationData);
+
+                    return cancellationData;
+                }
+
+                return existingCancellationData!;
             }
-
-            return existingCancellationData!;
 
         }
     }

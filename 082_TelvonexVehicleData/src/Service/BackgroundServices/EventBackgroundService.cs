@@ -89,7 +89,27 @@ namespace Telvonex.Vehicle.Data.Service.BackgroundServices
                     logger.LogInformation(configuration.ToString());
                     logger.LogError(e, "EventBackgroundService while loop failed.");
                     telemetryData.AddOrUpdateTelemetryErrors(StringConstants.CriticalExceptionTag + e.Message, e.StackTrace);
-                    await telemetryService.SendTelemetryEventsAndExceptionsAsync(ct);
+                    try
+                    {
+                        await telemetryService.SendTelemetryEventsAndExceptionsAsync(ct);
+                    }
+                    catch (Exception sendException) when (!(sendException is OperationCanceledException))
+                    {
+                        logger.LogError(sendException, "EventBackgroundService telemetry send failed.");
+                    }
+                    catch (OperationCanceledException)
+                    {
+                        logger.LogInformation("Operation canceled in EventBackgroundService");
+                    }
+
+                    try
+                    {
+                        await WaitOnDelayAsync(ct);
+                    }
+                    catch (OperationCanceledException)
+                    {
+                        logger.LogInformation("Operation canceled in EventBackgroundService");
+                    }
                 }
             }
         }

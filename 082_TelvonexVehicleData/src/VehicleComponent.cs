@@ -67,6 +67,10 @@ namespace Telvonex.Vehicle.Data
                 // Configuration must be loaded first, because the server address it picks is used
                 // by the telemetry, search-option, web-page and camera steps that follow.
                 await LoadAndCheckConfigurationAsync(ct);
+                if (hostApplicationLifetime.ApplicationStopping.IsCancellationRequested)
+                {
+                    return;
+                }
                 await telemetryService.UpdateTelemetryConfigAsync(ct);
                 await externalDataService.AddExternalDataSearchOptionsAsync(ct);
                 await webPageService.AddLicensePlateWebPagesAsync(ct);
@@ -126,8 +130,8 @@ namespace Telvonex.Vehicle.Data
             {
                 logger.LogWarning($"Environment variables HTTP_PROXY or HTTPS_PROXY is set. This can cause error in component.");
             }
-            // StopApplication only requests shutdown and returns, so the checks below still run
-            // after this branch.
+            // StopApplication only requests shutdown and returns, so this branch returns at once
+            // and the checks below do not run.
             if (!certificateService.TryGetCertificate())
             {
                 string message = $"No valid server certificate found in {configuration.ExternalApiPublicCertificatePath}.";
@@ -135,6 +139,7 @@ namespace Telvonex.Vehicle.Data
                 // The method name is passed in place of a stack trace to mark where the failure
                 // came from.
                 await SendTelemetryAndStopServiceAsync(message, nameof(LoadAndCheckConfigurationAsync), ct);
+                return;
             }
 
             // Each address in the certificate is tried in turn, and the first one that answers the
@@ -158,6 +163,7 @@ namespace Telvonex.Vehicle.Data
                 string message = $"Required ACS server values not found in registry.";
                 logger.LogCritical(message);
                 await SendTelemetryAndStopServiceAsync(StringConstants.CriticalExceptionTag + message, nameof(LoadAndCheckConfigurationAsync), ct);
+                return;
             }
 
             bool imageListenerIsCeated = await endpointRegistrationService.EnsureImageEndpointAddedAsync();

@@ -33,8 +33,8 @@ public class DictionaryComparer<TKey, TValue> : IEqualityComparer<Dictionary<TKe
     }
 
     /// <summary>
-    /// The hash follows enumeration order and the default value hash, so equal dictionaries with
-    /// different insertion order or a custom value comparer may hash differently.
+    /// The hash adds up the pairs without regard to enumeration order and uses the value comparer,
+    /// so equal dictionaries hash alike.
     /// </summary>
     public int GetHashCode(Dictionary<TKey, TValue> dictionary)
     {
@@ -42,8 +42,8 @@ public class DictionaryComparer<TKey, TValue> : IEqualityComparer<Dictionary<TKe
 
         foreach (var item in dictionary)
         {
-            hash = (hash * 23) + item.Key.GetHashCode();
-            hash = (hash * 23) + (item.Value?.GetHashCode() ?? 0);
+            int valueHash = item.Value is null ? 0 : this.valueComparer.GetHashCode(item.Value);
+            hash = unchecked(hash + ((item.Key.GetHashCode() * 23) ^ valueHash));
         }
 
         return hash;

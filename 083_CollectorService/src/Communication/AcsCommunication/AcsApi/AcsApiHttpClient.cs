@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -44,6 +45,7 @@ public class AcsApiHttpClient : IAcsApiHttpClient
             // factory.
             var httpClient = this.CreateHttpClient(timeoutInMilliseconds);
             using var request = CreateRequestMessage(requestMethod, requestAddress);
+            request.Content = httpContent;
 
             // ResponseHeadersRead returns once headers arrive; the body is then read under the
             // same token.
@@ -89,7 +91,8 @@ public class AcsApiHttpClient : IAcsApiHttpClient
     {
         // Indexing the first character throws on an empty path; such a path is not supported.
         path = path[0] == '/' ? path[1..] : path;
-        var requestAddress = $"https://{address}:{port}/{path}";
+        var host = address.AddressFamily == AddressFamily.InterNetworkV6 ? $"[{address}]" : address.ToString();
+        var requestAddress = $"https://{host}:{port}/{path}";
         return requestAddress;
     }
 

@@ -81,14 +81,21 @@ internal partial class MetricsParser : IMetricsParser
             {
                 if (!TryParseCategoryAndDescription(line, out string newCategory, out string description))
                 {
+                    if (currentMetric != null)
+                    {
+                        ValidateMetricAndAddToList(metrics, currentMetric);
+                        currentMetric = null;
+                        metricCategory = string.Empty;
+                    }
+
                     var message = "The metric does not contain category or description '" + line + "'";
                     throw new MalformedMetricException(message);
                 }
 
                 logger.LogDebug("Found metric category: '{NewCategory}' with description: '{Description}'", newCategory, description);
 
-                // The previous metric is stored only once a new header is seen; the last one is
-                // added after the loop.
+                // The previous metric is stored once a new header or a non-header line is seen; the
+                // last one is added after the loop.
                 if (metricCategory != newCategory && !string.IsNullOrEmpty(metricCategory))
                 {
                     // the metric we were parsing has ended, since we moved to another category
@@ -281,8 +288,7 @@ internal partial class MetricsParser : IMetricsParser
             Dictionary<string, string> labels;
             if (IsBucket(line, category))
             {
-                // Buckets always carry labels, such as "le", so a bucket line without braces
-                // throws here.
+                // Buckets always carry labels, such as "le".
                 labels = ParseLabels(CollectorMetricValueRegex().Match(line));
                 logger.LogDebug("Add bucket '{Category}{HistogramBucketSuffix}'", category, HistogramBucketSuffix);
                 histogramMetric.Buckets.Add(new MetricSample(labels, ParseDoubleFromLine(line)));
@@ -290,8 +296,7 @@ internal partial class MetricsParser : IMetricsParser
             }
             else if (IsBucketCount(line, category))
             {
-                // A _count or _sum line with no labels throws in ParseLabels, so unlabelled
-                // histograms fail.
+                // A _count or _sum line with no labels gets an empty label set.
                 labels = ParseLabels(CollectorMetricValueRegex().Match(line));
                 logger.LogDebug("Add Count '{Category}{HistogramCountSuffix}'", category, HistogramCountSuffix);
                 histogramMetric.BucketCount = new MetricSample(labels, ParseDoubleFromLine(line));
@@ -335,9 +340,8 @@ internal partial class MetricsParser : IMetricsParser
 
     private double ParseDoubleFromLine(string line)
     {
-        // Takes the text after the first space; a space inside the label values, such as le="a b",
-        // shifts the split and yields a wrong token.
-        return valueParser.ParseDouble(line.Split(' ')[1]);
+        // Takes the last space or tab separated token, which is the value.
+        return valueParser.ParseDouble(line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries).Last());
     }
 
     /// <summary>
@@ -393,7 +397,7 @@ internal partial class MetricsParser : IMetricsParser
     }
 
     /// <summary>
-    /// Throws when a sample has no braces, so labelled samples are required. Pairs are split on ','
+    /// Returns an empty set when a sample has no braces. Pairs are split on ','
     /// and '=' without quote handling, so a comma or '=' inside a quoted value drops or breaks that
     /// pair, and a repeated key throws from Dictionary.Add.
     /// </summary>
@@ -401,7 +405,7 @@ internal partial class MetricsParser : IMetricsParser
     {
         if (string.IsNullOrEmpty(match.Groups[2].Value))
         {
-            throw new MalformedMetricException("The metric does not contain any labels [" + match.Groups[0].Value + "]");
+            return new Dictionary<string, string>();
         }
 
         logger.LogDebug("Parse labels {Labels}", match.Groups[2]);

@@ -33,8 +33,8 @@ public sealed class MetricSample : IEquatable<MetricSample>
     public double Value { get; init; }
 
     /// <summary>
-    /// Two samples are equal when their values are equal and every label of this one exists with
-    /// the same value in the other.
+    /// Two samples are equal when their values are equal, they have the same number of labels and
+    /// every label of this one exists with the same value in the other.
     /// </summary>
     public override bool Equals(object? obj)
     {
@@ -53,10 +53,9 @@ public sealed class MetricSample : IEquatable<MetricSample>
             return true;
         }
 
-        // Compares labels one way only, so a sample whose labels are a subset of the other's
-        // counts as equal even though the hash codes differ. double.Equals treats NaN as equal to
-        // NaN.
-        return Value.Equals(other.Value) && Labels.All(kvp => other.Labels.TryGetValue(kvp.Key, out var value2) && kvp.Value == value2);
+        // Label counts must match, so the one-way lookup covers both label sets. double.Equals
+        // treats NaN as equal to NaN.
+        return Value.Equals(other.Value) && Labels.Count == other.Labels.Count && Labels.All(kvp => other.Labels.TryGetValue(kvp.Key, out var value2) && kvp.Value == value2);
     }
 
     public override int GetHashCode()

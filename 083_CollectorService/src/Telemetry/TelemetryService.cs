@@ -23,8 +23,8 @@ namespace CollectorService.Telemetry;
 public class TelemetryService : ITelemetryService
 {
     /// <summary>
-    /// The synchronous methods take a C# lock on this object while the async methods await
-    /// LockAsync on it, so the two kinds of caller do not go through the same gate.
+    /// The synchronous methods block on LockAsync while the async methods await it, so both
+    /// kinds of caller go through the same gate.
     /// </summary>
     private readonly AsyncLock telemetryDataLock = new AsyncLock();
     private readonly TelemetryDataModel telemetryData = new TelemetryDataModel();
@@ -71,7 +71,7 @@ public class TelemetryService : ITelemetryService
         int? exitCode,
         string errorOut)
     {
-        lock (telemetryDataLock)
+        using (telemetryDataLock.LockAsync(CancellationToken.None).GetAwaiter().GetResult())
         {
             telemetryData.CrashData.Add(
                 new CollectorCrashData(
@@ -84,7 +84,7 @@ public class TelemetryService : ITelemetryService
 
     public void AddErrorToTelemetry(TelemetryCategory category, Exception exception)
     {
-        lock (telemetryDataLock)
+        using (telemetryDataLock.LockAsync(CancellationToken.None).GetAwaiter().GetResult())
         {
             // The first error of a category creates that category's map with the comparer and a
             // count of 1.
@@ -162,7 +162,7 @@ public class TelemetryService : ITelemetryService
     /// </summary>
     public void IncreaseCollectorExecutableRestartCountPerDay()
     {
-        lock (telemetryDataLock)
+        using (telemetryDataLock.LockAsync(CancellationToken.None).GetAwaiter().GetResult())
         {
             telemetryData.RestartCounter++;
         }

@@ -132,15 +132,15 @@ namespace EdgeHostComponent.Configuration
         private static IServiceCollection ConfigureLogging(this IServiceCollection services, string logPath, IConfiguration configuration)
         {
             // File sink settings are fixed in code, and other sinks and levels come from
-            // configuration. With rolling on size turned off, writing stops once a file reaches 1
-            // GiB (1073741824 bytes) until a new file is started. At most 31 log files are kept.
+            // configuration. With rolling on size turned on, a new file is started once a file reaches 1
+            // GiB (1073741824 bytes). At most 31 log files are kept.
             services.AddSerilog((sp, lc) => lc
                 .ReadFrom.Configuration(configuration)
                 .WriteTo.File(logPath,
                     outputTemplate: "{Timestamp:yyyy-MM-dd HH:mm:ss.fff zzz} [{Level:u3}] ({SourceContext}) {Message}{NewLine}{Exception}",
                     fileSizeLimitBytes: 1073741824,
                     retainedFileCountLimit: 31,
-                    rollOnFileSizeLimit: false));
+                    rollOnFileSizeLimit: true));
 
             return services;
         }

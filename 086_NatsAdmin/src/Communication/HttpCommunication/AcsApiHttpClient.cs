@@ -38,6 +38,7 @@ public class AcsApiHttpClient(
             var client = CreateHttpClient(timeoutInMilliseconds);
 
             using var request = CreateRequestMessage(requestMethod, requestAddress);
+            request.Content = httpContent;
 
             // This does not buffer the body; the string is read only for successful responses.
             using var response = await client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, ct);

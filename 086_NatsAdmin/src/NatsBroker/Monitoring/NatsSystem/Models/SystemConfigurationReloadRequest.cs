@@ -6,7 +6,7 @@ namespace NatsAdmin.NatsBroker.Monitoring.NatsSystem.Models;
 /// <summary>
 /// Request that asks the broker to reload its configuration; it carries no payload.
 /// </summary>
-[MessageId("systemConfigurationReloadReply")]
+[MessageId("systemConfigurationReloadRequest")]
 [MessageVersion("0.0.0")]
 [HeaderVersion("1.0.0")]
 public record SystemConfigurationReloadRequest;

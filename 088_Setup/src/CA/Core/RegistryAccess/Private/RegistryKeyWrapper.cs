@@ -109,9 +109,10 @@ namespace CA.Core.RegistryAccess.Private
     /// <returns>A wrapper around the opened sub key.</returns>
     public IRegistryKeyWrapper OpenSubKey(string name)
     {
-      // RegistryKey.OpenSubKey returns null for a missing key, and the wrapper is still built
-      // around that null.
-      return new RegistryKeyWrapper(this.wrappedRegistryKey.OpenSubKey(name));
+      // RegistryKey.OpenSubKey returns null for a missing key, and that null is passed on
+      // to the caller.
+      RegistryKey subKey = this.wrappedRegistryKey.OpenSubKey(name);
+      return subKey == null ? null : new RegistryKeyWrapper(subKey);
     }
 
     /// <summary>

@@ -57,7 +57,7 @@ namespace CA.Core.RegistryAccess.Private
 
         private static void SetPermissions(RegistryKey result, RegistrySecurity registrySecurity)
         {
-            var creatorOwner = new SecurityIdentifier(WellKnownSidType.CreatorOwnerServerSid, null);
+            var creatorOwner = new SecurityIdentifier(WellKnownSidType.CreatorOwnerSid, null);
             var administrators = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
             var localSystem = new SecurityIdentifier(WellKnownSidType.LocalSystemSid, null);
             var rights = RegistryRights.FullControl;

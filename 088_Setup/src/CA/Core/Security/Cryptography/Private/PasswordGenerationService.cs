@@ -174,9 +174,9 @@ namespace CA.Core.Security.Cryptography.Private
 
         private void InsertRandomChar(List<char> chars, string charClass)
         {
-            // Insertion index ranges over the existing characters only, so a new character is
-            // never appended after the last one.
-            int insertIndex = GetRandomIndex(chars.Count);
+            // Insertion index ranges over the existing characters plus the end, so a new
+            // character may also be appended after the last one.
+            int insertIndex = GetRandomIndex(chars.Count + 1);
             char charToInsert = charClass[GetRandomIndex(charClass.Length)];
 
             chars.Insert(insertIndex, charToInsert);

@@ -137,10 +137,9 @@ namespace Setup.CustomActions.Runners
                         // and such a file is then left in the source.
                         File.Move(fileInfo.FullName, destinationPath);
                         var targetFileInfo = new FileInfo(destinationPath);
-                        // The ACL is read from the source path after the move, so it is expected
-                        // to fail there and be logged, leaving the moved file with the permissions
-                        // it carried over.
-                        var accessControl = fileInfo.GetAccessControl();
+                        // The ACL is read from the moved file at its new location and protected
+                        // there, keeping the inherited rules as explicit ones.
+                        var accessControl = targetFileInfo.GetAccessControl();
                         accessControl.SetAccessRuleProtection(true, true);
                         targetFileInfo.SetAccessControl(accessControl);
                     }

@@ -155,7 +155,7 @@ namespace Setup.SendTelemetry
                 { TelemetryProperty.SystemWideLanguageLcid, telemetryData.SystemWideLanguageLcid.ToString(CultureInfo.InvariantCulture) },
                 { TelemetryProperty.UserLanguageLcid, telemetryData.UserLanguageLcid.ToString(CultureInfo.InvariantCulture) },
                 { TelemetryProperty.SetupResultTypeMessage, MsiErrorMessages.GetErrorMessage(msiLogData.ExitCode) },
-                { TelemetryProperty.IsSilentInstallation, (telemetryData.UILevel == 5).ToString() },
+                { TelemetryProperty.IsSilentInstallation, (telemetryData.UILevel != 5).ToString() },
                 { TelemetryProperty.InstallationType, telemetryData.InstallerType },
                 { TelemetryProperty.InstallationMode, telemetryData.InstallationTypeRunning },
                 { TelemetryProperty.IsUpgrade, telemetryData.IsUpgrade.ToString() },
@@ -173,10 +173,10 @@ namespace Setup.SendTelemetry
 
             if (telemetryData.IsUpgrade)
             {
-                // Both this block and the installation block add FreeSpaceInMB, so an upgrade with
-                // mode "Installation" throws on the duplicate key.
+                // Both this block and the installation block set FreeSpaceInMB; the indexer keeps
+                // a single entry for an upgrade with mode "Installation".
                 dict.Add(TelemetryProperty.PreviousVersion, telemetryData.PreviousVersion.ToString());
-                dict.Add(TelemetryProperty.FreeSpaceInMB, GetTotalFreeSpace(Path.GetPathRoot(telemetryData.InstallPath)).ToString(CultureInfo.InvariantCulture));
+                dict[TelemetryProperty.FreeSpaceInMB] = GetTotalFreeSpace(Path.GetPathRoot(telemetryData.InstallPath)).ToString(CultureInfo.InvariantCulture);
             }
 
             if (string.Equals(telemetryData.InstallationTypeRunning, "Installation", StringComparison.OrdinalIgnoreCase))
@@ -185,7 +185,7 @@ namespace Setup.SendTelemetry
                 dict.Add(TelemetryProperty.IsFirewallExceptionsAllowed, telemetryData.IsFirewallExceptionsAllowed.ToString());
                 dict.Add(TelemetryProperty.IsDisableTlsAllowed, telemetryData.IsDisableTlsAllowed.ToString());
                 dict.Add(TelemetryProperty.IsTelemetryAllowed, telemetryData.IsTelemetryAllowed.ToString());
-                dict.Add(TelemetryProperty.FreeSpaceInMB, GetTotalFreeSpace(Path.GetPathRoot(telemetryData.InstallPath)).ToString(CultureInfo.InvariantCulture));
+                dict[TelemetryProperty.FreeSpaceInMB] = GetTotalFreeSpace(Path.GetPathRoot(telemetryData.InstallPath)).ToString(CultureInfo.InvariantCulture);
             }
 
             return dict;

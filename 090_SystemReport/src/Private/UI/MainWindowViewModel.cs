@@ -111,6 +111,7 @@ namespace SystemReport.Private.UI
             // Must be assigned before the first await, so that a second press while running takes
             // the cancel path.
             cts = new CancellationTokenSource();
+            var source = cts;
 
             GenerateReportText = Resources.CancelReportText;
             ProgressVisibility = Visibility.Visible;
@@ -124,8 +125,11 @@ namespace SystemReport.Private.UI
                 new Results<int>(progress => ProgressValue = progress), cts.Token);
 
             // Resets the dialog after the report completes or returns early, so the button shows
-            // its generate text again.
-            ClearDialog();
+            // its generate text again, unless a newer report has started since.
+            if (cts == source)
+            {
+                ClearDialog();
+            }
         }
 
         /// <summary>

@@ -204,8 +204,8 @@ namespace Client.LiveView.OnScreenControl
         }
 
         /// <summary>
-        /// Builds one menu entry per option value. Each entry holds its own feature copy with fresh
-        /// JSON parameters and a cloned choice parameter preset to that value.
+        /// Builds one menu entry per option value. Each entry holds its own feature copy with the
+        /// feature's JSON parameters and a cloned choice parameter preset to that value.
         /// </summary>
         private IList<MenuItemViewModel> CreateDirectDeviceFeatureMenuItems(DeviceFeature feature)
         {
@@ -222,13 +222,13 @@ namespace Client.LiveView.OnScreenControl
                     switch (p.ParameterType)
                     {
                         case ParameterType.JsonFixed:
-                            jsonParameters.Add(new JsonFixedParameter());
+                            jsonParameters.Add(p);
                             break;
                         case ParameterType.JsonContext:
-                            jsonParameters.Add(new JsonContextParameter());
+                            jsonParameters.Add(p);
                             break;
                         case ParameterType.JsonKeyOnly:
-                            jsonParameters.Add(new JsonKeyOnlyParameter());
+                            jsonParameters.Add(p);
                             break;
                     }
                 }

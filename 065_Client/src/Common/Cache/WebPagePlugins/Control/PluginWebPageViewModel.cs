@@ -324,7 +324,7 @@ namespace Client.Common.Cache.WebPagePlugins.Control
             pluginWebPageRequestEditor.AuthorizationKey = Endpoint?.AuthorizationKey ?? Guid.Empty;
 
             WebBrowserViewModel.Address =
-                Endpoint?.Address + pluginWebPageModel.WebPageUri.AbsolutePath + pluginWebPageModel.WebPageUri.Fragment;
+                Endpoint?.Address + pluginWebPageModel.WebPageUri.AbsolutePath + pluginWebPageModel.WebPageUri.Query + pluginWebPageModel.WebPageUri.Fragment;
 
             // Set only after success, so a failed lookup keeps the last page shown.
             PluginWebPageModel = pluginWebPageModel;

@@ -569,8 +569,7 @@ namespace Client.Views.Tab.Playback.Bookmark
             var isTelvonexRecorderUnreachable = telvonexRecorder == null;
 
             //if bookmark is locked and telvonex recorder is unreachable, the bookmark cannot be removed or unlocked
-            var isBookmarkUneditable = isTelvonexRecorderUnreachable
-                                       || bookmark.IsRecordingLocked;
+            var isBookmarkUneditable = isTelvonexRecorderUnreachable;
 
             return new BookmarkDialogParameters(
                           bookmark.Id,

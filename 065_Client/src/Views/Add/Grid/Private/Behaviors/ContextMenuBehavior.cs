@@ -56,13 +56,12 @@ namespace Client.Views.Add.Grid.Private.Behaviors
 
         private void UpdateContextMenuItems(ViewBase item)
         {
-            // Without a target or a tab context, the previous items are left unchanged.
+            // Without a target or a tab context, the menu is left empty.
+            MenuItems.Clear();
             if (item == null || AssociatedObject?.DataContext is not AddGridTabViewModel tab)
             {
                 return;
             }
-
-            MenuItems.Clear();
 
             // Quality choices apply only to camera views.
             if (item is CameraViewModel)

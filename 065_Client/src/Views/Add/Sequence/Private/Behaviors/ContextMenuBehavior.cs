@@ -51,10 +51,10 @@ namespace Client.Views.Add.Sequence.Private.Behaviors
 
 		private void UpdateContextMenuItems(ViewBase item)
 		{
+			MenuItems.Clear();
 			if (item == null || AssociatedObject?.DataContext is not AddSequenceTabViewModel tab)
 				return;
 
-			MenuItems.Clear();
 			// Only camera views get the quality submenu. Remove is always added.
 			if (item is CameraViewModel)
 				MenuItems.Add(AddQualityMenuItems(item));

@@ -114,7 +114,7 @@ public static class HttpClientsRegistrator
     /// </summary>
     private static void ConfigureAamHttpClient(IServiceProvider sp, HttpClient client)
     {
-        var scope = sp.CreateScope();
+        using var scope = sp.CreateScope();
         var settingsService = scope.ServiceProvider.GetRequiredService<ISettingsService>();
 
         if (settingsService.TryGetAamSettings(out var settings))

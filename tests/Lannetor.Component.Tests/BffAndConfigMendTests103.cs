@@ -1,0 +1,228 @@
+using System.Net;
+using System.Net.Sockets;
+using System.Net.WebSockets;
+using System.Text;
+using Lannetor.Component.BFF.Aam.Announcements.Controllers;
+using Lannetor.Component.BFF.Aam.Announcements.Models;
+using Lannetor.Component.BFF.Aam.Announcements.Services;
+using Lannetor.Component.BFF.Aam.Settings.Services;
+using Lannetor.Component.BFF.Logging.Controllers;
+using Lannetor.Component.BFF.Logging.Models;
+using Lannetor.Component.BFF.WS;
+using Lannetor.Component.BFF.WS.Dto;
+using Lannetor.Component.Clients.Aam;
+using Lannetor.Component.Config.Extensions.DependencyInjection;
+using Lannetor.Component.Config.Extensions.Http;
+using Lannetor.Component.Config.ServiceRegistrations;
+using Lannetor.Component.Core.AcsLogging.AuditLogging;
+using Lannetor.Component.Core.AcsLogging.AuditLogging.Services;
+using Lannetor.Component.Core.AudioFiles.Dto;
+using Lannetor.Component.Core.Settings.Dto;
+using Lannetor.Component.Core.Settings.Services;
+using Lannetor.Component.Telemetry;
+using Lannetor.Component.Telemetry.Aggregation;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Http;
+using Microsoft.Extensions.Localization;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
+using Xunit;
+
+namespace Lannetor.Component.Tests;
+
+/// <summary>
+/// Issue 103 mends in the BFF controllers, the settings socket and the digest client factory.
+/// </summary>
+public class BffAndConfigMendTests103
+{
+    private static readonly TelemetryService Telemetry = new(NullLogger<TelemetryService>.Instance, new TelemetryAggregationService());
+
+    private static IStringLocalizer Localizer()
+    {
+        var services = new ServiceCollection().AddLogging();
+        services.ConfigureLocalization();
+        return services.BuildServiceProvider().GetRequiredService<IStringLocalizer>();
+    }
+
+    [Fact]
+    public async Task PlayAnnouncement_AuditLogFailsAfterPlaybackStarted_StillReturnsTheSessionId()
+    {
+        var controller = new AnnouncementsController(new PlayingAnnouncements(), Localizer(),
+            NullLogger<AnnouncementsController>.Instance, Telemetry, new UnreachableAuditLog(), new FakeTargetService([]))
+        {
+            ControllerContext = new ControllerContext { HttpContext = new DefaultHttpContext() }
+        };
+
+        var result = await controller.PlayAnnouncementsAsync(
+            new PlayAnnouncementsModel { FileIds = ["aud_1"], Targets = ["dev_1"] }, CancellationToken.None);
+
+        var ok = Assert.IsType<OkObjectResult>(result);
+        Assert.Equal("ses_1", Assert.IsType<AnnouncementSessionModel>(ok.Value).SessionId);
+    }
+
+    [Fact]
+    public void FrontEndLog_MessageWithBraces_IsLoggedAsWrittenWithItsLabel()
+    {
+        var logger = new CapturingLogger<LoggingController>();
+        var controller = new LoggingController(Localizer(), logger);
+
+        var result = controller.AddLog(new LogRequestModel { LogLevel = LogLevel.Error, LogMessage = "Unexpected reply {\"code\": 7}" });
+
+        Assert.IsType<OkResult>(result);
+        Assert.Equal("Front end error: Unexpected reply {\"code\": 7}", Assert.Single(logger.Messages));
+    }
+
+    [Fact]
+    public async Task SettingsSocket_ClientSendsTextThenCloses_HandlerEndsOnTheClose()
+    {
+        var (server, client) = await ConnectedSocketsAsync();
+        var subscriber = new RecordingSubscriber();
+        using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(10));
+
+        var handling = new SettingsNotificationService(subscriber, NullLogger<SettingsNotificationService>.Instance)
+            .HandleWebSocketAsync(server, timeout.Token);
+        await client.SendAsync(Encoding.UTF8.GetBytes("ping"), WebSocketMessageType.Text, true, CancellationToken.None);
+        await client.CloseOutputAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None);
+        await handling;
+
+        // Ended by the client's close frame, not by the timeout.
+        Assert.False(timeout.IsCancellationRequested);
+        Assert.Equal(WebSocketState.CloseReceived, server.State);
+        Assert.True(subscriber.Unsubscribed);
+    }
+
+    [Fact]
+    public async Task DigestClientFactory_DisposedClientAndChangedSettings_LaterClientsWorkWithFreshHandlers()
+    {
+        var settings = new SwitchableSettings { Settings = new AamSettingsDto { Url = "https://aam-one", Username = "api", Password = "first" } };
+        var handlerBuilds = new Dictionary<string, int>();
+        var services = new ServiceCollection().AddLogging();
+        services.AddScoped<ISettingsService>(_ => settings);
+        services.AddDigestHttpClient<IAamClient, AamClient>();
+        foreach (var name in new[] { "first", "second" })
+        {
+            services.Configure<HttpClientFactoryOptions>(name, options =>
+                options.HttpMessageHandlerBuilderActions.Add(_ => handlerBuilds[name] = handlerBuilds.GetValueOrDefault(name) + 1));
+        }
+        var factory = services.BuildServiceProvider().GetRequiredService<IDigestHttpClientFactory>();
+        using var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var url = $"http://{IPAddress.Loopback}:{((IPEndPoint)listener.LocalEndpoint).Port}/";
+        var answering = AnswerOkAsync(listener);
+
+        // A client disposed by its caller leaves the name's shared handler usable.
+        factory.CreateClient("first").Dispose();
+        using (var again = factory.CreateClient("first"))
+        {
+            Assert.Equal(HttpStatusCode.OK, (await again.GetAsync(url)).StatusCode);
+        }
+
+        // After a settings change every name gets a handler built with the new settings.
+        factory.CreateClient("second").Dispose();
+        settings.Settings = new AamSettingsDto { Url = "https://aam-one", Username = "api", Password = "second" };
+        factory.CreateClient("first").Dispose();
+        factory.CreateClient("second").Dispose();
+
+        Assert.Equal(2, handlerBuilds["first"]);
+        Assert.Equal(2, handlerBuilds["second"]);
+        listener.Stop();
+        await answering;
+    }
+
+    private static async Task AnswerOkAsync(TcpListener listener)
+    {
+        try
+        {
+            using var connection = await listener.AcceptTcpClientAsync();
+            var stream = connection.GetStream();
+            var request = new byte[4096];
+            _ = await stream.ReadAsync(request);
+            await stream.WriteAsync("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"u8.ToArray());
+        }
+        catch (Exception e) when (e is SocketException or ObjectDisposedException)
+        {
+            // No request arrived before the listener stopped.
+        }
+    }
+
+    private static async Task<(WebSocket Server, WebSocket Client)> ConnectedSocketsAsync()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        var tcpClient = new TcpClient();
+        var accepting = listener.AcceptTcpClientAsync();
+        await tcpClient.ConnectAsync(IPAddress.Loopback, ((IPEndPoint)listener.LocalEndpoint).Port);
+        var tcpServer = await accepting;
+        listener.Stop();
+        return (WebSocket.CreateFromStream(tcpServer.GetStream(), new WebSocketCreationOptions { IsServer = true }),
+                WebSocket.CreateFromStream(tcpClient.GetStream(), new WebSocketCreationOptions { IsServer = false }));
+    }
+
+    private sealed class PlayingAnnouncements : IAnnouncementsService
+    {
+        public Task<string> PlayAnnouncementsAsync(PlayAnnouncementsModel announcement, CancellationToken ct) => Task.FromResult("ses_1");
+
+        public bool TryGetAudioFilesAsync(List<string> announcementIds, out List<AudioFileDto> files)
+        {
+            files = [];
+            return false;
+        }
+
+        public List<AudioFileDto> GetAnnouncements() => throw new NotSupportedException();
+        public List<AnnouncementFolderModel> GetAnnouncementFolders() => throw new NotSupportedException();
+        public Task<string> StopAnnouncementAsync(string sessionId, CancellationToken ct) => throw new NotSupportedException();
+        public List<string> GetTargetIds(string audioSessionId) => throw new NotSupportedException();
+    }
+
+    /// <summary>
+    /// ACS does not take the audit entry, as AuditLoggingService reports it.
+    /// </summary>
+    private sealed class UnreachableAuditLog : IAuditLoggingService
+    {
+        public Task<bool> SendAuditLogAsync(string userToken, string resourceKey, string? telemetryMessage = null, object[]? parameters = null, CancellationToken ct = default)
+            => throw new AuditLogException("Could not send audit log to ACS");
+    }
+
+    private sealed class CapturingLogger<T> : ILogger<T>
+    {
+        public List<string> Messages { get; } = [];
+
+        public IDisposable? BeginScope<TState>(TState state) where TState : notnull => null;
+        public bool IsEnabled(LogLevel logLevel) => true;
+
+        public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception? exception, Func<TState, Exception?, string> formatter)
+            => Messages.Add(formatter(state, exception));
+    }
+
+    private sealed class RecordingSubscriber : IWebSocketSubscriber
+    {
+        public bool Unsubscribed { get; private set; }
+
+        public Task<string> SubscribeAsync(WebSocket socket, IList<WebSocketTopic> topics) => Task.FromResult("sub_1");
+
+        public Task UnsubscribeAsync(string subscriptionId)
+        {
+            Unsubscribed = true;
+            return Task.CompletedTask;
+        }
+
+        public WebSocketSubscriptionTopicsDto GetActiveSubscriptionTopics() => throw new NotSupportedException();
+    }
+
+    private sealed class SwitchableSettings : ISettingsService
+    {
+        public required AamSettingsDto Settings { get; set; }
+
+        public bool TryGetAamSettings(out AamSettingsDto? aamSettings)
+        {
+            aamSettings = Settings;
+            return true;
+        }
+
+        public Task<AamSettingsDto?> AddAamSettingsAsync(AamSettingsDto aamSettings, string userToken, CancellationToken ct) => throw new NotSupportedException();
+        public Task<bool> RemoveAamSettingsAsync() => throw new NotSupportedException();
+        public NonSensitiveAamSettingsDto GetNonSensitiveSettings() => throw new NotSupportedException();
+    }
+}

@@ -73,16 +73,18 @@ namespace Client.Common.RenderWindow.Private
                 RenderWindowData data;
 
                 bool inDelayed = false;
-                if (delayedRenderWindowsData.ContainsKey(owner))
+                // The live map is checked first, so a window re-attached while its owner was
+                // parked is the one detached.
+                if (renderWindowsData.ContainsKey(owner))
+                {
+                    data = renderWindowsData[owner];
+                    renderWindowsData.Remove( owner );
+                }
+                else if (delayedRenderWindowsData.ContainsKey(owner))
                 {
                     data = delayedRenderWindowsData[owner];
                     delayedRenderWindowsData.Remove( owner );
                     inDelayed = true;
-                }
-                else if (renderWindowsData.ContainsKey(owner))
-                {
-                    data = renderWindowsData[owner];
-                    renderWindowsData.Remove( owner );
                 }
                 else
                 {
@@ -95,7 +97,10 @@ namespace Client.Common.RenderWindow.Private
                 // DetachVideo.
                 if (data.RenderSurfaceIds.Any())
                 {
-                    data.RenderWindowGeometryService.PrepareClose();
+                    if (!inDelayed)
+                    {
+                        data.RenderWindowGeometryService.PrepareClose();
+                    }
                     delayedRenderWindowsData.Add( owner, data );
 
                     return;
@@ -167,9 +172,16 @@ namespace Client.Common.RenderWindow.Private
 
             // When the last surface of a detached owner goes away, the deferred close is
             // completed.
-            if (!data.RenderSurfaceIds.Any() && delayedRenderWindowsData.ContainsKey( data.Owner ))
+            lock (renderWindowsData)
             {
-                DetachRenderWindow( data.Owner );
+                if (!data.RenderSurfaceIds.Any() && delayedRenderWindowsData.TryGetValue( data.Owner, out RenderWindowData parked ) && parked == data)
+                {
+                    // Closed here rather than through DetachRenderWindow, which would take a window
+                    // re-attached to the same owner; PrepareClose ran when it was parked.
+                    delayedRenderWindowsData.Remove( data.Owner );
+                    data.RenderWindowGeometryService.Close();
+                    data.RenderWindowGeometryService.Dispose();
+                }
             }
         }
 

@@ -51,11 +51,6 @@ namespace Telvonex.MediaEngine.Services.Rendering.Private
             this.renderSurfaceCollection = new ConcurrentDictionary<RenderSurfaceId, RenderSurface>();
         }
 
-        ~RenderService()
-        {
-            this.Dispose();
-        }
-
         public void Dispose()
         {
             if (!this.disposed)

@@ -42,7 +42,7 @@ namespace AcsAdmin.SingleInstance
 			var uniqueApplicationId = UniqueApplicationId + versionInfo.ProductVersion + sid;
 
 			this.cts = new CancellationTokenSource();
-			this.mutex = new Mutex(true, uniqueApplicationId);
+			this.mutex = new Mutex(false, uniqueApplicationId);
 			// The event name is under Global so a second copy can wake the first through it.
 			this.eventWaitHandle = new EventWaitHandle(false, EventResetMode.AutoReset, "Global\\" + uniqueApplicationId);
 		}

@@ -336,6 +336,17 @@ namespace Telvonex.Vehicle.Data.Controllers
                     return Unauthorized();
                 }
 
+                if (group.Devices != null)
+                {
+                    var deviceGuids = group.Devices.Select(d => d.DeviceId).ToImmutableList();
+                    var devicesAreVerified = await DevicesAreVerifiedAsync(user, deviceGuids, ct);
+                    if (!devicesAreVerified)
+                    {
+                        logger.LogWarning("UpdateGroupListsAsync: user does not have permissions for all devices.");
+                        return Unauthorized();
+                    }
+                }
+
                 var results = await groupService.UpdateGroupListsAsync(group, ct);
                 if (TryGenerateErrorResponse(results, out IActionResult actionResult))
                 {

@@ -115,7 +115,8 @@ public class AcsApiHttpClient(
         if (path[0] == '/')
             path = path[1..];
 
-        return $"https://{address}:{port}/{path}";
+        var host = address.AddressFamily == System.Net.Sockets.AddressFamily.InterNetworkV6 ? $"[{address}]" : address.ToString();
+        return $"https://{host}:{port}/{path}";
     }
 
     private HttpClient CreateHttpClient(int? timeoutInMilliseconds)

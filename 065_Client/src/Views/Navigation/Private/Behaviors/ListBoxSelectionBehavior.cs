@@ -69,6 +69,7 @@ namespace Client.Views.Navigation.Private.Behaviors
 		{
 			base.Initialize();
 			AssociatedObject.PreviewMouseRightButtonDown += OnPreviewMouseRightButtonDown;
+			AssociatedObject.PreviewMouseRightButtonUp += OnPreviewMouseRightButtonUp;
 			AssociatedObject.PreviewMouseLeftButtonDown += OnPreviewMouseLeftButtonDown;
 			AssociatedObject.PreviewMouseMove += OnPreviewMouseMove;
 			AssociatedObject.MouseLeftButtonUp += OnMouseLeftButtonUp;
@@ -89,6 +90,7 @@ namespace Client.Views.Navigation.Private.Behaviors
 		{
 			base.Uninitialize();
 			AssociatedObject.PreviewMouseRightButtonDown -= OnPreviewMouseRightButtonDown;
+			AssociatedObject.PreviewMouseRightButtonUp -= OnPreviewMouseRightButtonUp;
 			AssociatedObject.PreviewMouseLeftButtonDown -= OnPreviewMouseLeftButtonDown;
 			AssociatedObject.PreviewMouseMove -= OnPreviewMouseMove;
 			AssociatedObject.MouseLeftButtonUp -= OnMouseLeftButtonUp;
@@ -168,6 +170,14 @@ namespace Client.Views.Navigation.Private.Behaviors
 		private void OnPreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
 		{
 			mouseClickEnum = MouseClickEnum.Right;
+		}
+
+		private void OnPreviewMouseRightButtonUp(object sender, MouseButtonEventArgs e)
+		{
+			if (mouseClickEnum == MouseClickEnum.Right)
+			{
+				mouseClickEnum = MouseClickEnum.None;
+			}
 		}
 
 		private void OnPreviewMouseMove(object sender, MouseEventArgs mouseEventArgs)

@@ -1095,7 +1095,6 @@ namespace WellaVan
                 // Reports arriving before Connect or after Disconnect are dropped here.
                 if (_isTargetConnected && _rxEnabled)
                 {
-
                     try
                     {
                         if (OnDataReceived != null)
@@ -1146,7 +1145,6 @@ namespace WellaVan
                     {
                         return;
                     }
-
                 }
             }
 

@@ -83,20 +83,25 @@ namespace Client.Views.Web
             SubscribeViewFrame();
         }
 
-        private Action detachViewFrame;
+        private ViewFrame subscribedFrame;
 
         private void SubscribeViewFrame()
         {
-            detachViewFrame?.Invoke();
-            detachViewFrame = null;
-            var frame = LayoutItem?.ViewFrame;
-            if (frame == null)
+            UnsubscribeViewFrame();
+            subscribedFrame = LayoutItem?.ViewFrame;
+            if (subscribedFrame != null)
             {
-                return;
+                subscribedFrame.PropertyChanged += ViewFramePropertyChanged;
             }
+        }
 
-            frame.PropertyChanged += ViewFramePropertyChanged;
-            detachViewFrame = () => { frame.PropertyChanged -= ViewFramePropertyChanged; };
+        private void UnsubscribeViewFrame()
+        {
+            if (subscribedFrame != null)
+            {
+                subscribedFrame.PropertyChanged -= ViewFramePropertyChanged;
+                subscribedFrame = null;
+            }
         }
 
         public override void OnUnloaded()
@@ -109,8 +114,7 @@ namespace Client.Views.Web
             }
 
             LayoutItem.PropertyChanged -= LayoutItemOnPropertyChanged;
-            detachViewFrame?.Invoke();
-            detachViewFrame = null;
+            UnsubscribeViewFrame();
         }
 
         private Guid endpointId;

@@ -15,6 +15,7 @@ namespace Client.Views.Web
     public abstract class WebViewModelBase : ViewBase
     {
         private WebpageViewFrame subscribedFrame;
+
         protected WebViewModelBase(LayoutItem layoutItem, ViewBase parent, Guid tabId, IWebBrowserViewModel webBrowserViewModel) : base(layoutItem, parent, tabId)
         {
             WebBrowserViewModel = webBrowserViewModel;

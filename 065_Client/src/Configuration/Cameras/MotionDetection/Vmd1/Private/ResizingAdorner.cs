@@ -158,20 +158,20 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
     {
       double width = this.AdornedElement.DesiredSize.Width;
       double height = this.AdornedElement.DesiredSize.Height;
-      double width2 = this.DesiredSize.Width;
-      double height2 = this.DesiredSize.Height;
-      this.midRight.Arrange(new Rect(width - width2 / 2.0, 0.0, width2, height2));
+      double adornerWidth = this.DesiredSize.Width;
+      double adornerHeight = this.DesiredSize.Height;
+      this.midRight.Arrange(new Rect(width - adornerWidth / 2.0, 0.0, adornerWidth, adornerHeight));
       this.midRight.Height = height - 20.0;
-      this.midLeft.Arrange(new Rect(-(width - width2 / 2.0), 0.0, width2, height2));
+      this.midLeft.Arrange(new Rect(-(width - adornerWidth / 2.0), 0.0, adornerWidth, adornerHeight));
       this.midLeft.Height = height - 20.0;
-      this.midTop.Arrange(new Rect(0.0, -(height - height2 / 2.0), width2, height2));
+      this.midTop.Arrange(new Rect(0.0, -(height - adornerHeight / 2.0), adornerWidth, adornerHeight));
       this.midTop.Width = width - 20.0;
-      this.midBottom.Arrange(new Rect(0.0, height - height2 / 2.0, width2, height2));
+      this.midBottom.Arrange(new Rect(0.0, height - adornerHeight / 2.0, adornerWidth, adornerHeight));
       this.midBottom.Width = width - 20.0;
-      this.topLeft.Arrange(new Rect(-(width - width2 / 2.0), -(height - height2 / 2.0), width2, height2));
-      this.topRight.Arrange(new Rect(width - width2 / 2.0, -(height - height2 / 2.0), width2, height2));
-      this.bottomLeft.Arrange(new Rect(-(width - width2 / 2.0), height - height2 / 2.0, width2, height2));
-      this.bottomRight.Arrange(new Rect(width - width2 / 2.0, height - height2 / 2.0, width2, height2));
+      this.topLeft.Arrange(new Rect(-(width - adornerWidth / 2.0), -(height - adornerHeight / 2.0), adornerWidth, adornerHeight));
+      this.topRight.Arrange(new Rect(width - adornerWidth / 2.0, -(height - adornerHeight / 2.0), adornerWidth, adornerHeight));
+      this.bottomLeft.Arrange(new Rect(-(width - adornerWidth / 2.0), height - adornerHeight / 2.0, adornerWidth, adornerHeight));
+      this.bottomRight.Arrange(new Rect(width - adornerWidth / 2.0, height - adornerHeight / 2.0, adornerWidth, adornerHeight));
       return finalSize;
     }
 
@@ -210,30 +210,30 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
       ResizingAdorner.EnforceSize(frameworkElement);
       MotionDetectionControl parentDialog = this.ParentDialog;
       Point position = Mouse.GetPosition(parentDialog);
-      double num = 0.0;
-      double num2 = 0.0;
+      double newWidth = 0.0;
+      double newHeight = 0.0;
       // While the pointer is inside the dialog the size follows the drag, but never drops below
       // one thumb's size; past the right edge the width is clamped so the area ends at the
       // dialog's edge.
       if (position.X < parentDialog.ActualWidth)
       {
-        num = Math.Max(frameworkElement.Width + args.HorizontalChange, thumb.DesiredSize.Width);
+        newWidth = Math.Max(frameworkElement.Width + args.HorizontalChange, thumb.DesiredSize.Width);
       }
       else
       {
         // Example: dialog width 400, area left at 100 gives a width of 300.
-        num = parentDialog.ActualWidth - this.CanvasGetLeft();
+        newWidth = parentDialog.ActualWidth - this.CanvasGetLeft();
       }
       if (position.Y < parentDialog.ActualHeight)
       {
-        num2 = Math.Max(args.VerticalChange + frameworkElement.Height, thumb.DesiredSize.Height);
+        newHeight = Math.Max(args.VerticalChange + frameworkElement.Height, thumb.DesiredSize.Height);
       }
       else
       {
-        num2 = parentDialog.ActualHeight - this.CanvasGetTop();
+        newHeight = parentDialog.ActualHeight - this.CanvasGetTop();
       }
-      this.UpdateWidth(num, false);
-      this.UpdateHeight(num2, false);
+      this.UpdateWidth(newWidth, false);
+      this.UpdateHeight(newHeight, false);
     }
 
     private void HandleTopLeft(object sender, DragDeltaEventArgs args)
@@ -247,33 +247,33 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
       ResizingAdorner.EnforceSize(frameworkElement);
       MotionDetectionControl parentDialog = this.ParentDialog;
       Point position = Mouse.GetPosition(parentDialog);
-      double num = 0.0;
-      double num2 = 0.0;
+      double newWidth = 0.0;
+      double newHeight = 0.0;
       // A left-side drag grows the area when HorizontalChange is negative, so it is subtracted.
       if (position.X > 0.0)
       {
-        num = Math.Max(frameworkElement.Width - args.HorizontalChange, thumb.DesiredSize.Width);
+        newWidth = Math.Max(frameworkElement.Width - args.HorizontalChange, thumb.DesiredSize.Width);
       }
       else
       {
         // Past the left edge the width becomes left plus width, so the area's right edge stays
         // fixed and its left edge reaches 0.
-        double num3 = parentDialog.ActualWidth - (this.CanvasGetLeft() + frameworkElement.Width);
-        num = parentDialog.ActualWidth - num3;
+        double rightGap = parentDialog.ActualWidth - (this.CanvasGetLeft() + frameworkElement.Width);
+        newWidth = parentDialog.ActualWidth - rightGap;
       }
       if (position.Y > 0.0)
       {
-        num2 = Math.Max(frameworkElement.Height - args.VerticalChange, thumb.DesiredSize.Height);
+        newHeight = Math.Max(frameworkElement.Height - args.VerticalChange, thumb.DesiredSize.Height);
       }
       else
       {
-        double num4 = parentDialog.ActualHeight - (this.CanvasGetTop() + frameworkElement.Height);
-        num2 = parentDialog.ActualHeight - num4;
+        double bottomGap = parentDialog.ActualHeight - (this.CanvasGetTop() + frameworkElement.Height);
+        newHeight = parentDialog.ActualHeight - bottomGap;
       }
       // True marks the left/top side as moving, so the centre shifts the other way in UpdateWidth
       // and UpdateHeight.
-      this.UpdateWidth(num, true);
-      this.UpdateHeight(num2, true);
+      this.UpdateWidth(newWidth, true);
+      this.UpdateHeight(newHeight, true);
     }
 
     private void HandleTopRight(object sender, DragDeltaEventArgs args)
@@ -287,27 +287,27 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
       ResizingAdorner.EnforceSize(frameworkElement);
       MotionDetectionControl parentDialog = this.ParentDialog;
       Point position = Mouse.GetPosition(parentDialog);
-      double num = 0.0;
-      double num2 = 0.0;
+      double newWidth = 0.0;
+      double newHeight = 0.0;
       if (position.X < parentDialog.ActualWidth)
       {
-        num = Math.Max(frameworkElement.Width + args.HorizontalChange, thumb.DesiredSize.Width);
+        newWidth = Math.Max(frameworkElement.Width + args.HorizontalChange, thumb.DesiredSize.Width);
       }
       else
       {
-        num = parentDialog.ActualWidth - this.CanvasGetLeft();
+        newWidth = parentDialog.ActualWidth - this.CanvasGetLeft();
       }
       if (position.Y > 0.0)
       {
-        num2 = Math.Max(frameworkElement.Height - args.VerticalChange, thumb.DesiredSize.Height);
+        newHeight = Math.Max(frameworkElement.Height - args.VerticalChange, thumb.DesiredSize.Height);
       }
       else
       {
-        double num3 = parentDialog.ActualHeight - (this.CanvasGetTop() + frameworkElement.Height);
-        num2 = parentDialog.ActualHeight - num3;
+        double bottomGap = parentDialog.ActualHeight - (this.CanvasGetTop() + frameworkElement.Height);
+        newHeight = parentDialog.ActualHeight - bottomGap;
       }
-      this.UpdateWidth(num, false);
-      this.UpdateHeight(num2, true);
+      this.UpdateWidth(newWidth, false);
+      this.UpdateHeight(newHeight, true);
     }
 
     private void HandleMidRight(object sender, DragDeltaEventArgs args)
@@ -321,16 +321,16 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
       ResizingAdorner.EnforceSize(frameworkElement);
       MotionDetectionControl parentDialog = this.ParentDialog;
       Point position = Mouse.GetPosition(parentDialog);
-      double num = 0.0;
+      double newWidth = 0.0;
       if (position.X < parentDialog.ActualWidth)
       {
-        num = Math.Max(frameworkElement.Width + args.HorizontalChange, thumb.DesiredSize.Width);
+        newWidth = Math.Max(frameworkElement.Width + args.HorizontalChange, thumb.DesiredSize.Width);
       }
       else
       {
-        num = parentDialog.ActualWidth - this.CanvasGetLeft();
+        newWidth = parentDialog.ActualWidth - this.CanvasGetLeft();
       }
-      this.UpdateWidth(num, false);
+      this.UpdateWidth(newWidth, false);
     }
 
     private void HandleMidLeft(object sender, DragDeltaEventArgs args)
@@ -344,17 +344,17 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
       ResizingAdorner.EnforceSize(frameworkElement);
       MotionDetectionControl parentDialog = this.ParentDialog;
       Point position = Mouse.GetPosition(parentDialog);
-      double num = 0.0;
+      double newWidth = 0.0;
       if (position.X > 0.0)
       {
-        num = Math.Max(frameworkElement.Width - args.HorizontalChange, thumb.DesiredSize.Width);
+        newWidth = Math.Max(frameworkElement.Width - args.HorizontalChange, thumb.DesiredSize.Width);
       }
       else
       {
-        double num2 = parentDialog.ActualWidth - (this.CanvasGetLeft() + frameworkElement.Width);
-        num = parentDialog.ActualWidth - num2;
+        double rightGap = parentDialog.ActualWidth - (this.CanvasGetLeft() + frameworkElement.Width);
+        newWidth = parentDialog.ActualWidth - rightGap;
       }
-      this.UpdateWidth(num, true);
+      this.UpdateWidth(newWidth, true);
     }
 
     private void HandleMidTop(object sender, DragDeltaEventArgs args)
@@ -368,17 +368,17 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
       ResizingAdorner.EnforceSize(frameworkElement);
       MotionDetectionControl parentDialog = this.ParentDialog;
       Point position = Mouse.GetPosition(parentDialog);
-      double num = 0.0;
+      double newHeight = 0.0;
       if (position.Y > 0.0)
       {
-        num = Math.Max(frameworkElement.Height - args.VerticalChange, thumb.DesiredSize.Height);
+        newHeight = Math.Max(frameworkElement.Height - args.VerticalChange, thumb.DesiredSize.Height);
       }
       else
       {
-        double num2 = parentDialog.ActualHeight - (this.CanvasGetTop() + frameworkElement.Height);
-        num = parentDialog.ActualHeight - num2;
+        double bottomGap = parentDialog.ActualHeight - (this.CanvasGetTop() + frameworkElement.Height);
+        newHeight = parentDialog.ActualHeight - bottomGap;
       }
-      this.UpdateHeight(num, true);
+      this.UpdateHeight(newHeight, true);
     }
 
     private void HandleBottomLeft(object sender, DragDeltaEventArgs args)
@@ -392,27 +392,27 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
       ResizingAdorner.EnforceSize(frameworkElement);
       MotionDetectionControl parentDialog = this.ParentDialog;
       Point position = Mouse.GetPosition(parentDialog);
-      double num = 0.0;
-      double num2 = 0.0;
+      double newWidth = 0.0;
+      double newHeight = 0.0;
       if (position.X > 0.0)
       {
-        num = Math.Max(frameworkElement.Width - args.HorizontalChange, thumb.DesiredSize.Width);
+        newWidth = Math.Max(frameworkElement.Width - args.HorizontalChange, thumb.DesiredSize.Width);
       }
       else
       {
-        double num3 = parentDialog.ActualWidth - (this.CanvasGetLeft() + frameworkElement.Width);
-        num = parentDialog.ActualWidth - num3;
+        double rightGap = parentDialog.ActualWidth - (this.CanvasGetLeft() + frameworkElement.Width);
+        newWidth = parentDialog.ActualWidth - rightGap;
       }
       if (position.Y < parentDialog.ActualHeight)
       {
-        num2 = Math.Max(frameworkElement.Height + args.VerticalChange, thumb.DesiredSize.Height);
+        newHeight = Math.Max(frameworkElement.Height + args.VerticalChange, thumb.DesiredSize.Height);
       }
       else
       {
-        num2 = parentDialog.ActualHeight - this.CanvasGetTop();
+        newHeight = parentDialog.ActualHeight - this.CanvasGetTop();
       }
-      this.UpdateWidth(num, true);
-      this.UpdateHeight(num2, false);
+      this.UpdateWidth(newWidth, true);
+      this.UpdateHeight(newHeight, false);
     }
 
     private void HandleMidBottom(object sender, DragDeltaEventArgs args)
@@ -426,16 +426,16 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
       ResizingAdorner.EnforceSize(frameworkElement);
       MotionDetectionControl parentDialog = this.ParentDialog;
       Point position = Mouse.GetPosition(parentDialog);
-      double num = 0.0;
+      double newHeight = 0.0;
       if (position.Y < parentDialog.ActualHeight)
       {
-        num = Math.Max(frameworkElement.Height + args.VerticalChange, thumb.DesiredSize.Height);
+        newHeight = Math.Max(frameworkElement.Height + args.VerticalChange, thumb.DesiredSize.Height);
       }
       else
       {
-        num = parentDialog.ActualHeight - this.CanvasGetTop();
+        newHeight = parentDialog.ActualHeight - this.CanvasGetTop();
       }
-      this.UpdateHeight(num, false);
+      this.UpdateHeight(newHeight, false);
     }
 
     /// <summary>
@@ -501,13 +501,13 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
       double windowWidth = this.ParentDialog.SelectedWindow.WindowWidth;
       // Example: dialog 400, old fraction 0.25, new width 120 gives 0.3, a delta of 0.05, and X
       // moves by +0.025 (right drag) or -0.025 (left drag).
-      double num = width / actualWidth - windowWidth;
+      double widthDelta = width / actualWidth - windowWidth;
       if (isLeft)
       {
-        num *= -1.0;
+        widthDelta *= -1.0;
       }
       this.ParentDialog.SelectedWindow.WindowWidth = width / actualWidth;
-      this.ParentDialog.SelectedWindow.X += num / 2.0;
+      this.ParentDialog.SelectedWindow.X += widthDelta / 2.0;
     }
 
     /// <summary>
@@ -518,13 +518,13 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
       height = Math.Max(height, this.ParentDialog.SelectedWindow.Window.MinHeight);
       double actualHeight = this.ParentDialog.ActualHeight;
       double windowHeight = this.ParentDialog.SelectedWindow.WindowHeight;
-      double num = height / actualHeight - windowHeight;
+      double heightDelta = height / actualHeight - windowHeight;
       if (isTop)
       {
-        num *= -1.0;
+        heightDelta *= -1.0;
       }
       this.ParentDialog.SelectedWindow.WindowHeight = height / actualHeight;
-      this.ParentDialog.SelectedWindow.Y += num / 2.0;
+      this.ParentDialog.SelectedWindow.Y += heightDelta / 2.0;
     }
 
     private void SetSelectedWindow(FrameworkElement adornedElement)

@@ -58,9 +58,7 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
       int? id2 = camera2.Id;
       if (id1.GetValueOrDefault() != id2.GetValueOrDefault() || id1.HasValue != id2.HasValue)
         return false;
-      var num1 = camera1.ServerId;
-      var num2 = camera2.ServerId;
-      return num1 == num2;
+      return camera1.ServerId == camera2.ServerId;
     }
 
     /// <summary>
@@ -78,9 +76,7 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
       int? id2 = device2.Id;
       if (id1.GetValueOrDefault() != id2.GetValueOrDefault() || id1.HasValue != id2.HasValue)
         return false;
-      var num1 = device1.ServerId;
-      var num2 = device2.ServerId;
-      return num1 == num2;
+      return device1.ServerId == device2.ServerId;
     }
 
     private string GetToolTip()

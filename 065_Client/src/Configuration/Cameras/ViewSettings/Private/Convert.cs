@@ -13,14 +13,14 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
     /// </summary>
     public static EditButtonMapItemControlViewModel ToMapButton(ButtonConfiguration config, ButtonMapBinding binding)
     {
-      double num1 = 0.5;
-      double num2 = 0.5;
+      double posX = 0.5;
+      double posY = 0.5;
       if (binding != null)
       {
-        num1 = binding.PosX;
-        num2 = binding.PosY;
+        posX = binding.PosX;
+        posY = binding.PosY;
       }
-      return new EditButtonMapItemControlViewModel(config.Id.Value){ Label = config.Label, UntoggleLabel = config.UntoggleLabel, ToolTip = config.ToolTip, PosX = num1, PosY = num2 };
+      return new EditButtonMapItemControlViewModel(config.Id.Value){ Label = config.Label, UntoggleLabel = config.UntoggleLabel, ToolTip = config.ToolTip, PosX = posX, PosY = posY };
     }
   }
 }

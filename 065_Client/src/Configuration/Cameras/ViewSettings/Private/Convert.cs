@@ -13,8 +13,8 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
     /// </summary>
     public static EditButtonMapItemControlViewModel ToMapButton(ButtonConfiguration config, ButtonMapBinding binding)
     {
-      double posX = 0.5;
-      double posY = 0.5;
+      double posX = DefaultMapPosX;
+      double posY = DefaultMapPosY;
       if (binding != null)
       {
         posX = binding.PosX;

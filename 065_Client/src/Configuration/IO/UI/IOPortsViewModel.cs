@@ -349,19 +349,19 @@ public class IOPortsViewModel : RecordingConfigurationItemBase
         });
         if (result == MessageBoxResult.Yes)
         {
-            List<IOPortDeviceModel> list = new List<IOPortDeviceModel>();
-            List<int> list2 = new List<int>();
+            List<IOPortDeviceModel> devicesToReload = new List<IOPortDeviceModel>();
+            List<int> deviceIds = new List<int>();
             // Devices are deduplicated by Id so each one is reloaded once. For example, three
             // selected ports on device 7 and one on device 9 give two devices.
             foreach (IOPortModel item in SelectedItems.Cast<IOPortModel>())
             {
-                if (!list2.Contains(item.Device.Id))
+                if (!deviceIds.Contains(item.Device.Id))
                 {
-                    list2.Add(item.Device.Id);
-                    list.Add(item.Device);
+                    deviceIds.Add(item.Device.Id);
+                    devicesToReload.Add(item.Device);
                 }
             }
-            await ioPorts.ReloadDevicePortsAsync(base.View.FindOwner() ?? System.Windows.Application.Current.MainWindow, ServerSelectionViewModel.SelectedServerId, list);
+            await ioPorts.ReloadDevicePortsAsync(base.View.FindOwner() ?? System.Windows.Application.Current.MainWindow, ServerSelectionViewModel.SelectedServerId, devicesToReload);
         }
     }
 

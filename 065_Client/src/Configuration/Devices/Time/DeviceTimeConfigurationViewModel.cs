@@ -456,7 +456,7 @@ namespace Client.Configuration.Devices.Time
 
 		private IReadOnlyList<DeviceNtpSettingsDto> GetDeviceUpdates()
 		{
-			List<DeviceNtpSettingsDto> list = new List<DeviceNtpSettingsDto>();
+			List<DeviceNtpSettingsDto> deviceUpdates = new List<DeviceNtpSettingsDto>();
 			// Devices with errors are left out here, just as they are when the editor is built.
 			foreach (DeviceTimeViewModel item in SelectedDevices.Where((DeviceTimeViewModel x) => !x.HasError))
 			{
@@ -501,37 +501,37 @@ namespace Client.Configuration.Devices.Time
 				// The two flags follow the source just built: true when the first or second manual
 				// entry is an NtpAcsServerDto.
 				DeviceNtpSettingsDto deviceNtpSettingsDto = new DeviceNtpSettingsDto(serverId, new IdDto(serverId, item.Device.Id.Value), isTimeSyncWarningsEnabled, isEnabled, null, null, source, item.NtpSettings.SupportsMultipleServers, UseServerAsNtp(source, isPrimary: true), UseServerAsNtp(source, isPrimary: false), optOutAutomaticTimeZone);
-				list.Add(deviceNtpSettingsDto);
+				deviceUpdates.Add(deviceNtpSettingsDto);
 			}
-			return list;
+			return deviceUpdates;
 		}
 
 		private IReadOnlyList<NtpServerDto> GetStaticServers(DeviceTimeViewModel deviceTimeViewModel)
 		{
-			List<NtpServerDto> list = new List<NtpServerDto>();
-			NtpServerDto ntpServerDto = TryGetStaticNtpServer(deviceTimeViewModel, isPrimary: true);
-			if (ntpServerDto != null)
+			List<NtpServerDto> servers = new List<NtpServerDto>();
+			NtpServerDto primaryServer = TryGetStaticNtpServer(deviceTimeViewModel, isPrimary: true);
+			if (primaryServer != null)
 			{
-				list.Add(ntpServerDto);
+				servers.Add(primaryServer);
 				bool? supportsMultipleServers = deviceTimeViewModel.NtpSettings.SupportsMultipleServers;
 				// A secondary server is added only when a primary exists and the device explicitly
 				// reports multi-server support.
 				if (supportsMultipleServers.HasValue && supportsMultipleServers == true)
 				{
-					NtpServerDto ntpServerDto2 = TryGetStaticNtpServer(deviceTimeViewModel, isPrimary: false);
-					if (ntpServerDto2 != null)
+					NtpServerDto secondaryServer = TryGetStaticNtpServer(deviceTimeViewModel, isPrimary: false);
+					if (secondaryServer != null)
 					{
-						list.Add(ntpServerDto2);
+						servers.Add(secondaryServer);
 					}
 				}
 			}
-			return list;
+			return servers;
 		}
 
 		private NtpServerDto TryGetStaticNtpServer(DeviceTimeViewModel deviceTimeViewModel, bool isPrimary)
 		{
-			string value = (isPrimary ? DeviceTimeSettings.PrimaryNtpServer : DeviceTimeSettings.SecondaryNtpServer);
-			NtpHostnameSource? value2 = (isPrimary ? DeviceTimeSettings.PrimaryNtpHostnameSource : DeviceTimeSettings.SecondaryNtpHostnameSource);
+			string ntpServer = (isPrimary ? DeviceTimeSettings.PrimaryNtpServer : DeviceTimeSettings.SecondaryNtpServer);
+			NtpHostnameSource? hostnameSource = (isPrimary ? DeviceTimeSettings.PrimaryNtpHostnameSource : DeviceTimeSettings.SecondaryNtpHostnameSource);
 			// With UseSecondaryNtp mixed (null), a device that had no secondary server does not
 			// gain one.
 			if (!DeviceTimeSettings.UseSecondaryNtp.HasValue && !isPrimary && deviceTimeViewModel.SecondaryNtpServer == null)
@@ -540,9 +540,9 @@ namespace Client.Configuration.Devices.Time
 			}
 			// A null hostname source means the selection was mixed. Like Manual, it falls through
 			// to the hostname check below.
-			if (value2.HasValue)
+			if (hostnameSource.HasValue)
 			{
-				switch (value2)
+				switch (hostnameSource)
 				{
 				case NtpHostnameSource.Manual:
 					break;
@@ -556,7 +556,7 @@ namespace Client.Configuration.Devices.Time
 			}
 			// A null hostname (mixed values) keeps the device's own server at that position: index
 			// 0 for the primary, index 1 for the secondary.
-			if (value == null)
+			if (ntpServer == null)
 			{
 				if (deviceTimeViewModel.NtpSettings.NtpSource is NtpManualSourceDto ntpManualSourceDto && ntpManualSourceDto.ManualServers.Skip(isPrimary ? 0 : 1).FirstOrDefault() != null)
 				{
@@ -564,7 +564,7 @@ namespace Client.Configuration.Devices.Time
 				}
 				return null;
 			}
-			return new NtpManualServerDto(value);
+			return new NtpManualServerDto(ntpServer);
 		}
 
 		private static bool UseServerAsNtp(NtpSourceDto ntpSource, bool isPrimary)

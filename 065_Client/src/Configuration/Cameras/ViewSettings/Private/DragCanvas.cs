@@ -29,17 +29,17 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
     protected override void OnVisualChildrenChanged(DependencyObject visualAdded, DependencyObject visualRemoved)
     {
       base.OnVisualChildrenChanged(visualAdded, visualRemoved);
-      if (visualAdded is ListBoxItem listBoxItem1)
+      if (visualAdded is ListBoxItem addedItem)
       {
-        listBoxItem1.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(this.OnChildPreviewMouseLeftButtonDown);
-        listBoxItem1.MouseMove += new MouseEventHandler(this.OnChildMouseMove);
-        listBoxItem1.MouseLeftButtonUp += new MouseButtonEventHandler(this.OnChildMouseLeftButtonUp);
+        addedItem.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(this.OnChildPreviewMouseLeftButtonDown);
+        addedItem.MouseMove += new MouseEventHandler(this.OnChildMouseMove);
+        addedItem.MouseLeftButtonUp += new MouseButtonEventHandler(this.OnChildMouseLeftButtonUp);
       }
-      if (!(visualRemoved is ListBoxItem listBoxItem2))
+      if (!(visualRemoved is ListBoxItem removedItem))
         return;
-      listBoxItem2.PreviewMouseLeftButtonDown -= new MouseButtonEventHandler(this.OnChildPreviewMouseLeftButtonDown);
-      listBoxItem2.MouseMove -= new MouseEventHandler(this.OnChildMouseMove);
-      listBoxItem2.MouseLeftButtonUp -= new MouseButtonEventHandler(this.OnChildMouseLeftButtonUp);
+      removedItem.PreviewMouseLeftButtonDown -= new MouseButtonEventHandler(this.OnChildPreviewMouseLeftButtonDown);
+      removedItem.MouseMove -= new MouseEventHandler(this.OnChildMouseMove);
+      removedItem.MouseLeftButtonUp -= new MouseButtonEventHandler(this.OnChildMouseLeftButtonUp);
     }
 
     private void OnChildPreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -75,10 +75,10 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
 
     private void UpdateCanvasPosition(FrameworkElement element, Point point)
     {
-      Point point1 = new Point(point.X, point.Y);
-      point1.Offset(this.itemOffset.X, this.itemOffset.Y);
+      Point itemPosition = new Point(point.X, point.Y);
+      itemPosition.Offset(this.itemOffset.X, this.itemOffset.Y);
       // Canvas-relative position: a point at 300,150 on a 600 by 300 canvas gives 0.5, 0.5.
-      Point relativeCanvasPosition = new Point(point1.X / this.ActualWidth, point1.Y / this.ActualHeight);
+      Point relativeCanvasPosition = new Point(itemPosition.X / this.ActualWidth, itemPosition.Y / this.ActualHeight);
       // Clamping to 0..1 keeps a dragged item on the map even if the cursor leaves the canvas.
       relativeCanvasPosition.X = System.Math.Max(0.0, System.Math.Min(1.0, relativeCanvasPosition.X));
       relativeCanvasPosition.Y = System.Math.Max(0.0, System.Math.Min(1.0, relativeCanvasPosition.Y));

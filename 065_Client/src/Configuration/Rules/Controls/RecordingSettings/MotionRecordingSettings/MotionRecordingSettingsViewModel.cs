@@ -279,7 +279,7 @@ public class MotionRecordingSettingsViewModel : RecordingSettingsViewModelBase
             // One entry per rule, null when the rule or its record action is missing, so the list
             // lines up with ruleModels.
             var actionModels = ruleModels.Select(r => r?.Actions?.FirstOrDefault(action => action is RecordActionModel) as RecordActionModel).ToList();
-            var schedules1 = ruleModels.Select(r => r?.Schedule).ToList();
+            var ruleSchedules = ruleModels.Select(r => r?.Schedule).ToList();
 
             PrebufferTime = RecordingMethodHelper.GetCommonPrebufferTime(actionModels);
             PostbufferTime = RecordingMethodHelper.GetCommonPostbufferTime(actionModels);
@@ -290,7 +290,7 @@ public class MotionRecordingSettingsViewModel : RecordingSettingsViewModelBase
 
             // Schedules are populated before the common schedule is selected.
             ScheduleSettingViewModel.PopulateSchedules(schedules);
-            ScheduleSettingViewModel.SelectedSchedule = ScheduleSettingViewModel.GetCommonSchedule(schedules1);
+            ScheduleSettingViewModel.SelectedSchedule = ScheduleSettingViewModel.GetCommonSchedule(ruleSchedules);
 
             // Server ids of cameras flagged IsStorageTelvonexRecorder are left out of the event
             // category choices.

@@ -245,8 +245,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
                     {
                         enumerationOption = pcr.Options.SingleOrDefault((ComponentActionEnumOption o) => o.Id == pcr.DefaultOptionId);
                     }
-                    EnumerationParameterViewModel parameterViewModel2 = new EnumerationParameterViewModel(ConvertToEnumerationParameter(pcr, enumerationOption?.Id));
-                    parameterViewModels.Add(parameterViewModel2);
+                    EnumerationParameterViewModel parameterViewModel = new EnumerationParameterViewModel(ConvertToEnumerationParameter(pcr, enumerationOption?.Id));
+                    parameterViewModels.Add(parameterViewModel);
                 }
             }
             return parameterViewModels;

@@ -20,16 +20,16 @@ namespace Client.Configuration.Cameras.PtzSettings
         public static FloatRange StringToRange(string range)
         {
             // Exactly one colon is required: "1:2:3" and "5" both fail.
-            var tmp = range.Split(':');
-            if (tmp.Length != 2)
+            var parts = range.Split(':');
+            if (parts.Length != 2)
             {
                 throw new System.FormatException("Input must be formatted 'min:max'");
             }
 
             // Invariant culture keeps "." as the decimal separator whatever the system locale;
             // "-1.5 : 2" gives Start -1.5, End 2.
-            if (float.TryParse(tmp[0].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out var min) &&
-                float.TryParse(tmp[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out var max))
+            if (float.TryParse(parts[0].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out var min) &&
+                float.TryParse(parts[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out var max))
             {
                 return new FloatRange(min, max);
             }

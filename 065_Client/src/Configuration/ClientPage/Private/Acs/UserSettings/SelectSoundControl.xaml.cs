@@ -224,23 +224,23 @@ namespace Client.Configuration.ClientPage.Private.Acs.UserSettings
       {
         using (var registryKey = Registry.LocalMachine.OpenSubKey(CurrentVersionSubKey))
         {
-          var tmp = (string)registryKey?.GetValue("MediaPathUnexpanded");
+          var mediaPath = (string)registryKey?.GetValue("MediaPathUnexpanded");
 
-          if (FileUtilities.IsValidFilePath(tmp))
+          if (FileUtilities.IsValidFilePath(mediaPath))
           {
-            string soundFilePath = Path.Combine(tmp, "Windows Ding.wav");
+            string soundFilePath = Path.Combine(mediaPath, "Windows Ding.wav");
             if (File.Exists(soundFilePath))
             {
               return soundFilePath;
             }
 
-            soundFilePath = Path.Combine(tmp, "ding.wav");
+            soundFilePath = Path.Combine(mediaPath, "ding.wav");
             if (File.Exists(soundFilePath))
             {
               return soundFilePath;
             }
 
-            IList<string> files = Directory.GetFiles(tmp, "*.wav", SearchOption.AllDirectories);
+            IList<string> files = Directory.GetFiles(mediaPath, "*.wav", SearchOption.AllDirectories);
             if (files.Count > 0)
             {
               return files.First();

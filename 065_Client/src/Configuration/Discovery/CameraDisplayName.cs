@@ -40,11 +40,11 @@ public class CameraDisplayName : IComparable<CameraDisplayName>, IComparable
             if (m.Success)
             {
                 string leadingNonNumbers = m.Groups[1].Value;
-                int temp = 0;
-                if (Int32.TryParse(m.Groups[2].Value, NumberStyles.Integer, CultureInfo.CurrentCulture, out temp))
+                int number = 0;
+                if (Int32.TryParse(m.Groups[2].Value, NumberStyles.Integer, CultureInfo.CurrentCulture, out number))
                 {
                     string trailingNonNumbers = m.Groups[3].Value;
-                    return new Tuple<string, int?, string>(leadingNonNumbers, temp, trailingNonNumbers);
+                    return new Tuple<string, int?, string>(leadingNonNumbers, number, trailingNonNumbers);
                 }
             }
 

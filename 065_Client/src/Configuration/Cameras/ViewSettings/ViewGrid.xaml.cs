@@ -73,11 +73,10 @@ namespace Client.Configuration.Cameras.ViewSettings
     {
       try
       {
-        var temp = constraint;
         // Definitions and child positions are rebuilt on every measure pass, before the base Grid
         // measures the children.
         this.UpdateGrid();
-        return base.MeasureOverride(temp);
+        return base.MeasureOverride(constraint);
       }
       catch (NullReferenceException ex)
       {

@@ -120,8 +120,7 @@ public static class Converter
 
     public static ButtonStateUpdate ConvertButtonStateUpdateFromDto(ButtonStateUpdateEventArgs buttonStateUpdateDto)
     {
-        var result = new ButtonStateUpdate(buttonStateUpdateDto.ButtonId, ConvertButtonStateFromDto(buttonStateUpdateDto.NewState), buttonStateUpdateDto.OccurredAt);
-        return result;
+        return new ButtonStateUpdate(buttonStateUpdateDto.ButtonId, ConvertButtonStateFromDto(buttonStateUpdateDto.NewState), buttonStateUpdateDto.OccurredAt);
     }
 
     public static BindingUpdate ConvertBindingUpdateDto(ButtonBindingUpdateEventArgs bindingUpdateDto)
@@ -198,8 +197,7 @@ public static class Converter
 
     public static IEnumerable<ButtonMapBindingUpdateDto> ToButtonMapBindingUpdateDtos(IEnumerable<ButtonMapBindingUpdate> buttonMapBindingUpdates)
     {
-        var result = buttonMapBindingUpdates.Select(ToButtonMapBindingUpdateDto).Evaluate();
-        return result;
+        return buttonMapBindingUpdates.Select(ToButtonMapBindingUpdateDto).Evaluate();
     }
 
     private static ButtonConfigurationAction ToButtonConfigurationAction(ButtonConfigurationActionDto actionDto)
@@ -230,14 +228,12 @@ public static class Converter
 
     private static ButtonBinding ConvertButtonCameraBindingFromDto(ButtonCameraBindingDto binding)
     {
-        var result = new ButtonCameraBinding(binding.ButtonConfigurationId, binding.CameraId, binding.Order);
-        return result;
+        return new ButtonCameraBinding(binding.ButtonConfigurationId, binding.CameraId, binding.Order);
     }
 
     private static ButtonBinding ConvertButtonMapBindingFromDto(ButtonMapBindingDto binding)
     {
-        var result = new ButtonMapBinding(binding.ButtonConfigurationId, binding.MapId, binding.PosX, binding.PosY);
-        return result;
+        return new ButtonMapBinding(binding.ButtonConfigurationId, binding.MapId, binding.PosX, binding.PosY);
     }
 
     private static ButtonState ConvertButtonStateFromDto(ButtonStateDto buttonState)

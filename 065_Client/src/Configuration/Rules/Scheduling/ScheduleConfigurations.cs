@@ -69,8 +69,7 @@ namespace Client.Configuration.Rules.Scheduling
                 // The server assigns the id. The returned DTO is converted back so the caller
                 // receives the stored schedule, not the one it passed in.
                 var scheduleConfigurationDto = await scheduleConfigurationsFacade.AddScheduleConfigurationAsync((ServerIdDto) serverId, DtoDOConverter.ConvertToDto(schedule), ct);
-                var scheduleConfigurationDO = DtoDOConverter.ConvertToDO(scheduleConfigurationDto);
-                return scheduleConfigurationDO;
+                return DtoDOConverter.ConvertToDO(scheduleConfigurationDto);
             });
         }
 
@@ -98,8 +97,7 @@ namespace Client.Configuration.Rules.Scheduling
                 // The server replies with the full remaining schedule list, so callers can rebind
                 // to the result without another fetch.
                 var scheduleConfigurationDtos = await scheduleConfigurationsFacade.RemoveScheduleConfigurationsAsync((ServerIdDto) serverId, schedules, ct);
-                var scheduleConfigurationDOs = DtoDOConverter.ConvertToScheduleConfigurationDOList(scheduleConfigurationDtos);
-                return scheduleConfigurationDOs;
+                return DtoDOConverter.ConvertToScheduleConfigurationDOList(scheduleConfigurationDtos);
             });
         }
 
@@ -127,8 +125,7 @@ namespace Client.Configuration.Rules.Scheduling
                 // Like remove, update returns the whole schedule list from the server rather than
                 // only the changed entry.
                 var scheduleConfigurationDtos = await scheduleConfigurationsFacade.UpdateScheduleConfigurationAsync((ServerIdDto) serverId, schedule, ct);
-                var scheduleConfigurationDOs = DtoDOConverter.ConvertToScheduleConfigurationDOList(scheduleConfigurationDtos);
-                return scheduleConfigurationDOs;
+                return DtoDOConverter.ConvertToScheduleConfigurationDOList(scheduleConfigurationDtos);
             });
         }
 
@@ -152,8 +149,7 @@ namespace Client.Configuration.Rules.Scheduling
                 model.Message = Resources.ScheduleConfigurations_GetAll;
                 model.AddErrorMessage<Exception>(Resources.ScheduleConfigurations_Failed_GetAll);
                 var scheduleConfigurationDtos = await scheduleConfigurationsFacade.GetAllScheduleConfigurationsAsync((ServerIdDto) serverId, ct);
-                var alarmScheduleDOs = DtoDOConverter.ConvertToScheduleConfigurationDOList(scheduleConfigurationDtos);
-                return alarmScheduleDOs;
+                return DtoDOConverter.ConvertToScheduleConfigurationDOList(scheduleConfigurationDtos);
             });
         }
 

@@ -567,8 +567,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data
             // Duration goes over the wire as an invariant-culture string, for example 3600 becomes
             // "3600". This way the server and ConvertToDO's long.Parse agree regardless of the
             // user's locale.
-            var returnDto = new TimeslotRepeatWeeklyDto(doSlot.Id, doSlot.Version, doSlot.Hour, doSlot.Minute, doSlot.Second, doSlot.Weekday, doSlot.Duration.ToString(CultureInfo.InvariantCulture));
-            return returnDto;
+            return new TimeslotRepeatWeeklyDto(doSlot.Id, doSlot.Version, doSlot.Hour, doSlot.Minute, doSlot.Second, doSlot.Weekday, doSlot.Duration.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
@@ -721,8 +720,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data
         {
             // Duration is parsed the same way as for daily slots, and the same parse failures
             // apply.
-            var returnDo = new TimeslotRepeatWeeklyDO(dto.Id, dto.Version, dto.ServerId, dto.Hour, dto.Minute, dto.Second, dto.Weekday, long.Parse(dto.Duration, CultureInfo.InvariantCulture));
-            return returnDo;
+            return new TimeslotRepeatWeeklyDO(dto.Id, dto.Version, dto.ServerId, dto.Hour, dto.Minute, dto.Second, dto.Weekday, long.Parse(dto.Duration, CultureInfo.InvariantCulture));
         }
 
         /// <summary>

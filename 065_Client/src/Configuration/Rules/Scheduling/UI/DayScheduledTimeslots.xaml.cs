@@ -698,8 +698,7 @@ namespace Client.Configuration.Rules.Scheduling.UI
             int minute = (index % ((int)60 / (int)slotSizeInMinutes)) * (int)slotSizeInMinutes;
             DateTime now = DateTime.Now;
             // The date is today; only the time of day is used.
-            var time = new DateTime(now.Year, now.Month, now.Day, hour, minute, 0);
-            return time;
+            return new DateTime(now.Year, now.Month, now.Day, hour, minute, 0);
         }
 
         #endregion

@@ -33,8 +33,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Actions
         /// </summary>
         public object Clone()
         {
-            RecipientDO clone = new RecipientDO(Id, Version, ServerId, RecipientType, Address);
-            return clone;
+            return new RecipientDO(Id, Version, ServerId, RecipientType, Address);
         }
 
         #endregion

@@ -103,8 +103,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Schedules
         /// </summary>
         public override object Clone()
         {
-            var result = new TimeslotDailyDO(this.Id, this.Version, this.ServerId, this.Hour, this.Minute, this.Second, this.Duration);
-            return result;
+            return new TimeslotDailyDO(this.Id, this.Version, this.ServerId, this.Hour, this.Minute, this.Second, this.Duration);
         }
     }
 
@@ -144,8 +143,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Schedules
 
         public override object Clone()
         {
-            var result = new TimeslotRepeatWeeklyDO(this.Id, this.Version, this.ServerId, this.Hour, this.Minute, this.Second, this.Weekday, this.Duration);
-            return result;
+            return new TimeslotRepeatWeeklyDO(this.Id, this.Version, this.ServerId, this.Hour, this.Minute, this.Second, this.Weekday, this.Duration);
         }
     }
 }

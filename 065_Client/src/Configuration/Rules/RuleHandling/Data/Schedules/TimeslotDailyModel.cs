@@ -19,8 +19,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Schedules
 		public override object Clone()
 		{
 			// The clone keeps Id and Version, so it still refers to the same stored timeslot.
-			var clone = new TimeslotDailyModel(Id, Version, ServerId, Hour, Minute, Second, Duration);
-			return clone;
+			return new TimeslotDailyModel(Id, Version, ServerId, Hour, Minute, Second, Duration);
 		}
 	}
 }

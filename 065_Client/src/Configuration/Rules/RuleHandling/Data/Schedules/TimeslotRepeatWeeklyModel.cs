@@ -29,8 +29,7 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Schedules
 		public override object Clone()
 		{
 			// Weekday must be copied with the base fields, or the clone would fall back to Sunday.
-			var clone = new TimeslotRepeatWeeklyModel(Id, Version, ServerId, Hour, Minute, Second, Weekday, Duration);
-			return clone;
+			return new TimeslotRepeatWeeklyModel(Id, Version, ServerId, Hour, Minute, Second, Weekday, Duration);
 		}
 	}
 }

@@ -121,15 +121,13 @@ namespace Client.Configuration.Rules.RuleHandling.Data.Triggers
         }
 
         internal static AlwaysActiveTriggerDO ConvertToAlwaysActiveTriggerDO(AlwaysActiveTriggerDto trigger) {
-            var returnTrigger = new AlwaysActiveTriggerDO(trigger.Id,trigger.Version,trigger.ServerId);
-            return returnTrigger;
+            return new AlwaysActiveTriggerDO(trigger.Id,trigger.Version,trigger.ServerId);
         }
 
         internal static AlwaysActiveTriggerDto ConvertToAlwaysActiveTriggerDto(AlwaysActiveTriggerDO trigger) {
             // ServerId is not passed to the DTO here, unlike in the metadata and device event
             // conversions.
-            var returnTrigger = new AlwaysActiveTriggerDto(trigger.Id, trigger.Version);
-            return returnTrigger;
+            return new AlwaysActiveTriggerDto(trigger.Id, trigger.Version);
         }
 
         internal static AccessControlTriggerDto ConvertToAccessControlTriggerDto(AccessControlTriggerDO trigger) {

@@ -342,8 +342,7 @@ namespace Client.Configuration.Server.Components
         private async Task<IReadOnlyList<ComponentGetResponseDto>> GetComponentListAsync(CancellationToken ct)
         {
             IReadOnlyList<ServerIdDto> serverIdDtos = GetServerIdDtos();
-            IReadOnlyList<ComponentGetResponseDto> components = await componentFacade.GetAllComponentsAsync(serverIdDtos, ct).WhereCompleted();
-            return components;
+            return await componentFacade.GetAllComponentsAsync(serverIdDtos, ct).WhereCompleted();
         }
 
         private IReadOnlyList<ServerIdDto> GetServerIdDtos()

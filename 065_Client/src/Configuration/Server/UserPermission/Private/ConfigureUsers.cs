@@ -99,8 +99,7 @@ namespace Client.Configuration.Server.UserPermission.Private
             // null, so callers must check for null.
             try
             {
-                AuthorizationRulesDto dto = await this.userFacade.ObtainTrustedUserDBInfoAsync(serverId, ct).ConfigureAwait(true);
-                return dto;
+                return await this.userFacade.ObtainTrustedUserDBInfoAsync(serverId, ct).ConfigureAwait(true);
             }
             catch (OperationCanceledException)
             {

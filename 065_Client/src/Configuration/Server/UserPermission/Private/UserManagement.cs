@@ -85,8 +85,7 @@ namespace Client.Configuration.Server.UserPermission.Private
             // sent to the server.
             if (result.HasValue && result.Value)
             {
-                var success = await UpdateTrustedUserDBInfoAsync(owner, serverId, privilegeDialogViewModel.CompositePrivileges);
-                return success;
+                return await UpdateTrustedUserDBInfoAsync(owner, serverId, privilegeDialogViewModel.CompositePrivileges);
             }
 
             return false;
@@ -135,8 +134,7 @@ namespace Client.Configuration.Server.UserPermission.Private
             var adminRole = compositePrivileges.AvailableRoles.First(role => role.RoleTypeDto == RoleTypeDto.Administrator);
             compositePrivileges.SelectedRole.Value = adminRole.Index;
 
-            var success = await UpdateTrustedUserDBInfoAsync(owner, serverId, compositePrivileges);
-            return success;
+            return await UpdateTrustedUserDBInfoAsync(owner, serverId, compositePrivileges);
         }
 
         public void RemoveTrustedIdentities(Window owner, ServerId serverId, IList<AuthorizationRuleDto> identitiesToRemove, IList<AuthorizationRuleDto> allIdentities)

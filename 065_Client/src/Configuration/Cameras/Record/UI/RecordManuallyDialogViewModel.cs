@@ -205,8 +205,7 @@ namespace Client.Configuration.Cameras.Record.UI
             {
                 try
                 {
-                    var isAvailable = await this.storageInformationService.IsTelvonexRecorderAvailableAsync(storage.ToStorageIdDto());
-                    return isAvailable;
+                    return await this.storageInformationService.IsTelvonexRecorderAvailableAsync(storage.ToStorageIdDto());
                 }
                 catch (Exception e) when (e.IsNotFatal())
                 {

@@ -22,16 +22,14 @@ namespace Client.Configuration.Cameras.Record.Process.Storage
 
         public async Task<IList<RecordingDiskDto>> GetRecordingDisksAsync(WindowsClientApi.Common.ServerManagement.ServerIdDto serverIds, CancellationToken ct)
         {
-            List<RecordingDiskDto> recordingDiskDtos = await this.recordingDiskFacade.GetRecordingDisksAsync(serverIds, ct);
-            return recordingDiskDtos;
+            return await this.recordingDiskFacade.GetRecordingDisksAsync(serverIds, ct);
         }
 
         public async Task<IList<RecordingDiskDto>> GetLocalDisksAsync(Telvonex.ClientCommunication.Servers.ServerId serverId, CancellationToken ct)
         {
             // The client ServerId is cast explicitly to the wire DTO; every call below repeats
             // this conversion.
-            List<RecordingDiskDto> recordingDiskDtos = await this.recordingDiskFacade.GetLocalDisksAsync((ServerIdDto)serverId, ct);
-            return recordingDiskDtos;
+            return await this.recordingDiskFacade.GetLocalDisksAsync((ServerIdDto)serverId, ct);
         }
 
         public async Task AddRecordingDisksAsync(Telvonex.ClientCommunication.Servers.ServerId serverId, IEnumerable<RecordingDiskDto> recordingStorages)

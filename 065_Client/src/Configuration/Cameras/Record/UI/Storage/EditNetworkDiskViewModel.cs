@@ -69,8 +69,7 @@ namespace Client.Configuration.Cameras.Record.UI.Storage
                 // credentials entered here.
                 await recordingDiskFacade.CancelConnectionAsync(ServerId, NetworkPath, ct);
                 // Blank credentials are sent as null rather than as empty strings.
-                var result = await recordingDiskFacade.GetNetworkDiskInfoAsync(ServerId, NetworkPath, string.IsNullOrWhiteSpace(UserName) ? null : UserName, string.IsNullOrWhiteSpace(Password) ? null : Password, ct);
-                return result;
+                return await recordingDiskFacade.GetNetworkDiskInfoAsync(ServerId, NetworkPath, string.IsNullOrWhiteSpace(UserName) ? null : UserName, string.IsNullOrWhiteSpace(Password) ? null : Password, ct);
             });
 
             if (DiskInfo == null)

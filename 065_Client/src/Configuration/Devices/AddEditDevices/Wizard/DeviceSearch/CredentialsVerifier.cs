@@ -23,16 +23,14 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.DeviceSearch
 		{
             connectionInfo.RequiresNotNull();
 
-			VerifiedDeviceDto result = await this.facadeCaller.VerifyCredentialsAsync( connectionInfo, ct );
-			return result;
+			return await this.facadeCaller.VerifyCredentialsAsync( connectionInfo, ct );
 		}
 
 		public async Task<VerifiedDeviceDto> VerifyCachedCredentialsAsync( ConnectionInfoDto connectionInfo, CancellationToken ct )
 		{
 			connectionInfo.RequiresNotNull();
 
-			VerifiedDeviceDto result = await this.facadeCaller.VerifyCachedCredentialsAsync( connectionInfo, ct );
-			return result;
+			return await this.facadeCaller.VerifyCachedCredentialsAsync( connectionInfo, ct );
 		}
 
 		/// <summary>

@@ -106,8 +106,7 @@ namespace Client.Configuration.Application.Settings
         {
             var ser = new XmlSerializer(typeof(T));
             // Throws InvalidOperationException on malformed XML; callers handle it.
-            var settings = (T)ser.Deserialize(stream);
-            return settings;
+            return (T)ser.Deserialize(stream);
         }
 
         #endregion Static serialization

@@ -295,8 +295,7 @@ namespace Client.Configuration.ConnectedServices.SystemDescriptionExport
         private static string GetFileName(DateTime dateTime)
         {
             string dateTimePostfix = PathUtilities.GetSafeDateTimeString(dateTime);
-            string fileName = $"system_description_{dateTimePostfix}.asdi";
-            return fileName;
+            return $"system_description_{dateTimePostfix}.asdi";
         }
 
         private static void ShowSiteDesignerPage()

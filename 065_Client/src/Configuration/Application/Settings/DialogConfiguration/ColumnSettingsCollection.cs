@@ -50,8 +50,7 @@ namespace Client.Configuration.Application.Settings.DialogConfiguration
                 System.Windows.DependencyProperty dp;
                 if (this.columnConfigurations.TryGetValue(key, out dp))
                 {
-                    var value = (ColumnSettings)this.GetValue(dp);
-                    return value;
+                    return (ColumnSettings)this.GetValue(dp);
                 }
                 else
                 {

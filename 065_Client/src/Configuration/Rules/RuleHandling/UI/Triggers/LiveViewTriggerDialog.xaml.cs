@@ -121,9 +121,9 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
             // permission.
             if (this.IsLoaded && this.SelectedCamera != null && this.ServerId != ServerId.Empty)
             {
-                var userCachce = this.cacheService.GetCache<IUserPermissionCache>(this.ServerId);
+                var userCache = this.cacheService.GetCache<IUserPermissionCache>(this.ServerId);
 
-                e.CanExecute = userCachce.Permissions.CanManageCameras;
+                e.CanExecute = userCache.Permissions.CanManageCameras;
             }
             else
             {

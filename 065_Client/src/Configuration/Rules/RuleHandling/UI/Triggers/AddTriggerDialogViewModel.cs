@@ -185,8 +185,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
         /// </summary>
         private void OnComponentTriggerGroupsChanged(object sender, ComponentTriggerGroupsEventArgs e)
         {
-            var componentTrigerGroups = e.ComponentTriggerGroups.Where(x => x.ServerId == ServerId).ToList();
-            PopulateTriggerListItemDataCollection(componentTrigerGroups);
+            var componentTriggerGroups = e.ComponentTriggerGroups.Where(x => x.ServerId == ServerId).ToList();
+            PopulateTriggerListItemDataCollection(componentTriggerGroups);
         }
 
         protected override Task<bool> OnOkAsync()

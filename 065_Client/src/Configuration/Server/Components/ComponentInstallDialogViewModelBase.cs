@@ -36,8 +36,8 @@ public abstract class ComponentInstallDialogViewModelBase : DialogViewModelBase
         this.componentFileSignature = componentFileSignature;
         SelectComponentFileCommand = new RelayCommandAsync(SelectComponentFileAsync);
         // The server list is limited to servers where the user has CanManageSystem.
-        ServerSelectionControlParameters paramaters = new(false, (TotalUserPermissionsDto permission) => { return permission.CanManageSystem; });
-        ServerSelectionViewModel = dialogServerSelectionViewModelProvider(paramaters);
+        ServerSelectionControlParameters parameters = new(false, (TotalUserPermissionsDto permission) => { return permission.CanManageSystem; });
+        ServerSelectionViewModel = dialogServerSelectionViewModelProvider(parameters);
     }
 
     public string ComponentPath

@@ -152,10 +152,10 @@ namespace Client.Configuration.Cameras.ScheduledExport.Data
             this.Duration = (factor > 0) ? TimeSpan.FromSeconds(this.Duration.TotalSeconds / factor) : TimeSpan.FromSeconds(this.Duration.TotalSeconds * Math.Abs(factor));
             // Unlike the bordered Zoom, this does not enforce the minimum duration. A factor of 0
             // gives a zero duration.
-            DateTime currentDatetim = this.PointToDateTime(x, controlWidth);
+            DateTime currentDateTime = this.PointToDateTime(x, controlWidth);
 
             // Adjust to keep cursir position.
-            TimeSpan adjustment = previousDateTime - currentDatetim;
+            TimeSpan adjustment = previousDateTime - currentDateTime;
             // Shifts start so the time under pixel x stays fixed. For example, zooming in by 2 at
             // the midpoint keeps the centre time.
             this.StartTime = this.StartTime.AddSeconds(adjustment.TotalSeconds);

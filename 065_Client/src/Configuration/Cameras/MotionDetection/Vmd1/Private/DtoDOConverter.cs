@@ -48,9 +48,9 @@ namespace Client.Configuration.Cameras.MotionDetection.Vmd1.Private
         public static Vmd1ConfigurationDO ConvertToDO(Vmd1ConfigurationDto configuration)
         {
             var vmdConfiguration = new Vmd1ConfigurationDO();
-            foreach (var motionDectionWindow in configuration.MotionDetectionWindows)
+            foreach (var motionDetectionWindow in configuration.MotionDetectionWindows)
             {
-                vmdConfiguration.MotionDetectionWindows.Add(ConvertToDO(motionDectionWindow));
+                vmdConfiguration.MotionDetectionWindows.Add(ConvertToDO(motionDetectionWindow));
             }
 
             return vmdConfiguration;

@@ -59,7 +59,7 @@ namespace Client.Configuration.SystemTab.Private.MyTelvonex
                 // its own, so a slow service cannot block the progress dialog forever.
                 using (var cts = CancellationTokenSource.CreateLinkedTokenSource(new[] { ct }))
                 {
-                    cts.CancelAfter(MaxOperationTimout);
+                    cts.CancelAfter(MaxOperationTimeout);
                     var linkedCt = cts.Token;
 
                     // Exactly one of user name and password being blank is treated as invalid
@@ -126,6 +126,6 @@ namespace Client.Configuration.SystemTab.Private.MyTelvonex
             }
         }
 
-        private static readonly TimeSpan MaxOperationTimout = TimeSpan.FromSeconds(20);
+        private static readonly TimeSpan MaxOperationTimeout = TimeSpan.FromSeconds(20);
     }
 }

@@ -31,14 +31,14 @@ namespace Client.Configuration.Application.Settings
             // sequences in the resource text, such as line breaks, into real characters while the
             // path comes back unchanged.
             string escapedText = String.Format(CultureInfo.CurrentCulture, Resources.Xml_Load_UnauthorizedAccessExceptionMessage, Regex.Escape(filePath));
-            string notescapedText = Regex.Unescape(escapedText);
+            string unescapedText = Regex.Unescape(escapedText);
 
             IViewService viewService = ServiceLocator.Get<IViewService>();
 
             // This is a Yes/No prompt with Yes as the default, so pressing Enter asks for another
             // retry.
             return viewService.ShowMessageBox(System.Windows.Application.Current.MainWindow, 
-                notescapedText, 
+                unescapedText, 
                 Resources.Xml_Load_UnauthorizedAccessExceptionTitle,
                 MessageBoxButton.YesNo, 
                 MessageBoxImage.Error, 

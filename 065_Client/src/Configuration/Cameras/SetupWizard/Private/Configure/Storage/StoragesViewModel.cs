@@ -491,7 +491,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Storage
 		private void UpdateRententionTimeFromTheSelectedCameras(IList<IConfigureDiscoveredCamera> cameras)
 		{
 			IDictionary<string, int> retentionTimesCount = new Dictionary<string, int>();
-			string mostUsedReteniontime = null;
+			string mostUsedRetentionTime = null;
 
 			if (cameras != null)
 			{
@@ -509,19 +509,19 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Storage
 				// This picks the most frequent retention value. Ties go to whichever value comes
 				// first from the dictionary. With no cameras, the default KeyValuePair gives a
 				// null Key.
-				mostUsedReteniontime = retentionTimesCount.OrderByDescending(p => p.Value).FirstOrDefault().Key;
+				mostUsedRetentionTime = retentionTimesCount.OrderByDescending(p => p.Value).FirstOrDefault().Key;
 			}
 
 
-			if (!string.IsNullOrWhiteSpace(mostUsedReteniontime))
+			if (!string.IsNullOrWhiteSpace(mostUsedRetentionTime))
 			{
 				//Find out if the storage is unlimited or not.
 				var parsedValue = 0;
 				// A value that parses as an integer is a limited number of days. Anything else,
 				// such as the unlimited text, counts as unlimited.
-				if (Int32.TryParse(mostUsedReteniontime, out parsedValue))
+				if (Int32.TryParse(mostUsedRetentionTime, out parsedValue))
 				{
-					Set(mostUsedReteniontime, "RetentionTimeString");
+					Set(mostUsedRetentionTime, "RetentionTimeString");
 					Set(false, "IsUnlimitedRetention");
 				}
 				else

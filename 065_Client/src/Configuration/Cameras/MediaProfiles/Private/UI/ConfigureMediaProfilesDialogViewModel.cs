@@ -97,7 +97,7 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI
             set
             {
                 Set(value);
-                EvaluateWheterToShowWarning();
+                EvaluateWhetherToShowWarning();
                 IsMicrophoneSelected = cameraAudioService.IsAudioSelected(value);
             }
         }
@@ -108,7 +108,7 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI
             set
             {
                 Set(value);
-                EvaluateWheterToShowWarning();
+                EvaluateWhetherToShowWarning();
             }
         }
 
@@ -221,7 +221,7 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI
             LowProfile = CreateMediaProfileControlViewModel(SelectedMediaProfileConfiguration.LowMediaProfileConfigurationDto, Resources.MediaProfile_Low);
 
             // Microphones, Speakers and the profiles must be built before these selections. The
-            // setters call EvaluateWheterToShowWarning and IsAudioSelected, which read them.
+            // setters call EvaluateWhetherToShowWarning and IsAudioSelected, which read them.
             SelectedMicrophone = cameraAudioService.GetCameraAudioViewModelForMicrophone(Microphones, IsAudioEnabled(SelectedMediaProfileConfiguration), SelectedMediaProfileConfiguration.MicrophoneDeviceId);
             SelectedSpeaker = cameraAudioService.GetCameraAudioViewModelForSpeaker(Speakers, SelectedMediaProfileConfiguration.SpeakerDeviceId, cameraDeviceId);
 
@@ -380,12 +380,12 @@ namespace Client.Configuration.Cameras.MediaProfiles.Private.UI
             var model = new MediaProfileControlViewModel(mediaProfileConfiguration, title);
             // A different encoding can change whether audio is possible, so the warning is
             // re-evaluated on every encoding change.
-            model.VideoEncodingChanged += (s, e) => EvaluateWheterToShowWarning();
+            model.VideoEncodingChanged += (s, e) => EvaluateWhetherToShowWarning();
 
             return model;
         }
 
-        private void EvaluateWheterToShowWarning()
+        private void EvaluateWhetherToShowWarning()
         {
             // The warning needs a selected microphone with no aux device id. That means the
             // camera's own microphone, combined with an encoding test on one of the profiles.

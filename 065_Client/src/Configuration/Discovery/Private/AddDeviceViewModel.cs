@@ -57,7 +57,7 @@ internal class AddDeviceViewModel : DeviceConfigurationItemBase, IDiscoveryViewM
 
     private CancellationTokenSource? searchCts;
     private Task subscribeTask = Task.CompletedTask;
-    private TaskThrottler searchThottler = new(1);
+    private TaskThrottler searchThrottler = new(1);
 
     public AddDeviceViewModel(
         Func<IViewModelBase, IDiscoveredDeviceConcurrentObservableCollection> collectionProvider,
@@ -293,7 +293,7 @@ internal class AddDeviceViewModel : DeviceConfigurationItemBase, IDiscoveryViewM
             // Both search paths go through the same throttler. The body swallows its own
             // cancellation, so this outer catch only sees cancellation raised by Run itself while
             // the body is still waiting to start.
-            await this.searchThottler.Run(
+            await this.searchThrottler.Run(
                 async () =>
                 {
                     try
@@ -347,7 +347,7 @@ internal class AddDeviceViewModel : DeviceConfigurationItemBase, IDiscoveryViewM
         this.searchCts = new CancellationTokenSource();
         var ct = this.searchCts.Token;
 
-        await this.searchThottler.Run(
+        await this.searchThrottler.Run(
             async () =>
             {
                 try

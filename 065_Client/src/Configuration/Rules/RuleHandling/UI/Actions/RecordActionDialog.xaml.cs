@@ -131,7 +131,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
             
             // A new model is always built from the controls. The edited action only supplies its
             // Id and Version, and these stay null when it had no Id.
-            var raction = new RecordActionModel(null, null, ServerId.Empty)
+            var recordAction = new RecordActionModel(null, null, ServerId.Empty)
             {
                 PreBuffer = SelectRecordingSettingControl.PreBuffer,
                 PostBuffer = SelectRecordingSettingControl.PostBuffer,
@@ -143,11 +143,11 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions
 
             if (Action.Id != null)
             {
-                raction.Id = Action.Id;
-                raction.Version = Action.Version;
+                recordAction.Id = Action.Id;
+                recordAction.Version = Action.Version;
             }
 
-            Action = raction;
+            Action = recordAction;
             Log.Info("ControlEvent - Button OK clicked");
 
             DialogResult = true;

@@ -521,13 +521,13 @@ namespace Client.Configuration.Cameras.ViewSettings
                 return;
             }
 
-            var hittedItem = UIHelpers.DataBindingHelper.GetBoundItemFromPoint(ListBoxViews, e.GetPosition(ListBoxViews));
-            if (hittedItem == null)
+            var hitItem = UIHelpers.DataBindingHelper.GetBoundItemFromPoint(ListBoxViews, e.GetPosition(ListBoxViews));
+            if (hitItem == null)
             {
                 return;
             }
 
-            var layoutItem = hittedItem as LayoutItem;
+            var layoutItem = hitItem as LayoutItem;
             var viewFrame = layoutItem.ViewFrame;
             if (viewFrame != null && viewFrame == this.lastViewSelected)
             {
@@ -550,8 +550,8 @@ namespace Client.Configuration.Cameras.ViewSettings
 
         private void ListBoxViews_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            var hittedItem = UIHelpers.DataBindingHelper.GetBoundItemFromPoint(ListBoxViews, e.GetPosition(ListBoxViews));
-            var layoutItem = hittedItem as LayoutItem;
+            var hitItem = UIHelpers.DataBindingHelper.GetBoundItemFromPoint(ListBoxViews, e.GetPosition(ListBoxViews));
+            var layoutItem = hitItem as LayoutItem;
             if (layoutItem == null)
             {
                 return;

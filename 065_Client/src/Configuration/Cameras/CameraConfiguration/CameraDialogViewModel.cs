@@ -450,9 +450,9 @@ namespace Client.Configuration.Cameras.CameraConfiguration
         /// </summary>
         private static int ParseInt(string text)
         {
-            if (!string.IsNullOrEmpty(text) && int.TryParse(text, out var iout))
+            if (!string.IsNullOrEmpty(text) && int.TryParse(text, out var number))
             {
-                return iout;
+                return number;
             }
 
             return -1;

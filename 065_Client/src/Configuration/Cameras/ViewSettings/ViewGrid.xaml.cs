@@ -151,8 +151,8 @@ namespace Client.Configuration.Cameras.ViewSettings
         {
           // Placeholder i positions child i, so Children and Placeholders must be kept in the same
           // order.
-          var phvm = this.GridConfiguration.Placeholders[i];
-          var gridCoordinates = new GridCoordinates(phvm.Column, phvm.Row, phvm.Width, phvm.Height);
+          var placeholder = this.GridConfiguration.Placeholders[i];
+          var gridCoordinates = new GridCoordinates(placeholder.Column, placeholder.Row, placeholder.Width, placeholder.Height);
 
           // Only a placeholder with both Column and Row at int.MinValue matches Empty and is
           // rejected.

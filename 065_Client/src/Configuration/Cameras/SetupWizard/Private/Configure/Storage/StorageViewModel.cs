@@ -176,7 +176,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Storage
       Cameras.CollectionChanged -= this.CamerasOnCollectionChanged;
     }
 
-    public void SetRententionTimeOnSelectedCameras(string value)
+    public void SetRetentionTimeOnSelectedCameras(string value)
     {
       foreach (IConfigureDiscoveredCamera camera in SelectedCameras.Cast<IConfigureDiscoveredCamera>())
       {

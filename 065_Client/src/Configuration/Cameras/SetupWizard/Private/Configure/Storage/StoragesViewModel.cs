@@ -153,7 +153,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Storage
 				
 				foreach (var storage in Storages)
 				{
-					storage.SetRententionTimeOnSelectedCameras(newValue);
+					storage.SetRetentionTimeOnSelectedCameras(newValue);
 				}
 
 				Set(value, "IsUnlimitedRetention");
@@ -167,7 +167,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Storage
 			{
 				foreach (var storage in Storages)
 				{
-					storage.SetRententionTimeOnSelectedCameras(value);
+					storage.SetRetentionTimeOnSelectedCameras(value);
 				}
 
 				// Setting a number always means limited retention. The backing field is set

@@ -13,7 +13,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Import.Rest
     [SingleInstance]
     class RestoreConfigurationService : IRestoreConfigurationService
     {
-        private readonly IDictionary<Guid, StoreadCameraValues> cachedValues = new Dictionary<Guid, StoreadCameraValues>();
+        private readonly IDictionary<Guid, StoredCameraValues> cachedValues = new Dictionary<Guid, StoredCameraValues>();
 
         /// <summary>
         /// Values are keyed by device identifier; storing again for the same device overwrites the
@@ -23,14 +23,14 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Import.Rest
         {
             lock (cachedValues)
             {
-                StoreadCameraValues values;
+                StoredCameraValues values;
                 if (cachedValues.ContainsKey(camera.Camera.DeviceIdentifier))
                 {
                     values = cachedValues[camera.Camera.DeviceIdentifier];
                 }
                 else
                 {
-                    values = new StoreadCameraValues();
+                    values = new StoredCameraValues();
                     cachedValues.Add(camera.Camera.DeviceIdentifier, values);
                 }
 
@@ -53,7 +53,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Import.Rest
                     return;
                 }
 
-                StoreadCameraValues values = cachedValues[camera.Camera.DeviceIdentifier];
+                StoredCameraValues values = cachedValues[camera.Camera.DeviceIdentifier];
 
                 camera.DisplayName = (CameraDisplayName)values.Name;
                 camera.SelectedRecordingType = values.RecordingType;

@@ -6,7 +6,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Import.Rest
     /// Holds a camera's wizard choices between Store and Restore, with retention kept as the
     /// displayed string.
     /// </summary>
-    class StoreadCameraValues
+    class StoredCameraValues
     {
         public string Name { get; set; }
         public RecordingType RecordingType { get; set; }

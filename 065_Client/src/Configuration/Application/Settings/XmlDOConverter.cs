@@ -4,7 +4,7 @@ namespace Client.Configuration.Application.Settings
 
     /// <summary>
     /// <para>
-    /// Class for converting from application settings types (DependeceyObject)
+    /// Class for converting from application settings types (DependencyObject)
     /// to settings suitable for serialziation (xml).
     /// </para>
     /// <para>

@@ -48,10 +48,10 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
       // The offset keeps the item's alignment point at the same distance from the cursor while
       // dragging, so the item does not jump to the cursor on the first move.
       Point alignmentPoint = MapCanvas.GetAlignmentPoint(item);
-      Point position = e.GetPosition((IInputElement) item);
+      Point position = e.GetPosition(item);
       this.itemOffset = new Point(alignmentPoint.X - position.X, alignmentPoint.Y - position.Y);
       // Capture is taken in a later dispatcher pass, so the current press finishes routing first.
-      this.Dispatcher.BeginInvoke(DispatcherPriority.Send, (System.Delegate) new System.Action(() => item.CaptureMouse()));
+      this.Dispatcher.BeginInvoke(DispatcherPriority.Send, new System.Action(() => item.CaptureMouse()));
     }
 
     private void OnChildMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -70,7 +70,7 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
       FrameworkElement frameworkElement = (FrameworkElement) sender;
       if (!frameworkElement.IsMouseCaptured)
         return;
-      this.UpdateCanvasPosition(frameworkElement, e.GetPosition((IInputElement) this));
+      this.UpdateCanvasPosition(frameworkElement, e.GetPosition(this));
     }
 
     private void UpdateCanvasPosition(FrameworkElement element, Point point)

@@ -85,7 +85,7 @@ namespace Client.Configuration.Cameras.ViewSettings.Private
       string serverName = this.GetServerName();
       // The server name is added only when there are several servers and a name was found;
       // otherwise the tooltip is the plain name.
-      return this.serverInformationService.HasMoreThanOneServer && !string.IsNullOrEmpty(serverName) ? string.Format((IFormatProvider) CultureInfo.InvariantCulture, Resources.ViewFrameControl_CameraAtServer, (object) name, (object) serverName) : name;
+      return this.serverInformationService.HasMoreThanOneServer && !string.IsNullOrEmpty(serverName) ? string.Format(CultureInfo.InvariantCulture, Resources.ViewFrameControl_CameraAtServer, name, serverName) : name;
     }
 
     private string GetName()

@@ -69,7 +69,7 @@ namespace Client.Configuration.Cameras.MotionDetection.LegacyVmd.Private
 		/// </summary>
 		private void UserControl_Loaded(object sender, RoutedEventArgs e)
 		{
-			for (int i = 0; (double)i < base.ActualWidth; i++)
+			for (int i = 0; i < base.ActualWidth; i++)
 			{
 				Samples.Add(new MotionDetectionSample(0));
 			}

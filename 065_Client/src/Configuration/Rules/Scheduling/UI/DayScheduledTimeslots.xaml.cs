@@ -694,8 +694,8 @@ namespace Client.Configuration.Rules.Scheduling.UI
         {
             // With 15-minute slots, index 38 gives hour 38 / 4 = 9 and minute (38 % 4) * 15 = 30,
             // that is 09:30; the % 24 keeps the hour valid.
-            int hour = index / ((int)60 / (int)slotSizeInMinutes) % 24;
-            int minute = (index % ((int)60 / (int)slotSizeInMinutes)) * (int)slotSizeInMinutes;
+            int hour = index / (60 / (int)slotSizeInMinutes) % 24;
+            int minute = (index % (60 / (int)slotSizeInMinutes)) * (int)slotSizeInMinutes;
             DateTime now = DateTime.Now;
             // The date is today; only the time of day is used.
             return new DateTime(now.Year, now.Month, now.Day, hour, minute, 0);

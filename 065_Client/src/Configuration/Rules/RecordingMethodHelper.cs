@@ -152,7 +152,7 @@ internal static class RecordingMethodHelper
         var postbuffer = (int?)recordActionModels.FirstOrDefault(a => a != null)?.PostBuffer.TotalSeconds;
         if (recordActionModels.All(r => (int?)r?.PostBuffer.TotalSeconds == postbuffer) && postbuffer != null)
         {
-            return (int)postbuffer.Value;
+            return postbuffer.Value;
         }
 
         return -1;
@@ -163,7 +163,7 @@ internal static class RecordingMethodHelper
         var prebuffer = (int?)recordActionModels.FirstOrDefault(a => a != null)?.PreBuffer.TotalSeconds;
         if (recordActionModels.All(r => (int?)r?.PreBuffer.TotalSeconds == prebuffer) && prebuffer != null)
         {
-            return (int)prebuffer.Value;
+            return prebuffer.Value;
         }
 
         return -1;

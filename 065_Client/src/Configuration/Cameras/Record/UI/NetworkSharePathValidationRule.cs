@@ -26,7 +26,7 @@ namespace Client.Configuration.Cameras.Record.UI
           object value,
           CultureInfo cultureInfo)
         {
-            return this.Validate(value) ? ValidationResult.ValidResult : new ValidationResult(false, (object)this.Message);
+            return this.Validate(value) ? ValidationResult.ValidResult : new ValidationResult(false, this.Message);
         }
 
         public bool Validate(object value)

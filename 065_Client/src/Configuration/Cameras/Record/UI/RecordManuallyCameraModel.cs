@@ -57,8 +57,8 @@ namespace Client.Configuration.Cameras.Record.UI
         {
             return new object[2]
             {
-                (object) this.Camera,
-                (object) this.Status
+                this.Camera,
+                this.Status
             };
         }
     }

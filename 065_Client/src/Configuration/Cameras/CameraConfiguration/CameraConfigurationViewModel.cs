@@ -185,7 +185,7 @@ internal class CameraConfigurationViewModel : DeviceConfigurationItemBase
 	private async Task EditCamerasAsync()
 	{
 		Log.Info("ControlEvent - Editing camera");
-		List<CameraModel> selectedCameras = (from CameraViewModel c in (IEnumerable)SelectedCameras
+		List<CameraModel> selectedCameras = (from CameraViewModel c in SelectedCameras
 			select c.Camera).ToList();
 		IList<CameraConfigDto> cameras = DtoDOConverter.ConvertToCameraDtoList(selectedCameras);
 		// If any selected camera is queued for maintenance, the whole edit is refused and nothing
@@ -240,7 +240,7 @@ internal class CameraConfigurationViewModel : DeviceConfigurationItemBase
 		Log.Info("ControlEvent - Remove camera");
 		// Only cameras not in maintenance are removed. Other selected cameras are silently left
 		// out.
-		List<CameraModel> camerasToRemove = (from CameraViewModel c in (IEnumerable)SelectedCameras
+		List<CameraModel> camerasToRemove = (from CameraViewModel c in SelectedCameras
 			select c.Camera into c
 			where c.Device.MaintenanceStatus == MaintenanceStatus.Undefined
 			select c).ToList();
@@ -275,7 +275,7 @@ internal class CameraConfigurationViewModel : DeviceConfigurationItemBase
 	private bool CanRemoveCameras()
 	{
 		// Enabled when at least one selected camera can actually be removed.
-		return ((IEnumerable)SelectedCameras).Cast<CameraViewModel>().Select((CameraViewModel c) => c.Camera).ToList().Any((CameraModel c) => c.Device.MaintenanceStatus == MaintenanceStatus.Undefined);
+		return SelectedCameras.Cast<CameraViewModel>().Select((CameraViewModel c) => c.Camera).ToList().Any((CameraModel c) => c.Device.MaintenanceStatus == MaintenanceStatus.Undefined);
 	}
 
 	private IReadOnlyList<VideoView> GetVideoViews()

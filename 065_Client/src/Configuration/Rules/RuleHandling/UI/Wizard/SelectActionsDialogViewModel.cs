@@ -526,7 +526,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Wizard
         /// </summary>
         private async Task<bool> IsIOPreconditionFulfilledAsync()
         {
-            var ioPortDOs = await this.ioPorts.GetIOPortsAsync((IViewModelBase)this,
+            var ioPortDOs = await this.ioPorts.GetIOPortsAsync(this,
                 this.ServerId, null);
             return ioPortDOs != null && ioPortDOs.Any(port => port.IsEnabled && port.IsOutput);
         }

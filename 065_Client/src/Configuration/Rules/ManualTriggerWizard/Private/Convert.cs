@@ -67,7 +67,7 @@ namespace Client.Configuration.Rules.ManualTriggerWizard.Private
     {
       // A button without an id is stored as -1 so it keeps its slot and the list order matches the
       // camera's buttons. Example: ids 3, null, 7 become 3, -1, 7.
-      List<int> orderedButtonConfigurations = ((IEnumerable<Button>)camera.Buttons)
+      List<int> orderedButtonConfigurations = camera.Buttons
         .Select(button => button.ButtonId ?? -1).ToList();
       return new ButtonCameraBindingUpdate
       {

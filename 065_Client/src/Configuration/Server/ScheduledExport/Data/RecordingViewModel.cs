@@ -295,7 +295,7 @@ namespace Client.Configuration.Server.ScheduledExport.Data
             if (Snapshot != null)
             {
                 // The bitmap is copied so the clone does not hold the same BitmapSource instance.
-                clone.Snapshot = (System.Windows.Media.Imaging.BitmapSource)Snapshot.Clone();
+                clone.Snapshot = Snapshot.Clone();
             }
             return clone;
         }

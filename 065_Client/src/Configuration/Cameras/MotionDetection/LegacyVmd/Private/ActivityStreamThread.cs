@@ -331,20 +331,20 @@ namespace Client.Configuration.Cameras.MotionDetection.LegacyVmd.Private
 					// X and Y are window centres as fractions of 0..1 and are converted to a
 					// top-left corner on the 0..9999 grid. For example, X=0.5 and WindowWidth=0.2
 					// give 4999.5-999.9, truncated to 3999, with a width of 1999.
-					int x = Math.Min(Math.Max((int)(X * 9999.0 - WindowWidth * 9999.0 / 2.0), 0), 9999);
-					int y = Math.Min(Math.Max((int)(Y * 9999.0 - WindowHeight * 9999.0 / 2.0), 0), 9999);
-					int width = (int)(WindowWidth * 9999.0);
-					int height = (int)(WindowHeight * 9999.0);
+					int x = Math.Min(Math.Max((int)(X * CameraResolution - WindowWidth * CameraResolution / 2.0), 0), CameraResolution);
+					int y = Math.Min(Math.Max((int)(Y * CameraResolution - WindowHeight * CameraResolution / 2.0), 0), CameraResolution);
+					int width = (int)(WindowWidth * CameraResolution);
+					int height = (int)(WindowHeight * CameraResolution);
 					string xMessage = string.Format(CultureInfo.InvariantCulture, "Incorrect value, x+width={0}", x + width);
 					string yMessage = string.Format(CultureInfo.InvariantCulture, "Incorrect value, y+height={0}", y + height);
 					string widthMessage = string.Format(CultureInfo.InvariantCulture, "Incorrect value, width={0}", width);
 					string heightMessage = string.Format(CultureInfo.InvariantCulture, "Incorrect value, height={0}", height);
 					// Moves the corner back instead of shrinking the window, so the window ends at
 					// 9999. For example, x=9000 and width=1999 become x=8000.
-					y -= Math.Max(y + height - 9999, 0);
-					x -= Math.Max(x + width - 9999, 0);
-					Asserter.Requires(x + width <= 9999, xMessage);
-					Asserter.Requires(y + height <= 9999, yMessage);
+					y -= Math.Max(y + height - CameraResolution, 0);
+					x -= Math.Max(x + width - CameraResolution, 0);
+					Asserter.Requires(x + width <= CameraResolution, xMessage);
+					Asserter.Requires(y + height <= CameraResolution, yMessage);
 					Asserter.Requires(width >= 0, widthMessage);
 					Asserter.Requires(height >= 0, heightMessage);
 					Guid guid = await vmd1ConfigurationFacade.GetMotionHandleAsync((ServerIdDto)serverId, CameraID, x, y, width, height, Sensitivity, History, ObjectSize, CancellationToken.None);

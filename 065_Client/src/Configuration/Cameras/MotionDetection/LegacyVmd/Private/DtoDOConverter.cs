@@ -21,12 +21,12 @@ namespace Client.Configuration.Cameras.MotionDetection.LegacyVmd.Private
 			retVal.ObjectSize = window.ObjectSize;
 			retVal.History = window.History;
 			retVal.Sensitivity = window.Sensitivity;
-			retVal.WindowHeight = (double)window.Height / 9999.0;
-			retVal.WindowWidth = (double)window.Width / 9999.0;
+			retVal.WindowHeight = (double)window.Height / CameraResolution;
+			retVal.WindowWidth = (double)window.Width / CameraResolution;
 			// The centre is the corner plus half the size. For example, X=3999 and Width=1999 give
 			// 0.39994+0.09996, about 0.4999.
-			retVal.X = (double)window.X / 9999.0 + retVal.WindowWidth / 2.0;
-			retVal.Y = (double)window.Y / 9999.0 + retVal.WindowHeight / 2.0;
+			retVal.X = (double)window.X / CameraResolution + retVal.WindowWidth / 2.0;
+			retVal.Y = (double)window.Y / CameraResolution + retVal.WindowHeight / 2.0;
 			retVal.Group = window.Group;
 			return retVal;
 		}
@@ -40,10 +40,10 @@ namespace Client.Configuration.Cameras.MotionDetection.LegacyVmd.Private
 			retVal.History = window.History;
 			retVal.Sensitivity = window.Sensitivity;
 			// Reverses the centre shift and truncates toward zero. Each value is capped at 9999.
-			retVal.X = Math.Min((int)(window.X * 9999.0 - window.WindowWidth * 9999.0 / 2.0), 9999);
-			retVal.Y = Math.Min((int)(window.Y * 9999.0 - window.WindowHeight * 9999.0 / 2.0), 9999);
-			retVal.Width = Math.Min((int)(window.WindowWidth * 9999.0), 9999);
-			retVal.Height = Math.Min((int)(window.WindowHeight * 9999.0), 9999);
+			retVal.X = Math.Min((int)(window.X * CameraResolution - window.WindowWidth * CameraResolution / 2.0), CameraResolution);
+			retVal.Y = Math.Min((int)(window.Y * CameraResolution - window.WindowHeight * CameraResolution / 2.0), CameraResolution);
+			retVal.Width = Math.Min((int)(window.WindowWidth * CameraResolution), CameraResolution);
+			retVal.Height = Math.Min((int)(window.WindowHeight * CameraResolution), CameraResolution);
 			retVal.Group = window.Group;
 			return retVal;
 		}

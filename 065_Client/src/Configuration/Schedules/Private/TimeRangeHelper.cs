@@ -46,7 +46,7 @@ namespace Client.Configuration.Schedules.Private
                 // filled quarter counts as a whole cell.
                 for (int timeHourMinutes = (int)timeRange.StartTime.Value.TotalMinutes; timeHourMinutes < timeRange.EndTime.Value.TotalMinutes; timeHourMinutes++)
                 {
-                    int index = timeHourMinutes / 15;
+                    int index = timeHourMinutes / MinutesPerSlot;
                     if (timeSlots[index] != null)
                     {
                         timeSlot.UnionWith(timeSlots[index]);

@@ -108,7 +108,7 @@ namespace Client.Configuration.Devices.IO.Data
 
         internal static IOPortDeviceDO ConvertToDo(IOPortDeviceDto device)
         {
-            var alpaDevice = new IOPortDeviceDO
+            return new IOPortDeviceDO
             {
                 Id = device.Id,
                 Address = device.Address,
@@ -116,8 +116,6 @@ namespace Client.Configuration.Devices.IO.Data
                 HttpPort = device.HttpPort,
                 Name = device.Name,
             };
-
-            return alpaDevice;
         }
 
         /// <summary>

@@ -23,20 +23,20 @@ namespace Client.Configuration.Cameras.ViewSettings
     /// <returns>Returns true, if the cell is empty and false if it isn't.</returns>
     public static bool IsCellEmpty(Grid grid, int row, int column)
     {
-      // Here x holds the child's row and y its column. Each child covers RowSpan x ColumnSpan
-      // cells from that origin. Example: a child at row 1, column 2 with RowSpan 2 covers (1,2)
+      // Each child covers RowSpan x ColumnSpan
+      // cells from its origin. Example: a child at row 1, column 2 with RowSpan 2 covers (1,2)
       // and (2,2).
       foreach (UIElement element in grid.Children)
       {
-        int x = Grid.GetRow(element);
-        int y = Grid.GetColumn(element);
+        int startRow = Grid.GetRow(element);
+        int startColumn = Grid.GetColumn(element);
 
         for (int i = 1; i <= Grid.GetRowSpan(element); i++)
         {
           for (int j = 1; j <= Grid.GetColumnSpan(element); j++)
           {
-            int thisRow = x + i - 1;
-            int thisColumn = y + j - 1;
+            int thisRow = startRow + i - 1;
+            int thisColumn = startColumn + j - 1;
             if (thisRow == row && thisColumn == column)
             {
               return false;

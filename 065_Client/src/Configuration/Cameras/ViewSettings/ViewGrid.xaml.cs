@@ -94,13 +94,13 @@ namespace Client.Configuration.Cameras.ViewSettings
 
     private static void GridConfig_PropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
-      var x = d as ViewGrid;
+      var viewGrid = d as ViewGrid;
 
       // Before loading, the first measure pass applies the configuration anyway, so only an
       // already loaded grid is updated at once.
-      if (x.IsLoaded)
+      if (viewGrid.IsLoaded)
       {
-        x.UpdateGrid();
+        viewGrid.UpdateGrid();
       }
     }
 

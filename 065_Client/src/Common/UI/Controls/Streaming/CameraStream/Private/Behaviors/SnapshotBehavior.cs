@@ -177,10 +177,10 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private.Behaviors
             }
 
             TransformGroup transformGroup = new TransformGroup();
-            double num = base.AssociatedObject.ActualWidth;
-            double num2 = base.AssociatedObject.ActualHeight;
-            double num3 = num;
-            double num4 = num2;
+            double width = base.AssociatedObject.ActualWidth;
+            double height = base.AssociatedObject.ActualHeight;
+            double contentWidth = width;
+            double contentHeight = height;
             // UniformToFill is emulated with Uniform plus a scale. Stretch is left as Uniform, so
             // later calls take this branch only when Stretch is UniformToFill again.
             if (base.AssociatedObject.Stretch == Stretch.UniformToFill)
@@ -189,33 +189,33 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private.Behaviors
                 // Example: an image of 1600x900 (ratio 1.778) in a 1000x1000 area (ratio 1.0)
                 // scales by 1.778 to fill the height. In a 2000x1000 area (ratio 2.0) the second
                 // branch scales by 1.125 to fill the width.
-                double num5 = num / (float)num2;
-                float num6 = (float)AreaWidth / (float)AreaHeight;
-                num3 = (double)AreaHeight * num5;
-                num4 = AreaHeight;
-                num = AreaWidth;
-                num2 = (double)AreaWidth / num5;
-                double num7 = num3 / num;
-                if (num6 >= num5)
+                double imageRatio = width / (float)height;
+                float areaRatio = (float)AreaWidth / (float)AreaHeight;
+                contentWidth = (double)AreaHeight * imageRatio;
+                contentHeight = AreaHeight;
+                width = AreaWidth;
+                height = (double)AreaWidth / imageRatio;
+                double fillScale = contentWidth / width;
+                if (areaRatio >= imageRatio)
                 {
-                    num3 = AreaWidth;
-                    num4 = (double)AreaWidth / num5;
-                    num = (double)AreaHeight * num5;
-                    num2 = AreaHeight;
-                    num7 = num4 / num2;
+                    contentWidth = AreaWidth;
+                    contentHeight = (double)AreaWidth / imageRatio;
+                    width = (double)AreaHeight * imageRatio;
+                    height = AreaHeight;
+                    fillScale = contentHeight / height;
                 }
 
-                transformGroup.Children.Add(new ScaleTransform(num7, num7));
+                transformGroup.Children.Add(new ScaleTransform(fillScale, fillScale));
             }
 
             double zoomLevel = SnapshotManipulationData.ZoomLevel;
             Point centerOffset = SnapshotManipulationData.CenterOffset;
-            TranslateTransform translateTransform = new TranslateTransform((centerOffset.X + 0.5) * num3 * -1.0, (centerOffset.Y + 0.5) * num4 * -1.0);
+            TranslateTransform translateTransform = new TranslateTransform((centerOffset.X + 0.5) * contentWidth * -1.0, (centerOffset.Y + 0.5) * contentHeight * -1.0);
             ScaleTransform scaleTransform = new ScaleTransform(zoomLevel, zoomLevel);
-            TranslateTransform translateTransform2 = new TranslateTransform(0.5 * num, 0.5 * num2);
+            TranslateTransform middleTranslateTransform = new TranslateTransform(0.5 * width, 0.5 * height);
             transformGroup.Children.Add(translateTransform);
             transformGroup.Children.Add(scaleTransform);
-            transformGroup.Children.Add(translateTransform2);
+            transformGroup.Children.Add(middleTranslateTransform);
             return transformGroup;
         }
     }

@@ -191,16 +191,16 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private.Behaviors
                 // branch scales by 1.125 to fill the width.
                 double imageRatio = width / (float)height;
                 float areaRatio = (float)AreaWidth / (float)AreaHeight;
-                contentWidth = (double)AreaHeight * imageRatio;
+                contentWidth = AreaHeight * imageRatio;
                 contentHeight = AreaHeight;
                 width = AreaWidth;
-                height = (double)AreaWidth / imageRatio;
+                height = AreaWidth / imageRatio;
                 double fillScale = contentWidth / width;
                 if (areaRatio >= imageRatio)
                 {
                     contentWidth = AreaWidth;
-                    contentHeight = (double)AreaWidth / imageRatio;
-                    width = (double)AreaHeight * imageRatio;
+                    contentHeight = AreaWidth / imageRatio;
+                    width = AreaHeight * imageRatio;
                     height = AreaHeight;
                     fillScale = contentHeight / height;
                 }

@@ -214,21 +214,21 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
       while (position < challenge.Length)
       {
         SkipSeparators(challenge, ref position);
-        string str1 = ReadToken(challenge, ref position);
+        string name = ReadToken(challenge, ref position);
         SkipWhitespace(challenge, ref position);
         if (position >= challenge.Length || challenge[position] != '=')
         {
-          if (str1.Length == 0)
+          if (name.Length == 0)
             ++position;
         }
         else
         {
           ++position;
           SkipWhitespace(challenge, ref position);
-          string str2 = position < challenge.Length && challenge[position] == '"' ? ReadQuotedString(challenge, ref position) : ReadToken(challenge, ref position);
-          if (string.Equals(str1, "realm", StringComparison.OrdinalIgnoreCase))
+          string value = position < challenge.Length && challenge[position] == '"' ? ReadQuotedString(challenge, ref position) : ReadToken(challenge, ref position);
+          if (string.Equals(name, "realm", StringComparison.OrdinalIgnoreCase))
           {
-            realm = str2;
+            realm = value;
             return true;
           }
         }
@@ -269,10 +269,10 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
 
     private static string ReadToken(string text, ref int position)
     {
-      int position1 = position;
+      int start = position;
       while (position < text.Length && !char.IsWhiteSpace(text[position]) && text[position] != ',' && text[position] != '=' && text[position] != '"')
         ++position;
-      return text.Substring(position1, position - position1);
+      return text.Substring(start, position - start);
     }
 
     private static string ReadQuotedString(string text, ref int position)
@@ -301,8 +301,8 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
       bool fromWebProxy,
       string tabName)
     {
-      string str1 = (string) null;
-      string str2 = (string) null;
+      string userName = (string) null;
+      string password = (string) null;
       if (isAuthenticationCancelled || !this.CanAskForCredentials())
       {
         pendingChallenges.Answer(challenge, (string) null, (string) null);
@@ -322,20 +322,20 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
             return;
           if (!string.IsNullOrEmpty(viewModel.UserName) || !string.IsNullOrEmpty(viewModel.Password))
           {
-            str1 = viewModel.UserName ?? string.Empty;
-            str2 = viewModel.Password ?? string.Empty;
+            userName = viewModel.UserName ?? string.Empty;
+            password = viewModel.Password ?? string.Empty;
           }
         }
         catch (Exception ex) when (ex.IsNotFatal())
         {
           Log.Error("ProvideCredentials failed; cancelling the request. {0}", (object) ex);
-          str1 = (string) null;
-          str2 = (string) null;
+          userName = (string) null;
+          password = (string) null;
         }
         finally
         {
           this.openDialog = (AuthenticationDialogViewModel) null;
-          pendingChallenges.Answer(challenge, str1, str2);
+          pendingChallenges.Answer(challenge, userName, password);
         }
       }
     }

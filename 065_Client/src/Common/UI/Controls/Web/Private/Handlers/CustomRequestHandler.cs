@@ -126,7 +126,7 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
                 args.Cancel = true;
                 break;
               case BasicAuthenticationRoute.ProxyCredentialStore:
-                AuthenticateThroughProxy(args, (IProxyAuthenticationTarget) (object) tab, tab.Name);
+                AuthenticateThroughProxy(args, (IProxyAuthenticationTarget) tab, tab.Name);
                 break;
               case BasicAuthenticationRoute.CredentialsDialog:
                 ProvideCredentials(args, tab);
@@ -141,29 +141,29 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
       object sender,
       CoreWebView2ServerCertificateErrorDetectedEventArgs args)
     {
-      X509Certificate2 x509Certificate2 = (X509Certificate2) null;
+      X509Certificate2 x509Certificate2 = null;
       try
       {
         x509Certificate2 = args.ServerCertificate?.ToX509Certificate2();
       }
       catch (Exception ex) when (ex.IsNotFatal())
       {
-        Log.Warn(FormattableStringFactory.Create("Certificate conversion failed for {0}: {1}", (object) args.RequestUri, (object) ex.Message));
+        Log.Warn(FormattableStringFactory.Create("Certificate conversion failed for {0}: {1}", args.RequestUri, ex.Message));
       }
       DoNotShowAgainList doNotShowAgainElements = generalUserSettings.DoNotShowAgainElements;
       if (clientCertificateService.ValidateClientCertificate(x509Certificate2))
       {
-        Log.Info(FormattableStringFactory.Create("Certificate auto-approved by client certificate service for {0}", (object) args.RequestUri));
+        Log.Info(FormattableStringFactory.Create("Certificate auto-approved by client certificate service for {0}", args.RequestUri));
         args.Action = CoreWebView2ServerCertificateErrorAction.AlwaysAllow;
       }
       else if (IsCertificatePinned(x509Certificate2, args.RequestUri))
       {
-        Log.Info(FormattableStringFactory.Create("Certificate auto-approved by pinned certificate for {0}", (object) args.RequestUri));
+        Log.Info(FormattableStringFactory.Create("Certificate auto-approved by pinned certificate for {0}", args.RequestUri));
         args.Action = CoreWebView2ServerCertificateErrorAction.AlwaysAllow;
       }
       else if (doNotShowAgainElements.IsInvalidCertificateWarningSuppressed)
       {
-        Log.Debug(FormattableStringFactory.Create("Certificate warning suppressed by user preference for {0}", (object) args.RequestUri));
+        Log.Debug(FormattableStringFactory.Create("Certificate warning suppressed by user preference for {0}", args.RequestUri));
         args.Action = CoreWebView2ServerCertificateErrorAction.AlwaysAllow;
       }
       else
@@ -187,7 +187,7 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
             else
             {
               args.Action = CoreWebView2ServerCertificateErrorAction.Cancel;
-              Log.Warn(FormattableStringFactory.Create("WebView2 encountered an invalid certificate at [{0}] with error: [{1}]", (object) requestUri, (object) args.ErrorStatus));
+              Log.Warn(FormattableStringFactory.Create("WebView2 encountered an invalid certificate at [{0}] with error: [{1}]", requestUri, args.ErrorStatus));
             }
           }
           finally
@@ -198,7 +198,7 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
         else
         {
           args.Action = CoreWebView2ServerCertificateErrorAction.Cancel;
-          Log.Warn(FormattableStringFactory.Create("WebView2 encountered an invalid certificate at [{0}] with error: [{1}]", (object) requestUri, (object) args.ErrorStatus));
+          Log.Warn(FormattableStringFactory.Create("WebView2 encountered an invalid certificate at [{0}] with error: [{1}]", requestUri, args.ErrorStatus));
         }
       }
     }
@@ -251,7 +251,7 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
       catch (Exception ex) when (ex.IsNotFatal())
       {
         Log.Error("Could not ask for credentials; cancelling the request. {0}", (object) ex);
-        pendingChallenges.Answer(challenge, (string) null, (string) null);
+        pendingChallenges.Answer(challenge, null, null);
       }
     }
 
@@ -290,9 +290,9 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
       return stringBuilder.ToString();
     }
 
-    private bool IsCertificatePinned(X509Certificate2 x509, string requestUri) => x509 != null && Uri.TryCreate(requestUri, UriKind.Absolute, out Uri result) && this.certificatePinningService.Validate((X509Certificate) x509, new DnsEndPoint(result.Host, result.Port), SslPolicyErrors.RemoteCertificateChainErrors).Status == Telvonex.ClientCommunication.Connection.Private.CertificateValidation.CertificateValidationStatus.Valid;
+    private bool IsCertificatePinned(X509Certificate2 x509, string requestUri) => x509 != null && Uri.TryCreate(requestUri, UriKind.Absolute, out Uri result) && this.certificatePinningService.Validate(x509, new DnsEndPoint(result.Host, result.Port), SslPolicyErrors.RemoteCertificateChainErrors).Status == Telvonex.ClientCommunication.Connection.Private.CertificateValidation.CertificateValidationStatus.Valid;
 
-    private void ProvideCredentials(CoreWebView2BasicAuthenticationRequestedEventArgs args, ITabViewModel tab) => ProvideCredentials((IPendingAuthenticationChallenge) new PendingAuthenticationChallenge(args), tab);
+    private void ProvideCredentials(CoreWebView2BasicAuthenticationRequestedEventArgs args, ITabViewModel tab) => ProvideCredentials(new PendingAuthenticationChallenge(args), tab);
 
     private void AskForCredentials(
       IPendingAuthenticationChallenge challenge,
@@ -301,11 +301,11 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
       bool fromWebProxy,
       string tabName)
     {
-      string userName = (string) null;
-      string password = (string) null;
+      string userName = null;
+      string password = null;
       if (isAuthenticationCancelled || !this.CanAskForCredentials())
       {
-        pendingChallenges.Answer(challenge, (string) null, (string) null);
+        pendingChallenges.Answer(challenge, null, null);
       }
       else
       {
@@ -329,12 +329,12 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
         catch (Exception ex) when (ex.IsNotFatal())
         {
           Log.Error("ProvideCredentials failed; cancelling the request. {0}", (object) ex);
-          userName = (string) null;
-          password = (string) null;
+          userName = null;
+          password = null;
         }
         finally
         {
-          this.openDialog = (AuthenticationDialogViewModel) null;
+          this.openDialog = null;
           pendingChallenges.Answer(challenge, userName, password);
         }
       }

@@ -41,13 +41,13 @@ internal class CameraConcurrentObservableCollection : ConcurrentObservableCollec
 		// Re-syncs with the cache. View models whose camera is still accessible are kept, the
 		// others are removed and unhooked, and the remaining cameras get new view models. Pair
 		// each call with Unsubscribe so handlers are not attached twice.
-		List<CameraModel> list = cameraCacheService.AccessibleCameras.Where(IsAccessible).ToList();
+		List<CameraModel> remainingCameras = cameraCacheService.AccessibleCameras.Where(IsAccessible).ToList();
 		// Iterates a copy, because Remove changes the collection inside the loop.
 		foreach (CameraViewModel item in ToList())
 		{
-			if (list.Contains(item.Camera))
+			if (remainingCameras.Contains(item.Camera))
 			{
-				list.Remove(item.Camera);
+				remainingCameras.Remove(item.Camera);
 			}
 			else
 			{
@@ -55,14 +55,14 @@ internal class CameraConcurrentObservableCollection : ConcurrentObservableCollec
 				item.PropertyChanged -= ItemOnPropertyChanged;
 			}
 		}
-		if (list.Any())
+		if (remainingCameras.Any())
 		{
-			List<CameraViewModel> list2 = (from c in list
+			List<CameraViewModel> newViewModels = (from c in remainingCameras
 				select cameraViewModelProvider(c)).ToList();
-			AddRange(list2);
-			foreach (CameraViewModel item2 in list2)
+			AddRange(newViewModels);
+			foreach (CameraViewModel newViewModel in newViewModels)
 			{
-				item2.PropertyChanged += ItemOnPropertyChanged;
+				newViewModel.PropertyChanged += ItemOnPropertyChanged;
 			}
 		}
 		cameraCacheService.CamerasAdded += OnCamerasAdded;

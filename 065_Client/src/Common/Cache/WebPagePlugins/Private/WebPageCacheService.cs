@@ -206,7 +206,7 @@ namespace Client.Common.Cache.WebPagePlugins.Private
 		{
 			try
 			{
-				ServerIdDto serverId2 = new ServerIdDto((Guid)serverId);
+				ServerIdDto serverIdDto = new ServerIdDto((Guid)serverId);
 				RemoteResults<IEnumerable<WebPageIdDto>> webPageAdded = new RemoteResults<IEnumerable<WebPageIdDto>>(OnWebPageAddedAsync);
 				RemoteResults<IEnumerable<WebPageIdDto>> webPageUpdated = new RemoteResults<IEnumerable<WebPageIdDto>>(OnWebPageUpdatedAsync);
 				RemoteResults<IEnumerable<WebPageIdDto>> webPageRemoved = new RemoteResults<IEnumerable<WebPageIdDto>>(OnWebPageRemovedAsync);
@@ -214,7 +214,7 @@ namespace Client.Common.Cache.WebPagePlugins.Private
 				Log.Debug($"{nameof(SubscribeToWebPageChangesAsync)} {"webPageAdded"} {webPageAdded}");
 				Log.Debug($"{nameof(SubscribeToWebPageChangesAsync)} {"webPageUpdated"} {webPageUpdated}");
 				Log.Debug($"{nameof(SubscribeToWebPageChangesAsync)} {"webPageRemoved"} {webPageRemoved}");
-				await webPageFacade.SubscribeToWebPageChangesAsync(serverId2, webPageAdded, webPageUpdated, webPageRemoved, ct);
+				await webPageFacade.SubscribeToWebPageChangesAsync(serverIdDto, webPageAdded, webPageUpdated, webPageRemoved, ct);
 			}
 			catch (OperationCanceledException)
 			{

@@ -233,13 +233,10 @@ namespace Client.Common.Cache.WebPagePlugins.Private
 			IList<PluginWebPageModel> updatedPages = new List<PluginWebPageModel>();
 			// Pages are fetched one at a time; a page that fails to load yields null and is
 			// skipped, so one failure does not drop the rest of the batch.
-			WebPageIdDto[] array2 = array;
-			GetWebPageResponseDto getWebPageResponseDto;
-			foreach (WebPageIdDto webPageId in array2)
+			foreach (WebPageIdDto webPageId in array)
 			{
 				PluginWebPageModel updatedPage = null;
-				getWebPageResponseDto = await TryGetWebPageGuardedAsync(webPageId, languageCode);
-				GetWebPageResponseDto page = getWebPageResponseDto;
+				GetWebPageResponseDto page = await TryGetWebPageGuardedAsync(webPageId, languageCode);
 				if (page != null)
 				{
 					// The page is mutated under a read lock, not a write lock. If the page is not

@@ -261,9 +261,9 @@ namespace Client.Common.RemoteAccessV2.Private
                     // as a failure and retried.
                     if (result?.Errors != null && result.Errors.Length > 0)
                     {
-                        foreach (var error2 in result.Errors)
+                        foreach (var graphError in result.Errors)
                         {
-                            Log.Warn($"Failed to fetch organizations, unsuccessful request{formattedCorrelationId}: {error2.Message}");
+                            Log.Warn($"Failed to fetch organizations, unsuccessful request{formattedCorrelationId}: {graphError.Message}");
                         }
                         // The errors are serialized to JSON so that all of them fit in the single
                         // ErrorDescription property.
@@ -387,9 +387,9 @@ namespace Client.Common.RemoteAccessV2.Private
                     
                     if (result?.Errors != null && result.Errors.Length > 0)
                     {
-                        foreach (var error2 in result.Errors)
+                        foreach (var graphError in result.Errors)
                         {
-                            Log.Warn($"Failed to fetch servers, unsuccessful request{formattedCorrelationId}: {error2.Message}");
+                            Log.Warn($"Failed to fetch servers, unsuccessful request{formattedCorrelationId}: {graphError.Message}");
                         }
                         error = JsonConvert.SerializeObject(result?.Errors);
                         sw.Stop();

@@ -139,7 +139,7 @@ namespace Client.Common.UI.Controls.ServerSelection.Private
 
         private void OnServerConnectionStateChanged(object sender, ServerConnectionStateChangedEventArgs e)
         {
-            var viewModel = ServerViewModels.FirstOrDefault(viewModel1 => viewModel1.ServerId == e.ServerId);
+            var viewModel = ServerViewModels.FirstOrDefault(candidate => candidate.ServerId == e.ServerId);
 
             if (viewModel != null)
             {

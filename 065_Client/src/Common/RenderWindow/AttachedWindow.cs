@@ -176,11 +176,11 @@ namespace Client.Common.RenderWindow {
         /// Show and Hide are only called when the state really changes, which avoids extra
         /// activations and z-order churn.
         /// </summary>
-        private void UpdateVisibility(bool isVisble) {
-            if (isVisble == IsVisible) {
+        private void UpdateVisibility(bool isVisible) {
+            if (isVisible == IsVisible) {
                 return;
             }
-            if (isVisble) {
+            if (isVisible) {
                 Show();
             } else {
                 Hide();

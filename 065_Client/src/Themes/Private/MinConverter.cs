@@ -20,11 +20,11 @@ namespace Client.Themes.Private
 
       // Both values must be boxed doubles, otherwise the cast throws.
       var lengthTotal = (double)values[0];
-      var lengthShortended = (double)values[1];
+      var lengthShortened = (double)values[1];
 
       // Smaller length minus the 2 pixel overlap, floored at 0: (120, 80) gives 78, and (1, 5)
       // gives 0.
-      return Math.Max(Math.Min(lengthTotal, lengthShortended) - 2, 0);     
+      return Math.Max(Math.Min(lengthTotal, lengthShortened) - 2, 0);     
     }
 
     public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)

@@ -75,13 +75,13 @@ public class AutomaticCheckForNewFirmwareService : IAutomaticCheckForNewFirmware
             }
 
             // A server without a permission cache counts as not manageable.
-            var managableServers = serverIds.Where(s => this.cacheService.TryGetCache<IUserPermissionCache>(s)?.Permissions.CanManageSystem ?? false).ToList();
-            if (!managableServers.Any())
+            var manageableServers = serverIds.Where(s => this.cacheService.TryGetCache<IUserPermissionCache>(s)?.Permissions.CanManageSystem ?? false).ToList();
+            if (!manageableServers.Any())
             {
                 return null;
             }
 
-            var firmwareSettings = await this.firmwareSettingsFacade.GetFirmwareSettingsAsync(managableServers.Select(s => new ServerIdDto(s)).ToList(), ct)
+            var firmwareSettings = await this.firmwareSettingsFacade.GetFirmwareSettingsAsync(manageableServers.Select(s => new ServerIdDto(s)).ToList(), ct)
                 .WhereCompleted();
 
             // A null settings result also yields null, which the caller treats as no refresh.

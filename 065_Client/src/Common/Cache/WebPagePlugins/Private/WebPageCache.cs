@@ -185,17 +185,17 @@ namespace Client.Common.Cache.WebPagePlugins.Private
 		{
 			// Removal notices for keys not in the cache, or from a server that does not offer the
 			// page, are ignored.
-			if (webPages.TryGetValue(webPageKeyDto.WebPageKey, out var foundedWebPage) && foundedWebPage.ConnectedServers.Contains((ServerId)webPageKeyDto.ServerId))
+			if (webPages.TryGetValue(webPageKeyDto.WebPageKey, out var foundWebPage) && foundWebPage.ConnectedServers.Contains((ServerId)webPageKeyDto.ServerId))
 			{
 				ServerId serverId = (ServerId)webPageKeyDto.ServerId;
-				RemoveWebPageOrWebPageServer(foundedWebPage, serverId, out var isServerRemove);
+				RemoveWebPageOrWebPageServer(foundWebPage, serverId, out var isServerRemove);
 				if (isServerRemove)
 				{
-					SendWebPageServerRemovedEvent(serverId, foundedWebPage);
+					SendWebPageServerRemovedEvent(serverId, foundWebPage);
 				}
 				else
 				{
-					SendWebPagesRemovedEvent(new WebPageModel[1] { foundedWebPage });
+					SendWebPagesRemovedEvent(new WebPageModel[1] { foundWebPage });
 				}
 			}
 		}

@@ -59,7 +59,7 @@ namespace Client.Common.UI.Controls.Streaming.Private
             }
         }
 
-        private void UpdateMuteState(bool isVisibile)
+        private void UpdateMuteState(bool isVisible)
         {
             // Nothing is changed without audio or before the graph has started; OnStateChanged
             // calls this again once the state changes.
@@ -69,13 +69,13 @@ namespace Client.Common.UI.Controls.Streaming.Private
                 return;
             }
 
-            if (!isVisibile && !isMuted)
+            if (!isVisible && !isMuted)
             {
                 isMuted = true;
                 savedIsMuted = StreamController.IsMuted;
                 StreamController.IsMuted = true;
             }
-            else if (isVisibile && isMuted)
+            else if (isVisible && isMuted)
             {
                 // The saved value is restored only if the stream is still muted, so an unmute made
                 // by the user while hidden is kept.

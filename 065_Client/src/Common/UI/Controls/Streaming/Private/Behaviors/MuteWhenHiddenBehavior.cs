@@ -51,7 +51,7 @@ internal class MuteWhenHiddenBehavior : BehaviorBase<FrameworkElement>
     }
 
 
-    private void UpdateMuteState(bool isVisibile)
+    private void UpdateMuteState(bool isVisible)
     {
         // Streams without audio or not running are left alone. State changes call this again, so a
         // stream that starts while hidden is muted at that point.
@@ -60,13 +60,13 @@ internal class MuteWhenHiddenBehavior : BehaviorBase<FrameworkElement>
             return;
         }
 
-        if (!isVisibile && !isMuted)
+        if (!isVisible && !isMuted)
         {
             isMuted = true;
             savedIsMuted = StreamController.IsMuted;
             StreamController.IsMuted = true;
         }
-        else if (isVisibile && isMuted)
+        else if (isVisible && isMuted)
         {
             // If the user unmuted while hidden, that choice is kept.
             if (StreamController.IsMuted)

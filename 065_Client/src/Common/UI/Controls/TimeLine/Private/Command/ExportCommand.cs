@@ -529,8 +529,8 @@ namespace Client.Common.UI.Controls.TimeLine.Private.Command
         private void UpdateExportList(object parameter, CancellationToken ct)
         {
             var result = this.GetParameters(parameter, out var fromMarkers, out var limitStart, out var limitEnd);
-            var distinced = this.exportViewModel.Update(result, ct);
-            foreach (var exported in distinced)
+            var newlyAdded = this.exportViewModel.Update(result, ct);
+            foreach (var exported in newlyAdded)
             {
                 this.TimeLineViewModel.AddSelection(exported.RecordingModel.Camera,
                                                     exported.EventModel.EventType,

@@ -54,7 +54,7 @@ internal class AuditLogService : IAuditLogService
             Args = args
         };
 
-        this.SendUserTriggedEntryAsync(serverId, entry).CrashOnFaulted();
+        this.SendUserTriggeredEntryAsync(serverId, entry).CrashOnFaulted();
     }
 
     public void PostAuditLog(ServerId serverId, DateTime timestamp, int? loggedObjectId, WindowsClientApi.Common.LogHandling.Dtos.DetailedLogType detailedLogType, WindowsClientApi.Common.LogHandling.Dtos.LogCategoryType logCategoryType, params object[] args)
@@ -68,18 +68,18 @@ internal class AuditLogService : IAuditLogService
             Args = args
         };
 
-        this.SendUserTriggedEntryAsync(serverId, entry).CrashOnFaulted();
+        this.SendUserTriggeredEntryAsync(serverId, entry).CrashOnFaulted();
     }
 
     public void PostAuditLog(ServerId serverId, IList<AddLogObject> logObjects)
     {
         foreach (var entry in Convert.ToDto(logObjects))
         {
-            this.SendUserTriggedEntryAsync(serverId, entry).CrashOnFaulted();
+            this.SendUserTriggeredEntryAsync(serverId, entry).CrashOnFaulted();
         }
     }
 
-    private async Task SendUserTriggedEntryAsync(ServerId serverId, WindowsClientApi.Common.LogHandling.Dtos.AddLogObjectDto entry)
+    private async Task SendUserTriggeredEntryAsync(ServerId serverId, WindowsClientApi.Common.LogHandling.Dtos.AddLogObjectDto entry)
     {
         try
         {

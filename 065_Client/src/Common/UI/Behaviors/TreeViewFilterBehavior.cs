@@ -56,16 +56,16 @@ namespace Client.Common.UI.Behaviors
         {
             foreach (IFilterableTreeViewItem item in items)
             {
-                SetItemExluded(item, isExcluded);
+                SetItemExcluded(item, isExcluded);
             }
         }
 
-        private static void SetItemExluded(IFilterableTreeViewItem item, bool isExcluded)
+        private static void SetItemExcluded(IFilterableTreeViewItem item, bool isExcluded)
         {
             item.IsExcluded = isExcluded;
             foreach (IFilterableTreeViewItem child in item.Children)
             {
-                SetItemExluded(child, isExcluded);
+                SetItemExcluded(child, isExcluded);
             }
         }
 

@@ -52,10 +52,10 @@ namespace Client.Themes.StyleKeys.Styles
             // dictionary that SetTheme loads.
             SetTheme("YellowLight");
 
-            SetBackgroundAndForgroundResources();
+            SetBackgroundAndForegroundResources();
         }
 
-        private void SetBackgroundAndForgroundResources()
+        private void SetBackgroundAndForegroundResources()
         {
             AddSetter(Panel.BackgroundProperty, AcsBrushKeys.DefaultBackground);
             AddSetter(TextBlock.ForegroundProperty, AcsBrushKeys.DefaultForeground);

@@ -17,12 +17,12 @@ namespace Client.Common.UI.Controls.TimeLine.Private
         /// recording begins up to one second after the event; null when no event or no related
         /// recording is found.
         /// </summary>
-        public static DateTime? GetNextPostion(this VirtualizingCollection<TimelinePageViewModel> pages, TimelinePageViewModel currentPage, int currentPageIndex, DateTime position)
+        public static DateTime? GetNextPosition(this VirtualizingCollection<TimelinePageViewModel> pages, TimelinePageViewModel currentPage, int currentPageIndex, DateTime position)
         {
             var ev = pages.GetNextEventStart(currentPage, currentPageIndex, position);
             return GetPositionInRegardOfRecording(pages, ev);
         }
-        public static DateTime? GetPreviousPostion(this VirtualizingCollection<TimelinePageViewModel> pages, TimelinePageViewModel currentPage, int currentPageIndex, DateTime position)
+        public static DateTime? GetPreviousPosition(this VirtualizingCollection<TimelinePageViewModel> pages, TimelinePageViewModel currentPage, int currentPageIndex, DateTime position)
         {
             var ev = pages.GetPreviousEventStart(currentPage, currentPageIndex, position);
             return GetPositionInRegardOfRecording(pages, ev);

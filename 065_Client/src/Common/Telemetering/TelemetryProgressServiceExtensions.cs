@@ -59,8 +59,7 @@ namespace Client.Common.Telemetering
                 {
                     // The result is returned unchanged; telemetry is sent only on the cancellation
                     // path.
-                    var result = await operation(model, ct);
-                    return result;
+                    return await operation(model, ct);
                 }
                 catch (OperationCanceledException)
                 {
@@ -76,8 +75,7 @@ namespace Client.Common.Telemetering
             {
                 try
                 {
-                    var result = await operation(model, ct);
-                    return result;
+                    return await operation(model, ct);
                 }
                 catch (OperationCanceledException)
                 {
@@ -157,8 +155,7 @@ namespace Client.Common.Telemetering
             {
                 try
                 {
-                    var result = await operation(model, ct);
-                    return result;
+                    return await operation(model, ct);
                 }
                 catch (OperationCanceledException)
                 {
@@ -174,8 +171,7 @@ namespace Client.Common.Telemetering
             {
                 try
                 {
-                    var result = await operation(model, ct);
-                    return result;
+                    return await operation(model, ct);
                 }
                 catch (OperationCanceledException)
                 {
@@ -191,8 +187,7 @@ namespace Client.Common.Telemetering
             {
                 try
                 {
-                    var result = await operation(model, ct);
-                    return result;
+                    return await operation(model, ct);
                 }
                 catch (OperationCanceledException)
                 {
@@ -208,8 +203,7 @@ namespace Client.Common.Telemetering
             {
                 try
                 {
-                    var result = await operation(model, ct);
-                    return result;
+                    return await operation(model, ct);
                 }
                 catch (OperationCanceledException)
                 {

@@ -92,8 +92,7 @@ namespace Client.Common.Firmware.Private {
                 // settings rather than from the caller.
                 await UpdateFirmwareListOnServersAsync(null, progress, owner, ct);
 
-                var latestFirmwares = await firmwareListService.GetLatestFirmwareListAsync(models, ct);
-                return latestFirmwares;
+                return await firmwareListService.GetLatestFirmwareListAsync(models, ct);
             });
 
             return firmwareLists;

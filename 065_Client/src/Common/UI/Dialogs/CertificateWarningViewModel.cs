@@ -50,8 +50,7 @@ namespace Client.Common.UI.Dialogs
         public async Task<bool> IsWarningIgnoredAsync()
         {
             taskCompletionSource = new TaskCompletionSource<bool>();
-            var isIgnoringWarning = await taskCompletionSource.Task;
-            return isIgnoringWarning;
+            return await taskCompletionSource.Task;
         }
 
         /// <summary>

@@ -80,10 +80,9 @@ namespace Client.Common.Cache.PluginActions.Private
         private static PluginActionEnumOption ConvertDtoToPluginActionEnumOption(
             PluginActionEnumOptionDto dto)
         {
-            PluginActionEnumOption parameter = new PluginActionEnumOption(
+            return new PluginActionEnumOption(
                 dto.Id,
                 dto.Name);
-            return parameter;
         }
 
         #endregion Methods

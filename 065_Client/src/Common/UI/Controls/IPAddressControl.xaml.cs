@@ -54,8 +54,8 @@ namespace Client.Common.UI.Controls
             var ipAddressControl = d as IPAddressControl;
             // Returns the binding instance itself, so changing the rule below affects validation
             // of the live binding.
-            var b = BindingOperations.GetBinding(ipAddressControl, TextProperty);
-            foreach (var validationRule in b.ValidationRules)
+            var binding = BindingOperations.GetBinding(ipAddressControl, TextProperty);
+            foreach (var validationRule in binding.ValidationRules)
             {
                 var rule = validationRule as IPAddressValidationRule;
                 if (rule != null)

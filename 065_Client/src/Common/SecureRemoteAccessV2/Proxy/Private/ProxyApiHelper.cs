@@ -141,10 +141,10 @@ namespace Client.Common.SecureRemoteAccessV2.Proxy.Private
         {
             try
             {
-                var l = new TcpListener(IPAddress.Loopback, 0);
-                l.Start();
-                int port = ((IPEndPoint)l.LocalEndpoint).Port;
-                l.Stop();
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+                listener.Stop();
                 return port;
             }
             catch (SocketException ex)

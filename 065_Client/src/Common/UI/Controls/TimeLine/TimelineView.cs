@@ -648,17 +648,17 @@ namespace Client.Common.UI.Controls.TimeLine
 
         private static void OnPositionChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)
         {
-            var t = o as TimelineView;
-            if (t != null && t.ignorePosition)
+            var timelineView = o as TimelineView;
+            if (timelineView != null && timelineView.ignorePosition)
                 return;
 
-            if (t?.listBox == null)
+            if (timelineView?.listBox == null)
             {
                 Log.Debug("Cannot scroll to date, TimelineView does not have a view");
                 return;
             }
 
-            t.ScrollToDate((DateTime) e.NewValue);
+            timelineView.ScrollToDate((DateTime) e.NewValue);
         }
 
         private static void OnZoomFactorChanged(DependencyObject o, DependencyPropertyChangedEventArgs e)

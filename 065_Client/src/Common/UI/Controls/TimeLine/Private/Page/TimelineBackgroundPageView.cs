@@ -248,8 +248,8 @@ namespace Client.Common.UI.Controls.TimeLine.Private.Page
                 // Debug overlay. The red line marks the position, green the padded drawing area,
                 // coral the visible range, and the pink outline the whole model range. Each
                 // extends 2 px beyond the top and bottom.
-                var d = (model.End - model.Start).TotalHours;
-                var x = (TimelinePosition.Value - model.Start).TotalHours / d * width;
+                var totalHours = (model.End - model.Start).TotalHours;
+                var x = (TimelinePosition.Value - model.Start).TotalHours / totalHours * width;
 
                 context.DrawLine(new Pen(Brushes.Red, 1.0), new Point { X = x, Y = 0.0 }, new Point { X = x, Y = height });
                 context.DrawRectangle(Brushes.PaleGreen, null, GetRectangle(drawingAreaStart, drawingAreaEnd, -2.0, height + 4.0, model));
@@ -615,13 +615,13 @@ namespace Client.Common.UI.Controls.TimeLine.Private.Page
             var size = new Size();
             var point = new Point();
 
-            var d = (model.End - model.Start).TotalHours;
-            var x = (end - start).TotalHours / d * width;
+            var totalHours = (model.End - model.Start).TotalHours;
+            var x = (end - start).TotalHours / totalHours * width;
 
             size.Width = x;
             size.Height = height;
 
-            point.X = (start - model.Start).TotalHours / d * width;
+            point.X = (start - model.Start).TotalHours / totalHours * width;
             point.Y = startY;
 
             return new Rect { Size = size, Location = point };

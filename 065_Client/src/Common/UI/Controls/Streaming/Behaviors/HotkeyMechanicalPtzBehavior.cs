@@ -39,7 +39,7 @@ public class HotkeyMechanicalPtzBehavior : BehaviorBase<FrameworkElement>
     private const int PanTiltSpeed = 50;
 
     /// <summary>
-    /// Focus step for FocusNear. FocusFar uses the same value, 200, as a literal.
+    /// Focus step for FocusFar and, negated, for FocusNear.
     /// </summary>
     private const int FocusFactor = 200;
 
@@ -194,7 +194,7 @@ public class HotkeyMechanicalPtzBehavior : BehaviorBase<FrameworkElement>
             case HotkeyName.FocusFar:
             {
                 e.SetHandled();
-                hotkeyContinuousService.DoWhileAsync(HotkeyName.FocusFar, () => ptzService.TryFocusAsync(Camera, 200).CrashOnFaulted(),
+                hotkeyContinuousService.DoWhileAsync(HotkeyName.FocusFar, () => ptzService.TryFocusAsync(Camera, FocusFactor).CrashOnFaulted(),
                     ZoomSpeed).CrashOnFaulted();
                 break;
             }

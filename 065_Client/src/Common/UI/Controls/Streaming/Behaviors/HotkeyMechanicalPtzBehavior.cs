@@ -175,7 +175,7 @@ public class HotkeyMechanicalPtzBehavior : BehaviorBase<FrameworkElement>
             }
             case HotkeyName.PtzRestoreZoom:
             {
-                ptzService.TryContinuousZoomAsync(Camera, -100).CrashOnFaulted();
+                ptzService.TryContinuousZoomAsync(Camera, -ZoomSpeed).CrashOnFaulted();
                 e.SetHandled();
                 break;
             }

@@ -156,14 +156,14 @@ internal class CameraConcurrentObservableCollection : ConcurrentObservableCollec
 		isCameraChecked?.Invoke(sender, new EventArgs<bool>((sender as CameraViewModel)?.IsChecked ?? false));
 		// The state is stored and the event fires only on a flip, so ticking a third of three
 		// cameras raises one true event, not one per item.
-		bool flag = this.All((CameraViewModel i) => i.IsChecked);
-		if (flag && !IsAllCamerasChecked)
+		bool areAllChecked = this.All((CameraViewModel i) => i.IsChecked);
+		if (areAllChecked && !IsAllCamerasChecked)
 		{
 			IsAllCamerasChecked = true;
 			EventHandler<EventArgs<bool>> isAllCamerasCheckedChanged = this.IsAllCamerasCheckedChanged;
 			isAllCamerasCheckedChanged?.Invoke(this, new EventArgs<bool>(true));
 		}
-		else if (!flag && IsAllCamerasChecked)
+		else if (!areAllChecked && IsAllCamerasChecked)
 		{
 			IsAllCamerasChecked = false;
 			EventHandler<EventArgs<bool>> isAllCamerasCheckedChanged = this.IsAllCamerasCheckedChanged;

@@ -75,8 +75,8 @@ namespace Client.Common.UI.Controls.Streaming.CameraStream.Private
                     // The cast truncates before doubling: an OpticalCenterY of 479.6 gives 479 * 2
                     // = 958, and each distortion component is divided by 958. Below 1 the divisor
                     // is 0, and the double division gives non-finite components.
-                    int num = (int)videoDewarpTransform.OpticalCenterY * 2;
-                    Vector3D radialDistortion = new Vector3D(videoDewarpTransform.RadialDistortionX, videoDewarpTransform.RadialDistortionY, videoDewarpTransform.RadialDistortionZ) / num;
+                    int distortionDivisor = (int)videoDewarpTransform.OpticalCenterY * 2;
+                    Vector3D radialDistortion = new Vector3D(videoDewarpTransform.RadialDistortionX, videoDewarpTransform.RadialDistortionY, videoDewarpTransform.RadialDistortionZ) / distortionDivisor;
                     return new VideoTransformConfiguration(new DewarpConfiguration(tiltOrientation, radialDistortion, true, dewarpPtzState));
                 }
             }

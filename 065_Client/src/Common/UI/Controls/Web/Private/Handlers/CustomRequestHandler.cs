@@ -346,7 +346,7 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
       string tabName)
     {
       CoreWebView2Deferral deferral = args.GetDeferral();
-      bool flag = false;
+      bool deferralHandedOver = false;
       bool authenticationStarted = false;
       this.proxyAuthenticationInProgress = true;
       try
@@ -367,7 +367,7 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
           proxyTarget.NotifyAuthenticationStarted();
           authenticationStarted = true;
           args.Cancel = true;
-          flag = true;
+          deferralHandedOver = true;
           StoreCredentialsAndReloadAsync(proxyTarget, viewModel.UserName, viewModel.Password, deferral).CrashOnFaulted();
         }
       }
@@ -380,7 +380,7 @@ namespace Client.Common.UI.Controls.Web.Private.Handlers
       }
       finally
       {
-        if (!flag)
+        if (!deferralHandedOver)
         {
           this.proxyAuthenticationInProgress = false;
           deferral.Complete();

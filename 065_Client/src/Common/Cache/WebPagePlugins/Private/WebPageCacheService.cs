@@ -227,13 +227,13 @@ namespace Client.Common.Cache.WebPagePlugins.Private
 
 		private async Task OnWebPageUpdatedAsync(IEnumerable<WebPageIdDto> pageIds)
 		{
-			WebPageIdDto[] array = pageIds.ToArray();
-			Log.Debug(CreateLogMessageForWebPageDtos("updated", array));
+			WebPageIdDto[] webPageIds = pageIds.ToArray();
+			Log.Debug(CreateLogMessageForWebPageDtos("updated", webPageIds));
 			string languageCode = localizationService.GetLanguageCodeSetting();
 			IList<PluginWebPageModel> updatedPages = new List<PluginWebPageModel>();
 			// Pages are fetched one at a time; a page that fails to load yields null and is
 			// skipped, so one failure does not drop the rest of the batch.
-			foreach (WebPageIdDto webPageId in array)
+			foreach (WebPageIdDto webPageId in webPageIds)
 			{
 				PluginWebPageModel updatedPage = null;
 				GetWebPageResponseDto page = await TryGetWebPageGuardedAsync(webPageId, languageCode);
@@ -260,18 +260,18 @@ namespace Client.Common.Cache.WebPagePlugins.Private
 
 		private async Task OnWebPageRemovedAsync(IEnumerable<WebPageIdDto> pageIds)
 		{
-			WebPageIdDto[] array = pageIds.ToArray();
-			Log.Debug(CreateLogMessageForWebPageDtos("removed", array));
+			WebPageIdDto[] webPageIds = pageIds.ToArray();
+			Log.Debug(CreateLogMessageForWebPageDtos("removed", webPageIds));
 			// Removal and addition both reload the whole server list instead of patching single
 			// pages, so the diff in FlushInternalAsync raises the events.
-			await TryFlushAsync(array, new CancellationTokenSource());
+			await TryFlushAsync(webPageIds, new CancellationTokenSource());
 		}
 
 		private async Task OnWebPageAddedAsync(IEnumerable<WebPageIdDto> pageIds)
 		{
-			WebPageIdDto[] array = pageIds.ToArray();
-			Log.Debug(CreateLogMessageForWebPageDtos("added", array));
-			await TryFlushAsync(array, new CancellationTokenSource());
+			WebPageIdDto[] webPageIds = pageIds.ToArray();
+			Log.Debug(CreateLogMessageForWebPageDtos("added", webPageIds));
+			await TryFlushAsync(webPageIds, new CancellationTokenSource());
 		}
 
 		private async Task TryFlushAsync(IEnumerable<WebPageIdDto> pageIds, CancellationTokenSource cts)

@@ -206,12 +206,11 @@ namespace Client.Common.Cache.WebPagePlugins.Private
 		/// </summary>
 		private async Task CompareWebPagesAndSendWebPagesEventsAsync(ServerId serverId)
 		{
-			List<WebPageModel> list = await GetWebPagesFromFacadeAsync(new ServerId[1] { serverId });
-			if (list == null)
+			List<WebPageModel> newWebPages = await GetWebPagesFromFacadeAsync(new ServerId[1] { serverId });
+			if (newWebPages == null)
 			{
 				return;
 			}
-			List<WebPageModel> newWebPages = list;
 			lock (syncLock)
 			{
 				List<WebPageModel> existingWebPages = GetWebPagesFromCache(serverId);
@@ -329,8 +328,7 @@ namespace Client.Common.Cache.WebPagePlugins.Private
 			try
 			{
 				List<GetWebPageRequestDto> requestDtos = serverIds.Select((ServerId s) => new GetWebPageRequestDto((Guid)s)).ToList();
-				IReadOnlyList<GetWebPageResponseDto> list = await webPageFacade.GetWebPagesAsync(requestDtos, CancellationToken.None);
-				IReadOnlyList<GetWebPageResponseDto> newWebPages = list;
+				IReadOnlyList<GetWebPageResponseDto> newWebPages = await webPageFacade.GetWebPagesAsync(requestDtos, CancellationToken.None);
 				// Any failure returns null, so the caller can tell it from a server that really has
 				// no pages.
 				webPageList = newWebPages.Select(Converter.ConvertDtoToWebPageModel).ToList();

@@ -39,7 +39,7 @@ internal class ComponentDialogService : IComponentDialogService
         }
 
         // Shown modally, owned by the application's main window.
-        viewService.ShowDialog<ComponentDialog>(System.Windows.Application.Current.MainWindow, (IDialogViewModelBase)dialog);
+        viewService.ShowDialog<ComponentDialog>(System.Windows.Application.Current.MainWindow, dialog);
     }
 
     public void OpenComponentDialog(Guid webPageKey, ServerId serverId, bool setFocus = false)

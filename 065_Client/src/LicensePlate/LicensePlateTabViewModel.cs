@@ -250,7 +250,7 @@ namespace Client.LicensePlate
 
             // Before any view is chosen, the tab name falls back to the initial camera's name and
             // then to the default text.
-            if ((DbId) NavigationConfiguration.InitialCameraId != null)
+            if (NavigationConfiguration.InitialCameraId != null)
             {
                 return cameraCache.FindCamera(NavigationConfiguration.InitialCameraId)?.Name ??
                        Resources.NewTabItem_LicensePlate;

@@ -30,7 +30,7 @@ namespace Client.Common.Flyout.Private
 		public void SetPinnedItem(IFlyoutItemViewModel flyoutItem, IWorkspaceControlViewModel workspace)
 		{
 			// A null item is stored as id 0, which clears the pin.
-			FlyoutId flyoutId = (FlyoutId)(flyoutItem?.Id ?? 0);
+			FlyoutId flyoutId = flyoutItem?.Id ?? 0;
 			this.flyoutSettingsService.SetPinnedFlyout(workspace.Identifier, flyoutId);
 			// Raised on every call, even when the stored id does not change.
 			this.PinnedItemChanged(this, EventArgs.Empty);

@@ -123,7 +123,7 @@ namespace Client.SmartSearch.Private.FrameByFrame
             // For example, with Sensitivity 0.4 and 8000 sample points, scaledSensitivity is 0.1.
             // Every 4th point is checked, which gives totalPoints of 2000, colorTolerance of 25
             // and pixelThreshold of 200.
-            var scaledSensitivity = configuration.Sensitivity / (double)ResolutionDenominator;
+            var scaledSensitivity = configuration.Sensitivity / ResolutionDenominator;
             int totalPoints = samplePoints.Count / ResolutionDenominator;
             int colorTolerance = (int)(scaledSensitivity * 255);
             int pixelThreshold = (int)(scaledSensitivity * totalPoints);

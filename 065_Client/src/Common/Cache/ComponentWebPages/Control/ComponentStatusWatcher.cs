@@ -83,7 +83,7 @@ namespace Client.Common.Cache.ComponentWebPages.Control
 
         private void OnComponentStatusUpdated(ComponentStatusUpdatedEventArgs e)
         {
-            Guid updatedServerId = ((ServerEventArgs)e).ServerId;
+            Guid updatedServerId = e.ServerId;
             string updatedComponentId = e.ComponentId;
 
             // The messenger may raise this off the UI thread, so the IDs are copied out here and

@@ -17,7 +17,7 @@ namespace Client.Common.Snapshots.Private.FrameTransform
             InputWidth = inputWidth;
             InputHeight = inputHeight;
             // Profiles with fewer than three values fall back to the zero vector.
-            var lp = (double[]) dewarpingTransform.LensProfile;
+            var lp = dewarpingTransform.LensProfile;
             LensProfile = lp.Length > 2 ? new Vector3D(lp[0], lp[1], lp[2]) : new Vector3D();
         }
 

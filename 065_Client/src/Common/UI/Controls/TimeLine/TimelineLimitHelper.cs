@@ -24,6 +24,6 @@ public static class TimelineLimitHelper
         // The limit is in whole minutes back from the end of the timeline, not from the current
         // time: for example, a 60 minute limit with the end at 12:00 allows positions from 11:00
         // onward, and 11:00 itself counts as inside.
-        return (end - TimeSpan.FromMinutes((int)camera!.UserPrivileges.PlaybackTimeLimit!.Value)) <= position;
+        return (end - TimeSpan.FromMinutes(camera!.UserPrivileges.PlaybackTimeLimit!.Value)) <= position;
     }
 }

@@ -129,7 +129,7 @@ namespace Client.Common.UI.Controls.TimeLine
 
         public object? TargetItem
         {
-            get => (object?) GetValue(TargetItemProperty);
+            get => GetValue(TargetItemProperty);
             set => SetValue(TargetItemProperty, value);
         }
 

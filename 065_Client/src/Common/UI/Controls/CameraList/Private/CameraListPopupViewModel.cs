@@ -103,7 +103,7 @@ namespace Client.Common.UI.Controls.CameraList.Private
         {
             get
             {
-                return ((FrameworkElement) View.Element).IsVisible;
+                return View.Element.IsVisible;
             }
         }
 
@@ -135,7 +135,7 @@ namespace Client.Common.UI.Controls.CameraList.Private
 
             // The owner is resolved on load because the view is not in a window before then; any
             // window other than the application's main window counts as a monitor window.
-            OwnerWindow = Window.GetWindow((DependencyObject) View.FindOwner());
+            OwnerWindow = Window.GetWindow(View.FindOwner());
             isMonitorWindow = !Equals(OwnerWindow, System.Windows.Application.Current.MainWindow);
 
             if (isMonitorWindow)

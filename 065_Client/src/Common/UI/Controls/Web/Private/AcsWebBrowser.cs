@@ -193,8 +193,8 @@ namespace Client.Common.UI.Controls.Web.Private
         /// </summary>
         public event RoutedEventHandler Loaded
         {
-            add => ((FrameworkElement)webView2).Loaded += value;
-            remove => ((FrameworkElement)webView2).Loaded -= value;
+            add => webView2.Loaded += value;
+            remove => webView2.Loaded -= value;
         }
 
         public event EventHandler<FrameLoadStartEventArgs>? FrameLoadStart;

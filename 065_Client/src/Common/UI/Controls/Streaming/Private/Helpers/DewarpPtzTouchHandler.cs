@@ -160,12 +160,12 @@ namespace Client.Common.UI.Controls.Streaming.Private.Helpers
 
         if (deltaLength > zoomDeadZoneLength) //Zooming in
         {
-          this.DewarpController?.Zoom((int)zoomMultiplierSpeed, this.zoomCenterPoint);
+          this.DewarpController?.Zoom(zoomMultiplierSpeed, this.zoomCenterPoint);
           this.touchPointDisplacementLength = newDisplacementLen;
         }
         else if (deltaLength < -zoomDeadZoneLength) //Zooming out
         {
-          this.DewarpController?.Zoom(-(int)zoomMultiplierSpeed, this.zoomCenterPoint);
+          this.DewarpController?.Zoom(-zoomMultiplierSpeed, this.zoomCenterPoint);
           this.touchPointDisplacementLength = newDisplacementLen;
         }
         e.Handled = true;

@@ -139,8 +139,8 @@ internal class DigitalPtzTouchHandler
             // The second finger sets the pinch baseline: the midpoint becomes the drag position
             // and the distance becomes the reference length.
             var activeTouchDevicesList = activeTouchDevices.ToList();
-            var p1 = (Point)activeTouchDevicesList[0].Value.GetTouchPoint(associatedObject).Position;
-            var p2 = (Point)activeTouchDevicesList[1].Value.GetTouchPoint(associatedObject).Position;
+            var p1 = activeTouchDevicesList[0].Value.GetTouchPoint(associatedObject).Position;
+            var p2 = activeTouchDevicesList[1].Value.GetTouchPoint(associatedObject).Position;
             var p12 = new Vector(p2.X - p1.X, p2.Y - p1.Y);
             lastDragPosition = Vector.Multiply(0.5, p12) + p1;
             touchPointDisplacementLength = p12.Length;
@@ -164,8 +164,8 @@ internal class DigitalPtzTouchHandler
         if (activeTouchDevices.Count > 1)
         {
             var activeTouchDevicesList = activeTouchDevices.ToList();
-            var p1 = (Point)activeTouchDevicesList[0].Value.GetTouchPoint(associatedObject).Position;
-            var p2 = (Point)activeTouchDevicesList[1].Value.GetTouchPoint(associatedObject).Position;
+            var p1 = activeTouchDevicesList[0].Value.GetTouchPoint(associatedObject).Position;
+            var p2 = activeTouchDevicesList[1].Value.GetTouchPoint(associatedObject).Position;
             var p12 = new Vector(p2.X - p1.X, p2.Y - p1.Y);
             var newTouchPointDisplacementLength = new Vector(p2.X - p1.X, p2.Y - p1.Y).Length;
 

@@ -232,7 +232,7 @@ namespace Client.Common.UI.Controls.TimeLine.Private.Page
             // Half of the visible time, in hours. TimelineSize / width is the visible fraction of
             // the page, and HourRange scales it to hours. For example, TimelineSize 1000, width
             // 4000 and HourRange 24 give 1000/4000*24*0.5 = 3 h.
-            var span = TimeSpan.FromHours((double)TimelineSize.Value / width * TimelineHelper.HourRange * 0.5);
+            var span = TimeSpan.FromHours(TimelineSize.Value / width * TimelineHelper.HourRange * 0.5);
             var start = TimelinePosition.Value - span;
             var end = TimelinePosition.Value + span;
 
@@ -275,7 +275,7 @@ namespace Client.Common.UI.Controls.TimeLine.Private.Page
             if (model == null || !TimelinePosition.HasValue || !TimelineSize.HasValue || width <= 0)
                 return;
 
-            var span = TimeSpan.FromHours((double)TimelineSize.Value / width * TimelineHelper.HourRange * 0.5);
+            var span = TimeSpan.FromHours(TimelineSize.Value / width * TimelineHelper.HourRange * 0.5);
             var start = ExportHelper.Clamped(TimelinePosition.Value - span, model.Start, model.End);
             var end = ExportHelper.Clamped(TimelinePosition.Value + span, model.Start, model.End);
 

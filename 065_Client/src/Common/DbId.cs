@@ -18,19 +18,19 @@ namespace Client.Common
         public int DatabaseId { get; private set; }
         public ServerId ServerId { get; private set; }
 
-        public static bool operator ==(DbId obj1, DbId obj2)
+        public static bool operator ==(DbId left, DbId right)
         {
             // Handles nulls here so comparing with null never calls Equals on a null reference.
-            if (ReferenceEquals(obj1, null) && ReferenceEquals(obj2, null))
+            if (ReferenceEquals(left, null) && ReferenceEquals(right, null))
                 return true;
-            if (ReferenceEquals(obj1, null) || ReferenceEquals(obj2, null))
+            if (ReferenceEquals(left, null) || ReferenceEquals(right, null))
                 return false;
-            return obj1.Equals(obj2);
+            return left.Equals(right);
         }
 
-        public static bool operator !=(DbId obj1, DbId obj2)
+        public static bool operator !=(DbId left, DbId right)
         {
-            return !(obj1 == obj2);
+            return !(left == right);
         }
 
         public bool Equals(DbId other)

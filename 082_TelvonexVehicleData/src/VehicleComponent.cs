@@ -145,11 +145,11 @@ namespace Telvonex.Vehicle.Data
             // Each address in the certificate is tried in turn, and the first one that answers the
             // version call is kept. If none answers, the last address tried stays set. If the list
             // is empty, the address is left unchanged.
-            var ipAdresses = certificateService.GetIPAddressesFromCertificate(configuration.ServerCertificate);
+            var ipAddresses = certificateService.GetIPAddressesFromCertificate(configuration.ServerCertificate);
 
-            foreach (var ipAdress in ipAdresses)
+            foreach (var ipAddress in ipAddresses)
             {
-                configuration.ExternalIPAddress = ipAdress;
+                configuration.ExternalIPAddress = ipAddress;
                 if (await serviceHelper.GetAcsApiVersionAsync(ct))
                 {
                     break;
@@ -166,10 +166,10 @@ namespace Telvonex.Vehicle.Data
                 return;
             }
 
-            bool imageListenerIsCeated = await endpointRegistrationService.EnsureImageEndpointAddedAsync();
+            bool imageListenerIsCreated = await endpointRegistrationService.EnsureImageEndpointAddedAsync();
             // A missing image endpoint is only a warning. Start continues, and only image display
             // in Data search is lost.
-            if (!imageListenerIsCeated)
+            if (!imageListenerIsCreated)
             {
                 string message = "Failed to validate image endpoint in ACS. Images will not be shown in Data search. Restart the service to try again.";
                 logger.LogWarning(message);

@@ -25,7 +25,7 @@ public class AcsCertificateService : IAcsCertificateService
         this.telemetryService = telemetryService;
         // Lazy makes the disk read happen once, on first validation; a null result is cached as
         // well, so every later validation fails until restart.
-        this.publicCertificateForAcsApi = new(TryReadAcsPubicCertificateFromDisk);
+        this.publicCertificateForAcsApi = new(TryReadAcsPublicCertificateFromDisk);
     }
 
     // Validates the certificates used to connect to acs-api.
@@ -71,7 +71,7 @@ public class AcsCertificateService : IAcsCertificateService
         return validationSuccess;
     }
 
-    private X509Certificate2? TryReadAcsPubicCertificateFromDisk()
+    private X509Certificate2? TryReadAcsPublicCertificateFromDisk()
     {
         try
         {

@@ -57,7 +57,7 @@ internal static class EventRecordConverter
 internal class WindowsEventLogBase
 {
     private readonly ILogger<WindowsEventLogBase> logger;
-    private const string ServiceControlMangerEventSourceName = "Service Control Manager";
+    private const string ServiceControlManagerEventSourceName = "Service Control Manager";
     private const int ErrorLevel = 2;
     /// <summary>
     /// Negative, so adding it to the current time gives a search start one hour earlier.
@@ -125,7 +125,7 @@ internal class WindowsEventLogBase
                     new XElement(
                         "Select",
                         new XAttribute("Path", SystemEventLogName),
-                        $"*[System[Provider[@Name='{ServiceControlMangerEventSourceName}'] and " +
+                        $"*[System[Provider[@Name='{ServiceControlManagerEventSourceName}'] and " +
                         $"(Level={ErrorLevel}) and " +
                         $"(EventID={FailedToStartEventId} or EventID={UnexpectedTerminationWithRecoveryId} or EventID={UnexpectedTerminationId}) " +
                         $"{timeSearchClause}]]")));

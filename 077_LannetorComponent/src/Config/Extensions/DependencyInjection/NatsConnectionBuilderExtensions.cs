@@ -16,12 +16,12 @@ public static class NatsConnectionBuilderExtensions
         this Microsoft.Extensions.DependencyInjection.IServiceCollection services)
     {
         // One pipeline factory is shared by the owner and user clients.
-        var resilliencePipeLineFactory = CreateResiliencePipelineFactory();
+        var resiliencePipelineFactory = CreateResiliencePipelineFactory();
 
         // Singletons: each client is built on first resolution and needs IClientFactory already
         // registered.
-        services.AddSingleton<IOwnerClient>(provider => CreateOwnerClient(provider, resilliencePipeLineFactory));
-        services.AddSingleton<IUserClient>(provider => CreateUserClient(provider, resilliencePipeLineFactory));
+        services.AddSingleton<IOwnerClient>(provider => CreateOwnerClient(provider, resiliencePipelineFactory));
+        services.AddSingleton<IUserClient>(provider => CreateUserClient(provider, resiliencePipelineFactory));
 
         return services;
     }

@@ -18,7 +18,7 @@ public class LanguageClient : ILanguageClient
     /// </summary>
     public async Task<ServerLanguageDto?> GetServerLanguageCodeAsync(CancellationToken ct)
     {
-        var reponse = await acsClient.SendRequestAsync(HttpMethod.Get, "LanguageFacade/GetServerLanguage", ct);
-        return await acsClient.DeserializeResponseAsync<ServerLanguageDto>(reponse, ct);
+        var response = await acsClient.SendRequestAsync(HttpMethod.Get, "LanguageFacade/GetServerLanguage", ct);
+        return await acsClient.DeserializeResponseAsync<ServerLanguageDto>(response, ct);
     }
 }

@@ -479,11 +479,11 @@ public class MapService : IMapService
     private WebPageFeatureDto GetFeature(ZoneTreeNode zone, List<AudioFileDto> announcements)
     {
 
-        var annoucementOptions = CreateAnnouncementOptions(announcements);
+        var announcementOptions = CreateAnnouncementOptions(announcements);
         var deviceState = _zoneStatusService.GetZoneDeviceStatus(zone).ZoneDeviceHealth;
         // The feature is enabled only when there is at least one announcement and the zone's
         // health is neither NoneOnline nor None.
-        var enabled = annoucementOptions.Count > 0;
+        var enabled = announcementOptions.Count > 0;
         var isOnline = !(deviceState == ZoneDeviceHealth.NoneOnline
                          || deviceState == ZoneDeviceHealth.None);
 
@@ -498,7 +498,7 @@ public class MapService : IMapService
                 {
                     Id = zone.Id,
                     Names = new LanguageContainer("PlayAudioFile"),
-                    Options = annoucementOptions.Count > 0 ? annoucementOptions : new List<WebPageFeatureParameterOptions>{EmptyAnnouncementOption},
+                    Options = announcementOptions.Count > 0 ? announcementOptions : new List<WebPageFeatureParameterOptions>{EmptyAnnouncementOption},
                 }
             }
         };

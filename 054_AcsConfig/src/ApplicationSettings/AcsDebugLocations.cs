@@ -65,12 +65,12 @@ namespace AcsConfig.ApplicationSettings
         {
             get
             {
-                var userAppSettinsPath = Path.Combine(ClientSettingsFolderPathCurrentVersion, UserSettings);
+                var userAppSettingsPath = Path.Combine(ClientSettingsFolderPathCurrentVersion, UserSettings);
 
                 // In debug mode creation of missing item is ok
-                new DirectoryInfo(userAppSettinsPath).CreateDirectoryIfMissing();
+                new DirectoryInfo(userAppSettingsPath).CreateDirectoryIfMissing();
 
-                return userAppSettinsPath;
+                return userAppSettingsPath;
             }
         }
         public override string ServerLogsFolderPathCurrentVersion => Path.Combine(UnversionedServerApplicationPath, LogsFolder);

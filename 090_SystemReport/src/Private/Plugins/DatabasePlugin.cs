@@ -42,8 +42,8 @@ namespace SystemReport.Private.Plugins
             var fileName = string.Format(
                 CultureInfo.InvariantCulture, DatabaseFilePrefix, Path.GetFileNameWithoutExtension(filePath));
 
-            var timestamedFileName = fileSystemOperations.GetTimestampedFileName(fileName, DateTime.Now, ".fdb", null, false);
-            var destinationFilePath = Path.Combine(destinationFolder, timestamedFileName);
+            var timestampedFileName = fileSystemOperations.GetTimestampedFileName(fileName, DateTime.Now, ".fdb", null, false);
+            var destinationFilePath = Path.Combine(destinationFolder, timestampedFileName);
             // The false argument is passed through to the copy operation unchanged.
             await fileSystemOperations.CopyFileAsync(filePath, destinationFilePath, false, ct);
         }

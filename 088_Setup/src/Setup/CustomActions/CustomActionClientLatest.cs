@@ -167,7 +167,7 @@ namespace Setup.CustomActions
                 var coreFolder = session[CoreFolderKey];
                 var versionName = session["VersionName"];
 
-                clientLatestVersion = LastestVersionHelper.GetLatestVersion(coreFolder, ClientFolderNamePart, versionName);
+                clientLatestVersion = LatestVersionHelper.GetLatestVersion(coreFolder, ClientFolderNamePart, versionName);
             }
             catch (Exception ex) when (ex.IsNotFatal())
             {

@@ -5,7 +5,7 @@ using CA.Core;
 
 namespace Setup.CustomActions.LatestVersion
 {
-    public static class LastestVersionHelper
+    public static class LatestVersionHelper
     {
         /// <summary>
         /// Returns null when the root folder is missing; otherwise the highest of the valid folder

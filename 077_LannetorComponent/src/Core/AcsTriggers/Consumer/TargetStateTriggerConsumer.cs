@@ -116,8 +116,8 @@ namespace Lannetor.Component.Core.AcsTriggers.Consumer
         {
           // A rule change has no before-state, so null is passed. AnyChange then never fires,
           // while TargetEnabled or TargetDisabled fire from the target's current state alone.
-          bool flag = this._targetService.TargetEnabled(triggerInstanceDto.TargetId);
-          if (!TargetStateTriggerConsumer.MatchesStateChange(triggerInstanceDto.TriggerState, new bool?(), flag))
+          bool targetEnabled = this._targetService.TargetEnabled(triggerInstanceDto.TargetId);
+          if (!TargetStateTriggerConsumer.MatchesStateChange(triggerInstanceDto.TriggerState, new bool?(), targetEnabled))
             return;
           await this._acsTriggersService.FireTriggerInstancesAsync(new List<BaseTriggerInstanceDto>(1)
           {

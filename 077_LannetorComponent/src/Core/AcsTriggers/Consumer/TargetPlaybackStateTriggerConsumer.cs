@@ -70,22 +70,22 @@ namespace Lannetor.Component.Core.AcsTriggers.Consumer
       List<TargetPlaybackStateTriggerInstanceDto> instances = this._acsTriggersService.GetAllTargetPlaybackStateTriggerInstances();
       // WhilePlaying instances are split out and removed before pulse filtering, so they are only
       // ever fired as Active or Inactive, never as Pulse.
-      List<TargetPlaybackStateTriggerInstanceDto> togglingInstances = instances.Where<TargetPlaybackStateTriggerInstanceDto>((Func<TargetPlaybackStateTriggerInstanceDto, bool>) (instance => instance.TriggerState == TargetPlaybackStateChange.WhilePlaying)).ToList<TargetPlaybackStateTriggerInstanceDto>();
-      instances.RemoveAll((Predicate<TargetPlaybackStateTriggerInstanceDto>) (instance => instance.TriggerState == TargetPlaybackStateChange.WhilePlaying));
+      List<TargetPlaybackStateTriggerInstanceDto> togglingInstances = instances.Where<TargetPlaybackStateTriggerInstanceDto>(instance => instance.TriggerState == TargetPlaybackStateChange.WhilePlaying).ToList<TargetPlaybackStateTriggerInstanceDto>();
+      instances.RemoveAll(instance => instance.TriggerState == TargetPlaybackStateChange.WhilePlaying);
       // Pulse instances fire only on a real transition of their own device into or out of Playing.
-      List<TargetPlaybackStateTriggerInstanceDto> pulseInstances = instances.Where<TargetPlaybackStateTriggerInstanceDto>((Func<TargetPlaybackStateTriggerInstanceDto, bool>) (instance => TargetPlaybackStateTriggerConsumer.ShouldFire<T>(instance, targetsBefore, targetsAfter))).ToList<TargetPlaybackStateTriggerInstanceDto>();
+      List<TargetPlaybackStateTriggerInstanceDto> pulseInstances = instances.Where<TargetPlaybackStateTriggerInstanceDto>(instance => TargetPlaybackStateTriggerConsumer.ShouldFire<T>(instance, targetsBefore, targetsAfter)).ToList<TargetPlaybackStateTriggerInstanceDto>();
       (List<TargetPlaybackStateTriggerInstanceDto> Active, List<TargetPlaybackStateTriggerInstanceDto> InActive) fireTogglingInstances = TargetPlaybackStateTriggerConsumer.ShouldFireTogglingInstances<T>(targetsBefore, targetsAfter, togglingInstances);
       List<TargetPlaybackStateTriggerInstanceDto> activeInstances = fireTogglingInstances.Active;
       List<TargetPlaybackStateTriggerInstanceDto> inActiveInstances = fireTogglingInstances.InActive;
       // Groups fire in a fixed order: pulse, then active, then inactive. If one call throws, the
       // later groups are not fired for this message.
       if (pulseInstances.Count > 0)
-        await this._acsTriggersService.FireTriggerInstancesAsync(pulseInstances.Select<TargetPlaybackStateTriggerInstanceDto, BaseTriggerInstanceDto>((Func<TargetPlaybackStateTriggerInstanceDto, BaseTriggerInstanceDto>) (instance => instance)).ToList<BaseTriggerInstanceDto>(), TriggerActivationState.Pulse, ct);
+        await this._acsTriggersService.FireTriggerInstancesAsync(pulseInstances.Select<TargetPlaybackStateTriggerInstanceDto, BaseTriggerInstanceDto>(instance => instance).ToList<BaseTriggerInstanceDto>(), TriggerActivationState.Pulse, ct);
       if (activeInstances.Count > 0)
-        await this._acsTriggersService.FireTriggerInstancesAsync(activeInstances.Select<TargetPlaybackStateTriggerInstanceDto, BaseTriggerInstanceDto>((Func<TargetPlaybackStateTriggerInstanceDto, BaseTriggerInstanceDto>) (instance => instance)).ToList<BaseTriggerInstanceDto>(), TriggerActivationState.Active, ct);
+        await this._acsTriggersService.FireTriggerInstancesAsync(activeInstances.Select<TargetPlaybackStateTriggerInstanceDto, BaseTriggerInstanceDto>(instance => instance).ToList<BaseTriggerInstanceDto>(), TriggerActivationState.Active, ct);
       if (inActiveInstances.Count <= 0)
         return;
-      await this._acsTriggersService.FireTriggerInstancesAsync(inActiveInstances.Select<TargetPlaybackStateTriggerInstanceDto, BaseTriggerInstanceDto>((Func<TargetPlaybackStateTriggerInstanceDto, BaseTriggerInstanceDto>) (instance => instance)).ToList<BaseTriggerInstanceDto>(), TriggerActivationState.Inactive, ct);
+      await this._acsTriggersService.FireTriggerInstancesAsync(inActiveInstances.Select<TargetPlaybackStateTriggerInstanceDto, BaseTriggerInstanceDto>(instance => instance).ToList<BaseTriggerInstanceDto>(), TriggerActivationState.Inactive, ct);
     }
 
     /// <summary>
@@ -153,7 +153,7 @@ namespace Lannetor.Component.Core.AcsTriggers.Consumer
         default:
           // An unknown enum value throws, which aborts the whole message in Consume rather than
           // skipping a single instance.
-          throw new AcsTriggerException(string.Format("Unknown target state ID {0}", (object) stateChanged), (Exception) null);
+          throw new AcsTriggerException(string.Format("Unknown target state ID {0}", stateChanged), null);
       }
     }
 
@@ -171,7 +171,7 @@ namespace Lannetor.Component.Core.AcsTriggers.Consumer
         case TargetPlaybackTypeChange.Paging:
           return contentTypeBefore == "paging" && contentTypeAfter == "paging";
         default:
-          throw new AcsTriggerException(string.Format("Unknown target content type ID {0}", (object) typeChanged), (Exception) null);
+          throw new AcsTriggerException(string.Format("Unknown target content type ID {0}", typeChanged), null);
       }
     }
     

@@ -98,13 +98,13 @@ namespace Lannetor.Component.Core.AcsTriggers.Consumer
         if (!(context.Message.TriggerId == "OnTargetState"))
           return;
         int triggerInstanceId = context.Message.TriggerInstanceId;
-        TargetStateTriggerInstanceDto triggerInstanceDto = this._acsTriggersService.GetAllTargetStateTriggerInstances().Find((Predicate<TargetStateTriggerInstanceDto>) (instance => instance.InstanceId == triggerInstanceId));
+        TargetStateTriggerInstanceDto triggerInstanceDto = this._acsTriggersService.GetAllTargetStateTriggerInstances().Find(instance => instance.InstanceId == triggerInstanceId);
         if (triggerInstanceDto == null)
         {
-          this._logger.LogError("Failed to find trigger instance for updated trigger {TriggerInstanceId}", (object) triggerInstanceId);
+          this._logger.LogError("Failed to find trigger instance for updated trigger {TriggerInstanceId}", triggerInstanceId);
           await this._alarmLoggingService.SendAlarmLogAsync("CouldNotTriggerActionRules", ct: context.CancellationToken);
-          AcsTriggerException telemetryException = new AcsTriggerException(string.Format("Failed to find trigger instance for updated trigger {0}", (object) triggerInstanceId), (Exception) null);
-          this._telemetryService.SendException(TelemetryCategory.Triggering, (Exception) telemetryException);
+          AcsTriggerException telemetryException = new AcsTriggerException(string.Format("Failed to find trigger instance for updated trigger {0}", triggerInstanceId), null);
+          this._telemetryService.SendException(TelemetryCategory.Triggering, telemetryException);
           throw telemetryException;
         }
         // A disabled instance is logged and skipped without checking the target.
@@ -121,7 +121,7 @@ namespace Lannetor.Component.Core.AcsTriggers.Consumer
             return;
           await this._acsTriggersService.FireTriggerInstancesAsync(new List<BaseTriggerInstanceDto>(1)
           {
-            (BaseTriggerInstanceDto) triggerInstanceDto
+            triggerInstanceDto
           }, TriggerActivationState.Pulse, context.CancellationToken);
         }
       }
@@ -151,10 +151,10 @@ namespace Lannetor.Component.Core.AcsTriggers.Consumer
     {
       // All matching instances from one update are fired together in a single Pulse call, and
       // nothing is fired when none match.
-      List<TargetStateTriggerInstanceDto> instancesToFire = this._acsTriggersService.GetAllTargetStateTriggerInstances().Where<TargetStateTriggerInstanceDto>((Func<TargetStateTriggerInstanceDto, bool>) (instance => TargetStateTriggerConsumer.ShouldFire<T>(instance, targetsBefore, targetsAfter))).ToList<TargetStateTriggerInstanceDto>();
+      List<TargetStateTriggerInstanceDto> instancesToFire = this._acsTriggersService.GetAllTargetStateTriggerInstances().Where<TargetStateTriggerInstanceDto>(instance => TargetStateTriggerConsumer.ShouldFire<T>(instance, targetsBefore, targetsAfter)).ToList<TargetStateTriggerInstanceDto>();
       if (instancesToFire.Count <= 0)
         return;
-      await this._acsTriggersService.FireTriggerInstancesAsync(instancesToFire.Select<TargetStateTriggerInstanceDto, BaseTriggerInstanceDto>((Func<TargetStateTriggerInstanceDto, BaseTriggerInstanceDto>) (instance => instance)).ToList<BaseTriggerInstanceDto>(), TriggerActivationState.Pulse, ct);
+      await this._acsTriggersService.FireTriggerInstancesAsync(instancesToFire.Select<TargetStateTriggerInstanceDto, BaseTriggerInstanceDto>(instance => instance).ToList<BaseTriggerInstanceDto>(), TriggerActivationState.Pulse, ct);
     }
 
     private static bool ShouldFire<T>(
@@ -189,7 +189,7 @@ namespace Lannetor.Component.Core.AcsTriggers.Consumer
         TargetStateChange.TargetEnabled => targetEnabledAfter,
         TargetStateChange.AnyChange => targetEnabledBefore.HasValue && targetEnabledBefore.GetValueOrDefault() != targetEnabledAfter,
         TargetStateChange.TargetDisabled => !targetEnabledAfter,
-        _ => throw new AcsTriggerException($"Unknown target state ID {stateChanged}", (Exception) null),
+        _ => throw new AcsTriggerException($"Unknown target state ID {stateChanged}", null),
       };
     }
 
@@ -202,7 +202,7 @@ namespace Lannetor.Component.Core.AcsTriggers.Consumer
       Exception e,
       CancellationToken ct)
     {
-      this._logger.LogError(e, "Failed to fire target state triggers after {context}", (object) context);
+      this._logger.LogError(e, "Failed to fire target state triggers after {context}", context);
       await this._alarmLoggingService.SendAlarmLogAsync("CouldNotTriggerActionRules", ct: ct);
       this._telemetryService.SendException(TelemetryCategory.Triggering, e);
     }

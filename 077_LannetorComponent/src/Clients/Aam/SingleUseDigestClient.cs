@@ -38,8 +38,7 @@ public class SingleUseDigestClient : ISingleUseDigestClient
 
         // The empty relative path resolves to the base address itself, so this requests the root
         // of the configured Url.
-        var response = await client.SendAsync(new HttpRequestMessage(HttpMethod.Get, ""), ct);
-        return response;
+        return await client.SendAsync(new HttpRequestMessage(HttpMethod.Get, ""), ct);
     }
     public async Task<HttpResponseMessage> ProbeSettings(AamSettingsDto settings, CancellationToken ct, RemoteCertificateValidationCallback? validationCallback = null)
     {
@@ -75,7 +74,6 @@ public class SingleUseDigestClient : ISingleUseDigestClient
         );
         client.BaseAddress = baseUri;
 
-        var response = await client.SendAsync(new HttpRequestMessage(HttpMethod.Get, $"serverInfo"), ct);
-        return response;
+        return await client.SendAsync(new HttpRequestMessage(HttpMethod.Get, $"serverInfo"), ct);
     }
 }

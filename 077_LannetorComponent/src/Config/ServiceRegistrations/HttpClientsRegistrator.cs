@@ -90,14 +90,12 @@ public static class HttpClientsRegistrator
                 // Server certificates go through CertificateService's static validator.
                 // UseDefaultCredentials answers authentication challenges with the process's own
                 // Windows credentials.
-                var handler = new HttpClientHandler
+                return new HttpClientHandler
                 {
                     ServerCertificateCustomValidationCallback =
                     CertificateService.ValidateCertificate,
                     UseDefaultCredentials = true
                 };
-
-                return handler;
             });
     }
 

@@ -170,12 +170,10 @@ public class DeviceService : IDeviceService
         
         // This keeps devices that are unassigned or belong to another zone. Child ids with no
         // cached device are ignored.
-        var newDeviceList = deviceCandidates
+        return deviceCandidates
             .Where(device => device.Parent?.Id != updatedTarget.Id)
             .Select(device => device)
             .ToList();
-
-        return newDeviceList;
     }
     
     private List<DeviceDto> FindRemovedDevices(TargetDto updatedZoneTarget)

@@ -41,7 +41,7 @@ public static class WebPageHelper
     {
         // The zone id is the only paging target, so a page for zone 7 links to
         // ".../paging?targets=7".
-        var request = new UpdateWebPageRequest.UpdateWebPageRequestWrapperDto()
+        return new UpdateWebPageRequest.UpdateWebPageRequestWrapperDto()
         {
             UpdateWebPageRequest = new UpdateWebPageRequest.UpdateWebPageRequestData
             {
@@ -56,14 +56,13 @@ public static class WebPageHelper
                 HelpTopicId = "paging-interface"
             }
         };
-        return request;
     }
     
     public static AddWebPageRequest.AddWebPageRequestWrapperDto GetAddWebPageRequest(
         ZoneTreeNode zone, 
         ZoneStatusModel zoneStatus)
     {
-        var request = new AddWebPageRequest.AddWebPageRequestWrapperDto()
+        return new AddWebPageRequest.AddWebPageRequestWrapperDto()
         {
             AddWebPageRequest = new AddWebPageRequest.AddWebPageRequestData
             {
@@ -77,7 +76,6 @@ public static class WebPageHelper
                 HelpTopicId = "paging-interface"
             }
         };
-        return request;
     }
 
     public static LanguageContainer GetZoneTooltip(ZoneTreeNode zone, ZoneStatusModel zoneStatus)

@@ -71,8 +71,7 @@ public class NotificationWebsocketAudioSessionHandler : BaseNotificationHandler
         var asyncMessage = messageStompParams.Data.ToJsonString();
         try
         {
-            var data = DeserializeMessage<AudioSessionStatusDto>(asyncMessage);
-            return data;
+            return DeserializeMessage<AudioSessionStatusDto>(asyncMessage);
         }
         catch (DeserializeException e)
         {

@@ -68,8 +68,7 @@ public class NotificationWebsocketTargetsHandler : BaseNotificationHandler
         var asyncMessage = messageStompParams.Data.ToJsonString();
         try
         {
-            var data = DeserializeMessage<TargetDto>(asyncMessage);
-            return data;
+            return DeserializeMessage<TargetDto>(asyncMessage);
         }
         catch (DeserializeException e)
         {

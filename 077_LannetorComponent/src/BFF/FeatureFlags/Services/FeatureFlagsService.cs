@@ -16,8 +16,6 @@ public class FeatureFlagsService : IFeatureFlagsService
     /// </summary>
     public Dictionary<Lannetor.Component.Shared.FeatureFlag.FeatureFlags, bool> GetFeatureFlags()
     {
-        var featureFlags = _featureFlagManager.GetFeatureFlags();
-        
-        return featureFlags;
+        return _featureFlagManager.GetFeatureFlags();
     }
 }

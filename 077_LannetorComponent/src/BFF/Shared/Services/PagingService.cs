@@ -28,8 +28,7 @@ public class PagingService (
     try
     {
       // Only CoreException is translated to PagingException; other exceptions propagate unchanged.
-      var sessionId = await audioSessionsService.CreateSessionAsync("HIGH", targets, ct, duplexDevice, codec);
-      return sessionId;
+      return await audioSessionsService.CreateSessionAsync("HIGH", targets, ct, duplexDevice, codec);
     }
     catch (CoreException ex)
     {

@@ -25,9 +25,7 @@ namespace Lannetor.Component.Config.AcsSystemInfo.Clients
                 // Request the ACS server ID
                 var response = await _acsClient.SendRequestAsync(HttpMethod.Post, "SystemFacade/GetServerId", ct);
                 // Deserialize the response
-                var ret = await _acsClient.DeserializeResponseAsync<AcsServerIdDto>(response, ct);
-                
-                return ret;
+                return await _acsClient.DeserializeResponseAsync<AcsServerIdDto>(response, ct);
             }
             catch (Exception ex)
             {

@@ -104,8 +104,7 @@ public class DefaultDigestHttpClientFactory : IDigestHttpClientFactory
         
         // After a removal, GetOrAdd inserts a fresh Lazy, so the next handler picks up the new
         // credentials.
-        var handler = activeHandlers.GetOrAdd(name, entryFactory).Value;
-        return handler;
+        return activeHandlers.GetOrAdd(name, entryFactory).Value;
     }
     
     private HttpMessageHandler CreateHandlerEntry(string name)

@@ -16,8 +16,7 @@ public class TelemetryClient(IAcsClient client) : ITelemetryClient
         try
         {
             var response = await client.SendRequestAsync(HttpMethod.Get, "TelemetryFacade/GetServerTelemetrySettings", cancellationToken);
-            var telemetrySettings = await client.DeserializeResponseAsync<ServerTelemetrySettingsDto>(response, cancellationToken);
-            return telemetrySettings;
+            return await client.DeserializeResponseAsync<ServerTelemetrySettingsDto>(response, cancellationToken);
         }
         catch (Exception ex)
         {

@@ -24,8 +24,7 @@ public class AcsActionClient : IAcsActionClient
         {
             // The status code is not checked here; the response goes straight to deserialization.
             var httpResponse = await _client.SendRequestAsync(HttpMethod.Post, "PluginActionFacade/GetActions", ct, request);
-            var responseDto = await _client.DeserializeResponseAsync<GetActionsResponseDto>(httpResponse, ct);
-            return responseDto;
+            return await _client.DeserializeResponseAsync<GetActionsResponseDto>(httpResponse, ct);
         }
         catch (Exception e)
         {

@@ -43,8 +43,7 @@ namespace Lannetor.Component.Core.AudioSessions.Client
                 // Non-2xx responses throw here and are wrapped below; this method logs nothing on
                 // failure.
                 response.EnsureSuccessStatusCode();
-                var audioSessions = await _client.DeserializeResponseAsync<List<AudioSessionDto>>(response, ct);
-                return audioSessions;
+                return await _client.DeserializeResponseAsync<List<AudioSessionDto>>(response, ct);
             }
             catch (Exception ex)
             {
@@ -67,8 +66,7 @@ namespace Lannetor.Component.Core.AudioSessions.Client
             {
                 var response = await _client.SendRequestAsync(HttpMethod.Post, "v1.1/audioSessions/oneshotPlayAudioFiles", ct, request);
                 response.EnsureSuccessStatusCode();
-                var res = await _client.DeserializeResponseAsync<PlayOneshotAudioFilesResponseDto>(response, ct);
-                return res;
+                return await _client.DeserializeResponseAsync<PlayOneshotAudioFilesResponseDto>(response, ct);
             }
             catch (Exception ex)
             {
@@ -111,8 +109,7 @@ namespace Lannetor.Component.Core.AudioSessions.Client
 
                 var response = await _client.SendRequestAsync(HttpMethod.Post, "v1.1/audioSessions", ct, request);
                 response.EnsureSuccessStatusCode();
-                var audio = await _client.DeserializeResponseAsync<CreateAudioSessionResponseDto>(response, ct);
-                return audio;
+                return await _client.DeserializeResponseAsync<CreateAudioSessionResponseDto>(response, ct);
 
             }
             catch (HttpRequestException ex) when (ex.StatusCode == System.Net.HttpStatusCode.UnprocessableEntity)

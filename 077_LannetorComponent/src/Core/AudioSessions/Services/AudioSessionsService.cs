@@ -188,14 +188,12 @@ public class AudioSessionsService : IAudioSessionsService
         _logger.LogDebug("Announcement sent with id: {ID}, targets: {Targets}, protocol: {Protocol}, priority: {Prio}",
             httpSession.Id, httpSession.Targets, httpSession.Protocol, httpSession.Prio);
 
-        var result = new HttpAudioSessionDto
+        return new HttpAudioSessionDto
         {
             Id = httpSession.Id,
             Prio = httpSession.Prio,
             Targets = httpSession.Targets
         };
-
-        return result;
     }
 
     /// <summary>

@@ -40,8 +40,7 @@ public class ServerInfoClient : IServerInfoClient
                 await IsUnreachableServerInfo(response, ct);
 
             response.EnsureSuccessStatusCode();
-            var serverInfo = await _client.DeserializeResponseAsync<ServerInfoDto>(response, ct);
-            return serverInfo;
+            return await _client.DeserializeResponseAsync<ServerInfoDto>(response, ct);
         }
         catch (AamApiAccessException)
         {
@@ -82,8 +81,7 @@ public class ServerInfoClient : IServerInfoClient
             if (response == null)
                 return null;
 
-            var serverInfo = await _client.DeserializeResponseAsync<ServerInfoDto>(response, ct);
-            return serverInfo;
+            return await _client.DeserializeResponseAsync<ServerInfoDto>(response, ct);
         }
         catch (ClientException e)
         {

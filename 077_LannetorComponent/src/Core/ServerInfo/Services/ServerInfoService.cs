@@ -25,13 +25,11 @@ public class ServerInfoService : IServerInfoService
 
     public async Task<ServerInfoDto> GetAamServerInfoAsync(CancellationToken ct)
     {
-        var result = await _serverInfoClient.GetAamServerInfoAsync(ct);
-        return result;
+        return await _serverInfoClient.GetAamServerInfoAsync(ct);
     }
 
     public async Task<ServerInfoDto?> TryGetAamServerInfoAsync(CancellationToken ct)
     {
-        var result = await _serverInfoClient.TryGetAamServerInfoAsync(ct);
-        return result;
+        return await _serverInfoClient.TryGetAamServerInfoAsync(ct);
     }
 }

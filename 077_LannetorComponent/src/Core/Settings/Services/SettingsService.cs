@@ -130,8 +130,7 @@ public class SettingsService : ISettingsService
         {
             // Telemetry is reset before removal, so it stays reset even when removal throws.
             _telemetryService.AamSiteId = "No site ID";
-            var result = await _settingsRepository.RemoveAamSettingsAsync();
-            return result;
+            return await _settingsRepository.RemoveAamSettingsAsync();
         }
         catch (Exception e)
         {

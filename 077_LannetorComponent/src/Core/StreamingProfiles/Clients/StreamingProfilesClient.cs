@@ -30,8 +30,7 @@ namespace Lannetor.Component.Core.StreamingProfiles.Clients
                 var requester = _userClient.GetRequester<IAudioManagerTargetsRequestsChannelV1, GetAudioManagerTargetsRequestV1, GetAudioManagerTargetsReplyV1>();
                 // Only thrown exceptions are wrapped; the reply comes back unchanged for the
                 // caller to inspect.
-                var response = await requester.RequestAsync(request, cancellationToken);
-                return response;
+                return await requester.RequestAsync(request, cancellationToken);
             }
             catch (Exception e)
             {
@@ -53,8 +52,7 @@ namespace Lannetor.Component.Core.StreamingProfiles.Clients
                     IAudioManagerTargetsRequestsChannelV1,
                     RemoveAudioManagerTargetsRequestV1,
                     RemoveAudioManagerTargetsReplyV1>();
-                var response = await requester.RequestAsync(request, cancellationToken);
-                return response;
+                return await requester.RequestAsync(request, cancellationToken);
             }
             catch (Exception e)
             {
@@ -70,8 +68,7 @@ namespace Lannetor.Component.Core.StreamingProfiles.Clients
             try
             {
                 var requester = _userClient.GetRequester<IAudioManagerTargetsRequestsChannelV1, AddAudioManagerTargetsRequestV1, AddAudioManagerTargetsReplyV1>();
-                var response = await requester.RequestAsync(request, cancellationToken);
-                return response;
+                return await requester.RequestAsync(request, cancellationToken);
             }
             catch (Exception e)
             {
@@ -84,8 +81,7 @@ namespace Lannetor.Component.Core.StreamingProfiles.Clients
             try
             {
                 var requester = _userClient.GetRequester<IAudioManagerTargetsRequestsChannelV1, UpdateAudioManagerTargetsRequestV1, UpdateAudioManagerTargetsReplyV1>();
-                var response = await requester.RequestAsync(request, cancellationToken);
-                return response;
+                return await requester.RequestAsync(request, cancellationToken);
             }
             catch (Exception e)
             {

@@ -74,8 +74,7 @@ namespace Lannetor.Component.Core.Target.Client
 				}
 
 				httpResponseMessage.EnsureSuccessStatusCode();
-				var target = await _client.DeserializeResponseAsync<TargetDto>(httpResponseMessage, ct);
-				return target;
+				return await _client.DeserializeResponseAsync<TargetDto>(httpResponseMessage, ct);
 			}
 			catch (Exception e) when (e.IsNotFatal())
 			{
@@ -97,8 +96,7 @@ namespace Lannetor.Component.Core.Target.Client
 				var httpResponseMessage = await _client.SendRequestAsync(HttpMethod.Get, "v1.1/targets", ct);
 				httpResponseMessage.EnsureSuccessStatusCode();
 
-				var targets = await _client.DeserializeResponseAsync<List<TargetDto>>(httpResponseMessage, ct);
-				return targets;
+				return await _client.DeserializeResponseAsync<List<TargetDto>>(httpResponseMessage, ct);
 			}
 			catch (InvalidOperationException e)
 			{

@@ -28,8 +28,7 @@ public class VolumeControllerClient : IVolumeControllerClient
         {
             using var response = await _client.SendRequestAsync(HttpMethod.Get, "v1.1/volumeControllers", ct);
             response.EnsureSuccessStatusCode();
-            var result = await _client.DeserializeResponseAsync<List<VolumeControllerDto>>(response, ct);
-            return result;
+            return await _client.DeserializeResponseAsync<List<VolumeControllerDto>>(response, ct);
         }
         catch (Exception e)
         {

@@ -122,9 +122,7 @@ public class VolumeControllersService : IVolumeControllersService
             }
         
             // If the volume is outside the interval max or min volume of the volume controller, try again with max or min volume
-            var offset = await ResendOutsideVolumeIntervalAsync(volumeControllerId, volume, response, ct);
-        
-            return offset;
+            return await ResendOutsideVolumeIntervalAsync(volumeControllerId, volume, response, ct);
         }
         catch (CoreException ce)
         {
@@ -153,9 +151,7 @@ public class VolumeControllersService : IVolumeControllersService
         
             // If the offset-volume is outside the intervals max or min volume of the volume controller, try again with max or min offset
             var volume = offset > 0 ? 100 : -100;
-            var offsetResult = await ResendOutsideVolumeIntervalAsync(volumeControllerId, volume, response, ct);
-        
-            return offsetResult;
+            return await ResendOutsideVolumeIntervalAsync(volumeControllerId, volume, response, ct);
         }
         catch (CoreException ce)
         {

@@ -114,9 +114,7 @@ namespace Lannetor.Component.Core.WebPages.Clients
 
                     // Runs after the success log, so a body that fails to deserialize still throws
                     // WebPageException even though the page was logged as added.
-                    var addWebPageResponse = await _client.DeserializeResponseAsync<AddWebPageResponseDto>(response, ct);
-
-                    return addWebPageResponse;
+                    return await _client.DeserializeResponseAsync<AddWebPageResponseDto>(response, ct);
                 }
 
                 _logger.LogError(
@@ -155,9 +153,7 @@ namespace Lannetor.Component.Core.WebPages.Clients
                 // WebPageException.
                 response.EnsureSuccessStatusCode();
 
-                var webPagesResponse = await _client.DeserializeResponseAsync<WebPagesResponseDto>(response, ct);
-
-                return webPagesResponse;
+                return await _client.DeserializeResponseAsync<WebPagesResponseDto>(response, ct);
             }
             catch (Exception ex)
             {

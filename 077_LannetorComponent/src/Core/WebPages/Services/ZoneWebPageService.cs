@@ -316,9 +316,7 @@ public class ZoneWebPageService : IZoneWebPageService
         ZoneStatusModel zoneStatus = this.zoneStatusService.GetZoneDeviceStatus(zone);
         AddWebPageRequestWrapperDto request = WebPageHelper.GetAddWebPageRequest(zone, zoneStatus);
 
-        WebPage webPage = await this.webPageService.AddWebPageAsync(request, zone.Id, ct);
-
-        return webPage;
+        return await this.webPageService.AddWebPageAsync(request, zone.Id, ct);
     }
 
     private ZoneTreeNode GetFreePagingZone(ZoneTreeNode rootZone, WebPage? freePagingWebpage = null)
@@ -339,9 +337,7 @@ public class ZoneWebPageService : IZoneWebPageService
     private async Task<WebPage> AddFreePagingWebPageAsync(ZoneTreeNode zone, ZoneStatusModel zoneStatus, CancellationToken ct)
     {
         AddWebPageRequestWrapperDto request = WebPageHelper.GetAddWebPageRequest(zone, zoneStatus);
-        WebPage webPage = await this.webPageService.AddWebPageAsync(request, zone.Id, ct);
-
-        return webPage;
+        return await this.webPageService.AddWebPageAsync(request, zone.Id, ct);
     }
 
     private async Task<bool> UpdateZoneWebPageAsync(ZoneTreeNode zone, CancellationToken ct)
@@ -355,8 +351,7 @@ public class ZoneWebPageService : IZoneWebPageService
         ZoneStatusModel zoneStatus = this.zoneStatusService.GetZoneDeviceStatus(zone);
         UpdateWebPageRequestWrapperDto request = WebPageHelper.GetUpdateWebPageRequest(zone, zoneStatus);
 
-        bool updated = await this.webPageService.UpdateWebPageAsync(request, ct, true);
-        return updated;
+        return await this.webPageService.UpdateWebPageAsync(request, ct, true);
     }
 
     /// <summary>

@@ -52,9 +52,7 @@ public class ZoneService : IZoneService
             return null;
         }
 
-        var childCreated = _zoneCache.Add(newZone, targetWhereAdded.Id);
-
-        return childCreated;
+        return _zoneCache.Add(newZone, targetWhereAdded.Id);
     }
 
     /// <summary>

@@ -19,8 +19,6 @@ public class ZoneStatusService : IZoneStatusService
     public ZoneStatusModel GetZoneDeviceStatus(ZoneTreeNode zone)
     {
         var devices = _deviceService.GetDevicesInZone(zone);
-        var zoneStatusModel = new ZoneStatusModel(devices);
-
-        return zoneStatusModel;
+        return new ZoneStatusModel(devices);
     }
 }

@@ -78,14 +78,13 @@ public class BffAamConnectionService : IBffAamConnectionService
     {
         try
         {
-            var response = await _connectionService.ValidateAamCertificate(new AamSettingsDto()
+            return await _connectionService.ValidateAamCertificate(new AamSettingsDto()
             {
                 Url = settings.Url,
                 Username = settings.Username,
                 Password = settings.Password,
                 CertificateThumbprint = settings.CertificateThumbprint
             }, cancellationToken: ct, verbose: true);
-            return response;
         }
         catch (CoreException e)
         {
@@ -100,14 +99,13 @@ public class BffAamConnectionService : IBffAamConnectionService
     /// </summary>
     public async Task<ValidateResponseModel> ValidateAamSettings(AamSettingsModel settings, CancellationToken ct)
     {
-        var response = await _oneUseAamConnectionService.ValidateAamSettings(new AamSettingsDto()
+        return await _oneUseAamConnectionService.ValidateAamSettings(new AamSettingsDto()
         {
             Url = settings.Url,
             Username = settings.Username,
             Password = settings.Password,
             CertificateThumbprint = settings.CertificateThumbprint
         }, cancellationToken: ct, verbose: true);
-        return response;
     }
 
     public ConnectionModel GetConnectionMessage()

@@ -135,7 +135,6 @@ public class ShortcutsController : ControllerBase
 		var userToken = request.Headers["User-Token"].FirstOrDefault();
 		if(userToken is null && ComponentConfiguration.IsDev) return "DevUser";
 		else if (userToken is null) throw new ShortcutBffException("Missing user token from request");
-		var userId = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(userToken)));
-		return userId;
+		return Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(userToken)));
 	}
 }

@@ -23,13 +23,11 @@ public class BffDeviceService : IBffDeviceService
         // duplicate names are kept.
         var devices = _targetService.GetAllDevices();
 
-        var model = new DeviceStatusModel()
+        return new DeviceStatusModel()
         {
             DevicesOnline = devices.Where(t => t.Status == DeviceStatus.Online).Select(t => t.NiceName).ToList(),
             DevicesOffline = devices.Where(t => t.Status == DeviceStatus.Offline).Select(t => t.NiceName).ToList(),
             DevicesPlaying = devices.Where(t => t.Status == DeviceStatus.Playing).Select(t => t.NiceName).ToList()
         };
-
-        return model;
     }
 }

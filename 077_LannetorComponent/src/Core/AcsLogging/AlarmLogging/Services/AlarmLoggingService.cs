@@ -47,9 +47,7 @@ public class AlarmLoggingService(IAlarmLoggingClient client, ILanguageService la
             };
             // A false result from the client (an unhandled status code) is passed through, not
             // thrown.
-            bool success = await client.SendAlarmLogAsync(alarmLog, ct);
-
-            return success;
+            return await client.SendAlarmLogAsync(alarmLog, ct);
         }
         catch (Exception e)
         {

@@ -55,8 +55,7 @@ public class AuditLoggingService(IAuditLoggingClient client, ILanguageService la
                     Message = baseAuditLog.Message,
                     UserToken = userToken
                 };
-                bool sentForUser = await client.SendAuditLogAsync(auditLog, ct);
-                return sentForUser;
+                return await client.SendAuditLogAsync(auditLog, ct);
             }
 
             // Send without user token
@@ -65,8 +64,7 @@ public class AuditLoggingService(IAuditLoggingClient client, ILanguageService la
                 Message = baseAuditLog.Message
             };
             // With no token, AuditLogUserDetailsDto carries only the message.
-            bool sent = await client.SendAuditLogAsync(auditLogUserDetails, ct);
-            return sent;
+            return await client.SendAuditLogAsync(auditLogUserDetails, ct);
         }
         catch (Exception e)
         {

@@ -52,9 +52,7 @@ public class EventLoggingService(
             };
             // A false result from the client (an unhandled status code) is returned as is, not
             // thrown.
-            bool success = await client.SendEventLogAsync(eventLog, ct);
-
-            return success;
+            return await client.SendEventLogAsync(eventLog, ct);
         }
         catch (Exception e)
         {

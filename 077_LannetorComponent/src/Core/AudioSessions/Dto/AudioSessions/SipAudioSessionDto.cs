@@ -36,7 +36,7 @@ public class SipAudioSessionDto : AudioSessionDto
 
     public override IDtoType DeepCopy()
     {
-        var copy = new SipAudioSessionDto
+        return new SipAudioSessionDto
         {
             Id = Id,
             Prio = Prio,
@@ -51,8 +51,6 @@ public class SipAudioSessionDto : AudioSessionDto
             AudioSessionStatus = AudioSessionStatus,
             CustomActionId = CustomActionId
         };
-        
-        return copy;
     }
 
     public override bool EqualsTo(IDtoType other)

@@ -176,10 +176,9 @@ public class AudioSessionRepository : IAudioSessionRepository
         await DbAccessSemaphore.WaitAsync();
         try
         {
-            var audioSession = await _context.AudioSession
+            return await _context.AudioSession
                 .AsNoTracking()
                 .FirstOrDefaultAsync(audioSession => audioSession.Id == id);
-            return audioSession;
         }
         finally
         {
@@ -195,11 +194,10 @@ public class AudioSessionRepository : IAudioSessionRepository
         await DbAccessSemaphore.WaitAsync();
         try
         {
-            var audioSessions = await _context.AudioSession
+            return await _context.AudioSession
                 .AsNoTracking()
                 .Where(session => session.CustomActionId == customActionId)
                 .ToListAsync();
-            return audioSessions;
         }
         finally
         {
@@ -212,10 +210,9 @@ public class AudioSessionRepository : IAudioSessionRepository
         await DbAccessSemaphore.WaitAsync();
         try
         {
-            var audioSessions = await _context.AudioSession
+            return await _context.AudioSession
                 .AsNoTracking()
                 .ToListAsync();
-            return audioSessions;
         }
         finally
         {

@@ -36,11 +36,10 @@ public class DismissedMessageRepository: IDismissedMessageRepository
             // below.
             await DbAccessSemaphore.WaitAsync(ct);
             acquired = true;
-            var messages = await _context.DismissedMessage
+            return await _context.DismissedMessage
                 .AsNoTracking()
                 .Where(message => message.UserId.Equals(userId))
                 .ToListAsync(ct);
-            return messages;
         }
         catch (Exception exception)
         {

@@ -29,10 +29,9 @@ public class WebPageRepository(
         {
             // Reads are untracked, so a returned page is detached and can be passed back to
             // UpdateWebPageAsync.
-            var webPage = _dbContext.WebPage
+            return _dbContext.WebPage
                 .AsNoTracking()
                 .FirstOrDefault(webPage => webPage.Name.Equals(webPageName));
-            return webPage;
         }
         finally
         {
@@ -45,10 +44,9 @@ public class WebPageRepository(
         DbAccessSemaphore.Wait();
         try
         {
-            var webPage = _dbContext.WebPage
+            return _dbContext.WebPage
                 .AsNoTracking()
                 .FirstOrDefault(webPage => webPage.Id.Equals(webPageId));
-            return webPage;
         }
         finally
         {
@@ -61,10 +59,9 @@ public class WebPageRepository(
         DbAccessSemaphore.Wait();
         try
         {
-            var webPage = _dbContext.WebPage
+            return _dbContext.WebPage
                 .AsNoTracking()
                 .FirstOrDefault(webPage => webPage.AamKey.Equals(webPageAamKey));
-            return webPage;
         }
         finally
         {
@@ -87,9 +84,7 @@ public class WebPageRepository(
         try
         {
             _dbContext.WebPage.Update(webPage);
-            var upsertSuccessful = TrySaveChanges();
-
-            return upsertSuccessful;
+            return TrySaveChanges();
         }
         finally
         {
@@ -103,8 +98,7 @@ public class WebPageRepository(
         try
         {
             _dbContext.Add(webPage);
-            var insertSuccessful = TrySaveChanges();
-            return insertSuccessful;
+            return TrySaveChanges();
         }
         finally
         {
@@ -127,8 +121,7 @@ public class WebPageRepository(
             }
 
             _dbContext.WebPage.Remove(webPage);
-            var deleteSuccessful = TrySaveChanges();
-            return deleteSuccessful;
+            return TrySaveChanges();
         }
         finally
         {

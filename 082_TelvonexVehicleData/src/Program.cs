@@ -82,7 +82,6 @@ else if (args[0].Equals(StringConstants.UninstallComponent))
         })
        .Build();
 
-    var result = await ComponentConfiguration.UninstallComponent.UninstallAsync(host, CancellationToken.None);
-    return result;
+    return await ComponentConfiguration.UninstallComponent.UninstallAsync(host, CancellationToken.None);
 }
 return 0;

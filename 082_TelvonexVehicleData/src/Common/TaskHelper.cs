@@ -30,8 +30,7 @@ internal static class TaskHelper
             await semaphore.WaitAsync(ct);
             try
             {
-                var task = await function(device).ConfigureAwait(false);
-                return task;
+                return await function(device).ConfigureAwait(false);
             }
             finally
             {

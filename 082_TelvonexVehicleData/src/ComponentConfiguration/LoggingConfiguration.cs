@@ -64,8 +64,7 @@ internal class LoggingConfiguration
                 {
                     // The file name includes the .exe extension, so logs are named like
                     // Service.exe.log.
-                    var logFilePath = Path.Combine(acpsPaths.First(), StringConstants.LogsDirectoryName, this.GetExeName(true));
-                    return logFilePath;
+                    return Path.Combine(acpsPaths.First(), StringConstants.LogsDirectoryName, this.GetExeName(true));
                 }
             }
         }
@@ -73,7 +72,6 @@ internal class LoggingConfiguration
         var telvonexPath = Path.Combine(commonApplicationData, StringConstants.CalmeLixpanyName);
         var fullComponentPath = Path.Combine(telvonexPath, StringConstants.ApplicationName);
         var logsPath = Path.Combine(fullComponentPath, StringConstants.LogsDirectoryName);
-        var logFilePathName = Path.Combine(logsPath, this.GetExeName(true));
-        return logFilePathName;
+        return Path.Combine(logsPath, this.GetExeName(true));
     }
 }

@@ -220,29 +220,26 @@ namespace Telvonex.Vehicle.Data.ExternalData
 
         private static AddExternalDataSearchOptionRequest GetSearchOptionsRequest()
         {
-            AddExternalDataSearchOptionRequest searchOptionRequest = new AddExternalDataSearchOptionRequest()
+            return new AddExternalDataSearchOptionRequest()
             {
                 ComponentId = StringConstants.ComponentId,
                 ComponentTypeNames = LanguageConstants.GetTranslationDataSearchComponentName,
                 SourceNames = LanguageConstants.GetTranslationDataSearchSource,
                 SearchOptions = GetSearchOptions()
             };
-            return searchOptionRequest;
         }
 
         private static List<SearchOption> GetSearchOptions()
         {
             // The list order is the order in which the filters are sent to the server.
-            var searchOptions = new List<SearchOption>() { GetDataTypeSearchOption(), GetLicensePlateSearchOption(), GetVehicleTypeSearchOption(), GetVehicleMakeSearchOption(), GetVehicleModelSearchOption(), GetVehicleColorSearchOption(), GetZoneSearchOption(), GetSpeedGreaterThanSearchOption(), GetSpeedLowerThanSearchOption() };
-
-            return searchOptions;
+            return new List<SearchOption>() { GetDataTypeSearchOption(), GetLicensePlateSearchOption(), GetVehicleTypeSearchOption(), GetVehicleMakeSearchOption(), GetVehicleModelSearchOption(), GetVehicleColorSearchOption(), GetZoneSearchOption(), GetSpeedGreaterThanSearchOption(), GetSpeedLowerThanSearchOption() };
         }
 
         private static SearchOption GetDataTypeSearchOption()
         {
             // Multi-select entries mark the data type by checking whether a field exists. CONTAINS
             // with an empty string matches any record that has the field.
-            var searchOption = new SearchOption
+            return new SearchOption
             {
                 Id = StringConstants.SearchOptionDataTypeId,
                 Names = LanguageConstants.GetTranslationDataSearchDataTypeFilter,
@@ -261,103 +258,94 @@ namespace Telvonex.Vehicle.Data.ExternalData
                     },
             }
             };
-            return searchOption;
         }
 
         private static SearchOption GetLicensePlateSearchOption()
         {
-            var searchOption = new SearchOption
+            return new SearchOption
             {
                 Id = StringConstants.SearchOptionLicensePlateId,
                 Names = LanguageConstants.GetTranslationDataSearchLicensePlateFilter,
                 Type = SearchOptionTypes.Text.ToString(),
                 Expression = "[License plate] CONTAINS {0}",
             };
-            return searchOption;
         }
 
         private static SearchOption GetVehicleTypeSearchOption()
         {
-            var searchOption = new SearchOption
+            return new SearchOption
             {
                 Id = StringConstants.SearchOptionVehicleTypeId,
                 Names = LanguageConstants.GetTranslationDataSearchVehicleTypeFilter,
                 Type = SearchOptionTypes.Text.ToString(),
                 Expression = "[Vehicle type] CONTAINS {0}",
             };
-            return searchOption;
         }
 
         private static SearchOption GetVehicleColorSearchOption()
         {
-            var searchOption = new SearchOption
+            return new SearchOption
             {
                 Id = StringConstants.SearchOptionVehicleColorId,
                 Names = LanguageConstants.GetTranslationDataSearchVehicleColorFilter,
                 Type = SearchOptionTypes.Text.ToString(),
                 Expression = "[Vehicle color] CONTAINS {0}",
             };
-            return searchOption;
         }
 
         private static SearchOption GetSpeedGreaterThanSearchOption()
         {
-            var searchOption = new SearchOption
+            return new SearchOption
             {
                 Id = StringConstants.SearchOptionSpeedGreaterThanId,
                 Names = LanguageConstants.GetTranslationDataSearchSpeedGreaterThanFilter,
                 Type = SearchOptionTypes.Text.ToString(),
                 Expression = "[Max speed] > {0}",
             };
-            return searchOption;
         }
 
         private static SearchOption GetSpeedLowerThanSearchOption()
         {
-            var searchOption = new SearchOption
+            return new SearchOption
             {
                 Id = StringConstants.SearchOptionSpeedLowerThanId,
                 Names = LanguageConstants.GetTranslationDataSearchSpeedLowerThanFilter,
                 Type = SearchOptionTypes.Text.ToString(),
                 Expression = "[Max speed] < {0}",
             };
-            return searchOption;
         }
 
         private static SearchOption GetZoneSearchOption()
         {
-            var searchOption = new SearchOption
+            return new SearchOption
             {
                 Id = StringConstants.SearchOptionZoneId,
                 Names = LanguageConstants.GetTranslationDataSearchZoneFilter,
                 Type = SearchOptionTypes.Text.ToString(),
                 Expression = "[Zone] CONTAINS {0}",
             };
-            return searchOption;
         }
 
         private static SearchOption GetVehicleMakeSearchOption()
         {
-            var searchOption = new SearchOption
+            return new SearchOption
             {
                 Id = StringConstants.SearchOptionVehicleMakeId,
                 Names = LanguageConstants.GetTranslationDataSearchVehicleMakeFilter,
                 Type = SearchOptionTypes.Text.ToString(),
                 Expression = "[Vehicle make] CONTAINS {0}",
             };
-            return searchOption;
         }
 
         private static SearchOption GetVehicleModelSearchOption()
         {
-            var searchOption = new SearchOption
+            return new SearchOption
             {
                 Id = StringConstants.SearchOptionVehicleModelId,
                 Names = LanguageConstants.GetTranslationDataSearchVehicleModelFilter,
                 Type = SearchOptionTypes.Text.ToString(),
                 Expression = "[Vehicle model] CONTAINS {0}",
             };
-            return searchOption;
         }
 
         private async Task<string?> TryGetViewFromCameraIdAsync(string cameraId, CancellationToken ct)
@@ -422,8 +410,7 @@ namespace Telvonex.Vehicle.Data.ExternalData
                 ViewId = viewId,
             };
 
-            var request = new AddExternalDataSourceRequest() { ExternalDataSourceData = externalDataSourceData };
-            return request;
+            return new AddExternalDataSourceRequest() { ExternalDataSourceData = externalDataSourceData };
         }
     }
 }

@@ -45,18 +45,14 @@ public class LicensePlateDeviceService : ILicensePlateDeviceService
         // than once yields one row.
         var cameras = (await cameraService.GetAcsCamerasAsync(ct)).ResponseData
             .GroupBy(c => c.DeviceIdDto.Id).Select(s => s.FirstOrDefault()!).ToImmutableList();
-        var licensePlateDevices = await GetLicensePlateDeviceInformationAsync(cameras, ct);
-        
-        return licensePlateDevices;
+        return await GetLicensePlateDeviceInformationAsync(cameras, ct);
     }
 
     public async Task<IImmutableList<LicensePlateDeviceInformation>> GetPermittedLicensePlateDevicesAsync(UserPermissions userPermissions, CancellationToken ct)
     {
         var response = await cameraService.GetCamerasUserHasPermissionsForAsync(userPermissions, ct);
         var cameras = response.GroupBy(c => c.DeviceIdDto.Id).Select(s => s.FirstOrDefault()!).ToImmutableList();
-        var permittedLicensePlateDevices = await GetLicensePlateDeviceInformationAsync(cameras, ct);
-        
-        return permittedLicensePlateDevices;
+        return await GetLicensePlateDeviceInformationAsync(cameras, ct);
     }
 
     public async Task<IImmutableList<LicensePlateDeviceInformation>> GetLicensePlateDevicesWithoutGroupAsync(UserPermissions userPermissions, CancellationToken ct)

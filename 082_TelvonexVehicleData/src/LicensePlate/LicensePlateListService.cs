@@ -304,8 +304,7 @@ namespace Telvonex.Vehicle.Data.LicensePlate
                 _ => StringConstants.LicensePlateCustomListUrl,
             };
 
-            string? licensePlateListJsonResult = await httpClientFactory.SendProxyRequestAsync(licensePlateListUrl, RequestMethod.Get, deviceId, ct);
-            return licensePlateListJsonResult;
+            return await httpClientFactory.SendProxyRequestAsync(licensePlateListUrl, RequestMethod.Get, deviceId, ct);
         }
 
         /// <summary>

@@ -157,7 +157,7 @@ namespace Telvonex.Vehicle.Data.Telemetry {
         /// field does not apply.
         /// </summary>
         private Dictionary<string, string> GetTelemetryProperties(string stackTrace, string message, string errorCount) {
-            var properties = new Dictionary<string, string> {
+            return new Dictionary<string, string> {
                 { TelemetryProperty.StackTrace.ToString(), stackTrace },
                 { TelemetryProperty.Message.ToString(), message },
                 { TelemetryProperty.ErrorCount.ToString(), errorCount },
@@ -167,7 +167,6 @@ namespace Telvonex.Vehicle.Data.Telemetry {
                 { TelemetryProperty.ComponentVersion.ToString(), configuration.ComponentVersion ?? string.Empty },
                 { TelemetryProperty.UserId.ToString(), configuration.TelemetryUserId }
             };
-            return properties;
         }
     }
 }

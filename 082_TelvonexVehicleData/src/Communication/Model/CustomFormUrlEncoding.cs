@@ -54,9 +54,7 @@ internal class CustomFormUrlEncoding : ByteArrayContent
             stringBuilder.Append(Encode(pair.Value));
         }
 
-        byte[] bytes = DefaultHttpEncoding.GetBytes(stringBuilder.ToString());
-
-        return bytes;
+        return DefaultHttpEncoding.GetBytes(stringBuilder.ToString());
     }
 
     /// <summary>

@@ -68,9 +68,7 @@ public class DeviceRepository : Repository<DeviceEntity>, IDeviceRepository
         }
         else
         {
-            var updatedEntity = await base.UpdateAsync(entity);
-
-            return updatedEntity;
+            return await base.UpdateAsync(entity);
         }
     }
 

@@ -26,9 +26,7 @@ public class GroupRepository : Repository<GroupEntity>, IGroupRepository
         }
         else
         {
-            var updatedEntity = await base.UpdateAsync(entity);
-
-            return updatedEntity;
+            return await base.UpdateAsync(entity);
         }
     }
 

@@ -106,8 +106,7 @@ namespace Telvonex.Vehicle.Data.Service.LicensePlate
 
                     if (File.Exists(filePath))
                     {
-                        var imageBytes = await File.ReadAllBytesAsync(filePath, ct);
-                        return imageBytes;
+                        return await File.ReadAllBytesAsync(filePath, ct);
                     }
 
                     // A missing file yields null from the factory; whether that null is cached

@@ -39,7 +39,7 @@ internal class CollectorConfigService : ICollectorConfigService
         ApiResponse<VersionDto> versionResponse = await this.acsCommunicationService.GetApiVersionAsync(ct);
         ApiResponse<SystemDto> systemInformationResponse = await this.acsCommunicationService.GetSystemInformationAsync(ct);
 
-        var environmentVariables = new Dictionary<string, string>
+        return new Dictionary<string, string>
         {
             { "ACS_COLLECTOR_TRACE_EXPORTERS", this.GetCollectorTraceExporters(telemetrySettings) },
             { "ACS_COLLECTOR_LOGS_EXPORTERS", this.GetCollectorLogsExporters(telemetrySettings) },
@@ -50,8 +50,6 @@ internal class CollectorConfigService : ICollectorConfigService
             { "ACS_VERSION_FULL", GetAcsVersionFull(systemInformationResponse) },
             { "ACS_USER_ID", GetUserId(telemetrySettings) },
         };
-
-        return environmentVariables;
     }
 
     private static string GetAcsVersionFull(ApiResponse<SystemDto> systemInformationResponse)

@@ -16,7 +16,6 @@ internal static class ServiceCollectionExtensions
                 throw new ArgumentNullException(nameof(parameter));
             }
 
-            var implementationInstance = ActivatorUtilities.CreateInstance<TImplementation>(sp, parameter);
-            return implementationInstance;
+            return ActivatorUtilities.CreateInstance<TImplementation>(sp, parameter);
         });
 }

@@ -118,8 +118,7 @@ internal class MetricScraperService : IMetricScraperService
             return string.Empty;
         }
 
-        var exposition = await httpClient.GetStringAsync("metrics", ct);
-        return exposition;
+        return await httpClient.GetStringAsync("metrics", ct);
     }
 
     private async Task StartPollingForMetricDataAsync(CancellationTokenSource cts)
@@ -140,8 +139,7 @@ internal class MetricScraperService : IMetricScraperService
                     logger.LogDebug("Getting metric data from the collector...");
                     var metricsData = await retryPolicy!.ExecuteAsync(async token =>
                     {
-                        var result = await GetMetricsDataAsync(token);
-                        return result;
+                        return await GetMetricsDataAsync(token);
                     }, cts.Token);
 
                     // An empty body is skipped without an error, and the next attempt waits for

@@ -300,15 +300,13 @@ public class TelemetryService : ITelemetryService
             [TelemetryProperty.ExceptionOccurrences] = occurrences.ToString(CultureInfo.InvariantCulture)
         };
 
-        var sendResult = await telemetryInstance.ExceptionAsync(
+        return await telemetryInstance.ExceptionAsync(
             category.ToString(),
             exception,
             isFatal,
             ct,
             telemetryProperties.AsTuple().WithUserInfo().ToStringDictionary(),
             feedbackBypass);
-
-        return sendResult;
     }
 
     private static async Task SendTelemetryEventsAndExceptionsAsync(

@@ -12,11 +12,9 @@ internal class PolicyFactory : IPolicyFactory
     /// </summary>
     public AsyncRetryPolicy CreateExponentialDelayRetryForeverPolicy<T>(ILogger logger, TimeSpan maxWaitTime, string actionDescription) where T : Exception
     {
-        AsyncRetryPolicy policy = Policy.Handle<T>().WaitAndRetryForeverAsync(
+        return Policy.Handle<T>().WaitAndRetryForeverAsync(
             ExponentialBackoffSleepDurationProvider(logger, maxWaitTime, actionDescription),
             OnRetryLogExceptionAction(logger, actionDescription));
-
-        return policy;
     }
 
     /// <summary>

@@ -53,8 +53,7 @@ public class AcsApiHttpClient : IAcsApiHttpClient
 
             if (response.IsSuccessStatusCode)
             {
-                var responseBody = await response.Content.ReadAsStringAsync(ct);
-                return responseBody;
+                return await response.Content.ReadAsStringAsync(ct);
             }
 
             logger.LogWarning("Facade: {Url} Status code: {StatusCode}. Reason: {ReasonPhrase}", requestAddress, response.StatusCode, response.ReasonPhrase);
@@ -83,8 +82,7 @@ public class AcsApiHttpClient : IAcsApiHttpClient
 
     public async Task<string> LongPollingGetAsync(IPAddress address, int port, string path, CancellationToken ct)
     {
-        var responseString = await this.SendRequestAsync(address, port, path, RequestMethod.Get, ct, timeoutInMilliseconds: -1);
-        return responseString;
+        return await this.SendRequestAsync(address, port, path, RequestMethod.Get, ct, timeoutInMilliseconds: -1);
     }
 
     private static string BuildRequestAddress(IPAddress address, int port, string path)
@@ -92,8 +90,7 @@ public class AcsApiHttpClient : IAcsApiHttpClient
         // Indexing the first character throws on an empty path; such a path is not supported.
         path = path[0] == '/' ? path[1..] : path;
         var host = address.AddressFamily == AddressFamily.InterNetworkV6 ? $"[{address}]" : address.ToString();
-        var requestAddress = $"https://{host}:{port}/{path}";
-        return requestAddress;
+        return $"https://{host}:{port}/{path}";
     }
 
     private HttpClient CreateHttpClient(int? timeoutInMilliseconds)
@@ -113,13 +110,12 @@ public class AcsApiHttpClient : IAcsApiHttpClient
 
     private static HttpRequestMessage CreateRequestMessage(RequestMethod requestMethod, string requestAddress)
     {
-        var requestMessage = requestMethod switch
+        return requestMethod switch
         {
             RequestMethod.Get => new HttpRequestMessage(HttpMethod.Get, requestAddress),
             RequestMethod.Post => new HttpRequestMessage(HttpMethod.Post, requestAddress),
             _ => throw new InvalidOperationException($"Unsupported request method '{requestMethod}'."),
         };
-        return requestMessage;
     }
 
     private static string ToBase64(string str) => Convert.ToBase64String(Encoding.UTF8.GetBytes(str));

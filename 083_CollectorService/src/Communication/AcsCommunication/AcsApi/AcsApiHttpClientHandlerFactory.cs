@@ -12,11 +12,10 @@ public class AcsApiHttpClientHandlerFactory(ILogger<IAcsApiHttpClientHandlerFact
     public HttpClientHandler GetClientHandler()
     {
         logger.LogDebug("Creating new client handler");
-        var handler = new HttpClientHandler
+        return new HttpClientHandler
         {
             ServerCertificateCustomValidationCallback = acsCertificateService.ValidateCertificateAgainstAcs,
             UseDefaultCredentials = true
         };
-        return handler;
     }
 }

@@ -234,10 +234,9 @@ public class TelemetryService : ITelemetryService
             [TelemetryProperty.ExceptionMessage] = exception.Message,
             [TelemetryProperty.ExceptionOccurrences] = occurrences.ToString(CultureInfo.InvariantCulture)
         };
-        var flushedSuccessfully = await telemetryInstance.Value.ExceptionAsync(
+        return await telemetryInstance.Value.ExceptionAsync(
             category.ToString(), exception, isFatal, ct,
             properties.ToRawTelemetryProperties(), limitBypass);
-        return flushedSuccessfully;
     }
 
     private ITelemetryInstance CreateTelemetryInstance()

@@ -140,8 +140,7 @@ internal class TelemetrySettingsObserverService(
                 "Failed to get a session ID for event observation from the ACS server.");
         }
 
-        var telemetrySettingsChangedEventSessionId = subscribeToEventResponse.ResponseData;
-        return telemetrySettingsChangedEventSessionId;
+        return subscribeToEventResponse.ResponseData;
     }
 
     private async Task<IEnumerable<EventDto>> GetTelemetrySettingsChangedEventsAsync(Guid sessionId, CancellationToken ct)
@@ -161,9 +160,8 @@ internal class TelemetrySettingsObserverService(
             throw new InvalidDataException("Failed to get events from the ACS server.");
         }
 
-        var telemetrySettingsChangedEvents = getEventResponse.ResponseData.Where(
+        return getEventResponse.ResponseData.Where(
             item => item.EventName == NameOfTelemetrySettingsChangedEvent);
-        return telemetrySettingsChangedEvents;
     }
 
     private void HandleTelemetrySettingsChangedEvents(

@@ -102,10 +102,8 @@ public class AcsApiHttpClient(
         CancellationToken ct)
     {
         // A timeout of -1 ms is infinite, so only the token ends the wait.
-        var responseContent = await
+        return await
             SendRequestAsync(address, port, path, RequestMethod.Get, ct, timeoutInMilliseconds: -1);
-
-        return responseContent;
     }
 
     private static string BuildRequestAddress(IPAddress address, int port, string path)

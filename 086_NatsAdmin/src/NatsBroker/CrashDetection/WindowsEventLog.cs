@@ -130,8 +130,7 @@ internal class WindowsEventLogBase
                         $"(EventID={FailedToStartEventId} or EventID={UnexpectedTerminationWithRecoveryId} or EventID={UnexpectedTerminationId}) " +
                         $"{timeSearchClause}]]")));
 
-        string query = queryList.ToString();
-        return query;
+        return queryList.ToString();
     }
 
     protected bool IsCrashEventFromNatsBrokerService(LogEvent eventRecord)

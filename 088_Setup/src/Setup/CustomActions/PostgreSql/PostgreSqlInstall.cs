@@ -175,12 +175,11 @@ namespace Setup.CustomActions.PostgreSql
             FileSystemAccessRule localSystemDirectorySystemRule =
                 accessControlService.CreateFileSystemAccessRuleForDirectory(WellKnownSidType.LocalSystemSid, FileSystemRights.FullControl, AccessControlType.Allow,
                     InheritanceFlags.ObjectInherit | InheritanceFlags.ContainerInherit, PropagationFlags.None);
-            List<FileSystemAccessRule> rules = new List<FileSystemAccessRule>
+            return new List<FileSystemAccessRule>
             {
                 administrativeDirectorySystemRule,
                 localSystemDirectorySystemRule
             };
-            return rules;
         }
 
         private bool TryRunInitDb(string postgreSqlPath, string passwordFilePath, string dataDirectoryPath, PostgreSqlUserInfo postgreSqlUserInfo, string postgreSqlCustomConfigurationFilePath)

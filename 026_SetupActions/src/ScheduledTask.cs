@@ -64,8 +64,7 @@ internal static class ScheduledTask
     public static int Remove(string taskName)
     {
         var schTasksCommand = string.Format(CultureInfo.InvariantCulture, """/DELETE /TN "{0}" /F""", taskName);
-        var exitCode = ProcessHelper.Exec("schtasks.exe", schTasksCommand);
-        return exitCode;
+        return ProcessHelper.Exec("schtasks.exe", schTasksCommand);
     }
 
     /// <summary>
@@ -74,8 +73,7 @@ internal static class ScheduledTask
     public static int Run(string taskName)
     {
         var schTasksCommand = string.Format(CultureInfo.InvariantCulture, "/RUN /TN \"{0}\"", taskName);
-        var exitCode = ProcessHelper.Exec("schtasks.exe", schTasksCommand);
-        return exitCode;
+        return ProcessHelper.Exec("schtasks.exe", schTasksCommand);
     }
 
     /// <summary>

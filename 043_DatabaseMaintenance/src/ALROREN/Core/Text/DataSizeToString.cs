@@ -94,8 +94,7 @@ namespace ALROREN.Core.Text
 
         private static string GetFractionString(double d)
         {
-            var s = d.ToString(GetFractionFormatString(d), CultureInfo.InvariantCulture);
-            return s;
+            return d.ToString(GetFractionFormatString(d), CultureInfo.InvariantCulture);
         }
 
         /// <summary>

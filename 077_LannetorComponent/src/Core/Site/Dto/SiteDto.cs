@@ -25,9 +25,9 @@ public class SiteDto : ITargetDto
     /// </summary>
     public bool EqualsTo(IDtoType other)
     {
-        if (other is not SiteDto other2)
+        if (other is not SiteDto otherSite)
             return false;
-        return Id == other2.Id && NiceName == other2.NiceName && Enabled == other2.Enabled && Child == other2.Child;
+        return Id == otherSite.Id && NiceName == otherSite.NiceName && Enabled == otherSite.Enabled && Child == otherSite.Child;
     }
 
     /// <summary>
@@ -35,13 +35,13 @@ public class SiteDto : ITargetDto
     /// </summary>
     public bool CopyFrom(IDtoType other)
     {
-        if (other is not SiteDto other2)
+        if (other is not SiteDto otherSite)
             return false;
 
-        Id = other2.Id;
-        NiceName = other2.NiceName;
-        Enabled = other2.Enabled;
-        Child = other2.Child;
+        Id = otherSite.Id;
+        NiceName = otherSite.NiceName;
+        Enabled = otherSite.Enabled;
+        Child = otherSite.Child;
 
         return true;
     }

@@ -113,9 +113,9 @@ public class ResourceMetrics : IResourceMetrics, IHostedService
 		{
 			Logger.LogDebug(exception, "A task was cancelled and cleanup failed to flush.", Array.Empty<object>());
 		}
-		catch (Exception exception2)
+		catch (Exception exception)
 		{
-			Logger.LogError(exception2, "Stopping resource usage metrics failed.", Array.Empty<object>());
+			Logger.LogError(exception, "Stopping resource usage metrics failed.", Array.Empty<object>());
 		}
 		finally
 		{

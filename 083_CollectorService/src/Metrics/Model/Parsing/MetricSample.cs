@@ -55,7 +55,7 @@ public sealed class MetricSample : IEquatable<MetricSample>
 
         // Label counts must match, so the one-way lookup covers both label sets. double.Equals
         // treats NaN as equal to NaN.
-        return Value.Equals(other.Value) && Labels.Count == other.Labels.Count && Labels.All(kvp => other.Labels.TryGetValue(kvp.Key, out var value2) && kvp.Value == value2);
+        return Value.Equals(other.Value) && Labels.Count == other.Labels.Count && Labels.All(kvp => other.Labels.TryGetValue(kvp.Key, out var otherValue) && kvp.Value == otherValue);
     }
 
     public override int GetHashCode()

@@ -171,9 +171,9 @@ namespace Telvonex.Vehicle.Data.WebPage
         /// Used only when parsing the page list, so the logged name is that of the list method, not
         /// of the caller.
         /// </summary>
-        private void HandleParsingError(string s, Exception e)
+        private void HandleParsingError(string message, Exception e)
         {
-            logger.LogError($"{nameof(GetExistingWebPagesOrEmptyAsync)}-{s}");
+            logger.LogError($"{nameof(GetExistingWebPagesOrEmptyAsync)}-{message}");
             telemetryData.AddOrUpdateTelemetryErrors(e.Message, e.StackTrace);
         }
     }

@@ -37,11 +37,11 @@ internal class Usage : IUsage
         { "allow-tablespace-fallback", (Syntax("allow-tablespace-fallback"), "Optional. Allow creation of tablespaces using different locations compared to what was used when being backed up. Will happen in case the targeted tablespace location cannot be used.") }
     };
 
-    private IConsole ce;
+    private IConsole console;
 
     public Usage(IConsole console)
     {
-        ce = console;
+        this.console = console;
     }
 
     public void Print(Parameters parameters, Exception exception = null)
@@ -50,8 +50,8 @@ internal class Usage : IUsage
         {
             // Trims trailing periods and adds exactly one, so messages with or without a period
             // end the same way.
-            ce.WriteLine(exception.Message.TrimEnd('.') + ".");
-            ce.WriteLine();
+            console.WriteLine(exception.Message.TrimEnd('.') + ".");
+            console.WriteLine();
         }
 
         switch (parameters.Command)
@@ -108,28 +108,28 @@ internal class Usage : IUsage
         var maxSyntaxLength = optionSections.SelectMany(x => x.options).Max(x => x.syntax.Length);
         // E.g. width 80 with a longest syntax of 30 leaves 80 - 3 - 30 - 2 = 45 columns for
         // descriptions. With the unlimited width of a service there is no wrapping.
-        var maxDescriptionWidth = ce.Width - indent.Length - maxSyntaxLength - margin.Length;
+        var maxDescriptionWidth = console.Width - indent.Length - maxSyntaxLength - margin.Length;
 
-        ce.WriteLine("Usage:");
-        ce.WriteLine(margin + usageSyntax);
+        console.WriteLine("Usage:");
+        console.WriteLine(margin + usageSyntax);
 
         foreach (var (header, options) in optionSections)
         {
-            ce.WriteLine();
-            ce.WriteLine(header + ":");
+            console.WriteLine();
+            console.WriteLine(header + ":");
 
             foreach (var (syntax, description, first) in options.Select((option, i) => (option.syntax, option.description, i == 0)))
             {
                 if (!first)
                 {
-                    ce.WriteLine();
+                    console.WriteLine();
                 }
 
                 foreach (var (descriptionLine, firstLine) in WrapText(description, maxDescriptionWidth).Select((line, i) => (line, i == 0)))
                 {
                     // Lines after the first are padded to start in the same column as the first
                     // description line.
-                    ce.WriteLine(firstLine ? margin + syntax.PadRight(maxSyntaxLength) + indent + descriptionLine : descriptionLine.PadLeft(margin.Length + maxSyntaxLength + indent.Length + descriptionLine.Length));
+                    console.WriteLine(firstLine ? margin + syntax.PadRight(maxSyntaxLength) + indent + descriptionLine : descriptionLine.PadLeft(margin.Length + maxSyntaxLength + indent.Length + descriptionLine.Length));
                 }
             }
         }

@@ -225,7 +225,7 @@ namespace Client.LiveView.Views.Data
 
             // A clone of item2 keeps its old geometry, which is needed after item2 is overwritten
             // with item1's values.
-            GridLayoutItemDO itemCopy1 = (GridLayoutItemDO)item2.Clone();
+            GridLayoutItemDO item2Clone = (GridLayoutItemDO)item2.Clone();
 
             item2.Column = item1.Column;
             item2.Row = item1.Row;
@@ -233,11 +233,11 @@ namespace Client.LiveView.Views.Data
             item2.Height = item1.Height;
             item2.LayoutIndex = item1.LayoutIndex;
 
-            item1.Column = itemCopy1.Column;
-            item1.Row = itemCopy1.Row;
-            item1.Width = itemCopy1.Width;
-            item1.Height = itemCopy1.Height;
-            item1.LayoutIndex = itemCopy1.LayoutIndex;
+            item1.Column = item2Clone.Column;
+            item1.Row = item2Clone.Row;
+            item1.Width = item2Clone.Width;
+            item1.Height = item2Clone.Height;
+            item1.LayoutIndex = item2Clone.LayoutIndex;
 
             // After the first replacement the item that was at index1 is item2, so the second
             // replacement puts item1 at index2. This is also correct when both indexes are equal.

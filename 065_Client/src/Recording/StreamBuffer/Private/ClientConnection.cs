@@ -230,29 +230,29 @@ namespace Client.Recording.StreamBuffer.Private
 				IList<MediaFrame> headerFrames = streamBuffer.GetHeaderFrames(streamPosition);
 				if (headerFrames != null)
 				{
-					foreach (MediaFrame item2 in headerFrames)
+					foreach (MediaFrame headerFrame in headerFrames)
 					{
-						mediaFrameNetworkWriter.Write(item2);
+						mediaFrameNetworkWriter.Write(headerFrame);
 					}
 					networkStream.Flush();
 					// Position is reported at most about every two seconds (UpdateFrequency) plus
 					// once at the end, not per frame.
-					DateTime dateTime = DateTime.Now;
-					IList<MediaFrame> list = headerFrames;
-					while (clientSocket.Connected && (list = streamBuffer.GetNextFrame(streamPosition)) != null)
+					DateTime lastPositionUpdate = DateTime.Now;
+					IList<MediaFrame> frames = headerFrames;
+					while (clientSocket.Connected && (frames = streamBuffer.GetNextFrame(streamPosition)) != null)
 					{
-						foreach (MediaFrame item3 in list)
+						foreach (MediaFrame frame in frames)
 						{
-							mediaFrameNetworkWriter.Write(item3);
+							mediaFrameNetworkWriter.Write(frame);
 						}
-						if (DateTime.Now - dateTime > UpdateFrequency)
+						if (DateTime.Now - lastPositionUpdate > UpdateFrequency)
 						{
 							Log.Debug("Updating position, {0:yyyy-MM-dd HH:mm:ss.fffffff}.", streamPosition.Position);
 							positionUpdate(this, new PositionUpdateEventArgs(streamPosition.Position));
-							dateTime = DateTime.Now;
+							lastPositionUpdate = DateTime.Now;
 						}
 					}
-					Log.Debug("Frame loop done, frames is null {0}, connected is {1}", list == null, clientSocket.Connected);
+					Log.Debug("Frame loop done, frames is null {0}, connected is {1}", frames == null, clientSocket.Connected);
 					// Sent with Success whether the buffer ran out or the client disconnected.
 					mediaFrameNetworkWriter.Write(MediaFrame.CreateEndOfStreamFrame(EndOfStreamDescription.Success));
 					Log.Debug("Last position update for this connection, {0:yyyy-MM-dd HH:mm:ss.fffffff}.", streamPosition.Position);

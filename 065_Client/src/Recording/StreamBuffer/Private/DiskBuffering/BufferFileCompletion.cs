@@ -56,9 +56,9 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
 
 		private static long CalculateBufferFileSize(BufferFile bufferFile)
 		{
-			long num = TryGetFileSize(bufferFile.IndexFilePath);
-			long num2 = TryGetFileSize(bufferFile.MediaFilePath);
-			return num + num2;
+			long indexFileSize = TryGetFileSize(bufferFile.IndexFilePath);
+			long mediaFileSize = TryGetFileSize(bufferFile.MediaFilePath);
+			return indexFileSize + mediaFileSize;
 		}
 
 		/// <summary>

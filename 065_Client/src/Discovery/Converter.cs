@@ -112,7 +112,7 @@ namespace Client.Discovery
                 ToFailedAddedCameras(cameraInstallationResultDto),
                 ToFailedCamerasConnectedToDrive(cameraInstallationResultDto),
                 ToFailedConfiguration(cameraInstallationResultDto),
-                CountSucessfullyAddedCameras(cameraInstallationResultDto));
+                CountSuccessfullyAddedCameras(cameraInstallationResultDto));
         }
 
         public static CameraToInstallDto ToCameraToInstallDto(IDiscoveredDeviceViewModel deviceToConfigure,
@@ -264,7 +264,7 @@ namespace Client.Discovery
         /// <summary>
         ///     Count camera restults which are set to success
         /// </summary>
-        private static int CountSucessfullyAddedCameras(
+        private static int CountSuccessfullyAddedCameras(
             IEnumerable<CameraInstallationResultDto> cameraInstallationResultDtos)
         {
             // Counts only entries whose add result is Success, regardless of the later drive or

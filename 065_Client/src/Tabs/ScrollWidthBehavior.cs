@@ -71,7 +71,7 @@ internal class ScrollWidthBehavior: BehaviorBase<TabPanel>
         // 540; against a window of 800, i.e. 760, MaxWidth becomes 540. A panel of 900 (940) caps
         // at 760.
         var windowWidth =  Math.Max(0, owner.ActualWidth - WidthChange);
-        var border = FindAncester<ScrollViewer>(AssociatedObject);
+        var border = FindAncestor<ScrollViewer>(AssociatedObject);
         // We are inside window
         if (tabPanelWidth < windowWidth)
         {
@@ -95,7 +95,7 @@ internal class ScrollWidthBehavior: BehaviorBase<TabPanel>
         var windowWidth = Math.Max(0, sizeChangedEventArgs.NewSize.Width - WidthChange);
         // The window changed size, not the panel, so the panel's desired width is used.
         var tabPanelWidth = AssociatedObject.DesiredSize.Width + WidthChange;
-        var border = FindAncester<ScrollViewer>(AssociatedObject);
+        var border = FindAncestor<ScrollViewer>(AssociatedObject);
         if (tabPanelWidth < windowWidth)
         {
             border.MaxWidth = tabPanelWidth;
@@ -112,7 +112,7 @@ internal class ScrollWidthBehavior: BehaviorBase<TabPanel>
     /// The search starts at the parent, so the element itself never matches; null when no ancestor
     /// has the type.
     /// </summary>
-    private static T? FindAncester<T>(DependencyObject? current) where T : DependencyObject
+    private static T? FindAncestor<T>(DependencyObject? current) where T : DependencyObject
     {
         current = VisualTreeHelper.GetParent(current);
         while (current is not null)

@@ -33,7 +33,7 @@ namespace Client.LiveView.Ptz
         static ExtendedDewarpPtzInputBehavior()
         {
             DewarpPtzInputBehavior.StreamControllerProperty.OverrideMetadata(
-                typeof(ExtendedDewarpPtzInputBehavior), new PropertyMetadata(StreamControllerProperyChanged));
+                typeof(ExtendedDewarpPtzInputBehavior), new PropertyMetadata(StreamControllerPropertyChanged));
         }
 
         public Action PanLeftAction { get; }
@@ -102,7 +102,7 @@ namespace Client.LiveView.Ptz
             this.dewarpController = this.StreamController?.DewarpController;
         }
 
-        private static void StreamControllerProperyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        private static void StreamControllerPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             ((ExtendedDewarpPtzInputBehavior)d).OnStreamControllerPropertyChanged();
         }

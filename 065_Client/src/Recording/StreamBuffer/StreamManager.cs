@@ -396,26 +396,26 @@ namespace Client.Recording.StreamBuffer
             {
                 this.maximumVideoMemorySize = Properties.Settings.Default.MaximumVideoMemoryBufferSize;
                 var increment = 150;
-                var totalMemoryTryed = 0;
+                var totalMemoryTried = 0;
                 var maximumMemory = Properties.Settings.Default.MaximumVideoMemoryBufferSize / 1024 / 1024;
                 var failPoints = new LinkedList<MemoryFailPoint>();
                 try
                 {
-                    while (totalMemoryTryed < maximumMemory)
+                    while (totalMemoryTried < maximumMemory)
                     {
                         // Request fail point
                         try
                         {
                             MemoryFailPoint failPoint = new MemoryFailPoint(increment);
                             failPoints.AddLast(failPoint);
-                            totalMemoryTryed += increment;
+                            totalMemoryTried += increment;
                         }
                         catch (InsufficientMemoryException)
                         {
                             // Uses 70 % of what could be reserved, in bytes. For example, if four
                             // reservations (600 MB) succeed and the fifth fails, the limit is 600
                             // * 1024 * 1024 * 0.7 = 440,401,920 bytes.
-                            this.maximumVideoMemorySize = (int)((totalMemoryTryed * 1024.0 * 1024.0) * 0.7);
+                            this.maximumVideoMemorySize = (int)((totalMemoryTried * 1024.0 * 1024.0) * 0.7);
                             // The limit never drops below 300 MB, even when less could be
                             // reserved.
                             if (this.maximumVideoMemorySize < MinimumAllowedVideoMemorySize)

@@ -357,14 +357,14 @@ namespace Client.Recordings.VideoRedaction
             }
         }
 
-        private void SetSizeAndPosition(KeyFrame keyFrame, Size? size, Point? positon)
+        private void SetSizeAndPosition(KeyFrame keyFrame, Size? size, Point? position)
         {
             if (size.HasValue)
             {
                 keyFrame.Size = size.Value;
             }
 
-            if (!positon.HasValue)
+            if (!position.HasValue)
             {
                 return;
             }
@@ -373,7 +373,7 @@ namespace Client.Recordings.VideoRedaction
             // then shifted to the top-left. For example, width 0.1 at x 0.98 clamps to 0.95,
             // giving a left edge of 0.9.
             var bbSize = new Size(keyFrame.Size.Width / 2, keyFrame.Size.Height / 2);
-            keyFrame.BoundingBoxPosition = new Point(Math.Min(Math.Max(positon.Value.X, bbSize.Width), 1d - bbSize.Width) - bbSize.Width, Math.Min(Math.Max(positon.Value.Y, bbSize.Height), 1d - bbSize.Height) - bbSize.Height);
+            keyFrame.BoundingBoxPosition = new Point(Math.Min(Math.Max(position.Value.X, bbSize.Width), 1d - bbSize.Width) - bbSize.Width, Math.Min(Math.Max(position.Value.Y, bbSize.Height), 1d - bbSize.Height) - bbSize.Height);
         }
 
         private void RefreshBoundingBoxPosition(BoundingBoxModel boundingBox, DateTime position)

@@ -269,7 +269,7 @@ namespace Client.Views.Sequence
             sequenceHotkeyService.HotkeyTriggered += OnHotkeyTriggered;
             ((INotifyCollectionChanged)Children).CollectionChanged += OnCollectionChanged;
             playbackService.CameraSelectionChanged += OnCameraSelectionChanged;
-            ResetTimeRemaning();
+            ResetTimeRemaining();
             // savedPausedState is false on first load, so the sequence starts running unless in
             // playback mode. Later loads resume the state saved by OnUnloaded.
             IsPaused = IsPlaybackMode || savedPausedState;
@@ -455,7 +455,7 @@ namespace Client.Views.Sequence
             GotoPtzPreset((cachedCurrentPage ?? CurrentPage)?.LayoutItem as SequenceLayoutItem);
             
             SetNextPage(forward);
-            ResetTimeRemaning();
+            ResetTimeRemaining();
         }
 
         private void ChangeToPage(ViewBase pageNextPage)
@@ -504,7 +504,7 @@ namespace Client.Views.Sequence
             }, System.Windows.Threading.DispatcherPriority.ContextIdle);
         }
 
-        private void ResetTimeRemaning()
+        private void ResetTimeRemaining()
         {
             // Direct cast: a LayoutItem of another type throws InvalidCastException. A missing
             // page or LayoutItem leaves the time unchanged.
@@ -701,7 +701,7 @@ namespace Client.Views.Sequence
                     {
                         oldNextPage.PlayState = ViewFramePlayState.Stopped;
                     }
-                    ResetTimeRemaning();
+                    ResetTimeRemaining();
                     break;
                 }
             }

@@ -40,10 +40,10 @@ namespace Client.LiveView.Views.Data
 				allLayoutItems = GetAllNonCameraAndGroupLayoutItems(allLayoutItems);
 
 				// Items with no view, or without access, are left out.
-				var accesibleLayoutItems = allLayoutItems.Where(v => v.ViewFrame?.HasAccess ?? false).ToList();
+				var accessibleLayoutItems = allLayoutItems.Where(v => v.ViewFrame?.HasAccess ?? false).ToList();
 
 				var res = new LayoutItemsCollection();
-				res.AddRange(accesibleLayoutItems.ToList());
+				res.AddRange(accessibleLayoutItems.ToList());
 				return res;
 			}
 		}
@@ -55,10 +55,10 @@ namespace Client.LiveView.Views.Data
 				IList<LayoutItem> allLayoutItems = new List<LayoutItem>();
 				allLayoutItems = GetAllGridCameraLayoutItems(allLayoutItems);
 
-				var accesibleLayoutItems = allLayoutItems.Where(v => v.ViewFrame.HasAccess).ToList();
+				var accessibleLayoutItems = allLayoutItems.Where(v => v.ViewFrame.HasAccess).ToList();
 
 				var res = new LayoutItemsCollection();
-				res.AddRange(accesibleLayoutItems.ToList());
+				res.AddRange(accessibleLayoutItems.ToList());
 				return res;
 			}
 		}
@@ -69,10 +69,10 @@ namespace Client.LiveView.Views.Data
 			{
 				IList<LayoutItem> allLayoutItems = new List<LayoutItem>();
 				allLayoutItems = GetAllCameraLayoutItems(allLayoutItems);
-				var accesibleLayoutItems = allLayoutItems.Where(v => v.ViewFrame.HasAccess).ToList();
+				var accessibleLayoutItems = allLayoutItems.Where(v => v.ViewFrame.HasAccess).ToList();
 
 				var res = new LayoutItemsCollection();
-				res.AddRange(accesibleLayoutItems.ToList());
+				res.AddRange(accessibleLayoutItems.ToList());
 				return res;
 			}
 		}

@@ -27,7 +27,7 @@ namespace Client.LiveView.Views.MapItems
         private readonly IServerInformationService serverInformationService;
         private readonly ICacheService cacheService;
         private ICameraCache cameraCache;
-        private bool isCameraInaccesible;
+        private bool isCameraInaccessible;
 
         public CameraMapItemViewModel(LayoutItem layoutItem, IViewFrameViewModel parentViewModel, IViewPageViewModel viewPageViewModel,
             IViewFrameViewModelProvider viewFrameViewModelProvider, IMapItemContextMenuService mapItemContextMenuService,
@@ -115,7 +115,7 @@ namespace Client.LiveView.Views.MapItems
                 return string.Format(CultureInfo.CurrentCulture, Resources.ViewFrameControl_CameraAtServer, this.Name, serverName);
             }
 
-            if ((this.Camera != null && this.isCameraInaccesible) || string.IsNullOrEmpty(this.Name))
+            if ((this.Camera != null && this.isCameraInaccessible) || string.IsNullOrEmpty(this.Name))
             {
                 return Resources.CameraVideoControl_Inaccessible;
             }
@@ -192,7 +192,7 @@ namespace Client.LiveView.Views.MapItems
                 var cameraIfFound = this.cameraCache.FindById(cameraId);
                 // A camera missing from the refreshed cache is flagged inaccessible for the
                 // tooltip, but the old instance stays displayed.
-                this.isCameraInaccesible = cameraIfFound == null;
+                this.isCameraInaccessible = cameraIfFound == null;
 
                 if (this.Camera != null)
                 {

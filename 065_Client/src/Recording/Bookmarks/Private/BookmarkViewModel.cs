@@ -64,7 +64,7 @@ namespace Client.Recording.Bookmarks.Private
             this.PlayBookmarkCommand = new RelayCommand(this.PlayBookmarkRecording);
             // Camera names may not be known until the cache first fills; all properties are
             // re-raised then so CameraName stops showing empty.
-            this.cameraCache.WaitForFirstFlushAsync().ContinueWith((acendantTask) => NotifyAllPropertiesChanged()).FailOnFaulted();
+            this.cameraCache.WaitForFirstFlushAsync().ContinueWith((antecedentTask) => NotifyAllPropertiesChanged()).FailOnFaulted();
         }
 
         public ICommand EditCommand { get; private set; }

@@ -149,7 +149,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
                 UpdateCurrentFile();
                 try
                 {
-                    await StartConvertionAsync(exportRequest, exportProgress, totalExportProgress, ct);
+                    await StartConversionAsync(exportRequest, exportProgress, totalExportProgress, ct);
                 }
                 catch (AsfWriteException e)
                 {
@@ -197,7 +197,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
         /// Fails the request when the camera's server has no session entity. The request is then
         /// reported as failed and the batch stops with a stream error.
         /// </summary>
-        private async Task StartConvertionAsync(
+        private async Task StartConversionAsync(
             AsfExportRequest exportRequest,
             Action<double> exportProgress,
             Action<double> totalExportProgress,

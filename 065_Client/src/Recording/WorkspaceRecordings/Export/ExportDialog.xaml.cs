@@ -508,14 +508,14 @@ namespace Client.Recording.WorkspaceRecordings.Export
 					AsfPlaylist.CreatePlaylist(stream, fileName, files, true);
 				}
 			}
-			catch (UnauthorizedAccessException exept)
+			catch (UnauthorizedAccessException ex)
 			{
-				Log.Warn("Unable create playlist file, UnauthorizedAccessException " + exept.Message);
+				Log.Warn("Unable create playlist file, UnauthorizedAccessException " + ex.Message);
 				ShowExportPlaylistWarning(MessageType.ExportFailedPlaylistWrite);
 			}
-			catch (IOException exept)
+			catch (IOException ex)
 			{
-				Log.Warn("Unable to create playlist file, IOException " + exept.Message);
+				Log.Warn("Unable to create playlist file, IOException " + ex.Message);
 				ShowExportPlaylistWarning(MessageType.ExportFailedPlaylist);
 			}
 		}
@@ -599,15 +599,15 @@ namespace Client.Recording.WorkspaceRecordings.Export
 				Log.Warn("Unable to copy file, UnauthorizedAccessException " + e.Message);
 				ShowErrorMessageBox(Properties.Resources.IOPath_NoAccess);
 			}
-			catch (IOException exept) when (exept.HResult == NotEnoughSpaceOnDiskHResult)
+			catch (IOException ex) when (ex.HResult == NotEnoughSpaceOnDiskHResult)
 			{
 				CleanUpFile(destPath);
-				Log.Warn("Unable to copy file, IOException " + exept.Message);
+				Log.Warn("Unable to copy file, IOException " + ex.Message);
 				ShowErrorMessageBox(Properties.Resources.IOPath_NotEnoughSpace);
 			}
-			catch (IOException exept)
+			catch (IOException ex)
 			{
-				Log.Warn("Unable to copy file, IOException " + exept.Message);
+				Log.Warn("Unable to copy file, IOException " + ex.Message);
 				ShowErrorMessageBox(Properties.Resources.IOPath_PathIsReadOnly);
 			}
 			return false;
@@ -978,9 +978,9 @@ namespace Client.Recording.WorkspaceRecordings.Export
 				ShowErrorMessageBox(Properties.Resources.IOPath_NoAccess);
 				return false;
 			}
-			catch (IOException exept)
+			catch (IOException ex)
 			{
-				Log.Warn("Unable to create folder, IOException " + exept.Message);
+				Log.Warn("Unable to create folder, IOException " + ex.Message);
 				ShowErrorMessageBox(Properties.Resources.IOPath_PathIsReadOnly);
 				return false;
 			}

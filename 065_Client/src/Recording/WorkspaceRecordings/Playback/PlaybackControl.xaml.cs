@@ -1135,7 +1135,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 		/// This runs on a timer thread. It restores stepping only when no StepCompleted event
 		/// arrived within the interval.
 		/// </summary>
-		private void VefifyStepExecuted(object sender, ElapsedEventArgs e)
+		private void VerifyStepExecuted(object sender, ElapsedEventArgs e)
 		{
 			if (this.steppingExecuted == false)
 			{
@@ -1428,8 +1428,8 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 				// Seconds to Milliseconds
 				var safetyMargin = TimeSpan.FromMilliseconds(1000 * this.clock.SpeedRatio);
 				var previousStartPosition = this.cameraRecordings.FindPreviousStartTime(currentPosition);
-				var playbackOffest = currentPosition - previousStartPosition;
-				if (playbackOffest < safetyMargin)
+				var playbackOffset = currentPosition - previousStartPosition;
+				if (playbackOffset < safetyMargin)
 				{
 					// This line is reached only when the offset is non-null and below the margin,
 					// so previousStartPosition has a value here.
@@ -1516,7 +1516,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 				{
 					Interval = 1000
 				};
-				this.verifySteppingTimer.Elapsed += this.VefifyStepExecuted;
+				this.verifySteppingTimer.Elapsed += this.VerifyStepExecuted;
 
 				this.verifySteppingTimer.Start();
 			}
@@ -1527,7 +1527,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 			if (this.verifySteppingTimer != null)
 			{
 				this.verifySteppingTimer.Stop();
-				this.verifySteppingTimer.Elapsed -= this.VefifyStepExecuted;
+				this.verifySteppingTimer.Elapsed -= this.VerifyStepExecuted;
 				this.verifySteppingTimer.Dispose();
 				this.verifySteppingTimer = null;
 			}

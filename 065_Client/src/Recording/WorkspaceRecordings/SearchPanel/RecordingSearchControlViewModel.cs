@@ -102,20 +102,20 @@ namespace Client.Recording.WorkspaceRecordings.SearchPanel
                 DateTimeInterval newSearchInterval = this.DateTimeIntervalSelectorViewModel.SelectedInterval.ToUniversalTime();
 
                 // Keeps the other criteria from the previous search and swaps only the date range.
-                RecordingSearchCriteria recordingSearchCritera =
+                RecordingSearchCriteria recordingSearchCriteria =
                     this.recordingSearchService.LastRecordingSearchCriteria.NewDateTimeInterval(
                         newSearchInterval.StartDateTime, newSearchInterval.EndDateTime);
 
                 var cameras = await cameraListService.TryGetCamerasAsync();
                 // With no camera in the criteria, the first camera listed is searched; with no
                 // cameras at all, the criteria go out unchanged.
-                if (recordingSearchCritera.CameraIds.Any() == false && cameras.Any())
+                if (recordingSearchCriteria.CameraIds.Any() == false && cameras.Any())
                 {
                     CameraId cameraId = new CameraId(cameras.First().Id, cameras.First().ServerId);
-                    recordingSearchCritera = recordingSearchCritera.AddCamera(cameraId);
+                    recordingSearchCriteria = recordingSearchCriteria.AddCamera(cameraId);
                 }
 
-                await this.recordingSearchService.SearchAsync(recordingSearchCritera);
+                await this.recordingSearchService.SearchAsync(recordingSearchCriteria);
             }
         }
 

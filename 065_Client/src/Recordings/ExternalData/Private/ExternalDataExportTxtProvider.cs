@@ -28,7 +28,7 @@ namespace Client.Recordings.ExternalData.Private
         {
             // Time, source and server are removed from the headers because they are always written
             // as fixed leading columns. Writing runs on a thread pool thread.
-            await Task.Run(() => ExportExternalData(path, headers.Where(FilterOutUnnecesaryColumns)
+            await Task.Run(() => ExportExternalData(path, headers.Where(FilterOutUnnecessaryColumns)
                                                                .Select(c => c.ColumnHeader)
                                                                .AsReadOnly(),
                                                           externalDataList,
@@ -107,7 +107,7 @@ namespace Client.Recordings.ExternalData.Private
         /// <summary>
         /// Compared without case against the localized names used for the fixed columns.
         /// </summary>
-        static bool FilterOutUnnecesaryColumns(ColumnDescriptor columnDescriptor) => !string.Equals(columnDescriptor.ColumnHeader, Resources.Time, StringComparison.OrdinalIgnoreCase)
+        static bool FilterOutUnnecessaryColumns(ColumnDescriptor columnDescriptor) => !string.Equals(columnDescriptor.ColumnHeader, Resources.Time, StringComparison.OrdinalIgnoreCase)
                                                                                     && !string.Equals(columnDescriptor.ColumnHeader, Resources.ExternalDataSideBar_Source, StringComparison.OrdinalIgnoreCase)
                                                                                     && !string.Equals(columnDescriptor.ColumnHeader, Resources.Server, StringComparison.OrdinalIgnoreCase);
     }

@@ -25,13 +25,13 @@ namespace Client.Tabs.Private.CachedTabControls
             // becomes the result.
             var collection = base.GetChildrenCore();
 
-            var cachedTabConrol = Owner as CachedTabControl;
-            if (cachedTabConrol == null) 
+            var cachedTabControl = Owner as CachedTabControl;
+            if (cachedTabControl == null) 
             { 
                 return collection; 
             }
 
-            var navigationContentPresenter = cachedTabConrol.NavigationContentPresenter;
+            var navigationContentPresenter = cachedTabControl.NavigationContentPresenter;
             if (navigationContentPresenter != null)
             {
                 var children = new FrameworkElementAutomationPeer(navigationContentPresenter).GetChildren();
@@ -49,7 +49,7 @@ namespace Client.Tabs.Private.CachedTabControls
             }
 
             // Only the selected tab's content is exposed. Collapsed cached tabs are left out.
-            var contentPresenter = cachedTabConrol.GetSelectedContentPresenter();
+            var contentPresenter = cachedTabControl.GetSelectedContentPresenter();
             if (contentPresenter != null)
             {
                 var children = new FrameworkElementAutomationPeer(contentPresenter).GetChildren();

@@ -140,8 +140,8 @@ namespace Client.Views.Navigation.Playback
         /// <summary>
         /// Go to position
         /// </summary>
-        /// <param name="positon">The position to go to</param>
-        void GoToPosition(DateTime? positon);
+        /// <param name="position">The position to go to</param>
+        void GoToPosition(DateTime? position);
 
         /// <summary>
         /// Set speed

@@ -499,7 +499,7 @@ namespace Client.Views.Navigation.Private
 		/// <summary>
 		/// ContextIdle runs the layout refresh after pending rendering and input work.
 		/// </summary>
-		private void RefreshPostions()
+		private void RefreshPositions()
 		{
 			System.Windows.Application.Current.Dispatcher.BeginInvoke(
 				new Action(() => CurrentView?.RefreshPositionAndSize()),
@@ -550,7 +550,7 @@ namespace Client.Views.Navigation.Private
 				SubscribeInternal(CurrentView);
 			}, System.Windows.Threading.DispatcherPriority.Send);
 
-			RefreshPostions();
+			RefreshPositions();
 
 			ViewUpdated?.Invoke(this, EventArgs.Empty);
 		}

@@ -69,7 +69,7 @@ public interface IAggregatedTimelineViewModel
     /// <summary>
     /// A null position is accepted here.
     /// </summary>
-    void GoToPosition(DateTime? positon);
+    void GoToPosition(DateTime? position);
 
     /// <summary>
     /// The speed passed in becomes PlaybackRate.

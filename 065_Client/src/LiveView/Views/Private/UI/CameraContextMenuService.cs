@@ -162,7 +162,7 @@ namespace Client.LiveView.Views.Private.UI
             if (this.cameraViewFrameViewModel.IsInSalvo)
             {
                 this.menuItems.Add(new SeparatorViewModel());
-                this.menuItems.Add(this.CreateToggleSalvoBarMenuIten());
+                this.menuItems.Add(this.CreateToggleSalvoBarMenuItem());
             }
 
             // Raised after the whole list is built, so listeners never see a partial menu; null is
@@ -359,7 +359,7 @@ namespace Client.LiveView.Views.Private.UI
             return menuItem;
         }
 
-        private MenuItemViewModel CreateToggleSalvoBarMenuIten()
+        private MenuItemViewModel CreateToggleSalvoBarMenuItem()
         {
             ICommand toggleSalvoBarCommand = new RelayCommand(this.ExecuteToggleSalvoBar);
             var menuItem = new CameraMenuItemViewModel(

@@ -23,7 +23,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
 		private static readonly TimeSpan CheckDiskSpaceInterval = TimeSpan.FromMinutes(15);
 
 		// Default disk ratio used when settings not found in configuration file.
-		private static readonly double DefautDiskSpaceRatio = 0.1;
+		private static readonly double DefaultDiskSpaceRatio = 0.1;
 
 		// Do not allow clean up any buffer if buffered file is more recent than 1 hour.
 		private static readonly TimeSpan TimeLimit = TimeSpan.FromHours(1);
@@ -121,7 +121,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
 			get { return Client.Properties.Settings.Default.DiskSpaceBufferLowestAcceptableFreeSpace; }
 		}
 
-		// Disk limit is either DefautDiskSpaceRatio of free space + current usage or DiskSpaceBufferMaxAllowed.
+		// Disk limit is either DefaultDiskSpaceRatio of free space + current usage or DiskSpaceBufferMaxAllowed.
 		private long DiskLimit
 		{
 			get
@@ -157,7 +157,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
 				{
 					// Free space plus current buffer usage is the space the buffers could have;
 					// for example 30 GiB free and 2 GiB used gives 32 GiB * 0.1 = 3.2 GiB.
-					long diskLimit = (long)((freeSpaceAvailable + this.TotalDiskUsage) * DefautDiskSpaceRatio);
+					long diskLimit = (long)((freeSpaceAvailable + this.TotalDiskUsage) * DefaultDiskSpaceRatio);
 					// 1073741824 is 1 GiB, the smallest limit the ratio rule can give once free
 					// space clears LowestAcceptableFreeSpace.
 					if (diskLimit < 1073741824)

@@ -90,28 +90,28 @@ namespace Client.Recording.WorkspaceRecordings.Timeline.Private
         /// </summary>
         private void CanExecuteTimelineZoomIn(object sender, CanExecuteRoutedEventArgs e)
         {
-            var parentTimline = DataBindingHelper.FindParent<TimelineControl>(this);
-            e.CanExecute = parentTimline != null && parentTimline.CanZoomIn();
+            var parentTimeline = DataBindingHelper.FindParent<TimelineControl>(this);
+            e.CanExecute = parentTimeline != null && parentTimeline.CanZoomIn();
         }
 
         private void ExecuteTimelineZoomIn(object sender, ExecutedRoutedEventArgs e)
         {
-            var parentTimline = DataBindingHelper.FindParent<TimelineControl>(this);
+            var parentTimeline = DataBindingHelper.FindParent<TimelineControl>(this);
             // Execute only runs after CanExecute found a parent, so no null check is repeated
             // here.
-            parentTimline.ZoomIn();
+            parentTimeline.ZoomIn();
         }
 
         private void CanExecuteTimelineZoomOut(object sender, CanExecuteRoutedEventArgs e)
         {
-            var parentTimline = DataBindingHelper.FindParent<TimelineControl>(this);
-            e.CanExecute = parentTimline != null && parentTimline.CanZoomOut();
+            var parentTimeline = DataBindingHelper.FindParent<TimelineControl>(this);
+            e.CanExecute = parentTimeline != null && parentTimeline.CanZoomOut();
         }
 
         private void ExecuteTimelineZoomOut(object sender, ExecutedRoutedEventArgs e)
         {
-            var parentTimline = DataBindingHelper.FindParent<TimelineControl>(this);
-            parentTimline.ZoomOut();
+            var parentTimeline = DataBindingHelper.FindParent<TimelineControl>(this);
+            parentTimeline.ZoomOut();
         }
 
         private void ZoomPanel_OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)

@@ -64,7 +64,7 @@ namespace Client.Recordings.SmartSearch.Private.Metadata
           ProgressChanged?.Invoke(this, EventArgs.Empty);
         });
 
-        var progessCallback = new RemoteResults<MetadataSmartSearchProgressResultDto>(progressDto =>
+        var progressCallback = new RemoteResults<MetadataSmartSearchProgressResultDto>(progressDto =>
         {
           Progress = Math.Max(Progress, progressDto.Progress);
           ProgressChanged?.Invoke(this, EventArgs.Empty);
@@ -72,7 +72,7 @@ namespace Client.Recordings.SmartSearch.Private.Metadata
 
         // The camera must have a server id; if it has none, the exception is logged as a warning
         // and the plugin becomes inactive.
-        await metadataSmartSearchFacade.SearchAsync(new ServerIdDto(configuration.Camera.ServerId!.Value), dto, resultsCallback, progessCallback, ct);
+        await metadataSmartSearchFacade.SearchAsync(new ServerIdDto(configuration.Camera.ServerId!.Value), dto, resultsCallback, progressCallback, ct);
 
         IsActive = result;
       }

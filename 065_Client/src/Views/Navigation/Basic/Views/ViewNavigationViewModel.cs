@@ -68,7 +68,7 @@ namespace Client.Views.Navigation.Basic.Views
 
             // Going up to the root is allowed only when the root holds more than one child,
             // because with a single child that child is treated as the top folder (see
-            // TrySelectIntialRootFolder).
+            // TrySelectInitialRootFolder).
             NavigateToParentCommand = new RelayCommand(
                 () => { SelectedFolder = SelectedFolder.Parent; },
                 () => SelectedFolder?.Parent != null && (RootItem != SelectedFolder.Parent || RootItem.Children.Count > 1));
@@ -233,7 +233,7 @@ namespace Client.Views.Navigation.Basic.Views
 
             // RootItem must be set before loading; a null root throws here.
             RootItem.Children.CollectionChanged += RootOnCollectionChanged;
-            TrySelectIntialRootFolder();
+            TrySelectInitialRootFolder();
 
             // Refreshes every binding after loading, because properties may have changed while the
             // view was not listening.
@@ -501,7 +501,7 @@ namespace Client.Views.Navigation.Basic.Views
             return null;
         }
 
-        private void TrySelectIntialRootFolder()
+        private void TrySelectInitialRootFolder()
         {
             // Keeps the current folder while it is still a direct child of the root; otherwise
             // picks a new start folder.
@@ -519,7 +519,7 @@ namespace Client.Views.Navigation.Basic.Views
 
         private void RootOnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            TrySelectIntialRootFolder();
+            TrySelectInitialRootFolder();
         }
 
         private void OnPermissionsChanged(object sender, PermissionsChangedEventArgs e)

@@ -151,15 +151,15 @@ namespace Client.Views.Navigation.Playback.Private
             this.Unregister();
         }
 
-        public void GoToPosition(DateTime? positon)
+        public void GoToPosition(DateTime? position)
         {
-            if (!positon.HasValue)
+            if (!position.HasValue)
             {
                 return;
             }
 
             this.isStartDateSet = true;
-            this.PlaybackControlViewModel.GoToPosition(positon.Value, true);
+            this.PlaybackControlViewModel.GoToPosition(position.Value, true);
         }
 
         public void SetPlaybackRate(double speed)

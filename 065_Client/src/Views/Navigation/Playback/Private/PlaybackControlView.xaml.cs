@@ -16,8 +16,8 @@ namespace Client.Views.Navigation.Playback.Private
         {
             // The speed list opens above the combo box; this requires the template, and so the
             // popup, to exist, which is why it runs on Loaded.
-            var popuo = this.SpeedRatioComboBox.FindChild<Popup>();
-            popuo.Placement = PlacementMode.Top;
+            var popup = this.SpeedRatioComboBox.FindChild<Popup>();
+            popup.Placement = PlacementMode.Top;
         }
     }
 }

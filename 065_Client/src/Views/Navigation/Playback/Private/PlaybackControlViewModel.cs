@@ -516,8 +516,8 @@ namespace Client.Views.Navigation.Playback.Private
             }
             else
             {
-                var hogh = this.PlaybackRates.Where(r => r > 8).ToList();
-                foreach (var r in hogh)
+                var highRates = this.PlaybackRates.Where(r => r > 8).ToList();
+                foreach (var r in highRates)
                 {
                     this.PlaybackRates.Remove(r);
                 }

@@ -49,7 +49,7 @@ namespace Client.Views.OnScreenControl.UI.Behavior
         private void CreateFadeInAnimation()
         {
             const double FadedOutOpacity = 0d;
-            const double OpaityDissapearanceFactor = 0.7d;
+            const double OpacityDisappearanceFactor = 0.7d;
             const double WaitTimeInSeconds = 5d;
 
             // Fades to 0.7 over 5 seconds. An ease-out with exponent 10 puts almost all of the
@@ -57,7 +57,7 @@ namespace Client.Views.OnScreenControl.UI.Behavior
             fadeInAnimation = new DoubleAnimation
             {
                 From = FadedOutOpacity,
-                To = OpaityDissapearanceFactor,
+                To = OpacityDisappearanceFactor,
                 Duration = new Duration(TimeSpan.FromSeconds(WaitTimeInSeconds)),
                 EasingFunction = new ExponentialEase
                 {

@@ -244,7 +244,7 @@ namespace Client.Views.Tab.Playback.Private
                     var position = first.UtcPosition;
 
                     // For example, steps = 2 at 25 fps moves the position 80 ms past the leader.
-                    var newPositon = position.AddMilliseconds(steps * 1000 / theFrameRate);
+                    var newPosition = position.AddMilliseconds(steps * 1000 / theFrameRate);
                     var condition = list.Where(c => Math.Abs(c.Metrics.TargetFrameRate - theFrameRate) < 0.01).ToList();
                     var others = list.Except(condition).ToList();
                   
@@ -255,7 +255,7 @@ namespace Client.Views.Tab.Playback.Private
 
                     others.ForEach(controller =>
                     {
-                        AggregatedHelpers.Step(controller, newPositon);
+                        AggregatedHelpers.Step(controller, newPosition);
                     });                                        
                 }
                 else

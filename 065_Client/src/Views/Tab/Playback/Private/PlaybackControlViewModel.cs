@@ -60,7 +60,7 @@ namespace Client.Views.Tab.Playback.Private
             StepBackwardTime = -1;
             // Both jump options start enabled, so jumps use the combined event-or-recording
             // targets.
-            ChoosenTimelineJumpOptions = new HashSet<TimelineJumpOption>
+            ChosenTimelineJumpOptions = new HashSet<TimelineJumpOption>
                 { TimelineJumpOption.Recordings, TimelineJumpOption.DurationEvents };
 
             PlaybackRates.Add(8);
@@ -294,7 +294,7 @@ namespace Client.Views.Tab.Playback.Private
             }
         }
 
-        public HashSet<TimelineJumpOption> ChoosenTimelineJumpOptions
+        public HashSet<TimelineJumpOption> ChosenTimelineJumpOptions
         {
             get => Get<HashSet<TimelineJumpOption>>();
             set => Set(value);
@@ -469,18 +469,18 @@ namespace Client.Views.Tab.Playback.Private
             {
                 // Remove returns false when the option is absent, so a single click toggles it. An
                 // empty set disables both jump commands.
-                if (!ChoosenTimelineJumpOptions.Remove(option)) // If item exists remove it
+                if (!ChosenTimelineJumpOptions.Remove(option)) // If item exists remove it
                 {
-                    ChoosenTimelineJumpOptions.Add(option); // Otherwise add it
+                    ChosenTimelineJumpOptions.Add(option); // Otherwise add it
                 }
 
                 RefreshMenuItems(JumpMenuItems);
-            }) { IsCheckedFunc = () => ChoosenTimelineJumpOptions.Contains(option) };
+            }) { IsCheckedFunc = () => ChosenTimelineJumpOptions.Contains(option) };
         }
 
         private bool CanGoToEvent(bool backward)
         {
-            if (!ChoosenTimelineJumpOptions.Any())
+            if (!ChosenTimelineJumpOptions.Any())
                 return false;
             
             if (backward && !CanGoToPrevious())
@@ -501,11 +501,11 @@ namespace Client.Views.Tab.Playback.Private
         /// </summary>
         private bool CanGoToPrevious()
         {
-            if (ChoosenTimelineJumpOptions.Contains(TimelineJumpOption.Recordings) && ChoosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
+            if (ChosenTimelineJumpOptions.Contains(TimelineJumpOption.Recordings) && ChosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
             {
                 return TimelineViewModel.CanGoToStartOfPreviousEventOrRecording();
             }
-            if (!ChoosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
+            if (!ChosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
             {
                 return TimelineViewModel.CanGoToStartOfPreviousRecording();
             }
@@ -513,11 +513,11 @@ namespace Client.Views.Tab.Playback.Private
         }
         private bool CanGoToNext()
         {
-            if (ChoosenTimelineJumpOptions.Contains(TimelineJumpOption.Recordings) && ChoosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
+            if (ChosenTimelineJumpOptions.Contains(TimelineJumpOption.Recordings) && ChosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
             {
                 return TimelineViewModel.CanGoToStartOfNextEventOrRecording();
             }
-            if (!ChoosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
+            if (!ChosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
             {
                 return TimelineViewModel.CanGoToStartOfNextRecording();
             }
@@ -530,30 +530,30 @@ namespace Client.Views.Tab.Playback.Private
             {
                 if (backward)
                 {
-                    if (ChoosenTimelineJumpOptions.Contains(TimelineJumpOption.Recordings) && ChoosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
+                    if (ChosenTimelineJumpOptions.Contains(TimelineJumpOption.Recordings) && ChosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
                     {
                         TimelineViewModel.GoToStartOfPreviousEventOrRecording();
                     }
-                    else if(ChoosenTimelineJumpOptions.Contains(TimelineJumpOption.Recordings))
+                    else if(ChosenTimelineJumpOptions.Contains(TimelineJumpOption.Recordings))
                     {
                         TimelineViewModel.GoToStartOfPreviousRecording();
                     }
-                    else if(ChoosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
+                    else if(ChosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
                     {
                         TimelineViewModel.GoToStartOfPreviousDurationEvent();
                     }
                 }
                 else
                 {
-                    if (ChoosenTimelineJumpOptions.Contains(TimelineJumpOption.Recordings) && ChoosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
+                    if (ChosenTimelineJumpOptions.Contains(TimelineJumpOption.Recordings) && ChosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
                     {
                         TimelineViewModel.GoToStartOfNextEventOrRecording();
                     }
-                    else if(ChoosenTimelineJumpOptions.Contains(TimelineJumpOption.Recordings))
+                    else if(ChosenTimelineJumpOptions.Contains(TimelineJumpOption.Recordings))
                     {
                         TimelineViewModel.GoToStartOfNextRecording();
                     }
-                    else if(ChoosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
+                    else if(ChosenTimelineJumpOptions.Contains(TimelineJumpOption.DurationEvents))
                     {
                         TimelineViewModel.GoToStartOfNextDurationEvent();
                     }

@@ -138,7 +138,7 @@ namespace Client.LiveView.Views.Private.UI.Sequence
             base.OnLoaded();
             // Clearing this set lets every page be audit-logged again after each reload.
             auditLoggedItems.Clear();
-            ResetTimeRemaning();
+            ResetTimeRemaining();
             IsPaused = false;
         }
 
@@ -355,10 +355,10 @@ namespace Client.LiveView.Views.Private.UI.Sequence
             // the new page's preset.
             dispatcherService.DispatchOnUIThread(() => GotoPtzPreset(cachedCurrentPage ?? CurrentPage));
             SetNextPage(forward);
-            ResetTimeRemaning();
+            ResetTimeRemaining();
         }
 
-        private void ResetTimeRemaning()
+        private void ResetTimeRemaining()
         {
             dispatcherService.DispatchOnUIThread(() =>
             {

@@ -17,7 +17,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
 
         public IEnumerable<ImageMotionSearchJob> Split(MotionSearchParameters searchParameters, Telvonex.Core.Threading.IProgress<int> totalProgress, CancellationToken ct)
         {
-            var progressAggregrator = new ProgressAggregator(totalProgress);
+            var progressAggregator = new ProgressAggregator(totalProgress);
             // Recordings are laid out on a single timeline before chunking.
             var singleRecordingTimeline = SingleRecordingTimelineBuilder.BuildTimeline(searchParameters.Recordings);
             var chunks = recordingChunkMaker.Chunk(singleRecordingTimeline, ct);
@@ -25,14 +25,14 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
             var jobIndex = 0L;
             // The ToList is needed. It forces the lazy chunk sequence once, so indices run 0, 1,
             // 2… with no gaps; a second enumeration would repeat the ++ side effect.
-            return chunks.Select(chunk => CreateNewJob(searchParameters, chunk, progressAggregrator, jobIndex++)).ToList();
+            return chunks.Select(chunk => CreateNewJob(searchParameters, chunk, progressAggregator, jobIndex++)).ToList();
         }
 
-        private static ImageMotionSearchJob CreateNewJob(MotionSearchParameters searchParameters, IEnumerable<RecordingViewModel> chunk, ProgressAggregator progressAggregrator, long jobIndex)
+        private static ImageMotionSearchJob CreateNewJob(MotionSearchParameters searchParameters, IEnumerable<RecordingViewModel> chunk, ProgressAggregator progressAggregator, long jobIndex)
         {
             // Every job carries the start of the whole search interval, not the start of its own
             // chunk.
-            return new ImageMotionSearchJob(jobIndex, searchParameters.SearchInterval.StartTime, chunk, progressAggregrator.GetProgress());
+            return new ImageMotionSearchJob(jobIndex, searchParameters.SearchInterval.StartTime, chunk, progressAggregator.GetProgress());
         }
     }
 }

@@ -68,13 +68,13 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
             }
             var queuedReportsThatCanBeReportedNow = GetQueuedReportsThatCanBeReportedNow();
 
-            foreach (var queudReport in queuedReportsThatCanBeReportedNow)
+            foreach (var queuedReport in queuedReportsThatCanBeReportedNow)
             {
                 if (ct.IsCancellationRequested)
                 {
                     return;
                 }
-                var timeInterval = intervalBuilder.GetPreviousInterval(queudReport);
+                var timeInterval = intervalBuilder.GetPreviousInterval(queuedReport);
                 if (timeInterval != null)
                 {
                     ReportInterval(timeInterval);

@@ -161,8 +161,8 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
 			// Throws DivideByZeroException when no recordings were added or the span is zero
 			// ticks. Example: span 100 s, 25 s searched gives 25.
 			TimeSpan totalSearchInterval = this.recordingsEndTime - this.recordingStartTime;
-			TimeSpan hasSearchedtInterval = this.currentTime - this.recordingStartTime;
-			return (int)(100 * hasSearchedtInterval.Ticks / totalSearchInterval.Ticks);
+			TimeSpan searchedInterval = this.currentTime - this.recordingStartTime;
+			return (int)(100 * searchedInterval.Ticks / totalSearchInterval.Ticks);
 		}
 
 		public void Clear()

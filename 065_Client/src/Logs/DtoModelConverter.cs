@@ -187,7 +187,7 @@ namespace Client.Logs
 
 
 
-      var returnViewModel = new LogKeyValueViewModel()
+      return new LogKeyValueViewModel()
 
       {
 
@@ -196,8 +196,6 @@ namespace Client.Logs
         StringValue = dto.Value
 
       };
-
-      return returnViewModel;
 
     }
 
@@ -249,15 +247,13 @@ namespace Client.Logs
 
 
 
-      var returnViewModel = new AlarmProcedure(alarmProcedureDto.Id, alarmProcedureDto.Version, alarmProcedureDto.ServerId)
+      return new AlarmProcedure(alarmProcedureDto.Id, alarmProcedureDto.Version, alarmProcedureDto.ServerId)
 
       {
 
         FileName = alarmProcedureDto.FileName
 
       };
-
-      return returnViewModel;
 
     }
 
@@ -275,7 +271,7 @@ namespace Client.Logs
 
 
 
-      var returnViewModel = new AlarmKeyValue(dto.Id, dto.Version, dto.ServerId)
+      return new AlarmKeyValue(dto.Id, dto.Version, dto.ServerId)
 
       {
 
@@ -284,8 +280,6 @@ namespace Client.Logs
         StringValue = dto.Value
 
       };
-
-      return returnViewModel;
 
     }
 

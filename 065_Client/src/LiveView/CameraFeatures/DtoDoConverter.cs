@@ -389,7 +389,7 @@ namespace Client.LiveView.CameraFeatures
 
       // The shape kind follows ParameterType, with the user's
       // coordinates attached.
-      var shapeParam = new ShapeParameterDto
+      return new ShapeParameterDto
       {
         ParameterName = parameter.ParameterName,
         DefaultValue = parameter.DefaultValue,
@@ -400,7 +400,6 @@ namespace Client.LiveView.CameraFeatures
           : parameter.ParameterType == ParameterType.Box ? ShapeTypeDto.Box
           : ShapeTypeDto.Polygon
       };
-      return shapeParam;
     }
 
     public static RangeParameterDto ConvertToRangeParameterDto(RangeParameter parameter)
@@ -410,7 +409,7 @@ namespace Client.LiveView.CameraFeatures
         return null;
       }
 
-      var rangeParam = new RangeParameterDto
+      return new RangeParameterDto
       {
         ParameterName = parameter.ParameterName,
         DefaultValue = parameter.DefaultValue,
@@ -420,7 +419,6 @@ namespace Client.LiveView.CameraFeatures
         Step = parameter.Step,
         SelectedValue = parameter.SelectedValue
       };
-      return rangeParam;
     }
 
     public static StringParameterDto ConvertToStringParameterDto(StringParameter parameter)
@@ -430,15 +428,13 @@ namespace Client.LiveView.CameraFeatures
         return null;
       }
 
-      var stringParam = new StringParameterDto
+      return new StringParameterDto
       {
         ParameterName = parameter.ParameterName,
         DefaultValue = parameter.DefaultValue,
         NiceName = parameter.NiceName,
         SelectedValue = parameter.SelectedValue
       };
-
-      return stringParam;
     }
 
     public static MultiOptionsParameterDto ConvertToMultiParameterDto(MultiOptionParameter parameter)
@@ -449,7 +445,7 @@ namespace Client.LiveView.CameraFeatures
       }
 
       // Option values are sent back with the chosen SelectedValue.
-      var multiParam = new MultiOptionsParameterDto
+      return new MultiOptionsParameterDto
       {
         ParameterName = parameter.ParameterName,
         DefaultValue = parameter.DefaultValue,
@@ -457,7 +453,6 @@ namespace Client.LiveView.CameraFeatures
         SelectedValue = parameter.SelectedValue,
         ValueNiceNames = ConvertToMultiOptionValueDtos(parameter.Values)
       };
-      return multiParam;
     }
   }
 }

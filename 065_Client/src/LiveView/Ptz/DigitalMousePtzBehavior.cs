@@ -148,8 +148,7 @@ namespace Client.LiveView.Ptz
         {
             // Centre of the surface in its own size units, used as the zoom-out point.
             var size = this.StreamController.SurfaceSize;
-            var center = new Point(size.Width / 2, size.Height / 2);
-            return center;
+            return new Point(size.Width / 2, size.Height / 2);
         }
 
         private void ZoomEnabledChanged()

@@ -38,8 +38,7 @@ namespace Client.Logs.WorkspaceLog
                 model.Title = Resources.DeleteLogInterval_Title;
                 model.Message = Resources.DeleteLogInterval_Get;
                 model.AddErrorMessage<System.Exception>(Resources.DeleteLogInterval_Failed_Get);
-                var logSettings = await logSettingsFacade.GetLogSettingsAsync(serverId);
-                return logSettings;
+                return await logSettingsFacade.GetLogSettingsAsync(serverId);
             });
         }
 

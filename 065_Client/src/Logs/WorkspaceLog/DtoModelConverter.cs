@@ -21,7 +21,7 @@ namespace Client.Logs.WorkspaceLog
 		public static AlarmModel ConvertToAlarmModel(AlarmDto dto, string serverName)
 		{
 			dto.RequiresNotNull(nameof(dto));
-			AlarmModel alarm = new AlarmModel(dto.Id, dto.Version, dto.ServerId)
+			return new AlarmModel(dto.Id, dto.Version, dto.ServerId)
 			{
 				AlarmType = dto.AlarmType,
 				Timestamp = dto.Timestamp,
@@ -33,8 +33,6 @@ namespace Client.Logs.WorkspaceLog
 				Acknowledged = dto.Acknowledged,
 				Sender = serverName
 			};
-
-			return alarm;
 		}
 
 		public static AlarmLogModel ConvertToAlarmLogModel(AlarmDto dto, string serverName)
@@ -42,7 +40,7 @@ namespace Client.Logs.WorkspaceLog
 			dto.RequiresNotNull(nameof(dto));
 			// Missing camera ids become an empty list, unlike key values, which stay null.
 			var cameraIds = dto.CameraIds?.Select(id => new CameraId(id, dto.ServerId)).ToList() ?? new List<CameraId>();
-			AlarmLogModel alarm = new AlarmLogModel(dto.Id, dto.Version, dto.ServerId)
+			return new AlarmLogModel(dto.Id, dto.Version, dto.ServerId)
 			{
 				AlarmType = dto.AlarmType,
 				Timestamp = dto.Timestamp,
@@ -55,8 +53,6 @@ namespace Client.Logs.WorkspaceLog
 				Acknowledged = dto.Acknowledged,
 				ServerName = serverName,
 			};
-
-			return alarm;
 		}
 
 		/// <summary>
@@ -80,7 +76,7 @@ namespace Client.Logs.WorkspaceLog
 				return null;
 			}
 
-			var log = new LogModel(dto.ServerId)
+			return new LogModel(dto.ServerId)
 			{
 				LogType = dto.LogEntryLogType,
 				Timestamp = dto.Timestamp,
@@ -88,8 +84,6 @@ namespace Client.Logs.WorkspaceLog
 				LogKeyValuePairs = ConvertToLogKeyValueList(dto.LogKeyValuePairs),
 				ServerName = serverName
 			};
-
-			return log;
 		}
 
 		public static ILogModel ConvertToEventAuditLogModel(LogObjectDto dto, string serverName)
@@ -138,13 +132,11 @@ namespace Client.Logs.WorkspaceLog
 				return null;
 			}
 
-			var pair = new LogKeyValue
+			return new LogKeyValue
 			{
 				Key = dto.Key,
 				StringValue = dto.Value,
 			};
-
-			return pair;
 		}
 
 		/// <summary>
@@ -174,24 +166,21 @@ namespace Client.Logs.WorkspaceLog
 				return null;
 			}
 
-			var alarmProcedure = new AlarmProcedure(alarmProcedureDto.Id, alarmProcedureDto.Version, alarmProcedureDto.ServerId)
+			return new AlarmProcedure(alarmProcedureDto.Id, alarmProcedureDto.Version, alarmProcedureDto.ServerId)
 			{
 				FileName = alarmProcedureDto.FileName,
 			};
-
-			return alarmProcedure;
 		}
 
 		public static AlarmKeyValue ToAlarmKeyValue(AlarmKeyValueDto dto)
 		{
 			if (dto == null)
 				return null;
-			AlarmKeyValue keyValue = new AlarmKeyValue(dto.Id, dto.Version, dto.ServerId)
+			return new AlarmKeyValue(dto.Id, dto.Version, dto.ServerId)
 			{
 				Key = dto.Key,
 				StringValue = dto.Value,
 			};
-			return keyValue;
 		}
 	}
 }

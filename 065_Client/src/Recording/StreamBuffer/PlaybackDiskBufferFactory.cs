@@ -106,9 +106,7 @@ namespace Client.Recording.StreamBuffer
             var fileReaderFactory = new BufferFileReaderFactory(playbackQuality, mediaFileReadBufferSize, new FileStreamCreator());
             var fileReaderCollection = new BufferFileReaderCollection(fileReaderFactory);
             var digitalSignatureStatusChecker = new DigitalSignatureStatusChecker(recordingViewModel);
-            var diskBuffer = new PlaybackDiskBuffer(recordingViewModel.StartTime, recordingViewModel.EndTime, diskBufferId, fileManager, fileDirectory, fileSearcher, fileReaderCollection, diskBufferDirectoryManager, playbackQuality, digitalSignatureStatusChecker);
-
-            return diskBuffer;
+            return new PlaybackDiskBuffer(recordingViewModel.StartTime, recordingViewModel.EndTime, diskBufferId, fileManager, fileDirectory, fileSearcher, fileReaderCollection, diskBufferDirectoryManager, playbackQuality, digitalSignatureStatusChecker);
         }
 
         /// <summary>

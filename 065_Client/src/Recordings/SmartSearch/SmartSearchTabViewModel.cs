@@ -643,8 +643,7 @@ namespace Client.Recordings.SmartSearch
                                              Time = bookmark.Time,
                                          };
 
-                                         var resultDto = await bookmarkFacade.UpdateBookmarkAsync(new ServerIdDto(bookmark.CameraId.ServerId), updateBookmarkDto, ct);
-                                         return resultDto;
+                                         return await bookmarkFacade.UpdateBookmarkAsync(new ServerIdDto(bookmark.CameraId.ServerId), updateBookmarkDto, ct);
                                      },
                                      UserInteractionTelemetryResources.UpdatingBookmark);
 

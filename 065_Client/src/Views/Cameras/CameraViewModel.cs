@@ -480,7 +480,7 @@ namespace Client.Views.Cameras
 
         private MenuItemViewModel AddQualityMenuItems()
         {
-            MenuItemViewModel videoQuality = new MenuItemViewModel(
+            return new MenuItemViewModel(
                 this.CameraStreamViewModel?.IsPlaybackMode ?? false ? Resources.Quality_Group_Playback : Resources.Quality_Group)
             {
                 Items =
@@ -491,8 +491,6 @@ namespace Client.Views.Cameras
                      CreateQualityMenuItem(this.GetStringForQualityLevel(QualityLevel.Low), UserInteractionTelemetryResources.StreamingProfileLow, QualityLevel.Low),
                 }
             };
-
-            return videoQuality;
         }
 
         private string GetStringForQualityLevel(QualityLevel qualityLevel)

@@ -42,8 +42,7 @@ namespace Client.Views.Data
         {
             var labelViewFrame = model as LabelViewFrame;
 
-            bool retval = base.UpdateObject(labelViewFrame, parameter);
-            return retval;
+            return base.UpdateObject(labelViewFrame, parameter);
         }
     }
 }

@@ -173,8 +173,7 @@ namespace Client.Discovery.Private.AddDevices
                 return null;
             }
 
-            AddDeviceManuallyResultMessage resultMessage = await resultCompletionSource.Task;
-            return resultMessage;
+            return await resultCompletionSource.Task;
         }
 
         /// <summary>
@@ -216,8 +215,7 @@ namespace Client.Discovery.Private.AddDevices
                 return null;
             }
 
-            AddDeviceManuallyResultMessage resultMessage = await resultCompletionSource.Task;
-            return resultMessage;
+            return await resultCompletionSource.Task;
         }
 
         private void ShowErrorMessageIfNotOk(IViewModelBase viewModelBase,

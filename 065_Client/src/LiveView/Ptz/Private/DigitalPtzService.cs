@@ -430,9 +430,7 @@ namespace Client.LiveView.Ptz.Private
 
             var surfaceSize = this.StreamController.SurfaceSize;
 
-            var center = new Point(surfaceSize.Width / 2.0f, surfaceSize.Height / 2.0f);
-
-            return center;
+            return new Point(surfaceSize.Width / 2.0f, surfaceSize.Height / 2.0f);
         }
 
         /// <summary>

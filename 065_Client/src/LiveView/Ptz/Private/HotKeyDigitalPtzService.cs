@@ -187,8 +187,7 @@ namespace Client.LiveView.Ptz.Private
         private Point GetCenter()
         {
             Size size = this.StreamController.SurfaceSize;
-            var center = new Point(size.Width / 2, size.Height / 2);
-            return center;
+            return new Point(size.Width / 2, size.Height / 2);
         }
 
         /// <summary>

@@ -168,9 +168,7 @@ namespace Client.LiveView.Views.Data
             // Throws InvalidCastException if the source is not a FolderViewFrameDO, even though
             // the base update would accept it.
             FolderViewFrameDO castedObj = (FolderViewFrameDO)dependencyObject;
-            bool retVal = base.UpdateObject(castedObj);
-
-            return retVal;
+            return base.UpdateObject(castedObj);
         }
 
         #endregion Protected Methods

@@ -29,8 +29,7 @@ namespace Client.LiveView.Views.Data
             // Throws InvalidCastException for any other DbDo type. This class adds no fields, so
             // the dirty flag is the base result.
             var updatedDependencyObject = (GroupLayoutItemDO) dependencyObject;
-            var isDirty = base.UpdateObject(updatedDependencyObject);
-            return isDirty;
+            return base.UpdateObject(updatedDependencyObject);
         }
     }
 }

@@ -85,9 +85,7 @@ namespace Client.LiveView.Views.Data
             // The cast rejects other model types; the rest of the state, including
             // InitialLayoutItem, is copied by the base.
             var newViewFrame = (HotspotViewFrame)model;
-            var retVal = base.UpdateObject(newViewFrame);
-
-            return retVal;
+            return base.UpdateObject(newViewFrame);
         }
         #endregion
     }

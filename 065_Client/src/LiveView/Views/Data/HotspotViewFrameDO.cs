@@ -86,9 +86,7 @@ namespace Client.LiveView.Views.Data
         {
             // Throws InvalidCastException unless the source is a HotspotViewFrameDO.
             HotspotViewFrameDO updateObject = (HotspotViewFrameDO)dependencyObject;
-            bool retVal = base.UpdateObject(updateObject);
-
-            return retVal;
+            return base.UpdateObject(updateObject);
         }
 
         #endregion Protected Methods

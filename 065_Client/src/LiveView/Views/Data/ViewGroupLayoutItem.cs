@@ -88,9 +88,7 @@ namespace Client.LiveView.Views.Data
         protected override bool UpdateObject(DatabaseModel model)
         {
             ViewGroupLayoutItem viewGroupLayoutItem = (ViewGroupLayoutItem)model;
-            var changed = base.UpdateObject(viewGroupLayoutItem);
-
-            return changed;
+            return base.UpdateObject(viewGroupLayoutItem);
         }
     }
 }

@@ -99,8 +99,7 @@ namespace Client.LiveView.Views.Data
 
             // This type has no data of its own. The base update decides what is copied and the
             // modified flag.
-            bool isModified = base.UpdateObject(viewGroupLayoutItem);
-            return isModified;
+            return base.UpdateObject(viewGroupLayoutItem);
         }
     }
 }

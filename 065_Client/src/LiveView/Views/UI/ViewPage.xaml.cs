@@ -397,8 +397,7 @@ namespace Client.LiveView.Views.UI
 
         private GridViewFrameControl GetGridViewFrameControl()
         {
-            var gridViewFrameControl = DataBindingHelper.FindVisualChild<GridViewFrameControl>(this);
-            return gridViewFrameControl;
+            return DataBindingHelper.FindVisualChild<GridViewFrameControl>(this);
         }
 
         private SequenceViewFrameViewModel GetSequenceViewFrameViewModel()

@@ -127,9 +127,7 @@ namespace Client.LiveView.WorkspaceLiveView.Private
         private static ViewDropData CreateViewDropData(Client.LiveView.WorkspaceLiveView.ViewRoot.TreeViewItemViewModel treeViewItemViewModel)
         {
             Client.LiveView.Views.Data.LayoutItem layoutItem = treeViewItemViewModel.LayoutItem;
-            var viewDropData = new ViewDropData(layoutItem);
-
-            return viewDropData;
+            return new ViewDropData(layoutItem);
         }
 
         /// <summary>

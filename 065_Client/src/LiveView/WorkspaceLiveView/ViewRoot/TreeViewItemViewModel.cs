@@ -528,8 +528,7 @@ namespace Client.LiveView.WorkspaceLiveView.ViewRoot
 		private CommandOptions CreateCommandOptions()
 		{
 			var window = System.Windows.Application.Current?.MainWindow;
-			var options = new CommandOptions(window, this, () => ViewFrame as FolderViewFrame);
-			return options;
+			return new CommandOptions(window, this, () => ViewFrame as FolderViewFrame);
 		}
 
 		private void OnSelectionChanged(object sender, SelectedStateChangedEventArgs e)

@@ -138,8 +138,7 @@ namespace Client.Recording.Bookmarks.Private
                     model.Message = Resources.Bookmark_Add;
                     model.AddErrorMessage<Exception>(Resources.Bookmark_Add_Failed);
 
-                    var response = await this.bookmarkFacade.AddBookmarkAsync(bookmark, ct);
-                    return response;
+                    return await this.bookmarkFacade.AddBookmarkAsync(bookmark, ct);
                 });
             // A null result means the progress call produced no response, for example on error or
             // cancel, which the progress dialog reports itself; only an explicit refusal shows
@@ -162,8 +161,7 @@ namespace Client.Recording.Bookmarks.Private
 
                     // Uses the server selected now, not the bookmark's own server id, so this
                     // assumes the selection has not changed since the bookmark was listed.
-                    var response = await this.bookmarkFacade.UpdateBookmarkAsync((ServerIdDto)this.serverSelectionService.SelectedServerId, bookmark, ct);
-                    return response;
+                    return await this.bookmarkFacade.UpdateBookmarkAsync((ServerIdDto)this.serverSelectionService.SelectedServerId, bookmark, ct);
                 });
             if (result != null && !result.IsBookmarkUpdated)
             {

@@ -541,8 +541,7 @@ namespace Client.Recording.WorkspaceRecordings.Export
               var cameraDevice = exportRequest.Recording.Camera;
               var cameraId = new CameraId(cameraDevice.Id, cameraDevice.ServerId);
               var cameraCache = cacheService.GetCache<Client.Common.ICameraCache>(cameraDevice.ServerId);
-              var cameraDo = cameraCache.FindById(cameraId);
-              return cameraDo;
+              return cameraCache.FindById(cameraId);
           }
 
           /// <summary>

@@ -1433,8 +1433,7 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 				{
 					// This line is reached only when the offset is non-null and below the margin,
 					// so previousStartPosition has a value here.
-					var newPreviousStartPosition = this.cameraRecordings.FindPreviousStartTime(previousStartPosition.Value);
-					return newPreviousStartPosition;
+					return this.cameraRecordings.FindPreviousStartTime(previousStartPosition.Value);
 				}
 
 				return previousStartPosition;

@@ -429,8 +429,7 @@ namespace Client.Recording.WorkspaceRecordings.Searcher
         {
             // Duplicates are removed by camera id and server before cameras without an id or with
             // an id of zero or less are dropped. A missing id counts as 0 when comparing.
-            IEnumerable<CameraId> cameraIds = recordings.Distinct((r1, r2) => r1.Camera.Id.GetValueOrDefault() == r2.Camera.Id.GetValueOrDefault() && r1.Camera.ServerId == r2.Camera.ServerId).Where(r => r.Camera.Id.HasValue && r.Camera.Id.Value > 0).Select(r => new CameraId(r.Camera.Id.Value, new ServerId(r.Camera.ServerId)));
-            return cameraIds;
+            return recordings.Distinct((r1, r2) => r1.Camera.Id.GetValueOrDefault() == r2.Camera.Id.GetValueOrDefault() && r1.Camera.ServerId == r2.Camera.ServerId).Where(r => r.Camera.Id.HasValue && r.Camera.Id.Value > 0).Select(r => new CameraId(r.Camera.Id.Value, new ServerId(r.Camera.ServerId)));
         }
 
         private async Task<bool[]> GetServerAccessListAsync(RecordingSearchCriteria recordingSearchCriteria)
@@ -438,8 +437,7 @@ namespace Client.Recording.WorkspaceRecordings.Searcher
             var serverIds = recordingSearchCriteria.CameraIds.Select(cameraId => cameraId.ServerId).Distinct();
 
             var accessListTasks = serverIds.Select(serverId => userPermissionService.CanAccessRecordedVideoAsync(serverId));
-            var accessList = await Task.WhenAll(accessListTasks);
-            return accessList;
+            return await Task.WhenAll(accessListTasks);
         }
 
         private IReadOnlyList<RecordingSearchCriteriaDto> ToRecordingSearchCriteriaDtos(
@@ -529,8 +527,7 @@ namespace Client.Recording.WorkspaceRecordings.Searcher
         {
             // Note that RecordingSearchResult will have the full list by now if method is used in combination with standard remote search
             var currentlyReturnedCount = recordingSearchResult.FoundRecordings.Count();
-            var searchProgressEventArgs = new SearchProgressEventArgs(currentlyReturnedCount, partialResult.TotalSearchCount, MaxSearchLimit);
-            return searchProgressEventArgs;
+            return new SearchProgressEventArgs(currentlyReturnedCount, partialResult.TotalSearchCount, MaxSearchLimit);
         }
 
         private void OnSearchStarted(SearchStartedEventArgs e)

@@ -88,7 +88,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch
         public object Clone()
         {
             var clonedPolygon = DetectionArea.Select(point => new Point(point.X, point.Y));
-            var configuration = new SmartSearchConfiguration()
+            return new SmartSearchConfiguration()
             {
                 CameraId = CameraId,
                 ServerId = ServerId,
@@ -96,7 +96,6 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch
                 IsEnabled = IsEnabled,
                 Sensitivity = Sensitivity
             };
-            return configuration;
         }
     }
 }

@@ -62,7 +62,7 @@ public class ExternalDataSourceService : IExternalDataSourceService
     {
         // An empty or null view name becomes a localized placeholder. Every source built here
         // counts as connected because it came back in a response.
-        var externalDataSourcesModel = new ExternalDataSourceModel
+        return new ExternalDataSourceModel
         {
             Name = dto.Name,
             SourceId = dto.SourceId,
@@ -76,8 +76,6 @@ public class ExternalDataSourceService : IExternalDataSourceService
             IsServerConnected = true,
             ServerName = GetServerName(dto.ServerId)
         };
-
-        return externalDataSourcesModel;
     }
 
     /// <summary>

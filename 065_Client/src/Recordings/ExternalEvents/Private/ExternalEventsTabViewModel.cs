@@ -463,7 +463,7 @@ namespace Client.Recordings.ExternalEvents.Private
         private List<ExternalEventSearchCriteriaDto> GetExternalEventSearchCriteriaDtos(ExternalEventsConfiguration configuration)
         {
             // Builds one criteria entry per known server, all with the same range and text.
-            var searchCriteriaDtos = _serverInformationService.GetAllServerInformation()
+            return _serverInformationService.GetAllServerInformation()
                 .Select(
                     s => new ExternalEventSearchCriteriaDto(
                         s.ServerId,
@@ -471,8 +471,6 @@ namespace Client.Recordings.ExternalEvents.Private
                         configuration.Start,
                         configuration.End,
                         configuration.SearchText)).ToList();
-
-            return searchCriteriaDtos;
         }
 
         private void ClearSearchResults()
@@ -545,16 +543,14 @@ namespace Client.Recordings.ExternalEvents.Private
 		private LayoutItem GetLayoutItemForView(ViewId viewId)
 		{
 			var serverRoot = _viewCacheService.GetServerRoot(viewId.ServerId);
-			var layout = serverRoot?.FindLayoutItemByViewFrameId(viewId.DatabaseId);
-			return layout;
+			return serverRoot?.FindLayoutItemByViewFrameId(viewId.DatabaseId);
 		}
 
 		private ServerInformation GetServerInformation(ServerId serverId)
 		{
-			var serverInformation = _serverInformationService
+			return _serverInformationService
 				.GetAllServerInformation()
 				.FirstOrDefault(s => s.ServerId == serverId);
-			return serverInformation;
 		}
 	}
 }

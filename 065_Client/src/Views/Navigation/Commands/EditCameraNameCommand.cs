@@ -85,8 +85,7 @@ namespace Client.Views.Navigation.Commands {
 
                     // A camera without an id is sent as id 0. The cast requires ServerId to be
                     // convertible to Guid.
-                    var changeRenameResult = await this.cameraNameService.ChangeNameAsync( clonedCamera.Id.GetValueOrDefault(), viewModel.CameraName, (Guid)clonedCamera.ServerId );
-                    return changeRenameResult;
+                    return await this.cameraNameService.ChangeNameAsync( clonedCamera.Id.GetValueOrDefault(), viewModel.CameraName, (Guid)clonedCamera.ServerId );
                 } );
 
                 // Focus is handed back to the owner after the progress window closes so keyboard

@@ -157,8 +157,7 @@ namespace Client.Views.Navigation.Commands {
                         throw new NullReferenceException();
                     }
                    
-                    var changeRenameResult = await this.cameraNameService.ChangeNameAsync( newCameraViewFrame.CameraId.GetValueOrDefault(), viewModel.CameraName, (Guid)newCameraViewFrame.CameraServerId );
-                    return changeRenameResult;
+                    return await this.cameraNameService.ChangeNameAsync( newCameraViewFrame.CameraId.GetValueOrDefault(), viewModel.CameraName, (Guid)newCameraViewFrame.CameraServerId );
 
                 } ); 
             }

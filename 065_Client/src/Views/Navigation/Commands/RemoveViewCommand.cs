@@ -247,10 +247,8 @@ namespace Client.Views.Navigation.Commands
             IReadOnlyList<IdDto> allViewFrameIds = GetAllViewFrameIds(layoutItems);
             // The remote in-use query is skipped when there are no ids, so a selection of empty
             // folders never makes the call.
-            bool hasActiveViews = allViewFrameIds.Any() &&
+            return allViewFrameIds.Any() &&
                                   await externalEventManagementFacade.IsViewsInUseAsync(allViewFrameIds);
-
-            return hasActiveViews;
         }
 
         /// <summary>

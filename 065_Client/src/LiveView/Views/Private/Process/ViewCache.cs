@@ -89,14 +89,12 @@ namespace Client.LiveView.Views.Private.Process
 
         public LayoutItem GetLayoutItemById(int id)
         {
-            var layoutItem = this.RootViewFrame.FindLayoutItemById(id);
-            return layoutItem;
+            return this.RootViewFrame.FindLayoutItemById(id);
         }
 
         public LayoutItem GetLayoutItemByViewFrameId(int id)
         {
-            var layoutItem = this.RootViewFrame.FindLayoutItemByViewFrameId(id);
-            return layoutItem;
+            return this.RootViewFrame.FindLayoutItemByViewFrameId(id);
         }
 
         public ViewFrame GetViewFrameById(int id)

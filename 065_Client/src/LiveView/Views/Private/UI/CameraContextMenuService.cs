@@ -196,8 +196,7 @@ namespace Client.LiveView.Views.Private.UI
                                                                        this.CreateQualityMenuItem(Resources.Quality_Medium, QualityLevel.Sd),
                                                                        this.CreateQualityMenuItem(Resources.Quality_Low, QualityLevel.Low)
                                                                    };
-            var menuItem = new CameraMenuItemViewModel(Resources.Quality_Group, subMenuItems: subMenuItems);
-            return menuItem;
+            return new CameraMenuItemViewModel(Resources.Quality_Group, subMenuItems: subMenuItems);
         }
 
         private MenuItemViewModelBase CreateQualityMenuItem(string title, QualityLevel quality)
@@ -211,12 +210,10 @@ namespace Client.LiveView.Views.Private.UI
                         this.liveViewUserSettings.UpdateForcedQuality(CachedViewFrames.Find(this.cameraViewFrameViewModel.ViewFrame), quality);
                     });
 
-            var menuItem = new CameraMenuItemViewModel(
+            return new CameraMenuItemViewModel(
                 title,
                 command,
                 isCheckedGetter: () => this.cameraViewFrameViewModel.ForcedQualityLevel == quality);
-
-            return menuItem;
         }
 
         private MenuItemViewModel CreateNavigateMenuItem()
@@ -231,13 +228,11 @@ namespace Client.LiveView.Views.Private.UI
                 navigateCommand = new RelayCommand(ExecuteNavigateBack, this.CanNavigate);
             }
 
-            var navigateMenuItem = new CameraMenuItemViewModel(
+            return new CameraMenuItemViewModel(
                  navigateTitle,
                  navigateCommand,
                  this.cameraViewFrameViewModel,
                  true);
-
-            return navigateMenuItem;
         }
 
         private MenuItemViewModel CreateShowOnScreenMenuItem()
@@ -274,9 +269,7 @@ namespace Client.LiveView.Views.Private.UI
                 screenSubMenuItems.Add(menuItem);
             }
 
-            var menuItem2 = new CameraMenuItemViewModel(Resources.ViewGroupsControl_ShowOnScreen, subMenuItems: screenSubMenuItems);
-
-            return menuItem2;
+            return new CameraMenuItemViewModel(Resources.ViewGroupsControl_ShowOnScreen, subMenuItems: screenSubMenuItems);
         }
 
         private void OpenOnDecoder(object decoder)
@@ -287,16 +280,14 @@ namespace Client.LiveView.Views.Private.UI
         private MenuItemViewModel CreateTakeSnapshotMenuItem()
         {
             ICommand takeSnapshotCommand = new RelayCommand(ExecuteTakeSnapshot);
-            var menuItem = new CameraMenuItemViewModel(Resources.Views_TakeSnapshot, takeSnapshotCommand, this.cameraViewFrameViewModel) { IsEnabled = this.CanTakeSnapshot() };
-            return menuItem;
+            return new CameraMenuItemViewModel(Resources.Views_TakeSnapshot, takeSnapshotCommand, this.cameraViewFrameViewModel) { IsEnabled = this.CanTakeSnapshot() };
         }
 
         private MenuItemViewModel CreateUseMechanicalPtzMenuItem()
         {
             var viewFrame = this.cameraViewFrameViewModel.ViewFrame;
             ICommand useMechanicalPtzCommand = new RelayCommand(ExecuteUseMechanicalPtzSwitch);
-            var menuItem = new CameraMenuItemViewModel(Resources.Views_UseMechanicalPtz, useMechanicalPtzCommand, viewFrame, isCheckedGetter: () => viewFrame.IsMechanicalPtzUsed);
-            return menuItem;
+            return new CameraMenuItemViewModel(Resources.Views_UseMechanicalPtz, useMechanicalPtzCommand, viewFrame, isCheckedGetter: () => viewFrame.IsMechanicalPtzUsed);
         }
 
         private MenuItemViewModel CreatePtzPresetMenuItem()
@@ -336,8 +327,7 @@ namespace Client.LiveView.Views.Private.UI
                     new RelayCommand(_ => this.cameraViewFrameViewModel.RefreshPresets()));
 
             presetMenuItems.Add(refreshMenuItem);
-            var menuItem2 = new CameraMenuItemViewModel(Resources.Views_Presets, subMenuItems: presetMenuItems);
-            return menuItem2;
+            return new CameraMenuItemViewModel(Resources.Views_Presets, subMenuItems: presetMenuItems);
         }
 
         private static string FormatPresetName(string presetName)
@@ -355,19 +345,16 @@ namespace Client.LiveView.Views.Private.UI
         private MenuItemViewModel CreateSetFocusMenuItem()
         {
             ICommand setFocusCommand = new RelayCommand(this.ExecuteShowFocusTool);
-            var menuItem = new CameraMenuItemViewModel(Resources.Views_SetFocus, setFocusCommand, this.cameraViewFrameViewModel);
-            return menuItem;
+            return new CameraMenuItemViewModel(Resources.Views_SetFocus, setFocusCommand, this.cameraViewFrameViewModel);
         }
 
         private MenuItemViewModel CreateToggleSalvoBarMenuItem()
         {
             ICommand toggleSalvoBarCommand = new RelayCommand(this.ExecuteToggleSalvoBar);
-            var menuItem = new CameraMenuItemViewModel(
+            return new CameraMenuItemViewModel(
                                Resources.Views_SalvoBar,
                                toggleSalvoBarCommand,
                                isCheckedGetter: () => this.cameraViewFrameViewModel.SalvoBarVisibility == Visibility.Visible);
-
-            return menuItem;
         }
 
         private void ExecuteShowOnScreen(object parameter)

@@ -154,7 +154,7 @@ namespace Client.LiveView.Views.Private.UI
             // Select is lazy, so these items are built only while the caller enumerates them.
             return decoders.Select(decoder =>
             {
-                MenuItemViewModel menuItem = new MenuItemViewModel(
+                return new MenuItemViewModel(
                     Resources.Decoder_ShowOn.FormatUI(decoder.Name),
                     new RelayCommand(() => this.decoderService.PresentViewFramesAsync(decoder, CachedViewFrames.FindAll(this.viewFrameViewModel.ViewFrame)).FailOnFaulted()),
                     decoder)
@@ -162,8 +162,6 @@ namespace Client.LiveView.Views.Private.UI
                     IsEnabled = this.decoderService.OkToDecodeViews(decoder, CachedViewFrames.FindAll(this.viewFrameViewModel?.ViewFrame)),
                     ToolTip = this.decoderService.GetDecoderTooltip(decoder, CachedViewFrames.FindAll(this.viewFrameViewModel?.ViewFrame))
                 };
-
-                return menuItem;
             });
         }
 
@@ -172,13 +170,11 @@ namespace Client.LiveView.Views.Private.UI
             ICommand command = new RelayCommand(ExecuteNavigate);
             string menuHeader = Resources.Views_Navigate;
 
-            MenuItemViewModel navigateMenuItemViewModel = new MenuItemViewModel(
+            return new MenuItemViewModel(
                 menuHeader,
                 command,
                 viewFrameViewModel,
                 isDefault: true);
-
-            return navigateMenuItemViewModel;
         }
 
         private MenuItemViewModel CreateQuickSearchMenuItem()

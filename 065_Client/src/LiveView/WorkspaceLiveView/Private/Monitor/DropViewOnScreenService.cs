@@ -117,8 +117,7 @@ namespace Client.LiveView.WorkspaceLiveView.Private.Monitor
             screensWithMonitor.Add(applicationScreen.DeviceName);
             // Screens are compared by device name, not by reference, and the result is
             // materialized so the list does not change while windows open.
-            var otherScreensWithoutMonitor = screenService.Screens.Where(screen => !screensWithMonitor.Contains(screen.DeviceName)).Evaluate();
-            return otherScreensWithoutMonitor;
+            return screenService.Screens.Where(screen => !screensWithMonitor.Contains(screen.DeviceName)).Evaluate();
         }
     }
 }

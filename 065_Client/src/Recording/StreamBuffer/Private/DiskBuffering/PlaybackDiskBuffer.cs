@@ -136,15 +136,13 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
                     this.startTime + offset,
                     transcodeVideoDataRate);
 
-                var dataPosition = new DataPosition(this.startTime, offset)
+                return new DataPosition(this.startTime, offset)
                 {
                     CurrentFile = bufferFile,
                     VideoDataRateLimiter = videoDataRateLimiter,
                     VideoFrameRateLimiter = videoFrameRateLimiter,
                     UseQualityControl = useQualityControl
                 };
-
-                return dataPosition;
             }
         }
 
@@ -356,9 +354,7 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
                     {
                         IBufferFileReader bufferFileReader = this.bufferFileReaders.GetOrCreateReader(dataPosition);
 
-                        IList<MediaFrame> headerFrames = bufferFileReader.ReadHeaderFrames();
-
-                        return headerFrames;
+                        return bufferFileReader.ReadHeaderFrames();
                     }
                 }
                 catch (IOException ex)

@@ -35,10 +35,8 @@ namespace Client.Recording.WorkspaceRecordings.Searcher.Private
             // settings for good, not just filtered from this result.
             CleanUpSettingsList(selectedServer);
 
-            var selectedCameraIds = recordingUserSettings.SelectedRecordingsSearchCameras
+            return recordingUserSettings.SelectedRecordingsSearchCameras
                 .Select(cameraId => new CameraId(cameraId, selectedServer)).Evaluate();
-
-            return selectedCameraIds;
         }
 
         public void UpdateSelection(IEnumerable<CameraId> selectedCameras, ServerId selectedServer)

@@ -75,8 +75,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private
         private static string CreateHours(int hours, int minutes)
         {
             var hoursAndMinutes = CreateHoursAndMinutesDigits(hours, minutes);
-            var durationString = CreateHourAndMinutesSuffix(hours, hoursAndMinutes);
-            return durationString;
+            return CreateHourAndMinutesSuffix(hours, hoursAndMinutes);
         }
 
         /// <summary>

@@ -150,8 +150,7 @@ namespace Client.Recording.WorkspaceRecordings.Timeline.Private
         {
             var position = e.GetPosition(this.ItemsControl);
             DateTimeIntervalDO displayedInterval = (DataContext as CameraRecordingsDO).DisplayedTimeInterval;
-            var dateTime = displayedInterval.PointToDateTime(position.X, ItemsControl.ActualWidth);
-            return dateTime;
+            return displayedInterval.PointToDateTime(position.X, ItemsControl.ActualWidth);
         }
 
         /// <summary>

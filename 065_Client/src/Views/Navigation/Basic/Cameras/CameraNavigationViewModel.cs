@@ -203,8 +203,7 @@ namespace Client.Views.Navigation.Basic.Cameras
 
     private CommandOptions CreateCommandOptions()
     {
-      var options = new CommandOptions(this, null);
-      return options;
+      return new CommandOptions(this, null);
     }
   }
 }

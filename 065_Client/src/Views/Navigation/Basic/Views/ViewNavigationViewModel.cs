@@ -371,8 +371,7 @@ namespace Client.Views.Navigation.Basic.Views
 
         private CommandOptions CreateCommandOptions(Func<FolderViewFrame> getParentFunc = null)
         {
-            var options = new CommandOptions(this, getParentFunc);
-            return options;
+            return new CommandOptions(this, getParentFunc);
         }
 
         private FolderViewFrame GetParent()

@@ -71,8 +71,7 @@ namespace Client.Views.Navigation.Playback.Private
             var currentEvents = t?.CurrentEvents ?? new Dictionary<CameraModel, IReadOnlyList<EventModel>>();
             if (!currentEvents.ContainsKey(camera))
             {
-                IReadOnlyList<EventModel> events = new List<EventModel>();
-                return events;
+                return new List<EventModel>();
             }
             return currentEvents[camera];
         }
@@ -87,8 +86,7 @@ namespace Client.Views.Navigation.Playback.Private
             var currentRecordings = t?.CurrentRecordings ?? new Dictionary<CameraModel, IReadOnlyList<RecordingModel>>();
             if (!currentRecordings.ContainsKey(camera))
             {
-                IReadOnlyList<RecordingModel> recordings = new List<RecordingModel>();
-                return recordings;
+                return new List<RecordingModel>();
             }
             return currentRecordings[camera];
         }

@@ -355,8 +355,7 @@ namespace Client.Views.Navigation.Tree.Views
                      FilterOnServerId.HasValue == false || r.ViewFrame.ServerId == FilterOnServerId)?.ViewFrame as RootViewFrame ?? RootItem.ViewFrame as RootViewFrame;
         private CommandOptions CreateCommandOptions(Func<FolderViewFrame> getParentFunc = null)
         {
-            var commandOptions = new CommandOptions(this, getParentFunc);
-            return commandOptions;
+            return new CommandOptions(this, getParentFunc);
         }
 
         /// <summary>

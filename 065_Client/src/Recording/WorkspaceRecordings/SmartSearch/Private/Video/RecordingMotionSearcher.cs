@@ -259,8 +259,7 @@ namespace Client.Recording.WorkspaceRecordings.SmartSearch.Private.Video
 		{
 			// First recording by start order that has not ended yet at position; an overlapping
 			// earlier recording wins over later ones.
-			RecordingViewModel candidate = preparedRecordings.FirstOrDefault(recording => recording.EndTime > position);
-			return candidate;
+			return preparedRecordings.FirstOrDefault(recording => recording.EndTime > position);
 		}
 
 		private async Task SearchForMotionAsync(CancellationToken ct)

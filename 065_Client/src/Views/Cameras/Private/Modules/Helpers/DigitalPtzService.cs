@@ -525,11 +525,9 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
             }
 
             var surfaceSize = streamController.SurfaceSize;
-            var point = new Point(
+            return new Point(
                 surfaceSize.Width * 0.5,
                 surfaceSize.Height * 0.5);
-
-            return point;
         }
 
         /// <summary>

@@ -206,8 +206,7 @@ namespace Client.Views.Navigation.Tree.Views.Behaviors
             // not among its parent's children.
             item.Parent.RequiresNotNull(nameof(item.Parent));
             var siblingsIncludingThisOrderedAlphabetically = item.Parent.Children.OrderBy(c => c.LayoutItem.LayoutIndex).ToList();
-            var indexInSiblings = siblingsIncludingThisOrderedAlphabetically.IndexOf(item);
-            return indexInSiblings;
+            return siblingsIncludingThisOrderedAlphabetically.IndexOf(item);
         }
 
         /// <summary>

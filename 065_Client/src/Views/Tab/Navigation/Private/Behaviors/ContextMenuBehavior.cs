@@ -292,8 +292,7 @@ namespace Client.Views.Tab.Navigation.Private.Behaviors
                 .Select(v => v.ServerId)
                 .Distinct();
 
-            IEnumerable<DecoderModel> decoders = decoderService.GetDecoders(viewFrameServerIds);
-            return decoders;
+            return decoderService.GetDecoders(viewFrameServerIds);
         }
 
         private string GetDecoderTooltip(DecoderModel decoder, object o)
@@ -302,8 +301,7 @@ namespace Client.Views.Tab.Navigation.Private.Behaviors
                 return null;
 
             IEnumerable<ViewFrame> viewFrames = viewModel.GetTargetItems(o).Where(i => i.ViewFrame != null).Select(i => i.ViewFrame);
-            string tooltip = decoderService.GetDecoderTooltip(decoder, viewFrames);
-            return tooltip;
+            return decoderService.GetDecoderTooltip(decoder, viewFrames);
         }
 
         private async Task OpenOnDecoderAsync(DecoderModel decoder, object o, CancellationToken ct)

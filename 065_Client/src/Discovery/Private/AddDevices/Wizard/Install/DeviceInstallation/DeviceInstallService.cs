@@ -28,9 +28,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Install.DeviceInstallation
         public async Task<System.Collections.Generic.IEnumerable<AddDeviceResultDto>> InstallDevicesAsync(IEnumerable<IDiscoveredDeviceViewModel> devices, System.Threading.CancellationToken ct)
         {
             var deviceToInstallDtos = Converter.ToDeviceToInstallDtos(devices);
-            var result = await deviceFacade.InstallDevicesAsync(deviceToInstallDtos, ct);
-
-            return result;
+            return await deviceFacade.InstallDevicesAsync(deviceToInstallDtos, ct);
         }
     }
 }

@@ -40,9 +40,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.
             var encodedBytes = Convert.FromBase64String(encodedProject);
             var projectString = Encoding.UTF8.GetString(encodedBytes);
             var siteDesignerData = JsonConvert.DeserializeObject<SiteDesignerData>(projectString);
-            var siteDesignerProject = await ConvertToSiteDesignerProjectAsync(siteDesignerData);
-
-            return siteDesignerProject;
+            return await ConvertToSiteDesignerProjectAsync(siteDesignerData);
         }
 
         /// <summary>
@@ -51,8 +49,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.
         public static async Task<SiteDesignerProject> ParseResponseAsync(string response)
         {
             var siteDesignerData = JsonConvert.DeserializeObject<SiteDesignerData>(response);
-            var siteDesignerProject = await ConvertToSiteDesignerProjectAsync(siteDesignerData);
-            return siteDesignerProject;
+            return await ConvertToSiteDesignerProjectAsync(siteDesignerData);
         }
 
         private static async Task<SiteDesignerProject> ConvertToSiteDesignerProjectAsync(
@@ -65,14 +62,12 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.
                 return null;
             }
 
-            var siteDesigner = new SiteDesignerProject
+            return new SiteDesignerProject
             {
                 ProjectName = siteDesignerData.Project.ProjectName,
                 Schedules = GetSchedules(siteDesignerData.Project.Schedules),
                 SiteDesignerCameras = await ConvertToSiteDesignerCamerasAsync(siteDesignerData.Project)
             };
-
-            return siteDesigner;
         }
 
         /// <summary>
@@ -410,8 +405,7 @@ namespace Client.Discovery.Private.AddDevices.Wizard.Configuration.SiteDesigner.
                 diff = 0;
             }
 
-            var slot = new TimeslotRepeatWeeklyDto(null, null, (int)startHour, (int)startMinute, 0, weekDay, diff.ToString(CultureInfo.InvariantCulture));
-            return slot;
+            return new TimeslotRepeatWeeklyDto(null, null, (int)startHour, (int)startMinute, 0, weekDay, diff.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>

@@ -107,7 +107,7 @@ internal class DragTabBehavior : BehaviorBase<TabControl>
         topWindow = Window.GetWindow(AssociatedObject);
         initialMousePosition = e.GetPosition(topWindow);
 
-        sourceItem = AssociatedObject.ContainerFromElement((DependencyObject)visual) as TabItem;
+        sourceItem = AssociatedObject.ContainerFromElement(visual) as TabItem;
         // Only navigation items become draggable. For any other press draggedData is left as it
         // was, so a later mouse move starts no drag.
         if (sourceItem?.DataContext is TabNavigationItem)

@@ -65,7 +65,7 @@ namespace Client.LiveView.CameraFeatures
         {
             hostViewModel = newLiveModuleViewModel;
             cameraFeatureWindowViewModel = newLiveModuleViewModel.CameraFeatureWindowViewModel;
-            camera = ((IModuleViewModel)newLiveModuleViewModel).CameraViewFrame.Camera;
+            camera = newLiveModuleViewModel.CameraViewFrame.Camera;
             camera.Updated += OnCameraUpdated;
             OnCameraUpdated(this, null);
         }

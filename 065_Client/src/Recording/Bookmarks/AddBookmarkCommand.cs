@@ -134,7 +134,7 @@ namespace Client.Recording.Bookmarks
 
             // The bookmark is saved only on an explicit true; a cancelled or closed dialog gives
             // false or null and nothing is saved.
-            var result = viewService.ShowDialog<Private.BookmarkDialog>(Owner, (IDialogViewModelBase)viewModel);
+            var result = viewService.ShowDialog<Private.BookmarkDialog>(Owner, viewModel);
             if (result == true)
             {
                 await bookmarksService.AddBookmarkAsync(Owner, ToBookmarkDto(viewModel));

@@ -515,7 +515,7 @@ namespace Client.Tabs.Private
 			var tab = externalDataProvider();
 			// The cast throws InvalidCastException if the provided tab is not a
 			// NavigationTabViewModelBase.
-			SetInitialViewNavigation((Views.Tab.NavigationTabViewModelBase)tab);
+			SetInitialViewNavigation(tab);
 			tabService.AddTab(tab, tabGroupId);
 		}
 

@@ -342,7 +342,7 @@ namespace Client.Views.Navigation
                     info.ServerId = (Guid)InitialLayoutItemId.Item1;
                     info.LayoutItemId = InitialLayoutItemId.Item2;
                 }
-                else if ((DbId)InitialCameraId != null)
+                else if (InitialCameraId != null)
                 {
                     info.ServerId = (Guid)InitialCameraId.ServerId;
                     info.CameraId = InitialCameraId.DatabaseId;
@@ -963,7 +963,7 @@ namespace Client.Views.Navigation
             LayoutItem layoutItem = null;
             var initialIdSet = InitialLayoutItemId != null
                     || InitialLayoutItem != null
-                    || (DbId)InitialCameraId != null
+                    || InitialCameraId != null
                     || InitialCamera != null;
 
             var viewRootIsFlushed = viewRootService.IsFlushed;
@@ -1006,7 +1006,7 @@ namespace Client.Views.Navigation
             // given.
             var camera = !initialIdSet && viewRootIsFlushed
                 ? this.cameraCache.AccessibleCameras.Where(c => this.NavigationConfiguration.CameraFilter?.Invoke(c) ?? true).OrderBy(c => c.Name).FirstOrDefault()
-                : (DbId)InitialCameraId != null
+                : InitialCameraId != null
                     ? this.cameraCache.AccessibleCameras.Where(c => this.NavigationConfiguration.CameraFilter?.Invoke(c) ?? true)
                         .OrderBy(c => c.Name)
                         .FirstOrDefault(c => new CameraId(c) == InitialCameraId)

@@ -267,7 +267,7 @@ namespace Client.Views.Sequence
             base.OnLoaded();
 
             sequenceHotkeyService.HotkeyTriggered += OnHotkeyTriggered;
-            ((INotifyCollectionChanged)Children).CollectionChanged += OnCollectionChanged;
+            Children.CollectionChanged += OnCollectionChanged;
             playbackService.CameraSelectionChanged += OnCameraSelectionChanged;
             ResetTimeRemaining();
             // savedPausedState is false on first load, so the sequence starts running unless in
@@ -281,7 +281,7 @@ namespace Client.Views.Sequence
             base.OnUnloaded();
 
             sequenceHotkeyService.HotkeyTriggered -= OnHotkeyTriggered;
-            ((INotifyCollectionChanged)Children).CollectionChanged -= OnCollectionChanged;
+            Children.CollectionChanged -= OnCollectionChanged;
             playbackService.CameraSelectionChanged -= OnCameraSelectionChanged;
             // Remembered so the next OnLoaded resumes in the same state.
             savedPausedState = IsPaused;

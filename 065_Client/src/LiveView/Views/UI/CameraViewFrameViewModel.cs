@@ -69,25 +69,25 @@ namespace Client.LiveView.Views.UI
         public ICommand NavigateBackCommand
         {
             get { return Get<ICommand>("NavigateBackCommand"); }
-            set { Set((ICommand)value, "NavigateBackCommand"); }
+            set { Set(value, "NavigateBackCommand"); }
         }
 
         public ICommand SetToHotspotCommand
         {
             get { return Get<ICommand>("SetToHotspotCommand"); }
-            set { Set((ICommand)value, "SetToHotspotCommand"); }
+            set { Set(value, "SetToHotspotCommand"); }
         }
 
         public ObservableCollection<MenuItemViewModelBase> ContextMenuItems
         {
             get { return Get<ObservableCollection<MenuItemViewModelBase>>("ContextMenuItems"); }
-            set { Set((ObservableCollection<MenuItemViewModelBase>)value, "ContextMenuItems"); }
+            set { Set(value, "ContextMenuItems"); }
         }
 
         public OnScreenControlWindowViewModel OnScreenControlWindowViewModel
         {
             get { return Get<OnScreenControlWindowViewModel>("OnScreenControlWindowViewModel"); }
-            set { Set((OnScreenControlWindowViewModel)value, "OnScreenControlWindowViewModel"); }
+            set { Set(value, "OnScreenControlWindowViewModel"); }
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Client.LiveView.Views.UI
         public CameraFeatureWindowViewModel CameraFeatureWindowViewModel
         {
             get { return Get<CameraFeatureWindowViewModel>("CameraFeatureWindowViewModel"); }
-            set { Set((CameraFeatureWindowViewModel)value, "CameraFeatureWindowViewModel"); }
+            set { Set(value, "CameraFeatureWindowViewModel"); }
         }
 
         public bool IsContextMenuOpen
@@ -108,7 +108,7 @@ namespace Client.LiveView.Views.UI
         public OnScreenControlOverlayViewModel OnScreenControlOverlayViewModel
         {
             get { return Get<OnScreenControlOverlayViewModel>("OnScreenControlOverlayViewModel"); }
-            set { Set((OnScreenControlOverlayViewModel)value, "OnScreenControlOverlayViewModel"); }
+            set { Set(value, "OnScreenControlOverlayViewModel"); }
         }
 
         public bool HasAudio
@@ -116,7 +116,7 @@ namespace Client.LiveView.Views.UI
             get { return Get<bool>("HasAudio"); }
             set
             {
-                Set((bool)value, "HasAudio");
+                Set(value, "HasAudio");
                 // The value is mirrored onto the layout frame so it stays with the layout item as
                 // well as the view model.
                 if (LayoutItem?.ViewFrame != null)
@@ -135,7 +135,7 @@ namespace Client.LiveView.Views.UI
         public PtzAction PtzAction
         {
             get { return Get<PtzAction>("PtzAction"); }
-            set { Set((PtzAction)value, "PtzAction"); }
+            set { Set(value, "PtzAction"); }
         }
 
         public CameraViewFrame ViewFrame => (CameraViewFrame)base.ViewFrame;

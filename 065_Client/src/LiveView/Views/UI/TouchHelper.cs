@@ -26,7 +26,7 @@ namespace Client.LiveView.Views.UI
             var position = e.GetTouchPoint(element).Position;
             // The first tap is measured against the default point at 0,0, but the time check still
             // rejects it.
-            var isSameLocation = GetDistanceBetweenPoints(position, this.lastTapLocation) < (double)AllowedTapsDistance;
+            var isSameLocation = GetDistanceBetweenPoints(position, this.lastTapLocation) < AllowedTapsDistance;
             this.lastTapLocation = position;
             var elapsed = this.touchStopwatch.Elapsed;
             this.touchStopwatch.Restart();

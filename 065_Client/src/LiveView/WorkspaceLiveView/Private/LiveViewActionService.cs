@@ -128,7 +128,7 @@ namespace Client.LiveView.WorkspaceLiveView.Private
 
             var viewFrame = new CameraViewFrame(camera.ServerId) { Camera = camera };
             var layoutItem = new ViewGroupLayoutItem(viewFrame, true, 0);
-            return ((IViewPageContainer)liveViewControlViewModel.Value).SetToHotspot(layoutItem);
+            return liveViewControlViewModel.Value.SetToHotspot(layoutItem);
         }
 
         private bool SetHotspot(ViewFrame viewFrame)

@@ -373,7 +373,7 @@ namespace Client.LiveView.WorkspaceLiveView.ViewRoot
 			{
 				var objects = new List<object> { Name };
 				foreach (var child in Children)
-					objects.AddRange((object[])child.GetFilterableObjects());
+					objects.AddRange(child.GetFilterableObjects());
 				return objects.ToArray();
 			}
 			return new object[] { Name };

@@ -730,7 +730,7 @@ namespace Client.Recording.WorkspaceRecordings.Private
             }
             recordingsList.DateTime = e.BookmarkDto.Time.ToLocalTime();
 
-            var playbackRequest = new PlaybackRequest((ServerId)((Dto)e.BookmarkDto).ServerId, recordingsList);
+            var playbackRequest = new PlaybackRequest((ServerId)e.BookmarkDto.ServerId, recordingsList);
 
             HandlePlaybackRequest(playbackRequest);
         }

@@ -48,7 +48,7 @@ namespace Client.Views.AudioTransmit.Private
         {
             // This bypasses encryption entirely, so anything sent here reaches the wrapped channel
             // as plain bytes.
-            return ((IWriteChannel)this.wrappedChannel).WriteAsync(data, ct);
+            return this.wrappedChannel.WriteAsync(data, ct);
         }
         
         #endregion
@@ -60,7 +60,7 @@ namespace Client.Views.AudioTransmit.Private
         /// </summary>
         public Task<IEnumerable<byte>> ReadAsync(int numberBytes, CancellationToken ct)
         {
-            return ((IReadChannel)this.wrappedChannel).ReadAsync(numberBytes, ct);
+            return this.wrappedChannel.ReadAsync(numberBytes, ct);
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace Client.Views.AudioTransmit.Private
         /// </summary>
         public Task<int> ReadAsync(byte[] buffer, int offset, int count, CancellationToken ct)
         {
-            return ((IReadChannel)this.wrappedChannel).ReadAsync(buffer, offset, count, ct);
+            return this.wrappedChannel.ReadAsync(buffer, offset, count, ct);
         }
 
         #endregion

@@ -58,7 +58,7 @@ namespace Client.LiveView.CameraFeatures.UI.Behavior
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             var target = (AssociatedObject.DataContext as CameraFeatureWindowViewModel)?.HostViewModel;
-            var host = (target?.View?.Element as FrameworkElement);
+            var host = target?.View?.Element;
             if (host == null)
             {
                 return;

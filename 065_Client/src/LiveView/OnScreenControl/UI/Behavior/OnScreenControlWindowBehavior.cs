@@ -48,7 +48,7 @@ namespace Client.LiveView.OnScreenControl.UI.Behavior
         {
             // Move the window to the center of the host view.
             var hostView = (AssociatedObject.DataContext as OnScreenControlWindowViewModel)?.HostViewModel;
-            if ((hostView?.View?.Element as FrameworkElement) is FrameworkElement view)
+            if (hostView?.View?.Element is FrameworkElement view)
             {
                 Point centerPoint = new Point(view.ActualWidth / 2, view.ActualHeight / 2);
                 // The centre is converted to screen pixels and then back to device-independent

@@ -272,7 +272,7 @@ namespace Client.LiveView.WorkspaceLiveView.Private.Monitor
 
         public void Navigate(LayoutItem layoutItem)
         {
-            ((IViewPageContainer)ViewPageContainerControlViewModel).Navigate(layoutItem);
+            ViewPageContainerControlViewModel.Navigate(layoutItem);
         }
 
         public void Navigate(IViewFrameViewModel viewFrame)

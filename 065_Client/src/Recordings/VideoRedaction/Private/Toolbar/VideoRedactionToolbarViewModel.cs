@@ -165,7 +165,7 @@ namespace Client.Recordings.VideoRedaction.Private.Toolbar
             // This replays a selection change so the initial selection is mirrored and hooked up.
             // The literal must match the nameof check in the handler.
             OnVideoRedactionConfigurationPropertyChanged(this, new PropertyChangedEventArgs("SelectedBoundingBox"));
-            ((INotifyPropertyChanged)generalPlaybackModule.TimelineViewModel).PropertyChanged += OnTimelinePropertyChanged;
+            generalPlaybackModule.TimelineViewModel.PropertyChanged += OnTimelinePropertyChanged;
             scrubbingService.ScrubbingStateChanged += OnScrubbingStateChanged;
 
             cts = new CancellationTokenSource();
@@ -201,7 +201,7 @@ namespace Client.Recordings.VideoRedaction.Private.Toolbar
             // The previous box was unhooked above. Clearing it stops the next load's replay from
             // touching a stale box.
             lastSelectedBoundingBox = null;
-            ((INotifyPropertyChanged)generalPlaybackModule.TimelineViewModel).PropertyChanged -= OnTimelinePropertyChanged;
+            generalPlaybackModule.TimelineViewModel.PropertyChanged -= OnTimelinePropertyChanged;
 
             scrubbingService.ScrubbingStateChanged -= OnScrubbingStateChanged;
             isScrubbing = false;

@@ -64,7 +64,7 @@ namespace Client.Tabs.Monitor.Private.UI
             }
             // Source is either the window or an element inside it. The cast throws if it is
             // neither a Window nor a FrameworkElement.
-            Window targetWindow = e.Source as Window ?? Window.GetWindow((DependencyObject)(FrameworkElement)e.Source);
+            Window targetWindow = e.Source as Window ?? Window.GetWindow((FrameworkElement)e.Source);
             if (targetWindow is null)
             {
                 return;

@@ -19,7 +19,7 @@ namespace Client.Views.Navigation.Private.Behaviors
 	{
 		public object DelayedSelectedItem
 		{
-			get { return (object)GetValue(DelayedSelectedItemProperty); }
+			get { return GetValue(DelayedSelectedItemProperty); }
 			set { SetValue(DelayedSelectedItemProperty, value); }
 		}
 

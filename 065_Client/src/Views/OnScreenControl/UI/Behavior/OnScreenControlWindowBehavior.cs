@@ -65,8 +65,7 @@ namespace Client.Views.OnScreenControl.UI.Behavior
 
             var rootWindow =
                 (behavior.AssociatedObject.DataContext as OnScreenControlWindowViewModel)?.HostViewModel?.View
-                    ?.Element as
-                    FrameworkElement;
+                    ?.Element;
 
             if (rootWindow == null)
             {

@@ -701,7 +701,7 @@ namespace Client.Views.Tab.Navigation.Private
 
             // The server name is null when no server information is found. RootItem orders its server
             // roots by name, so their layout index is 0.
-            var newItem = ItemHelper.CreateChild((LayoutItem)ItemHelper.CreateRootLayoutItem(serverInformationService.TryGetServerInformation(serverId)?.Name, "Server", serverId, 0), RootItem, "LayoutItem.LayoutIndex");
+            var newItem = ItemHelper.CreateChild(ItemHelper.CreateRootLayoutItem(serverInformationService.TryGetServerInformation(serverId)?.Name, "Server", serverId, 0), RootItem, "LayoutItem.LayoutIndex");
 
             // If force root is set, then the single plugin is displayed at the highest level.
             if (plugins.Any(p => p.ForceServerRoot))

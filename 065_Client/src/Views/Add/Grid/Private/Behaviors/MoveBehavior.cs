@@ -201,11 +201,11 @@ namespace Client.Views.Add.Grid.Private.Behaviors
                                     return;
                                 }
                                 // Partially moved attempt
-                                if (GridHelper.IsValid(view.Children, SelectedTemplate, source, col, (int)item.Row, item.Width, item.Height))
+                                if (GridHelper.IsValid(view.Children, SelectedTemplate, source, col, item.Row, item.Width, item.Height))
                                 {
                                     item.Column = col;
                                 }
-                                else if (GridHelper.IsValid(view.Children, SelectedTemplate, source, (int)item.Column, r, item.Width, item.Height))
+                                else if (GridHelper.IsValid(view.Children, SelectedTemplate, source, item.Column, r, item.Width, item.Height))
                                 {
                                     item.Row = r;
                                 }

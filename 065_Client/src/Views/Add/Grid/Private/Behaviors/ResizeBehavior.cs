@@ -102,7 +102,7 @@ namespace Client.Views.Add.Grid.Private.Behaviors
 			// GetDataContext climbs to the tile directly under NavigatedView, so a press on a
 			// nested control still resizes the whole tile.
 			var modelToResize = GetDataContext(source);
-			var element = modelToResize?.View?.Element as FrameworkElement;
+			var element = modelToResize?.View?.Element;
 			// Unloaded, expanded or map tiles cannot be resized, and neither can tiles in a
 			// default grid.
 			if (element is null || !element.IsLoaded || modelToResize.IsExpanded ||

@@ -55,27 +55,27 @@ namespace Client.Recording.StreamBuffer.Private
 		{
 			add
 			{
-				EventHandler<EventArgs> eventHandler = this.sessionEnded;
-				EventHandler<EventArgs> eventHandler2;
+				EventHandler<EventArgs> current = this.sessionEnded;
+				EventHandler<EventArgs> previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler<EventArgs> value2 = (EventHandler<EventArgs>)Delegate.Combine(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref sessionEnded, value2, eventHandler2);
+					previous = current;
+					EventHandler<EventArgs> newValue = (EventHandler<EventArgs>)Delegate.Combine(previous, value);
+					current = Interlocked.CompareExchange(ref sessionEnded, newValue, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != previous);
 			}
 			remove
 			{
-				EventHandler<EventArgs> eventHandler = this.sessionEnded;
-				EventHandler<EventArgs> eventHandler2;
+				EventHandler<EventArgs> current = this.sessionEnded;
+				EventHandler<EventArgs> previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler<EventArgs> value2 = (EventHandler<EventArgs>)Delegate.Remove(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref sessionEnded, value2, eventHandler2);
+					previous = current;
+					EventHandler<EventArgs> newValue = (EventHandler<EventArgs>)Delegate.Remove(previous, value);
+					current = Interlocked.CompareExchange(ref sessionEnded, newValue, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != previous);
 			}
 		}
 
@@ -83,27 +83,27 @@ namespace Client.Recording.StreamBuffer.Private
 		{
 			add
 			{
-				EventHandler<PositionUpdateEventArgs> eventHandler = this.positionUpdate;
-				EventHandler<PositionUpdateEventArgs> eventHandler2;
+				EventHandler<PositionUpdateEventArgs> current = this.positionUpdate;
+				EventHandler<PositionUpdateEventArgs> previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler<PositionUpdateEventArgs> value2 = (EventHandler<PositionUpdateEventArgs>)Delegate.Combine(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref positionUpdate, value2, eventHandler2);
+					previous = current;
+					EventHandler<PositionUpdateEventArgs> newValue = (EventHandler<PositionUpdateEventArgs>)Delegate.Combine(previous, value);
+					current = Interlocked.CompareExchange(ref positionUpdate, newValue, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != previous);
 			}
 			remove
 			{
-				EventHandler<PositionUpdateEventArgs> eventHandler = this.positionUpdate;
-				EventHandler<PositionUpdateEventArgs> eventHandler2;
+				EventHandler<PositionUpdateEventArgs> current = this.positionUpdate;
+				EventHandler<PositionUpdateEventArgs> previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler<PositionUpdateEventArgs> value2 = (EventHandler<PositionUpdateEventArgs>)Delegate.Remove(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref positionUpdate, value2, eventHandler2);
+					previous = current;
+					EventHandler<PositionUpdateEventArgs> newValue = (EventHandler<PositionUpdateEventArgs>)Delegate.Remove(previous, value);
+					current = Interlocked.CompareExchange(ref positionUpdate, newValue, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != previous);
 			}
 		}
 
@@ -132,13 +132,13 @@ namespace Client.Recording.StreamBuffer.Private
 		/// </summary>
 		public void Start()
 		{
-			int num = Interlocked.Add(ref connectCounter, 1);
+			int connectionNumber = Interlocked.Add(ref connectCounter, 1);
 			readerThread = new Thread(ReaderThreadWorker);
 			readerThread.IsBackground = true;
-			readerThread.Name = string.Format(CultureInfo.InvariantCulture, "{0} Reader", num);
+			readerThread.Name = string.Format(CultureInfo.InvariantCulture, "{0} Reader", connectionNumber);
 			writerThread = new Thread(WriterThreadWorker);
 			writerThread.IsBackground = true;
-			writerThread.Name = string.Format(CultureInfo.InvariantCulture, "{0} Writer", num);
+			writerThread.Name = string.Format(CultureInfo.InvariantCulture, "{0} Writer", connectionNumber);
 			Log.Debug("Start - Reader thread is {0}, Writer thread is {1}.", readerThread.Name, writerThread.Name);
 			readerThread.Start();
 			writerThread.Start();
@@ -189,13 +189,13 @@ namespace Client.Recording.StreamBuffer.Private
 			{
 				Log.Debug("Reader thread got IOException, {0}", ex.Message);
 			}
-			catch (MediaException ex2)
+			catch (MediaException ex)
 			{
-				Log.Debug("Stream disposed by writer/manager. ({0})", ex2.Message);
+				Log.Debug("Stream disposed by writer/manager. ({0})", ex.Message);
 			}
-			catch (ObjectDisposedException ex3)
+			catch (ObjectDisposedException ex)
 			{
-				Log.Debug("Stream disposed by writer/manager. ({0})", ex3.Message);
+				Log.Debug("Stream disposed by writer/manager. ({0})", ex.Message);
 			}
 			Log.Debug("Reader thread done.");
 			Stop();
@@ -265,21 +265,21 @@ namespace Client.Recording.StreamBuffer.Private
 				}
 				networkStream.Flush();
 			}
-			catch (ArgumentOutOfRangeException ex2)
+			catch (ArgumentOutOfRangeException ex)
 			{
-				Log.Warn("Possibly invalid recording offset requested. {0}", ex2);
+				Log.Warn("Possibly invalid recording offset requested. {0}", ex);
 			}
-			catch (IOException ex3)
+			catch (IOException ex)
 			{
-				Log.Debug("Reader thread got IOException. {0}", ex3);
+				Log.Debug("Reader thread got IOException. {0}", ex);
 			}
-			catch (MediaException ex4)
+			catch (MediaException ex)
 			{
-				Log.Debug("Stream disposed by reader/manager. {0}", ex4);
+				Log.Debug("Stream disposed by reader/manager. {0}", ex);
 			}
-			catch (ObjectDisposedException ex5)
+			catch (ObjectDisposedException ex)
 			{
-				Log.Debug("Stream disposed by reader/manager. {0}", ex5);
+				Log.Debug("Stream disposed by reader/manager. {0}", ex);
 			}
 			finally
 			{

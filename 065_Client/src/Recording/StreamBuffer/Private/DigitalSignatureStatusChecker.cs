@@ -21,27 +21,27 @@ namespace Client.Recording.StreamBuffer.Private
 		{
 			add
 			{
-				EventHandler<FrameTamperedEventArgs> eventHandler = frameTampered;
-				EventHandler<FrameTamperedEventArgs> eventHandler2;
+				EventHandler<FrameTamperedEventArgs> current = frameTampered;
+				EventHandler<FrameTamperedEventArgs> previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler<FrameTamperedEventArgs> value2 = (EventHandler<FrameTamperedEventArgs>)Delegate.Combine(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref frameTampered, value2, eventHandler2);
+					previous = current;
+					EventHandler<FrameTamperedEventArgs> newValue = (EventHandler<FrameTamperedEventArgs>)Delegate.Combine(previous, value);
+					current = Interlocked.CompareExchange(ref frameTampered, newValue, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != previous);
 			}
 			remove
 			{
-				EventHandler<FrameTamperedEventArgs> eventHandler = frameTampered;
-				EventHandler<FrameTamperedEventArgs> eventHandler2;
+				EventHandler<FrameTamperedEventArgs> current = frameTampered;
+				EventHandler<FrameTamperedEventArgs> previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler<FrameTamperedEventArgs> value2 = (EventHandler<FrameTamperedEventArgs>)Delegate.Remove(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref frameTampered, value2, eventHandler2);
+					previous = current;
+					EventHandler<FrameTamperedEventArgs> newValue = (EventHandler<FrameTamperedEventArgs>)Delegate.Remove(previous, value);
+					current = Interlocked.CompareExchange(ref frameTampered, newValue, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != previous);
 			}
 		}
 

@@ -42,27 +42,27 @@ namespace Client.LiveView.Views.Private.UI
             add
             {
                 EventHandler<EventArgs<int>> previous;
-                EventHandler<EventArgs<int>> value2 = streamCountChanged;
+                EventHandler<EventArgs<int>> current = streamCountChanged;
                 do
                 {
-                    previous = value2;
+                    previous = current;
                     EventHandler<EventArgs<int>> newValue = (EventHandler<EventArgs<int>>)Delegate.Combine(previous, value);
-                    value2 = Interlocked.CompareExchange(ref streamCountChanged, newValue, previous);
+                    current = Interlocked.CompareExchange(ref streamCountChanged, newValue, previous);
                 }
-                while (ReferenceEquals(value2, previous) == false);
+                while (ReferenceEquals(current, previous) == false);
             }
 
             remove
             {
                 EventHandler<EventArgs<int>> previous;
-                EventHandler<EventArgs<int>> value2 = streamCountChanged;
+                EventHandler<EventArgs<int>> current = streamCountChanged;
                 do
                 {
-                    previous = value2;
+                    previous = current;
                     EventHandler<EventArgs<int>> newValue = (EventHandler<EventArgs<int>>)Delegate.Remove(previous, value);
-                    value2 = Interlocked.CompareExchange(ref streamCountChanged, newValue, previous);
+                    current = Interlocked.CompareExchange(ref streamCountChanged, newValue, previous);
                 }
-                while (ReferenceEquals(value2, previous) == false);
+                while (ReferenceEquals(current, previous) == false);
             }
         }
 

@@ -82,27 +82,27 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
 		{
 			add
 			{
-				EventHandler<EventArgs> eventHandler = isCompletedChanged;
-				EventHandler<EventArgs> eventHandler2;
+				EventHandler<EventArgs> current = isCompletedChanged;
+				EventHandler<EventArgs> previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler<EventArgs> value2 = (EventHandler<EventArgs>)Delegate.Combine(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref isCompletedChanged, value2, eventHandler2);
+					previous = current;
+					EventHandler<EventArgs> newValue = (EventHandler<EventArgs>)Delegate.Combine(previous, value);
+					current = Interlocked.CompareExchange(ref isCompletedChanged, newValue, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != previous);
 			}
 			remove
 			{
-				EventHandler<EventArgs> eventHandler = isCompletedChanged;
-				EventHandler<EventArgs> eventHandler2;
+				EventHandler<EventArgs> current = isCompletedChanged;
+				EventHandler<EventArgs> previous;
 				do
 				{
-					eventHandler2 = eventHandler;
-					EventHandler<EventArgs> value2 = (EventHandler<EventArgs>)Delegate.Remove(eventHandler2, value);
-					eventHandler = Interlocked.CompareExchange(ref isCompletedChanged, value2, eventHandler2);
+					previous = current;
+					EventHandler<EventArgs> newValue = (EventHandler<EventArgs>)Delegate.Remove(previous, value);
+					current = Interlocked.CompareExchange(ref isCompletedChanged, newValue, previous);
 				}
-				while (eventHandler != eventHandler2);
+				while (current != previous);
 			}
 		}
 

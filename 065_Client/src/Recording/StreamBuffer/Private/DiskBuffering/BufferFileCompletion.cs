@@ -74,13 +74,13 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
 			{
 				Log.Warn("Could not get file size of " + filePath, ex);
 			}
-			catch (IOException ex2)
+			catch (IOException ex)
 			{
-				Log.Warn("Could not get file size of " + filePath, ex2);
+				Log.Warn("Could not get file size of " + filePath, ex);
 			}
-			catch (SecurityException ex3)
+			catch (SecurityException ex)
 			{
-				Log.Warn("Could not get file size of " + filePath, ex3);
+				Log.Warn("Could not get file size of " + filePath, ex);
 			}
 			return 0L;
 		}

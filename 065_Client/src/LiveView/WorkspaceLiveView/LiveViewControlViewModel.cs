@@ -262,8 +262,8 @@ namespace Client.LiveView.WorkspaceLiveView
 				// FindById returns.
 				var cam = currentCameraCache.Cache.FindById(cameraId);
 				var camViewFrame = new CameraViewFrame(false) { Camera = cam };
-				var noAr = new GridLayoutItem(camViewFrame, true, 0, 0, 1, 1, 0);
-				viewFrame.LayoutItems.Add(noAr);
+				var cameraLayoutItem = new GridLayoutItem(camViewFrame, true, 0, 0, 1, 1, 0);
+				viewFrame.LayoutItems.Add(cameraLayoutItem);
 			}
 
 			viewFrame.ArrangeLayoutItems();

@@ -121,11 +121,11 @@ public class LogExporter : ILogExporter
         // Uses the writer's own line ending, so the header and the rows end the same way.
         log.Append(tw.NewLine);
 
-        foreach (var log1 in logs)
+        foreach (var logEntry in logs)
         {
             ct.ThrowIfCancellationRequested();
 
-            var lm = log1;
+            var lm = logEntry;
 
             log.Append(lm.LocalTimestamp);
 

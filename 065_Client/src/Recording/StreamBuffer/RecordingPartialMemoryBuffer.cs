@@ -94,8 +94,8 @@ namespace Client.Recording.StreamBuffer
 
             // Empty handlers let these events be raised without a null check, even when nobody has
             // subscribed.
-            BufferLevelChanged += (param0, param1) => { };
-            StreamError += (param0, param1) => { };
+            BufferLevelChanged += (sender, e) => { };
+            StreamError += (sender, e) => { };
         }
 
         public event EventHandler<BufferLevelEventArgs> BufferLevelChanged;

@@ -86,7 +86,7 @@ namespace Client.Discovery.Private.AddDevices
                             break;
                         }
 
-                        AddDeviceManuallyResultMessage addDeviceResultMessage2 = await DiscoverCamerasAsync(
+                        AddDeviceManuallyResultMessage credentialsResultMessage = await DiscoverCamerasAsync(
                             viewModelBase,
                             serverId,
                             cameraAddress,
@@ -95,15 +95,15 @@ namespace Client.Discovery.Private.AddDevices
                             useDigest);
                         // On credential attempts, rejected credentials are shown to the user
                         // before the dialog reopens.
-                        ShowErrorMessageIfNotOk(viewModelBase, addDeviceResultMessage2, true);
+                        ShowErrorMessageIfNotOk(viewModelBase, credentialsResultMessage, true);
 
-                        if (addDeviceResultMessage2 != null)
+                        if (credentialsResultMessage != null)
                         {
-                            validCredentials = addDeviceResultMessage2.CredentialStatus != CredentialStatus.NoCredentials
-                                               && addDeviceResultMessage2.CredentialStatus !=
+                            validCredentials = credentialsResultMessage.CredentialStatus != CredentialStatus.NoCredentials
+                                               && credentialsResultMessage.CredentialStatus !=
                                                CredentialStatus.InvalidCredentials;
                             // Once a rejection is seen, digest stays off for the rest of the loop.
-                            if (addDeviceResultMessage2.CredentialStatus == CredentialStatus.InvalidCredentials)
+                            if (credentialsResultMessage.CredentialStatus == CredentialStatus.InvalidCredentials)
                             {
                                 useDigest = false;
                             }

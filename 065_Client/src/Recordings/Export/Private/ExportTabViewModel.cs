@@ -652,18 +652,18 @@ namespace Client.Recordings.Export.Private
                 }
 
 
-                var request2 = requestProvider(parameters);
-                request2.Notes = requestDto.Notes;
-                request2.QualityLevel = requestDto.QualityLevel;
-                request2.IsAudioEnabled = requestDto.IsAudioEnabled;
+                var exportRequest = requestProvider(parameters);
+                exportRequest.Notes = requestDto.Notes;
+                exportRequest.QualityLevel = requestDto.QualityLevel;
+                exportRequest.IsAudioEnabled = requestDto.IsAudioEnabled;
 
                 // Redaction state is copied only for DTOs saved as redacted. All others keep the
                 // defaults of the freshly created model.
                 if (requestDto.VideoRedactionConfiguration.IsVideoRedacted)
                 {
-                    request2.VideoRedactionConfiguration.BackgroundMaskingEffect =
+                    exportRequest.VideoRedactionConfiguration.BackgroundMaskingEffect =
                         requestDto.VideoRedactionConfiguration.BackgroundMaskingEffect;
-                    request2.VideoRedactionConfiguration.IsVideoRedacted = true;
+                    exportRequest.VideoRedactionConfiguration.IsVideoRedacted = true;
 
                     foreach (var box in requestDto.VideoRedactionConfiguration.BoundingBoxes)
                     {
@@ -696,11 +696,11 @@ namespace Client.Recordings.Export.Private
                             boundingBox.KeyFrames.Add(keyFrame);
                         }
 
-                        request2.VideoRedactionConfiguration.BoundingBoxes.Add(boundingBox);
+                        exportRequest.VideoRedactionConfiguration.BoundingBoxes.Add(boundingBox);
                     }
                 }
 
-                Requests.Add(request2);
+                Requests.Add(exportRequest);
             }
         }
 

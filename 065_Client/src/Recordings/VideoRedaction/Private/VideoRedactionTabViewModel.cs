@@ -334,7 +334,7 @@ internal class VideoRedactionTabViewModel : TabViewModelBase, IVideoRedactionTab
 	{
 		videoRedactionTimelineModule.Icons.Clear();
 
-		var tmp = new List<KeyFrame>();
+		var keyFrameIcons = new List<KeyFrame>();
 		//Change Icon of non-selected keyFrames 
 		foreach (var boundingBox in VideoRedactionConfiguration.BoundingBoxes)
 		{
@@ -345,7 +345,7 @@ internal class VideoRedactionTabViewModel : TabViewModelBase, IVideoRedactionTab
 			{
 				keyFrame.Image = themeImageCache.GetCachedImage(AcsImageKeys.KeyFrameIcon);
 				keyFrame.IsSelected = false;
-				tmp.Add(keyFrame);
+				keyFrameIcons.Add(keyFrame);
 			}
 		}
 
@@ -356,10 +356,10 @@ internal class VideoRedactionTabViewModel : TabViewModelBase, IVideoRedactionTab
 			{
 				keyFrame.Image = themeImageCache.GetCachedImage(AcsImageKeys.SelectedKeyFrameIcon);
 				keyFrame.IsSelected = true;
-				tmp.Add(keyFrame);
+				keyFrameIcons.Add(keyFrame);
 			}
 		}
-		videoRedactionTimelineModule.Icons.AddRange(tmp);
+		videoRedactionTimelineModule.Icons.AddRange(keyFrameIcons);
 	}
 
 	private void DeleteBoundingBox(BoundingBoxModel boundingBox)

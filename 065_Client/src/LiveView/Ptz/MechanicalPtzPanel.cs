@@ -349,7 +349,7 @@ namespace Client.LiveView.Ptz
 
                 default:
                     // Handles zoom in either direction.
-                    int newSpeed = e.Delta > 0 ? MechanicalPtzPanel.ZoomSpeed : -50;
+                    int newSpeed = e.Delta > 0 ? MechanicalPtzPanel.ZoomSpeed : -MechanicalPtzPanel.ZoomSpeed;
 
                     // Reversing the wheel while zooming only sends a stop. The new direction
                     // starts on the next notch. For example, zooming in at 50 and then turning the

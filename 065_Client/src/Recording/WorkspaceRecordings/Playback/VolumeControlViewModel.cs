@@ -109,8 +109,8 @@ namespace Client.Recording.WorkspaceRecordings.Playback
 			this.recordingSearchService = recordingSearchService;
 			this.playbackVolumeService = playbackVolumeService;
 			// Writes the fields directly so that construction does not call the service.
-			volume = 50.0;
-			isMuted = false;
+			volume = DefaultVolume;
+			isMuted = DefaultIsMuted;
 			ToggleMuteVolumeCommand = new RelayCommand((object obj) =>
 			{
 				IsMuted = !IsMuted;

@@ -25,8 +25,7 @@ namespace Client.Views.Cameras.Private.Modules.Live
         private const int ZoomSpeed = 50;
         private const int ZoomTimeout = 500;
         /// <summary>
-        /// Zoom factors are sent to the service scaled by 100; the literal 100 at the ZoomToArea
-        /// call matches this value.
+        /// Zoom factors are sent to the service scaled by this value (ZoomToArea).
         /// </summary>
         private const uint VapixZoomFactorLevel = 100;
         private CrossHairControl crossHairControl;
@@ -101,7 +100,7 @@ namespace Client.Views.Cameras.Private.Modules.Live
                 // coordinates.
                 Point point = VideoSurfaceGeometry.ToVideoCoordinates(StreamController, new Point((int)mechanicalAreaZoom.CenterPoint.X, (int)mechanicalAreaZoom.CenterPoint.Y), this);
                 // Example: a 2x zoom factor goes out as 200.
-                ptzCommandService.ZoomToArea(Camera, point, (uint)(mechanicalAreaZoom.ZoomFactor * 100), (uint)ActualWidth, (uint)ActualHeight);
+                ptzCommandService.ZoomToArea(Camera, point, (uint)(mechanicalAreaZoom.ZoomFactor * VapixZoomFactorLevel), (uint)ActualWidth, (uint)ActualHeight);
             }
         }
 

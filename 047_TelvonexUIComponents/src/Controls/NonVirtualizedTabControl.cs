@@ -379,7 +379,7 @@ public class NonVirtualizedTabControl : TabControl
 
     private UIElement? GetUIElement()
     {
-      var tabControl = ((ItemsControlAutomationPeer) ItemsControlAutomationPeer)?.Owner as ItemsControl;
+      var tabControl = ItemsControlAutomationPeer?.Owner as ItemsControl;
       if (tabControl == null)
         return null;
 

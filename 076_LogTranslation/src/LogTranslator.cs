@@ -330,12 +330,12 @@ namespace LogTranslation
 
             // The helpers take the mutable IDictionary view of the same map, so their entries are
             // added to this instance.
-            VideoStreamingProfileChangeEventHelper.AddDescriptions((IDictionary<DetailedLogType, LogValue>)descriptions);
-            AudioStreamingProfileChangeEventHelper.AddDescriptions((IDictionary<DetailedLogType, LogValue>)descriptions);
+            VideoStreamingProfileChangeEventHelper.AddDescriptions(descriptions);
+            AudioStreamingProfileChangeEventHelper.AddDescriptions(descriptions);
             // The three streaming profile helpers must run while the map is still being filled.
             // Any type that they and the groups above both add with Add throws during
             // construction.
-            MiscellaneousStreamingProfileChangeEventHelper.AddDescriptions((IDictionary<DetailedLogType, LogValue>)descriptions);
+            MiscellaneousStreamingProfileChangeEventHelper.AddDescriptions(descriptions);
 
             AddEventUpdatedDescriptions(descriptions);
             AddEventClearedCategoriesDescriptions(descriptions);

@@ -141,7 +141,7 @@ namespace Telvonex.MediaEngine.Streaming.Private
                 // Only UTC values with non-negative ticks are accepted, because the getter
                 // rebuilds the value as UTC from raw ticks.
                 Parameter.Requires(value.Kind == DateTimeKind.Utc, nameof(this.UtcPosition));
-                Parameter.Requires(value.Ticks > (Int64)(-1), nameof(this.UtcPosition));
+                Parameter.Requires(value.Ticks > -1, nameof(this.UtcPosition));
 
                 this.EnqueuePositionChange(value.Ticks);
             }

@@ -267,7 +267,7 @@ namespace MediaEngine_Intermediate_DirectShow
                 // because delete only releases memory.
                 Module1.Q_DirectShowGraphManager_Destroy(delete_this);
                 // The size 8 must match the native allocation size of DirectShowGraphManager.
-                Module1.delete((void*)delete_this, (ulong)8);
+                Module1.delete(delete_this, 8);
             }
 
             m_pGraphManager = null;
@@ -735,7 +735,7 @@ namespace std
         [SpecialName]
         public static unsafe void Destroy(exception_ptr* pointer)
         {
-            Module1.__ExceptionPtrDestroy((void*)pointer);
+            Module1.__ExceptionPtrDestroy(pointer);
         }
     }
 }
@@ -819,7 +819,7 @@ namespace MediaEngine_Intermediate_DisplayAdapterInformation
             {
                 if (!success)
                 {
-                    Module1.delete((void*)allocation, (ulong)40);
+                    Module1.delete(allocation, 40);
                 }
             }
 
@@ -833,7 +833,7 @@ namespace MediaEngine_Intermediate_DisplayAdapterInformation
             if (m_provider != null)
             {
                 Module1.Q_D3DInformationProvider_Destroy(m_provider);
-                Module1.delete((void*)m_provider, (ulong)40);
+                Module1.delete(m_provider, 40);
                 m_provider = null;
             }
 

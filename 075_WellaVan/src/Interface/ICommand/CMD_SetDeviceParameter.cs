@@ -107,7 +107,7 @@ namespace WellaVan.Interface.ICommand
             {                
                 _header.Header = BitConverter.ToUInt32(Encoding.ASCII.GetBytes("ICMD"), 0);
                 _header.Command = 0x00A1;
-                int keptPayloadCount = Math.Max(0, 64 - 1 - 0x0C - (int)ParameterControlSet.ByteCount);
+                int keptPayloadCount = Math.Max(0, 64 - 1 - 0x0C - ParameterControlSet.ByteCount);
                 _header.Length = (ushort)(0x0c + ParameterControlSet.ByteCount + keptPayloadCount); //Header Length + Parameter Length + Payload Length
                 _parameterControlSet = ParameterControlSet;
                 // Only as many payload bytes are kept as fit below the 64-byte report limit.

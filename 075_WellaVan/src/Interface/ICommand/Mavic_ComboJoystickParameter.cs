@@ -117,7 +117,7 @@ namespace WellaVan.Interface.ICommand
             {
                 // Must match the length of GetBytes, since CMD_SetDeviceParameter puts it in the
                 // frame's Length field.
-                return (ushort) 4; //4 Byte
+                return 4; //4 Byte
             }
         }
 
@@ -174,10 +174,10 @@ namespace WellaVan.Interface.ICommand
         /// <returns>Byte representation</returns>
         public override byte[] GetBytes()
         {
-            byte _TargetLEDStatus = (byte)0;
+            byte _TargetLEDStatus = 0;
             if (LEDState == true)
             {
-                _TargetLEDStatus = (byte)0x01; //LED state High
+                _TargetLEDStatus = 0x01; //LED state High
             }
 
             // Wire order is LED, brightness, mode low byte, mode high byte. E.g. LED on,

@@ -33,9 +33,9 @@ namespace WellaVan.Interface.ICommand
                 _parameterLock.EnterReadLock();
                 try
                 {
-                    if ((_targetDeviceModeBlob & (ushort)0xF0) == 0x0A0) return eDisplayRom.ROM_A;
-                    if ((_targetDeviceModeBlob & (ushort)0xF0) == 0x0B0) return eDisplayRom.ROM_B;
-                    if ((_targetDeviceModeBlob & (ushort)0xF0) == 0x0C0) return eDisplayRom.ROM_C;
+                    if ((_targetDeviceModeBlob & 0xF0) == 0x0A0) return eDisplayRom.ROM_A;
+                    if ((_targetDeviceModeBlob & 0xF0) == 0x0B0) return eDisplayRom.ROM_B;
+                    if ((_targetDeviceModeBlob & 0xF0) == 0x0C0) return eDisplayRom.ROM_C;
                     return eDisplayRom.Unknown;
                 }
                 finally
@@ -72,7 +72,7 @@ namespace WellaVan.Interface.ICommand
                 try
                 {
                     // Reads 0 whenever the nibble holds clear or contrast rather than row 1.
-                    if ((_targetDeviceModeBlob & (ushort)0x0F) == 0x01) return 1;
+                    if ((_targetDeviceModeBlob & 0x0F) == 0x01) return 1;
                     return 0;
                 }
                 finally
@@ -303,7 +303,7 @@ namespace WellaVan.Interface.ICommand
                 {
                     // Must match the length GetBytes produces. The contrast byte is appended only
                     // in set-contrast mode.
-                    if ((_targetDeviceModeBlob & (ushort)0xF) == 0x0C)
+                    if ((_targetDeviceModeBlob & 0xF) == 0x0C)
                     {
                         return 0x05;
                     }

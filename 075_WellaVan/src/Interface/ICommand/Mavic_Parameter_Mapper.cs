@@ -34,7 +34,7 @@ namespace WellaVan.Interface.ICommand
 				if (DeviceHeader.Contains("ICMD"))
 				{
 					// Keeps only the upper two bits, which hold an eCommandIdentifier value.
-					UInt16 identifier = (UInt16)(Command & (UInt16)CommandIdentifier);
+					UInt16 identifier = (UInt16)(Command & CommandIdentifier);
 
 					if (identifier == (UInt16)eCommandIdentifier.ACK) // an UInt16 mask for the upper 2 bits
 					{
@@ -73,11 +73,11 @@ namespace WellaVan.Interface.ICommand
 
 			// Joystick and jog dial match on the whole upper byte. Keypad matches only on the
 			// upper nibble.
-			if ((DeviceType & (UInt16)0xff00) == (UInt16)0x2000 || (DeviceType & (UInt16)0xff00) == (UInt16)0x2100)
+			if ((DeviceType & 0xff00) == 0x2000 || (DeviceType & 0xff00) == 0x2100)
 			{
 				return new Mavic_ComboJoystickParameter(ButtonIdent, ButtonAssignment, DeviceType);
 			}
-			else if ((DeviceType & (UInt16)0xf000) == (UInt16)0xD000)
+			else if ((DeviceType & 0xf000) == 0xD000)
 			{
 				// The fifth byte is optional and only read for keypads.
 				if (PayloadData.Length > 4)

@@ -59,8 +59,7 @@ namespace Lpr.Plugin.Connections
                 {
                     if (response.IsSuccessStatusCode)
                     {
-                        var content = await response.Content.ReadAsStringAsync();
-                        return content;
+                        return await response.Content.ReadAsStringAsync();
                     }
 
                     logger.LogWarning($"Facade: {url} Status code: {response.StatusCode}. Reason: {response.ReasonPhrase}");
@@ -90,8 +89,7 @@ namespace Lpr.Plugin.Connections
                 {
                     if (response.IsSuccessStatusCode)
                     {
-                        var content = await response.Content.ReadAsStringAsync();
-                        return content;
+                        return await response.Content.ReadAsStringAsync();
                     }
 
                     logger.LogWarning($"Facade: {url} Status code: {response.StatusCode}. Reason: {response.ReasonPhrase}");
@@ -133,8 +131,7 @@ namespace Lpr.Plugin.Connections
                     {
                         if (response.IsSuccessStatusCode)
                         {
-                            var content = await response.Content.ReadAsStringAsync();
-                            return content;
+                            return await response.Content.ReadAsStringAsync();
                         }
 
                         // A ConcurrencyException clears the session, so the caller can tell it
@@ -172,8 +169,7 @@ namespace Lpr.Plugin.Connections
 
         public StringContent GetStringContentData<T>(T obj)
         {
-            var stringContent = new StringContent(JsonConvert.SerializeObject(obj), Encoding.UTF8, "application/json");
-            return stringContent;
+            return new StringContent(JsonConvert.SerializeObject(obj), Encoding.UTF8, "application/json");
         }
 
         /// <summary>

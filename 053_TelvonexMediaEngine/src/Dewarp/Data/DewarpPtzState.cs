@@ -36,9 +36,7 @@ namespace Telvonex.MediaEngine.Dewarp.Data
 
             const double defaultName = 0.0;
             var tiltAdjustment = tiltOrientation == TiltOrientation.Desk ? 180 : 0;
-            var defaultState = new DewarpPtzState(tiltAdjustment, defaultName, defaultName, defaultName, defaultName);
-
-            return defaultState;
+            return new DewarpPtzState(tiltAdjustment, defaultName, defaultName, defaultName, defaultName);
         }
     }
 }

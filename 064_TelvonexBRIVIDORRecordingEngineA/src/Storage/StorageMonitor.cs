@@ -149,8 +149,7 @@ namespace Telvonex.BRIVIDOR.RecordingEngineAMP.Storage
 
                 // "_Total" is the instance summing all disks and must not be matched against a
                 // path.
-                IList<string> trimmedNames = diskNames.Where(diskName => diskName != "_Total").ToList();
-                return trimmedNames;
+                return diskNames.Where(diskName => diskName != "_Total").ToList();
             }
         }
     }

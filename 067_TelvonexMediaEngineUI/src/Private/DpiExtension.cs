@@ -29,8 +29,7 @@ public static class DpiExtension
         var dpi = GetDpi(visual);
         point.X /= dpi.Width;
         point.Y /= dpi.Height;
-        var screen = visual.PointToScreen(point);
-        return screen;
+        return visual.PointToScreen(point);
     }
 
     public static Point PointToPixel(this Visual visual, Point point)

@@ -458,8 +458,7 @@ namespace LantaRia
                     Delegate d = new DirectShowGetRateDelegate(DirectShowGetRate);
                     // This getter blocks the caller until the worker thread returns the rate; with
                     // no dispatcher it reports 1.0.
-                    double rate = (double)dshowDispatcher.DoWorkItem(d, WorkItemGroup.Undefined);
-                    return rate;
+                    return (double)dshowDispatcher.DoWorkItem(d, WorkItemGroup.Undefined);
                 }
                 return 1.0;
             }

@@ -237,8 +237,7 @@ namespace MediaEngine_Intermediate_WindowHandling
         {
             // The native return value is wrapped as it is; a failed creation comes back as
             // IntPtr.Zero and is not checked.
-            IntPtr hwnd = new IntPtr(MediaEngineNative.RenderSurfaceHandler_CreateChildWindow(m_pRenderSurfaceHandler, x, y, width, height));
-            return hwnd;
+            return new IntPtr(MediaEngineNative.RenderSurfaceHandler_CreateChildWindow(m_pRenderSurfaceHandler, x, y, width, height));
         }
 
         public static void HideWindow(IntPtr hWnd)
@@ -325,8 +324,7 @@ namespace MediaEngine_Intermediate_WindowHandling
 
         public IntPtr CreateRenderWindow(int x, int y, int width, int height)
         {
-            IntPtr hwnd = new IntPtr(MediaEngineNative.RenderWindowHandler_CreateRenderWindow(m_pRenderWindowHandler, x, y, width, height));
-            return hwnd;
+            return new IntPtr(MediaEngineNative.RenderWindowHandler_CreateRenderWindow(m_pRenderWindowHandler, x, y, width, height));
         }
 
         public static void HideWindow(IntPtr hWnd)

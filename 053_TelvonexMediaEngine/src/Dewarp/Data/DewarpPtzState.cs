@@ -34,9 +34,9 @@ namespace Telvonex.MediaEngine.Dewarp.Data
         {
             Parameter.Requires(tiltOrientation != TiltOrientation.NotApplicable);
 
-            const double defaultName = 0.0;
+            const double defaultValue = 0.0;
             var tiltAdjustment = tiltOrientation == TiltOrientation.Desk ? 180 : 0;
-            return new DewarpPtzState(tiltAdjustment, defaultName, defaultName, defaultName, defaultName);
+            return new DewarpPtzState(tiltAdjustment, defaultValue, defaultValue, defaultValue, defaultValue);
         }
     }
 }

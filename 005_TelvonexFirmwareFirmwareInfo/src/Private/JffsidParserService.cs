@@ -48,7 +48,7 @@ namespace Telvonex.Firmware.FirmwareInfo.Private
             }
 
             // The length check throws synchronously, before any task is made.
-            return Task.Run(() => ExractHardwareIdInternal(sourceStream));
+            return Task.Run(() => ExtractHardwareIdInternal(sourceStream));
         }
 
         public Task<string> ExtractVersionAsync(Stream sourceStream)
@@ -61,7 +61,7 @@ namespace Telvonex.Firmware.FirmwareInfo.Private
             return Task.Run(() => ExtractVersionInternal(sourceStream));
         }
 
-        private static IList<HardwareId> ExractHardwareIdInternal(Stream sourceStream)
+        private static IList<HardwareId> ExtractHardwareIdInternal(Stream sourceStream)
         {
             Parameter.Requires(sourceStream.CanSeek);
             if (sourceStream.Length < FirmwareTailLength)

@@ -36,12 +36,12 @@ namespace Telvonex.DeviceDiscovery.Private.Protocol
 
             // With both protocols on, an interface list of N entries gives 2N receivers; an empty
             // list gives an empty result.
-            foreach (var networkInterace in networkInterfaces)
+            foreach (var networkInterface in networkInterfaces)
             {
                 if (this.discoveryDefaultValues.DefaultUseBonjourDiscovery)
                 {
                     // Bonjour is built into Windows 10, so no need to check if it's installed.
-                    availableProtocols.Add(this.CreateNewBonjourProtocol(networkInterace.NetworkInterface));
+                    availableProtocols.Add(this.CreateNewBonjourProtocol(networkInterface.NetworkInterface));
                 }
 
                 if (this.discoveryDefaultValues.DefaultUseWebServicesDiscovery)
@@ -50,7 +50,7 @@ namespace Telvonex.DeviceDiscovery.Private.Protocol
                     // the parser keeps Telvonex cameras and does not skip them.
                     var discoverTelvonexOnvifCameras = DevelopmentFeatures.DiscoverTelvonexOnvifCameras;
 
-                    availableProtocols.Add(CreateWsDiscoveryProtocol(networkInterace, discoverTelvonexOnvifCameras, this.profileSComplianceService));
+                    availableProtocols.Add(CreateWsDiscoveryProtocol(networkInterface, discoverTelvonexOnvifCameras, this.profileSComplianceService));
                 }
             }
 

@@ -204,8 +204,8 @@ namespace Telvonex.DeviceDiscovery.Private.Protocol.WsDiscovery
                 return false;
             }
 
-            char[] seperators = null;
-            var typeList      = typesElement.Value.Split(seperators, StringSplitOptions.RemoveEmptyEntries);
+            char[] separators = null;
+            var typeList      = typesElement.Value.Split(separators, StringSplitOptions.RemoveEmptyEntries);
             return typeList.Contains(prefix + ":NetworkVideoTransmitter");
         }
 

@@ -242,13 +242,13 @@ namespace Telvonex.MediaEngine.Streaming.Private
                 if (directShowBridge != null)
                 {
                     // Safe handle reference counting
-                    bool handleAqquired = false;
+                    bool handleAcquired = false;
                     // The raw handle is passed to native code, so its reference count is held
                     // until the wait ends. A failed AddRef makes the loop fall back to the timed
                     // wait on workItemEvent.
-                    workItemEvent.SafeWaitHandle.DangerousAddRef(ref handleAqquired);
+                    workItemEvent.SafeWaitHandle.DangerousAddRef(ref handleAcquired);
 
-                    if (!handleAqquired)
+                    if (!handleAcquired)
                     {
                         Log.Error("Failed to increment reference count on workItemEvents wait handle");
                         return false;

@@ -45,9 +45,9 @@ namespace AcmService
         // Asks the service manager for more start time before the slow server start; 2 minutes is
         // 120000 ms.
         RequestAdditionalTime( (int)TimeSpan.FromMinutes( MaxServerStartupTimeInMinutes ).TotalMilliseconds );
-        string executingAssemblyLoaction = Assembly.GetExecutingAssembly().Location;
-        Asserter.Requires( executingAssemblyLoaction != null );
-        var fileInfo = new FileInfo( executingAssemblyLoaction );
+        string executingAssemblyLocation = Assembly.GetExecutingAssembly().Location;
+        Asserter.Requires( executingAssemblyLocation != null );
+        var fileInfo = new FileInfo( executingAssemblyLocation );
         Asserter.Requires( fileInfo.Directory != null );
         // Relative paths then resolve against the folder holding this assembly, not the directory
         // the service process started in.

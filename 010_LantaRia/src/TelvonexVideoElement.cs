@@ -64,7 +64,7 @@ namespace LantaRia
         private int currentVolume;
         private bool isMuted;
         private bool renderAudio = true;
-        private bool openSucceded;
+        private bool openSucceeded;
         private bool useDewarpingTransform = false;
         private int dewarpOutputHeight = 768;
         private DispatcherPriority renderHardwareImagePriority = DispatcherPriority.Render;
@@ -744,7 +744,7 @@ namespace LantaRia
                 RemoveRenderingHook();
                 AddRenderingHook();
 
-                openSucceded = true;
+                openSucceeded = true;
 
                 return null;
             }
@@ -902,7 +902,7 @@ namespace LantaRia
                     // isClosing stays true until the native side calls OnClosed. Until then, Play,
                     // Pause and the other controls do nothing.
                     isClosing = true;
-                    openSucceded = false;
+                    openSucceeded = false;
                     d.Close();
                 }
             }
@@ -930,7 +930,7 @@ namespace LantaRia
                 {
                     // The hook is added only while a source is open. Otherwise there are no frames
                     // to render.
-                    if(openSucceded && !isClosing)
+                    if(openSucceeded && !isClosing)
                     {
                         AddRenderingHook();
                     }

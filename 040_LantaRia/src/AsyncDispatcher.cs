@@ -303,7 +303,7 @@ namespace LantaRia
         [HandleProcessCorruptedStateExceptions]
         void DispatchWorker()
         {
-            Exception threadCatchedException = null;
+            Exception threadCaughtException = null;
             while ( !this.shouldQuit )
             {
                 bool mustWait = false;
@@ -386,10 +386,10 @@ namespace LantaRia
                         }
                         catch ( Exception ex )
                         {
-                            threadCatchedException = ex;
+                            threadCaughtException = ex;
                             var message = string.Concat( "Exception was caught when doing dynamic invoke in DispatchWorker.\nInvoked method: ", workItem.workDelegate.Method.Name );
-                            log.Warn( message, threadCatchedException );
-                            workItem.error = threadCatchedException;
+                            log.Warn( message, threadCaughtException );
+                            workItem.error = threadCaughtException;
                         }
 
                         // Completion is signalled before the callback runs, so a callback calling
@@ -440,7 +440,7 @@ namespace LantaRia
         {
             WorkItem workItem = (WorkItem)state;
 
-            Exception threadCatchedException = null;
+            Exception threadCaughtException = null;
             AccessViolationException accessViolationException = null;
 
             try
@@ -455,8 +455,8 @@ namespace LantaRia
             }
             catch ( Exception ex )
             {
-                threadCatchedException = ex;
-                log.ErrorFormat( "Work item callback throwed an exception, {0}", threadCatchedException );
+                threadCaughtException = ex;
+                log.ErrorFormat( "Work item callback throwed an exception, {0}", threadCaughtException );
             }
         }
 

@@ -61,7 +61,7 @@ namespace LantaRia
 
 		private bool renderAudio;
 
-		private bool openSucceded;
+		private bool openSucceeded;
 
 		private bool useDewarpingTransform;
 
@@ -722,7 +722,7 @@ namespace LantaRia
 					// isClosing is set only when a thread exists, because only then will OnClosed
 					// arrive to reset it.
 					this.isClosing = true;
-					this.openSucceded = false;
+					this.openSucceeded = false;
 					this.directShowThread.Close();
 				}
 			}
@@ -1112,7 +1112,7 @@ namespace LantaRia
 			}
 			// This is set outside the lock, so a Close that starts right after the check can still
 			// be followed by this write.
-			this.openSucceded = true;
+			this.openSucceeded = true;
 			result = null;
 			return result;
 		}

@@ -29,7 +29,7 @@ namespace Lpr.Plugin.Common
         public static string AddExternalDataUrl = "ExternalDataFacade/AddExternalData";
         public static string AddExternalDataSourceUrl = "ExternalDataSourceFacade/AddExternalDataSource";
         public static string GetExternalDataSourceListUrl = "ExternalDataSourceFacade/GetExternalDataSourceList";
-        public static string LicensePlateSubsciptionUrl = "LicensePlateExternalFacade/SubscribeToLicensePlateEvents";
+        public static string LicensePlateSubscriptionUrl = "LicensePlateExternalFacade/SubscribeToLicensePlateEvents";
         public static string DeviceEventsSessionUrl => "EventSubscriptionFacade/GetEventsSession";
         public static string DeviceEventsUrl => "EventSubscriptionFacade/GetEvents";
         public static string GetDeviceListUrl => "DeviceListFacade/GetDeviceList";

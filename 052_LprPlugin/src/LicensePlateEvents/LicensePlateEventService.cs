@@ -109,7 +109,7 @@ namespace Lpr.Plugin.LicensePlateEvents
                 }
 
                 var content = httpClientFactory.GetStringContentData(subscribeToLicensePlateEventsRequest);
-                await httpClientFactory.PostAsync(StringConstants.LicensePlateSubsciptionUrl, content, ct);
+                await httpClientFactory.PostAsync(StringConstants.LicensePlateSubscriptionUrl, content, ct);
                 // A post that completes is reported as success; exceptions from deserializing or
                 // posting make it false.
                 return true;

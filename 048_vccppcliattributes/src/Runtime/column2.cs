@@ -171,7 +171,7 @@ namespace CrtImplementationDetails
 
             object[] args = new object[4];
             string message;
-            string text2;
+            string innerExceptionText;
             {
                 Type type = GetType();
 
@@ -189,29 +189,29 @@ namespace CrtImplementationDetails
             args[1] = message;
             if (innerExceptionString != null)
             {
-                text2 = innerExceptionString;
+                innerExceptionText = innerExceptionString;
             }
             else
             {
-                text2 = string.Empty;
+                innerExceptionText = string.Empty;
             }
 
-            args[2] = text2;
-            string text;
+            args[2] = innerExceptionText;
+            string nestedExceptionText;
             if (nestedExceptionString != null)
             {
-                text = nestedExceptionString;
+                nestedExceptionText = nestedExceptionString;
             }
             else
             {
-                text = string.Empty;
+                nestedExceptionText = string.Empty;
             }
-            args[3] = text;
+            args[3] = nestedExceptionText;
 
-            string text3 = string.Format(formatString, args);
+            string result = string.Format(formatString, args);
 
             GC.KeepAlive(this);
-            return text3;
+            return result;
         }
 
         [System.Security.SecurityCritical]

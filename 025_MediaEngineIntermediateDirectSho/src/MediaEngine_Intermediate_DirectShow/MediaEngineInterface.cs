@@ -271,15 +271,15 @@ public class Win32Utility
     [return: MarshalAs(UnmanagedType.U1)]
     public static unsafe bool IsWindowVisible(IntPtr hwnd)
     {
-        int num;
+        int visible;
 
         // Any nonzero native result counts as visible, so the result is folded down to a bool.
         if (MediaEngineNative.IsWindowVisible((HWND__*)hwnd.ToPointer()) == 0)
-            num = 0;
+            visible = 0;
         else
-            num = 1;
+            visible = 1;
 
-        return (byte)num != 0;
+        return (byte)visible != 0;
     }
 };
 }
@@ -402,35 +402,35 @@ namespace MediaEngine_Intermediate_DisplayAdapterInformation
         {
             // The 40 bytes are allocated first and then set up in place by CreateInstance. If
             // allocation returns null, m_provider stays null and no native call is made.
-            D3DInformationProvider* ptr = (D3DInformationProvider*)(void*)MediaEngineNative.@new(40uL);
-            bool flag = false;
-            D3DInformationProvider* ptr2;
+            D3DInformationProvider* allocation = (D3DInformationProvider*)(void*)MediaEngineNative.@new(40uL);
+            bool success = false;
+            D3DInformationProvider* provider;
             try
             {
-                if (ptr != null)
+                if (allocation != null)
                 {
                     // The pointer returned by CreateInstance replaces the allocated one, and it is
                     // the one cleanup later deletes.
-                    ptr2 = (ptr = MediaEngineNative.D3DInformationProvider_CreateInstance(ptr));
-                    flag = true;
+                    provider = (allocation = MediaEngineNative.D3DInformationProvider_CreateInstance(allocation));
+                    success = true;
                 }
                 else
                 {
-                    ptr2 = (ptr = null);
-                    flag = true;
+                    provider = (allocation = null);
+                    success = true;
                 }
             }
             catch (Exception)
             {
                 // The raw allocation is freed only if CreateInstance threw before the flag was
                 // set; the exception is then rethrown.
-                if (!flag)
+                if (!success)
                 {
-                    MediaEngineNative.delete((void*)ptr, 40uL);
+                    MediaEngineNative.delete((void*)allocation, 40uL);
                 }
                 throw;
             }
-            m_provider = ptr2;
+            m_provider = provider;
         }
         private void CleanupProvider()
         {

@@ -91,10 +91,10 @@ namespace AcmAdminConsole
         {
             // Options ending in "=" take a value; the rest are flags. A name missing from this
             // list is never recognised, even if Main checks it.
-            var f = new CommandLineOptions(args);
+            var options = new CommandLineOptions(args);
 
             // Add the command line options
-            f.SetOpts(new string[] { 
+            options.SetOpts(new string[] { 
                     ShortHelpCommand,
                     LongHelpCommand,
                     OtherHelpCommand,
@@ -128,9 +128,9 @@ namespace AcmAdminConsole
 
             // Parse errors surface as CommandLineOptionException, which Main reports before doing
             // anything else.
-            f.Parse();
+            options.Parse();
 
-            return f;
+            return options;
         }
 
         /// <summary>

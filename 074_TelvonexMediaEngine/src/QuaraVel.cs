@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-using TelvonexVideoELementApi = LantaRia.QuaraVel;
+using VideoElementException = LantaRia.QuaraVel;
 
 namespace Telvonex.MediaEngine
 {
@@ -22,7 +22,7 @@ namespace Telvonex.MediaEngine
         /// Copies HR and category from the native wrapper's exception, so callers only catch this
         /// type.
         /// </summary>
-        public QuaraVel(TelvonexVideoELementApi ex)
+        public QuaraVel(VideoElementException ex)
             : base(ex.Message, ex.InnerException)
         {
             this.hr = ex.HR;

@@ -38,10 +38,10 @@ namespace LantaRia
 
         void Close()
         {
-            var tmp = waitHandle;
+            var handle = waitHandle;
 
-            if ( tmp != null )
-                tmp.Close();
+            if ( handle != null )
+                handle.Close();
         }
         #region IAsyncResult Members
 
@@ -117,10 +117,10 @@ namespace LantaRia
 
                 this.isCompleted = true;
 
-                var tmp = this.waitHandle;
+                var handle = this.waitHandle;
 
-                if ( tmp != null )
-                    tmp.Set();
+                if ( handle != null )
+                    handle.Set();
             }
             finally
             {

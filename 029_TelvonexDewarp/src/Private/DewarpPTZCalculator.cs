@@ -361,19 +361,19 @@ namespace Telvonex.Dewarp.Private
             }
 
             double deltaPan;
-            double temp = (theta * y) / Math.Cos(DegreesToRadians * newTilt);
+            double sinDeltaPan = (theta * y) / Math.Cos(DegreesToRadians * newTilt);
             // The value is clamped to ±90° instead of calling Asin outside its range.
-            if (temp >= 1)
+            if (sinDeltaPan >= 1)
             {
                 deltaPan = 90;
             }
-            else if (temp <= -1)
+            else if (sinDeltaPan <= -1)
             {
                 deltaPan = -90;
             }
             else
             {
-                deltaPan = RadiansToDegrees * Math.Asin(temp);
+                deltaPan = RadiansToDegrees * Math.Asin(sinDeltaPan);
             }
 
             if (x < 0)

@@ -67,7 +67,7 @@ namespace Telvonex.Onvif
         public bool Equals(OnvifEntityId other)
         {
             // Compares tokens ordinally, so tokens differing only in case are distinct ids.
-            return null != (OnvifEntityId)other &&
+            return null != other &&
                 this.GetType() == other.GetType() &&
                 this.Token.Equals(other.Token, StringComparison.Ordinal);
         }

@@ -184,7 +184,7 @@ namespace Telvonex.Net.Range.Private
     private static IPAddress ConvertToIPAddress(IEnumerable<uint> values)
     {
       // The shifted octets never overlap, so adding them is the same as combining their bits.
-      return new IPAddress(values.Aggregate((i1, i2) => (uint)(i1 + i2)));
+      return new IPAddress(values.Aggregate((i1, i2) => i1 + i2));
     }
 
     #endregion

@@ -20,9 +20,9 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
             : base(stateObject, "OPTIONS", "DESCRIBE", "GET_PARAMETER", "SETUP", "TEARDOWN")
         {
             // Stops the inactivity timer immediately so inactivity timeout is not triggered between creation and RTSP setup.
-            if (StateObject.InnactivityTimer != null)
+            if (StateObject.InactivityTimer != null)
             {
-                StateObject.InnactivityTimer.Stop();
+                StateObject.InactivityTimer.Stop();
             }
         }
 

@@ -240,7 +240,7 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
       }
     }
 
-    private Task StartStreamingAsync(IMediaFrameWriteFilter videoAudioOuputFilter, CancellationToken ct)
+    private Task StartStreamingAsync(IMediaFrameWriteFilter videoAudioOutputFilter, CancellationToken ct)
     {
       // Each call replaces the parser, so properties reflect the most recent session.
       headerFrameParser = new HeaderFrameParser();
@@ -252,10 +252,10 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
       splitter.AddOutput(MajorFormat.H264InRtsp, headerFrameParser);
       splitter.AddOutput(MajorFormat.H264DataInRtsp, headerFrameParser);
 
-      if (videoAudioOuputFilter != null)
+      if (videoAudioOutputFilter != null)
       {
-        splitter.AddOutput(MajorFormat.Video, videoAudioOuputFilter);
-        splitter.AddOutput(MajorFormat.Audio, videoAudioOuputFilter);
+        splitter.AddOutput(MajorFormat.Video, videoAudioOutputFilter);
+        splitter.AddOutput(MajorFormat.Audio, videoAudioOutputFilter);
       }
 
       return executeStreamingSession(splitter, null, ct);

@@ -12,14 +12,14 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
         public PlayingRtspResourceState(RtspResourceStateObject stateObject)
             : base(stateObject, "OPTIONS", "DESCRIBE", "GET_PARAMETER", "PLAY", "PAUSE", "TEARDOWN")
         {
-            this.StateObject.InnactivityTimer.Start();
+            this.StateObject.InactivityTimer.Start();
         }
 
         public override RtspResourceState Write(RtspPacket packet)
         {
             // reset the timer if the client writes a packet
-            this.StateObject.InnactivityTimer.Stop();
-            this.StateObject.InnactivityTimer.Start();
+            this.StateObject.InactivityTimer.Stop();
+            this.StateObject.InactivityTimer.Start();
             return base.Write(packet);
         }
 

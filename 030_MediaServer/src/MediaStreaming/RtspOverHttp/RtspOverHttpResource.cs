@@ -81,9 +81,9 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
                 // InitRtspResourceState never sees a player that is still running.
                 this.stateObject.MediaFrameStreamPlayer.Stop();
                 // The timer may not exist yet when Stop comes before any state has created it.
-                if (this.stateObject.InnactivityTimer != null)
+                if (this.stateObject.InactivityTimer != null)
                 {
-                    this.stateObject.InnactivityTimer.Stop();
+                    this.stateObject.InactivityTimer.Stop();
                 }
 
                 // Resetting to the initial state lets the same resource accept a new RTSP session
@@ -146,7 +146,7 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
             {
                 // Unlike Stop, this dereferences the timer without a null check, because the timer
                 // exists whenever this callback fires.
-                this.stateObject.InnactivityTimer.Stop();
+                this.stateObject.InactivityTimer.Stop();
                 this.stateObject.MediaFrameStreamPlayer.Stop();
                 // This matches Stop, so an inactive session and an explicitly stopped one reach
                 // the same initial state.

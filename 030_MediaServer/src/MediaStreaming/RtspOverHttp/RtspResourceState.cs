@@ -124,7 +124,7 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
             // TEARDOWN stops media and the idle timer before the OK is queued, and moves the
             // session back to Init.
             this.StateObject.MediaFrameStreamPlayer.Stop();
-            this.StateObject.InnactivityTimer.Stop();
+            this.StateObject.InactivityTimer.Stop();
             var rtspResponse = RtspResponse.CreateOkResponse(request);
             this.StateObject.MediaFrameStreamPlayer.Write(rtspResponse);
             return new InitRtspResourceState(this.StateObject);

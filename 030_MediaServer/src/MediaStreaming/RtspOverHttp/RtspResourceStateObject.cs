@@ -25,8 +25,8 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
             this.SessionInactivityTimeoutInSeconds = sessionInactivityTimeoutInSeconds;
             // The interval is in milliseconds; System.Timers.Timer repeats by default, so the
             // handler can fire again every timeout until it is stopped.
-            this.InnactivityTimer = new Timer(this.SessionInactivityTimeoutInSeconds * 1000);
-            this.InnactivityTimer.Elapsed += this.InnactivityTimer_Elapsed;
+            this.InactivityTimer = new Timer(this.SessionInactivityTimeoutInSeconds * 1000);
+            this.InactivityTimer.Elapsed += this.InactivityTimer_Elapsed;
         }
 
         public delegate void TimeoutDueToInactivity();
@@ -35,7 +35,7 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
 
         public int SessionInactivityTimeoutInSeconds { get; private set; }
 
-        public Timer InnactivityTimer { get; private set; }
+        public Timer InactivityTimer { get; private set; }
 
         /// <summary>
         /// Invoked on a thread-pool thread when the timer elapses; nothing happens if no handler is
@@ -80,8 +80,8 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
                 if (disposing)
                 {
                     // The state object owns the player and disposes it with the timer.
-                    this.InnactivityTimer.Dispose();
-                    this.InnactivityTimer = null;
+                    this.InactivityTimer.Dispose();
+                    this.InactivityTimer = null;
                     this.MediaFrameStreamPlayer.Dispose();
                 }
 
@@ -89,7 +89,7 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
             }
         }
 
-        private void InnactivityTimer_Elapsed(object sender, ElapsedEventArgs e)
+        private void InactivityTimer_Elapsed(object sender, ElapsedEventArgs e)
         {
             if (this.InactivityHandler != null)
             {

@@ -12,14 +12,14 @@ namespace Telvonex.Net
     /// </summary>
     public class FormParameters
     {
-        private const string NoQuouting = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789' _.-";
+        private const string NoQuoting = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789' _.-";
 
         private static readonly string[] quoteArray = InitializeQuoteArray();
 
         private readonly List<KeyValuePair> parameters = new List<KeyValuePair>();
 
         /// <summary>
-        /// Maps each code 0–255 to itself when it is listed in NoQuouting, otherwise to lowercase
+        /// Maps each code 0–255 to itself when it is listed in NoQuoting, otherwise to lowercase
         /// %xx; for example '/' becomes "%2f". Space and the apostrophe stay literal in this table.
         /// </summary>
         private static string[] InitializeQuoteArray()
@@ -28,7 +28,7 @@ namespace Telvonex.Net
             for (var index = 0; index < 256; ++index)
             {
                 var ch = (char)index;
-                if (NoQuouting.IndexOf(ch) == -1)
+                if (NoQuoting.IndexOf(ch) == -1)
                     array[index] =
                         string.Format(CultureInfo.InvariantCulture, "%{0:x2}", new object[1]
                         {

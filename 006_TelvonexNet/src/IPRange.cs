@@ -171,9 +171,9 @@ namespace Telvonex.Net
             var addressCount = RangeLength();
             var baseAddress = First.GetAddressBytes();
             var baseNumber = (baseAddress[0] * 256L * 256L * 256L) + (baseAddress[1] * 256L * 256L) + (baseAddress[2] * 256L) + baseAddress[3];
-            var ipAddressToChek = ipAddress.GetAddressBytes();
-            var ipNumberToChek = (ipAddressToChek[0] * 256L * 256L * 256L) + (ipAddressToChek[1] * 256L * 256L) + (ipAddressToChek[2] * 256L) + ipAddressToChek[3];
-            return (baseNumber <= ipNumberToChek) && ((baseNumber + addressCount) > ipNumberToChek);
+            var ipAddressToCheck = ipAddress.GetAddressBytes();
+            var ipNumberToCheck = (ipAddressToCheck[0] * 256L * 256L * 256L) + (ipAddressToCheck[1] * 256L * 256L) + (ipAddressToCheck[2] * 256L) + ipAddressToCheck[3];
+            return (baseNumber <= ipNumberToCheck) && ((baseNumber + addressCount) > ipNumberToCheck);
         }
 
         private static IPAddress ParseFirstAddress(string address)

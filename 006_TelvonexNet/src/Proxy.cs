@@ -43,13 +43,13 @@ namespace Telvonex.Net
                 // Turns a wildcard host into a regex. "*.example.com" becomes
                 // ".*\.example\.com(:\d+)?$", which matches any subdomain on any port.
                 bypassExpressions[i] = bypassExpressions[i].Replace(".", "\\.").Replace("*", ".*") + RegexpAnyPort + "$";
-                bypassExpressions[i] = FixBeginingOfLineExpressions(bypassExpressions[i]);
+                bypassExpressions[i] = FixBeginningOfLineExpressions(bypassExpressions[i]);
             }
 
             return bypassExpressions;
         }
 
-        private static string FixBeginingOfLineExpressions(string theExpression)
+        private static string FixBeginningOfLineExpressions(string theExpression)
         {
             if (!theExpression.StartsWith(".*", StringComparison.Ordinal))
             {

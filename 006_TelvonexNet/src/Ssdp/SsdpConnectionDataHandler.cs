@@ -202,10 +202,10 @@ namespace Telvonex.Net.Ssdp
                         .Where(connection => !connection.IsRemoteLinkLocalIPAddress);
                 sortedConnections.AddRange(secondaryConnections);
 
-                IEnumerable<SsdpDeviceConnectionInfo> teritaryConnections =
+                IEnumerable<SsdpDeviceConnectionInfo> tertiaryConnections =
                   connectionList.Where(connection => connection.IsLocalLinkLocalIPAddress)
                       .Where(connection => connection.IsRemoteLinkLocalIPAddress);
-                sortedConnections.AddRange(teritaryConnections);
+                sortedConnections.AddRange(tertiaryConnections);
 
                 // Pairs a link-local local address from one path with a link-local sender from
                 // another path, covering a case where no single path had both.

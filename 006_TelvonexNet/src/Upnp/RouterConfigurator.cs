@@ -337,8 +337,8 @@ namespace Telvonex.Net.Upnp
             var xmlnsMan = new XmlNamespaceManager(response.NameTable);
             xmlnsMan.AddNamespace("tns", "urn:schemas-upnp-org:device-1-0");
 
-            XmlNode typen = response.SelectSingleNode("//tns:device/tns:deviceType/text()", xmlnsMan);
-            if (typen == null || !typen.Value.Contains("InternetGatewayDevice"))
+            XmlNode deviceTypeNode = response.SelectSingleNode("//tns:device/tns:deviceType/text()", xmlnsMan);
+            if (deviceTypeNode == null || !deviceTypeNode.Value.Contains("InternetGatewayDevice"))
             {
                 // This wasn't the response we were looking for (we want a response form an internet gateway service)
                 return null;

@@ -140,10 +140,10 @@ namespace Telvonex.Net.Range.Private
 
     private static IPAddress ParseOneIPAddress(string ipAddress)
     {
-      var ipAdressGrupps = ipAddress.Split('.');
+      var ipAddressGroups = ipAddress.Split('.');
       // The dot count is checked because IPAddress.Parse would also accept short forms such as
       // "10.1".
-      if (ipAdressGrupps.Length != 4)
+      if (ipAddressGroups.Length != 4)
       {
         throw new FormatException("Invalid format of IP address: " + ipAddress +
                                   " contains incorrect number of groups");

@@ -9,7 +9,7 @@ namespace Telvonex.Net.Ssdp.Private.Client.Presence
 	/// </summary>
 	internal class DeviceDescriptionDownloadPreventionPolicy
 	{
-		private static readonly int DownloadFailThreadhold = 3;
+		private static readonly int DownloadFailThreshold = 3;
 		private static readonly TimeSpan DownloadThresholdExceededTimeout = TimeSpan.FromMinutes(10);
 
 		private readonly ITimeSource timeSource;
@@ -37,7 +37,7 @@ namespace Telvonex.Net.Ssdp.Private.Client.Presence
 				downloadFailSuccesses.Reverse().TakeWhile(e => e.Type == PolicyEventType.DownloadFailed);
 
 			// Fewer than three consecutive failures never blocks.
-			if (failedEventsWithOutErrors.Count() < DownloadFailThreadhold)
+			if (failedEventsWithOutErrors.Count() < DownloadFailThreshold)
 			{
 				return false;
 			}

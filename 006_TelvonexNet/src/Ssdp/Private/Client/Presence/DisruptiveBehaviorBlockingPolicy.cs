@@ -7,7 +7,7 @@ namespace Telvonex.Net.Ssdp.Private.Client.Presence
 	/// Keeps a bounded history of a device's notifications and asks the download prevention policy
 	/// whether to block it.
 	/// </summary>
-	internal class DistruptiveBehaviorBlockingPolicy : IBlockingPolicy
+	internal class DisruptiveBehaviorBlockingPolicy : IBlockingPolicy
 	{
 		private static readonly int MaxEventCount = 30;
 
@@ -15,7 +15,7 @@ namespace Telvonex.Net.Ssdp.Private.Client.Presence
 		private readonly ITimeSource timeSource;
 		private readonly DeviceDescriptionDownloadPreventionPolicy downloadPreventionPolicy;
 
-		public DistruptiveBehaviorBlockingPolicy(ITimeSource timeSource)
+		public DisruptiveBehaviorBlockingPolicy(ITimeSource timeSource)
 		{
 			this.timeSource = timeSource;
 			this.downloadPreventionPolicy = new DeviceDescriptionDownloadPreventionPolicy(timeSource);

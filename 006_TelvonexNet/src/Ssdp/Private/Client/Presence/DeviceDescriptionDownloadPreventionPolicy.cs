@@ -47,7 +47,7 @@ namespace Telvonex.Net.Ssdp.Private.Client.Presence
 			// The block lasts ten minutes from the first failure of the run; for example failures
 			// at 0, 1 and 2 minutes keep it in force until the 10 minute mark.
 			return this.IsTimeoutInEffect(
-				firstEventWithoutErrors.OccuredAt,
+				firstEventWithoutErrors.OccurredAt,
 				DownloadThresholdExceededTimeout);
 		}
 

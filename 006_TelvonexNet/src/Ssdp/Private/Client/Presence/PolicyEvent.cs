@@ -7,13 +7,13 @@ namespace Telvonex.Net.Ssdp.Private.Client.Presence
 	/// </summary>
 	internal class PolicyEvent
 	{
-		public PolicyEvent(PolicyEventType policyEventType, DateTime occuredAt)
+		public PolicyEvent(PolicyEventType policyEventType, DateTime occurredAt)
 		{
-			this.OccuredAt = occuredAt;
+			this.OccurredAt = occurredAt;
 			this.Type = policyEventType;
 		}
 
-		public DateTime OccuredAt { get; private set; }
+		public DateTime OccurredAt { get; private set; }
 
 		public PolicyEventType Type { get; private set; }
 	}

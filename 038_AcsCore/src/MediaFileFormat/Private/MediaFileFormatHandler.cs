@@ -412,12 +412,12 @@ namespace AcsCore.MediaFileFormat.Private
         {
             if (storedMediaFrame.Checksum.HasValue)
             {
-                var verfyResult = SimpleChecksumDigitalSignature.VerifyDigitalSignature(
+                var verifyResult = SimpleChecksumDigitalSignature.VerifyDigitalSignature(
                     data,
                     storedMediaFrame.Time,
                     storedMediaFrame.Checksum.Value);
 
-                if (verfyResult == DigitalSignatureResult.Corrupt)
+                if (verifyResult == DigitalSignatureResult.Corrupt)
                 {
                     throw new GeneralMediaException("Found invalid digital signature.");
                 }

@@ -21,12 +21,12 @@ namespace MediaServer
         {
             lock (SyncRoot)
             {
-                int tmp = increment;
+                int currentIncrement = increment;
                 increment = increment = (increment + 1)%int.MaxValue;
                 // For example, random 42, counter 7 and 3 positions give 42 * 1000 + 7 = 42007.
                 // Large ranges or position counts can overflow int.
                 return Random.Next(minRandomPart, maxRandomPart)*(int) Math.Pow(10, incrementPositions) +
-                       tmp%(int) Math.Pow(10, incrementPositions);
+                       currentIncrement%(int) Math.Pow(10, incrementPositions);
             }
         }
     }

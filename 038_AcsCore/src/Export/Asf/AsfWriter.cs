@@ -70,11 +70,11 @@ namespace AcsCore.Export.Asf
         /// </summary>
         public static bool CheckRecordingCapability()
         {
-            var obj = new LanreRenClass();
-            bool result = obj.CheckRecordingCapability();
+            var comWriter = new LanreRenClass();
+            bool result = comWriter.CheckRecordingCapability();
             // Releases the COM object right away so the check does not keep the runtime object
             // alive until finalization.
-            Marshal.FinalReleaseComObject(obj);
+            Marshal.FinalReleaseComObject(comWriter);
             return result;
         }
 

@@ -111,20 +111,20 @@ internal class OnvifXmlErrorParser : IOnvifXmlErrorParser
 			else
 			{
 				//Clone the XElement so, it's possible to lift namespaces from deeper branch
-				var tmp = XElement.Parse(el.ToString());
-				if (tmp.HasElements)
+				var clonedElement = XElement.Parse(el.ToString());
+				if (clonedElement.HasElements)
 				{
-					var child = ExtractDetails(tmp);
+					var child = ExtractDetails(clonedElement);
 
 					//Append the child items to the collected details
 					details = details.Concat(child).ToDictionary(x => x.Key, y => y.Value);
 				}
 				else
 				{
-					var localName = tmp.Name.LocalName;
+					var localName = clonedElement.Name.LocalName;
 					// Entries are keyed by local name only; a repeated name throws
 					// ArgumentException.
-					details.Add(localName, tmp.Value);
+					details.Add(localName, clonedElement.Value);
 				}
 			}
 		}

@@ -357,8 +357,7 @@ namespace Telvonex.Onvif.Imaging.Private
         private async Task<string> GetVideoSourceAsync(OnvifDevice device, CancellationToken ct)
         {
             var videoSources = await media.GetVideoSourcesAsync(device, ct);
-            var token = videoSources?.FirstOrDefault()?.Token;
-            return token;
+            return videoSources?.FirstOrDefault()?.Token;
         }
         /// <summary>
         /// The Imaging service address is used for imaging calls.

@@ -93,9 +93,7 @@ namespace AcsCore.MediaStreaming.Alarms
                  .GetFields()
                  .SingleOrDefault(fi =>
                  {
-                     var attributeWithMatchingType =
-                         fi.GetCustomAttribute<StreamingEventTypeExceptionAttribute>()?.ExceptionType == mediaExceptionType;
-                     return attributeWithMatchingType;
+                     return fi.GetCustomAttribute<StreamingEventTypeExceptionAttribute>()?.ExceptionType == mediaExceptionType;
                  });
 
             // Parsing the field name back into the enum turns the FieldInfo into its enum value.

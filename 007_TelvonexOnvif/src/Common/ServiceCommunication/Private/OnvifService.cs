@@ -269,8 +269,7 @@ namespace Telvonex.Onvif.Common.ServiceCommunication.Private
         {
             ConfigureEndpointCredentials(authenticationMode, credentials, channelFactory);
 
-            var service = channelFactory.CreateChannel();
-            return service;
+            return channelFactory.CreateChannel();
         }
 
         private static void AbortChannel(T service)

@@ -344,21 +344,21 @@ namespace Telvonex.Net.Upnp
                 return null;
             }
 
-            XmlNode node1 =
+            XmlNode controlUrlNode =
                 response.SelectSingleNode(
                     "//tns:service[tns:serviceType=\"urn:schemas-upnp-org:service:WANIPConnection:1\"]/tns:controlURL/text()", 
                     xmlnsMan);
-            if (node1 == null)
+            if (controlUrlNode == null)
             {
                 // The service we want isn't there
                 return null;
             }
 
-            XmlNode node2 =
+            XmlNode eventSubUrlNode =
                 response.SelectSingleNode(
                     "//tns:service[tns:serviceType=\"urn:schemas-upnp-org:service:WANIPConnection:1\"]/tns:eventSubURL/text()", 
                     xmlnsMan);
-            if (node2 == null)
+            if (eventSubUrlNode == null)
             {
                 // The service we want isn't there
                 return null;
@@ -366,8 +366,8 @@ namespace Telvonex.Net.Upnp
 
             // Both URLs must resolve before the instance is returned, so ServiceUrl is never null
             // on a returned router.
-            r.EventUrl = CombineUrls(resp, node2.Value);
-            r.ServiceUrl = CombineUrls(resp, node1.Value);
+            r.EventUrl = CombineUrls(resp, eventSubUrlNode.Value);
+            r.ServiceUrl = CombineUrls(resp, controlUrlNode.Value);
 
             return r;
         }

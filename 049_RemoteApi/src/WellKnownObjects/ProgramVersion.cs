@@ -39,11 +39,11 @@ namespace WindowsClientApi.Common.Versions
       {
         // Reads the attribute from the assembly holding this class; indexing [0] throws if that
         // assembly carries no ProtocolVersionAttribute.
-        var protoVerAttributes2 =
+        var protocolVersionAttribute =
           Assembly.GetExecutingAssembly( ).GetCustomAttributes( typeof ( ProtocolVersionAttribute ),
                                                                 false )[ 0 ] as ProtocolVersionAttribute;
         // The string must parse as a Version, for example "1.2.0", or the constructor throws.
-        return new Version( protoVerAttributes2.Version );
+        return new Version( protocolVersionAttribute.Version );
       }
     }
     #endregion

@@ -333,7 +333,7 @@ namespace AcsCore.MediaFileFormat
                     }
 
                     byte[] newData = new byte[originalData.Length - AacHbrAuHeaderLength];
-                    Array.Copy(originalData, 4, newData, 0, newData.Length);   // AAC HBR mode: Ignore AU Header
+                    Array.Copy(originalData, AacHbrAuHeaderLength, newData, 0, newData.Length);   // AAC HBR mode: Ignore AU Header
                     // The new frame keeps the flags, time and signature result of the original,
                     // only the data is shortened.
                     return new MediaFrame(frame.MajorFormat, frame.IsSyncPoint, frame.PreRoll, frame.StartTime, newData, frame.DigitalSignatureValidity);

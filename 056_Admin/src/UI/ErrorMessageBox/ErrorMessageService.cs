@@ -97,11 +97,11 @@ namespace Admin.UI.ErrorMessageBox
         public bool TryShowDatabaseUpgradeUnsupported(UpgradeStatus status)
         {
             // The database name is compared without regard to case.
-            var isCloseToHorizonOriginfDatabase = 
+            var isOldOriginDatabase = 
                 status.DatabaseName.Equals("ACS.FDB", System.StringComparison.OrdinalIgnoreCase) &&
                 status.CurrentDatabaseVersion < 168;
 
-            var isActiveCloudLoginOriginfDatabase =
+            var isEntityFrameworkDowngrade =
                 status.IsEntityFramework &&
                 status.IsMigrationDowngrade;
 
@@ -112,7 +112,7 @@ namespace Admin.UI.ErrorMessageBox
 
             string text;
 
-            if (isActiveCloudLoginOriginfDatabase)
+            if (isEntityFrameworkDowngrade)
             {
                 text = Resources.UpgradeUnsupported_Downgrade_Message;
             }
@@ -120,7 +120,7 @@ namespace Admin.UI.ErrorMessageBox
             {
                 text = Resources.UpgradeUnsupported_NoPath_Message;
             }
-            else if (isCloseToHorizonOriginfDatabase)
+            else if (isOldOriginDatabase)
             {
                 text = Resources.UpgradeUnsupported_OldOrigin_Message.FormatUI(productInformation.ProductName);
             }

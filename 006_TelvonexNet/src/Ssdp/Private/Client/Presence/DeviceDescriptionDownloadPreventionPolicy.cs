@@ -33,21 +33,21 @@ namespace Telvonex.Net.Ssdp.Private.Client.Presence
 
 			// The queue is oldest first, so it is reversed to take the run of failures at the end
 			// of the history that comes after the latest success, newest first.
-			var failedEventsWithOutErrors =
+			var latestFailedDownloads =
 				downloadFailSuccesses.Reverse().TakeWhile(e => e.Type == PolicyEventType.DownloadFailed);
 
 			// Fewer than three consecutive failures never blocks.
-			if (failedEventsWithOutErrors.Count() < DownloadFailThreshold)
+			if (latestFailedDownloads.Count() < DownloadFailThreshold)
 			{
 				return false;
 			}
 
-			var firstEventWithoutErrors = failedEventsWithOutErrors.Last();
+			var firstFailedDownload = latestFailedDownloads.Last();
 
 			// The block lasts ten minutes from the first failure of the run; for example failures
 			// at 0, 1 and 2 minutes keep it in force until the 10 minute mark.
 			return this.IsTimeoutInEffect(
-				firstEventWithoutErrors.OccurredAt,
+				firstFailedDownload.OccurredAt,
 				DownloadThresholdExceededTimeout);
 		}
 

@@ -135,7 +135,7 @@ namespace Telvonex.Net.Upnp
                 Encoding.ASCII.GetBytes(
                     "M-SEARCH * HTTP/1.1\r\nHOST: 239.255.255.250:1900\r\nMAN: \"ssdp:discover\"\r\nST: upnp:rootdevice\r\nMX: 3\r\n\r\n");
             var server = new IPEndPoint(IPAddress.Parse("239.255.255.250"), 1900);
-            var rcv = new byte[BufferSize];
+            var receiveBuffer = new byte[BufferSize];
 
             // Send the search request, we 'blindly' send it three times, because there is no guarantee it will arrive the first time
             socket.SendTo(query, server);
@@ -148,7 +148,7 @@ namespace Telvonex.Net.Upnp
                 int readBytes;
                 try
                 {
-                    readBytes = socket.Receive(rcv);
+                    readBytes = socket.Receive(receiveBuffer);
                 }
                 catch (SocketException ex)
                 {
@@ -163,24 +163,24 @@ namespace Telvonex.Net.Upnp
                 }
 
                 // A response was received, what follows is the location of the router's description document
-                string resp = Encoding.ASCII.GetString(rcv, 0, readBytes);
+                string resp = Encoding.ASCII.GetString(receiveBuffer, 0, readBytes);
                 // Replies from other device types are skipped and the loop keeps reading until the
                 // timeout.
                 if (resp.Contains("upnp:rootdevice"))
                 {
                     // Extract the location url from the response
-                    string respA = resp.Substring(
+                    string locationAndRest = resp.Substring(
                         resp.ToUpper(CultureInfo.InvariantCulture).IndexOf("LOCATION:", System.StringComparison.Ordinal) + 9);
                     // The URL ends at the first carriage return after the header; a Location
                     // header as the response's last line would not be found.
-                    var respB = new Uri(respA.Substring(0, respA.IndexOf("\r", System.StringComparison.Ordinal)).Trim());
+                    var locationUri = new Uri(locationAndRest.Substring(0, locationAndRest.IndexOf("\r", System.StringComparison.Ordinal)).Trim());
 
                     try
                     {
                         // A WebException here abandons only this device, and the loop goes on to
                         // wait for further replies.
-                        RouterConfigurator router = GetRouter(respB);
-                        Log.Debug("Investigating potential router at {0}.", respB);
+                        RouterConfigurator router = GetRouter(locationUri);
+                        Log.Debug("Investigating potential router at {0}.", locationUri);
                         if (router != null)
                         {
                             // Records which local adapter found the router.

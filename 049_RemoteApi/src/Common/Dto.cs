@@ -79,8 +79,8 @@ namespace WindowsClientApi.Common
             get
             {
                 var res = new Dictionary<string, PropertyInfo>();
-                var infoS = GetType().GetProperties();
-                foreach (PropertyInfo info in infoS)
+                var properties = GetType().GetProperties();
+                foreach (PropertyInfo info in properties)
                     res.Add(info.Name, info);
                 return res;
             }

@@ -321,10 +321,10 @@ namespace Telvonex.Onvif.Media
                             {
                                 foreach(var varElement in child.ChildNodes)
                                 {
-                                    var var = varElement as System.Xml.XmlElement;
-                                    if (var.LocalName == "Mode")
+                                    var rotateChild = varElement as System.Xml.XmlElement;
+                                    if (rotateChild.LocalName == "Mode")
                                     {
-                                        foreach (var res in var.ChildNodes)
+                                        foreach (var res in rotateChild.ChildNodes)
                                         {
                                             // Only text children are expected here; any other node
                                             // kind makes the cast null and ends in the catch, so
@@ -402,10 +402,10 @@ namespace Telvonex.Onvif.Media
                             {
                                 foreach (var varElement in child.ChildNodes)
                                 {
-                                    var var = varElement as System.Xml.XmlElement;
-                                    if (var.LocalName == "Degree")
+                                    var rotateChild = varElement as System.Xml.XmlElement;
+                                    if (rotateChild.LocalName == "Degree")
                                     {
-                                        foreach (var res in var.ChildNodes)
+                                        foreach (var res in rotateChild.ChildNodes)
                                         {
                                             var degreeStr = (res as System.Xml.XmlText).Value;
                                             int degree;

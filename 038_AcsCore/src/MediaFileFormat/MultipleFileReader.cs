@@ -153,11 +153,11 @@ namespace AcsCore.MediaFileFormat
                     if (!this.LoadFirstFile())
                     {
                         this.log.Debug($"Failed to load first file");
-                        var tmpFrame = MediaFrame.CreateEndOfStreamFrame(EndOfStreamDescription.NoContentAvailable);
+                        var endOfStreamFrame = MediaFrame.CreateEndOfStreamFrame(EndOfStreamDescription.NoContentAvailable);
                         // The end-of-stream frame is kept as the latest frame. Later calls then
                         // take the branch below and return null, instead of searching again.
-                        this.latestFrame = tmpFrame;
-                        return tmpFrame;
+                        this.latestFrame = endOfStreamFrame;
+                        return endOfStreamFrame;
                     }
                 }
                 else if (fileFormatReader == null)

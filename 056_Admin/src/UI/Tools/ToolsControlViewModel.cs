@@ -257,11 +257,11 @@ namespace Admin.UI.Tools
                 ValidateNames = true
             };
 
-            var fileWasChoosen = this.viewService.ShowSaveFileDialog(owner, settings);
+            var fileWasChosen = this.viewService.ShowSaveFileDialog(owner, settings);
 
             // ShowSaveFileDialog returns a nullable bool, so a null result (dialog dismissed)
             // counts as a cancel.
-            if (fileWasChoosen != true)
+            if (fileWasChosen != true)
             {
                 return false;
             }

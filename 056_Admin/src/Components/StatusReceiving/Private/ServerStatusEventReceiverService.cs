@@ -97,9 +97,9 @@ namespace Admin.Components.StatusReceiving.Private
         {
             if (lastStatusEvent is DatabaseUpgradeStatusEvent databaseUpgradeStatusEvent)
             {
-                if (upgradeStatusEventArgsFactory.TryCreateEventArgs(databaseUpgradeStatusEvent, out var deatabaseUpgradeEventArgs))
+                if (upgradeStatusEventArgsFactory.TryCreateEventArgs(databaseUpgradeStatusEvent, out var databaseUpgradeEventArgs))
                 {
-                    UpgradeStatusChanged?.Invoke(this, deatabaseUpgradeEventArgs);
+                    UpgradeStatusChanged?.Invoke(this, databaseUpgradeEventArgs);
                 }
             }
             else if (lastStatusEvent is IncomingPortsBlockedStatusEvent incomingPortsBlockedStatusEvent)

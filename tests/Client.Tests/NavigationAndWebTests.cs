@@ -35,7 +35,7 @@ namespace Client.Tests
     /// <summary>
     /// The saved-views tree and camera list, the on-screen control submenus, a tile's own settings and web page views.
     /// </summary>
-    public class NavigationAndWebMendTests103
+    public class NavigationAndWebTests
     {
         private static readonly ServerId Server = new ServerId(new Guid("dddddddd-0000-0000-0000-000000000103"));
 

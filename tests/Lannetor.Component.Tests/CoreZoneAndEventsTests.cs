@@ -23,7 +23,7 @@ namespace Lannetor.Component.Tests;
 /// <summary>
 /// The zone tree as the audio server lists it, and as the zone updates change it.
 /// </summary>
-public class ZoneTreeMendTests103
+public class ZoneTreeTests
 {
     private static TargetDto Zone(string id, params string[] children) =>
         new() { Id = id, Type = "physicalZone", NiceName = "Zone " + id, Enabled = true, Children = [.. children] };
@@ -75,7 +75,7 @@ public class ZoneTreeMendTests103
 /// <summary>
 /// The duplicate page pruning of the zone map sync.
 /// </summary>
-public class ZoneWebPagePruningMendTests103
+public class ZoneWebPagePruningTests
 {
     private sealed class RecordingWebPageService : IWebPageService
     {
@@ -118,7 +118,7 @@ public class ZoneWebPagePruningMendTests103
 /// <summary>
 /// Events and devices as the ACS server sends them, parsed and mapped for the audio manager.
 /// </summary>
-public class EventAndProfileParsingMendTests103
+public class EventAndProfileParsingTests
 {
     private static readonly TelemetryService Telemetry = new(NullLogger<TelemetryService>.Instance, new TelemetryAggregationService());
 

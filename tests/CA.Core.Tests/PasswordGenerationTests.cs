@@ -5,7 +5,7 @@ using Xunit;
 
 namespace CA.Core.Tests
 {
-    public class PasswordMendTests103
+    public class PasswordGenerationTests
     {
         [Fact]
         public void GeneratedPasswords_DoNotAlwaysEndWithTheFirstRequiredCharacter()

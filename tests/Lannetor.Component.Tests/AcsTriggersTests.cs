@@ -17,7 +17,7 @@ using Xunit;
 
 namespace Lannetor.Component.Tests;
 
-public class AcsTriggersMendTests103
+public class AcsTriggersTests
 {
     private static readonly TelemetryService Telemetry = new(NullLogger<TelemetryService>.Instance, new TelemetryAggregationService());
 

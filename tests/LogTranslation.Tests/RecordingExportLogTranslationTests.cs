@@ -8,7 +8,7 @@ using Xunit;
 
 namespace LogTranslation.Tests
 {
-    public class LogTranslatorMendTests103
+    public class RecordingExportLogTranslationTests
     {
         [Fact]
         public void CompletedRecordingExportNamesItsDestinationFirst()

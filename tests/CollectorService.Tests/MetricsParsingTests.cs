@@ -7,7 +7,7 @@ using Xunit;
 
 namespace CollectorService.Tests;
 
-public class CollectorMendTests103
+public class MetricsParsingTests
 {
     [Fact]
     public void Parser_KeepsAParsedMetricFollowedByBlankLines()

@@ -8,15 +8,15 @@ namespace SmartSearchCore.Tests
     // The plug-in's ProgramData folder is fixed (Constants) and SmartSearchCoreTests uses it too, so this
     // collection runs on its own, after the parallel ones.
     [CollectionDefinition(Name, DisableParallelization = true)]
-    public class StorageMendCollection103
+    public class StorageCollection
     {
-        public const string Name = "Storage mend 103";
+        public const string Name = "Storage";
     }
 
-    [Collection(StorageMendCollection103.Name)]
-    public class StorageMendTests103 : IDisposable
+    [Collection(StorageCollection.Name)]
+    public class StorageTests : IDisposable
     {
-        public StorageMendTests103()
+        public StorageTests()
         {
             SqliteConnection.ClearAllPools();
             if (Directory.Exists(Constants.PluginProgramDataPath))

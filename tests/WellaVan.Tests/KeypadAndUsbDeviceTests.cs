@@ -12,13 +12,13 @@ namespace WellaVan.Tests
 {
     // The keypad handlers share one static response event, so these run on their own.
     [CollectionDefinition(Name, DisableParallelization = true)]
-    public class WellaVanMendCollection103
+    public class KeypadAndUsbDeviceCollection
     {
-        public const string Name = "WellaVan mend 103";
+        public const string Name = "Keypad and USB device";
     }
 
-    [Collection(WellaVanMendCollection103.Name)]
-    public class WellaVanMendTests103
+    [Collection(KeypadAndUsbDeviceCollection.Name)]
+    public class KeypadAndUsbDeviceTests
     {
         private const string DevicePath = @"\\?\hid#vid_2225&pid_00d1#7&5e6f70&0&0000#{4d1e55b2-f16f-11cf-88cb-001111000030}";
 

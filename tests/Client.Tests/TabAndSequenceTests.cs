@@ -26,7 +26,7 @@ namespace Client.Tests
     /// Tabs: the basic navigation list's selection when moving between folders, and sequences in a playback tab
     /// following the playback camera selection.
     /// </summary>
-    public class TabAndSequenceMendTests103
+    public class TabAndSequenceTests
     {
         private static readonly ServerId Server = new ServerId(new Guid("dddddddd-0000-0000-0000-000000000103"));
 

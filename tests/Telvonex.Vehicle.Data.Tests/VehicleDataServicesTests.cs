@@ -27,7 +27,7 @@ namespace Telvonex.Vehicle.Data.Tests;
 /// Issue 103: the ACS camera list after a failed call, a start that stops on a missing certificate,
 /// and the event loop while the subscription start keeps failing.
 /// </summary>
-public class VehicleDataMendTests103
+public class VehicleDataServicesTests
 {
     [Fact]
     public async Task CameraService_AsksAcsAgainAfterAnOfflineAnswer()

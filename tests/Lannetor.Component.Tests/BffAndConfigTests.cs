@@ -35,7 +35,7 @@ namespace Lannetor.Component.Tests;
 /// <summary>
 /// Issue 103 mends in the BFF controllers, the settings socket and the digest client factory.
 /// </summary>
-public class BffAndConfigMendTests103
+public class BffAndConfigTests
 {
     private static readonly TelemetryService Telemetry = new(NullLogger<TelemetryService>.Instance, new TelemetryAggregationService());
 

@@ -16,7 +16,7 @@ namespace Lannetor.Component.Tests;
 /// database listens on the port) must give the gate back, so the next call fails the same way
 /// instead of waiting forever.
 /// </summary>
-public class CoreDataMendTests103
+public class RepositoryGateTests
 {
     private static readonly TelemetryService Telemetry = new(NullLogger<TelemetryService>.Instance, new TelemetryAggregationService());
 

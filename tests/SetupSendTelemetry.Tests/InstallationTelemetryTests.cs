@@ -9,7 +9,7 @@ using Xunit;
 
 namespace SetupSendTelemetry.Tests
 {
-    public class SendTelemetryMendTests103
+    public class InstallationTelemetryTests
     {
         [Fact]
         public void InstallationEvent_ForAnInteractiveUpgradeInInstallationMode()

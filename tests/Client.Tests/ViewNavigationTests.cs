@@ -22,7 +22,7 @@ namespace Client.Tests
     /// View navigation: stepping to the next or previous view across folders, and the playback tab's shared services
     /// (jog and shuttle routing, licence changes).
     /// </summary>
-    public class ViewNavigationMendTests
+    public class ViewNavigationTests
     {
         private static readonly ServerId Server = new ServerId(new Guid("dddddddd-0000-0000-0000-000000000008"));
 

@@ -20,7 +20,7 @@ namespace Client.Tests
     /// The client caches and their helpers: cancellation linking, component status updates, the AOA settings
     /// dialog and the camera load coordinator.
     /// </summary>
-    public class ViewsAndCacheMendTests
+    public class ViewsAndCacheTests
     {
         [Fact]
         public void AndLinkedToken_FirstTokenAlreadyCancelled_IsCancelledOnlyOnceAllAre()

@@ -23,7 +23,7 @@ namespace Client.Tests
     /// <summary>
     /// Camera names as keys, file downloads and firmware data of the client's common services.
     /// </summary>
-    public class CommonServicesMendTests
+    public class CommonServicesTests
     {
         [Theory]
         [InlineData("Cam01", "Cam1")]

@@ -20,7 +20,7 @@ namespace Client.Tests
     /// The video tile's digital zoom and the playback timeline: the zoomed-in notice and the jump back to the end of the
     /// last recording.
     /// </summary>
-    public class PtzAndTimelineMendTests
+    public class PtzAndTimelineTests
     {
         private static readonly ServerId Server = new ServerId(new Guid("dddddddd-0000-0000-0000-000000000097"));
 

@@ -25,7 +25,7 @@ namespace Client.Tests
     /// device cache, so these share the collection that sets it.
     /// </summary>
     [Collection(DeviceManagementCollection.Name)]
-    public class StreamBufferAndViewDataMendTests
+    public class StreamBufferAndViewDataTests
     {
         private static readonly Guid FirstServer = new Guid("eeeeeeee-0000-0000-0000-000000000057");
         private static readonly Guid SecondServer = new Guid("eeeeeeee-0000-0000-0000-000000000058");

@@ -22,7 +22,7 @@ namespace Client.Tests
     /// Adding views and camera views: grid cell sizing, the map overview panel, the microphone buffer of audio transmit
     /// and the choice of the recording a camera view plays.
     /// </summary>
-    public class ViewCamerasMendTests
+    public class ViewCamerasTests
     {
         private static readonly ServerId Server = new ServerId(new Guid("dddddddd-0000-0000-0000-000000000101"));
 

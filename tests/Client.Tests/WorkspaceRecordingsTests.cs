@@ -11,7 +11,7 @@ namespace Client.Tests
     /// The recordings workspace: the playback control following the timeline's selection, and the found recordings of
     /// a search read while the search adds more.
     /// </summary>
-    public class WorkspaceRecordingsMendTests
+    public class WorkspaceRecordingsTests
     {
         [Fact]
         public void PlaybackControl_TimelineSelectionChangedBeforeAViewPageIsSet_IsIgnored()

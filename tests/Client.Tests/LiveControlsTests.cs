@@ -13,7 +13,7 @@ namespace Client.Tests
     /// <summary>
     /// Live view controls: the PTZ commands of a tile's camera.
     /// </summary>
-    public class LiveControlsMendTests
+    public class LiveControlsTests
     {
         private static readonly ServerId Server = new ServerId(new Guid("dddddddd-0000-0000-0000-000000000005"));
 

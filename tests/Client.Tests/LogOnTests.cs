@@ -11,7 +11,7 @@ namespace Client.Tests
     /// Log-on: the credentials a start's command line gives, and the credentials dialog shown for a server that uses the
     /// current Windows user.
     /// </summary>
-    public class LogOnMendTests
+    public class LogOnTests
     {
         [Fact]
         public void CommandLineStart_PlainTextPassword_IsUsedForTheLogOn()

@@ -26,14 +26,14 @@ namespace Client.Tests
     /// with its name while these run (see DeviceManagementCollection).
     /// </summary>
     [Collection(DeviceManagementCollection.Name)]
-    public class ClientConfigurationMendTests : IDisposable
+    public class ClientConfigurationTests : IDisposable
     {
         private static readonly FieldInfo ResourceManagerField =
             typeof(Client.Properties.Resources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static);
 
         private readonly object previousResources;
 
-        public ClientConfigurationMendTests()
+        public ClientConfigurationTests()
         {
             previousResources = ResourceManagerField.GetValue(null);
             ResourceManagerField.SetValue(null, new KeyNameResources());

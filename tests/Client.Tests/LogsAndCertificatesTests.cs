@@ -34,7 +34,7 @@ namespace Client.Tests
     /// saved to the server they were edited for, the camera application wizard asking again for a device added
     /// since, an empty data collection leaving no file behind, and the device list filtering on the port.
     /// </summary>
-    public class LogsAndCertificatesMendTests
+    public class LogsAndCertificatesTests
     {
         private static readonly ServerId ServerA = new ServerId(new Guid("aaaaaaaa-0000-0000-0000-000000000011"));
         private static readonly ServerId ServerB = new ServerId(new Guid("bbbbbbbb-0000-0000-0000-000000000012"));
@@ -126,7 +126,7 @@ namespace Client.Tests
         [Fact]
         public async Task CollectData_NoResultsCollected_ReportsNoFile_AndLeavesNoneBehind()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "LogsAndCertificatesMendTests-" + Guid.NewGuid().ToString("N"));
+            var folder = Path.Combine(Path.GetTempPath(), "LogsAndCertificatesTests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             try
             {

@@ -26,7 +26,7 @@ namespace Client.Tests
     /// unreadable schedule time, the add-devices result after an unexpected error, and the discovered-device list
     /// subscribed to a second server.
     /// </summary>
-    public class DevicesAndDiscoveryMendTests
+    public class DevicesAndDiscoveryTests
     {
         [Fact]
         public async Task WizardCredentials_ForSeveralDevices_WhenTheServerFails_LeaveNoDeviceBusy()

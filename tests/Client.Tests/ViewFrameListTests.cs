@@ -9,7 +9,7 @@ namespace Client.Tests
     /// <summary>
     /// The live views' cached frames as the view cache refreshes them from the server (ViewFrameList.Update).
     /// </summary>
-    public class LiveViewsMendTests
+    public class ViewFrameListTests
     {
         private static readonly ServerId Server = new ServerId(new Guid("dddddddd-0000-0000-0000-000000000126"));
 

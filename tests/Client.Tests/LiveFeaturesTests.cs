@@ -26,7 +26,7 @@ namespace Client.Tests
     /// Live view features: door station speaking, camera feature and on-screen control inputs and their contract form,
     /// and camera stepping in a monitor window.
     /// </summary>
-    public class LiveFeaturesMendTests
+    public class LiveFeaturesTests
     {
         [Fact]
         public async Task SpeakerService_SecondStartAfterTheFirstEnds_CanStillBeStopped()

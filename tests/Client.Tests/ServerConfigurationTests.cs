@@ -28,7 +28,7 @@ namespace Client.Tests
     /// The client's Resources answer each key with its name while these run (see DeviceManagementCollection).
     /// </summary>
     [Collection(DeviceManagementCollection.Name)]
-    public class ServerConfigurationMendTests : IDisposable
+    public class ServerConfigurationTests : IDisposable
     {
         private static readonly FieldInfo ResourceManagerField =
             typeof(Client.Properties.Resources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static);
@@ -38,7 +38,7 @@ namespace Client.Tests
 
         private readonly object previousResources;
 
-        public ServerConfigurationMendTests()
+        public ServerConfigurationTests()
         {
             previousResources = ResourceManagerField.GetValue(null);
             ResourceManagerField.SetValue(null, new KeyNameResources());

@@ -39,7 +39,7 @@ namespace Client.Tests
     /// DeviceManagementCollection). Mono can't make an IViewService, so the pages get none.
     /// </summary>
     [Collection(DeviceManagementCollection.Name)]
-    public class ConnectedServicesMendTests : IDisposable
+    public class ConnectedServicesTests : IDisposable
     {
         private static readonly FieldInfo ResourceManagerField =
             typeof(Client.Properties.Resources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static);
@@ -49,7 +49,7 @@ namespace Client.Tests
 
         private readonly object previousResources;
 
-        public ConnectedServicesMendTests()
+        public ConnectedServicesTests()
         {
             previousResources = ResourceManagerField.GetValue(null);
             ResourceManagerField.SetValue(null, new KeyNameResources());

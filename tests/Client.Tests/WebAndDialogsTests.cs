@@ -10,7 +10,7 @@ namespace Client.Tests
     /// <summary>
     /// The embedded web view: which bootstrap scripts a page gets as its injected values change.
     /// </summary>
-    public class WebAndDialogsMendTests
+    public class WebAndDialogsTests
     {
         [Fact]
         public async Task ThemeScript_IsRemoved_WhenThemeInjectionIsTurnedOff()

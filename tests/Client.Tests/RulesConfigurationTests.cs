@@ -20,7 +20,7 @@ namespace Client.Tests
     /// sent back. The cache asks the service locator for its dispatcher, so these share the collection that sets it.
     /// </summary>
     [Collection(DeviceManagementCollection.Name)]
-    public class RulesConfigurationMendTests
+    public class RulesConfigurationTests
     {
         private static readonly Guid Server = new Guid("dddddddd-0000-0000-0000-000000000038");
 

@@ -22,7 +22,7 @@ namespace Client.Tests
     /// Resources answer each key with its name while these run (see DeviceManagementCollection).
     /// </summary>
     [Collection(DeviceManagementCollection.Name)]
-    public class CameraConfigurationMendTests : IDisposable
+    public class CameraConfigurationTests : IDisposable
     {
         private static readonly FieldInfo ResourceManagerField =
             typeof(Client.Properties.Resources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static);
@@ -31,7 +31,7 @@ namespace Client.Tests
 
         private readonly object previousResources;
 
-        public CameraConfigurationMendTests()
+        public CameraConfigurationTests()
         {
             previousResources = ResourceManagerField.GetValue(null);
             ResourceManagerField.SetValue(null, new KeyNameResources());

@@ -33,7 +33,7 @@ namespace Client.Tests
     /// settings, the warranty registration after a refused token, and the device import's selection.
     /// </summary>
     [Collection(DeviceManagementCollection.Name)]
-    public class DeviceManagementMendTests : IDisposable
+    public class DeviceConnectionWarrantyAndImportTests : IDisposable
     {
         private static readonly FieldInfo ResourceManagerField =
             typeof(Client.Properties.Resources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static);
@@ -42,7 +42,7 @@ namespace Client.Tests
 
         private readonly object previousResources;
 
-        public DeviceManagementMendTests()
+        public DeviceConnectionWarrantyAndImportTests()
         {
             previousResources = ResourceManagerField.GetValue(null);
             ResourceManagerField.SetValue(null, new KeyNameResources());

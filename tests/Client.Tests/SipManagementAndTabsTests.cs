@@ -22,7 +22,7 @@ namespace Client.Tests
     /// The SIP wizard's CSV device mapping, and the camera management workspace's device list: its index by server
     /// and device id, and its refetch in the user's language.
     /// </summary>
-    public class SipManagementAndTabsMendTests
+    public class SipManagementAndTabsTests
     {
         private static readonly ServerId ServerA = new ServerId(new Guid("aaaaaaaa-0000-0000-0000-000000000001"));
 

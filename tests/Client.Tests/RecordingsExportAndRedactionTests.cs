@@ -30,7 +30,7 @@ namespace Client.Tests
     /// BitmapSource, which Mono can't load; it is followed in code.)
     /// </summary>
     [Collection(DeviceManagementCollection.Name)]
-    public class RecordingsExportAndRedactionMendTests : IDisposable
+    public class RecordingsExportAndRedactionTests : IDisposable
     {
         private static readonly FieldInfo ResourceManagerField =
             typeof(Client.Properties.Resources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static);
@@ -41,7 +41,7 @@ namespace Client.Tests
 
         private readonly string folder = Path.Combine(Path.GetTempPath(), "g6-export-" + Guid.NewGuid().ToString("N"));
 
-        public RecordingsExportAndRedactionMendTests()
+        public RecordingsExportAndRedactionTests()
         {
             previousResources = ResourceManagerField.GetValue(null);
             ResourceManagerField.SetValue(null, new KeyNameResources());

@@ -26,7 +26,7 @@ namespace Client.Tests
     /// DeviceManagementCollection); the view services stay null, as Mono can't make them (their members take WPF windows).
     /// </summary>
     [Collection(DeviceManagementCollection.Name)]
-    public class RulesSettingsMendTests : IDisposable
+    public class RulesSettingsTests : IDisposable
     {
         private static readonly FieldInfo ResourceManagerField =
             typeof(Client.Properties.Resources).GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static);
@@ -35,7 +35,7 @@ namespace Client.Tests
 
         private readonly object previousResources;
 
-        public RulesSettingsMendTests()
+        public RulesSettingsTests()
         {
             previousResources = ResourceManagerField.GetValue(null);
             ResourceManagerField.SetValue(null, new KeyNameResources());

@@ -33,7 +33,7 @@ using Xunit;
 namespace Lannetor.Component.Tests;
 
 /// <summary>
-/// Issue 103 mends in the BFF controllers, the settings socket and the digest client factory.
+/// The BFF controllers, the settings socket and the digest client factory.
 /// </summary>
 public class BffAndConfigTests
 {

@@ -24,7 +24,7 @@ using Xunit;
 namespace Telvonex.Vehicle.Data.Tests;
 
 /// <summary>
-/// Issue 103: the ACS camera list after a failed call, a start that stops on a missing certificate,
+/// The ACS camera list after a failed call, a start that stops on a missing certificate,
 /// and the event loop while the subscription start keeps failing.
 /// </summary>
 public class VehicleDataServicesTests

@@ -110,8 +110,7 @@ namespace Telvonex.UI.Mvvm
         public bool? ShowOpenFileDialog(object owner, OpenFileDialogSettings settings)
         {
             var dialog = new OpenFileDialog { Multiselect = settings.MultipleSelect, CheckFileExists = settings.CheckFileExists };
-            var result = Show(dialog, this.FindOwnerWindow(owner), settings);
-            return result;
+            return Show(dialog, this.FindOwnerWindow(owner), settings);
         }
 
         public bool? ShowSaveFileDialog(object owner, SaveFileDialogSettings settings)

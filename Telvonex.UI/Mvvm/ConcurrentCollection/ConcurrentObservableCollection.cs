@@ -368,7 +368,7 @@ namespace Telvonex.UI.Mvvm.ConcurrentCollection
             }
         }
 
-        void ICollection.CopyTo(Array array, int index) => ((ICollection)this.ToArray()).CopyTo(array, index);
+        void ICollection.CopyTo(Array array, int index) => this.ToArray().CopyTo(array, index);
 
         protected virtual void OnCollectionChanged(NotifyCollectionChangedEventArgs e)
         {

@@ -82,7 +82,7 @@ public class ColumnHeadersComboBoxManager
 			return;
 		}
 		functionOnSelectionChangedIsExecuting = true;
-		int num = ComboBoxes[columnIndex].SelectedIndex;
+		int chosenOptionIndex = ComboBoxes[columnIndex].SelectedIndex;
 		for (int i = 0; i < ComboBoxes.Length; i++)
 		{
 			if (i != columnIndex)
@@ -90,11 +90,11 @@ public class ColumnHeadersComboBoxManager
 				int selectedIndex = ComboBoxes[i].SelectedIndex;
 				// An option that does not allow multiple columns may be held by only one column;
 				// the other holder is reset to 0.
-				bool num2 = !comboBoxOptions[num].AllowMultipleColumnSelection && ComboBoxes[i].SelectedIndex == ComboBoxes[columnIndex].SelectedIndex;
+				bool holdsSameSingleColumnOption = !comboBoxOptions[chosenOptionIndex].AllowMultipleColumnSelection && ComboBoxes[i].SelectedIndex == ComboBoxes[columnIndex].SelectedIndex;
 				// Group exclusion: for example, MAC address and IP or host address are both in
 				// group 1, so choosing one clears any column holding the other.
-				bool flag = comboBoxOptions[num].GroupIdForMaxOneSelection.HasValue && comboBoxOptions[num].GroupIdForMaxOneSelection == comboBoxOptions[selectedIndex].GroupIdForMaxOneSelection;
-				if (num2 || flag)
+				bool holdsOptionOfSameGroup = comboBoxOptions[chosenOptionIndex].GroupIdForMaxOneSelection.HasValue && comboBoxOptions[chosenOptionIndex].GroupIdForMaxOneSelection == comboBoxOptions[selectedIndex].GroupIdForMaxOneSelection;
+				if (holdsSameSingleColumnOption || holdsOptionOfSameGroup)
 				{
 					ComboBoxes[i].SelectedIndex = 0;
 				}

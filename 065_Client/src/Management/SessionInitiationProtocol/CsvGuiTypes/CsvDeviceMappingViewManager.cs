@@ -281,13 +281,13 @@ internal class CsvDeviceMappingViewManager
 		{
 			// True when the column is unmapped ("-" selected); every cell in such a column is
 			// grayed.
-			bool num = columnHeadersComboBoxManager.ComboBoxes[i].SelectedIndex == 0;
+			bool isColumnUnmapped = columnHeadersComboBoxManager.ComboBoxes[i].SelectedIndex == 0;
 			for (int j = 0; j < UiTableCellItemSources.Count; j++)
 			{
-				bool flag = j == 0;
+				bool isFirstRow = j == 0;
 				// The first row is also grayed in mapped columns when it is a header line to be
 				// skipped.
-				bool textShouldBeLight = num || (flag && SkipMappingFirstLine);
+				bool textShouldBeLight = isColumnUnmapped || (isFirstRow && SkipMappingFirstLine);
 				UiTableCellItemSources[j][i].TextShouldBeLight = textShouldBeLight;
 			}
 		}

@@ -794,21 +794,21 @@ namespace Client.Application.Hotkeys.Private.UI
         /// </returns>
         private string GetDisplayName()
         {
-            string text1 = this.ComboBoxAction.SelectedItem.ToString();
+            string displayName = this.ComboBoxAction.SelectedItem.ToString();
             // With no parameter items the display name is only the action text.
-            string text2 = this.ComboBoxParameter.HasItems ? this.ComboBoxParameter.SelectedItem.ToString() : string.Empty;
+            string parameterText = this.ComboBoxParameter.HasItems ? this.ComboBoxParameter.SelectedItem.ToString() : string.Empty;
 
-            int text2AsNumber;
-            if (Int32.TryParse(text2, out text2AsNumber))
+            int parameterNumber;
+            if (Int32.TryParse(parameterText, out parameterNumber))
             {
-                text1 += text2AsNumber + 1; 
+                displayName += parameterNumber + 1; 
             }
             else
             {
-                text1 += text2;
+                displayName += parameterText;
             }
 
-            return text1;
+            return displayName;
         }
     }
 }

@@ -76,9 +76,9 @@ namespace Client.Management.DeviceCredentials.Shared.Wizard.CsvColumnSelect
 					// is expected to put it first.
 					if (itemText == null)
 					{
-						TextBlock x = new TextBlock();
-						x.Inlines.Add(new Run(Resources.DeviceCredentialsAdjustProvide_CsvComboxOptionNone + " ") { FontStyle = FontStyles.Italic });
-						comboBoxes[columnIndex].Items.Add(x);
+						TextBlock noneItem = new TextBlock();
+						noneItem.Inlines.Add(new Run(Resources.DeviceCredentialsAdjustProvide_CsvComboxOptionNone + " ") { FontStyle = FontStyles.Italic });
+						comboBoxes[columnIndex].Items.Add(noneItem);
 					}
 					else
 					{

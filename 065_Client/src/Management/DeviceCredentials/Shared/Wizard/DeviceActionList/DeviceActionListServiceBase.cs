@@ -588,11 +588,11 @@ namespace Client.Management.DeviceCredentials.Shared.Wizard.DeviceActionList
 						accessStatus = DeviceAccessStatus.Accessible;
 					}
 
-					DeviceDataFromCache x = GetDeviceDataFromCache(device, accessStatus, isSelected);
+					DeviceDataFromCache deviceDataFromCache = GetDeviceDataFromCache(device, accessStatus, isSelected);
 					// A null result from the subclass drops the device from matching.
-					if (x != null)
+					if (deviceDataFromCache != null)
 					{
-						DeviceDataFromCacheList.Add(x);
+						DeviceDataFromCacheList.Add(deviceDataFromCache);
 					}
 				}
 			}

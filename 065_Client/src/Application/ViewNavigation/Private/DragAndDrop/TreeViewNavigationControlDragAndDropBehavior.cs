@@ -160,7 +160,7 @@ namespace Client.Application.ViewNavigation.Private.DragAndDrop
 			if (draggedData == null) return;
 
 			// A cast that assumes every tree item's DataContext is a TreeViewItemViewModel.
-			var flag = ((TreeViewItemViewModel)draggedData).ViewFrame.HasEditAccess;
+			var frameHasEditAccess = ((TreeViewItemViewModel)draggedData).ViewFrame.HasEditAccess;
 			if (IsMovementBigEnough(initialMousePosition, e.GetPosition(topWindow)))
 			{
 				var dataObject = new DataObject();
@@ -168,7 +168,7 @@ namespace Client.Application.ViewNavigation.Private.DragAndDrop
 				// when the user may edit views and may edit this frame. Without it
 				// CanDropInViewNavigationPanel returns null and the tree refuses the drop. The
 				// screen payload below is still added.
-				if (hasAccess & flag)
+				if (hasAccess & frameHasEditAccess)
 					dataObject.SetData(format.Name, draggedData);
 				var viewDropData = viewModel.ViewsDragDropData;
 				if (viewDropData != null)

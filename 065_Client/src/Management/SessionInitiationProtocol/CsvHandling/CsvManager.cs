@@ -98,9 +98,9 @@ namespace Client.Management.SessionInitiationProtocol.CsvHandling
 
                 if (row.ContainsKey(DeviceIdentificationType.Address) && row[DeviceIdentificationType.Address].Split(':').Length == 2)
                 {
-                    var temp = row[DeviceIdentificationType.Address].Split(':');
-                    row[DeviceIdentificationType.Address] = temp[0];
-                    row[DeviceIdentificationType.Port] = temp[1];
+                    var addressParts = row[DeviceIdentificationType.Address].Split(':');
+                    row[DeviceIdentificationType.Address] = addressParts[0];
+                    row[DeviceIdentificationType.Port] = addressParts[1];
                 }
 
                 deviceMappingData.Add(row);

@@ -216,19 +216,19 @@ namespace Client.Management.DeviceCredentials.Shared.Wizard.CsvColumnSelect
                 return;
             }
 
-            var array = s.Split(':');
+            var addressParts = s.Split(':');
             // Split always returns at least one element, so this branch is never taken.
-            if (array.Length == 0)
+            if (addressParts.Length == 0)
             {
                 return;
             }
 
-            if (array.Length == 2)
+            if (addressParts.Length == 2)
             {
-                port = ParsePort(array[1]);
+                port = ParsePort(addressParts[1]);
             }
 
-            address = port == null ? s : array[0];
+            address = port == null ? s : addressParts[0];
         }
 
         /// <summary>

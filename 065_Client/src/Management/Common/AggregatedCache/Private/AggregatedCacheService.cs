@@ -46,10 +46,10 @@ namespace Client.Management.Common.AggregatedCache.Private
         {
             foreach (var serverId in e.ServerIds)
             {
-                var userPermissionChache = cacheService.GetCache<IUserPermissionCache>(serverId);
+                var userPermissionCache = cacheService.GetCache<IUserPermissionCache>(serverId);
                 // This is detached with the same handler in HandleServerRemoving, so each server
                 // holds at most one subscription from here.
-                userPermissionChache.PermissionsChanged += HandleUserPermissionsChanged;
+                userPermissionCache.PermissionsChanged += HandleUserPermissionsChanged;
 
                 var userPermissions = GetUserPermissions(serverId);
                 foreach (var aggregatedCache in aggregatedCaches)
@@ -67,8 +67,8 @@ namespace Client.Management.Common.AggregatedCache.Private
         {
             foreach (var serverId in e.ServerIds)
             {
-                var userPermissionChache = cacheService.GetCache<IUserPermissionCache>(serverId);
-                userPermissionChache.PermissionsChanged -= HandleUserPermissionsChanged;
+                var userPermissionCache = cacheService.GetCache<IUserPermissionCache>(serverId);
+                userPermissionCache.PermissionsChanged -= HandleUserPermissionsChanged;
 
                 foreach (var aggregatedCache in aggregatedCaches)
                 {

@@ -41,10 +41,10 @@ namespace Client.Management.SessionInitiationProtocol.ParameterInputGuiTypes
                 return;
             }
             onTextBoxChangedIsRunning = true;
-            var isCurrentTextValidInt = int.TryParse(Text, out var curentTextValidInt);
+            var isCurrentTextValidInt = int.TryParse(Text, out var currentTextValidInt);
             // Limits are read on every change, so a state switch applies to the next edit.
-            bool textBelowMin = isCurrentTextValidInt && curentTextValidInt < getMinValue();
-            bool textAboveMax = isCurrentTextValidInt && curentTextValidInt > getMaxValue();
+            bool textBelowMin = isCurrentTextValidInt && currentTextValidInt < getMinValue();
+            bool textAboveMax = isCurrentTextValidInt && currentTextValidInt > getMaxValue();
             // Empty text and values below the minimum are kept so the user can type toward a
             // larger number, e.g. "1" on the way to "100" with minimum 50.
             var isTextValidInRangeOrNull = Text.Length == 0 || isCurrentTextValidInt && !textAboveMax;
@@ -56,7 +56,7 @@ namespace Client.Management.SessionInitiationProtocol.ParameterInputGuiTypes
                 AcceptInput();
                 // For empty text TryParse leaves 0, so IntegerValue becomes 0 with IsValueValid
                 // false.
-                IntegerValue = curentTextValidInt;
+                IntegerValue = currentTextValidInt;
                 IsValueValid = isTextValid && isCurrentTextValidInt;
             }
             else

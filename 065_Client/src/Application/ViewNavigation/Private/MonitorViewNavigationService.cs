@@ -119,8 +119,8 @@ namespace Client.Application.ViewNavigation.Private
         {
             this.SelectedGroupLayoutItem = null;
             this.ClearViews();
-            var orderdLayoutItemCollection = this.viewCache.RootViewFrame.LayoutItems.OrderBy(item => item.LayoutIndex);
-            var monitorWindowViewFrameIconViewModels = orderdLayoutItemCollection.Select(view => this.viewFrameViewModelProvider(new MonitorParams(view, this)));
+            var orderedLayoutItemCollection = this.viewCache.RootViewFrame.LayoutItems.OrderBy(item => item.LayoutIndex);
+            var monitorWindowViewFrameIconViewModels = orderedLayoutItemCollection.Select(view => this.viewFrameViewModelProvider(new MonitorParams(view, this)));
 
             foreach (MonitorWindowViewFrameIconViewModel monitorViewFrameIconViewModel in monitorWindowViewFrameIconViewModels)
             {
@@ -156,13 +156,13 @@ namespace Client.Application.ViewNavigation.Private
 
         public void ShowParent()
         {
-            IViewFrameIconViewModel selectedViewIconfViewModel = this.Views.FirstOrDefault();
+            IViewFrameIconViewModel selectedViewIconViewModel = this.Views.FirstOrDefault();
             // With no group or no icons, selection falls back to the first root item without
             // rebuilding the list or navigating the monitor.
-            if (this.SelectedGroupLayoutItem == null || selectedViewIconfViewModel == null)
+            if (this.SelectedGroupLayoutItem == null || selectedViewIconViewModel == null)
             {
-                var orderdLayoutItemCollection = this.viewCache.RootViewFrame.LayoutItems.OrderBy(item => item.LayoutIndex);
-                LayoutItem firstItem = orderdLayoutItemCollection.FirstOrDefault();
+                var orderedLayoutItemCollection = this.viewCache.RootViewFrame.LayoutItems.OrderBy(item => item.LayoutIndex);
+                LayoutItem firstItem = orderedLayoutItemCollection.FirstOrDefault();
                 this.SelectedLayoutItem = firstItem;
                 this.OnViewNavigated(new ViewNavigatedEventArgs(firstItem, null, null));
             }
@@ -170,7 +170,7 @@ namespace Client.Application.ViewNavigation.Private
             {
                 // The parent is taken from the first icon, since every icon in the list shares the
                 // current group as parent.
-                var parentLayoutItem = selectedViewIconfViewModel.LayoutItem.Parent;
+                var parentLayoutItem = selectedViewIconViewModel.LayoutItem.Parent;
                 ViewFrame groupParent = this.viewCache.GetLayoutItemByViewFrameId(parentLayoutItem.Id.Value).Parent;
 
                 // A group directly under the root returns to the root list with the group left
@@ -422,8 +422,8 @@ namespace Client.Application.ViewNavigation.Private
             this.SelectedGroupLayoutItem = this.viewCache.GetLayoutItemByViewFrameId(groupViewFrame.Id.Value);
             this.ClearViews();
 
-            IOrderedEnumerable<LayoutItem> orderdLayoutItemCollection = groupViewFrame.LayoutItems.OrderBy(item => item.LayoutIndex);
-            IEnumerable<MonitorWindowViewFrameIconViewModel> monitorWindowViewFrameIconViewModels = orderdLayoutItemCollection.Select(view => this.viewFrameViewModelProvider(new MonitorParams(view, this)));
+            IOrderedEnumerable<LayoutItem> orderedLayoutItemCollection = groupViewFrame.LayoutItems.OrderBy(item => item.LayoutIndex);
+            IEnumerable<MonitorWindowViewFrameIconViewModel> monitorWindowViewFrameIconViewModels = orderedLayoutItemCollection.Select(view => this.viewFrameViewModelProvider(new MonitorParams(view, this)));
 
             foreach (MonitorWindowViewFrameIconViewModel monitorViewFrameIconViewModel in monitorWindowViewFrameIconViewModels)
             {

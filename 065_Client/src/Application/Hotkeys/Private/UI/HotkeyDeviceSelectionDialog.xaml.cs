@@ -11,7 +11,7 @@ namespace Client.Application.Hotkeys.Private.UI
     /// Defaults only matter until the constructor replaces them; every flag is overwritten after
     /// InitializeComponent.
     /// </summary>
-    private readonly bool isJoystikConnected = true;
+    private readonly bool isJoystickConnected = true;
     private readonly bool isJogShuttleConnected = true;
     private readonly bool isKeypadConnected = true;
 
@@ -20,7 +20,7 @@ namespace Client.Application.Hotkeys.Private.UI
       InitializeComponent();
       // Attachment is sampled once per dialog instance, so a device plugged in while the dialog is
       // open stays disabled until it is reopened.
-      this.isJoystikConnected = TelvonexJoystick.IsDeviceAttached();
+      this.isJoystickConnected = TelvonexJoystick.IsDeviceAttached();
       this.isJogShuttleConnected = TelvonexJogShuttle.IsDeviceAttached();
       this.isKeypadConnected = TelvonexKeypad.IsDeviceAttached();
     }
@@ -47,7 +47,7 @@ namespace Client.Application.Hotkeys.Private.UI
 
     private void CanExecuteJoystickConfiguration(object sender, CanExecuteRoutedEventArgs e)
     {
-      e.CanExecute = this.isJoystikConnected;
+      e.CanExecute = this.isJoystickConnected;
     }
 
     private void CanExecuteKeypadConfiguration(object sender, CanExecuteRoutedEventArgs e)

@@ -39,7 +39,7 @@ namespace Client.Management.Firmware.FirmwareFileParser
                 throw new UnrecognizedFormatException("File too large to be a firmware.");
             }
 
-            return Task.Run(() => ExractHardwareIdInternal(sourceStream));
+            return Task.Run(() => ExtractHardwareIdInternal(sourceStream));
         }
 
         public Task<string> ExtractVersionAsync(Stream sourceStream)
@@ -52,7 +52,7 @@ namespace Client.Management.Firmware.FirmwareFileParser
             return Task.Run(() => ExtractVersionInternal(sourceStream));
         }
 
-        private static IList<HardwareId> ExractHardwareIdInternal(Stream sourceStream)
+        private static IList<HardwareId> ExtractHardwareIdInternal(Stream sourceStream)
         {
             if (sourceStream.Length < FirmwareTailLength)
             {

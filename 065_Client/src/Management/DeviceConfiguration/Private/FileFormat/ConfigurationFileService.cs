@@ -33,12 +33,12 @@ namespace Client.Management.DeviceConfiguration.Private.FileFormat
             return configurationXmlParser.ParseXml(configurationFileManager.LoadConfiguration(filePath));
         }
 
-        public void SaveConfiguration(IDictionary<string, string> paramters, IList<ActionRuleDto> actionRules, IList<ScheduleDto> schedules, IList<StreamProfileDto> streamProfiles, bool applyStreamProfiles, IReadOnlyList<Vmd1WindowDto> vmd1Windows, IReadOnlyList<AcapVmdDto> acapVmdConfigs, bool applyVmd, DeviceViewModel device, string saveDirectory)
+        public void SaveConfiguration(IDictionary<string, string> parameters, IList<ActionRuleDto> actionRules, IList<ScheduleDto> schedules, IList<StreamProfileDto> streamProfiles, bool applyStreamProfiles, IReadOnlyList<Vmd1WindowDto> vmd1Windows, IReadOnlyList<AcapVmdDto> acapVmdConfigs, bool applyVmd, DeviceViewModel device, string saveDirectory)
         {
             var file = new ConfigurationFile(
                 device.Model,
                 device.FirmwareVersion,
-                paramters,
+                parameters,
                 actionRules.Select(ToActionRule).ToList(),
                 schedules.Select(schedule => new Schedule(schedule.Id, schedule.Name, schedule.ScheduleDefinition)).ToList(),
                 new StreamProfileResult(applyStreamProfiles, streamProfiles.Select(profile => new StreamProfile(profile.Name, profile.Description, profile.Parameters, profile.DefaultName, profile.IsDefault)).ToList()),

@@ -23,10 +23,10 @@ interface IConfigurationFileService
     /// <summary>
     /// Creates a XML file with selected device configuration.
     /// </summary>
-    /// <param name="paramters">Parameters selected by the user to save to file.</param>
+    /// <param name="parameters">Parameters selected by the user to save to file.</param>
     /// <param name="actionRules">Action rules selected by the user to save to file.</param>
     /// <param name="schedules">Schedules selected by the user to save to file.</param>
     /// <param name="device">Selected device information.</param>
     /// <param name="saveDirectory">Path to save the xml file.</param>
-    void SaveConfiguration(IDictionary<string, string> paramters, IList<ActionRuleDto> actionRules, IList<ScheduleDto> schedules, IList<StreamProfileDto> streamProfiles, bool applyStreamProfiles, IReadOnlyList<Vmd1WindowDto> vmd1Windows, IReadOnlyList<AcapVmdDto> acapVmdConfigs, bool applyVmd, DeviceViewModel device, string saveDirectory);
+    void SaveConfiguration(IDictionary<string, string> parameters, IList<ActionRuleDto> actionRules, IList<ScheduleDto> schedules, IList<StreamProfileDto> streamProfiles, bool applyStreamProfiles, IReadOnlyList<Vmd1WindowDto> vmd1Windows, IReadOnlyList<AcapVmdDto> acapVmdConfigs, bool applyVmd, DeviceViewModel device, string saveDirectory);
 }

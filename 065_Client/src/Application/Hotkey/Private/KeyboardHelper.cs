@@ -20,22 +20,22 @@ namespace Client.Application.Hotkey.Private
         /// Names are parsed as ModifierKeys ignoring case, then OR-ed together: ["shift",
         /// "Control"] gives Shift | Control. Unknown names are skipped, and a null sequence throws.
         /// </summary>
-        public static ModifierKeys ExtractModifers(IEnumerable<string> modifers)
+        public static ModifierKeys ExtractModifiers(IEnumerable<string> modifiers)
         {
-            if (!modifers.Any())
+            if (!modifiers.Any())
             {
                 return ModifierKeys.None;
             }
 
             ModifierKeys result = ModifierKeys.None;
             
-            foreach (string pattern in modifers.ToList())
+            foreach (string pattern in modifiers.ToList())
             {
-                var modifer = ParseModiferKey(pattern);
+                var modifier = ParseModifierKey(pattern);
 
-                if (modifer.HasValue)
+                if (modifier.HasValue)
                 {
-                    result |= modifer.Value;
+                    result |= modifier.Value;
                 }
             }
 
@@ -405,7 +405,7 @@ namespace Client.Application.Hotkey.Private
         /// The parse ignores case. Enum.TryParse also accepts numeric text and comma lists such as
         /// "Shift, Control".
         /// </summary>
-        private static ModifierKeys? ParseModiferKey(string k)
+        private static ModifierKeys? ParseModifierKey(string k)
         {
             if (Enum.TryParse(k, true, out ModifierKeys modifier))
             {

@@ -155,7 +155,7 @@ namespace Client.Application.Hotkey.Settings
                 // Every part before the last is treated as a modifier, and the last part holds
                 // comma-separated keys. For example, parts ["Ctrl","Shift","F1,F2"] give modifiers
                 // from ["Ctrl","Shift"] and keys from ["F1","F2"].
-                this.ModifierKeys = KeyboardHelper.ExtractModifers(list.Take<string>(list.Count - 1).ToList<string>());
+                this.ModifierKeys = KeyboardHelper.ExtractModifiers(list.Take<string>(list.Count - 1).ToList<string>());
                 this.Keys = KeyboardHelper.ExtractKeys(list.Last<string>().Split(','));
             }
         }

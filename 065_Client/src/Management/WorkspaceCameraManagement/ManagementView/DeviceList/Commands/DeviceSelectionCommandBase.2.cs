@@ -119,16 +119,16 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.
             // Regex.Unescape turns into real characters. The extended message comes before the
             // standard warning.
             var
-                convertWarningMessageFromResouces =
+                warningMessage =
                     string.IsNullOrEmpty(extendedMessage) ? string.Empty : Regex.Unescape(extendedMessage);
 
-            convertWarningMessageFromResouces += isSingleDeviceOperation
+            warningMessage += isSingleDeviceOperation
                 ? Regex.Unescape(Resources.CameraManagement_Maintenance_Warning_Single)
                 : Regex.Unescape(Resources.CameraManagement_Maintenance_Warning);
             return new DoNotShowThisAgainDialog
             {
                 Caption = Resources.CameraManagement_Maintenance_Title,
-                MessageBoxText = convertWarningMessageFromResouces,
+                MessageBoxText = warningMessage,
                 Button = MessageBoxButton.YesNo,
                 IconImage = MessageBoxImage.Exclamation,
                 DefaultResult = MessageBoxResult.Yes

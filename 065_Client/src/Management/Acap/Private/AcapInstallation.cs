@@ -154,7 +154,7 @@ namespace Client.Management.Acap.Private
         /// Produces the application files to upload. A null LocalPath marks "nothing to upload",
         /// and callers filter those entries out.
         /// </summary>
-        private async Task<IReadOnlyList<RetrievedAcapFile>> RetriveFilesAsync(string localApplicationFilePath, AcapType acapType, IReadOnlyList<DeviceArchitectureDto> deviceArchitectures, System.Threading.CancellationToken ct)
+        private async Task<IReadOnlyList<RetrievedAcapFile>> RetrieveFilesAsync(string localApplicationFilePath, AcapType acapType, IReadOnlyList<DeviceArchitectureDto> deviceArchitectures, System.Threading.CancellationToken ct)
         {
             switch (acapType)
             {
@@ -213,16 +213,16 @@ namespace Client.Management.Acap.Private
 
         private async Task<List<AcapFileHandleDto>> UploadApplicationFilesAsync(IReadOnlyList<InstallWizardDevice> deviceList, string localApplicationFilePath, AcapType acapType, ServerId serverId, System.Threading.CancellationToken ct)
         {
-            IReadOnlyList<RetrievedAcapFile> retrievedApplicationFiles = await RetriveFilesAsync(localApplicationFilePath, acapType, GetDeviceArchitecturesToDownloadFor(deviceList), ct);
+            IReadOnlyList<RetrievedAcapFile> retrievedApplicationFiles = await RetrieveFilesAsync(localApplicationFilePath, acapType, GetDeviceArchitecturesToDownloadFor(deviceList), ct);
             // Drops entries whose download failed or which have no file.
-            var successfullyRetreivedApplicationFiles = retrievedApplicationFiles.Where(file => file.LocalPath != null).ToList();
-            IReadOnlyList<string> filePaths = successfullyRetreivedApplicationFiles.Select(file => file.LocalPath).ToList();
+            var successfullyRetrievedApplicationFiles = retrievedApplicationFiles.Where(file => file.LocalPath != null).ToList();
+            IReadOnlyList<string> filePaths = successfullyRetrievedApplicationFiles.Select(file => file.LocalPath).ToList();
             // Starts empty, so when nothing was retrieved the result is an empty list rather than
             // a failure.
             IReadOnlyList<Guid> applicationFileHandles = new List<Guid>();
             try
             {
-                if (successfullyRetreivedApplicationFiles.Any())
+                if (successfullyRetrievedApplicationFiles.Any())
                 {
                     applicationFileHandles = await applicationUploader.UploadFilesToServerAsync(serverId, filePaths, ct);
                 }
@@ -249,7 +249,7 @@ namespace Client.Management.Acap.Private
             // Zip pairs paths and handles by position, so the uploader must return handles in the
             // order of filePaths. Example: paths for Armv7hf and Aarch64 with handles g1 and g2
             // give (Armv7hf, g1) and (Aarch64, g2).
-            var result = successfullyRetreivedApplicationFiles.Where(file => file.LocalPath != null)
+            var result = successfullyRetrievedApplicationFiles.Where(file => file.LocalPath != null)
                 .Zip(applicationFileHandles, (retrievedApplicationFile, fileHandle) => new { retrievedApplicationFile, fileHandle })
                 .Select(x => new AcapFileHandleDto(x.retrievedApplicationFile.Architecture.ToApplicationArchitectureDto(), x.fileHandle))
                 .ToList();

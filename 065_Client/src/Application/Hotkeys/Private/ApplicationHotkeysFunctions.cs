@@ -219,7 +219,7 @@ namespace Client.Application.Hotkeys.Private
                 },
                 new HotkeyFunctionDO {
                     FunctionId = (int)HotkeyFunctionId.ToggleFullScreen,
-                    Function = parameter => ToggleFullScreeen(),
+                    Function = parameter => ToggleFullScreen(),
                     FunctionName = Resources.Function_ToggleFullScreen,
                     Workspace = Resources.Hotkeys_AllWorkspaces
                 },
@@ -644,7 +644,7 @@ namespace Client.Application.Hotkeys.Private
             return true;
         }
 
-        private bool ToggleFullScreeen()
+        private bool ToggleFullScreen()
         {
             fullScreenService.ToggleFullScreen();
             return true;

@@ -52,9 +52,9 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
         /// <param name="isManufacturerColumnVisible">True if Manufacturer column should be visible. False if not.</param>
         /// <param name="isHttpsColumnVisible">True if HTTPS column should be visible. False if not.</param>
         /// <param name="isDotxColumnVisible">True if 8021x column should be visible. False if not.</param>
-        /// <param name="isSecuriyMenuVisible">True if the Security menu should be visible. False if not.</param>
+        /// <param name="isSecurityMenuVisible">True if the Security menu should be visible. False if not.</param>
         /// <param name="isBackupRestoreEnabled">True if the device supports backup and restore functionality.</param>
-        public DeviceListControlViewModel(bool isCameraNamesColumnVisible, bool isManufacturerColumnVisible, bool isHttpsColumnVisible, bool isDotxColumnVisible, bool isSecuriyMenuVisible, bool isBackupRestoreEnabled, DeviceListCommandsProxy deviceListCommandsProxy, IDeviceCache deviceCache, IDeviceListCommandProvider commandProvider, ICommandManagerService commandManagerService, ICameraManagementHotkeyService cameraManagementHotkeyService,
+        public DeviceListControlViewModel(bool isCameraNamesColumnVisible, bool isManufacturerColumnVisible, bool isHttpsColumnVisible, bool isDotxColumnVisible, bool isSecurityMenuVisible, bool isBackupRestoreEnabled, DeviceListCommandsProxy deviceListCommandsProxy, IDeviceCache deviceCache, IDeviceListCommandProvider commandProvider, ICommandManagerService commandManagerService, ICameraManagementHotkeyService cameraManagementHotkeyService,
             IDispatcherService dispatcherService)
         {
             // Only these three arguments are checked. The remaining services are used later
@@ -76,7 +76,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
             IsManufacturerColumnVisible = isManufacturerColumnVisible;
             IsHttpsColumnVisible = isHttpsColumnVisible;
             IsDotxColumnVisible = isDotxColumnVisible;
-            IsSecurityMenuVisible = isSecuriyMenuVisible;
+            IsSecurityMenuVisible = isSecurityMenuVisible;
 
             // Subscribes before reading the current state, so that a change between the two steps
             // is not missed. The visibility is then set from the current value because the event
@@ -98,7 +98,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
             // runs.
             ShowAllDevices();
 
-            CreateCommands(commandProvider, deviceListCommandsProxy, isBackupRestoreEnabled, isSecuriyMenuVisible);
+            CreateCommands(commandProvider, deviceListCommandsProxy, isBackupRestoreEnabled, isSecurityMenuVisible);
         }
 
         /// <summary>

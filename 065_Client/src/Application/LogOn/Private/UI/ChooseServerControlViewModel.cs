@@ -767,9 +767,9 @@ namespace Client.Application.LogOn.Private.UI
         {
             // The list is reloaded before removing V2 servers from the recent connections, so
             // signing out also drops them from later choices.
-            bool didSingOut = solmeBexSignInService.PromptSignOutDialog(this);
+            bool didSignOut = solmeBexSignInService.PromptSignOutDialog(this);
             
-            if (didSingOut)
+            if (didSignOut)
             {
                 await ReloadRemoteServerListAsync();
                 serverListService.RemoveAllRemoteAccessV2ServersFromRecentConnections();

@@ -353,7 +353,7 @@ public static class ActionPlanService
 			return optionalInputState.ValueInputSource switch
 			{
 				ParameterInputSourceType.NoChange => null,
-				ParameterInputSourceType.SameForAll => StreamDirectionComboBoxItemsOrder.GetSteamDirection(optionalInputState.IndexForAll),
+				ParameterInputSourceType.SameForAll => StreamDirectionComboBoxItemsOrder.GetStreamDirection(optionalInputState.IndexForAll),
 				ParameterInputSourceType.Individual => GetCsvCellContent(csvData, rowIndexCsv, optionalInputState.CsvColumnIndexToUse) is string value ? ParameterParse.ToStreamDirection(value) : null,
 				_ => null,
 			};
@@ -369,7 +369,7 @@ public static class ActionPlanService
 		return optionalInputState.ValueInputSource switch
 		{
 			ParameterInputSourceType.NoChange => null,
-			ParameterInputSourceType.SameForAll => StreamDirectionComboBoxItemsOrder.GetSteamDirection(optionalInputState.IndexForAll),
+			ParameterInputSourceType.SameForAll => StreamDirectionComboBoxItemsOrder.GetStreamDirection(optionalInputState.IndexForAll),
 			ParameterInputSourceType.Individual => null,
 			_ => null,
 		};

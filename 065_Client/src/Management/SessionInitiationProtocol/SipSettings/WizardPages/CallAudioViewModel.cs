@@ -45,7 +45,7 @@ internal class CallAudioViewModel : WizardPageViewModelBase<SipConfigurationWiza
             var valuesInOrder = new List<string>();
             for (var i = 0; i < StreamDirectionComboBoxItemsOrder.OptionsCount; i++)
             {
-                valuesInOrder.Add(mapping[StreamDirectionComboBoxItemsOrder.GetSteamDirection(i)]);
+                valuesInOrder.Add(mapping[StreamDirectionComboBoxItemsOrder.GetStreamDirection(i)]);
             }
             return valuesInOrder;
         }

@@ -16,7 +16,7 @@ public static class StreamDirectionComboBoxItemsOrder
     /// <summary>
     /// Throws for an index outside 0 to OptionsCount minus 1.
     /// </summary>
-    public static StreamDirection GetSteamDirection(int index)
+    public static StreamDirection GetStreamDirection(int index)
     {
         return StreamDirections[index];
     }

@@ -15,7 +15,7 @@ namespace Client.Application.Workspace
         /// an ActualHeight of 800 gives a maximum of 500.
         /// </summary>
         private const int ChangeOfHeight = 300;
-        public static readonly DependencyProperty UpdateableMaxmimumHeightProperty =
+        public static readonly DependencyProperty UpdateableMaximumHeightProperty =
             DependencyProperty.Register(nameof(UpdateableMaximumHeight), typeof(double),
                 typeof(AcmWorkspaceContainerControl));
         
@@ -28,8 +28,8 @@ namespace Client.Application.Workspace
 
         public double UpdateableMaximumHeight
         {
-            get { return (double)GetValue(UpdateableMaxmimumHeightProperty); }
-            set { SetValue(UpdateableMaxmimumHeightProperty, value); }
+            get { return (double)GetValue(UpdateableMaximumHeightProperty); }
+            set { SetValue(UpdateableMaximumHeightProperty, value); }
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)

@@ -17,7 +17,7 @@ namespace Client.Application.Workspace
         /// for example, an ActualHeight of 900 gives a maximum of 600.
         /// </summary>
         private const int ChangeOfHeight = 300;
-        public static readonly DependencyProperty UpdateableMaxmimumHeightProperty =
+        public static readonly DependencyProperty UpdateableMaximumHeightProperty =
             DependencyProperty.Register(nameof(UpdateableMaximumHeight), typeof(double),
                 typeof(AcsWorkspaceContainerControl));
         
@@ -30,8 +30,8 @@ namespace Client.Application.Workspace
 
         public double UpdateableMaximumHeight
         {
-            get { return (double)GetValue(UpdateableMaxmimumHeightProperty); }
-            set { SetValue(UpdateableMaxmimumHeightProperty, value); }
+            get { return (double)GetValue(UpdateableMaximumHeightProperty); }
+            set { SetValue(UpdateableMaximumHeightProperty, value); }
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)

@@ -189,8 +189,7 @@ namespace Client.Management.Acap.Private
                 localPaths[architecture] = localPath;
             }
 
-            var result = localPaths.Select(pair => new RetrievedAcapFile(pair.Key, pair.Value)).ToList();
-            return result;
+            return localPaths.Select(pair => new RetrievedAcapFile(pair.Key, pair.Value)).ToList();
         }
 
         private static IReadOnlyList<AcapArchitecture> GetApplicationArchitecturesToDownload(AcapType acapType, IReadOnlyList<DeviceArchitectureDto> deviceArchitectures)
@@ -204,11 +203,10 @@ namespace Client.Management.Acap.Private
 
             // Distinct ensures that several devices sharing an architecture cause only one
             // download of that build.
-            var architectures = deviceArchitectures
+            return deviceArchitectures
                 .Convert(Converter.GetApplicationArchitectureToDownload)
                 .Distinct()
                 .ToList();
-            return architectures;
         }
 
         private async Task<List<AcapFileHandleDto>> UploadApplicationFilesAsync(IReadOnlyList<InstallWizardDevice> deviceList, string localApplicationFilePath, AcapType acapType, ServerId serverId, System.Threading.CancellationToken ct)
@@ -249,11 +247,10 @@ namespace Client.Management.Acap.Private
             // Zip pairs paths and handles by position, so the uploader must return handles in the
             // order of filePaths. Example: paths for Armv7hf and Aarch64 with handles g1 and g2
             // give (Armv7hf, g1) and (Aarch64, g2).
-            var result = successfullyRetrievedApplicationFiles.Where(file => file.LocalPath != null)
+            return successfullyRetrievedApplicationFiles.Where(file => file.LocalPath != null)
                 .Zip(applicationFileHandles, (retrievedApplicationFile, fileHandle) => new { retrievedApplicationFile, fileHandle })
                 .Select(x => new AcapFileHandleDto(x.retrievedApplicationFile.Architecture.ToApplicationArchitectureDto(), x.fileHandle))
                 .ToList();
-            return result;
         }
 
         private static List<DeviceArchitectureDto> GetDeviceArchitecturesToDownloadFor(IReadOnlyList<InstallWizardDevice> deviceList)

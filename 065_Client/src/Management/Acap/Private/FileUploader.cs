@@ -26,8 +26,7 @@ namespace Client.Management.Acap.Private
             // A null path fails before any transfer is attempted.
             Parameter.RequiresNotNull(filePath, nameof(filePath));
 
-            var fileHandle = await fileTransfer.TryUploadFileAsync(serverId, filePath, ct);
-            return fileHandle;
+            return await fileTransfer.TryUploadFileAsync(serverId, filePath, ct);
         }
 
         /// <inheritdoc />

@@ -17,10 +17,9 @@ namespace Client.Management.Acap.Private
         /// </summary>
         public PackageConfFileInfo Parse(string fileContent)
         {
-            var result = new PackageConfFileInfo(ExtractStringByPattern(fileContent, AppNamePattern, false),
+            return new PackageConfFileInfo(ExtractStringByPattern(fileContent, AppNamePattern, false),
                 ExtractStringByPattern(fileContent, PkgNamePattern, false),
                 ExtractStringByPattern(fileContent, AppIdPattern, true));
-            return result;
         }
 
         private static string ExtractStringByPattern(string fileContents, string pattern, bool isOptional)

@@ -46,8 +46,7 @@ namespace Client.Management.AssignIP.Private
 				model.Message = Resources.CameraManagement_SearchingForAvailableAddresses;
 				model.AddErrorMessage<Exception>(Resources.CameraManagement_AssignIP_FailedFind);
 
-				var result = await assignIpAddressFacade.SearchForAvailableIPAddressesAsync((ServerIdDto)serverId, ipAddressRange, count, subnetMask, ct);
-				return result;
+				return await assignIpAddressFacade.SearchForAvailableIPAddressesAsync((ServerIdDto)serverId, ipAddressRange, count, subnetMask, ct);
 			}, UserInteractionTelemetryResources.SearchingForAvailableAddresses);
 		}
 
@@ -62,8 +61,7 @@ namespace Client.Management.AssignIP.Private
 				model.Message = Resources.CameraManagement_CheckingIfAddressIsAvailable;
 				model.AddErrorMessage<Exception>(Resources.CameraManagement_AssignIP_FailedAddressAvailable);
 
-				var result = await assignIpAddressFacade.IsAddressAvailableAsync((ServerIdDto)serverId, ipAddress, ct);
-				return result;
+				return await assignIpAddressFacade.IsAddressAvailableAsync((ServerIdDto)serverId, ipAddress, ct);
 			}, UserInteractionTelemetryResources.CheckingIfAddressIsAvailable);
 		}
 

@@ -108,9 +108,7 @@ namespace Client.Management.Certificates.Delete
       // Only ticked certificates are sent, which may differ from the rows the user selected.
       var checkedCertificates = Certificates.Where(cert => cert.IsChecked).ToList();
 
-      var result = await this.certificateManagementRemoteService.StartDeleteCertificatesJobAsync(this, validDevices, checkedCertificates);
-
-      return result;
+      return await this.certificateManagementRemoteService.StartDeleteCertificatesJobAsync(this, validDevices, checkedCertificates);
     }
 
     private void CertificateViewModelOnPropertyChanged(object sender, PropertyChangedEventArgs e)

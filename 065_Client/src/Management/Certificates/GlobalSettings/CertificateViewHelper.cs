@@ -490,13 +490,12 @@ namespace Client.Management.Certificates.GlobalSettings
 
             // CACertificate carries only the public certificate. CACertificateWithPrivateKey is
             // the PFX, protected with the same passphrase.
-            var dto = new CASettingsSetDto
+            return new CASettingsSetDto
             {
                 Passphrase = preinstallResult.Password,
                 CACertificate = certificate.Export(X509ContentType.Cert),
                 CACertificateWithPrivateKey = certificate.Export(X509ContentType.Pfx, preinstallResult.Password)
             };
-            return dto;
         }
 
         private async Task<bool> TryGenerateInternalAsync(ServerId serverId, string passphrase)

@@ -30,8 +30,7 @@ namespace Client.Management.Certificates.Private
         {
             try
             {
-                var caSettings = await GenerateCertificateAuthorityAsync(wizardChoices, serverId);
-                return caSettings;
+                return await GenerateCertificateAuthorityAsync(wizardChoices, serverId);
             }
             catch (Exception ex) when (ex.IsNotFatal())
             {

@@ -78,8 +78,7 @@ namespace Client.Management.Certificates.Private
                 model.Title = Resources.CertificateManagement_CASettingsProgressTitle;
                 model.Message = Resources.CertificateManagement_CASettingsProgressRetrieving;
 
-                var passphraseExists = await certificateAuthorityFacade.GetIfPassphraseExistsAsync((Walc.ServerIdDto)serverId);
-                return passphraseExists;
+                return await certificateAuthorityFacade.GetIfPassphraseExistsAsync((Walc.ServerIdDto)serverId);
             }, UserInteractionTelemetryResources.RetrievingCertificateAuthorityPassphraseExistsOnServer);
         }
 
@@ -94,8 +93,7 @@ namespace Client.Management.Certificates.Private
                 model.Title = Resources.CertificateManagement_CASettingsProgressTitle;
                 model.Message = Resources.CertificateManagement_CASettingsProgressRetrieving;
 
-                var certificateResult = await certificateAuthorityFacade.GetCertificateAsync((Walc.ServerIdDto)serverId);
-                return certificateResult;
+                return await certificateAuthorityFacade.GetCertificateAsync((Walc.ServerIdDto)serverId);
             }, UserInteractionTelemetryResources.RetrievingCertificateAuthorityCertificate);
         }
 
@@ -113,8 +111,7 @@ namespace Client.Management.Certificates.Private
                 model.AddErrorMessage<Exception>(Resources.CertificateManagement_RetrieveCertificate_Failed);
 
                 // Only this CA call passes the progress token to the facade.
-                var certificate = await certificateAuthorityFacade.GetCertificateExportAsync((Walc.ServerIdDto)serverId, withPrivateKey, ct);
-                return certificate;
+                return await certificateAuthorityFacade.GetCertificateExportAsync((Walc.ServerIdDto)serverId, withPrivateKey, ct);
             }, UserInteractionTelemetryResources.RetrievingCertificateAuthorityCertificateExport);
         }
 

@@ -278,8 +278,7 @@ namespace Client.Management.DeviceWarranty.Oauth
                            "&redirect_uri=" + this.authorizationCodeRedirectUri +
                            "&code_verifier=" + this.authorizationCodeVerifier;
 
-            var oauthResult = await this.TryDownloadTokensAsync(postBody, cancellationToken);
-            return oauthResult;
+            return await this.TryDownloadTokensAsync(postBody, cancellationToken);
         }
 
         public async System.Threading.Tasks.Task<OauthResult> TryRefreshTokensWithRefreshTokenAsync(CancellationToken cancellationToken)
@@ -294,8 +293,7 @@ namespace Client.Management.DeviceWarranty.Oauth
                            "&grant_type=refresh_token" +
                            "&refresh_token=" + this.Tokens.RefreshToken;
 
-            var oauthResult = await this.TryDownloadTokensAsync(postBody, cancellationToken);
-            return oauthResult;
+            return await this.TryDownloadTokensAsync(postBody, cancellationToken);
         }
 
         protected abstract string GetRedirectResponseBody(ReturnHtmlSettings returnHtmlSettings);

@@ -101,8 +101,7 @@ namespace Client.Management.Firmware.FirmwareFileParser
 
             // The info header starts at byte 512 of the image, counted after decompression.
             stream.Seek(512, SeekOrigin.Begin);
-            var firmwareFileInfo = await ReadFirmwareFileInfoAsync(stream, ct).ConfigureAwait(false);
-            return firmwareFileInfo;
+            return await ReadFirmwareFileInfoAsync(stream, ct).ConfigureAwait(false);
         }
 
         private static async Task<Stream> GetDecompressedGzipStreamAsync(Stream stream, CancellationToken ct)
@@ -245,8 +244,7 @@ namespace Client.Management.Firmware.FirmwareFileParser
                 var newOffset = await ReadUInt32Async(stream, ct).ConfigureAwait(false);
                 stream.Seek(newOffset, SeekOrigin.Begin);
 
-                var firmwareInfo = await ReadFirmwareFileInfoAsync(stream, ct);
-                return firmwareInfo;
+                return await ReadFirmwareFileInfoAsync(stream, ct);
             }
             else if (firmwareHeaderVersion.Major == 4)
             {

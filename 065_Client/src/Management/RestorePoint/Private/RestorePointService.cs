@@ -46,8 +46,7 @@ namespace Client.Management.RestorePoint.Private
         {
             try
             {
-                var result = await this.restorePointFacade.GetLatestRestorePointMetaDataAsync(device, ct);
-                return result;
+                return await this.restorePointFacade.GetLatestRestorePointMetaDataAsync(device, ct);
             }
             catch (InvalidOperationServerException exception)
             {
@@ -65,8 +64,7 @@ namespace Client.Management.RestorePoint.Private
         {
             try
             {
-                var result = await this.restorePointFacade.ListRestorePointGroupsAsync(devices.ToList(), ct);
-                return result;
+                return await this.restorePointFacade.ListRestorePointGroupsAsync(devices.ToList(), ct);
             }
             catch (CommunicationException exception)
             {
@@ -84,8 +82,7 @@ namespace Client.Management.RestorePoint.Private
             {
                 // The facade takes the device first and the restore point second, the reverse of
                 // this method's parameters.
-                var result = await this.restorePointFacade.GetRestorePointDiffAsync(deviceToCompare, restorePointId, ct);
-                return result;
+                return await this.restorePointFacade.GetRestorePointDiffAsync(deviceToCompare, restorePointId, ct);
             }
             catch (CommunicationException exception)
             {
@@ -101,8 +98,7 @@ namespace Client.Management.RestorePoint.Private
             try
             {
                 // Compares several restore points in one call and returns one diff for each.
-                var result = await this.restorePointFacade.GetRestorePointsDiffAsync(restorePoints, ct);
-                return result;
+                return await this.restorePointFacade.GetRestorePointsDiffAsync(restorePoints, ct);
             }
             catch (CommunicationException exception)
             {

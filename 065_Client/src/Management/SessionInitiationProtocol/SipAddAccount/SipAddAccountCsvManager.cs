@@ -100,19 +100,17 @@ namespace Client.Management.SessionInitiationProtocol.SipAddAccount
 
             // The result has a key for every selected device. A device with no matching row maps
             // to an empty list, and rows naming unselected devices are ignored.
-            var result = deviceCache.Devices.SelectedDevices.ToDictionary(x => x, x => GetAccountsToAdd(x, csvData, deviceIdentifierColumnIndex, columnIndices));
-            return result;
+            return deviceCache.Devices.SelectedDevices.ToDictionary(x => x, x => GetAccountsToAdd(x, csvData, deviceIdentifierColumnIndex, columnIndices));
         }
 
         private IList<SipAddAccountParameters> GetAccountsToAdd(DeviceViewModel device, CsvData csvData, int deviceIdentifierColumnIndex, IDictionary<Parameter, int> columnIndices)
         {
             // Row 0 is the header, so data starts at 1. With RowCount 1 (header only) the range is
             // empty and every device gets no accounts.
-            var parameters = Enumerable.Range(1, csvData.RowCount - 1)
+            return Enumerable.Range(1, csvData.RowCount - 1)
                             .Where(rowIndex => IsMapping(csvData[rowIndex, deviceIdentifierColumnIndex], device))
                             .Select(rowIndex => GetParameters(csvData, rowIndex, columnIndices))
                             .ToList();
-            return parameters;
         }
 
         private static bool IsMapping(string deviceIdentifier, DeviceViewModel device)

@@ -11,7 +11,7 @@ namespace Client.Management.SessionInitiationProtocol.SipAddAccount
         {
             // Arguments are positional and must keep the constructor's order. Domain and UserId
             // sit next to each other as strings and would not fail to compile if swapped.
-            var dto = new SipAddAccountParametersDto(
+            return new SipAddAccountParametersDto(
                 sipAddAccountParameters.Enabled,
                 sipAddAccountParameters.IsDefault,
                 sipAddAccountParameters.AutoAnswerEnabled,
@@ -23,7 +23,6 @@ namespace Client.Management.SessionInitiationProtocol.SipAddAccount
                 sipAddAccountParameters.CallerId,
                 sipAddAccountParameters.Registrar,
                 sipAddAccountParameters.TransportMode);
-            return dto;
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Client.Management.SessionInitiationProtocol.SipSettings
 
         private static SipSettingsParametersDto ToSipSettingsParametersDto(this SipSettingsParameters sipSettingsParameters)
         {
-            SipSettingsParametersDto sipSettingsParametersDto = new SipSettingsParametersDto(
+            return new SipSettingsParametersDto(
                 sipSettingsParameters.SipEnable,
                 sipSettingsParameters.AllowIncomingCalls,
                 sipSettingsParameters.CallingTimeout,
@@ -36,7 +36,6 @@ namespace Client.Management.SessionInitiationProtocol.SipSettings
                 sipSettingsParameters.AudioDirection,
                 sipSettingsParameters.DtmfPayloadType
             );
-            return sipSettingsParametersDto;
         }
 
         /// <summary>

@@ -84,10 +84,8 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView
         protected static IEnumerable<DeviceTagDto> GetTagsOnServers(IEnumerable<DeviceTagDto> tags, 
             IEnumerable<ServerId> serverIds)
         {
-            IEnumerable<DeviceTagDto> tagsOnServers = tags.Where(tag =>
+            return tags.Where(tag =>
                 serverIds.Any(serverId => (Guid)serverId == tag.ServerId));
-
-            return tagsOnServers;
         }
     }
 }

@@ -156,7 +156,7 @@ namespace Client.Management.Certificates.Install.Private
 
             // Every value that depends on the certificate object is read here, while the
             // certificate has not yet been disposed.
-            var preInstallCertVm = new PreInstallCertificateViewModel
+            return new PreInstallCertificateViewModel
             {
                 CertificateType = preInstallResult.Certificate.CertificateType,
                 HasPrivateKey = preInstallResult.Certificate.Certificate.HasPrivateKey,
@@ -174,8 +174,6 @@ namespace Client.Management.Certificates.Install.Private
                 OrganisationalUnit = CertificateStrings.GetOrganisationalUnit(preInstallResult.Certificate.Certificate),
                 Email = CertificateStrings.GetEmailAddress(preInstallResult.Certificate.Certificate)
             };
-
-            return preInstallCertVm;
         }
 
         /// <summary>
@@ -213,7 +211,7 @@ namespace Client.Management.Certificates.Install.Private
 
             // Empty strings, a null ValidTo and an empty device list keep NbrTargetDevices and
             // filtering working on rows that have no certificate data.
-            var preInstallCertVm = new PreInstallCertificateViewModel
+            return new PreInstallCertificateViewModel
             {
                 CertificateType = CertificateType.Unknown,
                 FilePath = fileName,
@@ -225,8 +223,6 @@ namespace Client.Management.Certificates.Install.Private
                 Password = "",
                 TargetDevices = new List<DeviceViewModel>()
             };
-
-            return preInstallCertVm;
         }
     }
 }

@@ -33,8 +33,7 @@ namespace Client.Management.DeviceWarranty.Private.ServerOauth
         public async Task<OauthResult> TryLoginToFetchAuthenticationCodeAsync(CancellationToken cancellationToken)
         {
             await this.InitiateIfNotDoneAsync();
-            var result = await this.oauthClientDeviceWarranty.TryLoginToFetchAuthenticationCodeAsync(cancellationToken);
-            return result;
+            return await this.oauthClientDeviceWarranty.TryLoginToFetchAuthenticationCodeAsync(cancellationToken);
         }
 
         public async Task<OauthResult> TryFetchTokensWithAuthorizationKeyAsync(CancellationToken cancellationToken)

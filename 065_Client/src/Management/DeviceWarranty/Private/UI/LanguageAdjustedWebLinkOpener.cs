@@ -47,8 +47,7 @@ namespace Client.Management.DeviceWarranty.Private.UI
             var language = this.languageService.TryGetPreferredLanguage();
             // Lower-cased with the invariant culture so the code in the path does not depend on
             // the user's locale.
-            var languageCode = language != null ? LanguageCodeHelper.GetFiveLetterLanguageCode(language, "-").ToLower(CultureInfo.InvariantCulture) : null;
-            return languageCode;
+            return language != null ? LanguageCodeHelper.GetFiveLetterLanguageCode(language, "-").ToLower(CultureInfo.InvariantCulture) : null;
         }
 
         private static async Task<bool> WebAddressCanBeFetchedSuccessfullyAsync(string webAddress)

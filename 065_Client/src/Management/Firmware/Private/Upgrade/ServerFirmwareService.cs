@@ -49,8 +49,7 @@ namespace Client.Management.Firmware.Private.Upgrade
 			try
 			{
 				// Files are exported into the system temp directory.
-				ExportFirmwareParameters result = await StartExportFirmwaresAsync(serverId, exportFirmwareIdDtos, System.IO.Path.GetTempPath(), ct);
-				return result;
+				return await StartExportFirmwaresAsync(serverId, exportFirmwareIdDtos, System.IO.Path.GetTempPath(), ct);
 			}
 			catch (CommunicationException)
 			{

@@ -135,10 +135,8 @@ internal class ReadyToInstallControlViewModel : WizardPageViewModelBase<InstallW
             versionPart = Resources.AcapWizard_ReadyToInstall_SingleVersion.FormatUI(allInstalledVersions);
         }
 
-        var title = Resources.AcapWizard_ReadyToInstall_ApplicationName.FormatUI(applicationName)
+        return Resources.AcapWizard_ReadyToInstall_ApplicationName.FormatUI(applicationName)
             + versionPart;
-
-        return title;
     }
 
     private static String ConstructTitleForKnownAcap(InstallWizardState wizardState, String applicationName)
@@ -167,9 +165,7 @@ internal class ReadyToInstallControlViewModel : WizardPageViewModelBase<InstallW
             }
         }
 
-        var title = Resources.AcapWizard_ReadyToInstall_ApplicationName.FormatUI(applicationName)
+        return Resources.AcapWizard_ReadyToInstall_ApplicationName.FormatUI(applicationName)
             + versionPart;
-
-        return title;
     }
 }

@@ -162,7 +162,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.
                 // ServerTimeZone stays null unless every server reports the same zone.
                 var serverTimeZone = timeZones.Count() == 1 ? timeZones.First() : null;
 
-                var result = new DateTimeSettingsDto
+                return new DateTimeSettingsDto
                 {
                     Devices = devices.Select(device => device.Id.Value).ToList(),
                     TimeZone = TimeZoneInfo.Local,
@@ -174,7 +174,6 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.
                     ServerUseDst = (serverTimeZone != null && serverTimeZone.SupportsDaylightSavingTime),
                     ManualDateTime = DateTime.Now
                 };
-                return result;
             });
         }
 

@@ -474,8 +474,7 @@ namespace Client.Management.Certificates.Private.UI.CertificateWizard.Summary
             }
             // All() on an empty list is true, so an external source with no loaded certificates
             // also disables Finish.
-            bool hasIssues = wizardState.LoadedCertificates.All(certificate => certificate.HasIssue);
-            return hasIssues;
+            return wizardState.LoadedCertificates.All(certificate => certificate.HasIssue);
         }
     }
 }

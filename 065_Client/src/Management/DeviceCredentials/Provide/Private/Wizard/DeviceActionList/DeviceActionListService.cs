@@ -106,7 +106,7 @@ namespace Client.Management.DeviceCredentials.Provide.Private.Wizard.DeviceActio
                 return null;
             }
 
-            var ret = new DeviceDataFromCache()
+            return new DeviceDataFromCache()
             {
                 UserName = device.Device.UserName,
                 ServerName = device.ServerName,
@@ -119,7 +119,6 @@ namespace Client.Management.DeviceCredentials.Provide.Private.Wizard.DeviceActio
                 AccessStatus = accessStatus,
                 IsSelected = isSelected
             };
-            return ret;
         }
 
         protected override DeviceActionDataBase GetDeviceActionData(DeviceDataFromCache deviceDataFromCache, CsvDataForDevice csvDataForDevice)
@@ -128,7 +127,7 @@ namespace Client.Management.DeviceCredentials.Provide.Private.Wizard.DeviceActio
             // blank CSV user column with cached "root" gives "root".
             string user = csvDataForDevice.User ?? deviceDataFromCache?.UserName ?? "";
 
-            var deviceActionData = new DeviceActionData()
+            return new DeviceActionData()
             {
                 DeviceDataFromCache = deviceDataFromCache,
                 ServerName = csvDataForDevice.ServerName,
@@ -138,8 +137,6 @@ namespace Client.Management.DeviceCredentials.Provide.Private.Wizard.DeviceActio
                 User = user,
                 Password = csvDataForDevice.Password
             };
-
-            return deviceActionData;
         }
     }
 }

@@ -279,9 +279,7 @@ namespace Client.Application.Alarms
             var fileSize = await fileTransfer.GetFileSizeAsync(serverId, alarmProcedureDataGuid, ct);
             Log.Debug("File size for alarm procedure [{0}] bytes", fileSize);
 
-            var resultByteArray = await fileTransfer.DownloadFileAsync(serverId, alarmProcedureDataGuid, ct);
-
-            return resultByteArray;
+            return await fileTransfer.DownloadFileAsync(serverId, alarmProcedureDataGuid, ct);
         }
     }
 }

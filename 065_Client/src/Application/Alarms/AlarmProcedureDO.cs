@@ -30,8 +30,7 @@ namespace Client.Application.Alarms
 		/// </summary>
 		public object Clone()
 		{
-			var alarmProcedure = new AlarmProcedureDO(Id, Version, ServerId) { FileName = FileName };
-			return alarmProcedure;
+			return new AlarmProcedureDO(Id, Version, ServerId) { FileName = FileName };
 		}
 	}
 }

@@ -60,7 +60,7 @@ namespace Client.Application.Alarms
 
 			// ServerId is cast to Guid. Recordings must not be null, because its Ids are read
 			// without a check.
-			var result = new AlarmDto((Guid)alarmDO.ServerId, alarmDO.Id, alarmDO.Version)
+			return new AlarmDto((Guid)alarmDO.ServerId, alarmDO.Id, alarmDO.Version)
 			{
 				AlarmType = alarmDO.AlarmType,
 				Timestamp = alarmDO.Timestamp,
@@ -71,8 +71,6 @@ namespace Client.Application.Alarms
 				AlarmProcedure = ToAlarmProcedureDto(alarmDO.AlarmProcedure),
 				Acknowledged = alarmDO.Acknowledged
 			};
-
-			return result;
 		}
 
 		#endregion
@@ -84,13 +82,11 @@ namespace Client.Application.Alarms
 			if (dto == null)
 				return null;
 
-			var keyValue = new AlarmKeyValueDO(dto.Id, dto.Version, (ServerId)dto.ServerId)
+			return new AlarmKeyValueDO(dto.Id, dto.Version, (ServerId)dto.ServerId)
 			{
 				Key = dto.Key,
 				StringValue = dto.Value
 			};
-
-			return keyValue;
 		}
 
 		/// <summary>
@@ -115,8 +111,7 @@ namespace Client.Application.Alarms
 				return null;
 
 			// The transfer object is built from Id and Version only, with no server id.
-			var keyValue = new AlarmKeyValueDto(kv.Id, kv.Version) { Key = kv.Key, Value = kv.StringValue };
-			return keyValue;
+			return new AlarmKeyValueDto(kv.Id, kv.Version) { Key = kv.Key, Value = kv.StringValue };
 		}
 
 		public static IList<AlarmKeyValueDto> ToAlarmKeyValueDtoList(IList<AlarmKeyValueDO> doList)

@@ -299,7 +299,7 @@ namespace Client.Application.AssetListExport
             // Starts in the last export's folder, falling back to My Documents when the stored
             // path has no directory part.
             var initialDirectory = System.IO.Path.GetDirectoryName(generalClientSettings.SystemDescriptionPath) ?? PathUtilities.GetSafePath(PathUtilities.GetMyDocumentsPath());
-            var fileDialogSettings = new SaveFileDialogSettings
+            return new SaveFileDialogSettings
             {
                 AddExtension = true,
                 Filter = AsdiFilter,
@@ -310,8 +310,6 @@ namespace Client.Application.AssetListExport
                 Title = Resources.InstallationVerifierDialogViewModel_SaveReport_Title,
                 ValidateNames = true
             };
-
-            return fileDialogSettings;
         }
 
         private static string GetFileName(DateTime dateTime)

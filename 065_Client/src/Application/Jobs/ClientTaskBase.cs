@@ -142,8 +142,7 @@ namespace Client.Application.Jobs
             // server without an entry gets neither.
             var results = infos.ToDictionary(i => i.Key, r => r.Value.Parameter);
             var tokens = infos.ToDictionary(i => i.Key, i => i.Value.Ct);
-            var result = await PerformTaskAsync(results, tokens);
-            return result;
+            return await PerformTaskAsync(results, tokens);
         }
 
         /// <summary>

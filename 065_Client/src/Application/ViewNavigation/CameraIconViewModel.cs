@@ -79,8 +79,7 @@ namespace Client.Application.ViewNavigation
             get
             {
                 multiSelectionService.RightClickedCamera(this);
-                IEnumerable<MenuItemViewModelBase> tmp = viewContextMenuService.CreateMenuItems(Camera, CreateCommandOptions());
-                return tmp;
+                return viewContextMenuService.CreateMenuItems(Camera, CreateCommandOptions());
             }
         }
 
@@ -168,8 +167,7 @@ namespace Client.Application.ViewNavigation
             // Application.Current is null when no WPF application is running, and the menu then
             // gets no owner window.
             Window owner = System.Windows.Application.Current == null ? null : System.Windows.Application.Current.MainWindow;
-            var options = new CommandOptions(owner, this, null);
-            return options;
+            return new CommandOptions(owner, this, null);
         }
 
         /// <summary>

@@ -385,8 +385,7 @@ namespace Client.Application.ViewNavigation
             UnSelectAllViews();
             item.IsRightClicked = false;
 
-            var itemMenu = item.ContextMenuItems;
-            return itemMenu;
+            return item.ContextMenuItems;
         }
 
         private bool CanRemoveView()
@@ -722,8 +721,7 @@ namespace Client.Application.ViewNavigation
             // MainWindow may be absent, for example during shutdown, so the options may carry a
             // null owner window.
             var window = System.Windows.Application.Current?.MainWindow;
-            var options = new CommandOptions(window, this, getParentFunc);
-            return options;
+            return new CommandOptions(window, this, getParentFunc);
         }
 
         /// <summary>

@@ -118,7 +118,7 @@ namespace Client.Application.AssetListExport.Private
             // Servers that are connected or failed authentication reach this list only with
             // permission explicitly denied, and they are reported offline. Every other status is
             // reported unknown.
-            IEnumerable<ProductData> serverProductData = GetUnreachableServers().Select(serverDescription => new ProductData
+            return GetUnreachableServers().Select(serverDescription => new ProductData
             {
                 Model = string.Empty,
                 Product = ProductDto.server.ToString().ToLower(CultureInfo.InvariantCulture),
@@ -129,8 +129,6 @@ namespace Client.Application.AssetListExport.Private
                         ? StatusDto.offline.ToString().ToLower(CultureInfo.InvariantCulture)
                         : StatusDto.unknown.ToString().ToLower(CultureInfo.InvariantCulture)
             });
-
-            return serverProductData;
         }
 
         public IEnumerable<ServerId> GetConnectedServerIds()

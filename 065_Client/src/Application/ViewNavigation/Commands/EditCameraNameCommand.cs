@@ -83,11 +83,10 @@ namespace Client.Application.ViewNavigation.Commands
 
                         // A camera with no id sends the default value. The cast requires that
                         // ServerId converts explicitly to Guid.
-                        ChangeNameResult response = await this.cameraNameService.ChangeNameAsync(
+                        return await this.cameraNameService.ChangeNameAsync(
                                                          clonedCamera.Id.GetValueOrDefault(),
                                                          clonedCamera.Name,
                                                          (Guid)clonedCamera.ServerId);
-                        return response;
                     });
 
                 // Focus is restored only after a confirmed rename.

@@ -208,12 +208,10 @@ namespace Client.Application.ViewNavigation.Commands
                             throw new NullReferenceException();
                         }
 
-                        var result = await this.cameraNameService.ChangeNameAsync(
+                        return await this.cameraNameService.ChangeNameAsync(
                             editCameraViewFrame.CameraId.GetValueOrDefault(),
                             editCameraViewFrame.Name,
                             (Guid)editCameraViewFrame.CameraServerId);
-
-                        return result;
                     });
             }
         }

@@ -91,8 +91,7 @@ namespace Client.Application.ViewNavigation.Private
             Window window = System.Windows.Application.Current == null ? null : System.Windows.Application.Current.MainWindow;
             // The frame is read lazily so the cast uses the layout item's frame at the moment a
             // command runs; it yields null for any frame that is not a FolderViewFrame.
-            var listCommandOption = new CommandOptions(window, this, () => this.LayoutItem.ViewFrame as FolderViewFrame);
-            return listCommandOption;
+            return new CommandOptions(window, this, () => this.LayoutItem.ViewFrame as FolderViewFrame);
         }
 
         private void OnViewNavigated(object sender, Client.Application.Workspace.ViewNavigatedEventArgs viewNavigatedEventArgs)

@@ -76,8 +76,7 @@ namespace Client.Application.LogOn.Private.ClientSwitch
             }
 
             // Every server is restored, not only those marked ShouldBeConnectedTo.
-            var serverDataList = previousSessionData.Servers.Select(ToServerData).ToList();
-            return serverDataList;
+            return previousSessionData.Servers.Select(ToServerData).ToList();
         }
 
         private IReadOnlyList<ServerData> GetLastUsedServers(PreviousSessionData previousSessionData)

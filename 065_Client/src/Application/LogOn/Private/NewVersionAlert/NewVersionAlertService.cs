@@ -32,14 +32,12 @@ namespace Client.Application.LogOn.Private.NewVersionAlert
         {
             // The web request and the file read run one after the other, so the worst case is
             // roughly both timeouts added together, about 4 seconds.
-            var service = new NewVersionAlertService
+            return new NewVersionAlertService
             {
                 LatestVersionAtTelvonexWeb = await GetLatestVersionAtTelvonexWebAsync(),
                 LatestAlertedVersionToSkip = await GetLatestAlertedVersionToSkipAsync(),
                 CurrentVersion = GetCurrentVersion(),
             };
-
-            return service;
         }
 
         public Version LatestVersionAtTelvonexWeb { get; private set; }

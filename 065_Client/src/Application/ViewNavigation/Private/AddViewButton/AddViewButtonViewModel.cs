@@ -32,8 +32,7 @@ namespace Client.Application.ViewNavigation.Private.AddViewButton
             // The application may have no current instance or main window. In that case null is
             // passed on as the owner window.
             Window mainWindow = System.Windows.Application.Current?.MainWindow;
-            CommandOptions commandOptions = new CommandOptions(mainWindow, this, getParentFunc);
-            return commandOptions;
+            return new CommandOptions(mainWindow, this, getParentFunc);
         }
     }
 }

@@ -355,8 +355,7 @@ namespace Client.Application.ViewNavigation.Private.DragAndDrop
 			var viewFrameItemViewModel = draggedDataObject as IViewFrameIconViewModel;
 			if (viewFrameItemViewModel != null)
 			{
-				var data = new ViewDropData(viewFrameItemViewModel.LayoutItem);
-				return data;
+				return new ViewDropData(viewFrameItemViewModel.LayoutItem);
 			}
 
 			return null;

@@ -232,7 +232,7 @@ namespace Client.Application.Hotkey.Private
         /// </summary>
         public static bool IsRange(Key number)
         {
-            return ((int)number >= 34 && (int)number <= 43) || ((int)number >= 74 && (int)number <= 83);
+            return (number >= Key.D0 && number <= Key.D9) || (number >= Key.NumPad0 && number <= Key.NumPad9);
         }
 
         /// <summary>
@@ -388,14 +388,14 @@ namespace Client.Application.Hotkey.Private
             int value = -1;
 
             // NumPad 0 .. 9 is 74 .. 83
-            if ((int)number >= 74 && (int)number <= 83)
+            if (number >= Key.NumPad0 && number <= Key.NumPad9)
             {
-                value = (int)number - 74;
+                value = number - Key.NumPad0;
             }
             // Range 0 .. 9 is 34 .. 43
-            else if ((int)number >= 34 && (int)number <= 43)
+            else if (number >= Key.D0 && number <= Key.D9)
             {
-                value = (int)number - 34;
+                value = number - Key.D0;
             }
 
             return value;

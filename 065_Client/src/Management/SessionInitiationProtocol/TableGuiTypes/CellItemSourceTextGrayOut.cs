@@ -60,10 +60,10 @@ public class CellItemSourceTextGrayOut
 		FrameworkElementFactory frameworkElementFactory = (dataTemplate.VisualTree = new FrameworkElementFactory(typeof(TextBlock)));
 		// The binding path assumes rows are indexable collections of this type, one element per
 		// column.
-		Binding binding = new Binding("[" + columnIndex + "].Text");
-		Binding binding2 = new Binding("[" + columnIndex + "].ColorBrush");
-		frameworkElementFactory.SetBinding(TextBlock.TextProperty, binding);
-		frameworkElementFactory.SetBinding(TextBlock.ForegroundProperty, binding2);
+		Binding textBinding = new Binding("[" + columnIndex + "].Text");
+		Binding colorBrushBinding = new Binding("[" + columnIndex + "].ColorBrush");
+		frameworkElementFactory.SetBinding(TextBlock.TextProperty, textBinding);
+		frameworkElementFactory.SetBinding(TextBlock.ForegroundProperty, colorBrushBinding);
 		return dataTemplate;
 	}
 }

@@ -59,10 +59,10 @@ public class TableColumnManager
 		FrameworkElementFactory frameworkElementFactory = (dataTemplate.VisualTree = new FrameworkElementFactory(typeof(TextBlock)));
 		// The path indexes into the row item, so each row must be an indexable list with an
 		// element at columnIndex that exposes Text and ColorBrush.
-		Binding binding = new Binding("[" + columnIndex + "].Text");
-		Binding binding2 = new Binding("[" + columnIndex + "].ColorBrush");
-		frameworkElementFactory.SetBinding(TextBlock.TextProperty, binding);
-		frameworkElementFactory.SetBinding(TextBlock.ForegroundProperty, binding2);
+		Binding textBinding = new Binding("[" + columnIndex + "].Text");
+		Binding colorBrushBinding = new Binding("[" + columnIndex + "].ColorBrush");
+		frameworkElementFactory.SetBinding(TextBlock.TextProperty, textBinding);
+		frameworkElementFactory.SetBinding(TextBlock.ForegroundProperty, colorBrushBinding);
 		return dataTemplate;
 	}
 }

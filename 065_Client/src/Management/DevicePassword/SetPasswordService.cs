@@ -27,8 +27,8 @@ namespace Client.Management.DevicePassword
 			Parameter.RequiresNotNull(deviceIds);
 			Parameter.Requires(deviceIds.Any());
 
-			var t1 = setPasswordFacade.StartSetPasswordJobAsync(deviceIds, userName, password, ct);
-			await TaskEx.WhenAll(new[] { t1 });
+			var setPasswordJobTask = setPasswordFacade.StartSetPasswordJobAsync(deviceIds, userName, password, ct);
+			await TaskEx.WhenAll(new[] { setPasswordJobTask });
 		}
 
 		public async Task SetPasswordIndividualUsersAsync(IEnumerable<UserAndDeviceIdDto> users, CancellationToken ct)

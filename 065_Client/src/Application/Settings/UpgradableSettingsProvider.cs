@@ -922,22 +922,22 @@ namespace Client.Application.Settings
 					return;
 				}
 				settingNode.Attributes.SetNamedItem(attribName);
-				XmlNode attribSeriaLizeAs = xmlDoc.CreateNode(XmlNodeType.Attribute, "serializeAs", null);
-				attribSeriaLizeAs.Value = SerializeAsToString(propVal.Property.SerializeAs);
-				settingNode.Attributes.SetNamedItem(attribSeriaLizeAs);
+				XmlNode attribSerializeAs = xmlDoc.CreateNode(XmlNodeType.Attribute, "serializeAs", null);
+				attribSerializeAs.Value = SerializeAsToString(propVal.Property.SerializeAs);
+				settingNode.Attributes.SetNamedItem(attribSerializeAs);
 			}
 
 			// Create value node
-			XmlElement valueNode2 = xmlDoc.CreateElement("value");
+			XmlElement newValueNode = xmlDoc.CreateElement("value");
 			if (propVal.Property.SerializeAs == SettingsSerializeAs.Xml)
 			{
-				valueNode2.InnerXml = RemoveXmlHeader(propVal.SerializedValue.ToString());
+				newValueNode.InnerXml = RemoveXmlHeader(propVal.SerializedValue.ToString());
 			}
 			else
 			{
-				valueNode2.InnerText = propVal.SerializedValue.ToString();
+				newValueNode.InnerText = propVal.SerializedValue.ToString();
 			}
-			settingNode.AppendChild(valueNode2);
+			settingNode.AppendChild(newValueNode);
 
 			// Insert setting in XMLs structure
 			sectionElement.AppendChild(settingNode);

@@ -31,7 +31,7 @@ internal class KeyboardService : IKeyboardService, IHotkeyDevicePlugin
     private readonly IMonitorService monitorService;
     private readonly ICustomizationClientSettings clientSettings;
 
-    private Key holdedKey;
+    private Key heldKey;
 
     private Timer triggerTimer;
     private ModifierKeys lastModifiers;
@@ -185,7 +185,7 @@ internal class KeyboardService : IKeyboardService, IHotkeyDevicePlugin
 
         // Kept for the timer and for key-up, which run after Keyboard.Modifiers may have changed.
         lastModifiers = Keyboard.Modifiers;
-        holdedKey = e.Key;
+        heldKey = e.Key;
 
         // Keys list must be synchronized due to timer can be elapsed on non UI thread
         IList<Key> keys;
@@ -267,9 +267,9 @@ internal class KeyboardService : IKeyboardService, IHotkeyDevicePlugin
             return;
         }
 
-        var key = isAltWinKey ? holdedKey : e.Key;
+        var key = isAltWinKey ? heldKey : e.Key;
         // Reset so a second modifier release does not release the same hotkey again.
-        holdedKey = default;
+        heldKey = default;
 
         log.Debug(() => $"Hotkey KeyUp: Key={key}, Modifiers={lastModifiers}");
 

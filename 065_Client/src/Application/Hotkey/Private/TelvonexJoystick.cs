@@ -447,14 +447,14 @@ public static class TelvonexJoystick
     {
         // Defaults for other devices: dead zone 250, threshold 10, overlap 50.
         int deadZone = PublicDeadZone;
-        var threshold = 10;
+        var threshold = PublicThreshold;
         var overlap = PublicOverlap;
 
         if (isTelvonexJoystick)
         {
             deadZone = telvonexDeadZone;
-            threshold = 5;
-            overlap = 10;
+            threshold = TelvonexThreshold;
+            overlap = TelvonexOverlap;
         }
 
         var tempState = new TelvonexJoystickState();
@@ -462,9 +462,9 @@ public static class TelvonexJoystick
         // Checked after the Telvonex case, so SpaceMouse values win if both apply.
         if (isSpaceMouse)
         {
-            deadZone = 0;
-            threshold = 10;
-            overlap = 10;
+            deadZone = SpaceMouseDeadZone;
+            threshold = SpaceMouseThreshold;
+            overlap = SpaceMouseOverlap;
 
             // Each factor is sensitivity / 25. A setting of 25 leaves input unchanged and 50
             // doubles it.

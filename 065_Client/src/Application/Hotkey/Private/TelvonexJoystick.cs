@@ -457,7 +457,7 @@ public static class TelvonexJoystick
             overlap = TelvonexOverlap;
         }
 
-        var tempState = new TelvonexJoystickState();
+        var filteredJoystickState = new TelvonexJoystickState();
 
         // Checked after the Telvonex case, so SpaceMouse values win if both apply.
         if (isSpaceMouse)
@@ -479,83 +479,83 @@ public static class TelvonexJoystick
             // stay at rest.
             if (spaceMouseInput != null)
             {
-                tempState.X = (int)(spaceMouseInput.X * panFactor);
-                tempState.Y = (int)(spaceMouseInput.Y * tiltFactor);
-                tempState.Z = (int)(spaceMouseInput.RotationZ * zoomFactor);
+                filteredJoystickState.X = (int)(spaceMouseInput.X * panFactor);
+                filteredJoystickState.Y = (int)(spaceMouseInput.Y * tiltFactor);
+                filteredJoystickState.Z = (int)(spaceMouseInput.RotationZ * zoomFactor);
             }
             else
             {
-                tempState.X = 0;
-                tempState.Y = 0;
-                tempState.Z = 0;
+                filteredJoystickState.X = 0;
+                filteredJoystickState.Y = 0;
+                filteredJoystickState.Z = 0;
             }
         }
         else
         {
-            tempState.X = deviceState.X;
-            tempState.Y = deviceState.Y;
-            tempState.Z = deviceState.Z;
+            filteredJoystickState.X = deviceState.X;
+            filteredJoystickState.Y = deviceState.Y;
+            filteredJoystickState.Z = deviceState.Z;
 
             // Zoom uses Z or RotationZ, whichever has the larger magnitude, so twist axes also
             // zoom. On a tie Z is used.
             if (Math.Abs(deviceState.Z) < Math.Abs(deviceState.RotationZ))
             {
-                tempState.Z = deviceState.RotationZ;
+                filteredJoystickState.Z = deviceState.RotationZ;
             }
         }
 
         // The order is dead zone, then threshold, then jitter. The last two compare against the
         // previous filtered value.
-        tempState.X = FilterDeadZone(tempState.X, deadZone);
-        tempState.Y = FilterDeadZone(tempState.Y, deadZone);
-        tempState.Z = FilterDeadZone(tempState.Z, deadZone);
+        filteredJoystickState.X = FilterDeadZone(filteredJoystickState.X, deadZone);
+        filteredJoystickState.Y = FilterDeadZone(filteredJoystickState.Y, deadZone);
+        filteredJoystickState.Z = FilterDeadZone(filteredJoystickState.Z, deadZone);
 
-        tempState.X = FilterThreshold(tempState.X, joystickState.X, threshold);
-        tempState.Y = FilterThreshold(tempState.Y, joystickState.Y, threshold);
-        tempState.Z = FilterThreshold(tempState.Z, joystickState.Z, threshold);
+        filteredJoystickState.X = FilterThreshold(filteredJoystickState.X, joystickState.X, threshold);
+        filteredJoystickState.Y = FilterThreshold(filteredJoystickState.Y, joystickState.Y, threshold);
+        filteredJoystickState.Z = FilterThreshold(filteredJoystickState.Z, joystickState.Z, threshold);
 
         // Directions keeps the last movement sign per telvonex between calls.
-        tempState.X = FilterJitter(tempState.X, joystickState.X, ref Directions[(int)TelvonexIndex.TelvonexX], overlap);
-        tempState.Y = FilterJitter(tempState.Y, joystickState.Y, ref Directions[(int)TelvonexIndex.TelvonexY], overlap);
-        tempState.Z = FilterJitter(tempState.Z, joystickState.Z, ref Directions[(int)TelvonexIndex.TelvonexZ], overlap);
+        filteredJoystickState.X = FilterJitter(filteredJoystickState.X, joystickState.X, ref Directions[(int)TelvonexIndex.TelvonexX], overlap);
+        filteredJoystickState.Y = FilterJitter(filteredJoystickState.Y, joystickState.Y, ref Directions[(int)TelvonexIndex.TelvonexY], overlap);
+        filteredJoystickState.Z = FilterJitter(filteredJoystickState.Z, joystickState.Z, ref Directions[(int)TelvonexIndex.TelvonexZ], overlap);
 
         // Pan and tilt changes set the move flag, and zoom changes set a separate flag. Unchanged
         // filtered values raise no event.
-        if (tempState.X != joystickState.X || tempState.Y != joystickState.Y)
+        if (filteredJoystickState.X != joystickState.X || filteredJoystickState.Y != joystickState.Y)
         {
-            tempState.IsMoveDetected = true;
+            filteredJoystickState.IsMoveDetected = true;
         }
 
-        if (tempState.Z != joystickState.Z)
+        if (filteredJoystickState.Z != joystickState.Z)
         {
-            tempState.IsZoomDetected = true;
+            filteredJoystickState.IsZoomDetected = true;
         }
 
         var deviceButtons = deviceState.Buttons;
         var telvonexButtons = joystickState.GetButtons();
         // Edge detection against the previous state: down fires only on a released-to-pressed
         // change, and up only on a pressed-to-released change.
-        for (int index = 0; index < tempState.GetButtons().Length; index++)
+        for (int index = 0; index < filteredJoystickState.GetButtons().Length; index++)
         {
             if (deviceButtons[index])
             {
-                tempState.SetButton(index, true);
+                filteredJoystickState.SetButton(index, true);
                 if (!telvonexButtons[index])
                 {
-                    tempState.SetButtonDown(index);
+                    filteredJoystickState.SetButtonDown(index);
                 }
             }
             else
             {
-                tempState.SetButton(index, false);
+                filteredJoystickState.SetButton(index, false);
                 if (telvonexButtons[index])
                 {
-                    tempState.SetButtonUp(index);
+                    filteredJoystickState.SetButtonUp(index);
                 }
             }
         }
 
-        return tempState;
+        return filteredJoystickState;
     }
 
     /// <summary>

@@ -26,7 +26,7 @@ namespace Client.Management.AssignIP.Data
 			set
 			{
 				Set(value);
-				IPAddressDhcpText = GetDhcpOrStaticIPAdress(StaticIPSettings?.IPAddress);
+				IPAddressDhcpText = GetDhcpOrStaticIPAddress(StaticIPSettings?.IPAddress);
 			}
 		}
 
@@ -44,7 +44,7 @@ namespace Client.Management.AssignIP.Data
 				if (value != null)
 					value.OnIPAddressChanged += IPAddressChanged;
 
-				IPAddressDhcpText = GetDhcpOrStaticIPAdress(StaticIPSettings?.IPAddress);
+				IPAddressDhcpText = GetDhcpOrStaticIPAddress(StaticIPSettings?.IPAddress);
 			}
 		}
 
@@ -80,21 +80,21 @@ namespace Client.Management.AssignIP.Data
 		private void UpdateIPAddressDhcpText(string newValue)
 		{
 			if (UseDhcp || string.IsNullOrWhiteSpace(newValue))
-				IPAddressDhcpText = GetDhcpOrStaticIPAdress(StaticIPSettings?.IPAddress);
+				IPAddressDhcpText = GetDhcpOrStaticIPAddress(StaticIPSettings?.IPAddress);
 			else
 				IPAddressDhcpText = new Address(newValue);
 		}
 
-		private Address GetDhcpOrStaticIPAdress(string staticIPAdress)
+		private Address GetDhcpOrStaticIPAddress(string staticIPAddress)
 		{
 			Address staticOrDhcpText = null;
 			if (UseDhcp)
 			{
 				staticOrDhcpText = new Address(Resources.AssignIP_DHCP);
 			}
-			else if (!string.IsNullOrWhiteSpace(staticIPAdress))
+			else if (!string.IsNullOrWhiteSpace(staticIPAddress))
 			{
-				staticOrDhcpText = new Address(staticIPAdress);
+				staticOrDhcpText = new Address(staticIPAddress);
 			}
 			return staticOrDhcpText;
 		}

@@ -58,7 +58,7 @@ namespace Client.Management.CollectData.Private.Zip
         {
             // A commit failure is recorded instead of returned at once, so Close still runs and
             // the file handle is released.
-            bool commitUpdateSucceded = true;
+            bool commitUpdateSucceeded = true;
             try
             {
                 internalFile.CommitUpdate();
@@ -66,12 +66,12 @@ namespace Client.Management.CollectData.Private.Zip
             catch (IOException exception)
             {
                 Log.Warn("Failed to commit update ZipFile: {0}", exception);
-                commitUpdateSucceded = false;
+                commitUpdateSucceeded = false;
             }
             catch (UnauthorizedAccessException exception)
             {
                 Log.Warn("Failed to commit update ZipFile: {0}", exception);
-                commitUpdateSucceded = false;
+                commitUpdateSucceeded = false;
             }
 
             // Read after the commit and before Close. Zero entries makes the result false even
@@ -95,7 +95,7 @@ namespace Client.Management.CollectData.Private.Zip
 
             // True only when the commit and the close both succeeded and the archive holds at
             // least one entry.
-            return commitUpdateSucceded && count > 0;
+            return commitUpdateSucceeded && count > 0;
         }
 
         /// <summary>

@@ -47,11 +47,11 @@ namespace Client.Application.Hotkey.Private
         /// as separators. They become "OemComma" and "Add" before splitting: "Control+[+]" split on
         /// '+' gives ["Control", "Add"]. Null input returns null.
         /// </summary>
-        public static string[] PatternSplit(string value, char seperator)
+        public static string[] PatternSplit(string value, char separator)
         {
             value = value?.Replace("[,]", Key.OemComma.ToString(), StringComparison.Ordinal);
             value = value?.Replace("[+]", Key.Add.ToString(), StringComparison.Ordinal);
-            return value?.Split(seperator);
+            return value?.Split(separator);
         }
 
         /// <summary>

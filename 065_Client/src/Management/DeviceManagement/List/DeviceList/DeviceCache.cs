@@ -35,7 +35,7 @@ namespace Client.Management.DeviceManagement.List.DeviceList
         private readonly IDispatcherService dispatcherService;
         private readonly IDeviceFacade deviceFacade;
         private readonly IServerCommunicationMonitor serverCommunicationMonitor;
-        private readonly IPreferredLanguageService preferedLanguageService;
+        private readonly IPreferredLanguageService preferredLanguageService;
 
         private readonly ObservableDeviceCollection devices = new ObservableDeviceCollection();
 
@@ -44,13 +44,13 @@ namespace Client.Management.DeviceManagement.List.DeviceList
         /// </summary>
         private readonly ConcurrentSet<ServerId> connectedServers = new ConcurrentSet<ServerId>();
 
-        public DeviceCache(IEventMessenger eventMessenger, IDispatcherService dispatcherService, IDeviceFacade deviceFacade, IServerCommunicationMonitor serverCommunicationMonitor, IPreferredLanguageService preferedLanguageService)
+        public DeviceCache(IEventMessenger eventMessenger, IDispatcherService dispatcherService, IDeviceFacade deviceFacade, IServerCommunicationMonitor serverCommunicationMonitor, IPreferredLanguageService preferredLanguageService)
         {
             this.eventMessenger = eventMessenger;
             this.dispatcherService = dispatcherService;
             this.deviceFacade = deviceFacade;
             this.serverCommunicationMonitor = serverCommunicationMonitor;
-            this.preferedLanguageService = preferedLanguageService;
+            this.preferredLanguageService = preferredLanguageService;
         }
 
         public event EventHandler<EventArgs> IsCommunicatingWithAnyServerChanged
@@ -81,7 +81,7 @@ namespace Client.Management.DeviceManagement.List.DeviceList
 
             try
             {
-                var preferredLanguage = preferedLanguageService?.TryGetPreferredLanguage();
+                var preferredLanguage = preferredLanguageService?.TryGetPreferredLanguage();
                 // Not cancelled on removal. A stale result is dropped by the check below instead.
                 var manageableDevices = await deviceFacade.GetAllManageableDevicesAsync((ServerIdDto)serverId, CancellationToken.None, preferredLanguage);
                 await dispatcherService.DispatchOnUIThreadAsync(() =>

@@ -32,7 +32,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
         private readonly IServerCommunicationMonitor serverCommunicationMonitor;
         private readonly IDevelopmentFeatures developmentFeatures;
         private readonly IServerInformationService serverInformationService;
-        private readonly IPreferredLanguageService preferedLanguageService;
+        private readonly IPreferredLanguageService preferredLanguageService;
         private readonly ObservableDeviceCollection devices = new ObservableDeviceCollection();
         /// <summary>
         /// Servers whose device lists may be applied; results and change notifications for a server
@@ -42,7 +42,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
         private IEnumerable<ManageableDeviceDto> oldDevices = new List<ManageableDeviceDto>();
 
         public DeviceCache(IEventMessenger eventMessenger, IDispatcherService dispatcherService, IDeviceFacade deviceFacade, IServerCommunicationMonitor serverCommunicationMonitor, IDevelopmentFeatures developmentFeatures,
-            IServerInformationService serverInformationService, IPreferredLanguageService preferedLanguageService)
+            IServerInformationService serverInformationService, IPreferredLanguageService preferredLanguageService)
         {
             this.eventMessenger = eventMessenger;
             this.dispatcherService = dispatcherService;
@@ -50,7 +50,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
             this.serverCommunicationMonitor = serverCommunicationMonitor;
             this.developmentFeatures = developmentFeatures;
             this.serverInformationService = serverInformationService;
-            this.preferedLanguageService = preferedLanguageService;
+            this.preferredLanguageService = preferredLanguageService;
         }
 
         public event EventHandler<EventArgs> IsCommunicatingWithAnyServerChanged
@@ -83,7 +83,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
                 return;
             }
 
-            string locale = preferedLanguageService?.TryGetPreferredLanguage();
+            string locale = preferredLanguageService?.TryGetPreferredLanguage();
             var currentDevices = await deviceFacade.GetAllManageableDevicesAllServersAsync(locale);
             // Snapshot taken before dispatching, so every device present now is removed and then
             // the fetched ones are recreated.
@@ -112,7 +112,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList
 
             try
             {
-                string locale = preferedLanguageService?.TryGetPreferredLanguage();
+                string locale = preferredLanguageService?.TryGetPreferredLanguage();
 
                 // With the SystemServer feature one request returns devices of every server, not
                 // only serverId.

@@ -28,21 +28,21 @@ namespace Client.Application.ClientCommands.Private
     {
         private readonly ITabService tabService;
         private readonly IOpenTabService openTabService;
-        private readonly IEventMessenger eventMessager;
+        private readonly IEventMessenger eventMessenger;
 
-        public ClientCommandsReceiver(ITabService tabService, IOpenTabService openTabService, IEventMessenger eventMessager)
+        public ClientCommandsReceiver(ITabService tabService, IOpenTabService openTabService, IEventMessenger eventMessenger)
         {
             this.tabService = tabService;
             this.openTabService = openTabService;
-            this.eventMessager = eventMessager;
+            this.eventMessenger = eventMessenger;
         }
 
         public void Start()
         {
-            eventMessager.Subscribe<GoToCameraCommandEventArgs>(GoToCameras);
-            eventMessager.Subscribe<SetPlaybackCommandEventArgs>(SetPlaybackMode);
-            eventMessager.Subscribe<SetPlaybackSpeedCommandEventArgs>(SetPlaybackSpeed);
-            eventMessager.Subscribe<SetPlaybackPositionCommandEventArgs>(SetPlaybackPosition);
+            eventMessenger.Subscribe<GoToCameraCommandEventArgs>(GoToCameras);
+            eventMessenger.Subscribe<SetPlaybackCommandEventArgs>(SetPlaybackMode);
+            eventMessenger.Subscribe<SetPlaybackSpeedCommandEventArgs>(SetPlaybackSpeed);
+            eventMessenger.Subscribe<SetPlaybackPositionCommandEventArgs>(SetPlaybackPosition);
         }
 
         /// <summary>
@@ -51,10 +51,10 @@ namespace Client.Application.ClientCommands.Private
         /// </summary>
         public void Stop()
         {
-            eventMessager.Unsubscribe<GoToCameraCommandEventArgs>(GoToCameras);
-            eventMessager.Unsubscribe<SetPlaybackCommandEventArgs>(SetPlaybackMode);
-            eventMessager.Unsubscribe<SetPlaybackSpeedCommandEventArgs>(SetPlaybackSpeed);
-            eventMessager.Unsubscribe<SetPlaybackPositionCommandEventArgs>(SetPlaybackPosition);
+            eventMessenger.Unsubscribe<GoToCameraCommandEventArgs>(GoToCameras);
+            eventMessenger.Unsubscribe<SetPlaybackCommandEventArgs>(SetPlaybackMode);
+            eventMessenger.Unsubscribe<SetPlaybackSpeedCommandEventArgs>(SetPlaybackSpeed);
+            eventMessenger.Unsubscribe<SetPlaybackPositionCommandEventArgs>(SetPlaybackPosition);
         }
 
         private void GoToCameras(GoToCameraCommandEventArgs command)

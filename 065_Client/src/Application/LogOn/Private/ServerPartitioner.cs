@@ -10,7 +10,7 @@ namespace Client.Application.LogOn.Private
         public List<List<ServerConnectData>> GroupServersByUserName(IList<ServerConnectData> servers)
         {
             return servers
-                .GroupBy(server => (object)CreateCredentialsGroupingKey(server))
+                .GroupBy(server => CreateCredentialsGroupingKey(server))
                 .Select(serverGroup => serverGroup.ToList())
                 .ToList();
         }

@@ -57,7 +57,7 @@ namespace Client.Application.Tasks.Private.TaskList
                     return 0;
                 }
 
-                return (int)this.task.Progress;
+                return this.task.Progress;
             }
         }
 

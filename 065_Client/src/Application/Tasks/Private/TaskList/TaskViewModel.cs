@@ -49,7 +49,7 @@ namespace Client.Application.Tasks.Private.TaskList
 
         public string Owner { get { return Converter.GetUserAndDomainText(this.task.JobOwner); } }
         
-        public int Progress { get { return (int)this.task.Progress; } }
+        public int Progress { get { return this.task.Progress; } }
 
         public Visibility ProgressBarVisibility { get { return Converter.GetStatusVisibility(this.task.Status); } }
 

@@ -78,7 +78,7 @@ namespace Client.Management.DeviceConfigurationTelemetry
 
             foreach (var device in devices)
             {
-                deviceDataList.Add(new DeviceData(device.DeviceId.ServerId.ToString(), (int)device.DeviceId.Id, device.MacAddress, device.Model, device.FirmwareVersion));
+                deviceDataList.Add(new DeviceData(device.DeviceId.ServerId.ToString(), device.DeviceId.Id, device.MacAddress, device.Model, device.FirmwareVersion));
             }
 
             deviceDataList.Sort();
@@ -100,7 +100,7 @@ namespace Client.Management.DeviceConfigurationTelemetry
                 // Parameters are sorted by FullName only, as the change-list merge requires.
                 deviceParameterList.Sort();
 
-                deviceParametersOfDeviceList.Add(new DeviceParametersOfDevice(configurationDto.Device.ServerId.ToString(), (int)configurationDto.Device.Id, deviceParameterList));
+                deviceParametersOfDeviceList.Add(new DeviceParametersOfDevice(configurationDto.Device.ServerId.ToString(), configurationDto.Device.Id, deviceParameterList));
             }
 
             deviceParametersOfDeviceList.Sort();

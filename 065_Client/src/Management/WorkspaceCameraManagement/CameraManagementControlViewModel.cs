@@ -39,7 +39,7 @@ namespace Client.Management.WorkspaceCameraManagement
             Parameter.RequiresNotNull(deviceListCommandsProxy, nameof(deviceListCommandsProxy));
 
             ToolBarViewModel = toolBarViewModelProvider.Invoke(isManageDevicesButtonsVisible);
-            ((IToolBarViewModelBase)ToolBarViewModel).AssociatedWorkspace = this;
+            ToolBarViewModel.AssociatedWorkspace = this;
 
             TagsViewModel = tagsControlViewModel;
 

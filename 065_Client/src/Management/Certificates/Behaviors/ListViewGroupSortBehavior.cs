@@ -5,7 +5,6 @@ namespace Client.Management.Certificates.Behaviors
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Controls.Primitives;
-    using System.Windows.Data;
     
     using Telvonex.UI.Mvvm;
 
@@ -48,9 +47,9 @@ namespace Client.Management.Certificates.Behaviors
 
             // DeferRefresh batches all sort edits into a single refresh when the block is
             // disposed.
-            using (((CollectionView)listView.Items).DeferRefresh())
+            using (listView.Items.DeferRefresh())
             {
-                var sorting = ((CollectionView)listView.Items).SortDescriptions;
+                var sorting = listView.Items.SortDescriptions;
 
                 var direction = ListSortDirection.Ascending;
                 // Entry 0 is taken as the group sort and entry 1 as the current column sort.

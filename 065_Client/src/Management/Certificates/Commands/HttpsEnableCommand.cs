@@ -170,7 +170,7 @@ namespace Client.Management.Certificates.Commands
             }
 
             // Queries each server only once, however many devices it hosts.
-            IReadOnlyList<ServerIdDto> serverIds = validDevices.Select(x => (ServerIdDto)((Dto)x.DeviceId).ServerId).Distinct().ToList();
+            IReadOnlyList<ServerIdDto> serverIds = validDevices.Select(x => (ServerIdDto)x.DeviceId.ServerId).Distinct().ToList();
             var title = Resources.CameraManagement_HttpsEnable_Warning_Title;
 
             IReadOnlyList<bool> isCaSetList = await progressService.ShowProgressWithTelemetryAsync(

@@ -211,7 +211,7 @@ namespace Client.Management.Certificates.Private
             {
                 // Server ids are compared through their string form, because the settings entry
                 // exposes its id through the Dto base.
-                if (string.Equals(((Dto)dot).ServerId.ToString(), serverId.ToString(), StringComparison.InvariantCulture) && dot.CACertificate != null)
+                if (string.Equals(dot.ServerId.ToString(), serverId.ToString(), StringComparison.InvariantCulture) && dot.CACertificate != null)
                 {
                     return true;
                 }

@@ -72,6 +72,6 @@ internal abstract class TaggingCommandBase : ICommand
     /// </summary>
     protected static IEnumerable<DeviceTagDto> GetTagsOnServers(IEnumerable<DeviceTagDto> tags, IEnumerable<ServerId> serverIds)
     {
-        return tags.Where(tag => serverIds.Any(serverId => (Guid)serverId == (Guid)tag.ServerId));
+        return tags.Where(tag => serverIds.Any(serverId => (Guid)serverId == tag.ServerId));
     }
 }

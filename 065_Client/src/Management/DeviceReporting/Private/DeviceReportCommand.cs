@@ -187,7 +187,7 @@ namespace Client.Management.DeviceReporting.Private
 
 				if (result == MessageBoxResult.Yes)
 				{
-					ShellProcess.Start(directory, (Window)null, Resources.FailedBrowsing, Resources.Export);
+					ShellProcess.Start(directory, null, Resources.FailedBrowsing, Resources.Export);
 				}
 			}
 			else

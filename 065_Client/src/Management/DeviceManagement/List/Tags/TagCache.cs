@@ -94,7 +94,7 @@ namespace Client.Management.DeviceManagement.List.Tags
                 // "Gate" and now returns "Gate" and "Roof", Lobby's part is deleted, Gate is
                 // updated and Roof is created.
                 var obsoleteTags = CustomTagsRootNode.Children.Select(tag =>
-                        tag.TagIds.FirstOrDefault(id => (Guid)id.ServerId == (Guid)serverId))
+                        tag.TagIds.FirstOrDefault(id => id.ServerId == (Guid)serverId))
                     .Where(tag => tag != null)
                     .Where(tag => !retrievedTags.Contains(newTag => newTag.Name == tag.Name))
                     .ToList();
@@ -122,7 +122,7 @@ namespace Client.Management.DeviceManagement.List.Tags
             await dispatcherService.DispatchOnUIThreadAsync(() =>
             {
                 var tags = CustomTagsRootNode.Children.Select(compositeTag =>
-                        compositeTag.TagIds.FirstOrDefault(tag => (Guid)tag.ServerId == (Guid)serverId))
+                        compositeTag.TagIds.FirstOrDefault(tag => tag.ServerId == (Guid)serverId))
                     .Where(compositeTag => compositeTag != null)
                     .ToList();
 

@@ -449,7 +449,7 @@ namespace Client.Management.ExportImport.Internal.Import
             try
             {
                 // Skips a UTF-8 byte order mark (EF BB BF) so it does not reach the JSON parser.
-                var skipBom = fileData.Length >= 3 && fileData[0] == (byte)0xEF && fileData[1] == (byte)0xBB && fileData[2] == (byte)0xBF;
+                var skipBom = fileData.Length >= 3 && fileData[0] == 0xEF && fileData[1] == 0xBB && fileData[2] == 0xBF;
                 var fileAsString = skipBom ? System.Text.Encoding.UTF8.GetString(fileData, 3, fileData.Length - 3) : System.Text.Encoding.UTF8.GetString(fileData);
                 return JsonBase.Parse(fileAsString);
             }

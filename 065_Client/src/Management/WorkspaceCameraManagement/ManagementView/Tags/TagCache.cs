@@ -121,7 +121,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags
                 // renamed while disconnected then leave their old composite instead of staying
                 // under the old name.
                 var tagsToDelete = CustomTagsRootNode.Children
-                    .Select(compositeTag => compositeTag.TagIds.FirstOrDefault(tag => (Guid)tag.ServerId == (Guid)serverId))
+                    .Select(compositeTag => compositeTag.TagIds.FirstOrDefault(tag => tag.ServerId == (Guid)serverId))
                     .Where(compositeTag => compositeTag != null)
                     .Where(tag => !retrievedTags.Contains(newTag => newTag.Name == tag.Name))
                     .ToList();
@@ -152,7 +152,7 @@ namespace Client.Management.WorkspaceCameraManagement.ManagementView.Tags
             await dispatcherService.DispatchOnUIThreadAsync(() =>
             {
                 var tagsToDelete = CustomTagsRootNode.Children
-                    .Select(compositeTag => compositeTag.TagIds.FirstOrDefault(tag => (Guid)tag.ServerId == (Guid)serverId))
+                    .Select(compositeTag => compositeTag.TagIds.FirstOrDefault(tag => tag.ServerId == (Guid)serverId))
                     .Where(compositeTag => compositeTag != null)
                     .ToList();
 

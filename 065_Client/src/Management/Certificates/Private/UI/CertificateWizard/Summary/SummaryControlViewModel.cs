@@ -173,7 +173,7 @@ namespace Client.Management.Certificates.Private.UI.CertificateWizard.Summary
         /// </summary>
         private static Dot1XSettingsDto GetDot1XSettings(WizardState wizardState, ServerId serverId)
         {
-            return wizardState.Dot1XSettings.FirstOrDefault(wizardStateDot1XSetting => (Guid)wizardStateDot1XSetting.ServerId == (Guid)serverId);
+            return wizardState.Dot1XSettings.FirstOrDefault(wizardStateDot1XSetting => wizardStateDot1XSetting.ServerId == (Guid)serverId);
         }
         /// <summary>
         /// Returns null when the server has no entry; the enable paths read ValidDays or
@@ -181,7 +181,7 @@ namespace Client.Management.Certificates.Private.UI.CertificateWizard.Summary
         /// </summary>
         private static CASettingsGetDto GetCASettings(WizardState wizardState, ServerId serverId)
         {
-            return wizardState.CASettings.FirstOrDefault(wizardStateDot1XSetting => (Guid)wizardStateDot1XSetting.ServerId == (Guid)serverId);
+            return wizardState.CASettings.FirstOrDefault(wizardStateDot1XSetting => wizardStateDot1XSetting.ServerId == (Guid)serverId);
         }
     
 

@@ -49,7 +49,7 @@ namespace Client.Views
         /// <summary>
         /// Called once the children are in place.
         /// </summary>
-        public virtual void Initilize()
+        public virtual void Initialize()
         {
         }
     }

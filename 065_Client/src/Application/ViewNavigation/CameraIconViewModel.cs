@@ -90,11 +90,11 @@ namespace Client.Application.ViewNavigation
         public bool IsExcluded { get; set; }
 
         /// <summary>
-        /// Must be paired with Uninitilize, because the service event keeps this item referenced.
+        /// Must be paired with Uninitialize, because the service event keeps this item referenced.
         /// An item that is already selected is recorded here, since IsSelectedChanged fires only on
         /// later changes.
         /// </summary>
-        public void Initilize()
+        public void Initialize()
         {
             viewNavigationService.ViewNavigated += OnViewNavigated;
             IsSelectedChanged += OnSelectionChanged;
@@ -105,7 +105,7 @@ namespace Client.Application.ViewNavigation
             }
         }
 
-        public void Uninitilize()
+        public void Uninitialize()
         {
             viewNavigationService.ViewNavigated -= OnViewNavigated;
             IsSelectedChanged -= OnSelectionChanged;

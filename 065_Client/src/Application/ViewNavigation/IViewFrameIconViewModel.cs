@@ -20,10 +20,10 @@ namespace Client.Application.ViewNavigation
         GridIconControlViewModel GridIconControlViewModel { get; }
 
         /// <summary>
-        /// Initilize and Uninitilize should be called in pairs.
+        /// Initialize and Uninitialize should be called in pairs.
         /// </summary>
-        void Initilize();
+        void Initialize();
 
-        void Uninitilize();
+        void Uninitialize();
     }
 }

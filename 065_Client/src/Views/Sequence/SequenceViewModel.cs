@@ -240,7 +240,7 @@ namespace Client.Views.Sequence
             }
         }
 
-        public override void Initilize()
+        public override void Initialize()
         {
             // With no children, CurrentPage stays null and no next page is prepared.
             if (!Children.Any())
@@ -631,7 +631,7 @@ namespace Client.Views.Sequence
 
         private static void OnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Added children start hidden and stopped, matching Initilize.
+            // Added children start hidden and stopped, matching Initialize.
             if (e.NewItems?.Count > 0)
             {
                 foreach (var childViewModel in e.NewItems.Cast<ViewBase>().ToList())

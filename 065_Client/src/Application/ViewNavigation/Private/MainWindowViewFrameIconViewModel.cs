@@ -69,18 +69,18 @@ namespace Client.Application.ViewNavigation.Private
 
         public bool IsRightClicked { get; set; }
 
-        public override void Initilize()
+        public override void Initialize()
         {
-            base.Initilize();
+            base.Initialize();
             // Subscribing here rather than in the constructor ties the handler's lifetime to
-            // Initilize/Uninitilize; each Initilize must be paired with an Uninitilize or the
+            // Initialize/Uninitialize; each Initialize must be paired with an Uninitialize or the
             // service keeps this icon alive.
             this.viewNavigationService.ViewNavigated += this.OnViewNavigated;
         }
 
-        public override void Uninitilize()
+        public override void Uninitialize()
         {
-            base.Uninitilize();
+            base.Uninitialize();
             this.viewNavigationService.ViewNavigated -= this.OnViewNavigated;
         }
 

@@ -452,10 +452,10 @@ namespace Client.Application.ViewNavigation.Private
         private void ClearViews()
         {
             // A copy is iterated so the collection is not read while handlers react to
-            // Uninitilize.
+            // Uninitialize.
             foreach (var view in this.Views.ToList())
             {
-                view.Uninitilize();
+                view.Uninitialize();
             }
 
             this.Views.Clear();
@@ -467,7 +467,7 @@ namespace Client.Application.ViewNavigation.Private
             // no navigation events.
             if (view.LayoutItem.ViewFrame.HasAccess)
             {
-                view.Initilize();
+                view.Initialize();
                 this.Views.Add(view);
             }
         }

@@ -44,17 +44,17 @@ namespace Client.Application.ViewNavigation.Private
             }
         }
 
-        public override void Initilize()
+        public override void Initialize()
         {
-            base.Initilize();
-            // The handler holds this icon in the service's event until Uninitilize; ClearViews
-            // calls Uninitilize for every icon it drops.
+            base.Initialize();
+            // The handler holds this icon in the service's event until Uninitialize; ClearViews
+            // calls Uninitialize for every icon it drops.
             this.monitorViewNavigationService.ViewNavigated += this.OnViewNavigated;
         }
 
-        public override void Uninitilize()
+        public override void Uninitialize()
         {
-            base.Uninitilize();
+            base.Uninitialize();
             this.monitorViewNavigationService.ViewNavigated -= this.OnViewNavigated;
         }
 

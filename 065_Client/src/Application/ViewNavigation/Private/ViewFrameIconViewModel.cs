@@ -58,11 +58,11 @@ namespace Client.Application.ViewNavigation.Private
 
 		public ICommand NavigateToGroupCommand { get; set; }
 
-		public virtual void Initilize()
+		public virtual void Initialize()
 		{
 		}
 
-		public virtual void Uninitilize()
+		public virtual void Uninitialize()
 		{
 		}
 	}

@@ -552,9 +552,9 @@ namespace Client.Application.ViewNavigation.Private
 
             // The old tree is uninitialized before it is replaced, and listeners are told about
             // the new root afterwards.
-            RootItem?.Uninitilize();
+            RootItem?.Uninitialize();
             RootItem = treeViewItemViewModelProvider.Create(viewCache.RootViewFrame);
-            RootItem?.Initilize();
+            RootItem?.Initialize();
 
             RootItemUpdated?.Invoke(this, EventArgs.Empty);
 
@@ -892,7 +892,7 @@ namespace Client.Application.ViewNavigation.Private
             // is cleared.
             foreach (var view in Views.ToList())
             {
-                view.Uninitilize();
+                view.Uninitialize();
             }
             Views.Clear();
         }
@@ -901,7 +901,7 @@ namespace Client.Application.ViewNavigation.Private
         {
             // Each card is initialized before it is added, matching the uninitialize step in
             // ClearViews.
-            view.Initilize();
+            view.Initialize();
             Views.Add(view);
         }
 
@@ -913,14 +913,14 @@ namespace Client.Application.ViewNavigation.Private
         {
             foreach (var camera in Cameras.ToList())
             {
-                camera.Uninitilize();
+                camera.Uninitialize();
             }
             Cameras.Clear();
         }
 
         private void AddCamera(ICameraIconViewModel camera)
         {
-            camera.Initilize();
+            camera.Initialize();
             Cameras.Add(camera);
         }
 

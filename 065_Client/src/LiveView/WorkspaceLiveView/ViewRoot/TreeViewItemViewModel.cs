@@ -196,17 +196,17 @@ namespace Client.LiveView.WorkspaceLiveView.ViewRoot
 		public bool IsExcluded { get; set; }
 
 		/// <summary>
-		/// Wires this subtree recursively. Must be paired with Uninitilize, or the handlers are
+		/// Wires this subtree recursively. Must be paired with Uninitialize, or the handlers are
 		/// attached twice.
 		/// </summary>
-		public void Initilize()
+		public void Initialize()
 		{
 			// The children are copied with ToList, so the loop does not iterate the live
 			// collection while child initialisation runs.
 			foreach (var child in Children.Where(c => c is TreeViewItemViewModel).Cast<TreeViewItemViewModel>().ToList())
 			{
 				child.IsExpandedChanged += ChildIsExpandedChanged;
-				child.Initilize();
+				child.Initialize();
 			}
 			// This handler is attached after the existing children are wired. Children added later
 			// are then wired by ChildrenCollectionChanged and are not wired twice.
@@ -218,14 +218,14 @@ namespace Client.LiveView.WorkspaceLiveView.ViewRoot
 			IsSelectedChanged += OnSelectionChanged;
 		}
 
-		public void Uninitilize()
+		public void Uninitialize()
 		{
 			Children.CollectionChanged -= ChildrenCollectionChanged;
 			IsSelectedChanged -= OnSelectionChanged;
 			foreach (var child in Children.Where(c => c is TreeViewItemViewModel).Cast<TreeViewItemViewModel>().ToList())
 			{
 				child.IsExpandedChanged -= ChildIsExpandedChanged;
-				child.Uninitilize();
+				child.Uninitialize();
 			}
 		}
 
@@ -444,10 +444,10 @@ namespace Client.LiveView.WorkspaceLiveView.ViewRoot
 				case NotifyCollectionChangedAction.Add:
 					foreach (TreeViewItemViewModel child in e.NewItems)
 					{
-						// Initilize runs before the expand handler is subscribed. This is the
-						// opposite order from Initilize on the parent, but both orders end with
+						// Initialize runs before the expand handler is subscribed. This is the
+						// opposite order from Initialize on the parent, but both orders end with
 						// the same wiring.
-						child.Initilize();
+						child.Initialize();
 						child.IsExpandedChanged += ChildIsExpandedChanged;
 					}
 					break;
@@ -455,7 +455,7 @@ namespace Client.LiveView.WorkspaceLiveView.ViewRoot
 					foreach (TreeViewItemViewModel child in e.OldItems)
 					{
 						child.IsExpandedChanged -= ChildIsExpandedChanged;
-						child.Uninitilize();
+						child.Uninitialize();
 					}
 					break;
 				case NotifyCollectionChangedAction.Reset:

@@ -465,7 +465,7 @@ namespace Client.Views.Navigation.Private
 			container.Children.AddRange(viewModels.Where(v => v != null));
 
 			// Called only after the whole child list is in place.
-			container.Initilize();
+			container.Initialize();
 		}
 
 		/// <summary>

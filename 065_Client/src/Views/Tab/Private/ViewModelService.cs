@@ -583,7 +583,7 @@ internal class ViewModelService : IViewModelService
         container.Children.Clear();
         // Null results are dropped, so Children can be shorter than LayoutItems.
         container.Children.AddRange(viewModels.Where(v => v != null));
-        container.Initilize();
+        container.Initialize();
     }
 
     /// <summary>

@@ -86,17 +86,17 @@ namespace Client.Application.ViewNavigation
         {
             foreach (var item in items)
             {
-                SetItemExluded(item, isExcluded);
+                SetItemExcluded(item, isExcluded);
             }
         }
 
-        private static void SetItemExluded(IFilterableTreeViewItem item, bool isExcluded)
+        private static void SetItemExcluded(IFilterableTreeViewItem item, bool isExcluded)
         {
             item.IsExcluded = isExcluded;
 
             foreach (var child in item.Children)
             {
-                SetItemExluded(child, isExcluded);
+                SetItemExcluded(child, isExcluded);
             }
         }
 

@@ -199,7 +199,7 @@ namespace Client.Configuration.Cameras.SetupWizard
                 ToFailedAddedCameras(cameraInstallationResultDto),
                 ToFailedCamerasConnectedToDrive(cameraInstallationResultDto),
                 ToFailedConfiguration(cameraInstallationResultDto),
-                CountSucessfullyAddedCameras(cameraInstallationResultDto));
+                CountSuccessfullyAddedCameras(cameraInstallationResultDto));
         }
 
         public static SetTiltOrientationDto ToSetTiltOrientationDto(ConnectionInfoDto connectionInfo, string discoveryId, TiltOrientationType tiltOrientation)
@@ -234,7 +234,7 @@ namespace Client.Configuration.Cameras.SetupWizard
         /// Success is judged only by the add step, so a camera counted here may still be listed
         /// under drive or configuration failures.
         /// </summary>
-        private static int CountSucessfullyAddedCameras(IEnumerable<CameraInstallationResultDto> cameraInstallationResultDtos)
+        private static int CountSuccessfullyAddedCameras(IEnumerable<CameraInstallationResultDto> cameraInstallationResultDtos)
         {
             return cameraInstallationResultDtos.Count(c => c.AddCameraResultDto.Result == DeviceOperationResult.Success);
         }

@@ -159,7 +159,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
         public static InstallationResult ToInstallationResult(IList<CameraInstallationResultDto> cameraInstallationResultDto)
         {
             return cameraInstallationResultDto != null
-                ? new InstallationResult(ToFailedAddedCameras(cameraInstallationResultDto), ToFailedCamerasConnectedToDrive(cameraInstallationResultDto), ToFailedConfiguration(cameraInstallationResultDto), CountSucessfullyAddedCameras(cameraInstallationResultDto))
+                ? new InstallationResult(ToFailedAddedCameras(cameraInstallationResultDto), ToFailedCamerasConnectedToDrive(cameraInstallationResultDto), ToFailedConfiguration(cameraInstallationResultDto), CountSuccessfullyAddedCameras(cameraInstallationResultDto))
                 : new InstallationResult();
         }
 
@@ -172,7 +172,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private
         /// Counts only results whose add step returned Ok, so a camera that was added but failed
         /// later configuration still counts as added.
         /// </summary>
-        private static int CountSucessfullyAddedCameras(IEnumerable<CameraInstallationResultDto> cameraInstallationResultDtos)
+        private static int CountSuccessfullyAddedCameras(IEnumerable<CameraInstallationResultDto> cameraInstallationResultDtos)
         {
             return cameraInstallationResultDtos.Count(c => c.AddCameraResultDto.Result == WindowsClientApi.DeviceHandling.Devices.DeviceOperationResult.Ok);
         }

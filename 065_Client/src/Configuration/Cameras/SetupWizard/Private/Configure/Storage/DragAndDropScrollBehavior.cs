@@ -31,7 +31,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Storage
         private void OnPreviewDragOver(object sender, DragEventArgs e)
         {
             double dragSwipePosition = e.GetPosition(this.AssociatedObject).X;
-            var storageView = FindAncester<StorageView>((Visual) e.OriginalSource);
+            var storageView = FindAncestor<StorageView>((Visual) e.OriginalSource);
 
             // A drag outside any StorageView is refused, but the edge scrolling below still runs.
             if (storageView == null)
@@ -57,7 +57,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Storage
         /// Starts from the parent, so the element itself is never returned; null when no ancestor
         /// is a T.
         /// </summary>
-        private static T FindAncester<T>(DependencyObject current)
+        private static T FindAncestor<T>(DependencyObject current)
             where T : DependencyObject
         {
             current = VisualTreeHelper.GetParent(current);

@@ -422,7 +422,7 @@ namespace MediaEngine_Intermediate_DisplayAdapterInformation
             }
             catch (Exception)
             {
-                // The raw allocation is freed only if CreateInstance threw before the flag was
+                // The raw allocation is freed only if CreateInstance threw before success was
                 // set; the exception is then rethrown.
                 if (!success)
                 {

@@ -70,7 +70,7 @@ namespace Client.Management.DeviceConfigurationTelemetry
         }
 
         /// <summary>
-        /// Device ids are cast to int; the sort makes the list usable by the merge join.
+        /// The sort makes the list usable by the merge join.
         /// </summary>
         private static List<DeviceData> GenerateSortedDeviceDataList(IList<DeviceViewModel> devices)
         {

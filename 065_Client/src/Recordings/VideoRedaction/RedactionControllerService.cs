@@ -66,20 +66,20 @@ namespace Client.Recordings.VideoRedaction
             redactionController?.AddOrReplaceKeyFrame(boundingBox.Id, time, boundingBox.BoundingBoxPosition.X, boundingBox.BoundingBoxPosition.Y, boundingBox.Size.Width, boundingBox.Size.Height);
         }
 
-        public void AddOrUpdateKeyFrame(IRedactionController redactionController, BoundingBoxModel boundingBox, VideoRedactionConfiguration configuration, DateTime time, Point? initialPositon = null, Size? initialSize = null, bool redrawFrame = true)
+        public void AddOrUpdateKeyFrame(IRedactionController redactionController, BoundingBoxModel boundingBox, VideoRedactionConfiguration configuration, DateTime time, Point? initialPosition = null, Size? initialSize = null, bool redrawFrame = true)
         {
             // A keyframe within 50 ms either side counts as the same frame and is updated rather
             // than duplicated.
             var keyFrame = boundingBox.KeyFrames.FirstOrDefault(k => k.Position < time + TimeSpan.FromMilliseconds(50) && k.Position > time - TimeSpan.FromMilliseconds(50));
             if (keyFrame != null)
             {
-                keyFrame.BoundingBoxPosition = initialPositon ?? boundingBox.BoundingBoxPosition;
+                keyFrame.BoundingBoxPosition = initialPosition ?? boundingBox.BoundingBoxPosition;
                 keyFrame.Size = initialSize ?? (Size)boundingBox.Size;
             }
             else
             {
                 keyFrame = this.keyFrameProvider.Invoke(configuration.Camera, time, boundingBox.Id);
-                keyFrame.BoundingBoxPosition = initialPositon ?? boundingBox.BoundingBoxPosition;
+                keyFrame.BoundingBoxPosition = initialPosition ?? boundingBox.BoundingBoxPosition;
                 keyFrame.Size = initialSize ?? (Size)boundingBox.Size;
 
                 boundingBox.KeyFrames.Add(keyFrame);

@@ -6,7 +6,7 @@ namespace Client.Tabs.Main
 {
     public partial class AcmMainTabView : UserControl
     {
-        public static readonly DependencyProperty UpdateableMaxmimumHeightProperty = DependencyProperty.Register("UpdateableMaximumHeight", typeof(double), typeof(AcmMainTabView));
+        public static readonly DependencyProperty UpdateableMaximumHeightProperty = DependencyProperty.Register("UpdateableMaximumHeight", typeof(double), typeof(AcmMainTabView));
         private const int ChangeOfHeight = 300;
 
         private readonly DependencyPropertyListener propertyListener = new DependencyPropertyListener();
@@ -17,8 +17,8 @@ namespace Client.Tabs.Main
 
         public double UpdateableMaximumHeight
         {
-            get { return (double)GetValue(UpdateableMaxmimumHeightProperty); }
-            set { SetValue(UpdateableMaxmimumHeightProperty, value); }
+            get { return (double)GetValue(UpdateableMaximumHeightProperty); }
+            set { SetValue(UpdateableMaximumHeightProperty, value); }
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)

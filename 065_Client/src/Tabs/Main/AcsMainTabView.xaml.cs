@@ -22,7 +22,7 @@ namespace Client.Tabs.Main
         /// Registered as "UpdateableMaximumHeight", the name bindings use, rather than the field's
         /// spelling.
         /// </summary>
-        public static readonly DependencyProperty UpdateableMaxmimumHeightProperty = DependencyProperty.Register("UpdateableMaximumHeight", typeof(Double), typeof(AcsMainTabView));
+        public static readonly DependencyProperty UpdateableMaximumHeightProperty = DependencyProperty.Register("UpdateableMaximumHeight", typeof(Double), typeof(AcsMainTabView));
         public AcsMainTabView()
         {
             InitializeComponent();
@@ -30,8 +30,8 @@ namespace Client.Tabs.Main
 
         public Double UpdateableMaximumHeight
         {
-            get => (double)GetValue(UpdateableMaxmimumHeightProperty);
-            set => SetValue(UpdateableMaxmimumHeightProperty, value);
+            get => (double)GetValue(UpdateableMaximumHeightProperty);
+            set => SetValue(UpdateableMaximumHeightProperty, value);
         }
 
         void OnLoaded(object sender, RoutedEventArgs e)

@@ -513,8 +513,6 @@ namespace Client.Tabs.Private
 				return;
 
 			var tab = externalDataProvider();
-			// The cast throws InvalidCastException if the provided tab is not a
-			// NavigationTabViewModelBase.
 			SetInitialViewNavigation(tab);
 			tabService.AddTab(tab, tabGroupId);
 		}

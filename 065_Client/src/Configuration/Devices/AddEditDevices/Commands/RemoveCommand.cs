@@ -189,8 +189,8 @@ namespace Client.Configuration.Devices.AddEditDevices.Commands
             {
                 return false;
             }
-            var nonContactingDevices = selectedDevices.Where(device => device.NetworkStatus == NetworkStatus.NoContactWithServer || device.MaintenanceStatus == MaintenanceStatus.InMaintenance).ToList();
-            var invalidDevices = nonContactingDevices.Select((invalidDevice) =>
+            var unreachableOrMaintenanceDevices = selectedDevices.Where(device => device.NetworkStatus == NetworkStatus.NoContactWithServer || device.MaintenanceStatus == MaintenanceStatus.InMaintenance).ToList();
+            var invalidDevices = unreachableOrMaintenanceDevices.Select((invalidDevice) =>
                                     new InvalidDeviceViewModel(
                                         invalidDevice.DisplayAddress,
                                         invalidDevice.MacAddress,

@@ -488,7 +488,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Storage
 			}
 		}
 
-		private void UpdateRententionTimeFromTheSelectedCameras(IList<IConfigureDiscoveredCamera> cameras)
+		private void UpdateRetentionTimeFromTheSelectedCameras(IList<IConfigureDiscoveredCamera> cameras)
 		{
 			IDictionary<string, int> retentionTimesCount = new Dictionary<string, int>();
 			string mostUsedRetentionTime = null;
@@ -613,7 +613,7 @@ namespace Client.Configuration.Cameras.SetupWizard.Private.Configure.Storage
 
 			var selectedCameras = sender as ObservableCollection<object>;
 
-			UpdateRententionTimeFromTheSelectedCameras(selectedCameras?.Cast<IConfigureDiscoveredCamera>().ToList());
+			UpdateRetentionTimeFromTheSelectedCameras(selectedCameras?.Cast<IConfigureDiscoveredCamera>().ToList());
 			
 			if (selectedCameras == null || !selectedCameras.Any())
 			{

@@ -181,7 +181,7 @@ namespace Client.Management.Certificates.Private.UI.CertificateWizard.Summary
         /// </summary>
         private static CASettingsGetDto GetCASettings(WizardState wizardState, ServerId serverId)
         {
-            return wizardState.CASettings.FirstOrDefault(wizardStateDot1XSetting => wizardStateDot1XSetting.ServerId == (Guid)serverId);
+            return wizardState.CASettings.FirstOrDefault(caSetting => caSetting.ServerId == (Guid)serverId);
         }
     
 

@@ -13,6 +13,9 @@ using WindowsClientApi.Common;
 using WindowsClientApi.Video.Metadata;
 using Xunit;
 
+// One test at a time: run beside the other tests, Mono's assembly loading crashed the test host now and then (seen here).
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Client.Tests
 {
     /// <summary>
@@ -61,6 +64,9 @@ namespace Client.Tests
             var partialResult = new Telvonex.Core.Threading.Progress<SmartSearchResult>(result => onUIThread.Add(UI.CheckAccess()));
 
             await OnUIThread(() => service.SearchAsync(Configuration(), Interval(), partialResult, null, CancellationToken.None));
+            // The facade's task may end before the search awaits it, so the search ends before the result it posted is
+            // handed on: wait for the UI thread's queue.
+            await OnUIThread(() => Task.CompletedTask);
 
             Assert.Equal(new[] { true }, onUIThread);
         }

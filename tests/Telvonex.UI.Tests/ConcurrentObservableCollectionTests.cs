@@ -8,6 +8,9 @@ using Telvonex.UI.Mvvm.ConcurrentCollection;
 using Telvonex.UI.UIDispatcher;
 using Xunit;
 
+// One test at a time: run beside the other tests, Mono's assembly loading crashed the test host now and then (seen here).
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Telvonex.UI.Tests
 {
     public class ConcurrentObservableCollectionTests

@@ -4,6 +4,7 @@ using Telvonex.Remoting.Common;
 using WindowsClientApi.Common;
 using WindowsClientApi.Common.NodeManagement.Dtos;
 using WindowsClientApi.DeviceHandling.Devices;
+using WindowsClientApi.Services.DeviceFeatureControl;
 using WindowsClientApi.Streaming.MediaStreaming;
 using Xunit;
 
@@ -46,6 +47,17 @@ namespace Telvonex.Remoting.Tests
             var received = new Data(sent).As<AddAuxDeviceResultDto>();
 
             Assert.Equal((7, 2, 8, "Speaker", true), (received.Device.Id, received.Device.Version, received.AuxDevice.Id, received.Name, received.HasDefaultPassword));
+        }
+
+        [Fact]
+        public void DeviceFeatureKeepsItsTextParameter()
+        {
+            var sent = new FeatureDto { Name = "Overlay text" };
+            sent.Parameters.Add(new StringParameterDto { ParameterName = "text", SelectedValue = "Entrance" });
+
+            var received = new Data(sent).As<FeatureDto>();
+
+            Assert.Equal("Entrance", Assert.IsType<StringParameterDto>(Assert.Single(received.Parameters)).SelectedValue);
         }
     }
 }

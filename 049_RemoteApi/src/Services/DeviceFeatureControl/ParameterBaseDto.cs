@@ -11,6 +11,7 @@ namespace WindowsClientApi.Services.DeviceFeatureControl
     [KnownType(typeof(RangeParameterDto))]
     [KnownType(typeof(ShapeParameterDto))]
     [KnownType(typeof(MultiOptionsParameterDto))]
+    [KnownType(typeof(StringParameterDto))]
     public abstract class ParameterBaseDto : Dto
     {
         [DataMember]

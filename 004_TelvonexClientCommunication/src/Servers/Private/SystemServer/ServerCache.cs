@@ -249,13 +249,14 @@ namespace Telvonex.ClientCommunication.Servers.Private.SystemServer
 						{
 							Log.Debug("Updating status of server {0}", listServerDto);
 
+							cachedServer.UpdateStatus(listServerDto.ServerStatusDto);
+
 							if (!cachedServer.ClientCachesStarted && listServerDto.ServerStatusDto == ServerStatusDto.Connected)
 							{
 								this.OnServersAdding(new[] { cachedServer.ServerId });
 								this.OnServersAdded(new[] { cachedServer.ServerId });
 							}
 
-							cachedServer.UpdateStatus(listServerDto.ServerStatusDto);
 							updatedStatusServers.Add(serverId);
 						}
 					}
@@ -437,17 +438,18 @@ namespace Telvonex.ClientCommunication.Servers.Private.SystemServer
 				return;
 			}
 
+			// The status is updated before the announcement so Adding/Added handlers see the server
+			// connected, as they see a server that is added connected.
+			cachedServer.UpdateStatus(e.NewServerStatusDto);
+
 			// A server that was stored without being connected was never publicly announced; on
-			// its first Connected status it is announced here before the status is applied.
+			// its first Connected status it is announced here once the status is applied.
 			if (!cachedServer.ClientCachesStarted && e.NewServerStatusDto == ServerStatusDto.Connected)
 			{
 				this.OnServersAdding(new[] { cachedServer.ServerId });
 				this.OnServersAdded(new[] { cachedServer.ServerId });
 			}
 
-			// The status is updated after the announcement so Adding/Added handlers still see the
-			// previous status.
-			cachedServer.UpdateStatus(e.NewServerStatusDto);
 			this.OnServerStatusesChangedInternal(new[] { (ServerId)e.ServerIdDto.ServerId });
 		}
 

@@ -20,7 +20,7 @@ namespace ExternalApi.AcsApi.Services.OnScreenControls.Dtos
             JsonVariableFormatDto jsonVariableFormat,
             string selectedValue,
             IDictionary<string, string> valueNiceNames)
-            : base(ParameterTypeDto.MultiOptions, parameterName, niceName, defaultValue, jsonKey, jsonValue, jsonVariableFormat)
+            : base(ParameterTypeDto.MultiOptions, parameterName, niceName, defaultValue, jsonKey, jsonValue, jsonVariableFormat, selectedStringValue: selectedValue, valueNiceNames: valueNiceNames)
         {
             // Both values are stored as passed, with no null or membership check.
             SelectedValue = selectedValue;

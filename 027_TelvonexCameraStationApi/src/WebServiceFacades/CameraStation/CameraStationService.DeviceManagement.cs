@@ -152,15 +152,21 @@ namespace Telvonex.CameraStationApi.WebServiceFacades.CameraStation
                     }
                 }
 
-                list.Total = ports.Count;
-
+                IList<IOPortVO> readablePorts = new List<IOPortVO>();
                 foreach(var privilege in  userService.GetPortPrivileges(ports.Select(port => (Server.DeviceHandling.IO.IOPortId) port.Id).ToList(), remote))
                 {
                     if (privilege.Key == null)
                     {
                         throw CameraStationFaultException.InvalidIOConfiguration("One of the IO port privileges has a port which is set to null.");
                     }
+                    if (privilege.Value.HasReadAccess)
+                    {
+                        readablePorts.Add(ports.First(port => port.Id == (int) privilege.Key));
+                    }
                 }
+                ports = readablePorts;
+
+                list.Total = ports.Count;
                 
                 if (Skip > 0)
                 {

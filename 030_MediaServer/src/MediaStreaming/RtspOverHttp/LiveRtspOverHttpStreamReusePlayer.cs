@@ -22,8 +22,8 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
 
     private readonly ILog log = Log.Create();
     private readonly ExecuteStreamingSessionAsync executeStreamingSession;
-    private readonly RtspFrameBuffer mediaFrameOutputBuffer;
-    private readonly MediaFrameToRtspWriteFilter mediaFrameOutput;
+    private RtspFrameBuffer mediaFrameOutputBuffer;
+    private MediaFrameToRtspWriteFilter mediaFrameOutput;
     private readonly object syncRoot = new object();
 
     private bool disposed;
@@ -100,7 +100,8 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
         if (streamingStarted)
         {
           // Cancel before disposing the buffer so the session stops writing, then wait so the
-          // token source is not disposed while the task still observes it.
+          // token source is not disposed while the task still observes it. A fresh buffer and
+          // filter then take the next responses, PreparePlay and Start.
           streamCts.Cancel();
 
           CleanupEvents();
@@ -110,6 +111,9 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
           WaitForStreamTaskToComplete(streamTask);
 
           streamCts.Dispose();
+
+          mediaFrameOutputBuffer = new RtspFrameBuffer(5);
+          mediaFrameOutput = new MediaFrameToRtspWriteFilter(mediaFrameOutputBuffer);
 
           streamingStarted = false;
         }

@@ -86,6 +86,19 @@ namespace MediaServer.Tests
         }
 
         [Fact]
+        public void H265FrameWithFourByteStartCodeIsSentWithoutTheStartCode()
+        {
+            var output = new CollectingFilter();
+            var filter = new MediaFrameToRtspWriteFilter(output);
+            filter.Init(Start, 16000, 90000, 97, 96, AudioEncoding.None, VideoEncoding.H265);
+            var nal = new byte[] { 19 << 1, 0x01, 0xAF, 0x12 };
+
+            filter.Write(new MediaFrame(MajorFormat.Video, true, false, Start, new byte[] { 0, 0, 0, 1 }.Concat(nal).ToArray()));
+
+            Assert.Equal(nal, Assert.Single(output.Packets).GetBytes().Skip(4 + 12).ToArray());
+        }
+
+        [Fact]
         public void EndOfMediaSendsRtcpByeOnTheVideoControlChannel()
         {
             var output = new CollectingFilter();

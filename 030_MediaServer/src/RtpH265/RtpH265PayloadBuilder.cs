@@ -71,14 +71,18 @@ namespace MediaServer.RtpH265
             return buffer;
         }
 
+        /// <summary>
+        /// Drops a 3-byte 00 00 01 or a 4-byte 00 00 00 01 start code.
+        /// </summary>
         private static byte[] RemoveStartCodePrefix(byte[] h265Frame)
         {
-            if (!(h265Frame.Length > 2 && h265Frame[0] == 0 && h265Frame[1] == 0 && h265Frame[2] == 1))
+            var zeroByte = h265Frame.Length > 3 && h265Frame[0] == 0 && h265Frame[1] == 0 && h265Frame[2] == 0 && h265Frame[3] == 1 ? 1 : 0;
+            if (!(h265Frame.Length > zeroByte + 2 && h265Frame[zeroByte] == 0 && h265Frame[zeroByte + 1] == 0 && h265Frame[zeroByte + 2] == 1))
             {
                 return h265Frame;
             }
-            var header = new byte[h265Frame.Length - 3];
-            Buffer.BlockCopy(h265Frame, 3, header, 0, h265Frame.Length - 3);
+            var header = new byte[h265Frame.Length - zeroByte - 3];
+            Buffer.BlockCopy(h265Frame, zeroByte + 3, header, 0, h265Frame.Length - zeroByte - 3);
             return header;
         }
     }

@@ -40,6 +40,19 @@ namespace MediaServer.Tests
         }
 
         [Fact]
+        public void H264FrameWithFourByteStartCodeIsSentWithoutTheStartCode()
+        {
+            var output = new CollectingFilter();
+            var filter = new MediaFrameToRtspWriteFilter(output);
+            filter.Init(Start, 16000, 90000, 97, 96, AudioEncoding.None, VideoEncoding.H264);
+            var nal = new byte[] { 0x65, 0x88, 0x84, 0x00, 0x33 };
+
+            filter.Write(new MediaFrame(MajorFormat.Video, true, false, Start, new byte[] { 0, 0, 0, 1 }.Concat(nal).ToArray()));
+
+            Assert.Equal(nal, Assert.Single(output.Packets).GetBytes().Skip(4 + 12).ToArray());
+        }
+
+        [Fact]
         public void LargeH264FrameIsSplitIntoFuAFragmentsWithTheMarkerOnTheLast()
         {
             var output = new CollectingFilter();

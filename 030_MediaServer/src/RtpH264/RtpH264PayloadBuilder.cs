@@ -74,16 +74,17 @@ namespace MediaServer.RtpH264
         }
 
         /// <summary>
-        /// Drops only a 3-byte 00 00 01 start code. A 4-byte start code is left in place.
+        /// Drops a 3-byte 00 00 01 or a 4-byte 00 00 00 01 start code.
         /// </summary>
         private static byte[] RemoveAcsStartHeader(byte[] h264Frame)
         {
-            if (!(h264Frame.Length > 2 && h264Frame[0] == 0 && h264Frame[1] == 0 && h264Frame[2] == 1))
+            var zeroByte = h264Frame.Length > 3 && h264Frame[0] == 0 && h264Frame[1] == 0 && h264Frame[2] == 0 && h264Frame[3] == 1 ? 1 : 0;
+            if (!(h264Frame.Length > zeroByte + 2 && h264Frame[zeroByte] == 0 && h264Frame[zeroByte + 1] == 0 && h264Frame[zeroByte + 2] == 1))
             {
                 return h264Frame;
             }
-            var header = new byte[h264Frame.Length - 3];
-            Buffer.BlockCopy(h264Frame, 3, header, 0, h264Frame.Length - 3);
+            var header = new byte[h264Frame.Length - zeroByte - 3];
+            Buffer.BlockCopy(h264Frame, zeroByte + 3, header, 0, h264Frame.Length - zeroByte - 3);
             return header;
         }
 

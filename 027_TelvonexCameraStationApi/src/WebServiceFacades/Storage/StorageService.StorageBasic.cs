@@ -530,9 +530,9 @@ WHERE file.{nameof(FileVO.Recording)} = ?0
                 case AudioFormat.G711Alaw:
                     return AudioEncoding.G711;
                 case AudioFormat.Aac:
-                    return AudioEncoding.G726;
-                case AudioFormat.PcmUlaw:
                     return AudioEncoding.AAC;
+                case AudioFormat.PcmUlaw:
+                    return AudioEncoding.G711;
                 default:
                     throw new InvalidOperationException("invalid audio format: " + audioFormat.ToString());
             }

@@ -155,17 +155,16 @@ namespace LantaRia
                         break;
                     }
                 case (int)GraphEventCode.EC_USERABORT:
-                case (int)GraphEventCode.EC_ERRORABORTEX:
                     {
                         if (this.GraphError != null)
                         {
-                            // These abort codes always report zero as the error value. param1 is
-                            // not passed on for them.
+                            // A user abort carries no error value, so zero is reported.
                             this.GraphError(this, new GraphErrorArgs(eventCode, 0));
                         }
                         break;
                     }
                 case (int)GraphEventCode.EC_ERRORABORT:
+                case (int)GraphEventCode.EC_ERRORABORTEX:
                 case (int)GraphEventCode.EC_STREAM_ERROR_STOPPED:
                 case (int)GraphEventCode.EC_STREAM_ERROR_STILLPLAYING:
                 case (int)GraphEventCode.EC_AUDIO_RENDER_ERROR:

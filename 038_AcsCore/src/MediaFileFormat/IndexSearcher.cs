@@ -194,7 +194,15 @@ namespace AcsCore.MediaFileFormat
                 return null;
             }
 
-            return indexFormatReader.GetFrameHeader(frameHeader.NextFrameOffset);
+            try
+            {
+                return indexFormatReader.GetFrameHeader(frameHeader.NextFrameOffset);
+            }
+            catch (ParseMediaException) when (sectionHeader.IsDirty)
+            {
+                // A dirty section's frames run to the end of the index data.
+                return null;
+            }
         }
 
         public IndexFrameHeader GetPreviousFrame(IndexSectionHeader sectionHeader, IndexFrameHeader frameHeader)
@@ -228,7 +236,15 @@ namespace AcsCore.MediaFileFormat
                     return null;
                 }
 
-                indexFrameHeader = indexFormatReader.GetFrameHeader(indexFrameHeader.NextFrameOffset);
+                try
+                {
+                    indexFrameHeader = indexFormatReader.GetFrameHeader(indexFrameHeader.NextFrameOffset);
+                }
+                catch (ParseMediaException) when (sectionHeader.IsDirty)
+                {
+                    // A dirty section's frames run to the end of the index data.
+                    return null;
+                }
             }
             while (indexFrameHeader.MajorFormat != majorFormat);
 
@@ -297,18 +313,28 @@ namespace AcsCore.MediaFileFormat
 
         /// <summary>
         /// Yields frames lazily from the first frame of the section. The first frame is always
-        /// yielded, and the frame that reaches StopTime is yielded as the last one.
+        /// yielded, and the frame that reaches StopTime is yielded as the last one. A dirty section
+        /// ends with the last frame header that can be read.
         /// </summary>
         private IEnumerable<IndexFrameHeader> GetAllFrameHeaders(IndexSectionHeader sectionHeader)
         {
             IndexFrameHeader frameHeader = indexFormatReader.GetFrameHeader(sectionHeader.FrameHeadersOffset);
             yield return frameHeader;
 
-            // For a dirty section the loop condition never becomes false, so callers must stop
-            // enumerating on their own.
+            // A dirty section's StopTime is not kept up to date, and the writer marks no end of
+            // its frames: they run to the end of the index data, where reading the next header
+            // fails.
             while (frameHeader.Time < sectionHeader.StopTime || sectionHeader.IsDirty)
             {
-                frameHeader = indexFormatReader.GetFrameHeader(frameHeader.NextFrameOffset);
+                try
+                {
+                    frameHeader = indexFormatReader.GetFrameHeader(frameHeader.NextFrameOffset);
+                }
+                catch (ParseMediaException) when (sectionHeader.IsDirty)
+                {
+                    yield break;
+                }
+
                 yield return frameHeader;
             }
         }

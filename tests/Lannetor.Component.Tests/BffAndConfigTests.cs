@@ -6,6 +6,8 @@ using Lannetor.Component.BFF.Aam.Announcements.Controllers;
 using Lannetor.Component.BFF.Aam.Announcements.Models;
 using Lannetor.Component.BFF.Aam.Announcements.Services;
 using Lannetor.Component.BFF.Aam.Settings.Services;
+using Lannetor.Component.BFF.Aam.Shortcut.Controllers;
+using Lannetor.Component.BFF.Aam.Shortcut.Services;
 using Lannetor.Component.BFF.Logging.Controllers;
 using Lannetor.Component.BFF.Logging.Models;
 using Lannetor.Component.BFF.WS;
@@ -19,6 +21,9 @@ using Lannetor.Component.Core.AcsLogging.AuditLogging.Services;
 using Lannetor.Component.Core.AudioFiles.Dto;
 using Lannetor.Component.Core.Settings.Dto;
 using Lannetor.Component.Core.Settings.Services;
+using Lannetor.Component.Core.Shortcuts.Entities;
+using Lannetor.Component.Core.Shortcuts.Services;
+using Lannetor.Component.Shared.FeatureFlag;
 using Lannetor.Component.Telemetry;
 using Lannetor.Component.Telemetry.Aggregation;
 using Microsoft.AspNetCore.Http;
@@ -72,6 +77,25 @@ public class BffAndConfigTests
 
         Assert.IsType<OkResult>(result);
         Assert.Equal("Front end error: Unexpected reply {\"code\": 7}", Assert.Single(logger.Messages));
+    }
+
+    [Fact]
+    public void RemoveShortcut_IdOfAnotherUsersShortcut_IsRefusedAndTheShortcutStays()
+    {
+        var shortcuts = new StoredShortcuts("token-alice", "sho_alice", "token-bob", "sho_bob");
+        var flags = new FeatureFlagManager();
+        flags.AddOrUpdateFeatureFlag(FeatureFlags.SHORTCUTS, true);
+        var controller = new ShortcutsController(
+            new BffShortcutService(shortcuts, null!, null!, null!, Telemetry, NullLogger<BffShortcutService>.Instance),
+            Telemetry, flags, Localizer(), NullLogger<ShortcutsController>.Instance)
+        {
+            ControllerContext = new ControllerContext { HttpContext = new DefaultHttpContext() }
+        };
+        controller.Request.Headers["User-Token"] = "token-alice";
+
+        Assert.Equal(400, Assert.IsType<ObjectResult>(controller.RemoveShortcut("sho_bob")).StatusCode);
+        Assert.IsType<NoContentResult>(controller.RemoveShortcut("sho_alice"));
+        Assert.Equal(["sho_bob"], shortcuts.Ids);
     }
 
     [Fact]
@@ -174,6 +198,29 @@ public class BffAndConfigTests
         public List<AnnouncementFolderModel> GetAnnouncementFolders() => throw new NotSupportedException();
         public Task<string> StopAnnouncementAsync(string sessionId, CancellationToken ct) => throw new NotSupportedException();
         public List<string> GetTargetIds(string audioSessionId) => throw new NotSupportedException();
+    }
+
+    /// <summary>
+    /// One speak shortcut per (user token, shortcut id) pair, owned by the user id the controller derives from the token.
+    /// </summary>
+    private sealed class StoredShortcuts : IShortcutService
+    {
+        private readonly List<BaseShortcut> shortcuts = [];
+
+        public StoredShortcuts(params string[] tokensAndIds)
+        {
+            for (var i = 0; i < tokensAndIds.Length; i += 2)
+            {
+                var userId = Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(Encoding.UTF8.GetBytes(tokensAndIds[i])));
+                shortcuts.Add(new SpeakShortcut { Id = tokensAndIds[i + 1], NiceName = tokensAndIds[i + 1], UserId = userId, TargetIds = [] });
+            }
+        }
+
+        public List<string> Ids => shortcuts.Select(shortcut => shortcut.Id).ToList();
+
+        public List<BaseShortcut> SyncAndGetShortcuts() => shortcuts.ToList();
+        public bool RemoveShortcut(string shortcutId) => shortcuts.RemoveAll(shortcut => shortcut.Id == shortcutId) == 1;
+        public bool AddShortcut(BaseShortcut shortcut) => throw new NotSupportedException();
     }
 
     /// <summary>

@@ -108,7 +108,8 @@ public class ShortcutsController : ControllerBase
 			if(!featureFlagManager.IsFeatureEnabled(FeatureFlags.SHORTCUTS)) return NotFound();
 			logger.LogInformation("Removing shortcut with Id {ShortcutId}.", shortcutId);
 			
-			var success = bffShortcutService.RemoveShortcut(shortcutId);
+			var userId = GetUserId(Request);
+			var success = bffShortcutService.RemoveShortcut(shortcutId, userId);
 			if (success) return NoContent();
 
 			logger.LogWarning("Failed to remove shortcut {ShortcutId}", shortcutId);

@@ -79,10 +79,11 @@ public class BffShortcutService(
         }
     }
 
-    public bool RemoveShortcut(string shortcutId)
+    public bool RemoveShortcut(string shortcutId, string userId)
     {
         try
         {
+            if (!_shortcutService.SyncAndGetShortcuts().Any(shortcut => shortcut.Id == shortcutId && shortcut.UserId == userId)) return false;
             return _shortcutService.RemoveShortcut(shortcutId);
         }
         catch (CoreException e)

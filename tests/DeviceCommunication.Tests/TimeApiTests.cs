@@ -37,7 +37,7 @@ namespace DeviceCommunication.Tests
         }
 
         private DeviceConnectInfo Camera(string password) =>
-            new DeviceConnectInfo($"127.0.0.1:{camera.HttpPort}", camera.HttpPort, Protocol.Http, "root", password, PasswordEncryption.Digest);
+            new DeviceConnectInfo("127.0.0.1", camera.HttpPort, Protocol.Http, "root", password, PasswordEncryption.Digest);
 
         [Fact]
         public async Task ReadsTheCameraTimeOverDigest()
@@ -79,6 +79,16 @@ namespace DeviceCommunication.Tests
         }
 
         [Fact]
+        public async Task TheRequestGoesToThePortOfTheConnectInfo()
+        {
+            var communicator = container.Resolve<IDeviceCommunicator>();
+
+            var response = await communicator.GetAsync(Camera("pass"), "/telvonex-cgi/view/param.cgi?action=list&group=Properties.System.SerialNumber", CancellationToken.None);
+
+            Assert.Equal(HttpStatusCode.OK, response.HttpResponseMessage.StatusCode);
+        }
+
+        [Fact]
         public async Task AnUnreachableDeviceGivesNotAcceptable()
         {
             var communicator = container.Resolve<IDeviceCommunicator>();
@@ -86,7 +96,7 @@ namespace DeviceCommunication.Tests
             camera.Dispose();
 
             var response = await communicator.GetAsync(
-                new DeviceConnectInfo($"127.0.0.1:{port}", port, Protocol.Http, "root", "pass", PasswordEncryption.Digest), "/", CancellationToken.None);
+                new DeviceConnectInfo("127.0.0.1", port, Protocol.Http, "root", "pass", PasswordEncryption.Digest), "/", CancellationToken.None);
 
             Assert.Equal(HttpStatusCode.NotAcceptable, response.HttpResponseMessage.StatusCode);
             Assert.Null(response.Body);

@@ -32,8 +32,8 @@ namespace DeviceCommunication.DeviceInteraction
         public async Task<DeviceResponse> GetAsync(DeviceConnectInfo deviceConnectInfo, string urlPath, CancellationToken ct)
         {
             var uri = GenerateUrl(urlPath, deviceConnectInfo);
-            // Credentials are keyed by address and protocol, so they are registered again on every
-            // call, before the send, so the client can authenticate to this device.
+            // Credentials are keyed by address, port and protocol, so they are registered again on
+            // every call, before the send, so the client can authenticate to this device.
             AddCredentials(deviceConnectInfo);
 
             HttpResponseMessage httpResponse;
@@ -116,13 +116,13 @@ namespace DeviceCommunication.DeviceInteraction
                 _ => throw new ArgumentException($"Unexpected protocol: {deviceConnectInfo.Protocol}")
             };
 
-            return new Uri($"{protocol}://{deviceConnectInfo.Address}{urlPath}");
+            return new Uri($"{protocol}://{deviceConnectInfo.Address}:{deviceConnectInfo.Port}{urlPath}");
         }
 
         private void AddCredentials(DeviceConnectInfo deviceConnectInfo)
         {
             var networkCredentials = new NetworkCredential(deviceConnectInfo.UserName, deviceConnectInfo.Password);
-            httpClientManager.AddCredentials(deviceConnectInfo.Address, deviceConnectInfo.Protocol,
+            httpClientManager.AddCredentials($"{deviceConnectInfo.Address}:{deviceConnectInfo.Port}", deviceConnectInfo.Protocol,
                 deviceConnectInfo.PasswordEncryption, networkCredentials);
         }
     }

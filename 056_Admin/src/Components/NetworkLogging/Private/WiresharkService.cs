@@ -72,12 +72,12 @@ namespace Admin.Components.NetworkLogging.Private
 
             var tcs = new TaskCompletionSource<object>();
             // Registered before the process starts, so a token that is already cancelled runs Stop
-            // at once, before a wrapper is set.
+            // at once, before a wrapper is set; the start below is then skipped.
             ct.Register(() => this.Stop(tcs));
 
             lock (this.processLock)
             {
-                if (this.TryStartWireshark(captureArguments, out this.wiresharkProcessWrapper))
+                if (!ct.IsCancellationRequested && this.TryStartWireshark(captureArguments, out this.wiresharkProcessWrapper))
                 {
                     this.IsEnabled = true;
                     this.MonitoringStateChanged?.Invoke(this, EventArgs.Empty);
@@ -85,8 +85,8 @@ namespace Admin.Components.NetworkLogging.Private
                 }
             }
 
-            // On a failed start the registered callback still fires later, but it finds no wrapper
-            // to kill.
+            // On a failed or cancelled start the registered callback fires (or has fired), but it
+            // finds no wrapper to kill.
             Log.Warn("Network logging was not started");
             return Task.CompletedTask;
         }

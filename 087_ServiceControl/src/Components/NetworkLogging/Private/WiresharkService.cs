@@ -94,7 +94,8 @@ namespace ServiceControl.Components.NetworkLogging.Private
 
             lock (processLock)
             {
-                if (TryStartWireshark(wiresharkArguments, out wiresharkProcessWrapper))
+                // A token cancelled by now runs Stop with no wrapper to kill, so nothing is started.
+                if (!ct.IsCancellationRequested && TryStartWireshark(wiresharkArguments, out wiresharkProcessWrapper))
                 {
                     IsEnabled = true;
                     this.MonitoringStateChanged?.Invoke(this, EventArgs.Empty);
@@ -106,8 +107,8 @@ namespace ServiceControl.Components.NetworkLogging.Private
 
             Log.Warn("Network logging was not started");
 
-            // On a failed start the caller gets a completed task, but the cancellation
-            // registration still exists and later runs Stop on nothing.
+            // On a failed or cancelled start the caller gets a completed task, and the cancellation
+            // registration runs (or has run) Stop on nothing.
             return Task.CompletedTask;
         }
 

@@ -21,7 +21,7 @@ namespace ExternalApi.AcsApi.Services.OnScreenControls.Dtos
             double max,
             double step,
             double selectedValue)
-            : base(ParameterTypeDto.Range, parameterName, niceName, defaultValue, jsonKey, jsonValue, jsonVariableFormat)
+            : base(ParameterTypeDto.Range, parameterName, niceName, defaultValue, jsonKey, jsonValue, jsonVariableFormat, selectedDoubleValue: selectedValue, unit: unit, min: min, max: max, step: step)
         {
             // No ordering between Min, Max and SelectedValue is enforced, and a zero Step is
             // accepted.

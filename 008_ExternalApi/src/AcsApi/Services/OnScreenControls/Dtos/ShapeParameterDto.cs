@@ -1,6 +1,7 @@
 using System.Runtime.Serialization;
 using System.Collections.Generic;
 using System;
+using System.Linq;
 
 namespace ExternalApi.AcsApi.Services.OnScreenControls.Dtos
 {
@@ -19,7 +20,7 @@ namespace ExternalApi.AcsApi.Services.OnScreenControls.Dtos
             JsonVariableFormatDto jsonVariableFormat,
             ShapeTypeDto shapeTypeDto,
             IList<Tuple<double,double>> coordinates )
-            : base(ParameterTypeDto.Shape, parameterName, niceName, defaultValue, jsonKey, jsonValue, jsonVariableFormat)
+            : base(ParameterTypeDto.Shape, parameterName, niceName, defaultValue, jsonKey, jsonValue, jsonVariableFormat, shapeTypeDto: shapeTypeDto, coordinates: coordinates?.Select(point => new CoordinateDto(point.Item1, point.Item2)).ToList())
         {
             ShapeTypeDto = shapeTypeDto;
             // The list is kept by reference and is not checked for null or for a minimum point

@@ -16,7 +16,7 @@ namespace ExternalApi.AcsApi.Services.OnScreenControls.Dtos
             string jsonValue,
             JsonVariableFormatDto jsonVariableFormat,
             string selectedValue)
-            : base(ParameterTypeDto.String, parameterName, niceName, defaultValue, jsonKey, jsonValue, jsonVariableFormat)
+            : base(ParameterTypeDto.String, parameterName, niceName, defaultValue, jsonKey, jsonValue, jsonVariableFormat, selectedStringValue: selectedValue)
         {
             // The value is stored unvalidated, so it may be null or empty.
             SelectedValue = selectedValue;

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -74,6 +75,10 @@ namespace WellaVan.Tests
                 var keypad = RunKeypad(device, state, stop.Token);
                 try
                 {
+                    // A handler resends a request that is not answered within 10 ms, and the second answer
+                    // leaves the handlers' shared response event set; an earlier test's handler may have
+                    // left it so, and this handler would then go on before its own answer.
+                    ((AutoResetEvent)typeof(Keypad_CommandHandler).GetField("usbRXEvent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Reset();
                     var handler = new Keypad_CommandHandler(details);
 
                     handler.Display_Clear();

@@ -10,6 +10,7 @@ using Xunit;
 
 namespace WellaVan.Tests
 {
+    [Collection(KeypadAndUsbDeviceCollection.Name)]
     public class KeypadTests
     {
         private const string KeypadPath = @"\\?\hid#vid_2225&pid_00d1#7&1a2b3c&0&0000#{4d1e55b2-f16f-11cf-88cb-001111000030}";

@@ -22,8 +22,8 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
 
     private readonly ILog log = Log.Create();
     private readonly ExecuteStreamingSessionAsync executeStreamingSession;
-    private RtspFrameBuffer mediaFrameOutputBuffer;
-    private MediaFrameToRtspWriteFilter mediaFrameOutput;
+    private readonly RtspFrameBuffer mediaFrameOutputBuffer;
+    private readonly MediaFrameToRtspWriteFilter mediaFrameOutput;
     private readonly object syncRoot = new object();
 
     private bool disposed;
@@ -99,21 +99,18 @@ namespace MediaServer.MediaStreaming.RtspOverHttp
       {
         if (streamingStarted)
         {
-          // Cancel before disposing the buffer so the session stops writing, then wait so the
-          // token source is not disposed while the task still observes it. A fresh buffer and
-          // filter then take the next responses, PreparePlay and Start.
+          // Cancel before emptying the buffer so the session stops writing, then wait so the
+          // token source is not disposed while the task still observes it. The buffer itself
+          // stays for the next responses and a later Start; Dispose releases it.
           streamCts.Cancel();
 
           CleanupEvents();
 
-          mediaFrameOutputBuffer.Dispose();
+          mediaFrameOutputBuffer.Reset();
 
           WaitForStreamTaskToComplete(streamTask);
 
           streamCts.Dispose();
-
-          mediaFrameOutputBuffer = new RtspFrameBuffer(5);
-          mediaFrameOutput = new MediaFrameToRtspWriteFilter(mediaFrameOutputBuffer);
 
           streamingStarted = false;
         }

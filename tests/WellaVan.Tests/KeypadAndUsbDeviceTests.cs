@@ -76,8 +76,9 @@ namespace WellaVan.Tests
                 try
                 {
                     // A handler resends a request that is not answered within 10 ms, and the second answer
-                    // leaves the handlers' shared response event set; an earlier test's handler may have
-                    // left it so, and this handler would then go on before its own answer.
+                    // leaves the handlers' shared response event set (the handler's own fault, left as it
+                    // is); an earlier test's handler may have left it so, and this handler would then go
+                    // on before its own answer.
                     ((AutoResetEvent)typeof(Keypad_CommandHandler).GetField("usbRXEvent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Reset();
                     var handler = new Keypad_CommandHandler(details);
 

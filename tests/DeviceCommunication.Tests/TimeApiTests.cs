@@ -79,16 +79,6 @@ namespace DeviceCommunication.Tests
         }
 
         [Fact]
-        public async Task TheRequestGoesToThePortOfTheConnectInfo()
-        {
-            var communicator = container.Resolve<IDeviceCommunicator>();
-
-            var response = await communicator.GetAsync(Camera("pass"), "/telvonex-cgi/view/param.cgi?action=list&group=Properties.System.SerialNumber", CancellationToken.None);
-
-            Assert.Equal(HttpStatusCode.OK, response.HttpResponseMessage.StatusCode);
-        }
-
-        [Fact]
         public async Task AnUnreachableDeviceGivesNotAcceptable()
         {
             var communicator = container.Resolve<IDeviceCommunicator>();

@@ -94,12 +94,14 @@ namespace Client.Common.UI.Controls.ManualButtons
         }
 
         /// <summary>
-        /// Replaces only the configuration; the subscription keeps the id it was made with, so an
-        /// id change needs an unsubscribe and subscribe around this call.
+        /// Replaces the configuration and raises every property again, as they all read it; the
+        /// subscription keeps the id it was made with, so an id change needs an unsubscribe and
+        /// subscribe around this call.
         /// </summary>
         public void UpdateConfiguration(ButtonConfiguration newButtonConfiguration)
         {
             buttonConfiguration = newButtonConfiguration;
+            NotifyAllPropertiesChanged();
         }
 
         private void HandleButtonStateChanged(ButtonStateUpdate buttonStateUpdate)

@@ -19,8 +19,8 @@ using Workspace = Client.Management.WorkspaceCameraManagement.ManagementView.Dev
 namespace Client.Tests
 {
     /// <summary>
-    /// The SIP wizard's CSV device mapping, and the camera management workspace's device list: its index by server
-    /// and device id, and its refetch in the user's language.
+    /// The SIP wizard's CSV device mapping, CSV files read in each Unicode form, and the camera management workspace's
+    /// device list: its index by server and device id, and its refetch in the user's language.
     /// </summary>
     public class SipManagementAndTabsTests
     {
@@ -47,6 +47,22 @@ namespace Client.Tests
             Assert.False(manager.IsDeviceIdentificationInUse(DeviceIdentificationType.MacAddress));
             Assert.False(manager.IsDeviceIdentificationInUse(DeviceIdentificationType.Port));
             Assert.Empty(manager.GetDeviceIdentificationStrings(0));
+        }
+
+        [Fact]
+        public void CsvFiles_SavedAsUtf32LittleEndianWithByteOrderMark_AreReadAsUtf32()
+        {
+            var utf32 = new System.Text.UTF32Encoding(false, true);
+            var bom = utf32.GetPreamble();
+
+            var sipCsv = new CsvParser().Parse(bom.Concat(utf32.GetBytes("10.0.0.1,00408C000001\n10.0.0.2,00408C000002")).ToArray());
+            var report = Client.Configuration.DeviceReportParser.CsvData.Parse(
+                bom.Concat(utf32.GetBytes("Address,Serial" + Environment.NewLine + "10.0.0.1,00408C000001")).ToArray(), ",");
+
+            Assert.Equal("10.0.0.1", sipCsv[0, 0]);
+            Assert.Equal("00408C000002", sipCsv[1, 1]);
+            Assert.Equal(new[] { "Address", "Serial" }, report.Keys);
+            Assert.Equal("00408C000001", report[0, "Serial"]);
         }
 
         [Fact]

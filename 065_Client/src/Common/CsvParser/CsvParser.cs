@@ -37,13 +37,14 @@ namespace Client.Common.CsvParser
             // Order matters: encodings with a byte order mark come first, so a file is only read
             // as one of them when its bytes start with that mark. Plain UTF-8 has an empty
             // preamble, so it matches any input. This means ASCII is only reached if UTF-8
-            // decoding throws.
+            // decoding throws. UTF-32 little endian comes before UTF-16 little endian, whose mark
+            // is the start of its own.
             var possibleEncodings = new Encoding[]
                 {
                     new UTF8Encoding(true),                     //utf-8 with bom
+                    new UTF32Encoding(false, true),             //utf-32 with bom little endian
                     new UnicodeEncoding(false, true),           //utf-16 with bom little endian
                     new UnicodeEncoding(true, true),            //utf-16 with bom big endian
-                    new UTF32Encoding(false, true),             //utf-32 with bom little endian
                     new UTF32Encoding(true, true),              //utf-32 with bom big endian
                     new UTF8Encoding(false),                    //utf-8
                     new ASCIIEncoding()                         //ascii

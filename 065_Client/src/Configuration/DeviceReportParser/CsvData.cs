@@ -64,7 +64,8 @@ namespace Client.Configuration.DeviceReportParser
         }
 
         /// <summary>
-        /// Tries the BOM-marked encodings before the BOM-less ones. BOM-less UTF-8 has an empty
+        /// Tries the BOM-marked encodings before the BOM-less ones, UTF-32 little endian before
+        /// UTF-16 little endian, whose BOM is the start of its own. BOM-less UTF-8 has an empty
         /// preamble and therefore matches any input, so ASCII is reached only when UTF-8 decoding
         /// throws. Returns null if every encoding fails.
         /// </summary>
@@ -73,9 +74,9 @@ namespace Client.Configuration.DeviceReportParser
             var encodings = new Encoding[]
             {
                 new UTF8Encoding(true), // UTF8 with BOM
+                new UTF32Encoding(false, true), // UTF32 little endian with BOM
                 new UnicodeEncoding(false, true), // UTF16 little endian with BOM
                 new UnicodeEncoding(true, true), // UTF16 big endian with BOM
-                new UTF32Encoding(false, true), // UTF32 little endian with BOM
                 new UTF32Encoding(true, true), // UTF32 big endian with BOM
                 new UTF8Encoding(false), // UTF8 without BOM
                 new ASCIIEncoding() // ASCII

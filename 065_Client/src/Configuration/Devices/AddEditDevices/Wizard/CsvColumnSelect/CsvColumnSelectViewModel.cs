@@ -242,11 +242,10 @@ namespace Client.Configuration.Devices.AddEditDevices.Wizard.CsvColumnSelect
                             rootPasswordsFromFile[address, port] = password;
                         }
                     }
-                    // Rebuilt from the growing list after each usable row, so it keeps its
-                    // previous value when no row has an address.
-                    httpDeviceListSearchParametersDto = new HttpDeviceListSearchParametersDto(items);
                 }
             }
+            // Built once from this pass's rows, so a pass where no row has an address searches none.
+            httpDeviceListSearchParametersDto = new HttpDeviceListSearchParametersDto(items);
         }
 
         /// <summary>

@@ -347,8 +347,8 @@ namespace Client.Configuration.Discovery.Private.AddDevices
 
                 if (existingDevice != null)
                 {
-                    existingDevice.Update(discoveredDevice);
                     ApplyStatusChangesToOtherViewsIfApplicable(discoveredDevice, existingDevice);
+                    existingDevice.Update(discoveredDevice);
                 }
             }
             else
@@ -377,9 +377,8 @@ namespace Client.Configuration.Discovery.Private.AddDevices
                     return;
                 }
 
-                // Status propagation runs before Update, because the comparison needs the old
-                // status still held by the existing view model. The already-added branch above
-                // updates first, so there the comparison sees the new status.
+                // Status propagation runs before Update, as in the already-added branch above,
+                // because the comparison needs the old status still held by the existing view model.
                 ApplyStatusChangesToOtherViewsIfApplicable(discoveredDevice, existingDevice);
                 existingDevice.Update(discoveredDevice);
                 if (ownerViewModel is AddDeviceViewModel addDeviceViewModel)

@@ -196,7 +196,7 @@ namespace Client.Tests
         }
 
         [Fact]
-        public async Task FirmwareInterval_NotListed_ToggleSavesTheServersInterval()
+        public async Task FirmwareInterval_NotListed_ToggleSavesTheServersIntervalAndCancelOnError()
         {
             const CheckForUpdatesIntervalDto serversInterval = (CheckForUpdatesIntervalDto)2;
             var permissions = new TotalUserPermissionsDto { CanManageSystem = true };
@@ -206,7 +206,7 @@ namespace Client.Tests
             var settingsFacade = Fake<IFirmwareSettingsFacade>.Create((name, args) =>
             {
                 if (name == nameof(IFirmwareSettingsFacade.GetFirmwareSettingsAsync))
-                    return Task.FromResult<IReadOnlyList<FirmwareSettingsDto>>(new[] { new FirmwareSettingsDto(serversInterval, false, false, null) });
+                    return Task.FromResult<IReadOnlyList<FirmwareSettingsDto>>(new[] { new FirmwareSettingsDto(serversInterval, false, true, null) });
                 if (name == nameof(IFirmwareSettingsFacade.SetFirmwareSettingsAsync))
                     saved.TrySetResult((FirmwareSettingsDto)args[1]);
                 return null;
@@ -222,6 +222,7 @@ namespace Client.Tests
             Assert.Same(saved.Task, await Task.WhenAny(saved.Task, Task.Delay(5000)));
             Assert.Equal(serversInterval, saved.Task.Result.CheckForUpdatesInterval);
             Assert.True(saved.Task.Result.ExecuteInParallel);
+            Assert.True(saved.Task.Result.CancelOnError);
         }
 
         private static UpgradeFirmwareSettingsViewModel SystemTabFirmwareSettings(IFirmwareSettingsFacade settingsFacade, IFirmwareFacade firmwareFacade = null)

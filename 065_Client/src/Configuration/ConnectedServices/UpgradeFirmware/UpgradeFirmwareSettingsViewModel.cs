@@ -321,6 +321,7 @@ namespace Client.Configuration.ConnectedServices.UpgradeFirmware
                 // Apply back to the server.
                 Set(result.ExecuteInParallel, nameof(IsParallel));
                 Set(!result.ExecuteInParallel, nameof(IsSequence));
+                Set(result.CancelOnError, nameof(IsCancelOnError));
                 Set(interval, nameof(SelectedUpdateInterval));
                 
                 // Cleared before the latest-update fetch, so the page is usable while that call

@@ -10,8 +10,11 @@ using AcsConfig.ApplicationSettings;
 using CA.Core.ApplicationSettings;
 using Client.Common.Cameras;
 using Client.Common.FileTransferring;
+using CA.Core.Security.Cryptography;
+using Client.Common;
 using Client.Common.Firmware;
 using Client.Common.Firmware.FirmwareListFetch;
+using Client.Common.SecureRemoteAccessV2.Private;
 using Client.Common.SecureRemoteAccessV2.Proxy.Private;
 using Telvonex.ClientCommunication.Servers;
 using WindowsClientApi.Common.FileStreaming;
@@ -112,6 +115,28 @@ namespace Client.Tests
             proxy.Stop();
 
             Assert.False(proxy.Alive());
+        }
+
+        [Fact]
+        public void DataUsage_Start_FirstPollAsksForAToken()
+        {
+            // the first poll runs on the pool as Start returns; it must see the service started
+            for (var i = 0; i < 2000; i++)
+            {
+                var asked = new ManualResetEventSlim();
+                var connect = Fake<ITelvonexConnectService>.Create((name, args) =>
+                {
+                    if (name == nameof(ITelvonexConnectService.GetAccessTokenAsync))
+                        asked.Set();
+                    return null;
+                });
+                var service = new SecureRemoteAccessV2DataUsageService(connect);
+
+                service.Start("organization", new EncryptedString { EncryptedValue = "sid" });
+
+                Assert.True(asked.Wait(5000), "poll " + i);
+                service.Stop();
+            }
         }
 
         private static FirmwareInfoDto Firmware(Guid server, int? id, int? firmwareId, string downloadPath, FirmwareStatusDto status)

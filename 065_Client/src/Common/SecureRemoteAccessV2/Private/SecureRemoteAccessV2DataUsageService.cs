@@ -63,13 +63,12 @@ namespace Client.Common.SecureRemoteAccessV2.Private
             this.cts = new CancellationTokenSource();
             var cancellationToken = this.cts.Token;
 
+            // Set before the loop is queued, so its first poll already sees the service started.
+            this.isStarted = true;
+
             // The token is also passed to Task.Run so a loop cancelled before it begins never
             // runs; faults other than cancellation crash the process.
             _ = Task.Run(() => this.ContinuallyGetDataUsageInformationAsync(cancellationToken), cancellationToken).CrashOnFaulted();
-
-            // Set only after the loop is queued; GetDataUsageInformationForCurrentOrgAsync returns
-            // null until then.
-            this.isStarted = true;
         }
 
         /// <summary>

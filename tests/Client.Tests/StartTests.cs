@@ -11,6 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Client.Application.Alarms;
+using Client.Application.Alarms.Private;
 using Client.Application.Alarms.Private.UI;
 using Client.Application.Jobs;
 using Client.Application.Jobs.Private;
@@ -31,6 +32,7 @@ using Client.Common.NotificationArea.Private;
 using Client.Configuration.Application.Settings.Servers;
 using Client.Configuration.Server.UserPermission;
 using Client.Configuration.Workspace;
+using Client.Logs.Data;
 using Client.Management.CameraManagementTab.Configuration;
 using Client.Management.CameraManagementTab.Flyout.Private;
 using Client.Management.WorkspaceCameraManagement;
@@ -49,6 +51,8 @@ using WindowsClientApi.Common.UserHandling.PrincipalIdentity;
 using Xunit;
 using LogOnStepDescriptions = Client.Application.LogOn.Private.UI.IConnectionDescriptionService;
 using StatusDescription = Client.Application.ApplicationWindow.IConnectionDescriptionService;
+using ConfigureItemId = Client.Configuration.Tab.ConfigureItemId;
+using IConfigurationPageService = Client.Configuration.Tab.IConfigurationPageService;
 
 namespace Client.Tests
 {
@@ -346,6 +350,33 @@ namespace Client.Tests
             Settle(alarms);
             Assert.Equal(Enumerable.Range(11, 100), alarms.Select(a => a.Alarm.Id.Value).OrderBy(id => id));
             Assert.Equal(100, counter.NewAlarmsCount);
+        }
+
+        [Fact]
+        public void AlarmNavigation_AnAlarmOfATypeWithoutAConfigurationPage_ReturnsFalse_AndNoAlarmTypeThrows()
+        {
+            var server = new ServerId(Guid.NewGuid());
+            var pages = new List<ConfigureItemId>();
+            var configurationPages = Fake<IConfigurationPageService>.Create((name, args) =>
+            {
+                pages.Add((ConfigureItemId)args[0]);
+                return null;
+            });
+            var navigation = new AlarmNavigationService(configurationPages, Fake<ICacheService>.Create((name, args) => null));
+            Func<AlarmType, List<AlarmLogModel>> selected = type => new List<AlarmLogModel> { new AlarmLogModel(1, 1, server) { AlarmType = type } };
+
+            // a time service, a certificate, a system backup and a rule alarm: the caller falls back to the action tab
+            foreach (var type in new[] { AlarmType.NTPServiceStopped, AlarmType.CertificatesNeedAttention, AlarmType.SystemBackupIsLegacy, AlarmType.RuleAlarm })
+            {
+                Assert.False(navigation.TryNavigateFromAlarms(selected(type)));
+            }
+            Assert.Empty(pages);
+
+            foreach (AlarmType type in Enum.GetValues(typeof(AlarmType)))
+            {
+                navigation.TryNavigateFromAlarms(selected(type));
+            }
+            Assert.Equal(new[] { ConfigureItemId.StorageManagement, ConfigureItemId.RecordingMethod, ConfigureItemId.RecordingMethod }, pages.ToArray());
         }
 
         // ---- jobs ----

@@ -353,6 +353,31 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void Alarms_AnAcknowledgementQueuedBehindOtherWork_IsCountedOnceItIsApplied()
+        {
+            var knownServer = Guid.NewGuid();
+            var messenger = new Messenger();
+            var alarms = Alarms(messenger, knownServer, new List<AlarmDto>());
+            var counter = new AlarmCounterControlViewModel(alarms);
+            counter.OnLoaded();
+            messenger.Publish(new AlarmsChangedEventArgs(new[] { Alarm(knownServer, 1, 0) }, new AlarmDto[0]));
+            Settle(alarms);
+            Assert.Equal(1, counter.NewAlarmsCount);
+
+            // the collection's throttler is still busy with earlier work when the acknowledgement arrives
+            var busy = new TaskCompletionSource<bool>();
+            var throttler = (TaskThrottler)typeof(AlarmConcurrentObservableCollection).GetField("taskThrottler", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(alarms);
+            throttler.Run(() => busy.Task).CrashOnFaulted();
+            var acknowledged = Alarm(knownServer, 1, 0);
+            acknowledged.Acknowledged = true;
+            messenger.Publish(new AlarmsChangedEventArgs(new AlarmDto[0], new[] { acknowledged }));
+            busy.SetResult(true);
+            Settle(alarms);
+
+            Assert.Equal(0, counter.NewAlarmsCount);
+        }
+
+        [Fact]
         public void AlarmNavigation_AnAlarmOfATypeWithoutAConfigurationPage_ReturnsFalse_AndNoAlarmTypeThrows()
         {
             var server = new ServerId(Guid.NewGuid());

@@ -221,15 +221,15 @@ public class AlarmConcurrentObservableCollection : ConcurrentObservableCollectio
                     alarmToUpdate.Alarm = updatedAlarm;
                 }
             }
+
+            // Replacing Alarm on an item raises no CollectionChanged, so listeners are told
+            // separately, once the items hold the updated alarms.
+            if (e.UpdatedAlarms.Any())
+            {
+                AlarmsChanged?.Invoke(this, EventArgs.Empty);
+            }
             return Task.CompletedTask;
         }).CrashOnFaulted();
-
-        // Replacing Alarm on an item raises no CollectionChanged, so listeners are told
-        // separately.
-        if (e.UpdatedAlarms.Any())
-        {
-            AlarmsChanged?.Invoke(this, EventArgs.Empty);
-        }
 
         List<AlarmLogItemViewModel> itemsToAdd = [];
 

@@ -83,12 +83,12 @@ namespace Client.Application.Hotkeys.Private
         public void Init()
         {
             this.lightHandler.Init();
-            // The keypad is started before checking for a device, so the update event is only
-            // subscribed when one is attached.
-            TelvonexKeypad.KeypadStart();
-
             try
             {
+                // The keypad is started before checking for a device, so the update event is only
+                // subscribed when one is attached.
+                TelvonexKeypad.KeypadStart();
+
                 if (TelvonexKeypad.IsDeviceAttached())
                 {
                     TelvonexKeypad.KeypadUpdate += this.KeyPadStatusChanged;
@@ -111,8 +111,15 @@ namespace Client.Application.Hotkeys.Private
         {
             this.lightHandler?.Stop();
 
-            TelvonexKeypad.KeypadStop();
-            TelvonexKeypad.KeypadUpdate -= this.KeyPadStatusChanged;
+            try
+            {
+                TelvonexKeypad.KeypadStop();
+                TelvonexKeypad.KeypadUpdate -= this.KeyPadStatusChanged;
+            }
+            catch (TypeInitializationException e)
+            {
+                Log.Info("Component TelvonexJoystickModule.dll not registered {0}", e);
+            }
 
             // Disposing here means Init must run again before the timer is used after Stop.
             this.Dispose(true);

@@ -226,15 +226,14 @@ namespace Client.Application.Hotkeys.Private
             try
             {
                 this.recordingsControl.Value.ContentChanged += this.Recordings_ContentChanged;
+                // Skipped when the subscription failed, as it touches Value again, which would
+                // throw again.
+                this.Recordings_ContentChanged(null, EventArgs.Empty);
             }
             catch (Exception)
             {
                 Log.Warn("recordingsControl failed to be resolved by autofac");
             }
-
-            // Runs even when the subscription failed. It touches Value again, which may throw
-            // again.
-            this.Recordings_ContentChanged(null, EventArgs.Empty);
         }
 
         private void InitCameraAndViewHandler()

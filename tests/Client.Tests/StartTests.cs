@@ -19,6 +19,7 @@ using Client.Application.LogOn;
 using Client.Application.LogOn.Private;
 using Client.Application.LogOn.Private.UI;
 using Client.Application.LogOn.Services;
+using Client.Application.Notifications;
 using Client.Application.Settings;
 using Client.Application.StatusBar.Private;
 using Client.Application.Workspace.Private;
@@ -447,6 +448,30 @@ namespace Client.Tests
             jobs.SelectedItems[0] = Job(server, "S-alice", JobStatus.Started);
             Assert.False(jobs.OpenJobCommand.CanExecute(null));
             Assert.False(jobs.ClearJobsCommand.CanExecute(null));
+        }
+
+        [Fact]
+        public void JobNotifications_AJobThatHasStartedAndOneThatHasEnded_EachShowTheirTaskbarNotification()
+        {
+            var server = new ServerId(Guid.NewGuid());
+            var shown = new List<string>();
+            var settings = Fake<IGeneralUserSettings>.Create((name, args) => name == "get_IsTasksTaskbarNotificationEnabled" ? (object)true : null);
+            var dispatcher = Fake<IDispatcherService>.Create((name, args) =>
+            {
+                ((Action)args[0])();
+                return null;
+            });
+            var notifications = Fake<INotificationService>.Create((name, args) =>
+            {
+                shown.Add(((Notification)args[0]).Message);
+                return null;
+            });
+            var service = new JobService(null, dispatcher, notifications, settings, null, null, null, null, null);
+
+            service.ShowNotification(Job(server, "S-alice", JobStatus.Started));
+            service.ShowNotification(Ended(Job(server, "S-alice", JobStatus.Started), JobStatus.Completed, null));
+
+            Assert.Equal(new[] { Client.Properties.Resources.TaskListControl_TaskStartedDescription, Client.Properties.Resources.TaskListControl_TaskFinishedDescription }, shown);
         }
 
         [Fact]

@@ -83,11 +83,11 @@ namespace Client.Application.Jobs.Private
                 return;
             }
 
-            // Only Starting, Completed, Failed and Cancelled show a notification; any other status
+            // Only Started, Completed, Failed and Cancelled show a notification; any other status
             // returns without one.
             switch (job.Status)
             {
-                case JobStatus.Starting:
+                case JobStatus.Started:
                     ShowNotification(job, Resources.TaskListControl_TaskStartedDescription, owner);
                     break;
                 case JobStatus.Completed:

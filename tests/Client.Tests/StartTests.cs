@@ -22,6 +22,7 @@ using Client.Application.LogOn.Services;
 using Client.Application.Notifications;
 using Client.Application.Settings;
 using Client.Application.StatusBar.Private;
+using Client.Application.Tasks.Private.TaskResults.Replace;
 using Client.Application.Workspace.Private;
 using Client.Application.Workspace.Private.Permission;
 using Client.Application.Workspace.Private.Permission.Evaluators;
@@ -472,6 +473,15 @@ namespace Client.Tests
             service.ShowNotification(Ended(Job(server, "S-alice", JobStatus.Started), JobStatus.Completed, null));
 
             Assert.Equal(new[] { Client.Properties.Resources.TaskListControl_TaskStartedDescription, Client.Properties.Resources.TaskListControl_TaskFinishedDescription }, shown);
+        }
+
+        [Fact]
+        public void ReplaceDeviceResult_APlainSuccess_ShowsTheDeviceReplacedWithItsArrow()
+        {
+            var result = new ReplaceDeviceControlViewModel(SimpleChildJobResult.Succeeded, DetailedChildJobResult.ReplaceDeviceFinishedSuccessfully, null, null, new string[0]);
+
+            Assert.Equal(Client.Properties.Resources.ReplaceDeviceControlViewModel_DeviceReplaced, result.ImageText);
+            Assert.Equal(System.Windows.Visibility.Visible, result.ReplaceArrowImageVisibility);
         }
 
         [Fact]

@@ -29,9 +29,10 @@ namespace Client.Application.Tasks.Private.TaskResults.Replace
                 ? Visibility.Visible
                 : Visibility.Collapsed;
 
-            // Only these two detailed results count as "device replaced" and show the arrow image.
-            // Every other value, including a plain success, shows the not-replaced text.
-            if (detailedResult == DetailedChildJobResult.ReplaceDeviceWithReconnectionFailed ||
+            // A plain success and these two reconnection results count as "device replaced" and
+            // show the arrow image. Every other value shows the not-replaced text.
+            if (detailedResult == DetailedChildJobResult.ReplaceDeviceFinishedSuccessfully ||
+                detailedResult == DetailedChildJobResult.ReplaceDeviceWithReconnectionFailed ||
                 detailedResult == DetailedChildJobResult.ReplaceDeviceWithReconnectionClosedDown)
             {
                 this.ImageText = Resources.ReplaceDeviceControlViewModel_DeviceReplaced;

@@ -338,10 +338,9 @@ namespace Client.Application.LogOn.Private.NewConnection
 
 		private async Task GetRemoteServersAsync(CancellationToken ct)
 		{
+			await remoteAccessServerListSemaphore.WaitAsync(ct);
 			try
 			{
-				await remoteAccessServerListSemaphore.WaitAsync(ct);
-				
 				RemoteServerErrorMessage = string.Empty;
 				IsRetrievingRemoteAccessServers = true;
 
@@ -366,7 +365,7 @@ namespace Client.Application.LogOn.Private.NewConnection
 			}
 			finally
 			{
-				// Runs on cancellation too, so the busy flag always clears.
+				// Runs on cancellation once the semaphore is held, so the busy flag always clears.
 				IsRetrievingRemoteAccessServers = false;
 				remoteAccessServerListSemaphore.Release();
 			}

@@ -467,13 +467,13 @@ namespace Client.Application.LogOn.Private.UI
         /// <summary>
         /// Fetches run one at a time through the semaphore; a reload cancels the previous token so
         /// a waiting or running fetch can end before the next one starts. The busy flag is cleared
-        /// when each fetch leaves.
+        /// and the semaphore released when each fetch that got the semaphore leaves.
         /// </summary>
         private async Task GetRemoteServersAsync(CancellationToken ct)
         {
+            await remoteAccessServerListSemaphore.WaitAsync(ct);
             try
             {
-                await remoteAccessServerListSemaphore.WaitAsync(ct);
                 RemoteServerErrorMessage = "";
                 IsRetrievingRemoteAccessServers = true;
                 remoteServerList.InitializeRemoteServerList();

@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using Client.Application.ApplicationArgument.Private;
+using Client.Application.LogOn;
 using Client.Application.LogOn.Private.NewConnection;
+using Client.Application.LogOn.Private.Status;
+using Client.Application.LogOn.Private.Status.Events;
 using Client.Application.LogOn.Private.UI;
 using Client.Application.ServerDiscovery;
 using Client.Common.SecureRemoteAccessV2.SignIn.Private;
@@ -17,8 +21,9 @@ namespace Client.Tests
 {
     /// <summary>
     /// Log-on: the credentials a start's command line gives, the credentials dialog shown for a server that uses the
-    /// current Windows user, and the remote server list's reloads. A reload builds a server from the cleared text, which
-    /// asks the service locator, so these share the collection that sets it.
+    /// current Windows user, the remote server list's reloads, and the order in which server status changes are sent. A
+    /// reload builds a server from the cleared text, which asks the service locator, so these share the collection that
+    /// sets it.
     /// </summary>
     [Collection(DeviceManagementCollection.Name)]
     public class LogOnTests
@@ -85,6 +90,48 @@ namespace Client.Tests
                 Assert.Equal(1, loadsWhileTheFirstRuns);
                 Assert.True(WaitFor(() => loads == 2, 5000));
             }
+        }
+
+        [Fact]
+        public void ServerStatusChanged_NewChangeAsTheWindowEnds_IsSentAfterTheQueuedOlderOne()
+        {
+            var firstWindow = new TaskCompletionSource<bool>();
+            var windows = 0;
+            var delays = Fake<IServerStatusChangedEventNotifierDelays>.Create((name, args) =>
+                Interlocked.Increment(ref windows) == 1 ? firstWindow.Task : new TaskCompletionSource<bool>().Task);
+            var batchSending = new ManualResetEventSlim();
+            var gate = new ManualResetEventSlim();
+            var sent = new List<ServerStatusChange>();
+            var calls = 0;
+            var notifier = new ServerStatusChangedEventNotifier(delays, e =>
+            {
+                if (Interlocked.Increment(ref calls) == 2)
+                {
+                    batchSending.Set();
+                    gate.Wait(5000);
+                }
+                lock (sent)
+                {
+                    sent.AddRange(e.ServerStatusChanges);
+                }
+            });
+            var server = new ServerAddressAndPort("srv-a", 29204);
+            var first = new ServerStatusChange(server, null, ServerStatusCode.Disconnected);
+            var older = new ServerStatusChange(server, null, ServerStatusCode.LogOnStarting);
+            var newer = new ServerStatusChange(server, null, ServerStatusCode.Disconnected);
+
+            notifier.NotifyServerStatusChangedAsync(first);
+            var queued = notifier.NotifyServerStatusChangedAsync(older);
+            firstWindow.SetResult(true);
+            // The listener holds the queued batch while the newer change comes in.
+            Assert.True(batchSending.Wait(5000));
+            var direct = Task.Run(() => notifier.NotifyServerStatusChangedAsync(newer));
+            direct.Wait(1000);
+            gate.Set();
+
+            Assert.True(queued.Wait(5000));
+            Assert.True(WaitFor(() => { lock (sent) return sent.Count == 3; }, 5000));
+            Assert.Equal(new[] { first, older, newer }, sent);
         }
 
         private static bool WaitFor(Func<bool> condition, int milliseconds)

@@ -64,17 +64,18 @@ namespace Client.Application.LogOn.Private.Status.Events
 			ServerStatusChange[] serverStatusChangedQueueCopy;
 			lock (serverStatusChangedLock)
 			{
-				// The flag is cleared before sending, so a change arriving during the batch send
-				// starts a new immediate send. If nothing was queued, the window just closes.
+				// The flag is cleared and the batch sent under the lock, as a direct send is, so a
+				// change arriving during the batch send is sent at once after it. If nothing was
+				// queued, the window just closes.
 				serverStatusChangedEventQueueActive = false;
 				serverStatusChangedQueueCopy = [.. serverStatusChangedQueue];
 				serverStatusChangedQueue.Clear();
-			}
 
-			if (serverStatusChangedQueueCopy.Any())
-			{
-				Log.Debug("Sending {0} ServerStatusChanged events from the queue", serverStatusChangedQueueCopy.Count());
-				serverStatusChangedAction(new(serverStatusChangedQueueCopy));
+				if (serverStatusChangedQueueCopy.Any())
+				{
+					Log.Debug("Sending {0} ServerStatusChanged events from the queue", serverStatusChangedQueueCopy.Count());
+					serverStatusChangedAction(new(serverStatusChangedQueueCopy));
+				}
 			}
 		}
 	}

@@ -82,12 +82,12 @@ namespace Client.Application.Hotkeys.Private
 
         public void Init()
         {
-            this.lightHandler.Init();
             try
             {
                 // The keypad is started before checking for a device, so the update event is only
-                // subscribed when one is attached.
+                // subscribed when one is attached. The lights follow only a started keypad.
                 TelvonexKeypad.KeypadStart();
+                this.lightHandler.Init();
 
                 if (TelvonexKeypad.IsDeviceAttached())
                 {

@@ -155,11 +155,11 @@ namespace Client.Configuration.Rules.RuleHandling.UI.List
                     model.AddErrorMessage<Exception>(Properties.Resources.Camera_GetCameraCapabilitiesFailed);
                     triggers = await configureCameras.GetCameraTriggerCapabilitiesAsync(e.SelectedServerId, false, ct);
                 });
-            // RuleDOs is set before the capabilities, so the trigger names are resolved against
-            // the previous server's capabilities. A null result from either call (for example
+            // The capabilities are set before RuleDOs, so the trigger names are resolved against
+            // the new server's capabilities. A null result from either call (for example
             // after a failure or cancellation) leaves an empty collection rather than null.
-            this.RuleDOs = rules != null ? new ObservableCollection<RuleDO>(rules) : new ObservableCollection<RuleDO>();
             this.CameraTriggerCapabilities = triggers ?? new List<CameraTriggerCapabilitiesDto>();
+            this.RuleDOs = rules != null ? new ObservableCollection<RuleDO>(rules) : new ObservableCollection<RuleDO>();
             // Clearing the search text refreshes the new view, so the new server's rules are not
             // hidden by a leftover filter.
             SearchControl.Text = string.Empty;
@@ -356,8 +356,8 @@ namespace Client.Configuration.Rules.RuleHandling.UI.List
 			{
 				// Each new rule collection gets a new view, so the filter and selection state of
 				// the old view are lost. Device names are resolved against the capabilities
-				// current at this moment. For that reason, callers set CameraTriggerCapabilities
-				// after RuleDOs only when the names may go stale.
+				// current at this moment, so a caller that changes both sets CameraTriggerCapabilities
+				// first.
 				dialog.RulesView = new ListCollectionView(newRules);
 				dialog.RulesView.Filter = dialog.RulesFilter;
 				UpdateDeviceEventTriggerNames(dialog);

@@ -3,9 +3,11 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Client.Configuration.Rules.RuleHandling.Data;
+using Client.Configuration.Rules.RuleHandling.Data.Actions;
 using Client.Configuration.Rules.RuleHandling.Data.Triggers;
 using Client.Configuration.Rules.RuleHandling.Private;
 using Client.Configuration.Rules.RuleHandling.UI;
+using Client.Configuration.Rules.RuleHandling.UI.Actions.Private.AccessControl;
 using Client.Configuration.Rules.RuleHandling.UI.Triggers;
 using Client.Configuration.Rules.RuleHandling.UI.Triggers.HttpsTrigger;
 using Client.Configuration.Rules.RuleHandling.UI.Triggers.Private.AccessControl;
@@ -15,13 +17,14 @@ using MultipleCamerasSelectedViewModel = Client.Configuration.Rules.RuleHandling
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.UI.Mvvm.ConcurrentCollection;
 using WindowsClientApi.Services.RuleHandling;
+using WindowsClientApi.Services.RuleHandling.Actions;
 using WindowsClientApi.Services.RuleHandling.Triggers;
 using Xunit;
 
 namespace Client.Tests
 {
     /// <summary>
-    /// The rule editor's settings: the access-control trigger, the HTTPS trigger dialog, the manual trigger's cameras and
+    /// The rule editor's settings: the access-control trigger and action, the HTTPS trigger dialog, the manual trigger's cameras and
     /// the trigger page's commands. The client's Resources answer each key with its name while these run (see
     /// DeviceManagementCollection); the view services stay null, as Mono can't make them (their members take WPF windows).
     /// </summary>
@@ -70,6 +73,19 @@ namespace Client.Tests
             Assert.True(isValid);
             Assert.Equal("point-2", viewModel.Trigger.AccessPoint.Token);
             Assert.Null(viewModel.Trigger.Door);
+        }
+
+        [Fact]
+        public async Task AccessControlAction_AStoredLockAction_OpensWithLockDoorAndItsDoorSelected()
+        {
+            var door = new AccessControlDoor(1, 1, "Front", "door-1");
+            var viewModel = new AccessControlActionViewModel(Fake<IAccessControlService>.Create((name, args) => Task.FromResult(new[] { door }.AsEnumerable())), null);
+            var stored = new AccessControlActionModel(5, 1, Server) { Door = door, AccessControlActionType = AccessControlActionType.Lock };
+            await viewModel.InitializeAsync(new AggregatedRuleModel(null) { ServerId = Server }, stored, Enumerable.Empty<DeviceActionCapabilitiesDto>(), null);
+
+            Assert.True(viewModel.IsInitialized);
+            Assert.Equal("AccessControlActionDialog_LockDoor", viewModel.SelectedActionType.Name);
+            Assert.Equal("door-1", viewModel.SelectedDoor.Token);
         }
 
         [Fact]

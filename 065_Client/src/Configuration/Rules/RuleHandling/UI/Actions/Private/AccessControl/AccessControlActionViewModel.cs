@@ -21,9 +21,9 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Actions.Private.AccessContr
 
         public IConcurrentObservableCollection<AccessControlActionTypeModel> ActionTypes { get; } = new ConcurrentObservableCollection<AccessControlActionTypeModel>
         {
-            new AccessControlActionTypeModel(AccessControlActionType.AccessControl),
-            new AccessControlActionTypeModel(AccessControlActionType.Override),
-            new AccessControlActionTypeModel(AccessControlActionType.AccessControlPinOnly)
+            new AccessControlActionTypeModel(AccessControlActionType.GrantAccess),
+            new AccessControlActionTypeModel(AccessControlActionType.UnlockDoor),
+            new AccessControlActionTypeModel(AccessControlActionType.LockDoor)
         };
 
         public IConcurrentObservableCollection<AccessControlDoorModel> Doors { get; } = new ConcurrentObservableCollection<AccessControlDoorModel>();

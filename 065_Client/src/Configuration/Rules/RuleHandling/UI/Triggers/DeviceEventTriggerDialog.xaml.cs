@@ -257,14 +257,16 @@ namespace Client.Configuration.Rules.RuleHandling.UI.Triggers
 				return;
 			}
 
+			var cancellationTokenSource = new CancellationTokenSource();
 			try
 			{
-				dialog.getEventDescriptionsCancellationTokenSource = new CancellationTokenSource();
-				await GetEventDescriptionsAsync(dialog, device, dialog.getEventDescriptionsCancellationTokenSource.Token);
+				dialog.getEventDescriptionsCancellationTokenSource = cancellationTokenSource;
+				await GetEventDescriptionsAsync(dialog, device, cancellationTokenSource.Token);
 			}
 			finally
 			{
-				if (dialog.getEventDescriptionsCancellationTokenSource != null)
+				// A newer fetch that replaced (and disposed) this token source keeps its own.
+				if (dialog.getEventDescriptionsCancellationTokenSource == cancellationTokenSource)
 				{
 					dialog.getEventDescriptionsCancellationTokenSource.Dispose();
 					dialog.getEventDescriptionsCancellationTokenSource = null;

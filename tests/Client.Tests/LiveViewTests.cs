@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading.Tasks;
 using Client.Common;
 using Client.Common.UI.Controls.ManualButtons;
 using Client.Common.UI.Controls.ManualButtons.Private;
 using Client.Configuration.Rules.ButtonHandling;
+using Client.LiveView.Views.Data;
+using Client.LiveView.Views.Private.Process;
+using Client.LiveView.WorkspaceLiveView;
 using Telvonex.ClientCommunication.Servers;
 using Telvonex.DependencyInjection;
 using Telvonex.UI.UIDispatcher;
@@ -13,7 +17,7 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// The ACS client's default start, live view: the rule buttons of a tile's overlay.
+    /// The ACS client's default start, live view: the rule buttons of a tile's overlay, a map's image.
     /// </summary>
     public class LiveViewTests
     {
@@ -87,6 +91,21 @@ namespace Client.Tests
             bindingChanged(null, new ButtonBindingChangedEventArgs(Server, new BindingUpdate(new ButtonCameraBinding(7, 3), BindingAction.Add)));
 
             Assert.Equal("Front gate", Assert.Single(Assert.IsType<ManualButtonsContainerViewModel>(overlayButtons).Buttons).Label);
+        }
+
+        [Fact]
+        public async Task MapImage_DownloadedForAnImageWithoutAFileName_IsSavedAndItsPathReturned()
+        {
+            var data = new byte[] { 137, 80, 78, 71 };
+            var remote = Fake<ILiveViewRemoteService>.Create((name, args) => name == "DownloadMapImageDataAsync" ? Task.FromResult(data) : null);
+            var liveViewMap = await new ViewMapImageCache(remote).CachedImagePathAsync(null, Server, new MapImage(9101, 1, Server) { FileName = "" });
+
+            var viewFacade = Fake<WindowsClientApi.Services.Views.IViewFacade>.Create((name, args) => name == "GetMapImageAsync" ? Task.FromResult(data) : null);
+            var mapFrame = new Client.Views.Data.MapViewFrame(9102, 1, Server) { MapImage = new Client.Views.Data.MapImage { FileName = "" } };
+            var viewsMap = await new Client.Views.Map.ViewMapImageCache(null, viewFacade).CachedImagePathAsync(mapFrame);
+
+            Assert.Equal(data, File.ReadAllBytes(liveViewMap));
+            Assert.Equal(data, File.ReadAllBytes(viewsMap));
         }
     }
 }

@@ -87,8 +87,8 @@ namespace Client.Views.Map
                 // Different formats of image can be saved, meaning the path isn't fixed.
                 string path = Path.GetTempFileName();
                 string fileName = mapImage.FileName;
-                // With no file name on the map image, the bytes are not saved and null is
-                // returned.
+                // With no file name on the map image, the bytes are saved under the temp file
+                // name alone.
                 if (!string.IsNullOrEmpty(fileName))
                 {
                     // Appending the extension names a separate file next to the empty one
@@ -99,11 +99,11 @@ namespace Client.Views.Map
                     {
                         path += suffix;
                     }
-                    var savedToFile = SaveByteArrayToFile(bytes, path);
-                    if (savedToFile)
-                    {
-                        return path;
-                    }
+                }
+                var savedToFile = SaveByteArrayToFile(bytes, path);
+                if (savedToFile)
+                {
+                    return path;
                 }
             }
 

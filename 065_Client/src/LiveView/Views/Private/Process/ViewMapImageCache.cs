@@ -69,8 +69,8 @@ namespace Client.LiveView.Views.Private.Process
                 // to a second path, leaving that empty file behind.
                 var tempFileName = Path.GetTempFileName();
                 var originalFileName = mapImage.FileName;
-                // Without an original file name nothing is saved and null is returned, which the
-                // caller turns into NoMapImageException.
+                // Only the extension comes from the original file name; without one the data is
+                // saved under the temp file name alone.
                 if (!string.IsNullOrEmpty(originalFileName))
                 {
                     var extension = Path.GetExtension(originalFileName);
@@ -78,11 +78,11 @@ namespace Client.LiveView.Views.Private.Process
                     {
                         tempFileName += extension;
                     }
+                }
 
-                    if (SaveByteArrayToFile(imageData, tempFileName))
-                    {
-                        return tempFileName;
-                    }
+                if (SaveByteArrayToFile(imageData, tempFileName))
+                {
+                    return tempFileName;
                 }
             }
 

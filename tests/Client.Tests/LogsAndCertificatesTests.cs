@@ -6,7 +6,9 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using CA.Core.Acap;
+using Client.Common.UI.Controls.DateTimePicker;
 using Client.Common.UI.Wizard;
+using Client.Logs.Private.UI;
 using Client.Logs.WorkspaceLog;
 using Client.Logs.WorkspaceLog.Private;
 using Client.Management.Acap.Private.UI;
@@ -30,9 +32,10 @@ using Xunit;
 namespace Client.Tests
 {
     /// <summary>
-    /// Logs, certificates, collected data and devices: system events shown without their event type, the warning days
-    /// saved to the server they were edited for, the camera application wizard asking again for a device added
-    /// since, an empty data collection leaving no file behind, and the device list filtering on the port.
+    /// Logs, certificates, collected data and devices: system events shown without their event type, a running log search
+    /// cancelled by a switch to live logs, the warning days saved to the server they were edited for, the camera
+    /// application wizard asking again for a device added since, an empty data collection leaving no file behind, and
+    /// the device list filtering on the port.
     /// </summary>
     public class LogsAndCertificatesTests
     {
@@ -56,6 +59,22 @@ namespace Client.Tests
             Assert.Equal(string.Format(CultureInfo.CurrentCulture, Resources.Log_SystemEventTriggerOn, Resources.Log_SystemEvent_Unknown), opened.Description);
             Assert.Equal(string.Format(CultureInfo.CurrentCulture, Resources.Log_SystemEventTriggerOff, Resources.Log_SystemEvent_Unknown), closed.Description);
         }
+
+        [Fact]
+        public void LogTab_SwitchedToLiveLogsWhileASearchRuns_CancelsTheSearch()
+        {
+            var search = new LogSearchViewModel(SearchInterval()) { IsInSearchMode = true };
+            var canceled = 0;
+            search.SearchCanceled += (s, e) => canceled++;
+            search.ToggleSearchCommand.Execute(null);
+
+            search.IsInLiveLogsMode = true;
+
+            Assert.Equal(1, canceled);
+        }
+
+        private static IDateTimeIntervalSelectorViewModel SearchInterval() => Fake<IDateTimeIntervalSelectorViewModel>.Create((name, args) =>
+            name == "get_SelectedInterval" ? new DateTimeInterval(DateTime.Today, DateTime.Today.AddDays(1)) : null);
 
         [Fact]
         public async Task CertificateSettings_WarningDaysEditedThenAnotherServerShownWithinTheSecond_SavesTheEditedDaysToTheFirstServer()

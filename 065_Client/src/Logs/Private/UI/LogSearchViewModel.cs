@@ -39,9 +39,9 @@ namespace Client.Logs.Private.UI
         if (value)
         {
           IsInSearchMode = false;
-          IsSearching = false;
           SearchButtonText = Resources.Search;
           ActivateLiveLogging();
+          IsSearching = false;
         }
         else
         {

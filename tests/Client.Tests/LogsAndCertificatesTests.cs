@@ -11,6 +11,7 @@ using Client.Common.UI.Wizard;
 using Client.Logs.Private.UI;
 using Client.Logs.WorkspaceLog;
 using Client.Logs.WorkspaceLog.Private;
+using Client.Logs.WorkspaceLog.Private.UI;
 using Client.Management.Acap.Private.UI;
 using Client.Management.Acap.Private.UI.SelectInstallBehavior;
 using Client.Management.Certificates.GlobalSettings.Certificate;
@@ -71,6 +72,25 @@ namespace Client.Tests
             search.IsInLiveLogsMode = true;
 
             Assert.Equal(1, canceled);
+        }
+
+        [Fact]
+        public void WorkspaceLog_SwitchedToLiveLogsWhileASearchRuns_CancelsTheSearch()
+        {
+            var searchToken = CancellationToken.None;
+            var logs = Fake<ILogWorkspaceService>.Create((name, args) =>
+            {
+                if (name != "SearchAsync")
+                    return null;
+                searchToken = (CancellationToken)args[1];
+                return Task.Delay(Timeout.Infinite, searchToken);
+            });
+            var search = new LogSearchControlViewModel(logs, Fake<IServerSelectionService>.Create(), SearchInterval()) { IsInSearchMode = true };
+            search.ToggleSearchCommand.Execute(null);
+
+            search.IsInLiveLogsMode = true;
+
+            Assert.True(searchToken.IsCancellationRequested);
         }
 
         private static IDateTimeIntervalSelectorViewModel SearchInterval() => Fake<IDateTimeIntervalSelectorViewModel>.Create((name, args) =>

@@ -70,8 +70,8 @@ namespace Client.Logs.WorkspaceLog.Private.UI
                 if (value)
                 {
                     IsInSearchMode = false;
-                    IsSearching = false;
                     ActivateLiveLogging();
+                    IsSearching = false;
                 }
                 else
                 {

@@ -130,40 +130,42 @@ namespace Client.LiveView.Views.Private.UI
         {
             Parameter.RequiresNotNull(this.cameraViewFrameViewModel);
 
-            // A fresh list is built and assigned, so a copy taken by GetMenuItems earlier keeps
-            // the old items intact.
-            this.menuItems = new List<MenuItemViewModelBase>();
+            // A fresh list is built and assigned only once it is whole, so GetMenuItems never
+            // copies a menu that is still being filled.
+            var menuItems = new List<MenuItemViewModelBase>();
             
-            this.menuItems.Add(this.CreateNavigateMenuItem());
+            menuItems.Add(this.CreateNavigateMenuItem());
 
             var decoders = this.decoderService.GetDecoders(new[] { this.cameraViewFrameViewModel.Camera.ServerId });
             // The submenu only makes sense with somewhere else to show the tile: a second screen
             // or at least one decoder on the camera's server.
             if (this.screenService.Screens.Count > 1 || decoders.Any())
             {
-                this.menuItems.Add(this.CreateShowOnScreenMenuItem());
+                menuItems.Add(this.CreateShowOnScreenMenuItem());
             }
 
-            this.menuItems.Add(this.CreateTakeSnapshotMenuItem());
-            this.menuItems.Add(this.AddQualityMenuItems());
+            menuItems.Add(this.CreateTakeSnapshotMenuItem());
+            menuItems.Add(this.AddQualityMenuItems());
 
             if (this.HasPtzCapabilities())
             {
-                this.menuItems.Add(new SeparatorViewModel());
-                this.menuItems.Add(this.CreateUseMechanicalPtzMenuItem());
-                this.menuItems.Add(this.CreatePtzPresetMenuItem());
+                menuItems.Add(new SeparatorViewModel());
+                menuItems.Add(this.CreateUseMechanicalPtzMenuItem());
+                menuItems.Add(this.CreatePtzPresetMenuItem());
             }
 
             if (this.HasFocusCapability())
             {
-                this.menuItems.Add(this.CreateSetFocusMenuItem());
+                menuItems.Add(this.CreateSetFocusMenuItem());
             }
 
             if (this.cameraViewFrameViewModel.IsInSalvo)
             {
-                this.menuItems.Add(new SeparatorViewModel());
-                this.menuItems.Add(this.CreateToggleSalvoBarMenuItem());
+                menuItems.Add(new SeparatorViewModel());
+                menuItems.Add(this.CreateToggleSalvoBarMenuItem());
             }
+
+            this.menuItems = menuItems;
 
             // Raised after the whole list is built, so listeners never see a partial menu; null is
             // passed instead of EventArgs.Empty.

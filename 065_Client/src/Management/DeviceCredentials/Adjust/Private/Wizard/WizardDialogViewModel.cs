@@ -12,7 +12,7 @@ namespace Client.Management.DeviceCredentials.Adjust.Private.Wizard
     /// Hosts the three wizard pages and closes the dialog with true on completion or false on
     /// cancel.
     /// </summary>
-    internal class WizardDialogViewModel : DialogViewModelBase, IWizardDialogViewModel
+    internal class WizardDialogViewModel : DialogViewModelBase, IWizardDialogViewModel, IWizardOnChangeFunctions
     {
         public WizardDialogViewModel(
             IWizardControlViewModelProvider<WizardState> wizardProvider,

@@ -15,7 +15,7 @@ using System.Windows.Controls;
 
 namespace Client.Management.DeviceCredentials.Adjust.Private.Wizard.CsvColumnSelect
 {
-    internal class CsvColumnSelectViewModel : WizardPageViewModelBase<WizardState>, ICsvColumnSelectViewModel
+    internal class CsvColumnSelectViewModel : WizardPageViewModelBase<WizardState>, ICsvColumnSelectViewModel, IWizardPageOnChangeFunctions
     {
         private readonly ICsvColumnSelectService csvColumnSelectService;
         private bool setupOfCsvListViewIsReady;

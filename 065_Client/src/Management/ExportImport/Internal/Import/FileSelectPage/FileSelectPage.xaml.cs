@@ -35,6 +35,17 @@ namespace Client.Management.ExportImport.Internal.Import.FileSelectPage
         }
 
         /// <summary>
+        /// The box hands what the user types to the view model's passphrase, which enables Next.
+        /// </summary>
+        private void PassPhraseChanged(object sender, RoutedEventArgs e)
+        {
+            if (this.DataContext is FileSelectPageViewModel viewModel)
+            {
+                viewModel.PassPhrase = PassPhraseBox.Password;
+            }
+        }
+
+        /// <summary>
         /// Return submits the passphrase; other keys do nothing.
         /// </summary>
         public void KeyUpInPassPhraseBox(object sender, KeyEventArgs e)

@@ -105,8 +105,8 @@ namespace Client.Management.ExportImport.Internal.Import.FileSelectPage
                                                               || FileReadStatus == FileReadStatus.PasswordProtectedCorrectPassword;
 
         /// <summary>
-        /// Only the PassPhrase property is checked; it is not bound in the XAML, and the
-        /// PasswordBox text reaches the page through PassPhraseEntered.
+        /// Only the PassPhrase property is checked; the PasswordBox cannot bind its text, so the
+        /// view sets PassPhrase on each change, and Return submits it through PassPhraseEntered.
         /// </summary>
         private bool NextButtonShouldBeTreatedAsPasswordEntered =>
             (FileReadStatus == FileReadStatus.PasswordProtectedNoPassword

@@ -110,19 +110,16 @@ namespace Client.Management.Firmware.Private.Upgrade
 			}
 
 			// Order matters: the download sub-job must be started on the server, the local
-			// download awaited, and 100% reported before files are uploaded.
+			// download awaited, 100% reported and the import sub-job started before files are uploaded.
 			await this.clientJob.WaitForStartAsync(clientDownloadJobHandle).ConfigureAwait(false);
 			await this.TryCompleteDownloadTaskAsync().ConfigureAwait(false);
 			await this.ReportClientProgressAsync(clientDownloadJobHandle, 100).ConfigureAwait(false);
+			await this.clientJob.WaitForStartAsync(clientImportJobHandle).ConfigureAwait(false);
 
 			// The upload result, listing the local files not uploaded, becomes the download
 			// sub-job's result, which is why it is reported after the import.
 			var importResult = await this.ImportFirmwaresToServerAsync().ConfigureAwait(false);
 			await this.ReportClientResultAsync(clientDownloadJobHandle, importResult);
-
-			// Waits for the import sub-job start signal before returning; this follows the upload
-			// report.
-			await this.clientJob.WaitForStartAsync(clientImportJobHandle).ConfigureAwait(false);
 
 			Log.Debug("Upgrade task finished on server {0}", this.serverId);
 		}

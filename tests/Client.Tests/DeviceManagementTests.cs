@@ -378,6 +378,39 @@ namespace Client.Tests
             Assert.Equal(newer.RestorePoints.Single().RestorePointId, asked.Single());
         }
 
+        [Fact]
+        public void RestoreSummary_RowsRestoredOrWithACommunicationError_ShowTheirIconAndText()
+        {
+            var dto = Device(7, "7A5", "9.80.1");
+            dto.ChangeServerId(ServerA);
+            var point = new RestoreWizard.RestorePointViewModel(new RestorePointIdDto(Guid.NewGuid()), null,
+                new Client.Management.WorkspaceCameraManagement.ManagementView.DeviceList.DeviceViewModel(dto));
+            var group = new RestoreWizard.RestorePointGroupViewModel(null, "before upgrade", DateTime.UtcNow, default(RestorePointGroupTypeDto), new[] { point });
+            var icons = new List<DeviceIconStatus>();
+            var texts = new List<string>();
+            var iconPath = Fake<IDeviceIconPath>.Create((n, args) => { icons.Add((DeviceIconStatus)args[1]); return null; });
+            ServiceLocator.SetLocator(Fake<IServiceLocator>.Create((n, args) => iconPath));
+            try
+            {
+                var summary = new RestoreSummaryControlViewModel(new SummaryTableControlViewModel());
+                foreach (var status in new[] { RestorePointDiffResultCodeDto.SuccessfulRestore, RestorePointDiffResultCodeDto.CommunicationError })
+                {
+                    // as the summary's list shows a row and the user selects it
+                    var row = new RestoreWizard.RestorePointDiffViewModel(group, point) { StatusCodeDto = status };
+                    Assert.Null(row.Icon);
+                    summary.SelectedDeviceWithRestorePoint = row;
+                    texts.Add(summary.NoConfigurationText);
+                }
+            }
+            finally
+            {
+                ServiceLocator.SetLocator(null);
+            }
+
+            Assert.Equal(new[] { DeviceIconStatus.Ok, DeviceIconStatus.Disconnected }, icons.ToArray());
+            Assert.Equal(new[] { null, "RestoreWizard_Summary_CommunicationError" + Environment.NewLine + "RestoreWizard_Summary_NoRestore" }, texts);
+        }
+
         // as the client starts set it: the container for the view models that ask the service locator
         private sealed class Locator(Telvonex.DependencyInjection.IResolver resolver) : IServiceLocator
         {

@@ -51,15 +51,20 @@ namespace Client.Management.RestorePoint.RestoreWizard
             {
                 DeviceIconStatus status;
 
-                // WrongTime matters only for an Ok result; any result code not listed throws, so
+                // WrongTime matters only for an Ok or restored result; any result code not listed throws, so
                 // new codes must be added here.
                 switch (StatusCodeDto)
                 {
                     case RestorePointDiffResultCodeDto.Ok:
+                    case RestorePointDiffResultCodeDto.SuccessfulRestore:
                         status = WrongTime
                             ? DeviceIconStatus.WrongTime
                             : DeviceIconStatus.Ok;
                         break;
+                    case RestorePointDiffResultCodeDto.CommunicationError:
+                    case RestorePointDiffResultCodeDto.InvalidCredentials:
+                    case RestorePointDiffResultCodeDto.Error:
+                    case RestorePointDiffResultCodeDto.DeviceCommunicationError:
                     case RestorePointDiffResultCodeDto.HttpError:
                     case RestorePointDiffResultCodeDto.InternalError:
                     case RestorePointDiffResultCodeDto.Unreachable:

@@ -215,14 +215,19 @@ namespace Client.Management.RestorePoint.RestoreWizard.Summary
                 switch (SelectedDeviceWithRestorePoint.StatusCodeDto)
                 {
                     case RestorePointDiffResultCodeDto.Ok:
+                    case RestorePointDiffResultCodeDto.SuccessfulRestore:
                         return null;
+                    case RestorePointDiffResultCodeDto.CommunicationError:
                     case RestorePointDiffResultCodeDto.DeviceCommunicationError:
+                    case RestorePointDiffResultCodeDto.HttpError:
+                    case RestorePointDiffResultCodeDto.Unreachable:
                         headerText = Resources.RestoreWizard_Summary_CommunicationError;
                         break;
                     case RestorePointDiffResultCodeDto.InvalidCredentials:
                         headerText = Resources.RestoreWizard_Summary_InvalidCredentials;
                         break;
                     case RestorePointDiffResultCodeDto.Error:
+                    case RestorePointDiffResultCodeDto.InternalError:
                         headerText = Resources.RestoreWizard_Summary_Error;
                         break;
                     default:

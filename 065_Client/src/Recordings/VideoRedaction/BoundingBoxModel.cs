@@ -158,18 +158,19 @@ public class BoundingBoxModel : ViewModelBase
 
     private void OnKeyFramesChanged(object sender, NotifyCollectionChangedEventArgs e)
     {
-        // Adds are handled before removals, and a Replace runs both.
+        // Removals are handled before adds, and a Replace runs both: the old item's paths are
+        // joined up first, so the new item then takes its place between the same neighbours.
         var newItems = e.NewItems?.Cast<KeyFrame>() ?? new List<KeyFrame>();
         var oldItems = e.OldItems?.Cast<KeyFrame>() ?? new List<KeyFrame>();
-
-        foreach (var newItem in newItems)
-        {
-            AddKeyPaths(newItem);
-        }
 
         foreach (var oldItem in oldItems)
         {
             RemoveKeyPaths(oldItem);
+        }
+
+        foreach (var newItem in newItems)
+        {
+            AddKeyPaths(newItem);
         }
 
         NotifyAllPropertiesChanged();

@@ -67,7 +67,7 @@ namespace Client.Recordings.VideoRedaction
             return maskingEffect switch
             {
                 MaskingEffect.None => Telvonex.MediaEngine.Redaction.Data.MaskingEffect.None,
-                // Blur is the client's see-through effect (the default background, shown as "None"): the engine's Clear.
+                // Blur is the client's see-through effect (the default background, shown as "Clear"): the engine's Clear.
                 MaskingEffect.Blur => Telvonex.MediaEngine.Redaction.Data.MaskingEffect.Clear,
                 MaskingEffect.Pixelate => Telvonex.MediaEngine.Redaction.Data.MaskingEffect.Pixelated,
                 MaskingEffect.Blackout => Telvonex.MediaEngine.Redaction.Data.MaskingEffect.Black,

@@ -36,7 +36,7 @@ public class MaskingEffectEnumToStringConverter : IValueConverter
 	/// </summary>
 	public static string ToLocalizedString(MaskingEffect maskingEffect) => maskingEffect switch
 	{
-		MaskingEffect.Blur => Resources.None,
+		MaskingEffect.Blur => Resources.BackgroundEnumToStringConverter_Clear,
 		MaskingEffect.Clear => Resources.BackgroundEnumToStringConverter_Clear,
 		MaskingEffect.Pixelated => Resources.BackgroundEnumToStringConverter_Pixelated,
 		MaskingEffect.Black => Resources.BackgroundEnumToStringConverter_Black,

@@ -155,12 +155,12 @@ namespace Client.SmartSearch.Private.FrameByFrame
             switch (qualityLevel)
             {
                 case WindowsClientApi.Streaming.MediaStreaming.QualityLevel.Medium:
-                    return RequestedSnapshotQualityLvlDto.Low;
-                case WindowsClientApi.Streaming.MediaStreaming.QualityLevel.High:
                     return RequestedSnapshotQualityLvlDto.Medium;
+                case WindowsClientApi.Streaming.MediaStreaming.QualityLevel.High:
+                    return RequestedSnapshotQualityLvlDto.Max;
                 case WindowsClientApi.Streaming.MediaStreaming.QualityLevel.Low:
                 case WindowsClientApi.Streaming.MediaStreaming.QualityLevel.LowUnused:
-                    return RequestedSnapshotQualityLvlDto.Max;
+                    return RequestedSnapshotQualityLvlDto.Low;
                 default:
                     throw Telvonex.Core.Contracts.Asserter.FailException();
             }

@@ -139,7 +139,7 @@ namespace Client.Views.Cache
             // Make sure the collection doesn't contain any already loading cameras.
             lock(this.loadingCameraIds)
             {
-                var newCameraIds = cameraIds.Where(id => !cameraIdsToLoad.Contains(id)).ToList();
+                var newCameraIds = (cameraIds ?? Enumerable.Empty<CameraId>()).Where(id => !cameraIdsToLoad.Contains(id)).ToList();
                 cameraIdsToLoad.AddRange(newCameraIds);
                 // Ids that another load has already claimed are dropped here, so that load alone
                 // adds or updates them.

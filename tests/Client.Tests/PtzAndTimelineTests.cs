@@ -40,6 +40,29 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void AreaZoom_SquareAreaInAWideViewport_HasTheOriginOfTheViewportShapedAreaAroundIt()
+        {
+            // in 1600x900 the 400x400 area and the 711x400 area around the same centre both zoom by 900/400 to one view
+            Point Live(double halfWidth)
+            {
+                var zoom = new Views.Cameras.Private.Modules.Live.AreaZoomHelper { StartPoint = new Point(1200 - halfWidth, 100), EndPoint = new Point(1200 + halfWidth, 500) };
+                zoom.SetViewPortSize(new Size(1600, 900));
+                return zoom.RenderTransformOrigin;
+            }
+            Point Helpers(double halfWidth)
+            {
+                var zoom = new Views.Cameras.Private.Modules.Helpers.AreaZoomHelper { StartPoint = new Point(1200 - halfWidth, 100), EndPoint = new Point(1200 + halfWidth, 500) };
+                zoom.SetViewPortSize(new Size(1600, 900));
+                return zoom.RenderTransformOrigin;
+            }
+
+            Assert.Equal(Live(3200 / 9.0).X, Live(200).X, 9);
+            Assert.Equal(Live(3200 / 9.0).Y, Live(200).Y, 9);
+            Assert.Equal(Helpers(3200 / 9.0).X, Helpers(200).X, 9);
+            Assert.Equal(Helpers(3200 / 9.0).Y, Helpers(200).Y, 9);
+        }
+
+        [Fact]
         public void GetPreviousRecordingEnd_PageOfFinishedRecordings_GivesTheLatestEnd()
         {
             var camera = new CameraModel(3, 1, Server) { Capabilities = new CameraCapabilities() };

@@ -84,11 +84,11 @@ namespace Client.Views.Cameras.Private.Modules.Helpers
                 {
                     // Grows the region to the viewport aspect ratio before computing the
                     // displacement.
-                    realAreaSize = new Size(this.AreaSize.Width, this.AreaSize.Width * this.viewPortSize.AspectRatio());
+                    realAreaSize = new Size(this.AreaSize.Height * this.viewPortSize.AspectRatio(), this.AreaSize.Height);
                 }
                 else
                 {
-                    realAreaSize = new Size(this.AreaSize.Height * this.viewPortSize.AspectRatio(), this.AreaSize.Height);
+                    realAreaSize = new Size(this.AreaSize.Width, this.AreaSize.Width / this.viewPortSize.AspectRatio());
                 }
 
                 var relativeDisplacement = new Point(realAreaSize.Width * (relativeCenterPoint.X - 0.5), realAreaSize.Height * (relativeCenterPoint.Y - 0.5));

@@ -61,12 +61,12 @@ namespace Client.Views.Cameras.Private.Modules.Live
 
                 if (AreaSize.AspectRatio() < viewPortSize.AspectRatio())
                 {
-                    rotationArea = new Size(AreaSize.Width, AreaSize.Width * viewPortSize.AspectRatio());
+                    rotationArea = new Size(AreaSize.Height * viewPortSize.AspectRatio(), AreaSize.Height);
                 }
 
                 else
                 {
-                    rotationArea = new Size(AreaSize.Height * viewPortSize.AspectRatio(), AreaSize.Height);
+                    rotationArea = new Size(AreaSize.Width, AreaSize.Width / viewPortSize.AspectRatio());
                 }
 
                 // Calculate the offset from the viewports midpoint and multiply that offset by our calculated rotationArea, then get the offset from the origin point.

@@ -11,16 +11,17 @@ namespace Client.Themes
     public class ThemeImageCache : IThemeImageCache
     {
         /// <summary>
-        /// Also stores null for keys that were not found, so a failed lookup is not repeated.
+        /// Also stores null for keys that were not found, so a failed lookup is not repeated until the theme changes.
         /// </summary>
         private readonly Dictionary<string, ImageSource> imageCache;
 
         /// <summary>
-        ///     Creates a new instance of <see cref="ThemeImageCache" />
+        ///     Creates a new instance of <see cref="ThemeImageCache" />, emptied whenever the theme changes
         /// </summary>
-        public ThemeImageCache()
+        public ThemeImageCache(Telvonex.Themes.IThemeService themeService)
         {
             imageCache = new Dictionary<string, ImageSource>();
+            themeService.ThemeChanged += (sender, e) => { lock (imageCache) imageCache.Clear(); };
         }
 
         /// <summary>

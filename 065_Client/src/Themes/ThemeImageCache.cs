@@ -21,7 +21,13 @@ namespace Client.Themes
         public ThemeImageCache(Telvonex.Themes.IThemeService themeService)
         {
             imageCache = new Dictionary<string, ImageSource>();
-            themeService.ThemeChanged += (sender, e) => { lock (imageCache) imageCache.Clear(); };
+            themeService.ThemeChanged += (sender, e) =>
+            {
+                lock (imageCache)
+                {
+                    imageCache.Clear();
+                }
+            };
         }
 
         /// <summary>

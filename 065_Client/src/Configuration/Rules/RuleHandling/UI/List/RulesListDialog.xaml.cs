@@ -356,8 +356,7 @@ namespace Client.Configuration.Rules.RuleHandling.UI.List
 			{
 				// Each new rule collection gets a new view, so the filter and selection state of
 				// the old view are lost. Device names are resolved against the capabilities
-				// current at this moment, so a caller that changes both sets CameraTriggerCapabilities
-				// first.
+				// current at this moment, so the server switch sets CameraTriggerCapabilities first.
 				dialog.RulesView = new ListCollectionView(newRules);
 				dialog.RulesView.Filter = dialog.RulesFilter;
 				UpdateDeviceEventTriggerNames(dialog);

@@ -353,8 +353,8 @@ public sealed class NavigationTabViewModel : NavigationTabViewModelBase, INaviga
                 var camera = (CameraViewModel)o;
                 var streamController = camera.CameraStreamViewModel.SmoothVideoViewModel.StreamController;
                 // Playback uses the stream position as the snapshot time; live video uses the
-                // local clock.
-                AggregatedTimelineViewModel.ExportTimelineModule.AddSnapshotToExportList(camera.ViewFrame?.Camera, streamController, IsPlaybackMode ? streamController.UtcPosition : DateTime.Now);
+                // current UTC time, as the stream position is UTC.
+                AggregatedTimelineViewModel.ExportTimelineModule.AddSnapshotToExportList(camera.ViewFrame?.Camera, streamController, IsPlaybackMode ? streamController.UtcPosition : DateTime.UtcNow);
             }, o =>
             {
                 var camera = o as CameraViewModel;

@@ -265,6 +265,29 @@ namespace Client.Tests
         }
 
         [Fact]
+        public void MenuConnection_ALossWhileTheMenuIsUnloaded_KeepsManagingTheSystemOffWhenItLoadsAgain()
+        {
+            var reconnection = new Events();
+            var menu = new Client.Application.ApplicationWindow.Private.Acs.AcsApplicationMenuViewModel(
+                Fake<Client.Application.ApplicationWindow.Acs.IApplicationMenuCommandsProvider>.Create((name, args) => null),
+                Fake<Client.Application.Workspace.ISelectedWorkspaceService>.Create((name, args) => null),
+                Fake<Client.Application.Workspace.Permission.IWorkspacePermissionService>.Create((name, args) => name == "get_CanManageSystemOnCurrentServer" ? true : (object)null),
+                Fake<Client.Application.Workspace.IWorkspaceService>.Create((name, args) => null),
+                Fake<Client.Common.Reconnection.IReconnectionService>.Create(reconnection.Or((name, args) => null)),
+                Fake<IServerInformationService>.Create((name, args) => null),
+                workspace => null);
+            menu.OnLoaded();
+            Assert.True(menu.CanManageSystem);
+            menu.OnUnloaded();
+
+            reconnection.Raise("ReconnectionStateChanged", new Client.Common.Reconnection.ReconnectionStateEventArgs(Client.Common.Reconnection.ReconnectionState.Reconnecting, null, null));
+            menu.OnLoaded();
+
+            Assert.False(menu.IsConnected);
+            Assert.False(menu.CanManageSystem);
+        }
+
+        [Fact]
         public async Task LogOn_StartsThePermissionCaches_SoOnceThePermissionsArriveRecordingsOpensAndTheConfigurationListFills()
         {
             var server = new ServerId(Guid.NewGuid());

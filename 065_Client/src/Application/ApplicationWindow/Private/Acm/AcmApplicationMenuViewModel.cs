@@ -39,6 +39,9 @@ namespace Client.Application.ApplicationWindow.Private.Acm
             this.reconnectionService = reconnectionService;
             this.serverInformationService = serverInformationService;
             this.workspaceMenuItemProvider = workspaceMenuItemProvider;
+            // Kept for the menu's life, so IsConnected follows connection changes while the menu
+            // is unloaded.
+            reconnectionService.ReconnectionStateChanged += HandleReconnectionStateChanged;
             // Commands must exist before the view binds, and their properties raise no change
             // notice, so they are set only here.
             CreateMenuCommands();
@@ -98,9 +101,8 @@ namespace Client.Application.ApplicationWindow.Private.Acm
 
         public override void OnLoaded()
         {
-            // Hooked on load and unhooked on unload so the long-lived services do not keep this
-            // menu alive; load and unload must stay paired or handlers run twice.
-            reconnectionService.ReconnectionStateChanged += HandleReconnectionStateChanged;
+            // Server events are hooked on load and unhooked on unload so the long-lived services
+            // do not keep this menu alive; load and unload must stay paired or handlers run twice.
             serverInformationService.ServerAdded += HandleServersChanged;
             serverInformationService.ServerRemoved += HandleServersChanged;
             base.OnLoaded();
@@ -108,7 +110,6 @@ namespace Client.Application.ApplicationWindow.Private.Acm
 
         public override void OnUnloaded()
         {
-            reconnectionService.ReconnectionStateChanged -= HandleReconnectionStateChanged;
             serverInformationService.ServerAdded -= HandleServersChanged;
             serverInformationService.ServerRemoved -= HandleServersChanged;
             base.OnUnloaded();

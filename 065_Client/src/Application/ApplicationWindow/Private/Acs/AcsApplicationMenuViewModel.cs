@@ -43,6 +43,9 @@ namespace Client.Application.ApplicationWindow.Private.Acs
             // Permission changes can alter every visibility and enabled property, so all of them
             // are raised again.
             workspacePermissionService.PermissionsChanged += (o, e) => NotifyAllPropertiesChanged();
+            // Kept for the menu's life, so IsConnected follows connection changes while the menu
+            // is unloaded.
+            reconnectionService.ReconnectionStateChanged += HandleReconnectionStateChanged;
             CreateMenuCommands();
             UpdateLogOffText();
             // Starts as connected; HandleReconnectionStateChanged sets it from then on.
@@ -93,13 +96,11 @@ namespace Client.Application.ApplicationWindow.Private.Acs
         public bool CanAccessLiveVideo => workspacePermissionService.CanAccessLiveVideoOnCurrentServer;
 
         /// <summary>
-        /// Server and reconnection events are subscribed only while loaded and removed in
-        /// OnUnloaded. The log-off text is refreshed because servers may have changed while
-        /// unloaded.
+        /// Server events are subscribed only while loaded and removed in OnUnloaded. The log-off
+        /// text is refreshed because servers may have changed while unloaded.
         /// </summary>
         public override void OnLoaded()
         {
-            reconnectionService.ReconnectionStateChanged += HandleReconnectionStateChanged;
             serverInformationService.ServerAdded += HandleServersChanged;
             serverInformationService.ServerRemoved += HandleServersChanged;
 
@@ -110,7 +111,6 @@ namespace Client.Application.ApplicationWindow.Private.Acs
 
         public override void OnUnloaded()
         {
-            reconnectionService.ReconnectionStateChanged -= HandleReconnectionStateChanged;
             serverInformationService.ServerAdded -= HandleServersChanged;
             serverInformationService.ServerRemoved -= HandleServersChanged;
 

@@ -381,10 +381,12 @@ namespace Client.Views.Navigation.Playback.Private
                 {
                     // Simulate step by setting position directly, this is a hack for the bug where the filter graph doesn't return state paused after a step backwards
                     // Cancel any previous simulation task
-                    this.stepSimulationCts?.Cancel();
-                    this.stepSimulationCts?.Dispose();
-                    this.stepSimulationCts = new CancellationTokenSource();
-                    CancellationTokenSource cts = this.stepSimulationCts;
+                    // The source is swapped in one step, so either this step or the delayed task
+                    // of the previous one disposes the previous source, never both.
+                    CancellationTokenSource cts = new CancellationTokenSource();
+                    CancellationTokenSource previousCts = Interlocked.Exchange(ref this.stepSimulationCts, cts);
+                    previousCts?.Cancel();
+                    previousCts?.Dispose();
                     CancellationToken ct = cts.Token;
 
                     // Get minimum frame rate within controllers

@@ -263,10 +263,12 @@ namespace Client.Views.Tab.Playback.Private
                     // A backward step is simulated by seeking, not by stepping frames. Cancelling
                     // the previous source restarts the 50 ms window when steps arrive in quick
                     // succession.
-                    stepSimulationCts?.Cancel();
-                    stepSimulationCts?.Dispose();
-                    stepSimulationCts = new CancellationTokenSource();
-                    var cts = stepSimulationCts;
+                    // The source is swapped in one step, so either this step or the delayed task
+                    // of the previous one disposes the previous source, never both.
+                    var cts = new CancellationTokenSource();
+                    var previousCts = Interlocked.Exchange(ref stepSimulationCts, cts);
+                    previousCts?.Cancel();
+                    previousCts?.Dispose();
                     var ct = cts.Token;
 
                     // The name aside, this is the lowest target frame rate, because OrderBy sorts

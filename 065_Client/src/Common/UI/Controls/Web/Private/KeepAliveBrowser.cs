@@ -31,11 +31,11 @@ namespace Client.Common.UI.Controls.Web.Private
 
         public void Dispose()
         {
-            // The controller is closed before the handler is removed, so a process failure raised
-            // while closing still reaches subscribers.
-            controller.Close();
-
+            // The handler is removed before the controller is closed, because the core no longer
+            // accepts an unsubscribe once its controller is closed.
             core.ProcessFailed -= OnProcessFailed;
+
+            controller.Close();
         }
 
         private void OnProcessFailed(object sender, CoreWebView2ProcessFailedEventArgs args)

@@ -62,8 +62,8 @@ namespace Client.LiveView.AudioTransmit.Private
                     // flag lets the catch tell this apart from the caller's cancellation.
                     Action connectionLostCallback = () =>
                     {
-                        linkedTokenSource?.Cancel();
                         channelConnectionLost = true;
+                        linkedTokenSource?.Cancel();
                     };
 
                     var dataChannelWriter = new DataChannelWriter(transmitChannel, connectionLostCallback);

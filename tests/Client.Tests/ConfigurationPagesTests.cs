@@ -143,6 +143,22 @@ namespace Client.Tests
             Assert.True(forcedOffline.Task.IsCompleted && forcedOffline.Task.Result);
         }
 
+        [Fact]
+        public async Task CloudManagement_ServerWithoutSiteRegistration_ShowsOffboarded()
+        {
+            var selection = Fake<Client.Common.UI.Controls.ServerSelection.IConfigServerSelectionControlViewModel>.Create((name, args) => name == "get_SelectedServerId" ? (object)server : null);
+            var page = new Client.Configuration.ConnectedServices.ConnectedServicesManagement.ConnectedServicesManagementViewModel(null,
+                () => new ConnectionStatusControlViewModel(), () => new ConnectionConfigurationControlViewModel(null, null, null, null, null, null, null, null, null),
+                selection, Fake<IEventMessenger>.Create(), Fake<IServerInformationService>.Create(),
+                Fake<Client.Common.LicenseHandlingNew.IConnectivityStatusService>.Create(), Fake<Client.Common.SiteRegistration.ISiteRegistrationService>.Create(),
+                Fake<WindowsClientApi.Services.Components.IComponentFacade>.Create(), Fake<WindowsClientApi.Services.Cloud.Onboarding.ICloudOnboardingFacade>.Create((name, args) =>
+                    name == "ToggleStatusAsync" ? Task.FromResult(new WindowsClientApi.Services.Cloud.Onboarding.Dtos.OnboardingToggleStatusDto(default, default)) : null));
+
+            await page.OnLoadedAsync(); // the site registration service has no information for the server
+
+            Assert.Equal(RegistrationStatus.Offboarded, page.ConnectionStatusControlViewModel.RegistrationStatus);
+        }
+
         /// <summary>
         /// Client's classes of a namespace that implement T, in the assembly's type order, as the container's scan registers
         /// them (the scan can't run under Mono: other classes name PresentationFramework types, and some can't load).

@@ -394,8 +394,8 @@ namespace Client.Configuration.ConnectedServices.ConnectedServicesManagement
                 return;
             }
 
-            // A failed or skipped fetch clears the cache. The status then shows Unregistered with
-            // an empty organization name.
+            // A failed or skipped fetch clears the cache. The status then shows Unregistered, as
+            // Offboarded, with an empty organization name.
             cachedSiteRegistrationInformation = siteRegistrationInformationAvailable ? siteRegistrationInformation : null;
             ConnectionConfigurationControlViewModel.UpdateSiteRegistration(cachedSiteRegistrationInformation);
 

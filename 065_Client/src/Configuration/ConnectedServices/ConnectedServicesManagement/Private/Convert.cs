@@ -6,13 +6,14 @@ namespace Client.Configuration.ConnectedServices.ConnectedServicesManagement.Pri
   internal static class Convert
   {
     /// <summary>
-    /// Maps the registration DTO to the view status. Temporary counts as Offboarded and Permanent
-    /// as Onboarded. Any other value throws.
+    /// Maps the registration DTO to the view status. Unregistered and Temporary count as Offboarded
+    /// and Permanent as Onboarded. Any other value throws.
     /// </summary>
     public static RegistrationStatus ToRegistrationStatus(this RegistrationStatusDto registrationStatusDto)
     {
       switch (registrationStatusDto)
       {
+        case RegistrationStatusDto.Unregistered:
         case RegistrationStatusDto.Temporary:
           return RegistrationStatus.Offboarded;
         case RegistrationStatusDto.Permanent:

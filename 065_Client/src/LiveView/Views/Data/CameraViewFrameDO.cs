@@ -454,9 +454,9 @@ namespace Client.LiveView.Views.Data
             if (this.CameraInfo.Id.HasValue)
             {
                 var cameraId = this.CameraInfo.Id.Value;
-                // Audio settings are read from this frame's server, while the volume and mute
-                // callbacks write to the camera's server.
-                var userSettings = UserSettings.GetUserSetting(this.ServerId);
+                // Audio settings are read from the camera's server, where the volume and mute
+                // callbacks write them.
+                var userSettings = UserSettings.GetUserSetting(this.CameraInfo.ServerId);
 
                 // A camera with no saved volume starts at 0.5 instead of silence.
                 this.Volume = userSettings.LiveViewVolume.ContainsKey(cameraId)
@@ -482,11 +482,11 @@ namespace Client.LiveView.Views.Data
             // The loop stops right after removing its entry, so the collection is never changed
             // while it is still being looped over. Only the volume is removed; the mute entry
             // stays.
-            foreach (var item in UserSettings.GetUserSetting(this.ServerId).LiveViewVolume)
+            foreach (var item in UserSettings.GetUserSetting(this.CameraInfo.ServerId).LiveViewVolume)
             {
                 if (item.Key == this.CameraInfo.Id)
                 {
-                    UserSettings.GetUserSetting(this.ServerId).LiveViewVolume.Remove(item.Key);
+                    UserSettings.GetUserSetting(this.CameraInfo.ServerId).LiveViewVolume.Remove(item.Key);
                     break;
                 }
             }

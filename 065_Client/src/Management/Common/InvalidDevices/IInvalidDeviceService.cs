@@ -7,10 +7,10 @@ using CameraManagementDevice = WorkspaceCameraManagement.ManagementView.DeviceLi
 
 /// <summary>
 /// Invalid-device checks and capability tests for the selected devices. Each Show method returns
-/// true when the user cancelled, so a caller should stop the operation on true. When isCancelable
-/// is false, only OK is offered and the result is expected to be false. ShowInvalidDevicesIfAny
-/// shows nothing when the selection holds no invalid devices. The Supports* methods let a feature
-/// exclude devices before it starts work.
+/// true when the caller may go on and false when the user cancelled, so a caller should stop the
+/// operation on false. When isCancelable is false, only OK is offered and the result is false.
+/// ShowInvalidDevicesIfAny shows nothing when the selection holds no invalid devices. The Supports*
+/// methods let a feature exclude devices before it starts work.
 /// </summary>
 public interface IInvalidDeviceService
 {
@@ -20,7 +20,7 @@ public interface IInvalidDeviceService
     /// <param name="owner">The owner.</param>
     /// <param name="invalidDevices">The invalid devices to list in the dialog.</param>
     /// <param name="isCancelable">If set to <c>true</c>, the dialog will include a cancel button, otherwise it will only contain an ok button.</param>
-    /// <returns><c>true</c> if dialog was canceled.</returns>
+    /// <returns><c>true</c> if there was nothing to show or the user went on; <c>false</c> if dialog was canceled or offered only OK.</returns>
     bool ShowInvalidDevices(IViewModelBase owner, IEnumerable<DeviceViewModel> invalidDevices, bool isCancelable);
 
     /// <summary>
@@ -29,7 +29,7 @@ public interface IInvalidDeviceService
     /// <param name="owner">The owner.</param>
     /// <param name="invalidDevices">The invalid devices to list in the dialog.</param>
     /// <param name="isCancelable">If set to <c>true</c>, the dialog will include a cancel button, otherwise it will only contain an ok button.</param>
-    /// <returns>True if dialog was canceled.</returns>
+    /// <returns>True if there was nothing to show or the user went on; false if dialog was canceled or offered only OK.</returns>
     bool ShowInvalidDevices(IViewModelBase owner, IEnumerable<InvalidDeviceViewModel> invalidDevices, bool isCancelable);
 
     /// <summary>
@@ -37,7 +37,7 @@ public interface IInvalidDeviceService
     /// </summary>
     /// <param name="owner">The owner.</param>
     /// <param name="selectedDevices">The selected devices.</param>
-    /// <returns>True if dialog was canceled.</returns>
+    /// <returns>True if the selection holds no invalid devices or the user went on; false if the selection is empty or dialog was canceled.</returns>
     bool ShowInvalidDevicesIfAny(IViewModelBase owner, IEnumerable<DeviceViewModel> selectedDevices);
 
 

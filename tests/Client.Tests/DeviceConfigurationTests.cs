@@ -193,6 +193,17 @@ namespace Client.Tests
             Assert.Contains("Model", Assert.Throws<ConfigurationFileParseException>(() => files.LoadConfiguration(noModel)).Message);
         }
 
+        [Fact]
+        public void FileCryptography_DataThatFillsNoWholeBlock_DecryptsToTheDataEncrypted()
+        {
+            var cryptography = new AesCryptographyService();
+            var key = cryptography.DeriveKeyFromPassword("secret");
+            var iv = cryptography.GenerateInitializationVector();
+            var data = System.Text.Encoding.UTF8.GetBytes("<DeviceConfiguration/>");
+
+            Assert.Equal(data, cryptography.DecryptBytes(cryptography.EncryptBytes(data, key, iv), key, iv));
+        }
+
         private static ParameterViewModelListBuilder ListBuilder() => new ParameterViewModelListBuilder(new ParameterViewModelProvider(), new ParameterViewModelMerger());
 
         private static ConfigurationDeviceViewModel Device(int id)

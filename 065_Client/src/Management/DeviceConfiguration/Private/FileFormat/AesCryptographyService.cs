@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Security.Cryptography;
 
@@ -37,7 +38,17 @@ namespace Client.Management.DeviceConfiguration.Private.FileFormat
 
                 using (var decryptor = aes.CreateDecryptor(aes.Key, aes.IV))
                 {
-                    return PerformCryptography(data, decryptor);
+                    // Zero padding filled the last block with up to 15 zero bytes; they are dropped
+                    // again. Zero bytes the data itself ends with can't be told from them.
+                    var decrypted = PerformCryptography(data, decryptor);
+                    var length = decrypted.Length;
+                    while (length > 0 && decrypted.Length - length < aes.BlockSize / 8 - 1 && decrypted[length - 1] == 0)
+                    {
+                        length--;
+                    }
+
+                    Array.Resize(ref decrypted, length);
+                    return decrypted;
                 }
             }
         }

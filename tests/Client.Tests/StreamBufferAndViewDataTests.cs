@@ -8,6 +8,7 @@ using Client.Configuration.Server.UserPermission;
 using Client.Management.Common.Devices;
 using Client.Recording.Bookmarks;
 using Client.Recording.Bookmarks.Private;
+using Client.Recording.StreamBuffer;
 using Client.Recording.StreamBuffer.Private;
 using Client.Recording.StreamBuffer.Private.DiskBuffering;
 using Client.Views.Data;
@@ -59,6 +60,20 @@ namespace Client.Tests
             var found = new BufferFileSearcher(manager, completion).FindFileForNextFrame(empty, start, null);
 
             Assert.Same(next, found);
+        }
+
+        [Fact]
+        public void DiskBufferFiles_PreviousFileOfAFileNotInTheDirectory_IsNone()
+        {
+            var start = new DateTime(2024, 3, 1, 12, 0, 0);
+            var completion = Fake<IBufferFileCompletion>.Create();
+            var directory = new BufferFileDirectory(Fake<IBufferFileRemover>.Create(), completion, Path.GetTempPath(), 4);
+            var manager = new BufferFileManager(Fake<IServerConnectionReader>.Create(), directory, completion, Fake<IDiskSpaceMonitorService>.Create(),
+                Fake<ITimeSegments>.Create(), Fake<IStatusFrameFilter>.Create(), 1, start, start.AddMinutes(4));
+            // e.g. a file the directory has removed meanwhile
+            var removed = new BufferFile { StartTime = start.AddMinutes(1), StopTime = start.AddMinutes(2), IsCompleted = true };
+
+            Assert.Null(manager.GetPreviousFile(removed, null));
         }
 
         [Fact]

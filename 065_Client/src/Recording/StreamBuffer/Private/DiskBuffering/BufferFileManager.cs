@@ -238,10 +238,10 @@ namespace Client.Recording.StreamBuffer.Private.DiskBuffering
         {
             Parameter.RequiresNotNull(bufferFile, "bufferFile");
             
-            // IndexOfFile returns -1 for an unknown file, which gives -2 here and is not caught by
-            // the check below. Index 0 gives -1, meaning there is no previous file.
+            // IndexOfFile returns -1 for an unknown file, which gives -2 here. Index 0 gives -1.
+            // Both mean there is no previous file.
             int index = bufferFileDirectory.IndexOfFile(bufferFile) - 1;
-            if (index == -1)
+            if (index < 0)
             {
                 return null;
             }

@@ -159,23 +159,35 @@ namespace Client.Views.Cache
                 this.loadingCameraIds.AddRange(cameraIdsToLoad);
             }
 
-            if (IsAsync)
+            try
             {
-                await this.LoadAsync(cameras, addOrUpdateAction);
-            }
-            else
-            {
-                var newCameraViewModels = await this.LoadAsync(cameras);
-                if (newCameraViewModels == null || !newCameraViewModels.Any())
+                if (IsAsync)
                 {
-                    // If nothing was returned, the claimed ids are not released and stay in
-                    // loadingCameraIds until Unsubscribe clears them.
-                    return;
+                    await this.LoadAsync(cameras, addOrUpdateAction);
                 }
-
-                foreach (var newModel in newCameraViewModels)
+                else
                 {
-                    addOrUpdateAction(newModel);
+                    var newCameraViewModels = await this.LoadAsync(cameras);
+                    if (newCameraViewModels == null || !newCameraViewModels.Any())
+                    {
+                        return;
+                    }
+
+                    foreach (var newModel in newCameraViewModels)
+                    {
+                        addOrUpdateAction(newModel);
+                    }
+                }
+            }
+            finally
+            {
+                // Claims that no model released, because the load returned none or fewer models
+                // than asked or threw, are released here, so later changes to those cameras are
+                // processed again.
+                lock(this.loadingCameraIds)
+                {
+                    foreach (var id in cameraIdsToLoad)
+                        this.loadingCameraIds.Remove(id);
                 }
             }
 
@@ -273,28 +285,34 @@ namespace Client.Views.Cache
                 this.loadingCameraIds.AddRange(camerasToLoad.Select(c => new CameraId(c)));
             }
 
-            if (IsAsync)
+            try
             {
-                await LoadAsync(camerasToLoad, addAction);
+                if (IsAsync)
+                {
+                    await LoadAsync(camerasToLoad, addAction);
+                }
+                else
+                {
+                    var newCameraViewModels = await LoadAsync(camerasToLoad);
+                    if (newCameraViewModels == null || !newCameraViewModels.Any())
+                    {
+                        return;
+                    }
+                    
+                    // This lock is needed for when multiple threads are trying to add cameras to a collection, typically video view grid that the layouts are loaded.
+                    // If this lock is not here, permissions will not be loaded correctly when adding to an override. Should ny needed anywhere else but leaving it here for safety.
+                    lock (this.addlock)
+                    {
+                        // This filter runs lazily inside AddRange, while addlock is held, so the
+                        // duplicate check sees the current items.
+                        var newCameraViewModelsToAdd = newCameraViewModels.Where(m => this.FirstOrDefault(c => new CameraId(c.Camera) == new CameraId(m.Camera)) == null);
+                        AddRange(newCameraViewModelsToAdd);
+                    }
+                }
             }
-            else
+            finally
             {
-                var newCameraViewModels = await LoadAsync(camerasToLoad);
-                if (newCameraViewModels == null || !newCameraViewModels.Any())
-                {
-                    return;
-                }
-                
-                // This lock is needed for when multiple threads are trying to add cameras to a collection, typically video view grid that the layouts are loaded.
-                // If this lock is not here, permissions will not be loaded correctly when adding to an override. Should ny needed anywhere else but leaving it here for safety.
-                lock (this.addlock)
-                {
-                    // This filter runs lazily inside AddRange, while addlock is held, so the
-                    // duplicate check sees the current items.
-                    var newCameraViewModelsToAdd = newCameraViewModels.Where(m => this.FirstOrDefault(c => new CameraId(c.Camera) == new CameraId(m.Camera)) == null);
-                    AddRange(newCameraViewModelsToAdd);
-                }
-
+                // Every claim is released, also when the load returned nothing or threw.
                 lock (this.loadingCameraIds)
                 {
                     foreach (CameraModel model in camerasToLoad)

@@ -6,7 +6,9 @@ using Client.Common.AoaSettings;
 using Client.Common.AoaSettings.Private;
 using Client.Common.Cache.Cameras;
 using Client.Common.Cache.ComponentWebPages.Control;
+using Client.Common.Cache.Private;
 using Client.Common.Cameras.Data;
+using Client.Configuration.Server.UserPermission;
 using Client.Management.Common.Devices;
 using Telvonex.ClientCommunication.Prism;
 using Telvonex.ClientCommunication.Servers;
@@ -88,6 +90,31 @@ namespace Client.Tests
 
             Assert.False(coordinator.IsAnyLoading);
             Assert.Equal(new[] { true, false }, states);
+        }
+
+        [Fact]
+        public void CacheService_ServerWithTwoCachesRemoved_ItsReconnectionNoLongerThrows()
+        {
+            var server = new ServerId(new Guid("dddddddd-0000-0000-0000-000000000100"));
+            EventHandler<ServerConnectionStateChangedEventArgs> stateChanged = null;
+            var connection = Fake<IRemoteServerConnection>.Create((name, args) =>
+            {
+                if (name == "add_StateChanged")
+                    stateChanged += (EventHandler<ServerConnectionStateChangedEventArgs>)args[0];
+                if (name == "remove_StateChanged")
+                    stateChanged -= (EventHandler<ServerConnectionStateChangedEventArgs>)args[0];
+                return null;
+            });
+            var service = new CacheService(Fake<IRemoteServerConnectionService>.Create((name, args) => connection));
+            // as the log-on registers a server's permission cache, under two types
+            var permissionCache = Fake<IAcsUserPermissionCache>.Create();
+            service.AddCache<IUserPermissionCache>(server, permissionCache);
+            service.AddCache<IAcsUserPermissionCache>(server, permissionCache);
+
+            service.RemoveCaches(server);
+
+            Assert.Null(Record.Exception(() => stateChanged?.Invoke(connection, new ServerConnectionStateChangedEventArgs(server,
+                ServerConnectionState.Connected, ServerConnectionState.ReconnectionAttemptStarted, default, null, null))));
         }
     }
 }

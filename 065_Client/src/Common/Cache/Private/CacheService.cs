@@ -38,8 +38,11 @@ namespace Client.Common.Cache.Private
                 }
                 cacheCollection.Add(cache);
             }
-            // Each call attaches the handler again. RemoveCaches detaches one attachment per call.
-            remoteServerConnectionService.TryGetRemoteServerConnection(serverId).StateChanged += HandleRemoteServerConnectionStateChanged;
+            // Detaching first keeps one attachment per server however many caches it registers, so
+            // the single detach in RemoveCaches removes it.
+            var remoteServerConnection = remoteServerConnectionService.TryGetRemoteServerConnection(serverId);
+            remoteServerConnection.StateChanged -= HandleRemoteServerConnectionStateChanged;
+            remoteServerConnection.StateChanged += HandleRemoteServerConnectionStateChanged;
         }
 
         public void RemoveCaches(ServerId serverId)

@@ -114,16 +114,17 @@ public class MigrationService(
                 }
             }
 
+            // The old store is deleted only after the commit, because deletion is not covered by
+            // the transaction: a failed commit rolls back and keeps the old store for the next start.
+            await newDatabaseContext.Database.CommitTransactionAsync();
+
             // Removal
             logger.LogInformation("Removing old {AppName} database.",
                 Constants.ApplicationName);
-            // The old store is deleted before the commit. If the commit then fails, the rollback
-            // leaves no data on either side, because deletion is not covered by the transaction.
             await RemoveOldDatabaseAsync(oldDatabaseContext);
 
             logger.LogInformation("Done migrating {AppName} database to PostgreSQL.",
                 Constants.ApplicationName);
-            await newDatabaseContext.Database.CommitTransactionAsync();
         }
         catch (Exception e)
         {

@@ -20,7 +20,7 @@ public class TelemetryContext : ITelemetryContext
     public bool MessageLimiterActive => true;
     public int MessageLimiterMaxMessages => 150;
     public TimeSpan MessageLimiterOvertimeSpan => TimeSpan.FromMinutes(1);
-    public IDictionary<string, string> CustomProperties { get; }
+    public IDictionary<string, string> CustomProperties { get; } = new Dictionary<string, string>();
 
     private static readonly string AampcompDevInstrumentationKey = "<dev-instrumentation-key>";
     private static readonly string AampcompTestInstrumentationKey = "<test-instrumentation-key>";

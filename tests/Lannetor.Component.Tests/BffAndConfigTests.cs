@@ -10,6 +10,7 @@ using Lannetor.Component.BFF.Aam.Shortcut.Controllers;
 using Lannetor.Component.BFF.Aam.Shortcut.Services;
 using Lannetor.Component.BFF.Logging.Controllers;
 using Lannetor.Component.BFF.Logging.Models;
+using Lannetor.Component.BFF.Shared.Services;
 using Lannetor.Component.BFF.WS;
 using Lannetor.Component.BFF.WS.Dto;
 using Lannetor.Component.Clients.Aam;
@@ -19,6 +20,9 @@ using Lannetor.Component.Config.ServiceRegistrations;
 using Lannetor.Component.Core.AcsLogging.AuditLogging;
 using Lannetor.Component.Core.AcsLogging.AuditLogging.Services;
 using Lannetor.Component.Core.AudioFiles.Dto;
+using Lannetor.Component.Core.AudioSessions.Dto;
+using Lannetor.Component.Core.AudioSessions.Dto.AudioSessions;
+using Lannetor.Component.Core.AudioSessions.Services;
 using Lannetor.Component.Core.Settings.Dto;
 using Lannetor.Component.Core.Settings.Services;
 using Lannetor.Component.Core.Shortcuts.Entities;
@@ -65,6 +69,18 @@ public class BffAndConfigTests
 
         var ok = Assert.IsType<OkObjectResult>(result);
         Assert.Equal("ses_1", Assert.IsType<AnnouncementSessionModel>(ok.Value).SessionId);
+    }
+
+    [Fact]
+    public async Task TwoWayPaging_RequestAborted_StillDeletesTheSession()
+    {
+        var sessions = new AbortedDuplexSessions();
+        var paging = new PagingService(sessions, NullLogger<PagingService>.Instance, Telemetry);
+
+        await Assert.ThrowsAsync<TaskCanceledException>(() =>
+            paging.SendReceiveAudioStreamAsync("ses_1", null!, false, CancellationToken.None));
+
+        Assert.Equal(["ses_1"], sessions.Deleted);
     }
 
     [Fact]
@@ -197,6 +213,35 @@ public class BffAndConfigTests
         public List<AudioFileDto> GetAnnouncements() => throw new NotSupportedException();
         public List<AnnouncementFolderModel> GetAnnouncementFolders() => throw new NotSupportedException();
         public Task<string> StopAnnouncementAsync(string sessionId, CancellationToken ct) => throw new NotSupportedException();
+        public List<string> GetTargetIds(string audioSessionId) => throw new NotSupportedException();
+    }
+
+    /// <summary>
+    /// Two-way streaming ends as an aborted request does; deleted session ids are recorded.
+    /// </summary>
+    private sealed class AbortedDuplexSessions : IAudioSessionsService
+    {
+        public List<string> Deleted { get; } = [];
+
+        public Task SendReceiveAudioAsync(string sessionId, WebSocket socket, bool isStreamingProfiles, CancellationToken ct) => throw new TaskCanceledException();
+
+        public Task<string> DeleteSessionAsync(string sessionId, CancellationToken ct, bool isOneShotAudioSession = false)
+        {
+            Deleted.Add(sessionId);
+            return Task.FromResult(sessionId);
+        }
+
+        public Task InitializeAsync(CancellationToken ct) => throw new NotSupportedException();
+        public AudioSessionDto GetAudioSession(string audioSessionId) => throw new NotSupportedException();
+        public List<AudioSessionDto> GetAllAudioSessions() => throw new NotSupportedException();
+        public bool AddSession(AudioSessionDto audioSession) => throw new NotSupportedException();
+        public bool UpdateSession(AudioSessionDto audioSession) => throw new NotSupportedException();
+        public bool RemoveSession(AudioSessionDto audioSession) => throw new NotSupportedException();
+        public Task<List<string>> GetAudioSessionsByCustomActionIdAsync(string customActionId) => throw new NotSupportedException();
+        public Task<HttpAudioSessionDto> PlayAudioFilesAsync(List<string> audioFileIds, List<string> targetIds, string priority, int repeat, CancellationToken ct) => throw new NotSupportedException();
+        public Task<string> CreateSessionAsync(string prio, List<string> targets, CancellationToken ct, string? duplexDevice = null, CodecDto? codec = null) => throw new NotSupportedException();
+        public Task SendAudioAsync(string sessionId, WebSocket socket, bool isStreamingProfiles, CancellationToken ct) => throw new NotSupportedException();
+        public Task ReceiveAudioAsync(string sessionId, WebSocket socket, bool isStreamingProfiles, CancellationToken ct) => throw new NotSupportedException();
         public List<string> GetTargetIds(string audioSessionId) => throw new NotSupportedException();
     }
 

@@ -112,26 +112,29 @@ public class PagingService (
 
   public async Task SendReceiveAudioStreamAsync(string sessionId, WebSocket socket, bool isStreamingProfiles, CancellationToken ct)
   {
+    // As in PipeAudioStreamAsync, stop telemetry and session deletion run in finally, also when
+    // streaming fails or is cancelled.
+    var startTime = DateTime.UtcNow;
+    this.LogPagingStartAggregation(TelemetryMessageType.DuplexAudioStart);
+
     try
     {
-      // Stop telemetry and session deletion here happen only after streaming returns normally.
-      var startTime = DateTime.UtcNow;
-      this.LogPagingStartAggregation(TelemetryMessageType.DuplexAudioStart);
-
       await audioSessionsService.SendReceiveAudioAsync(sessionId, socket, isStreamingProfiles, ct);
-
-      var stopTime = DateTime.UtcNow;
-      var duration = stopTime.Subtract(startTime);
-
-      this.LogPagingStopAggregation(TelemetryMessageType.DuplexAudioStart, duration);
-
-      await audioSessionsService.DeleteSessionAsync(sessionId, CancellationToken.None, false);
     }
     catch (CoreException ex)
     {
       logger.LogError(ex, "Failed to receive and upload audio stream");
 
       throw new PagingException("Failed to receive and upload audio stream", ex);
+    }
+    finally
+    {
+      var stopTime = DateTime.UtcNow;
+      var duration = stopTime.Subtract(startTime);
+
+      this.LogPagingStopAggregation(TelemetryMessageType.DuplexAudioStart, duration);
+
+      await audioSessionsService.DeleteSessionAsync(sessionId, CancellationToken.None, false);
     }
   }
 

@@ -25,7 +25,8 @@ namespace Telvonex.Vehicle.Data.Tests;
 
 /// <summary>
 /// The ACS camera list after a failed call, a start that stops on a missing certificate,
-/// and the event loop while the subscription start keeps failing.
+/// the event loop while the subscription start keeps failing, and the telemetry send cycle while
+/// errors are recorded.
 /// </summary>
 public class VehicleDataServicesTests
 {
@@ -97,6 +98,47 @@ public class VehicleDataServicesTests
         finally
         {
             await service.StopAsync(CancellationToken.None);
+        }
+    }
+
+    [Fact]
+    public async Task TelemetrySendCycle_WhileErrorsAreRecorded_SendsWithoutFailing()
+    {
+        var outbox = Directory.CreateTempSubdirectory();
+        var previousOutbox = Environment.GetEnvironmentVariable("TELVONEX_TELEMETRY_DIR");
+        Environment.SetEnvironmentVariable("TELVONEX_TELEMETRY_DIR", outbox.FullName);
+        try
+        {
+            var http = Fake<ITelvonexHttpClientFactory>.Create((m, _) => m.Name == nameof(ITelvonexHttpClientFactory.GetAsync)
+                ? Task.FromResult("{\"MayShareAnonymousData\":true,\"UserId\":\"user\",\"DeploymentEnvironment\":\"test\"}") : null, out _);
+            var telemetryData = new TelemetryData();
+            var service = new TelemetryService(new Configuration(), telemetryData, NullLogger<TelemetryService>.Instance, http);
+            using var stop = new CancellationTokenSource();
+            var recording = Task.Run(() =>
+            {
+                for (var i = 0; !stop.IsCancellationRequested; i++)
+                {
+                    telemetryData.AddOrUpdateTelemetryErrors("Device unreachable", $"at Subscribe() line {i % 500}");
+                }
+            });
+
+            try
+            {
+                for (var cycle = 0; cycle < 2000; cycle++)
+                {
+                    await service.SendTelemetryEventsAndExceptionsAsync(CancellationToken.None);
+                }
+            }
+            finally
+            {
+                stop.Cancel();
+            }
+            await recording;
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("TELVONEX_TELEMETRY_DIR", previousOutbox);
+            outbox.Delete(true);
         }
     }
 

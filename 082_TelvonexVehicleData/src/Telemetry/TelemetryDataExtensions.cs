@@ -8,14 +8,15 @@ namespace Telvonex.Vehicle.Data.Telemetry
 {
     static class TelemetryDataExtensions
     {
-        static readonly object dictionaryLock = new object();
+        internal static readonly object dictionaryLock = new object();
         /// <summary>
         /// Groups errors by stack trace: each distinct message is kept once, while Count rises on
         /// every call, so Count can exceed the number of messages.
         /// </summary>
         public static void AddOrUpdateTelemetryErrors(this TelemetryData telemetryData, string errorMessage, string stackTrace)
         {
-            // One static lock guards every TelemetryData instance, serialising all callers.
+            // One static lock guards every TelemetryData instance, serialising all callers and the
+            // telemetry service's sending and resetting of the errors.
             lock (dictionaryLock)
             {
                 // A null stackTrace makes the dictionary lookup throw.

@@ -82,7 +82,9 @@ namespace Telvonex.Vehicle.Data.Telemetry {
             telemetryData.NumberOfSpeedMonitorEvents = 0;
             // A new dictionary is assigned rather than clearing the old one, so code still holding
             // the old reference does not see it emptied.
-            telemetryData.Exceptions = new Dictionary<string, TelemetryExceptionInfo>();
+            lock (TelemetryDataExtensions.dictionaryLock) {
+                telemetryData.Exceptions = new Dictionary<string, TelemetryExceptionInfo>();
+            }
         }
 
         /// <summary>
@@ -138,12 +140,14 @@ namespace Telvonex.Vehicle.Data.Telemetry {
             if (telemetryData.Exceptions == null || telemetryData.Exceptions.Count == 0) {
                 _telemetryInstance.Event(StringConstants.TelemetryCategory, eventType, GetTelemetryProperties(null, "No errors.", null));
             } else {
-                // Send telemetry errors otherwise
-                foreach (var exception in telemetryData.Exceptions) {
-                    // Each key is used as the stack trace, so repeated messages from the same
-                    // stack are grouped into one event with their count.
-                    var properties = GetTelemetryProperties(exception.Key, string.Join("\n", exception.Value.Messages), exception.Value.Count.ToString(CultureInfo.InvariantCulture));
-                    _telemetryInstance.Event(StringConstants.TelemetryCategory, eventType, properties);
+                // Send telemetry errors otherwise, under the lock that recording an error takes
+                lock (TelemetryDataExtensions.dictionaryLock) {
+                    foreach (var exception in telemetryData.Exceptions) {
+                        // Each key is used as the stack trace, so repeated messages from the same
+                        // stack are grouped into one event with their count.
+                        var properties = GetTelemetryProperties(exception.Key, string.Join("\n", exception.Value.Messages), exception.Value.Count.ToString(CultureInfo.InvariantCulture));
+                        _telemetryInstance.Event(StringConstants.TelemetryCategory, eventType, properties);
+                    }
                 }
             }
 

@@ -69,14 +69,15 @@ namespace ServiceControl.UI.Status
             databaseServiceStatus.StatusChanged += new EventHandler(this.HandleStatusChanged);
             databaseServiceStatus.UpgradeStatusChanged += new EventHandler<UpgradeStatusEventArgs>(this.HandleUpgradeStatusChanged);
 
+            // Commands are created before the first status update because
+            // UpdateButtonsEnabledState calls CanExecute on them and would fail on null commands.
+            this.CreateCommands();
+
             // Initialize runs after the handlers are attached, so a status raised during
             // initialization already reaches this view model.
             acsServiceStatus.Initialize();
             databaseServiceStatus.Initialize();
 
-            // Commands are created before the first status update because
-            // UpdateButtonsEnabledState calls CanExecute on them and would fail on null commands.
-            this.CreateCommands();
             this.UpdateUpgradeStatus();
         }
 

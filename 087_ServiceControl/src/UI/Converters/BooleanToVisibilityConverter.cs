@@ -35,9 +35,9 @@ namespace ServiceControl.UI.Converters
 				Visibility visible = Visibility.Visible;
 				Visibility collapsed = Visibility.Collapsed;
 
-				// The parameter "collapsed" (any case) makes false map to Hidden instead of
+				// The parameter "hidden" (any case) makes false map to Hidden instead of
 				// Collapsed, so layout space is kept.
-				if (parameter != null && String.Compare(parameter as string, "collapsed", true, culture) == 0)
+				if (parameter != null && String.Compare(parameter as string, "hidden", true, culture) == 0)
 				{
 					collapsed = Visibility.Hidden;
 				}

@@ -21,8 +21,8 @@ internal class ArithmeticOperationOnMultipleValuesConverter
 			throw new InvalidOperationException("ArithmeticOperator must be set");
 		}
 
-		// Fewer than two values, or an unparsable first value, returns DoNothing and leaves the
-		// target unchanged. A later unparsable value throws instead.
+		// Fewer than two values, or any unparsable value (one not resolved yet while the view
+		// loads), returns DoNothing and leaves the target unchanged.
 		if (values is not { Length: >= 2 })
 		{
 			return Binding.DoNothing;
@@ -38,7 +38,7 @@ internal class ArithmeticOperationOnMultipleValuesConverter
 		{
 			if (!double.TryParse(value?.ToString(), out var rightValue))
 			{
-				throw new ArgumentException($"Value '{value}' is not a double");
+				return Binding.DoNothing;
 			}
 
 			leftValue = Calculate(leftValue, rightValue, this.ArithmeticOperator);
